@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class APTimer : PointTimer
+{
+	protected void Awake()
+	{
+		GameMgr gameMgr = TSingleton<GameMgr>.instance;
+		gameMgr.onUserInfoReceiveCallback += OnUserInfoReceiveCallback;
+		gameMgr.onUserInfoApReceiveCallback += OnUserInfoReceiveCallback;
+		// Pulls in the current values at once instead of waiting for the next server update.
+		OnUserInfoReceiveCallback(gameMgr.me);
+	}
+	protected override void OnDestroy()
+	{
+		// The singleton may already be gone during shutdown, so unsubscribing is skipped then.
+		if( TSingleton<GameMgr>.instance != null )
+		{
+			GameMgr gameMgr = TSingleton<GameMgr>.instance;
+			gameMgr.onUserInfoReceiveCallback -= OnUserInfoReceiveCallback;
+			gameMgr.onUserInfoApReceiveCallback -= OnUserInfoReceiveCallback;
+		}
+		base.OnDestroy();
+	}
+
+	protected override void UpdateLocalData()
+	{
+		if( TSingleton<GameMgr>.instance != null && TSingleton<GameMgr>.instance.me != null )
+			TSingleton<GameMgr>.instance.me.ap = this.m_now;
+	}
+
+	void OnUserInfoReceiveCallback(proto.UserInfo gu)
+	{
+		if( gu == null )
+			return;
+
+		Set(gu.ap, gu.ap_max);
+		SetTimer(gu.ap_next_sec, gu.ap_heal_sec);
+	}
+}

@@ -1,0 +1,86 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Debug scene that loads one player model per ARTHUR_TYPE and lines them up side by side for
+/// viewing.
+/// </summary>
+public class AvatarView : SceneBaseBehaviour
+{
+	protected override void registAddScenes()
+	{
+	}
+
+	protected override void Awake()
+	{
+		base.Awake();
+		ServiceLocator<FileLoader>.instance.initialize();
+	}
+
+	protected override IEnumerator PostStart()
+	{
+		TSingleton<AvatarSeriesContainer>.instance.initialize(null);
+		TSingleton<AvatarPartsContainer>.instance.initialize(null);
+		// ARTHUR_TYPE values start at 1, so index i maps to type 1 + i. chr_position and
+		// chr_rotation hold 4 entries, so ARTHUR_TYPE_MAX must not exceed 4.
+		for (int i = 0; i < Const.ARTHUR_TYPE_MAX; i++)
+		{
+			CreateModel((ARTHUR_TYPE)(1 + i), chr_position[i], chr_rotation[i]);
+		}
+		yield return null;
+		yield break;
+	}
+
+	protected override void OnDestroy()
+	{
+		TSingleton<chr.ChrLoader>.instance.ReleaseAllChrModels();
+		TSingleton<chr.ChrLoader>.delete();
+		TSingleton<AvatarPartsContainer>.delete();
+		TSingleton<AvatarSeriesContainer>.delete();
+		ServiceLocator<FileLoader>.delete();
+		base.OnDestroy();
+	}
+
+	private void CreateModel(ARTHUR_TYPE type, Vector3 position, Quaternion rotation)
+	{
+		// Copies the parameters into locals that the load callback captures.
+		ARTHUR_TYPE type2 = type;
+		Vector3 position2 = position;
+		Quaternion rotation2 = rotation;
+		TSingleton<chr.ChrLoader>.instance.LoadPlayerModelAsync(type2, 0, null, isAutLoop: true, delegate(battle.CharaModel model)
+		{
+			GameObject gameObject = chr.Extension.Find(model.rootObject, "chr_shadow");
+			if (gameObject != null)
+			{
+				gameObject.SetActive(value: false);
+			}
+			model.rootObject.name = type2.ToString();
+			model.rootObject.transform.position = position2;
+			model.rootObject.transform.rotation = rotation2;
+			Animation component = model.charaObject.GetComponent<Animation>();
+			// Every clip is set to play once, so the model stops after the wait motion instead of
+			// looping.
+			foreach (AnimationState item in component)
+			{
+				item.wrapMode = WrapMode.Once;
+			}
+			component.Play("mot_0100_wait");
+		});
+	}
+
+	private Vector3[] chr_position = new Vector3[4]
+	{
+		new Vector3(10f, 0f, 0f),
+		new Vector3(12f, 0f, 0f),
+		new Vector3(14f, 0f, 0f),
+		new Vector3(16f, 0f, 0f)
+	};
+
+	private Quaternion[] chr_rotation = new Quaternion[4]
+	{
+		Quaternion.AngleAxis(180f, Vector3.up),
+		Quaternion.AngleAxis(180f, Vector3.up),
+		Quaternion.AngleAxis(180f, Vector3.up),
+		Quaternion.AngleAxis(180f, Vector3.up)
+	};
+}

@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using proto;
+using proto_cl;
+
+public class CardExchangeMgr : TSingleton<CardExchangeMgr>
+{
+	private Action m_callback;
+
+	private Action<bool> m_ret_callback;
+
+	public TradeShopShow2ReceiveData tradeShopShowData { get; private set; }
+
+	public TradeShopBuy2ReceiveData tradeShopBuyData { get; private set; }
+
+	public TRADE_SHOP_TAB_TYPE iei { get; set; }
+
+	public bool iej { get; private set; }
+
+	/// <summary>
+	/// Returns the shop with this id from the last show response, or null.
+	/// </summary>
+	public TradeShopInfo2 IsShop(int shop_id)
+	{
+		if (tradeShopShowData == null)
+		{
+			return null;
+		}
+		if (tradeShopShowData.shops == null)
+		{
+			return null;
+		}
+		TradeShopInfo2[] shops = tradeShopShowData.shops;
+		foreach (TradeShopInfo2 tradeShopInfo in shops)
+		{
+			if (tradeShopInfo.trade_shopid == shop_id)
+			{
+				return tradeShopInfo;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Returns the first lineup with this id in any shop.
+	/// </summary>
+	public TradeShopLineupInfo2 IsStock(int lineup_id)
+	{
+		if (tradeShopShowData == null)
+		{
+			return null;
+		}
+		if (tradeShopShowData.shops == null)
+		{
+			return null;
+		}
+		TradeShopInfo2[] shops = tradeShopShowData.shops;
+		foreach (TradeShopInfo2 tradeShopInfo in shops)
+		{
+			TradeShopLineupInfo2 tradeShopLineupInfo = IsStock(tradeShopInfo, lineup_id);
+			if (tradeShopLineupInfo != null)
+			{
+				return tradeShopLineupInfo;
+			}
+		}
+		return null;
+	}
+
+	public TradeShopLineupInfo2 IsStock(TradeShopInfo2 shop, int lineup_id)
+	{
+		// Assumes shop.lineups is not null.
+		TradeShopLineupInfo2[] lineups = shop.lineups;
+		foreach (TradeShopLineupInfo2 tradeShopLineupInfo2 in lineups)
+		{
+			if (tradeShopLineupInfo2.lineupid == lineup_id)
+			{
+				return tradeShopLineupInfo2;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Gives the largest count that can be bought. Example: owning 10 of a price item that costs 3
+	/// gives 3. With remaining stock 2 the result is 2. A stock of 0 or less counts as unlimited.
+	/// The result is capped at 999, and 0 means none can be bought or no data is loaded.
+	/// </summary>
+	public int GetCanExchangeMaxNum(int lineup_id)
+	{
+		if (tradeShopShowData == null)
+		{
+			return 0;
+		}
+		if (tradeShopShowData.shops == null)
+		{
+			return 0;
+		}
+		int num = 0;
+		TradeShopInfo2[] shops = tradeShopShowData.shops;
+		foreach (TradeShopInfo2 tradeShopInfo in shops)
+		{
+			for (int j = 0; j < tradeShopInfo.lineups.Length; j++)
+			{
+				if (tradeShopInfo.lineups[j].lineupid != lineup_id)
+				{
+					continue;
+				}
+				for (int k = 0; k < tradeShopInfo.lineups[j].prices.Length; k++)
+				{
+					for (int l = 0; l < tradeShopInfo.owns.Length; l++)
+					{
+						if (tradeShopInfo.lineups[j].prices[k].type == tradeShopInfo.owns[l].type && tradeShopInfo.lineups[j].prices[k].id == tradeShopInfo.owns[l].id && tradeShopInfo.lineups[j].prices[k].num > 0)
+						{
+							int num2 = tradeShopInfo.owns[l].num / tradeShopInfo.lineups[j].prices[k].num;
+							// The smallest count over all prices is kept, since each price must be
+							// paid. A value of 0 is treated as not set yet, so a later price can
+							// replace a zero result.
+							if (num == 0 || num2 < num)
+							{
+								int stockNum = (tradeShopInfo.lineups[j].stock_remain_num <= 0) ? num2 : tradeShopInfo.lineups[j].stock_remain_num;
+								num = Mathf.Min(num2, stockNum);
+							}
+						}
+					}
+				}
+			}
+		}
+		return Mathf.Min(num, 999);
+	}
+
+	public void TradeShopShow2Send(Action callback_ = null)
+	{
+		iej = true;
+		m_callback = callback_;
+		TradeShopShow2SendData trade_shop = new TradeShopShow2SendData();
+		ProtoMgr.inb.TradeShopShow2Send(trade_shop);
+	}
+
+	public void onTradeShopShow2(ref TradeShopShow2ReceiveData recv, CommonReceiveData common)
+	{
+		iej = false;
+		// The response is stored even when it holds an error code, and the callback always runs.
+		tradeShopShowData = recv;
+		if (common.res_code < 0)
+		{
+			TSingleton<DialogMgr>.Instance.openErrorDialogDefault(ref common, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+		}
+		// The callback is cleared before it is invoked, so a callback that starts a new request
+		// keeps its own new callback.
+		Action action = m_callback;
+		m_callback = null;
+		action?.Invoke();
+	}
+
+	public void TradeShopLineupShowSend(int shop_id)
+	{
+		TradeShopLineupShowSendData tradeShopLineupShowSendData = new TradeShopLineupShowSendData();
+		tradeShopLineupShowSendData.trade_shopid = shop_id;
+		TradeShopLineupShowSendData trade_shop_lineup = tradeShopLineupShowSendData;
+		ProtoMgr.inb.TradeShopLineupShowSend(trade_shop_lineup);
+	}
+
+	public void TradeShopBuy2Send(int _lineupid, List<long> _uniqids, int _num, Action<bool> ret_callback)
+	{
+		iej = true;
+		m_ret_callback = ret_callback;
+		TradeShopBuy2SendData tradeShopBuy2SendData = new TradeShopBuy2SendData();
+		tradeShopBuy2SendData.lineupid = _lineupid;
+		TradeShopBuy2SendData tradeShopBuy2SendData2 = tradeShopBuy2SendData;
+		long[] uniqids;
+		if (_uniqids != null)
+		{
+			List<long> list = _uniqids;
+			uniqids = list.ToArray();
+		}
+		else
+		{
+			uniqids = null;
+		}
+		tradeShopBuy2SendData2.uniqids = uniqids;
+		tradeShopBuy2SendData.num = _num;
+		TradeShopBuy2SendData trade_buy = tradeShopBuy2SendData;
+		ProtoMgr.inb.TradeShopBuy2Send(trade_buy);
+	}
+
+	public void onTradeShopBuy2(ref TradeShopBuy2ReceiveData recv, CommonReceiveData common)
+	{
+		iej = false;
+		tradeShopBuyData = recv;
+		if (common.res_code < 0)
+		{
+			TSingleton<DialogMgr>.Instance.openErrorDialogDefault(ref common, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+		}
+		else
+		{
+			// Only on success does the shop list get refreshed and the user's card counts and
+			// decks get updated.
+			tradeShopShowData.shops = recv.shops;
+			UserInfo ihc = TSingleton<GameMgr>.Instance.ihc;
+			ihc.card_num = recv.user.card_num;
+			ihc.card_container_num = recv.user.card_container_num;
+			if (recv.decks != null)
+			{
+				DeckInfo[] decks = recv.decks;
+				foreach (DeckInfo deckInfo in decks)
+				{
+					TSingleton<CardMgr>.Instance.SetDeckInfo(deckInfo);
+				}
+			}
+		}
+		Action<bool> action = m_ret_callback;
+		m_ret_callback = null;
+		// Success is reported only for a result code of exactly 0, even though codes from 0 up are
+		// not treated as errors.
+		action?.Invoke(common.res_code == 0);
+	}
+}

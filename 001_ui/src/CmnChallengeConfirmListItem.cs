@@ -1,0 +1,133 @@
+using UnityEngine;
+
+using System;
+
+/// <summary>
+/// Row of the challenge list; row index base.ixt selects the entry in the team-battle challenge
+/// data.
+/// </summary>
+public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
+{
+	[SerializeField] private UILabel challengeNameLbl;
+
+	[SerializeField] private UISprite challengeNumberIcon;
+
+	[SerializeField] private GameObject clearIcon;
+
+	[SerializeField] private UILabel progressLbl;
+
+	[SerializeField] private UILabel limitTimeLbl;
+
+	[SerializeField] private CmnChallengeConfirmRewardIcon[] rewardIcons;
+
+	[SerializeField] private UISprite[] rewardIconBaseSprites;
+
+	private readonly string CHALLENGE_NUMBER_SPRITE_FMT = "Cmn_ChallengeStar_{0:d2}_{1:d2}";
+
+	private DateTime m_next_update_time = default(DateTime);
+
+	private bool m_is_timeout;
+
+	/// <summary>
+	/// Refreshes the countdown only once the next update time has passed, and stops entirely after
+	/// it reports timeout.
+	/// </summary>
+	protected void Update()
+	{
+		if (!m_is_timeout && m_next_update_time <= TSingleton<SVTime>.instance.GetNow())
+		{
+			updateLimitTimeText();
+		}
+	}
+
+	protected override bool updateItem()
+	{
+		if (TSingleton<TeamBtMgr>.instance.imd == null)
+		{
+			return false;
+		}
+		proto.ChallengeInfo[] infos = TSingleton<TeamBtMgr>.instance.imd.infos;
+		// The list may be sized before the data shrinks; an out-of-range row reports false instead
+		// of throwing.
+		if (infos.Length <= base.ixt)
+		{
+			return false;
+		}
+		setChallengeData(infos[base.ixt]);
+		return true;
+	}
+
+	private void setChallengeData(proto.ChallengeInfo info)
+	{
+		if (info == null)
+		{
+			return;
+		}
+		bool flag = info.is_clear != 0;
+		challengeNameLbl.text = info.message;
+		// Sprite name takes the one-based challenge number and 0 when cleared, 1 otherwise, e.g.
+		// row 2 uncleared gives "Cmn_ChallengeStar_03_01".
+		challengeNumberIcon.spriteName = string.Format(CHALLENGE_NUMBER_SPRITE_FMT, base.ixt + 1, (!flag) ? 1 : 0);
+		clearIcon.SetActive(flag);
+		progressLbl.gameObject.SetActive(!flag);
+		progressLbl.text = StrTable.getString(StrTable.MAIN_ID.COMMON, 10, 10);
+		for (int i = 0; i < rewardIcons.Length; i++)
+		{
+			// Icons beyond the reward count are hidden, so a null or short rewards array is
+			// allowed.
+			bool flag2 = info.rewards != null && i < info.rewards.Length;
+			bool active = false;
+			rewardIcons[i].gameObject.SetActive(flag2);
+			if (flag2)
+			{
+				rewardIcons[i].setReward(info.rewards[i]);
+				// Card, sphere, buddy and card-stack rewards draw their own frame, so the base
+				// sprite is shown only for other types.
+				switch ((REWARD_TYPE)info.rewards[i].type)
+				{
+				case REWARD_TYPE.CARD_STACK:
+				case REWARD_TYPE.SPHR:
+				case REWARD_TYPE.BUDDY:
+				case REWARD_TYPE.CARD:
+					active = false;
+					break;
+				default:
+					active = true;
+					break;
+				}
+			}
+			rewardIconBaseSprites[i].gameObject.SetActive(flag2 && active);
+		}
+		updateLimitTimeText();
+	}
+
+	private void updateLimitTimeText()
+	{
+		proto.ChallengeShowReceiveData imd = TSingleton<TeamBtMgr>.instance.imd;
+		if (imd == null)
+		{
+			return;
+		}
+		proto.ChallengeInfo[] infos = imd.infos;
+		if (infos.Length <= base.ixt)
+		{
+			return;
+		}
+		limitTimeLbl.gameObject.SetActive(infos[base.ixt].limit_time > 0);
+		string text = string.Empty;
+		// GetTimeLeft fills the text and the next refresh time; a true result means the limit has
+		// passed and the raw text is shown.
+		m_is_timeout = TSingleton<SVTime>.instance.GetTimeLeft(infos[base.ixt].limit_time, ref m_next_update_time, ref text);
+		limitTimeLbl.text = ((!m_is_timeout) ? StrTable.format(StrTable.MAIN_ID.TEAM_BATTLE, 20, 10, text) : text);
+	}
+
+	public override void notifyScroll()
+	{
+		base.notifyScroll();
+		CmnChallengeConfirmRewardIcon[] array = rewardIcons;
+		foreach (CmnChallengeConfirmRewardIcon cmnChallengeConfirmRewardIcon in array)
+		{
+			cmnChallengeConfirmRewardIcon.notifyScroll();
+		}
+	}
+}

@@ -1,0 +1,211 @@
+using menu;
+using proto;
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Holds the home-screen event, the last event-show reply and a focus flag that survives scene
+/// changes until ReSetFlg clears it.
+/// </summary>
+public class EventPageMgr : TSingleton<EventPageMgr> {
+	private Action callbackFunc;
+	private HomeEventInfo homeEventInfo;
+	private EventShowReceiveData eventShowData;
+	private bool focusFlg;
+	public HomeEventInfo CurrentEventInfo
+	{
+		get
+		{
+			return this.homeEventInfo;
+		}
+		private set
+		{
+			this.homeEventInfo = value;
+		}
+	}
+	public EventShowReceiveData EventShowData
+	{
+		get
+		{
+			return this.eventShowData;
+		}
+		private set
+		{
+			this.eventShowData = value;
+		}
+	}
+	public bool IsFocusFlg
+	{
+		get
+		{
+			return this.focusFlg;
+		}
+		private set
+		{
+			this.focusFlg = value;
+		}
+	}
+	public void SetHomeEventInfo(HomeEventInfo info)
+	{
+		this.CurrentEventInfo = info;
+		// Throws if "Menu_MainBtn" is not in the scene, so this is only usable while the main menu
+		// is loaded.
+		Menu_ItemMgr component = GameObject.Find("Menu_MainBtn").GetComponent<Menu_ItemMgr>();
+		component.SetEventObj(info);
+	}
+	public void EventShowSend(Action callback)
+	{
+		this.callbackFunc = callback;
+		proto_cl.ProtoMgr.inb.EventShowSend(new EventShowSendData());
+	}
+	/// <summary>
+	/// The callback runs on both success and error, so a caller waiting on it is never left
+	/// hanging; on error EventShowData is null.
+	/// </summary>
+	public void OnEventShowSend(EventShowReceiveData receiveData, CommonReceiveData commonData)
+	{
+		if (commonData.res_code != 0)
+		{
+			this.EventShowData = null;
+			TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(ref commonData, DialogMgr.ERROR_DIALOG_CB.GOTO_HOME);
+			this.Callback();
+			return;
+		}
+		this.EventShowData = receiveData;
+		this.Callback();
+	}
+	/// <summary>
+	/// The guard keeps ReSetFlg from being subscribed twice, which would need two removals to
+	/// detach.
+	/// </summary>
+	public void SetFocusFlg()
+	{
+		if (!this.IsFocusFlg)
+		{
+			this.IsFocusFlg = true;
+			TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback += new Action(this.ReSetFlg);
+		}
+	}
+	/// <summary>
+	/// The stored callback is cleared before it is invoked, so a callback that calls EventShowSend
+	/// again registers a fresh one that is not wiped afterwards.
+	/// </summary>
+	private void Callback()
+	{
+		if (this.callbackFunc != null)
+		{
+			Action action = this.callbackFunc;
+			this.callbackFunc = null;
+			action();
+		}
+	}
+	private void ReSetFlg()
+	{
+		// ijn is compared against the incoming scene and ijp against the one before it; listed
+		// pairs keep the flag set, any other move among these scenes clears it and unsubscribes.
+		int ijn = TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn;
+		int ijp = TSingleton<scene.SimpleSceneMgr>.ࠚ.ijp;
+		switch (ijn)
+		{
+		case 44:
+			if (ijp == 28 || ijp == 29 || ijp == 30)
+			{
+			}
+			else
+			{
+				this.IsFocusFlg = false;
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+			}
+			break;
+		case 28:
+			this.IsFocusFlg = false;
+			TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+			break;
+		case 29:
+			if (ijp == 20 || ijp == 14 || ijp == 36)
+			{
+			}
+			else
+			{
+				this.IsFocusFlg = false;
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+			}
+			break;
+		case 30:
+			if (ijp == 20 || ijp == 14 || ijp == 36)
+			{
+			}
+			else
+			{
+				this.IsFocusFlg = false;
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+			}
+			break;
+		case 20:
+			if (ijp == 6 || ijp == 30 || ijp == 29)
+			{
+			}
+			else
+			{
+				this.IsFocusFlg = false;
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+			}
+			break;
+		case 6:
+			if (ijp != 12)
+			{
+				this.IsFocusFlg = false;
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+			}
+			break;
+		case 14:
+			if (ijp == 30 || ijp == 36)
+			{
+			}
+			else
+			{
+				this.IsFocusFlg = false;
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+			}
+			break;
+		case 36:
+			if (ijp == 30 || ijp == 14)
+			{
+			}
+			else
+			{
+				this.IsFocusFlg = false;
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+			}
+			break;
+		// Scenes not listed leave both the flag and the subscription untouched.
+		default:
+			return;
+		}
+	}
+}
+internal static class HomeEventInfoEx
+{
+	/// <summary>
+	/// A null info or an end_time of zero counts as not valid; otherwise end_time is read as Unix
+	/// seconds and compared in local time with the server clock.
+	/// </summary>
+	public static bool StillValid(this HomeEventInfo info)
+	{
+		if (info == null)
+		{
+			return false;
+		}
+		if (info.end_time == 0L)
+		{
+			return false;
+		}
+		System.DateTime now = TSingleton<SVTime>.ࠚ.GetNow();
+		System.DateTime d = Global.UnixTime.FromUnixTime((long)info.end_time).ToLocalTime();
+		return now < d;
+	}
+	public static bool Expired(this HomeEventInfo info)
+	{
+		return !info.StillValid();
+	}
+}

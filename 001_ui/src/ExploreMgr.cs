@@ -1,0 +1,259 @@
+using proto;
+using proto_cl;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Drives one exploration run: start request, the event list the server returns, rewards gathered
+/// on the way, and the end request.
+/// </summary>
+public class ExploreMgr : INSMonoBehaviour {
+	/// <summary>
+	/// Getters return an empty name or -1 until enter_data is set, so a fresh instance reads as "no
+	/// run".
+	/// </summary>
+	public class ExploreExecuteData {
+		public int event_count;
+		public ExploreStartReceiveData enter_data;
+		public List<RewardInfo> reward_list = new List<RewardInfo>();
+		public string StageName
+		{
+			get
+			{
+				string result;
+				if (this.enter_data != null)
+				{
+					result = this.enter_data.stage.stage_name;
+				}
+				else
+				{
+					result = string.Empty;
+				}
+				return result;
+			}
+		}
+		public string FloorName
+		{
+			get
+			{
+				string result;
+				if (this.enter_data != null)
+				{
+					// Only the first floor is read; an empty floors array throws here.
+					result = this.enter_data.stage.floors[0].floor_name;
+				}
+				else
+				{
+					result = string.Empty;
+				}
+				return result;
+			}
+		}
+		public int StageMapId
+		{
+			get
+			{
+				int result;
+				if (this.enter_data != null)
+				{
+					result = this.enter_data.stage.stage_mapid;
+				}
+				else
+				{
+					result = -1;
+				}
+				return result;
+			}
+		}
+		public int EventNum
+		{
+			get
+			{
+				int result;
+				if (this.enter_data != null)
+				{
+					result = this.enter_data.events.Length;
+				}
+				else
+				{
+					result = -1;
+				}
+				return result;
+			}
+		}
+	}
+	private bool m_is_busy;
+	private ExploreMgr.ExploreExecuteData m_exec_data;
+	public bool IsBusy
+	{
+		get
+		{
+			return this.m_is_busy;
+		}
+	}
+	/// <summary>
+	/// The getter never returns null, creating an empty run on first read; StageMapData and
+	/// GetEventInfo read the field directly to avoid that.
+	/// </summary>
+	public ExploreMgr.ExploreExecuteData ExecData
+	{
+		get
+		{
+			if (this.m_exec_data == null)
+			{
+				this.m_exec_data = new ExploreMgr.ExploreExecuteData();
+			}
+			return this.m_exec_data;
+		}
+		set
+		{
+			this.m_exec_data = value;
+		}
+	}
+	public ExploreStageMapCsvData StageMapData
+	{
+		get
+		{
+			if (this.m_exec_data == null)
+			{
+				return null;
+			}
+			return TSingleton<ExploreStageMapDataContainer>.ࠚ.getExploreStageMapData(this.m_exec_data.StageMapId);
+		}
+	}
+	private void Awake()
+	{
+		TSingleton<ExploreStageMapDataContainer>.jcu.initialize(null);
+	}
+	public ExploreEventInfo GetEventInfo()
+	{
+		// EventNum is -1 without enter_data, so the bound check also rejects a run that has not
+		// started.
+		if (this.m_exec_data != null && this.m_exec_data.event_count < this.m_exec_data.EventNum)
+		{
+			return this.m_exec_data.enter_data.events[this.m_exec_data.event_count];
+		}
+		return null;
+	}
+	public void AddReward(RewardInfo reward)
+	{
+		if (this.m_exec_data != null)
+		{
+			this.m_exec_data.reward_list.Add(reward);
+		}
+	}
+	public void ExploreStartSend()
+	{
+		CardMgr cardMgr = TSingleton<CardMgr>.ࠚ;
+		// A zero value in either means card data has not been fetched yet; the card list is
+		// requested first and OnCardShow retries this call.
+		if (cardMgr.idy == 0 || cardMgr.iea == 0)
+		{
+			cardMgr.notify_show_recv += new Action<bool>(this.OnCardShow);
+			cardMgr.CardShowSend(null, false, false);
+			return;
+		}
+		this.m_is_busy = true;
+		ExploreStartSendData exploreStartSendData = new ExploreStartSendData();
+		// The stored deck may have become invalid; the fallback keeps the same idy and asks
+		// CardMgr for a usable deck.
+		if (cardMgr.isValidDeckInfo(cardMgr.idy, cardMgr.idz))
+		{
+			exploreStartSendData.arthur_type = cardMgr.idy;
+			exploreStartSendData.deck_idx = cardMgr.idz;
+		}
+		else
+		{
+			DeckInfo validDeckInfo = cardMgr.GetValidDeckInfo(cardMgr.idy);
+			exploreStartSendData.arthur_type = validDeckInfo.arthur_type;
+			exploreStartSendData.deck_idx = validDeckInfo.idx;
+		}
+		ProtoMgr.inb.ExploreStartSend(exploreStartSendData);
+	}
+	private void OnCardShow(bool success)
+	{
+		CardMgr cardMgr = TSingleton<CardMgr>.ࠚ;
+		if (cardMgr != null)
+		{
+			// Unsubscribed before retrying so a repeated start does not stack handlers; a failed
+			// fetch ends the attempt silently.
+			cardMgr.notify_show_recv -= new Action<bool>(this.OnCardShow);
+		}
+		if (success)
+		{
+			this.ExploreStartSend();
+		}
+	}
+	public void onExploreStart(ref ExploreStartReceiveData startData, CommonReceiveData commonData)
+	{
+		// Cleared before the error check so the busy flag never sticks after a failed reply.
+		this.m_is_busy = false;
+		if (commonData.res_code < 0)
+		{
+			switch (commonData.res_code)
+			{
+			case -2900:
+				TSingleton<DialogMgr>.ࠚ.openCardLimitErrorDialog();
+				return;
+			case -2902:
+				TSingleton<DialogMgr>.ࠚ.openSphrLimitErrorDialog();
+				return;
+			case -1040:
+				// The item-use window destroys itself once its close animation ends; the new run
+				// data is not created on this path.
+				UIMgr.create2DAsync("Cmn_WindowItemUse", Global.ANCHOR.C, Global.LAYER.N, delegate(GameObject obj)
+				{
+					GameObject fpsObj = obj;
+					if (fpsObj == null)
+					{
+						return;
+					}
+					ui.cmn.CmnWindowItemUse component = fpsObj.GetComponent<ui.cmn.CmnWindowItemUse>();
+					if (component != null)
+					{
+						component.endedCloseAnimationFunc += delegate
+						{
+							UnityEngine.Object.Destroy(fpsObj.gameObject);
+						};
+					}
+				}, this);
+				return;
+			default:
+				TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(ref commonData, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+				return;
+			}
+		}
+		// A new run object replaces any previous one, so rewards and event_count start from zero.
+		this.m_exec_data = new ExploreMgr.ExploreExecuteData();
+		this.ExecData.enter_data = startData;
+		if (TSingleton<ResultMgr>.ࠚ == null)
+		{
+			TSingleton<ResultMgr>.jcu.initialize();
+		}
+		TSingleton<ResultMgr>.ࠚ.setTempInfoExplore(startData);
+		// The run is saved before the scene change; onExploreEnd deletes this save data.
+		TSingleton<SaveDataMgr>.ࠚ.saveExplore();
+		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID(13, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
+	}
+	public void ExploreEndSend()
+	{
+		ProtoMgr inb = ProtoMgr.inb;
+		this.m_is_busy = true;
+		ExploreEndSendData exploreEndSendData = new ExploreEndSendData();
+		inb.ExploreEndSend(exploreEndSendData);
+	}
+	public void onExploreEnd(ref ExploreEndReceiveData endData, CommonReceiveData commonData)
+	{
+		this.m_is_busy = false;
+		// Save data is dropped before results are stored, and the result code is not checked on
+		// this path.
+		TSingleton<SaveDataMgr>.ࠚ.deleteSaveData();
+		if (TSingleton<ResultMgr>.ࠚ == null)
+		{
+			TSingleton<ResultMgr>.jcu.initialize();
+		}
+		TSingleton<ResultMgr>.ࠚ.setExploreEndData(ref endData);
+		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID(12, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
+	}
+}

@@ -1,0 +1,218 @@
+using Explore;
+using System;
+using ui.common;
+using UnityEngine;
+
+public class ExploreScriptor : Scriptor {
+	/// <summary>
+	/// Returns 1 when the command is handled, -1 on bad arguments or missing objects, otherwise
+	/// defers to the base scriptor.
+	/// </summary>
+	protected override int execFunctionCommand(string command)
+	{
+		if (command.CompareTo("Explore_Talk") == 0)
+		{
+			string name = this.m_script.popString(string.Empty);
+			string name2 = "Explore_ChrWindow";
+			if (name == null)
+			{
+				return -1;
+			}
+			GameObject gameObject = null;
+			// An existing talk window is reused when found; only when none exists is a new one
+			// created, flagged true in its variable.
+			if (TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ != null)
+			{
+				gameObject = TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ.ࢎ.gameObject;
+			}
+			else
+			{
+				gameObject = GameObject.Find(name2);
+			}
+			if (gameObject == null)
+			{
+				base.create2DObject("Explore_ChrWindow", Global.getAnchor(Global.ANCHOR.LB).transform, delegate(GameObject obj)
+				{
+					this.onCreateObject();
+					if (obj == null)
+					{
+						return;
+					}
+					this.setValue(name, new ScriptorVariableExploreTalk(obj, true));
+					// The window starts hidden; the script shows it later through the variable.
+					obj.gameObject.SetActive(false);
+				});
+			}
+			else
+			{
+				if (!this.setValue(name, new ScriptorVariableExploreTalk(gameObject, false)))
+				{
+					return -1;
+				}
+				gameObject.gameObject.SetActive(false);
+			}
+			return 1;
+		}
+		if (command.CompareTo("Explore_Treasure") == 0)
+		{
+			string text = "Treasure Box";
+			string name = this.m_script.popString(string.Empty);
+			// The rank number is popped even when name is null, so the argument stack is consumed
+			// either way; a missing number gives rank 0.
+			ScriptorVariableNumber scriptorVariableNumber = this.popScriptValue<ScriptorVariableNumber>();
+			if (name == null)
+			{
+				return -1;
+			}
+			int num = 0;
+			if (scriptorVariableNumber != null)
+			{
+				num = scriptorVariableNumber.getInt();
+			}
+			GameObject treasure = new GameObject(text);
+			Explore_Treasure explore_Treasure = treasure.AddComponent<Explore_Treasure>();
+			// One async wait is added for the treasure load; if Create fails, onCreateObject is
+			// still called so that wait is released.
+			base.addWaitAsync();
+			if (!explore_Treasure.Create((EXPLORE_TREASURE_RANK)num, delegate(GameObject obj)
+			{
+				this.onCreateObject();
+				// The variable wraps the treasure root object, not the loaded object passed to the
+				// callback.
+				this.setValue(name, new ScriptorVariableExploreTreasure(treasure, true));
+			}))
+			{
+				this.onCreateObject();
+				return -1;
+			}
+			return 1;
+		}
+		else if (command.CompareTo("Explore_CardGet") == 0)
+		{
+			string name = this.m_script.popString(string.Empty);
+			if (name == null)
+			{
+				return -1;
+			}
+			base.create2DObject("Card/Card10_00", Global.getAnchor(Global.ANCHOR.C).transform.Find("Link_Card"), delegate(GameObject obj)
+			{
+				this.onCreateObject();
+				this.setValue(name, new ScriptorVariableExploreCardGet(obj, true));
+				CardImage cardImage = null;
+				cardImage = obj.GetComponent<CardImage>();
+				if (cardImage != null)
+				{
+					cardImage.CreateRenderer(null);
+				}
+			});
+			return 1;
+		}
+		else if (command.CompareTo("Explore_SphereGet") == 0)
+		{
+			string name = this.m_script.popString(string.Empty);
+			if (name == null)
+			{
+				return -1;
+			}
+			base.create2DObject("Sphere/Sphere10_00", Global.getAnchor(Global.ANCHOR.C).transform.Find("Link_Card"), delegate(GameObject obj)
+			{
+				this.onCreateObject();
+				this.setValue(name, new ScriptorVariableExploreSphereGet(obj, true));
+				CardImage cardImage = null;
+				cardImage = obj.GetComponent<CardImage>();
+				if (cardImage != null)
+				{
+					cardImage.CreateRenderer(null);
+				}
+			});
+			return 1;
+		}
+		else if (command.CompareTo("Explore_CrystalGet") == 0)
+		{
+			string name = this.m_script.popString(string.Empty);
+			if (name == null)
+			{
+				return -1;
+			}
+			// Crystal and item rewards share the same prefab and variable type.
+			base.create2DObject("Item/Item10_00", Global.getAnchor(Global.ANCHOR.C).transform.Find("Link_Item"), delegate(GameObject obj)
+			{
+				this.onCreateObject();
+				this.setValue(name, new ScriptorVariableExploreItemGet(obj, true));
+			});
+			return 1;
+		}
+		else if (command.CompareTo("Explore_ItemGet") == 0)
+		{
+			string name = this.m_script.popString(string.Empty);
+			if (name == null)
+			{
+				return -1;
+			}
+			base.create2DObject("Item/Item10_00", Global.getAnchor(Global.ANCHOR.C).transform.Find("Link_Item"), delegate(GameObject obj)
+			{
+				this.onCreateObject();
+				this.setValue(name, new ScriptorVariableExploreItemGet(obj, true));
+			});
+			return 1;
+		}
+		else if (command.CompareTo("Explore_ItemGetNum") == 0)
+		{
+			string name = this.m_script.popString(string.Empty);
+			if (name == null)
+			{
+				return -1;
+			}
+			base.create2DObject("Explore_GetItemNum", Global.getAnchor(Global.ANCHOR.C).transform, delegate(GameObject obj)
+			{
+				this.onCreateObject();
+				this.setValue(name, new ScriptorVariableExploreGetItemNum(obj, true));
+			});
+			return 1;
+		}
+		else
+		{
+			if (command.CompareTo("Explore_GetItemSet") == 0)
+			{
+				Explore_StageAction stageAction = TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ;
+				if (stageAction == null)
+				{
+					return -1;
+				}
+				if (stageAction.ipf == null)
+				{
+					return -1;
+				}
+				string text2 = this.m_script.popString(string.Empty);
+				if (text2 != null)
+				{
+					// "Out" and "In" fall through to the shared return; "Update" returns on its
+					// own; any other word is an error.
+					if (!(text2 == "In"))
+					{
+						if (!(text2 == "Out"))
+						{
+							if (!(text2 == "Update"))
+							{
+								return -1;
+							}
+							stageAction.ipf.update(true);
+							return 1;
+						}
+						else
+						{
+							stageAction.ipf.uiInOut(false);
+						}
+					}
+					else
+					{
+						stageAction.ipf.uiInOut(true);
+					}
+					return 1;
+				}
+				return -1;
+			}
+			return base.execFunctionCommand(command);
+		}
+	}
+}

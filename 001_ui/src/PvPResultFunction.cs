@@ -1,0 +1,251 @@
+using UnityEngine;
+
+/// <summary>
+/// Result flow for PvP: rank display, then a return to scene 1, scene 31, or a replay, depending on
+/// the button pressed.
+/// </summary>
+public class PvPResultFunction : ResultFunctionBase
+{
+  private ResultMgr.PvPResultData m_res_data;
+
+  public PvPResultFunction()
+    : base()
+  {
+  }
+
+  public override void release()
+  {
+    if (TSingleton<PvPRankContainer>.getInstance() != null)
+    {
+      TSingleton<PvPRankContainer>.getInstance().release();
+    }
+    base.release();
+  }
+
+  public override void startAnim()
+  {
+    base.startAnim();
+    // startRankAnim runs before the step is set, so the rank set must already exist when startAnim
+    // is called.
+    if (TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance() == null)
+    {
+      return;
+    }
+    TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().startRankAnim();
+    int num;
+    if(TSingleton<PvPRankContainer>.getInstance() == null)
+    {
+      num = 1;
+    }
+    else
+    {
+      num = 2;
+    }
+    this.setMainStep(num);
+  }
+
+  protected override bool _initialize()
+  {
+    ResultMgr.ResultData resultData = TSingleton<ResultMgr>.getInstance().getResultData();
+    if(resultData == null)
+    {
+      return false;
+    }
+    this.m_res_data = resultData as ResultMgr.PvPResultData;
+    if(TSingleton<PvPRankContainer>.getInstance() != null)
+    {
+      // The rank set is passed true only when this result does not follow a retried playback; the
+      // flag is read before it is cleared below.
+      TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().initialize(this.m_res_data, !TSingleton<PvPMgr>.getInstance().beforeRetryPlayBack);
+    }
+    this.m_bonus_wnd.gameObject.SetActive(false);
+    this.m_unlock_wnd.gameObject.SetActive(false);
+    if (TSceneBaseBehaviourSingleton<menu.Menu>.instance != null)
+    {
+      TSceneBaseBehaviourSingleton<menu.Menu>.instance.SetTitle(menu.Title.PvPResult, true);
+    }
+    // Retry and replay flags are cleared on every result so a later battle does not inherit them;
+    // stepPvPRank sets them again.
+    TSingleton<ResultMgr>.getInstance().recodeInfo.is_retry = false;
+    TSingleton<PvPMgr>.getInstance().beforeRetryPlayBack = false;
+    TSingleton<PvPMgr>.getInstance().replay = false;
+    return true;
+  }
+
+  protected override bool _run()
+  {
+    return true;
+  }
+
+  protected override void _update()
+  {
+    switch (this.getMainStep())
+    {
+      case 1:
+        this.stepLoad();
+        break;
+      case 2:
+        this.stepStart();
+        break;
+      case 3:
+        this.stepPvPRank();
+        break;
+      case 4:
+        this.stepEnd();
+        break;
+    }
+  }
+
+  private void stepLoad()
+  {
+    int num = this.getSubStep();
+    if(num != 0)
+    {
+      return;
+    }
+    this.setSubStep(1);
+    // The rank container is created here when it did not exist; the step stays at sub step 1 until
+    // the callback moves to START, whatever the result flag.
+    TSingleton<PvPRankContainer>.createInstance().initialize(delegate(bool result)
+    {
+      TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().initialize(this.m_res_data, !TSingleton<PvPMgr>.getInstance().beforeRetryPlayBack);
+      base.setMainStep(2);
+    });
+  }
+
+  private void stepStart()
+  {
+    switch (this.getSubStep())
+    {
+      case 0:
+        TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().uiInOut(true);
+        this.setSubStep(1);
+        break;
+      case 1:
+        if (TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().isAnimEnd())
+        {
+          this.setMainStep(3);
+        }
+        break;
+    }
+  }
+
+  private void stepPvPRank()
+  {
+    switch (this.getSubStep())
+    {
+      case 0:
+        TSingleton<ScreenEffectMgr>.getInstance().wall();
+        this.setSubStep(1);
+        break;
+      case 1:
+        if (TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().isDirectionEnd())
+        {
+          TMonoBehaviourSingleton<ui.result.ExploreNextBtn>.getInstance().uiInOut(true);
+          TMonoBehaviourSingleton<ui.result.RetryBtn>.getInstance().m_btnType = ui.result.RetryBtn.BtnType.PvP;
+          TMonoBehaviourSingleton<ui.result.RetryBtn>.getInstance().uiInOut(true);
+          TSingleton<ScreenEffectMgr>.getInstance().clearWall();
+          this.setSubStep(2);
+        }
+        else
+        {
+          TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().updateDirection();
+        }
+        break;
+      // Sub steps 3 to 5 come from button handlers on sub step 2: onNext gives 3, onRetry 14,
+      // onReplay 4 and then 15 in the wait.
+      case 3:
+        TSingleton<ScreenEffectMgr>.getInstance().wall();
+        TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().uiInOut(false);
+        TMonoBehaviourSingleton<ui.result.ExploreNextBtn>.getInstance().uiInOut(false);
+        TMonoBehaviourSingleton<ui.result.RetryBtn>.getInstance().uiInOut(false);
+        this.setSubStep(13);
+        break;
+      case 4:
+        TSingleton<ScreenEffectMgr>.getInstance().wall();
+        TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().uiInOut(false);
+        TMonoBehaviourSingleton<ui.result.ExploreNextBtn>.getInstance().uiInOut(false);
+        TMonoBehaviourSingleton<ui.result.RetryBtn>.getInstance().uiInOut(false);
+        this.setSubStep(14);
+        break;
+      case 5:
+        TSingleton<ScreenEffectMgr>.getInstance().wall();
+        TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().uiInOut(false);
+        TMonoBehaviourSingleton<ui.result.ExploreNextBtn>.getInstance().uiInOut(false);
+        TMonoBehaviourSingleton<ui.result.RetryBtn>.getInstance().uiInOut(false);
+        this.setSubStep(15);
+        break;
+      // Each exit wait adds 10 to its sub step and stores the choice as the stepEnd sub step: 1
+      // for next, 2 for retry, 3 for replay.
+      case 13:
+        if (TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().isAnimEnd())
+        {
+          this.setMainStep(4);
+          this.setSubStep(1);
+        }
+        break;
+      case 14:
+        // These flags are written every frame while the fade-out runs, which keeps them set even
+        // if another path cleared them.
+        TSingleton<PvPMgr>.getInstance().replay = true;
+        if (TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().isAnimEnd())
+        {
+          this.setMainStep(4);
+          this.setSubStep(2);
+        }
+        break;
+      case 15:
+        TSingleton<ResultMgr>.getInstance().recodeInfo.is_retry = true;
+        TSingleton<PvPMgr>.getInstance().beforeRetryPlayBack = true;
+        if (TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().isAnimEnd())
+        {
+          this.setMainStep(4);
+          this.setSubStep(3);
+        }
+        break;
+    }
+  }
+
+  private void stepEnd()
+  {
+    switch (this.getSubStep())
+    {
+      case 1:
+        TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+        // Sub step 10 matches no case, so the scene request runs only once.
+        this.setSubStep(10);
+        break;
+      case 2:
+        TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID(31, 1, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+        this.setSubStep(10);
+        break;
+      case 3:
+        TSingleton<PvPMgr>.getInstance().PvPReplay();
+        this.setSubStep(10);
+        break;
+    }
+  }
+
+  /// <summary>
+  /// The base adds 2 to the sub step, and setting it to 15 then jumps straight to the replay wait.
+  /// </summary>
+  public override void onReplay()
+  {
+    base.onReplay();
+    this.setSubStep(15);
+  }
+
+  public override void onRetry()
+  {
+    base.onRetry();
+    this.setSubStep(14);
+  }
+
+  private enum STEP
+  {
+    LOAD = 1,
+    START,
+    PVPRANK,
+    END
+  }
+}

@@ -1,0 +1,16 @@
+/// <summary>
+/// NONE is 0; the NO_SELF members come right after their plain forms.
+/// </summary>
+public enum SKILL_COMBO_ORDER
+{
+	NONE,
+	SELF_TRASH,
+	SELF_LAST_TRASH,
+	FRIEND_PLAY_AND_TRASH,
+	FRIEND_PLAY_AND_TRASH_NO_SELF,
+	FRIEND_LAST_TRASH,
+	FRIEND_LAST_TRASH_NO_SELF,
+	FRIEND_PLAY,
+	FRIEND_PLAY_NO_SELF,
+	SELF_PLAY
+}

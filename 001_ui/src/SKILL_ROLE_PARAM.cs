@@ -1,0 +1,18 @@
+/// <summary>
+/// The plain and _BIT forms sit side by side; NULL is 0.
+/// </summary>
+public enum SKILL_ROLE_PARAM
+{
+	NULL,
+	VALUE,
+	SKILL_KIND,
+	SKILL_KIND_BIT,
+	ATTR,
+	ATTR_BIT,
+	SKILL_ROLE_BATTLE_PARAM,
+	SKILL_PHYSICS_TYPE,
+	SKILL_ROLE_KIND_DEBUFF,
+	SKILL_ROLE_KIND_BUFF,
+	DOT,
+	TRANCE_GAUGE_STATE
+}

@@ -1,0 +1,23 @@
+/// <summary>
+/// SELECT is 0, the default; the team battle and player-versus-player targets follow in fixed
+/// blocks.
+/// </summary>
+public enum SKILL_ROLE_TARGET
+{
+	SELECT,
+	SELF,
+	FRIEND_ALL,
+	ENEMY_ALL,
+	TEAMBATTLE_FRIEND_ONE,
+	TEAMBATTLE_FRIEND_ALL,
+	TEAMBATTLE_ENEMY_ONE,
+	TEAMBATTLE_ENEMY_ALL,
+	PVP_FRIEND_ONE,
+	PVP_FRIEND_ALL,
+	PVP_ENEMY_ONE,
+	PVP_ENEMY_ALL,
+	SELF_INVOLVE_DEAD,
+	FRIEND_ALL_INVOLVE_DEAD,
+	ENEMY_ALL_INVOLVE_DEAD,
+	HAND_ALL
+}

@@ -1,0 +1,74 @@
+using UnityEngine;
+using Network;
+using proto;
+
+public class StageSlInfo : UI_InOutObject
+{
+    [SerializeField] UILabel m_info_label;
+
+    /// <summary>
+    /// The handler is unsubscribed only when the manager still exists, because the manager may
+    /// already be gone at teardown.
+    /// </summary>
+    protected override void OnDestroy() {
+        if (StageMgr.Instance != null) {
+            StageMgr.Instance._notify_update_time -= OnNotifyUpdateTime;
+        }
+        base.OnDestroy();
+    }
+
+    /// <summary>
+    /// This must be called once before use. Calling it twice adds a second handler.
+    /// </summary>
+    public void Initialize(){
+        StageMgr.Ref._notify_update_time += OnNotifyUpdateTime;
+    }
+    
+    public void OpneAndSetData()
+    {
+        if(isOpened){
+            return ;
+        }
+
+        SetData();
+        this.Open();
+    }
+
+    public void SetData()
+    {
+        // The object is briefly activated so the label can update while hidden, and is then
+        // returned to its prior active state.
+        bool show = gameObject.activeSelf;
+        gameObject.SetActive(true);
+        
+        m_info_label.text = StageMgr.Instance.quest_info_text;
+
+        gameObject.SetActive(show);
+    }
+
+    private void OnNotifyUpdateTime()
+    {
+        SetData();
+    }
+
+    void OnClickInfo()
+    {
+        if(!isOpened){
+            return ;
+        }
+
+        if(StageMgr.Instance.quest_list == null ){
+            return ;
+        }
+
+        if(StageMgr.Instance.quest_list.stage_quest == null ){
+            return ;
+        }
+
+        string url = StageMgr.Instance.quest_list.stage_quest.info_url;
+        // An empty url opens nothing.
+        if(0 < url.Length){
+            WebMgr.Instance.openWeb(url, true);
+        }
+    }
+}

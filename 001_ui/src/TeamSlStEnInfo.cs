@@ -1,0 +1,53 @@
+using UnityEngine;
+
+
+public class TeamSlStEnInfo : UI_InOutObject {
+
+	[SerializeField] UILabel	labelEnemyInfo;
+	[SerializeField] GameObject baseObject;
+
+	
+	// Use this for initialization
+	void Start () {
+	}
+
+	public void OnUpdate()
+	{
+		// Does nothing while closed.
+		if( !m_is_open ) {
+			return;
+		}
+
+		TeamBtMgr tbMgr = TeamBtMgr.Instance;
+		if( tbMgr == null ) return;
+
+		if( tbMgr.boss_info_ != null )
+		{
+			baseObject.SetActive(true);
+
+			// 敵ヒントを表示.
+			labelEnemyInfo.text = StrTable.convTag( tbMgr.boss_info_.hint );
+		}else if( tbMgr.infoClass_ != null )
+		{
+			//ラッセルイベント対応クエストのカードなしの場合敵ヒントがnullで叩き落とされる
+			labelEnemyInfo.text = StrTable.getString(StrTable.MAIN_ID.STORY,70,0);
+			baseObject.SetActive(true);
+		}		
+	}	
+
+	// 在開用.
+	public override void Open( System.Action close_finish = null )
+	{
+		// Opening again while already open does nothing, so the open transition does not restart.
+		if( m_is_open ) {
+			return;
+		}
+
+		base.Open(close_finish);
+	}
+
+	public override void Close( System.Action close_finish = null )
+	{
+		base.Close(close_finish);
+	}
+}

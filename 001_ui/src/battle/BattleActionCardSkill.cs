@@ -1,0 +1,98 @@
+namespace battle
+{
+    using System;
+
+    /// <summary>
+    /// Loads the playlist for a card, sphere or hold skill and publishes the actor, target and
+    /// movie to BattleActionMgr before the step starts.
+    /// </summary>
+    public class BattleActionCardSkill : BattleActionListBase
+    {
+        private bool m_is_init_wait;
+        private ResultCmdGroup m_rescmdgrp;
+
+        public BattleActionCardSkill()
+        {
+        }
+
+        public override void SetResultCmdGroup(ResultCmdGroup rescmdgrp)
+        {
+            this.m_rescmdgrp = rescmdgrp;
+        }
+
+        public override void Init()
+        {
+            m_is_init_wait = true;
+            if (CalcResultList(delegate {
+                this.m_is_init_wait = false;
+                base.Init();
+            }))
+            {
+                return;
+            }
+            m_is_init_wait = false;
+            base.Init();
+        }
+
+        public override bool IsInitWait()
+        {
+            return (this.m_is_init_wait || base.IsInitWait());
+        }
+
+        private bool CalcResultList(Action init_callback)
+        {
+            Action callback = init_callback;
+            if (this.m_rescmdgrp == null)
+            {
+                return false;
+            }
+            if (TSingleton<BattleDamageMgr>.ࠚ == null)
+            {
+                return false;
+            }
+            BATTLE5_MEMBER_TYPE actor_type = BATTLE5_MEMBER_TYPE.NONE;
+            BATTLE5_MEMBER_TYPE target_type = BATTLE5_MEMBER_TYPE.NONE;
+            int skill_id = -1;
+            SkillRoleCsvData data = null;
+            bool flag = false;
+            // Other commands leave actor and target as NONE and skill_id as -1.
+            switch (this.m_rescmdgrp.ࡠ.cmd)
+            {
+                case BATTLE5_RESULT_CMD.CARD_SKILL:
+                case BATTLE5_RESULT_CMD.SPHR_SKILL:
+                    actor_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.ࡠ[0]);
+                    target_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.ࡠ[3]);
+                    skill_id = this.m_rescmdgrp.ࡠ[8];
+                    data = TSingleton<SkillDataContainer>.ࠚ.getPlayerSkillRoleCsvData(skill_id);
+                    break;
+
+                case BATTLE5_RESULT_CMD.HOLD_SKILL:
+                    target_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.ࡠ[4]);
+                    skill_id = this.m_rescmdgrp.ࡠ[8];
+                    // For a hold skill the same member is both the actor and the target.
+                    actor_type = target_type;
+                    data = TSingleton<SkillDataContainer>.ࠚ.getSkillRoleCsvData(skill_id);
+                    break;
+            }
+            TSingleton<BattleDamageMgr>.ࠚ.setDamageData(actor_type, skill_id, this.m_rescmdgrp);
+            TSingleton<BattleActionMgr>.ࠚ.ibl = actor_type;
+            TSingleton<BattleActionMgr>.ࠚ.ࢊ = target_type;
+            // An empty movie name means SettingOther plays no movie.
+            TSingleton<BattleActionMgr>.ࠚ.ibm = (data != null) ? data.direct.movie_name : string.Empty;
+            string action_tag = TSingleton<BattleActionMgr>.ࠚ.GetActionTag(actor_type);
+            if ((data != null) && !string.IsNullOrEmpty(data.direct.playlist_name))
+            {
+                flag = true;
+                // Init completes only when the playlist arrives. Until then IsInitWait reports
+                // true.
+                TSingleton<BattleActionMgr>.ࠚ.GetSetPlayList(action_tag, data.direct.playlist_name, delegate (BattleActionMgr.PlayList playlist) {
+                    SetPlayList(action_tag, playlist);
+                    callback.Invoke();
+                });
+            }
+            this.m_rescmdgrp = null;
+            // Returns false when there is no playlist, so Init continues synchronously.
+            return flag;
+        }
+    }
+}

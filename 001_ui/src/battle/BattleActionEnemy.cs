@@ -1,0 +1,78 @@
+namespace battle
+{
+    using System;
+
+    /// <summary>
+    /// Enemy variant of the skill setup. The actor is always ENEMY1 and the target comes from
+    /// result slot 2.
+    /// </summary>
+    public class BattleActionEnemy : BattleActionListBase
+    {
+        private bool m_is_init_wait;
+        private ResultCmdGroup m_rescmdgrp;
+
+        public BattleActionEnemy()
+        {
+        }
+
+        public override void SetResultCmdGroup(ResultCmdGroup rescmdgrp)
+        {
+            this.m_rescmdgrp = rescmdgrp;
+        }
+
+        public override void Init()
+        {
+            m_is_init_wait = true;
+            if (CalcResultList(delegate {
+                this.m_is_init_wait = false;
+                base.Init();
+            }))
+            {
+                return;
+            }
+            m_is_init_wait = false;
+            base.Init();
+        }
+
+        public override bool IsInitWait()
+        {
+            return (this.m_is_init_wait || base.IsInitWait());
+        }
+
+        private bool CalcResultList(Action init_callback)
+        {
+            Action callback = init_callback;
+            if (this.m_rescmdgrp == null)
+            {
+                return false;
+            }
+            if (TSingleton<BattleDamageMgr>.ࠚ == null)
+            {
+                return false;
+            }
+            BATTLE5_MEMBER_TYPE actor_type = BATTLE5_MEMBER_TYPE.ENEMY1;
+            BATTLE5_MEMBER_TYPE target_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.ࡠ[2]);
+            int enemy_action_id = this.m_rescmdgrp.ࡠ[5];
+            SkillRoleCsvData data = TSingleton<SkillDataContainer>.ࠚ.getEnemySkillRoleCsvData(enemy_action_id);
+            bool flag = false;
+            TSingleton<BattleDamageMgr>.ࠚ.setDamageData(actor_type, enemy_action_id, this.m_rescmdgrp);
+            TSingleton<BattleActionMgr>.ࠚ.ibl = actor_type;
+            TSingleton<BattleActionMgr>.ࠚ.ࢊ = target_type;
+            TSingleton<BattleActionMgr>.ࠚ.ibm = (data != null) ? data.direct.movie_name : string.Empty;
+            string action_tag = TSingleton<BattleActionMgr>.ࠚ.GetActionTag(actor_type);
+            if ((data != null) && !string.IsNullOrEmpty(data.direct.playlist_name))
+            {
+                flag = true;
+                // Init is deferred until the playlist is loaded. Without a playlist name, Init
+                // runs immediately.
+                TSingleton<BattleActionMgr>.ࠚ.GetSetPlayList(action_tag, data.direct.playlist_name, delegate (BattleActionMgr.PlayList playlist) {
+                    this.SetPlayList(action_tag, playlist);
+                    callback.Invoke();
+                });
+            }
+            // The group is used once and cleared.
+            this.m_rescmdgrp = null;
+            return flag;
+        }
+    }
+}

@@ -1,0 +1,103 @@
+namespace card_inve
+{
+	/// <summary>
+	/// Moving cards between inventory and warehouse, with capacity counters for the side being
+	/// viewed.
+	/// </summary>
+	internal class CardMoveSelectState : InventoryStateBase
+	{
+		public override void CloseUI(InventoryViewMode a)
+		{
+			// Closes the back button before the base CloseUI runs.
+			base.Close(this.inventoryUI.backButton);
+			base.CloseUI(a);
+		}
+
+		public override void OpenInventoryMenu(InventoryViewMode a)
+		{
+			base.OpenInventoryMenu(a);
+			base.Close(this.inventoryUI.toWarehouseButton);
+			base.Close(this.inventoryUI.toInventoryButton);
+			base.Close(this.inventoryUI.viewChangeGroup);
+			base.Open(this.inventoryUI.decisionButton);
+			base.Open(this.inventoryUI.moveCancelButton);
+			base.Open(this.inventoryUI.batchSelectButton);
+		}
+
+		public override void CloseInventoryMenu(InventoryViewMode a)
+		{
+			base.CloseInventoryMenu(a);
+			base.Close(this.inventoryUI.decisionButton);
+			base.Close(this.inventoryUI.moveCancelButton);
+			base.Close(this.inventoryUI.batchSelectButton);
+		}
+
+		public override void UpdateInventory(InventoryViewMode a)
+		{
+			proto.UserInfo userInfo = TSingleton<GameMgr>.Instance.userInfo;
+			// Views other than Normal and Warehouse leave both counts at 0, which takes the
+			// full-capacity branch.
+			int num = 0;
+			int num2 = 0;
+			switch (a)
+			{
+			case InventoryViewMode.Normal:
+				num = userInfo.card_container_num;
+				num2 = userInfo.card_container_max;
+				this.inventoryUI.numTitleLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 50u, 31u);
+				break;
+			case InventoryViewMode.Warehouse:
+				// The warehouse count is the total of all cards, set against card_max.
+				num = TSingleton<CardMgr>.Instance.GetAllCardNum();
+				num2 = userInfo.card_max;
+				this.inventoryUI.numTitleLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 50u, 30u);
+				break;
+			}
+			// Format 10 is below capacity, 11 is at or over; e.g. 50 of 50 uses 11.
+			if (num < num2)
+			{
+				this.inventoryUI.retentionLabel.text = StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 50u, 10u, new object[]
+				{
+					num,
+					num2
+				});
+			}
+			else
+			{
+				this.inventoryUI.retentionLabel.text = StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 50u, 11u, new object[]
+				{
+					num,
+					num2
+				});
+			}
+		}
+
+		public override bool IsCardMoveToWarehouse()
+		{
+			return false;
+		}
+
+		public override bool IsSphereSelectable()
+		{
+			return false;
+		}
+
+		public override bool IsBuddySelectable()
+		{
+			return false;
+		}
+
+		public override void SetInformationText(InventoryViewMode a)
+		{
+			// Hint 9 applies outside the warehouse, hint 10 inside it.
+			if (a != InventoryViewMode.Warehouse)
+			{
+				this.inventoryUI.infoLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 40u, 9u);
+			}
+			else
+			{
+				this.inventoryUI.infoLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 40u, 10u);
+			}
+		}
+	}
+}

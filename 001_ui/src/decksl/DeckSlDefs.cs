@@ -1,0 +1,27 @@
+namespace decksl
+{
+	public sealed class DeckSlDefs
+	{
+		/// <summary> 表示しているモードの判定 </summary>
+		public static bool isOpenType( OpenType mode )
+		{
+			// False while no DeckSl instance exists.
+			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ == null ){
+				return false;
+			}
+			else{
+				return mode == TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioo ? true : false;
+			}
+		}
+
+		public static bool isDisplay( DISPLAY disp )
+		{
+			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ == null ){
+				return false;
+			}
+			else{
+				return disp == TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq ? true : false;
+			}
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace proto
+{
+	/// <summary>
+	/// A mirror of CardLockSendData with the same single uniqid field.
+	/// </summary>
+	public class CardUnlockSendData
+	{
+		public long uniqid;
+	}
+	public class CardUnlockReceiveData
+	{
+	}
+}

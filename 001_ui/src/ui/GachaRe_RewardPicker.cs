@@ -1,0 +1,104 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace ui {
+namespace gacha {
+
+public class GachaRe_RewardPicker : ui.common.DynamicPicker {
+	private class ItemInfo
+	{
+		public int index;
+		public Vector3 pos;
+
+		public ItemInfo(int _index, Vector3 _pos)
+		{
+			index = _index;
+			pos = _pos;
+		}
+	}
+
+	protected override void applyScroll()
+	{
+		updateScrollBar();
+		int num = m_item_index_x;
+		int num2 = m_item_index_y;
+		// The start index is clamped so the visible window stays inside the list; e.g. 10 columns
+		// with 4 shown and index 8 becomes 6.
+		if (num + m_item_show_count_x > m_item_count_x)
+		{
+			num = m_item_count_x - m_item_show_count_x;
+		}
+		// If the window would still pass INDEX_OUT_OF_RANGE, the start falls back to 0.
+		if (num + m_item_show_count_x > INDEX_OUT_OF_RANGE)
+		{
+			num = 0;
+		}
+		if (num2 + m_item_show_count_y > m_item_count_y)
+		{
+			num2 = m_item_count_y - m_item_show_count_y;
+		}
+		if (num2 + m_item_show_count_y > INDEX_OUT_OF_RANGE)
+		{
+			num2 = 0;
+		}
+		if (m_items == null || m_items.Length <= 0)
+		{
+			return;
+		}
+		List<ItemInfo> list = new List<ItemInfo>();
+		for (int i = 0; i < m_items.Length; i++)
+		{
+			// Visible slot i maps to a grid cell row by row across the shown width, and the list
+			// index is row * total columns + column.
+			int num3 = num + i % m_item_show_count_x;
+			int num4 = num2 + i / m_item_show_count_x;
+			int index = m_item_count_x * num4 + num3;
+			Vector2 vector = new Vector2(m_im_w * (float)num3, -(m_im_h * (float)num4));
+			Vector3 pos = vector + m_patting + m_base_pos;
+			pos += getScrollPos();
+			list.Add(new ItemInfo(index, pos));
+		}
+		List<ui.common.DynamicPickerItem> list2 = new List<ui.common.DynamicPickerItem>();
+		// Items already showing a wanted index keep it and only move, so their content is not
+		// rebuilt.
+		for (int j = 0; j < m_items.Length; j++)
+		{
+			ui.common.DynamicPickerItem dynamicPickerItem = (ui.common.DynamicPickerItem)m_items[j];
+			ItemInfo itemInfo = null;
+			foreach (ItemInfo current in list)
+			{
+				if (dynamicPickerItem.index == current.index)
+				{
+					dynamicPickerItem.localPosition = current.pos;
+					dynamicPickerItem.notifyScroll();
+					itemInfo = current;
+					break;
+				}
+			}
+			if (itemInfo == null)
+			{
+				list2.Add(dynamicPickerItem);
+			}
+			else
+			{
+				list.Remove(itemInfo);
+			}
+		}
+		// Leftover items are reassigned to the still unfilled indices in order; extra items stay
+		// where they are once the indices run out.
+		foreach (ui.common.DynamicPickerItem current2 in list2)
+		{
+			if (list.Count <= 0)
+			{
+				break;
+			}
+			ItemInfo itemInfo2 = list[0];
+			current2.index = itemInfo2.index;
+			current2.localPosition = itemInfo2.pos;
+			current2.notifyScroll();
+			list.Remove(itemInfo2);
+		}
+	}
+}
+}
+}

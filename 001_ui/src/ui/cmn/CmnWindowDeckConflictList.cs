@@ -1,0 +1,124 @@
+using System.Collections.Generic;
+using UnityEngine;
+using ui.common;
+
+namespace ui.cmn
+{
+  /// <summary>
+  /// Vertical list whose rows can differ in height. Layout and range are summed from each row's own
+  /// ItemSize instead of one fixed pitch.
+  /// </summary>
+  public class CmnWindowDeckConflictList : DynamicList
+  {
+    public void UpdateList()
+    {
+      this.calcLength();
+      this.applyScroll();
+    }
+
+    protected override void createShowItem()
+    {
+      // Single column. It creates as many row objects as the view can show and keeps the ones that
+      // already exist.
+      this.m_item_show_count_x = 1;
+      this.m_item_show_count_y = this.m_view_item_num;
+      this.m_item_show_count = this.m_view_item_num;
+      int needNum = this.m_item_show_count - (this.m_items != null ? this.m_items.Length : 0);
+      List<DynamicListItem> itemList = new List<DynamicListItem>();
+      if (this.m_items != null)
+        itemList.AddRange((IEnumerable<DynamicListItem>) (DynamicListItem[]) this.m_items);
+      for (int i = 0; i < needNum; ++i)
+      {
+        GameObject gameObject = Object.Instantiate<GameObject>(this.m_org_item.gameObject);
+        GameObjectMgr.setTransform(ref gameObject, this.m_connect_obj.transform, true, true);
+        itemList.Add(gameObject.gameObject.GetComponent<DynamicListItem>());
+      }
+      this.m_items = itemList.ToArray();
+      foreach (CtrlClipItem item in this.m_items)
+        item.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// After the base scroll has run, the visible rows are restacked top-down from the first row's
+    /// y, each placed below the previous one by that row's own height.
+    /// </summary>
+    protected override void applyScroll()
+    {
+      base.applyScroll();
+      // Rows past the item count keep their old position.
+      int showNum = this.m_items_num < this.m_view_item_num ? this.m_items_num : this.m_view_item_num;
+      float posY = 0.0f;
+      if (this.m_items != null && this.m_items.Length > 0)
+      {
+        posY = this.m_items[0].transform.localPosition.y;
+        for (int index = 0; index < this.m_items.Length; ++index)
+        {
+          if (index < showNum)
+          {
+            this.m_items[index].gameObject.transform.localPosition = new Vector3(this.m_items[index].gameObject.transform.localPosition.x, posY, this.m_items[index].gameObject.transform.localPosition.z);
+            posY -= this.m_items[index].ItemSize.y;
+          }
+        }
+      }
+    }
+
+    /// <summary>
+    /// Height is the sum of the visible rows' sizes minus the outer margin and padding. The
+    /// fixed-pitch formula is used only before any rows exist.
+    /// </summary>
+    protected override void calcLength()
+    {
+      int displayNum = this.m_display_item_num < this.m_view_item_num ? this.m_display_item_num : this.m_view_item_num;
+      int showNum = this.m_items_num < this.m_view_item_num ? this.m_items_num : this.m_view_item_num;
+      if ((Object) this.m_org_item == (Object) null)
+        return;
+      this.m_patting.Set(this.m_org_item.transform.localPosition.x - this.m_base_pos.x, this.m_org_item.transform.localPosition.y - this.m_base_pos.y);
+      this.m_item_w = this.m_org_item.ItemSize.x;
+      this.m_item_h = this.m_org_item.ItemSize.y;
+      this.m_im_w = this.m_item_w + this.m_margin.x;
+      this.m_range.x = this.m_im_w * (float) this.m_display_item_num + -this.m_margin.x + (this.m_patting.x + this.m_patting.x);
+      this.m_item_range.x = this.m_im_w * (float) displayNum + -this.m_margin.x + (this.m_patting.x + this.m_patting.x);
+      if ((double) this.m_viewport.x <= (double) this.m_region.x)
+        this.m_length.x = this.m_region.x - this.m_viewport.x;
+      else
+        this.m_length.x = 0.0f;
+      this.m_im_h = this.m_item_h + this.m_margin.y;
+      if (this.m_items != null)
+      {
+        this.m_range.y = (float) (-(double) this.m_margin.y + -((double) this.m_patting.y + (double) this.m_patting.y));
+        this.m_item_range.y = (float) (-(double) this.m_margin.y + -((double) this.m_patting.y + (double) this.m_patting.y));
+        for (int index = 0; index < this.m_items.Length; ++index)
+        {
+          if (index < showNum)
+          {
+            this.m_range.y += this.m_items[index].ItemSize.y;
+            this.m_item_range.y += this.m_items[index].ItemSize.y;
+          }
+        }
+      }
+      else
+      {
+        this.m_range.y = this.m_im_h * (float) this.m_items_num + -this.m_margin.y + -(this.m_patting.y + this.m_patting.y);
+        this.m_item_range.y = this.m_im_h * (float) showNum + -this.m_margin.y + -(this.m_patting.y + this.m_patting.y);
+      }
+      if ((double) this.m_viewport.y <= (double) this.m_region.y)
+        this.m_length.y = this.m_region.y - this.m_viewport.y;
+      else
+        this.m_length.y = 0.0f;
+      if (!((Object) this.m_scrollbar != (Object) null))
+        return;
+      if (this.m_scrollbar.isDirH())
+      {
+        this.m_scrollbar.setRange(0.0f, (double) this.m_item_range.x <= (double) this.m_viewport.x ? this.m_viewport.x : this.m_item_range.x);
+        this.m_scrollbar.setPage(this.m_viewport.x);
+      }
+      else if (this.m_scrollbar.isDirV())
+      {
+        this.m_scrollbar.setRange(0.0f, (double) this.m_item_range.y <= (double) this.m_viewport.y ? this.m_viewport.y : this.m_item_range.y);
+        this.m_scrollbar.setPage(this.m_viewport.y);
+      }
+      // The scrollbar is hidden when its range is zero.
+      this.m_scrollbar.gameObject.SetActive((double) this.m_scrollbar.range > 0.0);
+    }
+  }
+}

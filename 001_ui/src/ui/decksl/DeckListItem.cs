@@ -1,0 +1,511 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+namespace ui.decksl {
+	/// <summary>
+	/// One row of the deck list. Shows the deck at index ixt as cards, companions or spheres
+	/// depending on the DeckSl display mode, and greys itself out when the deck breaks an event's
+	/// deck limits.
+	/// </summary>
+	public class DeckListItem : ui.common.DynamicListItem {
+		//===========================================================
+		// serialize members.
+		//===========================================================
+		[SerializeField]
+		private Color m_warningFilterColor = Color.gray;
+		[SerializeField]
+		private UIInput m_deckNameEdit = null;
+		[SerializeField]
+		private UILabel m_deckNameLabel = null;
+		[SerializeField]
+		private UISprite m_selectIcon = null;
+		[SerializeField]
+		private DeckListCardGroup m_cardGroup = null;
+		[SerializeField]
+		private DeckListBuddyGroup m_buddyGroup = null;
+		[SerializeField]
+		private DeckListSphereGroup m_sphereGroup = null;
+		[SerializeField]
+		private DeckList m_parentList = null;
+		[SerializeField]
+		private GameObject m_warningPlate = null;
+		[SerializeField]
+		private WidgetChildColorChange m_warningFilterColorTarget = null;
+
+		//===========================================================
+		// class members.
+		//===========================================================
+		private bool m_isPress;
+		private bool m_isInputEdit;
+		private bool m_isWarning;
+		/// <summary>
+		/// Called with the deck index and the requested rental state. Returning false makes
+		/// OnChangeRental put the toggle back without raising its events.
+		/// </summary>
+		public static event Func<int, bool, bool> OnChangeRentalFunc;
+
+		// プロパティ引き継ぎ用
+		public static proto.DeckInfo[] ࡱ { private get; set; }
+		public static proto.PartnerDeckInfo[] ࡒ { private get; set; }
+		/// <summary>
+		/// Holds the text being typed into whichever row is editing. OnSubmitName only sends a
+		/// rename when the submitted name matches this.
+		/// </summary>
+		public static string inputText;
+		public static bool iza { get; set; }
+		public static ui.common.CardIcon20_00.ViewMode ࢍ { get; set; }
+		public static string[] ࡋ { get; set; }
+
+		/**
+		* @brief Start
+		*/
+		protected void Start(){
+			// Each group calls updateItem once it is ready. updateItem returns false until all
+			// three groups have done so.
+			m_cardGroup.initialize( m_parentList, () => { updateItem(); } );
+			m_cardGroup.iyy.OnStateChangedFunc += OnChangeRental;
+			m_buddyGroup.initialize( m_parentList, () => { updateItem(); } );
+			m_sphereGroup.initialize( m_parentList, () => { updateItem(); } );
+		}
+
+		/**
+		* @brief Update
+		*/
+		private void Update() {
+			// While the list scrolls or this row is held down, the match icon stays hidden. Only
+			// the row resting exactly at index ixm shows it.
+			if ( !m_parentList.isScrollStop() || m_isPress ) {
+				m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ );
+			} else {
+				// スクロール停止したアイテムのちょうどな位置の時のみマッチアースのアイコンを表示する.
+				// その他のアイテムは常にアイコン非表示.
+				if ( ixt != m_parentList.ixm) {
+					m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ );
+					// Rows other than the centred one stop here, so only that row does the press
+					// reset and the name-edit sync below.
+					return;
+				} else {
+					m_cardGroup.setArthurMatchIcon( true, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ );
+				}
+			}
+
+			//長押しで選択を外してしまう対策。
+			if (m_isPress && !TSingleton<InputMgr>.ࠚ.isPress()) {
+				m_isPress = false;
+			}
+
+			if (m_deckNameEdit.ࠔ) {
+				// On the first frame of editing, the field is seeded with the current label. The
+				// flag keeps later frames from overwriting what the user types.
+				if (!m_isInputEdit && !TSingleton<CardMgr>.ࠚ.iec) {
+					m_deckNameEdit.ࢬ = m_deckNameLabel.jgu;
+					m_isInputEdit = true;
+				}
+				inputText = m_deckNameEdit.ࢬ;
+			}
+		}
+
+		/**
+		* @brief updateItem
+		*/
+		protected override bool updateItem(){
+			// Rows are refreshed before Start has run on every group, so this returns false and
+			// lets the caller retry.
+			if( !m_cardGroup.isInitialized() || !m_sphereGroup.isInitialized() || !m_buddyGroup.isInitialized() ) {
+				return false;
+			}
+
+			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ == null ){
+				return false;
+			}
+
+			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq;
+			switch( display ){
+				case global::decksl.DISPLAY.Deck:
+				case global::decksl.DISPLAY.Support:
+					m_cardGroup.gameObject.SetActive( true );
+					m_buddyGroup.gameObject.SetActive( false );
+					m_sphereGroup.gameObject.SetActive( false );
+					break;
+
+				case global::decksl.DISPLAY.Buddy:
+					m_cardGroup.gameObject.SetActive( false );
+					m_buddyGroup.gameObject.SetActive( true );
+					m_sphereGroup.gameObject.SetActive( false );
+					break;
+
+				case global::decksl.DISPLAY.Sphere:
+					m_cardGroup.gameObject.SetActive( false );
+					m_buddyGroup.gameObject.SetActive( false );
+					m_sphereGroup.gameObject.SetActive( true );
+					break;
+			}
+
+			m_selectIcon.gameObject.SetActive( false );
+			if( TSceneBaseBehaviourSingleton<Deck>.ࡎ != null ){
+				if( TSceneBaseBehaviourSingleton<Deck>.ࡎ.ion.isValid() ){
+					// The selection mark needs the same arthur type and the same deck index as the
+					// Deck scene's current deck.
+					if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ == TSceneBaseBehaviourSingleton<Deck>.ࡎ.ion.arthur_type ){
+						if( ixt == TSceneBaseBehaviourSingleton<Deck>.ࡎ.ion.deck_index ){
+							m_selectIcon.gameObject.SetActive( true );
+						}
+					}
+				}
+			}
+
+			bool result = false;
+			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࣇ ){
+				result = updatePartnerDeck();
+			}
+			else{
+				result = updateMyDeck();
+			}
+
+			// 2016.9.7 制限情報をもとにカード一覧の再描画.
+			// チーム限定戦において制限情報があるが、モンスター不足の場合は
+			// ボタン押せない様にグレーアウトする対策.
+			bool isWarningDeck = false;
+			if( TSingleton<TeamBtMgr>.ࠚ != null){
+				int quest_id = TSingleton<TeamBtMgr>.ࠚ.ili;
+				if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioo == global::decksl.OpenType.DeckSelect
+				|| TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioo == global::decksl.OpenType.MyDeckView)
+				{
+					// Here ixt is used with no length check, unlike updateMyDeck, so ࡱ must be at
+					// least as long as the list.
+					if ( TSingleton<TeamBtMgr>.ࠚ.isDeckLimitBoss( quest_id ) && ࡱ != null && ࡱ[ixt] != null ) {
+						proto.DeckInfo deck_info = ࡱ[ixt];
+
+						// アースを含めてモンスターが足りていない場合が制限NGなのでモンスターが足りているかを確認する.
+						int card_index = -1;
+						// An empty slot (uniqid 0) means the deck is short of monsters. Such a
+						// deck is not run through the limit check and is not marked as a warning.
+						for( int i = 0; i < deck_info.card_uniqid.Length; ++i ) {
+							if ( deck_info.card_uniqid[i] == 0 ) {
+								card_index = i;
+								break;
+							}
+						}
+						if ( card_index < 0 ) {
+							ARTHUR_TYPE arthur_type = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ;
+							isWarningDeck = TSingleton<TeamBtMgr>.ࠚ.isWarningDeckForDeckLimitInfo( quest_id, arthur_type, ixt );
+						}
+
+						switch( display ){
+							case global::decksl.DISPLAY.Deck:
+							case global::decksl.DISPLAY.Support:
+								// The group filters are only touched for limit-boss quests. Other
+								// rows keep whatever filter they were last given.
+								m_cardGroup.setColorFilter( !isWarningDeck );
+								break;
+
+							case global::decksl.DISPLAY.Buddy:
+								m_buddyGroup.setColorFilter( !isWarningDeck );
+								break;
+
+							case global::decksl.DISPLAY.Sphere:
+								m_sphereGroup.setColorFilter( !isWarningDeck );
+								break;
+						}
+					}
+				}
+			}
+			m_isWarning = isWarningDeck;
+			// The warning state also blocks renaming in OnEditBtnClik.
+			m_warningPlate.SetActive( isWarningDeck );
+			m_warningFilterColorTarget.color = isWarningDeck ? m_warningFilterColor : Color.white;
+			m_warningFilterColorTarget.updateWidgetList( true, false );
+
+			return result;
+		}
+
+		/**
+		*  自分のデッキ表示更新
+		*/
+		protected bool updateMyDeck(){
+			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq;
+			proto.DeckInfo deck_info = null;
+			if( ࡱ != null && ixt < ࡱ.Length ){
+				deck_info = ࡱ[ixt];
+			}
+
+			// デッキ名表示更新
+			m_deckNameLabel.jgu = string.Empty;
+			if( ࡋ != null && ixt < ࡋ.Length ){
+				m_deckNameLabel.jgu = ࡋ[ixt];
+			}
+
+			if (TSingleton<global::battle.BattlePluginMgr>.ࠚ != null)
+			{
+				if (ixt == m_parentList.ixm)
+				{
+					// Only the centred row passes its deck to the plugin, so the plugin follows
+					// the current selection.
+					TSingleton<global::battle.BattlePluginMgr>.ࠚ.UserSetForSetPlayerDeck(deck_info);
+				}
+			}
+
+			switch( display ){
+				case global::decksl.DISPLAY.Deck:
+				case global::decksl.DISPLAY.Support:
+					m_cardGroup.setDeck( deck_info, display, ࢍ, iza );
+					break;
+
+				case global::decksl.DISPLAY.Buddy:
+					m_buddyGroup.setData( deck_info, ࢍ, true );
+					// In this mode the card group is inactive, but this child of it is still
+					// explicitly hidden.
+					m_cardGroup.iyx.SetActive( false );
+					break;
+
+				case global::decksl.DISPLAY.Sphere:
+					m_sphereGroup.setData( deck_info, ࢍ, true );
+					m_cardGroup.iyx.SetActive( false );
+					break;
+			}
+
+			return true;
+		}
+
+		/**
+		*  パートナーデッキ表示更新
+		*/
+		protected bool updatePartnerDeck(){
+			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq;
+			proto.PartnerDeckInfo partner_deck_info = null;
+
+			// デッキ名表示更新
+			m_deckNameLabel.jgu = string.Format( StrTable.getString( StrTable.MAIN_ID.DECK, 0, ( int )TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ-1 ), string.Empty );
+			if( ࡒ != null && ࡒ.Length > ixt ){
+				partner_deck_info = ࡒ[ixt];
+			}
+			if( ࡋ != null && ixt < ࡋ.Length ){
+				m_deckNameLabel.jgu = ࡋ[ixt];
+			}
+
+			//パートナーデッキは召喚石表示しない
+			m_cardGroup.iyx.SetActive( false );
+
+			if (TSingleton<global::battle.BattlePluginMgr>.ࠚ != null)
+			{
+				if (ixt == m_parentList.ixm)
+				{
+					TSingleton<global::battle.BattlePluginMgr>.ࠚ.UserSetForSetPartnerDeck(partner_deck_info);
+				}
+			}
+
+			switch( display ){
+				case global::decksl.DISPLAY.Deck:
+				case global::decksl.DISPLAY.Support:
+					m_cardGroup.setPartnerDeck( partner_deck_info, display, ࢍ, iza );
+					break;
+
+				case global::decksl.DISPLAY.Buddy:
+					int[] buddy_ids = new int[]{ };
+					int[] buddy_lvs = new int[]{ };
+					if( partner_deck_info != null && partner_deck_info.buddys != null ){
+						buddy_ids = partner_deck_info.buddys.Select( a => a.buddyid ).ToArray();
+						buddy_lvs = partner_deck_info.buddys.Select( b => b.lv ).ToArray();
+					}
+					// Each id and level array comes from the same buddys list, so both have the
+					// same length as setData expects.
+					m_buddyGroup.setData( ( partner_deck_info != null ) ? buddy_ids : new int[]{}, ( partner_deck_info != null ) ? buddy_lvs : new int[]{}, ࢍ, true );
+					break;
+
+				case global::decksl.DISPLAY.Sphere:
+					int[] sphere_ids = new int[]{};
+					int[] sphere_lvs = new int[]{};
+					if( partner_deck_info != null && partner_deck_info.sphrs != null ){
+						sphere_ids = partner_deck_info.sphrs.Select( a => a.sphrid ).ToArray();
+						sphere_lvs = partner_deck_info.sphrs.Select( b => b.lv ).ToArray();
+					}
+					m_sphereGroup.setData( ( partner_deck_info != null ) ? sphere_ids : new int[]{}, ( partner_deck_info != null ) ? sphere_lvs : new int[]{}, ࢍ, true );
+					break;
+			}
+
+			return true;
+		}
+
+		/*
+		 * @brief カード詳細用情報
+		 */
+		public proto.CardInfo GetCardInfo( ui.common.CardIcon20_00 cardIcon ){
+			int CardIdx = m_cardGroup.getCardIconIndex( cardIcon );
+			if( CardIdx == -1 ){
+				return null;
+			}
+
+			// Reads own-deck data even when partner decks are shown, and does not check ixt
+			// against ࡱ's length.
+			return TSingleton<CardMgr>.ࠚ.GetCardInfoFromUniqID( ࡱ[ixt].card_uniqid[CardIdx] );
+        }
+
+		public void OnChangeRental(ui.common.ToggleBase toggle)
+		{
+			if (global::decksl.DeckSlDefs.isOpenType(global::decksl.OpenType.DeckEdit))
+			{
+				// Only deck editing can turn rental on and off. A refusal from the handler puts
+				// the toggle back to its previous state.
+				if (OnChangeRentalFunc != null && !OnChangeRentalFunc(ixt, toggle.iwf == ui.common.ToggleState.Selected))
+				{
+					if (toggle.iwf == ui.common.ToggleState.Unselected)
+						toggle.SetSelectedFlagNotEvents(ui.common.ToggleState.Selected);
+					else
+						toggle.SetSelectedFlagNotEvents(ui.common.ToggleState.Unselected);
+				}
+
+				return;
+			}
+
+
+			// Outside deck editing the toggle cannot be cleared; a deselect is turned back into a
+			// select, without events.
+			if (toggle.iwf == ui.common.ToggleState.Unselected)
+				toggle.SetSelectedFlagNotEvents(ui.common.ToggleState.Selected);
+		}
+
+		private void OnEditBtnClik()
+		{
+			if (m_isWarning)
+			{
+				return;
+			}
+
+			// 名前の編集期間をせき止める処理.
+			long unlockflag = TSingleton<GameMgr>.ࠚ.ࠓ.unlock_feature_flag;
+			ARTHUR_TYPE arthurType = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ;
+
+			// クライアントのロック or
+			// 解放条件の未達成
+			if ((unlockflag & ((long)(1 << ((int)arthurType - 1)))) == 0 ||
+				 (unlockflag & 32768L) == 0)
+			{
+				m_deckNameEdit.ࠔ = false;
+
+				// error dialog
+				string s = StrTable.getString(StrTable.MAIN_ID.MENU, 11, (int)0);
+				TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(s, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+				Sound.onShotSE(Sound.SE_ID.BUTTON_ERROR, 1.0f);
+				return;
+			}
+			m_deckNameEdit.ࢬ = ࡋ[ixt];
+			m_deckNameEdit.ࠔ = true;
+			Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1.0f);
+		}
+
+		private void OnCardDeckNameSet(proto.CardDeckNameSetReceiveData receiveData, proto.CommonReceiveData commonData, NameEditInfo nameEditInfo)
+		{
+			// Nonzero result codes only redraw the row. The name arrays and the edit field are
+			// left as they were.
+			if (commonData.res_code == 0)
+			{
+				// 表示を更新
+				if (nameEditInfo.ArthurType == TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ)
+				{
+					// nameEditInfo.Index is the row that sent the request, which can differ from
+					// the row receiving this callback.
+					ࡋ[nameEditInfo.Index] = nameEditInfo.Name;
+					m_deckNameLabel.jgu = ࡋ[ixt];
+				}
+
+				if (nameEditInfo.DeckInfo != null)
+				{
+					nameEditInfo.DeckInfo.name = nameEditInfo.Name;
+				}
+				else if (TSceneBaseBehaviourSingleton<Deck>.ࡎ != null)
+				{
+					TSceneBaseBehaviourSingleton<Deck>.ࡎ.CreateDeckInfo();
+				}
+
+				// レスポンス成功したら、情報も更新しておく
+				if (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ != null)
+				{
+					TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.SetDeckName(nameEditInfo.ArthurType, nameEditInfo.Index, nameEditInfo.Name);
+					TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.UpdateArthurDeckList(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ);
+				}
+				m_deckNameEdit.ࢬ = "";
+			}
+
+			updateMyDeck();
+		}
+
+		/// <summary>
+		/// Snapshot taken when the rename is sent, so the response updates the intended deck even
+		/// after the selection has moved.
+		/// </summary>
+		private class NameEditInfo
+		{
+			public NameEditInfo(ARTHUR_TYPE arthurType, int index, string name, proto.DeckInfo deckInfo)
+			{
+				ArthurType = arthurType;
+				Index = index;
+				Name = name;
+				DeckInfo = deckInfo;
+			}
+			private ARTHUR_TYPE m_arthurType;
+			public ARTHUR_TYPE ArthurType { get { return m_arthurType; } set { m_arthurType = value; } }
+			private int m_index;
+			public int Index { get { return m_index; } set { m_index = value; } }
+			private string m_name;
+			public string Name { get { return m_name; } set { m_name = value; } }
+			private proto.DeckInfo m_deckInfo;
+			public proto.DeckInfo DeckInfo { get { return m_deckInfo; } set { m_deckInfo = value; } }
+		};
+
+		private void OnSubmitName(string name)
+		{
+			// Sends only when the name actually changed, matches the tracked input text, and
+			// CardMgr is not busy. Otherwise the label is restored.
+			if (ࡋ[ixt] != name && DeckListItem.inputText == name && !TSingleton<CardMgr>.ࠚ.iec)
+			{
+				if (ࡱ != null && ixt < ࡱ.Length)
+				{
+					// Uses the deck's idx when a DeckInfo exists, and falls back to the row index
+					// for an empty slot.
+					if (TSingleton<CardMgr>.ࠚ.CardDeckNameSetSend(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ, ࡱ[ixt] != null ? ࡱ[ixt].idx : ixt, name))
+					{
+						proto.DeckInfo deckInfo = ࡱ[ixt];
+						NameEditInfo nameEditInfo = new NameEditInfo(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ, ixt, name, deckInfo);
+						// A handler is added for each successful send and is never removed here,
+						// so it keeps firing on later responses as well.
+						TSingleton<CardMgr>.ࠚ.OnCardDeckNameSetFunc += (receiveData, commonData) => { OnCardDeckNameSet(receiveData, commonData, nameEditInfo); };
+					}
+				}
+			}
+			else
+			{
+				m_deckNameLabel.jgu = ࡋ[ixt];
+				m_deckNameEdit.ࢬ = string.Empty;
+			}
+			DeckListItem.inputText = string.Empty;
+			m_isInputEdit = false;
+		}
+
+		/**
+		* @brief notifyPress
+		*/
+		public override void notifyPress( bool _ ){
+			m_isPress = true;
+		}
+
+		/**
+		* @brief notifyRelease
+		*/
+		public override void notifyRelease( bool _ ){
+			m_isPress = false;
+		}
+
+		/*
+		 * @brief notifyScroll
+		 */
+		public override void notifyScroll()
+		{
+			base.notifyScroll();
+			// スクロールNotify
+			m_cardGroup.notifyScroll();
+			m_buddyGroup.notifyScroll();
+			m_sphereGroup.notifyScroll();
+		}
+	}
+}

@@ -1,0 +1,119 @@
+using UnityEngine;
+using proto;
+
+namespace ui.result
+{
+	public class GetItemListItem : ui.common.DynamicListItem
+	{
+		private const string OPEN_ANIM_NAME = "Result_GetBonus_Disp_00";
+
+
+		[SerializeField]
+		protected GameObject m_anim_obj;
+
+		[SerializeField]
+		protected ui.common.RewardIcon m_reward_icon;
+
+		[SerializeField]
+		protected UISprite m_cover_img;
+
+		[SerializeField]
+		protected UISprite m_base_img;
+
+
+		protected override bool updateItem()
+		{
+			ResultMgr.ResultData resultData = TSingleton<ResultMgr>.ࠚ.ijd;
+			if (resultData == null)
+			{
+				return false;
+			}
+			if (resultData.drop == null)
+			{
+				return false;
+			}
+			// Index outside the drop list leaves the entry untouched and reports failure.
+			if (m_index < 0 || m_index >= resultData.drop.rewards.Length)
+			{
+				return false;
+			}
+			ResultRewardInfo resultRewardInfo = resultData.drop.rewards[m_index];
+			if (resultData.drop.is_opens[m_index])
+			{
+				m_reward_icon.setReward(resultRewardInfo, true, false);
+				if (!m_anim_obj.GetComponent<Animation>().isPlaying)
+				{
+					playOpenAnimation();
+				}
+			}
+			else
+			{
+				m_anim_obj.SetActive(true);
+				// Resetting every state time to 0 before Stop puts an unopened item back in its
+				// covered pose when the list entry is reused.
+				if (m_anim_obj.GetComponent<Animation>().isPlaying)
+				{
+					Animation component = m_anim_obj.GetComponent<Animation>();
+					foreach (AnimationState item in component)
+					{
+						item.time = 0f;
+					}
+					m_anim_obj.GetComponent<Animation>().Stop();
+				}
+				switch ((REWARD_TYPE)resultRewardInfo.reward.type)
+				{
+				case REWARD_TYPE.CARD:
+				case REWARD_TYPE.CARD_STACK:
+				{
+					CardCsvData cardCsvData = TSingleton<CardDataContainer>.ࠚ.getCardCsvData(resultRewardInfo.reward.reward_typeid);
+					// Missing card data falls back to rarity 1 for the cover sprite.
+					int num = ((cardCsvData == null) ? 1 : cardCsvData.rarity);
+					CARD_RARITYRANK cARD_RARITYRANK = CardMgr.convRarity2RarityRank((RARITY)num);
+					m_cover_img.jhl = $"Result_CoverCard_{(int)cARD_RARITYRANK:d2}";
+					m_base_img.jhl = "Result_CardBase";
+					break;
+				}
+				case REWARD_TYPE.SPHR:
+				{
+					SphrCsvData data = TSingleton<SphrContainer>.ࠚ.getData(resultRewardInfo.reward.reward_typeid);
+					int num = ((data != null) ? data.rarity : 1);
+					CARD_RARITYRANK cARD_RARITYRANK = CardMgr.convRarity2RarityRank((RARITY)num);
+					m_cover_img.jhl = $"Result_CoverCard_{(int)cARD_RARITYRANK:d2}";
+					m_base_img.jhl = "Result_CardBase";
+					break;
+				}
+				case REWARD_TYPE.BUDDY:
+					// Companions always use cover rank 3.
+					m_cover_img.jhl = $"Result_CoverCard_{3:d2}";
+					m_base_img.jhl = "Result_CardBase";
+					break;
+				case REWARD_TYPE.COMPLETE_ITEM:
+				case REWARD_TYPE.ITEM:
+					m_cover_img.jhl = "Result_CoverItem";
+					m_base_img.jhl = "Result_ItemBase";
+					break;
+				}
+			}
+			return true;
+		}
+
+
+		private void playOpenAnimation()
+		{
+			m_anim_obj.GetComponent<Animation>().Play(OPEN_ANIM_NAME);
+			TSingleton<EffectMgr>.jcu.create2DAsync("ef_Exp_ResultItem", transform, 0f, null);
+			m_anim_obj.SetActive(true);
+			Animation component = m_anim_obj.GetComponent<Animation>();
+			component.Play(OPEN_ANIM_NAME);
+			// Jumping each playing state to its end shows the opened pose at once, while the
+			// effect still plays.
+			foreach (AnimationState item in component)
+			{
+				if (component.IsPlaying(item.name))
+				{
+					item.time = item.length;
+				}
+			}
+		}
+	}
+}

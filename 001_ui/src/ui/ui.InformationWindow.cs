@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace ui
+{
+	public class InformationWindow : PopupWindowBase
+	{
+		public static void Open(Dictionary<string, string> param)
+		{
+			TSingleton<WindowMgr>.Instance.addOpenRequest(create(param));
+		}
+
+		/// <summary>
+		/// An information popup has no buttons of its own; only the base banner and cancel handling
+		/// apply.
+		/// </summary>
+		private static WindowMgr.CreateData create(Dictionary<string, string> param)
+		{
+			Dictionary<string, string> param2 = param;
+			return new WindowMgr.CreateData
+			{
+				uiPrefabName = "Popup_WindowInfo",
+				kind = WindowMgr.KIND.POPUP,
+				createCb = delegate(GameObject go)
+				{
+					if (go == null)
+					{
+						return;
+					}
+					GameObject gameObject = go;
+					InformationWindow window = gameObject.GetComponent<InformationWindow>();
+					PopupMgr instance = ServiceLocator<PopupMgr>.Instance;
+					PopupModel popupModel = gameObject.GetComponent<PopupModel>();
+					popupModel.Init(instance.CurrentPopupParam);
+					gameObject.SetActive(false);
+					UnityEngine.Object.DontDestroyOnLoad(gameObject);
+					window.UpdateUI(param2);
+				}
+			};
+		}
+
+		protected override void UpdateUIOverride(Dictionary<string, string> param)
+		{
+			base.UpdateUIOverride(param);
+		}
+	}
+}
