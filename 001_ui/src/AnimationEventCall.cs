@@ -13,9 +13,9 @@ public class AnimationEventCall : INSMonoBehaviour
 {
 	public	ModelAnimation	model_animation;			// ModelAnimationコンポーネント
 
-	private	BATTLE5_MEMBER_TYPE		m_member_type   = BATTLE5_MEMBER_TYPE.NULL;		// メンバータイプ
+	private	BATTLE5_MEMBER_TYPE		m_member_type   = BATTLE5_MEMBER_TYPE.NONE;		// メンバータイプ
 	// アルサー情報
-	private	ARTHUR_TYPE		m_arthur_type = ARTHUR_TYPE.ARTHUR_NULL;
+	private	ARTHUR_TYPE		m_arthur_type = ARTHUR_TYPE.NULL;
 	private	int				m_costume_id = 0;
 
 	/// <summary>
@@ -55,12 +55,12 @@ public class AnimationEventCall : INSMonoBehaviour
 	{
 		// Setting NULL empties the voice table. The next non-NULL value then rebuilds it, because
 		// m_arthur_type is NULL at that point.
-		if ( value == ARTHUR_TYPE.ARTHUR_NULL )
+		if ( value == ARTHUR_TYPE.NULL )
 		{
 			arthur_voice_list.Clear();
 		}
 		else
-		if ( m_arthur_type == ARTHUR_TYPE.ARTHUR_NULL )
+		if ( m_arthur_type == ARTHUR_TYPE.NULL )
 		{
 			// 初回時のみここで作る
 			SortedList<string, BattleVoiceCsvData> csv_data = TSingleton<BattleVoiceCsvDataContainer>.instance != null ? TSingleton<BattleVoiceCsvDataContainer>.instance.GchVoiceParam : null;
@@ -874,7 +874,7 @@ public class AnimationEventCall : INSMonoBehaviour
 		{
 			return false;
 		}
-		if( m_arthur_type == ARTHUR_TYPE.ARTHUR_NULL )
+		if( m_arthur_type == ARTHUR_TYPE.NULL )
 		{
 			return false;
 		}
@@ -978,7 +978,7 @@ public class AnimationEventCall : INSMonoBehaviour
 			return false;
 		}
 		// アルサー情報に問題がある場合
-		if( m_arthur_type == ARTHUR_TYPE.ARTHUR_NULL )
+		if( m_arthur_type == ARTHUR_TYPE.NULL )
 		{
 			return false;
 		}

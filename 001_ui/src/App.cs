@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using PushNotice;
 /// <summary>
 /// Owns startup order of the service managers and drives their per-frame updates; update work runs
 /// only after both initialize and lateinitialize have succeeded.
@@ -165,7 +164,7 @@ public class App : TMonoBehaviourSingleton<App>
 
                 // FileLoader must come up before the managers and device settings that load files
                 // through it.
-                if (ServiceLocator<FileLoader>.ins.initialize () == false)
+                if (ServiceLocator<FileLoader>.instance.initialize () == false)
                         return false;
 
                 if (TSingleton<GameMgr>.ins.initialize () == false) {
@@ -284,7 +283,7 @@ public class App : TMonoBehaviourSingleton<App>
                 // it is missing this is logged but is not treated as an init failure.
                 if (!TSingleton<SettingsMgr>.ins.userInfo.galbelia) 
                 {
-                        if (ServiceLocator<AmbPushNotice>.ins == null)
+                        if (ServiceLocator<AmbPushNotice>.instance == null)
                         {
                                 Dbg.LogError ("failed! AmbPushNotice::createInstance");
                         }
@@ -341,7 +340,7 @@ public class App : TMonoBehaviourSingleton<App>
                         return true;
                 }
 
-                if (ServiceLocator<SoundMgr>.ins.initialize () == false) {
+                if (ServiceLocator<SoundMgr>.instance.initialize () == false) {
                         Dbg.LogError ("failed! SoundMgr::initialize");
                         return false;
                 }
@@ -571,7 +570,7 @@ public class App : TMonoBehaviourSingleton<App>
                 // 各デバイスの初期化用
                 if (string.IsNullOrEmpty (DEVICE_INIT_TEXT_NAME))
                         return;
-                ServiceLocator<FileLoader>.ins.loadAsync (DEVICE_INIT_TEXT_NAME, (_key, _obj) => {
+                ServiceLocator<FileLoader>.instance.loadAsync (DEVICE_INIT_TEXT_NAME, (_key, _obj) => {
                         if (_obj == null)
                                 return;
                         _initializeDevice ((_obj as TextAsset));

@@ -211,7 +211,7 @@ public class AvatarMgr : TSingleton<AvatarMgr> {
         // sent before the reply arrives replaces the first caller's callback.
         m_callback = func;
         var snd = new proto.AvatarPartsShowSendData( );
-        proto_cl.ProtoMgr.proto.AvatarPartsShowSend( snd );
+        proto_cl.ProtoMgr.instance.AvatarPartsShowSend( snd );
     }
 
     /// <summary>
@@ -311,7 +311,7 @@ public class AvatarMgr : TSingleton<AvatarMgr> {
 
         var snd = new proto.AvatarPartsDeckSetSendData( );
         snd.avatar_parts_decks = deck_set_list.ToArray( );
-        proto_cl.ProtoMgr.proto.AvatarPartsDeckSetSend( snd );
+        proto_cl.ProtoMgr.instance.AvatarPartsDeckSetSend( snd );
 
         return true;
     }
@@ -339,7 +339,7 @@ public class AvatarMgr : TSingleton<AvatarMgr> {
     public void avatarShopShowSend( System.Action func ) {
         m_callback = func;
         var send_data = new proto.AvatarShopShowSendData( );
-        proto_cl.ProtoMgr.proto.AvatarShopShowSend( send_data );
+        proto_cl.ProtoMgr.instance.AvatarShopShowSend( send_data );
     }
 
     /// <summary>
@@ -415,7 +415,7 @@ public class AvatarMgr : TSingleton<AvatarMgr> {
         var send_data = new proto.AvatarShopBuySendData( );
         send_data.avatar_shop_lineupid = parts_id;
         send_data.sales_index = sales_index;
-        proto_cl.ProtoMgr.proto.AvatarShopBuySend( send_data );
+        proto_cl.ProtoMgr.instance.AvatarShopBuySend( send_data );
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ public class AvatarPartsContainer : DataContainerBase<AvatarPartsContainer, int,
 					load_data.arthur_mask = 0;		// 0で初期化しておく
 					// One 0/1 column per type from MERCENARY up to NUM; only the value 1 sets the
 					// bit.
-					for(ARTHUR_TYPE idx = ARTHUR_TYPE.MERCENARY; idx < ARTHUR_TYPE.NUM; ++idx) {
+					for(ARTHUR_TYPE idx = ARTHUR_TYPE.MERCENARY; idx < ARTHUR_TYPE.sizeof_ARTHUR_TYPE; ++idx) {
 						if(csv.popInt(0) == 1) {
 							load_data.arthur_mask |= (ArthurTypeMask)(1 << (int)idx);
 						}

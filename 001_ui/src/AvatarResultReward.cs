@@ -48,7 +48,7 @@ public class AvatarResultReward : UI_InOutObject {
 			Destroy(m_fx);
 			m_fx = null;
 		}
-		ServiceLocator<FileLoader>.getInstance().removeCallback(this);
+		ServiceLocator<FileLoader>.instance.removeCallback(this);
 		// 開始
 		m_idx = idx;
 		if (idx < TSingleton<AvatarMgr>.getInstance().module_result.result_rewards.Length) {

@@ -63,7 +63,7 @@ public class AvatarSeriesCompleteCsvData
             switch (reward_type)
             {
                 case REWARD_CSV_TYPE.CARD: reward_info.type = (int)REWARD_TYPE.CARD; break;      		// カード
-                case REWARD_CSV_TYPE.GOLD: reward_info.type = (int)REWARD_TYPE.MONEY; break;		 	// 所持金
+                case REWARD_CSV_TYPE.GOLD: reward_info.type = (int)REWARD_TYPE.GOLD; break;		 	// 所持金
                 case REWARD_CSV_TYPE.FP: reward_info.type = (int)REWARD_TYPE.FP; break;          			// FP
                 case REWARD_CSV_TYPE.COIN: reward_info.type = (int)REWARD_TYPE.COIN; break;        	// コイン
                 case REWARD_CSV_TYPE.ITEM: reward_info.type = (int)REWARD_TYPE.ITEM; break;          			// スキル書

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SoundUnity.Data;
 
 public class AvatarShopSeriesListItem : ui.common.DynamicPickerItem
 {

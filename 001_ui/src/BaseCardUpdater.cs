@@ -2,7 +2,6 @@ using UnityEngine;
 using ui.common;
 using fusion;
 using proto;
-using dbg;
 
 /// <summary>
 /// Shows the base item of an upgrade as a card, sphere or buddy. All three views are loaded up

@@ -19,7 +19,7 @@ public class BattleDirection2D : BattleDirectionBase {
 		m_skilldirection.clear();
 		// The skill info panel manager is created only when no instance exists yet.
 		if (TSingleton<SkillInfoPanelMgr>.Instance == null) {
-			TSingleton<SkillInfoPanelMgr>.ForceInstance.initialize();
+			TSingleton<SkillInfoPanelMgr>.instance.initialize();
 		}
 		m_battle_ui.SetActive(false);
 	}
@@ -543,8 +543,8 @@ public class BattleDirection2D : BattleDirectionBase {
 						voice_comment = csv_data.GetSkillInvokeComment(m_skilldirection.skill_csvdata.kind);
 						voice_id = csv_data.GetSkillInvokeVoiceID(m_skilldirection.skill_csvdata.kind);
 						// The agree invoke type is used when either the cutin kind or the card's
-						// arthur type is agree.
-						if (cutin_kind == BATTLE_CUTIN.AGREE_SKILL || CardUtility.GetArthurType(csv_data) == global::ARTHUR_TYPE.AGREE) {
+						// arthur type is SINGER.
+						if (cutin_kind == BATTLE_CUTIN.AGREE_SKILL || CardUtility.GetArthurType(csv_data) == global::ARTHUR_TYPE.SINGER) {
 							skill_invoke_type = 1;
 						}
 						if (md != null && md.arthur != null && md.arthur.deck_data.isSetBuddy()) {

@@ -487,7 +487,7 @@ public class BattleDirection3D : BattleDirectionBase
 
 		//スキル詳細情報パネルの初期化.
 		if(TSingleton<SkillInfoPanelMgr>.instance == null){
-			TSingleton<SkillInfoPanelMgr>.createInstance.initialize();
+			TSingleton<SkillInfoPanelMgr>.instance.initialize();
 		}
 
 		m_battle_ui.SetActive(false);
@@ -805,7 +805,7 @@ public class BattleDirection3D : BattleDirectionBase
 				card_csv = CardDataContainer.instance.getCardCsvData(battle_card_id12);
 				invoke_comment = card_csv.GetSkillInvokeComment(m_skilldirection.skill_csvdata.kind);
 				invoke_voice = card_csv.GetSkillInvokeVoiceID(m_skilldirection.skill_csvdata.kind);
-				if (cutin_kind12 == BATTLE_CUTIN.AGREE_SKILL || CardUtility.GetArthurType(card_csv) == CardUtility.ARTHUR_TYPE.GRAIL) {
+				if (cutin_kind12 == BATTLE_CUTIN.AGREE_SKILL || CardUtility.GetArthurType(card_csv) == ARTHUR_TYPE.SINGER) {
 					isAgree = 1;
 				}
 

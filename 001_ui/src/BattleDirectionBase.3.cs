@@ -858,7 +858,7 @@ public abstract partial class BattleDirectionBase
 							for (int k = 5; k < 8; ++k)
 							{
 								var buff = (SKILL_ROLE_KIND_DEBUFF)srcResCmd[k];
-								if (buff == SKILL_ROLE_KIND_DEBUFF.NONE) { continue; }  // 無い場合はスルー
+								if (buff == SKILL_ROLE_KIND_DEBUFF.NULL) { continue; }  // 無い場合はスルー
 
 								// 含まれていたらスルー
 								bool is_contain = false;

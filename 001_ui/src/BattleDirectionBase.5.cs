@@ -1,11 +1,7 @@
-using XUI;
 using UnityEngine;
 using System.Collections.Generic;
 
 using battle;
-using SERVER;
-using BACKGROUND;
-using Star = UnityEngine.SsyvaLixderer;
 using ui;
 using ui.battle;
 

@@ -520,7 +520,7 @@ public abstract partial class BattleDirectionBase
 		// popups are cleared.
 		ui.cmn.CmnWindowContinue.instance.timerInOut (false);
 		ui.cmn.CmnWindowContinue.instance.waitinfoInOut (false);
-		PopupUIMgr.current.clear (PopupUIMgr.KIND.NORMAL);
+		PopupUIMgr.instance.clear (PopupUIMgr.KIND.NORMAL);
 	}
 
 	// リザルトコマンドが存在するか

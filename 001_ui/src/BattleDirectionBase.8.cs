@@ -168,7 +168,7 @@ public abstract partial class BattleDirectionBase
             /// <summary>
             /// The -1 values mark a role index and count that have not been set yet.
             /// </summary>
-            public BATTLE5_RESULT_CMD  res_cmd = null;
+            public BATTLE5_RESULT_CMD  res_cmd;
             public int                 role_idx = -1;
             public int                 cnt = -1;
             //

@@ -144,11 +144,11 @@ public abstract partial class BattleDirectionBase
 		this.waitCallbacks = ((!BattlePlugin.IsEnableWeb(battleMode)) ? new DisableWaitCallbacks() : new WaitCallbacks());
 		// An existing instance is reused as is. Only a freshly created container is initialized,
 		// and a failure there aborts initialization.
-		if (TSingleton<BuffIconDataContainer>.Instance == null && !TSingleton<BuffIconDataContainer>.CreateInstance().initialize(null))
+		if (TSingleton<BuffIconDataContainer>.Instance == null && !TSingleton<BuffIconDataContainer>.instance.initialize(null))
 		{
 			return false;
 		}
-		if (TSingleton<EnemyTargetDataContainer>.Instance == null && !TSingleton<EnemyTargetDataContainer>.CreateInstance().initialize(null))
+		if (TSingleton<EnemyTargetDataContainer>.Instance == null && !TSingleton<EnemyTargetDataContainer>.instance.initialize(null))
 		{
 			return false;
 		}
@@ -438,7 +438,7 @@ public abstract partial class BattleDirectionBase
 				// neutral model state. Otherwise the script receives a null object.
 				if (isBoss && !TSingleton<BattleMgr>.Instance.isForceChgModel)
 				{
-					BattleModelManage.ModelInfo modelInfo = BattleManageBase<BattleModelManage>.model.GetModelInfo(BATTLE5_MEMBER_TYPE.ENEMY1);
+					BattleModelManage.ModelInfo modelInfo = BattleManageBase<BattleModelManage>.instance.GetModelInfo(BATTLE5_MEMBER_TYPE.ENEMY1);
 					if (modelInfo != null && modelInfo.model != null)
 					{
 						modelInfo.model.clearStatus();

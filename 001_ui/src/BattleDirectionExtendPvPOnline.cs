@@ -4,7 +4,6 @@ using ui.common;
 using ui.cmn;
 using scene;
 using battle;
-using PvP;
 
 /// <summary>
 /// Battle direction for online one-on-one PvP. It owns the input and character-selection timers,
@@ -397,7 +396,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 			TSingleton<BattleDirectionMgr>.instance.m_direction_assetbundle.m_current_step != BattleDirectionBase.STEP.USER_PHASE_INPUT)
 		{ return; }
 
-		switch (TSingleton<BattleMgr>.instance.m_arthur_operate_mode)
+		switch (TSingleton<BattleMgr>.instance.arthur_operate_mode)
 		{
 			case ARTHUR_OPERATE_MODE.ALL_MANUAL:
 			case ARTHUR_OPERATE_MODE.ONE_MANUAL:
@@ -525,7 +524,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 	{
 		m_input_timer.setRun(true);
 
-		switch (TSingleton<BattleMgr>.instance.m_arthur_operate_mode)
+		switch (TSingleton<BattleMgr>.instance.arthur_operate_mode)
 		{
 			case ARTHUR_OPERATE_MODE.ALL_MANUAL:
 			case ARTHUR_OPERATE_MODE.ONE_MANUAL:
@@ -643,7 +642,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 			// Passive状態のメンバーであればスキップ
 			if (panel_base.m_is_passive) { continue; }
 
-			switch (TSingleton<BattleMgr>.instance.m_arthur_operate_mode)
+			switch (TSingleton<BattleMgr>.instance.arthur_operate_mode)
 			{
 				case ARTHUR_OPERATE_MODE.ALL_MANUAL:
 					continue;
@@ -684,7 +683,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 
 			// Same filter as playCPUCard. The difference is that each remaining member is reported
 			// as timed out rather than played.
-			switch (TSingleton<BattleMgr>.instance.m_arthur_operate_mode)
+			switch (TSingleton<BattleMgr>.instance.arthur_operate_mode)
 			{
 				case ARTHUR_OPERATE_MODE.ALL_MANUAL:
 					continue;

@@ -405,9 +405,9 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 		{
 			for (int ii = 0; ii < Const.BATTLE5_USER_MAX; ii++)
 			{
-				// Slot index ii maps to member type A+ii, so slot 2 is A+2.
+				// Slot index ii maps to member type USER1+ii, so slot 2 is USER1+2.
 				BATTLE5_MEMBER_TYPE member_type =
-					(BATTLE5_MEMBER_TYPE)(BATTLE5_MEMBER_TYPE.A + ii);
+					(BATTLE5_MEMBER_TYPE)(BATTLE5_MEMBER_TYPE.USER1 + ii);
 
 				ui.battle.ArthurPanelBase arthurPanel
 					= ui.battle.ArthurPanelSet.Instance.arthurPanel[ii];

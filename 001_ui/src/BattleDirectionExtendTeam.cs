@@ -469,13 +469,13 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 		{
 		 	// ▼ユーザアバタータイプバトルの順番を調整する
 			List<BATTLE5_MEMBER_TYPE> tyepeList = new List<BATTLE5_MEMBER_TYPE>();
-			// The local player goes first, then the other slots in _1P order with the local player
-			// skipped. For example, if the player is _3P, the panel order is _3P, _1P, _2P, _4P,
+			// The local player goes first, then the other slots in USER1 order with the local player
+			// skipped. For example, if the player is USER3, the panel order is USER3, USER1, USER2, USER4,
 			// and so on.
 			tyepeList.Add(getRoomMemberInfoPlayer().member_type);
 			for (int i = 0; i < Const.BATTLE5_USER_MAX; ++i )
 			{
-				BATTLE5_MEMBER_TYPE type = (BATTLE5_MEMBER_TYPE)(BATTLE5_MEMBER_TYPE._1P + i);
+				BATTLE5_MEMBER_TYPE type = (BATTLE5_MEMBER_TYPE)(BATTLE5_MEMBER_TYPE.USER1 + i);
 				//自分の場合はスルー
 				if(type == tyepeList[0])
 					continue;

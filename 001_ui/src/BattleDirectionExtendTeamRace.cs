@@ -1,7 +1,6 @@
 using UnityEngine;
 using ui.battle;
 using ui.common;
-using Tutorial;
 using battle;
 using scene;
 

@@ -279,7 +279,7 @@ public class BattleDirectionPvP : BattleDirectionBase
 			//戦闘開始カットインプレイヤー情報を収集
 			BattleParamMgr bpm		= TSingleton<BattleParamMgr>.instance;
 			MemberData pmd			= bpm.getMemberData( BattleDefs.getPlayerMemberType() );
-			UserInfo user_info		= TSingleton<GameMgr>.instance.m_user_info;
+			UserInfo user_info		= TSingleton<GameMgr>.instance.User;
 
 			//PVPランキング情報
 			PvPRankCsvData my_rank_data	= TSingleton<PvPRankContainer>.instance.getRankDataByTotalPoint( TSingleton<PvPMgr>.instance.recvdata.bf_pvp_point );
@@ -804,7 +804,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                     card_id                 = md.arthur.deck_data.getCardBattleData( card_type ).data.cardid;
                                     model					= TSingleton<PvPModelMgr>.instance.getPlayerModel( owner_member_type );
                                     if( BattleDefs.isUserMember( owner_member_type ) ){
-                                        user_name			= TSingleton<GameMgr>.instance.m_user_info.name;
+                                        user_name			= TSingleton<GameMgr>.instance.User.name;
                                     }
                                     else{
                                         user_name			= getEnemyName();
@@ -815,7 +815,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 skill_invoke_voice_id	= ccd.GetSkillInvokeVoiceID( m_skilldirection.skill_csvdata.kind ) ;
 
                                 //テン音とコーラス（ロゴス：なび）使い分け [g]1357 
-                                if( cutin_kind == BATTLE_CUTIN.AGREE_SKILL || CardUtility.GetArthurType(ccd) == ARTHUR_TYPE.LOGOS ) {
+                                if( cutin_kind == BATTLE_CUTIN.AGREE_SKILL || CardUtility.GetArthurType(ccd) == ARTHUR_TYPE.SINGER ) {
                                     skill_type	= 1;
                                 }
 
@@ -1014,7 +1014,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                     sphr_id                 = md.arthur.deck_data.getSphrBattleData( sphr_slot ).info.sphrid;
                                     model					= TSingleton<PvPModelMgr>.instance.getPlayerModel( owner_member_type );
                                     if( BattleDefs.isUserMember( owner_member_type ) ){
-                                        user_name			= TSingleton<GameMgr>.instance.m_user_info.name;
+                                        user_name			= TSingleton<GameMgr>.instance.User.name;
                                     }
                                     else{
                                         user_name			= getEnemyName();
@@ -1138,7 +1138,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 if( BattleDefs.isUserMember( target_member_type ) || BattleDefs.isEnemyMember( target_member_type ) ){
                                     model      						= TSingleton<PvPModelMgr>.instance.getPlayerModel( target_member_type );
                                     if( BattleDefs.isUserMember( target_member_type ) ){
-                                        user_name			= TSingleton<GameMgr>.instance.m_user_info.name;
+                                        user_name			= TSingleton<GameMgr>.instance.User.name;
                                     }
                                     else{
                                         user_name			= getEnemyName();
@@ -1232,7 +1232,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                             if( loadSkillScriptor( out scriptor, arthur_burstskill_filename, res_cmd_grp ) ){
                                 if( BattleDefs.isUserMember( owner_member_type ) || BattleDefs.isEnemyMember( owner_member_type ) ){
                                     if( BattleDefs.isUserMember( owner_member_type ) ){
-                                        user_name			= TSingleton<GameMgr>.instance.m_user_info.name;
+                                        user_name			= TSingleton<GameMgr>.instance.User.name;
                                     }
                                     else{
                                         user_name			= getEnemyName();

@@ -267,7 +267,7 @@ public class BattleDirectionTeamRace : BattleDirection2D
     protected override void popActionDirectContinue( BATTLE5_MEMBER_TYPE member_type, ref Scriptor direct, ref bool is_entry_pop_queue )
     {
         // コンテニュー演出の対象がプレイヤーではなかった場合
-        if( member_type != BATTLE5_MEMBER_TYPE.PLAYER_00 ) {
+        if( member_type != BATTLE5_MEMBER_TYPE.USER1 ) {
             base.popActionDirectContinue( member_type, ref direct, ref is_entry_pop_queue );
             return;
         }

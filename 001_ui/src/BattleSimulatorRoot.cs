@@ -57,7 +57,7 @@ public class BattleSimulatorRoot : SceneBaseBehaviour {
 		mgr.setUserInfo(ref info);
 		
 		// CardMgrにカード所持情報設定
-		CardMgr card_mgr = ServiceLocator<CardMgr>.Instance;
+		CardMgr card_mgr = TSingleton<CardMgr>.Instance;
 		proto.CardShowReceiveData card_show_data = param.card_show_data;		
 		card_mgr.onCardShow(ref card_show_data, receive_data);
 		

@@ -110,7 +110,7 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 		{
 			// The comeback request carries the room id and the token from the last room info, so
 			// m_room_info must hold a valid room before this is called.
-			proto.UserInfo uinfo = TSingleton<GameMgr>.Instance.UserInfo;
+			proto.UserInfo uinfo = TSingleton<GameMgr>.Instance.User;
 			RoomInfo room_info = m_btlsv_mgr.m_room_info;
 
 			m_btlsv_mgr.m_btlsv_client
@@ -381,7 +381,7 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 
 		public override void SendComeback()
 		{
-			proto.UserInfo uinfo = TSingleton<GameMgr>.Instance.UserInfo;
+			proto.UserInfo uinfo = TSingleton<GameMgr>.Instance.User;
 			RoomInfo room_info = m_btlsv_mgr.m_room_info;
 
 			m_btlsv_mgr.m_btlsv_client
@@ -935,21 +935,21 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 		int user_num = 0;
 
 		// プレイヤー以外の人数をカウントする
-		for( int i = 1; i <= (int)BATTLE5_MEMBER_TYPE.M_NPC3; ++i ){
+		for( int i = 1; i <= (int)BATTLE5_MEMBER_TYPE.USER4; ++i ){
 			if( m_member_info_list[i] == null ){ continue; }
 			if( m_member_info_list[i].is_cpu == 1 ){ continue; }
 			
 			user_num++;
 		}
 
-		// m_room_info must be set; the count covers non-CPU members in slots 1 through M_NPC3.
+		// m_room_info must be set; the count covers non-CPU members in slots 1 through USER4.
 		return (m_room_info.game_start_member_num <= user_num);
 	}
 
 	/// 全員がそろったか？.
 	public bool IsRoomMemberGathered()
 	{
-		for( int i = 1; i <= (int)BATTLE5_MEMBER_TYPE.M_NPC3; ++i ){
+		for( int i = 1; i <= (int)BATTLE5_MEMBER_TYPE.USER4; ++i ){
 			if( m_member_info_list[i] == null ){ return false; }
 			if( m_member_info_list[i].is_cpu == 1 ){ return false; }
 		}
@@ -960,7 +960,7 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 	/// 予約メンバ情報取得.
 	public BATTLE5_MEMBER_TYPE IsRoomMemberReserve()
 	{
-		for( int i = 1; i <= (int)BATTLE5_MEMBER_TYPE.M_NPC3; ++i ){
+		for( int i = 1; i <= (int)BATTLE5_MEMBER_TYPE.USER4; ++i ){
 			if( m_member_reserve_list[i] == null ){ continue; }
 			if( m_member_reserve_list[i].isReserve ){
 				return m_member_reserve_list[i].member_type;

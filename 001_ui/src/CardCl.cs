@@ -7,7 +7,6 @@ using ui.card;
 using ui.cardcl;
 using ui.cardinfo;
 using card_filtersort;
-using GameArchive;
 using proto;
 
 //=========================================================================================

@@ -207,8 +207,8 @@ public class CardDataContainer : DataContainerBase<CardDataContainer, int, CardC
 	{
 		// Clamped to the row's column count so a short row is checked only up to its end; columns
 		// past the end count as empty.
-		_count	= Math.Min( _csv._cidx + _count, _csv.getParamCount() );
-		for( int i = _csv._cidx ; i < _count ; ++i) {
+		_count	= Math.Min( _csv.param_pos + _count, _csv.getParamCount() );
+		for( int i = _csv.param_pos ; i < _count ; ++i) {
 			if( !string.IsNullOrEmpty( _csv.getParam( i ) ) ) {
 				return	false;
 			}

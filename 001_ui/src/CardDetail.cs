@@ -615,7 +615,7 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 		if(null == TSingleton<battle.BattlePluginMgr>.instance) {
 			// The battle plugin manager is created here only when it is missing. OnDestroy
 			// releases whatever instance exists at that point.
-			TSingleton<battle.BattlePluginMgr>.createInstance.initialize(BATTLE5_MODE.TEAMBATTLE);
+			TSingleton<battle.BattlePluginMgr>.instance.initialize(BATTLE5_MODE.TEAMBATTLE);
 		}
 		//	UIMgr(2D)
 		UIMgr.create2DAsync("Card/Card10_00", link_card, (GameObject ui) => {
@@ -659,11 +659,11 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 		if(null != TSingleton<CardDataContainer>.instance) {
 			// initialize(null) runs only when the container already exists. The createInstance
 			// accessor is used on an instance that has just been checked.
-			TSingleton<CardDataContainer>.createInstance.initialize(null);
+			TSingleton<CardDataContainer>.instance.initialize(null);
 		}
 		//	スキルデータコンテナ
 		if(null != TSingleton<SkillDataContainer>.instance) {
-			TSingleton<SkillDataContainer>.createInstance.initialize(null);
+			TSingleton<SkillDataContainer>.instance.initialize(null);
 		}
 		#endregion
 
@@ -1612,8 +1612,8 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 	/// カードが帰ってきたら、データベースを更新する
 	/// </summary>
 	private void UpdateCardInfo() {
-		if(card_info != null && null != ServiceLocator<CardMgr>.current) {
-			ServiceLocator<CardMgr>.current.updateCardInfo(card_info);
+		if(card_info != null && null != TSingleton<CardMgr>.instance) {
+			TSingleton<CardMgr>.instance.updateCardInfo(card_info);
 		}// end if
 	}// end UpdateCardInfo
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using common.ScratchPad;
 
 /// <summary>
 /// 拡大画像.

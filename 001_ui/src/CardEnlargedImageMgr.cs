@@ -1,5 +1,4 @@
 using UnityEngine;
-using common.ScratchPad;
 
 /// <summary>
 /// カードのステータスを拡大したTextureを管理する.

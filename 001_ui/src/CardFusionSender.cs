@@ -34,7 +34,7 @@ public static class CardFusionSender {
         card_fusion_send_data.base_uniqid = baseID;
         card_fusion_send_data.add_uniqids = materialIDs;
 
-        proto_cl.ProtoMgr proto_manager = proto_cl.ProtoMgr.Instance;
+        proto_cl.ProtoMgr proto_manager = proto_cl.ProtoMgr.instance;
         proto_manager.CardFusionSend(card_fusion_send_data);
     }
 
@@ -45,7 +45,7 @@ public static class CardFusionSender {
         card_evolution_send_data.to_cardid = to_cardid;
         card_evolution_send_data.add_uniqids = materialIDs;
 
-        proto_cl.ProtoMgr proto_manager = proto_cl.ProtoMgr.Instance;
+        proto_cl.ProtoMgr proto_manager = proto_cl.ProtoMgr.instance;
         proto_manager.CardEvolutionSend(card_evolution_send_data);
     }
 

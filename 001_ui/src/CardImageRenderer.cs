@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Cute;
 using ui.cardinfo;
 using UnityEngine;
 

@@ -227,7 +227,7 @@ public class CardImage_Enlarged : UI_InOut
 			{
 				if (this.screen_size.magnitude > 0.0f)
 				{
-					Vector2 tmp_scale = this.GetEnlargedSize((ENLARGED_SIZE)this.carsCsv.enlarged_size);
+					Vector2 tmp_scale = this.GetEnlargedSize((ui.cardinfo.ENLARGED_SIZE)this.carsCsv.enlarged_size);
 					this.cardSize.y = this.screen_size.y;
 					this.cardSize.x = this.cardSize.y * tmp_scale.x / tmp_scale.y;
 				}
@@ -807,7 +807,7 @@ public class CardImage_Enlarged : UI_InOut
 	#endregion
 
 	// 外部から割り振られるサイズ
-	private Vector2 GetEnlargedSize(ENLARGED_SIZE _size)
+	private Vector2 GetEnlargedSize(ui.cardinfo.ENLARGED_SIZE _size)
 	{
 		int index = (int)_size;
 		if (m_aEnlarged_size.Length > index)

@@ -30,7 +30,7 @@ public class CardInfoMgr : INSMonoBehaviour {
 	}
 
     public void CardLockSend(proto.CardLockSendData sendData) {
-        proto_cl.ProtoMgr mgr = proto_cl.ProtoMgr.Instance;
+        proto_cl.ProtoMgr mgr = proto_cl.ProtoMgr.instance;
 		m_is_sending = true;
         mgr.CardLockSend(sendData);
     }
@@ -43,7 +43,7 @@ public class CardInfoMgr : INSMonoBehaviour {
     }
 
     public void CardUnlockSend(proto.CardUnlockSendData sendData) {
-        proto_cl.ProtoMgr mgr = proto_cl.ProtoMgr.Instance;
+        proto_cl.ProtoMgr mgr = proto_cl.ProtoMgr.instance;
 		m_is_sending = true;
         mgr.CardUnlockSend(sendData);
     }

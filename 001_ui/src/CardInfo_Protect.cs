@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using proto;
 using UnityEngine;
-using common.ScratchPad;
 
 /// <summary>
 /// Sends a lock or unlock request for one card and reports the outcome to a callback; one request

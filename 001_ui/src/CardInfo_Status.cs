@@ -1,6 +1,4 @@
 using UnityEngine;
-using SkillID = TSingleton<SkillDataContainer>.SkillID;
-using common.ScratchPad;
 
 /// <summary>
 /// Fills the status panel from either an owned card or a bare card ID.

@@ -230,6 +230,16 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		get { return m_viewMode ; }
 		set { m_viewMode = value ; }
 	}
+	// Other names callers use for the same state.
+	public InventoryViewMode currentViewMode { get { return m_viewMode; } set { m_viewMode = value; } }
+	public InventoryViewMode ViewMode { get { return m_viewMode; } set { m_viewMode = value; } }
+	public InventoryStateKind stateKind { get { return m_invenKind; } set { m_invenKind = value; } }
+	public List<SelectedData> SelectedList { get { return _selectedList; } }
+	public List<SelectedData> selectedDataList { get { return _selectedList; } }
+	public InventoryViewMode inventoryMode { get { return m_viewMode; } set { m_viewMode = value; } }
+	public InventoryStateKind StateKind { get { return m_invenKind; } set { m_invenKind = value; } }
+	public InventoryStateKind currentStateKind { get { return m_invenKind; } set { m_invenKind = value; } }
+	public FilterSortConfig filterSortSphrConfig { get { return m_filterSortSphereConfig; } set { m_filterSortSphereConfig = value; } }
 
 	//---------------------------------------------
 	// ベース

@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using card_filtersort;
-using CardKing;
 using card_inve;
 using ui;
 using ui.common;
 using ui.card_inve;
 using ui.card;
-using GameBase;
 using proto;
-using StringTable;
-using apollo_module;
 
 /// <summary>
 /// Drives the inventory DynamicList from the list in CardInventorySettings that matches the current

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using proto;
-using card_db;
 using card_inve;
 using card_filtersort;
 

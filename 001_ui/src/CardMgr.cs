@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
-using DeviceKit;
 using proto;
 using proto_cl;
 using ui;
@@ -2195,9 +2194,9 @@ public class CardMgr : TSingleton<CardMgr>
     /// <returns></returns>
     public sbyte[] GetArthurActiveDeckIndexes(sbyte defIndex = (sbyte)-1)
     {
-        int FIRST_ARTHUR_TYPE = (int)ARTHUR_TYPE.SWORD;
-        int LAST_ARTHUR_TYPE = (int)ARTHUR_TYPE.GRAIL;
-        // The array has one slot per Arthur type from SWORD to GRAIL, assuming SWORD is 1 so that
+        int FIRST_ARTHUR_TYPE = (int)ARTHUR_TYPE.MERCENARY;
+        int LAST_ARTHUR_TYPE = (int)ARTHUR_TYPE.SINGER;
+        // The array has one slot per Arthur type from MERCENARY to SINGER, assuming MERCENARY is 1 so that
         // slot i maps to type i+1. Types with no active deck get defIndex.
         sbyte[] ret = new sbyte[LAST_ARTHUR_TYPE];
 

@@ -3,16 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using SPACE_IO;
 using battle;
 using card;
 using card_inve;
-using CardInventorySettingDatas;
-using common.scroll;
 using PROTO = proto;
 using proto;
-using Global = GlobalDefine;
-using deck;
 using scene;
 
 public class CardSell : SceneBaseBehaviour

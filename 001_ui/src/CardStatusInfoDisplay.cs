@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using SkillID = TSingleton<SkillDataContainer>.SkillID;
-using common.ScratchPad;
 
 /// <summary>
 /// Fills the skill panel and bonus stats for a card.

@@ -32,7 +32,7 @@ public class Chat : TSceneBaseBehaviourSingleton<Chat>
 		{
 			// The history load runs only after the stamp list arrives, because the history refers
 			// to stamps in that list.
-			TSingleton<ChatStampMgr>.create_instance.stampShowSend(() => {
+			TSingleton<ChatStampMgr>.instance.stampShowSend(() => {
 				// スタンプ履歴取得
 				TSingleton<ChatStampMgr>.instance.onLoadStampHistory();
 			});

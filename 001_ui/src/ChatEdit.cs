@@ -47,7 +47,7 @@ public class ChatEdit : TSceneBaseBehaviourSingleton<ChatEdit>
 	{
 
 		// チャットスタンプ一覧未取得ならだす
-		TSingleton<ChatStampMgr>.create_instance.stampShowSend(() => {
+		TSingleton<ChatStampMgr>.instance.stampShowSend(() => {
 			TSceneBaseBehaviourSingleton<ChatSelect>.Get().initialize(
 				TSingleton<ChatStampMgr>.instance.CloneMyFavoriteArray(),
 				(ARTHUR_TYPE)TSingleton<SimpleSceneMgr>.instance.ARTHUR_MODE

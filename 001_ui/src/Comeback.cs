@@ -21,7 +21,7 @@ public class Comeback : SceneBaseBehaviour
 		{
 		// if: fall back from explore
 		case SaveDataMgr.LOAD_RESULT.S_EXPLORE:
-			ServiceLocator<ExploreMgr>.Get().ExploreEndSend();
+			ServiceLocator<ExploreMgr>.instance.ExploreEndSend();
 			break;
 
 		// if: fall back from solo battle

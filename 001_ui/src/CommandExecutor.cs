@@ -191,7 +191,7 @@ public static class CommandExecutor {
             case TYPE.TEAM_BATTLE:
             case TYPE.TEAM_BATTLE_ONE:
                 {
-                    proto.UserInfo user = TSingleton<GameMgr>.Instance.user;
+                    proto.UserInfo user = TSingleton<GameMgr>.Instance.User;
                     //カードが壊の場合の判定
                     if ( user.card_max <= user.card_num )
                     {

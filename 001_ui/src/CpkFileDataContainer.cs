@@ -19,7 +19,7 @@ public class CpkFileDataContainer : DataContainerBase<CpkFileDataContainer, CpkF
             if (path.CompareTo("") != 0 && path[0] != '#') {
                 CpkFileCsvData cpkData = new CpkFileCsvData();
                 cpkData.cpk_name = path;
-                cpkData.type = (CpkFileType)Global.parseEnum(typeof(CpkFileType), csv.popString());
+                cpkData.type = Global.parseEnum<CpkFileType>(csv.popString());
                 // Missing numeric fields default to 0.
                 cpkData.id = csv.popInt(0);
                 cpkData.file_size = csv.popFloat(0f);

@@ -1,12 +1,11 @@
 using UnityEngine;
 using System;
-using Live2D;
 
 
 /// <summary>
 /// 主人公の初期パーツコンテナ
 /// </summary>
-[SerializeField]
+[Serializable]
 public class DefaultPartsCsvData
 {
 	/// <summary>アーサーの構成パーツのID</summary>

@@ -1,7 +1,5 @@
 using UnityEngine;
 using proto;
-using MaterialData;
-using data;
 
 /// <summary>
 /// Debug scene with no behaviour beyond the base class.

@@ -5,7 +5,6 @@ using System.Linq;
 using proto;
 using UnityEngine;
 using scene;
-using CardInventory = card_inve.CardInventory;
 using InventoryStateKind = card_inve.InventoryStateKind;
 using InventoryViewMode = card_inve.InventoryViewMode;
 using menu;
@@ -41,7 +40,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     }
 
     // UI
-    private CardInventory cardInventory;
+    private card_inve.CardInventory cardInventory;
     private DeckInfo editDeck;
     private ui.cmn.CmnWindow06 errorWindow;
     private bool isDecisionInventory;
@@ -178,7 +177,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         this.SetDeckMenuEvents();
         TSceneBaseBehaviourSingleton<DeckSl>.I.OnChangeRentalDeckFunc += this.OnChangeRentalDeck;
         TSceneBaseBehaviourSingleton<DeckSl>.I.OnPrevChangeArthurFunc += this.CheckChangeableArthur;
-        cardInventory = TSceneBaseBehaviourSingleton<CardInventory>.I;
+        cardInventory = TSceneBaseBehaviourSingleton<card_inve.CardInventory>.I;
         cardInventory.Initialize();
         cardInventory.OnInventoryDecisionFunc += OnDecisionInventory;
         cardInventory.OnInventoryBackFunc += OnBackInventory;

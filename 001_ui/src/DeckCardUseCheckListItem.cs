@@ -1,9 +1,7 @@
 using System;
-using CardKing;
 using ui;
 using ui.common;
 using ui.card;
-using apollo_module;
 using UnityEngine;
 
 /// <summary>

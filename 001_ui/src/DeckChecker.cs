@@ -92,7 +92,7 @@ public static class DeckChecker
 			}
 			List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> d = TSingleton<GameMgr>.ࠚ.IsBurstArthurChecks();
 			// arthur_type is 1-based, hence the -1; a flagged type needs a buddy in slot 0.
-			if (d[deck.arthur_type-1].igr == true && (deck.buddy_uniqid[0] == 0)) {
+			if (d[deck.arthur_type-1].item2 == true && (deck.buddy_uniqid[0] == 0)) {
 				return false;
 			}
 		}

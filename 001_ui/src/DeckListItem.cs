@@ -382,7 +382,7 @@ public class DeckListItem : ui.common.DynamicListItem {
 		}
 		// The index found here counts equip icons. It is used on card_uniqid, which still contains
 		// the leader.
-		return ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(m_deck_infos[m_index].card_uniqid[index]);
+		return TSingleton<CardMgr>.Instance.GetCardInfoFromUniqID(m_deck_infos[m_index].card_uniqid[index]);
 	}
 
 

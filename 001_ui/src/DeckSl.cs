@@ -12,6 +12,8 @@ using ui.common;
 using ui.deck;
 using ui.decksl;
 using UnityEngine;
+using DeckArthurListItem = ui.decksl.DeckArthurListItem;
+using SkillListWindow = ui.decksl.SkillListWindow;
 
 public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
 {
@@ -83,7 +85,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     private Animation deckListSwipeAnimation;
 
     [SerializeField]
-    private DeckArthurList arthurList;
+    private ui.decksl.DeckArthurList arthurList;
 
     [SerializeField]
     private PageMark arthurListPageMark;
@@ -92,7 +94,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     private GameObject arthurListPageMarkObject;
 
     [SerializeField]
-    private DeckList deckList;
+    private ui.decksl.DeckList deckList;
 
     [SerializeField]
     private PageMark deckListPageMark;
@@ -122,7 +124,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     /// Entries line up with arthurList item positions. Item2 is whether that class is unlocked for
     /// the current open type.
     /// </summary>
-    private List<Tuple<ARTHUR_TYPE, bool>> isOpenArthurs;
+    private List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> isOpenArthurs;
 
     private bool isInitialize;
 
@@ -437,14 +439,14 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         }
         // These four classes, in this order, make up the class list in edit and select modes. The
         // list position is the arthurList item index.
-        Tuple<FEATURE_TYPE, ARTHUR_TYPE>[] feature_arthur_type = new Tuple<FEATURE_TYPE, ARTHUR_TYPE>[4]
+        CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>[] feature_arthur_type = new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>[4]
         {
-        new Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.ARTHUR_MERCENARY, ARTHUR_TYPE.MERCENARY),
-        new Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.ARTHUR_MILLIONAIRE, ARTHUR_TYPE.MILLIONAIRE),
-        new Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.ARTHUR_THIEF, ARTHUR_TYPE.THIEF),
-        new Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.ARTHUR_SINGER, ARTHUR_TYPE.SINGER)
+        new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.ARTHUR_MERCENARY, ARTHUR_TYPE.MERCENARY),
+        new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.ARTHUR_MILLIONAIRE, ARTHUR_TYPE.MILLIONAIRE),
+        new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.ARTHUR_THIEF, ARTHUR_TYPE.THIEF),
+        new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.ARTHUR_SINGER, ARTHUR_TYPE.SINGER)
         };
-        isOpenArthurs = new List<Tuple<ARTHUR_TYPE, bool>>();
+        isOpenArthurs = new List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>>();
         bool buddy_active = false;
         switch (CurrentOpenType)
         {
@@ -454,14 +456,14 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     // A class counts as unlocked when the bit at its FEATURE_TYPE value is set in
                     // unlock_feature_flag. For example, a feature value of 3 tests mask 1L << 3 =
                     // 8. The shift is done on a long so bit positions above 31 still work.
-                    foreach (var z in from a in feature_arthur_type.Select((Tuple<FEATURE_TYPE, ARTHUR_TYPE> feature, int index) => new
+                    foreach (var z in from a in feature_arthur_type.Select((CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE> feature, int index) => new
                              {
                                  feature = feature,
                                  idx = index
                              })
                              let one = 1L
                              let flags = (long)TSingleton<GameMgr>.Instance.HomeNotification.unlock_feature_flag
-                             select new Tuple<ARTHUR_TYPE, bool>(a.feature.Item2, (one << (int)a.feature.Item1 & flags) != 0))
+                             select new CSharpExtension.Tuple<ARTHUR_TYPE, bool>(a.feature.Item2, (one << (int)a.feature.Item1 & flags) != 0))
                     {
                         isOpenArthurs.Add(z);
                     }
@@ -525,13 +527,13 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                 {
                     // MyDeckView lists only the selected class, and always as unlocked.
                     buddy_active = false;
-                    foreach (var z2 in from a in feature_arthur_type.Select((Tuple<FEATURE_TYPE, ARTHUR_TYPE> feature, int index) => new
+                    foreach (var z2 in from a in feature_arthur_type.Select((CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE> feature, int index) => new
                              {
                                  feature = feature,
                                  idx = index
                              })
                              where selectedArthurType_ == a.feature.Item2
-                             select new Tuple<ARTHUR_TYPE, bool>(selectedArthurType_, true))
+                             select new CSharpExtension.Tuple<ARTHUR_TYPE, bool>(selectedArthurType_, true))
                     {
                         isOpenArthurs.Add(z2);
                     }
@@ -630,13 +632,13 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     deckListPageMark.gameObject.SetActive(deck_num > 1);
                     deckRightSwipeObject.SetActive(deck_num > 1);
                     deckLeftSwipeObject.SetActive(deck_num > 1);
-                    foreach (var z3 in from a in feature_arthur_type.Select((Tuple<FEATURE_TYPE, ARTHUR_TYPE> feature, int index) => new
+                    foreach (var z3 in from a in feature_arthur_type.Select((CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE> feature, int index) => new
                              {
                                  feature = feature,
                                  idx = index
                              })
                              where select_partner_deck_data == null || select_partner_deck_data.arthur_type == (int)a.feature.Item2
-                             select new Tuple<ARTHUR_TYPE, bool>(a.feature.Item2, true))
+                             select new CSharpExtension.Tuple<ARTHUR_TYPE, bool>(a.feature.Item2, true))
                     {
                         isOpenArthurs.Add(z3);
                     }
@@ -845,7 +847,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     private void ChangeArthur(ARTHUR_TYPE type)
     {
         ARTHUR_TYPE arthur_type = type;
-        int arthur_idx = isOpenArthurs.FindIndex((Tuple<ARTHUR_TYPE, bool> item) => item.Item1 == arthur_type);
+        int arthur_idx = isOpenArthurs.FindIndex((CSharpExtension.Tuple<ARTHUR_TYPE, bool> item) => item.Item1 == arthur_type);
         if (arthur_idx == -1)
         {
             return;
@@ -1464,7 +1466,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
             return false;
         }
         // The burst check list is indexed by class value minus one.
-        List<Tuple<ARTHUR_TYPE, bool>> burstCheckList = TSingleton<GameMgr>.Instance.IsBurstArthurChecks();
+        List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> burstCheckList = TSingleton<GameMgr>.Instance.IsBurstArthurChecks();
         if (burstCheckList[deckInfo.arthur_type - 1].Item2)
         {
             return true;
@@ -1666,7 +1668,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             return false;
         }
-        Tuple<ARTHUR_TYPE, bool> tuple = isOpenArthurs.FirstOrDefault((Tuple<ARTHUR_TYPE, bool> item) => item.Item1 == arthur_type);
+        CSharpExtension.Tuple<ARTHUR_TYPE, bool> tuple = isOpenArthurs.FirstOrDefault((CSharpExtension.Tuple<ARTHUR_TYPE, bool> item) => item.Item1 == arthur_type);
         if (tuple == null)
         {
             return false;
@@ -2217,14 +2219,14 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     private void ShowPartnerDeckInfoSend()
     {
         TeamBattleSoloPartnerInfoSendData param = new TeamBattleSoloPartnerInfoSendData();
-        ProtoMgr.Instance.TeamBattleSoloPartnerInfoSend(param);
+        ProtoMgr.instance.TeamBattleSoloPartnerInfoSend(param);
     }
 
     private void ShowRentalDeckSend(int userId)
     {
         TeamBattleSoloPartnerRentalDeckSendData param = new TeamBattleSoloPartnerRentalDeckSendData();
         param.userid = userId;
-        ProtoMgr.Instance.TeamBattleSoloPartnerRentalDeckSend(param);
+        ProtoMgr.instance.TeamBattleSoloPartnerRentalDeckSend(param);
     }
 
     public void OnShowPartnerDeckInfo(ref TeamBattleSoloPartnerInfoReceiveData data, CommonReceiveData common)

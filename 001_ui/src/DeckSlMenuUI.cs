@@ -3,9 +3,7 @@ using UnityEngine;
 using proto;
 using ui.card;
 using ui.common;
-using native;
-using Battle;
-using DeckData;
+using static Battle;
 
 /// <summary>
 /// 編成メニュー「UIパーツクラス」
@@ -32,8 +30,8 @@ public class DeckSlMenuUI {
 		menuAnimation.Play( "Cmn_Std_In03_00" );
 
 		// Opens the status menu again only if it was open when this menu closed.
-		if ( openMenuFlag && !TSceneBaseBehaviourSingleton<menu.Menu>.Ins.statusMenu.isOpen )
-			TSceneBaseBehaviourSingleton<menu.Menu>.Ins.OpenStatus();
+		if ( openMenuFlag && !TSceneBaseBehaviourSingleton<menu.Menu>.instance.statusMenu.isOpen )
+			TSceneBaseBehaviourSingleton<menu.Menu>.instance.OpenStatus();
 	}
 
 	/// <summary>
@@ -42,7 +40,7 @@ public class DeckSlMenuUI {
 	public void CloseMenuUI()
 	{
 		menuAnimation.Play( "Cmn_Std_Out03_00" );
-		openMenuFlag = TSceneBaseBehaviourSingleton<menu.Menu>.Ins.statusMenu.isOpen;
+		openMenuFlag = TSceneBaseBehaviourSingleton<menu.Menu>.instance.statusMenu.isOpen;
 	}
 
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Transaction;
 
 //! ダイアログ管理.
 public sealed class DialogMgr : TSingleton<DialogMgr>

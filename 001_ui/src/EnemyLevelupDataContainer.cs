@@ -7,7 +7,7 @@ using System.Collections.Generic;
     エネミーレベルアップデータコンテナ
 **/
 public class EnemyLevelupDataContainer
-: DataContainerBase<EnemyLevelupDataContainer, int, Lazy<EnemyLevelupCsvData>>
+: DataContainerBase<EnemyLevelupDataContainer, int, System.Ex.Lazy<EnemyLevelupCsvData>>
 {
     private static readonly string ENEMY_LEVELUP_DATA_CSV_FILE_PATH = "Container/enemy/enemy_lvup.csv";
 
@@ -231,11 +231,11 @@ public class EnemyLevelupDataContainer
         return data;
     }
 
-    private Lazy<EnemyLevelupCsvData> CreateLazyEnemyLevelupCsvData(int id, string dataStr)
+    private System.Ex.Lazy<EnemyLevelupCsvData> CreateLazyEnemyLevelupCsvData(int id, string dataStr)
     {
         // The row text is captured and parsed on first access. Parse errors therefore surface at
         // lookup time, not at load time.
-        return new Lazy<EnemyLevelupCsvData>(() => { CSV csv = new CSV(); csv.setData(dataStr, ','); return ParserEnemyLevelupCsvData(csv, id); });
+        return new System.Ex.Lazy<EnemyLevelupCsvData>(() => { CSV csv = new CSV(); csv.setData(dataStr, ','); return ParserEnemyLevelupCsvData(csv, id); });
     }
 
     private void onCsvBisect(CSV newCsv)

@@ -23,7 +23,7 @@ public class EnemyPartyHintCsvData
     エネミーパーティデータコンテナ
 */
 public class EnemyPartyDataContainer
-: DataContainerBase<EnemyPartyDataContainer, int, Lazy<EnemyPartyCsvData>>
+: DataContainerBase<EnemyPartyDataContainer, int, System.Ex.Lazy<EnemyPartyCsvData>>
 {
     private static readonly string ENEMY_PARTY_DATA_CSV_FILE_PATH = "Container/enemy/enemy_party.csv";
     private static readonly string ENEMY_PARTY_HINT_DATA_CSV_FILE_PATH = "Container/enemy/enemy_party_hint.csv";
@@ -207,9 +207,9 @@ public class EnemyPartyDataContainer
         return data;
     }
 
-    private Lazy<EnemyPartyCsvData> CreateLazyEnemyPartyCsvData(int id, string dataStr)
+    private System.Ex.Lazy<EnemyPartyCsvData> CreateLazyEnemyPartyCsvData(int id, string dataStr)
     {
-        return new Lazy<EnemyPartyCsvData>(() => { CSV csv = new CSV(); csv.setData(dataStr, ','); return ParseEnemyPartyCsvData(csv, id); });
+        return new System.Ex.Lazy<EnemyPartyCsvData>(() => { CSV csv = new CSV(); csv.setData(dataStr, ','); return ParseEnemyPartyCsvData(csv, id); });
     }
 
     private void onEnemyPartyBisect(CSV csv)

@@ -1,7 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using EventTopPageProto;
-using UnitySDK;
 using scene;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Utility;
 using ui.common;
-using user;
 using fusion;
 
 /// <summary>

@@ -76,7 +76,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		CardFusionDataPool pool = TSingleton<CardFusionDataPool>.Instance;
 		if (pool == null)
 		{
-			pool = TSingleton<CardFusionDataPool>.NewInstance;
+			pool = TSingleton<CardFusionDataPool>.instance;
 		}
 
 		evoFusionScriptor = TutorialMgr.Instance.runScript(TUTORIAL_FLAG.EVOFUSION);

@@ -1,8 +1,6 @@
 using UnityEngine;
-using user;
 using ui.common;
-using SoundData;
-using Sound;
+using static Sound;
 using fusion;
 
 /// <summary>進化素材枠</summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ui.cardinfo;
 using ui.common;
-using user;
 using Utility;
 using fusion;
 

@@ -5,7 +5,6 @@ using ui.common;
 
 using CardPool = TSingleton<CardMgr>;
 using CardFusionDataPool = fusion.CardFusionDataPool;
-using BuddyCsvData = BuddyCsvData;
 
 public class EvoMaterialBuddyUpdaterListItem : DynamicPickerItem
 {

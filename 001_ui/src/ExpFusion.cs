@@ -11,7 +11,7 @@ using card;
 using fusion;
 using ui;
 using ui.cardinfo;
-using Global;
+using static Global;
 using ui.card;
 using ui.cmn;
 
@@ -43,7 +43,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         {
             // The pool survives some scene changes (see OnDestroy), so an existing instance is
             // reused rather than replaced.
-            fusionDataPool = CardFusionDataPool.NewInstance();
+            fusionDataPool = CardFusionDataPool.instance;
         }
         
         // カードのタイプによって、カード、球体

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using ui.common;
 using UnityEngine;
-using UI.Common;
 
 /// <summary>
 /// Sphere version of the fusion result: growth, exp bar, level, and three labels for normal skill,

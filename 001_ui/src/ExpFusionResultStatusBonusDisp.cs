@@ -1,8 +1,6 @@
-using Carn;
 using proto;
 using ui.common;
 using UnityEngine;
-using UI.Common;
 
 /// <summary>
 /// Shows stat bonuses before and after fusion side by side, four numbers per side with no

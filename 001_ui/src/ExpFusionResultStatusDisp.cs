@@ -3,7 +3,6 @@ using proto;
 using System.Collections.Generic;
 using System.Text;
 using ui.common;
-using UI.Common;
 using UnityEngine;
 
 /// <summary>

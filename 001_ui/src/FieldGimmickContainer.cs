@@ -1,5 +1,4 @@
 using System;
-using m_enum;
 
 /// <summary>
 /// Maps each field gimmick id to its skill id, skill level, turn and period, read from one CSV row

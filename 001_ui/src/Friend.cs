@@ -63,9 +63,9 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 	protected override void OnDestroy()
 	{
 		// The rank data loaded in PostStart is released when the scene ends.
-		if ( TSingleton<PvPRankContainer>.Instance() != null )
+		if ( TSingleton<PvPRankContainer>.Instance != null )
 		{
-			TSingleton<PvPRankContainer>.Instance().release();
+			TSingleton<PvPRankContainer>.Instance.release();
 		}
 
 		//----------------------------------------
@@ -89,7 +89,7 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 	{
 		// Loading is chained: rank data, then the follow list, then the follower list, and only
 		// then is the screen shown.
-		TSingleton<PvPRankContainer>.Instance().initialize( (bRet)=>{
+		TSingleton<PvPRankContainer>.Instance.initialize( (bRet)=>{
 			FollowShowSend();
 		});
 
@@ -107,9 +107,9 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 	{
 		//----------------------------------------
 		// プロフィール
-		if( TSceneBaseBehaviourSingleton<profile.Profile>.Instance().GetQuickly() )
+		if( TSceneBaseBehaviourSingleton<profile.Profile>.Instance.GetQuickly() )
 		{
-			TSceneBaseBehaviourSingleton<profile.Profile>.Instance().onClickBack();
+			TSceneBaseBehaviourSingleton<profile.Profile>.Instance.onClickBack();
 		}
 		else
 		{
@@ -296,7 +296,7 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 		this.m_list_inout.ChangeInOut( UI_InOut.ANIMATION.In );
 
 		//----------------------------------------
-		TSceneBaseBehaviourSingleton<menu.Menu>.Instance().header.SetTitle( title_tex, true );
+		TSceneBaseBehaviourSingleton<menu.Menu>.Instance.header.SetTitle( title_tex, true );
 	}
 
 	//==============================================================
@@ -351,7 +351,7 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 	private void ReturnHome()
 	{
 		//----------------------------------------
-		TSingleton<scene.SimpleSceneMgr>.Instance().setNextSceneID(
+		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(
 			1,
 			0,
 			0,
@@ -384,7 +384,7 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 
 		//----------------------------------------
 		//! テキスト変更
-		TSceneBaseBehaviourSingleton<menu.Menu>.Instance().header.SetTitle( title, true );
+		TSceneBaseBehaviourSingleton<menu.Menu>.Instance.header.SetTitle( title, true );
 	}
 
 	//==============================================================
@@ -424,10 +424,10 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 	private void onClickSearch()
 	{
 		//----------------------------------------
-		if( TSceneBaseBehaviourSingleton<menu.Menu>.Instance() != null )
+		if( TSceneBaseBehaviourSingleton<menu.Menu>.Instance != null )
 		{
 			//----------------------------------------
-			TSceneBaseBehaviourSingleton<menu.Menu>.Instance().OpenFriendSearchWindow();
+			TSceneBaseBehaviourSingleton<menu.Menu>.Instance.OpenFriendSearchWindow();
 		}
 	}
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using ui.common;
-using Global;
+using static Global;
 using proto;
 using profile;
 using scene;

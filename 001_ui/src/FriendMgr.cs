@@ -6,7 +6,6 @@ using ui.common;
 using System;
 using proto_cl;
 using ui.cmn;
-using Network;
 
 /// <summary>
 /// Holds follow and follower data for the friend screens, sends follow, unfollow and search

@@ -11,7 +11,7 @@ public static class FusionCalculator
             return 0;
         }
 
-        CardMgr cardMgr = ServiceLocator<CardMgr>.Instance;
+        CardMgr cardMgr = TSingleton<CardMgr>.Instance;
         int ret = 0;
         foreach (long uniqID in materialUniqIDs) {
             proto.CardInfo material_card = cardMgr.GetCardInfoFromUniqID(uniqID);
@@ -57,7 +57,7 @@ public static class FusionCalculator
             return 0;
         }
 
-        CardMgr cardMgr = ServiceLocator<CardMgr>.Instance;
+        CardMgr cardMgr = TSingleton<CardMgr>.Instance;
         proto.CardInfo base_card = cardMgr.GetCardInfoFromUniqID(baseUniqID);
 
         // Price is per material: base price 100 with 3 materials gives 300.
@@ -75,7 +75,7 @@ public static class FusionCalculator
         if (baseUniqID == 0) {
             return 0;
         }
-        proto.CardInfo base_card = ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(baseUniqID);
+        proto.CardInfo base_card = TSingleton<CardMgr>.Instance.GetCardInfoFromUniqID(baseUniqID);
         CardEvoCsvData csv = TSingleton<CardEvoDataContainer>.Instance.getCardEvoCsvData(base_card.cardid);
         // select_number must be a valid index into evo_infos.
         return csv.evo_infos[select_number].price;

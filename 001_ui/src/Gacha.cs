@@ -52,10 +52,10 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		
 		// The flag is set by the item-data callback; PretreatScene spins until it turns true, so
 		// the screen never sets up if this callback does not fire.
-		ItemCache.it.OnGetItemFunc += (item_show) => {
+		ItemCache.instance.OnGetItemFunc += (item_show) => {
 			isReceiveItemInfos = true;
 		};
-		ItemCache.it.GetItemDataSend();
+		ItemCache.instance.GetItemDataSend();
 		
 		yield return null;
 	}
@@ -108,7 +108,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 
 		//=============================================================
 		// 上部メニューに対するボタン追加設定
-		mainMenu			= TSceneBaseBehaviourSingleton<menu.Menu>.i;
+		mainMenu			= TSceneBaseBehaviourSingleton<menu.Menu>.instance;
 		// The money panel slides with the top menu, except while the lineup selector is swapping a
 		// character.
 		mainMenu.AddHideMenuFunc = () => {
@@ -137,7 +137,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 			TSingleton<scene.SimpleSceneMgr>.i.pushNowAndChange(19, 0, 0L, 0L,
 				scene.SimpleSceneMgr.RENDITION.DEFAULT,
 				() => {
-					var loader = ServiceLocator<FileLoader>.it;
+					var loader = ServiceLocator<FileLoader>.instance;
 					if (loader == null) {
 						return false;
 					}
@@ -161,7 +161,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		PlayOpenAnimation();
 		
 		// ポップアップウィンドウ表示
-		ServiceLocator<PopupMgr>.it.OpenPopUpWindow();
+		ServiceLocator<PopupMgr>.instance.OpenPopUpWindow();
 	}
 	
 	/// <summary>
@@ -171,7 +171,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 	/// </summary>
 	public void MoveGachaID(int gachaid)
 	{
-		GachaMgr mgr = ServiceLocator<GachaMgr>.it;
+		GachaMgr mgr = ServiceLocator<GachaMgr>.instance;
 		
 		int			gaGroupID = 0;	// ガチャグループ
 		proto.GachaInfo	gainfo = GachaSelector.FindGachaInfoFromGachaID(gachaid);
@@ -195,7 +195,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		}
 		// Any open lineup window or character-swap selector is closed first, so the jump is not
 		// hidden behind them.
-		if (TSceneBaseBehaviourSingleton<LineupSl>.i != null && TMonoBehaviourSingleton<LineupSelectWindow>.it.character_change)
+		if (TSceneBaseBehaviourSingleton<LineupSl>.instance != null && TMonoBehaviourSingleton<LineupSelectWindow>.it.character_change)
 		{
 			TMonoBehaviourSingleton<LineupSelectWindow>.it.close();
 		}

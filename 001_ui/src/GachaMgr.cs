@@ -139,7 +139,7 @@ public class GachaMgr : INSMonoBehaviour
 	//=============================================
 	public void GachaShowSend()
 	{
-		ProtoMgr proto_mgr = ProtoMgr.Instance;
+		ProtoMgr proto_mgr = ProtoMgr.instance;
 
 		GachaShowSendData send = new GachaShowSendData();
 		m_is_busy_ = true;
@@ -170,7 +170,7 @@ public class GachaMgr : INSMonoBehaviour
 	 */
 	public void GachaPlaySend(proto.GachaPlay2SendData gachaPlay2SendData, GACHA_TYPE eGachaType)
 	{
-		ProtoMgr mgr = ProtoMgr.Instance;
+		ProtoMgr mgr = ProtoMgr.instance;
 		SHA1 sha1 = new SHA1Managed();
 		string hash_source = GachaHashSource;
 		// The hash input is the user id followed by twelve characters, each parsed from a
@@ -236,7 +236,7 @@ public class GachaMgr : INSMonoBehaviour
 
 	public void ResetBoxGachaSend(int gachaid)
 	{
-		ProtoMgr proto_mgr = ProtoMgr.Instance;
+		ProtoMgr proto_mgr = ProtoMgr.instance;
 		GachaBoxResetSendData send = new GachaBoxResetSendData();
 		{
 			send.gachaid = gachaid;
@@ -280,7 +280,7 @@ public class GachaMgr : INSMonoBehaviour
 		GachaLineupShow2SendData send = new GachaLineupShow2SendData();
 		send.gachaids = gachaids;
 		send.popupid = popupid;
-		ProtoMgr.Instance.GachaLineupShow2Send(send);
+		ProtoMgr.instance.GachaLineupShow2Send(send);
 	}
 
 	public void OnGachaLineupShow2Send(ref GachaLineupShow2ReceiveData recv, CommonReceiveData common)
@@ -322,7 +322,7 @@ public class GachaMgr : INSMonoBehaviour
 
 		GachaSelectLineupShowSendData send = new GachaSelectLineupShowSendData();
 		send.gachaid = gachaid;
-		ProtoMgr.Instance.GachaSelectLineupShowSend(send);
+		ProtoMgr.instance.GachaSelectLineupShowSend(send);
 	}
 
 	public void OnGachaSelectLineupShowSend(ref GachaSelectLineupShowReceiveData recv, CommonReceiveData common)
@@ -398,7 +398,7 @@ public class GachaMgr : INSMonoBehaviour
 		var send = new GachaSelectedListShowSendData();
 		send.gachaid = gachaid;
 		m_notify_show_cb = cb;
-		ProtoMgr.Instance.GachaSelectedListShowSend(send);
+		ProtoMgr.instance.GachaSelectedListShowSend(send);
 	}
 
 	public void OnGachaSelectedListShowSend(ref GachaSelectedListShowReceiveData recv, CommonReceiveData common)
@@ -521,7 +521,7 @@ public class GachaMgr : INSMonoBehaviour
 
 		m_notify_show_cb = cb;
 
-		proto_cl.ProtoMgr.Instance.GachaOddsShowSend(data);
+		proto_cl.ProtoMgr.instance.GachaOddsShowSend(data);
 	}
 
 	/**

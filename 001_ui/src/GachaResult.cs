@@ -338,7 +338,7 @@ public class GachaResult : TSceneBaseBehaviourSingleton<GachaResult>
 		UICamera.fallThrough = gameObject;
 		
 		// データはGachaMgrを参照する.
-		m_gacha_mgr = ServiceLocator<GachaMgr>.Ref();
+		m_gacha_mgr = ServiceLocator<GachaMgr>.instance;
 		m_result_data_list = CreateResultDataList( m_gacha_mgr.gacha_play_data );
 		
 		// ガチャリストの作成.
@@ -506,7 +506,7 @@ public class GachaResult : TSceneBaseBehaviourSingleton<GachaResult>
 			}
 
 			load_count++;
-			ServiceLocator<FileLoader>.Ref().loadAsync( material_name, ( string _b, UnityEngine.Object _c ) => {
+			ServiceLocator<FileLoader>.instance.loadAsync( material_name, ( string _b, UnityEngine.Object _c ) => {
 				m_direction_cache_obj.gacha_unit_mats[effect_nos[idx]] = _c as UnityEngine.Material;
 				load_count--;
 			} );

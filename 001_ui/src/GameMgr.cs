@@ -23,6 +23,8 @@ public class GameMgr : TSingleton<GameMgr>
 
 	// ユーザー情報
 	public UserInfo User { get { return m_user_info; } }
+	public UserInfo user_info { get { return m_user_info; } }
+	public UserInfo userInfo { get { return m_user_info; } }
 
 	// コイン（フリーコインありトータル）
 	public int TotalCoin { get { return m_user_info.coin + m_user_info.coin_free; } }
@@ -422,7 +424,7 @@ public class GameMgr : TSingleton<GameMgr>
 
 	// ステップアンロック
 	public void unlockNaviCharacter(RewardInfo naviReward) {
-		if (naviReward.type == REWARD_TYPE.NVAT) {
+		if (naviReward.type == (int)REWARD_TYPE.NAVI_CHARACTER) {
 			Dbg.LogWarning("unlock navi : " + naviReward.reward_typeid);
 			// Each navi id owns one bit, and earlier bits are kept, so unlocks only add up here.
 			// For example, reward_typeid 3 ORs in 0x8. C# masks a long shift count to its low 6
@@ -676,18 +678,18 @@ public class GameMgr : TSingleton<GameMgr>
 	}
 
 
-	public List<Tuple<ARTHUR_TYPE, bool>> IsBurstArthurChecks()
+	public List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> IsBurstArthurChecks()
 	{
 		// フィーチャー：アーサー・タイプ
-		var arthur_features = new Tuple<FEATURE_TYPE, ARTHUR_TYPE>[] {
-			new Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.BURST_ARTHUR_MERCENARY,	ARTHUR_TYPE.MERCENARY),		// マーセナリー
-			new Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.BURST_ARTHUR_MILLIONAIRE,	ARTHUR_TYPE.MILLIONAIRE),	// ミリオネア
-			new Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.BURST_ARTHUR_THIEF,		ARTHUR_TYPE.THIEF),			// シーフ
-			new Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.BURST_ARTHUR_SINGER,		ARTHUR_TYPE.SINGER)			// 歌手
+		var arthur_features = new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>[] {
+			new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.BURST_ARTHUR_MERCENARY,	ARTHUR_TYPE.MERCENARY),		// マーセナリー
+			new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.BURST_ARTHUR_MILLIONAIRE,	ARTHUR_TYPE.MILLIONAIRE),	// ミリオネア
+			new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.BURST_ARTHUR_THIEF,		ARTHUR_TYPE.THIEF),			// シーフ
+			new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>(FEATURE_TYPE.BURST_ARTHUR_SINGER,		ARTHUR_TYPE.SINGER)			// 歌手
 		};
 
 		// 結果格納用リスト
-		var resultList = new List<Tuple<ARTHUR_TYPE, bool>>();
+		var resultList = new List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>>();
 
 		// フィーチャー情報を元にアンロックされているバーストアーサー情報を生成してリストに登録
 		foreach(var task in arthur_features.Select((x, i) => new { Feature = x, Index = i })) {
@@ -695,8 +697,8 @@ public class GameMgr : TSingleton<GameMgr>
 			var unlock_flags = m_notification_info.unlock_feature_flag;
 			// Unlike isUnlockFeature, this reads m_notification_info with no null guard, so
 			// setNotificationInfo must have run before this is called.
-			var unlocked = ((flags << (int)task.Feature.ࣉ) & unlock_flags) != 0;
-			resultList.Add(new Tuple<ARTHUR_TYPE, bool>(task.Feature.igr, unlocked));
+			var unlocked = ((flags << (int)task.Feature.item1) & unlock_flags) != 0;
+			resultList.Add(new CSharpExtension.Tuple<ARTHUR_TYPE, bool>(task.Feature.item2, unlocked));
 		}
 
 		return resultList;

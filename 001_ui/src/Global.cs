@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using NorleLiaEngine;
 
 // 移動可能な関数
 public sealed class Global

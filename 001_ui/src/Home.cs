@@ -177,7 +177,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 		menu.OptionWindow.OnChangeNaviIDFunc += changeNaviID;
 
 		// キャッシュの全削除はデバッグメニューから行われるので、ここは例の対策
-		FileLoader file_loader = ServiceLocator<FileLoader>.SafeInstance;
+		FileLoader file_loader = ServiceLocator<FileLoader>.instance;
 		if(file_loader != null)
 		{
 			GameMgr game_mgr			=		TSingleton<GameMgr>.Instance;
@@ -354,7 +354,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 		}
 
 		// ゲーム内音声未DL
-		if (ServiceLocator<SoundMgr>.SafeInstance.DownLoadMode == SoundMgr.DOWNLOAD_SOUND_MODE.EASY && m_live2d_model.isPlayableMotion("navi", 8))
+		if (ServiceLocator<SoundMgr>.instance.DownLoadMode == SoundMgr.DOWNLOAD_SOUND_MODE.EASY && m_live2d_model.isPlayableMotion("navi", 8))
 		{
 			addNaviEvent(NaviBehaviourID.SoundDL);
 		}
@@ -579,7 +579,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 	//-------------------------------------------------------------------------
 	IEnumerator NaviChangeWait()
 	{
-		SoundMgr sound_mgr = ServiceLocator<SoundMgr>.SafeInstance;
+		SoundMgr sound_mgr = ServiceLocator<SoundMgr>.instance;
 
 		// Waits until sound is ready so the change greeting's voice is not cut off.
 		while(!sound_mgr.isStandBy())

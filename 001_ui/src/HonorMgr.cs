@@ -372,9 +372,9 @@ public class HonorMgr : TSingleton<HonorMgr>
 		}
 		else
 		{
-			if(Profile_DetailWindow.instance != null)
+			if(Profile_DetailWindow.Instance != null)
 			{
-				Profile_DetailWindow.instance.OnHonorDeckSet(recvData);
+				Profile_DetailWindow.Instance.OnHonorDeckSet(recvData);
 			}
 		}
 	}

@@ -26,7 +26,7 @@ public class Intro : SceneBaseBehaviour
 		dispDownloadFirst();
 
 		// ダウンロードモード設定
-		ServiceLocator<IntroMgr>.Instance.setDownloadSoundMode(ServiceLocator<SoundMgr>.SafeInstance.DownLoadMode);
+		ServiceLocator<IntroMgr>.Instance.setDownloadSoundMode(ServiceLocator<SoundMgr>.instance.DownLoadMode);
 
 		yield return null;
 	}

@@ -24,7 +24,7 @@ public class InventoryCardListItem : ui.common.DynamicListItem
 	//アイテムの更新
 	override protected bool updateItem()
 	{
-		var card_manager = ServiceLocator<CardMgr>.Instance;
+		var card_manager = TSingleton<CardMgr>.Instance;
 		// If the index is past the owned cards or there are none, the icon is reset with id -1 and
 		// false is returned.
 		if (card_manager.own_cards == null || m_index >= card_manager.own_cards.Length) {

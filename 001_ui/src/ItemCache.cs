@@ -258,7 +258,7 @@ public class ItemCache : TSingleton<ItemCache>
 		var itemData = new ItemShowSendData();
 		// A type of 0 is sent as the request for the full item list.
 		itemData.item_type = 0;
-		ProtoMgr.I.ItemShowSend(itemData);
+		ProtoMgr.instance.ItemShowSend(itemData);
 	}
 
 	public void OnGetItemData(ItemShowReceiveData receiveData, CommonReceiveData ret2)
@@ -297,7 +297,7 @@ public class ItemCache : TSingleton<ItemCache>
 		var itemList = new ItemUseSendData() {
 			itemid = itemid,
 		};
-		ProtoMgr.I.ItemUseSend(itemList);
+		ProtoMgr.instance.ItemUseSend(itemList);
 	}
 
 	public void OnUseItem(ItemUseReceiveData receive_data, CommonReceiveData ret2)
@@ -377,7 +377,7 @@ public class ItemCache : TSingleton<ItemCache>
 			itemid = exchange_id,
 			change_sets = set_num,
 		};
-		ProtoMgr.I.ItemExchangeSend(itemList);
+		ProtoMgr.instance.ItemExchangeSend(itemList);
 	}
 
 	/// <summary>
@@ -498,7 +498,7 @@ public class ItemCache : TSingleton<ItemCache>
 		// The 20-byte digest is sent as Base64, which is always 28 characters.
 		sendData.gacha_hash = Convert.ToBase64String(SHA1.ComputeHash(hashData));
 
-		ProtoMgr.I.GachaItemPlaySend(sendData);
+		ProtoMgr.instance.GachaItemPlaySend(sendData);
 	}
 
 	//---------------------------------------------------------------------------

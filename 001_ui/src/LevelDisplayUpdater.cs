@@ -1,4 +1,3 @@
-using Carn;
 using proto;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using dbg;
 
 public class LineupSelectWindow : TMonoBehaviourSingleton<LineupSelectWindow>
 {

@@ -151,7 +151,7 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
         {
             return;
         }
-        ProtoMgr proto_mgr = ProtoMgr.Instance;
+        ProtoMgr proto_mgr = ProtoMgr.instance;
 
         // 送信データ生成
         ConnectSendData send_data = new ConnectSendData();
@@ -173,13 +173,13 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
         m_is_busy = false;
 
         SettingsMgr settings_mgr = TSingleton<SettingsMgr>.Instance;
-        FileLoader file_loader = ServiceLocator<FileLoader>.service;
+        FileLoader file_loader = ServiceLocator<FileLoader>.instance;
 
         // データ展開
         IDictionary json_data = (IDictionary)Json.Deserialize(body);
         int res_code = Convert.ToInt32(json_data["res_code"]);
-        TSingleton<HttpMgr>.Instance.sess_key = (String)json_data["sess_key"];
-        TSingleton<HttpMgr>.Instance.api_url = (String)json_data["api_url"];
+        TSingleton<HttpMgr>.Instance.sessKey = (String)json_data["sess_key"];
+        TSingleton<HttpMgr>.Instance.apiUrl = (String)json_data["api_url"];
         settings_mgr.settings.res_patch_url = (String)json_data["res_patch_url"];
         settings_mgr.settings.res_img_url = (String)json_data["res_img_url"];
         settings_mgr.settings.res_cpk_url = (String)json_data["res_cpk_url"];
@@ -231,9 +231,9 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
             m_onconnect(ref recv_data, recv_data_common);
         }
 
-        if (ServiceLocator<StoreMgr>.Service != null)
+        if (ServiceLocator<StoreMgr>.instance != null)
         {
-            ServiceLocator<StoreMgr>.Service.SessionStart();
+            ServiceLocator<StoreMgr>.instance.SessionStart();
         }
 
         setTutorialFlag(recv_data.tutorial_flag);

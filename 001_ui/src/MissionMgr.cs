@@ -53,7 +53,7 @@ public class MissionMgr : TSingleton<MissionMgr>
 		var sendData = new MissionShowSendData();
 		sendData.is_reward = is_reward ? 1 : 0;
 
-		ProtoMgr.I.MissionShowSend(sendData);
+		ProtoMgr.instance.MissionShowSend(sendData);
 	}
 	//------------------------------------------------------------------------------------------------------------------------
 	// ミッション一覧データ受信
@@ -94,7 +94,7 @@ public class MissionMgr : TSingleton<MissionMgr>
 		var sendData = new MissionRewardSendData();
 		sendData.missionids		= missionids;
 		
-		ProtoMgr.I.MissionRewardSend(sendData);
+		ProtoMgr.instance.MissionRewardSend(sendData);
 	}
 	//------------------------------------------------------------------------------------------------------------------------
 	// 報酬取得受け取り
@@ -137,7 +137,7 @@ public class MissionMgr : TSingleton<MissionMgr>
 		this.isDataLoading = true;
 		MissionURLOpenSendData sendData = new MissionURLOpenSendData ();
 		sendData.open_url = openURL;
-		ProtoMgr.I.MissionURLOpenSend( sendData ); 
+		ProtoMgr.instance.MissionURLOpenSend( sendData ); 
 	}
 
 	// 外部リンクを開いたレスポンスチェック

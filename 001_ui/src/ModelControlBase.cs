@@ -1251,9 +1251,9 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 				playFx(battleFxCsvData.fx_name, target_type, battleFxCsvData.effect_pos);
 			}
 			ModelControlBase actor_control = null;
-			if (BattleManageBase<BattleModelManage>.i != null)
+			if (BattleManageBase<BattleModelManage>.instance != null)
 			{
-				BattleModelManage.ModelInfo modelInfo = BattleManageBase<BattleModelManage>.i.GetModelInfo(actor_type);
+				BattleModelManage.ModelInfo modelInfo = BattleManageBase<BattleModelManage>.instance.GetModelInfo(actor_type);
 				ModelControlBase info_control;
 				if (modelInfo != null)
 				{
@@ -1640,7 +1640,7 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 	}
 	public void ReflectPlacement(BATTLE5_MEMBER_TYPE owner_type)
 	{
-		BattlePlacementManage placement = BattleManageBase<BattlePlacementManage>.i;
+		BattlePlacementManage placement = BattleManageBase<BattlePlacementManage>.instance;
 		if (placement == null)
 		{
 			return;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using m_enum;
 
 /// <summary>
 /// Each comment id maps to an array of comments, indexed by navi id.

@@ -1,5 +1,4 @@
 using System;
-using m_enum;
 
 /// <summary>
 /// Maps each navi id to its name, picture ids, folder name and background id.

@@ -1,5 +1,4 @@
 using System;
-using m_enum;
 
 [Serializable]
 public class NpcAISituationParamRuleCsvData

@@ -360,13 +360,13 @@ public class PetitRaidResultFunction : ResultFunctionBase
   {
     // Queued popups open one at a time, each after the previous window has closed; the flow moves
     // on only when the queue is empty.
-    if (ServiceLocator<PopupMgr>.getInstance().getPopupCount() > 0)
+    if (ServiceLocator<PopupMgr>.instance.getPopupCount() > 0)
     {
-      if (ServiceLocator<PopupMgr>.getInstance().isPopupWindow())
+      if (ServiceLocator<PopupMgr>.instance.isPopupWindow())
       {
         return;
       }
-      ServiceLocator<PopupMgr>.getInstance().OpenPopUpWindow();
+      ServiceLocator<PopupMgr>.instance.OpenPopUpWindow();
       return;
     }
     else

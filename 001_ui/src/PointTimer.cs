@@ -44,7 +44,7 @@ public class PointTimer : INSMonoBehaviour
 	protected void SetTimer(int next_sec, int heal_sec)
 	{
 		SVTime svtime = TSingleton<SVTime>.instance;
-		if (svtime == null) svtime = TSingleton<SVTime>.createInstance;
+		if (svtime == null) svtime = TSingleton<SVTime>.instance;
 
 		this.m_next_time = svtime.GetNow().AddSeconds(next_sec);
 		this.m_heal_sec = heal_sec;

@@ -148,7 +148,7 @@ public class PopupMgr : INSMonoBehaviour
         proto.PopupExecSendData sendData = new proto.PopupExecSendData();
         sendData.popupid = currentPopupInfo.popupid;
         sendData.is_system = currentPopupInfo.is_system;
-        proto_cl.ProtoMgr.Instance.PopupExecSend( sendData );
+        proto_cl.ProtoMgr.instance.PopupExecSend( sendData );
     }
 
     public void OnPopupExec(proto.PopupExecReceiveData data,proto.CommonReceiveData recv_data)

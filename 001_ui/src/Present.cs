@@ -276,7 +276,7 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 		PresentMgr mgr = ServiceLocator<PresentMgr>.Instance;
 		if (mgr == null)
 		{
-			mgr = ServiceLocator<PresentMgr>.Resister;
+			mgr = ServiceLocator<PresentMgr>.instance;
 		}
 		if (!mgr.isInit)
 		{

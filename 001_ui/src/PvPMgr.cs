@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using proto;
-using promise;
 using UnityEngine;
 using proto_cl;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using battle;
-using promise;
 
 public class PvPModelMgr : TSingleton<PvPModelMgr>
 {

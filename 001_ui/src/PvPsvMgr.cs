@@ -713,7 +713,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		// A duplicate message for the same slot overwrites the earlier one.
 		m_member_info_list[index] = info;
 		// Marks the local player's own slot by matching the arthur type, only among ally slots.
-		if(info.member_type <= BATTLE5_MEMBER_TYPE.ALLY_4
+		if(info.member_type <= BATTLE5_MEMBER_TYPE.USER4
 		&& TSingleton<PvPMgr>.ࠚ!= null
 		&& info.arthur_type == TSingleton<PvPMgr>.ࠚ.ࢳ) {
 			m_select_member_type = owner_member_type;

@@ -1,5 +1,4 @@
 using System;
-using advertise.sdk;
 
 public class QuestDataContainer : DataContainerBase<QuestDataContainer, int, QuestData>
 {

@@ -2,12 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 using proto;
-using efk = EasyFileKey;
 
-using SCENE_NAME = SceneBaseBehaviour.SCENE_NAME;
-using STARTUP_PARAM = SceneBaseBehaviour.STARTUP_PARAM;
-using TVM_PARAM = TeamVsManager.TVM_PARAM;
-using BUDDY_PANEL_FACE_TYPE = ui.BuddyPanel.FACE_TYPE;
 
 /// <summary>
 /// リザルト画面処理

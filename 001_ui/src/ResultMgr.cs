@@ -787,13 +787,13 @@ public class ResultMgr : TSingleton<ResultMgr>
 					// checks, so each must be at least an empty array.
 					for (int jj = 0; jj < _unlock_infos[ii].rewards.Length; jj++) {
 						ResultRewardInfo data = _unlock_infos[ii].rewards[jj];
-						if (data.reward.type != (int)REWARD_TYPE.UNLOCK) {
+						if (data.reward.type != (int)REWARD_TYPE.BUDDY) {
 							continue;
 						}
 						rewards.Add(data);
 					}
 
-					// Recorded for every unlock info, even one with no UNLOCK reward, and kept
+					// Recorded for every unlock info, even one with no BUDDY reward, and kept
 					// whole in unlock_buddy_arthur_types.
 					arthur_types.Add(_unlock_infos[ii].arthur_type);
 
@@ -839,8 +839,8 @@ public class ResultMgr : TSingleton<ResultMgr>
 				drop.is_news[ii] = false;
 				drop.arthur_types[ii] = ARTHUR_TYPE.NULL;
 
-				// arthur_types is filled once per unlock info, while rewards is filled per UNLOCK
-				// reward. The indexes only line up when each unlock info gives exactly one UNLOCK
+				// arthur_types is filled once per unlock info, while rewards is filled per BUDDY
+				// reward. The indexes only line up when each unlock info gives exactly one BUDDY
 				// reward.
 				drop.arthur_types[ii] = arthur_types[ii];
 
@@ -867,8 +867,8 @@ public class ResultMgr : TSingleton<ResultMgr>
 						 && reward.reward.type != (int)REWARD_TYPE.SPHR
 						 && reward.reward.type != (int)REWARD_TYPE.BUDDY
 						 && reward.reward.type != (int)REWARD_TYPE.CARD
-						 && reward.reward.type != (int)REWARD_TYPE.COOKING
-						 && reward.reward.type != (int)REWARD_TYPE.UNLOCK
+						 && reward.reward.type != (int)REWARD_TYPE.ITEM
+						 && reward.reward.type != (int)REWARD_TYPE.COMPLETE_ITEM
 					) {
 						continue;
 					}
@@ -927,7 +927,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 			if (_rewards != null) {
 				for (int ii = 0; ii < _rewards.Length; ii++) {
 					ResultRewardInfo data = _rewards[ii];
-					if (data.reward.type != (int)REWARD_TYPE.FRIEND_PO) {
+					if (data.reward.type != (int)REWARD_TYPE.FP) {
 						continue;
 					}
 					friend_point += data.reward.num;
@@ -1472,7 +1472,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 	{
 		public bool initialize(ref ResultRewardInfo[] _rewards, sbyte _is_present, ref UnlockNotificationInfo[] _unlock_infos, ref UserInfo _before_user, ref UserInfo _now_user, ref int _costume_id, BurstUnlockResultInfo[] _bl_unlock_infos)
 		{
-			// Only FRIEND_PO and BONUS rewards go to the bonus list. Item rewards are shown
+			// Only FP and BONUS rewards go to the bonus list. Item rewards are shown
 			// through drop instead.
 			setBonus(getBonusRewards(_rewards), (_is_present != 0) && true);
 			setMoney(_rewards, _before_user.gold);
@@ -1519,7 +1519,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 			if (rewards != null) {
 				for (int ii = 0; ii < rewards.Length; ii++) {
 					ResultRewardInfo data = rewards[ii];
-					if(data.reward.type != (int)REWARD_TYPE.FRIEND_PO
+					if(data.reward.type != (int)REWARD_TYPE.FP
 						&& data.reward.type != (int)REWARD_TYPE.BONUS) {
 						continue;
 					}

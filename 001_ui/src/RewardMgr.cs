@@ -43,7 +43,7 @@ public class RewardMgr : TSingleton<RewardMgr>
     {
         List<RewardInfo> reward_list = new List<RewardInfo>();
         reward_list.AddRange( m_rewardinfo_list );
-        if( ServiceLocator<ExploreMgr>.IsValid() )
+        if( (ServiceLocator<ExploreMgr>.instanceNoCreate != null) )
         {
             reward_list.AddRange( ServiceLocator<ExploreMgr>.Instance.battle_win_result.reward_list );
         }
@@ -86,7 +86,7 @@ public class RewardMgr : TSingleton<RewardMgr>
     }
 
     /// <summary>
-    /// Counts CARD and SLEEP_CARD together by rarity rank. The result keeps the type and rarity id
+    /// Counts CARD and CARD_STACK together by rarity rank. The result keeps the type and rarity id
     /// of the first match, so a mix of both card types is reported under whichever came first.
     /// </summary>
     public RewardInfo createRewardInfo( ref List<RewardInfo> reward_list, CARD_RARITYRANK rarity_r )
@@ -96,7 +96,7 @@ public class RewardMgr : TSingleton<RewardMgr>
         {
             RewardInfo reward_info = reward_list[i0];
             if( reward_info.type == (int)REWARD_TYPE.CARD ||
-                reward_info.type == (int)REWARD_TYPE.SLEEP_CARD )
+                reward_info.type == (int)REWARD_TYPE.CARD_STACK )
             {
                 CARD_RARITYRANK conv_rarity_r = CardMgr.convRarity2RarityRank( (RARITY)reward_info.reward_typeid );
                 if( conv_rarity_r == rarity_r)

@@ -34,8 +34,9 @@ public enum SKILL_ROLE_KIND_DEBUFF
 	ATTR_DEF_DOWN,
 	CRITICAL_DOWN,
 	HEAL_CUT,
+	CT_HALF,
 	/// <summary>
-	/// Equals 30, counting NULL as well.
+	/// Equals 31, counting NULL as well.
 	/// </summary>
 	sizeof_SKILL_ROLE_KIND_DEBUFF
 }

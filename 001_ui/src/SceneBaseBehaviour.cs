@@ -14,7 +14,7 @@ public class SceneBaseBehaviour : INSMonoBehaviour
 	{
 		// The first scene to wake creates App and pins the shared UIRoot across scene loads; later
 		// scenes only reinitialize the existing App.
-		if (TMonoBehaviourSingleton<App>.InstanceOrNull == null)
+		if (TMonoBehaviourSingleton<App>.instanceNoCreate == null)
 		{
 			//ゲーム管理系の作成
 			TMonoBehaviourSingleton<App>.Instance.initialize();
@@ -24,7 +24,7 @@ public class SceneBaseBehaviour : INSMonoBehaviour
 		}
 		else
 		{
-			TMonoBehaviourSingleton<App>.InstanceOrNull.initialize();
+			TMonoBehaviourSingleton<App>.instanceNoCreate.initialize();
 		}
 
 		//レギュレーション切り替えでUIRootの上下を変更しないようにアプリ起動時に初期の縮尺に合わせる
@@ -42,7 +42,12 @@ public class SceneBaseBehaviour : INSMonoBehaviour
 	/// Order matters: PreStart, then every additional scene loaded and initialized, then App late
 	/// init, then UIRoot merging. Merging needs connect_obj, which exists only after addScenes.
 	/// </summary>
-	protected IEnumerator Start()
+	protected virtual void Start()
+	{
+		StartCoroutine(StartScene());
+	}
+
+	private IEnumerator StartScene()
 	{
 		//初期化前に通信して取得して下さい
 		yield return StartCoroutine(PreStart());
@@ -51,9 +56,9 @@ public class SceneBaseBehaviour : INSMonoBehaviour
 		yield return StartCoroutine(addScenes());
 
 		//ゲーム管理系の起動
-		if (TMonoBehaviourSingleton<App>.InstanceOrNull != null)
+		if (TMonoBehaviourSingleton<App>.instanceNoCreate != null)
 		{
-			TMonoBehaviourSingleton<App>.InstanceOrNull.lateinitialize();
+			TMonoBehaviourSingleton<App>.instanceNoCreate.lateinitialize();
 		}
 
 		//追加シーンのカメラ効果を切って一つのUIに羅列させる
@@ -78,7 +83,7 @@ public class SceneBaseBehaviour : INSMonoBehaviour
 		yield return null;
 	}
 
-	protected void Update()
+	protected virtual void Update()
 	{
 		if (IsInitialized == false)
 		{

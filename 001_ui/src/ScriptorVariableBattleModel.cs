@@ -52,7 +52,7 @@ public class ScriptorVariableBattleModel : ScriptorVariableModel
 			// cast plays.
 			if (BattleDefs.isPvPMode() && BattleDefs.isEnemyMember(bt5_mbr_type))
 			{
-				EnemyArthur enemyArthur = (EnemyArthur)TMonoBehaviourSingleton<EnemySet>.get().getEnemyForMemberType(bt5_mbr_type);
+				EnemyArthur enemyArthur = (EnemyArthur)TMonoBehaviourSingleton<EnemySet>.instance.getEnemyForMemberType(bt5_mbr_type);
 				if (enemyArthur != null && enemyArthur.getActiveCardNum() <= 0)
 				{
 					this.m_mdlctrl.ChangeWaitAnimation(null);

@@ -50,7 +50,7 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 
 	public void removeLoadRequest()
 	{
-		FileLoader fileLoader = ServiceLocator<FileLoader>.get();
+		FileLoader fileLoader = ServiceLocator<FileLoader>.instance;
 		if (fileLoader != null)
 		{
 			fileLoader.removeCallback(this);

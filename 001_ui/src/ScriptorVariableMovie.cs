@@ -137,7 +137,7 @@ public class ScriptorVariableMovie : ScriptorVariableGameObject
 			return false;
 
 		// スキップする設定の場合、タッチしたら終了
-		if(m_is_skip && InputMgr.current.isPress())
+		if(m_is_skip && InputMgr.instance.isPress())
 		{
 			m_movie.stop();
 			m_is_skip = false;

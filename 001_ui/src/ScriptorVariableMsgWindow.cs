@@ -89,7 +89,7 @@ public class ScriptorVariableMsgWindow : ScriptorVariableWindow
 			if( smw == null ){ return false ; }
 			ScriptorVariableNumber scr_talk_id = src.popScriptValue<ScriptorVariableNumber>() ;
 			if( scr_talk_id == null ){ return false ; }
-			StoryMgr.TalkCsvData data = StoryMgr.ms_singleton.getTalkCsvData( scr_talk_id.getLong() ) ;
+			StoryMgr.TalkCsvData data = StoryMgr.instance.getTalkCsvData( scr_talk_id.getLong() ) ;
 			if( data == null ){ return false ; }
 			smw.setTalkData( data ) ;
 			return true ;
@@ -103,7 +103,7 @@ public class ScriptorVariableMsgWindow : ScriptorVariableWindow
 			ScriptorVariableNumber scr_talk_id = src.popScriptValue<ScriptorVariableNumber>() ;
 			if( scr_talk_id == null ){ return false ; }
 
-			NPCEventMgr.TalkCsvData data = NPCEventMgr.ms_singleton.getTalkCsvData( scr_talk_id.getInt() ) ;
+			NPCEventMgr.TalkCsvData data = NPCEventMgr.instance.getTalkCsvData( scr_talk_id.getInt() ) ;
 			if( data == null ){ return false ; }
 
 			navi_window.setTalkData( data ) ;
@@ -133,7 +133,7 @@ public class ScriptorVariableMsgWindow : ScriptorVariableWindow
 			ScriptorVariableCharacterImage sci_l = src.popScriptValue<ScriptorVariableCharacterImage>() ;
 			ScriptorVariableCharacterImage sci_r = src.popScriptValue<ScriptorVariableCharacterImage>() ;
 			if( scr_talk_id == null || sci_l == null || sci_r == null ){ return false ; }
-			NPCEventMgr.TalkCsvData data = NPCEventMgr.ms_singleton.getTalkCsvData( scr_talk_id.getLong() ) ;
+			NPCEventMgr.TalkCsvData data = NPCEventMgr.instance.getTalkCsvData( scr_talk_id.getLong() ) ;
 			if( data == null ){ return false ; }
 			ui.story.CharacterImage ci ;
 			// The second talk parameter decides which side speaks. The speaking image is shown and
@@ -162,7 +162,7 @@ public class ScriptorVariableMsgWindow : ScriptorVariableWindow
 			if( smw == null ){ return false ; }
 			ScriptorVariableNumber scr_talk_id = src.popScriptValue<ScriptorVariableNumber>() ;
 			if( scr_talk_id == null ){ return false ; }
-			NPCEventMgr.TalkCsvData data = NPCEventMgr.ms_singleton.getTalkCsvData( scr_talk_id.getLong() ) ;
+			NPCEventMgr.TalkCsvData data = NPCEventMgr.instance.getTalkCsvData( scr_talk_id.getLong() ) ;
 			if( data == null ){ return false ; }
 			smw.setTalkData( data ) ;
 			return true ;

@@ -268,7 +268,7 @@ public class ScriptorVariableVector3 : ScriptorVariableBase
 	public void to(
 		Vector3					to,				// 最終的な値
 		float							t,				// 補間時間
-		Lerp.MODE mode = Lerp.MODE.NORMAL	// 補間タイプ
+		Lerp.MODE mode = Lerp.MODE.ONCE	// 補間タイプ
 		)
 	{
 		// Each axis is animated independently with the same time and mode.
@@ -283,7 +283,7 @@ public class ScriptorVariableVector3 : ScriptorVariableBase
 		Vector3							standard,	// 制御地点
 		Vector3							from,			// 開始地点
 		float									t,				// 補間時間
-		Bezier.MODE mode = Bezier.MODE.NORMAL			// ベジェタイプ
+		Bezier.MODE mode = Bezier.MODE.ONCE			// ベジェタイプ
 		)
 	{
 		// A quadratic curve per axis, from "from" through the pull of "standard" to "to".

@@ -30,6 +30,17 @@ public static class ServiceLocator<T> where T : UnityEngine.MonoBehaviour
 		get { return (refTarget != null) ? (T)refTarget.Target : null; }
 	}
 
+	// Other names callers use for the same instance.
+	static public T Instance { get { return instance; } }
+	static public T I { get { return instance; } }
+	static public T inst { get { return instance; } }
+	static public T i { get { return instance; } }
+	static public T jct { get { return instance; } }
+	static public T ࠎ { get { return instance; } }
+	static public T InstanceOrNull { get { return instanceNoCreate; } }
+	static public T Resolve() { return instance; }
+	static public T GetService() { return instance; }
+
 	static public void delete(){
 		if (implementation != null)
 		{

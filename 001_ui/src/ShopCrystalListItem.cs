@@ -45,7 +45,7 @@ public class ShopCrystalListItem : DynamicPickerItem
 
 	override protected bool updateItem()
 	{
-		StoreMgr store_mgr = ServiceLocator<StoreMgr>.InstanceIfExists;
+		StoreMgr store_mgr = ServiceLocator<StoreMgr>.instanceNoCreate;
 		// Returns false when the store manager or the entry at this index is missing, so the item
 		// stays empty.
 		if(store_mgr == null) return false;
@@ -113,7 +113,7 @@ public class ShopCrystalListItem : DynamicPickerItem
 
 	private void onClick()
 	{
-		ShopMgr shop_mgr = ServiceLocator<ShopMgr>.InstanceIfExists;
+		ShopMgr shop_mgr = ServiceLocator<ShopMgr>.instanceNoCreate;
 		if(shop_mgr != null)
 		{
 			shop_mgr.PurchaseCrystal( indexToEntryNum );

@@ -56,7 +56,7 @@ public class ShopItemListItem : DynamicPickerItem
 
  protected override bool updateItem()
  {
-  ShopMgr mgr = ServiceLocator<ShopMgr>.get();
+  ShopMgr mgr = ServiceLocator<ShopMgr>.instance;
   List<ShopMgr.ItemShopData> itemData = mgr.GetItemShopDataList( mgr.tabType );
   // Rows beyond the current tab's list report false so the picker can treat them as empty.
   if ( itemData.Count <= index ) {
@@ -374,7 +374,7 @@ public class ShopItemListItem : DynamicPickerItem
  private void onClick() {
   if (m_item_info != null)
   {
-   ServiceLocator<ShopMgr>.get().ItemShopBuy( index );
+   ServiceLocator<ShopMgr>.instance.ItemShopBuy( index );
   }
  }
 

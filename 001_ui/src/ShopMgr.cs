@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SMGame.Common;
 
 public class ShopMgr : INSMonoBehaviour
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
-using skill;
 using battle;
-using common.ScratchPad;
 
-using SkillID = TSingleton<SkillDataContainer>.SkillID;
 
 /// <summary>
 /// Shows a card's normal or bonus skill and switches between them from the two buttons.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using res;
 //スキル用リストのカード操作用
 public class SkillListCardControl : INSMonoBehaviour
 {

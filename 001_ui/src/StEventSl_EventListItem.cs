@@ -1,7 +1,5 @@
 using UnityEngine;
-using Network;
 using proto;
-using StoryRelease;
 using System.Collections.Generic;
 using ui.common;
 
@@ -165,7 +163,7 @@ public class StEventSl_EventListItem : ui.common.DynamicPickerItem {
                 UpdateSoundInfo(filename);
                 break;
             case CPKMgr.DOWNLOAD_STATUS.UN_DOWNLOAD:
-                SoundMgr sndMgr = ServiceLocator<SoundMgr>.Ref;
+                SoundMgr sndMgr = ServiceLocator<SoundMgr>.instance;
                 // The file is queued and the screen changes, pushing the current scene so it can
                 // be returned to. The event id is passed through the parameter.
                 sndMgr.download_list = new List<string>() { filename };

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Network;
 using proto;
-using StoryRelease;
 using ui.common;
 
 /*  イベントストーリ選択画面リストItem　* 

@@ -63,7 +63,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 	{
         // initialize
         if (StoryMgr.Instance == null)
-            StoryMgr.CreatedInstance.initialize();
+            StoryMgr.instance.initialize();
 
         yield return null;
 	}

@@ -96,7 +96,7 @@ public class StSubSl : SceneBaseBehaviour
 		// created when missing.
 		if (StoryMgr.Instance == null )
 		{
-			StoryMgr.NewInstance.initialize();
+			StoryMgr.instance.initialize();
 		}
 		btn_back = btn_StSubSlHomeBtn.transform.Find("BackHome/BackHome").GetComponent<UISprite>();
 		SetButtonMessage();

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Net;
 using UnityEngine;
 
 using picker = ui.common.DynamicPicker;

@@ -308,7 +308,7 @@ public class StageInfoDifficultyListItem : DynamicPickerItem {
 				if( TSingleton<StoryMgr>.Instance == null )
 				{
 					// Creates and initializes StoryMgr on first use, before the story data is set.
-					TSingleton<StoryMgr>.NewInstance.initialize();
+					TSingleton<StoryMgr>.instance.initialize();
 				}
 				var quest = TSingleton<StageMgr>.Instance.selectStage.quest;
 

@@ -1,6 +1,5 @@
 using System;
 using proto;
-using Network;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network;
 using proto;
 
 public class StageSlInfo : UI_InOutObject
@@ -21,7 +20,7 @@ public class StageSlInfo : UI_InOutObject
     /// This must be called once before use. Calling it twice adds a second handler.
     /// </summary>
     public void Initialize(){
-        StageMgr.Ref._notify_update_time += OnNotifyUpdateTime;
+        StageMgr.instance._notify_update_time += OnNotifyUpdateTime;
     }
     
     public void OpneAndSetData()

@@ -7,7 +7,6 @@ using proto;
 using menu;
 using scene;
 
-using rym;
 
 public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 {

@@ -1,4 +1,3 @@
-using Network;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -178,7 +178,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 
 	public bool initialize() {
 		clear();
-		if(StoryBattleDataContainer.instance_ == null) {
+		if(StoryBattleDataContainer.instanceNoCreate == null) {
 			TSingleton<StoryBattleDataContainer>.instance.initialize(success => {
 				if(success == false) {
 					Dbg.LogError("failed! StoryBattleDataContainer::initialize");
@@ -190,8 +190,8 @@ public class StoryMgr : TSingleton<StoryMgr> {
 
 	public void release() {
 		clear();
-		if(StoryBattleDataContainer.instance_ != null) {
-			StoryBattleDataContainer.instance_.release();
+		if(StoryBattleDataContainer.instanceNoCreate != null) {
+			StoryBattleDataContainer.instanceNoCreate.release();
 		}
 		TSingleton<StoryMgr>.delete();
 	}
@@ -238,7 +238,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 				// The cache is cleared and the next script part loaded only after the fade to
 				// black has finished, so the swap happens while the screen is hidden.
 				if(ScreenEffectMgr.instance.isFade(Global.LAYER.FADE) == false) {
-					FileLoader.instance.clearCache();
+					ServiceLocator<FileLoader>.instance.clearCache();
 					_loadStoryScript();
 					m_step = 2;
 				}
@@ -509,7 +509,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 	public DeckCsvData getDeckCsvData(BATTLE5_MEMBER_TYPE memberType) {
 		// The member type maps to a row index in the deck CSV; an index out of range, including a
 		// negative one, yields null instead of throwing.
-		int index = memberType.getUserMemberTypeIndex();
+		int index = BattleDefs.getUserMemberTypeIndex(memberType);
 		if(index < 0 || index >= m_deckdata_list.Count) {
 			return null;
 		}
@@ -679,7 +679,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		// When no section is found, the error is logged and onBound still runs, so the story
 		// proceeds without voice.
 		if(!string.IsNullOrEmpty(m_soundcpk_name)) {
-			SoundMgr.instance.bindCpk(m_soundcpk_name, onBound);
+			ServiceLocator<SoundMgr>.instance.bindCpk(m_soundcpk_name, onBound);
 		} else {
 			Dbg.LogError("story_id " + StoryId + " の情報が見つかりません");
 			onBound();
@@ -1069,7 +1069,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 
 		// 読み込んだ後に呼び出す関数を登録
 		string _file_path = string.Format(MAINSTORY_TALK_CSV_FILE_PATH_FMT, StoryId);
-		FileLoader.instance.loadAsync(_file_path, (path, asset) => {
+		ServiceLocator<FileLoader>.instance.loadAsync(_file_path, (path, asset) => {
 			TextAsset _textAsset = asset as TextAsset;
 			if(_textAsset == null) {
 				Dbg.Log("not found! file_path=" + _file_path);
@@ -1087,7 +1087,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 
 		// 読み込んだ後に呼び出す関数を登録
 		string _file_path = string.Format(SUBSTORY_TALK_CSV_FILE_PATH_FMT, StoryId);
-		FileLoader.instance.loadAsync(_file_path, (path, asset) => {
+		ServiceLocator<FileLoader>.instance.loadAsync(_file_path, (path, asset) => {
 			TextAsset _textAsset = asset as TextAsset;
 			if(_textAsset == null) {
 				Dbg.Log("not found! file_path=" + _file_path);
@@ -1105,7 +1105,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 
 		// 読み込んだ後に呼び出す関数を登録
 		var _file_path = string.Format(SUBSTORY_TALK_CSV_FILE_PATH_FMT, StoryId);
-		FileLoader.instance.loadAsync(_file_path, (path, asset) => {
+		ServiceLocator<FileLoader>.instance.loadAsync(_file_path, (path, asset) => {
 			var _textAsset = asset as TextAsset;
 			if(_textAsset == null) {
 				Dbg.Log("not found! file_path=" + _file_path);
@@ -1219,7 +1219,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 	private void _loadDeckCsvData(int storyBattleId) {
 		m_deckdata_list.Clear();
 		string _file_path = string.Format(DECK_CSV_FILE_PATH_FMT, storyBattleId);
-		FileLoader.instance.loadAsync(_file_path, (path, asset) =>
+		ServiceLocator<FileLoader>.instance.loadAsync(_file_path, (path, asset) =>
 		{
 			TextAsset _textAsset = asset as TextAsset;
 			if(_textAsset == null) {

@@ -1,5 +1,3 @@
-using Network;
-using RestrictionFileLists;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -13,6 +13,19 @@ public class TMonoBehaviourSingleton<T> : INSMonoBehaviour where T : INSMonoBeha
 	static public T instanceNoCreate {
 		get{ return m_instance; }
 	}
+
+	// Other names callers use for the same instance.
+	static public T Instance { get { return instance; } }
+	static public T I { get { return instance; } }
+	static public T Inst { get { return instance; } }
+	static public T inst { get { return instance; } }
+	static public T ins { get { return instance; } }
+	static public T i { get { return instance; } }
+	static public T self { get { return instance; } }
+	static public T it { get { return instance; } }
+	static public T Ref { get { return instance; } }
+	static public T jcv { get { return instance; } }
+	static public T getInstance() { return instance; }
 	static public T instance {
 		get{
 			if( m_instance == null ) {

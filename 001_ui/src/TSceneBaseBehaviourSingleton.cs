@@ -14,6 +14,19 @@ public class TSceneBaseBehaviourSingleton<T> : SceneBaseBehaviour where T : Scen
 		get{ return m_instance; }
 	}
 
+	// Other names callers use for the same instance.
+	public static T Instance { get { return m_instance; } }
+	public static T I { get { return m_instance; } }
+	public static T Inst { get { return m_instance; } }
+	public static T inst { get { return m_instance; } }
+	public static T ins { get { return m_instance; } }
+	public static T singleton { get { return m_instance; } }
+	public static T manager { get { return m_instance; } }
+	public static T ࡎ { get { return m_instance; } }
+	public static T getInstance() { return m_instance; }
+	public static T GetInstance() { return m_instance; }
+	public static T Get() { return m_instance; }
+
 	override protected void Awake()
 	{
 		m_instance = this as T;

@@ -1,7 +1,6 @@
 using System;
 using proto;
 using System.Linq;
-using Quest;
 
 public class TeamBtBossData
 {

@@ -5,7 +5,7 @@ using scene;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TeamSlPl;
+using static TeamSlPl;
 using tower_quest;
 
 public class TeamBtMgr : TSingleton<TeamBtMgr>
@@ -1070,7 +1070,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		this.mbsvConnecting = true;
 		// A return of -1 means the connect attempt failed at once. The callback is called with
 		// false and released. Otherwise the result comes later through onBattleSvConnect.
-		if (TSingleton<BattlesvMgr>.createInstance.Initialize(BattlesvMgr.PLAY_MODE.TEAMBATTLE, a_stopTimeout).teamConnect.Connect(this.mbattleSvInfo) == -1)
+		if (TSingleton<BattlesvMgr>.instance.Initialize(BattlesvMgr.PLAY_MODE.TEAMBATTLE, a_stopTimeout).teamConnect.Connect(this.mbattleSvInfo) == -1)
 		{
 			this.mbsvConnecting = false;
 			if (this.m_res_callback != null)
@@ -1092,7 +1092,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		this.mbsvConnecting = true;
 		// Unlike BattleSvConnect, this reuses the existing BattlesvMgr connection object and does
 		// not initialize it again.
-		if (TSingleton<BattlesvMgr>.createInstance.teamConnect.Connect(this.mbattleSvInfo) == -1)
+		if (TSingleton<BattlesvMgr>.instance.teamConnect.Connect(this.mbattleSvInfo) == -1)
 		{
 			this.mbsvConnecting = false;
 			if (this.m_res_callback != null)
@@ -1244,7 +1244,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
 	public void GoToBattleScene()
 	{
-		BATTLE5_MODE battleMode = (this.mplayMode == TeamBtMgr.PLAY_MODE.SOLO) ? BATTLE5_MODE.TEAMBATTLE : BATTLE5_MODE.TEAMBATTLE_MULTI;
+		BATTLE5_MODE battleMode = (this.mplayMode == TeamBtMgr.PLAY_MODE.SOLO) ? BATTLE5_MODE.TEAMBATTLE : BATTLE5_MODE.TEAMBATTLE;
 		// Hall type 1 is used when the boss has no model or system memory is low. Otherwise it is
 		// 0.
 		int a_batHallType = (this.mbossInfo.is_model == 0 || Global.isSystemMemoryLow()) ? 1 : 0;
@@ -1443,7 +1443,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
 	public DeckLimitDeckInfo getDeckLimitDeckInfo(int bossId, ARTHUR_TYPE arthurType, int arthurIdx)
 	{
-		if (arthurType == ARTHUR_TYPE.NOT_ARTHUR)
+		if (arthurType == ARTHUR_TYPE.NULL)
 		{
 			return null;
 		}

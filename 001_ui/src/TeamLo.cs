@@ -73,8 +73,8 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 	protected override IEnumerator PostStart() {
 		this.SetMenuCallback();
 
-		if(  TSingleton<EventPageMgr>.ApSafeAccess != null ) {
-			this.eventFocus = TSingleton<EventPageMgr>.ApSafeAccess.Focus;
+		if(  TSingleton<EventPageMgr>.instanceNoCreate != null ) {
+			this.eventFocus = TSingleton<EventPageMgr>.instanceNoCreate.Focus;
 		}
 		
 		TextureMgr.loadAsyncSceneBg(

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using proto.api;
 
 /// <summary>
 /// Search-condition window for boss-battle rooms; filters are chained so that the type narrows the

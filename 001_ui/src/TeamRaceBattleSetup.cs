@@ -188,9 +188,9 @@ public class TeamRaceBattleSetup : CmnWindowBase
 		SaveRoomSettings();
 		Close();
 		m_open_init = true;
-		if (TPvPStSingleton<TeamRaceEntry>.getInstance() != null)
+		if (TPvPStSingleton<TeamRaceEntry>.Instance != null)
 		{
-			TPvPStSingleton<TeamRaceEntry>.getInstance().notifyMatchingClick();
+			TPvPStSingleton<TeamRaceEntry>.Instance.notifyMatchingClick();
 		}
 	}
 

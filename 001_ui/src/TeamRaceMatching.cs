@@ -4,11 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using proto;
-using efk = EasyFileKey;
 
-using SCENE_NAME = SceneBaseBehaviour.SCENE_NAME;
-using STARTUP_PARAM = SceneBaseBehaviour.STARTUP_PARAM;
-using Quest = QuestDefine;
 
 /// <summary>
 /// Matching lobby scene: shows the player's own team and the rival race rooms, plays model in/out

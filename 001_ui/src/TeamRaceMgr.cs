@@ -327,7 +327,7 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 
 		if (TSingleton<BattlesvMgr>.Instance == null)
 		{
-			TSingleton<BattlesvMgr>.NewInstance.Initialize(BattlesvMgr.PLAY_MODE.TEAMRACE, isNeedSimulation);
+			TSingleton<BattlesvMgr>.instance.Initialize(BattlesvMgr.PLAY_MODE.TEAMRACE, isNeedSimulation);
 		}
 		
 		if (TSingleton<BattlesvMgr>.Instance.SvCore.Connect(m_tm_entry_data.racesv) == -1)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using proto.api;
 
 
 public class TeamRmComment : UI_InOutObject

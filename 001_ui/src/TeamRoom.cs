@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using proto;
-using Stage;
 
 public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 
@@ -151,7 +150,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 		}
 		// The start button stays locked while any reserved member is still pending, and unlocks
 		// once the server reports none are left.
-		if( TSingleton<BattlesvMgr>.Instance == null || TSingleton<BattlesvMgr>.Instance.IsRoomMemberReserve() == false ) {
+		if( TSingleton<BattlesvMgr>.Instance == null || TSingleton<BattlesvMgr>.Instance.IsRoomMemberReserve() == BATTLE5_MEMBER_TYPE.NONE ) {
 			if( m_infobelt != null ) {
 				m_infobelt.Close();
 			}

@@ -445,7 +445,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
         }
 
         if (TSingleton<PvPRankContainer>.Instance == null) {
-            TSingleton<PvPRankContainer>.CreateInstance.initialize(null);
+            TSingleton<PvPRankContainer>.instance.initialize(null);
         }
         this.m_deck_change_toggle.OnGroupStateChangeFunc += this.OnChangeDeckDispState;
 
@@ -863,7 +863,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
 		 */
         public void SetDeckData(DeckInfo a_deck)
         {
-            UserInfo user_info = GameMgr.Instance.UserInfo;
+            UserInfo user_info = GameMgr.Instance.User;
             if (a_deck == null) {
                 return;
             }

@@ -71,7 +71,7 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 	/// </summary>
 	private void Update()
 	{
-		TeamSlPl ts = TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance;
+		TeamSlPl ts = TSceneBaseBehaviourSingleton<TeamSlPl>.instance;
 		if (ts != null)
 		{
 			TeamSlPlInfo info = ts.m_member.GetSelectMember();
@@ -92,7 +92,7 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 	{
 		if (pressed_)
 		{
-			TeamSlPl ts = TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance;
+			TeamSlPl ts = TSceneBaseBehaviourSingleton<TeamSlPl>.instance;
 			if (ts == null || ts.pl_list == null)
 			{
 				return;
@@ -105,7 +105,7 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 	{
 		if (pressed_)
 		{
-			TeamSlPl ts = TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance;
+			TeamSlPl ts = TSceneBaseBehaviourSingleton<TeamSlPl>.instance;
 			if (ts == null || ts.pl_list == null)
 			{
 				return;
@@ -135,7 +135,7 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 			Dbg.Log("SelectPlayer:notifyClick");
 
 			Sound.onShotSE(SEID.BUTTON_DECIDE00, 1.0f);
-			TeamSlPl ts = TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance;
+			TeamSlPl ts = TSceneBaseBehaviourSingleton<TeamSlPl>.instance;
 			if (ts != null)
 			{
 				ts.pl_list.onSelectItem(this);
@@ -153,12 +153,12 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 		m_active = false;
 
 		// 無効な場所にいる.
-		if (TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance == null)
+		if (TSceneBaseBehaviourSingleton<TeamSlPl>.instance == null)
 		{
 			return false;
 		}
 
-		TeamSlPl.PartnerDataList data = TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance.pl_data;
+		TeamSlPl.PartnerDataList data = TSceneBaseBehaviourSingleton<TeamSlPl>.instance.pl_data;
 		if (data == null)
 		{
 			return false;
@@ -211,10 +211,10 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 			m_playlog.SetTurn(0);
 			SetBG(m_select, 0);
 			m_is_mydeck = true;
-			List<Tuple<ARTHUR_TYPE, bool>> buddyUsePossible = TSingleton<GameMgr>.instance.IsBurstArthurChecks();
+			List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> buddyUsePossible = TSingleton<GameMgr>.instance.IsBurstArthurChecks();
 			// The burst list is indexed by arthur_type minus one, so it must hold an entry for
 			// every type starting at 1.
-			buddyMark.SetActive(buddyUsePossible[pdata.deck.arthur_type - 1].m_bool);
+			buddyMark.SetActive(buddyUsePossible[pdata.deck.arthur_type - 1].item2);
 		}
 
 		// Every sub view is filled here, then DisplaySwitch leaves only the current tab visible,
@@ -243,7 +243,7 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 		// finished.
 		m_card_icon.setColorFilter(!isWarning);
 
-		DisplaySwitch(TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance.pl_list.display);
+		DisplaySwitch(TSceneBaseBehaviourSingleton<TeamSlPl>.instance.pl_list.display);
 		return true;
 	}
 

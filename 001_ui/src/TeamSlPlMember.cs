@@ -193,11 +193,11 @@ public class TeamSlPlMember : UI_InOutObject
 					List<TeamSlPl.PartnerData> datas = null;
 					if (m_member[i].mydeck)
 					{
-						datas = TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance.GetArthurPartnerList(types[j]).my_decks;
+						datas = TSceneBaseBehaviourSingleton<TeamSlPl>.instance.GetArthurPartnerList(types[j]).my_decks;
 					}
 					else
 					{
-						datas = TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance.GetArthurPartnerList(types[j]).follow_decks;
+						datas = TSceneBaseBehaviourSingleton<TeamSlPl>.instance.GetArthurPartnerList(types[j]).follow_decks;
 					}
 					TeamSlPl.PartnerData data2 = null;
 					// An index outside the current list clears the slot but keeps the index.
@@ -389,9 +389,9 @@ public class TeamSlPlMember : UI_InOutObject
 		}
 		m_select_idx = idx;
 
-		if (TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance != null && toSelectCallBaseScene)
+		if (TSceneBaseBehaviourSingleton<TeamSlPl>.instance != null && toSelectCallBaseScene)
 		{
-			TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance.onMemberSelection(next);
+			TSceneBaseBehaviourSingleton<TeamSlPl>.instance.onMemberSelection(next);
 		}
 	}
 
@@ -400,7 +400,7 @@ public class TeamSlPlMember : UI_InOutObject
 	/// </summary>
 	public void Recommended()
 	{
-		if (TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance == null)
+		if (TSceneBaseBehaviourSingleton<TeamSlPl>.instance == null)
 		{
 			return;
 		}
@@ -408,7 +408,7 @@ public class TeamSlPlMember : UI_InOutObject
 		foreach (TeamSlPlInfo info in m_member)
 		{
 			// 操機ごと
-			TeamSlPl.PartnerDataList dataList = TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance.GetArthurPartnerList(info.arthur_type);
+			TeamSlPl.PartnerDataList dataList = TSceneBaseBehaviourSingleton<TeamSlPl>.instance.GetArthurPartnerList(info.arthur_type);
 
 			// プレイヤーデッキ
 			int idx = StrongestPartnerSelection(dataList);
@@ -661,7 +661,7 @@ public class TeamSlPlMember : UI_InOutObject
 		}
 
 		// チュートリアル判定.
-		if (TSceneBaseBehaviourSingleton<DeckSl>.m_instance.isTutorial)
+		if (TSceneBaseBehaviourSingleton<DeckSl>.instance.isTutorial)
 		{
 			return;
 		}
@@ -671,16 +671,16 @@ public class TeamSlPlMember : UI_InOutObject
 		if (TSingleton<InputMgr>.instance.isDrag())
 		{
 			// ドラッグへ移行.
-			if (TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance != null)
+			if (TSceneBaseBehaviourSingleton<TeamSlPl>.instance != null)
 			{
 				// A null user info means the press was on one of the player's own decks.
 				if (m_select_user_info == null)				{
-					TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance.openMyDeckView(TeamSlPl.MODE.QUEST, m_my_deck_index, (int)m_my_deck_arthur_type);
+					TSceneBaseBehaviourSingleton<TeamSlPl>.instance.openMyDeckView(TeamSlPl.MODE.QUEST, m_my_deck_index, (int)m_my_deck_arthur_type);
 					m_is_long_press = true;
 				}
 				else
 				{
-					TSceneBaseBehaviourSingleton<TeamSlPl>.m_instance.openDeckView(TeamSlPl.MODE.QUEST, m_select_user_info.userid, m_select_user_info.rental_idx, 0);
+					TSceneBaseBehaviourSingleton<TeamSlPl>.instance.openDeckView(TeamSlPl.MODE.QUEST, m_select_user_info.userid, m_select_user_info.rental_idx, 0);
 					m_is_long_press = true;
 				}
 			}

@@ -178,7 +178,7 @@ public class TeamSlPlSideBtn : UI_InOutObject
     private void notifyUpdateSchedule(bool isSession, bool isChange)
     {
         PvPMgr pvpMgr = TSingleton<PvPMgr>.instance;
-        PvPStNPC pvpNpc = TPvPStSingleton<PvPStNPC>.instance;
+        PvPStNPC pvpNpc = TPvPStSingleton<PvPStNPC>.Instance;
 
         if (pvpMgr == null || pvpNpc == null)
         {

@@ -393,16 +393,16 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		// SetKeyAndReserveBtn and SetEventBtn check the same bit.
 		if ((TSingleton<GameMgr>.instance.player_info.unlock_feature_flag & 16384L) != 0L)
 		{
-			this.m_siwtch_btn.Open((UI_InOutObject.CallBackFunc) null);
-			this.m_eventSiwtch_btn.Open((UI_InOutObject.CallBackFunc) null);
+			this.m_siwtch_btn.Open((System.Action) null);
+			this.m_eventSiwtch_btn.Open((System.Action) null);
 			this.SetKeyAndReserveBtn(TSingleton<TeamBtMgr>.instance.boss_type);
 			this.SetEventBtn(TSingleton<TeamBtMgr>.instance.boss_type);
 		}
 		if (this.page == TeamSlSt.PAGE.LARGE_ITEM)
-			this.m_large_item_list.Open((UI_InOutObject.CallBackFunc) null);
+			this.m_large_item_list.Open((System.Action) null);
 		else if (this.page == TeamSlSt.PAGE.MIDDLE_ITEM)
 		{
-			this.m_middle_item_list.Open((UI_InOutObject.CallBackFunc) null);
+			this.m_middle_item_list.Open((System.Action) null);
 			if (TSingleton<TeamBtMgr>.instance.large_item_data.stage_type != 0 && (UnityEngine.Object) this.m_info_controler != (UnityEngine.Object) null)
 				this.m_info_controler.Open();
 		}
@@ -419,19 +419,19 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		if (this.page != TeamSlSt.PAGE.HOME)
 			this.m_bg.Close();
 		if (this.m_back_btn.is_open)
-			this.m_back_btn.Close((UI_InOutObject.CallBackFunc) null);
+			this.m_back_btn.Close((System.Action) null);
 		if (this.m_siwtch_btn.is_open)
-			this.m_siwtch_btn.Close((UI_InOutObject.CallBackFunc) null);
+			this.m_siwtch_btn.Close((System.Action) null);
 		if (this.m_eventSiwtch_btn.is_open)
-			this.m_eventSiwtch_btn.Close((UI_InOutObject.CallBackFunc) null);
+			this.m_eventSiwtch_btn.Close((System.Action) null);
 		if (this.m_large_item_list.is_open)
-			this.m_large_item_list.Close((UI_InOutObject.CallBackFunc) null);
+			this.m_large_item_list.Close((System.Action) null);
 		if (this.m_middle_item_list.is_open)
-			this.m_middle_item_list.Close((UI_InOutObject.CallBackFunc) null);
+			this.m_middle_item_list.Close((System.Action) null);
 		if (this.m_key_schedule_btns.is_open)
-			this.m_key_schedule_btns.Close((UI_InOutObject.CallBackFunc) null);
+			this.m_key_schedule_btns.Close((System.Action) null);
 		if (this.m_reserve_btn.is_open)
-			this.m_reserve_btn.Close((UI_InOutObject.CallBackFunc) null);
+			this.m_reserve_btn.Close((System.Action) null);
 		if ((UnityEngine.Object) this.m_info_controler != (UnityEngine.Object) null)
 			this.m_info_controler.Close();
 		if (this.m_stage_select_scriptor != null)
@@ -452,7 +452,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		TSingleton<TeamBtMgr>.instance.SetBossSelectGroupIndex(i_idx);
 		if (this.m_middle_item_idx != i_idx)
 		{
-			if (TSingleton<TeamBtMgr>.raw_instance.boss_type == TeamBtMgr.BOSS_TYPE.NORMAL)
+			if (TSingleton<TeamBtMgr>.instanceNoCreate.boss_type == TeamBtMgr.BOSS_TYPE.NORMAL)
 			{
 				// NORMAL groups draw the stage background of the first boss. This assumes bosses
 				// is non-empty.
@@ -479,7 +479,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		// difficulty page.
 		if (TeamBattleBossGroupInfoEx.IsStageQuest(TSingleton<TeamBtMgr>.instance.large_item_data))
 		{
-			TSingleton<StageMgr>.raw_instance.SetReturnParam(TSingleton<TeamBtMgr>.instance.large_item_data);
+			TSingleton<StageMgr>.instanceNoCreate.SetReturnParam(TSingleton<TeamBtMgr>.instance.large_item_data);
 			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(Scene.ID.STAGE, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, (Expedition) null, true, 0L);
 		}
 		else
@@ -823,12 +823,12 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 					else
 					{
 						this.m_item_info_window.Initialize();
-						this.m_item_info_window.open(reward_info, (GachaLineupItemInfoWindow.InfoOpenResultCallback) null);
+						this.m_item_info_window.open(reward_info, (System.Action) null);
 					}
 				}), (object) this);
 				break;
 			}
-			this.m_item_info_window.open(reward_info, (GachaLineupItemInfoWindow.InfoOpenResultCallback) null);
+			this.m_item_info_window.open(reward_info, (System.Action) null);
 			break;
 		}
 	}
@@ -960,14 +960,14 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			case TeamBtMgr.BOSS_TYPE.KEY:
 			case TeamBtMgr.BOSS_TYPE.EVENT:
 				if (!this.m_key_schedule_btns.is_open || !this.m_key_schedule_btns.gameObject.activeSelf)
-					this.m_key_schedule_btns.Open((UI_InOutObject.CallBackFunc) null);
+					this.m_key_schedule_btns.Open((System.Action) null);
 				this.m_key_schedule_btns.UpdateDisp();
 				this.m_reserve_btn.Hide();
 				break;
 			case TeamBtMgr.BOSS_TYPE.SCHEDULE:
 				this.m_key_schedule_btns.Hide();
 				if (!this.m_reserve_btn.is_open || !this.m_reserve_btn.gameObject.activeSelf)
-					this.m_reserve_btn.Open((UI_InOutObject.CallBackFunc) null);
+					this.m_reserve_btn.Open((System.Action) null);
 				break;
 			}
 		}
@@ -982,7 +982,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		else
 		{
 			if (!this.m_eventSiwtch_btn.is_open || !this.m_eventSiwtch_btn.gameObject.activeSelf)
-				this.m_eventSiwtch_btn.Open((UI_InOutObject.CallBackFunc) null);
+				this.m_eventSiwtch_btn.Open((System.Action) null);
 			this.m_eventSiwtch_btn.UpdateDisp();
 		}
 	}
@@ -1029,7 +1029,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			this.m_middle_item_list.Hide();
 			if (TSingleton<TeamBtMgr>.instance.boss_type == TeamBtMgr.BOSS_TYPE.NORMAL)
 				this.m_bg.m_background.ZoomOut(true);
-			if (TSingleton<TeamBtMgr>.raw_instance.matching_mode == TeamBtMgr.PLAY_MODE.SOLO)
+			if (TSingleton<TeamBtMgr>.instanceNoCreate.matching_mode == TeamBtMgr.PLAY_MODE.SOLO)
 			{
 				// The tutorial script starts only in SOLO mode and only once per screen. The
 				// ScriptPause handler is added again on each visit.
@@ -1050,7 +1050,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			this.m_middle_item_list.Open(this.m_start_middle_id);
 			if (TSingleton<TeamBtMgr>.instance.boss_type == TeamBtMgr.BOSS_TYPE.NORMAL)
 				this.m_bg.m_background.ZoomIn(true);
-			if (TSingleton<TeamBtMgr>.raw_instance.matching_mode == TeamBtMgr.PLAY_MODE.SOLO)
+			if (TSingleton<TeamBtMgr>.instanceNoCreate.matching_mode == TeamBtMgr.PLAY_MODE.SOLO)
 			{
 				if (this.m_floor_select_scriptor == null)
 					this.m_floor_select_scriptor = TSingleton<tutorial.TutorialMgr>.instance.runScript(TUTORIAL_FLAG.TEAMBT_SINGLEFLOORSELECT);

@@ -75,7 +75,7 @@ public class TeamSlStBackgroundEn : UI_InOutObject
         int pict_id = 0;
 
         // A boss picture id overrides a page picture id when both exist.
-        if (TSingleton<TeamBtMgr>.existing.eventPageInfo != null)
+        if (TSingleton<TeamBtMgr>.instanceNoCreate.eventPageInfo != null)
         {
             pict_id = TSingleton<TeamBtMgr>.instance.eventPageInfo.event_bg_pictid;
         }
@@ -88,7 +88,7 @@ public class TeamSlStBackgroundEn : UI_InOutObject
         // Id 0 keeps the default event background loaded in Start.
         if (pict_id != 0)
         {
-            TextureMgr.loadAsyncSceneBg(TextureMgr.getEventPageBgTexName(TSingleton<EventPageMgr>.existing.eventInfo.eventid, pict_id), m_bg_event_texture, this);
+            TextureMgr.loadAsyncSceneBg(TextureMgr.getEventPageBgTexName(TSingleton<EventPageMgr>.instanceNoCreate.eventInfo.eventid, pict_id), m_bg_event_texture, this);
         }
     }
 } // 終了

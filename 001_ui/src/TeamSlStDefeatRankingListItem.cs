@@ -1,5 +1,4 @@
 using UnityEngine;
-using coop;
 using honor;
 
 public class TeamSlStDefeatRankingListItem : ui.common.DynamicPickerItem {

@@ -134,9 +134,9 @@ public class TeamSlStPetitRaidRewardWindow : ui.cmn.CmnWindowBase
     {
         // Child windows take the back key first, and the base handler runs only when none of them
         // is open.
-        if (CardInfoWindow.GetInstance().isOpen())
+        if (CardInfoWindow.instance.isOpen())
         {
-            CardInfoWindow.GetInstance().notifyBack();
+            CardInfoWindow.instance.notifyBack();
             return true;
         }
         if (SphrInfoScene.GetInstance() != null && SphrInfoScene.GetInstance().isOpenDetailWindow)

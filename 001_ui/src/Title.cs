@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using SmartBeat;
 
-using AUTH_CHECK_RESULT = LoginMgr.AuthCheckRecv.AUTH_CHECK_RESULT;
-using AUTH_SELECT_PLATFORM = LoginMgr.AuthCheckRecv.AUTH_SELECT_PLATFORM;
 
 // *** TitleScene(SceneName : "Title") のオブジェクトにアタッチされるスクリプト ***
 /// <summary>
@@ -552,7 +550,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 
 	#region 連携態勢 関数名OK状態
 
-	private void SelectPlatformConfirm(string user_name, int user_lv, LoginMgr.AuthCheckRecv.AUTH_SELECT_PLATFORM[] select_platforms)
+	private void SelectPlatformConfirm(string user_name, int user_lv, AUTH_SELECT_PLATFORM[] select_platforms)
 	{
 		string username = user_name;
 		int level = user_lv;
@@ -569,7 +567,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 		);
 	}
 
-	private void SelectPlatformPicker(string user_name, int user_lv, LoginMgr.AuthCheckRecv.AUTH_SELECT_PLATFORM[] select_platforms)
+	private void SelectPlatformPicker(string user_name, int user_lv, AUTH_SELECT_PLATFORM[] select_platforms)
 	{
 		var platforms = select_platforms;
 		string username = user_name;
@@ -1099,7 +1097,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 			{
 				// This path reads file_loader's members without a null check, so the FileLoader
 				// service must exist when download_patch is on.
-				patch_system = ServiceLocator<PatchSystem>.NewInstance;
+				patch_system = ServiceLocator<PatchSystem>.instance;
 				patch_system.initialize(file_loader.asset_catalog, file_loader.source_url);
 			}
 			patch_system.requestPatchList(onRecvPatchList);

@@ -24,6 +24,12 @@ public class UI_InOutObject : INSMonoBehaviour
 		}
 	}
 
+	// Other names callers read the same state under.
+	public bool isOpen { get { return this.bOpened; } }
+	public bool IsOpen { get { return this.bOpened; } }
+	public bool IsOpened { get { return this.bOpened; } }
+	public bool is_open { get { return this.bOpened; } }
+
 	public bool isPlaying
 	{
 		get

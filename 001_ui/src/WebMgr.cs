@@ -5,7 +5,6 @@ using MiniJSON;
 using proto;
 using proto_cl;
 using scene;
-using rym_fx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using ui.cmn;
@@ -875,7 +874,7 @@ public class WebMgr : TSingleton<WebMgr>
             }
         }
         if ( TSingleton<HttpMgr>.i != null  ){
-            addGetParam( ref params_str, PARAM_SESSKEY_NAME    , TSingleton<HttpMgr>.i.m_accesskey );
+            addGetParam( ref params_str, PARAM_SESSKEY_NAME    , TSingleton<HttpMgr>.i.sessKey );
         }
 
         // タイプ

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using m_enum;
-using DeviceKit;
 
 [Serializable]
 public class GimmickCsvData

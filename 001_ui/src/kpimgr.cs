@@ -30,6 +30,6 @@ public class KPIMgr : TSingleton<KPIMgr>
 		send_data.stepid = (sbyte)progress;
 		send_data.model = SystemInfo.deviceModel;
 
-		ProtoMgr.Instance.TutorialProgressSend(send_data);
+		ProtoMgr.instance.TutorialProgressSend(send_data);
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using m_enum;
 
 [Serializable]
 public class NaviTimeMessageCsvData

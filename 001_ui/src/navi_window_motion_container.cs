@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using m_enum;
 
 [Serializable]
 public class NaviWindowMotionData

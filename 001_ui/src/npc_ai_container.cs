@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using m_enum;
 
 [Serializable]
 public class NpcAICsvData
@@ -131,11 +130,11 @@ public class NpcAIDataContainer : DataContainerBase<NpcAIDataContainer>
 					return 0;
 				}
 			case NPC_AI_SITUATION_PARAM.SKILL_PHYSICS_TYPE:
-				return Global.parseEnum2Int<m_enum.SKILL_PHYSICS_TYPE>(value);
+				return Global.parseEnum2Int<SKILL_PHYSICS_TYPE>(value);
 			case NPC_AI_SITUATION_PARAM.SKILL_ROLE_KIND_BUFF:
-				return Global.parseEnum2Int<m_enum.SKILL_ROLE_KIND_BUFF>(value);
+				return Global.parseEnum2Int<SKILL_ROLE_KIND_BUFF>(value);
 			case NPC_AI_SITUATION_PARAM.SKILL_ROLE_KIND_DEBUFF:
-				return Global.parseEnum2Int<m_enum.SKILL_ROLE_KIND_DEBUFF>(value);
+				return Global.parseEnum2Int<SKILL_ROLE_KIND_DEBUFF>(value);
 			default:
 				return 0;
 		}

@@ -44,7 +44,7 @@ public class store_test : SceneBaseBehaviour
 		CreateWindow();
 		// Store callbacks are hooked up only when no StoreMgr exists yet; an existing StoreMgr is
 		// left untouched.
-		if (ServiceLocator<StoreMgr>.hasInstance())
+		if ((ServiceLocator<StoreMgr>.instanceNoCreate != null))
 		{
 			return;
 		}

@@ -1,8 +1,5 @@
 using UnityEngine;
 using proto;
-using MaterialData;
-using data;
-using Data;
 using ui.battle;
 
 /// <summary>
@@ -28,7 +25,7 @@ public class test_enemytarget : SceneBaseBehaviour {
 	private void onUpdate()
 	{
 		// Runs only if something calls onUpdate.
-		TMonoBehaviourSingleton<EnemyTargetSet>.Ins.initialize(enemy_party_id, is_2d, BATTLE5_MODE.EXPLORE);
+		TMonoBehaviourSingleton<EnemyTargetSet>.instance.initialize(enemy_party_id, is_2d, BATTLE5_MODE.EXPLORE);
 	}
 	
 }

@@ -25,5 +25,8 @@ namespace CSharpExtension
             get { return m_item2; }
             set { m_item2 = value; }
         }
+
+        public T1 Item1 { get { return m_item1; } set { m_item1 = value; } }
+        public T2 Item2 { get { return m_item2; } set { m_item2 = value; } }
     }
 }

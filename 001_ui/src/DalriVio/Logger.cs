@@ -3,6 +3,7 @@ namespace DalriVio
 	using UnityEngine;
 	using System.Diagnostics;
 	using System.Reflection;
+	using Debug = UnityEngine.Debug;
 
 	public class Logger
 	{

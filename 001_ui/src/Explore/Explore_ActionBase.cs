@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Explore;
-using Scenario;
 
 namespace Explore
 {

@@ -23,15 +23,15 @@ namespace Explore
         //--------------------------------------------------------
         void ScriptStart()
         {
-            int leader_card_id = TSceneBaseBehaviourSingleton<Explore_StageAction>.Instance().explore_map.leader_cardid;
+            int leader_card_id = TSceneBaseBehaviourSingleton<Explore_StageAction>.Instance.explore_map.leader_cardid;
             // A leader card id of 0 means there is no leader, so the scene is skipped and the
             // action ends at once.
             if ( leader_card_id != 0 )
             {
                 // Comment and voice for the start scene come from the leader's card data.
-                CardCsvData acd = TSingleton<CardDataContainer>.Instance().getCardCsvData( leader_card_id );
+                CardCsvData acd = TSingleton<CardDataContainer>.Instance.getCardCsvData( leader_card_id );
                 // 使用するスクリプト
-                ExploreScriptor script = TSingleton<ScriptorMgr>.Instance().createScriptor<ExploreScriptor>( "Explore_ScriptStart" );
+                ExploreScriptor script = TSingleton<ScriptorMgr>.Instance.createScriptor<ExploreScriptor>( "Explore_ScriptStart" );
                 // CSVファイル
                 string read_file = "script/explore/start";
                 script.loadCSV( read_file );

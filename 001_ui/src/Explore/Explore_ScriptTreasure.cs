@@ -114,7 +114,7 @@ namespace Explore
             if ( release_event_info.treasureboxes != null )
             {
                 // 使用するスクリプト
-                ExploreScriptor script      = TSingleton<ScriptorMgr>.Instance().createScriptor<ExploreScriptor>( "Explore_ScriptTreasure" );
+                ExploreScriptor script      = TSingleton<ScriptorMgr>.Instance.createScriptor<ExploreScriptor>( "Explore_ScriptTreasure" );
                 // 使用ファイル
                 string read_file            = "script/explore/treasure_item";
                 ExploreEventTreasureboxInfo temp_info = release_event_info.treasureboxes[0];
@@ -137,8 +137,8 @@ namespace Explore
                 script.loadCSV( read_file );
                 // パートナーID
                 int card_id                     = temp_info.talk_cardid;
-                CardCsvData temp_card           = TSingleton<CardDataContainer>.Instance().getCardCsvData( card_id );
-                SphrCsvData sphr_data           = TSingleton<SphrContainer>.Instance().getData( card_id );
+                CardCsvData temp_card           = TSingleton<CardDataContainer>.Instance.getCardCsvData( card_id );
+                SphrCsvData sphr_data           = TSingleton<SphrContainer>.Instance.getData( card_id );
                 // レア
                 script.setValue( SCRIPT_BOXRANK , new ScriptorVariableInt( temp_info.is_rare ) );
                 // パートナーID
@@ -156,14 +156,14 @@ namespace Explore
                 case REWARD_TYPE.CARD_STACK:
                     {
                         // The reward's type id is read as a card id here to find its rarity.
-                        temp_card           = TSingleton<CardDataContainer>.Instance().getCardCsvData( temp_reward.reward_typeid );
+                        temp_card           = TSingleton<CardDataContainer>.Instance.getCardCsvData( temp_reward.reward_typeid );
                         CARD_RARITYRANK arity = CardMgr.convRarity2RarityRank( (RARITY)temp_card.rarity );
                         script.setValue( SCRIPT_CARD_RARITYRANK, new ScriptorVariableInt( (int)arity ) );
                     }
                     break;
                 case REWARD_TYPE.SPHR:
                     {
-                        sphr_data           = TSingleton<SphrContainer>.Instance().getData( temp_reward.reward_typeid );
+                        sphr_data           = TSingleton<SphrContainer>.Instance.getData( temp_reward.reward_typeid );
                         CARD_RARITYRANK arity = CardMgr.convRarity2RarityRank( (RARITY)sphr_data.rarity );
                         script.setValue( SCRIPT_CARD_RARITYRANK, new ScriptorVariableInt( (int)arity ) );
                     }

@@ -23,7 +23,7 @@ namespace Explore
 		{
 			// チュートリアルがなければ行わない
 			Scriptor script;
-			script = TSingleton<TutorialMgr>.Instance().runScript( TUTORIAL_FLAG.EXPLORE, ScriptEndCallback );
+			script = TSingleton<TutorialMgr>.Instance.runScript( TUTORIAL_FLAG.EXPLORE, ScriptEndCallback );
 			// A null script means no explore tutorial is due, so the action ends at once.
 			if ( script == null )
 			{

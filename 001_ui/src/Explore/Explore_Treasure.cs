@@ -139,7 +139,7 @@ namespace Explore
             // kind tells existing glows to stop.
             case EXPLORE_TREASURE_ANIM.Wait:
                 // 待機時はパーティクル表示
-                TSingleton<EffectMgr>.Instance().create3DAsync( "ef_Exp_Tresurelight",
+                TSingleton<EffectMgr>.Instance.create3DAsync( "ef_Exp_Tresurelight",
                     gameObject.transform,
                     0.0f,
                     ( obj ) =>

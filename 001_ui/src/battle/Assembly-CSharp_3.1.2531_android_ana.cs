@@ -191,7 +191,7 @@ namespace battle
 			}
 		}
 
-		public virtual ARTHUR_OPERATE_MODE ArthurOperateMode
+		public virtual ARTHUR_OPERATE_MODE arthur_operate_mode
 		{
 			get
 			{
@@ -751,7 +751,7 @@ namespace battle
 
 		protected virtual bool createMgrInstance()
 		{
-			GameObject gameObject = ((Component)ServiceLocator<BattleMgrWork>.InstanceOrCreate).gameObject;
+			GameObject gameObject = ((Component)ServiceLocator<BattleMgrWork>.instance).gameObject;
 			if ((UnityEngine.Object)gameObject == (UnityEngine.Object)null)
 			{
 				return false;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using battle.message;
 
 namespace battle{
 	/// <summary>

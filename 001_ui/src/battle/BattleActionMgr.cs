@@ -705,7 +705,7 @@ public class BattleActionMgr : TSingleton<BattleActionMgr>
 			// When camera info exists, the result is held back until the camera change is ready.
 			if(actioninfo.camera_info != null) {
 				// カメラ設定
-				BattleCameraManage.ins.ReadyChangeCamera(actioninfo.camera_info, ()=>{
+				BattleCameraManage.instance.ReadyChangeCamera(actioninfo.camera_info, ()=>{
 					callback.Invoke(actioninfo);
 				});
 			} else {
@@ -733,7 +733,7 @@ public class BattleActionMgr : TSingleton<BattleActionMgr>
 
 					if(actioninfo.camera_info != null) {
 						// カメラ設定
-						BattleCameraManage.ins.ReadyChangeCamera(actioninfo.camera_info, ()=>{
+						BattleCameraManage.instance.ReadyChangeCamera(actioninfo.camera_info, ()=>{
 							callback.Invoke(actioninfo);
 						});
 					} else {

@@ -1,7 +1,6 @@
 using live2d;
 using proto;
 using UnityEngine;
-using picto;
 
 namespace battle
 {

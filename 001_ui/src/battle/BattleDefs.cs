@@ -208,7 +208,7 @@ namespace battle
 		public static int getBurstSkillSlotIndex(BATTLE5_BURST_SKILL_SLOT slot)
 		{
 			// Out-of-range slots are clamped to 0 .. BURST_SKILL_MAX-1.
-			int idx = (int)slot - (int)BATTLE5_BURST_SKILL_SLOT.SLOT1;
+			int idx = (int)slot - (int)BATTLE5_BURST_SKILL_SLOT.SKILL1;
 			
 			// 例外処理
 			if (idx < 0) idx = 0;
@@ -1559,7 +1559,7 @@ namespace battle
 		public static BATTLE5_BURST_SKILL_SLOT cnvIndex2BurstSkillSlot(int idx)
 		{
 			// There is no range check, so idx must already be within 0 .. BURST_SKILL_MAX-1.
-			return BATTLE5_BURST_SKILL_SLOT.SLOT1 + idx;	
+			return BATTLE5_BURST_SKILL_SLOT.SKILL1 + idx;	
 		}
 		
 		

@@ -15,12 +15,15 @@ namespace battle
 		private static T m_instance = null;
 
 		public static T instance{ get{ return m_instance; } }
+		// Other names callers use for the same instance.
+		public static T Instance{ get{ return m_instance; } }
+		public static T ibz{ get{ return m_instance; } }
 
 		protected virtual void Awake() {
 			m_instance = this as T;
 			// Every battle manager ensures the file loader and effect manager exist before its own
 			// Awake logic uses them.
-			ServiceLocator< FileLoader >.ensuredInstance.initialize();
+			ServiceLocator< FileLoader >.instance.initialize();
 			if( !TSingleton< EffectMgr >.ensuredInstance.isInitialized ) {
 				TSingleton< EffectMgr >.ensuredInstance.initialize( null );
 			}

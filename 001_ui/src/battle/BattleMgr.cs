@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using ui.battle;
 using chr;
-using effect;
-using file;
 using scene;
-using movie;
 
 namespace battle
 {
@@ -185,18 +182,18 @@ namespace battle
 			}
 		}
 
-		public ARTHUR_OPERATE_MODE arthurOperateMode{
+		public ARTHUR_OPERATE_MODE arthur_operate_mode{
 			get{
 				if( battleFunction == null ){
 					return ARTHUR_OPERATE_MODE.ALL_MANUAL;
 				}
-				return battleFunction.arthurOperateMode;
+				return battleFunction.arthur_operate_mode;
 			}
 			set{
 				if( battleFunction == null ){
 					return;
 				}
-				battleFunction.arthurOperateMode = value;
+				battleFunction.arthur_operate_mode = value;
 				// The button is refreshed only if it exists; the mode is stored either way.
 				if( TMonoBehaviourSingleton< EndBtn >.instance != null ) {
 					TMonoBehaviourSingleton< EndBtn >.instance.onChangeAction();

@@ -280,9 +280,9 @@ namespace battle
 							// 被弾ターゲットノードの設定.
 							if( ( model_info.modelAnimation != null ) && ( model_info.modelAnimation.partsAnimation != null ) ) {
 								// One enemy model sets hit targets for every enemy slot from
-								// BATTLE_1 upward, node i going to member BATTLE_1 + i.
+								// ENEMY1 upward, node i going to member ENEMY1 + i.
 								for( int i = 0; i < Const.ENEMY_BATTLE_MAX; ++i  ) {
-									BATTLE5_MEMBER_TYPE target_member = ( BATTLE5_MEMBER_TYPE )( ( int )BATTLE5_MEMBER_TYPE.BATTLE_1 + i );
+									BATTLE5_MEMBER_TYPE target_member = ( BATTLE5_MEMBER_TYPE )( ( int )BATTLE5_MEMBER_TYPE.ENEMY1 + i );
 									string node_name = string.Format( ENEMY_TARGET_NODE_NAME_FMT, i );
 									Transform node_transform = model_info.modelAnimation.partsAnimation.GetNodeTransform( node_name );
 									if( TSingleton< BattleParamMgr >.instance != null ) {
@@ -395,7 +395,7 @@ namespace battle
 
 		public void ChangePlayerStepBack( System.Collections.Generic.List< BATTLE5_MEMBER_TYPE > exclude_list ) {
 			for( int i = 0; i < Const.BATTLE5_USER_MAX; ++i ) {
-				BATTLE5_MEMBER_TYPE member_type = ( BATTLE5_MEMBER_TYPE )( ( int )BATTLE5_MEMBER_TYPE.PLAYER_1 + i );
+				BATTLE5_MEMBER_TYPE member_type = ( BATTLE5_MEMBER_TYPE )( ( int )BATTLE5_MEMBER_TYPE.USER1 + i );
 				// exclude_list must not be null; listed members keep their position.
 				if( exclude_list.Contains( member_type ) ) {
 					continue;
@@ -409,7 +409,7 @@ namespace battle
 		}
 		public void ChangePlayerStepIn(){
 			for( int i = 0; i < Const.BATTLE5_USER_MAX; ++i ) {
-				BATTLE5_MEMBER_TYPE member_type = ( BATTLE5_MEMBER_TYPE )( ( int )BATTLE5_MEMBER_TYPE.PLAYER_1 + i );
+				BATTLE5_MEMBER_TYPE member_type = ( BATTLE5_MEMBER_TYPE )( ( int )BATTLE5_MEMBER_TYPE.USER1 + i );
 				ModelInfo model_info = GetModelInfo( member_type );
 				if( model_info == null ) {
 					continue;

@@ -708,7 +708,7 @@ namespace battle{
 			member_data.arthur.is_can_burst=member_data.arthur.deck_data.isSetBuddy();
 			if(member_data.arthur.is_can_burst)
 			{
-				member_data.arthur.buddymodel_csvdata=TSingleton<BuddyChangeModelDataContainer>.instance_or_create.GetCsvData(member_data.arthur.user_data.arthur_type);
+				member_data.arthur.buddymodel_csvdata=TSingleton<BuddyChangeModelDataContainer>.instance.GetCsvData(member_data.arthur.user_data.arthur_type);
 			}
 		}
 
@@ -1909,7 +1909,7 @@ namespace battle{
 				// sums must agree, or card_infos will be indexed out of range.
 				for( int card_index=0, card_max=Const.BATTLE5_CARD_DECK_MAX+Const.BATTLE5_CARD_SUPPORT_DECK_MAX; card_index < card_max; ++card_index )
 				{
-					BATTLE5_CARD_TYPE card_type = (BATTLE5_CARD_TYPE)((int)BATTLE5_CARD_TYPE.CARD1 + card_index);
+					BATTLE5_CARD_TYPE card_type = (BATTLE5_CARD_TYPE)((int)BATTLE5_CARD_TYPE.HAND1 + card_index);
 					member_data.arthur.deck_data.setCardBattleData(
 						BattleDefs.getCardTypeIndex( card_type ),
 						card_infos[card_index] );
@@ -1931,7 +1931,7 @@ namespace battle{
 					member_data.arthur.is_can_burst = member_data.arthur.deck_data.isSetBuddy();
 					if(member_data.arthur.is_can_burst)
 					{
-						member_data.arthur.buddymodel_csvdata = TSingleton<BuddyChangeModelDataContainer>.instance_or_create.GetCsvData(member_data.arthur.user_data.arthur_type);
+						member_data.arthur.buddymodel_csvdata = TSingleton<BuddyChangeModelDataContainer>.instance.GetCsvData(member_data.arthur.user_data.arthur_type);
 					}
 				}
 				if( member_data.arthur.isSetBuddy() )
@@ -2163,9 +2163,9 @@ namespace battle{
 
 		void EnumerateCard(System.Action<BATTLE5_CARD_TYPE> action)
 		{
-			// The range runs from CARD1 to SUPPORT_CARD1, so the support card must directly follow
+			// The range runs from HAND1 to SUPPORT1, so the support card must directly follow
 			// the main cards in the enum.
-			for(var card_type = BATTLE5_CARD_TYPE.CARD1; card_type <= BATTLE5_CARD_TYPE.SUPPORT_CARD1; card_type++)
+			for(var card_type = BATTLE5_CARD_TYPE.HAND1; card_type <= BATTLE5_CARD_TYPE.SUPPORT1; card_type++)
 			{
 				action(card_type);
 			}

@@ -118,7 +118,7 @@ namespace battle
                 this.SettingEnemy( BATTLE5_MEMBER_TYPE.ENEMY1, enemy_model_id, -1, null );
 
                 // 各種エフェクト設定
-                TSingleton<BattleFxDataContainer>.instance_create.initialize( null );
+                TSingleton<BattleFxDataContainer>.instance.initialize( null );
 
                 // 敵のポイント
                 enemy_object = GameObject.CreatePrimitive( PrimitiveType.Sphere );
@@ -653,7 +653,7 @@ namespace battle
             // Creates the action manager only when none exists, so an existing one is reused.
             if( TSingleton<BattleActionMgr>.instance == null )
             {
-                TSingleton<BattleActionMgr>.instance_create.initialize();
+                TSingleton<BattleActionMgr>.instance.initialize();
             }
 
             return true;

@@ -71,7 +71,7 @@ namespace battle
 			commandQueue.SetCallbackFinishAll(null);
 			// This clears the handler that GetBattleAPISyncCallback would otherwise capture and
 			// restore.
-			ProtoMgr.inb.ࡀ = null;
+			ProtoMgr.inb.responseCallback = null;
 
 			if (native != null)
 			{
@@ -791,12 +791,12 @@ namespace battle
 			command.cmd = commandText;
 			command.mode = (int)battleMode;
 
-			ProtoMgr.inb.ࡥ = true;
+			ProtoMgr.inb.isSync = true;
 
 			ProtoMgr.inb.EnableRetry();
 
 			// 既定のコールバック指定を退避し、強制的にコールバック先を固定する
-			ProtoMgr.inb.ࡀ = GetBattleAPISyncCallback(callback);
+			ProtoMgr.inb.responseCallback = GetBattleAPISyncCallback(callback);
 
 			ProtoMgr.inb.LibbattleParamSend(command);
 		}
@@ -809,20 +809,20 @@ namespace battle
 			var callback = resultCallback;
 			// With no existing handler there is nothing to restore, so the result callback is
 			// wrapped directly. A null resultCallback leaves the handler null.
-			if (ProtoMgr.inb.ࡀ == null)
+			if (ProtoMgr.inb.responseCallback == null)
 			{
 				return callback != null ? delegate (string response, bool result) { callback(response); } : (Action<string, bool>)null;
 			}
 
 			// The handler in place at call time is captured here and put back when the response
 			// arrives. Later responses then reach their usual handler again.
-			var pushCallback = ProtoMgr.inb.ࡀ;
+			var pushCallback = ProtoMgr.inb.responseCallback;
 			return delegate (string response, bool result)
 			{
 				// The previous handler is restored before callback runs. Reversing this order
 				// would let a send made inside callback capture the temporary handler instead of
 				// the original one.
-				ProtoMgr.inb.ࡀ = pushCallback;
+				ProtoMgr.inb.responseCallback = pushCallback;
 				callback(response);
 			};
 		}

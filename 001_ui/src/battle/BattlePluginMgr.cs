@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CardParamBonusCategory = battle.CardParamBonusDataContainer.CARD_PARAM_BONUS_CATEGORY;
+using CardParamBonusCategory = CardParamBonusDataContainer.CARD_PARAM_BONUS_CATEGORY;
 
 namespace battle
 {
@@ -935,7 +935,7 @@ namespace battle
 			if (battle_mode != BATTLE5_MODE.PVP) {
 				return;
 			}
-			for (BATTLE5_MEMBER_TYPE battle5_MEMBER_TYPE = BATTLE5_MEMBER_TYPE.ENEMY4; battle5_MEMBER_TYPE >= BATTLE5_MEMBER_TYPE.ENEMY0; battle5_MEMBER_TYPE--) {
+			for (BATTLE5_MEMBER_TYPE battle5_MEMBER_TYPE = BATTLE5_MEMBER_TYPE.ENEMY4; battle5_MEMBER_TYPE >= BATTLE5_MEMBER_TYPE.ENEMY1; battle5_MEMBER_TYPE--) {
 				MemberData memberData = TSingleton<BattleParamMgr>.instance.getMemberData(battle5_MEMBER_TYPE);
 				if (memberData == null) {
 					continue;

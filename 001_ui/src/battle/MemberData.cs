@@ -416,9 +416,9 @@ namespace battle
 				if(battle_data.data.parent_idx<=0){ return BATTLE5_MEMBER_TYPE.NONE; }
 	
 				// parent_idx is 1-based with 0 or less meaning no parent, so subtracting one maps
-				// parent_idx 1 to ENEMY_1 and parent_idx 3 to ENEMY_1 + 2.
+				// parent_idx 1 to ENEMY1 and parent_idx 3 to ENEMY1 + 2.
 				int idx = battle_data.data.parent_idx-1;
-				return (BATTLE5_MEMBER_TYPE)( BATTLE5_MEMBER_TYPE.ENEMY_1 + idx );
+				return (BATTLE5_MEMBER_TYPE)( BATTLE5_MEMBER_TYPE.ENEMY1 + idx );
 			}	// getParentMemberType
 
 			

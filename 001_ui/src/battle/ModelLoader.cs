@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using battle;
-using UnityUtility;
 using UnityEngine;
 
 /// <summary>
@@ -166,7 +165,7 @@ namespace battle
         /// @param  [in]  callback      ロード完了コールバック
         public void LoadPlayerModelAsync( ARTHUR_TYPE player_type, Action<CharaModel> callback )
         {
-            if( player_type <= ARTHUR_TYPE.NONE || player_type >= ARTHUR_TYPE.MAX ) 
+            if( player_type <= ARTHUR_TYPE.NONE || player_type >= ARTHUR_TYPE.sizeof_ARTHUR_TYPE ) 
             { 
                 if( callback != null ) { callback(null); }
                 return; 

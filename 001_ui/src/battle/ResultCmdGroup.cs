@@ -25,6 +25,13 @@ namespace battle
 		}
 
 		
+		// Other names callers read the group's head command under.
+		public ResultCmd cmd { get { return this.先頭; } }
+		public ResultCmd m_root { get { return this.先頭; } }
+		public ResultCmd res_cmd { get { return this.先頭; } }
+		public ResultCmd result_cmd { get { return this.先頭; } }
+		public ResultCmd cmd_data { get { return this.先頭; } }
+
 		public ResultCmd 終端
 		{
 			get

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Master;
 using proto;
 using fusion;
 

@@ -217,7 +217,7 @@ namespace card_filtersort
 				// While a DeckSl instance exists and the card is not in arousal for the selected
 				// index, the normal skill is used instead.
 				int num = card_csvdata.GetBonusSkillID();
-				if (TSceneBaseBehaviourSingleton<DeckSl>.emInstance != null && !isArousal())
+				if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null && !isArousal())
 				{
 					num = card_csvdata.GetNormalSkillID();
 				}
@@ -318,7 +318,7 @@ namespace card_filtersort
 
 		private bool isArousal()
 		{
-			if (TSceneBaseBehaviourSingleton<DeckSl>.emInstance != null && card_csvdata != null && card_csvdata.isArousal(TSceneBaseBehaviourSingleton<DeckSl>.emInstance.ansCurrentSelectingIndex))
+			if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null && card_csvdata != null && card_csvdata.isArousal(TSceneBaseBehaviourSingleton<DeckSl>.instance.ansCurrentSelectingIndex))
 			{
 				return true;
 			}

@@ -5,7 +5,7 @@ using UnityEngine;
 using card_inve;
 using proto;
 using fusion;
-using CardInventory;
+using static card_inve.CardInventory;
 
 namespace card_inve {
     /// <summary>インベントリの状態クラス.</summary>

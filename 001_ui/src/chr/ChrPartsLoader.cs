@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using rymScene;
 
 namespace chr
 {
@@ -86,7 +85,7 @@ namespace chr
                 return;
             }
 
-            var loader = ServiceLocator<FileLoader>.hasInstance();
+            var loader = ServiceLocator<FileLoader>.instanceNoCreate;
             loader.loadAsync(attr_fname, 
                 (string file_name, Object data) => {
                     TextAsset result_textAsset = data as TextAsset;
@@ -142,7 +141,7 @@ namespace chr
                 return false;
             }
 
-            var loader = ServiceLocator<FileLoader>.hasInstance();
+            var loader = ServiceLocator<FileLoader>.instanceNoCreate;
             
             var parts            = new PartsElement();
             char[] delimiters    = {'\n'};

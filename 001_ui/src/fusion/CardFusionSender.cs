@@ -1,9 +1,6 @@
 using UnityEngine;
 using proto;
 using proto_cl;
-using Network;
-using rym;
-using cuc;
 using ui.common;
 using fusion;
 

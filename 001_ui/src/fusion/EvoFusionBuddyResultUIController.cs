@@ -85,7 +85,7 @@ namespace fusion
 			var dataPool = CardFusionDataPool.Instance;
 			Debug.Log (dataPool.evolveBuddyID);
 			string materialName = "02_Map_Assets/Gacha/GachaUnit_01000/Sources/Materials/GachaUnit01_13";
-			FileLoader.Instance.loadAsync (materialName, (a, b) => {
+			ServiceLocator<FileLoader>.instance.loadAsync (materialName, (a, b) => {
 				foreach(Renderer renderer in gachaBuddyObject.GetComponentsInChildren<Renderer>())
 				{
 					renderer.material = b as Material;
@@ -125,7 +125,7 @@ namespace fusion
 
 			// isLoadedResources goes true only after the loader's queue drains, which includes the
 			// material and effects started above.
-			while (FileLoader.Instance.isLoading ()) {
+			while (ServiceLocator<FileLoader>.instance.isLoading ()) {
 				yield return null;
 			}
 			isLoadedResources = true;

@@ -93,7 +93,7 @@ namespace fusion
 			string texture_name = "02_Map_Assets/Gacha/GachaUnit_01000/Sources/Materials/GachaUnit01_13";
 			// The material is loaded after the machine exists because the callback writes it into
 			// the machine's renderers.
-			ServiceLocator<FileLoader>.sm_instance.loadAsync(texture_name,
+			ServiceLocator<FileLoader>.instance.loadAsync(texture_name,
 				(key, obj) =>
 				{
 					Renderer[] renderers = gachaSphereObject.GetComponentsInChildren<Renderer>();
@@ -152,7 +152,7 @@ namespace fusion
 					});
 			}
 
-			while (ServiceLocator<FileLoader>.sm_instance.isLoading())
+			while (ServiceLocator<FileLoader>.instance.isLoading())
 			{
 				yield return null;
 			}

@@ -34,7 +34,7 @@ namespace fusion
 			// releases only an instance this scene made.
 			if (TSingleton<battle.BattlePluginMgr>.instance == null)
 			{
-				TSingleton<battle.BattlePluginMgr>.createInstance.initialize(BATTLE5_MODE.TEAMBATTLE, true);
+				TSingleton<battle.BattlePluginMgr>.instance.initialize(BATTLE5_MODE.TEAMBATTLE, true);
 				is_battleplugin_init = true;
 			}
 

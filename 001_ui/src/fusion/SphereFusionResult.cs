@@ -137,7 +137,7 @@ namespace fusion
 
 			if (TSingleton<battle.BattlePluginMgr>.instance == null)
 			{
-				TSingleton<battle.BattlePluginMgr>.createInstance.initialize(BATTLE5_MODE.TEAMBATTLE, true);
+				TSingleton<battle.BattlePluginMgr>.instance.initialize(BATTLE5_MODE.TEAMBATTLE, true);
 				m_is_battleplugin_init = true;
 			}
 		}

@@ -110,14 +110,14 @@ public class Menu_ExploreItem : Menu_Item {
 					// the deck needs an update, and the card-size check is skipped.
 					Deck.instance.OnEditDeckDataSend((isNeedUpdate) => {
 						if (isNeedUpdate) {
-							ExploreMgr.instance.ExploreStartSend();
+							ServiceLocator<ExploreMgr>.instance.ExploreStartSend();
 							return;
 						}
 					});
 				} else {
 					if(GameMgr.instance.IsCardSizeCheck()) {
 						// スタート送信
-						ExploreMgr.instance.ExploreStartSend();
+						ServiceLocator<ExploreMgr>.instance.ExploreStartSend();
 					}
 				}
 			}

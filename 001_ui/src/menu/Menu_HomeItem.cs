@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms.Impl;
-using lanretix;
 using proto;
 using scene;
-using live2d.menu;
 using ui.common;
 
 namespace menu

@@ -1,5 +1,4 @@
 using UnityEngine;
-using lanretix;
 using proto;
 using scene;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using proto;
-using header;
 
 namespace profile {
 	/// <summary>
@@ -440,7 +439,7 @@ namespace profile {
 		private void UserProfileShowSend() {
 			UserProfileShowSendData param = new UserProfileShowSendData();
 			param.userid = m_userid;
-			proto_cl.ProtoMgr.manager.UserProfileShowSend( param );
+			proto_cl.ProtoMgr.instance.UserProfileShowSend( param );
 		}
 
 		/** @method onUserProfileShow
@@ -469,7 +468,7 @@ namespace profile {
 			// The sent text is kept because the reply does not echo it back; the label and cached
 			// profile are updated from it only on success.
 			m_send_string = param.name = _name;
-			proto_cl.ProtoMgr.manager.UserSetNameSend( param );
+			proto_cl.ProtoMgr.instance.UserSetNameSend( param );
 		}
 
 		public void onUserSetName( UserSetNameReceiveData Res, CommonReceiveData common ){
@@ -501,7 +500,7 @@ namespace profile {
 			m_isBusy = true;
 			UserSetCommentSendData param = new UserSetCommentSendData();
 			m_send_string = param.comment = _comment;
-			proto_cl.ProtoMgr.manager.UserSetCommentSend( param );
+			proto_cl.ProtoMgr.instance.UserSetCommentSend( param );
 		}
 
 		public void onUserSetComment( UserSetCommentReceiveData Res, CommonReceiveData common ){

@@ -1292,7 +1292,7 @@ namespace proto
         public int bossid;          // 解禁ボスID
         public string name;             // 名前
         public string difficulty;       // 難易度
-        public proto.TEAMBATTLE_START_RULE start_rule;       // 対戦開始ルール
+        public TEAMBATTLE_START_RULE start_rule;       // 対戦開始ルール
     }
     // typedef struct POD_UNLOCK_NOTIFICATION_INFO
     public class UnlockNotificationInfo {

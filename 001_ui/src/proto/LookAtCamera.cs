@@ -132,10 +132,10 @@ public class BonusStatusDisplay : INSMonoBehaviour
 			return false;
 		}
 
-		// When bit 0 of GameMgr.flu is set, the level and fame arguments are ignored and the
+		// When bit 0 of GameMgr.ClBehaviorFlag is set, the level and fame arguments are ignored and the
 		// card's initial values are shown as they are; otherwise the battle plugin derives them
 		// from level and fame_level.
-		if ((TSingleton<GameMgr>.Instance.flu & 1L) != 0L)
+		if ((TSingleton<GameMgr>.Instance.ClBehaviorFlag & 1L) != 0L)
 		{
 			m_label_hp.text = cardData.param_init.hp.ToString();
 			m_label_atk.text = cardData.param_init.atkp.ToString();
@@ -144,8 +144,8 @@ public class BonusStatusDisplay : INSMonoBehaviour
 		}
 		else
 		{
-			battle.CardParamCalcResultData result;
-			TSingleton<battle.BattlePluginMgr>.Instance.CardParamCalc( out result, cardData, level, fame_level );
+			battle.CardParamCalcResultData result = default(battle.CardParamCalcResultData);
+			TSingleton<battle.BattlePluginMgr>.Instance.CardParamCalc( cardData, 0, level, fame_level, ref result );
 			m_label_hp.text = (result.hp).ToString();
 			m_label_atk.text = (result.atkp).ToString();
 			m_label_int.text = (result.intp).ToString();

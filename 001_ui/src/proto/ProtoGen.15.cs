@@ -2,7 +2,6 @@ using System;			// Enum
 using System.Collections;
 using System.Collections.Generic;
 using MiniJSON;
-using Package;
 
 namespace proto
 {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 namespace proto {
-	public partial class ProtoGen : CommonProto {
+	public partial class ProtoGen {
 		public int ItemExchangeReceive(string recvString) {
 			// The reply is newline-separated: line 0 is the common header, line 1 the JSON body,
 			// line 2 the CRC/popup line. A body that itself contained a raw newline would be split
@@ -25,7 +25,7 @@ namespace proto {
 			} else {
 				crc = String.Empty;
 			}
-			CommonProto.ItemExchangeReceiveData ret = new CommonProto.ItemExchangeReceiveData();
+			ItemExchangeReceiveData ret = new ItemExchangeReceiveData();
 			// All three conditions are checked in order. CommonReceive and PopupReceive both run
 			// on every reply unless CommonReceive already returned a negative value, because ||
 			// stops at the first true operand.
@@ -45,9 +45,9 @@ namespace proto {
 			// empty list leaves the field at its default, so consumers must handle that case
 			// rather than expect a zero-length array.
 			if((jList = (IList)root[ "result_rewards" ] ) != null && jList.Count > 0 ) {
-				ret.result_rewards = new CommonProto.ResultRewardInfo[ jList.Count ];
+				ret.result_rewards = new ResultRewardInfo[ jList.Count ];
 				for( int loop = 0 ; loop < jList.Count ; loop++ ) {
-					ret.result_rewards[ loop ] = new CommonProto.ResultRewardInfo();
+					ret.result_rewards[ loop ] = new ResultRewardInfo();
 					// Each element is written through ret.result_rewards[loop].reward without
 					// creating reward first, so reward must already be usable on a new
 					// ResultRewardInfo.
@@ -91,9 +91,9 @@ namespace proto {
 					// Entries under "add" repeat the reward shape but carry only is_new, with no
 					// uniqid or auto_* counters.
 					if((jl8 = (IList)idl1[ "add" ])  != null && jl8.Count > 0 ) {
-						ret.result_rewards[ loop ].add = new CommonProto.AddResultRewardInfo[ jl8.Count ];
+						ret.result_rewards[ loop ].add = new AddResultRewardInfo[ jl8.Count ];
 						for( int loop2 = 0 ; loop2 < jl8.Count ; loop2++ ) {
-							ret.result_rewards[ loop ].add[ loop2 ] = new CommonProto.AddResultRewardInfo();
+							ret.result_rewards[ loop ].add[ loop2 ] = new AddResultRewardInfo();
 							IDictionary idl9 = (IDictionary)jl8[ loop2 ];
 							// Class
 							IDictionary idl10 = (IDictionary)idl9[ "reward" ];
@@ -165,9 +165,9 @@ namespace proto {
 			// The per-job stat list is optional like the other lists, and its order from the
 			// server is kept by index.
 			if((jl22 = (IList)idl17[ "jobs" ])  != null && jl22.Count > 0 ) {
-				ret.user.jobs = new CommonProto.JobInfo[ jl22.Count ];
+				ret.user.jobs = new JobInfo[ jl22.Count ];
 				for( int loop = 0 ; loop < jl22.Count ; loop++ ) {
-					ret.user.jobs[ loop ] = new CommonProto.JobInfo();
+					ret.user.jobs[ loop ] = new JobInfo();
 					IDictionary idl23 = (IDictionary)jl22[ loop ];
 					// Class
 					ret.user.jobs[ loop ].hp = Convert.ToInt32(idl23[ "hp" ]);
@@ -184,9 +184,9 @@ namespace proto {
 			ret.user.buddy_max = Convert.ToInt32(idl17[ "buddy_max" ]);
 			IList jl27;
 			if((jl27 = (IList)root[ "new_cards" ])  != null && jl27.Count > 0 ) {
-				ret.new_cards = new CommonProto.CardInfo[ jl27.Count ];
+				ret.new_cards = new CardInfo[ jl27.Count ];
 				for( int loop = 0 ; loop < jl27.Count ; loop++ ) {
-					ret.new_cards[ loop ] = new CommonProto.CardInfo();
+					ret.new_cards[ loop ] = new CardInfo();
 					IDictionary idl28 = (IDictionary)jl27[ loop ];
 					// Class
 					ret.new_cards[ loop ].uniqid = Convert.ToInt64(idl28[ "uniqid" ]);
@@ -219,9 +219,9 @@ namespace proto {
 					// passive entries read only hp and atkp. Any other keys in these objects are
 					// ignored.
 					if((jl45 = (IList)idl28[ "passive" ])  != null && jl45.Count > 0 ) {
-						ret.new_cards[ loop ].passive = new CommonProto.PassiveInfo[ jl45.Count ];
+						ret.new_cards[ loop ].passive = new PassiveInfo[ jl45.Count ];
 						for( int loop2 = 0 ; loop2 < jl45.Count ; loop2++ ) {
-							ret.new_cards[ loop ].passive[ loop2 ] = new CommonProto.PassiveInfo();
+							ret.new_cards[ loop ].passive[ loop2 ] = new PassiveInfo();
 							IDictionary idl46 = (IDictionary)jl45[ loop2 ];
 							// Class
 							ret.new_cards[ loop ].passive[ loop2 ].hp = Convert.ToInt32(idl46[ "hp" ]);
@@ -233,9 +233,9 @@ namespace proto {
 			IList jl49;
 			// Stackable cards come as cardid plus count rather than as individual unique ids.
 			if((jl49 = (IList)root[ "new_stack_cards" ])  != null && jl49.Count > 0 ) {
-				ret.new_stack_cards = new CommonProto.CardStackInfo[ jl49.Count ];
+				ret.new_stack_cards = new CardStackInfo[ jl49.Count ];
 				for( int loop = 0 ; loop < jl49.Count ; loop++ ) {
-					ret.new_stack_cards[ loop ] = new CommonProto.CardStackInfo();
+					ret.new_stack_cards[ loop ] = new CardStackInfo();
 					IDictionary idl50 = (IDictionary)jl49[ loop ];
 					// Class
 					ret.new_stack_cards[ loop ].cardid = Convert.ToInt32(idl50[ "cardid" ]);
@@ -250,9 +250,9 @@ namespace proto {
 			}
 			IList jl57;
 			if((jl57 = (IList)root[ "new_items" ])  != null && jl57.Count > 0 ) {
-				ret.new_items = new CommonProto.ItemInfo[ jl57.Count ];
+				ret.new_items = new ItemInfo[ jl57.Count ];
 				for( int loop = 0 ; loop < jl57.Count ; loop++ ) {
-					ret.new_items[ loop ] = new CommonProto.ItemInfo();
+					ret.new_items[ loop ] = new ItemInfo();
 					IDictionary idl58 = (IDictionary)jl57[ loop ];
 					// Class
 					ret.new_items[ loop ].itemid = Convert.ToInt32(idl58[ "itemid" ]);
@@ -282,9 +282,9 @@ namespace proto {
 			}
 			IList jl69;
 			if((jl69 = (IList)root[ "new_sphrs" ])  != null && jl69.Count > 0 ) {
-				ret.new_sphrs = new CommonProto.SphrInfo[ jl69.Count ];
+				ret.new_sphrs = new SphrInfo[ jl69.Count ];
 				for( int loop = 0 ; loop < jl69.Count ; loop++ ) {
-					ret.new_sphrs[ loop ] = new CommonProto.SphrInfo();
+					ret.new_sphrs[ loop ] = new SphrInfo();
 					IDictionary idl70 = (IDictionary)jl69[ loop ];
 					// Class
 					ret.new_sphrs[ loop ].uniqid = Convert.ToInt64(idl70[ "uniqid" ]);
@@ -301,9 +301,9 @@ namespace proto {
 			}
 			IList jl80;
 			if((jl80 = (IList)root[ "new_buddys" ])  != null && jl80.Count > 0 ) {
-				ret.new_buddys = new CommonProto.BuddyInfo[ jl80.Count ];
+				ret.new_buddys = new BuddyInfo[ jl80.Count ];
 				for( int loop = 0 ; loop < jl80.Count ; loop++ ) {
-					ret.new_buddys[ loop ] = new CommonProto.BuddyInfo();
+					ret.new_buddys[ loop ] = new BuddyInfo();
 					IDictionary idl81 = (IDictionary)jl80[ loop ];
 					// Class
 					ret.new_buddys[ loop ].uniqid = Convert.ToInt64(idl81[ "uniqid" ]);
@@ -352,28 +352,28 @@ namespace proto {
 		/// This is the override point for handling the parsed reply. Its return value becomes
 		/// ItemExchangeReceive's return value, and the base version ignores the data and returns 0.
 		/// </summary>
-		protected virtual int onItemExchange(CommonProto.ItemExchangeReceiveData result) {
+		protected virtual int onItemExchange(ItemExchangeReceiveData result) {
 			return (0);
 		}
 		/// <summary>
 		/// The request is serialized as a JSON object with itemid and change_sets. The reply is
 		/// routed to ItemExchangeReceive.
 		/// </summary>
-		public int ItemExchangeSend(CommonProto.ItemExchangeSendData send) {
+		public int ItemExchangeSend(ItemExchangeSendData send) {
 			string parameter = null;
 			Dictionary<string, System.Object> dictionary = new Dictionary<string, System.Object>();
 			// A null request still performs the call, with an empty JSON object as the parameter,
 			// leaving the server to reject or default the missing fields.
 			if(send == null) {
 				parameter = MiniJSON.Json.Serialize(dictionary);
-				return( SendCall(parameter, global::PROTO_METHOD_DEF.ITEMEXCHANGE, new CommonProto.ProtoRecvFunc(ItemExchangeReceive)) );
+				return( SendCall(parameter, PROTO_METHOD_DEF.ITEMEXCHANGE, new ProtoRecvFunc(ItemExchangeReceive)) );
 			}
 			dictionary.Add("itemid", send.itemid);
 			// change_sets is the exchange count and is passed through unchecked. Zero or negative
 			// values are sent as-is.
 			dictionary.Add("change_sets", send.change_sets);
 			parameter = MiniJSON.Json.Serialize(dictionary);
-			return( SendCall(parameter, global::PROTO_METHOD_DEF.ITEMEXCHANGE, new CommonProto.ProtoRecvFunc(ItemExchangeReceive)) );
+			return( SendCall(parameter, PROTO_METHOD_DEF.ITEMEXCHANGE, new ProtoRecvFunc(ItemExchangeReceive)) );
 		}
 	} // class
 } // namespace proto

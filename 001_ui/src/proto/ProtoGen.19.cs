@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using MiniJSON;
-using P31;
 
 namespace proto {
 	public partial class ProtoGen {

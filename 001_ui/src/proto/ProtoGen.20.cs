@@ -4,8 +4,6 @@ using System.Security.Cryptography;
 using System.Collections;
 using System.Collections.Generic;
 using MiniJSON;
-using UniRx;
-using PRKit;
 
 // auto generated.
 // DO NOT EDIT BY HAND.

@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 using MiniJSON;
 using UnityEngine;
-using gu;
 using proto;
-using P31RestKit;
-using NestedComponent;
-using M4u;
 namespace proto {
 public partial class ProtoGen {
 	#region RECEIVE

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using P31.Net;
-using P31;
 
 // ぷろとこるのためのソース
 // ProtoMethod.cs

@@ -8,7 +8,7 @@ namespace proto
 	/// <summary>
 	/// Proto gen.
 	/// </summary>
-	public partial class ProtoGen : WebAPI
+	public partial class ProtoGen
 	{
 		/// <summary>
 		/// Handler for the multi-claim present-box reply; overriders take the typed reply and

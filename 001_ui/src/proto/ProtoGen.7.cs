@@ -6,7 +6,6 @@ using System.Runtime.Serialization.Formatters;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using MiniJSON;
-using Logic;
 
 namespace proto {
 	// ■□■□■□■□■□■□■□ カードエボリューションAPIの結果 ■□■□■□■□■□■□■□■□■□■□

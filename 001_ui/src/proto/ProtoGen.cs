@@ -5,7 +5,7 @@ namespace proto
 /// Holds only the request-name table. Every member is static, so the class is never instantiated to
 /// use it.
 /// </summary>
-public class ProtoGen
+public partial class ProtoGen
 {
     public static readonly string[] PROTO_METHOD_NAME = {
                         "Common", // 0

@@ -29,7 +29,7 @@ namespace proto
 			// still calls the handler, but with a freshly built and unfilled data object. Handlers
 			// therefore have to cope with defaults and null arrays rather than expect a parsed
 			// reply.
-			if(0 > base.CommonReceive(recv_data_common) || 0 > base.PopupReceive(recv_data_popup)||recv_data_contents.Length == 0){
+			if(0 > this.CommonReceive(recv_data_common) || 0 > this.PopupReceive(recv_data_popup)||recv_data_contents.Length == 0){
 				return onTeamBattleSoloStart(d);
 			}
 			// This cast and every indexed lookup below assume the server always sends each key. A

@@ -439,7 +439,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
         {
           // Waits while the loader is busy or the app is still at its NONE preparing step,
           // printing the loading list each frame.
-          if (fl.isLoading() == true || (App.PREPARING_STEP)App.instance.nowStep == App.PREPARING_STEP.NONE)
+          if (fl.isLoading() == true || App.instance.INITASSTES_STATE == App.INITASSETS_STATE.NONE)
           {
             fl.outputLoadingList ();
             break;
@@ -567,14 +567,14 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
       if(fl2 != null)
       {
         //アセットバンドルのダウンロード中ならここで止まる
-        if (fl2.isLoading() == true || (App.PREPARING_STEP)App.instance.nowStep == App.PREPARING_STEP.NONE)
+        if (fl2.isLoading() == true || App.instance.INITASSTES_STATE == App.INITASSETS_STATE.NONE)
         {
           break;
         }
       }
 
       // Holds until sound loading ends, so the BGM change below has its data.
-      if( SoundMgr.instance.isLoading == true )
+      if( ServiceLocator<SoundMgr>.instance.isLoading == true )
       {
         break;
       }
@@ -979,9 +979,9 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
 
   private void notifyUpdateDisplay()
   {
-    if (IntroMgr.instance != null)
+    if (ServiceLocator<IntroMgr>.instanceNoCreate != null)
     {
-      IntroMgr.instance.notifyUpdateDisplay();
+      ServiceLocator<IntroMgr>.instanceNoCreate.notifyUpdateDisplay();
     }
 
     if (this.nowScene != null)
@@ -997,9 +997,9 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
     {
       App.instance.notifyChangeScene();
     }
-    if( IntroMgr.instance != null )
+    if( ServiceLocator<IntroMgr>.instanceNoCreate != null )
     {
-      IntroMgr.instance.notifyChangeScene();
+      ServiceLocator<IntroMgr>.instanceNoCreate.notifyChangeScene();
     }
 
     if (this.nowScene != null)

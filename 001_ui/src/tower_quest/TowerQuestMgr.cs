@@ -26,7 +26,7 @@ namespace tower_quest
 		{
 			// createInstance makes sure a TeamBtMgr exists before it is set to solo mode and tower
 			// bosses.
-			TSingleton<TeamBtMgr>.createInstance.Initialize(TeamBtMgr.PLAY_MODE.SOLO);
+			TSingleton<TeamBtMgr>.instance.Initialize(TeamBtMgr.PLAY_MODE.SOLO);
 			if (TSingleton<TeamBtMgr>.instance != null)
 			{
 				TSingleton<TeamBtMgr>.instance.SetBossType(TeamBtMgr.BOSS_TYPE.TOWER);

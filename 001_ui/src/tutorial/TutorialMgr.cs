@@ -53,7 +53,7 @@ namespace tutorial
 			}
 
 			//	テキスト情報の生成
-			if (!TSingleton<TutorialTextContainer>.createInstance.initialize(null))
+			if (!TSingleton<TutorialTextContainer>.instance.initialize(null))
 			{
 				return false;
 			}

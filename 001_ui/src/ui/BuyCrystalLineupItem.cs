@@ -36,7 +36,7 @@ namespace ui
 					}
 					else
 					{
-						ServiceLocator<StoreMgr>.current.monthry_purchase_callback += this.OnMonthryPurchase;
+						ServiceLocator<StoreMgr>.instance.monthry_purchase_callback += this.OnMonthryPurchase;
 					}
 				}
 			}
@@ -52,7 +52,7 @@ namespace ui
 					}
 					else
 					{
-						ServiceLocator<StoreMgr>.current.monthry_purchase_callback -= this.OnMonthryPurchase;
+						ServiceLocator<StoreMgr>.instance.monthry_purchase_callback -= this.OnMonthryPurchase;
 					}
 				}
 				base.OnDestroy();
@@ -142,7 +142,7 @@ namespace ui
 					}
 					else
 					{
-						visible = ServiceLocator<StoreMgr>.current.IsMonthryPurchase( buyData.price );
+						visible = ServiceLocator<StoreMgr>.instance.IsMonthryPurchase( buyData.price );
 					}
 				}
 

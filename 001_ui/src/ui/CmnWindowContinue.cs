@@ -57,6 +57,7 @@ namespace ui
             // メソッド
             //==============================================================================================
             public static CmnWindowContinue Instance { get { return m_instance; } }
+            public static CmnWindowContinue instance { get { return m_instance; } }
 
             //==============================================================================================
             // ファンクション

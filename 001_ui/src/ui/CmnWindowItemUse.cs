@@ -226,7 +226,7 @@ namespace ui
                         ItemCache.instance.UseItemSend(m_iteminfo_list[m_item_picker.itemIndex].itemid);
                         break;
                     case State.CRYSTAL:
-                        CoinCache.instance.CoinUseSend(m_item_type == ITEM_TYPE.AP_HEAL ? COIN_USE_TYPE.STAMINA : COIN_USE_TYPE.BUDDY);
+                        CoinCache.instance.CoinUseSend(m_item_type == ITEM_TYPE.AP_HEAL ? COIN_USE_TYPE.AP_HEAL_FULL : COIN_USE_TYPE.BP_HEAL_FULL);
                         break;
                     case State.NONE:
                         TSingleton<ShortageCrystalExecutor>.instance.ExecShortageProcess();

@@ -492,9 +492,9 @@ namespace ui
 				}
 
 				status.buff_data.setAllBuff(m_member_data.buff_data);
-				// MAX refreshes the buff list without running the attribute handling in
+				// sizeof_BATTLE_BUFF refreshes the buff list without running the attribute handling in
 				// updateBuffUI.
-				updateBuffUI(BATTLE_BUFF.MAX);
+				updateBuffUI(BATTLE_BUFF.sizeof_BATTLE_BUFF);
 			}
 			
 			// 属性情報を更新.

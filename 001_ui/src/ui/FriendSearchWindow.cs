@@ -2,8 +2,7 @@ using UnityEngine;
 using ui.common;
 using ui.cmn;
 using proto;
-using Global;
-using dbg;
+using static Global;
 using scene;
 
 namespace ui
@@ -53,7 +52,7 @@ namespace ui
 				// データプール作成
 				if (TSingleton<PvPRankContainer>.Instance == null)
 				{
-					TSingleton<PvPRankContainer>.CreateInstance.initialize (null);
+					TSingleton<PvPRankContainer>.instance.initialize (null);
 				}
 
 				// プレイヤーIDをセット

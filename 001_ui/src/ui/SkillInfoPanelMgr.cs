@@ -1,5 +1,4 @@
 using UnityEngine;
-using card.master.define;
 
 namespace ui
 {
@@ -201,7 +200,7 @@ namespace ui
       /// Showing a card's skill also fills the burst grant panel for the same member and card type,
       /// so the two panels stay in step.
       /// </summary>
-      public void set(global::battle.BATTLE5_MEMBER_TYPE memberType, card.master.define.BATTLE5_CARD_TYPE cardType, ui.battle.BATTLE5_SPHR_SLOT sphrSlot)
+      public void set(BATTLE5_MEMBER_TYPE memberType, BATTLE5_CARD_TYPE cardType, BATTLE5_SPHR_SLOT sphrSlot)
       {
         if (m_skillinfopanel == null) return;
         m_skillinfopanel.set(memberType, cardType, sphrSlot);
@@ -210,7 +209,7 @@ namespace ui
         setBurstGrant(memberType, cardType);
       }
 
-      public void setHold(global::battle.BATTLE5_MEMBER_TYPE memberType, card.master.define.BATTLE5_CARD_TYPE cardType, ui.battle.BATTLE5_SPHR_SLOT sphrSlot, int num)
+      public void setHold(BATTLE5_MEMBER_TYPE memberType, BATTLE5_CARD_TYPE cardType, BATTLE5_SPHR_SLOT sphrSlot, int num)
       {
         if (m_hold_skillinfopanel == null) return;
         m_hold_skillinfopanel.set(memberType, cardType, sphrSlot, num);
@@ -228,19 +227,19 @@ namespace ui
         m_grailsphr_skillinfopanel.set(sphrInfo);
       }
 
-      public void setBurstBuff(global::battle.BATTLE5_MEMBER_TYPE memberType)
+      public void setBurstBuff(BATTLE5_MEMBER_TYPE memberType)
       {
         if (m_burstbuff_skillinfopanel == null) return;
         m_burstbuff_skillinfopanel.set(memberType);
       }
 
-      public void setBurst(global::battle.BATTLE5_MEMBER_TYPE memberType, global::battle.BATTLE5_BURST_SKILL_SLOT burstSlot)
+      public void setBurst(BATTLE5_MEMBER_TYPE memberType, BATTLE5_BURST_SKILL_SLOT burstSlot)
       {
         if (m_burst_skillinfopanel == null) return;
         m_burst_skillinfopanel.set(memberType, burstSlot);
       }
 
-      public void setBurstGrant(global::battle.BATTLE5_MEMBER_TYPE memberType, card.master.define.BATTLE5_CARD_TYPE cardType)
+      public void setBurstGrant(BATTLE5_MEMBER_TYPE memberType, BATTLE5_CARD_TYPE cardType)
       {
         if (m_burst_skill_grantinfopanel == null) return;
         m_burst_skill_grantinfopanel.set(memberType, cardType);
@@ -264,8 +263,8 @@ namespace ui
         // Curse and bless append cards go to the hold panel, which also takes a count. Every other
         // card type goes to the main skill panel.
         switch (selectCard.ࢨ) {
-        case card.master.define.BATTLE5_CARD_TYPE.APPEND_CARD_CURSE:
-        case card.master.define.BATTLE5_CARD_TYPE.APPEND_CARD_BLESS:
+        case BATTLE5_CARD_TYPE.APPEND_CARD_CURSE:
+        case BATTLE5_CARD_TYPE.APPEND_CARD_BLESS:
           setHold(selectCard.isv, selectCard.ࢨ, selectCard.isw, selectCard.isx);
           break;
         default:
@@ -294,11 +293,11 @@ namespace ui
       /// The card type chooses the panel, with the same curse/bless split as setFromSelectCard. For
       /// other types the grant panel is shown or hidden together with the main panel.
       /// </summary>
-      public void show(bool isShow, card.master.define.BATTLE5_CARD_TYPE cardType)
+      public void show(bool isShow, BATTLE5_CARD_TYPE cardType)
       {
         switch (cardType) {
-        case card.master.define.BATTLE5_CARD_TYPE.APPEND_CARD_CURSE:
-        case card.master.define.BATTLE5_CARD_TYPE.APPEND_CARD_BLESS:
+        case BATTLE5_CARD_TYPE.APPEND_CARD_CURSE:
+        case BATTLE5_CARD_TYPE.APPEND_CARD_BLESS:
           if (m_hold_skillinfopanel == null) return;
           m_hold_skillinfopanel.show(isShow);
           break;

@@ -22,7 +22,7 @@ namespace ui
 		protected override bool DoInitialize ()
 		{
 			//Windowの生成と subscriberへの参照追加の間に、処理を挟むのでインスタンシエイト中のMgrを使っています
-			var mgr = ServiceLocator<ShopMgr>.MayBeNullInstance;
+			var mgr = ServiceLocator<ShopMgr>.instanceNoCreate;
 			mgr.item_buy_callback += OnBuyItem;
 			return base.DoInitialize ();
 		}
@@ -107,7 +107,7 @@ namespace ui
 		private void OnBuyItem()
 		{
 			Dbg.Log("購入完了");
-			var mgr = ServiceLocator<ShopMgr>.MayBeNullInstance;
+			var mgr = ServiceLocator<ShopMgr>.instanceNoCreate;
 			// The handler unsubscribes before closing, so repeated purchase callbacks do not close
 			// the window again.
 			mgr.item_buy_callback -= OnBuyItem;

@@ -34,6 +34,11 @@ public class WindowBase : INSMonoBehaviour
 
   /// ウィンドウが開かれているかどうか
   public virtual bool isOpened{ get { return is_opened; } private set { is_opened = value; } }
+  // Other names callers read the same state under.
+  public bool isOpen{ get { return isOpened; } }
+  public bool IsOpen{ get { return isOpened; } }
+  public bool IsOpened{ get { return isOpened; } }
+  public bool is_open{ get { return isOpened; } }
 
   // アニメーション名取得
   public virtual string InAnimationName(){ return "Cmn_Pop_In_00"; }

@@ -249,7 +249,7 @@ namespace ui.battle {
 		protected GameObject m_burstgauge_loopfx = null;
 
 		/// <summary> ゲージのループfx用状態. </summary>
-		protected global::battle.USER_BURST_GAUGE_STATE m_burstgauge_fx_state = USER_BURST_GAUGE_STATE.NONE;
+		protected USER_BURST_GAUGE_STATE m_burstgauge_fx_state = USER_BURST_GAUGE_STATE.NONE;
 
 		/// <summary> アーサーアイコンのループエフェクト. </summary>
 		protected GameObject m_arthur_icon_fx = null;
@@ -602,7 +602,7 @@ namespace ui.battle {
 				return;
 			}
 
-			global::battle.USER_BURST_GAUGE_STATE current_state = arthur.burst_state;
+			USER_BURST_GAUGE_STATE current_state = arthur.burst_state;
 			string fx_name = string.Empty;
 			switch (current_state) {
 			//!< バーストエフェクトはゲージがMAX時に別途作成(updateBurstGaugeMaxFx)しているので、この処理ではなし.
@@ -618,7 +618,7 @@ namespace ui.battle {
 
 			// Every state except BREAK clears the tracked state and destroys any looping effect.
 			if (fx_name.Length <= 0) {
-				m_burstgauge_fx_state = global::battle.USER_BURST_GAUGE_STATE.NONE;
+				m_burstgauge_fx_state = USER_BURST_GAUGE_STATE.NONE;
 				if (m_burstgauge_loopfx != null) {
 					Destroy(m_burstgauge_loopfx);
 					m_burstgauge_loopfx = null;
@@ -674,7 +674,7 @@ namespace ui.battle {
 				m_arthur_icon_fx = null;
 			}
 
-			if (data.arthur.burst_state == global::battle.USER_BURST_GAUGE_STATE.BURST) {
+			if (data.arthur.burst_state == USER_BURST_GAUGE_STATE.BURST) {
 				Transform parent = m_buddy_ui_grp.jobIconBuddy.transform.parent;
 				Vector3 pos = m_buddy_ui_grp.jobIconBuddy.transform.localPosition;
 				pos.z -= 1;

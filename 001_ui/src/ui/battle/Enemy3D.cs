@@ -1,6 +1,5 @@
 using UnityEngine;
 using battle;
-using rym;
 
 using ui.common;
 

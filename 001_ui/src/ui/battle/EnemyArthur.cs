@@ -2,11 +2,6 @@ using System;
 using UnityEngine;
 using ui.common;
 using btl = battle;
-using battle.sequence;
-using battle.scenario;
-using battle.scenario.node;
-using battle.utility;
-using battle.net.head;
 
 namespace ui.battle
 {
@@ -63,7 +58,7 @@ namespace ui.battle
 
 
 		// 初期化.
-		public override bool initialize( btl.BATTLE5_MEMBER_TYPE member_type , btl.BATTLE5_MEMBER_TYPE parent_member_type , int enemy_id = 0 , System.Action end_cb = null )
+		public override bool initialize( BATTLE5_MEMBER_TYPE member_type , BATTLE5_MEMBER_TYPE parent_member_type , int enemy_id = 0 , System.Action end_cb = null )
 		{
 			if( m_parts_create == false )
 			{
@@ -236,7 +231,7 @@ namespace ui.battle
 
 
 		// 被ダメージを処理するメソッド.
-		public override Scriptor directDamage( long damage , long hp , ATTR attr , int attr_rate , int critical , int target_count , int charge , btl.BATTLE_DMG_TYPE dmg_type )
+		public override Scriptor directDamage( long damage , long hp , ATTR attr , int attr_rate , int critical , int target_count , int charge , BATTLE_DMG_TYPE dmg_type )
 		{
 			// Runs before the script loads, so the damage is applied even when no script is found.
 			setDamage( damage , hp , attr , attr_rate , critical );
@@ -330,7 +325,7 @@ namespace ui.battle
 
 
 		// 伏せのストアを行うメソッド.
-		public override Scriptor directAppendHoldStore( bool is_dispmsg , string target_name , btl.BATTLE5_CARD_TYPE card_type , int skill_id , int skill_lv , int power , int hold_turn , bool is_burst_skill )
+		public override Scriptor directAppendHoldStore( bool is_dispmsg , string target_name , BATTLE5_CARD_TYPE card_type , int skill_id , int skill_lv , int power , int hold_turn , bool is_burst_skill )
 		{
 			Scriptor scriptor = null;
 			if( _loadScriptor( out scriptor , Enemy.DIRECT_ENEMY_HOLD_STORE_APPENDCARD_FILE_PATH ) == true )
@@ -384,7 +379,7 @@ namespace ui.battle
 
 
 		// 選択したカードを得る.
-		public EnemyArthurCard getSelectCard( btl.BATTLE5_CARD_TYPE t , btl.BATTLE5_SPHR_SLOT slot )
+		public EnemyArthurCard getSelectCard( BATTLE5_CARD_TYPE t , BATTLE5_SPHR_SLOT slot )
 		{
 			if( m_selectcards == null )
 			{
@@ -442,7 +437,7 @@ namespace ui.battle
 		}
 		
 		// 選択したカードの表示を更新する.
-		public void updateCard( btl.BATTLE5_CARD_TYPE t , btl.BATTLE5_SPHR_SLOT slot )
+		public void updateCard( BATTLE5_CARD_TYPE t , BATTLE5_SPHR_SLOT slot )
 		{
 			if( m_selectcards == null )
 			{
@@ -466,7 +461,7 @@ namespace ui.battle
 			}
 		}
 		
-		public void updateCard2( btl.BATTLE5_CARD_TYPE t , btl.BATTLE5_SPHR_SLOT slot )
+		public void updateCard2( BATTLE5_CARD_TYPE t , BATTLE5_SPHR_SLOT slot )
 		{
 			if( m_selectcards == null )
 			{
@@ -491,7 +486,7 @@ namespace ui.battle
 
 
 		// 演出を行いながら手に持つメソッド.
-		public Scriptor setHand( btl.BATTLE5_CARD_TYPE card_type , btl.BATTLE5_SPHR_SLOT sphr_slot )
+		public Scriptor setHand( BATTLE5_CARD_TYPE card_type , BATTLE5_SPHR_SLOT sphr_slot )
 		{
 			EnemyArthurCard card = setSelectHand( card_type , sphr_slot );
 			if( card == null )
@@ -504,7 +499,7 @@ namespace ui.battle
 		
 		
 		// カードスロットにセットするメソッド.
-		public EnemyArthurCard setSelectHand( btl.BATTLE5_CARD_TYPE card_type , btl.BATTLE5_SPHR_SLOT sphr_slot )
+		public EnemyArthurCard setSelectHand( BATTLE5_CARD_TYPE card_type , BATTLE5_SPHR_SLOT sphr_slot )
 		{
 			// Takes the first empty slot. When every slot is filled it returns null, and neither
 			// the play count nor IsCardPlayed changes.
@@ -520,7 +515,7 @@ namespace ui.battle
 						continue;
 					}
 					
-					if( card.CardType == btl.BATTLE5_CARD_TYPE.NONE && card.SphrSlot == btl.BATTLE5_SPHR_SLOT.NONE )
+					if( card.CardType == BATTLE5_CARD_TYPE.NONE && card.SphrSlot == BATTLE5_SPHR_SLOT.NONE )
 					{
 						destcard = card;
 						card.setCardType( m_member_type , card_type , sphr_slot );
@@ -552,7 +547,7 @@ namespace ui.battle
 					continue;
 				}
 				// Replays the play effect for every filled slot without changing the play count.
-				if( card.CardType != btl.BATTLE5_CARD_TYPE.NONE || card.SphrSlot != btl.BATTLE5_SPHR_SLOT.NONE )
+				if( card.CardType != BATTLE5_CARD_TYPE.NONE || card.SphrSlot != BATTLE5_SPHR_SLOT.NONE )
 				{
 					setHandDirection( card );
 				}
@@ -612,7 +607,7 @@ namespace ui.battle
 					}
 					
 					card.gameObject.SetActive( false );
-					card.setCardType( m_member_type , btl.BATTLE5_CARD_TYPE.NONE , btl.BATTLE5_SPHR_SLOT.NONE );
+					card.setCardType( m_member_type , BATTLE5_CARD_TYPE.NONE , BATTLE5_SPHR_SLOT.NONE );
 				}
 			}
 		}
@@ -692,7 +687,7 @@ namespace ui.battle
 				{
 					card.gameObject.SetActive( false );
 					
-					card.setCardType( m_member_type , btl.BATTLE5_CARD_TYPE.NONE , btl.BATTLE5_SPHR_SLOT.NONE );
+					card.setCardType( m_member_type , BATTLE5_CARD_TYPE.NONE , BATTLE5_SPHR_SLOT.NONE );
 				}
 			}
 		}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ui.common;
 using btl = battle;
-using battle.utility;
 
 namespace ui.battle
 {
@@ -15,9 +14,9 @@ namespace ui.battle
 
 		int m_idx = -1;										// インデックス.
 		EnemyArthur m_admin;								// 自身の管理クラス.
-		btl.BATTLE5_MEMBER_TYPE m_member_type;				// プレイヤータイプ.
-		private btl.BATTLE5_CARD_TYPE m_card_type;
-		private btl.BATTLE5_SPHR_SLOT m_sphr_slot;
+		BATTLE5_MEMBER_TYPE m_member_type;				// プレイヤータイプ.
+		private BATTLE5_CARD_TYPE m_card_type;
+		private BATTLE5_SPHR_SLOT m_sphr_slot;
 		bool m_is_press;									// プレス中かどうか.
 
 
@@ -32,7 +31,7 @@ namespace ui.battle
 
 
 		// カードタイプを取るプロパティ.
-		public btl.BATTLE5_CARD_TYPE CardType
+		public BATTLE5_CARD_TYPE CardType
 		{
 			get
 			{
@@ -46,7 +45,7 @@ namespace ui.battle
 
 
 		// カードクロスを取得する.
-		public btl.BATTLE5_SPHR_SLOT SphrSlot
+		public BATTLE5_SPHR_SLOT SphrSlot
 		{
 			get
 			{
@@ -82,14 +81,14 @@ namespace ui.battle
 					Global.ANCHOR anchor;
 					switch( m_member_type )
 					{
-						case btl.BATTLE5_MEMBER_TYPE.ENEMY1:
-						case btl.BATTLE5_MEMBER_TYPE.ENEMY2:
+						case BATTLE5_MEMBER_TYPE.ENEMY1:
+						case BATTLE5_MEMBER_TYPE.ENEMY2:
 							SkillInfoPanelMgr.Instance.setLocalPos( new Vector3( -350.0f , 0.0f , 0.0f ) );
 							anchor = Global.ANCHOR.R;
 							break;
 						
-						case btl.BATTLE5_MEMBER_TYPE.ENEMY3:
-						case btl.BATTLE5_MEMBER_TYPE.ENEMY4:
+						case BATTLE5_MEMBER_TYPE.ENEMY3:
+						case BATTLE5_MEMBER_TYPE.ENEMY4:
 							SkillInfoPanelMgr.Instance.setLocalPos( new Vector3( 350.0f , 0.0f , 0.0f ) );
 							anchor = Global.ANCHOR.L;
 							break;
@@ -143,7 +142,7 @@ namespace ui.battle
 
 
 		// カードタイプを設定するメソッド.
-		public void setCardType( btl.BATTLE5_MEMBER_TYPE member_type , btl.BATTLE5_CARD_TYPE t , btl.BATTLE5_SPHR_SLOT slot )
+		public void setCardType( BATTLE5_MEMBER_TYPE member_type , BATTLE5_CARD_TYPE t , BATTLE5_SPHR_SLOT slot )
 		{
 			m_member_type = member_type;
 			CardType = t;
@@ -168,7 +167,7 @@ namespace ui.battle
 		public bool isEmpty()
 		{
 			// A card is empty only when both its type and its slot are NONE.
-			return ( CardType == btl.BATTLE5_CARD_TYPE.NONE && SphrSlot == btl.BATTLE5_SPHR_SLOT.NONE );
+			return ( CardType == BATTLE5_CARD_TYPE.NONE && SphrSlot == BATTLE5_SPHR_SLOT.NONE );
 		}
 		
 		
@@ -208,10 +207,10 @@ namespace ui.battle
 		// ダミーフレームの表示を更新するメソッド.
 		private void updateDispDummyFrame()
 		{
-			btl.BATTLE5_MODE mode = btl.BattleMgr.Instance.mode;
+			BATTLE5_MODE mode = btl.BattleMgr.Instance.mode;
 			switch( mode )
 			{
-			case btl.BATTLE5_MODE.PVP_ONLINE:
+			case BATTLE5_MODE.PVP_ONLINE:
 				// In online PvP, slot 0 and delay cards show the dummy frame instead of the icon.
 				// Other modes always show the icon.
 				if( m_idx == 0 || ( m_icon.CardData != null && m_icon.CardData.isDelay() == true ) )

@@ -1,7 +1,5 @@
 namespace ui.battle
 {
-	using icon;
-	using sound;
 	using UnityEngine;
 
 	/// <summary>

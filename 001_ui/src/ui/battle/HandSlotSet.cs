@@ -1,6 +1,5 @@
 using UnityEngine;
 using battle;
-using ui.tips;
 
 /// <summary>
 /// バトル : ハンドスロットセット
@@ -898,9 +897,9 @@ namespace ui.battle
         public void notifyInputStart()
         {
             setLockHand(true);
-            // The loop relies on the member type enum running in order from USER1 to PARTNER;
+            // The loop relies on the member type enum running in order from USER1 to USER4;
             // members that do not exist are skipped.
-            for (BATTLE5_MEMBER_TYPE mt = BATTLE5_MEMBER_TYPE.USER1; mt <= BATTLE5_MEMBER_TYPE.PARTNER; ++mt)
+            for (BATTLE5_MEMBER_TYPE mt = BATTLE5_MEMBER_TYPE.USER1; mt <= BATTLE5_MEMBER_TYPE.USER4; ++mt)
             {
                 var member = TSingleton<BattleParamMgr>.instance.getMemberData(mt);
                 if (member == null)
@@ -949,7 +948,7 @@ namespace ui.battle
             SphereBtn.ins.notifyInputEnd();
             // The wall and out animation start before the selection flags are cleared.
             setMode(MODE.OUT);
-            for (BATTLE5_MEMBER_TYPE mt = BATTLE5_MEMBER_TYPE.USER1; mt <= BATTLE5_MEMBER_TYPE.PARTNER; ++mt)
+            for (BATTLE5_MEMBER_TYPE mt = BATTLE5_MEMBER_TYPE.USER1; mt <= BATTLE5_MEMBER_TYPE.USER4; ++mt)
             {
                 var member = TSingleton<BattleParamMgr>.instance.getMemberData(mt);
                 if (member == null)

@@ -37,7 +37,7 @@ namespace ui.card_inve {
 			scene.SCENE_ID	cur = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.i.curID;
 			switch(cur){
 			case scene.SCENE_ID.SCENE_CARDSELL:
-				TSceneBaseBehaviourSingleton< global::card_inve.CardInventory >.i.ChangeAutoFusionState( mode );
+				TSceneBaseBehaviourSingleton< global::card_inve.CardInventory >.instance.ChangeAutoFusionState( mode );
 				break;
 			}
 		}

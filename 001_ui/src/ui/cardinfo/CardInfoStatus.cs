@@ -3,7 +3,6 @@ using UnityEngine;
 using proto;
 using ui.common;
 using global::fusion;
-using global::battle.plugin;
 using global::battle;
 using ui.cmn;
 

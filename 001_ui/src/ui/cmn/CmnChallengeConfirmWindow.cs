@@ -47,6 +47,7 @@ namespace ui.cmn
 				return m_instance;
 			}
 		}
+		public static CmnChallengeConfirmWindow Instance { get { return m_instance; } }
 
 		protected override bool DoInitialize()
 		{

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using napi.login;
 using ui.common;
 
 namespace ui.cmn

@@ -64,7 +64,7 @@ namespace ui.cmn
         }
 
         public void open(ARTHUR_TYPE at_type) {
-            if (at_type == ARTHUR_TYPE.NON) {
+            if (at_type == ARTHUR_TYPE.NULL) {
                 return;
             }
 
@@ -72,7 +72,7 @@ namespace ui.cmn
 
             if (TSingleton<CostumeContainer>.instance == null || !TSingleton<CostumeContainer>.instance.initialized) {
                 TSingleton<ScreenEffectMgr>.instance.createWall();
-                TSingleton<CostumeContainer>.forceInstance.initialize((_initialized)=> {
+                TSingleton<CostumeContainer>.instance.initialize((_initialized)=> {
                     TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
                     // The reply is expected to arrive through onCostumeShow, which fills the list
                     // and opens the window.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using proto;
-using Network;
 
 namespace ui.cmn
 {
@@ -59,6 +58,7 @@ public class CmnWindowPause : CmnWindowBase
 	/** インスタンス */
 	protected static CmnWindowPause	m_instance = null;
 	public static CmnWindowPause Instance{get{return m_instance;}}
+	public static CmnWindowPause instance{get{return m_instance;}}
 
 	public void setMode(MODE in_mode)
 	{

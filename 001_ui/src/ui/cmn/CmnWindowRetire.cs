@@ -1,6 +1,5 @@
 using UnityEngine;
 using proto;
-using Network;
 
 namespace ui.cmn
 {
@@ -47,6 +46,7 @@ public class CmnWindowRetire : CmnWindowDropBase
 	/** インスタンス */
 	protected static CmnWindowRetire	m_instance = null;
 	public static CmnWindowRetire Instance{get{return m_instance;}}
+	public static CmnWindowRetire instance{get{return m_instance;}}
 
 	//--------------------------------
 	public void setMode(MODE in_mode)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using proto;
-using Network;
 
 using ui.common;
 

@@ -1,6 +1,4 @@
-using Network;
 using UnityEngine;
-using LC.Base;
 
 namespace ui.cmn
 {

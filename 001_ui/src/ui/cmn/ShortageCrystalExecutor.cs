@@ -1,7 +1,5 @@
 using System;
-using UI;
 using UnityEngine;
-using LC.Base;
 
 namespace ui.cmn
 {
@@ -72,7 +70,7 @@ namespace ui.cmn
 			{
 				// Creates the GALBELIA manager only when the setting is on and no instance exists yet,
 				// so ExecShortageProcess can call Show on it.
-				TMonoBehaviourSingleton<GALBELIAMgr>.CreatedInstance.Initialize();
+				TMonoBehaviourSingleton<GALBELIAMgr>.instance.Initialize();
 			}
 			// 購入ウインドウを作成.
 			SetupBuyCrystalWindow();

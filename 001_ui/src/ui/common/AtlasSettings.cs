@@ -112,7 +112,7 @@ namespace ui.common
 
       m_is_busy = true;
 
-      FileLoader load = ServiceLocator<FileLoader>.Se;
+      FileLoader load = ServiceLocator<FileLoader>.instance;
       // Counts first so the total is known before any synchronous load returns and decrements it.
       m_loading_count = 0;
       for (int i = 0; i < m_settings_list.Count; ++i)

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ui;
-using Constant;
-using MessagePack;
 
 namespace ui.common
 {

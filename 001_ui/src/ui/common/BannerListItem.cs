@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Constant;
-using MessagePack;
 
 namespace ui.common
 {

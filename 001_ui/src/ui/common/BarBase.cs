@@ -328,7 +328,7 @@ namespace ui.common
 
         //---------------------------------
         //
-        public void initLerp(float from, float to, float tween_time, float tween_delay = 0, Lerp.MODE mode = Lerp.MODE.LINEAR)
+        public void initLerp(float from, float to, float tween_time, float tween_delay = 0, Lerp.MODE mode = Lerp.MODE.ONCE)
         {
             m_lerp.init(from, to, tween_time, tween_delay, mode);
         }

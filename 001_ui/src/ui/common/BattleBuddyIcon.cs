@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using MaterialExtension;
 
 /// <summary>
 /// バトル用バディで使用するアイコン.

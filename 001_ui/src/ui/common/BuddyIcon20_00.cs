@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.IO;
-using MaterialExtension;
-using Custom.Tween;
-using TCode;
 
 namespace ui.common {
 	/// <summary>

@@ -329,7 +329,7 @@ namespace ui.common
             {
                 return;
             }
-            TSingleton<EffectMgr>.current.create2DAsync(SAME_CARD_FX_NAME, transform, 0f, effect =>
+            TSingleton<EffectMgr>.instance.create2DAsync(SAME_CARD_FX_NAME, transform, 0f, effect =>
             {
                 // If a second load finishes after one effect is stored, the later one is
                 // destroyed, so at most one effect stays attached.
@@ -524,7 +524,7 @@ namespace ui.common
             {
                 return;
             }
-            TSingleton<EffectMgr>.current.create2DAsync(fxName, m_job_icon.transform, 0f, effect =>
+            TSingleton<EffectMgr>.instance.create2DAsync(fxName, m_job_icon.transform, 0f, effect =>
             {
                 // A failed load leaves the current effect as it is.
                 if (effect == null)

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
-using Cute;
-using SimpleJSON;
 
 namespace ui.common
 {

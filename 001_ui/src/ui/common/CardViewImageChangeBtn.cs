@@ -1,5 +1,4 @@
 using UnityEngine;
-using CardKing;
 using ui.common;
 using ui.card_inve;
 

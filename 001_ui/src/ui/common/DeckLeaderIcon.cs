@@ -161,7 +161,7 @@ namespace ui.common
             // Loading is asynchronous and several requests can be in flight; the callback keeps at
             // most one effect: it adopts the first result, discards a duplicate of the same name,
             // and otherwise replaces the old effect with the new one.
-            TSingleton<EffectMgr>.sharedInstance.create2DAsync(request_effect_name, m_job_icon.transform, 0, (obj) =>
+            TSingleton<EffectMgr>.instance.create2DAsync(request_effect_name, m_job_icon.transform, 0, (obj) =>
             {
                 // If the effect was destroyed or never set while this load was pending, the new
                 // object simply becomes the current effect.
@@ -257,7 +257,7 @@ namespace ui.common
             // qualifies.
             if (m_data.GetBonusSkillID() != 0 && null != TSceneBaseBehaviourSingleton<DeckSl>.instance)
             {
-                if (arthur_type != ARTHUR_TYPE.NO_MATCH && arthur_type == TSceneBaseBehaviourSingleton<DeckSl>.instance.selectedArthurType)
+                if (arthur_type != ARTHUR_TYPE.NULL && arthur_type == TSceneBaseBehaviourSingleton<DeckSl>.instance.selectedArthurType)
                 {
                     main_skill_id = CardUtility.GetBonusSkillID(m_data);
                 }
@@ -358,7 +358,7 @@ namespace ui.common
                             ARTHUR_TYPE arthur_type = nextcardcsv.GetArthurType();
                             // Unlike the main icon, this ignores the deck's selected type: any
                             // matching type with a bonus skill shows the bonus skill.
-                            if (nextcardcsv.GetBonusSkillID() != 0 && arthur_type != ARTHUR_TYPE.NO_MATCH)
+                            if (nextcardcsv.GetBonusSkillID() != 0 && arthur_type != ARTHUR_TYPE.NULL)
                             {
                                 main_skill_id = CardUtility.GetBonusSkillID(nextcardcsv);
                             }
@@ -550,7 +550,7 @@ namespace ui.common
                     if (m_data.GetBonusSkillID() != 0 && null != TSceneBaseBehaviourSingleton<DeckSl>.instance)
                     {
                         ARTHUR_TYPE arthur_type = m_data.GetArthurType();
-                        if (arthur_type != ARTHUR_TYPE.NO_MATCH && arthur_type == TSceneBaseBehaviourSingleton<DeckSl>.instance.selectedArthurType)
+                        if (arthur_type != ARTHUR_TYPE.NULL && arthur_type == TSceneBaseBehaviourSingleton<DeckSl>.instance.selectedArthurType)
                         {
                             skill_id = CardUtility.GetBonusSkillID(m_data);
                         }
@@ -797,7 +797,7 @@ namespace ui.common
                     if (m_data.GetBonusSkillID() != 0 && null != TSceneBaseBehaviourSingleton<DeckSl>.instance)
                     {
                         ARTHUR_TYPE arthur_type = m_data.GetArthurType();
-                        if (arthur_type != ARTHUR_TYPE.NO_MATCH && arthur_type == TSceneBaseBehaviourSingleton<DeckSl>.instance.selectedArthurType)
+                        if (arthur_type != ARTHUR_TYPE.NULL && arthur_type == TSceneBaseBehaviourSingleton<DeckSl>.instance.selectedArthurType)
                         {
                             skill_id = CardUtility.GetBonusSkillID(m_data);
                         }

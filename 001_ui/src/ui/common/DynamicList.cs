@@ -46,6 +46,11 @@ public class DynamicList : CtrlClip {
 	/// 先頭要素インデックス(複数縦ならXY).
 	/// </summary>
     public int item_index { get { return item_count_x * m_item_index_y + m_item_index_x; } }
+    // Other names callers read the same count and index under.
+    public int itemCount { get { return item_count; } }
+    public int ItemCount { get { return item_count; } }
+    public int itemIndex { get { return item_index; } }
+    public int ItemIndex { get { return item_index; } }
     public int item_index_x { get { return m_item_index_x; } }
     public int item_index_y { get { return m_item_index_y; } }
 

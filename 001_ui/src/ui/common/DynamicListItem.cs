@@ -10,6 +10,10 @@ public class DynamicListItem : CtrlClipItem {
 	/// index drawn.
 	/// </summary>
 	public int index { get { return m_index; } set { m_index = value; } }	//	index.
+	// Other names callers use for the same index.
+	public int itemIndex { get { return m_index; } set { m_index = value; } }
+	public int item_index { get { return m_index; } set { m_index = value; } }
+	public int ixt { get { return m_index; } set { m_index = value; } }
 
 	protected int m_index;									//	インデックス.
 	protected int m_old_index = -1;							//	旧インデックス.

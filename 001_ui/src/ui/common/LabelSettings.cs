@@ -65,7 +65,7 @@ namespace ui.common
 
       this.m_is_busy = true;
 
-      FileLoader load = ServiceLocator<FileLoader>.Se;
+      FileLoader load = ServiceLocator<FileLoader>.instance;
       // One bit per font size that has labels: 1, 2, 4 and 8; completion fires once the done bits
       // equal the requested ones.
       int font_state = 0;

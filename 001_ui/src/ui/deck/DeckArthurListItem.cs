@@ -105,7 +105,7 @@ namespace ui.deck
 					// 作成済み
 
 					// 名声
-					CardInfo leader_card = ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(deck_info.card_uniqid[deck_info.leader_card_idx]);
+					CardInfo leader_card = TSingleton<CardMgr>.Instance.GetCardInfoFromUniqID(deck_info.card_uniqid[deck_info.leader_card_idx]);
 					// A leader id that no longer resolves to a CardInfo shows the placeholder
 					// instead of a fame value.
 					if (leader_card != null) {
@@ -116,7 +116,7 @@ namespace ui.deck
 					}
 
 					// JOB情報
-					UserInfo user_info = TSingleton<GameMgr>.Instance.m_user_info;
+					UserInfo user_info = TSingleton<GameMgr>.Instance.User;
 					// The job's own stats are added to the card sums below, so a total is the
 					// cards plus the selected job.
 					JobInfo job_info = user_info.jobs[(int)deck_info.job_type];
@@ -192,7 +192,7 @@ namespace ui.deck
 		/// <param name="a_deck_info">デッキ情報</param>
 		private void SetDeckRankSprite(DeckInfo a_deck_info)
 		{
-			DECK_RANK rank = DeckUtility.CalcDeckRank(a_deck_info, TSingleton<GameMgr>.Instance.m_user_info.jobs[(int)a_deck_info.job_type],
+			DECK_RANK rank = DeckUtility.CalcDeckRank(a_deck_info, TSingleton<GameMgr>.Instance.User.jobs[(int)a_deck_info.job_type],
 				TSingleton<CardDataContainer>.Instance,
 				TSingleton<SkillDataContainer>.Instance,
 				TSingleton<ArthurStatusRankContainer>.Instance,

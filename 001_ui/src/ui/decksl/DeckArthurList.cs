@@ -81,7 +81,7 @@ namespace ui.decksl
                 DynamicListItem dynamicListItem = array.FirstOrDefault((DynamicListItem a) => a.item_index == num7);
                 if (dynamicListItem == null)
                 {
-                    m_not_find_index_list.Add(new Tuple<int, Vector2>(num7, vector));
+                    m_not_find_index_list.Add(new CSharpExtension.Tuple<int, Vector2>(num7, vector));
                     continue;
                 }
                 dynamicListItem.item_index = num7;

@@ -72,7 +72,7 @@ namespace ui.decksl
         /// Shared by every item and indexed by item_index; item1 is the character and item2 says
         /// whether it is open. It must be set before items update.
         /// </summary>
-        public static Tuple<ARTHUR_TYPE, bool>[] isOpenArthurs;
+        public static CSharpExtension.Tuple<ARTHUR_TYPE, bool>[] isOpenArthurs;
 
         public static ARTHUR_TYPE[] openArthurTypes;
 
@@ -376,7 +376,7 @@ namespace ui.decksl
         {
             if (!(TSingleton<GameMgr>.instance == null) && partnerDeck != null)
             {
-                List<Tuple<ARTHUR_TYPE, bool>> list = TSingleton<GameMgr>.instance.IsBurstArthurChecks();
+                List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> list = TSingleton<GameMgr>.instance.IsBurstArthurChecks();
                 if (list[partnerDeck.arthur_type - 1].item2)
                 {
                     arthurDeck_T.SetStatu($"Deck_T_ArthurFace{partnerDeck.arthur_type:d2}_00");

@@ -11,7 +11,7 @@ namespace ui.decksl
     /// Card list with the same looping layout and index notification as DeckArthurList, plus its
     /// own flick handling.
     /// </summary>
-    public class DeckList : CardClCardList
+    public class DeckList : ui.cardcl.CardClCardList
     {
         public event Action<int> OnChangedIndexFunc;
 
@@ -78,7 +78,7 @@ namespace ui.decksl
                 DynamicListItem dynamicListItem = array.FirstOrDefault((DynamicListItem a) => a.item_index == num7);
                 if (dynamicListItem == null)
                 {
-                    m_not_find_index_list.Add(new Tuple<int, Vector2>(num7, vector));
+                    m_not_find_index_list.Add(new CSharpExtension.Tuple<int, Vector2>(num7, vector));
                     continue;
                 }
                 dynamicListItem.item_index = num7;

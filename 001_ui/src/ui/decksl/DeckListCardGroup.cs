@@ -518,7 +518,7 @@ namespace ui.decksl
 				return;
 			}
 
-			if( TSingleton<HttpMgr>.Instants.isBusy() ) {
+			if( TSingleton<HttpMgr>.instance.isBusy() ) {
 				return;
 			}
 

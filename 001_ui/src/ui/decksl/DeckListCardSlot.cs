@@ -1,21 +1,14 @@
 using UnityEngine;
 
-using cs;
 using common;
 
 using card;
-using server.api.request;
-using server.api.param;
-using card_get;
-using card_cl;
 using ui.common;
 using ui.cardinfo;
-using ui.card_specific;
 using scene;
 using proto;
 using decksl;
 
-using TouchPrimitive;
 namespace ui.decksl
 {
 	public class DeckListCardSlot  : INSMonoBehaviour 

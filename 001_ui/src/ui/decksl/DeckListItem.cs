@@ -56,6 +56,12 @@ namespace ui.decksl {
 		public static bool iza { get; set; }
 		public static ui.common.CardIcon20_00.ViewMode ࢍ { get; set; }
 		public static string[] ࡋ { get; set; }
+		// Names DeckSl sets these under.
+		public static proto.DeckInfo[] Decks { set { ࡱ = value; } }
+		public static proto.PartnerDeckInfo[] PartnerDecks { set { ࡒ = value; } }
+		public static string[] DeckNames { get { return ࡋ; } set { ࡋ = value; } }
+		public static bool IsReadOnly { get { return iza; } set { iza = value; } }
+		public static ui.common.CardIcon20_00.ViewMode ViewMode { get { return ࢍ; } set { ࢍ = value; } }
 
 		/**
 		* @brief Start

@@ -165,7 +165,7 @@ namespace ui.decksl
 
             // The burst checks list is indexed by arthur type minus one, so arthur types are
             // expected to start at 1.
-            if (GameMgr_IsBurstArthurChecks[(int)TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ-1].igr)
+            if (GameMgr_IsBurstArthurChecks[(int)TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ-1].item2)
             {
 				return true;
             }

@@ -82,7 +82,7 @@ namespace ui.decksl
 			// バーストアーサー系の育成条件
             System.Collections.Generic.List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> burstArthurChecks = TSingleton<GameMgr>.ࠚ.IsBurstArthurChecks();
             // Arthur type is 1-based here, hence the minus one.
-            if ( burstArthurChecks[deckInfo.arthur_type - 1].igr && !DeckChecker.IsBuddyDeckThereLeader( deckInfo ) )
+            if ( burstArthurChecks[deckInfo.arthur_type - 1].item2 && !DeckChecker.IsBuddyDeckThereLeader( deckInfo ) )
             {
                 error_window.SetBodyText( StrTable.getString( StrTable.MAIN_ID.DECK, 100, 8 ) );
                 error_window.Open();

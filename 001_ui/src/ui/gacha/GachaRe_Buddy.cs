@@ -1,5 +1,4 @@
 using UnityEngine;
-using Buddy;
 using battle;
 using gacha;
 

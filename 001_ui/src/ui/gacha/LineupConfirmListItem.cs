@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using dbg;
 
 namespace ui.gacha
 {

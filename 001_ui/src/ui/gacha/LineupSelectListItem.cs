@@ -1,5 +1,4 @@
 using UnityEngine;
-using dbg;
 
 namespace ui.gacha
 {

@@ -1,4 +1,3 @@
-using MasterDataTable;
 using UnityEngine;
 
 namespace ui.home

@@ -1,6 +1,5 @@
 namespace ui.home
 {
-	using MasterDataTable;
 	
 	public class NaviCommentWindow : ui.common.MessageWindowBase
 	{

@@ -1,6 +1,7 @@
 using System;
 using proto;
 using UnityEngine;
+using ui.cmn;
 
 namespace ui.home
 {

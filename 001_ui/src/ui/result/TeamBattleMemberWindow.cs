@@ -190,9 +190,9 @@ namespace ui.result
 		
 		protected override void OnDestroy()
 		{
-			if(m_is_init && ServiceLocator<FriendMgr>.InstanceIfExists != null)
+			if(m_is_init && ServiceLocator<FriendMgr>.instanceNoCreate != null)
 			{
-				ServiceLocator<FriendMgr>.InstanceIfExists.onCloseWindowFunc -= this.onCloseFriendWindow;
+				ServiceLocator<FriendMgr>.instanceNoCreate.onCloseWindowFunc -= this.onCloseFriendWindow;
 			}
 
 			base.OnDestroy();

@@ -1,0 +1,12 @@
+namespace proto
+{
+	public class AdminCmdSendData
+	{
+		public string cmd;
+	}
+
+	public class AdminCmdReceiveData
+	{
+		public string msg;
+	}
+}

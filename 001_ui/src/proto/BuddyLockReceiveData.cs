@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class BuddyLockSendData
+	{
+		public long uniqid;
+	}
+
+	public class BuddyLockReceiveData
+	{
+	}
+}

@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class BuddyShowSendData
+	{
+	}
+
+	public class BuddyShowReceiveData
+	{
+		public BuddyInfo[] buddys;
+	}
+}

@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class BuddyUnlockSendData
+	{
+		public long uniqid;
+	}
+
+	public class BuddyUnlockReceiveData
+	{
+	}
+}

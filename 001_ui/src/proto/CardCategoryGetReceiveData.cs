@@ -1,0 +1,12 @@
+namespace proto
+{
+	public class CardCategoryGetSendData
+	{
+	}
+
+	public class CardCategoryGetReceiveData
+	{
+		public CardCategory[] categories;
+		public CardGroup[] groups;
+	}
+}

@@ -1,0 +1,13 @@
+namespace proto
+{
+	public class CoinUseSendData
+	{
+		public int type;
+	}
+
+	public class CoinUseReceiveData
+	{
+		public int type;
+		public UserInfo user = new UserInfo();
+	}
+}

@@ -1,0 +1,12 @@
+namespace proto
+{
+	public class DeckLimitCardShowSendData
+	{
+		public int bossid;
+	}
+
+	public class DeckLimitCardShowReceiveData
+	{
+		public DeckLimitCardInfo[] cards;
+	}
+}

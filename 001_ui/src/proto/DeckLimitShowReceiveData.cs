@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class DeckLimitShowSendData
+	{
+	}
+
+	public class DeckLimitShowReceiveData
+	{
+		public DeckLimitInfo[] infos;
+	}
+}

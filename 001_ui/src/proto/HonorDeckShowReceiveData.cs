@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class HonorDeckShowSendData
+	{
+	}
+
+	public class HonorDeckShowReceiveData
+	{
+		public int[] deck_honorids;
+	}
+}

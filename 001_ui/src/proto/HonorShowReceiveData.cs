@@ -1,0 +1,13 @@
+namespace proto
+{
+	public class HonorShowSendData
+	{
+	}
+
+	public class HonorShowReceiveData
+	{
+		public int[] deck_honorids;
+		public int[] honorids;
+		public int[] new_honorids;
+	}
+}

@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class InviteCodeEnterSendData
+	{
+		public string inviteid;
+	}
+
+	public class InviteCodeEnterReceiveData
+	{
+	}
+}

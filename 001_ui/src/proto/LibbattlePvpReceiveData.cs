@@ -1,0 +1,13 @@
+namespace proto
+{
+	public class LibbattlePvpSendData
+	{
+		public string cmd;
+		public int is_retry;
+	}
+
+	public class LibbattlePvpReceiveData
+	{
+		public string result_cmd;
+	}
+}

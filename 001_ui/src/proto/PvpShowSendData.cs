@@ -1,0 +1,6 @@
+namespace proto
+{
+	public class PvpShowSendData
+	{
+	}
+}

@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class SetTutorialFlagSendData
+	{
+		public uint flag;
+	}
+
+	public class SetTutorialFlagReceiveData
+	{
+	}
+}

@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class StoryEventShowSendData
+	{
+	}
+
+	public class StoryEventShowReceiveData
+	{
+		public StoryEventInfo[] events;
+	}
+}

@@ -1,0 +1,20 @@
+namespace proto
+{
+	public class StoryMainEndSendData
+	{
+		public sbyte is_clear;
+	}
+
+	public class StoryMainEndReceiveData
+	{
+		public UserInfo user = new UserInfo();
+		public ResultRewardInfo[] clear_rewards;
+		public CardInfo[] new_cards;
+		public CardStackInfo[] new_stack_cards;
+		public ItemInfo[] new_items;
+		public SphrInfo[] new_sphrs;
+		public BuddyInfo[] new_buddys;
+		public sbyte is_clear_reward_in_present_box;
+		public UnlockNotificationInfo[] unlock_notice;
+	}
+}

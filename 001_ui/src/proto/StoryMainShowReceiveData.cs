@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class StoryMainShowSendData
+	{
+	}
+
+	public class StoryMainShowReceiveData
+	{
+		public StoryMainPartInfo[] parts;
+	}
+}

@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class StorySubShowSendData
+	{
+	}
+
+	public class StorySubShowReceiveData
+	{
+		public StorySubCharaInfo[] characters;
+	}
+}

@@ -1,0 +1,12 @@
+namespace proto
+{
+	public class TeamBattleMultiRoomSearchForStressSendData
+	{
+	}
+
+	public class TeamBattleMultiRoomSearchForStressReceiveData
+	{
+		public long roomid;
+		public sbyte arthur_type;
+	}
+}

@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class TeamBattleRecommendDeckShowSendData
+	{
+	}
+
+	public class TeamBattleRecommendDeckShowReceiveData
+	{
+		public TeamBattleRecommendDeckInfo[] recommends;
+	}
+}

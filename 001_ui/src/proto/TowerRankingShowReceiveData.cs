@@ -1,0 +1,12 @@
+namespace proto
+{
+	public class TowerRankingShowSendData
+	{
+		public int towerid;
+	}
+
+	public class TowerRankingShowReceiveData
+	{
+		public TowerRankingUserInfo[] ranking;
+	}
+}

@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class TradeShopLineupShowSendData
+	{
+		public int trade_shopid;
+	}
+
+	public class TradeShopLineupShowReceiveData
+	{
+	}
+}

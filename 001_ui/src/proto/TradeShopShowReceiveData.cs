@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class TradeShopShowSendData
+	{
+	}
+
+	public class TradeShopShowReceiveData
+	{
+		public TradeShopInfo[] shops;
+	}
+}

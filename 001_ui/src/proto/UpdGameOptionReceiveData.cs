@@ -1,0 +1,11 @@
+namespace proto
+{
+	public class UpdGameOptionSendData
+	{
+		public GameOption game_option = new GameOption();
+	}
+
+	public class UpdGameOptionReceiveData
+	{
+	}
+}

@@ -1,0 +1,88 @@
+// Stand-in for the CRI File System packed-file binder (CriFsBinder, CriFsBindRequest, CriFsRequest, CriFsUtility); reads no archive.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+public class CriFsRequest : IDisposable
+{
+	public bool isDone { get; protected set; }
+	public string error { get; protected set; }
+
+	public virtual void Dispose()
+	{
+	}
+}
+
+public class CriFsBindRequest : CriFsRequest
+{
+	public uint bindId { get; private set; }
+
+	internal CriFsBindRequest(CriFsBinder binder, string path)
+	{
+		// The bind completes at once: it succeeds when the packed file (or a folder of loose files) is there.
+		if (binder == null || string.IsNullOrEmpty(path) || (!File.Exists(path) && !Directory.Exists(path)))
+		{
+			error = "CriFsBinder: cannot bind " + path;
+		}
+		else
+		{
+			bindId = CriFsBinder.Add(binder, path);
+		}
+		isDone = true;
+	}
+}
+
+public static class CriFsUtility
+{
+	public static CriFsBindRequest BindCpk(CriFsBinder binder, string path)
+	{
+		return new CriFsBindRequest(binder, path);
+	}
+}
+
+public class CriFsBinder : IDisposable
+{
+	private static uint s_next_id = 1;
+	private static readonly Dictionary<uint, CriFsBinder> s_owner = new Dictionary<uint, CriFsBinder>();
+
+	// Bound paths by bind id, in bind order.
+	private readonly SortedDictionary<uint, string> m_bound = new SortedDictionary<uint, string>();
+
+	internal static uint Add(CriFsBinder binder, string path)
+	{
+		uint id = s_next_id++;
+		binder.m_bound.Add(id, path);
+		s_owner.Add(id, binder);
+		return id;
+	}
+
+	public static void Unbind(uint bindId)
+	{
+		CriFsBinder binder;
+		if (s_owner.TryGetValue(bindId, out binder))
+		{
+			binder.m_bound.Remove(bindId);
+			s_owner.Remove(bindId);
+		}
+	}
+
+	// Size of a file reachable through this binder, or -1. The stand-in cannot look inside a packed
+	// file, so only folders bound as loose files are searched.
+	public long GetFileSize(string path)
+	{
+		if (string.IsNullOrEmpty(path)) return -1;
+		foreach (string bound in m_bound.Values)
+		{
+			if (!Directory.Exists(bound)) continue;
+			string full = Path.Combine(bound, path);
+			if (File.Exists(full)) return new FileInfo(full).Length;
+		}
+		return -1;
+	}
+
+	public void Dispose()
+	{
+		foreach (uint id in m_bound.Keys) s_owner.Remove(id);
+		m_bound.Clear();
+	}
+}

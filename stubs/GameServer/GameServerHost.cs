@@ -1,0 +1,199 @@
+// Stand-in for the game's server (login and protocol API): an HTTP server on 127.0.0.1 that frames its replies the way HttpMgr and ProtoGen read them.
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Login requests (login / auth_check / share_code_verify / auth_select, the roots named in settings.cfg) get one JSON object.
+	/// Protocol requests go to api_url + method: the body is the session key followed by the request JSON; the reply is the
+	/// session key followed by three lines: common JSON, result JSON, popup JSON (empty).
+	/// </summary>
+	public class GameServerHost
+	{
+		/// <summary>The setting the start and the tests share.</summary>
+		public const string PortVariable = "GAME_SERVER_PORT";
+		public const int DefaultPort = 18880;
+		public const string Host = "127.0.0.1";
+
+		static readonly JsonSerializerOptions WriteOpt = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+		HttpListener m_listener;
+		Thread m_thread;
+		readonly object m_lock = new object();
+		readonly string m_dataDir;
+
+		public GameState State { get; private set; }
+		public ProtocolHandlers Protocol { get; private set; }
+		public int Port { get; private set; }
+		public string SessionKey { get; private set; }
+		public string BaseUrl { get { return "http://" + Host + ":" + Port + "/"; } }
+		public string ApiUrl { get { return BaseUrl + "api/"; } }
+
+		public GameServerHost(string dataDir = null)
+		{
+			m_dataDir = dataDir ?? GameState.DefaultDataDir;
+		}
+
+		/// <summary>Port from GAME_SERVER_PORT, or the default.</summary>
+		public static int PortFromEnvironment()
+		{
+			int port;
+			string v = Environment.GetEnvironmentVariable(PortVariable);
+			return (!string.IsNullOrEmpty(v) && int.TryParse(v, out port)) ? port : DefaultPort;
+		}
+
+		/// <summary>A port on 127.0.0.1 that nothing listens on now (for tests that run the server in-process).</summary>
+		public static int FindFreePort()
+		{
+			var l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return port;
+		}
+
+		public void Start(int port)
+		{
+			State = new GameState(m_dataDir);
+			Protocol = new ProtocolHandlers(State);
+			Port = port;
+			SessionKey = string.Empty;
+			m_listener = new HttpListener();
+			m_listener.Prefixes.Add(BaseUrl);
+			m_listener.Start();
+			m_thread = new Thread(Loop) { IsBackground = true, Name = "GameServer" };
+			m_thread.Start();
+		}
+
+		public void Stop()
+		{
+			var l = m_listener;
+			m_listener = null;
+			if (l != null)
+			{
+				try { l.Stop(); l.Close(); } catch (ObjectDisposedException) { }
+			}
+			if (m_thread != null) { m_thread.Join(2000); m_thread = null; }
+		}
+
+		void Loop()
+		{
+			var l = m_listener;
+			while (l != null && l.IsListening)
+			{
+				HttpListenerContext ctx;
+				try { ctx = l.GetContext(); }
+				catch (HttpListenerException) { break; }
+				catch (ObjectDisposedException) { break; }
+				catch (InvalidOperationException) { break; }
+				try { Serve(ctx); }
+				catch (Exception e)
+				{
+					Console.Error.WriteLine("GameServer: " + e);
+					try { ctx.Response.StatusCode = 500; ctx.Response.Close(); } catch (Exception) { }
+				}
+			}
+		}
+
+		void Serve(HttpListenerContext ctx)
+		{
+			string body;
+			using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
+			string path = ctx.Request.Url.AbsolutePath.Trim('/');
+			int status = 200;
+			string reply;
+			lock (m_lock)
+			{
+				if (path.StartsWith("api/", StringComparison.Ordinal)) reply = Api(path.Substring(4), body);
+				else
+				{
+					switch (path)
+					{
+						case "login": reply = Login(body); break;
+						case "auth_check": reply = AuthCheck(); break;
+						case "share_code_verify":
+						case "auth_select": reply = Write(new JsonObject { ["res_code"] = 0, ["res_str"] = "" }); break;
+						default: status = 404; reply = "not found"; break;
+					}
+				}
+			}
+			Console.WriteLine("GameServer: " + path + " -> " + status);
+			var bytes = Encoding.UTF8.GetBytes(reply);
+			ctx.Response.StatusCode = status;
+			ctx.Response.ContentType = "text/plain; charset=utf-8";
+			ctx.Response.ContentLength64 = bytes.Length;
+			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			ctx.Response.Close();
+		}
+
+		/// <summary>
+		/// The client's settings/settings.cfg lines (SettingsMgr.loadSettings, "key,value") that point its login at this server.
+		/// </summary>
+		public string ClientSettingsText()
+		{
+			return "login_php_host," + Host + "\n" + "login_php_port," + Port + "\n" + "login_php_root,login\n" + "login_php_https,0\n"
+				+ "auth_check,auth_check\n" + "share_code_verify,share_code_verify\n" + "auth_select,auth_select\n";
+		}
+
+		public static string Write(JsonNode n)
+		{
+			return n == null ? string.Empty : n.ToJsonString(WriteOpt);
+		}
+
+		/// <summary>LoginMgr.onLogin reads res_code, sess_key, api_url, the resource URLs, smart_beat, web_url and userid.</summary>
+		string Login(string body)
+		{
+			JsonObject req = ParseObject(body);
+			if (req == null || string.IsNullOrEmpty((string)req["uuid"]))
+				return Write(new JsonObject { ["res_code"] = -1, ["res_str"] = "uuid missing" });
+			SessionKey = Guid.NewGuid().ToString("N");
+			return Write(new JsonObject
+			{
+				["res_code"] = 0, ["res_str"] = "", ["sess_key"] = SessionKey, ["api_url"] = ApiUrl,
+				["res_patch_url"] = BaseUrl + "res/patch/", ["res_img_url"] = BaseUrl + "res/img/", ["res_cpk_url"] = BaseUrl + "res/cpk/",
+				["smart_beat"] = false, ["web_url"] = BaseUrl + "web/", ["userid"] = State.User.userid,
+			});
+		}
+
+		/// <summary>LoginMgr.AuthCheckRecv: an existing account, so Title goes on to the login (check_result other than NONE/SELECT_PLATFORM/REFUND).</summary>
+		string AuthCheck()
+		{
+			return Write(new JsonObject
+			{
+				["res_code"] = 0, ["res_str"] = "", ["check_result"] = 3, ["user_name"] = State.User.name, ["lv"] = State.User.lv,
+				["coin"] = State.User.coin + State.User.coin_free, ["refund_url"] = "", ["web_url"] = BaseUrl + "web/", ["platforms"] = new JsonArray(),
+			});
+		}
+
+		string Api(string method, string body)
+		{
+			int brace = body.IndexOf('{');
+			string key = brace < 0 ? body : body.Substring(0, brace);
+			JsonObject req = brace < 0 ? new JsonObject() : (ParseObject(body.Substring(brace)) ?? new JsonObject());
+			ProtocolReply r;
+			if (string.IsNullOrEmpty(SessionKey) || key != SessionKey)
+				r = ProtocolReply.Error(-5200, "session expired");
+			else
+				r = Protocol.Handle(method, req);
+			var common = new JsonObject
+			{
+				["res_code"] = r.ResCode, ["res_str"] = r.ResStr ?? "", ["notification"] = new JsonArray(State.NotificationJson()),
+				["revision"] = 1, ["is_appupdate"] = 0, ["res_err_action"] = 0, ["res_is_del_savedata"] = 0,
+			};
+			return SessionKey + Write(common) + "\n" + (r.ResCode == 0 ? Write(r.Body) : string.Empty) + "\n";
+		}
+
+		static JsonObject ParseObject(string text)
+		{
+			try { return JsonNode.Parse(text) as JsonObject; }
+			catch (JsonException) { return null; }
+		}
+	}
+}

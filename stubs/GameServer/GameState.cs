@@ -1,0 +1,474 @@
+// Stand-in for the game server's store: the one user's state (user, cards, spheres, decks, items, presents, story progress) and the master data beside it, loaded from data/*.json.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public class Card
+	{
+		public long uniqid;
+		public int cardid;
+		public int lv = 1;
+		public int exp;
+		public int love;
+		public int is_lock;
+		public int create_time;
+		public int fame;
+		public int slot;
+	}
+
+	public class Sphr
+	{
+		public long uniqid;
+		public int sphrid;
+		public int lv = 1;
+		public int exp;
+		public int is_lock;
+		public int create_time;
+	}
+
+	public class Deck
+	{
+		public int arthur_type;
+		public int idx;
+		public int job_type;
+		public int leader_card_idx;
+		public List<long> card_uniqid = new List<long>();
+		public List<long> support_card_uniqid = new List<long>();
+		public List<long> sphr_uniqid = new List<long>();
+		public List<long> buddy_uniqid = new List<long>();
+		public string name = "";
+		public int is_active;
+		public int is_rental;
+		public int deck_rank;
+	}
+
+	public class Item
+	{
+		public int itemid;
+		public int num;
+	}
+
+	public class Reward
+	{
+		public string type;
+		public int num;
+		public int reward_typeid;
+		public int card_lv;
+	}
+
+	public class Present
+	{
+		public long presentid;
+		public string comment = "";
+		public Reward reward;
+		public int add_time;
+	}
+
+	public class UserState
+	{
+		public int userid;
+		public string name;
+		public string comment = "";
+		public int active_arthur_type;
+		public int arthur_rank;
+		public int lv;
+		public int exp;
+		public int fame;
+		public int ap;
+		public int ap_max;
+		public int bp;
+		public int bp_max;
+		public int card_max;
+		public int sphr_max;
+		public int friend_max;
+		public int card_container_max;
+		public int gold;
+		public int fp;
+		public int coin;
+		public int coin_free;
+		public int navi_type;
+		public long tutorial_flag;
+		public long navi_unlock_flag;
+		public int game_option;
+		public int push_option;
+		public long next_uniqid;
+		public long next_presentid;
+		public List<Card> cards = new List<Card>();
+		public List<Sphr> sphrs = new List<Sphr>();
+		public List<Deck> decks = new List<Deck>();
+		public List<Item> items = new List<Item>();
+		public List<Present> presents = new List<Present>();
+		public List<Present> present_history = new List<Present>();
+		public List<int> cleared_story_mainids = new List<int>();
+		public List<int> collected_cardids = new List<int>();
+		public int playing_story_mainid;
+	}
+
+	public class CardMaster
+	{
+		public int cardid;
+		public int lv_max;
+		public int hp;
+		public int atkp;
+		public int intp;
+		public int mndp;
+		public int sell_price;
+		public int fusion_exp;
+		public int evolve_to;
+		public int evolve_gold;
+	}
+
+	public class SphrMaster
+	{
+		public int sphrid;
+		public int sell_price;
+	}
+
+	public class CardMasterFile
+	{
+		public List<CardMaster> cards = new List<CardMaster>();
+		public List<SphrMaster> sphrs = new List<SphrMaster>();
+		public int lv_exp_step;
+		public int hp_per_lv;
+		public int atkp_per_lv;
+		public int intp_per_lv;
+		public int mndp_per_lv;
+		public int fusion_gold_per_material;
+		public int collection_on_bit;
+	}
+
+	public class GachaMaster
+	{
+		public int gachaid;
+		public string gacha_name;
+		public string buymsg;
+		public string submsg;
+		public int category_num;
+		public int order_num;
+		public string pay_type;
+		public int price;
+		public int card_num;
+		public List<int> lineup = new List<int>();
+	}
+
+	public class GachaCategory
+	{
+		public int category_num;
+		public int pictid;
+	}
+
+	public class GachaFile
+	{
+		public List<GachaMaster> gachas = new List<GachaMaster>();
+		public List<GachaCategory> categories = new List<GachaCategory>();
+	}
+
+	public class TypeCodes
+	{
+		public Dictionary<string, int> reward_type = new Dictionary<string, int>();
+		public Dictionary<string, int> pay_type = new Dictionary<string, int>();
+	}
+
+	/// <summary>The state of the one user and the master data, with the changes the requests make.</summary>
+	public class GameState
+	{
+		static readonly JsonSerializerOptions Opt = new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true };
+
+		public UserState User;
+		public CardMasterFile CardMaster;
+		public GachaFile Gacha;
+		public JsonObject Stories;
+		public JsonObject CoinUses;
+		public JsonObject Items;
+		public TypeCodes Codes;
+		readonly Random m_rand = new Random(12345);
+
+		public static string DefaultDataDir
+		{
+			get { return Path.Combine(AppContext.BaseDirectory, "data"); }
+		}
+
+		public readonly string DataDir;
+
+		public GameState(string dataDir)
+		{
+			DataDir = dataDir;
+			User = Load<UserState>(dataDir, "user.json");
+			CardMaster = Load<CardMasterFile>(dataDir, "cards.json");
+			Gacha = Load<GachaFile>(dataDir, "gachas.json");
+			Codes = Load<TypeCodes>(dataDir, "reward_types.json");
+			Stories = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "stories.json")));
+			CoinUses = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "coin_use.json")));
+			Items = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "items.json")));
+			int now = Now;
+			foreach (var c in User.cards)
+			{
+				if (c.create_time == 0) c.create_time = now;
+				if (!User.collected_cardids.Contains(c.cardid)) User.collected_cardids.Add(c.cardid);
+			}
+			foreach (var s in User.sphrs) if (s.create_time == 0) s.create_time = now;
+			foreach (var p in User.presents) if (p.add_time == 0) p.add_time = now;
+		}
+
+		static T Load<T>(string dir, string file)
+		{
+			return JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(dir, file)), Opt);
+		}
+
+		public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+
+		public int RewardCode(string name) { int v; return Codes.reward_type.TryGetValue(name ?? "", out v) ? v : 0; }
+		public int PayCode(string name) { int v; return Codes.pay_type.TryGetValue(name ?? "", out v) ? v : 0; }
+
+		public CardMaster CardOf(int cardid)
+		{
+			var m = CardMaster.cards.FirstOrDefault(x => x.cardid == cardid);
+			return m ?? new CardMaster { cardid = cardid, lv_max = 1 };
+		}
+
+		// ---- levels ----
+		public int LvExp(int lv) { return (lv - 1) * lv / 2 * CardMaster.lv_exp_step; }
+		public int LvFromExp(int exp, int lvMax)
+		{
+			int lv = 1;
+			while (lv < lvMax && LvExp(lv + 1) <= exp) lv++;
+			return lv;
+		}
+
+		// ---- changes ----
+		public Card AddCard(int cardid, int lv)
+		{
+			var c = new Card { uniqid = User.next_uniqid++, cardid = cardid, lv = Math.Max(1, lv), create_time = Now };
+			c.exp = LvExp(c.lv);
+			User.cards.Add(c);
+			if (!User.collected_cardids.Contains(cardid)) User.collected_cardids.Add(cardid);
+			return c;
+		}
+
+		public Sphr AddSphr(int sphrid)
+		{
+			var s = new Sphr { uniqid = User.next_uniqid++, sphrid = sphrid, create_time = Now };
+			User.sphrs.Add(s);
+			return s;
+		}
+
+		public Item AddItem(int itemid, int num)
+		{
+			var it = User.items.FirstOrDefault(x => x.itemid == itemid);
+			if (it == null) { it = new Item { itemid = itemid }; User.items.Add(it); }
+			it.num += num;
+			return it;
+		}
+
+		public void RemoveCards(IEnumerable<long> uniqids)
+		{
+			var set = new HashSet<long>(uniqids);
+			User.cards.RemoveAll(c => set.Contains(c.uniqid));
+			foreach (var d in User.decks)
+			{
+				d.card_uniqid.RemoveAll(set.Contains);
+				d.support_card_uniqid.RemoveAll(set.Contains);
+			}
+		}
+
+		public int Pick(int count) { return m_rand.Next(count); }
+
+		/// <summary>Gives a reward to the user; the new card/sphere/item lands in the lists given.</summary>
+		public void Give(Reward r, List<Card> newCards, List<Sphr> newSphrs, List<Item> newItems)
+		{
+			switch (r.type)
+			{
+				case "GOLD": User.gold += r.num; break;
+				case "FP": User.fp += r.num; break;
+				case "COIN": User.coin_free += r.num; break;
+				case "EXP": User.exp += r.num; break;
+				case "ITEM": newItems.Add(AddItem(r.reward_typeid, r.num)); break;
+				case "SPHR": for (int i = 0; i < Math.Max(1, r.num); i++) newSphrs.Add(AddSphr(r.reward_typeid)); break;
+				case "CARD": for (int i = 0; i < Math.Max(1, r.num); i++) newCards.Add(AddCard(r.reward_typeid, r.card_lv)); break;
+			}
+		}
+
+		// ---- JSON shapes the client's receive methods read ----
+		public JsonObject UserJson()
+		{
+			var u = User;
+			var leader = LeaderCard();
+			return new JsonObject
+			{
+				["userid"] = u.userid, ["name"] = u.name, ["active_arthur_type"] = u.active_arthur_type, ["arthur_rank"] = u.arthur_rank,
+				["lv"] = u.lv, ["exp"] = u.exp, ["now_lv_exp"] = LvExp(u.lv), ["next_lv_exp"] = LvExp(u.lv + 1), ["fame"] = u.fame,
+				["leader_card_uniqid"] = leader != null ? leader.uniqid : 0, ["leader_cardid"] = leader != null ? leader.cardid : 0,
+				["comment"] = u.comment,
+				["ap"] = u.ap, ["ap_max"] = u.ap_max, ["ap_next_sec"] = 0, ["ap_heal_sec"] = 0,
+				["bp"] = u.bp, ["bp_max"] = u.bp_max, ["bp_next_sec"] = 0, ["bp_heal_sec"] = 0,
+				["card_max_extend"] = 0, ["card_num"] = u.cards.Count, ["card_max"] = u.card_max, ["card_extend_limit"] = 0,
+				["card_container_num"] = 0, ["card_container_max_extend"] = 0, ["card_container_max"] = u.card_container_max, ["card_container_extend_limit"] = 0,
+				["sphr_num"] = u.sphrs.Count, ["sphr_max"] = u.sphr_max,
+				["friend_max"] = u.friend_max, ["friend_max_extend"] = 0, ["friend_extend_limit"] = 0,
+				["gold"] = u.gold, ["fp"] = u.fp, ["coin"] = u.coin, ["coin_free"] = u.coin_free,
+				["enter_state"] = 0, ["navi_type"] = u.navi_type, ["inviteid"] = "",
+				["jobs"] = new JsonArray(),
+				["deck_max_per_arthur"] = 5, ["tag_name"] = "", ["support_deck_set_card_num"] = 0, ["bridgeid"] = "",
+				["buddy_num"] = 0, ["buddy_max"] = 0,
+			};
+		}
+
+		public Card LeaderCard()
+		{
+			var d = User.decks.FirstOrDefault(x => x.is_active != 0) ?? User.decks.FirstOrDefault();
+			if (d == null || d.card_uniqid.Count == 0) return User.cards.FirstOrDefault();
+			long id = d.card_uniqid[Math.Min(Math.Max(d.leader_card_idx, 0), d.card_uniqid.Count - 1)];
+			return User.cards.FirstOrDefault(c => c.uniqid == id);
+		}
+
+		public JsonObject CardJson(Card c)
+		{
+			var m = CardOf(c.cardid);
+			int up = c.lv - 1;
+			return new JsonObject
+			{
+				["uniqid"] = c.uniqid, ["cardid"] = c.cardid, ["lv"] = c.lv, ["lv_max"] = m.lv_max, ["exp"] = c.exp, ["love"] = c.love,
+				["skill_lv"] = new JsonArray(1),
+				["hp"] = m.hp + up * CardMaster.hp_per_lv, ["atkp"] = m.atkp + up * CardMaster.atkp_per_lv,
+				["intp"] = m.intp + up * CardMaster.intp_per_lv, ["mndp"] = m.mndp + up * CardMaster.mndp_per_lv,
+				["next_lv_exp"] = LvExp(c.lv + 1), ["now_lv_exp"] = LvExp(c.lv), ["add_exp"] = m.fusion_exp * c.lv,
+				["base_add_price"] = m.sell_price, ["is_lock"] = c.is_lock, ["create_time"] = c.create_time, ["fame"] = c.fame,
+				["slot"] = c.slot, ["passive"] = new JsonArray(),
+			};
+		}
+
+		/// <summary>The numbered form of a card that CardShow2 reads ("0".."19").</summary>
+		public JsonObject CardJsonNumbered(Card c)
+		{
+			var named = CardJson(c);
+			string[] keys = { "uniqid", "cardid", "lv", "lv_max", "exp", "love", "skill_lv", "hp", "atkp", "intp", "mndp", "next_lv_exp", "now_lv_exp", "add_exp", "base_add_price", "is_lock", "create_time", "fame", "slot", "passive" };
+			var o = new JsonObject();
+			for (int i = 0; i < keys.Length; i++) o[i.ToString()] = named[keys[i]].DeepClone();
+			return o;
+		}
+
+		public JsonObject SphrJson(Sphr s)
+		{
+			return new JsonObject
+			{
+				["uniqid"] = s.uniqid, ["sphrid"] = s.sphrid, ["lv"] = s.lv, ["exp"] = s.exp, ["next_lv_exp"] = LvExp(s.lv + 1),
+				["now_lv_exp"] = LvExp(s.lv), ["add_exp"] = 10 * s.lv, ["base_add_price"] = SphrPrice(s.sphrid), ["is_lock"] = s.is_lock,
+				["create_time"] = s.create_time,
+			};
+		}
+
+		public int SphrPrice(int sphrid)
+		{
+			var m = CardMaster.sphrs.FirstOrDefault(x => x.sphrid == sphrid);
+			return m != null ? m.sell_price : 0;
+		}
+
+		public JsonObject ItemJson(Item it)
+		{
+			return new JsonObject
+			{
+				["itemid"] = it.itemid, ["num"] = it.num, ["limit_time"] = 0,
+				["exchange"] = new JsonObject { ["is_appear_event"] = 0, ["eventid"] = 0, ["need_num"] = 0, ["reward"] = RewardJson(null) },
+			};
+		}
+
+		public JsonObject RewardJson(Reward r)
+		{
+			return new JsonObject
+			{
+				["type"] = r != null ? RewardCode(r.type) : 0, ["num"] = r != null ? r.num : 0, ["reward_typeid"] = r != null ? r.reward_typeid : 0,
+				["card_lv"] = r != null ? r.card_lv : 0, ["card_fame"] = 0, ["card_love"] = 0, ["card_skill_lv"] = new JsonArray(),
+			};
+		}
+
+		/// <summary>ResultRewardInfo: a reward that was given, with the uniqids it made.</summary>
+		public JsonObject ResultRewardJson(Reward r, IEnumerable<long> uniqids, bool isNew)
+		{
+			var ids = new JsonArray();
+			foreach (var id in uniqids) ids.Add(id);
+			return new JsonObject
+			{
+				["reward"] = RewardJson(r), ["uniqid"] = ids, ["is_new"] = isNew ? 1 : 0, ["auto_fusion_used"] = 0, ["auto_loveup_used"] = 0,
+				["add"] = new JsonArray(),
+			};
+		}
+
+		public JsonObject DeckJson(Deck d)
+		{
+			return new JsonObject
+			{
+				["arthur_type"] = d.arthur_type, ["idx"] = d.idx, ["job_type"] = d.job_type, ["leader_card_idx"] = d.leader_card_idx,
+				["card_uniqid"] = LongArray(d.card_uniqid), ["support_card_uniqid"] = LongArray(d.support_card_uniqid),
+				["sphr_uniqid"] = LongArray(d.sphr_uniqid), ["buddy_uniqid"] = LongArray(d.buddy_uniqid),
+				["name"] = d.name, ["is_active"] = d.is_active, ["is_rental"] = d.is_rental, ["deck_rank"] = d.deck_rank,
+			};
+		}
+
+		public JsonArray DecksJson()
+		{
+			var a = new JsonArray();
+			foreach (var d in User.decks) a.Add(DeckJson(d));
+			return a;
+		}
+
+		public static JsonArray LongArray(IEnumerable<long> v)
+		{
+			var a = new JsonArray();
+			foreach (var x in v) a.Add(x);
+			return a;
+		}
+
+		public JsonObject PresentJson(Present p)
+		{
+			return new JsonObject
+			{
+				["presentid"] = p.presentid, ["add_elapsed_sec"] = Math.Max(0, Now - p.add_time), ["limit_tm"] = 0,
+				["reward"] = RewardJson(p.reward), ["comment"] = p.comment, ["auto_fusion_used"] = 0, ["auto_loveup_used"] = 0,
+			};
+		}
+
+		public JsonObject GachaJson(GachaMaster g)
+		{
+			var rewards = new JsonArray();
+			foreach (var cardid in g.lineup)
+				rewards.Add(new JsonObject { ["is_empty"] = 0, ["reward"] = RewardJson(new Reward { type = "CARD", num = 1, reward_typeid = cardid, card_lv = 1 }) });
+			return new JsonObject
+			{
+				["gachaid"] = g.gachaid, ["gacha_name"] = g.gacha_name, ["buymsg"] = g.buymsg, ["submsg"] = g.submsg,
+				["category_num"] = g.category_num, ["order_num"] = g.order_num, ["groupid"] = 0, ["gacha_type"] = 0, ["arthur_type"] = 0,
+				["pay_type"] = PayCode(g.pay_type), ["pay_typeid"] = 0, ["price"] = g.price,
+				["card_num"] = User.cards.Count, ["card_num_max"] = User.card_max,
+				["play_count"] = g.card_num, ["play_count_priority_price"] = 0, ["play_count_1day"] = 0, ["play_count_max"] = 0,
+				["play_count_1day_max"] = 0, ["user_select_max"] = 0, ["is_stepup_price"] = 0, ["is_daily_first"] = 0,
+				["image_l_url"] = "", ["image_s_url"] = "", ["info_url"] = "", ["end_time"] = 0,
+				["gifts"] = new JsonArray(new JsonObject { ["is_random"] = 1, ["rewards"] = rewards }),
+				["is_odds_view"] = 0, ["stepup_count"] = 0, ["is_last_step"] = 0,
+			};
+		}
+
+		public JsonArray GachaListJson()
+		{
+			var a = new JsonArray();
+			foreach (var g in Gacha.gachas) a.Add(GachaJson(g));
+			return a;
+		}
+
+		public JsonObject NotificationJson()
+		{
+			return new JsonObject
+			{
+				["is_story_main"] = 0, ["is_story_sub"] = 0, ["is_story_event"] = 0, ["is_boss_solo"] = 0, ["is_boss_multi"] = 0,
+				["present_num"] = User.presents.Count, ["is_present_limit"] = 0, ["friend_request_num"] = 0, ["friend_gacha_num"] = 0,
+				["events"] = new JsonArray(), ["unlock_feature_flag"] = 0, ["is_invitecode_input"] = 0, ["mission_new_receive"] = 0,
+				["mission_clear_receive"] = 0, ["is_avatar_shop_new"] = 0, ["is_gacha_new"] = 0, ["race_groupid"] = 0,
+				["is_trade_shop_new"] = 0, ["quest_progress"] = new JsonArray(), ["is_tower_new"] = 0, ["challenge"] = 0,
+				["pvp_reset"] = new JsonObject { ["start_time"] = 0, ["end_time"] = 0 },
+			};
+		}
+	}
+}

@@ -1,0 +1,698 @@
+// Stand-in for the game server's protocol methods (ProtoGen.PROTO_METHOD_NAME): each answers from GameState and changes it as the request asks.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public class ProtocolReply
+	{
+		public int ResCode;
+		public string ResStr;
+		public JsonNode Body;
+
+		public static ProtocolReply Ok(JsonNode body) { return new ProtocolReply { Body = body ?? new JsonObject() }; }
+		public static ProtocolReply Error(int code, string str) { return new ProtocolReply { ResCode = code, ResStr = str }; }
+	}
+
+	public class ProtocolHandlers
+	{
+		// SV_ERR values the replies use (001_ui/src/SV_ERR.cs).
+		const int ERR_GENERIC = -1;
+		const int ERR_PRESENT_INVALID = -500;
+		const int ERR_NOTENOUGH_COIN = -1060;
+		const int ERR_CARD_SIZE_OVER = -2900;
+		const int ERR_PURCHASE_INVALID_PAYMENTID = -4002;
+
+		readonly GameState S;
+		readonly Dictionary<string, Func<JsonObject, ProtocolReply>> m_methods;
+		readonly BattleStandIn m_battle;
+
+		public ProtocolHandlers(GameState state)
+		{
+			S = state;
+			m_battle = new BattleStandIn(state);
+			m_methods = new Dictionary<string, Func<JsonObject, ProtocolReply>>
+			{
+				["Connect"] = Connect,
+				["Ping"] = r => ProtocolReply.Ok(new JsonObject { ["stamp"] = Int(r, "stamp") }),
+				["HomeShow"] = HomeShow,
+				["UserSetName"] = r => { S.User.name = Str(r, "name"); return ProtocolReply.Ok(null); },
+				["UserSetComment"] = r => { S.User.comment = Str(r, "comment"); return ProtocolReply.Ok(null); },
+				["NaviSelect"] = r => { S.User.navi_type = Int(r, "navi_type"); return ProtocolReply.Ok(null); },
+				["SetTutorialFlag"] = r => { S.User.tutorial_flag = Long(r, "flag"); return ProtocolReply.Ok(null); },
+				["TutorialProgress"] = r => ProtocolReply.Ok(null),
+				["UpdGameOption"] = r => { S.User.game_option = Int(Obj(r, "game_option"), "enable_flag"); return ProtocolReply.Ok(null); },
+				["UpdPushOption"] = r => { S.User.push_option = Int(Obj(r, "push_option"), "enable_flag"); return ProtocolReply.Ok(null); },
+				["UserCreate"] = UserCreate,
+				["CardShow"] = CardShow,
+				["CardShow2"] = CardShow2,
+				["CardSell"] = CardSell,
+				["CardFusion2"] = CardFusion2,
+				["CardEvolution"] = CardEvolution,
+				["CardLock"] = r => CardLock(r, 1),
+				["CardUnlock"] = r => CardLock(r, 0),
+				["CardDeckSet"] = CardDeckSet,
+				["CardDeckNameSet"] = CardDeckNameSet,
+				["CardCollectionShow"] = CardCollectionShow,
+				["CardCategoryGet"] = r => ProtocolReply.Ok(new JsonObject { ["categories"] = new JsonArray(), ["groups"] = new JsonArray() }),
+				["SphrShow"] = r => ProtocolReply.Ok(new JsonObject { ["sphrs"] = SphrsJson() }),
+				["SphrSell"] = SphrSell,
+				["SphrLock"] = r => SphrLock(r, 1),
+				["SphrUnlock"] = r => SphrLock(r, 0),
+				["ItemShow"] = ItemShow,
+				["ItemUse"] = ItemUse,
+				["ItemShopShow"] = r => ProtocolReply.Ok(new JsonObject { ["tabs"] = ShopTabsJson(), ["user"] = S.UserJson(), ["bonus"] = new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = "" } }),
+				["ItemShopBuy"] = ItemShopBuy,
+				["GachaShow"] = GachaShow,
+				["GachaLineupShow2"] = GachaLineupShow2,
+				["GachaPlay2"] = GachaPlay2,
+				["PresentBoxShow"] = PresentBoxShow,
+				["PresentBoxRecv"] = PresentBoxRecv,
+				["PresentBoxMultiRecv2"] = PresentBoxMultiRecv2,
+				["StoryMainShow"] = StoryMainShow,
+				["StoryMainStart"] = StoryMainStart,
+				["StoryMainEnd"] = StoryMainEnd,
+				["StoryStart"] = StoryStart,
+				["StorySubShow"] = r => ProtocolReply.Ok(new JsonObject { ["characters"] = new JsonArray() }),
+				["StoryEventShow"] = r => ProtocolReply.Ok(new JsonObject { ["events"] = new JsonArray() }),
+				["MissionShow"] = r => ProtocolReply.Ok(new JsonObject { ["missions"] = new JsonArray() }),
+				// The one user has no friends, honors, stamps or challenges: these lists are empty and codes are not found.
+				["FriendSearch"] = r => ProtocolReply.Ok(new JsonObject { ["user"] = new JsonArray() }),
+				["FollowoFollowShow"] = r => ProtocolReply.Ok(new JsonObject { ["follow_max"] = S.User.friend_max, ["friends"] = new JsonArray() }),
+				["FollowFollowerShow"] = r => ProtocolReply.Ok(new JsonObject { ["friends"] = new JsonArray(), ["follower_num"] = 0, ["page_max"] = 0 }),
+				["HonorShow"] = r => ProtocolReply.Ok(new JsonObject { ["deck_honorids"] = new JsonArray(), ["honorids"] = new JsonArray(), ["new_honorids"] = new JsonArray() }),
+				["HonorDeckShow"] = r => ProtocolReply.Ok(new JsonObject { ["deck_honorids"] = new JsonArray() }),
+				["StampShow"] = r => ProtocolReply.Ok(new JsonObject { ["stampids"] = new JsonArray(), ["deck"] = new JsonObject { ["stampids"] = new JsonArray() } }),
+				["ChallengeShow"] = r => ProtocolReply.Ok(new JsonObject { ["infos"] = new JsonArray() }),
+				["InviteCodeEnter"] = r => ProtocolReply.Error(-601, "invite code not found"),
+				["SerialCodeEnter"] = r => ProtocolReply.Error(ERR_GENERIC, "serial code not found"),
+				["CoinUse"] = CoinUse,
+				["PurchaseCheck"] = r => ProtocolReply.Ok(PurchaseInfo(null)),
+				["AppStorePurchaseProductShow"] = r => ProtocolReply.Ok(PurchaseInfo(new JsonArray())),
+				["GooglePlayPurchaseProductShow"] = r => ProtocolReply.Ok(PurchaseInfo(new JsonArray())),
+				["GalbeliaPurchaseProductShow"] = r => ProtocolReply.Ok(PurchaseInfo(new JsonArray())),
+				["YahooPurchaseProductShow"] = r => ProtocolReply.Ok(PurchaseInfo(new JsonArray())),
+				["DaltalorAccountPurchaseProductShow"] = r => ProtocolReply.Ok(PurchaseInfo(new JsonArray())),
+				["AppStorePurchaseProductComplete"] = Unpaid,
+				["GooglePlayPurchaseProductComplete"] = Unpaid,
+				["GooglePlayPurchaseProductRestore"] = Unpaid,
+				["GalbeliaPurchaseProductComplete"] = Unpaid,
+				["WebglPurchaseInfoSync"] = Unpaid,
+				["LibbattleParam"] = m_battle.Param,
+				["LibbattleTeamBattle"] = m_battle.Command,
+				["LibbattlePvp"] = m_battle.Command,
+			};
+		}
+
+		public IEnumerable<string> Methods { get { return m_methods.Keys; } }
+
+		public ProtocolReply Handle(string method, JsonObject req)
+		{
+			Func<JsonObject, ProtocolReply> f;
+			if (!m_methods.TryGetValue(method, out f))
+				return ProtocolReply.Error(ERR_GENERIC, "method not served by the stand-in: " + method);
+			return f(req);
+		}
+
+		// ---- request readers ----
+		static int Int(JsonObject r, string k) { var n = r[k]; return n == null ? 0 : (int)Num(n); }
+		static long Long(JsonObject r, string k) { var n = r[k]; return n == null ? 0 : (long)Num(n); }
+		static double Num(JsonNode n)
+		{
+			var v = n.AsValue();
+			double d;
+			if (v.TryGetValue(out d)) return d;
+			bool b;
+			if (v.TryGetValue(out b)) return b ? 1 : 0;
+			string s;
+			return v.TryGetValue(out s) && double.TryParse(s, out d) ? d : 0;
+		}
+		static JsonObject Obj(JsonObject r, string k) { return r[k] as JsonObject ?? new JsonObject(); }
+		static string Str(JsonObject r, string k) { var n = r[k]; return n == null ? "" : n.ToString(); }
+		static List<long> Longs(JsonObject r, string k)
+		{
+			var a = r[k] as JsonArray;
+			return a == null ? new List<long>() : a.Where(x => x != null).Select(x => (long)Num(x)).ToList();
+		}
+
+		// ---- title / home ----
+		ProtocolReply Connect(JsonObject r)
+		{
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["is_user"] = string.IsNullOrEmpty(S.User.name) ? 0 : 1,
+				["push_option"] = new JsonObject { ["enable_flag"] = S.User.push_option },
+				["game_option"] = new JsonObject { ["enable_flag"] = S.User.game_option },
+				["revision"] = new JsonArray(),
+				["navi_unlock_flag"] = S.User.navi_unlock_flag,
+				["cl_behavior_flag"] = 0,
+				["tutorial_flag"] = S.User.tutorial_flag,
+				["is_multidevice_share"] = 0,
+				["bonus"] = new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = "" },
+			});
+		}
+
+		/// <summary>A user is made once: the name and the Arthur type are set.</summary>
+		ProtocolReply UserCreate(JsonObject r)
+		{
+			if (!string.IsNullOrEmpty(S.User.name)) return ProtocolReply.Error(ERR_GENERIC, "user already created");
+			string name = Str(r, "name");
+			if (string.IsNullOrEmpty(name)) return ProtocolReply.Error(ERR_GENERIC, "name missing");
+			S.User.name = name;
+			S.User.active_arthur_type = Int(r, "arthur_type");
+			return ProtocolReply.Ok(new JsonObject { ["user"] = S.UserJson(), ["push_option"] = new JsonObject { ["enable_flag"] = S.User.push_option } });
+		}
+
+		ProtocolReply HomeShow(JsonObject r)
+		{
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["user"] = S.UserJson(),
+				["server_time"] = GameState.Now, ["background"] = 0,
+				["purchase_bonus_end_time"] = 0, ["purchase_present_end_time"] = 0, ["appear_towerid"] = 0, ["challenge"] = 0,
+			});
+		}
+
+		// ---- cards ----
+		JsonArray CardsJson() { var a = new JsonArray(); foreach (var c in S.User.cards) a.Add(S.CardJson(c)); return a; }
+		JsonArray SphrsJson() { var a = new JsonArray(); foreach (var s in S.User.sphrs) a.Add(S.SphrJson(s)); return a; }
+
+		ProtocolReply CardShow(JsonObject r)
+		{
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["cards"] = CardsJson(), ["stack_cards"] = new JsonArray(), ["decks"] = S.DecksJson(), ["avatars"] = new JsonArray(),
+				["support_slots"] = new JsonArray(), ["card_collection_num"] = S.User.collected_cardids.Count,
+			});
+		}
+
+		/// <summary>CardShow2 reads the same lists under numbered keys.</summary>
+		ProtocolReply CardShow2(JsonObject r)
+		{
+			var cards = new JsonArray();
+			foreach (var c in S.User.cards) cards.Add(S.CardJsonNumbered(c));
+			var decks = new JsonArray();
+			string[] dk = { "arthur_type", "idx", "job_type", "leader_card_idx", "card_uniqid", "support_card_uniqid", "sphr_uniqid", "buddy_uniqid", "name", "is_active", "is_rental", "deck_rank" };
+			foreach (var d in S.User.decks)
+			{
+				var named = S.DeckJson(d);
+				var o = new JsonObject();
+				for (int i = 0; i < dk.Length; i++) o[i.ToString()] = named[dk[i]].DeepClone();
+				decks.Add(o);
+			}
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["0"] = cards, ["1"] = new JsonArray(), ["2"] = decks, ["3"] = new JsonArray(), ["4"] = new JsonArray(),
+				["5"] = S.User.collected_cardids.Count,
+			});
+		}
+
+		/// <summary>One page with every card of the master; state_bit has the ON bit for cards the user has owned.</summary>
+		ProtocolReply CardCollectionShow(JsonObject r)
+		{
+			var cards = new JsonArray();
+			foreach (var m in S.CardMaster.cards)
+				cards.Add(new JsonObject { ["cardid"] = m.cardid, ["state_bit"] = S.User.collected_cardids.Contains(m.cardid) ? 1 << S.CardMaster.collection_on_bit : 0 });
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["pages"] = new JsonArray(new JsonObject { ["cards"] = cards }),
+				["find_card_num"] = S.CardMaster.cards.Count(m => S.User.collected_cardids.Contains(m.cardid)), ["find_card_max"] = S.CardMaster.cards.Count,
+			});
+		}
+
+		ProtocolReply CardSell(JsonObject r)
+		{
+			var ids = Longs(r, "uniqids");
+			var sold = S.User.cards.Where(c => ids.Contains(c.uniqid)).ToList();
+			if (sold.Count != ids.Count) return ProtocolReply.Error(ERR_GENERIC, "card not found");
+			if (sold.Any(c => c.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "card locked");
+			int gold = sold.Sum(c => S.CardOf(c.cardid).sell_price * c.lv);
+			S.RemoveCards(ids);
+			S.User.gold += gold;
+			return ProtocolReply.Ok(new JsonObject { ["card_num"] = S.User.cards.Count, ["get_gold"] = gold, ["gold"] = S.User.gold, ["decks"] = S.DecksJson() });
+		}
+
+		ProtocolReply CardFusion2(JsonObject r)
+		{
+			long baseId = Long(r, "base_uniqid");
+			var adds = Longs(r, "add_uniqids");
+			var card = S.User.cards.FirstOrDefault(c => c.uniqid == baseId);
+			var mats = S.User.cards.Where(c => adds.Contains(c.uniqid) && c.uniqid != baseId).ToList();
+			if (card == null || mats.Count == 0 || mats.Count != adds.Count) return ProtocolReply.Error(ERR_GENERIC, "fusion cards not found");
+			if (mats.Any(c => c.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "material locked");
+			int cost = S.CardMaster.fusion_gold_per_material * mats.Count;
+			if (S.User.gold < cost) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
+			var old = S.CardJson(card);
+			int oldLv = card.lv, oldExp = card.exp;
+			int lvMax = S.CardOf(card.cardid).lv_max;
+			card.exp = Math.Min(card.exp + mats.Sum(m => S.CardOf(m.cardid).fusion_exp * m.lv), S.LvExp(lvMax));
+			card.lv = S.LvFromExp(card.exp, lvMax);
+			S.User.gold -= cost;
+			S.RemoveCards(adds);
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["result_card"] = new JsonObject
+				{
+					["card"] = S.CardJson(card), ["old_card"] = old, ["success_type"] = 0,
+					["exp_up"] = new JsonArray(new JsonObject { ["old_exp"] = oldExp, ["new_exp"] = card.exp, ["old_lv"] = oldLv, ["new_lv"] = card.lv, ["is_lv_max"] = card.lv >= lvMax ? 1 : 0 }),
+					["fame_up"] = new JsonArray(), ["rewards"] = new JsonArray(),
+				},
+				["gold"] = S.User.gold, ["card_num"] = S.User.cards.Count, ["decks"] = S.DecksJson(),
+				["back_uniqids"] = new JsonArray(), ["back_container_uniqids"] = new JsonArray(), ["back_stack_cards"] = new JsonArray(),
+			});
+		}
+
+		/// <summary>A card at its top level turns into the card its master names (evolve_to); the materials go.</summary>
+		ProtocolReply CardEvolution(JsonObject r)
+		{
+			long baseId = Long(r, "base_uniqid");
+			int to = Int(r, "to_cardid");
+			var adds = Longs(r, "add_uniqids");
+			var card = S.User.cards.FirstOrDefault(c => c.uniqid == baseId);
+			if (card == null) return ProtocolReply.Error(ERR_GENERIC, "card not found");
+			var m = S.CardOf(card.cardid);
+			if (m.evolve_to == 0 || m.evolve_to != to) return ProtocolReply.Error(ERR_GENERIC, "card cannot evolve to that card");
+			if (card.lv < m.lv_max) return ProtocolReply.Error(ERR_GENERIC, "card not at its top level");
+			if (adds.Contains(baseId) || adds.Any(id => !S.User.cards.Any(c => c.uniqid == id && c.is_lock == 0))) return ProtocolReply.Error(ERR_GENERIC, "material not found or locked");
+			if (S.User.gold < m.evolve_gold) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
+			S.User.gold -= m.evolve_gold;
+			S.RemoveCards(adds);
+			bool isNew = !S.User.cards.Any(c => c.cardid == to);
+			card.cardid = to; card.lv = 1; card.exp = 0;
+			var rw = new Reward { type = "CARD", num = 1, reward_typeid = to, card_lv = 1 };
+			return ProtocolReply.Ok(new JsonObject { ["base_card"] = S.CardJson(card), ["decks"] = S.DecksJson(), ["reward"] = S.ResultRewardJson(rw, new[] { card.uniqid }, isNew) });
+		}
+
+		ProtocolReply CardLock(JsonObject r, int lockFlag)
+		{
+			var card = S.User.cards.FirstOrDefault(c => c.uniqid == Long(r, "uniqid"));
+			if (card == null) return ProtocolReply.Error(ERR_GENERIC, "card not found");
+			card.is_lock = lockFlag;
+			return ProtocolReply.Ok(null);
+		}
+
+		ProtocolReply CardDeckSet(JsonObject r)
+		{
+			var decks = r["decks"] as JsonArray;
+			if (decks == null) return ProtocolReply.Error(ERR_GENERIC, "decks missing");
+			var owned = new HashSet<long>(S.User.cards.Select(c => c.uniqid).Concat(S.User.sphrs.Select(s => s.uniqid)));
+			foreach (JsonObject d in decks.OfType<JsonObject>())
+			{
+				var nd = new Deck
+				{
+					arthur_type = Int(d, "arthur_type"), idx = Int(d, "idx"), job_type = Int(d, "job_type"), leader_card_idx = Int(d, "leader_card_idx"),
+					card_uniqid = Longs(d, "card_uniqid"), support_card_uniqid = Longs(d, "support_card_uniqid"), sphr_uniqid = Longs(d, "sphr_uniqid"),
+					buddy_uniqid = Longs(d, "buddy_uniqid"), name = Str(d, "name"), is_active = Int(d, "is_active"), is_rental = Int(d, "is_rental"),
+					deck_rank = Int(d, "deck_rank"),
+				};
+				if (nd.card_uniqid.Concat(nd.support_card_uniqid).Concat(nd.sphr_uniqid).Any(id => id != 0 && !owned.Contains(id)))
+					return ProtocolReply.Error(-6502, "deck holds a card the user does not own");
+				S.User.decks.RemoveAll(x => x.arthur_type == nd.arthur_type && x.idx == nd.idx);
+				if (nd.is_active != 0) foreach (var x in S.User.decks.Where(x => x.arthur_type == nd.arthur_type)) x.is_active = 0;
+				S.User.decks.Add(nd);
+			}
+			return ProtocolReply.Ok(new JsonObject { ["cards"] = CardsJson(), ["decks"] = S.DecksJson() });
+		}
+
+		ProtocolReply CardDeckNameSet(JsonObject r)
+		{
+			var d = S.User.decks.FirstOrDefault(x => x.arthur_type == Int(r, "deck_arthur_type") && x.idx == Int(r, "deck_idx"));
+			if (d == null) return ProtocolReply.Error(ERR_GENERIC, "deck not found");
+			d.name = Str(r, "deck_name");
+			return ProtocolReply.Ok(null);
+		}
+
+		ProtocolReply SphrLock(JsonObject r, int lockFlag)
+		{
+			var s = S.User.sphrs.FirstOrDefault(x => x.uniqid == Long(r, "uniqid"));
+			if (s == null) return ProtocolReply.Error(ERR_GENERIC, "sphere not found");
+			s.is_lock = lockFlag;
+			return ProtocolReply.Ok(null);
+		}
+
+		ProtocolReply SphrSell(JsonObject r)
+		{
+			var ids = Longs(r, "uniqids");
+			var sold = S.User.sphrs.Where(s => ids.Contains(s.uniqid)).ToList();
+			if (sold.Count != ids.Count || sold.Any(s => s.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "sphere not found or locked");
+			int gold = sold.Sum(s => S.SphrPrice(s.sphrid) * s.lv);
+			S.User.sphrs.RemoveAll(s => ids.Contains(s.uniqid));
+			foreach (var d in S.User.decks) d.sphr_uniqid.RemoveAll(ids.Contains);
+			S.User.gold += gold;
+			return ProtocolReply.Ok(new JsonObject { ["sphr_num"] = S.User.sphrs.Count, ["get_gold"] = gold, ["gold"] = S.User.gold, ["decks"] = S.DecksJson() });
+		}
+
+		ProtocolReply ItemShow(JsonObject r)
+		{
+			var a = new JsonArray();
+			foreach (var it in S.User.items.Where(x => x.num > 0)) a.Add(S.ItemJson(it));
+			return ProtocolReply.Ok(new JsonObject { ["items"] = a, ["gachas"] = new JsonArray() });
+		}
+
+		/// <summary>Uses one item for its effect in data/items.json (AP or BP refill).</summary>
+		ProtocolReply ItemUse(JsonObject r)
+		{
+			int itemid = Int(r, "itemid");
+			var it = S.User.items.FirstOrDefault(x => x.itemid == itemid);
+			var def = S.Items["items"].AsArray().FirstOrDefault(x => (int)x["itemid"] == itemid);
+			if (it == null || it.num <= 0 || def == null) return ProtocolReply.Error(ERR_GENERIC, "item not owned");
+			switch ((string)def["effect"])
+			{
+				case "AP_FULL": S.User.ap = S.User.ap_max; break;
+				case "BP_FULL": S.User.bp = S.User.bp_max; break;
+				default: return ProtocolReply.Error(ERR_GENERIC, "item cannot be used");
+			}
+			it.num--;
+			return ProtocolReply.Ok(new JsonObject { ["item"] = S.ItemJson(it), ["ap"] = S.User.ap, ["ap_max"] = S.User.ap_max, ["bp"] = S.User.bp, ["bp_max"] = S.User.bp_max });
+		}
+
+		JsonArray ShopTabsJson()
+		{
+			var tabs = new JsonArray();
+			foreach (var tab in S.Items["shop"].AsArray())
+			{
+				var lineup = new JsonArray();
+				foreach (var l in tab["lineup"].AsArray())
+				{
+					var interiors = new JsonArray();
+					foreach (var i in l["interiors"].AsArray())
+					{
+						var own = S.User.items.FirstOrDefault(x => x.itemid == (int)i["reward_typeid"]);
+						interiors.Add(new JsonObject { ["buy_type"] = S.RewardCode((string)i["type"]), ["buy_typeid"] = (int)i["reward_typeid"], ["num"] = (int)i["num"], ["own_num"] = own != null ? own.num : 0 });
+					}
+					lineup.Add(new JsonObject
+					{
+						["item_shop_lineupid"] = (int)l["item_shop_lineupid"], ["pictid"] = (int)l["pictid"], ["lineup_name"] = (string)l["lineup_name"],
+						["pay_type"] = S.PayCode((string)l["pay_type"]), ["pay_typeid"] = (int)l["pay_typeid"], ["price"] = (int)l["price"],
+						["stock_num"] = (int)l["stock_num"], ["stock_remain_num"] = (int)l["stock_num"], ["stock_type"] = 0, ["appear_end"] = 0,
+						["note"] = (string)l["note"], ["buy_num_max"] = (int)l["buy_num_max"], ["interiors"] = interiors,
+					});
+				}
+				tabs.Add(new JsonObject { ["tab_type"] = (int)tab["tab_type"], ["lineup"] = lineup });
+			}
+			return tabs;
+		}
+
+		/// <summary>Buys a shop lineup with gold or (already owned) coins; the items go straight to the user.</summary>
+		ProtocolReply ItemShopBuy(JsonObject r)
+		{
+			int id = Int(r, "item_shop_lineupid"), n = Math.Max(1, Int(r, "buy_num"));
+			var l = S.Items["shop"].AsArray().SelectMany(t => t["lineup"].AsArray()).FirstOrDefault(x => (int)x["item_shop_lineupid"] == id);
+			if (l == null || n > (int)l["buy_num_max"]) return ProtocolReply.Error(ERR_GENERIC, "lineup not found");
+			int price = (int)l["price"] * n;
+			switch ((string)l["pay_type"])
+			{
+				case "GOLD":
+					if (S.User.gold < price) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
+					S.User.gold -= price; break;
+				case "COIN":
+					if (S.User.coin + S.User.coin_free < price) return ProtocolReply.Error(ERR_NOTENOUGH_COIN, "not enough coins");
+					int free = Math.Min(S.User.coin_free, price);
+					S.User.coin_free -= free; S.User.coin -= price - free; break;
+				default: return ProtocolReply.Error(ERR_GENERIC, "pay type not served");
+			}
+			var items = new List<Item>();
+			foreach (var i in l["interiors"].AsArray())
+				S.Give(new Reward { type = (string)i["type"], num = (int)i["num"] * n, reward_typeid = (int)i["reward_typeid"] }, new List<Card>(), new List<Sphr>(), items);
+			var itemsJson = new JsonArray();
+			foreach (var it in items.Distinct()) itemsJson.Add(S.ItemJson(it));
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["items"] = itemsJson, ["new_stampids"] = new JsonArray(), ["pay_item"] = new JsonArray(), ["is_item_in_present_box"] = 0,
+				["user"] = S.UserJson(), ["tabs"] = ShopTabsJson(),
+			});
+		}
+
+		// ---- gacha ----
+		ProtocolReply GachaShow(JsonObject r)
+		{
+			var cats = new JsonArray();
+			foreach (var c in S.Gacha.categories) cats.Add(new JsonObject { ["category_num"] = c.category_num, ["pictid"] = c.pictid });
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["gacha_category_list"] = cats, ["gacha_list"] = S.GachaListJson(), ["is_valid_lineup_cache"] = 0, ["user"] = S.UserJson(),
+				["bonus"] = new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = "" },
+			});
+		}
+
+		ProtocolReply GachaLineupShow2(JsonObject r)
+		{
+			var ids = Longs(r, "gachaids");
+			var a = new JsonArray();
+			foreach (var g in S.Gacha.gachas.Where(x => ids.Count == 0 || ids.Contains(x.gachaid)))
+			{
+				var list = new JsonArray();
+				foreach (var cardid in g.lineup)
+					list.Add(new JsonObject { ["prize"] = S.RewardJson(new Reward { type = "CARD", num = 1, reward_typeid = cardid, card_lv = 1 }), ["is_new"] = S.User.cards.Any(c => c.cardid == cardid) ? 0 : 1 });
+				a.Add(new JsonObject { ["gachaid"] = g.gachaid, ["gacha_lineup_list"] = list });
+			}
+			return ProtocolReply.Ok(new JsonObject { ["gachas"] = a });
+		}
+
+		ProtocolReply GachaPlay2(JsonObject r)
+		{
+			var g = S.Gacha.gachas.FirstOrDefault(x => x.gachaid == Int(r, "gachaid"));
+			if (g == null) return ProtocolReply.Error(-3100, "gacha not open");
+			if (S.User.cards.Count + g.card_num > S.User.card_max) return ProtocolReply.Error(ERR_CARD_SIZE_OVER, "card box full");
+			switch (g.pay_type)
+			{
+				case "GOLD":
+					if (S.User.gold < g.price) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
+					S.User.gold -= g.price; break;
+				case "COIN":
+					if (S.User.coin + S.User.coin_free < g.price) return ProtocolReply.Error(ERR_NOTENOUGH_COIN, "not enough coins");
+					int free = Math.Min(S.User.coin_free, g.price);
+					S.User.coin_free -= free; S.User.coin -= g.price - free; break;
+			}
+			var newCards = new List<Card>();
+			var rewards = new JsonArray();
+			for (int i = 0; i < g.card_num; i++)
+			{
+				int cardid = g.lineup[S.Pick(g.lineup.Count)];
+				bool isNew = !S.User.cards.Any(c => c.cardid == cardid);
+				var c = S.AddCard(cardid, 1);
+				newCards.Add(c);
+				rewards.Add(S.ResultRewardJson(new Reward { type = "CARD", num = 1, reward_typeid = cardid, card_lv = 1 }, new[] { c.uniqid }, isNew));
+			}
+			var cards = new JsonArray();
+			foreach (var c in newCards) cards.Add(S.CardJson(c));
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["cards"] = cards, ["stack_cards"] = new JsonArray(), ["sphrs"] = new JsonArray(), ["new_items"] = new JsonArray(), ["buddys"] = new JsonArray(),
+				["user"] = S.UserJson(), ["item"] = S.ItemJson(new Item()), ["gacha_list"] = S.GachaListJson(),
+				["gift_direct"] = new JsonArray(), ["gift_present"] = new JsonArray(), ["rewards"] = rewards, ["reward_adds"] = new JsonArray(),
+				["cutin"] = new JsonArray(), ["auto_fusion_result"] = new JsonArray(), ["auto_loveup_result"] = new JsonArray(),
+			});
+		}
+
+		// ---- present box ----
+		ProtocolReply PresentBoxShow(JsonObject r)
+		{
+			var p = new JsonArray();
+			foreach (var x in S.User.presents) p.Add(S.PresentJson(x));
+			var h = new JsonArray();
+			foreach (var x in S.User.present_history) h.Add(S.PresentJson(x));
+			return ProtocolReply.Ok(new JsonObject { ["presents"] = p, ["histories"] = h });
+		}
+
+		ProtocolReply PresentBoxRecv(JsonObject r)
+		{
+			var p = S.User.presents.FirstOrDefault(x => x.presentid == Long(r, "presentid"));
+			if (p == null) return ProtocolReply.Error(ERR_PRESENT_INVALID, "present not found");
+			return ReceivePresents(new List<Present> { p }, new List<Present>());
+		}
+
+		ProtocolReply PresentBoxMultiRecv2(JsonObject r)
+		{
+			bool coin = Int(r, "is_coin_recv") != 0;
+			var take = new List<Present>();
+			var skip = new List<Present>();
+			foreach (var p in S.User.presents)
+			{
+				if (!coin && p.reward.type == "COIN") skip.Add(p);
+				else take.Add(p);
+			}
+			return ReceivePresents(take, skip);
+		}
+
+		ProtocolReply ReceivePresents(List<Present> take, List<Present> failed)
+		{
+			var newCards = new List<Card>(); var newSphrs = new List<Sphr>(); var newItems = new List<Item>();
+			var results = new JsonArray();
+			var got = new List<long>();
+			foreach (var p in take)
+			{
+				if (p.reward.type == "CARD" && S.User.cards.Count + Math.Max(1, p.reward.num) > S.User.card_max) { failed.Add(p); continue; }
+				int before = newCards.Count;
+				int sBefore = newSphrs.Count;
+				S.Give(p.reward, newCards, newSphrs, newItems);
+				var ids = newCards.Skip(before).Select(c => c.uniqid).Concat(newSphrs.Skip(sBefore).Select(s => s.uniqid));
+				results.Add(S.ResultRewardJson(p.reward, ids, false));
+				S.User.presents.Remove(p);
+				S.User.present_history.Add(p);
+				got.Add(p.presentid);
+			}
+			var cards = new JsonArray(); foreach (var c in newCards) cards.Add(S.CardJson(c));
+			var sphrs = new JsonArray(); foreach (var s in newSphrs) sphrs.Add(S.SphrJson(s));
+			var items = new JsonArray(); foreach (var it in newItems.Distinct()) items.Add(S.ItemJson(it));
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["user"] = S.UserJson(), ["result_rewards"] = results, ["new_cards"] = cards, ["new_stack_cards"] = new JsonArray(),
+				["new_items"] = items, ["new_sphrs"] = sphrs, ["new_buddys"] = new JsonArray(), ["new_stampids"] = new JsonArray(),
+				["presentid"] = GameState.LongArray(got), ["failed_presentid"] = GameState.LongArray(failed.Select(p => p.presentid)),
+				["auto_fusion_result"] = new JsonArray(), ["auto_loveup_result"] = new JsonArray(),
+			});
+		}
+
+		// ---- story ----
+		IEnumerable<JsonObject> AllStories()
+		{
+			foreach (var part in S.Stories["parts"].AsArray())
+				foreach (var sec in part["sections"].AsArray())
+					foreach (var st in sec["stories"].AsArray())
+						yield return st.AsObject();
+		}
+
+		/// <summary>0 locked, 1 open, 2 cleared. A story opens when the one before it is cleared.</summary>
+		int StoryState(int id)
+		{
+			if (S.User.cleared_story_mainids.Contains(id)) return 2;
+			JsonObject prev = null;
+			foreach (var st in AllStories())
+			{
+				if ((int)st["story_mainid"] == id) return prev == null || S.User.cleared_story_mainids.Contains((int)prev["story_mainid"]) ? 1 : 0;
+				prev = st;
+			}
+			return 0;
+		}
+
+		/// <summary>state_flag bits as StoryMainInfoEx reads them (bit index = STORY_STATE): NEW 0, CLEAR 1, LOCK 2, BATTLE 3.</summary>
+		int StoryFlag(int id, JsonObject st)
+		{
+			int state = StoryState(id);
+			int flag = state == 2 ? 1 << 1 : state == 1 ? 1 << 0 : 1 << 2;
+			if ((bool?)st["battle"] ?? false) flag |= 1 << 3;
+			return flag;
+		}
+
+		ProtocolReply StoryMainShow(JsonObject r)
+		{
+			var parts = new JsonArray();
+			foreach (var part in S.Stories["parts"].AsArray())
+			{
+				var secs = new JsonArray();
+				foreach (var sec in part["sections"].AsArray())
+				{
+					var sts = new JsonArray();
+					foreach (var st in sec["stories"].AsArray())
+					{
+						int id = (int)st["story_mainid"];
+						sts.Add(new JsonObject { ["story_mainid"] = id, ["state_flag"] = StoryFlag(id, st.AsObject()), ["title"] = (string)st["title"], ["unlock_text"] = (string)st["unlock_text"], ["reward_type_flag"] = 0 });
+					}
+					secs.Add(new JsonObject { ["story_main_sectionid"] = (int)sec["story_main_sectionid"], ["section_title"] = (string)sec["section_title"], ["stories"] = sts });
+				}
+				parts.Add(new JsonObject { ["story_main_partid"] = (int)part["story_main_partid"], ["name"] = (string)part["name"], ["sections"] = secs });
+			}
+			return ProtocolReply.Ok(new JsonObject { ["parts"] = parts });
+		}
+
+		ProtocolReply StoryMainStart(JsonObject r)
+		{
+			int id = Int(r, "story_mainid");
+			var st = AllStories().FirstOrDefault(x => (int)x["story_mainid"] == id);
+			if (st == null || StoryState(id) == 0) return ProtocolReply.Error(ERR_GENERIC, "story not open");
+			int ap = (int?)st["ap"] ?? 0;
+			if (S.User.ap < ap) return ProtocolReply.Error(ERR_GENERIC, "not enough AP");
+			S.User.ap -= ap;
+			S.User.playing_story_mainid = id;
+			var b = S.Stories["battle"];
+			m_battle.Begin();
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["seed"] = S.Pick(1 << 30), ["hp"] = (int)b["hp"], ["hp_max"] = (int)b["hp_max"], ["cost_initial"] = (int)b["cost_initial"],
+				["burst_gauge_initial"] = (int)b["burst_gauge_initial"], ["hold_max"] = (int)b["hold_max"],
+			});
+		}
+
+		/// <summary>StoryStart: the story's battle begins (the battle stand-in starts over).</summary>
+		ProtocolReply StoryStart(JsonObject r)
+		{
+			if (S.User.playing_story_mainid == 0) return ProtocolReply.Error(ERR_GENERIC, "no story playing");
+			m_battle.Begin();
+			return ProtocolReply.Ok(new JsonObject { ["story_battleid"] = Int(r, "story_battleid") });
+		}
+
+		/// <summary>StoryMainEnd (is_clear): a first clear gives the story's rewards and opens the next story.</summary>
+		ProtocolReply StoryMainEnd(JsonObject r)
+		{
+			int id = S.User.playing_story_mainid;
+			var st = AllStories().FirstOrDefault(x => (int)x["story_mainid"] == id);
+			if (st == null) return ProtocolReply.Error(ERR_GENERIC, "no story playing");
+			S.User.playing_story_mainid = 0;
+			var rewards = new JsonArray();
+			var unlocked = new JsonArray();
+			if (Int(r, "is_clear") != 0 && !S.User.cleared_story_mainids.Contains(id))
+			{
+				S.User.cleared_story_mainids.Add(id);
+				var gold = new Reward { type = "GOLD", num = (int?)st["reward_gold"] ?? 0 };
+				var exp = new Reward { type = "EXP", num = (int?)st["reward_exp"] ?? 0 };
+				foreach (var rw in new[] { gold, exp })
+				{
+					S.Give(rw, new List<Card>(), new List<Sphr>(), new List<Item>());
+					rewards.Add(S.ResultRewardJson(rw, new long[0], false));
+				}
+				while (S.User.exp >= S.LvExp(S.User.lv + 1)) S.User.lv++;
+				foreach (var next in AllStories().Where(x => !S.User.cleared_story_mainids.Contains((int)x["story_mainid"]) && StoryState((int)x["story_mainid"]) == 1))
+					unlocked.Add(new JsonObject { ["story_mainid"] = (int)next["story_mainid"], ["title"] = (string)next["title"] });
+			}
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["user"] = S.UserJson(), ["clear_rewards"] = rewards, ["new_cards"] = new JsonArray(), ["new_stack_cards"] = new JsonArray(),
+				["new_items"] = new JsonArray(), ["new_sphrs"] = new JsonArray(), ["new_buddys"] = new JsonArray(),
+				["is_clear_reward_in_present_box"] = 0,
+				["unlock_notice"] = new JsonArray(new JsonObject { ["story"] = unlocked, ["battle"] = new JsonArray(), ["teambattle_story"] = new JsonArray() }),
+			});
+		}
+
+		// ---- coins and purchases ----
+		/// <summary>Spends coins on one of the uses listed in data/coin_use.json (AP/BP refill, box extensions).</summary>
+		ProtocolReply CoinUse(JsonObject r)
+		{
+			int type = Int(r, "type");
+			var use = S.CoinUses["types"].AsArray().FirstOrDefault(x => (int)x["type"] == type);
+			if (use == null) return ProtocolReply.Error(ERR_GENERIC, "unknown coin use");
+			int price = (int)use["price"], amount = (int)use["amount"];
+			if (S.User.coin + S.User.coin_free < price) return ProtocolReply.Error(ERR_NOTENOUGH_COIN, "not enough coins");
+			int free = Math.Min(S.User.coin_free, price);
+			S.User.coin_free -= free; S.User.coin -= price - free;
+			switch ((string)use["effect"])
+			{
+				case "AP_FULL": S.User.ap = S.User.ap_max; break;
+				case "BP_FULL": S.User.bp = S.User.bp_max; break;
+				case "CARD_MAX": S.User.card_max += amount; break;
+				case "FRIEND_MAX": S.User.friend_max += amount; break;
+				case "CARD_CONTAINER_MAX": S.User.card_container_max += amount; break;
+			}
+			return ProtocolReply.Ok(new JsonObject { ["type"] = type, ["user"] = S.UserJson() });
+		}
+
+		JsonObject PurchaseInfo(JsonArray products)
+		{
+			var o = new JsonObject
+			{
+				["monthry_purchase"] = new JsonObject { ["now_currency"] = 0, ["max_currency"] = 0 }, ["limit_currency"] = 0, ["is_bonus"] = 0,
+				["bonus"] = new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = "" },
+			};
+			if (products != null) o["products"] = products;
+			return o;
+		}
+
+		/// <summary>No payment is ever taken: every purchase completion answers that the payment is not valid.</summary>
+		ProtocolReply Unpaid(JsonObject r)
+		{
+			return ProtocolReply.Error(ERR_PURCHASE_INVALID_PAYMENTID, "not purchased");
+		}
+	}
+}

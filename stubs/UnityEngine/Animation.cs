@@ -1,0 +1,320 @@
+// Stand-in for the engine's legacy animation (Animation, AnimationState, AnimationClip, AnimationCurve):
+// states keep and advance their time each frame and fire clip events; nothing is animated.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
+
+	public sealed class AnimationEvent
+	{
+		public float time { get; set; }
+		public string functionName { get; set; }
+		public string stringParameter { get; set; }
+		public float floatParameter { get; set; }
+		public int intParameter { get; set; }
+		public Object objectReferenceParameter { get; set; }
+		public SendMessageOptions messageOptions { get; set; } = SendMessageOptions.DontRequireReceiver;
+		public AnimationState animationState { get; internal set; }
+	}
+
+	public sealed class AnimationClip : Motion
+	{
+		readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
+		public AnimationClip() { }
+		public float length { get; set; }
+		public float frameRate { get; set; } = 60f;
+		public WrapMode wrapMode { get; set; }
+		public bool legacy { get; set; } = true;
+		public bool isLooping { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
+		public Bounds localBounds { get; set; }
+		public AnimationEvent[] events
+		{
+			get { return m_Events.ToArray(); }
+			set { m_Events.Clear(); if (value != null) m_Events.AddRange(value); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
+		}
+		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			if (curve != null && curve.length > 0) length = Math.Max(length, curve[curve.length - 1].time);
+		}
+		public void ClearCurves() { }
+		public void EnsureQuaternionContinuity() { }
+		internal List<AnimationEvent> EventList { get { return m_Events; } }
+		internal override Object CloneAsset()
+		{
+			AnimationClip c = (AnimationClip)base.CloneAsset();
+			typeof(AnimationClip).GetField("m_Events", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(c, new List<AnimationEvent>(m_Events));
+			return c;
+		}
+	}
+
+	public class Motion : Object { }
+
+	public sealed class AnimationState
+	{
+		internal Animation m_Owner;
+		internal bool m_Enabled;
+		float m_Time;
+		internal AnimationState(Animation owner, AnimationClip clip, string name) { m_Owner = owner; this.clip = clip; this.name = name; speed = 1f; weight = 1f; }
+
+		public string name { get; set; }
+		public AnimationClip clip { get; internal set; }
+		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+		public float weight { get; set; }
+		public float speed { get; set; }
+		public int layer { get; set; }
+		public AnimationBlendMode blendMode { get; set; }
+		WrapMode m_WrapMode;
+		bool m_WrapSet;
+		public WrapMode wrapMode
+		{
+			get { if (m_WrapSet) return m_WrapMode; WrapMode w = clip != null ? clip.wrapMode : WrapMode.Default; return w == WrapMode.Default && m_Owner != null ? m_Owner.wrapMode : w; }
+			set { m_WrapMode = value; m_WrapSet = true; }
+		}
+		public float time { get { return m_Time; } set { m_Time = value; } }
+		public float length { get { return clip != null ? clip.length : 0f; } }
+		public float normalizedTime { get { float l = length; return l > 0f ? m_Time / l : 0f; } set { m_Time = value * length; } }
+		public float normalizedSpeed { get { float l = length; return l > 0f ? speed / l : 0f; } set { speed = value * length; } }
+		public void AddMixingTransform(Transform mix) { }
+		public void AddMixingTransform(Transform mix, bool recursive) { }
+		public void RemoveMixingTransform(Transform mix) { }
+
+		// Advances the time; returns false when a non-looping state has run out.
+		internal bool Advance(float dt, GameObject go)
+		{
+			float before = m_Time;
+			m_Time += dt * speed;
+			float len = length;
+			if (clip != null && go != null)
+				foreach (AnimationEvent e in clip.EventList.ToArray())
+					if ((dt * speed >= 0f ? (e.time > before || (before == 0f && e.time == 0f)) && e.time <= m_Time : e.time < before && e.time >= m_Time))
+					{
+						e.animationState = this;
+						object arg = e.objectReferenceParameter != null ? e.objectReferenceParameter : (object)(e.stringParameter ?? (e.intParameter != 0 ? (object)e.intParameter : e.floatParameter != 0f ? (object)e.floatParameter : null));
+						if (arg == null) arg = e;
+						go.SendMessage(e.functionName, arg, e.messageOptions);
+					}
+			WrapMode w = wrapMode;
+			if (len <= 0f) return w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever;
+			if (w == WrapMode.Loop || w == WrapMode.PingPong) { if (m_Time >= len) m_Time %= len; return true; }
+			if (w == WrapMode.ClampForever) { if (m_Time > len) m_Time = len; return true; }
+			return m_Time < len && m_Time >= 0f;
+		}
+	}
+
+	public sealed class Animation : Behaviour, IEnumerable
+	{
+		List<AnimationState> m_States = new List<AnimationState>();
+		List<string> m_Queue = new List<string>();
+
+		internal override void EngineAfterCopy(Component source)
+		{
+			Animation src = (Animation)source;
+			m_States = new List<AnimationState>();
+			foreach (AnimationState s in src.m_States)
+			{
+				AnimationState n = new AnimationState(this, s.clip, s.name) { speed = s.speed, layer = s.layer, weight = s.weight, blendMode = s.blendMode };
+				n.m_Enabled = s.m_Enabled; n.time = s.time;
+				m_States.Add(n);
+			}
+			m_Queue = new List<string>(src.m_Queue);
+		}
+
+		public AnimationClip clip { get; set; }
+		public bool playAutomatically { get; set; } = true;
+		public WrapMode wrapMode { get; set; }
+		public bool animatePhysics { get; set; }
+		public AnimationCullingType cullingType { get; set; }
+		public Bounds localBounds { get; set; }
+
+		AnimationState Find(string n) { foreach (AnimationState s in m_States) if (s.name == n) return s; return null; }
+		AnimationState StateFor(AnimationClip c)
+		{
+			foreach (AnimationState s in m_States) if (ReferenceEquals(s.clip, c)) return s;
+			AnimationState ns = new AnimationState(this, c, c.name);
+			m_States.Add(ns);
+			return ns;
+		}
+
+		public AnimationState this[string name] { get { return Find(name); } }
+		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
+		public int GetClipCount() { return m_States.Count; }
+		public AnimationClip GetClip(string name) { AnimationState s = Find(name); return s != null ? s.clip : null; }
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			if (clip == null) return;
+			AnimationState s = Find(newName);
+			if (s != null) m_States.Remove(s);
+			m_States.Add(new AnimationState(this, clip, newName));
+		}
+		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
+		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) { AddClip(clip, newName); }
+		public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => ReferenceEquals(s.clip, clip)); }
+		public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.name == clipName); }
+
+		public bool isPlaying { get { foreach (AnimationState s in m_States) if (s.m_Enabled) return true; return false; } }
+		public bool IsPlaying(string name) { AnimationState s = Find(name); return s != null && s.m_Enabled; }
+
+		public bool Play() { return Play(PlayMode.StopSameLayer); }
+		public bool Play(PlayMode mode)
+		{
+			if (clip == null) return false;
+			return Start(StateFor(clip), mode);
+		}
+		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
+		public bool Play(string animation, PlayMode mode)
+		{
+			AnimationState s = Find(animation);
+			if (s == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
+			return Start(s, mode);
+		}
+		bool Start(AnimationState s, PlayMode mode)
+		{
+			foreach (AnimationState o in m_States)
+				if (!ReferenceEquals(o, s) && (mode == PlayMode.StopAll || o.layer == s.layer)) { o.m_Enabled = false; o.time = 0f; }
+			if (!s.m_Enabled) s.time = s.speed < 0f ? s.length : 0f;
+			s.m_Enabled = true;
+			s.weight = 1f;
+			return true;
+		}
+		public void CrossFade(string animation) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
+		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
+		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
+		public void Blend(string animation, float targetWeight, float fadeLength)
+		{
+			AnimationState s = Find(animation);
+			if (s == null) return;
+			if (!s.m_Enabled) s.time = 0f;
+			s.m_Enabled = true; s.weight = targetWeight;
+		}
+		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
+		public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
+		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
+		{
+			AnimationState s = Find(animation);
+			if (s == null) return null;
+			if (queue == QueueMode.PlayNow || !isPlaying) Play(animation, mode);
+			else m_Queue.Add(animation);
+			return s;
+		}
+		public AnimationState CrossFadeQueued(string animation) { return PlayQueued(animation); }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return PlayQueued(animation); }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return PlayQueued(animation, queue); }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return PlayQueued(animation, queue, mode); }
+
+		public void Stop() { m_Queue.Clear(); foreach (AnimationState s in m_States) { s.m_Enabled = false; s.time = 0f; } }
+		public void Stop(string name) { AnimationState s = Find(name); if (s != null) { s.m_Enabled = false; s.time = 0f; } }
+		public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
+		public void Rewind(string name) { AnimationState s = Find(name); if (s != null) s.time = 0f; }
+		public void Sample() { }
+		public void SyncLayer(int layer) { }
+
+		internal override bool EngineTicks { get { return true; } }
+		internal override void EngineAttach()
+		{
+			if (clip != null) StateFor(clip);
+			if (playAutomatically && clip != null && m_Enabled && m_GameObject.activeInHierarchy) Play();
+		}
+		internal override void EngineTick(float dt)
+		{
+			if (!m_Enabled) return;
+			foreach (AnimationState s in m_States.ToArray())
+			{
+				if (!s.m_Enabled) continue;
+				if (!s.Advance(dt, m_GameObject)) { s.m_Enabled = false; s.time = 0f; }
+			}
+			if (m_Queue.Count > 0 && !isPlaying) { string n = m_Queue[0]; m_Queue.RemoveAt(0); Play(n); }
+		}
+	}
+
+	[Serializable]
+	public struct Keyframe
+	{
+		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; tangentMode = 0; }
+		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; tangentMode = 0; }
+		public float time { get; set; }
+		public float value { get; set; }
+		public float inTangent { get; set; }
+		public float outTangent { get; set; }
+		public int tangentMode { get; set; }
+	}
+
+	// Cubic Hermite curve over keyframes, with clamp/loop/ping-pong outside the keys.
+	[Serializable]
+	public class AnimationCurve
+	{
+		List<Keyframe> m_Keys = new List<Keyframe>();
+		public AnimationCurve() { }
+		public AnimationCurve(params Keyframe[] keys) { if (keys != null) m_Keys.AddRange(keys); Sort(); }
+
+		public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
+		public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
+		public Keyframe[] keys { get { return m_Keys.ToArray(); } set { m_Keys = new List<Keyframe>(value ?? new Keyframe[0]); Sort(); } }
+		public int length { get { return m_Keys.Count; } }
+		public Keyframe this[int index] { get { return m_Keys[index]; } }
+		void Sort() { m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
+
+		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
+		public int AddKey(Keyframe key)
+		{
+			foreach (Keyframe k in m_Keys) if (k.time == key.time) return -1;
+			m_Keys.Add(key); Sort();
+			return m_Keys.IndexOf(key);
+		}
+		public int MoveKey(int index, Keyframe key) { m_Keys.RemoveAt(index); m_Keys.Add(key); Sort(); return m_Keys.IndexOf(key); }
+		public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
+		public void SmoothTangents(int index, float weight) { }
+
+		public float Evaluate(float time)
+		{
+			int n = m_Keys.Count;
+			if (n == 0) return 0f;
+			if (n == 1) return m_Keys[0].value;
+			float start = m_Keys[0].time, end = m_Keys[n - 1].time, len = end - start;
+			if (time < start) time = Wrap(time, start, len, preWrapMode);
+			else if (time > end) time = Wrap(time, start, len, postWrapMode);
+			if (time <= start) return m_Keys[0].value;
+			if (time >= end) return m_Keys[n - 1].value;
+			int i = 0;
+			while (i < n - 2 && time > m_Keys[i + 1].time) i++;
+			Keyframe a = m_Keys[i], b = m_Keys[i + 1];
+			float dt = b.time - a.time;
+			if (dt <= 0f) return b.value;
+			if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
+			float t = (time - a.time) / dt;
+			float t2 = t * t, t3 = t2 * t;
+			float h00 = 2f * t3 - 3f * t2 + 1f, h10 = t3 - 2f * t2 + t, h01 = -2f * t3 + 3f * t2, h11 = t3 - t2;
+			return h00 * a.value + h10 * dt * a.outTangent + h01 * b.value + h11 * dt * b.inTangent;
+		}
+		static float Wrap(float time, float start, float len, WrapMode mode)
+		{
+			if (len <= 0f) return start;
+			if (mode == WrapMode.Loop) return start + Mathf.Repeat(time - start, len);
+			if (mode == WrapMode.PingPong) return start + Mathf.PingPong(time - start, len);
+			return time;
+		}
+
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			float s = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
+			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, s), new Keyframe(timeEnd, valueEnd, s, 0f));
+		}
+		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+		}
+		public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
+		{
+			return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
+		}
+	}
+}

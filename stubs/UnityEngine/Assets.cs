@@ -1,0 +1,340 @@
+// Stand-in for the engine's asset loading (Resources, AssetBundle, TextAsset) resolved through AssetRegistry,
+// which the host fills; a missing asset gets a blank placeholder of the asked type.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	// Filled by the host program: assets by path, scene builders by name, prefabs built once and kept as assets.
+	public static class AssetRegistry
+	{
+		static readonly Dictionary<string, Object> s_Assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+		static readonly Dictionary<string, Func<Object>> s_Factories = new Dictionary<string, Func<Object>>(StringComparer.OrdinalIgnoreCase);
+		static readonly Dictionary<string, Object> s_Placeholders = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+		static readonly List<string> s_SceneNames = new List<string>();
+		static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
+
+		// Folder searched for files named like the resource path (text, bytes, png/jpg); default <dataPath>/Resources.
+		public static string ResourcesFolder { get; set; }
+
+		internal static string Key(string path)
+		{
+			if (path == null) return "";
+			string p = path.Replace('\\', '/').Trim('/');
+			return p;
+		}
+
+		public static void Register(string path, Object asset)
+		{
+			GameObject go = asset as GameObject;
+			if (go != null && !go.m_IsAsset) MakeAsset(go);
+			s_Assets[Key(path)] = asset;
+		}
+		public static void Register(string path, Func<Object> factory) { s_Factories[Key(path)] = factory; }
+		public static void RegisterText(string path, string text) { Register(path, new TextAsset(text) { name = LastName(path) }); }
+		public static void RegisterBytes(string path, byte[] bytes) { Register(path, new TextAsset(bytes) { name = LastName(path) }); }
+
+		// Builds a prefab: objects made inside build() are kept as an asset (no scene, no life cycle) until instantiated.
+		public static GameObject RegisterPrefab(string path, Action<GameObject> build)
+		{
+			EngineCore.BeginBuild();
+			GameObject root;
+			try
+			{
+				root = new GameObject(LastName(path));
+				if (build != null) build(root);
+			}
+			finally { EngineCore.EndBuild(true); }
+			s_Assets[Key(path)] = root;
+			return root;
+		}
+
+		// Scenes: build index is the order of registration.
+		public static void RegisterScene(string name, Action build)
+		{
+			if (!s_SceneNames.Contains(name)) s_SceneNames.Add(name);
+			s_Scenes[name] = build;
+		}
+
+		static void MakeAsset(GameObject go)
+		{
+			foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
+			{
+				t.m_GameObject.m_IsAsset = true;
+			}
+		}
+
+		internal static List<string> Keys() { List<string> r = new List<string>(s_Assets.Keys); foreach (string k in s_Factories.Keys) if (!s_Assets.ContainsKey(k)) r.Add(k); return r; }
+		internal static bool HasScene(string name) { return s_Scenes.ContainsKey(name); }
+		internal static Action SceneBuilder(string name) { Action a; return s_Scenes.TryGetValue(name, out a) ? a : null; }
+		internal static int SceneIndex(string name) { return s_SceneNames.IndexOf(name); }
+		internal static string SceneName(int index) { return index >= 0 && index < s_SceneNames.Count ? s_SceneNames[index] : null; }
+		internal static int SceneCount { get { return s_SceneNames.Count; } }
+
+		internal static string LastName(string path)
+		{
+			string k = Key(path);
+			int i = k.LastIndexOf('/');
+			return i >= 0 ? k.Substring(i + 1) : k;
+		}
+		static string NoExtension(string key)
+		{
+			int slash = key.LastIndexOf('/'), dot = key.LastIndexOf('.');
+			return dot > slash ? key.Substring(0, dot) : key;
+		}
+
+		// Registered asset (or one made by a registered factory), then a file in ResourcesFolder; null when none fits.
+		internal static Object Find(string path, Type type)
+		{
+			string k = Key(path);
+			Object o = Lookup(k, type);
+			if (o == null && NoExtension(k) != k) o = Lookup(NoExtension(k), type);
+			if (o == null) o = FromDisk(k, type);
+			return o;
+		}
+		static Object Lookup(string k, Type type)
+		{
+			Object o;
+			if (!s_Assets.TryGetValue(k, out o) || o == null)
+			{
+				Func<Object> f;
+				if (s_Factories.TryGetValue(k, out f))
+				{
+					o = f();
+					GameObject go = o as GameObject;
+					if (go != null && !go.m_IsAsset) MakeAsset(go);
+					s_Assets[k] = o;
+				}
+			}
+			if (o == null) return null;
+			return Fit(o, type);
+		}
+		internal static Object Fit(Object o, Type type)
+		{
+			if (type == null || type.IsInstanceOfType(o)) return o;
+			GameObject go = o as GameObject;
+			if (go != null && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+			return null;
+		}
+		static readonly string[] s_TextExt = { ".txt", ".csv", ".json", ".xml", ".bytes", ".html", ".htm", ".yaml", "" };
+		static readonly string[] s_ImageExt = { ".png", ".jpg", ".jpeg" };
+		static Object FromDisk(string k, Type type)
+		{
+			string folder = ResourcesFolder ?? Path.Combine(Application.dataPath, "Resources");
+			if (!Directory.Exists(folder)) return null;
+			string basePath = Path.Combine(folder, k);
+			if (type == null || type == typeof(Object) || type.IsAssignableFrom(typeof(TextAsset)))
+				foreach (string ext in s_TextExt)
+				{
+					string f = basePath + ext;
+					if (File.Exists(f)) { TextAsset ta = new TextAsset(File.ReadAllBytes(f)) { name = LastName(k) }; s_Assets[k] = ta; return ta; }
+				}
+			if (type == null || type == typeof(Object) || type.IsAssignableFrom(typeof(Texture2D)))
+				foreach (string ext in s_ImageExt)
+				{
+					string f = basePath + ext;
+					if (File.Exists(f)) { Texture2D t = new Texture2D(2, 2); t.name = LastName(k); t.LoadImage(File.ReadAllBytes(f)); s_Assets[k] = t; return t; }
+				}
+			return null;
+		}
+
+		// Blank stand-in for an asset nobody registered: an empty prefab, a blank texture, an empty text...
+		internal static Object Placeholder(string path, Type type)
+		{
+			if (type == null || type == typeof(Object)) type = typeof(GameObject);
+			string key = Key(path) + "|" + type.FullName;
+			Object o;
+			if (s_Placeholders.TryGetValue(key, out o) && o != null) return o;
+			string name = LastName(path);
+			if (type == typeof(GameObject)) o = new GameObject(name, false);
+			else if (typeof(Component).IsAssignableFrom(type))
+			{
+				if (type.IsAbstract) return null;
+				GameObject go = new GameObject(name, false);
+				o = go.AddComponent(type);
+			}
+			else if (type == typeof(Texture2D) || type == typeof(Texture)) o = new Texture2D(2, 2) { name = name };
+			else if (type == typeof(TextAsset)) o = new TextAsset("") { name = name };
+			else if (type.IsAbstract || type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+			else { o = (Object)Activator.CreateInstance(type, true); o.name = name; }
+			Debug.LogWarning("[Assets] nothing registered for '" + path + "' (" + type.Name + "); using a blank placeholder");
+			s_Placeholders[key] = o;
+			return o;
+		}
+	}
+
+	public class TextAsset : Object
+	{
+		readonly byte[] m_Bytes;
+		string m_Text;
+		public TextAsset() : this("") { }
+		public TextAsset(string text) { m_Text = text ?? ""; m_Bytes = Encoding.UTF8.GetBytes(m_Text); }
+		internal TextAsset(byte[] bytes) { m_Bytes = bytes ?? new byte[0]; }
+		public string text
+		{
+			get
+			{
+				if (m_Text == null)
+				{
+					int skip = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
+					m_Text = Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
+				}
+				return m_Text;
+			}
+		}
+		public byte[] bytes { get { return m_Bytes; } }
+		public override string ToString() { return text; }
+	}
+
+	public class ResourceRequest : AsyncOperation
+	{
+		internal Object m_Asset;
+		public Object asset { get { return m_Asset; } }
+	}
+
+	public static class Resources
+	{
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			Object o = AssetRegistry.Find(path, systemTypeInstance);
+			if (o == null) o = AssetRegistry.Placeholder(path, systemTypeInstance);
+			return o;
+		}
+		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			ResourceRequest r = new ResourceRequest();
+			r.m_Asset = Load(path, type);
+			r.Complete();
+			return r;
+		}
+		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			Object[] all = LoadAll(path, typeof(T));
+			T[] r = new T[all.Length];
+			for (int i = 0; i < r.Length; i++) r[i] = (T)all[i];
+			return r;
+		}
+		// Every registered asset under the folder path that fits the type.
+		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		{
+			List<Object> r = new List<Object>();
+			string prefix = AssetRegistry.Key(path);
+			if (prefix.Length > 0) prefix += "/";
+			foreach (string k in AssetRegistry.Keys())
+				if (k.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+				{
+					Object o = AssetRegistry.Find(k, systemTypeInstance);
+					if (o != null) r.Add(o);
+				}
+			return r.ToArray();
+		}
+		public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindObjectsOfType(type); }
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
+		public static void UnloadAsset(Object assetToUnload) { }
+		public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }
+	}
+
+	public class AssetBundleCreateRequest : AsyncOperation
+	{
+		internal AssetBundle m_Bundle;
+		public AssetBundle assetBundle { get { return m_Bundle; } }
+	}
+
+	public class AssetBundleRequest : AsyncOperation
+	{
+		internal Object m_Asset;
+		internal Object[] m_All;
+		public Object asset { get { return m_Asset; } }
+		public Object[] allAssets { get { return m_All ?? (m_Asset != null ? new[] { m_Asset } : new Object[0]); } }
+	}
+
+	// An asset bundle is a name; its assets resolve through AssetRegistry as "<bundle>/<asset>", then "<asset>".
+	public class AssetBundle : Object
+	{
+		internal byte[] m_Data;
+		internal AssetBundle(string bundleName, byte[] data) { name = bundleName; m_Data = data; }
+
+		static string BundleName(string path)
+		{
+			string n = Path.GetFileName((path ?? "").Replace('\\', '/'));
+			return n;
+		}
+		public static AssetBundle LoadFromFile(string path)
+		{
+			if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
+			return new AssetBundle(BundleName(path), File.ReadAllBytes(path));
+		}
+		public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
+		public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return LoadFromFile(path); }
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return Req(LoadFromFile(path)); }
+		public static AssetBundle LoadFromMemory(byte[] binary) { return binary == null ? null : new AssetBundle(Named(binary), binary); }
+		public static AssetBundle LoadFromMemory(byte[] binary, uint crc) { return LoadFromMemory(binary); }
+		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return Req(LoadFromMemory(binary)); }
+		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary, uint crc) { return Req(LoadFromMemory(binary)); }
+		public static AssetBundle CreateFromFile(string path) { return LoadFromFile(path); }
+		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return LoadFromMemoryAsync(binary); }
+		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return LoadFromMemory(binary); }
+		static AssetBundleCreateRequest Req(AssetBundle b) { AssetBundleCreateRequest r = new AssetBundleCreateRequest { m_Bundle = b }; r.Complete(); return r; }
+		// A bundle made from bytes is named by a registered name when its text starts with "bundle:<name>".
+		static string Named(byte[] data)
+		{
+			if (data.Length > 7 && Encoding.ASCII.GetString(data, 0, 7) == "bundle:")
+			{
+				int end = Array.IndexOf(data, (byte)'\n');
+				return Encoding.UTF8.GetString(data, 7, (end < 0 ? data.Length : end) - 7).Trim();
+			}
+			return "";
+		}
+
+		string Qualified(string asset) { return string.IsNullOrEmpty(name) ? asset : name + "/" + asset; }
+		public Object mainAsset { get { return LoadAsset(name, typeof(Object)); } }
+		public bool isStreamedSceneAssetBundle { get { return false; } }
+		public bool Contains(string assetName) { return AssetRegistry.Find(Qualified(assetName), null) != null; }
+		public Object Load(string assetName) { return LoadAsset(assetName, typeof(Object)); }
+		public Object Load(string assetName, Type type) { return LoadAsset(assetName, type); }
+		public T Load<T>(string assetName) where T : Object { return (T)LoadAsset(assetName, typeof(T)); }
+		public Object LoadAsset(string assetName) { return LoadAsset(assetName, typeof(Object)); }
+		public T LoadAsset<T>(string assetName) where T : Object { return (T)LoadAsset(assetName, typeof(T)); }
+		public Object LoadAsset(string assetName, Type type)
+		{
+			Object o = AssetRegistry.Find(Qualified(assetName), type);
+			if (o == null) o = AssetRegistry.Find(assetName, type);
+			if (o == null) o = AssetRegistry.Placeholder(Qualified(assetName), type);
+			return o;
+		}
+		public AssetBundleRequest LoadAsync(string assetName, Type type) { return LoadAssetAsync(assetName, type); }
+		public AssetBundleRequest LoadAssetAsync(string assetName) { return LoadAssetAsync(assetName, typeof(Object)); }
+		public AssetBundleRequest LoadAssetAsync<T>(string assetName) { return LoadAssetAsync(assetName, typeof(T)); }
+		public AssetBundleRequest LoadAssetAsync(string assetName, Type type)
+		{
+			AssetBundleRequest r = new AssetBundleRequest { m_Asset = LoadAsset(assetName, type) };
+			r.Complete();
+			return r;
+		}
+		public Object[] LoadAll() { return LoadAllAssets(typeof(Object)); }
+		public Object[] LoadAll(Type type) { return LoadAllAssets(type); }
+		public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
+		public T[] LoadAllAssets<T>() where T : Object
+		{
+			Object[] a = LoadAllAssets(typeof(T));
+			T[] r = new T[a.Length];
+			for (int i = 0; i < r.Length; i++) r[i] = (T)a[i];
+			return r;
+		}
+		public Object[] LoadAllAssets(Type type) { return string.IsNullOrEmpty(name) ? new Object[0] : Resources.LoadAll(name, type); }
+		public string[] GetAllAssetNames()
+		{
+			List<string> r = new List<string>();
+			if (!string.IsNullOrEmpty(name)) foreach (string k in AssetRegistry.Keys()) if (k.StartsWith(name + "/", StringComparison.OrdinalIgnoreCase)) r.Add(k.Substring(name.Length + 1));
+			return r.ToArray();
+		}
+		public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
+	}
+}

@@ -1,0 +1,73 @@
+// Stand-in for the engine's audio (AudioSource, AudioClip, AudioListener): keeps the settings and the play state
+// (a source plays for its clip's length), plays no sound.
+using System;
+
+namespace UnityEngine
+{
+	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+	public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
+
+	public sealed class AudioClip : Object
+	{
+		public AudioClip() { }
+		public float length { get; set; }
+		public int samples { get; set; }
+		public int channels { get; set; } = 2;
+		public int frequency { get; set; } = 44100;
+		public bool isReadyToPlay { get { return true; } }
+		public bool LoadAudioData() { return true; }
+		public bool UnloadAudioData() { return true; }
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
+		}
+	}
+
+	public sealed class AudioSource : Behaviour
+	{
+		bool m_Playing;
+		bool m_Paused;
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public float time { get; set; }
+		public int priority { get; set; } = 128;
+		public float panStereo { get; set; }
+		public float spatialBlend { get; set; }
+		public float minDistance { get; set; } = 1f;
+		public float maxDistance { get; set; } = 500f;
+		public AudioRolloffMode rolloffMode { get; set; }
+		public bool ignoreListenerPause { get; set; }
+		public bool isPlaying { get { return m_Playing && !m_Paused; } }
+
+		public void Play() { m_Playing = true; m_Paused = false; time = 0f; }
+		public void Play(ulong delay) { Play(); }
+		public void PlayDelayed(float delay) { Play(); time = -delay; }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void Stop() { m_Playing = false; m_Paused = false; time = 0f; }
+		public void Pause() { m_Paused = true; }
+		public void UnPause() { m_Paused = false; }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+
+		internal override bool EngineTicks { get { return true; } }
+		internal override void EngineAttach() { if (playOnAwake && clip != null && m_Enabled) Play(); }
+		internal override void EngineTick(float dt)
+		{
+			if (!m_Playing || m_Paused) return;
+			time += dt * Math.Abs(pitch);
+			float len = clip != null ? clip.length : 0f;
+			if (time >= len) { if (loop && len > 0f) time %= len; else Stop(); }
+		}
+	}
+
+	public sealed class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1f;
+		public static bool pause { get; set; }
+	}
+}

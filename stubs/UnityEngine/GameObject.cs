@@ -1,0 +1,271 @@
+// Stand-in for the engine's GameObject: a named node holding components, active state, tag and layer.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+	public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
+
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> m_Components = new List<Component>();
+		internal Transform m_Transform;
+		internal bool m_ActiveSelf = true;
+		internal bool m_IsAsset;        // prefab/asset held by the registry: not in any scene, no life cycle
+		internal int m_SceneHandle;
+		internal bool m_Building;       // being cloned: life cycle waits until the copy is complete
+		string m_Tag = "Untagged";
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, true) { }
+		public GameObject(string name, params Type[] components) : this(name, true)
+		{
+			if (components != null) foreach (Type t in components) AddComponent(t);
+		}
+		internal GameObject(string name, bool inScene)
+		{
+			this.name = name;
+			m_Transform = new Transform();
+			m_Transform.m_GameObject = this;
+			m_Components.Add(m_Transform);
+			if (inScene) EngineCore.RegisterGameObject(this); else m_IsAsset = true;
+		}
+
+		public Transform transform { get { return m_Transform; } }
+		public GameObject gameObject { get { return this; } }
+		public int layer { get; set; }
+		public bool isStatic { get; set; }
+		public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
+		public bool CompareTag(string tag) { return m_Tag == tag; }
+		public Scene scene { get { return SceneManager.SceneOf(this); } }
+
+		public bool activeSelf { get { return m_ActiveSelf; } }
+		public bool activeInHierarchy
+		{
+			get
+			{
+				if (!m_ActiveSelf) return false;
+				Transform p = m_Transform.m_Parent;
+				return p == null || p.m_GameObject.activeInHierarchy;
+			}
+		}
+		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public void SetActive(bool value)
+		{
+			if (m_ActiveSelf == value) return;
+			m_ActiveSelf = value;
+			EngineCore.RefreshHierarchy(this);
+		}
+		public void SetActiveRecursively(bool state)
+		{
+			m_ActiveSelf = state;
+			foreach (Transform c in m_Transform.m_Children.ToArray()) c.m_GameObject.SetActiveRecursively(state);
+			EngineCore.RefreshHierarchy(this);
+		}
+
+		// Legacy shortcuts to components.
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+
+		public Component AddComponent(Type componentType) { return EngineCore.AddComponent(this, componentType); }
+		public T AddComponent<T>() where T : Component { return (T)EngineCore.AddComponent(this, typeof(T)); }
+		public Component AddComponent(string className)
+		{
+			Type t = EngineCore.FindType(className);
+			if (t == null) { Debug.LogError("AddComponent: no component class named '" + className + "'"); return null; }
+			return AddComponent(t);
+		}
+
+		static bool Fits(Component c, Type type) { return !c.m_Destroyed && type.IsInstanceOfType(c); }
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in m_Components) if (Fits(c, type)) return c;
+			return null;
+		}
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in m_Components) if (!c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
+			return null;
+		}
+		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+		public Component[] GetComponents(Type type)
+		{
+			List<Component> r = new List<Component>();
+			GetComponents(type, r);
+			return r.ToArray();
+		}
+		public void GetComponents(Type type, List<Component> results)
+		{
+			results.Clear();
+			foreach (Component c in m_Components) if (Fits(c, type)) results.Add(c);
+		}
+		public T[] GetComponents<T>() { List<T> r = new List<T>(); GetComponents(r); return r.ToArray(); }
+		public void GetComponents<T>(List<T> results)
+		{
+			results.Clear();
+			foreach (Component c in m_Components) if (Fits(c, typeof(T))) results.Add((T)(object)c);
+		}
+
+		void CollectChildren(Type type, bool includeInactive, List<Component> into, bool firstOnly)
+		{
+			if (!includeInactive && !activeInHierarchy) return;
+			foreach (Component c in m_Components) if (Fits(c, type)) { into.Add(c); if (firstOnly) return; }
+			foreach (Transform ch in m_Transform.m_Children.ToArray())
+			{
+				ch.m_GameObject.CollectChildren(type, includeInactive, into, firstOnly);
+				if (firstOnly && into.Count > 0) return;
+			}
+		}
+		void CollectChildrenAll(Type type, bool includeInactive, List<Component> into)
+		{
+			if (!includeInactive && !m_ActiveSelf) return;
+			foreach (Component c in m_Components) if (Fits(c, type)) into.Add(c);
+			foreach (Transform ch in m_Transform.m_Children.ToArray()) ch.m_GameObject.CollectChildrenAll(type, includeInactive, into);
+		}
+		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
+		public Component GetComponentInChildren(Type type, bool includeInactive)
+		{
+			List<Component> r = new List<Component>();
+			CollectChildren(type, includeInactive, r, true);
+			return r.Count > 0 ? r[0] : null;
+		}
+		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
+		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		{
+			List<Component> r = new List<Component>();
+			if (includeInactive || activeInHierarchy) CollectChildrenAll(type, includeInactive, r);
+			return r.ToArray();
+		}
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> r = new List<T>(); GetComponentsInChildren(includeInactive, r); return r.ToArray(); }
+		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+		{
+			results.Clear();
+			foreach (Component c in GetComponentsInChildren(typeof(T), includeInactive)) results.Add((T)(object)c);
+		}
+		public Component GetComponentInParent(Type type)
+		{
+			for (Transform t = m_Transform; t != null; t = t.m_Parent)
+			{
+				if (!t.m_GameObject.activeInHierarchy) continue;
+				Component c = t.m_GameObject.GetComponent(type);
+				if (c != null) return c;
+			}
+			return null;
+		}
+		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
+		public Component[] GetComponentsInParent(Type type) { return GetComponentsInParent(type, false); }
+		public Component[] GetComponentsInParent(Type type, bool includeInactive)
+		{
+			List<Component> r = new List<Component>();
+			for (Transform t = m_Transform; t != null; t = t.m_Parent)
+			{
+				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
+				foreach (Component c in t.m_GameObject.m_Components) if (Fits(c, type)) r.Add(c);
+			}
+			return r.ToArray();
+		}
+		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
+		public T[] GetComponentsInParent<T>(bool includeInactive)
+		{
+			Component[] cs = GetComponentsInParent(typeof(T), includeInactive);
+			T[] r = new T[cs.Length];
+			for (int i = 0; i < cs.Length; i++) r[i] = (T)(object)cs[i];
+			return r;
+		}
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			if (!EngineCore.SendMessageTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+		{
+			bool any = false;
+			for (Transform t = m_Transform; t != null; t = t.m_Parent) any |= EngineCore.SendMessageTo(t.m_GameObject, methodName, value);
+			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		{
+			bool any = Broadcast(methodName, parameter);
+			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+		}
+		bool Broadcast(string methodName, object parameter)
+		{
+			if (!activeInHierarchy) return false;
+			bool any = EngineCore.SendMessageTo(this, methodName, parameter);
+			foreach (Transform c in m_Transform.m_Children.ToArray()) any |= c.m_GameObject.Broadcast(methodName, parameter);
+			return any;
+		}
+
+		// Find by name or by a path "a/b/c" from a root; only active objects, as in the engine.
+		public static GameObject Find(string name)
+		{
+			if (string.IsNullOrEmpty(name)) return null;
+			if (name.IndexOf('/') >= 0)
+			{
+				bool rooted = name[0] == '/';
+				string path = rooted ? name.Substring(1) : name;
+				int slash = path.IndexOf('/');
+				string first = slash < 0 ? path : path.Substring(0, slash);
+				string rest = slash < 0 ? null : path.Substring(slash + 1);
+				foreach (GameObject go in EngineCore.LiveObjects())
+				{
+					if (rooted && go.m_Transform.m_Parent != null) continue;
+					if (go.name != first) continue;
+					Transform t = rest == null ? go.m_Transform : go.m_Transform.Find(rest);
+					if (t != null && t.m_GameObject.activeInHierarchy) return t.m_GameObject;
+				}
+				return null;
+			}
+			foreach (GameObject go in EngineCore.LiveObjects())
+				if (go.name == name && go.activeInHierarchy) return go;
+			return null;
+		}
+		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			foreach (GameObject go in EngineCore.LiveObjects()) if (go.m_Tag == tag && go.activeInHierarchy) return go;
+			return null;
+		}
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			List<GameObject> r = new List<GameObject>();
+			foreach (GameObject go in EngineCore.LiveObjects()) if (go.m_Tag == tag && go.activeInHierarchy) r.Add(go);
+			return r.ToArray();
+		}
+
+		public static GameObject CreatePrimitive(PrimitiveType type)
+		{
+			GameObject go = new GameObject(type.ToString());
+			go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+			go.AddComponent<MeshRenderer>();
+			switch (type)
+			{
+				case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
+				default: go.AddComponent<BoxCollider>(); break;
+			}
+			return go;
+		}
+	}
+}

@@ -1,0 +1,178 @@
+// Stand-in for the engine's base object, component and behaviour classes (UnityEngine.Object/Component/Behaviour).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+
+	public class Object
+	{
+		static int s_NextId;
+		readonly int m_InstanceId = System.Threading.Interlocked.Increment(ref s_NextId);
+		internal bool m_Destroyed;
+		string m_Name = "";
+
+		public HideFlags hideFlags { get; set; }
+
+		public string name
+		{
+			get { return GetObjectName(); }
+			set { SetObjectName(value); }
+		}
+		internal virtual string GetObjectName() { return m_Name; }
+		internal virtual void SetObjectName(string value) { m_Name = value ?? ""; }
+
+		public int GetInstanceID() { return m_InstanceId; }
+
+		// A destroyed object compares equal to null, as in the engine.
+		static bool IsNullLike(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
+		public static bool operator ==(Object x, Object y)
+		{
+			bool xn = IsNullLike(x), yn = IsNullLike(y);
+			if (xn && yn) return true;
+			if (xn || yn) return false;
+			return ReferenceEquals(x, y);
+		}
+		public static bool operator !=(Object x, Object y) { return !(x == y); }
+		public static implicit operator bool(Object exists) { return !IsNullLike(exists); }
+		public override bool Equals(object other) { if (ReferenceEquals(other, null)) return IsNullLike(this); Object o = other as Object; if (ReferenceEquals(o, null)) return false; return this == o; }
+		public override int GetHashCode() { return m_InstanceId; }
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+		// Copy made by Instantiate for objects that are not GameObjects/Components (materials, textures...).
+		internal virtual Object CloneAsset() { Object o = (Object)MemberwiseClone(); return o; }
+
+		public static Object Instantiate(Object original) { return EngineCore.Instantiate(original, null, false, null, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return EngineCore.Instantiate(original, null, true, position, rotation); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return EngineCore.Instantiate(original, parent, true, position, rotation); }
+		public static Object Instantiate(Object original, Transform parent) { return EngineCore.Instantiate(original, parent, false, null, null); }
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return EngineCore.Instantiate(original, parent, instantiateInWorldSpace, null, null); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)EngineCore.Instantiate(original, null, false, null, null); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)EngineCore.Instantiate(original, null, true, position, rotation); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)EngineCore.Instantiate(original, parent, true, position, rotation); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)EngineCore.Instantiate(original, parent, false, null, null); }
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)EngineCore.Instantiate(original, parent, worldPositionStays, null, null); }
+
+		public static void Destroy(Object obj) { EngineCore.Destroy(obj, 0f); }
+		public static void Destroy(Object obj, float t) { EngineCore.Destroy(obj, t); }
+		public static void DestroyObject(Object obj) { EngineCore.Destroy(obj, 0f); }
+		public static void DestroyObject(Object obj, float t) { EngineCore.Destroy(obj, t); }
+		public static void DestroyImmediate(Object obj) { EngineCore.DestroyNow(obj); }
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineCore.DestroyNow(obj); }
+		public static void DontDestroyOnLoad(Object target) { EngineCore.DontDestroyOnLoad(target); }
+
+		public static Object FindObjectOfType(Type type) { Object[] all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+		public static Object[] FindObjectsOfType(Type type) { return EngineCore.FindObjectsOfType(type).ToArray(); }
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			List<Object> l = EngineCore.FindObjectsOfType(typeof(T));
+			T[] r = new T[l.Count];
+			for (int i = 0; i < r.Length; i++) r[i] = (T)l[i];
+			return r;
+		}
+	}
+
+	public class Component : Object
+	{
+		internal GameObject m_GameObject;
+
+		public GameObject gameObject { get { return m_GameObject; } }
+		public Transform transform { get { return m_GameObject != null ? m_GameObject.transform : null; } }
+		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
+		internal override string GetObjectName() { return m_GameObject != null ? m_GameObject.name : base.GetObjectName(); }
+		internal override void SetObjectName(string value) { if (m_GameObject != null) m_GameObject.name = value; else base.SetObjectName(value); }
+
+		// Legacy shortcuts to sibling components.
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+
+		public bool CompareTag(string tag) { return m_GameObject != null && m_GameObject.CompareTag(tag); }
+
+		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
+		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
+		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
+		public bool TryGetComponent<T>(out T component) { return m_GameObject.TryGetComponent(out component); }
+		public Component GetComponentInChildren(Type t) { return m_GameObject.GetComponentInChildren(t); }
+		public Component GetComponentInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentInChildren(t, includeInactive); }
+		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
+		public Component GetComponentInParent(Type t) { return m_GameObject.GetComponentInParent(t); }
+		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
+		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
+		public void GetComponents(Type type, List<Component> results) { m_GameObject.GetComponents(type, results); }
+		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
+		public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
+		public Component[] GetComponentsInChildren(Type t) { return m_GameObject.GetComponentsInChildren(t); }
+		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
+		public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(false, results); }
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInChildren(includeInactive, results); }
+		public Component[] GetComponentsInParent(Type t) { return m_GameObject.GetComponentsInParent(t); }
+		public Component[] GetComponentsInParent(Type t, bool includeInactive) { return m_GameObject.GetComponentsInParent(t, includeInactive); }
+		public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
+		public T[] GetComponentsInParent<T>(bool includeInactive) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
+
+		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, null, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
+		public void SendMessageUpwards(string methodName) { m_GameObject.SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, object value) { m_GameObject.SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, null, options); }
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, value, options); }
+		public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, null, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
+
+		// Hooks for engine components that keep per-frame state (animation, audio, particles, cameras).
+		internal virtual void EngineAttach() { }
+		internal virtual void EngineDetach() { }
+		internal virtual void EngineTick(float deltaTime) { }
+		internal virtual bool EngineTicks { get { return false; } }
+		internal virtual void EngineAfterCopy(Component source) { }
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool m_Enabled = true;
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set
+			{
+				if (m_Enabled == value) return;
+				m_Enabled = value;
+				EngineCore.RefreshBehaviour(this);
+			}
+		}
+		public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
+	}
+
+	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+
+	public class UnityException : Exception
+	{
+		public UnityException() { }
+		public UnityException(string message) : base(message) { }
+		public UnityException(string message, Exception inner) : base(message, inner) { }
+	}
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException() { }
+		public MissingReferenceException(string message) : base(message) { }
+	}
+	public class MissingComponentException : Exception
+	{
+		public MissingComponentException() { }
+		public MissingComponentException(string message) : base(message) { }
+	}
+}

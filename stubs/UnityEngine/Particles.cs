@@ -1,0 +1,139 @@
+// Stand-in for the engine's particle system (ParticleSystem and its modules): keeps settings, play state, time and
+// the particles handed to SetParticles; emits and draws nothing.
+using System;
+
+namespace UnityEngine
+{
+	public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
+	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
+
+	public sealed class ParticleSystem : Component
+	{
+		Particle[] m_Particles = new Particle[0];
+		int m_Count;
+		bool m_Playing, m_Paused;
+		internal bool m_RotEnabled, m_RotSeparate;
+
+		public struct Particle
+		{
+			public Vector3 position { get; set; }
+			public Vector3 velocity { get; set; }
+			public float lifetime { get { return remainingLifetime; } set { remainingLifetime = value; } }
+			public float remainingLifetime { get; set; }
+			public float startLifetime { get; set; }
+			public float rotation { get { return rotation3D.z; } set { rotation3D = new Vector3(0f, 0f, value); } }
+			public Vector3 rotation3D { get; set; }
+			public float angularVelocity { get { return angularVelocity3D.z; } set { angularVelocity3D = new Vector3(0f, 0f, value); } }
+			public Vector3 angularVelocity3D { get; set; }
+			public float startSize { get; set; }
+			public Color32 startColor { get; set; }
+			public uint randomSeed { get; set; }
+		}
+
+		public struct RotationOverLifetimeModule
+		{
+			internal ParticleSystem m_System;
+			public bool enabled { get { return m_System != null && m_System.m_RotEnabled; } set { if (m_System != null) m_System.m_RotEnabled = value; } }
+			public bool separateAxes { get { return m_System != null && m_System.m_RotSeparate; } set { if (m_System != null) m_System.m_RotSeparate = value; } }
+		}
+		public struct MainModule
+		{
+			internal ParticleSystem m_System;
+			public float duration { get { return m_System.duration; } set { m_System.duration = value; } }
+			public bool loop { get { return m_System.loop; } set { m_System.loop = value; } }
+			public float simulationSpeed { get { return m_System.playbackSpeed; } set { m_System.playbackSpeed = value; } }
+			public bool playOnAwake { get { return m_System.playOnAwake; } set { m_System.playOnAwake = value; } }
+			public int maxParticles { get { return m_System.maxParticles; } set { m_System.maxParticles = value; } }
+			public ParticleSystemSimulationSpace simulationSpace { get { return m_System.simulationSpace; } set { m_System.simulationSpace = value; } }
+		}
+		public struct EmissionModule
+		{
+			internal ParticleSystem m_System;
+			public bool enabled { get { return m_System.enableEmission; } set { m_System.enableEmission = value; } }
+		}
+
+		public RotationOverLifetimeModule rotationOverLifetime { get { return new RotationOverLifetimeModule { m_System = this }; } }
+		public MainModule main { get { return new MainModule { m_System = this }; } }
+		public EmissionModule emission { get { return new EmissionModule { m_System = this }; } }
+
+		public float duration { get; set; } = 5f;
+		public bool loop { get; set; } = true;
+		public bool playOnAwake { get; set; } = true;
+		public float playbackSpeed { get; set; } = 1f;
+		public float startDelay { get; set; }
+		public float startLifetime { get; set; } = 5f;
+		public float startSpeed { get; set; } = 5f;
+		public float startSize { get; set; } = 1f;
+		public Color startColor { get; set; } = Color.white;
+		public float startRotation { get; set; }
+		public float emissionRate { get; set; } = 10f;
+		public bool enableEmission { get; set; } = true;
+		public int maxParticles { get; set; } = 1000;
+		public ParticleSystemSimulationSpace simulationSpace { get; set; }
+		public float time { get; set; }
+		public uint randomSeed { get; set; }
+		public int particleCount { get { return m_Count; } }
+		public bool isPlaying { get { return m_Playing && !m_Paused; } }
+		public bool isPaused { get { return m_Paused; } }
+		public bool isStopped { get { return !m_Playing; } }
+		public bool isEmitting { get { return isPlaying && enableEmission; } }
+		public bool IsAlive() { return IsAlive(true); }
+		public bool IsAlive(bool withChildren) { return m_Playing || m_Count > 0; }
+
+		ParticleSystem[] Targets(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
+		public void Play() { Play(true); }
+		public void Play(bool withChildren) { foreach (ParticleSystem p in Targets(withChildren)) { if (!p.m_Playing) p.time = 0f; p.m_Playing = true; p.m_Paused = false; } }
+		public void Stop() { Stop(true); }
+		public void Stop(bool withChildren) { foreach (ParticleSystem p in Targets(withChildren)) { p.m_Playing = false; p.m_Paused = false; } }
+		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { Stop(withChildren); if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) Clear(withChildren); }
+		public void Pause() { Pause(true); }
+		public void Pause(bool withChildren) { foreach (ParticleSystem p in Targets(withChildren)) p.m_Paused = true; }
+		public void Clear() { Clear(true); }
+		public void Clear(bool withChildren) { foreach (ParticleSystem p in Targets(withChildren)) p.m_Count = 0; }
+		public void Emit(int count) { }
+		public void Simulate(float t) { Simulate(t, true, true); }
+		public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
+		public void Simulate(float t, bool withChildren, bool restart)
+		{
+			foreach (ParticleSystem p in Targets(withChildren))
+			{
+				p.time = restart ? t : p.time + t;
+				if (!p.loop && p.time > p.duration) p.time = p.duration;
+				p.m_Paused = true;
+				p.m_Playing = true;
+			}
+		}
+
+		public int GetParticles(Particle[] particles)
+		{
+			int n = Math.Min(particles.Length, m_Count);
+			Array.Copy(m_Particles, particles, n);
+			return n;
+		}
+		public void SetParticles(Particle[] particles, int size)
+		{
+			size = Math.Max(0, Math.Min(size, particles.Length));
+			m_Particles = new Particle[size];
+			Array.Copy(particles, m_Particles, size);
+			m_Count = size;
+		}
+
+		internal override bool EngineTicks { get { return true; } }
+		internal override void EngineAttach() { if (playOnAwake) Play(false); }
+		internal override void EngineTick(float dt)
+		{
+			if (!m_Playing || m_Paused) return;
+			time += dt * playbackSpeed;
+			if (time >= duration)
+			{
+				if (loop && duration > 0f) time %= duration;
+				else { time = duration; m_Playing = false; }
+			}
+		}
+	}
+
+	public sealed class ParticleSystemRenderer : Renderer
+	{
+		public float maxParticleSize { get; set; } = 0.5f;
+	}
+}

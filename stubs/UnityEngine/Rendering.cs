@@ -1,0 +1,712 @@
+// Stand-in for the engine's rendering types (Texture2D, RenderTexture, Material, Shader, Mesh, Renderer, Camera,
+// Graphics, GL...): they keep their values and draw nothing.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
+	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, DefaultHDR = 9, R8 = 16 }
+	public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
+	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
+	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
+	public enum SpriteMeshType { FullRect = 0, Tight = 1 }
+	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
+	public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+
+	public class Texture : Object
+	{
+		internal int m_Width, m_Height;
+		public virtual int width { get { return m_Width; } set { m_Width = value; } }
+		public virtual int height { get { return m_Height; } set { m_Height = value; } }
+		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode { get; set; }
+		public int anisoLevel { get; set; } = 1;
+		public float mipMapBias { get; set; }
+		public Vector2 texelSize { get { return new Vector2(m_Width > 0 ? 1f / m_Width : 0f, m_Height > 0 ? 1f / m_Height : 0f); } }
+		public IntPtr GetNativeTexturePtr() { return IntPtr.Zero; }
+	}
+
+	// Keeps its pixels; LoadImage reads the size of PNG/JPEG data and keeps the encoded bytes.
+	public class Texture2D : Texture
+	{
+		Color32[] m_Pixels;
+		byte[] m_Encoded;
+		public TextureFormat format { get; private set; }
+		public int mipmapCount { get { return 1; } }
+		public bool alphaIsTransparency { get; set; }
+
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); this.format = format; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
+
+		public static Texture2D whiteTexture { get { Texture2D t = new Texture2D(4, 4); t.Fill(new Color32(255, 255, 255, 255)); return t; } }
+		public static Texture2D blackTexture { get { Texture2D t = new Texture2D(4, 4); t.Fill(new Color32(0, 0, 0, 255)); return t; } }
+
+		void Fill(Color32 c) { for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = c; }
+		public bool Resize(int width, int height)
+		{
+			m_Width = Math.Max(0, width); m_Height = Math.Max(0, height);
+			m_Pixels = new Color32[m_Width * m_Height];
+			return true;
+		}
+		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; return Resize(width, height); }
+
+		public Color GetPixel(int x, int y)
+		{
+			if (m_Width == 0 || m_Height == 0) return Color.clear;
+			x = Mathf.Clamp(x, 0, m_Width - 1); y = Mathf.Clamp(y, 0, m_Height - 1);
+			return m_Pixels[y * m_Width + x];
+		}
+		public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * m_Width), (int)(v * m_Height)); }
+		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
+		public Color[] GetPixels() { Color[] r = new Color[m_Pixels.Length]; for (int i = 0; i < r.Length; i++) r[i] = m_Pixels[i]; return r; }
+		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+		{
+			Color[] r = new Color[blockWidth * blockHeight];
+			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = GetPixel(x + i, y + j);
+			return r;
+		}
+		public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, m_Pixels.Length); i++) m_Pixels[i] = colors[i]; }
+		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+		{
+			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
+		}
+		public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
+		public void SetPixels32(Color32[] colors) { for (int i = 0; i < Math.Min(colors.Length, m_Pixels.Length); i++) m_Pixels[i] = colors[i]; }
+		public void Apply() { }
+		public void Apply(bool updateMipmaps) { }
+		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+		public void Compress(bool highQuality) { }
+		public void ReadPixels(Rect source, int destX, int destY) { }
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+		public byte[] GetRawTextureData() { byte[] b = new byte[m_Pixels.Length * 4]; for (int i = 0; i < m_Pixels.Length; i++) { b[i * 4] = m_Pixels[i].r; b[i * 4 + 1] = m_Pixels[i].g; b[i * 4 + 2] = m_Pixels[i].b; b[i * 4 + 3] = m_Pixels[i].a; } return b; }
+		public void LoadRawTextureData(byte[] data) { for (int i = 0; i < m_Pixels.Length && i * 4 + 3 < data.Length; i++) m_Pixels[i] = new Color32(data[i * 4], data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3]); }
+
+		public bool LoadImage(byte[] data) { return LoadImage(data, false); }
+		public bool LoadImage(byte[] data, bool markNonReadable)
+		{
+			int w, h;
+			if (!ImageSize(data, out w, out h)) { Resize(8, 8); Fill(new Color32(255, 0, 255, 255)); return false; }
+			Resize(w, h);
+			m_Encoded = data;
+			return true;
+		}
+		// Packs the textures in rows (shelves) into this texture, growing it to a power of two up to maxAtlasSize;
+		// returns each texture's rect in 0..1 UV space, in input order.
+		public Rect[] PackTextures(Texture2D[] textures, int padding) { return PackTextures(textures, padding, 2048, false); }
+		public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize) { return PackTextures(textures, padding, maximumAtlasSize, false); }
+		public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize, bool makeNoLongerReadable)
+		{
+			int n = textures.Length;
+			int[] px = new int[n], py = new int[n];
+			int size = 1;
+			for (int attempt = 0; attempt < 16; attempt++)
+			{
+				int x = 0, y = 0, row = 0, wmax = 0;
+				for (int i = 0; i < n; i++)
+				{
+					int w = textures[i] != null ? textures[i].width : 0, h = textures[i] != null ? textures[i].height : 0;
+					if (x > 0 && x + w > Math.Max(size, 1)) { x = 0; y += row + padding; row = 0; }
+					px[i] = x; py[i] = y;
+					x += w + padding; row = Math.Max(row, h); wmax = Math.Max(wmax, x);
+				}
+				int need = Math.Max(wmax, y + row);
+				if (need <= size || size >= maximumAtlasSize) break;
+				size = Math.Min(Mathf.NextPowerOfTwo(need), maximumAtlasSize);
+			}
+			Resize(size, size);
+			Rect[] r = new Rect[n];
+			for (int i = 0; i < n; i++)
+			{
+				Texture2D t = textures[i];
+				if (t == null) { r[i] = new Rect(0f, 0f, 0f, 0f); continue; }
+				for (int yy = 0; yy < t.height; yy++) for (int xx = 0; xx < t.width; xx++) SetPixel(px[i] + xx, py[i] + yy, t.GetPixel(xx, yy));
+				r[i] = new Rect((float)px[i] / size, (float)py[i] / size, (float)t.width / size, (float)t.height / size);
+			}
+			return r;
+		}
+		public byte[] EncodeToPNG() { return m_Encoded ?? new byte[0]; }
+		public byte[] EncodeToJPG() { return m_Encoded ?? new byte[0]; }
+		public byte[] EncodeToJPG(int quality) { return EncodeToJPG(); }
+
+		static bool ImageSize(byte[] d, out int w, out int h)
+		{
+			w = h = 0;
+			if (d == null || d.Length < 24) return false;
+			if (d[0] == 0x89 && d[1] == 'P' && d[2] == 'N' && d[3] == 'G')
+			{
+				w = (d[16] << 24) | (d[17] << 16) | (d[18] << 8) | d[19];
+				h = (d[20] << 24) | (d[21] << 16) | (d[22] << 8) | d[23];
+				return w > 0 && h > 0;
+			}
+			if (d[0] == 0xFF && d[1] == 0xD8)
+			{
+				int i = 2;
+				while (i + 9 < d.Length)
+				{
+					if (d[i] != 0xFF) { i++; continue; }
+					byte m = d[i + 1];
+					int len = (d[i + 2] << 8) | d[i + 3];
+					if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
+					{
+						h = (d[i + 5] << 8) | d[i + 6];
+						w = (d[i + 7] << 8) | d[i + 8];
+						return w > 0 && h > 0;
+					}
+					i += 2 + len;
+				}
+			}
+			return false;
+		}
+		internal override Object CloneAsset()
+		{
+			Texture2D t = (Texture2D)base.CloneAsset();
+			t.m_Pixels = (Color32[])m_Pixels.Clone();
+			return t;
+		}
+	}
+
+	public sealed class Texture3D : Texture
+	{
+		public Texture3D(int width, int height, int depth, TextureFormat format, bool mipmap) { m_Width = width; m_Height = height; this.depth = depth; }
+		public int depth { get; private set; }
+	}
+
+	public class RenderTexture : Texture
+	{
+		public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; this.depth = depth; }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth, format) { }
+		public int depth { get; set; }
+		public RenderTextureFormat format { get; set; }
+		public int antiAliasing { get; set; } = 1;
+		public bool useMipMap { get; set; }
+		public bool isPowerOfTwo { get; set; }
+		public bool IsCreated() { return m_Created; }
+		bool m_Created;
+		public bool Create() { m_Created = true; return true; }
+		public void Release() { m_Created = false; }
+		public void DiscardContents() { }
+		public void MarkRestoreExpected() { }
+		public static RenderTexture active { get; set; }
+		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
+		public static void ReleaseTemporary(RenderTexture temp) { }
+	}
+
+	public sealed class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+		public Vector2 pivot { get; private set; }
+		public float pixelsPerUnit { get; private set; } = 100f;
+		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+		{
+			return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+		}
+	}
+
+	public sealed class Shader : Object
+	{
+		static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
+		static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
+		static readonly Dictionary<string, object> s_Globals = new Dictionary<string, object>();
+		Shader() { }
+		public bool isSupported { get { return true; } }
+		public int maximumLOD { get; set; }
+		public int renderQueue { get { return 2000; } }
+		public static int globalMaximumLOD { get; set; }
+		public static Shader Find(string name)
+		{
+			if (name == null) return null;
+			Shader s;
+			if (!s_Shaders.TryGetValue(name, out s)) { s = new Shader(); s.name = name; s_Shaders[name] = s; }
+			return s;
+		}
+		public static int PropertyToID(string name)
+		{
+			lock (s_Ids) { int id; if (!s_Ids.TryGetValue(name, out id)) { id = s_Ids.Count + 1; s_Ids[name] = id; } return id; }
+		}
+		internal static string IdName(int id) { lock (s_Ids) foreach (var kv in s_Ids) if (kv.Value == id) return kv.Key; return "#" + id; }
+		public static void SetGlobalColor(string name, Color value) { s_Globals[name] = value; }
+		public static void SetGlobalFloat(string name, float value) { s_Globals[name] = value; }
+		public static void SetGlobalVector(string name, Vector4 value) { s_Globals[name] = value; }
+		public static void SetGlobalTexture(string name, Texture value) { s_Globals[name] = value; }
+		public static void SetGlobalMatrix(string name, Matrix4x4 value) { s_Globals[name] = value; }
+		public static void SetGlobalInt(string name, int value) { s_Globals[name] = (float)value; }
+		public static void EnableKeyword(string keyword) { s_Globals["kw:" + keyword] = true; }
+		public static void DisableKeyword(string keyword) { s_Globals.Remove("kw:" + keyword); }
+		public static bool IsKeywordEnabled(string keyword) { return s_Globals.ContainsKey("kw:" + keyword); }
+		public static void WarmupAllShaders() { }
+	}
+
+	// Named shader properties kept in a dictionary.
+	public class Material : Object
+	{
+		Dictionary<string, object> m_Props = new Dictionary<string, object>();
+		HashSet<string> m_Keywords = new HashSet<string>();
+
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { CopyPropertiesFromMaterial(source); shader = source.shader; name = source.name; renderQueue = source.renderQueue; }
+		public Material(string contents) { shader = Shader.Find("Custom/Material"); }
+
+		public Shader shader { get; set; }
+		public int renderQueue { get; set; } = -1;
+		public int passCount { get { return 1; } }
+		public string[] shaderKeywords { get { return new List<string>(m_Keywords).ToArray(); } set { m_Keywords = new HashSet<string>(value ?? new string[0]); } }
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+
+		T Get<T>(string n, T def) { object v; return m_Props.TryGetValue(n, out v) && v is T ? (T)v : def; }
+		public bool HasProperty(string name) { return m_Props.ContainsKey(name) || name == "_Color" || name == "_MainTex"; }
+		public bool HasProperty(int nameID) { return HasProperty(Shader.IdName(nameID)); }
+		public void SetColor(string name, Color value) { m_Props[name] = value; }
+		public void SetColor(int nameID, Color value) { SetColor(Shader.IdName(nameID), value); }
+		public Color GetColor(string name) { return Get(name, name == "_Color" ? Color.white : Color.clear); }
+		public Color GetColor(int nameID) { return GetColor(Shader.IdName(nameID)); }
+		public void SetFloat(string name, float value) { m_Props[name] = value; }
+		public void SetFloat(int nameID, float value) { SetFloat(Shader.IdName(nameID), value); }
+		public float GetFloat(string name) { return Get(name, 0f); }
+		public float GetFloat(int nameID) { return GetFloat(Shader.IdName(nameID)); }
+		public void SetInt(string name, int value) { m_Props[name] = (float)value; }
+		public void SetInt(int nameID, int value) { SetInt(Shader.IdName(nameID), value); }
+		public int GetInt(string name) { return (int)GetFloat(name); }
+		public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
+		public void SetVector(int nameID, Vector4 value) { SetVector(Shader.IdName(nameID), value); }
+		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
+		public Vector4 GetVector(int nameID) { return GetVector(Shader.IdName(nameID)); }
+		public void SetMatrix(string name, Matrix4x4 value) { m_Props[name] = value; }
+		public Matrix4x4 GetMatrix(string name) { return Get(name, Matrix4x4.identity); }
+		public void SetTexture(string name, Texture value) { m_Props[name] = value; }
+		public void SetTexture(int nameID, Texture value) { SetTexture(Shader.IdName(nameID), value); }
+		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
+		public Texture GetTexture(int nameID) { return GetTexture(Shader.IdName(nameID)); }
+		public void SetTextureOffset(string name, Vector2 offset) { m_Props[name + "_ST.offset"] = offset; }
+		public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
+		public void SetTextureScale(string name, Vector2 scale) { m_Props[name + "_ST.scale"] = scale; }
+		public Vector2 GetTextureScale(string name) { return Get(name + "_ST.scale", Vector2.one); }
+		public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
+		public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
+		public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
+		public bool SetPass(int pass) { return true; }
+		public void CopyPropertiesFromMaterial(Material mat)
+		{
+			if (mat == null) return;
+			m_Props = new Dictionary<string, object>(mat.m_Props);
+			m_Keywords = new HashSet<string>(mat.m_Keywords);
+		}
+		public void Lerp(Material start, Material end, float t)
+		{
+			foreach (var kv in start.m_Props)
+			{
+				object e;
+				if (!end.m_Props.TryGetValue(kv.Key, out e)) continue;
+				if (kv.Value is float && e is float) m_Props[kv.Key] = Mathf.Lerp((float)kv.Value, (float)e, t);
+				else if (kv.Value is Color && e is Color) m_Props[kv.Key] = Color.Lerp((Color)kv.Value, (Color)e, t);
+			}
+		}
+		internal override Object CloneAsset()
+		{
+			Material m = (Material)base.CloneAsset();
+			m.m_Props = new Dictionary<string, object>(m_Props);
+			m.m_Keywords = new HashSet<string>(m_Keywords);
+			return m;
+		}
+	}
+
+	public sealed class MaterialPropertyBlock
+	{
+		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
+		internal Dictionary<string, object> Props { get { return m_Props; } }
+		T Get<T>(string n, T def) { object v; return m_Props.TryGetValue(n, out v) && v is T ? (T)v : def; }
+		public bool isEmpty { get { return m_Props.Count == 0; } }
+		public void Clear() { m_Props.Clear(); }
+		public void SetColor(string name, Color value) { m_Props[name] = value; }
+		public void SetColor(int nameID, Color value) { SetColor(Shader.IdName(nameID), value); }
+		public Color GetColor(string name) { return Get(name, Color.clear); }
+		public Color GetColor(int nameID) { return GetColor(Shader.IdName(nameID)); }
+		public void SetFloat(string name, float value) { m_Props[name] = value; }
+		public void SetFloat(int nameID, float value) { SetFloat(Shader.IdName(nameID), value); }
+		public float GetFloat(string name) { return Get(name, 0f); }
+		public float GetFloat(int nameID) { return GetFloat(Shader.IdName(nameID)); }
+		public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
+		public void SetVector(int nameID, Vector4 value) { SetVector(Shader.IdName(nameID), value); }
+		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
+		public Vector4 GetVector(int nameID) { return GetVector(Shader.IdName(nameID)); }
+		public void SetTexture(string name, Texture value) { m_Props[name] = value; }
+		public void SetTexture(int nameID, Texture value) { SetTexture(Shader.IdName(nameID), value); }
+		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
+		public void SetMatrix(string name, Matrix4x4 value) { m_Props[name] = value; }
+	}
+
+	public sealed class Mesh : Object
+	{
+		public Mesh() { }
+		public Vector3[] vertices { get; set; } = new Vector3[0];
+		public Vector3[] normals { get; set; } = new Vector3[0];
+		public Vector4[] tangents { get; set; } = new Vector4[0];
+		public Vector2[] uv { get; set; } = new Vector2[0];
+		public Vector2[] uv2 { get; set; } = new Vector2[0];
+		public Color[] colors { get; set; } = new Color[0];
+		public Color32[] colors32 { get; set; } = new Color32[0];
+		public int[] triangles { get; set; } = new int[0];
+		public int subMeshCount { get; set; } = 1;
+		public int vertexCount { get { return vertices.Length; } }
+		public Bounds bounds { get; set; }
+		public bool isReadable { get { return true; } }
+		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
+		public void Clear(bool keepVertexLayout) { Clear(); }
+		public void RecalculateBounds()
+		{
+			if (vertices.Length == 0) { bounds = new Bounds(); return; }
+			Vector3 mn = vertices[0], mx = vertices[0];
+			foreach (Vector3 v in vertices) { mn = Vector3.Min(mn, v); mx = Vector3.Max(mx, v); }
+			Bounds b = new Bounds(); b.SetMinMax(mn, mx); bounds = b;
+		}
+		public void RecalculateNormals() { }
+		public void RecalculateTangents() { }
+		public void MarkDynamic() { }
+		public void Optimize() { }
+		public void UploadMeshData(bool markNoLongerReadable) { }
+		public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
+		public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
+		public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
+		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
+		// Joins the meshes into this one: vertices moved by each instance's matrix, triangle indices offset.
+		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
+		{
+			List<Vector3> v = new List<Vector3>(); List<Vector3> n = new List<Vector3>(); List<Vector2> u = new List<Vector2>();
+			List<Color> c = new List<Color>(); List<int> t = new List<int>(); List<BoneWeight> bw = new List<BoneWeight>();
+			foreach (CombineInstance ci in combine)
+			{
+				Mesh m = ci.mesh;
+				if (m == null) continue;
+				int baseIndex = v.Count;
+				foreach (Vector3 p in m.vertices) v.Add(useMatrices ? ci.transform.MultiplyPoint3x4(p) : p);
+				foreach (Vector3 p in m.normals) n.Add(useMatrices ? ci.transform.MultiplyVector(p).normalized : p);
+				u.AddRange(m.uv);
+				c.AddRange(m.colors);
+				bw.AddRange(m.boneWeights);
+				foreach (int i in m.triangles) t.Add(i + baseIndex);
+			}
+			vertices = v.ToArray(); normals = n.Count == v.Count ? n.ToArray() : new Vector3[0]; uv = u.Count == v.Count ? u.ToArray() : new Vector2[0];
+			colors = c.Count == v.Count ? c.ToArray() : new Color[0]; boneWeights = bw.Count == v.Count ? bw.ToArray() : new BoneWeight[0];
+			triangles = t.ToArray();
+			RecalculateBounds();
+		}
+		public int[] GetTriangles(int submesh) { return triangles; }
+		public void SetTriangles(int[] tris, int submesh) { triangles = tris; }
+		public int[] GetIndices(int submesh) { return triangles; }
+		public void SetIndices(int[] indices, MeshTopology topology, int submesh) { triangles = indices; }
+		public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
+		public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else uv2 = uvs.ToArray(); }
+		public void SetColors(List<Color> inColors) { colors = inColors.ToArray(); }
+		public void SetTriangles(List<int> tris, int submesh) { triangles = tris.ToArray(); }
+	}
+	public struct BoneWeight
+	{
+		public float weight0 { get; set; }
+		public float weight1 { get; set; }
+		public float weight2 { get; set; }
+		public float weight3 { get; set; }
+		public int boneIndex0 { get; set; }
+		public int boneIndex1 { get; set; }
+		public int boneIndex2 { get; set; }
+		public int boneIndex3 { get; set; }
+	}
+	public struct CombineInstance
+	{
+		public Mesh mesh { get; set; }
+		public int subMeshIndex { get; set; }
+		public Matrix4x4 transform { get; set; }
+	}
+	public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
+	public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
+
+	public sealed class MeshFilter : Component
+	{
+		Mesh m_Mesh;
+		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
+		public Mesh mesh { get { if (m_Mesh == null) m_Mesh = new Mesh(); return m_Mesh; } set { m_Mesh = value; } }
+	}
+
+	public class Renderer : Component
+	{
+		Material[] m_Materials = new Material[0];
+		bool m_Enabled = true;
+		MaterialPropertyBlock m_Block;
+		bool m_Instanced;
+
+		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+		public bool isVisible { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
+		public bool castShadows { get; set; }
+		public bool receiveShadows { get; set; }
+		public int sortingOrder { get; set; }
+		public int sortingLayerID { get; set; }
+		public string sortingLayerName { get; set; } = "Default";
+		public int lightmapIndex { get; set; } = -1;
+		public bool useLightProbes { get; set; }
+		public Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, Vector3.one)); } }
+
+		public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; } }
+		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; } }
+		// Reading material/materials makes this renderer's own copies, as the engine does.
+		public Material material
+		{
+			get { Instance(); return m_Materials.Length > 0 ? m_Materials[0] : null; }
+			set { sharedMaterial = value; m_Instanced = true; }
+		}
+		public Material[] materials
+		{
+			get { Instance(); return (Material[])m_Materials.Clone(); }
+			set { sharedMaterials = value; m_Instanced = true; }
+		}
+		void Instance()
+		{
+			if (m_Instanced) return;
+			m_Instanced = true;
+			for (int i = 0; i < m_Materials.Length; i++)
+				if (m_Materials[i] != null) { Material m = new Material(m_Materials[i]); m.name = m_Materials[i].name + " (Instance)"; m_Materials[i] = m; }
+		}
+		public void SetPropertyBlock(MaterialPropertyBlock properties)
+		{
+			if (properties == null) { m_Block = null; return; }
+			m_Block = new MaterialPropertyBlock();
+			foreach (var kv in properties.Props) m_Block.Props[kv.Key] = kv.Value;
+		}
+		public void GetPropertyBlock(MaterialPropertyBlock dest)
+		{
+			dest.Clear();
+			if (m_Block != null) foreach (var kv in m_Block.Props) dest.Props[kv.Key] = kv.Value;
+		}
+	}
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer
+	{
+		public Mesh sharedMesh { get; set; }
+		public Transform[] bones { get; set; } = new Transform[0];
+		public Transform rootBone { get; set; }
+		public bool updateWhenOffscreen { get; set; }
+		public SkinQuality quality { get; set; }
+		public Bounds localBounds { get; set; }
+		public void BakeMesh(Mesh mesh) { if (mesh != null && sharedMesh != null) { mesh.vertices = sharedMesh.vertices; mesh.triangles = sharedMesh.triangles; } }
+	}
+	public sealed class LineRenderer : Renderer
+	{
+		Vector3[] m_Positions = new Vector3[0];
+		public bool useWorldSpace { get; set; } = true;
+		public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, value); } }
+		public void SetVertexCount(int count) { positionCount = count; }
+		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
+		public Vector3 GetPosition(int index) { return m_Positions[index]; }
+		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+		public float startWidth { get; set; } = 1f;
+		public float endWidth { get; set; } = 1f;
+		public Color startColor { get; set; } = Color.white;
+		public Color endColor { get; set; } = Color.white;
+	}
+	public sealed class TrailRenderer : Renderer
+	{
+		public float time { get; set; } = 5f;
+		public float startWidth { get; set; } = 1f;
+		public float endWidth { get; set; } = 1f;
+		public void Clear() { }
+	}
+
+	public sealed class Light : Behaviour
+	{
+		public LightType type { get; set; } = LightType.Point;
+		public Color color { get; set; } = Color.white;
+		public float intensity { get; set; } = 1f;
+		public float range { get; set; } = 10f;
+		public float spotAngle { get; set; } = 30f;
+		public LightShadows shadows { get; set; }
+		public int cullingMask { get; set; } = -1;
+	}
+
+	// Keeps the projection settings; screen/world conversions are computed from them.
+	public sealed class Camera : Behaviour
+	{
+		static readonly List<Camera> s_All = new List<Camera>();
+
+		public float fieldOfView { get; set; } = 60f;
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float farClipPlane { get; set; } = 1000f;
+		public bool orthographic { get; set; }
+		public float orthographicSize { get; set; } = 5f;
+		public float depth { get; set; }
+		public int cullingMask { get; set; } = -1;
+		public int eventMask { get; set; } = -1;
+		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		public RenderTexture targetTexture { get; set; }
+		public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
+		public DepthTextureMode depthTextureMode { get; set; }
+		public bool useOcclusionCulling { get; set; } = true;
+		public bool allowHDR { get; set; }
+		public bool hdr { get; set; }
+		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix; } }
+		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
+		Matrix4x4? m_Projection;
+		public Matrix4x4 projectionMatrix
+		{
+			get
+			{
+				if (m_Projection.HasValue) return m_Projection.Value;
+				if (orthographic) { float h = orthographicSize, w = h * aspect; return Matrix4x4.Ortho(-w, w, -h, h, nearClipPlane, farClipPlane); }
+				return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
+			}
+			set { m_Projection = value; }
+		}
+		public void ResetProjectionMatrix() { m_Projection = null; }
+		public Rect pixelRect
+		{
+			get { Rect r = rect; float W = targetTexture != null ? targetTexture.width : Screen.width, H = targetTexture != null ? targetTexture.height : Screen.height; return new Rect(r.x * W, r.y * H, r.width * W, r.height * H); }
+			set { float W = Screen.width, H = Screen.height; rect = new Rect(value.x / W, value.y / H, value.width / W, value.height / H); }
+		}
+		public int pixelWidth { get { return (int)pixelRect.width; } }
+		public int pixelHeight { get { return (int)pixelRect.height; } }
+		float m_Aspect = -1f;
+		public float aspect { get { if (m_Aspect > 0f) return m_Aspect; Rect p = pixelRect; return p.height > 0f ? p.width / p.height : 1f; } set { m_Aspect = value; } }
+		public void ResetAspect() { m_Aspect = -1f; }
+
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in s_All) if (!c.m_Destroyed && c.m_Enabled && c.m_GameObject.activeInHierarchy && c.m_GameObject.CompareTag("MainCamera")) return c;
+				return null;
+			}
+		}
+		public static Camera current { get { return s_Current; } }
+		static Camera s_Current;
+		public static Camera[] allCameras
+		{
+			get { List<Camera> r = new List<Camera>(); foreach (Camera c in s_All) if (!c.m_Destroyed && c.m_Enabled && c.m_GameObject.activeInHierarchy) r.Add(c); return r.ToArray(); }
+		}
+		public static int allCamerasCount { get { return allCameras.Length; } }
+		internal override void EngineAttach() { s_All.Add(this); }
+		internal override void EngineDetach() { s_All.Remove(this); }
+
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 c = worldToCameraMatrix.MultiplyPoint(position);
+			Vector4 clip = projectionMatrix * new Vector4(c.x, c.y, c.z, 1f);
+			float w = clip.w != 0f ? clip.w : 1f;
+			return new Vector3((clip.x / w + 1f) * 0.5f, (clip.y / w + 1f) * 0.5f, -c.z);
+		}
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			Matrix4x4 inv = (projectionMatrix * worldToCameraMatrix).inverse;
+			float z = position.z;
+			float ndcZ;
+			if (orthographic) { float n = nearClipPlane, f = farClipPlane; ndcZ = (-2f / (f - n)) * (-z) - (f + n) / (f - n); }
+			else { Vector4 clipp = projectionMatrix * new Vector4(0f, 0f, -z, 1f); ndcZ = clipp.w != 0f ? clipp.z / clipp.w : 0f; }
+			Vector4 p = inv * new Vector4(position.x * 2f - 1f, position.y * 2f - 1f, ndcZ, 1f);
+			return p.w != 0f ? new Vector3(p.x / p.w, p.y / p.w, p.z / p.w) : new Vector3(p.x, p.y, p.z);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
+		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
+		public Vector3 ViewportToScreenPoint(Vector3 p) { Rect r = pixelRect; return new Vector3(r.x + p.x * r.width, r.y + p.y * r.height, p.z); }
+		public Vector3 ScreenToViewportPoint(Vector3 p) { Rect r = pixelRect; return new Vector3(r.width != 0f ? (p.x - r.x) / r.width : 0f, r.height != 0f ? (p.y - r.y) / r.height : 0f, p.z); }
+		public Ray ViewportPointToRay(Vector3 p)
+		{
+			Vector3 a = ViewportToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
+			Vector3 b = ViewportToWorldPoint(new Vector3(p.x, p.y, farClipPlane));
+			return new Ray(a, b - a);
+		}
+		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
+		public void Render() { s_Current = this; s_Current = null; }
+		public void RenderWithShader(Shader shader, string replacementTag) { }
+		public void SetReplacementShader(Shader shader, string replacementTag) { }
+		public void ResetReplacementShader() { }
+		public void CopyFrom(Camera other)
+		{
+			if (other == null) return;
+			fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane;
+			orthographic = other.orthographic; orthographicSize = other.orthographicSize; depth = other.depth; cullingMask = other.cullingMask;
+			clearFlags = other.clearFlags; backgroundColor = other.backgroundColor; rect = other.rect; targetTexture = other.targetTexture;
+		}
+	}
+
+	public static class Graphics
+	{
+		public static void Blit(Texture source, RenderTexture dest) { }
+		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
+		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
+		public static void Blit(Texture source, Material mat) { }
+		public static void DrawTexture(Rect screenRect, Texture texture) { }
+		public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { }
+		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
+		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
+		public static void SetRenderTarget(RenderTexture rt) { RenderTexture.active = rt; }
+	}
+
+	public static class GL
+	{
+		public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1, LINE_STRIP = 2;
+		public static void PushMatrix() { }
+		public static void PopMatrix() { }
+		public static void LoadOrtho() { }
+		public static void LoadIdentity() { }
+		public static void LoadPixelMatrix() { }
+		public static void MultMatrix(Matrix4x4 m) { }
+		public static void Begin(int mode) { }
+		public static void End() { }
+		public static void Vertex(Vector3 v) { }
+		public static void Vertex3(float x, float y, float z) { }
+		public static void TexCoord(Vector3 v) { }
+		public static void TexCoord2(float x, float y) { }
+		public static void Color(Color c) { }
+		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
+		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
+		public static void Flush() { }
+		public static void IssuePluginEvent(int eventID) { }
+		public static bool sRGBWrite { get; set; }
+		public static bool invertCulling { get; set; }
+		public static Matrix4x4 modelview { get; set; } = Matrix4x4.identity;
+	}
+
+	public sealed class Font : Object
+	{
+		public Font() { }
+		public Font(string name) { this.name = name; }
+		public Material material { get; set; }
+		public string[] fontNames { get; set; } = new string[0];
+		public bool dynamic { get { return true; } }
+		public int fontSize { get { return 16; } }
+		public int lineHeight { get { return 16; } }
+		public bool HasCharacter(char c) { return true; }
+		public void RequestCharactersInTexture(string characters) { }
+		public void RequestCharactersInTexture(string characters, int size) { }
+		public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
+		public static event Action<Font> textureRebuilt { add { } remove { } }
+	}
+	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
+	public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
+
+	public sealed class GUIText : Behaviour
+	{
+		public string text { get; set; } = "";
+		public Material material { get; set; }
+		public Font font { get; set; }
+		public int fontSize { get; set; }
+		public FontStyle fontStyle { get; set; }
+		public Color color { get; set; } = Color.white;
+		public Vector2 pixelOffset { get; set; }
+		public TextAnchor anchor { get; set; }
+		public TextAlignment alignment { get; set; }
+	}
+}

@@ -1,0 +1,220 @@
+// Stand-in for the engine's WWW/WWWForm: real HTTP requests through System.Net.Http.HttpClient (and file:// reads).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class WWWForm
+	{
+		readonly List<KeyValuePair<string, byte[]>> m_Fields = new List<KeyValuePair<string, byte[]>>();
+		readonly List<string[]> m_Files = new List<string[]>();   // name, fileName, mimeType
+		readonly List<byte[]> m_FileData = new List<byte[]>();
+		readonly string m_Boundary = "----form" + Guid.NewGuid().ToString("N");
+
+		public void AddField(string fieldName, string value) { AddField(fieldName, value, Encoding.UTF8); }
+		public void AddField(string fieldName, string value, Encoding e) { m_Fields.Add(new KeyValuePair<string, byte[]>(fieldName, e.GetBytes(value ?? ""))); }
+		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, "file.dat", "application/octet-stream"); }
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, "application/octet-stream"); }
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
+		{
+			m_Files.Add(new[] { fieldName, fileName ?? "file.dat", mimeType ?? "application/octet-stream" });
+			m_FileData.Add(contents ?? new byte[0]);
+		}
+
+		bool Multipart { get { return m_Files.Count > 0; } }
+
+		public Dictionary<string, string> headers
+		{
+			get
+			{
+				var h = new Dictionary<string, string>();
+				h["Content-Type"] = Multipart ? "multipart/form-data; boundary=\"" + m_Boundary + "\"" : "application/x-www-form-urlencoded";
+				return h;
+			}
+		}
+
+		public byte[] data
+		{
+			get
+			{
+				MemoryStream ms = new MemoryStream();
+				if (!Multipart)
+				{
+					bool first = true;
+					foreach (var f in m_Fields)
+					{
+						string part = (first ? "" : "&") + Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(f.Value));
+						byte[] b = Encoding.ASCII.GetBytes(part);
+						ms.Write(b, 0, b.Length);
+						first = false;
+					}
+					return ms.ToArray();
+				}
+				Action<string> w = s => { byte[] b = Encoding.UTF8.GetBytes(s); ms.Write(b, 0, b.Length); };
+				foreach (var f in m_Fields)
+				{
+					w("--" + m_Boundary + "\r\nContent-Type: text/plain; charset=\"utf-8\"\r\nContent-disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n");
+					ms.Write(f.Value, 0, f.Value.Length);
+					w("\r\n");
+				}
+				for (int i = 0; i < m_Files.Count; i++)
+				{
+					w("--" + m_Boundary + "\r\nContent-Type: " + m_Files[i][2] + "\r\nContent-disposition: form-data; name=\"" + m_Files[i][0] + "\"; filename=\"" + m_Files[i][1] + "\"\r\n\r\n");
+					ms.Write(m_FileData[i], 0, m_FileData[i].Length);
+					w("\r\n");
+				}
+				w("--" + m_Boundary + "--\r\n");
+				return ms.ToArray();
+			}
+		}
+	}
+
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(100) };
+
+		readonly string m_Url;
+		volatile bool m_Done;
+		byte[] m_Bytes = new byte[0];
+		string m_Error;
+		string m_Text;
+		Dictionary<string, string> m_Headers = new Dictionary<string, string>();
+		Texture2D m_Texture;
+		readonly System.Threading.CancellationTokenSource m_Cancel = new System.Threading.CancellationTokenSource();
+
+		public WWW(string url) { m_Url = url; Begin(null, null); }
+		public WWW(string url, WWWForm form) { m_Url = url; Begin(form.data, form.headers); }
+		public WWW(string url, byte[] postData) { m_Url = url; Begin(postData ?? new byte[0], null); }
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers) { m_Url = url; Begin(postData, headers); }
+		public WWW(string url, byte[] postData, Hashtable headers)
+		{
+			m_Url = url;
+			Dictionary<string, string> h = new Dictionary<string, string>();
+			if (headers != null) foreach (DictionaryEntry e in headers) h[e.Key.ToString()] = e.Value == null ? "" : e.Value.ToString();
+			Begin(postData, h);
+		}
+
+		void Begin(byte[] post, Dictionary<string, string> headers)
+		{
+			if (m_Url != null && m_Url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+			{
+				try { m_Bytes = File.ReadAllBytes(new Uri(m_Url).LocalPath); }
+				catch (Exception e) { m_Error = "Couldn't open file " + m_Url + ": " + e.Message; }
+				m_Done = true;
+				return;
+			}
+			Task.Run(() => Send(post, headers));
+		}
+
+		async Task Send(byte[] post, Dictionary<string, string> headers)
+		{
+			try
+			{
+				HttpRequestMessage req = new HttpRequestMessage(post != null ? HttpMethod.Post : HttpMethod.Get, m_Url);
+				string contentType = "application/x-www-form-urlencoded";
+				if (post != null) req.Content = new ByteArrayContent(post);
+				if (headers != null)
+					foreach (var kv in headers)
+					{
+						if (string.Equals(kv.Key, "Content-Type", StringComparison.OrdinalIgnoreCase)) { contentType = kv.Value; continue; }
+						if (string.Equals(kv.Key, "Expect", StringComparison.OrdinalIgnoreCase) && string.IsNullOrEmpty(kv.Value)) { req.Headers.ExpectContinue = false; continue; }
+						if (!req.Headers.TryAddWithoutValidation(kv.Key, kv.Value) && req.Content != null) req.Content.Headers.TryAddWithoutValidation(kv.Key, kv.Value);
+					}
+				if (req.Content != null) req.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
+				using (HttpResponseMessage resp = await s_Client.SendAsync(req, m_Cancel.Token).ConfigureAwait(false))
+				{
+					byte[] body = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+					Dictionary<string, string> h = new Dictionary<string, string>();
+					h["STATUS"] = "HTTP/" + resp.Version.ToString(2) + " " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
+					foreach (var kv in resp.Headers) h[kv.Key.ToUpperInvariant()] = string.Join(", ", kv.Value);
+					foreach (var kv in resp.Content.Headers) h[kv.Key.ToUpperInvariant()] = string.Join(", ", kv.Value);
+					m_Headers = h;
+					m_Bytes = body;
+					if (!resp.IsSuccessStatusCode) m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
+				}
+			}
+			catch (OperationCanceledException) { m_Error = m_Cancel.IsCancellationRequested ? "Aborted" : "Request timeout"; }
+			catch (Exception e) { m_Error = e.InnerException != null ? e.InnerException.Message : e.Message; }
+			finally { m_Done = true; }
+		}
+
+		public override bool keepWaiting { get { return !m_Done; } }
+		public bool isDone { get { return m_Done; } }
+		public string url { get { return m_Url; } }
+		public float progress { get { return m_Done ? 1f : 0f; } }
+		public float uploadProgress { get { return m_Done ? 1f : 0f; } }
+		public int bytesDownloaded { get { return m_Done ? m_Bytes.Length : 0; } }
+		public string error { get { return m_Done ? m_Error : null; } }
+		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
+		public int size { get { return bytes.Length; } }
+		public string text
+		{
+			get
+			{
+				if (!m_Done) return "";
+				if (m_Text == null)
+				{
+					int skip = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
+					m_Text = Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
+				}
+				return m_Text;
+			}
+		}
+		public Dictionary<string, string> responseHeaders { get { return m_Done ? m_Headers : new Dictionary<string, string>(); } }
+		public Texture2D texture
+		{
+			get
+			{
+				if (m_Texture == null) { m_Texture = new Texture2D(2, 2); if (m_Done) m_Texture.LoadImage(m_Bytes); }
+				return m_Texture;
+			}
+		}
+		public Texture2D textureNonReadable { get { return texture; } }
+		public void LoadImageIntoTexture(Texture2D tex) { if (tex != null && m_Done) tex.LoadImage(m_Bytes); }
+		public AssetBundle assetBundle { get { return m_Done && m_Error == null ? new AssetBundle(Path.GetFileName(new Uri(m_Url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(m_Url).AbsolutePath : m_Url), m_Bytes) : null; } }
+		public AudioClip audioClip { get { return GetAudioClip(false); } }
+		public AudioClip GetAudioClip(bool threeD) { AudioClip c = new AudioClip(); c.name = Path.GetFileName(m_Url ?? ""); return c; }
+		public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(threeD); }
+		public ThreadPriority threadPriority { get; set; }
+
+		public void Dispose() { if (!m_Done) m_Cancel.Cancel(); }
+
+		public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
+		public static string EscapeURL(string s, Encoding e)
+		{
+			if (s == null) return null;
+			StringBuilder sb = new StringBuilder();
+			foreach (byte b in e.GetBytes(s))
+			{
+				char c = (char)b;
+				if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || c == '-' || c == '_' || c == '.' || c == '*') sb.Append(c);
+				else if (c == ' ') sb.Append('+');
+				else sb.Append('%').Append(((int)b).ToString("x2"));
+			}
+			return sb.ToString();
+		}
+		public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
+		public static string UnEscapeURL(string s, Encoding e)
+		{
+			if (s == null) return null;
+			if (s.IndexOf('%') < 0 && s.IndexOf('+') < 0) return s;
+			List<byte> bytes = new List<byte>();
+			for (int i = 0; i < s.Length; i++)
+			{
+				char c = s[i];
+				if (c == '+') bytes.Add((byte)' ');
+				else if (c == '%' && i + 2 < s.Length && Uri.IsHexDigit(s[i + 1]) && Uri.IsHexDigit(s[i + 2])) { bytes.Add(Convert.ToByte(s.Substring(i + 1, 2), 16)); i += 2; }
+				else bytes.AddRange(e.GetBytes(c.ToString()));
+			}
+			return e.GetString(bytes.ToArray());
+		}
+		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
+	}
+}
