@@ -164,7 +164,7 @@ public class AnimationRateControl : INSMonoBehaviour
                     {
                         // The timer is rescaled by the same ratio so playback keeps its place:
                         // timer 0.3 of 0.6 s becomes 0.25 at 0.5 s.
-                        info.anim.Tween.timer = (info.anim.Tween.timer * info.anim.Tween.tween_time) / prev_tween_time;
+                        info.anim.Tween.current_time = (info.anim.Tween.current_time * info.anim.Tween.tween_time) / prev_tween_time;
                     }
                 }
                 else

@@ -34,6 +34,13 @@ public class App : TMonoBehaviourSingleton<App>
 
         public float battle_timescale_game;
 
+        /// <summary>
+        /// Set while a patch download is running; whoever next requests an asset
+        /// initialization clears it, so the new assets are loaded once.
+        /// </summary>
+        public bool is_reinit_assets;
+
+
         private bool m_battle_autoplay;
         private float m_timescale_game = 1f;
 
@@ -89,7 +96,7 @@ public class App : TMonoBehaviourSingleton<App>
                 QualitySettings.vSyncCount = 0;
 
                 // フレームレートを30fpsに固定
-                Global.frameRate = 30;
+                Global.TARGET_FRAME_RATE = 30;
         }
 	
         // Update is called once per frame
@@ -137,9 +144,11 @@ public class App : TMonoBehaviourSingleton<App>
                 if (TSingleton<HttpMgr>.instance != null)
                         TSingleton<HttpMgr>.instance.OnApplicationPause (pauseStatus);
 
+#if UNITY_ANDROID
                 if (TMonoBehaviourSingleton<GALBELIAMgr>.instance != null) {
                         TMonoBehaviourSingleton<GALBELIAMgr>.instance.OnApplicationPause (pauseStatus);
                 }
+#endif
 
                 if (TSingleton<WebMgr>.instance != null)
                         TSingleton<WebMgr>.instance.OnApplicationPause (pauseStatus);
@@ -281,7 +290,7 @@ public class App : TMonoBehaviourSingleton<App>
 
                 // The push notice service is only requested when the galbelia user setting is off; if
                 // it is missing this is logged but is not treated as an init failure.
-                if (!TSingleton<SettingsMgr>.ins.userInfo.galbelia) 
+                if (!TSingleton<SettingsMgr>.ins.settings.galbelia) 
                 {
                         if (ServiceLocator<AmbPushNotice>.instance == null)
                         {

@@ -77,8 +77,8 @@ public class BattleDirection3D : BattleDirectionBase
 		//-待機モーション状態に戻す.
 		for (int i=0; i<Const.BATTLE5_USER_MAX; ++i) {
 			BattleModelManage.ModelInfo model_info = BattleManageBase<BattleModelManage>.instance.GetModelInfo(BATTLE5_MEMBER_TYPE.USER1 + i);
-			if (model_info != null && model_info.m_chara_anim != null) {
-				model_info.m_chara_anim.playWaitAnimation(false, false);
+			if (model_info != null && model_info.modelControl != null) {
+				model_info.modelControl.playWaitAnimation(false, false);
 			}
 		}
 
@@ -127,10 +127,10 @@ public class BattleDirection3D : BattleDirectionBase
 
 		//勝っている場合は敵を死亡状態にしておく
 		BattleModelManage.ModelInfo enemy_model = BattleManageBase<BattleModelManage>.instance.GetModelInfo(BATTLE5_MEMBER_TYPE.ENEMY1);
-		if (enemy_model != null && enemy_model.m_chara_anim != null) {
-			if (enemy_model.m_chara_anim.nowAnime == ModelCmnAnimData.ANIMATION_TYPE.down) {
-				Action tmp = enemy_model.m_chara_anim.onEndMotion;
-				enemy_model.m_chara_anim.onEndMotion = null;
+		if (enemy_model != null && enemy_model.modelControl != null) {
+			if (enemy_model.modelControl.nowAnimType == ModelCmnAnimData.ANIMATION_TYPE.down) {
+				Action tmp = enemy_model.modelControl.currentDownEndCallback;
+				enemy_model.modelControl.downEndCallback = null;
 				if (tmp != null) tmp();
 			}
 		}
@@ -252,8 +252,8 @@ public class BattleDirection3D : BattleDirectionBase
 		//-待機モーション状態に戻す.
 		for (int i=0; i<Const.BATTLE5_USER_MAX; ++i) {
 			BattleModelManage.ModelInfo model_info = BattleManageBase<BattleModelManage>.instance.GetModelInfo(BATTLE5_MEMBER_TYPE.USER1 + i);
-			if (model_info != null && model_info.m_chara_anim != null) {
-				model_info.m_chara_anim.playWaitAnimation(false, false);
+			if (model_info != null && model_info.modelControl != null) {
+				model_info.modelControl.playWaitAnimation(false, false);
 			}
 		}
 		BattleActionMgr.instance.ChangeActionAllCamera(delegate(){
@@ -433,9 +433,9 @@ public class BattleDirection3D : BattleDirectionBase
 	{
 		if (!m_is_directskip) {
 			BattleModelManage.ModelInfo enemy_model = BattleManageBase<BattleModelManage>.instance.GetModelInfo(BATTLE5_MEMBER_TYPE.ENEMY1);
-			if (enemy_model != null && enemy_model.m_chara_anim != null) {
-				if (enemy_model.m_chara_anim.nowAnime == ModelCmnAnimData.ANIMATION_TYPE.down) {
-					enemy_model.m_chara_anim.onEndMotion = new Action(this.cbBattleWinDirectStart);
+			if (enemy_model != null && enemy_model.modelControl != null) {
+				if (enemy_model.modelControl.nowAnimType == ModelCmnAnimData.ANIMATION_TYPE.down) {
+					enemy_model.modelControl.downEndCallback = new Action(this.cbBattleWinDirectStart);
 					return;
 				}
 			}

@@ -439,10 +439,10 @@ public abstract partial class BattleDirectionBase
 				if (isBoss && !TSingleton<BattleMgr>.Instance.isForceChgModel)
 				{
 					BattleModelManage.ModelInfo modelInfo = BattleManageBase<BattleModelManage>.instance.GetModelInfo(BATTLE5_MEMBER_TYPE.ENEMY1);
-					if (modelInfo != null && modelInfo.model != null)
+					if (modelInfo != null && modelInfo.modelControl != null)
 					{
-						modelInfo.model.clearStatus();
-						bossObj = modelInfo.model.gameObject;
+						modelInfo.modelControl.clearStatus();
+						bossObj = modelInfo.modelControl.gameObject;
 					}
 				}
 				scriptor.setValue(BattleDirectionBase.DIRECT_CAMERA_VALUE_NAME, new ScriptorVariableGameObject(this.getCameraObj(), false));

@@ -457,8 +457,10 @@
     AU,
     SOFTBANK,
     WILLCOM,
-    EMOBILE
+    EMOBILE,
+    APPLICATION,        // キャリアを通さないアプリ配信
   }
+
 
   public enum CARD_SLOT
   {

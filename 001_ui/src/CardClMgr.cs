@@ -20,6 +20,11 @@ public class CardClMgr : TSingleton<CardClMgr>
 
 	public bool ieh => m_is_busy;
 
+	// Other names callers use for the same state.
+	public int restoration_num { get { return ieg; } set { ieg = value; } }
+	public bool isConnecting => m_is_busy;
+	public CardCollectionShowReceiveData m_cardcollection => m_card_collection_data;
+
 	public bool initialize()
 	{
 		m_card_collection_data = null;
@@ -32,7 +37,7 @@ public class CardClMgr : TSingleton<CardClMgr>
 	{
 		// The collection link is reported as unusable on the result and collection scenes,
 		// whatever the data holds.
-		SCENE_ID sceneId = (SCENE_ID)TSingleton<SimpleSceneMgr>.Instance.ijn;
+		SCENE_ID sceneId = (SCENE_ID)TSingleton<SimpleSceneMgr>.Instance.nowSceneID;
 		if (sceneId == SCENE_ID.SCENE_RESULT || sceneId == SCENE_ID.SCENE_CARDCL)
 		{
 			return false;

@@ -290,6 +290,25 @@ public class CardCsvData
 	}
 
 	/// <summary>
+	/// The arthur type of the card this one becomes by GOD evolution; NULL when it has none.
+	/// </summary>
+	public ARTHUR_TYPE GetGodArthurType()
+	{
+		CardEvoCsvData evo_data = TSingleton< CardEvoDataContainer >.instance.getCardEvoCsvData( base_cardid );
+		if( evo_data == null || evo_data.evo_infos == null )
+			return ARTHUR_TYPE.NULL;
+		foreach( var evo_info in evo_data.evo_infos )
+		{
+			if( evo_info.type != EVOLUTION_TYPE.GOD )
+				continue;
+			CardCsvData god_card = TSingleton< CardDataContainer >.instance.getCardCsvData( evo_info.cardid );
+			if( god_card != null )
+				return god_card.GetArthurType();
+		}
+		return ARTHUR_TYPE.NULL;
+	}
+
+	/// <summary>
 	/// 覚醒: the bonus skill is used when the card has one and the arthur type in play is the
 	/// card's own.
 	/// </summary>

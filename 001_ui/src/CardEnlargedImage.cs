@@ -27,7 +27,7 @@ class CardEnlargedImage : INSMonoBehaviour
 		TSingleton<HttpMgr>.Instance.send(url, textureRecvFunc_);
 	}
 
-	private void OnReceiveTexture(Texture2D tex2d)
+	private void OnReceiveTexture(Texture2D tex2d, string url)
 	{
 		texture_ = tex2d;
 	}
@@ -54,7 +54,7 @@ class CardEnlargedImage : INSMonoBehaviour
 
         if (texture_ != null) {
             if (recvFunc != null) {
-                recvFunc(texture_ as Texture2D);
+                recvFunc(texture_ as Texture2D, urlHash_);
             }
             
             return true;

@@ -44,7 +44,7 @@ public class CardEnlargedImageMgr : INSMonoBehaviour
             if (cardEnlargedImage_.CheckURL(url, recvFunc)) {
                 // This call comes after CheckURL, so a cached texture reaches recvFunc twice.
                 // While the download is pending it receives null first.
-                recvFunc(GetTexture() as Texture2D);
+                recvFunc(GetTexture() as Texture2D, url);
                 return true;
             }
             else {

@@ -727,7 +727,7 @@ public class CardImage_Enlarged : UI_InOut
 	}
 
 	// 表示画像取得コールバック
-	private void LoadEnlargedIconCallback( UnityEngine.Texture2D icon )
+	private void LoadEnlargedIconCallback( UnityEngine.Texture2D icon, string url )
 	{
 		component_texture.mainTexture = icon;
 

@@ -31,6 +31,9 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		private int		_serialID;
 		private SerialIDType idType;        // _serialIDのタイプ。
 
+		public bool isDifferentElement { get; set; }	// ベースと異なる属性の素材
+		public bool isObstacle { get; set; }			// 合成の妨げになる素材
+
 		public SelectedData()
 		{
 			Clear();
@@ -40,6 +43,8 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		{
 			_uniqID = a.uniqID;
 			_serialID = a._serialID;
+			isDifferentElement = a.isDifferentElement;
+			isObstacle = a.isObstacle;
 
 			if (a.isCardSerialID) idType = SerialIDType.Card;
 			else if (a.isSphereSerialID) idType = SerialIDType.Sphere;
@@ -403,9 +408,9 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		{
 			var slot = CardFusionDataPool.instance;
 			if (slot == null) return null;
-			if (slot.slotIndex < 0) return null;
-			if (slot.slotIndex >= _selectedList.Count) return null;
-			return _selectedList[slot.slotIndex];
+			if (slot.CurrentMaterialSlot < 0) return null;
+			if (slot.CurrentMaterialSlot >= _selectedList.Count) return null;
+			return _selectedList[slot.CurrentMaterialSlot];
 		}
 	}
 
@@ -551,7 +556,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 					CardFusionDataPool slot = CardFusionDataPool.instance;
 					// If the new base card is already in the material list, it is removed there
 					// first so one card is never both base and material.
-					int remove_index = slot.materialList.FindIndex(a=>a.IsEquals(id_pair));
+					int remove_index = slot.ExpMaterialList.FindIndex(a=>a.IsEquals(id_pair));
 					if (remove_index >= 0) slot.RemoveExpMaterial(remove_index);
 
 					// 選択状態
@@ -883,7 +888,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		}
 
 		// レベルを修行先のプレビューに合わせる
-		long unique_id = CardFusionDataPool.instance.baseCardUniqId;
+		long unique_id = CardFusionDataPool.instance.ExpBaseUniqueID;
 		proto.CardInfo base_card_data = CardMgr.instance.GetCardInfoFromUniqID(unique_id);
 		if (base_card_data == null)
 			return false;
@@ -928,7 +933,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 			return false;
 
 		// フレームを修行先のプレビューに合わせる
-		long unique_id = CardFusionDataPool.instance.baseCardUniqId;
+		long unique_id = CardFusionDataPool.instance.ExpBaseUniqueID;
 		proto.CardInfo base_card_data = CardMgr.instance.GetCardInfoFromUniqID(unique_id);
 		if (base_card_data == null)
 			return false;
@@ -973,7 +978,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		}
 
 		// レベルを修行先のプレビューに合わせる
-		long unique_id = CardFusionDataPool.instance.baseCardUniqId;
+		long unique_id = CardFusionDataPool.instance.ExpBaseUniqueID;
 		proto.SphrInfo base_card_data = CardMgr.instance.GetSphereInfo(unique_id);
 		if (base_card_data == null) return false;
 
@@ -1016,7 +1021,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		}
 
 		// レベルを修行先のプレビューに合わせる
-		long unique_id = CardFusionDataPool.instance.baseCardUniqId;
+		long unique_id = CardFusionDataPool.instance.ExpBaseUniqueID;
 		proto.BuddyInfo base_card_data = CardMgr.instance.GetBuddyInfo(unique_id);
 		if (base_card_data == null) return false;
 
@@ -1210,7 +1215,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 	private bool isRemoveCardEvoMaterial(CardIDPair id_pair)
 	{
 		bool result = false;
-		int slotIndex = CardFusionDataPool.instance.slotIndex;
+		int slotIndex = CardFusionDataPool.instance.CurrentMaterialSlot;
 		// With no unique id, a match is made only against the current slot's card or sphere id; a
 		// buddy in that slot never matches.
 		if (id_pair.uniqid == 0)
@@ -1478,21 +1483,21 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 			// 通常（フィルター、ソート、グループ）
 			case InventoryViewMode.Normal :
 				if( CardMgr.instance != null ){
-					target_list = CardMgr.instance.inventory.cardList ;
+					target_list = CardMgr.instance.cardshow_data.card_array ;
 				}
 				break ;
 
 			// 素材（フィルター、ソート、グループ）
 			case InventoryViewMode.Material :
 				if( CardMgr.instance != null ){
-					target_list = CardMgr.instance.inventory.cardListForMaterial ;
+					target_list = CardMgr.instance.cardshow_data.stack_card_array ;
 				}
 				break ;
 
 			// 倉庫（フィルター、ソート、グループ）
 			case InventoryViewMode.Warehouse :
 				if( CardWarehouseMgr.instance != null ){
-					target_list = CardWarehouseMgr.instance.cardList ;
+					target_list = CardWarehouseMgr.instance.cards ;
 				}
 				break ;
 		}
@@ -1541,13 +1546,13 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		int sort_type = PlayerPrefs.GetInt(createFilterSortSaveKey(viewMode, FilterSortSaveMode.Sort, isExMode), -1);
 
 		List<FilterCsvData> type_list = null;
-		type_list = isExMode == true ? SkillFilterContainer.instance.filterEx : SkillFilterContainer.instance.filter;
+		type_list = isExMode == true ? SkillFilterContainer.instance.support_skill_filter_list : SkillFilterContainer.instance.skill_filter_list;
 
 		var type_array = new int[FILTER_TYPE_LENGTH];
 
 		for (int i = 0; i < FILTER_TYPE_LENGTH; i++)
 		{
-			string filter_name = PlayerPrefs.GetString(createFilterSortSaveKey(viewMode, (FilterSortSaveMode)((int)FilterSortSaveMode.Filter1 + i), isExMode), string.Empty);
+			string filter_name = PlayerPrefs.GetString(createFilterSortSaveKey(viewMode, (FilterSortSaveMode)((int)FilterSortSaveMode.filter_type + i), isExMode), string.Empty);
 			// A saved name not found in the current filter table gives -1 from FindIndex, which is
 			// clamped to 0 so the first entry is used instead.
 			int index = Math.Max(0, type_list.FindIndex(a => a.name == filter_name));
@@ -1558,16 +1563,16 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		
 		for (int i = 0; i < EX_FILTER_TYPE_LENGTH; i++)
 		{
-			string filter_name = PlayerPrefs.GetString(createFilterSortSaveKey(viewMode, (FilterSortSaveMode)((int)FilterSortSaveMode.ExFilter1 + i), isExMode), string.Empty);
+			string filter_name = PlayerPrefs.GetString(createFilterSortSaveKey(viewMode, (FilterSortSaveMode)((int)FilterSortSaveMode.ex_filter_type + i), isExMode), string.Empty);
 			int index = Math.Max(0, type_list.FindIndex(a => a.name == filter_name));
 			ex_type_array[i] = index;
 		}
 
 		// A saved sort value outside the SORT enum, or the -1 default when nothing was saved,
-		// falls back to SORT.TYPE.
+		// falls back to SORT.RARITY_DOWN.
 		if (Enum.IsDefined(typeof(SORT), sort_type) == false)
 		{
-			sort_type = (int)SORT.TYPE;
+			sort_type = (int)SORT.RARITY_DOWN;
 		}
 		var detail = new FILTER_DETAIL();
 		
@@ -1606,7 +1611,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		PlayerPrefs.SetInt(createFilterSortSaveKey(viewMode, FilterSortSaveMode.Sort, isExMode), (int)config.sort_type);
 
 		List<FilterCsvData> type_list = null;
-		type_list = isExMode == true ? SkillFilterContainer.instance.filterEx : SkillFilterContainer.instance.filter;
+		type_list = isExMode == true ? SkillFilterContainer.instance.support_skill_filter_list : SkillFilterContainer.instance.skill_filter_list;
 		
 		for (int i = 0; i < config.filter_type.Count; i++)
 		{
@@ -1614,14 +1619,14 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 			// Each stored index must be within the filter table for the current mode; the name,
 			// not the index, is saved so a reordered table still loads the same filter.
 			var filter_name = type_list[index].name;
-			PlayerPrefs.SetString(createFilterSortSaveKey(viewMode, (FilterSortSaveMode)((int)FilterSortSaveMode.Filter1 + i), isExMode), filter_name);
+			PlayerPrefs.SetString(createFilterSortSaveKey(viewMode, (FilterSortSaveMode)((int)FilterSortSaveMode.filter_type + i), isExMode), filter_name);
 		}
 		
 		for (int i = 0; i < config.ex_filter_type.Count; i++)
 		{
 			int index = config.ex_filter_type[i];
 			var filter_name = type_list[index].name;
-			PlayerPrefs.SetString(createFilterSortSaveKey(viewMode, (FilterSortSaveMode)((int)FilterSortSaveMode.ExFilter1 + i), isExMode), filter_name);
+			PlayerPrefs.SetString(createFilterSortSaveKey(viewMode, (FilterSortSaveMode)((int)FilterSortSaveMode.ex_filter_type + i), isExMode), filter_name);
 		}
 
 		PlayerPrefs.Save();

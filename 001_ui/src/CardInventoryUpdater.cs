@@ -36,7 +36,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
     public void Initialize()
 	{
         CardInventorySettings card_inventory_settings = TSingleton<CardInventorySettings>.Instance;
-        switch (card_inventory_settings.view_mode)
+        switch (card_inventory_settings.viewMode)
         {
             case InventoryViewMode.Material:
             {
@@ -84,7 +84,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
 
         // Support deck editing shows cards with their support view target. Every other state keeps
         // the normal view target.
-        switch (card_inventory_settings.inventory_state_kind)
+        switch (card_inventory_settings.invenKind)
         {
             case InventoryStateKind.SupportDeckEdit:
             case InventoryStateKind.SupportDeckOneEdit:
@@ -134,7 +134,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
     public void ChangeViewExDeckEquip()
     {
         CardInventorySettings card_inventory_settings = TSingleton<CardInventorySettings>.Instance;
-        switch (card_inventory_settings.inventory_state_kind)
+        switch (card_inventory_settings.invenKind)
         {
             case InventoryStateKind.SupportDeckEdit:
             case InventoryStateKind.SupportDeckOneEdit:
@@ -231,7 +231,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
         // that gets saved.
         List<card_filtersort.FILTER_CONFIG> filter_list = new List<card_filtersort.FILTER_CONFIG>(m_filter_sort_config.filter_list);
         CardInventorySettings card_inventory_settings = TSingleton<CardInventorySettings>.Instance;
-        AddExtendFilter(card_inventory_settings.inventory_state_kind, filter_list);
+        AddExtendFilter(card_inventory_settings.invenKind, filter_list);
         // During card move selection, the filters of the view the move started from are added as
         // well, so that narrowing stays in place.
         if (CardInventoryDefs.isInventoryStateKind(InventoryStateKind.CardMoveSelect))
@@ -243,7 +243,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
             }
         }
         card_filtersort.FilterResult result = null;
-        switch (card_inventory_settings.view_mode)
+        switch (card_inventory_settings.viewMode)
         {
             case InventoryViewMode.Material:
                 {
@@ -276,7 +276,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
         // list keeps all three groups, so no entry is dropped.
         card_inventory_settings.active_uniqids = result.deck_list.Concat(result.fit_list).ToArray();
         card_inventory_settings.non_active_uniqids = result.not_fit_list.ToArray();
-        switch (card_inventory_settings.view_mode)
+        switch (card_inventory_settings.viewMode)
         {
             case InventoryViewMode.Material:
                 {
@@ -388,7 +388,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
     private void Sort()
     {       
         CardInventorySettings card_inventory_settings = TSingleton<CardInventorySettings>.Instance;
-        switch (card_inventory_settings.view_mode)
+        switch (card_inventory_settings.viewMode)
         {
             case InventoryViewMode.Material:
                 {
@@ -447,7 +447,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
     {
         onClickItem(index);
         CardInventorySettings card_inventory_settings = TSingleton<CardInventorySettings>.Instance;
-        switch (card_inventory_settings.inventory_state_kind)
+        switch (card_inventory_settings.invenKind)
         {
             // One-unit edit states skip the redraw here because the click handler already resets
             // the dynamic list.
@@ -491,7 +491,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
                 // バディのみP35の仕様と同じく0番目が参照されるように設定
                 empty_text_null_offset = 0;
             }
-            switch (card_inventory_settings.inventory_state_kind)
+            switch (card_inventory_settings.invenKind)
             {
                 case InventoryStateKind.SupportDeckEdit:
                 case InventoryStateKind.SupportDeckOneEdit:
@@ -519,7 +519,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
         ChangeViewMode(m_last_select_mode);
 
         CardInventorySettings card_inventory_settings = TSingleton<CardInventorySettings>.Instance;
-        switch (card_inventory_settings.view_mode)
+        switch (card_inventory_settings.viewMode)
         {
             case InventoryViewMode.Material:
                 {

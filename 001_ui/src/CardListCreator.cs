@@ -25,7 +25,7 @@ public static class CardListCreator
         List<int> list = new List<int>();
 
         var card_mgr = TSingleton<CardMgr>.Instance;
-        var info_table = card_mgr.data.cards;
+        var info_table = card_mgr.cardshow_data.card_array;
         if (info_table == null) return list;
         for (int i = 0, size = info_table.Length; i < size; ++i) list.Add(i);
         return list;
@@ -37,7 +37,7 @@ public static class CardListCreator
         List<int> list = new List<int>();
 
         var card_mgr = TSingleton<CardMgr>.Instance;
-        var stack_table = card_mgr.data.stack_cards;
+        var stack_table = card_mgr.cardshow_data.stack_card_array;
         if (stack_table == null) return list;
         for (int i = 0, size = stack_table.Length; i < size; ++i) list.Add(i);
         return list;
@@ -49,7 +49,7 @@ public static class CardListCreator
         List<int> list = new List<int>();
 
         var card_mgr = TSingleton<CardWarehouseMgr>.Instance;
-        var info_table = card_mgr.cardInfos;
+        var info_table = card_mgr.cards;
         if (info_table == null) return list;
         for (int i = 0, size = info_table.Length; i < size; ++i) list.Add(i);
         return list;
@@ -60,7 +60,7 @@ public static class CardListCreator
     {
         List<int> list = new List<int>();
         var card_mgr = TSingleton<CardMgr>.Instance;
-        var info_table = card_mgr.data.spheres;
+        var info_table = card_mgr.cardshow_data.sphr_array;
 
         if (info_table == null)
         {
@@ -79,7 +79,7 @@ public static class CardListCreator
     {
         List<int> list = new List<int>();
         var card_mgr = TSingleton<CardMgr>.Instance;
-        var info_table = card_mgr.data.buddies;
+        var info_table = card_mgr.cardshow_data.buddy_array;
 
         if (info_table == null)
         {
@@ -385,11 +385,11 @@ public static class CardListCreator
             // from that same array, for example with allSphere() in sphere view.
             if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Sphere))
             {
-                CardListCreator.createCardTable(TSingleton<CardMgr>.Instance.data.spheres, ソートリスト, card_filtersort.CardFilterSortData.Type.Sort);
+                CardListCreator.createCardTable(TSingleton<CardMgr>.Instance.cardshow_data.sphr_array, ソートリスト, card_filtersort.CardFilterSortData.Type.Sort);
             }
             else if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Buddy))
             {
-                CardListCreator.createCardTable(TSingleton<CardMgr>.Instance.data.buddies, ソートリスト, card_filtersort.CardFilterSortData.Type.Sort);
+                CardListCreator.createCardTable(TSingleton<CardMgr>.Instance.cardshow_data.buddy_array, ソートリスト, card_filtersort.CardFilterSortData.Type.Sort);
             }
             else
             {
@@ -463,11 +463,11 @@ public static class CardListCreator
     {
         if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Sphere))
         {
-            return filter(TSingleton<CardMgr>.Instance.data.spheres, カードリスト, new SphrFilterFunction(), 設定リスト, ref 絞込み準備情報);
+            return filter(TSingleton<CardMgr>.Instance.cardshow_data.sphr_array, カードリスト, new SphrFilterFunction(), 設定リスト, ref 絞込み準備情報);
         }
         else if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Buddy))
         {
-            return filter(TSingleton<CardMgr>.Instance.data.buddies, カードリスト, new BuddyFilterFunction(), 設定リスト, ref 絞込み準備情報);
+            return filter(TSingleton<CardMgr>.Instance.cardshow_data.buddy_array, カードリスト, new BuddyFilterFunction(), 設定リスト, ref 絞込み準備情報);
         }
 
         // Sphere and furniture views take priority over the Support display check.

@@ -13,6 +13,13 @@ using ui.cardinfo;
 /// </summary>
 public class CardMgr : TSingleton<CardMgr>
 {
+    // デッキの有効フラグ (DeckInfo.is_active)
+    public enum eIsActive : sbyte
+    {
+        OFF = 0,
+        ON = 1,
+    }
+
     private CardShowData m_cardshow_data = new CardShowData();
     public CardShowData cardshow_data { get { return m_cardshow_data; } }
     private sbyte m_select_deck_arthur_type = 0;
@@ -1333,10 +1340,10 @@ public class CardMgr : TSingleton<CardMgr>
     /// <returns></returns>
     public static CARD_RARITYRANK convRarity2RarityRank(RARITY rarity)
     {
-        // RARE_EX and above map to GOLD, exactly RARE maps to SILVER, other values from NORMAL
+        // SUPERRARE and above map to GOLD, exactly RARE maps to SILVER, other values from NORMAL
         // upward map to BRONZE, and anything lower maps to NONE. This relies on the order of the
         // enum values.
-        if (rarity >= RARITY.RARE_EX)
+        if (rarity >= RARITY.SUPERRARE)
         {
             return CARD_RARITYRANK.GOLD;
         }
@@ -2155,7 +2162,7 @@ public class CardMgr : TSingleton<CardMgr>
         user_info.gold = data.gold;
 
         // Only the deck scene is notified. Any other previous scene just keeps the updated data.
-        switch ((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.last)
+        switch ((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID)
         {
             case scene.SCENE_ID.SCENE_DECK:
             {
@@ -2297,7 +2304,7 @@ public class CardMgr : TSingleton<CardMgr>
         bool hasUserCardCollection = TSceneBaseBehaviourSingleton<CardCl>.instance != null;
         //判定すべきカード情報があるか？
         List<int> bossIdList = new List<int>();
-        SortedList<int, CardGroupCsvData> csvTble = TSingleton<CardGroupDataContainer>.instance.table;
+        SortedList<int, CardGroupCsvData> csvTble = TSingleton<CardGroupDataContainer>.instance.masterGroupData;
         for (int i=0; i<csvTble.Count; ++i) {
             int bossId = csvTble[i].deck_limit_bossid;
             if (bossId <= 0) {

@@ -681,7 +681,7 @@ public class CardSell : SceneBaseBehaviour
                     return;
                 }
 
-                TSingleton<GameMgr>.getInstance().gameUserInfo.gold = result_data.total_gold;
+                TSingleton<GameMgr>.getInstance().user_info.gold = result_data.total_gold;
 
                 CardMgr card_mgr = TSingleton<CardMgr>.getInstance();
                 CardInventorySettings inventory_setting_temp = TSingleton<CardInventorySettings>.getInstance();
@@ -694,14 +694,14 @@ public class CardSell : SceneBaseBehaviour
                     inventory_setting_temp.inventorySelectedDataList
                         .ForEach((d) => warehouse_mgr.RemoveCardInfo(d.uid));
 
-                    if (warehouse_mgr.getWarehouseInfoArray() != null)
+                    if (warehouse_mgr.cards != null)
                     {
-                        TSingleton<GameMgr>.getInstance().gameUserInfo.card_container_num = warehouse_mgr.getWarehouseInfoArray().Length;
+                        TSingleton<GameMgr>.getInstance().user_info.card_container_num = warehouse_mgr.cards.Length;
                     }
                 }
                 else
                 {
-                    TSingleton<GameMgr>.getInstance().gameUserInfo.card_num = result_data.card_num;
+                    TSingleton<GameMgr>.getInstance().user_info.card_num = result_data.card_num;
 
                     inventory_setting_temp.inventorySelectedDataList
                     .ForEach((d) =>
@@ -778,8 +778,8 @@ public class CardSell : SceneBaseBehaviour
         }
 
         // Gold and counts come straight from the server totals; they are not recalculated here.
-        TSingleton<GameMgr>.getInstance().gameUserInfo.gold = result_data.total_gold;
-        TSingleton<GameMgr>.getInstance().gameUserInfo.sphr_num = result_data.sphr_num;
+        TSingleton<GameMgr>.getInstance().user_info.gold = result_data.total_gold;
+        TSingleton<GameMgr>.getInstance().user_info.sphr_num = result_data.sphr_num;
 
         var settings = TSingleton<CardInventorySettings>.getInstance();
         CardMgr card_mgr = TSingleton<CardMgr>.getInstance();
@@ -820,8 +820,8 @@ public class CardSell : SceneBaseBehaviour
             return;
         }
 
-        TSingleton<GameMgr>.getInstance().gameUserInfo.gold = result_data.total_gold;
-        TSingleton<GameMgr>.getInstance().gameUserInfo.buddy_num = result_data.buddy_num;
+        TSingleton<GameMgr>.getInstance().user_info.gold = result_data.total_gold;
+        TSingleton<GameMgr>.getInstance().user_info.buddy_num = result_data.buddy_num;
 
         var settings = TSingleton<CardInventorySettings>.getInstance();
         CardMgr card_mgr = TSingleton<CardMgr>.getInstance();

@@ -49,7 +49,7 @@ public static class CardSellCalculator
 			{
 				// Spheres are looked up by unique id in the inventory, so ids not held there add
 				// nothing.
-				proto.SphrInfo si = Array.Find(TSingleton<CardMgr>.instance.inventory.sphr_array, (x) => x.uniqid == sell_cards[i]);
+				proto.SphrInfo si = Array.Find(TSingleton<CardMgr>.instance.cardshow_data.sphr_array, (x) => x.uniqid == sell_cards[i]);
 				if (si == null)
 					continue;
 				SphrCsvData data = cphrData.getData(si.sphrid);
@@ -67,7 +67,7 @@ public static class CardSellCalculator
 			{
 				// Companions are looked up by unique id in the inventory, so ids not held there
 				// add nothing.
-				proto.BuddyInfo si = Array.Find(TSingleton<CardMgr>.instance.inventory.buddy_array, (x) => x.uniqid == sell_cards[i]);
+				proto.BuddyInfo si = Array.Find(TSingleton<CardMgr>.instance.cardshow_data.buddy_array, (x) => x.uniqid == sell_cards[i]);
 				if (si == null)
 					continue;
 				BuddyCsvData data = buddyData.getBuddyCsvData(si.buddyid);

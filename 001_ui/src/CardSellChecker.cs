@@ -24,7 +24,7 @@ public static class CardSellChecker
 			if (uniqid == 0)
 				continue;
 
-			proto.CardInfo ci = CardUtility.GetCardInfoFromID(uniqid);
+			proto.CardInfo ci = CardUtility.GetCardInfoFromID(uniqid, 0);
 			if (ci == null)
 				continue;
 			if (ci.is_lock != 0)

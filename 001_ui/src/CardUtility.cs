@@ -109,7 +109,7 @@ public static class CardUtility
 		int lv = 0;
 		CardMgr card_mgr = TSingleton<CardMgr>.Instance;
 		var find_evo_xxx_list =
-			card_mgr.cardData.cardInfoAry.Where(a =>
+			card_mgr.cardshow_data.card_array.Where(a =>
 			{
 				CardEvoCsvData evo_data = TSingleton<CardEvoDataContainer>.Instance.getCardEvoCsvData(a.cardid);
 				if (evo_data != null)
@@ -678,14 +678,14 @@ public static class CardUtility
 		CardMgr card_mng = TSingleton<CardMgr>.Instance;
 		if (card_mng == null)
 			return 0;
-		if (card_mng.cardData == null)
+		if (card_mng.cardshow_data == null)
 			return 0;
-		if (card_mng.cardData.cardInfoAry == null)
+		if (card_mng.cardshow_data.card_array == null)
 			return 0;
 
 		List<int> same_card_id_list = new List<int>();
 
-		var card_infos = card_mng.cardData.cardInfoAry.Where(
+		var card_infos = card_mng.cardshow_data.card_array.Where(
 		              a =>
 		              {
 			              // With exclusions, records with uniqid 0 are also dropped; with a null
@@ -717,7 +717,7 @@ public static class CardUtility
 		CardMgr card_mng = TSingleton<CardMgr>.Instance;
 		List<int> same_card_id_list = new List<int>();
 
-		var buddy_infos = card_mng.cardData.buddyInfoAry.Where(
+		var buddy_infos = card_mng.cardshow_data.buddy_array.Where(
 						  a =>
 						  {
 							  if (exclude_uniqids != null)
@@ -1325,14 +1325,14 @@ public static class CardUtility
 		// With no inventory settings, an empty array is returned rather than null.
 		if (TSingleton<CardInventorySettings>.Instance == null)
 			return new CardInfo[0];
-		switch (TSingleton<CardInventorySettings>.Instance.m_tab)
+		switch (TSingleton<CardInventorySettings>.Instance.viewMode)
 		{
 		case card_inve.InventoryViewMode.Material:
-			return TSingleton<CardMgr>.Instance.cardData.materialCardInfoAry;
+			return TSingleton<CardMgr>.Instance.cardshow_data.stack_card_array;
 		case card_inve.InventoryViewMode.Warehouse:
-			return TSingleton<CardWarehouseMgr>.Instance.cardInfoAry;
+			return TSingleton<CardWarehouseMgr>.Instance.cards;
 		default:
-			return TSingleton<CardMgr>.Instance.cardData.cardInfoAry;
+			return TSingleton<CardMgr>.Instance.cardshow_data.card_array;
 		}
 	}
 
@@ -1354,24 +1354,24 @@ public static class CardUtility
 		switch (tab)
 		{
 			case card_inve.InventoryViewMode.Material:
-				ret.sortedCardIndexAry = TSingleton<CardInventorySettings>.Instance.m_cardsMaterial.ToArray();
-				ret.cardInfoAry = TSingleton<CardMgr>.Instance.cardData.materialCardInfoAry;
+				ret.sortedCardIndexAry = TSingleton<CardInventorySettings>.Instance.stack_list.ToArray();
+				ret.cardInfoAry = TSingleton<CardMgr>.Instance.cardshow_data.stack_card_array;
 				break;
 			case card_inve.InventoryViewMode.Warehouse:
-				ret.sortedCardIndexAry = TSingleton<CardInventorySettings>.Instance.m_cardsWarehouse.ToArray();
-				ret.cardInfoAry = TSingleton<CardWarehouseMgr>.Instance.cardInfoAry;
+				ret.sortedCardIndexAry = TSingleton<CardInventorySettings>.Instance.warehouse_list.ToArray();
+				ret.cardInfoAry = TSingleton<CardWarehouseMgr>.Instance.cards;
 				break;
 			case card_inve.InventoryViewMode.Sphere:
-				ret.sortedCardIndexAry = TSingleton<CardInventorySettings>.Instance.m_cardsSphere.ToArray();
-				ret.sphrInfoAry = TSingleton<CardMgr>.Instance.cardData.sphrInfoAry;
+				ret.sortedCardIndexAry = TSingleton<CardInventorySettings>.Instance.sphere_list.ToArray();
+				ret.sphrInfoAry = TSingleton<CardMgr>.Instance.cardshow_data.sphr_array;
 				break;
 			case card_inve.InventoryViewMode.Buddy:
-				ret.sortedCardIndexAry = TSingleton<CardInventorySettings>.Instance.m_cardsBuddy.ToArray();
-				ret.buddyInfoAry = TSingleton<CardMgr>.Instance.cardData.buddyInfoAry;
+				ret.sortedCardIndexAry = TSingleton<CardInventorySettings>.Instance.buddy_list.ToArray();
+				ret.buddyInfoAry = TSingleton<CardMgr>.Instance.cardshow_data.buddy_array;
 				break;
 			default:
-				ret.sortedCardIndexAry = TSingleton<CardInventorySettings>.Instance.m_cards.ToArray();
-				ret.cardInfoAry = TSingleton<CardMgr>.Instance.cardData.cardInfoAry;
+				ret.sortedCardIndexAry = TSingleton<CardInventorySettings>.Instance.card_list.ToArray();
+				ret.cardInfoAry = TSingleton<CardMgr>.Instance.cardshow_data.card_array;
 				break;
 		}
 		return ret;

@@ -99,7 +99,7 @@ public class DL_ChrInfoListItem : ui.common.DynamicListItem
         
         this.cancelRequest();
 
-        string url_path = TSingleton<SettingsMgr>.instance.settingData.res_img_url;
+        string url_path = TSingleton<SettingsMgr>.instance.settings.res_img_url;
         if (string.IsNullOrEmpty(url_path))
         {
             return false;

@@ -69,6 +69,11 @@ public abstract class DataContainerBase<TClass> : TSingleton<TClass> , IDataCont
 	/// </summary>
 	protected bool m_add_scene_event = false;	//!< シーン内でクリアさせるか？
 
+	/// <summary>
+	/// Set by containers whose table comes from the download (patch) area rather than the install.
+	/// </summary>
+	protected bool m_need_download = false;
+
 	//!< 初期化終了コールバック.
 	protected event Action<bool> m_initialize_end_call;
 

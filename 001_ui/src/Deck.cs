@@ -731,10 +731,10 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
     public void OnDecideCopy()
     {
-        // Copies another player's deck (GameMgr.ihs) into the selected slot, using this player's
+        // Copies another player's deck (GameMgr.CopyDeckInfo) into the selected slot, using this player's
         // own cards. Every slot group is first reset to empty arrays of full size, and entries
         // whose ids cannot be mapped stay 0.
-        PartnerDeckInfo copy_deck = TSingleton<GameMgr>.I.ihs;
+        PartnerDeckInfo copy_deck = TSingleton<GameMgr>.I.CopyDeckInfo;
         if (copy_deck == null)
         {
             return;
@@ -866,7 +866,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         // last, so OnEdit still sees another player's copy as in progress.
         OnEndCopySelect(false);
         OnEdit();
-        TSingleton<GameMgr>.I.ihs = null;
+        TSingleton<GameMgr>.I.CopyDeckInfo = null;
     }
 
     /// <summary>
@@ -1593,7 +1593,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
     public bool IsAtherPlayerDeckCopying()
     {
-        return TSingleton<GameMgr>.I != null && TSingleton<GameMgr>.I.ihs != null;
+        return TSingleton<GameMgr>.I != null && TSingleton<GameMgr>.I.CopyDeckInfo != null;
     }
 
     /// <summary>
@@ -1832,8 +1832,8 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
     void SetDeckMenuEvents()
     {
-        menu.Menu.I.iqa = TSceneBaseBehaviourSingleton<DeckSl>.I.iot.CloseMenuUI;
-        menu.Menu.I.iqb = TSceneBaseBehaviourSingleton<DeckSl>.I.iot.OpenMenuUI;
+        menu.Menu.I.iqa = TSceneBaseBehaviourSingleton<DeckSl>.I.CurrentMenuUI.CloseMenuUI;
+        menu.Menu.I.iqb = TSceneBaseBehaviourSingleton<DeckSl>.I.CurrentMenuUI.OpenMenuUI;
     }
 
     void SetInventoryMenuEvents()

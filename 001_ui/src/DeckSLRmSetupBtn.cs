@@ -23,7 +23,7 @@ public class DeckSlRmSetupBtn : INSMonoBehaviour
     protected void Awake()
     {
         // 特定のシーンでのみ表示する
-        if ( TSingleton<scene.SimpleSceneMgr>.instance.nowSceneId != 29 )
+        if ( TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID != 29 )
         {
             // This button is shown only in scene 29 and disabled in all others.
             this.gameObject.SetActive( false );

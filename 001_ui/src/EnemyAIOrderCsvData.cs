@@ -58,7 +58,7 @@ public class EnemyAIOrderDataContainer : DataContainerBase< EnemyAIOrderDataCont
     public EnemyAIOrderCsvData getEnemyAIOrderCsvData( int id )
     {
         if( m_datacontainer.ContainsKey( id ) == true ) {
-            return m_datacontainer[ id ].jde;
+            return m_datacontainer[ id ].Value;
         }
         return null;        
     }

@@ -112,7 +112,7 @@ public class EnemyDataContainer : DataContainerBase< EnemyDataContainer, int, Sy
         }
 
         if( m_datacontainer.ContainsKey( id ) == true ) {
-            return m_datacontainer[ id ].jde;
+            return m_datacontainer[ id ].Value;
         }
         return null;        
     }
@@ -122,7 +122,7 @@ public class EnemyDataContainer : DataContainerBase< EnemyDataContainer, int, Sy
     public EnemyVoiceCsvData getEnemyVoiceCsvData( int id )
     {
         if( m_voice_datacontainer.ContainsKey( id ) == true ) {
-            return m_voice_datacontainer[ id ].jde;
+            return m_voice_datacontainer[ id ].Value;
         }
         return null;        
     }

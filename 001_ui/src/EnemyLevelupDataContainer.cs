@@ -31,7 +31,7 @@ public class EnemyLevelupDataContainer
         {
             // Reading jde runs the deferred parse on first access; a row that is never looked up
             // is never parsed.
-            return this.m_datacontainer[a_id].jde;
+            return this.m_datacontainer[a_id].Value;
         }
         // Null means the id is in neither the extension rows nor the loaded table.
         return null;

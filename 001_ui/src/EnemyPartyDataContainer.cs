@@ -51,7 +51,7 @@ public class EnemyPartyDataContainer
         if (this.m_datacontainer.ContainsKey(a_enemy_party_id))
         {
             // jde parses the row on first access.
-            return this.m_datacontainer[a_enemy_party_id].jde;
+            return this.m_datacontainer[a_enemy_party_id].Value;
         }
 
         return null;

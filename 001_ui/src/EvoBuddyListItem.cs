@@ -104,7 +104,7 @@ public class EvoBuddyListItem : DynamicPickerItem
 				// ボックスコライダーだけ有効にする
 				m_boxcolider.enabled = true;
 
-				buddyIcon.View = CardIcon20_00.ViewMode.None;
+				buddyIcon.viewMode = CardIcon20_00.ViewMode.None;
 
 				// setActiveをfalseにしている場合は外しておく
 				// これをくっつけた後にビューモードなどを変更したいから先にくっつけない
@@ -120,7 +120,7 @@ public class EvoBuddyListItem : DynamicPickerItem
 		}
 		else
 		{
-			buddyIcon.View = CardIcon20_00.ViewMode.None;
+			buddyIcon.viewMode = CardIcon20_00.ViewMode.None;
 		}
 
 		// アイテムアイコン生成
@@ -193,7 +193,7 @@ public class EvoBuddyListItem : DynamicPickerItem
 
 		// Only a buddy base fills this item; for other base types it returns true without changing
 		// anything.
-		if(poolinst.IsBuddyBase == true)
+		if(poolinst.IsBuddy == true)
 		{
 			// 選択されているバディ情報から取得
 			proto.BuddyInfo buddyInfo = CardMgr.Inst.GetBuddyInfo(baseUniqueID);

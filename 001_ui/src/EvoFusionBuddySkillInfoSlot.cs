@@ -36,7 +36,7 @@ public class EvoFusionBuddySkillInfoSlot : INSMonoBehaviour
 
 			CardFusionDataPool poolinst = CardFusionDataPool.Inst;
 
-			if(poolinst.IsBuddyBase == true)
+			if(poolinst.IsBuddy == true)
 			{
 				long baseUniqueID = TSceneBaseBehaviourSingleton<EvoFusion>.Inst.GetBaseUniqueID();
 				proto.BuddyInfo info = CardMgr.Inst.GetBuddyInfo(baseUniqueID);

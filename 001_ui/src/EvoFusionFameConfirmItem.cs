@@ -46,7 +46,7 @@ public class EvoFusionFameConfirmItem : INSMonoBehaviour
 
 			if (cardIcon != null)
 			{
-				cardIcon.View = CardIcon20_00.ViewMode.None;
+				cardIcon.viewMode = CardIcon20_00.ViewMode.None;
 			}
 		}	, this);
 	}

@@ -76,7 +76,7 @@ public class EvoListItem : DynamicPickerItem
 				// ボックスコライダーだけ有効にする
 				m_boxcolider.enabled = true;
 				
-				cardIcon.View = CardIcon20_00.ViewMode.None;
+				cardIcon.viewMode = CardIcon20_00.ViewMode.None;
 				
 				// setActiveをfalseにしている場合は外しておく
 				// これをくっつけた後にビューモードなどを変更したいから先にくっつけない
@@ -94,7 +94,7 @@ public class EvoListItem : DynamicPickerItem
 		}
 		else
 		{
-			cardIcon.View = CardIcon20_00.ViewMode.None;
+			cardIcon.viewMode = CardIcon20_00.ViewMode.None;
 		}
 	}
 	

@@ -217,7 +217,7 @@ public class EvoSphereListItem : ui.common.DynamicPickerItem
         {
             // The skill text uses the base sphere's current level, not a level reached after
             // evolution.
-            var info2text = TSingleton<battle.BattlePluginMgr>.Instance.GetSkillInfo2Explan(skillData.tags, skillData, baseSphere.lv);
+            var info2text = TSingleton<battle.BattlePluginMgr>.Instance.GetSkillInfo2Explan(skillData.explan, skillData, baseSphere.lv);
             skillLabel.text = info2text;
         }
         else

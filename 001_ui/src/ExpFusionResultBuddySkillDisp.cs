@@ -57,12 +57,12 @@ public class ExpFusionResultBuddySkillDisp : INSMonoBehaviour
 				skillNameLabel[i].text = skillData.name;
 				skillIcon[i].setImage(bs.genre);
 
-				var info2text = plugin.GetSkillInfo2Explan(skillData.tags, skillData, baseBuddyInfo.lv);
+				var info2text = plugin.GetSkillInfo2Explan(skillData.explan, skillData, baseBuddyInfo.lv);
 
 				// リリーススキルLVを満たしてるとき
 				if (buddy.skill_id.skills[i].skillid != 0 && baseBuddyInfo.lv >= bs.release_lv)
 				{
-					var match = plugin.GetSkillInfo2Explan(skillData.tags, skillData, targetBuddyInfo.lv);
+					var match = plugin.GetSkillInfo2Explan(skillData.explan, skillData, targetBuddyInfo.lv);
 
 					// 差分取得
 					var targetMatches = TextProcessor.NumbersExtraction(match);
@@ -76,7 +76,7 @@ public class ExpFusionResultBuddySkillDisp : INSMonoBehaviour
 				{
 					var name = TSingleton<BuddyDataContainer>.Instance.GetMissingLimit(buddy, i);
 
-					var lockSkillName = TSingleton<battle.BattlePluginMgr>.Instance.GetSkillInfo2Explan(skillData.tags, skillData, bs.release_lv);
+					var lockSkillName = TSingleton<battle.BattlePluginMgr>.Instance.GetSkillInfo2Explan(skillData.explan, skillData, bs.release_lv);
 
 					// The cases below check the two lock causes; with none matching, the label
 					// keeps its earlier text.

@@ -25,6 +25,7 @@ public class GameMgr : TSingleton<GameMgr>
 	public UserInfo User { get { return m_user_info; } }
 	public UserInfo user_info { get { return m_user_info; } }
 	public UserInfo userInfo { get { return m_user_info; } }
+	public UserInfo ihc { get { return m_user_info; } }
 
 	// コイン（フリーコインありトータル）
 	public int TotalCoin { get { return m_user_info.coin + m_user_info.coin_free; } }
@@ -501,7 +502,7 @@ public class GameMgr : TSingleton<GameMgr>
 		// nonzero stageid starts a battle, and a stageid of 0 goes to the result screens.
 		if(st_info.is_solo == 0 && st_info.is_owner == 0)
 		{
-			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_TEAMBATTLE_WAIT, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_TEAMROOM, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 		}
 		else
 		{
@@ -528,7 +529,7 @@ public class GameMgr : TSingleton<GameMgr>
 									TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 								}
 								else {
-									TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_TEAMBATTLE_START, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+									TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_STAGE_START, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 								}
 							});
 						}});
@@ -551,7 +552,7 @@ public class GameMgr : TSingleton<GameMgr>
 									TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 								}
 								else {
-									TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_TEAMBATTLE_START, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+									TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_STAGE_START, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 								}
 							});
 						}});
@@ -561,7 +562,7 @@ public class GameMgr : TSingleton<GameMgr>
 			{
 				if(st_info.is_solo == 0)
 				{
-					TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_TEAMBATTLE_RESULT, st_info.bossid, voteEnd ? 1 : 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+					TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_RESULT, st_info.bossid, voteEnd ? 1 : 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 				}
 				else
 				{
@@ -570,10 +571,10 @@ public class GameMgr : TSingleton<GameMgr>
 						// TowerId is stored before the scene change so the tower battle scene can
 						// read it. The floor number is passed as the scene argument.
 						TowerId = st_info.towerid;
-						TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_STORYTOWER_BATTLE, st_info.tower_floor, voteEnd ? 1 : 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+						TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_BATTLE, st_info.tower_floor, voteEnd ? 1 : 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 					}
 					else {
-						TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_TEAMBATTLE_RESULT_SOLO, st_info.bossid, voteEnd ? 1 : 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+						TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_RESULT, st_info.bossid, voteEnd ? 1 : 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 					}
 				}
 			}
@@ -773,25 +774,25 @@ public class GameMgr : TSingleton<GameMgr>
 				TSingleton<KPIMgr>.ࠚ.TutorialProgressSend(TUTORIAL_PROGRESS.GAME_START);
 			}
 
-			// A stored step past CAMERA_END is rewound: to TAP_CARD if the first download
-			// finished, otherwise to CAMERA_START. INTRO_STEP still holds the value read before
+			// A stored step at INTRO_END or later (intro over, yet no user) is rewound: to
+			// INTRO_USERCREATE if the first download finished, otherwise to the story INTRO_C0. INTRO_STEP still holds the value read before
 			// this write, and the check below uses that old value.
-			if ((int)IntroMgr.STEP.CAMERA_END <= INTRO_STEP) {
+			if ((int)IntroMgr.STEP.INTRO_END <= INTRO_STEP) {
 				if (PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), 0) == 1) {
-					PlayerPrefs.SetInt(AES2.EncryptRJ256("intro_main_step"), (int)IntroMgr.STEP.TAP_CARD);	// チュートリアルのキー入力開始はチームガチャ
+					PlayerPrefs.SetInt(AES2.EncryptRJ256("intro_main_step"), (int)IntroMgr.STEP.INTRO_USERCREATE);	// チュートリアルのキー入力開始はチームガチャ
 				} else {
-					PlayerPrefs.SetInt(AES2.EncryptRJ256("intro_main_step"), (int)IntroMgr.STEP.CAMERA_START);	// チュートリアルのキー入力開始はストーリー
+					PlayerPrefs.SetInt(AES2.EncryptRJ256("intro_main_step"), (int)IntroMgr.STEP.INTRO_C0);	// チュートリアルのキー入力開始はストーリー
 				}
 			}
 
 			// Asset download starts only if assets are not complete and the old step lies between
-			// LOADING_ASSETS and CAMERA_END inclusive.
-			if ((App.INITASSETS_STATE.COMPLETE != TMonoBehaviourSingleton<App>.jcv.ࡆ) && ((int)IntroMgr.STEP.LOADING_ASSETS <= INTRO_STEP) && (INTRO_STEP <= (int)IntroMgr.STEP.CAMERA_END)) {
+			// INTRO_DOWNLOAD_C0 and INTRO_END inclusive.
+			if ((App.INITASSETS_STATE.COMPLETE != TMonoBehaviourSingleton<App>.jcv.INITASSTES_STATE) && ((int)IntroMgr.STEP.INTRO_DOWNLOAD_C0 <= INTRO_STEP) && (INTRO_STEP <= (int)IntroMgr.STEP.INTRO_END)) {
 				TMonoBehaviourSingleton<App>.jcv.initializeAssetsReq(new App.InitAssetsReqData()
 				{
 					req_type = App.InitAssetsReqData.REQ_TYPE.CHANGE_SCENE
 				});
-				TMonoBehaviourSingleton<App>.jcv.iax = false;		// 画像のダウンロードを開始したのでフラグクリア
+				TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = false;		// 画像のダウンロードを開始したのでフラグクリア
 			}
 
 			INTRO_MANAGER = ServiceLocator<IntroMgr>.ࠎ;
@@ -813,7 +814,7 @@ public class GameMgr : TSingleton<GameMgr>
 			// KPI送信 失敗 チュートリアルを完了していないものはインストールカウント扱い
 			if((isBridgeUser == true) || (isTutorialKeep == false)) {
 				var INTRO_MANAGER = ServiceLocator<IntroMgr>.ࠎ;
-				INTRO_MANAGER.ihx = IntroMgr.STEP.BRIDGE_LOGIN;
+				INTRO_MANAGER.step = IntroMgr.STEP.BRIDGE_LOGIN;
 				INTRO_MANAGER.initialize();
 			} else {
 				ResourceCheck();
@@ -989,22 +990,22 @@ public class GameMgr : TSingleton<GameMgr>
 		// 本体に対して行っている処理を行う
 
 		// キャッシュがなかった場合または、
-		if ((TMonoBehaviourSingleton<App>.jcv.ࡆ != App.INITASSETS_STATE.COMPLETE) ||
-			(TMonoBehaviourSingleton<App>.jcv.iax == true)) {
+		if ((TMonoBehaviourSingleton<App>.jcv.INITASSTES_STATE != App.INITASSETS_STATE.COMPLETE) ||
+			(TMonoBehaviourSingleton<App>.jcv.is_reinit_assets == true)) {
 			// Assets are reinitialised when they are incomplete or the flag is set, and the flag
 			// is then cleared so it runs once.
 			TMonoBehaviourSingleton<App>.jcv.initializeAssetsReq(new App.InitAssetsReqData()
 			{
 				req_type = App.InitAssetsReqData.REQ_TYPE.CHANGE_SCENE
 			});
-			TMonoBehaviourSingleton<App>.jcv.iax = false;
+			TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = false;
 		}
 
 		// 初回起動ならは処理を分ける
 		if (isInstall == true) {
 
 			// ストーリーデモへ
-			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_CAMERA, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_INTRO, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 		} else {
 
 			// Homeへ.	通常もって行きたいけど仮実装で再ログイン扱い
@@ -1073,9 +1074,10 @@ public class GameMgr : TSingleton<GameMgr>
 
 		TSingleton<SaveDataMgr>.ࠚ.deleteSaveData();
 		// The save is deleted before moving home, so the next start does not hit the same failure.
-		TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, (int)Home.NaviBehaviourID.SaveDataError, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
-		// Every popup kind from 0 up to NUM - 1 is cleared.
-		for (int i=0; i<(int)PopupUIMgr.KIND.NUM; i++)
+		TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, (int)Home.NaviBehaviourID.ReLogin, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+		// Every popup kind from 0 up to sizeof_KIND - 1 is cleared.
+
+		for (int i=0; i<(int)PopupUIMgr.KIND.sizeof_KIND; i++)
 		{
 			TSingleton<PopupUIMgr>.jcu.clear( (PopupUIMgr.KIND)i );
 		}
@@ -1111,7 +1113,7 @@ public class GameMgr : TSingleton<GameMgr>
 		{
 			// The load result is passed as the scene argument so the load scene knows which mode
 			// to restore.
-			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_LOADSAVEDATA, 0, (int)result, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_COMEBACK, 0, (int)result, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 		}
 		else
 		{

@@ -15,6 +15,8 @@ public class IntroMgr : INSMonoBehaviour
 	//========================================================
 	public enum STEP
 	{
+		NONE					= 0,	//!<なし(保存されていない)
+
 		INTRO_DOWNLOAD_C0		= 1,	//!<C0ダウンロード
 		INTRO_PROLOGUE			= 2,	//!<プロローグ
 		INTRO_C0				= 3,	//!<物語(C0)
@@ -660,7 +662,7 @@ public class IntroMgr : INSMonoBehaviour
 				async.initializeAssetsReq(data);
 				// The asset reload request was sent here, so the pending flag set by the patch
 				// download is cleared.
-				TMonoBehaviourSingleton<App>.jcv.iax = false;
+				TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = false;
 			}
 			break;
 		}
@@ -690,13 +692,13 @@ public class IntroMgr : INSMonoBehaviour
 						step = STEP.INTRO_C0;
 						// Asks for an asset reload only if the app has not finished its asset
 						// setup.
-						if( TMonoBehaviourSingleton<App>.jcv.ࡆ != App.INITASSETS_STATE.COMPLETE )
+						if( TMonoBehaviourSingleton<App>.jcv.INITASSTES_STATE != App.INITASSETS_STATE.COMPLETE )
 						{
 							App async 	        = TMonoBehaviourSingleton<App>.jcv;
 							App.InitAssetsReqData data = new App.InitAssetsReqData();
 							data.req_type = App.InitAssetsReqData.REQ_TYPE.CHANGE_SCENE;
 							async.initializeAssetsReq( data );
-							TMonoBehaviourSingleton<App>.jcv.iax = false;
+							TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = false;
 						}
 					}
 					break;
@@ -793,13 +795,13 @@ public class IntroMgr : INSMonoBehaviour
 			// the patch wait both read it.
 			PlayerPrefs.SetInt(AES2.EncryptRJ256("init_dl_complete"), 1);
 			PlayerPrefs.Save();
-			if( TMonoBehaviourSingleton<App>.jcv.iax )
+			if( TMonoBehaviourSingleton<App>.jcv.is_reinit_assets )
 			{
 				App async 	        = TMonoBehaviourSingleton<App>.jcv;
 				App.InitAssetsReqData data = new App.InitAssetsReqData();
 				data.req_type = App.InitAssetsReqData.REQ_TYPE.CHANGE_SCENE;
 				async.initializeAssetsReq( data );
-				TMonoBehaviourSingleton<App>.jcv.iax = false;
+				TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = false;
 			}
 			// The manager deletes itself on the next scene change, which is the move to home.
 			m_is_destroy = true;
@@ -864,7 +866,7 @@ public class IntroMgr : INSMonoBehaviour
 					App.InitAssetsReqData data = new App.InitAssetsReqData();
 					data.req_type = App.InitAssetsReqData.REQ_TYPE.CHANGE_SCENE;
 					async.initializeAssetsReq( data );
-					TMonoBehaviourSingleton<App>.jcv.iax = false;
+					TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = false;
 					m_is_destroy = true;
 					TSingleton<GameMgr>.ࠚ.gotoHomeFromStart( Home.NaviBehaviourID.ReLogin );
 					break;
@@ -973,7 +975,7 @@ public class IntroMgr : INSMonoBehaviour
 				}
 			});
 			// A running patch marks that assets must be reloaded once the intro moves on.
-			if( patch_sys.isUpdating() ) { TMonoBehaviourSingleton<App>.jcv.iax = true; }
+			if( patch_sys.isUpdating() ) { TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = true; }
 		}
 		resStep = RES_STEP.ASSETS_C0;
 	}
@@ -1000,7 +1002,7 @@ public class IntroMgr : INSMonoBehaviour
 					return;
 				}
 			});
-			if( patch_sys.isUpdating() ) { TMonoBehaviourSingleton<App>.jcv.iax = true; }
+			if( patch_sys.isUpdating() ) { TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = true; }
 		}
 		// Set at once even though the patch runs asynchronously, so a second call does not request
 		// it again.

@@ -1352,7 +1352,7 @@ public class Loader : MonoBehaviour {
 	//--------------------------------------------------
 	public void download_Patch(PATCH_NUMBER _patch_ver = PATCH_NUMBER.ALL, onRequestCount callback = null) {
 
-		if( !TSingleton<SettingsMgr>.Instance.system.download_patch ) {
+		if( !TSingleton<SettingsMgr>.Instance.settings.download_patch ) {
 			this.m_is_all_complete = true;
 			return;
 		}

@@ -34,7 +34,7 @@ public class MaterialCardUpdater : INSMonoBehaviour
         if (selected_list_length > LIST_COUNT_MIN)
         {
             // 何行目までリストがあるか
-            var max_num = materialIconList.num;
+            var max_num = materialIconList.item_count_x;
             // Rows are rounded up so the list fills whole rows; for example 10 selected plus the
             // main card is 11, and with 5 per row that gives 3 rows, 15 slots.
             var current_lane = (int)System.Math.Ceiling(selected_list_length / (double)max_num);

@@ -68,10 +68,10 @@ public class ModelAnimation : ModelDraw
 			this.m_event_call.model_animation = this;
 			// The bridge lets animation events raised on that object reach this model's event
 			// call.
-			if (this.ࢋ != null)
+			if (this.model_animation != null)
 			{
-				var bridge = this.ࢋ.gameObject.GetComponent<AnimationEventCallBridge>();
-				if (bridge == null) { bridge = this.ࢋ.gameObject.AddComponent<AnimationEventCallBridge>(); }
+				var bridge = this.model_animation.gameObject.GetComponent<AnimationEventCallBridge>();
+				if (bridge == null) { bridge = this.model_animation.gameObject.AddComponent<AnimationEventCallBridge>(); }
 				bridge.setAnimationEventCall(this.EventCall);
 			}
 		}
@@ -175,9 +175,9 @@ public class ModelAnimation : ModelDraw
 
 	public Transform GetNodeTransform(string node_name)
 	{
-		if (this.ࡏ != null)
+		if (this.model_nodelist != null)
 		{
-			Transform node = this.ࡏ.GetNodeTransform(node_name);
+			Transform node = this.model_nodelist.GetNodeTransform(node_name);
 			if (node != null) { return node; }
 		}
 
@@ -187,9 +187,9 @@ public class ModelAnimation : ModelDraw
 
 	public void UpdateNodeList()
 	{
-		if (this.ࡏ != null)
+		if (this.model_nodelist != null)
 		{
-			this.ࡏ.SetNodeList();
+			this.model_nodelist.SetNodeList();
 		}
 	}
 

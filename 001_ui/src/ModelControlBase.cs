@@ -172,9 +172,9 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 		{
 			return false;
 		}
-		if (m_modelAnimation.modelObject.GetComponent<ToonOutlineControl>() == null)
+		if (m_modelAnimation.model.GetComponent<ToonOutlineControl>() == null)
 		{
-			m_modelAnimation.modelObject.AddComponent<ToonOutlineControl>();
+			m_modelAnimation.model.AddComponent<ToonOutlineControl>();
 		}
 		m_type = ModelControlBase.TYPE.NONE;
 		m_enemy_id = -1;
@@ -211,13 +211,13 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 		}
 		if (m_battle_event_call != null)
 		{
-			m_battle_event_call.ownerType = owner_type;
-			m_battle_event_call.actionTag = action_tag;
-			m_battle_event_call.modelControl = this;
+			m_battle_event_call._MemberType = owner_type;
+			m_battle_event_call._ActionTag = action_tag;
+			m_battle_event_call._Script = this;
 		}
-		if (m_modelAnimation.fxControl != null)
+		if (m_modelAnimation.EventCall != null)
 		{
-			m_modelAnimation.fxControl.ownerType = owner_type;
+			m_modelAnimation.EventCall.member_type = owner_type;
 		}
 		if (BattleActionMgr.i != null)
 		{
@@ -385,12 +385,12 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 		// Common motions (anim_type below max) are the only ones that drive the paired event
 		// animation in onPlayAnimation; named motions resolved below still count as non-common for
 		// that purpose.
-		bool is_cmn_evmot_play = anim_type < ModelCmnAnimData.ANIMATION_TYPE.max;
+		bool is_cmn_evmot_play = anim_type < ModelCmnAnimData.ANIMATION_TYPE.sizeof_ANIMATION_TYPE;
 		// A motion passed by name is matched back to a common type by motion number, so the status
 		// gates and same-motion check below can treat it like the common motion it plays. The scan
 		// covers the first 24 types and keeps the first match; if none matches, anim_type stays at
 		// or above max.
-		if (anim_type >= ModelCmnAnimData.ANIMATION_TYPE.max)
+		if (anim_type >= ModelCmnAnimData.ANIMATION_TYPE.sizeof_ANIMATION_TYPE)
 		{
 			int motionNum = m_cmn_anim_data.GetMotionNum(name);
 			for (int i = 0; i < 24; i++)
@@ -475,24 +475,24 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 			// If the same motion is still running, it is not restarted: the pending end callback
 			// is resolved first, then swapped for the new one, and the start callback reports
 			// success.
-			if (modelAnimation.isPlaying && !modelAnimation.isEnd)
+			if (modelAnimation.CheckPlaying() && !modelAnimation.animation_end)
 			{
 				bool is_same = false;
-				if (anim_type < ModelCmnAnimData.ANIMATION_TYPE.max)
+				if (anim_type < ModelCmnAnimData.ANIMATION_TYPE.sizeof_ANIMATION_TYPE)
 				{
 					if (anim_type == nowAnimType)
 					{
 						is_same = true;
 					}
 				}
-				else if (modelAnimation.nowAnimState != null && modelAnimation.nowAnimState.name.CompareTo(name) == 0)
+				else if (modelAnimation.now_state != null && modelAnimation.now_state.name.CompareTo(name) == 0)
 				{
 					is_same = true;
 				}
 				if (is_same)
 				{
 					modelAnimation.CalcEndCallback(false);
-					modelAnimation.endCallback = end_callback;
+					modelAnimation.set_end_callback = end_callback;
 					if (start_callback != null)
 					{
 						start_callback(true);
@@ -560,12 +560,12 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 		// the model shows the fallen pose at once instead of replaying the fall.
 		if (name.Contains(ModelCmnAnimData.ANIMATION_TYPE.death_loop.ToString()))
 		{
-			AnimationState now_state = m_modelAnimation.nowAnimState;
+			AnimationState now_state = m_modelAnimation.now_state;
 			now_state.time = now_state.length - 0.1f;
 		}
 		if (is_ev_play)
 		{
-			if (anim_type < ModelCmnAnimData.ANIMATION_TYPE.max)
+			if (anim_type < ModelCmnAnimData.ANIMATION_TYPE.sizeof_ANIMATION_TYPE)
 			{
 				string eventMotionName = m_cmn_anim_data.GetEventMotionName(anim_type);
 				// An empty event motion name means this common motion has no paired event
@@ -967,13 +967,13 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 		}
 		if (is_skip)
 		{
-			if (m_modelAnimation.nowEventAnimState != null)
+			if (m_modelAnimation.EventAnimState != null)
 			{
-				m_modelAnimation.nowEventAnimState.time = info.skip_start_frame;
+				m_modelAnimation.EventAnimState.time = info.skip_start_frame;
 			}
-			if (m_modelAnimation.nowAnimState != null)
+			if (m_modelAnimation.now_state != null)
 			{
-				m_modelAnimation.nowAnimState.time = info.skip_start_frame;
+				m_modelAnimation.now_state.time = info.skip_start_frame;
 			}
 		}
 		// While a random omit is pending, any new event animation ends it at once.
@@ -1092,7 +1092,7 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 			if (skillRoleCsvData != null)
 			{
 				BATTLE5_MEMBER_TYPE member_type = BATTLE5_MEMBER_TYPE.NONE;
-				if (data.res_cmd.group_count > 0)
+				if (data.res_cmd.Length > 0)
 				{
 					member_type = BattleDefs.cnvMemberType(data.res_cmd[0]);
 				}
@@ -1257,7 +1257,7 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 				ModelControlBase info_control;
 				if (modelInfo != null)
 				{
-					info_control = modelInfo.model_control;
+					info_control = modelInfo.modelControl;
 				}
 				else
 				{
@@ -1273,7 +1273,7 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 				ModelControlBase player_control;
 				if (playerModel != null)
 				{
-					player_control = playerModel.model_control;
+					player_control = playerModel.Control;
 				}
 				else
 				{
@@ -1539,7 +1539,7 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 		{
 			return false;
 		}
-		if (m_modelAnimation.animationComponent == null)
+		if (m_modelAnimation.model_animation == null)
 		{
 			return false;
 		}
@@ -1548,7 +1548,7 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 		{
 			return false;
 		}
-		AnimationState animationState = m_modelAnimation.animationComponent[motionName];
+		AnimationState animationState = m_modelAnimation.model_animation[motionName];
 		float time = animationState.time;
 		while (time > animationState.length)
 		{
@@ -1578,7 +1578,7 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 		}
 		// Looping is restored before the free motion, since SettingWait2Free had set the shared
 		// idle state to play once.
-		m_modelAnimation.animationComponent[motionName].wrapMode = WrapMode.Loop;
+		m_modelAnimation.model_animation[motionName].wrapMode = WrapMode.Loop;
 		playBaseAnimation(ModelCmnAnimData.ANIMATION_TYPE.free, delegate(bool x)
 		{
 			if (!x)
@@ -1598,8 +1598,8 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 		{
 			return;
 		}
-		m_modelAnimation.animationComponent[motionName].wrapMode = WrapMode.Loop;
-		m_modelAnimation.endCallback = null;
+		m_modelAnimation.model_animation[motionName].wrapMode = WrapMode.Loop;
+		m_modelAnimation.set_end_callback = null;
 		end2waitCallback = null;
 		clearStatus();
 	}
@@ -1712,7 +1712,7 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 	private void End2StepBackWaitCallback()
 	{
 		playWaitAnimation(true, false);
-		Transform root_transform = m_modelAnimation.rootTransform;
+		Transform root_transform = m_modelAnimation.model_root;
 		ModelControlBase.STATUS status = m_status;
 		if (status != ModelControlBase.STATUS.STEP_BACK)
 		{

@@ -7,5 +7,5 @@ using System;
 public class QuestData
 {
 	public int                     quest_id;
-	public Advertise.TrackingType  tracking_type;
+	public advertise.sdk.Advertise.TrackingType  tracking_type;
 }

@@ -14,7 +14,7 @@ public class ResourceVersionChecker : TSingleton<ResourceVersionChecker>
 
             // With patch downloading on, pending content bundles also count as updates, and the
             // data download starts here.
-            if (TSingleton<SettingsMgr>.I.getBootSettings().download_patch == true)
+            if (TSingleton<SettingsMgr>.I.settings.download_patch == true)
             {
                 var pf = ServiceLocator<PatchSystem>.I;
 
@@ -42,7 +42,7 @@ public class ResourceVersionChecker : TSingleton<ResourceVersionChecker>
     {
         m_update_check_end_callback = on_check_end_callback;
 
-        if (TSingleton<SettingsMgr>.I.getBootSettings().download_patch == true)
+        if (TSingleton<SettingsMgr>.I.settings.download_patch == true)
         {
             TSingleton<CPKMgr>.I.downloadCsv((request) => {
                 TSingleton<CPKMgr>.I.downloadPatchText(OnLoadNewPatchInfoFile);

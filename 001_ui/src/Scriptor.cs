@@ -12,6 +12,12 @@ public class Scriptor : ScriptorBase
 	// 変
 	// ============================================================
 
+	// Command results named for the derived scriptors (same values as ScriptorBase.RES, -1 for an error).
+	public const int BRANCH_ERROR = -1;
+	public const int NO_CREATE_INSTANCE = (int)RES.NONE;
+	public const int CONTINUE_EXEC_NEXT = (int)RES.SUCCESS;
+	public const int BRANCH_EVENT_WAIT = (int)RES.SUSPENSION;
+
 	protected List<SoundData2D> m_se_list = new List<SoundData2D>();
 	protected List<SoundData2D> m_voice_list = new List<SoundData2D>();
 
@@ -254,16 +260,16 @@ public class Scriptor : ScriptorBase
             {
                 case "In":
                     // In and Out apply to every panel in the set.
-                    for (int i = 0; i < TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.panel_list.Length; ++i)
+                    for (int i = 0; i < TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.arthurpanels.Length; ++i)
                     {
-                        ui.battle.ArthurPanelBase panel = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.panel_list[i];
+                        ui.battle.ArthurPanelBase panel = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.arthurpanels[i];
                         panel.inout(true);
                     }
 					break;
                 case "Out":
-                    for (int i = 0; i < TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.panel_list.Length; ++i)
+                    for (int i = 0; i < TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.arthurpanels.Length; ++i)
                     {
-                        ui.battle.ArthurPanelBase panel = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.panel_list[i];
+                        ui.battle.ArthurPanelBase panel = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.arthurpanels[i];
 						panel.inout(false);
                     }
                     break;
@@ -445,7 +451,7 @@ public class Scriptor : ScriptorBase
 			Global.ANCHOR enm_root = Global.parseEnum<Global.ANCHOR>(root != null ? root.getString() : "LT", Global.ANCHOR.LT);
 			// By default the hole covers the whole basic screen size from the top-left anchor with
 			// no offset, on the N_TOP layer.
-			Vector2       size    = offset2 != null ? offset2.getVector() : new Vector2(Global.BASIC_WIDTH, Global.BASIC_HEIGHT);
+			Vector2       size    = offset2 != null ? offset2.getVector() : new Vector2(Global.UISCREEN_W, Global.UISCREEN_H);
 			Vector2       add     = offset != null  ? offset.getVector()  : Vector2.zero;
 			Global.LAYER lay     = Global.parseEnum<Global.LAYER>(layer != null ? layer.getString() : "N_TOP", Global.LAYER.N_TOP);
 
@@ -475,7 +481,7 @@ public class Scriptor : ScriptorBase
 			ScriptorVariableVector2 offset = this.popScriptValue<ScriptorVariableVector2>();
 
 			// 引数抜き出し
-			Vector2 size = offset2 != null ? offset2.getVector() : new Vector2(Global.BASIC_WIDTH, Global.BASIC_HEIGHT);
+			Vector2 size = offset2 != null ? offset2.getVector() : new Vector2(Global.UISCREEN_W, Global.UISCREEN_H);
 			Vector2 add  = offset != null  ? offset.getVector()  : Vector2.zero;
 
 			// フェード開始
@@ -495,7 +501,7 @@ public class Scriptor : ScriptorBase
 			ScriptorVariableVector2 offset = this.popScriptValue<ScriptorVariableVector2>();
 
 			// 引数抜き出し
-			Vector2 size = offset2 != null ? offset2.getVector() : new Vector2(Global.BASIC_WIDTH, Global.BASIC_HEIGHT);
+			Vector2 size = offset2 != null ? offset2.getVector() : new Vector2(Global.UISCREEN_W, Global.UISCREEN_H);
 			Vector2 add  = offset != null  ? offset.getVector()  : Vector2.zero;
 
 			// フェード開始
@@ -535,7 +541,7 @@ public class Scriptor : ScriptorBase
 
 			// 引数抜き出し
 			Global.ANCHOR enm_root = Global.parseEnum<Global.ANCHOR>(root != null ? root.getString() : "LT", Global.ANCHOR.LT);
-			Vector2 size = offset2 != null ? offset2.getVector() : new Vector2(Global.BASIC_WIDTH, Global.BASIC_HEIGHT);
+			Vector2 size = offset2 != null ? offset2.getVector() : new Vector2(Global.UISCREEN_W, Global.UISCREEN_H);
 			Vector2 add  = offset != null  ? offset.getVector()  : Vector2.zero;
 
 			// A zero size is rejected because no click could ever land inside it.
@@ -749,8 +755,8 @@ public class Scriptor : ScriptorBase
 					}
 					else if (string_val.getString().CompareTo("GameTimeScale") == 0)
 					{
-						// Copies battle_game_timescale without adding the offset.
-						Time.timeScale = TMonoBehaviourSingleton<App>.Instance.battle_game_timescale;
+						// Copies timescale_game without adding the offset.
+						Time.timeScale = TMonoBehaviourSingleton<App>.Instance.timescale_game;
 						return 1;
 					}
 				}
@@ -771,7 +777,7 @@ public class Scriptor : ScriptorBase
 					 val.getType() == ScriptorVariableBase.TYPE.DOUBLE)
 				{
 					ScriptorVariableNumber time_scale = (ScriptorVariableNumber)val;
-					TMonoBehaviourSingleton<App>.Instance.battle_game_timescale = time_scale.getFloat();
+					TMonoBehaviourSingleton<App>.Instance.timescale = time_scale.getFloat();
 					return 1;
 				}
 				else if (val.getType() == ScriptorVariableBase.TYPE.STRING)
@@ -779,13 +785,13 @@ public class Scriptor : ScriptorBase
 					ScriptorVariableString string_val = (ScriptorVariableString)val;
 					if (string_val.getString().CompareTo("Default") == 0)
 					{
-						TMonoBehaviourSingleton<App>.Instance.battle_game_timescale = 1.0f;
+						TMonoBehaviourSingleton<App>.Instance.timescale = 1.0f;
 						return 1;
 					}
 					else if (string_val.getString().CompareTo("SystemTimeScale") == 0)
 					{
 						// Copies the current Time.timeScale into the game time scale.
-						TMonoBehaviourSingleton<App>.Instance.battle_game_timescale = Time.timeScale;
+						TMonoBehaviourSingleton<App>.Instance.timescale = Time.timeScale;
 						return 1;
 					}
 				}

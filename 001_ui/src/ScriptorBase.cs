@@ -223,7 +223,7 @@ public class ScriptorBase
 	/*---------------------------------------*/
 	//! 開始.
 	/*---------------------------------------*/
-	public bool			start(bool immediate, EndFunc func = null)
+	public bool			start(bool immediate = false, EndFunc func = null)
 	{
 		// Calling start while already playing only replaces the end callback; position and waits
 		// are kept.
@@ -408,8 +408,8 @@ public class ScriptorBase
 							}
 						}else
 						{
-							Dbg.LogScript(m_cs_name, "Scriptor::update : error! code="+exec_res+" line="+this.m_script.m_line+" cmd="+cmd_name
-														  +" param=" + (this.m_script.m_param_pos-1)+ " indent_count=" + m_indent_count, true);
+							Dbg.LogScript(m_cs_name, "Scriptor::update : error! code="+exec_res+" line="+this.m_script.line_pos+" cmd="+cmd_name
+														  +" param=" + (this.m_script.param_pos-1)+ " indent_count=" + m_indent_count, true);
 						}
 					}else if(cmd_name.CompareTo("{") == 0)
 					{
@@ -424,17 +424,17 @@ public class ScriptorBase
 							// matching opening brace to see whether it belongs to a While.
 							if(m_lerp_count > 0)
 							{
-								int	temp_line	= this.m_script.m_line;
+								int	temp_line	= this.m_script.line_pos;
 								int	temp		= m_indent_count + 1;
 								do{
 									// Steps back one line per iteration, reading the column of the
 									// enclosing indent depth.
-									this.m_script.setPos(this.m_script.m_line-1, m_indent_count);
+									this.m_script.setPos(this.m_script.line_pos-1, m_indent_count);
 									if("{".CompareTo(this.m_script.getString(string.Empty)) == 0)
 									{
-										if(this.m_script.m_line > 0)
+										if(this.m_script.line_pos > 0)
 										{
-											this.m_script.setPos(this.m_script.m_line-1, m_indent_count);
+											this.m_script.setPos(this.m_script.line_pos-1, m_indent_count);
 											// When the line above the brace is a While, the cursor
 											// is left on that While line and result is cleared, so
 											// the loop condition is evaluated again on the next
@@ -453,7 +453,7 @@ public class ScriptorBase
 										}
 										break;
 									}
-								}while(this.m_script.m_line > 0);
+								}while(this.m_script.line_pos > 0);
 							}
 						}
 					}
@@ -608,9 +608,9 @@ public class ScriptorBase
 		}
 			
 		var factory	= TSingleton<ScriptorMgr>.instance;
-		if(factory.m_current_scriptor != this)
+		if(factory.globalScriptor != this)
 		{
-			return	factory.m_current_scriptor.callSignalFunc(name);
+			return	factory.globalScriptor.callSignalFunc(name);
 		}
 
 		return	false;
@@ -664,9 +664,9 @@ public class ScriptorBase
 		if(obj == null)
 		{
 			var factory	= TSingleton<ScriptorMgr>.instance;
-			if(factory.m_current_scriptor != this){
+			if(factory.globalScriptor != this){
 				// The full original name is passed on, not the substituted first segment.
-				obj	= factory.m_current_scriptor.getValue(name);
+				obj	= factory.globalScriptor.getValue(name);
 			}
 		}
 
@@ -1181,7 +1181,7 @@ public class ScriptorBase
 		this.m_wait_async_load_list.Clear();
 		// Loaded text is inserted at the current line, indented to the current depth, so it runs
 		// in place of the Insert line.
-		m_script.insertData(m_script.m_line, text.text, SEPARATOR_CHAR, m_indent_count);
+		m_script.insertData(m_script.line_pos, text.text, SEPARATOR_CHAR, m_indent_count);
 	}
 
 	private void onInsertLoadCSVDirect(string text_string){
@@ -1191,7 +1191,7 @@ public class ScriptorBase
 		}
 
 		this.m_wait_async_load_list.Clear();
-		m_script.insertData(m_script.m_line, text_string, SEPARATOR_CHAR, m_indent_count);
+		m_script.insertData(m_script.line_pos, text_string, SEPARATOR_CHAR, m_indent_count);
 	}
 
 
@@ -1222,7 +1222,7 @@ public class ScriptorBase
 		{
 			// The parameter position is saved and restored on every path, because callers read
 			// from the current position after this check.
-			int	param_pos	= m_script.m_param_pos;
+			int	param_pos	= m_script.param_pos;
 			string	param_val;
 
 			bool	blank_line	= true;
@@ -1497,7 +1497,7 @@ public class ScriptorBase
 	{
 		if(cmd.CompareTo("Log") == 0)
 		{
-			string		data_str	= "Log(" + m_script.m_line + ") real_time=" + Time.realtimeSinceStartup + " :";
+			string		data_str	= "Log(" + m_script.line_pos + ") real_time=" + Time.realtimeSinceStartup + " :";
 			while(m_script.isParamEnd() == false)
 			{
 				ScriptorVariableBase	val	= this.popScriptValue();
@@ -1797,7 +1797,7 @@ public class ScriptorBase
 	{
 		// The full script is searched from the top; if the label is missing, the cursor returns to
 		// the line it was on with parameter position zero.
-		int		save_line	= m_script.m_line;
+		int		save_line	= m_script.line_pos;
 
 		m_script.resetPos();
 
@@ -1815,7 +1815,7 @@ public class ScriptorBase
 					if(label_name[0] == '[' && label_name.CompareTo(label) == 0){
 						// The indent depth is set to the label's column so the lines after the
 						// label are read at that depth.
-						m_indent_count	= m_script.m_param_pos;
+						m_indent_count	= m_script.param_pos;
 						return	(int)RES.SUCCESS;
 					}
 					break;
@@ -1859,7 +1859,7 @@ public class ScriptorBase
 			// ELSEIF or ELSEIFN.
 			indentSkip();
 
-			int	temp_line	= m_script.m_line;
+			int	temp_line	= m_script.line_pos;
 
 			string		cmd_name	= string.Empty;
 
@@ -1938,8 +1938,8 @@ public class ScriptorBase
 		}
 
 		// コマンド取る.
-		m_script.deleteLine(m_script.m_line);
-		m_script.setPos(m_script.m_line-1, 0);
+		m_script.deleteLine(m_script.line_pos);
+		m_script.setPos(m_script.line_pos-1, 0);
 
 		FileLoader			file_loader	= ServiceLocator<FileLoader>.GetService();
 

@@ -63,10 +63,10 @@ public class ScriptorMgr : TSingleton<ScriptorMgr> {
             return;
         }
 
-        m_g_scriptor.setValue("G_SCREEN_W", new ScriptorVariableFloat(Global.SCREEN_WIDTH));
-        m_g_scriptor.setValue("G_SCREEN_H", new ScriptorVariableFloat(Global.SCREEN_HEIGHT));
-        m_g_scriptor.setValue("G_UISCREEN_W", new ScriptorVariableFloat(Global.CANVAS_WIDTH));
-        m_g_scriptor.setValue("G_UISCREEN_H", new ScriptorVariableFloat(Global.CANVAS_HEIGHT));
+        m_g_scriptor.setValue("G_SCREEN_W", new ScriptorVariableFloat(Global.SCREEN_W));
+        m_g_scriptor.setValue("G_SCREEN_H", new ScriptorVariableFloat(Global.SCREEN_H));
+        m_g_scriptor.setValue("G_UISCREEN_W", new ScriptorVariableFloat(Global.UISCREEN_W));
+        m_g_scriptor.setValue("G_UISCREEN_H", new ScriptorVariableFloat(Global.UISCREEN_H));
     }
 
     // 更新

@@ -63,6 +63,9 @@ public class ScriptorVariableBase {
         LOGIC_OR,       // ||
     }
 
+    // string.CompareTo の一致結果.
+    protected const int CMP_EQ = 0;
+
     // コンストラクタ
     public ScriptorVariableBase() {
     }

@@ -45,7 +45,7 @@ public class ScriptorVariableCharacterImage : ScriptorVariableGameObject
 		
 		base.update(update_time);
 
-		Vector4 cur_color = m_chr_img.Color;
+		Vector4 cur_color = m_chr_img.color;
 		
 		// Same colour sync as the image variable: outside changes are adopted only while the
 		// script has left m_color untouched.
@@ -101,9 +101,9 @@ public class ScriptorVariableCharacterImage : ScriptorVariableGameObject
 
 		if(m_chr_img != null) {
 			// Child variables are built without independence, so they do not own the sub-objects.
-			m_chrbase_img = new ScriptorVariableImage(m_chr_img.ChrImg.gameObject);
-			m_chrface_img = new ScriptorVariableImage(m_chr_img.FaceImg.gameObject);
-			m_em_img = new ScriptorVariableImage(m_chr_img.EmIcon.gameObject);
+			m_chrbase_img = new ScriptorVariableImage(m_chr_img.chr_img.gameObject);
+			m_chrface_img = new ScriptorVariableImage(m_chr_img.face_img.gameObject);
+			m_em_img = new ScriptorVariableImage(m_chr_img.em_icon.gameObject);
 		}
 	}
 
@@ -333,6 +333,6 @@ public class ScriptorVariableCharacterImage : ScriptorVariableGameObject
 	public override bool isWaitAsync()
 	{
 		// Also waits while the portrait is still loading its pictures.
-		return base.isWaitAsync() || (isValid() && m_chr_img.IsAsync);
+		return base.isWaitAsync() || (isValid() && m_chr_img.isChrLoading);
 	}
 }

@@ -45,7 +45,7 @@ public class ScriptorVariableCounter : ScriptorVariableGameObject
 				return null;
 			}
 			
-			return new ScriptorVariableInt(m_counter.Num);
+			return new ScriptorVariableInt(m_counter.num);
 		}
 		else
 		{
@@ -68,7 +68,7 @@ public class ScriptorVariableCounter : ScriptorVariableGameObject
 			}
 
 			// The value is read as int, so decimals are truncated before display.
-			m_counter.Num = num.getInt();
+			m_counter.num = num.getInt();
 
 			return true;
 		}else if(cmd.CompareTo("GetPos")==0)

@@ -218,7 +218,7 @@ public class ScriptorVariableDouble : ScriptorVariableNumber
     {
         op = OPERATOR.UNKNOWN;
         // The token is consumed even when it is not recognised.
-        string operatorStr = scriptor.m_line.popString();
+        string operatorStr = scriptor.m_cs_script.popString();
 
         switch (operatorStr)
         {
@@ -282,7 +282,7 @@ public class ScriptorVariableDouble : ScriptorVariableNumber
         }
 
         // 改行まで来ていたらこれで終了
-        if (scriptor.m_line.isParamEnd())
+        if (scriptor.m_cs_script.isParamEnd())
         {
             return true;
         }
@@ -294,7 +294,7 @@ public class ScriptorVariableDouble : ScriptorVariableNumber
         double tmp;
 
         // 全部の数値と演算子を取得
-        while (!scriptor.m_line.isParamEnd())
+        while (!scriptor.m_cs_script.isParamEnd())
         {
             OPERATOR op;
 

@@ -29,7 +29,7 @@ public class ScriptorVariableExploreCardGet : ScriptorVariableGameObject {
         }
 
         // データセット
-        m_cardget.cardIcon = m_val.GetComponent<ui.common.CardIcon10_00>();
+        m_cardget.CardIcon = m_val.GetComponent<ui.common.CardIcon10_00>();
 
         // 非アクティブにする
         m_val.SetActive( false );
@@ -55,7 +55,7 @@ public class ScriptorVariableExploreCardGet : ScriptorVariableGameObject {
             }
 
             // データセット
-            m_cardget.cardIcon.setDataFromID( m_card_id );
+            m_cardget.CardIcon.setDataFromID( m_card_id );
 
             return true;
         }
@@ -65,7 +65,7 @@ public class ScriptorVariableExploreCardGet : ScriptorVariableGameObject {
             }
 
             m_val.SetActive( true );
-            m_cardget.CardGet( m_card_id );
+            m_cardget.CardGet( m_card_id, null );
 
             return true;
         }

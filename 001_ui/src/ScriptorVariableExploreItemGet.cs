@@ -33,7 +33,7 @@ public class ScriptorVariableExploreItemGet : ScriptorVariableGameObject
         }
 
         // データセット
-        m_itemget.itemIcon = m_val.GetComponent<ui.common.ItemIcon10_00>();
+        m_itemget.ItemIcon = m_val.GetComponent<ui.common.ItemIcon10_00>();
 
         // 非アクティブにする
         m_val.SetActive( false );
@@ -79,9 +79,9 @@ public class ScriptorVariableExploreItemGet : ScriptorVariableGameObject
 
             // データセット
             switch ( ( TREASURE_PICT_ID )m_item_id ) {
-            case TREASURE_PICT_ID.GOLD: m_itemget.itemIcon.setImageFromPictID( m_item_id ); break;
-            case TREASURE_PICT_ID.COIN: m_itemget.itemIcon.setImageFromPictID( ( int )TREASURE_PICT_ID.COIN ); break;
-            default: m_itemget.itemIcon.setDataFromID( m_item_id ); break;
+            case TREASURE_PICT_ID.GOLD: m_itemget.ItemIcon.setImageFromPictID( m_item_id ); break;
+            case TREASURE_PICT_ID.COIN: m_itemget.ItemIcon.setImageFromPictID( ( int )TREASURE_PICT_ID.COIN ); break;
+            default: m_itemget.ItemIcon.setDataFromID( m_item_id ); break;
             }
 
             return true;
@@ -100,7 +100,7 @@ public class ScriptorVariableExploreItemGet : ScriptorVariableGameObject
             }
 
             // データセット
-            m_itemget.itemIcon.setNum( m_item_num ); 
+            m_itemget.ItemIcon.setNum( m_item_num ); 
         }
         // Num has no return, so after setting the count it falls through here and, matching no
         // branch, reaches the base command handler.
@@ -112,7 +112,7 @@ public class ScriptorVariableExploreItemGet : ScriptorVariableGameObject
 			}
 
 			m_val.SetActive( true );
-            m_itemget.ItemGet( m_item_id );
+            m_itemget.ItemGet( m_item_id, null );
 
 			return true;
 		}

@@ -30,7 +30,7 @@ public class ScriptorVariableExploreSphereGet : ScriptorVariableGameObject {
         }
 
         // データセット
-        sphereGet.sphereIcon = m_val.GetComponent<ui.common.Sphere10_00>();
+        sphereGet.SphereIcon = m_val.GetComponent<ui.common.Sphere10_00>();
 
         // 非アクティブにする
         m_val.SetActive(false);
@@ -58,7 +58,7 @@ public class ScriptorVariableExploreSphereGet : ScriptorVariableGameObject {
             }
 
             // データセット
-            sphereGet.sphereIcon.setDataFromID(sphereId);
+            sphereGet.SphereIcon.setDataFromID(sphereId);
 
             return true;
 		}
@@ -70,7 +70,7 @@ public class ScriptorVariableExploreSphereGet : ScriptorVariableGameObject {
 			}
 
 			m_val.SetActive( true );
-			sphereGet.SphereGet( sphereId );
+			sphereGet.SphereGet( sphereId, null );
 
 			return true;
 		}

@@ -148,7 +148,7 @@ public class ScriptorVariableExploreTalk : ScriptorVariableGameObject {
             return false;
 
         // クリックでメッセージコール
-        if( m_npc_window.is_click_wait && InputMgr.instance.isPress() ) {
+        if( m_npc_window.isStateIdle && InputMgr.instance.isPress() ) {
             m_npc_window.onClick();
         }
 

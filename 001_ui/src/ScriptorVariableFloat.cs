@@ -214,7 +214,7 @@ public class ScriptorVariableFloat : ScriptorVariableNumber
     {
         op = OPERATOR.UNKNOWN;
         // The token is consumed even when it is not an operator.
-        string operatorStr = scriptor.m_line.popString();
+        string operatorStr = scriptor.m_cs_script.popString();
 
         // Only + - * / are accepted here; %, shifts and bitwise operators fail the whole
         // assignment.
@@ -281,7 +281,7 @@ public class ScriptorVariableFloat : ScriptorVariableNumber
         }
 
         // 改行まで来ていたらこれで終了
-        if (scriptor.m_line.isParamEnd())
+        if (scriptor.m_cs_script.isParamEnd())
         {
             return true;
         }
@@ -293,7 +293,7 @@ public class ScriptorVariableFloat : ScriptorVariableNumber
         float tmp;
 
         // 全部の数値と演算子を取得
-        while (!scriptor.m_line.isParamEnd())
+        while (!scriptor.m_cs_script.isParamEnd())
         {
             OPERATOR op;
 

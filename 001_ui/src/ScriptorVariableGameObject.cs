@@ -650,7 +650,7 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 	protected bool getBoolOperator(out ScriptorVariableBase.OPERATOR out_op, ScriptorBase parent)
 	{
 		out_op = ScriptorVariableBase.OPERATOR.UNKNOWN;
-		string op_str = parent.m_operand_reader.popString(string.Empty);
+		string op_str = parent.m_cs_script.popString(string.Empty);
 		switch (op_str)
 		{
 		case "==":
@@ -694,7 +694,7 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 		{
 			return false;
 		}
-		if (parent.m_operand_reader.isParamEnd())
+		if (parent.m_cs_script.isParamEnd())
 		{
 			return true;
 		}

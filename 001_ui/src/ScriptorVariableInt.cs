@@ -137,7 +137,7 @@ public class ScriptorVariableInt : ScriptorVariableNumber
 	{
 		type = OPERATOR.UNKNOWN;
 
-		string op = _src.m_reader.popString(string.Empty);
+		string op = _src.m_cs_script.popString(string.Empty);
 		switch(op)
 		{
 		case "*": type = OPERATOR.MULTI; break;
@@ -183,7 +183,7 @@ public class ScriptorVariableInt : ScriptorVariableNumber
 			return false;
 
 		// A single operand is returned as it is.
-		if(_src.m_reader.isParamEnd())
+		if(_src.m_cs_script.isParamEnd())
 			return true;
 
 		List<int> values = new List<int>();
@@ -192,7 +192,7 @@ public class ScriptorVariableInt : ScriptorVariableNumber
 		values.Add(_result);
 
 		int val;
-		while(_src.m_reader.isParamEnd() == false)
+		while(_src.m_cs_script.isParamEnd() == false)
 		{
 			OPERATOR type;
 			if(getOperator(out type, _src) == false)

@@ -226,7 +226,7 @@ public class ScriptorVariableLong : ScriptorVariableNumber
         op = OPERATOR.UNKNOWN;
         // One token is consumed even when it is not an operator, so a failed parse has already
         // advanced the line.
-        string operatorStr = scriptor.m_line.popString();
+        string operatorStr = scriptor.m_cs_script.popString();
 
         switch (operatorStr)
         {
@@ -312,7 +312,7 @@ public class ScriptorVariableLong : ScriptorVariableNumber
         }
 
         // 改行まで来ていたらこれで終了
-        if (scriptor.m_line.isParamEnd())
+        if (scriptor.m_cs_script.isParamEnd())
         {
             // A single operand is returned as is, without building the lists.
             return true;
@@ -325,7 +325,7 @@ public class ScriptorVariableLong : ScriptorVariableNumber
         long tmp;
 
         // 全部の数値と演算子を取得
-        while (!scriptor.m_line.isParamEnd())
+        while (!scriptor.m_cs_script.isParamEnd())
         {
             OPERATOR op;
 

@@ -99,9 +99,9 @@ public class ScriptorVariableModel : ScriptorVariableGameObject
 			// Set before ChangeActionPlayList so a start callback that fires during the call can
 			// overwrite it.
 			m_is_play_playlist = true;
-			TSingleton<BattleActionMgr>.get().base_model_type = (scriptorVariableString2 == null) ? BATTLE5_MEMBER_TYPE.NONE : Global.parseEnum<BATTLE5_MEMBER_TYPE>(scriptorVariableString2.getString(), BATTLE5_MEMBER_TYPE.NONE);
-			TSingleton<BattleActionMgr>.get().add_model_type = (scriptorVariableString3 == null) ? BATTLE5_MEMBER_TYPE.NONE : Global.parseEnum<BATTLE5_MEMBER_TYPE>(scriptorVariableString3.getString(), BATTLE5_MEMBER_TYPE.NONE);
-			TSingleton<BattleActionMgr>.get().ChangeActionPlayList(m_mdlcmn_data.card_id, scriptorVariableString.getString(), new Action(cbEndPlayList), new Action<bool>(cbStartPlayList));
+			TSingleton<BattleActionMgr>.get().TargetType = (scriptorVariableString2 == null) ? BATTLE5_MEMBER_TYPE.NONE : Global.parseEnum<BATTLE5_MEMBER_TYPE>(scriptorVariableString2.getString(), BATTLE5_MEMBER_TYPE.NONE);
+			TSingleton<BattleActionMgr>.get().TargetTypeSupport = (scriptorVariableString3 == null) ? BATTLE5_MEMBER_TYPE.NONE : Global.parseEnum<BATTLE5_MEMBER_TYPE>(scriptorVariableString3.getString(), BATTLE5_MEMBER_TYPE.NONE);
+			TSingleton<BattleActionMgr>.get().ChangeActionPlayList(m_mdlcmn_data.ActionTag, scriptorVariableString.getString(), new Action(cbEndPlayList), new Action<bool>(cbStartPlayList));
 			return true;
 		}
 		return base.execCommand(parent, command);

@@ -118,7 +118,7 @@ public class ScriptorVariableMsgWindow : ScriptorVariableWindow
 			ScriptorVariableNumber scr_talk_id = src.popScriptValue<ScriptorVariableNumber>() ;
 			if( scr_talk_id == null ){ return false ; }
 
-			tutorial.TutorialTextCsvData data = tutorial.TutorialTextContainer.Instance.getTutorialTextCsvData( tutorial.TutorialMgr.ms_singleton.imp, scr_talk_id.getInt() ) ;
+			tutorial.TutorialTextCsvData data = tutorial.TutorialTextContainer.Instance.getTutorialTextCsvData( tutorial.TutorialMgr.instance.current, scr_talk_id.getInt() ) ;
 			if( data == null ){ return false ; }
 
 			navi_window.setTalkData( data.textData ) ;
@@ -141,13 +141,13 @@ public class ScriptorVariableMsgWindow : ScriptorVariableWindow
 			// parameters.
 			if( ( int )data.param_list[ 1 ] == 10 )
 			{
-				ci = sci_r.m_src ;
+				ci = sci_r.Image ;
 				sci_r.getGameObject().SetActive( true ) ;
 				sci_l.getGameObject().SetActive( false ) ;
 			}
 			else
 			{
-				ci = sci_l.m_src ;
+				ci = sci_l.Image ;
 				sci_r.getGameObject().SetActive( false ) ;
 				sci_l.getGameObject().SetActive( true ) ;
 			}

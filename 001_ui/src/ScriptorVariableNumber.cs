@@ -268,7 +268,7 @@ public class ScriptorVariableNumber : ScriptorVariableBase
 		_type = OPERATOR.UNKNOWN;
 
 		// An empty or unknown operator token makes calcBool return null.
-		string op = _src.m_reader.popString(string.Empty);
+		string op = _src.m_cs_script.popString(string.Empty);
 		switch(op)
 		{
 		case "<": _type = OPERATOR.LESS; break;

@@ -43,7 +43,7 @@ public class ScriptorVariableResultCmd : ScriptorVariableBase
 		if(res_cmd_group == null) return;
 		// The group's first list entry is skipped, as it is taken to duplicate res_cmd_p. Children
 		// start at index 1.
-		m_res_cmd = cloneResultCmd(res_cmd_group.res_cmd_p);
+		m_res_cmd = cloneResultCmd(res_cmd_group.先頭);
 
 		for(int i=1; i<res_cmd_group.res_cmd_list.Count; i++) {
 			addResultCmdChild(res_cmd_group.res_cmd_list[i]);

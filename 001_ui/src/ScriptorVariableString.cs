@@ -274,7 +274,7 @@ public class ScriptorVariableString : ScriptorVariableBase
     {
         op = OPERATOR.UNKNOWN;
         // The token is consumed even when it is not "+".
-        string operatorStr = scriptor.m_line.popString();
+        string operatorStr = scriptor.m_cs_script.popString();
 
         // Only concatenation with "+" is supported for strings.
         switch (operatorStr)
@@ -298,7 +298,7 @@ public class ScriptorVariableString : ScriptorVariableBase
     protected bool getBoolOperator(out OPERATOR op, ScriptorBase scriptor)
     {
         op = OPERATOR.UNKNOWN;
-        string operatorStr = scriptor.m_line.popString();
+        string operatorStr = scriptor.m_cs_script.popString();
 
         switch (operatorStr)
         {
@@ -374,7 +374,7 @@ public class ScriptorVariableString : ScriptorVariableBase
         }
 
         // 改行まで来ていたらこれで終了
-        if (scriptor.m_line.isParamEnd())
+        if (scriptor.m_cs_script.isParamEnd())
         {
             return true;
         }
@@ -386,7 +386,7 @@ public class ScriptorVariableString : ScriptorVariableBase
         string tmp;
 
         // 全部の数値と演算子を取得
-        while (!scriptor.m_line.isParamEnd())
+        while (!scriptor.m_cs_script.isParamEnd())
         {
             OPERATOR op;
 

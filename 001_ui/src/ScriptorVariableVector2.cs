@@ -343,7 +343,7 @@ public class ScriptorVariableVector2 : ScriptorVariableBase
 		oper = OPERATOR.UNKNOWN;
 
 		// An empty or unknown token fails the whole expression.
-		String	op = scriptor.m_script.popString(string.Empty);
+		String	op = scriptor.m_cs_script.popString(string.Empty);
 		switch (op)
 		{
 		case	"*" :	oper = OPERATOR.MULTI;	break;
@@ -364,7 +364,7 @@ public class ScriptorVariableVector2 : ScriptorVariableBase
 	{
 		oper = OPERATOR.UNKNOWN;
 
-		String	op = scriptor.m_script.popString(string.Empty);
+		String	op = scriptor.m_cs_script.popString(string.Empty);
 		switch (op)
 		{
 		case	"==" :	oper = OPERATOR.EQUAL;		break;
@@ -401,7 +401,7 @@ public class ScriptorVariableVector2 : ScriptorVariableBase
 
 		if (!getParam(out ret, scriptor)){	return	false;}
 		// A lone operand needs no operator handling.
-		if (scriptor.m_script.isParamEnd())
+		if (scriptor.m_cs_script.isParamEnd())
 		{
 			return	true;
 		}
@@ -413,7 +413,7 @@ public class ScriptorVariableVector2 : ScriptorVariableBase
 		prmList.Add(ret);
 		
 		// Reads operator and operand pairs, so prmList always holds one more entry than opList.
-		while (!scriptor.m_script.isParamEnd())
+		while (!scriptor.m_cs_script.isParamEnd())
 		{
 			OPERATOR op;
 			if (!getOperator(out op, scriptor)){	return false;}

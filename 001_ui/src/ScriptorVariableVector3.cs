@@ -349,7 +349,7 @@ public class ScriptorVariableVector3 : ScriptorVariableBase
 		oper = OPERATOR.UNKNOWN;
 
 		// An empty or unknown token fails the expression.
-		String	op = scriptor.m_script.popString(string.Empty);
+		String	op = scriptor.m_cs_script.popString(string.Empty);
 		switch (op)
 		{
 		case	"*" :	oper = OPERATOR.MULTI;	break;
@@ -370,7 +370,7 @@ public class ScriptorVariableVector3 : ScriptorVariableBase
 	{
 		oper = OPERATOR.UNKNOWN;
 
-		String	op = scriptor.m_script.popString(string.Empty);
+		String	op = scriptor.m_cs_script.popString(string.Empty);
 		switch (op)
 		{
 		case	"==" :	oper = OPERATOR.EQUAL;		break;
@@ -407,7 +407,7 @@ public class ScriptorVariableVector3 : ScriptorVariableBase
 
 		if (!getParam(out ret, scriptor)){	return	false;}
 		// A lone operand needs no operator handling.
-		if (scriptor.m_script.isParamEnd())
+		if (scriptor.m_cs_script.isParamEnd())
 		{
 			return	true;
 		}
@@ -419,7 +419,7 @@ public class ScriptorVariableVector3 : ScriptorVariableBase
 		prmList.Add(ret);
 		
 		// Reads operator and operand pairs, keeping prmList one entry longer than opList.
-		while (!scriptor.m_script.isParamEnd())
+		while (!scriptor.m_cs_script.isParamEnd())
 		{
 			OPERATOR op;
 			if (!getOperator(out op, scriptor)){	return false;}

@@ -254,7 +254,7 @@ public class ScriptorVariableVector4 : ScriptorVariableBase
 	{
 		op = OPERATOR.UNKNOWN ;
 
-		string work = src.m_param.popString( string.Empty ) ;
+		string work = src.m_cs_script.popString( string.Empty ) ;
 
 		if     ( work == "*" ){ op = OPERATOR.MULTI ; }
 		else if( work == "/" ){ op = OPERATOR.DIV ; }
@@ -269,7 +269,7 @@ public class ScriptorVariableVector4 : ScriptorVariableBase
 	{
 		op = OPERATOR.UNKNOWN ;
 
-		string work = src.m_param.popString( string.Empty ) ;
+		string work = src.m_cs_script.popString( string.Empty ) ;
 
 		if     ( work == "==" ){ op = OPERATOR.EQUAL ; }
 		else if( work == "!=" ){ op = OPERATOR.NOT_EQUAL ; }
@@ -304,14 +304,14 @@ public class ScriptorVariableVector4 : ScriptorVariableBase
 		calc = Vector4.zero ;
 
 		if( !getParam( out calc, src ) ){ return false ; }
-		if( src.m_param.isParamEnd() ){ return true ; }
+		if( src.m_cs_script.isParamEnd() ){ return true ; }
 
 		System.Collections.Generic.List<Vector4>		stack	= new System.Collections.Generic.List<Vector4>() ;
 		System.Collections.Generic.List<OPERATOR>	ropr	= new System.Collections.Generic.List<OPERATOR>() ;
 
 		stack.Add( calc ) ;
 
-		while( !src.m_param.isParamEnd() )
+		while( !src.m_cs_script.isParamEnd() )
 		{
 			OPERATOR op ;
 			if( !getOperator( out op, src ) ){ return false ; }

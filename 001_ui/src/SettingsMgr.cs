@@ -41,6 +41,8 @@ public sealed class SettingsMgr : TSingleton<SettingsMgr> {
 		public bool galbelia;
 
 		public string info_url;
+		public string ui_font_name;
+		public string ui_font_path;
 
 
 		// 他の Setting に分けてもいい
@@ -80,6 +82,14 @@ public sealed class SettingsMgr : TSingleton<SettingsMgr> {
 
 	public Settings settings {
 		get{ return m_settings; }
+	}
+	// UI設定ファイルのフォント名
+	public string ui_font_name {
+		get{ return ( m_settings != null )? m_settings.ui_font_name: null; }
+	}
+	// UIフォントのフルパス
+	public string ui_font_path {
+		get{ return ( m_settings != null )? m_settings.ui_font_path: null; }
 	}
 	public string bridgeRegisterUrl {  // Unity から呼び出す場合
 		get {
@@ -167,7 +177,7 @@ public sealed class SettingsMgr : TSingleton<SettingsMgr> {
 			m_settings.os = (int)OS_TYPE.ANDROID;
 			m_settings.carrier = (int)CARRIER_TYPE.APPLICATION;
 			m_settings.market  = (int)MARKET_TYPE.AMAZON;
-			m_settings.lang = (int)LANG_TYPE.JAPANEZE;
+			m_settings.lang = (int)LANG_TYPE.JP;
 			m_settings.device = SystemInfo.deviceModel;
 			m_settings.token = string.Empty;
 			m_settings.os_ver = SystemInfo.operatingSystem;
@@ -230,6 +240,9 @@ public sealed class SettingsMgr : TSingleton<SettingsMgr> {
 				case "galbelia":							m_settings.galbelia = csv.popBool( false ); if( m_settings.galbelia ) m_settings.market =(int)MARKET_TYPE.SQUARE_ZENVIVEL_ACCOUNT; break;
 				case "advertise_release":				m_settings.advertise_release = csv.popBool( false ); break;
 				case "download_patch":					m_settings.download_patch = csv.popBool( false ); break;
+				case "ui_font_name":					m_settings.ui_font_name = csv.popString( string.Empty ); break;
+				case "ui_font_path":					m_settings.ui_font_path = csv.popString( string.Empty ); break;
+
 				}
 			}
 			csv.nextLine();

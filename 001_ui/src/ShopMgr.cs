@@ -112,7 +112,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
 
         // The galbelia setting picks exactly one purchase backend. Start, InitializeStore,
         // PurchaseCrystal and onClosePurchaseCrystalWindow all branch on it in the same way.
-        if (TSingleton<SettingsMgr>.jcu.ࢃ.galbelia)
+        if (TSingleton<SettingsMgr>.jcu.settings.galbelia)
         {
             // << GALBELIA
 
@@ -195,7 +195,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
     //----------------------------------------
     public void InitializeStore()
     {
-        if (TSingleton<SettingsMgr>.jcu.ࢃ.galbelia)
+        if (TSingleton<SettingsMgr>.jcu.settings.galbelia)
         {
             // << GALBELIA
             
@@ -568,7 +568,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
     {
         string msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 30, 10);
 
-        if (TSingleton<SettingsMgr>.jcu.ࢃ.galbelia)
+        if (TSingleton<SettingsMgr>.jcu.settings.galbelia)
         {
             // << GALBELIA
 
@@ -978,7 +978,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
     /// </summary>
     private void onClosePurchaseCrystalWindow()
     {
-        if (TSingleton<SettingsMgr>.jcu.ࢃ.galbelia)
+        if (TSingleton<SettingsMgr>.jcu.settings.galbelia)
         {
             // << GALBELIA
 

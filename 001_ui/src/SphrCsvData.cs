@@ -100,7 +100,7 @@ public class SphrCsvData
 
 		switch (this.play_cond.cond) {
 		//指定の無いスフィアの場合は「通常のスフィア様の 常に」を取るように
-		case SPHR_PLAY_CONDITION.ALWAYS:
+		case SPHR_PLAY_CONDITION.NONE:
 			// This reads Length directly, so a null wayToUseText throws here, while the BATTLE
 			// branch uses IsNullOrEmpty.
 			if (this.play_cond.wayToUseText.Length > 0) {

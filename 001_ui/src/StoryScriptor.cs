@@ -13,7 +13,7 @@ public class StoryScriptor : Scriptor
 		//	TutorialField.cs OnQuery_SKIP
 		//	を利用してスキップ判定しているため、スキップ中ならawaitを行わないよう対処。
 		if( TMonoBehaviourSingleton<ui.story.StorySkipBtn>.Instance != null &&
-			TMonoBehaviourSingleton<ui.story.StorySkipBtn>.Instance.IsSkip )
+			TMonoBehaviourSingleton<ui.story.StorySkipBtn>.Instance.isSkip )
 			m_wait_time = 0;
 		
 		return base.isWait();
@@ -29,7 +29,7 @@ public class StoryScriptor : Scriptor
 			
 			// Each character re-reads the same command parameters, so the read position is
 			// restored after every character.
-			int save_pos = m_script.ParamPos;
+			int save_pos = m_script.param_pos;
 			for( int i = 0 ; i < m_value_list.Count ; i++ )
 			{
 				ScriptorVariableCharacterImage character = m_value_list[i].val as ScriptorVariableCharacterImage;
@@ -54,7 +54,7 @@ public class StoryScriptor : Scriptor
 			StoryMgr instance = TSingleton<StoryMgr>.Instance;
 			// The part must be set before changeStoryScript, which switches to the script for that
 			// part.
-			instance.m_story_part = value.getInt();
+			instance.ScriptPartId = value.getInt();
 			instance.changeStoryScript();
 			
 			return 1;

@@ -59,6 +59,13 @@ public class StrTable
 		LOBI = 1001
 	}
 
+	/// <summary> CARD_INFO のサブID </summary>
+	public enum CARD_SUB_INFO
+	{
+		HOW_TO_GET_STR = 30,	// 入手方法(項目は HOW_TO_GET_CARD_TYPE)
+	}
+
+
 	private const string STR_TABLE_CSV_FILE_PATH = "settings/str_table.csv";
 
 	private static Dictionary<ulong, string> m_table = new Dictionary<ulong, string>();

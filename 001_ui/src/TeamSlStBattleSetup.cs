@@ -171,10 +171,10 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
     /// <param name="a_flag">0or1</param>
     private void SetSpriteName(UISprite a_sprite, bool a_flag)
     {
-        string temp = a_sprite.jhl;
+        string temp = a_sprite.spriteName;
         // Replaces the last two characters of the sprite name with 00 or 01, e.g. "Check_01"
         // becomes "Check_00" when the flag is false.
-        a_sprite.jhl = string.Format("{0}{1:D2}", temp.Substring(0, temp.Length - 2), (object)((!a_flag) ? 0 : 1));
+        a_sprite.spriteName = string.Format("{0}{1:D2}", temp.Substring(0, temp.Length - 2), (object)((!a_flag) ? 0 : 1));
     }
     #endregion
 

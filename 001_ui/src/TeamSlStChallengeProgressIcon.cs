@@ -70,7 +70,7 @@ public class TeamSlStChallengeProgressIcon : INSMonoBehaviour
             // Bit i of state_bit picks the lit (01) or unlit (00) sprite for star i; only the
             // first num stars are shown.
             bool state = ((info.state_bit & 1 << i) != 0);
-            spriteNum[i].jhl = string.Format(PROGRESS_ICON_SPRITE_NAME_FMT, state ? 1 : 0);
+            spriteNum[i].spriteName = string.Format(PROGRESS_ICON_SPRITE_NAME_FMT, state ? 1 : 0);
             spriteNum[i].gameObject.SetActive(i < challengeCnt);
         }
         

@@ -127,7 +127,7 @@ public class TeamSlStDeckLimitCardInfoWindow : CmnWindowBase
             return;
         }
 
-        m_infoLabel.jgu = StrTable.format(StrTable.MAIN_ID.TEAM_BATTLE, 110, 0, battleInfo.difficulty);
+        m_infoLabel.text = StrTable.format(StrTable.MAIN_ID.TEAM_BATTLE, 110, 0, battleInfo.difficulty);
     }
 
     /// <summary>

@@ -58,7 +58,7 @@ public class TeamSlStEventBtn : INSMonoBehaviour
         eventType = type;
         // The label row is picked by the enum's integer value, so reordering EventType changes
         // which string each button shows.
-        lbl.jgu = StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 100, (int)type );
+        lbl.text = StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 100, (int)type );
     }
 
     private void onClickEvent()

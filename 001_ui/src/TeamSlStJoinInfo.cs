@@ -53,11 +53,11 @@ public class TeamSlStJoinInfo : UI_InOutObject
 
     private void setText(string text)
     {
-        m_conditionsLabel.jgu = text;
+        m_conditionsLabel.text = text;
 
         // Lines are counted by splitting on newlines, so lines that wrap without a newline do not
         // grow the base.
-        var lineText = m_conditionsLabel.ࢥ.Split('\n');
+        var lineText = m_conditionsLabel.text.Split('\n');
         int lineCount = lineText.Length;
         float labelHeight = lineCount * m_lineHeight;
 

@@ -60,7 +60,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         }
         if (m_recommend_label != null )
         {
-            m_recommend_label.jgu = string.Empty;
+            m_recommend_label.text = string.Empty;
         }
         if (m_arthur_limit_sprite)
         {
@@ -168,10 +168,10 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         m_clear_sprite.enabled = data.ikv;
 
         //タイプアイコン
-        m_stage_type_icon_sprite.jhl = data.ikw;
+        m_stage_type_icon_sprite.spriteName = data.ikw;
 
         // 表示名設定
-        m_name_label.jgu = data.ikt.name;
+        m_name_label.text = data.ikt.name;
 
         // ロックならロック表示
         m_lock_sprite.enabled = data.ࠎ;
@@ -196,10 +196,10 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         m_clear_sprite.enabled = false;
 
         //stageタイプ
-        m_stage_type_icon_sprite.jhl = data.ikw;
+        m_stage_type_icon_sprite.spriteName = data.ikw;
 
         // 表示名設定
-        m_name_label.jgu = data.ikt.name;
+        m_name_label.text = data.ikt.name;
 
         // ロック表示なし
         m_lock_sprite.enabled = false;
@@ -302,12 +302,12 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         // idxが違うなら変更する
         if (m_base_sprite_idx != base_sprite_idx || m_base_sprite_type_idx != base_type_idx)
         {
-            string target = m_base_sprite.jhl;
+            string target = m_base_sprite.spriteName;
             // m_base_sprite_idxと同じ値でもAtlasの参照が外れている可能性があるので更新する
-            m_base_sprite.ࡗ = m_base_sprite_atlases[atlas_idx];
+            m_base_sprite.atlas = m_base_sprite_atlases[atlas_idx];
             // Replaces the last six characters of the current sprite name. Example: base_01_00
             // with type 3 and state 2 becomes base_03_02.
-            m_base_sprite.jhl = string.Format("{0}_{1:D2}_{2:D2}", target.Substring(0, target.Length - 6), base_type_idx, base_sprite_idx);
+            m_base_sprite.spriteName = string.Format("{0}_{1:D2}_{2:D2}", target.Substring(0, target.Length - 6), base_type_idx, base_sprite_idx);
             m_base_sprite_idx = base_sprite_idx;
             m_base_sprite_type_idx = base_type_idx;
         }
@@ -322,7 +322,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
             m_time_label.enabled = data.iku.ila;
             if (m_time_label.enabled)
             {
-                m_time_label.jgu = data.iku.ilc;
+                m_time_label.text = data.iku.ilc;
             }
 
             SetBaseSprite();
@@ -359,7 +359,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         {
             TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.ࠒ[ࠊ];
             //リスト開始時間表示
-            m_time_label.jgu = data.ikz.ToString("開始日時 MM/dd HH:mm");
+            m_time_label.text = data.ikz.ToString("開始日時 MM/dd HH:mm");
 
             SetBaseSprite();
         }

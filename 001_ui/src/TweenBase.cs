@@ -40,6 +40,7 @@ public class TweenBase
     /// </summary>
     public float current_time
     {
+        get { return m_current_time; }
         set
         {
             // A non-positive tween_time pins the time to tween_time.

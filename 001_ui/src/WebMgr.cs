@@ -154,7 +154,7 @@ public class WebMgr : TSingleton<WebMgr>
     //!----------------------------------------------------------------------------
     public void openWeb( string url, bool useUserAgent, Vector4 rect )
     {
-        string info_url = TSingleton<SettingsMgr>.i.settings_table.info_url;
+        string info_url = TSingleton<SettingsMgr>.i.settings.info_url;
         if ( !string.IsNullOrEmpty( info_url ) ){
             if ( url.Contains( info_url ) ){
                 url += getWebInfoGetParam( false, false );
@@ -181,7 +181,7 @@ public class WebMgr : TSingleton<WebMgr>
     //!----------------------------------------------------------------------------
     public void openWebInfo( bool maintenance, bool invite, Vector4 rect )
     {
-        string info_url = TSingleton<SettingsMgr>.i.settings_table.info_url;
+        string info_url = TSingleton<SettingsMgr>.i.settings.info_url;
         if ( string.IsNullOrEmpty( info_url ) ){
             return;
         }
@@ -197,7 +197,7 @@ public class WebMgr : TSingleton<WebMgr>
     //!----------------------------------------------------------------------------
     public void openWebInfoChild( string url,  Vector4 rect )
     {
-        string child_url = TSingleton<SettingsMgr>.i.settings_table.info_url + url;
+        string child_url = TSingleton<SettingsMgr>.i.settings.info_url + url;
         if ( string.IsNullOrEmpty( child_url ) ){
             return;
         }
@@ -225,7 +225,7 @@ public class WebMgr : TSingleton<WebMgr>
     {
         // URLを取得
         string url = string.Empty;
-        if ( TSingleton<SettingsMgr>.instance.settings_table != null && TSingleton<SettingsMgr>.instance.settings_table.galbelia ){
+        if ( TSingleton<SettingsMgr>.instance.settings != null && TSingleton<SettingsMgr>.instance.settings.galbelia ){
             url = "http://store.example/sp/site/Page/market/kairisei/top?index";
         }else{
             url = "https://play.google.com/store/apps/details?id=com.lanritix.kairisei_MA&amp;hl=ja";
@@ -479,9 +479,9 @@ public class WebMgr : TSingleton<WebMgr>
                 Dbg.Log ( "Saved uuid already!" );
             } else {
                 PlayerPrefs.SetInt ( "iniesta_bridge", 1 );
-                string uuid = TSingleton<SettingsMgr>.instance.settings_table.login_uuid;
+                string uuid = TSingleton<SettingsMgr>.instance.settings.login_uuid;
                 if ( !String.IsNullOrEmpty ( uuid ) ) {
-                    PlayerPrefs.SetString ( AES2.EncryptRJ256( Global.key_uuid ), AES2.EncryptRJ256( TSingleton<SettingsMgr>.instance.settings_table.login_uuid ) );
+                    PlayerPrefs.SetString ( AES2.EncryptRJ256( Global.key_uuid ), AES2.EncryptRJ256( TSingleton<SettingsMgr>.instance.settings.login_uuid ) );
                     PlayerPrefs.DeleteKey( AES2.EncryptRJ256( Global.key_pre_uuid ) );
                     PlayerPrefs.Save();
                     Title.is_bridge = false;
@@ -598,7 +598,7 @@ public class WebMgr : TSingleton<WebMgr>
         }
         if ( !string.IsNullOrEmpty( m_url ) ){
             // 情報Webからポイントショップを開くとき
-            string info_url = TSingleton<SettingsMgr>.i.settings_table.info_url;
+            string info_url = TSingleton<SettingsMgr>.i.settings.info_url;
             if ( !string.IsNullOrEmpty( info_url ) ){
                 if ( m_url.Contains( info_url + StrTable.getString( StrTable.MAIN_ID.WEB, 10, 0 ) ) ){
                     string shopid_str   = getGetParam( m_url, PARAM_SHOPID_NAME );
@@ -867,7 +867,7 @@ public class WebMgr : TSingleton<WebMgr>
         if ( invite == true )       { addGetParam( ref params_str, PARAM_INVITE_NAME       , "true" ); }
         if ( TSingleton<GameMgr>.i != null ){
             addGetParam( ref params_str, PARAM_USERID_NAME     , TSingleton<GameMgr>.i.m_player_id.ToString() );
-            if ( TSingleton<SettingsMgr>.i.settings_table.tag_use ){
+            if ( TSingleton<SettingsMgr>.i.settings.tag_use ){
                 addGetParam( ref params_str, PARAM_TAGNAME_NAME, TSingleton<GameMgr>.i.m_tagname_new );
             }else{
                 addGetParam( ref params_str, PARAM_TAGNAME_NAME, TSingleton<GameMgr>.i.m_tagname );
@@ -879,7 +879,7 @@ public class WebMgr : TSingleton<WebMgr>
 
         // タイプ
         if ( TSingleton<SettingsMgr>.i != null ){
-            switch( ( MARKET_TYPE )TSingleton<SettingsMgr>.i.settings_table.market ){
+            switch( ( MARKET_TYPE )TSingleton<SettingsMgr>.i.settings.market ){
                 case MARKET_TYPE.WEBGL:         // WEBGL
                 case MARKET_TYPE.YAHOO:         // Yahoo
                     addGetParam( ref params_str, PARAM_TYPEID_NAME, "2" );
@@ -892,7 +892,7 @@ public class WebMgr : TSingleton<WebMgr>
                 case MARKET_TYPE.AMAZON:        // Amazon
                 case MARKET_TYPE.APP_STORE:     // AppStore
                 default:
-                    addGetParam( ref params_str, PARAM_TYPEID_NAME, TSingleton<SettingsMgr>.i.settings_table.os.ToString() );
+                    addGetParam( ref params_str, PARAM_TYPEID_NAME, TSingleton<SettingsMgr>.i.settings.os.ToString() );
                     break;
             }
         }

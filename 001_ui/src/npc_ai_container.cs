@@ -1,6 +1,19 @@
 using System;
 using System.Collections.Generic;
 
+/// <summary>
+/// Priority columns of an NPC AI row, one per job in JOB_TYPE order (slot 0 is the unset job).
+/// </summary>
+public enum NPC_AI_SITUATION_PRIORITY_TYPE
+{
+	NULL,
+	MERCENARY,
+	MILLIONAIRE,
+	THIEF,
+	SINGER,
+	MAX,
+}
+
 [Serializable]
 public class NpcAICsvData
 {

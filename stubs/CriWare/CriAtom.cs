@@ -131,6 +131,8 @@ public class CriAtomExPlayer : IDisposable
 	private CriAtomExAcb m_acb;
 	private int m_cue_id = -1;
 	private int m_voice_priority;
+	private float m_volume = 1.0f;
+	private float m_applied_volume = 1.0f;
 	private bool m_error;
 	private bool m_paused;
 	private CriAtomExPlayback m_playback;
@@ -146,6 +148,17 @@ public class CriAtomExPlayer : IDisposable
 		m_voice_priority = priority;
 	}
 
+	// Parameters set on the player reach voices already playing only through UpdateAll.
+	public void SetVolume(float volume)
+	{
+		m_volume = volume;
+	}
+
+	public void UpdateAll()
+	{
+		m_applied_volume = m_volume;
+	}
+
 	// Starting without a cue sheet fails; otherwise the voice runs its (empty) course.
 	public CriAtomExPlayback Start()
 	{
@@ -157,6 +170,7 @@ public class CriAtomExPlayer : IDisposable
 			return null;
 		}
 		m_error = false;
+		m_applied_volume = m_volume;
 		m_playback = new CriAtomExPlayback();
 		return m_playback;
 	}

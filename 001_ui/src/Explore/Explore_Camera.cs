@@ -136,9 +136,9 @@ namespace Explore
 			{
 				foreach(AnimationState state in m_camera_animation)
 				{
-					// Scans fld up to, but not including, num, so values outside that range are
+					// Scans fld up to, but not including, none, so values outside that range are
 					// never registered.
-					for(EXPLORE_CAMERA_ANIM deg = EXPLORE_CAMERA_ANIM.fld; deg < EXPLORE_CAMERA_ANIM.num; deg ++)
+					for(EXPLORE_CAMERA_ANIM deg = EXPLORE_CAMERA_ANIM.fld; deg < EXPLORE_CAMERA_ANIM.none; deg ++)
 					{
 						if(state.name.Contains(deg.ToString()) && !animList.ContainsKey(deg))
 						{
@@ -154,7 +154,7 @@ namespace Explore
 			{
 				foreach(AnimationState state in m_filter_animation)
 				{
-					for(EXPLORE_CAMERA_ANIM deg = EXPLORE_CAMERA_ANIM.fld; deg < EXPLORE_CAMERA_ANIM.num; deg ++)
+					for(EXPLORE_CAMERA_ANIM deg = EXPLORE_CAMERA_ANIM.fld; deg < EXPLORE_CAMERA_ANIM.none; deg ++)
 					{
 						if(state.name.Contains(deg.ToString()) && !filterAnimList.ContainsKey(deg))
 						{

@@ -22,7 +22,7 @@ namespace Explore
 			{
 				foreach(AnimationState state in gameObject.GetComponent<Animation>())
 				{
-					for(IN_OUT_ANIMATION velocity = IN_OUT_ANIMATION.In; velocity < IN_OUT_ANIMATION.End; velocity ++)
+					for(IN_OUT_ANIMATION velocity = IN_OUT_ANIMATION.In; velocity < IN_OUT_ANIMATION.None; velocity ++)
 					{
 						if(state.name.Contains(velocity.ToString()) && !animationList.ContainsKey(velocity))
 						{

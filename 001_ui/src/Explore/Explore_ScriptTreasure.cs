@@ -67,7 +67,7 @@ namespace Explore
         public override void Exit()
         {
             ChangeInOut( IN_OUT_TYPE.Treasure, IN_OUT_ANIMATION.In );
-            ++iox;
+            ++m_nEventSeq;
             // Update内の処理を復活
             ChangeUpdate( UPDATE_TYPE.None );
         }

@@ -49,11 +49,11 @@ namespace battle
                 for (int i = 0; i < this.m_callback_entry_list.Count; i++)
                 {
                     BattleModelManage.ModelInfo info = model_manage.GetModelInfo(this.m_callback_entry_list[i]);
-                    if ((info != null) && (info.ico != null))
+                    if ((info != null) && (info.modelAnimation != null))
                     {
                         // Detaches the model's pending callback before exiting, so a later
                         // animation end cannot call EndCallback on this step again.
-                        info.ico.ࠚ = null;
+                        info.modelAnimation.set_end_callback = null;
                     }
                 }
             }
@@ -69,9 +69,9 @@ namespace battle
                 for (int i = 0; i < this.m_callback_entry_list.Count; i++)
                 {
                     BattleModelManage.ModelInfo info = model_manage.GetModelInfo(this.m_callback_entry_list[i]);
-                    if ((info != null) && (info.ico != null))
+                    if ((info != null) && (info.modelAnimation != null))
                     {
-                        info.ico.ࠚ = null;
+                        info.modelAnimation.set_end_callback = null;
                     }
                 }
             }
@@ -92,9 +92,9 @@ namespace battle
                 for (int i = 0; i < this.m_callback_entry_list.Count; i++)
                 {
                     BattleModelManage.ModelInfo info = model_manage.GetModelInfo(this.m_callback_entry_list[i]);
-                    if ((info != null) && (info.ico != null))
+                    if ((info != null) && (info.modelAnimation != null))
                     {
-                        info.ico.ࠚ = null;
+                        info.modelAnimation.set_end_callback = null;
                     }
                 }
             }

@@ -572,7 +572,7 @@ namespace battle
 					if ( (int)TSingleton<BattleActionMgr>.instance.currentModelId != 0 ) {
 						BattleModelManage.ModelInfo	targetInfo = BattleModelManage.instance.GetModelInfo( TSingleton<BattleActionMgr>.instance.currentModelId );
 						if ( targetInfo != null ) {
-							parentTransform		= targetInfo.trans;
+							parentTransform		= targetInfo.modelTransform;
 						}
 					}
 				}

@@ -32,11 +32,12 @@ namespace battle
 			/// <summary>
 			/// トランスフォーム.
 			/// </summary>
-			public Transform modelTransform{ get{ return chara_model.modelTransform; } }
+			public Transform modelTransform{ get{ return chara_model.ModelTransform; } }
 			/// <summary>
 			/// モデルコントロールコンポーネント.
 			/// </summary>
-			public ModelControlBase modelControl{ get{ return chara_model.modelControl; } }
+			public ModelControlBase modelControl{ get{ return chara_model.Control; } }
+			public ModelControlBase icn{ get{ return modelControl; } }
 			/// <summary>
 			/// モデルアニメーションコンポーネント
 			/// </summary>
@@ -74,7 +75,7 @@ namespace battle
 			/// 指定方向のクォータニオンを求める
 			/// </summary>
 			public Quaternion CalcQuaternionDirectionToPositionXZ( Vector3 target_position ) {
-				return StaticFunctionBattle.CalcQuaternionDirectionToPositionXZ( chara_model.modelObject, target_position );
+				return StaticFunctionBattle.CalcQuaternionDirectionToPositionXZ( chara_model.ModelObject, target_position );
 			}
 			
 			/// <summary>
@@ -83,7 +84,7 @@ namespace battle
 			/// <param name="node_name"></param>
 			/// <returns></returns>
 			public Transform GetNodeTransform( string node_name ) {
-				return AnimationEventDefs.GetNodeTransform( chara_model.modelObject, node_name );
+				return AnimationEventDefs.GetNodeTransform( chara_model.ModelObject, node_name );
 			}
 			
 			/// <summary>
@@ -162,7 +163,7 @@ namespace battle
 			ModelInfo modelinfo = m_modelinfos[(int)member_type];
 			if (modelinfo == null) { return null; }
 			if (modelinfo.chara_model == null) { return null; }
-			if (modelinfo.chara_model.modelObject == null) { return null; }
+			if (modelinfo.chara_model.ModelObject == null) { return null; }
 			return modelinfo;
 		}
 		
@@ -206,13 +207,13 @@ namespace battle
 					}
 					model_info.chara_model = chara_model;
 					// Object renamed to the member type, e.g. PLAYER_1.
-					model_info.chara_model.modelObject.name = member_type.ToString();
+					model_info.chara_model.ModelObject.name = member_type.ToString();
 					
 					model_info.arthur_type = arthur_type;
 					model_info.costume_id = costume_id;
 					model_info.parts_ids = parts_ids;
 					model_info.model_id = string.Empty;
-					chara_model.modelControl.setType( ModelControlBase.TYPE.PLAYER );
+					chara_model.Control.setType( ModelControlBase.TYPE.PLAYER );
 					
 					chara_model.BattleSetup(
 						member_type,
@@ -265,26 +266,26 @@ namespace battle
 						return;
 					}
 					model_info.chara_model = chara_model;
-					model_info.chara_model.modelObject.name = member_type.ToString();
+					model_info.chara_model.ModelObject.name = member_type.ToString();
 					
 					model_info.arthur_type = ARTHUR_TYPE.NULL;
 					model_info.costume_id = 0;
 					model_info.parts_ids = null;
 					model_info.model_id = model_id;
-					chara_model.modelControl.setType( ModelControlBase.TYPE.ENEMY );
+					chara_model.Control.setType( ModelControlBase.TYPE.ENEMY );
 					
 					chara_model.BattleSetup(
 						member_type,
 						ARTHUR_TYPE.NULL,
 						delegate() {
 							// 被弾ターゲットノードの設定.
-							if( ( model_info.modelAnimation != null ) && ( model_info.modelAnimation.partsAnimation != null ) ) {
+							if( ( model_info.modelAnimation != null ) && ( model_info.modelAnimation.model_nodelist != null ) ) {
 								// One enemy model sets hit targets for every enemy slot from
 								// ENEMY1 upward, node i going to member ENEMY1 + i.
 								for( int i = 0; i < Const.ENEMY_BATTLE_MAX; ++i  ) {
 									BATTLE5_MEMBER_TYPE target_member = ( BATTLE5_MEMBER_TYPE )( ( int )BATTLE5_MEMBER_TYPE.ENEMY1 + i );
 									string node_name = string.Format( ENEMY_TARGET_NODE_NAME_FMT, i );
-									Transform node_transform = model_info.modelAnimation.partsAnimation.GetNodeTransform( node_name );
+									Transform node_transform = model_info.modelAnimation.model_nodelist.GetNodeTransform( node_name );
 									if( TSingleton< BattleParamMgr >.instance != null ) {
 										MemberData member_data = TSingleton< BattleParamMgr >.instance.getMemberData( target_member );
 										member_data.target_transform = node_transform;
@@ -334,7 +335,7 @@ namespace battle
 				return false;
 			}
 
-			model_info.modelControl.attachment.AddAttach( node_name, attach_object, is_follow );
+			model_info.modelControl.attachControl.AddAttach( node_name, attach_object, is_follow );
 			// Node list refreshed so the newly attached object can be looked up by name.
 			model_info.modelAnimation.UpdateNodeList();
 			

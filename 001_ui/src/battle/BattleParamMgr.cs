@@ -900,9 +900,9 @@ namespace battle{
 			if( BattleManageBase<BattleModelManage>.instance != null )
 			{
 				BattleModelManage.ModelInfo info = BattleManageBase<BattleModelManage>.instance.GetModelInfo( member_type );
-				if( info != null && info.model != null )
+				if( info != null && info.modelControl != null )
 				{
-					info.model.notifyRevive();
+					info.modelControl.notifyRevive();
 				}
 			}
 		}
@@ -918,9 +918,9 @@ namespace battle{
 			if( BattleManageBase<BattleModelManage>.instance != null )
 			{
 				BattleModelManage.ModelInfo info = BattleManageBase<BattleModelManage>.instance.GetModelInfo( member_type );
-				if( info != null && info.model != null )
+				if( info != null && info.modelControl != null )
 				{
-					info.model.notifyGameOver( true );
+					info.modelControl.notifyGameOver( true );
 				}
 			}
 			// PVP用の特殊対応と考えられる。

@@ -534,7 +534,7 @@ namespace battle
             // The damage type value is reused directly as the motion number.
             direction_data.motion_no = ( int )damage_type;
 
-            hit_info.mcb.playDirection( direction_data, null, null );
+            hit_info.modelControl.playDirection( direction_data, null, null );
         }
         #endregion
         #endregion
@@ -592,10 +592,10 @@ namespace battle
             {
                 foreach( BattleModelManage.ModelInfo info in BattleManageBase<BattleModelManage>.instance.model_list )
                 {
-                    if( info != null && info.mcb != null )
+                    if( info != null && info.modelControl != null )
                     {
                         // Returns every model to its idle animation after a preview action.
-                        info.mcb.playWaitAnimation( false );
+                        info.modelControl.playWaitAnimation( false );
                     }
                 }
             }

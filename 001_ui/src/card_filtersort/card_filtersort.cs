@@ -318,7 +318,7 @@ namespace card_filtersort
 
 		private bool isArousal()
 		{
-			if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null && card_csvdata != null && card_csvdata.isArousal(TSceneBaseBehaviourSingleton<DeckSl>.instance.ansCurrentSelectingIndex))
+			if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null && card_csvdata != null && card_csvdata.isArousal(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType))
 			{
 				return true;
 			}

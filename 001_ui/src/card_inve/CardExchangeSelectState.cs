@@ -39,7 +39,7 @@ namespace card_inve
 
 		public override void SetInformationText(InventoryViewMode a)
 		{
-			this.inventoryUI.infoLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 40u, 11u);
+			this.inventoryUI.infoLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 40, 11);
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace card_inve
 			{
 				return false;
 			}
-			if (state != TSingleton<CardInventorySettings>.Instance.state)
+			if (state != TSingleton<CardInventorySettings>.Instance.invenKind)
 			{
 				return false;
 			}

@@ -57,7 +57,7 @@ namespace card_inve
 		public override void SetInformationText(InventoryViewMode a)
 		{
 			// One hint text for every view mode.
-			this.inventoryUI.infoLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 40u, 5u);
+			this.inventoryUI.infoLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 40, 5);
 		}
 	}
 }

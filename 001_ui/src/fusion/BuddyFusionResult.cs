@@ -363,7 +363,7 @@ namespace fusion
                         uiDesc.statusAnim.Play("FusionRe_Status_In_00");
                         // Taps are routed to this state's onClick; onClick only reacts in STATUS
                         // and SKILL, so taps during transitions are ignored.
-                        uiDesc.touchScreen.yielder = onClick;
+                        uiDesc.touchScreen.Callback = onClick;
                         uiDesc.touchScreen.show();
 
                         currentStep = Step.STATUS;
@@ -384,7 +384,7 @@ namespace fusion
                             currentStep = Step.SKILL;
                             // The touch screen is re-shown and re-bound for the next step.
                             uiDesc.touchScreen.show();
-                            uiDesc.touchScreen.yielder = onClick;
+                            uiDesc.touchScreen.Callback = onClick;
                         }
 
                         break;
@@ -403,7 +403,7 @@ namespace fusion
                             dlgMgr.openBeltDialog(secondMsgStr, null, () =>
                             {
                                 uiDesc.touchScreen.show();
-                                uiDesc.touchScreen.yielder = onClick;
+                                uiDesc.touchScreen.Callback = onClick;
 
                                 currentStep = Step.SKILL;
                             }, null);

@@ -248,7 +248,7 @@ namespace fusion
 					m_ui_desc.m_skill_anim.Play("FusionRe_Status_In_00");
 					// Taps reach the state through the touch screen. onClick changes the step only
 					// during SKILL, so extra taps do nothing.
-					m_ui_desc.m_touch_screen.onTouch = onClick;
+					m_ui_desc.m_touch_screen.Callback = onClick;
 					m_ui_desc.m_touch_screen.show();
 					m_current_step = Step.SKILL;
 					break;

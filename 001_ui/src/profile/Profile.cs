@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using proto;
+using ANIMATION = UI_InOut.ANIMATION;
 
 namespace profile {
 	/// <summary>

@@ -192,6 +192,9 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   public long  nowPageData  { get{ return (m_page_data); } }
   public long  nowPageData2 { get{ return (m_page_data2); } }
   public int   nextSceneID  { get{ return (m_next_scene_id); } }
+  // Other names callers use for the current scene ID.
+  public int   ijn            { get{ return (m_now_scene_id); } }
+  public int   currentSceneID { get{ return (m_now_scene_id); } }
   /// <summary> 現在遷移しているか </summary>
   public bool isChanging { get { return m_step == STEP.NONE; } }
 
@@ -351,11 +354,11 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
 
           // Loading the empty scene unloads the old one, so its assets are unreferenced before the
           // cache check and the preload.
-          SceneManager.LoadScene( SCENE_NAME[ (int)SCENE_ID.EMPTY ] );
+          SceneManager.LoadScene( SCENE_NAME[ (int)SCENE_ID.SCENE_EMPTY ] );
 
           // Pending file requests are cancelled on every scene change except a change into
           // GACHA_RE, whose requests keep running.
-          if ( m_next_scene_id != (int)SCENE_ID.GACHA_RE )
+          if ( m_next_scene_id != (int)SCENE_ID.SCENE_GACHARESULT )
           {
             FileLoader fl = ServiceLocator<FileLoader>.instance;
             if ( fl != null )
@@ -666,7 +669,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
 
     GameMgr gameMgr = TSingleton<GameMgr>.instance;
     // Once a return to title is pending, only a request for TITLE is accepted.
-    if( gameMgr.isReturnToTitle==true && sceneID!=(int)SCENE_ID.TITLE ){
+    if( gameMgr.isReturnToTitle==true && sceneID!=(int)SCENE_ID.SCENE_TITLE ){
       return(false);
     }
 
@@ -721,8 +724,14 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   }
 
 
+  public bool setNextSceneID( SCENE_ID sceneID, int pageID=0, long data=0, RENDITION rendition = RENDITION.DEFAULT, bool is_setsame=true, System.Func<bool> preCreateSceneCB = null, bool is_clear_stack=true, long have_data = 0 )
+  {
+    return( setNextSceneID( (int)sceneID, pageID, data, rendition, is_setsame, preCreateSceneCB, is_clear_stack, have_data ) );
+  }
+
   /// <summary>
   /// ページ情報だけ更新。
+
   /// </summary>
   public bool setNextPageID( int pageID=0, long data=0, System.Func<bool> preCreateSceneCB=null, bool is_clear_stack=true )
   {
@@ -794,7 +803,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
       setNextSceneID( m_change_stack_data.scene_id, m_change_stack_data.page_id, m_change_stack_data.page_data, rendition, true, m_change_stack_data.preCreateSceneCB, false );
 
       // 次回破棄設定
-      m_change_stack_data.scene_id = (int)SCENE_ID.NONE;
+      m_change_stack_data.scene_id = (int)SCENE_ID.SCENE_NULL;
       m_change_stack_data.page_id  = -2;
       m_change_stack_data.page_data= 0;
       m_change_stack_data.preCreateSceneCB = null;
@@ -835,7 +844,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
     if (m_stack.Count == 0)
     {
       StackData tmp = new StackData();
-      tmp.scene_id = (int)SCENE_ID.NONE;
+      tmp.scene_id = (int)SCENE_ID.SCENE_NULL;
       tmp.page_id  = 0;
       tmp.page_data = 0;
       tmp.preCreateSceneCB = null;
@@ -863,7 +872,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   public int peekStack()
   {
     // An empty stack reports TITLE.
-    return( isStack() ? m_stack.Last<StackData>().scene_id : (int)SCENE_ID.TITLE );
+    return( isStack() ? m_stack.Last<StackData>().scene_id : (int)SCENE_ID.SCENE_TITLE );
   }
 
   /*============================================================================*/
@@ -927,15 +936,15 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
       // エラー対応処理中の画面
       if( m_step != STEP.ERROR )
       {
-        if( m_now_scene_id != (int)SCENE_ID.EMPTY )
+        if( m_now_scene_id != (int)SCENE_ID.SCENE_EMPTY )
         {
           // ERROR has no case in update, so the step machine idles until a new change request
           // resets the step.
           m_step = STEP.ERROR;
           
           // The current id is set to EMPTY so a second error cannot start this flow again.
-          m_now_scene_id = (int)SCENE_ID.EMPTY;
-          m_next_scene_id = (int)SCENE_ID.HOME;
+          m_now_scene_id = (int)SCENE_ID.SCENE_EMPTY;
+          m_next_scene_id = (int)SCENE_ID.SCENE_HOME;
 
           DialogMgr dialogMgr = TSingleton<DialogMgr>.instance;
           if( dialogMgr != null )

@@ -115,7 +115,7 @@ namespace ui
 				};
 				// The reply handler is attached before sending, so a fast reply is not missed; it
 				// must go to the same store that OnReceiveAgeRegister detaches from.
-				if(TSingleton<SettingsMgr>.I.option_.galbelia)
+				if(TSingleton<SettingsMgr>.I.settings.galbelia)
 					TMonoBehaviourSingleton<GALBELIAMgr>.I.me_monthry_purchase_callback += OnReceiveAgeRegister;
 				else
 					ServiceLocator<StoreMgr>.I.monthry_purchase_callback += OnReceiveAgeRegister;
@@ -134,7 +134,7 @@ namespace ui
 					confirmWindow.Close();
 				// Detaches from the same store chosen when sending, so later purchase replies do
 				// not run this handler again.
-				if(TSingleton<SettingsMgr>.I.option_.galbelia)
+				if(TSingleton<SettingsMgr>.I.settings.galbelia)
 					TMonoBehaviourSingleton<GALBELIAMgr>.I.me_monthry_purchase_callback -= OnReceiveAgeRegister;
 				else
 					ServiceLocator<StoreMgr>.I.monthry_purchase_callback -= OnReceiveAgeRegister;

@@ -26,8 +26,8 @@ namespace ui
 				}
 				
 				float expRate = 0.0f;
-				// In buddy mode the bar is always full.
-				if( DeckSl.Instance != null && DeckSl.Instance.BuddyMode == true )
+				// While a partner deck is viewed the bar is always full.
+				if( DeckSl.Instance != null && DeckSl.Instance.IsPartnerDeckView == true )
 				{
 					expRate = 1.0f;
 				}

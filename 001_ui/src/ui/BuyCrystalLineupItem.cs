@@ -30,7 +30,7 @@ namespace ui
 				// see the same values or the handler is left registered on the singleton.
 				if( buyCrystalWindow.mode == CmnBuyCrystalWindow.Mode.DEVICE )
 				{
-					if( TSingleton<SettingsMgr>.instance.nasettings.galbelia )
+					if( TSingleton<SettingsMgr>.instance.settings.galbelia )
 					{
 						TMonoBehaviourSingleton<GALBELIAMgr>.instance.me_monthry_purchase_callback += this.OnMonthryPurchase;
 					}
@@ -46,7 +46,7 @@ namespace ui
 			{
 				if( buyCrystalWindow.mode == CmnBuyCrystalWindow.Mode.DEVICE )
 				{
-					if( TSingleton<SettingsMgr>.instance.nasettings.galbelia )
+					if( TSingleton<SettingsMgr>.instance.settings.galbelia )
 					{
 						TMonoBehaviourSingleton<GALBELIAMgr>.instance.me_monthry_purchase_callback -= this.OnMonthryPurchase;
 					}
@@ -136,7 +136,7 @@ namespace ui
 				var buyData = buyCrystalWindow.GetTestCrystalInfo( _index );
 				if( buyData != null )
 				{
-					if( TSingleton<SettingsMgr>.instance.nasettings.galbelia )
+					if( TSingleton<SettingsMgr>.instance.settings.galbelia )
 					{
 						visible = TMonoBehaviourSingleton<GALBELIAMgr>.instance.IsMonthryPurchase( buyData.price );
 					}

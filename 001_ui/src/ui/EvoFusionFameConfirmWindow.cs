@@ -66,7 +66,7 @@ namespace ui
 						{
 							totalIndex++;
 
-							proto.CardInfo currentCardInfo = CardUtility.GetCardInfoFromID((long)deckCardUniqueIDArray[j]);
+							proto.CardInfo currentCardInfo = CardUtility.GetCardInfoFromID((long)deckCardUniqueIDArray[j], 0);
 							if ((currentCardInfo != null) && (currentCardInfo.fame > needFameArry[j]))
 							{
 								// After value is fame minus need; for example, fame 120 with need

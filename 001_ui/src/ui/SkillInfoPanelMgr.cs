@@ -257,7 +257,7 @@ namespace ui
         setBurstGrant(global::battle.BattleDefs.getPlayerMemberType(), hand.ࣁ);
       }
 
-      public void setFromSelectCard(ui.ArthurSelectCard selectCard)
+      public void setFromSelectCard(ui.battle.ArthurSelectCard selectCard)
       {
         if (selectCard == null) return;
         // Curse and bless append cards go to the hold panel, which also takes a count. Every other

@@ -19,10 +19,10 @@ namespace ui
 				}
 
 				float value = 0;
-				// A sold deck item always shows a full bar, whatever the level.
+				// A partner deck item always shows a full bar, whatever the level.
 				if(
 					DeckSl.Instance != null &&
-					DeckSl.Instance.Is_Sold
+					DeckSl.Instance.IsPartnerDeckView
 				) {
 					value = 1;
 				}

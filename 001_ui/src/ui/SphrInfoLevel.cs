@@ -21,7 +21,7 @@ namespace ui
 				}
 
 				if( nowLevelNumber != null ) {
-					nowLevelNumber.Level = p_nowLevel;
+					nowLevelNumber.num = p_nowLevel;
 				}
 
 				if( maxLevelLabel != null ) {

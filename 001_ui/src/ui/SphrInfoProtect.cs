@@ -40,7 +40,7 @@ namespace ui
 					else {
 						// The explanation is built for the card's current level, so the text can
 						// change as the card levels up.
-						this.set( TSingleton<global::battle.BattlePluginMgr>.get().GetSkillInfo2Explan( skillData.type, skillData, p_level ) );
+						this.set( TSingleton<global::battle.BattlePluginMgr>.get().GetSkillInfo2Explan( skillData.explan, skillData, p_level ) );
 					}
 				}
 				else {

@@ -189,8 +189,8 @@ namespace ui.battle{
                     TSingleton<BattleDirectionMgr>.instance.direct_obj.forceExitDirect();
 
                     BattleModelManage.ModelInfo model_info = BattleModelManage.instance.GetModelInfo(BATTLE5_MEMBER_TYPE.ENEMY1);
-                    if (model_info != null && model_info.model_control != null) {
-                        model_info.model_control.clearStatus();
+                    if (model_info != null && model_info.modelControl != null) {
+                        model_info.modelControl.clearStatus();
                     }
 
                     TSingleton<BattleActionMgr>.instance.selected_member = BATTLE5_MEMBER_TYPE.ENEMY1;
@@ -199,11 +199,11 @@ namespace ui.battle{
                         delegate() {
                             TSingleton<BattleDirectionMgr>.instance.direct_obj.is_death = false;
 
-                            if (model_info != null && model_info.model_control != null) {
+                            if (model_info != null && model_info.modelControl != null) {
                                 // When the playlist starts, the model is put into the down status
                                 // and loops its down animation.
-                                model_info.model_control.setStatus(ModelControlBase.STATUS.DOWN);
-                                model_info.model_control.playBaseAnimation(ModelCmnAnimData.ANIMATION_TYPE.down_loop,null,null,0.0f,true);
+                                model_info.modelControl.setStatus(ModelControlBase.STATUS.DOWN);
+                                model_info.modelControl.playBaseAnimation(ModelCmnAnimData.ANIMATION_TYPE.down_loop,null,null,0.0f,true);
                             }
     
                             TSingleton<ScreenEffectMgr>.instance.clearFade();

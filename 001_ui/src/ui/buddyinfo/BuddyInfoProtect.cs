@@ -36,7 +36,7 @@ namespace ui.buddyinfo
 					this.@set(StrTable.getString(StrTable.MAIN_ID.CARD_INFO, 0, 0));
 				}
 				else {
-					this.@set(TSingleton<BattlePluginMgr>.ins.GetSkillInfo2Explan(playerSkillCsvData.type, playerSkillCsvData, _level));
+					this.@set(TSingleton<BattlePluginMgr>.ins.GetSkillInfo2Explan(playerSkillCsvData.explan, playerSkillCsvData, _level));
 				}
 			} else	{
 				base.gameObject.SetActive(false);

@@ -53,7 +53,7 @@ namespace ui.card {
 
         //---------------------------------.
         protected override bool updateItem() {
-            CardCategoryCsvData[] data_arr = TSingleton<CardGroupDataContainer>.instance.getCategoryCsvDatas();
+            CardCategoryCsvData[] data_arr = TSingleton<CardGroupDataContainer>.instance.getCategoryCsvDatas(null);
             // The row index is checked against the category array, so the list may hold more rows
             // than there are categories.
             if( this.m_index >= data_arr.Length ) {

@@ -155,7 +155,7 @@ namespace ui.card {
 
 
         void createCategoryList() {
-            int count = TSingleton<CardGroupDataContainer>.instance.categoryNumForFilter;
+            int count = TSingleton<CardGroupDataContainer>.instance.masterCategoryData.Count;
             this.m_category_list.setItemCount( count, count );
             this.m_category_list.setItemIndex( 0, false );
         }

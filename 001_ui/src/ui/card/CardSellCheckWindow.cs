@@ -90,7 +90,7 @@ namespace ui.card
             // are icon slots.
             UpdateCardIcon();
 
-            pricelabel.text = StrTable.format(221, 20, 1, CardSellCalculator.CalcSellPrice(sellUniqeIDList));
+            pricelabel.text = StrTable.format(221, 20, 1, CardSellCalculator.CalcSellPrice(sellUniqeIDList, sellUniqeIDList != null ? new int[sellUniqeIDList.Length] : null, CardSellCalculator.ListType.Card));
         }
 
         private void UpdateCardIcon()

@@ -18,7 +18,7 @@ namespace ui.card_inve {
 					
 					// Only the card sell scene relabels the buttons or forwards the choice; in any
 					// other scene a decision is dropped.
-					scene.SCENE_ID			cur = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.i.curID;
+					scene.SCENE_ID			cur = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.i.nowSceneID;
 					switch(cur){
 					case scene.SCENE_ID.SCENE_CARDSELL:
 						this.autoSelectWindow.setTopButtonText( StrTable.getString(StrTable.MAIN_ID.AUTO_FUSION, 0, 10) );
@@ -34,7 +34,7 @@ namespace ui.card_inve {
 		}
 		private void OnAutoFusionSetting( AutoSelectWindow.AutoSelectMode mode )
 		{
-			scene.SCENE_ID	cur = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.i.curID;
+			scene.SCENE_ID	cur = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.i.nowSceneID;
 			switch(cur){
 			case scene.SCENE_ID.SCENE_CARDSELL:
 				TSceneBaseBehaviourSingleton< global::card_inve.CardInventory >.instance.ChangeAutoFusionState( mode );

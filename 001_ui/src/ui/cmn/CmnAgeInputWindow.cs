@@ -91,7 +91,7 @@ namespace ui.cmn
 				bodyTexts[i].text = StrTable.convTag( StrTable.getString( StrTable.MAIN_ID.SHOP,300,1+i ) );
 			}
 			string tempStr = StrTable.getString( StrTable.MAIN_ID.SHOP,600,0 );
-			if( TSingleton<SettingsMgr>.instance.nasettings.galbelia )
+			if( TSingleton<SettingsMgr>.instance.settings.galbelia )
 			{
 				tempStr = string.Format( tempStr, "5,000Ｐ","30,000Ｐ" );
 			}

@@ -94,7 +94,7 @@ namespace ui.cmn
 				{
 					shopMgr.store_list_callback -= OnReady;
 				}
-				if (TSingleton<SettingsMgr>.Instance.m_settings.galbelia)
+				if (TSingleton<SettingsMgr>.Instance.settings.galbelia)
 				{
 					GALBELIAMgr sqkmMgr = TMonoBehaviourSingleton<GALBELIAMgr>.Instance;
 					if (sqkmMgr != null)
@@ -148,7 +148,7 @@ namespace ui.cmn
 		{
 			m_current_disp_element.m_lineup_list.setItemCount(0) ;
 			ServiceLocator<ShopMgr>.Instance.store_list_callback += OnReady;
-			if (TSingleton<SettingsMgr>.Instance.m_settings.galbelia)
+			if (TSingleton<SettingsMgr>.Instance.settings.galbelia)
 			{
 				TMonoBehaviourSingleton<GALBELIAMgr>.Instance.me_purchase_callback += OnPurchaseGALBELIA;
 				TMonoBehaviourSingleton<GALBELIAMgr>.Instance.me_reload_callback += OnReload;
@@ -165,8 +165,8 @@ namespace ui.cmn
 			OnUserInfoCoinReceive(gameMgr.UserInfo);
 			SetBonusTime() ;
 
-			m_galbelia_point_text.gameObject.SetActive(TSingleton<SettingsMgr>.Instance.m_settings.galbelia);
-			m_galbelia_point_num_text.gameObject.SetActive(TSingleton<SettingsMgr>.Instance.m_settings.galbelia);
+			m_galbelia_point_text.gameObject.SetActive(TSingleton<SettingsMgr>.Instance.settings.galbelia);
+			m_galbelia_point_num_text.gameObject.SetActive(TSingleton<SettingsMgr>.Instance.settings.galbelia);
 			m_galbelia_point_num_text.text = string.Empty;
 		}
 
@@ -202,7 +202,7 @@ namespace ui.cmn
 			}
 			m_bonus_info_button.SetActive(( gameMgr.EventInfoStore != null ) && !string.IsNullOrEmpty( gameMgr.EventInfoStore.info_url )) ;
 			int product_num = 0 ;
-			if(TSingleton<SettingsMgr>.Instance.m_settings.galbelia)
+			if(TSingleton<SettingsMgr>.Instance.settings.galbelia)
 			{
 				// A missing product list counts as zero products, which gives an empty list.
 				product_num = TMonoBehaviourSingleton<GALBELIAMgr>.Instance.PurchaseProductList != null ? TMonoBehaviourSingleton<GALBELIAMgr>.Instance.PurchaseProductList.Length : 0;
@@ -218,7 +218,7 @@ namespace ui.cmn
 			m_buy_crystal_info = new ShortageCrystalExecutor.CrystalInfo[ product_num ];
 			UnityEngine.Debug.Log("m_buy_crystal_info:Length [" + m_buy_crystal_info.Length + "]");
 
-			if(TSingleton<SettingsMgr>.Instance.m_settings.galbelia)
+			if(TSingleton<SettingsMgr>.Instance.settings.galbelia)
 			{
 				for( int i = 0 ; i < product_num ; i ++ ) {
 					PurchaseProductGalbeliaInfo product_info = TMonoBehaviourSingleton<GALBELIAMgr>.Instance.PurchaseProductList[i];

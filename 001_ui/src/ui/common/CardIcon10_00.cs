@@ -118,7 +118,7 @@ namespace ui.common
 			ARTHUR_TYPE arthurType = m_data.GetArthurType();
 			// Show the bonus skill only when the card has an arthur type matching the current deck
 			// type; with no deck loaded, the bonus skill is kept.
-			if (DeckSl.Instance != null && (ARTHUR_TYPE.NONE == arthurType || arthurType != DeckSl.Instance.currentType))
+			if (DeckSl.Instance != null && (ARTHUR_TYPE.NONE == arthurType || arthurType != DeckSl.Instance.SelectedArthurType))
 			{
 				bonusSkillID = m_data.GetNormalSkillID();
 			}

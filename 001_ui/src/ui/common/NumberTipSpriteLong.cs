@@ -120,6 +120,11 @@ namespace ui.common {
 			}
 		}
 
+		public int number { get { return num; } set { num = value; } }	//!< numの別名
+		public int value { get { return num; } set { num = value; } }	//!< numの別名
+		public int Value { get { return num; } set { num = value; } }	//!< numの別名
+		public float floatValue { get { return num_float; } set { num_float = value; } }	//!< num_floatの別名
+
 		public long num_long							//!< 長整数の値
 		{
 			get

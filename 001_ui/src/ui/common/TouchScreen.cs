@@ -95,6 +95,12 @@ namespace ui.common
             set{ m_notify_close = value; }
         }
 
+        //!閉じるアニメーション中か
+        public bool Closing
+        {
+            get{ return update_type == UPDATE_TYPE.Out; }
+        }
+
         private Action m_callback = null;
         public Action Callback
         {

@@ -22,7 +22,7 @@ namespace ui.deck
 			if( m_root_picker == null )		return( false );
 
 			// アイテムテキスト更T
-			m_item_label.text = m_root_picker.getItemText(itemIndex);
+			m_item_label.text = m_root_picker.getItemText(index);
 			return( true );
 		}
 	}

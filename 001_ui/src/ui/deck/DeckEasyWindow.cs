@@ -42,7 +42,7 @@ namespace ui.deck
 
 			// Outside the deck scene the auto-edit window is opened through DeckSl instead of
 			// Deck.
-			scene.SCENE_ID nsid = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.sid;
+			scene.SCENE_ID nsid = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID;
 			switch (nsid)
 			{
 				case scene.SCENE_ID.SCENE_DECK:
@@ -60,7 +60,7 @@ namespace ui.deck
 		{
 			Close();
 
-			scene.SCENE_ID nsid = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.sid;
+			scene.SCENE_ID nsid = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID;
 			switch (nsid)
 			{
 				case scene.SCENE_ID.SCENE_DECK:
@@ -78,7 +78,7 @@ namespace ui.deck
 		{
 			Close();
 
-			scene.SCENE_ID nsid = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.sid;
+			scene.SCENE_ID nsid = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID;
 			switch (nsid)
 			{
 				case scene.SCENE_ID.SCENE_DECK:

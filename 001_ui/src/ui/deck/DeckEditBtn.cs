@@ -47,7 +47,7 @@ public class DeckEditBtn : INSMonoBehaviour {
 			TSceneBaseBehaviourSingleton<Deck>.instance.OnEdit();
 			break;
 		case MODE.DECIDE:
-			if(TSingleton<GameMgr>.instance.replayData != null){
+			if(TSingleton<GameMgr>.instance.CopyDeckInfo != null){
 				TSceneBaseBehaviourSingleton<Deck>.instance.OnDecideCopy();
 			}else{
 				TSceneBaseBehaviourSingleton<Deck>.instance.OnDecide();

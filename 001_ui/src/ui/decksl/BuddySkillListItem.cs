@@ -129,14 +129,14 @@ namespace ui.decksl
 					// release level and drawn greyed out.
 					if (buddyCsv.skill_id.skills[ࢲ].skillid != 0 && buddyInfo.lv >= skill.release_lv)
 					{
-						skillGrp.explanLbl.jgu = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.ࢉ, csv, buddyInfo.lv);
-						skillGrp.explanLbl.ࡾ = Color.black;
+						skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.ࢉ, csv, buddyInfo.lv);
+						skillGrp.explanLbl.color = Color.black;
 						skillGrp.skillIcon.setColor(Color.white);
 					}
 					else
 					{
-						skillGrp.explanLbl.jgu = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.ࢉ, csv, skill.release_lv);
-						skillGrp.explanLbl.ࡾ = offColor;
+						skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.ࢉ, csv, skill.release_lv);
+						skillGrp.explanLbl.color = offColor;
 						skillGrp.skillIcon.setColor(Color.gray);
 					}
 				}
@@ -155,7 +155,7 @@ namespace ui.decksl
 					var buddyCsv = TSingleton<BuddyDataContainer>.ࠚ.getBuddyCsvData(buddyInfo.buddyid);
 					var csv = TSingleton<SkillDataContainer>.ࠚ.getPlayerSkillCsvData(buddyCsv.skill_id.passive_skillid);
 
-					skillGrp.explanLbl.jgu = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.ࢉ, csv, buddyInfo.lv);
+					skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.ࢉ, csv, buddyInfo.lv);
 					buddyIcon.setDataFromBuddyInfo(buddyInfo);
 					buddyIcon.SetVisibleLockIcon(false);
 				}
@@ -168,7 +168,7 @@ namespace ui.decksl
 			// 部品ごとのアップデート.
 			Vector3 classIconPos = skillGrp.defClassIconPos;
 			Vector3 explanLblPos = skillGrp.defExplanLblPos;
-			string[] splits = skillGrp.explanLbl.ࢥ.Split('\n');
+			string[] splits = skillGrp.explanLbl.text.Split('\n');
 
 			float upperH;
 			// The row grows only beyond four label lines. With a line height of 20 and 6 lines, it

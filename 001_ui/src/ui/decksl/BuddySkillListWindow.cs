@@ -67,7 +67,7 @@ namespace ui.decksl
 		{
 			Instance = this;
 
-			blankGrp.lbl.jgu = StrTable.format(StrTable.MAIN_ID.DECK, 21, 10);
+			blankGrp.lbl.text = StrTable.format(StrTable.MAIN_ID.DECK, 21, 10);
 
 			return true;
 		}
@@ -147,10 +147,10 @@ namespace ui.decksl
 			switch (Mode)
 			{
 			case MODE.ABILITY:
-				titleLabel.jgu = StrTable.getString(StrTable.MAIN_ID.DECK, 21, 4);
+				titleLabel.text = StrTable.getString(StrTable.MAIN_ID.DECK, 21, 4);
 				break;
 			case MODE.BURST:
-				titleLabel.jgu = StrTable.getString(StrTable.MAIN_ID.DECK, 21, 5);
+				titleLabel.text = StrTable.getString(StrTable.MAIN_ID.DECK, 21, 5);
 				break;
 			default:
 				break;
@@ -171,7 +171,7 @@ namespace ui.decksl
 
 		public void setDeckName(string name)
 		{
-			deckNameLabel.jgu = name;
+			deckNameLabel.text = name;
 		}
 
 		public proto.BuddyInfo GetBuddyInfo(int index)

@@ -29,14 +29,14 @@ namespace ui.decksl
 			defDeckEditBtnPosX = m_deckEditBtn.transform.localPosition.x;
 			defAvatarCustomPosX = m_avatarCustomBtn.transform.localPosition.x;
 
-			m_conditions_title.jgu = StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 111);
+			m_conditions_title.text = StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 111);
 		}
 
 		public void setWarningText(string a)
 		{
-			m_conditions_lbl.jgu = a;
+			m_conditions_lbl.text = a;
 
-			string[] splits = m_conditions_lbl.ࢥ.Split('\n');
+			string[] splits = m_conditions_lbl.text.Split('\n');
 			int lineCount = splits.Length;
 			float totalLabelHeight = lineCount * m_lineHeight;
 

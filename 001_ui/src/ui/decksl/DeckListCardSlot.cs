@@ -270,21 +270,21 @@ namespace ui.decksl
 							else
 							{
 								m_state = STATE.LOCK_REQUIREMENT;
-								m_supportreq_grp.req00_lbl.jgu = StrTable.format(StrTable.MAIN_ID.DECK, 330, 100, new object[]
+								m_supportreq_grp.req00_lbl.text = StrTable.format(StrTable.MAIN_ID.DECK, 330, 100, new object[]
 								{
 									supportDeckSlotUnlockCsvDataForIndex.lv
 								});
-								m_supportreq_grp.req00_lbl.ࡾ = ((!is_clear[0]) ? REQUIREMENT_NOTCLEAR_COLOR : REQUIREMENT_CLEAR_COLOR);
-								m_supportreq_grp.req01_lbl.jgu = StrTable.format(StrTable.MAIN_ID.DECK, 330, 101, new object[]
+								m_supportreq_grp.req00_lbl.color = ((!is_clear[0]) ? REQUIREMENT_NOTCLEAR_COLOR : REQUIREMENT_CLEAR_COLOR);
+								m_supportreq_grp.req01_lbl.text = StrTable.format(StrTable.MAIN_ID.DECK, 330, 101, new object[]
 								{
 									supportDeckSlotUnlockCsvDataForIndex.card_collection_num
 								});
-								m_supportreq_grp.req01_lbl.ࡾ = ((!is_clear[1]) ? REQUIREMENT_NOTCLEAR_COLOR : REQUIREMENT_CLEAR_COLOR);
-								m_supportreq_grp.req02_lbl.jgu = StrTable.format(StrTable.MAIN_ID.DECK, 330, 102, new object[]
+								m_supportreq_grp.req01_lbl.color = ((!is_clear[1]) ? REQUIREMENT_NOTCLEAR_COLOR : REQUIREMENT_CLEAR_COLOR);
+								m_supportreq_grp.req02_lbl.text = StrTable.format(StrTable.MAIN_ID.DECK, 330, 102, new object[]
 								{
 									supportDeckSlotUnlockCsvDataForIndex.gold
 								});
-								m_supportreq_grp.req02_lbl.ࡾ = ((!is_clear[2]) ? REQUIREMENT_NOTCLEAR_COLOR : REQUIREMENT_CLEAR_COLOR);
+								m_supportreq_grp.req02_lbl.color = ((!is_clear[2]) ? REQUIREMENT_NOTCLEAR_COLOR : REQUIREMENT_CLEAR_COLOR);
 							}
 						}
 						else
@@ -613,7 +613,7 @@ namespace ui.decksl
 			if(TSingleton<InputMgr>.ࠚ.getPressTime() >= 0.3f)
 			{
 				// ０．３秒以上押している
-				if(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࡳ == false)
+				if(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.IsOpen == false)
 				{
 					return;
 				}
@@ -633,7 +633,7 @@ namespace ui.decksl
 				DISPLAY display_type = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq;
 
 				// "NOT_HAVE"の判定をするかどうか
-				bool not_havecheck = (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࣇ == false);
+				bool not_havecheck = (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.IsPartnerDeckView == false);
 
 				// ウィンドウを閉じた時のコールバックをセット
 				TMonoBehaviourSingleton<CardInfoWindow>.jcv.close_end_cb = delegate()
@@ -645,7 +645,7 @@ namespace ui.decksl
 				};
 
 				// カード情報表示
-				TMonoBehaviourSingleton<CardInfoWindow>.jcv.set(card_image.ࠁ, false, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.iop);
+				TMonoBehaviourSingleton<CardInfoWindow>.jcv.set(card_image.ࠁ, false, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.SelectedJobType);
 				CardInfoWindow.DECIDEBTN_TYPE decide_btn_type = CardInfoWindow.DECIDEBTN_TYPE.FUSION;
 
 				// カード基本情報画面にどこへの遷移するボタンの表示をするか

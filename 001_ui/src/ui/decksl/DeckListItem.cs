@@ -101,14 +101,14 @@ namespace ui.decksl {
 				m_isPress = false;
 			}
 
-			if (m_deckNameEdit.ࠔ) {
+			if (m_deckNameEdit.selected) {
 				// On the first frame of editing, the field is seeded with the current label. The
 				// flag keeps later frames from overwriting what the user types.
 				if (!m_isInputEdit && !TSingleton<CardMgr>.ࠚ.iec) {
-					m_deckNameEdit.ࢬ = m_deckNameLabel.jgu;
+					m_deckNameEdit.value = m_deckNameLabel.text;
 					m_isInputEdit = true;
 				}
-				inputText = m_deckNameEdit.ࢬ;
+				inputText = m_deckNameEdit.value;
 			}
 		}
 
@@ -162,7 +162,7 @@ namespace ui.decksl {
 			}
 
 			bool result = false;
-			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࣇ ){
+			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.IsPartnerDeckView ){
 				result = updatePartnerDeck();
 			}
 			else{
@@ -237,9 +237,9 @@ namespace ui.decksl {
 			}
 
 			// デッキ名表示更新
-			m_deckNameLabel.jgu = string.Empty;
+			m_deckNameLabel.text = string.Empty;
 			if( ࡋ != null && ixt < ࡋ.Length ){
-				m_deckNameLabel.jgu = ࡋ[ixt];
+				m_deckNameLabel.text = ࡋ[ixt];
 			}
 
 			if (TSingleton<global::battle.BattlePluginMgr>.ࠚ != null)
@@ -282,12 +282,12 @@ namespace ui.decksl {
 			proto.PartnerDeckInfo partner_deck_info = null;
 
 			// デッキ名表示更新
-			m_deckNameLabel.jgu = string.Format( StrTable.getString( StrTable.MAIN_ID.DECK, 0, ( int )TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ-1 ), string.Empty );
+			m_deckNameLabel.text = string.Format( StrTable.getString( StrTable.MAIN_ID.DECK, 0, ( int )TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ-1 ), string.Empty );
 			if( ࡒ != null && ࡒ.Length > ixt ){
 				partner_deck_info = ࡒ[ixt];
 			}
 			if( ࡋ != null && ixt < ࡋ.Length ){
-				m_deckNameLabel.jgu = ࡋ[ixt];
+				m_deckNameLabel.text = ࡋ[ixt];
 			}
 
 			//パートナーデッキは召喚石表示しない
@@ -387,7 +387,7 @@ namespace ui.decksl {
 			if ((unlockflag & ((long)(1 << ((int)arthurType - 1)))) == 0 ||
 				 (unlockflag & 32768L) == 0)
 			{
-				m_deckNameEdit.ࠔ = false;
+				m_deckNameEdit.selected = false;
 
 				// error dialog
 				string s = StrTable.getString(StrTable.MAIN_ID.MENU, 11, (int)0);
@@ -395,8 +395,8 @@ namespace ui.decksl {
 				Sound.onShotSE(Sound.SE_ID.BUTTON_ERROR, 1.0f);
 				return;
 			}
-			m_deckNameEdit.ࢬ = ࡋ[ixt];
-			m_deckNameEdit.ࠔ = true;
+			m_deckNameEdit.value = ࡋ[ixt];
+			m_deckNameEdit.selected = true;
 			Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1.0f);
 		}
 
@@ -412,7 +412,7 @@ namespace ui.decksl {
 					// nameEditInfo.Index is the row that sent the request, which can differ from
 					// the row receiving this callback.
 					ࡋ[nameEditInfo.Index] = nameEditInfo.Name;
-					m_deckNameLabel.jgu = ࡋ[ixt];
+					m_deckNameLabel.text = ࡋ[ixt];
 				}
 
 				if (nameEditInfo.DeckInfo != null)
@@ -430,7 +430,7 @@ namespace ui.decksl {
 					TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.SetDeckName(nameEditInfo.ArthurType, nameEditInfo.Index, nameEditInfo.Name);
 					TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.UpdateArthurDeckList(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ);
 				}
-				m_deckNameEdit.ࢬ = "";
+				m_deckNameEdit.value = "";
 			}
 
 			updateMyDeck();
@@ -481,8 +481,8 @@ namespace ui.decksl {
 			}
 			else
 			{
-				m_deckNameLabel.jgu = ࡋ[ixt];
-				m_deckNameEdit.ࢬ = string.Empty;
+				m_deckNameLabel.text = ࡋ[ixt];
+				m_deckNameEdit.value = string.Empty;
 			}
 			DeckListItem.inputText = string.Empty;
 			m_isInputEdit = false;

@@ -157,7 +157,7 @@ namespace ui.decksl
 						buddyIcon.gameObject.SetActive(true);
 						buddyIcon.setDataFromBuddyInfo(buddyInfo);
 						buddyIcon.setNotHaveIconVisible(false);
-						buddyIcon.ViewModeState = global::ui.common.CardIcon20_00.ViewMode.None;
+						buddyIcon.viewMode = global::ui.common.CardIcon20_00.ViewMode.None;
 					} else {
 						createBuddyIcon();
 					}
@@ -206,7 +206,7 @@ namespace ui.decksl
 					if (buddyIcon != null) {
 						buddyIcon.gameObject.SetActive(true);
 						buddyIcon.setDataFromBuddyInfo(buddyInfo);
-						buddyIcon.ViewModeState = ui.common.CardIcon20_00.ViewMode.None;
+						buddyIcon.viewMode = ui.common.CardIcon20_00.ViewMode.None;
 					} else {
 						createBuddyIcon();
 					}
@@ -336,7 +336,7 @@ namespace ui.decksl
 					} else if (buddyCsvData != null) {
 						buddyIcon.setData(buddyCsvData);
 					}
-					buddyIcon.ViewModeState = ui.common.CardIcon20_00.ViewMode.None;
+					buddyIcon.viewMode = ui.common.CardIcon20_00.ViewMode.None;
 				}
 			}
         }

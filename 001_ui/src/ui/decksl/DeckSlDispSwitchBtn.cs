@@ -62,7 +62,7 @@ namespace ui.decksl
 				// next: Deck shows 3, Support shows 2, Sphere shows 4 or 1 depending on the buddy
 				// check, and Buddy shows 1.
 				int mark = 1;
-				string lowerSpriteName = m_btn_sprite.jhl;
+				string lowerSpriteName = m_btn_sprite.spriteName;
 				switch (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq)
 				{
 				case global::decksl.DISPLAY.Deck:
@@ -88,7 +88,7 @@ namespace ui.decksl
 				// The last five characters of the current sprite name are replaced by a two-digit
 				// mark plus "_00". For example "btn_tab03_00" with mark 2 becomes "btn_tab02_00".
 				// Names shorter than five characters would throw.
-				m_btn_sprite.jhl = string.Format("{0}{1:D2}_00", lowerSpriteName.Substring(0, lowerSpriteName.Length - 5), mark);
+				m_btn_sprite.spriteName = string.Format("{0}{1:D2}_00", lowerSpriteName.Substring(0, lowerSpriteName.Length - 5), mark);
 			}
         }
 

@@ -25,10 +25,10 @@ namespace ui.decksl
 					m_rank.gameObject.SetActive(true);
 
 					// 最後の2文字削って指定した数を入れる.
-					string spriteName = m_rank.jhl;
+					string spriteName = m_rank.spriteName;
 					// The last two characters of the name are replaced with the zero-padded rank,
 					// so "rank_05" with rank 12 becomes "rank_12".
-					m_rank.jhl = string.Format("{0}{1:D2}", spriteName.Substring(0, spriteName.Length - 2), rank);
+					m_rank.spriteName = string.Format("{0}{1:D2}", spriteName.Substring(0, spriteName.Length - 2), rank);
 				}
 				return;
 			}

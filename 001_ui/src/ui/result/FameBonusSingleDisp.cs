@@ -97,11 +97,11 @@ namespace ui.result
 				// battle where the player name is shown.
 				if (!info.is_npc || resultKind == ResultMgr.RESULT_KIND.SOLOBATTLE)
 				{
-					nameLabel.jgu = info.playerName;
+					nameLabel.text = info.playerName;
 				}
 				else
 				{
-					nameLabel.jgu = StrTable.getString(StrTable.MAIN_ID.ARTHUR, 0, (int)info.arthurType);
+					nameLabel.text = StrTable.getString(StrTable.MAIN_ID.ARTHUR, 0, (int)info.arthurType);
 				}
 				// Requires initialize to have loaded the card; if loading returned null,
 				// leaderCardIcon is still null here.
@@ -123,7 +123,7 @@ namespace ui.result
 				faceSprite.gameObject.SetActive(true);
 				// Face sprite index is the type value as two digits, e.g. type 3 gives
 				// "Result_FameFace03_00".
-				faceSprite.jhl = $"Result_FameFace{(int)info.arthurType:d2}_00";
+				faceSprite.spriteName = $"Result_FameFace{(int)info.arthurType:d2}_00";
 			}
 		}
 
@@ -205,7 +205,7 @@ namespace ui.result
 				reward_info = null;
 				if (info.fame_reward_infos.Length <= index)
 				{
-					itemSlotSprite.jhl = "Result_FameBonusBase2_00";
+					itemSlotSprite.spriteName = "Result_FameBonusBase2_00";
 					animation.gameObject.SetActive(false);
 					rewardIcon.gameObject.SetActive(false);
 					if (0 < index)
@@ -224,8 +224,8 @@ namespace ui.result
 					if (0 < (int)ex_TEAMBATTLE_REWARD_TYPE && (int)ex_TEAMBATTLE_REWARD_TYPE < 6)
 					{
 						typeSprite.enabled = true;
-						string spriteName = typeSprite.jhl;
-						typeSprite.jhl = $"{spriteName.Substring(0, spriteName.Length - 2)}{(int)ex_TEAMBATTLE_REWARD_TYPE:D2}";
+						string spriteName = typeSprite.spriteName;
+						typeSprite.spriteName = $"{spriteName.Substring(0, spriteName.Length - 2)}{(int)ex_TEAMBATTLE_REWARD_TYPE:D2}";
 					}
 					else
 					{
@@ -247,7 +247,7 @@ namespace ui.result
 				reward_info = null;
 				if (info.is_npc)
 				{
-					itemSlotSprite.jhl = "Result_FameBonusBase2_00";
+					itemSlotSprite.spriteName = "Result_FameBonusBase2_00";
 					animation.gameObject.SetActive(false);
 					if (0 < index)
 					{
@@ -256,12 +256,12 @@ namespace ui.result
 				}
 				else if (index == 0 || info.getTotalFame() >= Const.CARD_FAME_MAX)
 				{
-					itemSlotSprite.jhl = "Result_FameBonusBase2_01";
+					itemSlotSprite.spriteName = "Result_FameBonusBase2_01";
 					animation.gameObject.SetActive(true);
 				}
 				else
 				{
-					itemSlotSprite.jhl = "Result_FameBonusBase2_00";
+					itemSlotSprite.spriteName = "Result_FameBonusBase2_00";
 					animation.gameObject.SetActive(false);
 					gameObj.SetActive(false);
 				}

@@ -69,8 +69,8 @@ namespace ui.result
 					// Missing card data falls back to rarity 1 for the cover sprite.
 					int num = ((cardCsvData == null) ? 1 : cardCsvData.rarity);
 					CARD_RARITYRANK cARD_RARITYRANK = CardMgr.convRarity2RarityRank((RARITY)num);
-					m_cover_img.jhl = $"Result_CoverCard_{(int)cARD_RARITYRANK:d2}";
-					m_base_img.jhl = "Result_CardBase";
+					m_cover_img.spriteName = $"Result_CoverCard_{(int)cARD_RARITYRANK:d2}";
+					m_base_img.spriteName = "Result_CardBase";
 					break;
 				}
 				case REWARD_TYPE.SPHR:
@@ -78,19 +78,19 @@ namespace ui.result
 					SphrCsvData data = TSingleton<SphrContainer>.ࠚ.getData(resultRewardInfo.reward.reward_typeid);
 					int num = ((data != null) ? data.rarity : 1);
 					CARD_RARITYRANK cARD_RARITYRANK = CardMgr.convRarity2RarityRank((RARITY)num);
-					m_cover_img.jhl = $"Result_CoverCard_{(int)cARD_RARITYRANK:d2}";
-					m_base_img.jhl = "Result_CardBase";
+					m_cover_img.spriteName = $"Result_CoverCard_{(int)cARD_RARITYRANK:d2}";
+					m_base_img.spriteName = "Result_CardBase";
 					break;
 				}
 				case REWARD_TYPE.BUDDY:
 					// Companions always use cover rank 3.
-					m_cover_img.jhl = $"Result_CoverCard_{3:d2}";
-					m_base_img.jhl = "Result_CardBase";
+					m_cover_img.spriteName = $"Result_CoverCard_{3:d2}";
+					m_base_img.spriteName = "Result_CardBase";
 					break;
 				case REWARD_TYPE.COMPLETE_ITEM:
 				case REWARD_TYPE.ITEM:
-					m_cover_img.jhl = "Result_CoverItem";
-					m_base_img.jhl = "Result_ItemBase";
+					m_cover_img.spriteName = "Result_CoverItem";
+					m_base_img.spriteName = "Result_ItemBase";
 					break;
 				}
 			}

@@ -65,8 +65,8 @@ namespace ui.sphrinfo
 				return; 
 			}
 
-			set(TSingleton<battle.BattlePluginMgr>.Instance.GetSkillInfo2Explan(
-				skill.command_ids, skill, lv));
+			set(TSingleton<global::battle.BattlePluginMgr>.Instance.GetSkillInfo2Explan(
+				skill.explan, skill, lv));
 		}	// set
 	}	// class SphrInfoSkill
 }	// namespace ui.sphrinfo

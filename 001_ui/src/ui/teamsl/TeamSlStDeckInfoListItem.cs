@@ -100,10 +100,10 @@ namespace ui.teamsl
             SetDeckInfo(deck_info);
 
             // 選択可か.
-            m_select_btn.ࢨ = (m_deck_warning_list.Count == 0);
+            m_select_btn.isEnabled = (m_deck_warning_list.Count == 0);
             // Warnings disable selection, and the label colour follows the button's enabled or
             // disabled colour.
-            m_btn_lbl.ࡾ = (m_select_btn.ࢨ ? m_select_btn.jdr : m_select_btn.disabledColor);
+            m_btn_lbl.color = (m_select_btn.isEnabled ? m_select_btn.defaultColor : m_select_btn.disabledColor);
             return base.updateItem();
         }
 
@@ -146,7 +146,7 @@ namespace ui.teamsl
             }
             while (!m_deck_warning_list.Contains((WARNING_TYPE)m_now_warning_idx));
 
-            m_warning_plate.jhl = getWarningPlate((WARNING_TYPE)m_now_warning_idx);
+            m_warning_plate.spriteName = getWarningPlate((WARNING_TYPE)m_now_warning_idx);
         }
 
         /// <summary>
@@ -255,16 +255,16 @@ namespace ui.teamsl
 
             if (null != _deck_info)
             {
-                m_deck_name.jgu = _deck_info.name;
+                m_deck_name.text = _deck_info.name;
             }
             else
             {
                 // A missing deck gets a default name from the class (offset by -1) and the 1-based
                 // deck number.
-                m_deck_name.jgu = StrTable.format(StrTable.MAIN_ID.DECK, 0, (arthur_type - 1), (deck_idx + 1));
+                m_deck_name.text = StrTable.format(StrTable.MAIN_ID.DECK, 0, (arthur_type - 1), (deck_idx + 1));
             }
 
-            m_job_icon.jhl = string.Format("TeamLo_Job{0:d2}_01", (sbyte)arthur_type);
+            m_job_icon.spriteName = string.Format("TeamLo_Job{0:d2}_01", (sbyte)arthur_type);
 
             // 編成内容の表示更新.
             SetDeckParam(TeamSlStDeckInfoListItem.NowParamMode);
@@ -282,7 +282,7 @@ namespace ui.teamsl
                 bool enablePlate = (m_deck_warning_list.Count > 0);
                 m_warning_plate.enabled = enablePlate;
 
-                m_warning_plate.jhl = getWarningPlate((WARNING_TYPE)m_now_warning_idx);
+                m_warning_plate.spriteName = getWarningPlate((WARNING_TYPE)m_now_warning_idx);
 
                 // Decks with warnings are greyed out, the leader icon through its own filter.
                 m_warningFilterColorTarget.color = enablePlate ? m_warningFilterColor : Color.white;
@@ -408,7 +408,7 @@ namespace ui.teamsl
         /// <returns>警告文言.</returns>
         private string getWarningPlate(WARNING_TYPE type)
         {
-            string temp = m_warning_plate.jhl;
+            string temp = m_warning_plate.spriteName;
             // The sprite suffix is the warning type plus one, e.g. type 0 gives "..01".
             return string.Format("{0}{1:d2}", temp.Substring(0, temp.Length - 2), ((int)type + 1));
         }
@@ -442,11 +442,11 @@ namespace ui.teamsl
             public void setAttr(int[] values)
             {
                 bool attr_invisible = (values.Length > CardUtility.BASE_ATTR_NUM);
-                fire.jgu = attr_invisible ? string.Empty : values[0].ToString();
-                ice.jgu = attr_invisible ? string.Empty : values[1].ToString();
-                wind.jgu = attr_invisible ? string.Empty : values[2].ToString();
-                light.jgu = attr_invisible ? string.Empty : values[3].ToString();
-                dark.jgu = attr_invisible ? string.Empty : values[4].ToString();
+                fire.text = attr_invisible ? string.Empty : values[0].ToString();
+                ice.text = attr_invisible ? string.Empty : values[1].ToString();
+                wind.text = attr_invisible ? string.Empty : values[2].ToString();
+                light.text = attr_invisible ? string.Empty : values[3].ToString();
+                dark.text = attr_invisible ? string.Empty : values[4].ToString();
             }
         }
 
@@ -470,12 +470,12 @@ namespace ui.teamsl
             {
                 // Values longer than 8 blank every skill label.
                 bool skill_invisible = (values.Length > 8);
-                attack.jgu = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.ATTACK].ToString();
-                sorcery.jgu = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.SORCERY].ToString();
-                recovery.jgu = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.RECOVERY].ToString();
-                support.jgu = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.SUPPORT].ToString();
-                jamming.jgu = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.JAMMING].ToString();
-                deffense.jgu = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.DEFFENSE].ToString();
+                attack.text = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.ATTACK].ToString();
+                sorcery.text = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.SORCERY].ToString();
+                recovery.text = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.RECOVERY].ToString();
+                support.text = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.SUPPORT].ToString();
+                jamming.text = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.JAMMING].ToString();
+                deffense.text = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.DEFFENSE].ToString();
             }
         }
 
@@ -499,10 +499,10 @@ namespace ui.teamsl
             /// <param name="values"></param>
             public void setParam(int[] values)
             {
-                hp.jgu = values[0].ToString();
-                atk.jgu = values[1].ToString();
-                inte.jgu = values[2].ToString();
-                mnd.jgu = values[3].ToString();
+                hp.text = values[0].ToString();
+                atk.text = values[1].ToString();
+                inte.text = values[2].ToString();
+                mnd.text = values[3].ToString();
             }
         }
 

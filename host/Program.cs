@@ -1,0 +1,31 @@
+// The start: plays the engine's part. It starts the game-server stand-in on this machine, registers each scene that
+// the game loads with the game's own root component of that name, creates the boot scene (AppInit) as the engine
+// would, and runs frames until the game quits (or --frames N have run).
+using System;
+
+namespace Host
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			int frames = 0;
+			for (int i = 0; i + 1 < args.Length; i++)
+				if (args[i] == "--frames") frames = int.Parse(args[i + 1]);
+			string env = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
+			int port = string.IsNullOrEmpty(env) ? 18880 : int.Parse(env);
+
+			var server = new GameServer.GameServerHost();
+			server.Start(port);
+			Console.WriteLine("[host] game-server stand-in on " + server.BaseUrl);
+			try
+			{
+				Boot.Start(server.ClientSettingsText(), true);
+				int run = UnityEngine.EngineLoop.Run(frames);
+				Console.WriteLine("[host] stopped after " + run + " frames, in scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			}
+			finally { server.Stop(); }
+			return 0;
+		}
+	}
+}
