@@ -749,7 +749,7 @@ public class AnimationBattleEventCall : INSMonoBehaviour
 							object[] args = target_cmd.argss[args_index];
 							int arg_index = 0;
 							is_match = false;
-							if(args.Length > group.cmd_args.arg_num
+							if(args.Length > group.cmd.Length
 							){//ここまでで条件を超えたらダメ
 								break;
 							}
@@ -763,7 +763,7 @@ public class AnimationBattleEventCall : INSMonoBehaviour
 								// Each non-null pattern value is unboxed as long. So patterns must
 								// hold boxed longs, like (long)0 or 22L, and never an int, or the
 								// cast throws.
-								if((long)args[arg_index] != group.cmd_args.args[arg_index]
+								if((long)args[arg_index] != group.cmd.args[arg_index]
 								){//合わない
 									break;
 								}
@@ -949,7 +949,7 @@ public class AnimationBattleEventCall : INSMonoBehaviour
 			ResultCmdGroup group
 				 = group_list[i];
 			BATTLE5_MEMBER_TYPE member_type
-				 = BattleDefs.cnvMemberType(group.cmd_args[0]);
+				 = BattleDefs.cnvMemberType(group.cmd[0]);
 
 			if(!isTargetMember(target_type,member_type
 			)){//対象のメンバーではない
@@ -958,7 +958,7 @@ public class AnimationBattleEventCall : INSMonoBehaviour
 			
 			//ファイル名生成
 			string file_name
-				 = AnimationEventDefs.cnvFileNameForResCmd(effect_name,group.cmd_args);
+				 = AnimationEventDefs.cnvFileNameForResCmd(effect_name,group.cmd);
 			//登録メンバにエフェクトアタッチ
 			createMemberEffect(member_type,node_name,file_name);
 		}
@@ -1007,7 +1007,7 @@ public class AnimationBattleEventCall : INSMonoBehaviour
 			ResultCmdGroup group
 				 = group_list[i];
 			BATTLE5_MEMBER_TYPE member_type
-				 = BattleDefs.cnvMemberType(group.cmd_args[0]);
+				 = BattleDefs.cnvMemberType(group.cmd[0]);
 
 			if(!isTargetMember(target_type,member_type
 			)){//対象のメンバーではない
@@ -1016,7 +1016,7 @@ public class AnimationBattleEventCall : INSMonoBehaviour
 
 			//ファイル名生成
 			string file_name
-				 = AnimationEventDefs.cnvFileNameForResCmd(effect_name,group.cmd_args);
+				 = AnimationEventDefs.cnvFileNameForResCmd(effect_name,group.cmd);
 			//登録メンバにエフェクトアタッチ
 			createMemberEffect2D(member_type,file_name);
 		}

@@ -1386,11 +1386,11 @@ public class AnimationEventCall : INSMonoBehaviour
 		var memberType = battle.BattleDefs.getMemberTypeIndex( m_member_type );
 		// The per-member flag is set on the first allowed play, so later damage voices for that
 		// member are blocked until something resets the flag.
-		if ( TSingleton<BattleDirectionMgr>.instance.DirectionData.BattleMemberInfoData.is_play_damage_voices[ memberType ] )
+		if ( TSingleton<BattleDirectionMgr>.instance.direction.skillDirection.is_play_damage_voices[ memberType ] )
 		{
 			return false;
 		}
-		TSingleton<BattleDirectionMgr>.instance.DirectionData.BattleMemberInfoData.is_play_damage_voices[ memberType ] = true;
+		TSingleton<BattleDirectionMgr>.instance.direction.skillDirection.is_play_damage_voices[ memberType ] = true;
 
 		return true;
 	}

@@ -40,6 +40,12 @@ public class App : TMonoBehaviourSingleton<App>
         /// </summary>
         public bool is_reinit_assets;
 
+        /// <summary>
+        /// Set while a patch download is needed; banners are not shown meanwhile.
+        /// </summary>
+        public bool is_hide_banner;
+
+
 
         private bool m_battle_autoplay;
         private float m_timescale_game = 1f;

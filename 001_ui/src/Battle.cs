@@ -56,7 +56,7 @@ public class Battle : SceneBaseBehaviour
             {
                 // The speed is saved only for solo modes. Any other mode always forces
                 // SPEED_UP_SV_NUM.
-                PlayerPrefs.SetInt("BattleGameSpeed", (int)TSingleton<BattleMgr>.InstanceOrCreate.gameSpeedMode);
+                PlayerPrefs.SetInt("BattleGameSpeed", (int)TSingleton<BattleMgr>.InstanceOrCreate.battleSpeedMode);
             }
         }
 
@@ -118,21 +118,21 @@ public class Battle : SceneBaseBehaviour
         {
             if (IsSoloBattleMode())
             {
-                TSingleton<BattleMgr>.Instance.gameSpeedMode = (BATTLE_SPEED_MODE)PlayerPrefs.GetInt("BattleGameSpeed");
+                TSingleton<BattleMgr>.Instance.battleSpeedMode = (BATTLE_SPEED_MODE)PlayerPrefs.GetInt("BattleGameSpeed");
                 // A stored SPEED_UP_SV_NUM is changed to the default speed for solo play, and so
                 // is any half-dead PvP.
-                if (TSingleton<BattleMgr>.Instance.gameSpeedMode == BATTLE_SPEED_MODE.SPEED_UP_SV_NUM)
+                if (TSingleton<BattleMgr>.Instance.battleSpeedMode == BATTLE_SPEED_MODE.SPEED_UP_SV_NUM)
                 {
-                    TSingleton<BattleMgr>.Instance.gameSpeedMode = BATTLE_SPEED_MODE.SPEED_DEFAULT;
+                    TSingleton<BattleMgr>.Instance.battleSpeedMode = BATTLE_SPEED_MODE.SPEED_DEFAULT;
                 }
                 if (TSingleton<BattleMgr>.Instance.isHalfDeadPvP)
                 {
-                    TSingleton<BattleMgr>.Instance.gameSpeedMode = BATTLE_SPEED_MODE.SPEED_DEFAULT;
+                    TSingleton<BattleMgr>.Instance.battleSpeedMode = BATTLE_SPEED_MODE.SPEED_DEFAULT;
                 }
             }
             else
             {
-                TSingleton<BattleMgr>.Instance.gameSpeedMode = BATTLE_SPEED_MODE.SPEED_UP_SV_NUM;
+                TSingleton<BattleMgr>.Instance.battleSpeedMode = BATTLE_SPEED_MODE.SPEED_UP_SV_NUM;
             }
         }
 
@@ -175,7 +175,7 @@ public class Battle : SceneBaseBehaviour
 
         // Team battle and team race also load the team UI and chat. Online PvP loads only the team
         // UI.
-        switch (TSingleton<BattleMgr>.Instance.battle_mode)
+        switch (TSingleton<BattleMgr>.Instance.battleMode)
         {
             case BATTLE5_MODE.TEAMBATTLE:
             case BATTLE5_MODE.TEAMRACE:

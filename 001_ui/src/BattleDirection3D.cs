@@ -830,7 +830,7 @@ public class BattleDirection3D : BattleDirectionBase
 				if (panel12 != null && BattleDefs.isHandCard(card_type12)) {
 					ArthurSelectCard select_card = panel12.getSelectCard(card_type12, BATTLE5_SPHR_SLOT.NONE);
 					if (select_card != null) {
-						direct.setValue(DIRECT_CARD_ICON_VALUE_NAME + "0", new ScriptorVariableGameObject(select_card.m_card.gameObject, false));
+						direct.setValue(DIRECT_CARD_ICON_VALUE_NAME + "0", new ScriptorVariableGameObject(select_card.icon.gameObject, false));
 						direct.setValue(DIRECT_SKILL_MAT_VALUE_NAME, new ScriptorVariableInt(1));		//-1:ハンド.
 					}
 					else {
@@ -986,7 +986,7 @@ public class BattleDirection3D : BattleDirectionBase
 				if (panel14 != null) {
 					ArthurSelectCard select_card = panel14.getSelectCard(BATTLE5_CARD_TYPE.NONE, sphr_slot14);
 					if (select_card != null) {
-						direct.setValue(DIRECT_CARD_ICON_VALUE_NAME + "0", new ScriptorVariableGameObject(select_card.m_card.gameObject, false));
+						direct.setValue(DIRECT_CARD_ICON_VALUE_NAME + "0", new ScriptorVariableGameObject(select_card.icon.gameObject, false));
 						direct.setValue(DIRECT_SKILL_MAT_VALUE_NAME, new ScriptorVariableInt(2));		//-2:スフィア.
 					}
 					else {

@@ -332,8 +332,8 @@ public abstract partial class BattleDirectionBase
 			// target.
 			scriptorDraw.setValue(DIRECT_BATTLE_UI_VALUE_NAME, new ScriptorVariableGameObject(this.m_battle_ui, false));
 			scriptorDraw.setValue(DIRECT_BTL_MODE_VALUE_NAME, new ScriptorVariableInt((int)TSingleton<battle.BattleMgr>.Instance.battleMode));
-			scriptorDraw.setValue(DIRECT_BTL_IDX_VALUE_NAME, new ScriptorVariableInt(TSingleton<battle.BattleMgr>.Instance.battleIdx));
-			scriptorDraw.setValue(DIRECT_PROGRESS_VALUE_NAME, new ScriptorVariableInt(TSingleton<battle.BattleMgr>.Instance.battleProgress));
+			scriptorDraw.setValue(DIRECT_BTL_IDX_VALUE_NAME, new ScriptorVariableInt(TSingleton<battle.BattleMgr>.Instance.battleFunction.BattleIdx));
+			scriptorDraw.setValue(DIRECT_PROGRESS_VALUE_NAME, new ScriptorVariableInt(TSingleton<battle.BattleMgr>.Instance.battleFunction.Progress));
 			scriptorDraw.setValue(DIRECT_COMEBACK_BTL_IDX_VALUE_NAME, new ScriptorVariableInt(TSingleton<battle.BattleMgr>.Instance.comebackBattleIdx));
 			scriptorDraw.setValue(DIRECT_COMEBACK_PROGRESS_VALUE_NAME, new ScriptorVariableInt(TSingleton<battle.BattleMgr>.Instance.comebackBattleProgress));
 			// The comeback script runs without an end callback, so its completion does not call

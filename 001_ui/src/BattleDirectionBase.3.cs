@@ -112,7 +112,7 @@ public abstract partial class BattleDirectionBase
 	{
 		// Only the first split group, index 0, is read here. setResultCmdValue writes one variable
 		// per group.
-		var resultCmd_val = cbase.getValue<ScriptorVariableResultCmd>(DIRECT_RESULTCMD_VALUE_NAME_FMT.F(0));
+		var resultCmd_val = cbase.getValue<ScriptorVariableResultCmd>(string.Format(DIRECT_RESULTCMD_VALUE_NAME_FMT, 0));
 
 		if (resultCmd_val == null)
 		{
@@ -127,7 +127,7 @@ public abstract partial class BattleDirectionBase
 	/// </summary>
 	public void notifySignalApplyBuff(ScriptorBase cbase)
 	{
-		var resultCmd_val = cbase.getValue<ScriptorVariableResultCmd>(DIRECT_RESULTCMD_VALUE_NAME_FMT.F(0));
+		var resultCmd_val = cbase.getValue<ScriptorVariableResultCmd>(string.Format(DIRECT_RESULTCMD_VALUE_NAME_FMT, 0));
 
 		if (resultCmd_val == null)
 		{
@@ -396,7 +396,7 @@ public abstract partial class BattleDirectionBase
 		CostSet.instance.initialize();
 
 		// BGM変更
-		var next_enemy_party = TSingleton<EnemyPartyDataContainer>.instance.getEnemyPartyCsvData(BattleMgr.instance.nextBattleIndex.getEnemyPartyID());
+		var next_enemy_party = TSingleton<EnemyPartyDataContainer>.instance.getEnemyPartyCsvData(BattleMgr.instance.battleFunction.getEnemyPartyID());
 
 		switch (BattleMgr.instance.battleMode)
 		{
@@ -514,7 +514,7 @@ public abstract partial class BattleDirectionBase
 		}
 
 		// The next battle index is advanced before any end sequence runs.
-		BattleMgr.instance.nextBattleIndex.calcNextBattleIndex();
+		BattleMgr.instance.battleFunction.calcNextBattleIndex();
 		// 戦闘終了時のディレクションが無い場合はそのまま終わる
 		// 拡張ディレクションがあったらそっち優先
 		if (m_extend_direction != null)
@@ -787,8 +787,8 @@ public abstract partial class BattleDirectionBase
 		// A null group, a missing owner command or an owner that is not a group command leaves the
 		// group unchanged.
 		if (res_cmd_grp == null) { return; }
-		if (res_cmd_grp.ownerResultCmd == null) { return; }
-		if (!BattleDefs.isResultCmdGroup(res_cmd_grp.ownerResultCmd.cmd)) { return; }
+		if (res_cmd_grp.cmd == null) { return; }
+		if (!BattleDefs.isResultCmdGroup(res_cmd_grp.cmd.cmd)) { return; }
 
 		// The destination entry is changed in place, so an entry merged early can itself be a
 		// source for a later one.
@@ -899,7 +899,7 @@ public abstract partial class BattleDirectionBase
 		var res_cmd_grps = res_cmd_grp.split(1);
 		for (int i = 0; i < res_cmd_grps.Count; ++i)
 		{
-			cur_scriptor.setValue(DIRECT_RESULTCMD_VALUE_NAME_FMT.F(i), new ScriptorVariableResultCmd(res_cmd_grps[i]));
+			cur_scriptor.setValue(string.Format(DIRECT_RESULTCMD_VALUE_NAME_FMT, i), new ScriptorVariableResultCmd(res_cmd_grps[i]));
 		}
 	}
 
@@ -937,9 +937,9 @@ public abstract partial class BattleDirectionBase
 				{
 					disp_msg_idx = args[3];
 
-					cur_scriptor.setValue(DIRECT_BUFF_PARAM_MSG_VALUE_NAME_FMT.F(0), new ScriptorVariableString(getSkillKindMsg(args[0])));
-					cur_scriptor.setValue(DIRECT_BUFF_PARAM_MSG_VALUE_NAME_FMT.F(1), new ScriptorVariableString(getAttrMsg(args[1])));
-					cur_scriptor.setValue(DIRECT_BUFF_PARAM_MSG_VALUE_NAME_FMT.F(2), new ScriptorVariableString(getCostMsg(args[2])));
+					cur_scriptor.setValue(string.Format(DIRECT_BUFF_PARAM_MSG_VALUE_NAME_FMT, 0), new ScriptorVariableString(getSkillKindMsg(args[0])));
+					cur_scriptor.setValue(string.Format(DIRECT_BUFF_PARAM_MSG_VALUE_NAME_FMT, 1), new ScriptorVariableString(getAttrMsg(args[1])));
+					cur_scriptor.setValue(string.Format(DIRECT_BUFF_PARAM_MSG_VALUE_NAME_FMT, 2), new ScriptorVariableString(getCostMsg(args[2])));
 				}
 				else
 				{
@@ -951,7 +951,7 @@ public abstract partial class BattleDirectionBase
 			case BATTLE_BUFF.REFLECTION:
 			case BATTLE_BUFF.ATTR_CUT_ATTACK:
 			case BATTLE_BUFF.ATTR_DRAIN_ATTACK:
-				cur_scriptor.setValue(DIRECT_BUFF_PARAM_MSG_VALUE_NAME_FMT.F(0), new ScriptorVariableString(StrTable.getString(StrTable.MAIN_ID.COMMON, 1005, args[0])));
+				cur_scriptor.setValue(string.Format(DIRECT_BUFF_PARAM_MSG_VALUE_NAME_FMT, 0), new ScriptorVariableString(StrTable.getString(StrTable.MAIN_ID.COMMON, 1005, args[0])));
 
 				// An attr_flags value of 0 or 1 picks message 0, and higher values pick message 1.
 				if (attr_flags <= 1)
@@ -965,7 +965,7 @@ public abstract partial class BattleDirectionBase
 				break;
 			case BATTLE_BUFF.ATTR_CUT_DOT:
 			case BATTLE_BUFF.ATTR_DRAIN_DOT:
-				cur_scriptor.setValue(DIRECT_BUFF_PARAM_MSG_VALUE_NAME_FMT.F(0), new ScriptorVariableString(StrTable.getString(StrTable.MAIN_ID.COMMON, 1007, args[1])));
+				cur_scriptor.setValue(string.Format(DIRECT_BUFF_PARAM_MSG_VALUE_NAME_FMT, 0), new ScriptorVariableString(StrTable.getString(StrTable.MAIN_ID.COMMON, 1007, args[1])));
 				break;
 		}
 		cur_scriptor.setValue(DIRECT_BUFF_MSG_IDX_VALUE_NAME, new ScriptorVariableInt(disp_msg_idx));
@@ -973,7 +973,7 @@ public abstract partial class BattleDirectionBase
 		// 元々の引数値も渡しておく
 		for (int i = 0; i < args.Length; ++i)
 		{
-			cur_scriptor.setValue(DIRECT_BUFF_PARAM_VALUE_NAME_FMT.F(i), new ScriptorVariableInt(args[i]));
+			cur_scriptor.setValue(string.Format(DIRECT_BUFF_PARAM_VALUE_NAME_FMT, i), new ScriptorVariableInt(args[i]));
 		}
 	}
 }

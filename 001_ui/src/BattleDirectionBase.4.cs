@@ -152,7 +152,7 @@ public abstract partial class BattleDirectionBase
 			m_rescmdgrp_list.Add(rscg);
 
 			// リザルトコマンドグループの場合は演出再生終了
-			if (battle.BattleDefs.isResultCmdGroup(rscg.rescmd.cmd)) break;
+			if (battle.BattleDefs.isResultCmdGroup(rscg.cmd.cmd)) break;
 		}
 
 		// 演出開始

@@ -69,7 +69,7 @@ public abstract partial class BattleDirectionBase
 
 							// With no BattleDirectionMgr instance, the voice is played as if
 							// direction were running.
-							bool is_director = (BattleDirectionMgr.Instance != null) ? BattleDirectionMgr.Instance.m_direction_working : true;
+							bool is_director = (BattleDirectionMgr.Instance != null) ? BattleDirectionMgr.Instance.isDirect() : true;
 							if(is_director && hp_new1 <= 0)
 							{
 								// やられボイス

@@ -352,7 +352,7 @@ public abstract partial class BattleDirectionBase
 		this.m_direct_list.Clear();
 		this.m_step = BattleDirectionBase.STEP.NONE;
 		// Nothing further happens once the battle manager reports that no battle is running.
-		if (!TSingleton<BattleMgr>.Instance.isBattle)
+		if (!TSingleton<BattleMgr>.Instance.battleFunction.IsBattle)
 		{
 			return;
 		}
@@ -374,7 +374,7 @@ public abstract partial class BattleDirectionBase
 		if (this.m_extend_direction != null)
 		{
 			this.m_extend_direction.cbBattleEndDirectEnd();
-			NEXTBATTLE_TYPE nextBattle = TSingleton<BattleMgr>.Instance.nextBattle;
+			NEXTBATTLE_TYPE nextBattle = TSingleton<BattleMgr>.Instance.nextBattleType;
 			// Only NEXT and AWAKE chain into another stage. Any other value ends after the
 			// extension callback.
 			if (nextBattle == NEXTBATTLE_TYPE.NEXT || nextBattle == NEXTBATTLE_TYPE.AWAKE)
@@ -410,12 +410,12 @@ public abstract partial class BattleDirectionBase
 				}
 				Scriptor scriptor = null;
 				string head_path = BattleDirectionBase.DIRECT_NEXTBATTLE_FILE_PATH;
-				bool isBoss = BattleDefs.isBoss(TSingleton<BattleMgr>.Instance.enemy.getEnemyType());
+				bool isBoss = BattleDefs.isBoss(TSingleton<BattleMgr>.Instance.battleFunction.getEnemyType());
 				// Script choice: "nextbattle" by default and "nextbattle_awake" for AWAKE. For a
 				// boss that is not a forced model change, "nextbattle_awake_playlist" is used only
 				// when the enemy's playlist file exists. For example, tag key "X" uses the
 				// playlist script only if "X.txt" is found.
-				switch (TSingleton<BattleMgr>.Instance.nextBattle)
+				switch (TSingleton<BattleMgr>.Instance.nextBattleType)
 				{
 				case NEXTBATTLE_TYPE.AWAKE:
 					head_path = BattleDirectionBase.DIRECT_NEXTBATTLE_AWAKE_FILE_PATH;
@@ -447,7 +447,7 @@ public abstract partial class BattleDirectionBase
 				}
 				scriptor.setValue(BattleDirectionBase.DIRECT_CAMERA_VALUE_NAME, new ScriptorVariableGameObject(this.getCameraObj(), false));
 				scriptor.setValue(BattleDirectionBase.DIRECT_MAP_VALUE_NAME, new ScriptorVariableModel((mapModelFromIndex != null) ? mapModelFromIndex.root : null, false));
-				scriptor.setValue(BattleDirectionBase.DIRECT_NEXTBATTLE_TYPE_VALUE_NAME, new ScriptorVariableInt((int)TSingleton<BattleMgr>.Instance.nextBattle));
+				scriptor.setValue(BattleDirectionBase.DIRECT_NEXTBATTLE_TYPE_VALUE_NAME, new ScriptorVariableInt((int)TSingleton<BattleMgr>.Instance.nextBattleType));
 				// Scripts read the boss flag as an int, 1 for a boss and 0 otherwise.
 				scriptor.setValue(BattleDirectionBase.DIRECT_ENEMY_IS_BOSS_VALUE_NAME, new ScriptorVariableInt((!isBoss) ? 0 : 1));
 				scriptor.setValue(BattleDirectionBase.DIRECT_ENEMY_BOSS_OBJ_VALUE_NAME, new ScriptorVariableGameObject(bossObj, false));

@@ -49,7 +49,7 @@ public class BattleDirectionExtendPvP : BattleDirectionExtendBase
 	{
 		// At input end the player's own card is played; at any other step play waits for the panel
 		// animation and uses the card-play member.
-		if (TSingleton<BattleDirectionMgr>.instance.current_step_data.step == BattleDirectionBase.STEP.USER_PHASE_INPUTEND)
+		if (TSingleton<BattleDirectionMgr>.instance.direction.step == BattleDirectionBase.STEP.USER_PHASE_INPUTEND)
 		{
 			TSingleton<battle.BattlePluginMgr>.instance.UserCardPlay(battle.BattleDefs.getPlayerMemberType());
 		}
@@ -70,8 +70,8 @@ public class BattleDirectionExtendPvP : BattleDirectionExtendBase
 	public override void notifyOperateModeChange()
 	{
 		// Only during user input phases are the CPU callback wired and the banner possibly opened.
-		if (TSingleton<BattleDirectionMgr>.instance.current_step_data.step != BattleDirectionBase.STEP.USER_PHASE_INPUTSTART &&
-			TSingleton<BattleDirectionMgr>.instance.current_step_data.step != BattleDirectionBase.STEP.USER_PHASE_INPUT)
+		if (TSingleton<BattleDirectionMgr>.instance.direction.step != BattleDirectionBase.STEP.USER_PHASE_INPUTSTART &&
+			TSingleton<BattleDirectionMgr>.instance.direction.step != BattleDirectionBase.STEP.USER_PHASE_INPUT)
 		{
 			return;
 		}
@@ -114,7 +114,7 @@ public class BattleDirectionExtendPvP : BattleDirectionExtendBase
 	/// </summary>
 	public override void cbBattleEndDirectEnd()
 	{
-		TSingleton<battle.BattleMgr>.instance.next_battle = battle.NEXTBATTLE_TYPE.NONE;
+		TSingleton<battle.BattleMgr>.instance.nextBattleType = battle.NEXTBATTLE_TYPE.NONE;
 		TSingleton<PvPMgr>.instance.PvPEnd();
 	}
 	
@@ -123,7 +123,7 @@ public class BattleDirectionExtendPvP : BattleDirectionExtendBase
 	/// </summary>
 	public override void cbActionDirectEnd()
 	{
-		switch (TSingleton<BattleDirectionMgr>.instance.current_step_data.step)
+		switch (TSingleton<BattleDirectionMgr>.instance.direction.step)
 		{
 			case BattleDirectionBase.STEP.USER_PHASE_INPUTEND:
 			{
@@ -185,7 +185,7 @@ public class BattleDirectionExtendPvP : BattleDirectionExtendBase
 
 		TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.instance.setDisplay(ui.battle.ArthurPanelSet.DISPLAY.NORMAL);
 
-		TSingleton<battle.BattleMgr>.instance.next_battle = battle.NEXTBATTLE_TYPE.NONE;
+		TSingleton<battle.BattleMgr>.instance.nextBattleType = battle.NEXTBATTLE_TYPE.NONE;
 	}
 
 	/// <summary>
@@ -235,14 +235,14 @@ public class BattleDirectionExtendPvP : BattleDirectionExtendBase
     protected override void registHeadPath()
     {
 		// Index 0 makes the PvP path the first one searched for step scripts.
-		TSingleton<BattleDirectionMgr>.instance.current_step_data.head_path_list.Insert(
+		TSingleton<BattleDirectionMgr>.instance.direction.headPathList.Insert(
 			0, "script/battle/3d/pvp/"
 		);
     }
 
 	protected virtual void openInfoBelt(bool arthur_flag = false, bool guest_flag = false)
 	{
-		switch (TSingleton<BattleDirectionMgr>.instance.current_step_data.step)
+		switch (TSingleton<BattleDirectionMgr>.instance.direction.step)
 		{
 			case BattleDirectionBase.STEP.USER_PHASE_INPUTSTART:
 			case BattleDirectionBase.STEP.USER_PHASE_INPUT:

@@ -356,7 +356,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 	{
 		// Once input has ended, the player's card and the finish are sent at once. Before that,
 		// sending is deferred to the end of the character's play animation.
-		if (TSingleton<BattleDirectionMgr>.instance.m_direction_assetbundle.m_current_step == BattleDirectionBase.STEP.USER_PHASE_INPUTEND)
+		if (TSingleton<BattleDirectionMgr>.instance.direction.step == BattleDirectionBase.STEP.USER_PHASE_INPUTEND)
 		{
 			TSingleton<PvPsvMgr>.instance.SendCardPlay(battle.BattleDefs.getPlayerMemberType());
 			TSingleton<PvPsvMgr>.instance.SendCardPlayFinish();
@@ -392,8 +392,8 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 	{
 		// The callbacks are swapped only while input is open. At other steps, a mode change leaves
 		// the animation flow untouched.
-		if (TSingleton<BattleDirectionMgr>.instance.m_direction_assetbundle.m_current_step != BattleDirectionBase.STEP.USER_PHASE_INPUTSTART &&
-			TSingleton<BattleDirectionMgr>.instance.m_direction_assetbundle.m_current_step != BattleDirectionBase.STEP.USER_PHASE_INPUT)
+		if (TSingleton<BattleDirectionMgr>.instance.direction.step != BattleDirectionBase.STEP.USER_PHASE_INPUTSTART &&
+			TSingleton<BattleDirectionMgr>.instance.direction.step != BattleDirectionBase.STEP.USER_PHASE_INPUT)
 		{ return; }
 
 		switch (TSingleton<BattleMgr>.instance.arthur_operate_mode)
@@ -483,7 +483,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 		}
 
 		TMonoBehaviourSingleton<ArthurPanelSet>.instance.setDisplay(ArthurPanelSet.DISPLAY.NORMAL);
-		TSingleton<BattleMgr>.instance.m_nextbattle_type = NEXTBATTLE_TYPE.NONE;
+		TSingleton<BattleMgr>.instance.nextBattleType = NEXTBATTLE_TYPE.NONE;
 
 		if (m_input_timer == null)
 		{
@@ -581,7 +581,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 		{
 			is_win = true;
 		}
-		TSingleton<BattleMgr>.instance.m_nextbattle_type = NEXTBATTLE_TYPE.NONE;
+		TSingleton<BattleMgr>.instance.nextBattleType = NEXTBATTLE_TYPE.NONE;
 
 		// 試験結果情報を一時保存する
 		TSingleton<ResultMgr>.instance.setTempInfoBattle(is_win);
@@ -632,7 +632,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 		for (int i = Const.BATTLE5_USER_MAX - 1; i >= 0; --i)
 		{
 			ArthurPanelBase panel_base = TMonoBehaviourSingleton<ArthurPanelSet>.instance.panels[i];
-			MemberData member_data = TSingleton<BattleParamMgr>.instance.getMemberData(panel_base.m_member_type);
+			MemberData member_data = TSingleton<BattleParamMgr>.instance.getMemberData(panel_base.memberType);
 			if (member_data == null) { continue; }
 			if (member_data.arthur == null) { continue; }
 			if (true == member_data.isDead()) { continue; }
@@ -647,7 +647,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 				case ARTHUR_OPERATE_MODE.ALL_MANUAL:
 					continue;
 				case ARTHUR_OPERATE_MODE.ONE_MANUAL:
-					if (BattleDefs.isPlayerMemberType(panel_base.m_member_type) == true)
+					if (BattleDefs.isPlayerMemberType(panel_base.memberType) == true)
 					{ continue; }
 					break;
 			}
@@ -656,11 +656,11 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 			// Otherwise, the preselected card is sent.
 			if (member_data.arthur.hands_data.getDecideHandSlots().Length <= 0)
 			{
-				TSingleton<PvPsvMgr>.instance.SendCardPlayAuto(panel_base.m_member_type);
+				TSingleton<PvPsvMgr>.instance.SendCardPlayAuto(panel_base.memberType);
 			}
 			else
 			{
-				TSingleton<PvPsvMgr>.instance.SendCardPlay(panel_base.m_member_type);
+				TSingleton<PvPsvMgr>.instance.SendCardPlay(panel_base.memberType);
 			}
 		}
 	}
@@ -671,7 +671,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 		for (int i = Const.BATTLE5_USER_MAX - 1; i >= 0; --i)
 		{
 			ArthurPanelBase panel_base = TMonoBehaviourSingleton<ArthurPanelSet>.instance.panels[i];
-			MemberData member_data = TSingleton<BattleParamMgr>.instance.getMemberData(panel_base.m_member_type);
+			MemberData member_data = TSingleton<BattleParamMgr>.instance.getMemberData(panel_base.memberType);
 			if (member_data == null) { continue; }
 			if (member_data.arthur == null) { continue; }
 			if (true == member_data.isDead()) { continue; }
@@ -688,11 +688,11 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 				case ARTHUR_OPERATE_MODE.ALL_MANUAL:
 					continue;
 				case ARTHUR_OPERATE_MODE.ONE_MANUAL:
-					if (BattleDefs.isPlayerMemberType(panel_base.m_member_type) == true)
+					if (BattleDefs.isPlayerMemberType(panel_base.memberType) == true)
 					{ continue; }
 					break;
 			}
-			TSingleton<PvPsvMgr>.instance.SendCardPlayTimeup(panel_base.m_member_type);
+			TSingleton<PvPsvMgr>.instance.SendCardPlayTimeup(panel_base.memberType);
 		}
 	}
 

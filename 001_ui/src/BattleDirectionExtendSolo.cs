@@ -48,7 +48,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 					this.m_infobelt_arthur.gameObject.SetActive(false);
 					this.m_infobelt_arthur.setMsg(StrTable.format(StrTable.MAIN_ID.PVP, 50, 2));
 				}
-			);
+			, null);
 		}
 
 		//WEB関連(戻る処理(ポーズ中)＞復帰選択＞うぇいと＞バトル)
@@ -68,24 +68,24 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 	{
 		// Start steps pass only the step, the end step also passes the end type, and every other
 		// step passes the result parameter, so the event lookup gets different context per step.
-		switch (BattleDirectionMgr.Instance.current_step)
+		switch (BattleDirectionMgr.Instance.direction.step)
 		{
 			case BattleDirectionBase.STEP.BATTLESTART:
 			case BattleDirectionBase.STEP.BATTLESTART_END:
 				return NPCEventMgr.Instance.play(
 					NPCEventMgr.EVENT_TYPE.MINISTORY_BATTLE,
-					BattleDirectionMgr.Instance.current_step);
+					BattleDirectionMgr.Instance.direction.step);
 
 			case BattleDirectionBase.STEP.BATTLEEND:
 				return NPCEventMgr.Instance.play(
 					NPCEventMgr.EVENT_TYPE.MINISTORY_BATTLE,
-					BattleDirectionMgr.Instance.current_step,
+					BattleDirectionMgr.Instance.direction.step,
 					battle.BattleParamMgr.Instance.battle_end_type);
 
 			default:
 				return NPCEventMgr.Instance.play(
 					NPCEventMgr.EVENT_TYPE.MINISTORY_BATTLE,
-					BattleDirectionMgr.Instance.current_step,
+					BattleDirectionMgr.Instance.direction.step,
 					battle.BattleParamMgr.Instance.battle_result_param);
 		}
 	}
@@ -98,7 +98,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 	public override void onExecContinue()
 	{
 		//継続用にログを更新する
-       	TSingleton<battle.BattleMgr>.Instance.Action.updateReport();
+       	TSingleton<battle.BattleMgr>.Instance.battleFunction.updateReport();
 
 		// The report is updated first so the continue request carries the current battle log.
 		TeamBtMgr.Instance.TeamBattleSoloContinueSend((CommonReceiveData data) =>
@@ -173,7 +173,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 	{
 		// Once input has ended the card plays at once; otherwise the play waits until the panel
 		// animation finishes, so it does not start mid-animation.
-		if (BattleDirectionMgr.Instance.current_step ==
+		if (BattleDirectionMgr.Instance.direction.step ==
 			BattleDirectionBase.STEP.USER_PHASE_INPUTEND)
 		{
 			battle.BattlePluginMgr.Instance.UserCardPlay(battle.BattleDefs.getPlayerMemberType());
@@ -212,7 +212,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 	//------------------------------------------------------------------------
 	public override void notifyOperateModeChange()
 	{
-		BattleDirectionBase.STEP current_step = BattleDirectionMgr.Instance.current_step;
+		BattleDirectionBase.STEP current_step = BattleDirectionMgr.Instance.direction.step;
 
 		// A mode switch only matters while input is open; the CPU play is deferred to the panel
 		// animation end, and the belt is offered again only in the manual modes.
@@ -221,8 +221,8 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 		{
 			ui.battle.ArthurPanelSet.Instance.setAnimEndCallback(arthurAnimationEndCallbackForCPUCardPlay);
 
-			if ((battle.BattleMgr.Instance.operate_mode == battle.ARTHUR_OPERATE_MODE.ALL_MANUAL) ||
-				(battle.BattleMgr.Instance.operate_mode == battle.ARTHUR_OPERATE_MODE.ONE_MANUAL))
+			if ((battle.BattleMgr.Instance.arthur_operate_mode == battle.ARTHUR_OPERATE_MODE.ALL_MANUAL) ||
+				(battle.BattleMgr.Instance.arthur_operate_mode == battle.ARTHUR_OPERATE_MODE.ONE_MANUAL))
 			{
 				openInfoBelt(true);
 			}
@@ -247,7 +247,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 	//------------------------------------------------------------------------
 	public override void notifyUpDownHandSlotSet()
 	{
-		BattleDirectionBase.STEP current_step = BattleDirectionMgr.Instance.current_step;
+		BattleDirectionBase.STEP current_step = BattleDirectionMgr.Instance.direction.step;
 
 		if ((current_step != BattleDirectionBase.STEP.USER_PHASE_INPUTSTART) &&
 			(current_step != BattleDirectionBase.STEP.USER_PHASE_INPUT))
@@ -264,8 +264,8 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 				break;
 
 			default:
-			if ((battle.BattleMgr.Instance.operate_mode == battle.ARTHUR_OPERATE_MODE.ALL_MANUAL) ||
-				(battle.BattleMgr.Instance.operate_mode == battle.ARTHUR_OPERATE_MODE.ONE_MANUAL))
+			if ((battle.BattleMgr.Instance.arthur_operate_mode == battle.ARTHUR_OPERATE_MODE.ALL_MANUAL) ||
+				(battle.BattleMgr.Instance.arthur_operate_mode == battle.ARTHUR_OPERATE_MODE.ONE_MANUAL))
 			{
 				openInfoBelt(true);
 			}
@@ -333,7 +333,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 
         // Reset first so a defeat, or a win with no further battle, leaves no stale next-battle
         // request.
-        battle.BattleMgr.Instance.next_battle = battle.NEXTBATTLE_TYPE.NONE;
+        battle.BattleMgr.Instance.nextBattleType = battle.NEXTBATTLE_TYPE.NONE;
         //ひとりバトル：次戦闘なしの場合、報酬取得のsendを行う
 		if (is_party_victoly)
 		{
@@ -346,10 +346,10 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 					// An AWAKE end leads to the awake battle; every other winning end goes to the
 					// next battle.
 					case battle.BATTLE_END_TYPE.AWAKE:
-						battle.BattleMgr.Instance.next_battle = battle.NEXTBATTLE_TYPE.AWAKE;
+						battle.BattleMgr.Instance.nextBattleType = battle.NEXTBATTLE_TYPE.AWAKE;
 						break;
 					default:
-						battle.BattleMgr.Instance.next_battle = battle.NEXTBATTLE_TYPE.NEXT;
+						battle.BattleMgr.Instance.nextBattleType = battle.NEXTBATTLE_TYPE.NEXT;
 						break;
 				}
 			}
@@ -378,7 +378,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 	{
 		// The attack starts only after input has ended and every panel has played its card;
 		// earlier action ends do nothing.
-		if (BattleDirectionMgr.Instance.current_step == BattleDirectionBase.STEP.USER_PHASE_INPUTEND)
+		if (BattleDirectionMgr.Instance.direction.step == BattleDirectionBase.STEP.USER_PHASE_INPUTEND)
 		{
 			if (ui.battle.ArthurPanelSet.Instance.isAllCardPlay())
 			{
@@ -463,7 +463,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 					{
 						ui.cmn.CmnWindowContinue.Instance.setMode(ui.cmn.CmnWindowContinue.MODE.SOLOBATTLE);
 					}
-				);
+				, null);
 		}
 		else
 		{
@@ -475,7 +475,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 		ui.battle.GetItemSet.Instance.uiInOut(true);
 
 		// A new battle starts with no pending next-battle request.
-		battle.BattleMgr.Instance.next_battle = battle.NEXTBATTLE_TYPE.NONE;
+		battle.BattleMgr.Instance.nextBattleType = battle.NEXTBATTLE_TYPE.NONE;
 	}
 
 	/**
@@ -489,7 +489,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 		battle.BattlePluginMgr.Instance.CPUCardPlay();
 
 		//アーサー：操作モードによって、インフォベルトの表示をする
-		switch (battle.BattleMgr.Instance.operate_mode)
+		switch (battle.BattleMgr.Instance.arthur_operate_mode)
 		{
 			case battle.ARTHUR_OPERATE_MODE.ALL_MANUAL:
 			case battle.ARTHUR_OPERATE_MODE.ONE_MANUAL:
@@ -548,12 +548,12 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 		{
 			// The path is inserted at index 0 so solo scripts are looked up before the paths
 			// already registered.
-			BattleDirectionMgr.Instance.headPathList.Insert(
+			BattleDirectionMgr.Instance.direction.headPathList.Insert(
 				0,
 				"script/battle/2d/solo/");
 		}
 		else {
-			BattleDirectionMgr.Instance.headPathList.Insert(
+			BattleDirectionMgr.Instance.direction.headPathList.Insert(
 				0,
 				"script/battle/3d/solo/");
 		}
@@ -567,7 +567,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 	protected virtual void openInfoBelt(bool sw)
 	{
 		//バトルの進行のカットインでないなら切替ボタン開かない
-		BattleDirectionBase.STEP current_step = BattleDirectionMgr.Instance.current_step;
+		BattleDirectionBase.STEP current_step = BattleDirectionMgr.Instance.direction.step;
 		// The belt is never opened outside the user input steps, so a call from a later cutscene
 		// step does nothing.
 		if ((current_step != BattleDirectionBase.STEP.USER_PHASE_INPUTSTART) &&
@@ -678,7 +678,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 					script.notifyBackFunc += this.onCancelComeback;
 
 					m_comebackexec_dialog = script;
-				});
+				}, null);
 			}
 
 			//対戦時にポーズ→「戻る」
@@ -695,7 +695,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 					script.setMsg(StrTable.format(StrTable.MAIN_ID.BATTLE, 1, 2));
 
 					m_comebackwait_dialog = script;
-				});
+				}, null);
 			}
 
 			//復帰の確認
@@ -712,7 +712,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 					script.setMsg(StrTable.format(StrTable.MAIN_ID.BATTLE, 1, 3));
 
 					m_comeback_dialog = script;
-				});
+				}, null);
 			}
 		}
 	}

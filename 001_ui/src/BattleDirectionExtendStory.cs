@@ -46,7 +46,7 @@ public class BattleDirectionExtendStory : BattleDirectionExtendSolo
 	public override Scriptor loadNPCEventScriptor()
 	{
 		Scriptor result = null;
-		switch (BattleDirectionMgr.Instance.current_step)
+		switch (BattleDirectionMgr.Instance.direction.step)
 		{
 			case BattleDirectionBase.STEP.BATTLESTART:
 			case BattleDirectionBase.STEP.BATTLESTART_END:
@@ -54,7 +54,7 @@ public class BattleDirectionExtendStory : BattleDirectionExtendSolo
 					NPCEventMgr.EVENT_TYPE.STORYBATTLE,
 					m_btl_id,
 					battle.BattleMgr.Instance.is_arena,
-					BattleDirectionMgr.Instance.current_step);
+					BattleDirectionMgr.Instance.direction.step);
 				break;
 
 			case BattleDirectionBase.STEP.BATTLEEND:
@@ -63,7 +63,7 @@ public class BattleDirectionExtendStory : BattleDirectionExtendSolo
 						NPCEventMgr.EVENT_TYPE.STORYBATTLE,
 						m_btl_id,
 						battle.BattleMgr.Instance.is_arena,
-						BattleDirectionMgr.Instance.current_step,
+						BattleDirectionMgr.Instance.direction.step,
 						battle.BattleParamMgr.Instance.battle_end_type);
 				}
 				break;
@@ -73,7 +73,7 @@ public class BattleDirectionExtendStory : BattleDirectionExtendSolo
 						NPCEventMgr.EVENT_TYPE.STORYBATTLE,
 						m_btl_id,
 						battle.BattleMgr.Instance.is_arena,
-						BattleDirectionMgr.Instance.current_step,
+						BattleDirectionMgr.Instance.direction.step,
 						battle.BattleParamMgr.Instance.battle_result_param);
 				break;
 			}
@@ -200,12 +200,12 @@ public class BattleDirectionExtendStory : BattleDirectionExtendSolo
 		//優先度のためInsert
 		if (BattleDirectionMgr.Instance.isWindowBattleSide())
 		{
-			BattleDirectionMgr.Instance.headPathList.Insert(
+			BattleDirectionMgr.Instance.direction.headPathList.Insert(
 				0,
 				"script/battle/2d/story/");
 		}
 		else {
-			BattleDirectionMgr.Instance.headPathList.Insert(
+			BattleDirectionMgr.Instance.direction.headPathList.Insert(
 				0,
 				"script/battle/3d/story/");
 		}

@@ -48,7 +48,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 		if (m_infobelt == null)
 		{
 			UIMgr.create2DAsync("Battle_InfoBelt", Global.getAnchor(Global.ANCHOR.C).transform,
-				(obj) => { if(obj == null)return; m_infobelt = obj.GetComponent<InfoBelt>();m_infobelt.gameObject.SetActive(false);m_infobelt.setMsg(StrTable.format(StrTable.MAIN_ID.BATTLE,2,0)); });
+				(obj) => { if(obj == null)return; m_infobelt = obj.GetComponent<InfoBelt>();m_infobelt.gameObject.SetActive(false);m_infobelt.setMsg(StrTable.format(StrTable.MAIN_ID.BATTLE,2,0)); }, null);
 		}
 		if (m_comebackexec_dialog == null)
 		{
@@ -77,7 +77,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 				m_comebackexec_dialog.onLeftButtonFunc	+= onExecReconnect;
 				m_comebackexec_dialog.onRightButtonFunc	+= onCancelReconnect;
 				m_comebackexec_dialog.notifyBackFunc	+= onCancelReconnect;
-			});
+			}, null);
 		}
 		if (m_comebackwait_dialog == null)
 		{
@@ -95,7 +95,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 					9);
 
 				m_comebackwait_dialog.setMsg(StrTable.format(StrTable.MAIN_ID.BATTLE, 1, 2));
-			});
+			}, null);
 		}
 		if (m_comeback_dialog == null)
 		{
@@ -113,7 +113,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 					9);
 
 				m_comeback_dialog.setMsg(StrTable.format(StrTable.MAIN_ID.BATTLE, 1, 3));
-			});
+			}, null);
 		}
 
 		return true;
@@ -548,7 +548,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 			// window having set CmnWindowContinue.instance.
 			UIMgr.create2DAsync("Cmn_WindowContinue", Global.getAnchor(Global.ANCHOR.C).transform, (obj) => {
 				CmnWindowContinue.instance.setMode(CmnWindowContinue.MODE.TEAMBATTLE);
-			});
+			}, null);
 			
 		}
 		else

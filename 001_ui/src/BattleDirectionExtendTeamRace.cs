@@ -76,7 +76,7 @@ public class BattleDirectionExtendTeamRace : BattleDirectionExtendTeam
 		{
 			is_win = true;
 		}
-		TSingleton<BattleMgr>.instance.m_nextbattle_type = NEXTBATTLE_TYPE.NONE;
+		TSingleton<BattleMgr>.instance.nextBattleType = NEXTBATTLE_TYPE.NONE;
 
 		// After a win with another battle pending, no result is sent; NEXT is set only if the
 		// server has not yet reported that all battles are finished. A loss or the final win sends
@@ -88,7 +88,7 @@ public class BattleDirectionExtendTeamRace : BattleDirectionExtendTeam
 			{
 				if (TSingleton<BattlesvMgr>.instance.AlreadyCheckAllFinish() == false)
 				{
-					TSingleton<BattleMgr>.instance.m_nextbattle_type = NEXTBATTLE_TYPE.NEXT;
+					TSingleton<BattleMgr>.instance.nextBattleType = NEXTBATTLE_TYPE.NEXT;
 				}
 			}
 			else

@@ -53,7 +53,7 @@ public class BattleScriptor : Scriptor
 		{
 			if (isBattleStart())
 			{
-				switch (TSingleton<BattleMgr>.instance.battle_mode)
+				switch (TSingleton<BattleMgr>.instance.battleMode)
 				{
 				case BATTLE5_MODE.TEAMBATTLE:
 				{
@@ -175,7 +175,7 @@ public class BattleScriptor : Scriptor
 			{
 				return null;
 			}
-			return new ScriptorVariableString(TSingleton<BattleMgr>.instance.battle_mode.ToString());
+			return new ScriptorVariableString(TSingleton<BattleMgr>.instance.battleMode.ToString());
 		}
 		return base.getProgramValue(str);
 	}
@@ -281,7 +281,7 @@ public class BattleScriptor : Scriptor
 			if(TSingleton<BattleMgr>.instance == null) {
 				return Scriptor.BRANCH_ERROR;
 			}
-			if (TSingleton<BattleMgr>.instance.battle_env == null)
+			if (TSingleton<BattleMgr>.instance.battleFunction == null)
 			{
 				return Scriptor.BRANCH_ERROR;
 			}
@@ -291,7 +291,7 @@ public class BattleScriptor : Scriptor
 			if(!m_loadbtlobj) {
 				m_loadbtlobj = true;
 
-				TSingleton<BattleMgr>.instance.battle_env.createBattleObject(delegate() {
+				TSingleton<BattleMgr>.instance.battleFunction.createBattleObject(delegate() {
 					m_loadbtlobj = false;
 				});
 			}
@@ -407,7 +407,7 @@ public class BattleScriptor : Scriptor
 		if(str.CompareTo("Comeback") == 0) 
 		{
 			if(TSingleton<BattleMgr>.instance         == null) return Scriptor.BRANCH_ERROR;
-			if(TSingleton<BattleMgr>.instance.battle_env == null) return Scriptor.BRANCH_ERROR;
+			if(TSingleton<BattleMgr>.instance.battleFunction == null) return Scriptor.BRANCH_ERROR;
 
 			var is_next_wait_comeback = this.popScriptValue<ScriptorVariableNumber>();
 			var is_enable_comeback_point = this.popScriptValue<ScriptorVariableNumber>();
@@ -417,7 +417,7 @@ public class BattleScriptor : Scriptor
 			// battle_end_type is written only when the callback runs.
 			if(!m_comeback) {
 				m_comeback = true;
-				TSingleton<BattleMgr>.instance.battle_env.comeback(is_next_wait_comeback.getInt(), is_enable_comeback_point.getInt(), delegate() {
+				TSingleton<BattleMgr>.instance.battleFunction.comeback(is_next_wait_comeback.getInt(), is_enable_comeback_point.getInt(), delegate() {
 					m_comeback = false;
 					setValue(DIRECT_BATTLE_END_TYPE_VALUE_NAME, new ScriptorVariableInt((int)TSingleton<BattleParamMgr>.instance.battle_end_type));
 				});
@@ -528,7 +528,7 @@ public class BattleScriptor : Scriptor
 	protected bool isBattleStart()
 	{
 		if(TSingleton<BattleMgr>.instance != null) {
-			return TSingleton<BattleMgr>.instance.is_battle_start;
+			return TSingleton<BattleMgr>.instance.battleFunction != null && TSingleton<BattleMgr>.instance.battleFunction.IsBattle;
 		}
 		return false;
 	}

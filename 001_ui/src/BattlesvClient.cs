@@ -185,7 +185,7 @@ public class BattlesvClient : TbpClient
     }
 
     // [RoomCreateRequest]ルーム作成を要求する
-    public void SendRoomCreateRequest(int _space, int _roundCycle, int _srcAreaId, string _ietms, int _isFriend, int _enemyCntR, int _enemyCnt, int _robPercent, string _rescueGames, string _npcId, string _isSingLimit)
+    public void SendRoomCreateRequest(long _space, int _roundCycle, int _srcAreaId, string _ietms, int _isFriend, int _enemyCntR, int _enemyCnt, int _robPercent, string _rescueGames, string _npcId, string _isSingLimit)
     {
         string command = "RoomCreateRequest";
         string param = _space.ToString();
@@ -204,7 +204,7 @@ public class BattlesvClient : TbpClient
     }
 
     // [RaceRoomCreateRequest]レースコロシアムのルーム作成を要求する
-    public void SendRaceRoomCreateRequest(int _space, long _userID, string _authKey, int _cup, int _userAttack, string _items, string _spearArak)
+    public void SendRaceRoomCreateRequest(long _space, long _userID, string _authKey, int _cup, int _userAttack, string _items, string _spearArak)
     {
         string command = "RoomCreateRequest";
         string param = _space.ToString();
@@ -221,7 +221,7 @@ public class BattlesvClient : TbpClient
 
 
     // [RoomEnterRequest]ルームに入る
-    public void SendRoomEnterRequest(int _space, long _userID, string _authKey, int _activeDeck, string _items, string _weaponSetting, string _spearArak)
+    public void SendRoomEnterRequest(long _space, long _userID, string _authKey, int _activeDeck, string _items, string _weaponSetting, string _spearArak)
     {
         string command = "RoomEnterRequest";
         string param = _space.ToString();
@@ -236,7 +236,7 @@ public class BattlesvClient : TbpClient
     }
 
     // [RaceRoomEnterRequest]
-    public void SendRaceRoomEnterRequest(int _space, long _userID, string _authKey, int _cup, int _userAttack, string _items, string _spearArak)
+    public void SendRaceRoomEnterRequest(long _space, long _userID, string _authKey, int _cup, int _userAttack, string _items, string _spearArak)
     {
         string command = "RoomEnterRequest";
         string param = _space.ToString();

@@ -141,7 +141,7 @@ public partial class BattlesvMgr
 		
 		// The first battle reports loading finished. Later battles wait until both the loading
 		// finish flag and the continue notice are set, and each pair is sent only once.
-		if( TSingleton<battle.BattleMgr>.Instance.battle_data.battle_num == 0 ){
+		if( TSingleton<battle.BattleMgr>.Instance.battleFunction.BattleCount == 0 ){
 			m_btlsv_client.SendLoadingFinish();
 			return true;
 		} else {
@@ -396,10 +396,10 @@ public partial class BattlesvMgr
 
 		// A negative index or progress means no change, so the current values are kept.
 		if( 0 <= recv_data.nextbattle_idx ){
-			TSingleton<battle.BattleMgr>.Instance.battle_data.setNextBattleIndex( recv_data.nextbattle_idx );
+			TSingleton<battle.BattleMgr>.Instance.battleFunction.setNextBattleIndex( recv_data.nextbattle_idx );
 		}
 		if( 0 <= recv_data.progress ){
-			TSingleton<battle.BattleMgr>.Instance.battle_data.setProgress( recv_data.progress );
+			TSingleton<battle.BattleMgr>.Instance.battleFunction.setProgress( recv_data.progress );
 		}
 
 		m_game_continue = true;
@@ -454,8 +454,8 @@ public partial class BattlesvMgr
 		// The new token replaces the old one, so later comebacks use the token from the latest
 		// transfer.
 		m_room_info.comeback_token = recv_data.comeback_token;
-		TSingleton<battle.BattleMgr>.Instance.battle_idx = recv_data.battle_idx;
-		TSingleton<battle.BattleMgr>.Instance.progress = recv_data.progress;
+		TSingleton<battle.BattleMgr>.Instance.battleFunction.BattleIdx = recv_data.battle_idx;
+		TSingleton<battle.BattleMgr>.Instance.battleFunction.setProgress( recv_data.progress );
 		
 		TSingleton<battle.BattleResultCmdMgr>.Instance.notifyRoomComeback();
 		// The result commands that came with the comeback are queued after the reset notice, so
@@ -499,7 +499,7 @@ public partial class BattlesvMgr
 		if( recv_data.is_continue ){
 			TSingleton<GameMgr>.Instance.setUserInfoCoin( recv_data.coin, recv_data.coin_free );
 			TSingleton<TeamBtMgr>.Instance.m_free_continue_num = recv_data.free_continue_remain;
-			TSingleton<battle.BattleMgr>.Instance.battle_data.updateContinueMode();
+			TSingleton<battle.BattleMgr>.Instance.battleFunction.updateContinueMode();
 		}
 	}
 

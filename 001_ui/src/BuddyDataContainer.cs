@@ -115,8 +115,8 @@ public class BuddyDataContainer : DataContainerBase<BuddyDataContainer, int, Bud
     {
         // The end is clamped to the row's cell count. With no cells left, the block counts as
         // empty.
-        _length = Math.Min(_csv.Position + _length, _csv.getParamCount());
-        for (int i = _csv.Position; i < _length; ++i)
+        _length = Math.Min(_csv.param_pos + _length, _csv.getParamCount());
+        for (int i = _csv.param_pos; i < _length; ++i)
         {
             if (!string.IsNullOrEmpty(_csv.getParam(i))) return false;
         }

@@ -49,17 +49,17 @@ public class BuddyFilterFunction : CardFilterFunctionBase
 			CardFusionDataPool pool = TSingleton<CardFusionDataPool>.ࠚ;
 			// Applies only while a fusion base is set. The base card itself is excluded, and so is
 			// any card whose same_cardid differs from the base.
-			if (pool != null && pool.ࠎ != 0L)
+			if (pool != null && pool.EvoBaseUniqueID != 0L)
 			{
 				// 融合対象自身は融合素材にできない
-				if (pool.ࡗ)
+				if (pool.IsBuddy)
 				{
-					if (data.buddy_info.uniqid == pool.ࠎ)
+					if (data.buddy_info.uniqid == pool.EvoBaseUniqueID)
 					{
 						return FILTER_RESULT.EXCEPT;
 					}
 
-					int id = TSingleton<CardMgr>.ࠚ.GetBuddyInfo(pool.ࠎ).buddyid;
+					int id = TSingleton<CardMgr>.ࠚ.GetBuddyInfo(pool.EvoBaseUniqueID).buddyid;
 					BuddyCsvData base_csvdata = TSingleton<BuddyDataContainer>.ࠚ.getBuddyCsvData(id);
 
 					if (data.buddy_csvdata.same_cardid != base_csvdata.same_cardid)

@@ -631,7 +631,7 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 		}, this);
         
         if(null != ServiceLocator<SoundMgr>.instance) {
-            ServiceLocator<SoundMgr>.instance.bindCpkFiles(TSingleton<CpkFileDataContainer>.instance.getCpkFileNameList(CpkFileType.CARD_VOICE));
+            ServiceLocator<SoundMgr>.instance.bindCpks(TSingleton<CpkFileDataContainer>.instance.getCpkFileNameList(CpkFileType.CARD_VOICE));
         }
 	}// end Awake
 
@@ -703,7 +703,7 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
         // This unbinds the same card-voice file list that Awake bound. Unlike Awake, it does not
         // check that SoundMgr exists.
         foreach(string fileName in TSingleton<CpkFileDataContainer>.instance.getCpkFileNameList(CpkFileType.CARD_VOICE)) {
-            ServiceLocator<SoundMgr>.instance.unbindCpkFile(fileName);
+            ServiceLocator<SoundMgr>.instance.unbindCpk(fileName);
         }
 
 		if(null != TSingleton<battle.BattlePluginMgr>.instance) {
@@ -1134,7 +1134,7 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 		
 		// The profile height is stored, and the author and background items are shifted by it.
 		// This means setProfileParam must run before setAuthorVoicerParam and setBackgroundParam.
-		AddHeight = cardInfoProfile.Height;
+		AddHeight = cardInfoProfile.image_height;
 		return true;
 	}// end setProfileParam
 	
@@ -1582,7 +1582,7 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 			
 			//	文字を設定
 			winComponent.SetText(message);
-			winComponent.isPlayAreaAdjust = true;
+			winComponent.attr_DeletedWithAnimationEnd = true;
 			//	もし、既に出していたものがあったら削除
 			if(null != gameObject_NoticeWindow) {
 				Destroy(gameObject_NoticeWindow);

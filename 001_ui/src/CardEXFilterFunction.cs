@@ -55,7 +55,7 @@ public class CardEXFilterFunction : CardFilterFunction
 		// 自動合成で編成できないカードを除外
 		if (Global.bit_and_long(ࡲ, 21))
 		{
-			var auto_fusion = TSingleton<CardMgr>.ࠚ.ied;
+			var auto_fusion = TSingleton<CardMgr>.ࠚ.auto_fusion_settings;
 			if (auto_fusion != null && auto_fusion.uniqids != null && Enumerable.Any(auto_fusion.uniqids, id => id == card.card_info.uniqid))
 			{
 				return FILTER_RESULT.DECK;
@@ -65,7 +65,7 @@ public class CardEXFilterFunction : CardFilterFunction
 		// 自動ラブアップで編成できないカードを除外
 		if (Global.bit_and_long(ࡲ, 22))
 		{
-			var auto_loveup = TSingleton<CardMgr>.ࠚ.ࠒ;
+			var auto_loveup = TSingleton<CardMgr>.ࠚ.auto_loveup_settings;
 			if (auto_loveup != null && auto_loveup.uniqids != null && Enumerable.Any(auto_loveup.uniqids, id => id == card.card_info.uniqid))
 			{
 				return FILTER_RESULT.DECK;
@@ -76,7 +76,7 @@ public class CardEXFilterFunction : CardFilterFunction
 		if (Global.bit_and_long(ࡲ, 23))
 		{
 			var pool = TSingleton<CardFusionDataPool>.ࠚ;
-			if (pool.igi && !CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Material) && pool.ࢲ != 0L && FusionChecker.IsFameUpCard(CardUtility.GetCardIDFromUniqID(pool.ࢲ), card.card_info.cardid))
+			if (pool.IsCard && !CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Material) && pool.ExpBaseUniqueID != 0L && FusionChecker.IsFameUpCard(CardUtility.GetCardIDFromUniqID(pool.ExpBaseUniqueID), card.card_info.cardid))
 			{
 				return FILTER_RESULT.DECK;
 			}

@@ -68,9 +68,9 @@ public class CardFilterFunction : CardFilterFunctionBase
 		if (CardInventoryDefs.isInventoryStateKind(InventoryStateKind.HowToGetCardSelect))
 		{
 			// A target of 0 means no card is chosen, so nothing is narrowed.
-			if (TSingleton<GameMgr>.ࠚ.ihn != 0)
+			if (TSingleton<GameMgr>.ࠚ.how_to_get_card_id != 0)
 			{
-				if (data.card_info.cardid != TSingleton<GameMgr>.ࠚ.ihn)
+				if (data.card_info.cardid != TSingleton<GameMgr>.ࠚ.how_to_get_card_id)
 				{
 					return FILTER_RESULT.EXCEPT;
 				}
@@ -100,7 +100,7 @@ public class CardFilterFunction : CardFilterFunctionBase
 		// 自動合成で編成できないカードを除外
 		if (Global.bit_and_long(ࡲ, 21))
 		{
-			var auto_fusion = TSingleton<CardMgr>.ࠚ.ied;
+			var auto_fusion = TSingleton<CardMgr>.ࠚ.auto_fusion_settings;
 			if (auto_fusion != null && auto_fusion.uniqids != null && Enumerable.Any(auto_fusion.uniqids, id => id == card.card_info.uniqid))
 			{
 				return FILTER_RESULT.DECK;
@@ -110,7 +110,7 @@ public class CardFilterFunction : CardFilterFunctionBase
 		// 自動ラブアップで編成できないカードを除外
 		if (Global.bit_and_long(ࡲ, 22))
 		{
-			var auto_loveup = TSingleton<CardMgr>.ࠚ.ࠒ;
+			var auto_loveup = TSingleton<CardMgr>.ࠚ.auto_loveup_settings;
 			if (auto_loveup != null && auto_loveup.uniqids != null && Enumerable.Any(auto_loveup.uniqids, id => id == card.card_info.uniqid))
 			{
 				return FILTER_RESULT.DECK;
@@ -123,7 +123,7 @@ public class CardFilterFunction : CardFilterFunctionBase
 			var pool = TSingleton<CardFusionDataPool>.ࠚ;
 			// Applies only outside the Material view, and only when the fame-up base is set (not
 			// 0).
-			if (pool.igi && !CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Material) && pool.ࢲ != 0L && FusionChecker.IsFameUpCard(CardUtility.GetCardIDFromUniqID(pool.ࢲ), card.card_info.cardid))
+			if (pool.IsCard && !CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Material) && pool.ExpBaseUniqueID != 0L && FusionChecker.IsFameUpCard(CardUtility.GetCardIDFromUniqID(pool.ExpBaseUniqueID), card.card_info.cardid))
 			{
 				return FILTER_RESULT.DECK;
 			}
@@ -135,16 +135,16 @@ public class CardFilterFunction : CardFilterFunctionBase
 			var base_pool = TSingleton<CardFusionDataPool>.ࠚ;
 			// A material is reported as DECK only when its type matches the base type, in the
 			// Material view, with a base set.
-			switch (base_pool.ࢪ)
+			switch (base_pool.BaseType)
 			{
 			case CardFusionDataPool.BASE_TYPE.SPHERE:
-				if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Material) && base_pool.ࢲ != 0L && card.card_csvdata.mat_type == CARD_MATERIAL_TYPE.SPHR_FUSION)
+				if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Material) && base_pool.ExpBaseUniqueID != 0L && card.card_csvdata.mat_type == CARD_MATERIAL_TYPE.SPHR_FUSION)
 				{
 					return FILTER_RESULT.DECK;
 				}
 				break;
 			case CardFusionDataPool.BASE_TYPE.BUDDY:
-				if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Material) && base_pool.ࢲ != 0L && card.card_csvdata.mat_type == CARD_MATERIAL_TYPE.BUDDY_FUSION)
+				if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Material) && base_pool.ExpBaseUniqueID != 0L && card.card_csvdata.mat_type == CARD_MATERIAL_TYPE.BUDDY_FUSION)
 				{
 					return FILTER_RESULT.DECK;
 				}

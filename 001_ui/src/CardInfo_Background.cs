@@ -147,8 +147,8 @@ public class CardInfo_Background : INSMonoBehaviour
 
 		if (this.component_clip_item != null)
 		{
-			this.m_comp_clip_item.panelSize = new Vector3(m_comp_clip_item.panelSize.x, size, m_comp_clip_item.panelSize.z);
-			this.m_comp_clip_item.targetSize = new Vector3(m_comp_clip_item.targetSize.x, size, m_comp_clip_item.targetSize.z);
+			this.m_comp_clip_item.size = new Vector3(m_comp_clip_item.size.x, size, m_comp_clip_item.size.z);
+			this.m_comp_clip_item.hitsize = new Vector3(m_comp_clip_item.hitsize.x, size, m_comp_clip_item.hitsize.z);
 		}
 
         if (null != boxCollider)

@@ -225,8 +225,8 @@ public class CardInfo_Profile : INSMonoBehaviour
 
 		if (this.component_clip_item != null)
 		{
-			this.m_comp_clip_item.panelSize = new Vector3(this.m_comp_clip_item.panelSize.x, size, this.m_comp_clip_item.panelSize.z);
-			this.m_comp_clip_item.targetSize = new Vector3(this.m_comp_clip_item.targetSize.x, size, this.m_comp_clip_item.targetSize.z);
+			this.m_comp_clip_item.size = new Vector3(this.m_comp_clip_item.size.x, size, this.m_comp_clip_item.size.z);
+			this.m_comp_clip_item.hitsize = new Vector3(this.m_comp_clip_item.hitsize.x, size, this.m_comp_clip_item.hitsize.z);
 		}
 
 		if (null != boxCollider)

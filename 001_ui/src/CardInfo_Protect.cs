@@ -31,7 +31,7 @@ public class CardInfo_Protect : INSMonoBehaviour {
             return true;
         }
 
-        if (isSending_ || cardInfoMgr.isRecv) {
+        if (isSending_ || cardInfoMgr.IsSending) {
             return false;
         }
             
@@ -59,14 +59,14 @@ public class CardInfo_Protect : INSMonoBehaviour {
 
             // Polls every 0.1 seconds until the manager clears its receiving flag; there is no
             // timeout.
-            while (cardInfoMgr.isRecv) {
+            while (cardInfoMgr.IsSending) {
                 yield return new WaitForSeconds(0.1f);
             }
 
             // A null message means success; any other result code passes the server's text to the
             // callback.
-            if (cardInfoMgr.recvCardLock.res_code != (int)error.SUCCESS) {
-                msg = cardInfoMgr.recvCardLock.res_str;
+            if (cardInfoMgr.LastCommonData.res_code != (int)RESULT_CODE.SUCCESS) {
+                msg = cardInfoMgr.LastCommonData.res_str;
             }
         }
 
@@ -88,12 +88,12 @@ public class CardInfo_Protect : INSMonoBehaviour {
             csd.uniqid = info.uniqid;
             cardInfoMgr.CardUnlockSend(csd);
 
-            while (cardInfoMgr.isRecv) {
+            while (cardInfoMgr.IsSending) {
                 yield return new WaitForSeconds(0.1f);
             }
 
-            if (cardInfoMgr.recvCardUnlock.res_code != (int)error.SUCCESS) {
-                msg = cardInfoMgr.recvCardUnlock.res_str;
+            if (cardInfoMgr.LastCommonData.res_code != (int)RESULT_CODE.SUCCESS) {
+                msg = cardInfoMgr.LastCommonData.res_str;
             }
         }
 

@@ -247,6 +247,19 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 	public FilterSortConfig filterSortSphrConfig { get { return m_filterSortSphereConfig; } set { m_filterSortSphereConfig = value; } }
 
 	//---------------------------------------------
+	// 表示リスト（絞り込み・ソート済みのインデックス）
+	//---------------------------------------------
+	public List<int> card_list = new List<int>();			// 所持カード
+	public List<int> stack_list = new List<int>();			// 素材（スタックカード）
+	public List<int> warehouse_list = new List<int>();		// 倉庫
+	public List<int> sphere_list = new List<int>();			// スフィア
+	public List<int> buddy_list = new List<int>();			// バディー
+	public int[] active_uniqids = new int[0];				// 絞り込みに合うもの（デッキ分を含む）
+	public int[] non_active_uniqids = new int[0];			// 絞り込みに合わないもの
+
+	public bool isOpenExDeckEquip { get; set; }				// 各デッキでの装備状況を表示するか
+
+	//---------------------------------------------
 	// ベース
 	//---------------------------------------------
 	public List<int> filter_list			// カードインベントリー表示フィルター
@@ -441,6 +454,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		get { return m_nowEditingDeckInfo; }
 		set { m_nowEditingDeckInfo = value; }
 	}
+	public proto.DeckInfo ifb { get { return m_nowEditingDeckInfo; } set { m_nowEditingDeckInfo = value; } }	// nowEditingDeckInfoの別名
 	public Vector3	baseScale								// 基本スケール
 	{
 		get { return m_baseScale; }

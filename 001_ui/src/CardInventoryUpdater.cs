@@ -23,7 +23,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
 	private GameObject m_empty_obj;						//!< 該当 NGUIオブジェクト
 	[SerializeField]
 	private UILabel m_empty_label;
-    private card_filtersort.FilterSortConfig m_filter_sort_config = null;
+    private card_filtersort.FilterSortConfig m_filter_sort_config;
     private CardIcon20_00.ViewMode m_last_select_mode = CardIcon20_00.ViewMode.Rarity;
 
     public delegate void OnClickItemFunc(int index);
@@ -108,18 +108,18 @@ public class CardInventoryUpdater : INSMonoBehaviour
             // The second argument is computed before view_mode is assigned on the next line, so it
             // tells whether the mode is unchanged. Swapping these two lines would make it always
             // true.
-            ci.setViewTarget(card_view_target, (ci.view_mode == view_mode));
-            ci.view_mode = view_mode;
+            ci.setViewTarget(card_view_target, (ci.viewMode == view_mode));
+            ci.viewMode = view_mode;
         }
 
         foreach (Sphere20_00 si in si_list)
         {
-            si.view_mode = view_mode;
+            si.viewMode = view_mode;
         }
 
         foreach (BuddyIcon20_00 bi in bi_list)
         {
-            bi.view_mode = view_mode;
+            bi.viewMode = view_mode;
         }
 
         // Saved so that UpdateDynamicList and GetLastViewMode can reapply it after the list
@@ -144,11 +144,11 @@ public class CardInventoryUpdater : INSMonoBehaviour
                     CardIcon20_00[] ci_list = this.gameObject.GetComponentsInChildren<CardIcon20_00>();
                     for (int i = 0; i < ci_list.Length; ++i)
                     {
-                        CardInfo cardinfo = card_mgr.GetCardInfoFromUniqID(ci_list[i].info.uniqid);
-                        CardIcon20_00.EquipArthurTypeMask mask = CardIcon20_00.EquipArthurTypeMask.None;
-                        // When large_protrait_equip_icon_show is off, the mask stays None, so any
+                        CardInfo cardinfo = card_mgr.GetCardInfoFromUniqID(ci_list[i].Info.uniqid);
+                        CardIcon20_00.EquipArthurTypeMask mask = (CardIcon20_00.EquipArthurTypeMask)0;
+                        // When isOpenExDeckEquip is off, the mask stays 0, so any
                         // existing marks are cleared.
-                        if (card_inventory_settings.large_protrait_equip_icon_show)
+                        if (card_inventory_settings.isOpenExDeckEquip)
                         {
                             // Walks ARTHUR_TYPE values from MERCENARY up to numeric value 4. The
                             // loop depends on these enum values being contiguous and below 5.
@@ -175,9 +175,9 @@ public class CardInventoryUpdater : INSMonoBehaviour
                     Sphere20_00[] ci_list = this.gameObject.GetComponentsInChildren<Sphere20_00>();
                     for (int i = 0; i < ci_list.Length; ++i)
                     {
-                        SphrInfo sphereinfo = card_mgr.GetSphereInfo(ci_list[i].info.uniqid);
-                        Sphere20_00.EquipArthurTypeMask mask = Sphere20_00.EquipArthurTypeMask.None;
-                        if (card_inventory_settings.large_protrait_equip_icon_show)
+                        SphrInfo sphereinfo = card_mgr.GetSphereInfo(ci_list[i].sphereInfo.uniqid);
+                        Sphere20_00.EquipArthurTypeMask mask = (Sphere20_00.EquipArthurTypeMask)0;
+                        if (card_inventory_settings.isOpenExDeckEquip)
                         {
                             for (ARTHUR_TYPE at = ARTHUR_TYPE.MERCENARY; (int)at < 5; ++at)
                             {
@@ -200,9 +200,9 @@ public class CardInventoryUpdater : INSMonoBehaviour
                     BuddyIcon20_00[] ci_list = this.gameObject.GetComponentsInChildren<BuddyIcon20_00>();
                     for (int i = 0; i < ci_list.Length; ++i)
                     {
-                        BuddyInfo buddyInfo = card_mgr.GetBuddyInfo(ci_list[i].info.uniqid);
-                        BuddyIcon20_00.EquipArthurTypeMask mask = BuddyIcon20_00.EquipArthurTypeMask.None;
-                        if (card_inventory_settings.large_protrait_equip_icon_show)
+                        BuddyInfo buddyInfo = card_mgr.GetBuddyInfo(ci_list[i].buddyInfo.uniqid);
+                        BuddyIcon20_00.EquipArthurTypeMask mask = (BuddyIcon20_00.EquipArthurTypeMask)0;
+                        if (card_inventory_settings.isOpenExDeckEquip)
                         {
                             for (ARTHUR_TYPE at = ARTHUR_TYPE.MERCENARY; (int)at < 5; ++at)
                             {

@@ -570,10 +570,10 @@ public static class CardListCreator
                 flag |= ((long)1 << ((int)設定リスト[i] & 0x3f));
             }
         }
-        関数.isEnabled = flag;
-        関数.detail = new FILTER_DETAIL(絞込み準備情報.filter_detail);
-        関数.filter_type = 絞込み準備情報.filter_type;
-        関数.ex_filter_type = 絞込み準備情報.ex_filter_type;
+        関数.paramter = flag;
+        関数.filter_detail = new FILTER_DETAIL(絞込み準備情報.filter_detail);
+        関数.ability_filter_list = 絞込み準備情報.filter_type;
+        関数.support_ability_filter_list = 絞込み準備情報.ex_filter_type;
 
         // The filter reads the shared static m_card_table, so this must run after createCardTable
         // and before the caller clears the table.

@@ -22,6 +22,7 @@ public class CardMgr : TSingleton<CardMgr>
 
     private CardShowData m_cardshow_data = new CardShowData();
     public CardShowData cardshow_data { get { return m_cardshow_data; } }
+    public CardShowData idw { get { return m_cardshow_data; } }
     private sbyte m_select_deck_arthur_type = 0;
     public sbyte select_deck_arthur_type {
         get
@@ -37,6 +38,8 @@ public class CardMgr : TSingleton<CardMgr>
         set { m_select_deck_arthur_type = value; }
     }
     private sbyte m_select_deck_arthur_type_idx = 0;
+    public sbyte idy { get { return select_deck_arthur_type; } set { select_deck_arthur_type = value; } }
+    public sbyte activeArthurType { get { return select_deck_arthur_type; } set { select_deck_arthur_type = value; } }
     public sbyte select_deck_arthur_type_idx { get { return m_select_deck_arthur_type_idx; } set { m_select_deck_arthur_type_idx = value; } }
     public DeckInfo select_deck_info
     {

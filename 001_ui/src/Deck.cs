@@ -1102,7 +1102,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         TSceneBaseBehaviourSingleton<DeckSl>.I.ApplySelectData();
 
         // With a scene stack, the deck screen returns to the previous scene. For scene ids 28, 29
-        // and 39, when GameMgr.ihq is set, it pops without a transition and goes straight into
+        // and 39, when GameMgr.TeamBattleSceneTransition is set, it pops without a transition and goes straight into
         // battle.
         if (TSingleton<SimpleSceneMgr>.I.isStack())
         {
@@ -1112,7 +1112,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
                 case 29:
                 case 39:
                     {
-                        if (TSingleton<GameMgr>.I.ihq != null)
+                        if (TSingleton<GameMgr>.I.TeamBattleSceneTransition != null)
                         {
                             TSingleton<SimpleSceneMgr>.I.pop(false); // BgGear02 シーンに戻ってからBgBattle04 シーンに入る。バトル準備を行う。
                             TSingleton<GameMgr>.I.ChangeBattleScene(true);

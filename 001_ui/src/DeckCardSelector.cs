@@ -31,7 +31,7 @@ public static class DeckCardSelector
 				return false;
 			}
 
-			return( CardUtility.IsSameCard( GetCardInfo( x.card_ary_idx ), GetCardInfo( y.card_ary_idx ) ) != 0 );
+			return( CardUtility.IsSameCard( GetCardInfo( x.card_ary_idx ), GetCardInfo( y.card_ary_idx ), false, 1 ) != 0 );
 		}
 		public override int GetHashCode( CardValueData obj )
 		{
@@ -114,7 +114,7 @@ public static class DeckCardSelector
 		}
 
 		// ユーザーが持ってるカード全部
-		List<int>           card_user_own_ary_idxes = Enumerable.Range( 0, TSingleton<CardMgr>.Instance.idw.iee.Length).Select( ( idx ) => { return( idx ); } ).ToList();
+		List<int>           card_user_own_ary_idxes = Enumerable.Range( 0, TSingleton<CardMgr>.Instance.idw.card_array.Length).Select( ( idx ) => { return( idx ); } ).ToList();
 
 		List<CardValueData> select_value_list = new List<CardValueData>();
 		select_value_list.Clear();
@@ -157,7 +157,7 @@ public static class DeckCardSelector
 					if( isMatchFilter( idx, reject_data, Param) == true ){
 						return( true );
 					}
-					int num = CardUtility.IsSameCardFromGroup ( info, GetCardCsvData( idx ),deck_support_card_uniqids);
+					int num = CardUtility.IsSameCardFromGroup ( info, GetCardCsvData( idx ),deck_support_card_uniqids, false, 2);
 					if( num != 0){
 						return( true );
 					}
@@ -223,7 +223,7 @@ public static class DeckCardSelector
 				// 既に選抜したカードと同じカードは除外する
 				find_idxes.RemoveAll( (idx) => {
 					return( select_value_list.Exists( ( selected ) => { return( CardUtility.IsSameCard( GetCardInfo( selected.card_ary_idx ),
-					                                                                  GetCardInfo( idx ) ) != 0 ); }));
+					                                                                  GetCardInfo( idx ), false, 1 ) != 0 ); }));
 				});
 
 				createValueList( find_idxes.ToArray(), spawn_vlue_list, Param, AutoParam );
@@ -259,7 +259,7 @@ public static class DeckCardSelector
 
 			card_user_own_ary_idxes.RemoveAll( ( idx ) => {
 				return( select_value_list.Exists( ( selected ) => { return( CardUtility.IsSameCard( GetCardInfo( selected.card_ary_idx ),
-				                                                                  GetCardInfo( idx ) ) != 0 ); }));
+				                                                                  GetCardInfo( idx ), false, 1 ) != 0 ); }));
 			});
 			int card_num = CardCount - select_value_list.Count;
 			createValueList( card_user_own_ary_idxes.ToArray(), spawn_vlue_list, Param, AutoParam );
@@ -276,7 +276,7 @@ public static class DeckCardSelector
 
 			under_priority_list.RemoveAll( ( idx ) => {
 				return( select_value_list.Exists( ( selected ) => { return( CardUtility.IsSameCard( GetCardInfo( selected.card_ary_idx ),
-				                                                                  GetCardInfo( idx ) ) != 0 ); }));
+				                                                                  GetCardInfo( idx ), false, 1 ) != 0 ); }));
 			});
 			int card_num = CardCount - select_value_list.Count;
 			createValueList( under_priority_list.ToArray(), spawn_vlue_list, Param, AutoParam );
@@ -327,10 +327,10 @@ public static class DeckCardSelector
 
 	static proto.CardInfo GetCardInfo( int index ){
 		// Out-of-range indexes return null instead of throwing.
-		if( index >= TSingleton<CardMgr>.Instance.idw.iee.Length || index < 0 ){
+		if( index >= TSingleton<CardMgr>.Instance.idw.card_array.Length || index < 0 ){
 			return null;
 		}
-		return TSingleton<CardMgr>.Instance.idw.iee[ index ];
+		return TSingleton<CardMgr>.Instance.idw.card_array[ index ];
 	}
 
 	static CardCsvData GetCardCsvData( proto.CardInfo info ){
@@ -377,7 +377,7 @@ public static class DeckCardSelector
 	{
 		List<CardValueData> value_list = new List<CardValueData>();
 		foreach( int idx in idxes ){
-			proto.CardInfo info = TSingleton<CardMgr>.Instance.idw.iee[idx];
+			proto.CardInfo info = TSingleton<CardMgr>.Instance.idw.card_array[idx];
 			CardCsvData card_data = TSingleton<CardDataContainer>.Instance.getCardCsvData( info.cardid );
 			// Falls back to the card's other skill when the normal one is missing or already of
 			// the requested type.

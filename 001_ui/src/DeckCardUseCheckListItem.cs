@@ -55,7 +55,7 @@ public class DeckCardUseCheckListItem :DynamicListItem
 
             if (m_card_icon != null)
             {
-                m_card_icon.view_mode = CardIcon20_00.ViewMode.None;
+                m_card_icon.viewMode = CardIcon20_00.ViewMode.None;
             }
 
             m_boxcolider.enabled = true;
@@ -86,7 +86,7 @@ public class DeckCardUseCheckListItem :DynamicListItem
 
             if (m_sphere_icon != null)
             {
-                m_sphere_icon.view_mode = CardIcon20_00.ViewMode.None;
+                m_sphere_icon.viewMode = CardIcon20_00.ViewMode.None;
             }
 
             m_boxcolider.enabled = true;
@@ -115,7 +115,7 @@ public class DeckCardUseCheckListItem :DynamicListItem
 
             if (m_buddy_icon != null)
             {
-                m_buddy_icon.view_mode = CardIcon20_00.ViewMode.None;
+                m_buddy_icon.viewMode = CardIcon20_00.ViewMode.None;
             }
 
             m_boxcolider.enabled = true;
@@ -171,7 +171,7 @@ public class DeckCardUseCheckListItem :DynamicListItem
             return false;
         }
 
-        var param = OnGetCardUniqueIDFunc.Invoke(_index);
+        var param = OnGetCardUniqueIDFunc.Invoke(index);
         // A uniqid of 0 is treated as "no entry", and the icons are left as they were.
         if (param.uniqid == 0)
         {

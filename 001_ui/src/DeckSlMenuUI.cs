@@ -30,7 +30,7 @@ public class DeckSlMenuUI {
 		menuAnimation.Play( "Cmn_Std_In03_00" );
 
 		// Opens the status menu again only if it was open when this menu closed.
-		if ( openMenuFlag && !TSceneBaseBehaviourSingleton<menu.Menu>.instance.statusMenu.isOpen )
+		if ( openMenuFlag && !TSceneBaseBehaviourSingleton<menu.Menu>.instance.getMenuStatus.isOpen )
 			TSceneBaseBehaviourSingleton<menu.Menu>.instance.OpenStatus();
 	}
 
@@ -40,7 +40,7 @@ public class DeckSlMenuUI {
 	public void CloseMenuUI()
 	{
 		menuAnimation.Play( "Cmn_Std_Out03_00" );
-		openMenuFlag = TSceneBaseBehaviourSingleton<menu.Menu>.instance.statusMenu.isOpen;
+		openMenuFlag = TSceneBaseBehaviourSingleton<menu.Menu>.instance.getMenuStatus.isOpen;
 	}
 
 }

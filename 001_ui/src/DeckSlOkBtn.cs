@@ -56,7 +56,7 @@ public class DeckSlOkBtn : UI_InOutObject
         DeckSl deckSL = TSceneBaseBehaviourSingleton<DeckSl>.instance;
 
         // ロックされていたら終了
-        if ( deckSL.IsUnlockArthur( deckSL.currentSelectArthur ) == false )
+        if ( deckSL.IsUnlockArthur( deckSL.SelectedArthurType ) == false )
         {
             // アーサー未開放
             m_Window.SetBodyText( StrTable.getString( StrTable.MAIN_ID.DECK, 100, 2 ) );
@@ -65,7 +65,7 @@ public class DeckSlOkBtn : UI_InOutObject
         }
 
         // アーサー札あるのでチェック
-        proto.DeckInfo deckInfo = deckSL.GetDeckInfoProxy( deckSL.currentSelectArthur, deckSL.deckProxyIndex );
+        proto.DeckInfo deckInfo = deckSL.GetDeckInfoProxy( deckSL.SelectedArthurType, deckSL.SelectedDeckIndex );
         // A missing deck or one with empty card slots blocks progress.
         if ( deckInfo == null || DeckChecker.HasCardOfAll( deckInfo ) == false )
         {

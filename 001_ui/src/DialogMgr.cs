@@ -101,7 +101,7 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
     }
 
     //! 1ボタンダイアログ表示.
-    public void openOneBtnDialog( string caption, string desc, string btn_name, Action btn_function, Action btn_exit_function, Action btn_suspend_function, Action createCb, Global.LAYER layer = Global.LAYER.N )
+    public void openOneBtnDialog( string caption, string desc, string btn_name, Action btn_function = null, Action btn_exit_function = null, Action btn_suspend_function = null, Action createCb = null, Global.LAYER layer = Global.LAYER.N )
     {
         //開く予定のものをスタックする
         TSingleton<WindowMgr>.Instance.addOpenRequest( ui.cmn.CmnWindow06.create( caption, desc, btn_name, btn_function
@@ -138,7 +138,7 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
     }
 
     //! ベルトダイアログ表示.
-    public void openBeltDialog(string title, System.Action close_event, System.Action delete_event, Transform parent = null)
+    public void openBeltDialog(string title, System.Action close_event = null, System.Action delete_event = null, Transform parent = null)
     {
         var create_data = new WindowMgr.CreateData();
         create_data.uiPrefabName = "Cmn_Belt";
@@ -171,9 +171,9 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
             {
                 window.onDestroyFunc += delete_event;
             }
-            // Back-key handling is turned on for the belt window so it can be closed with the back
-            // command.
-            window.IsValidateBackCommand = true;
+            // The belt shows only while its animation plays, and removes itself when it ends.
+            window.attr_DeletedWithAnimationEnd = true;
+
 
             // The belt is created hidden and kept across scene loads; m_belt_obj is the only
             // reference kept to it.
@@ -213,14 +213,20 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
         {
             // Already on the title scene, so the title is reset in place instead of loading the
             // same scene again.
-            if (TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID == (int)scene.MAIN_MENU.TITLE)
+            if (TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID == (int)scene.SCENE_ID.SCENE_TITLE)
             {
                 TSceneBaseBehaviourSingleton<Title>.Instance.returnToStart();
             }
             else
             {
+                // Until Title starts again (GameMgr.initialize), only the title scene is accepted.
+                if (TSingleton<GameMgr>.Instance != null)
+                {
+                    TSingleton<GameMgr>.Instance.isReturnToTitle = true;
+                }
                 TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(
-                    scene.MAIN_MENU.TITLE,
+                    scene.SCENE_ID.SCENE_TITLE,
+
                     0,
                     0L,
                     scene.SimpleSceneMgr.RENDITION.DEFAULT,
@@ -234,8 +240,8 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
         // SimpleSceneMgr is absent and no scene change was requested.
         if (TSingleton<PopupUIMgr>.Instance != null)
         {
-            // Clears every kind from 0 up to KIND_NUM, so KIND_NUM must stay the last enum member.
-            for( int i = 0; i < (int)PopupUIMgr.KIND.KIND_NUM; ++i )
+            // Clears every kind from 0 up to sizeof_KIND, so sizeof_KIND must stay the last enum member.
+            for( int i = 0; i < (int)PopupUIMgr.KIND.sizeof_KIND; ++i )
             {
                 TSingleton<PopupUIMgr>.Instance.clear( (PopupUIMgr.KIND)i );
             }
@@ -244,7 +250,7 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
 #region オープン中ウィンドウ削除
         if (TSingleton<WindowMgr>.Instance != null)
         {
-            for( int i = 0; i < (int)WindowMgr.KIND.KIND_NUM; ++i )
+            for( int i = 0; i < (int)WindowMgr.KIND.sizeof_KIND; ++i )
             {
                 TSingleton<WindowMgr>.Instance.clear( (WindowMgr.KIND)i );
             }
@@ -274,14 +280,14 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
         if (TSingleton<scene.SimpleSceneMgr>.Instance != null)
         {
             // Already on home, so only the dialog object is hidden; obj must not be null here.
-            if (TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID == (int)scene.MAIN_MENU.HOME_MENU)
+            if (TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID == (int)scene.SCENE_ID.SCENE_HOME)
             {
                 obj.SetActive(false);
             }
             else
             {
                 TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(
-                    scene.MAIN_MENU.HOME_MENU,
+                    scene.SCENE_ID.SCENE_HOME,
                     0,
                     0L,
                     scene.SimpleSceneMgr.RENDITION.DEFAULT,
@@ -293,7 +299,7 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
 #region オープン中ポップアップクリア
         if (TSingleton<PopupUIMgr>.Instance != null)
         {
-            for( int i = 0; i < (int)PopupUIMgr.KIND.KIND_NUM; ++i )
+            for( int i = 0; i < (int)PopupUIMgr.KIND.sizeof_KIND; ++i )
             {
                 TSingleton<PopupUIMgr>.Instance.clear( (PopupUIMgr.KIND)i );
             }
@@ -303,7 +309,7 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
 #region オープン中ウィンドウ削除
         if (TSingleton<WindowMgr>.Instance != null)
         {
-            for( int i = 0; i < (int)WindowMgr.KIND.KIND_NUM; ++i )
+            for( int i = 0; i < (int)WindowMgr.KIND.sizeof_KIND; ++i )
             {
                 TSingleton<WindowMgr>.Instance.clear( (WindowMgr.KIND)i );
             }

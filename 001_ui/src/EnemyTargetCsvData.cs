@@ -27,6 +27,9 @@ public class EnemyTargetCsvData
     {
         public Vector3 e;
         public Vector3 s;
+
+        // The target correction, which older screens read under this name.
+        public Vector3 pos { get { return e; } }
     }
 
     public int id;

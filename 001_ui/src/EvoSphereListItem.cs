@@ -138,7 +138,7 @@ public class EvoSphereListItem : ui.common.DynamicPickerItem
 
         var dataPool = TSingleton<fusion.CardFusionDataPool>.Instance;
 
-        switch (dataPool.baseType)
+        switch (dataPool.BaseType)
         {
             case fusion.CardFusionDataPool.BASE_TYPE.SPHERE:
                 {

@@ -129,10 +129,10 @@ public class ExpFusionResultBuddyStatusDisp : INSMonoBehaviour
         else
         {
             // 強化前のスキル説明を作る
-            string strExplOld = mgr.GetSkillInfo2Explan(skillCSV.skill_info, skillCSV, before.lv);
+            string strExplOld = mgr.GetSkillInfo2Explan(skillCSV.explan, skillCSV, before.lv);
             List<TextProcessor.ExtractInfo> listInfoOld = TextProcessor.NumbersExtraction(strExplOld);
             // 強化後のスキル説明を作る
-            string strExplNew = mgr.GetSkillInfo2Explan(skillCSV.skill_info, skillCSV, after.lv);
+            string strExplNew = mgr.GetSkillInfo2Explan(skillCSV.explan, skillCSV, after.lv);
             List<TextProcessor.ExtractInfo> listInfoNew = TextProcessor.NumbersExtraction(strExplNew);
 
             // The new text is shown, with numbers that differ from the old text wrapped in NGUI

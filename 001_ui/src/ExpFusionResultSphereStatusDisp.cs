@@ -140,10 +140,10 @@ public class ExpFusionResultSphereStatusDisp : INSMonoBehaviour
         {
 
             // 強化前のスキル説明を作る
-            string strExplOld = mgr.GetSkillInfo2Explan(skillAfter.skill_info, skillAfter, before.lv);
+            string strExplOld = mgr.GetSkillInfo2Explan(skillAfter.explan, skillAfter, before.lv);
             List<TextProcessor.ExtractInfo> listInfoOld = TextProcessor.NumbersExtraction(strExplOld);
             // 強化後のスキル説明を作る
-            string strExplNew = mgr.GetSkillInfo2Explan(skillAfter.skill_info, skillAfter, after.lv);
+            string strExplNew = mgr.GetSkillInfo2Explan(skillAfter.explan, skillAfter, after.lv);
             List<TextProcessor.ExtractInfo> listInfoNew = TextProcessor.NumbersExtraction(strExplNew);
 
             // Numbers that changed between the old and new level text are marked green in the new
@@ -163,10 +163,10 @@ public class ExpFusionResultSphereStatusDisp : INSMonoBehaviour
         {
 
             // 強化前のスキル説明を作る
-            string strExplOld = mgr.GetSkillInfo2Explan(skill2After.skill_info, skill2After, before.lv);
+            string strExplOld = mgr.GetSkillInfo2Explan(skill2After.explan, skill2After, before.lv);
             List<TextProcessor.ExtractInfo> listInfoOld = TextProcessor.NumbersExtraction(strExplOld);
             // 強化後のスキル説明を作る
-            string strExplNew = mgr.GetSkillInfo2Explan(skill2After.skill_info, skill2After, after.lv);
+            string strExplNew = mgr.GetSkillInfo2Explan(skill2After.explan, skill2After, after.lv);
             List<TextProcessor.ExtractInfo> listInfoNew = TextProcessor.NumbersExtraction(strExplNew);
 
             this.bonusSkillDescriptLabel.text = this.ParamUpColorChange(listInfoOld, listInfoNew, strExplNew);

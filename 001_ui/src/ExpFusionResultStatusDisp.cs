@@ -121,10 +121,10 @@ public class ExpFusionResultStatusDisp : INSMonoBehaviour
 
 
         // 強化前のスキル説明を作る
-        string strExplOld = mgr.GetSkillInfo2Explan(skillNormal.skill_info, skillNormal, before.lv);
+        string strExplOld = mgr.GetSkillInfo2Explan(skillNormal.explan, skillNormal, before.lv);
         List<TextProcessor.ExtractInfo> listInfoOld = TextProcessor.NumbersExtraction(strExplOld);
         // 強化後のスキル説明を作る
-        string strExplNew = mgr.GetSkillInfo2Explan(skillNormal.skill_info, skillNormal, after.lv);
+        string strExplNew = mgr.GetSkillInfo2Explan(skillNormal.explan, skillNormal, after.lv);
         List<TextProcessor.ExtractInfo> listInfoNew = TextProcessor.NumbersExtraction(strExplNew);
 
         this.normalSkillDescriptLabel.text = this.ParamUpColorChange(listInfoOld, listInfoNew, strExplNew);
@@ -142,10 +142,10 @@ public class ExpFusionResultStatusDisp : INSMonoBehaviour
         }
 
         // 強化前のスキル説明を作る
-        string strExplOldBonus = mgr.GetSkillInfo2Explan(skillBonus.skill_info, skillBonus, before.lv);
+        string strExplOldBonus = mgr.GetSkillInfo2Explan(skillBonus.explan, skillBonus, before.lv);
         List<TextProcessor.ExtractInfo> listInfoOldBonus = TextProcessor.NumbersExtraction(strExplOldBonus);
         // 強化後のスキル説明を作る
-        string strExplNewBonus = mgr.GetSkillInfo2Explan(skillBonus.skill_info, skillBonus, after.lv);
+        string strExplNewBonus = mgr.GetSkillInfo2Explan(skillBonus.explan, skillBonus, after.lv);
         List<TextProcessor.ExtractInfo> listInfoNewBonus = TextProcessor.NumbersExtraction(strExplNewBonus);
 
         this.bonusSkillDescriptLabel.text = this.ParamUpColorChange(listInfoOldBonus, listInfoNewBonus, strExplNewBonus);

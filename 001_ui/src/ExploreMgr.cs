@@ -148,7 +148,7 @@ public class ExploreMgr : INSMonoBehaviour {
 		CardMgr cardMgr = TSingleton<CardMgr>.ࠚ;
 		// A zero value in either means card data has not been fetched yet; the card list is
 		// requested first and OnCardShow retries this call.
-		if (cardMgr.idy == 0 || cardMgr.iea == 0)
+		if (cardMgr.idy == 0 || cardMgr.deck_num == 0)
 		{
 			cardMgr.notify_show_recv += new Action<bool>(this.OnCardShow);
 			cardMgr.CardShowSend(null, false, false);
@@ -158,10 +158,10 @@ public class ExploreMgr : INSMonoBehaviour {
 		ExploreStartSendData exploreStartSendData = new ExploreStartSendData();
 		// The stored deck may have become invalid; the fallback keeps the same idy and asks
 		// CardMgr for a usable deck.
-		if (cardMgr.isValidDeckInfo(cardMgr.idy, cardMgr.idz))
+		if (cardMgr.isValidDeckInfo(cardMgr.idy, cardMgr.select_deck_arthur_type_idx))
 		{
 			exploreStartSendData.arthur_type = cardMgr.idy;
-			exploreStartSendData.deck_idx = cardMgr.idz;
+			exploreStartSendData.deck_idx = cardMgr.select_deck_arthur_type_idx;
 		}
 		else
 		{

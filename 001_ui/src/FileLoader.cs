@@ -175,7 +175,7 @@ public sealed class FileLoader : MonoBehaviour
 
     public bool isDownloading {
         get {
-            return m_downloader != null && m_downloader.isDownloading;
+            return m_downloader != null && m_downloader.isBusy;
         }
     }
 
@@ -352,8 +352,8 @@ public sealed class FileLoader : MonoBehaviour
             chr.ChrLoader.instance.ReleaseAnimClips();
         }
 
-        outputWarningLog("num cached_assets = {0}", m_cached_assets.count);
-        outputWarningLog("num retain_assets = {0}", m_retain_assets.count);
+        outputWarningLog("num cached_assets = {0}", m_cached_assets.TotalObjects);
+        outputWarningLog("num retain_assets = {0}", m_retain_assets.TotalObjects);
         outputWarningLog("num bundle_cache  = {0}", m_bundle_cache.count);
 
         if (exec_retain) {
@@ -363,8 +363,8 @@ public sealed class FileLoader : MonoBehaviour
         m_cached_assets.clean();
         m_bundle_cache.clean();
         
-        outputWarningLog("num cached_assets = {0}", m_cached_assets.count);
-        outputWarningLog("num retain_assets = {0}", m_retain_assets.count);
+        outputWarningLog("num cached_assets = {0}", m_cached_assets.TotalObjects);
+        outputWarningLog("num retain_assets = {0}", m_retain_assets.TotalObjects);
         outputWarningLog("num bundle_cache  = {0}", m_bundle_cache.count);
 
         // Only one UnloadUnusedAssets runs at a time; a new one starts only when the previous one
@@ -607,7 +607,7 @@ public sealed class FileLoader : MonoBehaviour
         Cache<Bundle>.Handle bundle = null;
         bundle = loadBundle(assetinfo.bundle_name);
         // A handle whose value is null is still disposed so its reference is not leaked.
-        if (bundle == null || bundle.value == null) {
+        if (bundle == null || bundle.instance == null) {
             if (bundle != null) {
                 bundle.Dispose();
             }
@@ -620,7 +620,7 @@ public sealed class FileLoader : MonoBehaviour
         // "Assets/p/" + "ui/icon" + ".png" gives "Assets/p/ui/icon.png".
         string temp_name = assetinfo.base_dir + name + assetinfo.extension;
 
-        AssetBundle abundle = bundle.value.bundle;
+        AssetBundle abundle = bundle.instance.bundle;
 
         UnityEngine.Object temp_asset = abundle.LoadAsset(temp_name);
         // The handle is released right after extraction; the asset object remains valid for the
@@ -927,7 +927,7 @@ public sealed class FileLoader : MonoBehaviour
         string name = request.asset_name;
         outputLog("FileLoader.onLoadBundle( {0} )", name);
 
-        if (handle != null && handle.value != null) {
+        if (handle != null && handle.instance != null) {
             StartCoroutine(loadAsset(request, handle));
         }
         else {
@@ -952,7 +952,7 @@ public sealed class FileLoader : MonoBehaviour
 
         outputLog("FileLoader.loadAsset() : asset_name = {0}", path);
 
-        if (handle == null || handle.value == null) {
+        if (handle == null || handle.instance == null) {
             if (handle != null) {
                 handle.Dispose();
             }
@@ -962,7 +962,7 @@ public sealed class FileLoader : MonoBehaviour
             yield break;
         }
 
-        AssetBundle bundle = handle.value.bundle;
+        AssetBundle bundle = handle.instance.bundle;
 
         UnityEngine.Object asset = bundle.LoadAsset(path);
 
@@ -1015,7 +1015,7 @@ public sealed class FileLoader : MonoBehaviour
                 // are dropped.
                 clearCache(false);
                 outputWarningLog("post used mem size = {0}", UnityEngine.Profiler.GetTotalAllocatedMemory());
-                var temp = m_bundle_cache.cacheObjects;
+                var temp = m_bundle_cache.cache_objs;
                 foreach (var item in temp) {
                     outputWarningLog("bundle : {0}", item.Key);
                 }
@@ -1190,7 +1190,7 @@ public sealed class FileLoader : MonoBehaviour
         // for the same bundle starts a new request instead of joining this finished one.
         m_load_bundle_requests.Remove(name);
 
-        if (handle == null || handle.value == null) {
+        if (handle == null || handle.instance == null) {
             request.disposeDependencies();
             request.callbacks.invoke(name, null);
             request.callbacks.removeAll();
@@ -1199,7 +1199,7 @@ public sealed class FileLoader : MonoBehaviour
         }
 
         BundleInfo binfo = request.bundleInfo;
-        int num_dependencies = binfo.numDependencies;
+        int num_dependencies = binfo.dependencies_Length;
 
         if (num_dependencies == 0) {
             onLoadAllDependencies(request, handle);
@@ -1227,7 +1227,7 @@ public sealed class FileLoader : MonoBehaviour
             request.dependencies.Add(handle);
             // Fires only when the last outstanding dependency arrives. The count must match
             // numDependencies exactly, so every dependency has to report once.
-            if (request.dependencies.Count == request.bundleInfo.numDependencies) {
+            if (request.dependencies.Count == request.bundleInfo.dependencies_Length) {
                 onLoadAllDependencies(request, request.handle);
             }
         }
@@ -1249,7 +1249,7 @@ public sealed class FileLoader : MonoBehaviour
 
         // The dependency handles are attached to the loaded bundle so they stay referenced as long
         // as that bundle does.
-        handle.value.dependencies.AddRange(request.dependencies);
+        handle.instance.dependencies.AddRange(request.dependencies);
 
         // Each waiting callback gets its own clone of the handle, so each caller owns and disposes
         // its own reference.

@@ -65,11 +65,11 @@ class FusionBaseUI
 
     public virtual void OpenMenuTitle()
     {
-        menu.Menu.GetInstance().menu_title_.Open();
+        menu.Menu.GetInstance().getMenuTitle.Open();
     }
     public virtual void CloseMenuTitle()
     {
-        menu.Menu.GetInstance().menu_title_.Close();
+        menu.Menu.GetInstance().getMenuTitle.Close();
     }
     
     protected virtual void PlayInAnimation(){}

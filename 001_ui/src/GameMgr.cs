@@ -26,6 +26,7 @@ public class GameMgr : TSingleton<GameMgr>
 	public UserInfo user_info { get { return m_user_info; } }
 	public UserInfo userInfo { get { return m_user_info; } }
 	public UserInfo ihc { get { return m_user_info; } }
+	public UserInfo player_info { get { return m_user_info; } }
 
 	// コイン（フリーコインありトータル）
 	public int TotalCoin { get { return m_user_info.coin + m_user_info.coin_free; } }
@@ -42,8 +43,12 @@ public class GameMgr : TSingleton<GameMgr>
 	// ユーザーデータ登録フラグ
 	public bool IsUserCreated { get { return m_is_user_created; } set { m_is_user_created = value; } }
 
+	// タイトルへ戻る途中フラグ(立っている間はタイトル以外へのシーン切り替えを受け付けない)
+	public bool isReturnToTitle { get { return m_is_return_to_title; } set { m_is_return_to_title = value; } }
+
 	// イントロモードフラグ
 	public bool IsIntroMode { get { return m_intro_mode; } set { m_intro_mode = value; } }
+	public bool ihg { get { return IsIntroMode; } set { IsIntroMode = value; } }
 
 	public void setArthurType(ARTHUR_TYPE arthur_type) {
 		if (User != null) {
@@ -116,6 +121,14 @@ public class GameMgr : TSingleton<GameMgr>
 		get { return m_cl_behavior_flag; }
 		set { m_cl_behavior_flag = value; }
 	}
+
+	// プレイフラグ（bit0: カードの初期パラメータで計算する）
+	public long PlayFlags { get; set; }
+
+	// 入手方法確認でインベントリーを開く対象のカードID（0: 指定なし）
+	public int how_to_get_card_id { get; set; }
+	// インベントリーを開いた時にスクロール位置を合わせるカードID（0: 指定なし）
+	public int consistency_card_id { get; set; }
 
 	// ストーリーサブメニュー チュートリアル進行フラグ
 	public int SubMenuTutorialFlag {
@@ -201,6 +214,20 @@ public class GameMgr : TSingleton<GameMgr>
 	// ユーザーID
 	private int m_user_id = 0;
 
+	// 外部プラットフォーム(eden)経由のログインか。ログインのたびに LoginMgr が設定する
+	public bool is_from_eden;
+
+	// SmartBeat提供の固定値(settings.cfg の smart_beat_key)
+	public string smart_beat_key {
+		get {
+			SettingsMgr settings_mgr = TSingleton<SettingsMgr>.instanceNoCreate;
+			if (settings_mgr == null || settings_mgr.settings == null || settings_mgr.settings.smart_beat_key == null) return string.Empty;
+			return settings_mgr.settings.smart_beat_key;
+		}
+	}
+
+
+
 	// イベント:ユーザー情報受信
 	public event Action<UserInfo> onUserInfoReceiveCallback;
 
@@ -233,6 +260,9 @@ public class GameMgr : TSingleton<GameMgr>
 
 	// ユーザーデータ登録フラグ
 	private bool m_is_user_created;
+
+	// タイトルへ戻る途中フラグ
+	private bool m_is_return_to_title;
 
 	/// <summary>
 	/// -1 means no successful connect yet, and initialize sets it back to this.
@@ -303,7 +333,9 @@ public class GameMgr : TSingleton<GameMgr>
 		m_user_id = 0;
 		m_user_info = null;
 		m_revision = -1;
+		m_is_return_to_title = false;
 		IsFirstDeckComplete = false;
+
 		SubMenuTutorialFlag = 0;
 		TeamBattleSceneTransition = null;
 		CopyDeckInfo = null;

@@ -175,9 +175,73 @@ public sealed class HttpMgr : TSingleton<HttpMgr> {
 	/**
 	* 送信(同期通信で行う場合).
 	*/
-private void SendSync(SendData sendData)
-{
-}
+	private void SendSync(SendData sendData)
+	{
+		// キューを通さずにその場で送信し、応答(またはタイムアウト)まで待ってから受信処理を行う.
+		// 非同期のリクエストが飛んでいる最中でも使えるよう、その状態を退避しておき最後に戻す.
+		WWW							save_www			= m_www;
+		ProtoGen.ProtoRecvFunc		save_recv_func		= m_recv_func;
+		TextureRecvFunc				save_tex_recv_func	= m_tex_recv_func;
+		DialogMgr.ERROR_DIALOG_CB	save_err_dlg_cb		= m_err_dlg_cb;
+		float						save_req_time		= m_req_time;
+
+		var url			= wwwURL( sendData );
+		var json_str	= jsonStr( sendData );
+		m_err_dlg_cb	= sendData.err_dlg_cb;
+		m_recv_func		= sendData.recv_func;
+		m_tex_recv_func = sendData.tex_recv_func;
+
+		if (0 < json_str.Length)
+		{
+			m_www = new WWW(url, System.Text.Encoding.UTF8.GetBytes( json_str ));
+		}else{
+			m_www = new WWW(url);
+		}
+		m_req_time = Time.realtimeSinceStartup;
+
+		bool is_timeout = false;
+		while (!m_www.isDone){
+			if (Time.realtimeSinceStartup - m_req_time >= TIMEOUT_TIME){
+				is_timeout = true;
+				break;
+			}
+			System.Threading.Thread.Sleep(1);
+		}
+
+		SendData retry = null;
+		if (is_timeout || checkError()){
+			if (sendData.needRetry != null){
+				// 一度だけ再送する(再送分は needRetry を持たないので、次の失敗はエラー処理へ).
+				ReleaseWWW();
+				retry = new SendData(sendData);
+				var retry_send_data = retry.needRetry();
+				retry.needRetry = null;
+				if (retry_send_data != null)
+					retry.send_data = retry_send_data;
+			}else{
+				if (is_timeout)
+					onTimeOut(sendData.ignore_network_error);
+				else
+					onError(sendData.ignore_network_error);
+
+				if (sendData.err_cb != null)
+					sendData.err_cb();
+			}
+		}else{
+			onComplete();
+		}
+		ReleaseWWW();
+
+		m_www			= save_www;
+		m_recv_func		= save_recv_func;
+		m_tex_recv_func	= save_tex_recv_func;
+		m_err_dlg_cb	= save_err_dlg_cb;
+		m_req_time		= save_req_time;
+
+		if (retry != null)
+			SendSync(retry);
+	}
+
 
 	/**
 	* 再開処理.
@@ -223,7 +287,7 @@ private void SendSync(SendData sendData)
 
 		ScreenEffectMgr.getInstance().clearConnectWall();
 
-		if (!WebMgr.getInstance().isWebViewOpen){
+		if (!WebMgr.getInstance().isOpen){
 			if (m_tex_recv_func != null)
 				m_tex_recv_func(null, null);
 		}else{
@@ -366,7 +430,7 @@ private void SendSync(SendData sendData)
 	}
 	void onErrorDefault(){
 		m_is_reconnect = false;
-		if (!WebMgr.getInstance().isWebViewOpen){
+		if (!WebMgr.getInstance().isOpen){
 			if (m_tex_recv_func != null)
 				m_tex_recv_func(null, null);
 			else
@@ -386,7 +450,7 @@ private void SendSync(SendData sendData)
 		if (!ignore_network_error)
 		{
 			m_is_reconnect = false;
-			if (!WebMgr.getInstance().isWebViewOpen){
+			if (!WebMgr.getInstance().isOpen){
 				if (m_tex_recv_func != null)
 					m_tex_recv_func(null, null);
 				else
@@ -672,7 +736,7 @@ private void SendSync(SendData sendData)
 
 		if (LoginMgr.getInstance() == null)
 			return;
-		if (!LoginMgr.getInstance().isLoggedIn)
+		if (!LoginMgr.getInstance().is_login)
 			return;
 
 		float	now_time = Time.realtimeSinceStartup;

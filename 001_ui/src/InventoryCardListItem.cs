@@ -27,12 +27,12 @@ public class InventoryCardListItem : ui.common.DynamicListItem
 		var card_manager = TSingleton<CardMgr>.Instance;
 		// If the index is past the owned cards or there are none, the icon is reset with id -1 and
 		// false is returned.
-		if (card_manager.own_cards == null || m_index >= card_manager.own_cards.Length) {
+		if (card_manager.cardshow_data.card_array == null || m_index >= card_manager.cardshow_data.card_array.Length) {
 			m_card_icon.setDataFromID(-1);
 			return false;
 		}
 		//情報登録
-        m_card_icon.setDataFromID(card_manager.own_cards[m_index].cardid);
+        m_card_icon.setDataFromID(card_manager.cardshow_data.card_array[m_index].cardid);
 
 		return true;
 	}

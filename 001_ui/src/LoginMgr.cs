@@ -91,12 +91,14 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
     private bool m_is_connect = false;                  // 接続済み
     private bool m_is_busy = false;                     // 通信中
     private bool m_is_uuid = false;                     // UUID使用
+    private bool m_is_login_success = false;            // ログイン応答を受信した(結果コードは問わない)
 
     // プロパティ 
     public bool is_login { get { return m_is_login == true; } }
     public bool is_connect { get { return m_is_connect == true; } }
     public bool is_busy { get { return m_is_busy == true; } }
     public bool is_uuid { get { return m_is_uuid == true; } }
+    public bool is_login_success { get { return m_is_login_success == true; } }
     private String bsid { get { return string.Empty; } }
 
     // クリア
@@ -109,6 +111,7 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
         m_is_connect = false;
         m_is_busy = false;
         m_is_uuid = false;
+        m_is_login_success = false;
     }
 
     /// <summary>
@@ -178,6 +181,8 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
         // データ展開
         IDictionary json_data = (IDictionary)Json.Deserialize(body);
         int res_code = Convert.ToInt32(json_data["res_code"]);
+        m_is_login_success = true;
+
         TSingleton<HttpMgr>.Instance.sessKey = (String)json_data["sess_key"];
         TSingleton<HttpMgr>.Instance.apiUrl = (String)json_data["api_url"];
         settings_mgr.settings.res_patch_url = (String)json_data["res_patch_url"];
@@ -187,7 +192,7 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
         settings_mgr.settings.enable_smart_beat = Convert.ToBoolean(json_data["smart_beat"]);
         settings_mgr.settings.info_url = (String)json_data["web_url"];
 
-        TSingleton<GameMgr>.instance.user_id = Convert.ToInt32(json_data["userid"]);
+        TSingleton<GameMgr>.instance.UserId = Convert.ToInt32(json_data["userid"]);
         TSingleton<GameMgr>.instance.is_from_eden = false;
 
         // 完了伝達
@@ -254,7 +259,7 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
         }
         else
         {
-            tutorialMgr.tutorial_flag = (UInt32)flag;
+            tutorialMgr.flag = (UInt32)flag;
         }
     }
 
@@ -317,9 +322,11 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
         SettingsMgr.Settings settings = TSingleton<SettingsMgr>.Instance.settings;
 
         m_is_login = false;
+        m_is_login_success = false;
         m_is_connect = false;
         m_is_busy = true;
         m_onlogin = listener;
+
         m_is_uuid = is_uuid;
 
         if (is_uuid == true)

@@ -57,7 +57,7 @@ public class PvP_RetireWindow : INSMonoBehaviour
 				m_cmn_window.postCloseCallback += new Action(WindowCloseEndEvent);
 				// Hidden until open() is called.
 				base.gameObject.SetActive(false);
-				m_btl_mode = TSingleton<BattleMgr>.getInstance().getBtlMode();
+				m_btl_mode = TSingleton<BattleMgr>.getInstance().battleMode;
 				m_instance = this;
 				m_is_init = true;
 			}

@@ -807,8 +807,8 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		result.CsvParse(csv);
 		// Each rejoin gives a fresh token, which must be kept for the next rejoin.
 		m_room_info.comeback_token = result.comeback_token;
-		TSingleton<BattleMgr>.ࠚ.ici = result.battle_idx;
-		TSingleton<BattleMgr>.ࠚ.icj = result.progress;
+		TSingleton<BattleMgr>.ࠚ.battleFunction.BattleIdx = result.battle_idx;
+		TSingleton<BattleMgr>.ࠚ.battleFunction.setProgress(result.progress);
 		TSingleton<BattleResultCmdMgr>.ࠚ.notifyRoomComeback();
 		TSingleton<BattleResultCmdMgr>.ࠚ.onRecvAdd("RecvRoomComeback", result.result_cmd);
 		TSingleton<BattleDirectionMgr>.ࠚ.notifyRoomComeback();

@@ -140,7 +140,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 
 		// select_avatar is 1-based, so the avatar entry is read at select_avatar-1.
 		if(TSingleton<CardMgr>.instance != null && TSingleton<CardMgr>.instance.user_info.avatars != null) {
-			int arthur_type = TSingleton<CardMgr>.instance.select_avatar;
+			int arthur_type = TSingleton<CardMgr>.instance.select_deck_arthur_type;
 			temp_info.costume_id = TSingleton<CardMgr>.instance.user_info.avatars[arthur_type-1].costumeid;
 		}
 	}
@@ -1395,7 +1395,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 			}
 			// select_avatar is 1-based, so the player's own type maps to index select_avatar-1.
 			// The player's slot is cleared because that character is not an NPC.
-			fame.npc_flags[TSingleton<CardMgr>.instance.select_avatar-1] = false; // プレイヤー参戦時は除外
+			fame.npc_flags[TSingleton<CardMgr>.instance.select_deck_arthur_type-1] = false; // プレイヤー参戦時は除外
 
 			//----
 
@@ -1445,7 +1445,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 		protected override void setArthur(int _costume_id)
 		{
 			arthur = new ARTHUR();
-			arthur.select_arthur_type = (ARTHUR_TYPE)TSingleton<CardMgr>.instance.select_avatar;
+			arthur.select_arthur_type = (ARTHUR_TYPE)TSingleton<CardMgr>.instance.select_deck_arthur_type;
 			arthur.costume_id = _costume_id;
 		}
 
@@ -1532,7 +1532,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 		protected override void setArthur(int _costume_id)
 		{
 			arthur = new ARTHUR();
-			arthur.select_arthur_type = (ARTHUR_TYPE)TSingleton<CardMgr>.instance.select_avatar;
+			arthur.select_arthur_type = (ARTHUR_TYPE)TSingleton<CardMgr>.instance.select_deck_arthur_type;
 			// The costume passed in is ignored. The costume is read from the selected avatar's
 			// current data, with select_avatar 1-based.
 			arthur.costume_id = TSingleton<CardMgr>.instance.user_info.avatars[(int)arthur.select_arthur_type-1].costumeid;
@@ -1600,7 +1600,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 		protected override void setArthur(int _costume_id)
 		{
 			arthur = new ARTHUR();
-			arthur.select_arthur_type = (ARTHUR_TYPE)TSingleton<CardMgr>.instance.select_avatar;
+			arthur.select_arthur_type = (ARTHUR_TYPE)TSingleton<CardMgr>.instance.select_deck_arthur_type;
 			arthur.costume_id = _costume_id;
 		}
 	};
@@ -1647,7 +1647,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 		protected override void setArthur(int _costume_id)
 		{
 			arthur = new ARTHUR();
-			arthur.select_arthur_type = (ARTHUR_TYPE)TSingleton<CardMgr>.instance.select_avatar;
+			arthur.select_arthur_type = (ARTHUR_TYPE)TSingleton<CardMgr>.instance.select_deck_arthur_type;
 			arthur.costume_id = _costume_id;
 		}
 

@@ -515,9 +515,9 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         //-------------------------------------------------------------------
         if ( cardMgr != null )
         {
-            if( cardMgr.cardport.cards != null && cardMgr.cardport.cards.Length > 0 )
+            if( cardMgr.cardshow_data.card_array != null && cardMgr.cardshow_data.card_array.Length > 0 )
             {
-                proto.CardInfo[] cards = cardMgr.cardport.cards;
+                proto.CardInfo[] cards = cardMgr.cardshow_data.card_array;
                 List<object> cardJsonList = new List<object>(cards.Length);
                 saveJson.Add("cardinfo", cardJsonList);
 
@@ -580,10 +580,10 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
             //-------------------------------------------------------------------
             // DeckInfo
             //-------------------------------------------------------------------
-            if( cardMgr.cardport.decks != null && cardMgr.cardport.decks.Length > 0 )
+            if( cardMgr.cardshow_data.decks != null && cardMgr.cardshow_data.decks.Length > 0 )
             {
 
-                proto.DeckInfo[] decks = cardMgr.cardport.decks;
+                proto.DeckInfo[] decks = cardMgr.cardshow_data.decks;
                 List<object> deckJsonList = new List<object>(decks.Length);
                 saveJson.Add("deckinfo", deckJsonList);
 
@@ -625,8 +625,8 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
             Dictionary<string, object> selDeckTypeJson = new Dictionary<string, object>();
             saveJson.Add("selectdeck", selDeckTypeJson);
 
-            selDeckTypeJson.Add( "select_deck_arthur_type", cardMgr.selectDeckArthurType );
-            selDeckTypeJson.Add( "select_deck_arthur_type_idx", cardMgr.selectDeckArthurTypeIdx );
+            selDeckTypeJson.Add( "select_deck_arthur_type", cardMgr.select_deck_arthur_type );
+            selDeckTypeJson.Add( "select_deck_arthur_type_idx", cardMgr.select_deck_arthur_type_idx );
         }
 
         _save(SAVE_COMMON_FILE_NAME, MiniJSON.Json.Serialize(saveJson));
@@ -857,10 +857,10 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         ExploreMgr exploreMgr = ServiceLocator<ExploreMgr>.instance;
         if ( exploreMgr != null )
         {
-            ExploreMgr.ExploreExecuteData data = exploreMgr.executeData;
+            ExploreMgr.ExploreExecuteData data = exploreMgr.ExecData;
             saveJson.Add("arthur_type", data.enter_data.arthur_type);
-            saveJson.Add("stage_name", data.stage_name);
-            saveJson.Add("floor_name", data.floor_name);
+            saveJson.Add("stage_name", data.StageName);
+            saveJson.Add("floor_name", data.FloorName);
             saveJson.Add("costume_id", data.enter_data.avatar.costumeid);
         }
         
@@ -901,10 +901,10 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         data.enter_data.arthur_type = System.Convert.ToSByte(exploreDictionary["arthur_type"]);
         data.enter_data.stage.stage_name = (string)exploreDictionary["stage_name"];
         data.enter_data.stage.floors[0].floor_name = (string)exploreDictionary["floor_name"];
-        exploreMgr.executeData = data;
+        exploreMgr.ExecData = data;
 
         // The explore costume is stored in the solo battle record, not in the explore data.
-        resultMgr.m_soloBattleData.costume_id = System.Convert.ToInt32(exploreDictionary["costume_id"]);
+        resultMgr.temp_info.costume_id = System.Convert.ToInt32(exploreDictionary["costume_id"]);
 
         return true;
     }
@@ -921,32 +921,32 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
 
         if (resultMgr != null)
         {
-            saveJson.Add("boss_name", resultMgr.m_soloBattleData.boss_name);
-            saveJson.Add("progress", resultMgr.m_soloBattleData.progress);
-            saveJson.Add("costume_id", resultMgr.m_soloBattleData.costume_id);
+            saveJson.Add("boss_name", resultMgr.temp_info.boss_name);
+            saveJson.Add("progress", resultMgr.temp_info.progress);
+            saveJson.Add("costume_id", resultMgr.temp_info.costume_id);
 
             // input_cmds and enemy_dead_bits must be non-null here. Otherwise the exception
             // deletes this save's files.
-            List<string> input_cmdsList = new List<string>(resultMgr.m_soloBattleData.input_cmds.Length);
+            List<string> input_cmdsList = new List<string>(resultMgr.temp_info.input_cmds.Length);
             saveJson.Add("input_cmds", input_cmdsList);
-            for (int i = 0; i < resultMgr.m_soloBattleData.input_cmds.Length; i++)
+            for (int i = 0; i < resultMgr.temp_info.input_cmds.Length; i++)
             {
-                input_cmdsList.Add(resultMgr.m_soloBattleData.input_cmds[i]);
+                input_cmdsList.Add(resultMgr.temp_info.input_cmds[i]);
             }
 
 
-            List<int> enemy_dead_bitsList = new List<int>(resultMgr.m_soloBattleData.enemy_dead_bits.Length);
+            List<int> enemy_dead_bitsList = new List<int>(resultMgr.temp_info.enemy_dead_bits.Length);
             saveJson.Add("enemy_dead_bits", enemy_dead_bitsList);
-            for (int i = 0; i < resultMgr.m_soloBattleData.enemy_dead_bits.Length; i++)
+            for (int i = 0; i < resultMgr.temp_info.enemy_dead_bits.Length; i++)
             {
-                enemy_dead_bitsList.Add(resultMgr.m_soloBattleData.enemy_dead_bits[i]);
+                enemy_dead_bitsList.Add(resultMgr.temp_info.enemy_dead_bits[i]);
             }
 
-            saveJson.Add("boss_id", resultMgr.m_soloBattleData.boss_id);
-            saveJson.Add("is_win", resultMgr.m_soloBattleData.is_win);
+            saveJson.Add("boss_id", resultMgr.temp_info.boss_id);
+            saveJson.Add("is_win", resultMgr.temp_info.is_win);
 
-            saveJson.Add("is_tower", resultMgr.m_soloBattleData.is_tower);
-            saveJson.Add("tower_id", resultMgr.m_soloBattleData.tower_id);
+            saveJson.Add("is_tower", resultMgr.temp_info.is_tower);
+            saveJson.Add("tower_id", resultMgr.temp_info.tower_id);
         }
 
         _save(SAVE_TEAMBATTLE_FILE_NAME, MiniJSON.Json.Serialize(saveJson));
@@ -964,19 +964,19 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         System.Collections.IDictionary soloBattleDictionary = MiniJSON.Json.Deserialize(soloBattleJson) as System.Collections.IDictionary;
 
         ResultMgr resultMgr = ResultMgr.instance;
-        resultMgr.m_soloBattleData.boss_name = (string)soloBattleDictionary["boss_name"];
-        resultMgr.m_soloBattleData.progress = System.Convert.ToInt32(soloBattleDictionary["progress"]);
-        resultMgr.m_soloBattleData.costume_id = System.Convert.ToInt32(soloBattleDictionary["costume_id"]);
+        resultMgr.temp_info.boss_name = (string)soloBattleDictionary["boss_name"];
+        resultMgr.temp_info.progress = System.Convert.ToInt32(soloBattleDictionary["progress"]);
+        resultMgr.temp_info.costume_id = System.Convert.ToInt32(soloBattleDictionary["costume_id"]);
 
         System.Collections.IList input_cmds = soloBattleDictionary["input_cmds"] as System.Collections.IList;
         // An empty or missing list leaves the existing input_cmds array in place rather than
         // clearing it.
         if( input_cmds != null && input_cmds.Count > 0 )
         {
-            resultMgr.m_soloBattleData.input_cmds = new string[input_cmds.Count];
+            resultMgr.temp_info.input_cmds = new string[input_cmds.Count];
             for (int i = 0; i < input_cmds.Count; i++ )
             {
-                resultMgr.m_soloBattleData.input_cmds[i] = (string)input_cmds[i];
+                resultMgr.temp_info.input_cmds[i] = (string)input_cmds[i];
             }
         }
 
@@ -985,17 +985,17 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         // clearing it.
         if( enemy_dead_bits != null && enemy_dead_bits.Count > 0 )
         {
-            resultMgr.m_soloBattleData.enemy_dead_bits = new int[enemy_dead_bits.Count];
+            resultMgr.temp_info.enemy_dead_bits = new int[enemy_dead_bits.Count];
             for (int i = 0; i < enemy_dead_bits.Count; i++ )
             {
-                resultMgr.m_soloBattleData.enemy_dead_bits[i] = System.Convert.ToInt32(enemy_dead_bits[i]);
+                resultMgr.temp_info.enemy_dead_bits[i] = System.Convert.ToInt32(enemy_dead_bits[i]);
             }
         }
 
-        resultMgr.m_soloBattleData.boss_id = System.Convert.ToInt32(soloBattleDictionary["boss_id"]);
-        resultMgr.m_soloBattleData.is_win = System.Convert.ToBoolean(soloBattleDictionary["is_win"]);
-        resultMgr.m_soloBattleData.is_tower = System.Convert.ToBoolean(soloBattleDictionary["is_tower"]);
-        resultMgr.m_soloBattleData.tower_id = System.Convert.ToInt32(soloBattleDictionary["tower_id"]);
+        resultMgr.temp_info.boss_id = System.Convert.ToInt32(soloBattleDictionary["boss_id"]);
+        resultMgr.temp_info.is_win = System.Convert.ToBoolean(soloBattleDictionary["is_win"]);
+        resultMgr.temp_info.is_tower = System.Convert.ToBoolean(soloBattleDictionary["is_tower"]);
+        resultMgr.temp_info.tower_id = System.Convert.ToInt32(soloBattleDictionary["tower_id"]);
 
         return true;
     }
@@ -1011,9 +1011,9 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
 
         if (resultMgr != null)
         {
-            saveJson.Add("room_id", resultMgr.m_teamBattleData.room_id);
-            saveJson.Add("boss_name", resultMgr.m_teamBattleData.boss_name);
-            saveJson.Add("costume_id", resultMgr.m_teamBattleData.costume_id);
+            saveJson.Add("room_id", resultMgr.temp_info.room_id);
+            saveJson.Add("boss_name", resultMgr.temp_info.boss_name);
+            saveJson.Add("costume_id", resultMgr.temp_info.costume_id);
         }
 
         _save(SAVE_TEAMBATTLE_FILE_NAME, MiniJSON.Json.Serialize(saveJson));
@@ -1031,9 +1031,9 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         System.Collections.IDictionary teamBattleDictionary = MiniJSON.Json.Deserialize(teamBattleJson) as System.Collections.IDictionary;
 
         ResultMgr resultMgr = ResultMgr.instance;
-        resultMgr.m_teamBattleData.room_id = System.Convert.ToInt64(teamBattleDictionary["room_id"]);
-        resultMgr.m_teamBattleData.boss_name = (string)teamBattleDictionary["boss_name"];
-        resultMgr.m_teamBattleData.costume_id = System.Convert.ToInt32(teamBattleDictionary["costume_id"]);
+        resultMgr.temp_info.room_id = System.Convert.ToInt64(teamBattleDictionary["room_id"]);
+        resultMgr.temp_info.boss_name = (string)teamBattleDictionary["boss_name"];
+        resultMgr.temp_info.costume_id = System.Convert.ToInt32(teamBattleDictionary["costume_id"]);
 
         return true;
     }
@@ -1050,18 +1050,18 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
 
         if (resultMgr != null)
         {
-            saveJson.Add("battle_id", resultMgr.m_pvpBattleData.battle_id);
-            saveJson.Add("is_win", resultMgr.m_pvpBattleData.is_win);
-            saveJson.Add("is_pvp_retire", resultMgr.m_pvpBattleData.is_pvp_retire);
-            saveJson.Add("costume_id", resultMgr.m_pvpBattleData.costume_id);
-            saveJson.Add("pvp_battle_mode", resultMgr.m_pvpBattleData.pvp_battle_mode);
+            saveJson.Add("battle_id", resultMgr.temp_info.battle_id);
+            saveJson.Add("is_win", resultMgr.temp_info.is_win);
+            saveJson.Add("is_pvp_retire", resultMgr.temp_info.is_pvp_retire);
+            saveJson.Add("costume_id", resultMgr.temp_info.costume_id);
+            saveJson.Add("pvp_battle_mode", resultMgr.temp_info.pvp_battle_mode);
 
             // input_cmds must be non-null when saving PvP.
-            List<string> input_cmdsList = new List<string>(resultMgr.m_pvpBattleData.input_cmds.Length);
+            List<string> input_cmdsList = new List<string>(resultMgr.temp_info.input_cmds.Length);
             saveJson.Add("input_cmds", input_cmdsList);
-            for (int i = 0; i < resultMgr.m_pvpBattleData.input_cmds.Length; i++)
+            for (int i = 0; i < resultMgr.temp_info.input_cmds.Length; i++)
             {
-                input_cmdsList.Add(resultMgr.m_pvpBattleData.input_cmds[i]);
+                input_cmdsList.Add(resultMgr.temp_info.input_cmds[i]);
             }
         }
 
@@ -1080,30 +1080,30 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         System.Collections.IDictionary pvpDictionary = MiniJSON.Json.Deserialize(pvpJson) as System.Collections.IDictionary;
 
         ResultMgr resultMgr = ResultMgr.instance;
-        resultMgr.m_pvpBattleData.battle_id = System.Convert.ToInt32(pvpDictionary["battle_id"]);
-        resultMgr.m_pvpBattleData.is_win = System.Convert.ToBoolean(pvpDictionary["is_win"]);
+        resultMgr.temp_info.battle_id = System.Convert.ToInt32(pvpDictionary["battle_id"]);
+        resultMgr.temp_info.is_win = System.Convert.ToBoolean(pvpDictionary["is_win"]);
         // The retire flag is optional. A file written without it loads as not retired instead of
         // failing.
         if( pvpDictionary.Contains("is_pvp_retire") )
         {
-            resultMgr.m_pvpBattleData.is_pvp_retire = System.Convert.ToBoolean(pvpDictionary["is_pvp_retire"]);
+            resultMgr.temp_info.is_pvp_retire = System.Convert.ToBoolean(pvpDictionary["is_pvp_retire"]);
         }
         else
         {
-            resultMgr.m_pvpBattleData.is_pvp_retire = false;
+            resultMgr.temp_info.is_pvp_retire = false;
         }
 
-        resultMgr.m_pvpBattleData.costume_id = System.Convert.ToInt32(pvpDictionary["costume_id"]);
-        resultMgr.m_pvpBattleData.pvp_battle_mode = System.Convert.ToInt32(pvpDictionary["pvp_battle_mode"]);
+        resultMgr.temp_info.costume_id = System.Convert.ToInt32(pvpDictionary["costume_id"]);
+        resultMgr.temp_info.pvp_battle_mode = System.Convert.ToInt32(pvpDictionary["pvp_battle_mode"]);
 
         System.Collections.IList input_cmds = pvpDictionary["input_cmds"] as System.Collections.IList;
         // An empty or missing command list keeps the previous input_cmds array.
         if( input_cmds != null && input_cmds.Count > 0 )
         {
-            resultMgr.m_pvpBattleData.input_cmds = new string[input_cmds.Count];
+            resultMgr.temp_info.input_cmds = new string[input_cmds.Count];
             for (int i = 0; i < input_cmds.Count; i++ )
             {
-                resultMgr.m_pvpBattleData.input_cmds[i] = (string)input_cmds[i];
+                resultMgr.temp_info.input_cmds[i] = (string)input_cmds[i];
             }
         }
 
@@ -1121,17 +1121,17 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
 
         if (resultMgr != null)
         {
-            saveJson.Add("room_id", resultMgr.m_pvponlineBattleData.room_id);
-            saveJson.Add("is_win", resultMgr.m_pvponlineBattleData.is_win);
-            saveJson.Add("costume_id", resultMgr.m_pvponlineBattleData.costume_id);
-            saveJson.Add("pvp_battle_mode", resultMgr.m_pvponlineBattleData.pvp_battle_mode);
+            saveJson.Add("room_id", resultMgr.temp_info.room_id);
+            saveJson.Add("is_win", resultMgr.temp_info.is_win);
+            saveJson.Add("costume_id", resultMgr.temp_info.costume_id);
+            saveJson.Add("pvp_battle_mode", resultMgr.temp_info.pvp_battle_mode);
 
             // input_cmds must be non-null when saving online PvP.
-            List<string> input_cmdsList = new List<string>(resultMgr.m_pvponlineBattleData.input_cmds.Length);
+            List<string> input_cmdsList = new List<string>(resultMgr.temp_info.input_cmds.Length);
             saveJson.Add("input_cmds", input_cmdsList);
-            for (int i = 0; i < resultMgr.m_pvponlineBattleData.input_cmds.Length; i++)
+            for (int i = 0; i < resultMgr.temp_info.input_cmds.Length; i++)
             {
-                input_cmdsList.Add(resultMgr.m_pvponlineBattleData.input_cmds[i]);
+                input_cmdsList.Add(resultMgr.temp_info.input_cmds[i]);
             }
         }
 
@@ -1150,19 +1150,19 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         System.Collections.IDictionary pvponlineDictionary = MiniJSON.Json.Deserialize(pvponlineJson) as System.Collections.IDictionary;
 
         ResultMgr resultMgr = ResultMgr.instance;
-        resultMgr.m_pvponlineBattleData.room_id = System.Convert.ToInt64(pvponlineDictionary["room_id"]);
-        resultMgr.m_pvponlineBattleData.is_win = System.Convert.ToBoolean(pvponlineDictionary["is_win"]);
-        resultMgr.m_pvponlineBattleData.costume_id = System.Convert.ToInt32(pvponlineDictionary["costume_id"]);
-        resultMgr.m_pvponlineBattleData.pvp_battle_mode = System.Convert.ToInt32(pvponlineDictionary["pvp_battle_mode"]);
+        resultMgr.temp_info.room_id = System.Convert.ToInt64(pvponlineDictionary["room_id"]);
+        resultMgr.temp_info.is_win = System.Convert.ToBoolean(pvponlineDictionary["is_win"]);
+        resultMgr.temp_info.costume_id = System.Convert.ToInt32(pvponlineDictionary["costume_id"]);
+        resultMgr.temp_info.pvp_battle_mode = System.Convert.ToInt32(pvponlineDictionary["pvp_battle_mode"]);
 
         System.Collections.IList input_cmds = pvponlineDictionary["input_cmds"] as System.Collections.IList;
         // An empty or missing command list keeps the previous input_cmds array.
         if( input_cmds != null && input_cmds.Count > 0 )
         {
-            resultMgr.m_pvponlineBattleData.input_cmds = new string[input_cmds.Count];
+            resultMgr.temp_info.input_cmds = new string[input_cmds.Count];
             for (int i = 0; i < input_cmds.Count; i++ )
             {
-                resultMgr.m_pvponlineBattleData.input_cmds[i] = (string)input_cmds[i];
+                resultMgr.temp_info.input_cmds[i] = (string)input_cmds[i];
             }
         }
 
@@ -1180,9 +1180,9 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
 
         if (resultMgr != null)
         {
-            saveJson.Add("floor_id", resultMgr.m_teamRaceData.floor_id);
-            saveJson.Add("room_id", resultMgr.m_teamRaceData.room_id);
-            saveJson.Add("costume_id", resultMgr.m_teamRaceData.costume_id);
+            saveJson.Add("floor_id", resultMgr.temp_info.floor_id);
+            saveJson.Add("room_id", resultMgr.temp_info.room_id);
+            saveJson.Add("costume_id", resultMgr.temp_info.costume_id);
         }
 
         _save(SAVE_TEAMRACE_FILE_NAME, MiniJSON.Json.Serialize(saveJson));
@@ -1202,9 +1202,9 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
 
         ResultMgr resultMgr = ResultMgr.instance;
         // floor_id and room_id are both read back as 64-bit values.
-        resultMgr.m_teamRaceData.floor_id = System.Convert.ToInt64(teamRaceDictionary["floor_id"]);
-        resultMgr.m_teamRaceData.room_id = System.Convert.ToInt64(teamRaceDictionary["room_id"]);
-        resultMgr.m_teamRaceData.costume_id = System.Convert.ToInt32(teamRaceDictionary["costume_id"]);
+        resultMgr.temp_info.floor_id = System.Convert.ToInt64(teamRaceDictionary["floor_id"]);
+        resultMgr.temp_info.room_id = System.Convert.ToInt64(teamRaceDictionary["room_id"]);
+        resultMgr.temp_info.costume_id = System.Convert.ToInt32(teamRaceDictionary["costume_id"]);
 
         return true;
     }

@@ -138,7 +138,7 @@ public class SceneBaseBehaviour : INSMonoBehaviour
 		{
 			return false;
 		}
-		return this == TSingleton<scene.SimpleSceneMgr>.Instance.currentScene;
+		return this == TSingleton<scene.SimpleSceneMgr>.Instance.nowScene;
 	}
 
 	//シーンが始まった時に通知して欲しい

@@ -43,6 +43,7 @@ public sealed class SettingsMgr : TSingleton<SettingsMgr> {
 		public string info_url;
 		public string ui_font_name;
 		public string ui_font_path;
+		public string smart_beat_key;
 
 
 		// 他の Setting に分けてもいい
@@ -242,6 +243,8 @@ public sealed class SettingsMgr : TSingleton<SettingsMgr> {
 				case "download_patch":					m_settings.download_patch = csv.popBool( false ); break;
 				case "ui_font_name":					m_settings.ui_font_name = csv.popString( string.Empty ); break;
 				case "ui_font_path":					m_settings.ui_font_path = csv.popString( string.Empty ); break;
+				case "smart_beat_key":					m_settings.smart_beat_key = csv.popString( string.Empty ); break;
+
 
 				}
 			}

@@ -90,11 +90,11 @@ public class SkillCsvData
 	public EXTEND[] extends = new EXTEND[Const.SKILL_EXTEND_MAX];
 
 	/// <summary>
-	/// Any timing other than NOW counts as delayed.
+	/// Any timing other than NORMAL counts as delayed.
 	/// </summary>
 	public bool isDelay()
 	{
-		if(timing != SKILL_EXEC_TIMING.NOW) return true;
+		if(timing != SKILL_EXEC_TIMING.NORMAL) return true;
 		return false;
 	}
 

@@ -226,7 +226,7 @@ public class SkillDataContainer : DataContainerBase<SkillDataContainer, int, Ski
             cDat.set_cnt = 0;
             cDat.name = csv.popString();
             cDat.sub_name = csv.popString();
-            cDat.desc = csv.popString();
+            cDat.explan = csv.popString();
             cDat.skill_info_param_no = csv.popInt(-1);
             // Kept local because each EXTEND stores its own base number, read again from the same
             // column on follow-up rows.

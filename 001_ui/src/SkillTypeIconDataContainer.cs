@@ -23,11 +23,11 @@ public class SkillTypeIconDataContainer : DataContainerBase<SkillTypeIconDataCon
 	public SkillTypeIconData getSkillTypeIconData(SKILL_ROLE key)
 	{
 		// Returns null for a role with no row or a stored row whose type does not match the key.
-		if(dataList.ContainsKey(key) == false) {
+		if(m_datacontainer.ContainsKey(key) == false) {
 			return null;
 		}
 
-		SkillTypeIconData data = dataList[key];
+		SkillTypeIconData data = m_datacontainer[key];
 		if(data.skill_type == key) {
 			return data;
 		}
@@ -83,7 +83,7 @@ public class SkillTypeIconDataContainer : DataContainerBase<SkillTypeIconDataCon
 
 				// The dictionary Add throws on a duplicate role; unknown names all map to NONE and
 				// would collide.
-				dataList.Add(data.skill_type, data);
+				m_datacontainer.Add(data.skill_type, data);
 			}
 			csv_data.nextLine();
 		}

@@ -52,15 +52,15 @@ public class SphrFilterFunction : CardFilterFunctionBase
 		{
 			fusion.CardFusionDataPool instance = TSingleton<fusion.CardFusionDataPool>.Instance;
 			// A base id of zero means no base is chosen yet, so no base-related filtering applies.
-			if (instance != null && instance.baseUniqid != 0)
+			if (instance != null && instance.EvoBaseUniqueID != 0)
 			{
-				if (instance.hasBaseUniqid)
+				if (instance.IsSphere)
 				{
-					if (card.sphr_info.uniqid == instance.baseUniqid)
+					if (card.sphr_info.uniqid == instance.EvoBaseUniqueID)
 					{
 						return FILTER_RESULT.EXCEPT;
 					}
-					int sphrid = TSingleton<CardMgr>.Instance.GetSphereInfo(instance.baseUniqid).sphrid;
+					int sphrid = TSingleton<CardMgr>.Instance.GetSphereInfo(instance.EvoBaseUniqueID).sphrid;
 					SphrCsvData data = TSingleton<SphrContainer>.Instance.getData(sphrid);
 					if (card.sphr_csvdata.same_sphrid != data.same_sphrid)
 					{
@@ -69,7 +69,7 @@ public class SphrFilterFunction : CardFilterFunctionBase
 				}
 				else
 				{
-					// A base id is set but not flagged as held, so every candidate is hidden.
+					// A base id is set but the base is not a sphere, so every candidate is hidden.
 					return FILTER_RESULT.EXCEPT;
 				}
 			}
@@ -82,7 +82,7 @@ public class SphrFilterFunction : CardFilterFunctionBase
 		CardInventorySettings instance = TSingleton<CardInventorySettings>.Instance;
 		// Bits 19 and 20 mark views where spheres already used by the deck held in settings are
 		// shown as DECK.
-		if (Global.bit_and_long(base.viewKindBit, 19L) || Global.bit_and_long(base.viewKindBit, 20L))
+		if (Global.bit_and_long(base.paramter, 19L) || Global.bit_and_long(base.paramter, 20L))
 		{
 			if (instance.ifb != null && DeckUtility.IsUseSphereFromSphererDeck(card.sphr_info.uniqid, instance.ifb))
 			{
@@ -91,17 +91,17 @@ public class SphrFilterFunction : CardFilterFunctionBase
 		}
 		// Bit 21 marks spheres already listed in the auto-upgrade data as DECK; bit 22 does the
 		// same for auto-affection data.
-		if (Global.bit_and_long(base.viewKindBit, 21L))
+		if (Global.bit_and_long(base.paramter, 21L))
 		{
-			proto.AutoFusionShowReceiveData ied = TSingleton<CardMgr>.Instance.ied;
+			proto.AutoFusionShowReceiveData ied = TSingleton<CardMgr>.Instance.auto_fusion_settings;
 			if (ied != null && ied.uniqids != null && Enumerable.Any(ied.uniqids, (long uniqid) => uniqid == card.sphr_info.uniqid))
 			{
 				return FILTER_RESULT.DECK;
 			}
 		}
-		if (Global.bit_and_long(base.viewKindBit, 22L))
+		if (Global.bit_and_long(base.paramter, 22L))
 		{
-			proto.AutoLoveupShowReceiveData autoLoveupShowReceiveData = TSingleton<CardMgr>.Instance.autoLoveupShowData;
+			proto.AutoLoveupShowReceiveData autoLoveupShowReceiveData = TSingleton<CardMgr>.Instance.auto_loveup_settings;
 			if (autoLoveupShowReceiveData != null && autoLoveupShowReceiveData.uniqids != null && Enumerable.Any(autoLoveupShowReceiveData.uniqids, (long uniqid) => uniqid == card.sphr_info.uniqid))
 			{
 				return FILTER_RESULT.DECK;

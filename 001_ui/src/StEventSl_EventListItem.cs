@@ -41,7 +41,7 @@ public class StEventSl_EventListItem : ui.common.DynamicPickerItem {
         get 
         {
             StoryMgr mgr = TSingleton<StoryMgr>.Instance;
-            proto.StoryEventInfo[] sections = mgr.events.events;
+            proto.StoryEventInfo[] sections = mgr.EventShowData.events;
             // This assumes m_index is within the events array.
             return string.Format(SoundMgr.CHARACTER_VOICE_FILE_NAME_FORMAT, sections[m_index].story_eventid);
         }
@@ -52,7 +52,7 @@ public class StEventSl_EventListItem : ui.common.DynamicPickerItem {
         get 
         {
 			StoryMgr mgr = TSingleton<StoryMgr>.Instance;
-            proto.StoryEventInfo[] sections = mgr.events.events;
+            proto.StoryEventInfo[] sections = mgr.EventShowData.events;
             
             return sections[m_index].story_eventid;
         }
@@ -63,8 +63,8 @@ public class StEventSl_EventListItem : ui.common.DynamicPickerItem {
 		if (bSelect) {
 			StoryMgr mgr = TSingleton<StoryMgr>.Instance;
 			// The selection is stored in the manager so that other screens read the same event.
-			mgr.eventStorySelectID = index;
-            StoryMgr.Instance.sec_eventid = (StoryMgr.Instance.events.events[index]).story_eventid;
+			mgr.EventIndex = index;
+            StoryMgr.Instance.EventMenuIndex = (StoryMgr.Instance.EventShowData.events[index]).story_eventid;
             
             Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1);
             TSceneBaseBehaviourSingleton<StoryMenu>.I.EventStoryPanelClick();
@@ -78,12 +78,12 @@ public class StEventSl_EventListItem : ui.common.DynamicPickerItem {
 		// and the character picture without a click.
 		if (isSelectItem()) {
 			StoryMgr mgr = TSingleton<StoryMgr>.Instance;
-			mgr.eventStorySelectID = index;
+			mgr.EventIndex = index;
 			
 			StoryMgr storymgr = TSingleton<StoryMgr>.Instance;
-			proto.StoryEventInfo _section = storymgr.events.events[TSingleton<StoryMgr>.Instance.eventStorySelectID];
+			proto.StoryEventInfo _section = storymgr.EventShowData.events[TSingleton<StoryMgr>.Instance.EventIndex];
 
-            StoryMgr.Instance.sec_eventid = (StoryMgr.Instance.events.events[index]).story_eventid;
+            StoryMgr.Instance.EventMenuIndex = (StoryMgr.Instance.EventShowData.events[index]).story_eventid;
             TSceneBaseBehaviourSingleton<StoryMenu>.I.SetCharaImage(_section.pictid);
 		}
 		PanelSelect();
@@ -95,7 +95,7 @@ public class StEventSl_EventListItem : ui.common.DynamicPickerItem {
 		}
 
 		StoryMgr storymgr = TSingleton<StoryMgr>.Instance;
-		proto.StoryEventInfo[] sections = storymgr.events.events;
+		proto.StoryEventInfo[] sections = storymgr.EventShowData.events;
 		
 		string name = sections[m_index].name;
 		

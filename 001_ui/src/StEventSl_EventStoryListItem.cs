@@ -50,9 +50,9 @@ public class StEventSl_EventStoryListItem : DynamicPickerItem {
 		// The selected event is copied once here, and it is only set when the selection index is
 		// in range. If the selection is out of range, updateItem and PanelSelect dereference a
 		// null value.
-		if(mgr != null && mgr.events != null && mgr.events.events != null && mgr.events.events.Length > mgr.eventStorySelectID)
+		if(mgr != null && mgr.EventShowData != null && mgr.EventShowData.events != null && mgr.EventShowData.events.Length > mgr.EventIndex)
 		{
-			stEventSectionInfo = mgr.events.events[mgr.eventStorySelectID];
+			stEventSectionInfo = mgr.EventShowData.events[mgr.EventIndex];
 		}
         // The panelList order is fixed. Indexes 0, 1 and 2 are normal, selected and locked, and 3
         // and 4 are modes without and with a battle.
@@ -72,7 +72,7 @@ public class StEventSl_EventStoryListItem : DynamicPickerItem {
         if (bSelect) {
             StoryMgr mgr = TSingleton<StoryMgr>.Instance;
             // Click and select both write the chosen sub story to the manager.
-            mgr.eventStoryChrListSelectID = index;
+            mgr.EventStoryIndex = index;
         }
         PanelSelect();
     }
@@ -82,7 +82,7 @@ public class StEventSl_EventStoryListItem : DynamicPickerItem {
 		base.notifySelect(bSelect);
         if (bSelect) {
             StoryMgr mgr = TSingleton<StoryMgr>.Instance;
-            mgr.eventStoryChrListSelectID = index;
+            mgr.EventStoryIndex = index;
         }
 		PanelSelect();
 	}

@@ -102,7 +102,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 		// treats as the story-show response having arrived. m_reading stops it from running again.
 		if (m_reading) return;
 
-		if (!StoryMgr.Instance.show_flag)
+		if (!StoryMgr.Instance.IsConnecting)
 		{
 			long param = SimpleSceneMgr.Instance.nowParam;
 			// nowParam packs the page into the low byte and a section index into the next byte.
@@ -143,7 +143,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 	private void SetStory()
 	{
 		StoryMgr context = StoryMgr.Instance;
-		StoryMainShowReceiveData receive = context.receive;
+		StoryMainShowReceiveData receive = context.MainShowData;
 		if (receive == null)
 		{
 			return;
@@ -170,7 +170,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 		TMonoBehaviourSingleton<StMainSl_NewBase>.Instance.SetNewStory();
 		TMonoBehaviourSingleton<StMainSl_NewBase>.Instance.SetChapterImg(info.story_mainid);
 
-		context.storyMainId = info.story_mainid;
+		context.StoryId = info.story_mainid;
 
 		CPKMgr.DOWNLOAD_STATUS voice_cpk_result = CPKMgr.Instance.getCpkFileStatus(string.Format(SoundMgr.STORY_VOICE_FILE_NAME_FORMAT, section.story_main_sectionid));
 
@@ -206,7 +206,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 	public void onEnter()
 	{
 		StoryMgr context = StoryMgr.Instance;
-		StoryMainShowReceiveData receive = context.receive;
+		StoryMainShowReceiveData receive = context.MainShowData;
 		if (receive == null)
 		{
 			return;
@@ -219,17 +219,17 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 		// play. Elsewhere, the story picked in the lists is used.
 		if (retbtn != State.ReturnHome)
 		{
-			section = receive.parts[0].sections[context.nowSectionIdx];
-			info = section.stories[context.nowStoryIdx];
+			section = receive.parts[0].sections[context.MainSectionIndex];
+			info = section.stories[context.MainStoryIndex];
 		}
 		else
 		{
-			context.nowSectionIdx = receive.parts[0].sections.Length - 1;
-			context.nowStoryIdx = receive.parts[0].sections[context.nowSectionIdx].stories.Length - 1;
-			section = receive.parts[0].sections[context.nowSectionIdx];
-			info = section.stories[context.nowStoryIdx];
+			context.MainSectionIndex = receive.parts[0].sections.Length - 1;
+			context.MainStoryIndex = receive.parts[0].sections[context.MainSectionIndex].stories.Length - 1;
+			section = receive.parts[0].sections[context.MainSectionIndex];
+			info = section.stories[context.MainStoryIndex];
 		}
-		context.storyMainId = info.story_mainid;
+		context.StoryId = info.story_mainid;
 
 		// A locked story never starts. The tap is ignored.
 		if (!StoryMainInfoEx.IsLock(info))
@@ -249,7 +249,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 	public void logBtnClick()
 	{
 		StoryMgr context = StoryMgr.Instance;
-		StoryMainShowReceiveData receive = context.receive;
+		StoryMainShowReceiveData receive = context.MainShowData;
 
 		// logflg is set before the null check, so it stays true even when no data has arrived.
 		context.logflg = true;
@@ -276,11 +276,11 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 		m_chapter_list.setItemCount(excepted_section_last_idx);
 		// The chapter list always opens at the first chapter, and its voice status is read from
 		// section 0 to match.
-		context.nowSectionIdx = 0;
+		context.MainSectionIndex = 0;
 		m_chapter_list.updateItems();
 		m_chapter_list.setItemIndex(0, false);
 
-		TMonoBehaviourSingleton<StMainSl_LogImgBase>.Instance.SetLogStory(context.nowSectionIdx, 0, false);
+		TMonoBehaviourSingleton<StMainSl_LogImgBase>.Instance.SetLogStory(context.MainSectionIndex, 0, false);
 
         //Panelの切り替え
 		inout_newBase.ChangeInOut(UI_InOut.ANIMATION.Out);
@@ -310,17 +310,17 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 	public void selectBtnClick()
 	{
 		StoryMgr context = StoryMgr.Instance;
-		StoryMainShowReceiveData receive = context.receive;
+		StoryMainShowReceiveData receive = context.MainShowData;
 
 		if (receive == null)
 		{
 			return;
 		}
 
-		TMonoBehaviourSingleton<StMainSl_LogImgBase>.Instance.SetLogStory(context.nowSectionIdx, 0, true);
+		TMonoBehaviourSingleton<StMainSl_LogImgBase>.Instance.SetLogStory(context.MainSectionIndex, 0, true);
 
 		// ストーリ数設定
-		StoryMainSectionInfo section = receive.parts[0].sections[context.nowSectionIdx];
+		StoryMainSectionInfo section = receive.parts[0].sections[context.MainSectionIndex];
 		int excepted_story_array_size = section.stories.Length;
 		int last_story_idx = section.stories.Length - 1;
 		StoryMainInfo info = section.stories[last_story_idx];
@@ -343,7 +343,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 		inout_btn_back.ChangeInOut(UI_InOut.ANIMATION.In);
 		inout_storyList.ChangeInOut(UI_InOut.ANIMATION.In);
 
-		context.nowStoryIdx = 0;
+		context.MainStoryIndex = 0;
 		m_story_list.updateItems();
 		m_story_list.setItemIndex(0, false);
 
@@ -358,23 +358,23 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 	public void ChapterPanelClick()
 	{
 		StoryMgr context = StoryMgr.Instance;
-		TMonoBehaviourSingleton<StMainSl_LogImgBase>.Instance.SetLogStory(context.nowSectionIdx, 0, false);
+		TMonoBehaviourSingleton<StMainSl_LogImgBase>.Instance.SetLogStory(context.MainSectionIndex, 0, false);
 	}
 
 	public void StoryPanelClick()
 	{
 		StoryMgr context = StoryMgr.Instance;
-		TMonoBehaviourSingleton<StMainSl_LogImgBase>.Instance.SetLogStory(context.nowSectionIdx, context.nowStoryIdx, true);
+		TMonoBehaviourSingleton<StMainSl_LogImgBase>.Instance.SetLogStory(context.MainSectionIndex, context.MainStoryIndex, true);
 
-		StoryMainShowReceiveData receive = context.receive;
+		StoryMainShowReceiveData receive = context.MainShowData;
 		if (receive == null)
 		{
 			return;
 		}
 
-		StoryMainSectionInfo section = receive.parts[0].sections[context.nowSectionIdx];
-		StoryMainInfo info = section.stories[context.nowStoryIdx];
-		context.storyMainId = info.story_mainid;
+		StoryMainSectionInfo section = receive.parts[0].sections[context.MainSectionIndex];
+		StoryMainInfo info = section.stories[context.MainStoryIndex];
+		context.StoryId = info.story_mainid;
 	}
 
 
@@ -424,7 +424,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 				inout_btn_logSide.ChangeInOut(UI_InOut.ANIMATION.In);
 				inout_chapterList.ChangeInOut(UI_InOut.ANIMATION.In);
 				inout_btn_back.ChangeInOut(UI_InOut.ANIMATION.In);
-				TMonoBehaviourSingleton<StMainSl_LogImgBase>.Instance.SetLogStory(context.nowSectionIdx, 0, false);
+				TMonoBehaviourSingleton<StMainSl_LogImgBase>.Instance.SetLogStory(context.MainSectionIndex, 0, false);
 				retbtn = State.ReturnNewStory;
 				break;
 			default:
@@ -444,16 +444,16 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 		switch (retbtn)
 		{
 			case State.ReturnHome:
-				StoryMainShowReceiveData home = context.receive;
+				StoryMainShowReceiveData home = context.MainShowData;
 				section = home.parts[0].sections.Length - 1;
 				break;
 			case State.ReturnNewStory:
-				section = context.nowSectionIdx;
+				section = context.MainSectionIndex;
 				break;
 		}
 		// Here context.receive is assumed to be non-null, because no check is made before indexing
 		// it.
-		StoryMainSectionInfo info = context.receive.parts[0].sections[section];
+		StoryMainSectionInfo info = context.MainShowData.parts[0].sections[section];
 		CpkFileCsvData cpk_data = CPKMgr.Instance.getCsvData(string.Format(SoundMgr.STORY_VOICE_FILE_NAME_FORMAT, info.story_main_sectionid));
 
 		// When no CSV entry exists for the chapter's voice file, nothing happens.
@@ -491,14 +491,14 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 		switch (retbtn)
 		{
 			case State.ReturnHome:
-				StoryMainShowReceiveData home = context.receive;
+				StoryMainShowReceiveData home = context.MainShowData;
 				section = home.parts[0].sections.Length - 1;
 				break;
 			case State.ReturnNewStory:
-				section = context.nowSectionIdx;
+				section = context.MainSectionIndex;
 				break;
 		}
-		StoryMainSectionInfo info = context.receive.parts[0].sections[section];
+		StoryMainSectionInfo info = context.MainShowData.parts[0].sections[section];
 		CpkFileCsvData cpk_data = CPKMgr.Instance.getCsvData(string.Format(SoundMgr.STORY_VOICE_FILE_NAME_FORMAT, info.story_main_sectionid));
 
 		if (cpk_data != null)
@@ -519,7 +519,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 				break;
 			case State.ReturnNewStory:
 				StoryMgr context = StoryMgr.Instance;
-				TMonoBehaviourSingleton<StMainSl_LogImgBase>.Instance.SetLogStory(context.nowSectionIdx, 0, false);
+				TMonoBehaviourSingleton<StMainSl_LogImgBase>.Instance.SetLogStory(context.MainSectionIndex, 0, false);
 				break;
 		}
 	}

@@ -235,7 +235,7 @@ public class StSubSl : SceneBaseBehaviour
 	protected override void OnUpdate()
 	{
 		// DynamicListにデータ格納(受信したデータがあった時)
-		if (!reading && !StoryMgr.Instance.isReqCommunication)
+		if (!reading && !StoryMgr.Instance.IsConnecting)
 		{
 			SetSubStory_Main();
 			reading = true;
@@ -254,7 +254,7 @@ public class StSubSl : SceneBaseBehaviour
 		inout_btn_homeBtn.ChangeInOut(UI_InOut.ANIMATION.In);
 		
 		//	データ受信
-		proto.StorySubShowReceiveData sub_receive = StoryMgr.Instance.sub_story_show;
+		proto.StorySubShowReceiveData sub_receive = StoryMgr.Instance.SubShowData;
 		// If no data has arrived the panels stay empty and reading is still set, so this is not
 		// retried.
 		if (sub_receive == null) {
@@ -269,7 +269,7 @@ public class StSubSl : SceneBaseBehaviour
 		sMainList.setItemCount(presentMain);
 
 		//各メインパネル番目
-		StoryMgr.Instance.m_sub_main_index = 0;
+		StoryMgr.Instance.SubCharaIndex = 0;
 		sMainList.updateItems();
 		sMainList.setItemIndex(0);
 
@@ -284,17 +284,17 @@ public class StSubSl : SceneBaseBehaviour
 		inout_btn_homeBtn.ChangeInOut(UI_InOut.ANIMATION.In);
 		
 		//	データ受信
-		proto.StorySubShowReceiveData sub_receive = StoryMgr.Instance.sub_story_show;
+		proto.StorySubShowReceiveData sub_receive = StoryMgr.Instance.SubShowData;
 		
 		//sChrList
-		int presentChr = sub_receive.characters[StoryMgr.Instance.m_sub_main_index].sections.Length;
+		int presentChr = sub_receive.characters[StoryMgr.Instance.SubCharaIndex].sections.Length;
 		
 		//各キャラクタのパネルの要素数
 		sChrList.setItemCount(0);
 		sChrList.setItemCount(presentChr);
 
 		//各キャラクタパネルの番目
-		StoryMgr.Instance.m_sub_chr_index = 0;
+		StoryMgr.Instance.SubSectionIndex = 0;
 		sChrList.updateItems();
 		sChrList.setItemIndex(0);
 		// Loads the portrait for the first section as soon as the list is built, before any
@@ -306,9 +306,9 @@ public class StSubSl : SceneBaseBehaviour
 	private void SetSubStory_Sub()
 	{
 		//	データ受信
-		proto.StorySubShowReceiveData sub_receive = StoryMgr.Instance.sub_story_show;
-		proto.StorySubCharaInfo chr_access = sub_receive.characters[StoryMgr.Instance.m_sub_main_index];
-		proto.StorySubSectionInfo sec_access = chr_access.sections[StoryMgr.Instance.m_sub_chr_index];
+		proto.StorySubShowReceiveData sub_receive = StoryMgr.Instance.SubShowData;
+		proto.StorySubCharaInfo chr_access = sub_receive.characters[StoryMgr.Instance.SubCharaIndex];
+		proto.StorySubSectionInfo sec_access = chr_access.sections[StoryMgr.Instance.SubSectionIndex];
 		
 		//sSubList
 		int presentSub = sec_access.stories.Length;
@@ -318,7 +318,7 @@ public class StSubSl : SceneBaseBehaviour
 		sSubList.setItemCount(presentSub);
 
 		//各サブパネルの番目
-		StoryMgr.Instance.m_sub_sub_index = 0;
+		StoryMgr.Instance.SubStoryIndex = 0;
 		sSubList.updateItems();
 
 		// 未閲覧ストーリーを選択肢る
@@ -346,8 +346,8 @@ public class StSubSl : SceneBaseBehaviour
 	public void SubStoryChrPanelSelect()
 	{
 		//	データ受信
-		proto.StorySubShowReceiveData sub_receive = StoryMgr.Instance.sub_story_show;
-		proto.StorySubSectionInfo sec_access = sub_receive.characters[StoryMgr.Instance.m_sub_main_index].sections[StoryMgr.Instance.m_sub_chr_index];
+		proto.StorySubShowReceiveData sub_receive = StoryMgr.Instance.SubShowData;
+		proto.StorySubSectionInfo sec_access = sub_receive.characters[StoryMgr.Instance.SubCharaIndex].sections[StoryMgr.Instance.SubSectionIndex];
 
 		SetChrBack(sec_access.pictid);
 	}
@@ -371,17 +371,17 @@ public class StSubSl : SceneBaseBehaviour
 	public void startBtnClick()
 	{
 		// データ受信
-		proto.StorySubShowReceiveData sub_receive = StoryMgr.Instance.sub_story_show;
+		proto.StorySubShowReceiveData sub_receive = StoryMgr.Instance.SubShowData;
 		if (sub_receive == null) {
 			return;
 		}
 
-		proto.StorySubCharaInfo chr_access = sub_receive.characters[StoryMgr.Instance.m_sub_main_index];
-		proto.StorySubSectionInfo sec_access = chr_access.sections[StoryMgr.Instance.m_sub_chr_index];
-		proto.StorySubInfo sto_access = sec_access.stories[StoryMgr.Instance.m_sub_sub_index];
+		proto.StorySubCharaInfo chr_access = sub_receive.characters[StoryMgr.Instance.SubCharaIndex];
+		proto.StorySubSectionInfo sec_access = chr_access.sections[StoryMgr.Instance.SubSectionIndex];
+		proto.StorySubInfo sto_access = sec_access.stories[StoryMgr.Instance.SubStoryIndex];
 
 		// Looks up the same element as sto_access.
-		proto.StorySubInfo subAccess = sec_access.stories[StoryMgr.Instance.m_sub_sub_index];
+		proto.StorySubInfo subAccess = sec_access.stories[StoryMgr.Instance.SubStoryIndex];
 		// Locked stories never start. Only their unlock condition is shown.
 		if (subAccess.IsLock())
 		{
@@ -397,7 +397,7 @@ public class StSubSl : SceneBaseBehaviour
 
 		// The id must be stored before the start request, because the request runs in SUB_STORY
 		// mode and uses this selection.
-		StoryMgr.Instance.m_sub_story_id = sto_access.story_subid;
+		StoryMgr.Instance.StoryId = sto_access.story_subid;
 		StoryMgr.Instance.StorySubStartSend(StoryMgr.MODE.SUB_STORY);
 	}
 	

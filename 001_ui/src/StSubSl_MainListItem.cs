@@ -67,7 +67,7 @@ public class StSubSl_MainListItem : ui.common.DynamicPickerItem
             StoryMgr instance = TSingleton<StoryMgr>.Instance;
             // The selection is stored on the shared StoryMgr so other screens read the same main
             // index.
-            instance.main_index = m_index;
+            instance.SubCharaIndex = m_index;
         }
 
         PanelSelect();
@@ -85,7 +85,7 @@ public class StSubSl_MainListItem : ui.common.DynamicPickerItem
         {
             // 保持しているシーン番号の切り替え
             StoryMgr instance = TSingleton<StoryMgr>.Instance;
-            instance.main_index = m_index;
+            instance.SubCharaIndex = m_index;
 
             // シーンの切り替え
             Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1f);
@@ -104,7 +104,7 @@ public class StSubSl_MainListItem : ui.common.DynamicPickerItem
 	{
         // 大元のエピソードリスト情報を参照する
         var instance = TSingleton<StoryMgr>.Instance;
-        var recvData = instance.recvShowData;
+        var recvData = instance.SubShowData;
         // A null recvShowData means no list data has arrived yet; returning false leaves the item
         // unrendered.
         if ( recvData == null ) return false;	// MainListの最大数を参照する値がNullだった場合は抜ける

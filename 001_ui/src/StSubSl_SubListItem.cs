@@ -44,9 +44,9 @@ public class StSubSl_SubListItem : ui.common.DynamicPickerItem
         {
             // The section is picked once, in Awake, from the indices in effect then; changing them
             // later does not rebind this item.
-            var mainIndex       = instance.main_index;
-            var sectionIndex    = instance.section_index;
-            var recvData        = instance.recvShowData;
+            var mainIndex       = instance.SubCharaIndex;
+            var sectionIndex    = instance.SubSectionIndex;
+            var recvData        = instance.SubShowData;
             // Any out-of-range main or section index leaves stSubSectionInfo null, and the later
             // stories lookups then throw.
             proto.StorySubCharaInfo charaInfo = (mainIndex < recvData.characters.Length) ? recvData.characters[mainIndex] : null;
@@ -89,7 +89,7 @@ public class StSubSl_SubListItem : ui.common.DynamicPickerItem
         if (isSelect)
         {
             StoryMgr instance = TSingleton<StoryMgr>.Instance;
-            instance.sub_index = m_index;
+            instance.SubStoryIndex = m_index;
         }
 
         PanelSelect();
@@ -107,7 +107,7 @@ public class StSubSl_SubListItem : ui.common.DynamicPickerItem
         {
             // 保持しているシーン番号の切り替え
             StoryMgr instance = TSingleton<StoryMgr>.Instance;
-            instance.sub_index = m_index;
+            instance.SubStoryIndex = m_index;
         }
 
         PanelSelect();
@@ -234,7 +234,7 @@ public class StSubSl_SubListItem : ui.common.DynamicPickerItem
         {
             // 解除後の場合のパターン
             // 選択状態のチェック
-            if (m_index == instance.sub_index)
+            if (m_index == instance.SubStoryIndex)
             {
                 btn_Base.spriteName = this.panelList[1];    // クリックされている時
             }

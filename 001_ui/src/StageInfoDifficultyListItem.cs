@@ -330,8 +330,8 @@ public class StageInfoDifficultyListItem : DynamicPickerItem {
 					info.stageid = quest.stageid;
 					info.stage_areaid = TSingleton<StageMgr>.Instance.stageData.stage_quest.areaid;
 					
-					TSingleton<StoryMgr>.Instance.transitionInfo = info;
-					TSingleton<StoryMgr>.Instance.talkId = story.talkid;
+					TSingleton<StoryMgr>.Instance.TeamBattleTransitionInfo = info;
+					TSingleton<StoryMgr>.Instance.StoryId = story.talkid;
 					TSingleton<StoryMgr>.Instance.StoryTeamBattleStartSend( story.story_teambattleid);
 				}
 			}),

@@ -196,7 +196,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
         // The event button appears only when an event list came back; an empty array still counts
         // as present here.
-        eventStoryBtn.SetActive(TSingleton<StoryMgr>.Instance.msi_e.events != null);
+        eventStoryBtn.SetActive(TSingleton<StoryMgr>.Instance.EventShowData.events != null);
     }
 
     private void Open(PageID pageID, int tagID)
@@ -421,7 +421,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
     {
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
 
-        proto.StoryMainShowReceiveData reData = storyMgr.msi;
+        proto.StoryMainShowReceiveData reData = storyMgr.MainShowData;
 
         // partIndex must point at an existing part with a non-null sections array; this method
         // does not check it.
@@ -440,7 +440,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
     private void SetMainChapter()
     {
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
-        proto.StoryMainShowReceiveData reData = storyMgr.msi;
+        proto.StoryMainShowReceiveData reData = storyMgr.MainShowData;
 
         InitTab(reData);
 
@@ -450,7 +450,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
         {
             if (reData.parts.Length > i && reData.parts[i].sections.Length > 0) {
 				partIndex = i;
-				TSingleton<StoryMgr>.Instance.tabIndex = i;
+				TSingleton<StoryMgr>.Instance.MainPartIndex = i;
 			}
         }
 
@@ -489,7 +489,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
     private void onMainStoryEnter()
     {
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
-        proto.StoryMainShowReceiveData reData = storyMgr.msi;
+        proto.StoryMainShowReceiveData reData = storyMgr.MainShowData;
         if (reData == null) {
             return;
         }
@@ -499,9 +499,9 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
         // selectIndex and nextStoryIndex are expected to be set by the list pickers before enter
         // is pressed. They are used without bounds checks.
-        section = reData.parts[partIndex].sections[storyMgr.selectIndex];
-        infoData = section.stories[storyMgr.nextStoryIndex];
-        storyMgr.selectId = infoData.story_mainid;
+        section = reData.parts[partIndex].sections[storyMgr.MainSectionIndex];
+        infoData = section.stories[storyMgr.MainStoryIndex];
+        storyMgr.StoryId = infoData.story_mainid;
 
         if (infoData.IsLock() == false)
         {
@@ -524,9 +524,9 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
     private void onCharStoryEnter()
     {
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
-        proto.StorySubCharaInfo characterData = storyMgr.msi_c.characters[storyMgr.charSelectIndex];
-        proto.StorySubSectionInfo sectionData = characterData.sections[storyMgr.charSectionIndex];
-        proto.StorySubInfo infoData = sectionData.stories[storyMgr.charStoryIndex];
+        proto.StorySubCharaInfo characterData = storyMgr.SubShowData.characters[storyMgr.SubCharaIndex];
+        proto.StorySubSectionInfo sectionData = characterData.sections[storyMgr.SubSectionIndex];
+        proto.StorySubInfo infoData = sectionData.stories[storyMgr.SubStoryIndex];
 
         if (infoData.IsLock() == true)
         {
@@ -543,15 +543,15 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
             return;
         }
 
-        storyMgr.selectId = infoData.story_subid;
+        storyMgr.StoryId = infoData.story_subid;
         storyMgr.StorySubStartSend(StoryMgr.MODE.SUB_STORY);
     }
 
     private void onEventStoryEnter()
     {
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
-        proto.StoryEventInfo ev = storyMgr.msi_e.events[storyMgr.eventSelectIndex];
-        proto.StorySubEventInfo storyData = ev.stories[storyMgr.eventStoryIndex];
+        proto.StoryEventInfo ev = storyMgr.EventShowData.events[storyMgr.EventIndex];
+        proto.StorySubEventInfo storyData = ev.stories[storyMgr.EventStoryIndex];
 
         // The event time window is checked before the general lock. A story outside its unlock
         // window opens the release window, and any other lock shows the unlock-condition text.
@@ -575,7 +575,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
             return;
         }
 
-        storyMgr.selectId = storyData.sub.story_subid;
+        storyMgr.StoryId = storyData.sub.story_subid;
         storyMgr.StorySubStartSend(StoryMgr.MODE.EVENT_STORY);
     }
 
@@ -615,12 +615,12 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
     public void selectBtnClick()
     {
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
-        proto.StoryMainShowReceiveData reData = storyMgr.msi;
+        proto.StoryMainShowReceiveData reData = storyMgr.MainShowData;
         ui.story.StMainSl_LogImgBase login_story = ui.story.StMainSl_LogImgBase.Instance;
         // The log image is set for the chosen chapter before the episode list is built.
-        login_story.SetLogStory(storyMgr.selectIndex, 0);
+        login_story.SetLogStory(storyMgr.MainSectionIndex, 0);
 
-        proto.StoryMainSectionInfo section = reData.parts[partIndex].sections[storyMgr.selectIndex];
+        proto.StoryMainSectionInfo section = reData.parts[partIndex].sections[storyMgr.MainSectionIndex];
         int listNum = section.stories.Length;
         // The last story of the section decides the list length and the starting position. For
         // example, with 5 stories and the last one new or locked, listNum stays 5 and the picker
@@ -641,7 +641,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
         inoutControl.Change(PageID.MainEpisode);
 
         // The next story resets to the first entry each time a chapter is opened.
-        storyMgr.nextStoryIndex = 0;
+        storyMgr.MainStoryIndex = 0;
 
         // updateItems runs before setItemCount here, in the same order as in OnMainEpisodoClick.
         mainEpisodeListPicker.updateItems();
@@ -664,14 +664,14 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
     public void StoryPanelClick()
     {
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
-        proto.StoryMainShowReceiveData reData = storyMgr.msi;
+        proto.StoryMainShowReceiveData reData = storyMgr.MainShowData;
         if (reData == null) {
             return;
         }
 
-        proto.StoryMainSectionInfo section = reData.parts[partIndex].sections[storyMgr.selectIndex];
-        proto.StoryMainInfo infoData = section.stories[storyMgr.nextStoryIndex];
-        storyMgr.selectId = infoData.story_mainid;
+        proto.StoryMainSectionInfo section = reData.parts[partIndex].sections[storyMgr.MainSectionIndex];
+        proto.StoryMainInfo infoData = section.stories[storyMgr.MainStoryIndex];
+        storyMgr.StoryId = infoData.story_mainid;
     }
 
     public void OnMainClick( GameObject go )
@@ -686,7 +686,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
     private void OnMainEpisodoClick( GameObject go, int tagID )
     {
-        proto.StoryMainShowReceiveData reData = TSingleton<StoryMgr>.Instance.msi;
+        proto.StoryMainShowReceiveData reData = TSingleton<StoryMgr>.Instance.MainShowData;
 
         // InitTab resets partIndex, and the loop below sets it again from the part that holds the
         // tag. If no section matches tagID, the episode page opens with partIndex at 0 and the
@@ -701,10 +701,10 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
                 // across all parts is chosen.
                 if (sections[i].story_main_sectionid == tagID) {
                     partIndex = part;
-                    TSingleton<StoryMgr>.Instance.tabIndex = partIndex;
+                    TSingleton<StoryMgr>.Instance.MainPartIndex = partIndex;
 
                     StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
-                    storyMgr.selectIndex = i;
+                    storyMgr.MainSectionIndex = i;
 
                     // Set tabindex 
                     partTabGroup.SetToggleState(partIndex, ui.common.ToggleState.Selected, false);
@@ -713,8 +713,8 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
                     mainChapterListPicker.setItemIndex(i, false);
                     mainChapterListPicker.updateItems();
 
-                    ui.story.StMainSl_LogImgBase.Instance.SetLogStory(storyMgr.selectIndex, 0);
-                    proto.StoryMainSectionInfo section = reData.parts[partIndex].sections[storyMgr.selectIndex];
+                    ui.story.StMainSl_LogImgBase.Instance.SetLogStory(storyMgr.MainSectionIndex, 0);
+                    proto.StoryMainSectionInfo section = reData.parts[partIndex].sections[storyMgr.MainSectionIndex];
                     int listNum = section.stories.Length;
                     int lastElementIndex = section.stories.Length - 1;
                     proto.StoryMainInfo infoData = section.stories[lastElementIndex];
@@ -729,7 +729,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
                         }
                     }
 
-                    storyMgr.nextStoryIndex = 0;
+                    storyMgr.MainStoryIndex = 0;
 
                     mainEpisodeListPicker.updateItems();
                     mainEpisodeListPicker.setItemCount(listNum, true);
@@ -770,8 +770,8 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
         }
 
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
-        int index = storyMgr.selectIndex;
-        proto.StoryMainShowReceiveData reData = storyMgr.msi;
+        int index = storyMgr.MainSectionIndex;
+        proto.StoryMainShowReceiveData reData = storyMgr.MainShowData;
 
         // If the picker index is past the end of the section, the window stays open without text
         // or a close handler.
@@ -794,7 +794,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
     private void OnCharClickWithSection(GameObject go, int? sectionUid)
     {
-        proto.StorySubShowReceiveData reData = TSingleton<StoryMgr>.Instance.msi_c;
+        proto.StorySubShowReceiveData reData = TSingleton<StoryMgr>.Instance.SubShowData;
 
         inoutControl.Change(PageID.SubChar);
 
@@ -810,7 +810,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
                 for (int j = 0; j < sections.Length; ++j) {
                             
                     if (sections[j].story_sub_sectionid == sectionUid) {
-                        TSingleton<StoryMgr>.Instance.charSelectIndex = i;
+                        TSingleton<StoryMgr>.Instance.SubCharaIndex = i;
                     
                         charaSelectList.setItemIndex(i, false);
                         // The section index j is passed as the card picker position, so the
@@ -834,7 +834,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
         inoutControl.Change(PageID.SubCharType);
 
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
-        proto.StorySubCharaInfo characterData = TSingleton<StoryMgr>.Instance.msi_c.characters[storyMgr.charSelectIndex];
+        proto.StorySubCharaInfo characterData = TSingleton<StoryMgr>.Instance.SubShowData.characters[storyMgr.SubCharaIndex];
 
         cardSelectList.setItemCount(characterData.sections.Length, true);
         // With no index given, the first section is selected.
@@ -843,7 +843,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
     private void OnEventClickWithSection(GameObject go, int? tagID)
     {
-        proto.StoryEventShowReceiveData reData = TSingleton<StoryMgr>.Instance.msi_e;
+        proto.StoryEventShowReceiveData reData = TSingleton<StoryMgr>.Instance.EventShowData;
 
         eventSelectList.setItemCount(reData.events.Length, true);
         eventSelectList.setItemIndex(0, false);
@@ -852,12 +852,12 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
             proto.StoryEventInfo[] events = reData.events;
             for (int i = 0; i < events.Length; ++i) {
                 if (events[i].story_eventid == tagID) {
-                    TSingleton<StoryMgr>.Instance.eventSelectIndex = i;
-                    TSingleton<StoryMgr>.Instance.eventId = tagID.Value;
+                    TSingleton<StoryMgr>.Instance.EventIndex = i;
+                    TSingleton<StoryMgr>.Instance.EventMenuIndex = tagID.Value;
                     // Opening an event from a tag resets the event type and the story index to 0
                     // before the story list opens.
                     TSingleton<StoryMgr>.Instance.eventType = 0;
-                    TSingleton<StoryMgr>.Instance.eventStoryIndex = 0;
+                    TSingleton<StoryMgr>.Instance.EventStoryIndex = 0;
 
                     eventSelectList.setItemIndex(i, false);
                     
@@ -882,21 +882,21 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
     {
         inoutControl.Change(PageID.EventStory);
 
-        proto.StoryEventInfo[] list = TSingleton<StoryMgr>.Instance.msi_e.events;
+        proto.StoryEventInfo[] list = TSingleton<StoryMgr>.Instance.EventShowData.events;
         eventSelectList.setItemCount(list.Length, true);
         eventSelectList.setItemIndex(index ?? 0, false);
     }
 
     private void TabChange(ui.common.ToggleBase tog, int index)
     {
-        if (TSingleton<StoryMgr>.Instance.isUpdating)
+        if (TSingleton<StoryMgr>.Instance.IsConnecting)
         {
             return;
         }
 
         // The tab index is written to both this screen and StoryMgr so the two stay in step.
         partIndex = index; 
-        TSingleton<StoryMgr>.Instance.tabIndex = index;
+        TSingleton<StoryMgr>.Instance.MainPartIndex = index;
 
         SetStory();
     }
@@ -907,8 +907,8 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
         inoutControl.Change(PageID.SubEpisode);
 
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
-        proto.StorySubCharaInfo characterData = storyMgr.msi_c.characters[storyMgr.charSelectIndex];
-        proto.StorySubSectionInfo sectionData = characterData.sections[TSingleton<StoryMgr>.Instance.charSectionIndex];
+        proto.StorySubCharaInfo characterData = storyMgr.SubShowData.characters[storyMgr.SubCharaIndex];
+        proto.StorySubSectionInfo sectionData = characterData.sections[TSingleton<StoryMgr>.Instance.SubSectionIndex];
 
         cardName.text = sectionData.section_title;
         SetCharaImage(sectionData.pictid);
@@ -920,15 +920,15 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
     public void SubStoryChrPanelFromSelectionID(int storyID)
     {
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
-        proto.StorySubShowReceiveData reData = storyMgr.msi_c;
+        proto.StorySubShowReceiveData reData = storyMgr.SubShowData;
         for (int charIndex = 0; charIndex < reData.characters.Length; ++charIndex) {
             proto.StorySubSectionInfo[] sections = reData.characters[charIndex].sections;          
             for (int sectionIndex = 0; sectionIndex < sections.Length; ++sectionIndex) {
                 // storyID is matched against section IDs, not story IDs. Only the first match is
                 // used.
                 if (sections[sectionIndex].story_sub_sectionid == storyID) {
-                    storyMgr.charSelectIndex = charIndex;
-                    storyMgr.charStoryIndex = 0;
+                    storyMgr.SubCharaIndex = charIndex;
+                    storyMgr.SubStoryIndex = 0;
 
                     this.SubStoryChrPanelClick();
                     return;
@@ -963,9 +963,9 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
         inoutControl.Change(PageID.EventEpisode);
 
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
-        proto.StoryEventInfo ev = storyMgr.msi_e.events[storyMgr.eventSelectIndex];
+        proto.StoryEventInfo ev = storyMgr.EventShowData.events[storyMgr.EventIndex];
         // eventId is taken from the selected event so later requests use the same event.
-        storyMgr.eventId = storyMgr.msi_e.events[storyMgr.eventSelectIndex].story_eventid;
+        storyMgr.EventMenuIndex = storyMgr.EventShowData.events[storyMgr.EventIndex].story_eventid;
 
         eventName.text = ev.name;
         SetCharaImage(ev.pictid);
@@ -978,7 +978,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
     {
         StoryMgr storyMgr = TSingleton<StoryMgr>.Instance;
 
-        proto.StoryEventShowReceiveData reData = storyMgr.msi_e;
+        proto.StoryEventShowReceiveData reData = storyMgr.EventShowData;
 
         eventSelectList.setItemCount(reData.events.Length, true);
 
@@ -992,7 +992,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
             {
                 if (list[i].story_eventid == eventId)
                 {
-                    storyMgr.eventSelectIndex = i;
+                    storyMgr.EventIndex = i;
                     eventSelectList.setItemIndex(i, false);
 
                     flg = true;
@@ -1008,7 +1008,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
             return;
         }
 
-        proto.StoryEventInfo eventData = TSingleton<StoryMgr>.Instance.msi_e.events[storyMgr.eventSelectIndex];
+        proto.StoryEventInfo eventData = TSingleton<StoryMgr>.Instance.EventShowData.events[storyMgr.EventIndex];
 
         eventName.text = eventData.name;
         SetCharaImage(eventData.pictid);
@@ -1025,7 +1025,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
             {
                 if (list[i].sub.story_subid == storyId)
                 {
-                    storyMgr.eventStoryIndex = i;
+                    storyMgr.EventStoryIndex = i;
                     eventStorySelectList.setItemIndex(i, false);
 
                     inoutControl.Change(PageID.EventEpisode);

@@ -127,6 +127,24 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		set;
 	}
 
+	// イベントの種別 (タグから開いた時は0)
+	public int eventType {
+		get;
+		set;
+	}
+
+	// 一時保存したインデックスを使うか
+	public bool isSaveTmpIndex {
+		get;
+		set;
+	}
+
+	// ログ表示中か
+	public bool logflg {
+		get;
+		set;
+	}
+
 
 
 	public List<MessageWindowBase.MsgData> LogList {
@@ -216,7 +234,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			case 1:
 				// Script playback waits for both the async script load and the scene manager's ijq
 				// flag, so the first script does not start before the story scene is ready.
-				if(m_scriptor.isWaitAsyncLoad() == false && SimpleSceneMgr.instance.ijq == true) {
+				if(m_scriptor.isWaitAsyncLoad() == false && SimpleSceneMgr.instance.isChanging == true) {
 					m_scriptor.start();
 					m_state = STATE.NONE;
 					m_step = 0;
@@ -287,21 +305,21 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		switch(CurrentMode) {
 		case MODE.MAIN_STORY: {
 			// メインストーリー選択へ戻る
-			long _param = Utility.Param.Make(SimpleSceneMgr.SCENEID.STORY_MENU, 0);
+			long _param = Utility.Param.Make((int)StoryMenu.PageID.MainEpisode, 0);
 			{
 				if(MainShowData != null) {
 					foreach(var part in MainShowData.parts) {
 						var section = System.Array.Find(part.sections, sectionInfo =>
 						System.Array.Exists(sectionInfo.stories, story => story.story_mainid == StoryId));
 						if(section != null) {
-							_param = Utility.Param.Make(SimpleSceneMgr.SCENEID.STORY_MENU,
+							_param = Utility.Param.Make((int)StoryMenu.PageID.MainEpisode,
 							                            section.story_main_sectionid);
 							break;
 						}
 					}
 				}
 			}
-			SimpleSceneMgr.instance.setNextSceneID((int)SceneDefine.eSceneID.STORY_MENU,
+			SimpleSceneMgr.instance.setNextSceneID((int)SCENE_ID.SCENE_STORY_MENU,
 			                                       0,
 			                                       _param);
 		} break;
@@ -310,9 +328,9 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			// サブストーリー or キャラクター面談選択へ戻る
 			int sceneid;
 			if(m_played_substory_mode == MODE.SUB_STORY) {
-				sceneid = SimpleSceneMgr.SCENEID.SUB_STORY_MENU;
+				sceneid = (int)StoryMenu.PageID.SubCharType;
 			} else {
-				sceneid = SimpleSceneMgr.SCENEID.CHARACTER_STORY_MENU;
+				sceneid = (int)StoryMenu.PageID.EventEpisode;
 			}
 
 			long _param = Utility.Param.Make(sceneid,
@@ -323,7 +341,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 						var section = System.Array.Find(character.sections, sectionInfo =>
 						System.Array.Exists(sectionInfo.stories, story => story.story_subid == StoryId));
 						if(section != null) {
-							_param = Utility.Param.Make(SimpleSceneMgr.SCENEID.SUB_STORY_MENU,
+							_param = Utility.Param.Make((int)StoryMenu.PageID.SubCharType,
 							                            section.story_sub_sectionid);
 							break;
 						}
@@ -335,24 +353,24 @@ public class StoryMgr : TSingleton<StoryMgr> {
 					var section = System.Array.Find(EventShowData.events, eventInfo =>
 						System.Array.Exists(eventInfo.stories, story => story.sub.story_subid == StoryId));
 					if(section != null) {
-						_param = Utility.Param.Make(SimpleSceneMgr.SCENEID.CHARACTER_STORY_MENU,
+						_param = Utility.Param.Make((int)StoryMenu.PageID.EventEpisode,
 							section.story_eventid);
 					}
 				}
 			}
-			SimpleSceneMgr.instance.setNextSceneID((int)SceneDefine.eSceneID.STORY_MENU,
+			SimpleSceneMgr.instance.setNextSceneID((int)SCENE_ID.SCENE_STORY_MENU,
 			                                       0,
 			                                       _param);
 		} break;
 		
 		case MODE.TEAMBATTLE_STORY: {
 				// ボス討伐戦引き継ぎシーン指定あり
-				long _param = Utility.Param.Make(SimpleSceneMgr.SCENEID.BOSS_ATTACK, 0);
+				long _param = Utility.Param.Make((int)StoryMenu.PageID.MainChapter, 0);
 
 				if (TeamBattleTransitionInfo != null) {
 					TSingleton<GameMgr>.instance.ChangeBattleScene(TeamBattleTransitionInfo);
 				} else {
-					SimpleSceneMgr.instance.setNextSceneID((int)SceneDefine.eSceneID.STORY_MENU, 0, _param);
+					SimpleSceneMgr.instance.setNextSceneID((int)SCENE_ID.SCENE_STORY_MENU, 0, _param);
 				}
 			} break;
 		}
@@ -376,6 +394,11 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			}
 		}
 		return _ret;
+	}
+	// subStoryChrState の戻り値
+	public static class SubStoryChrState {
+		public const int UNREAD = 0;		// 未読あり
+		public const int READTHROUGH = 1;	// 読了
 	}
 	// サブストーリーの章の状態
 	public int subStoryChrState(proto.StorySubSectionInfo sectionInfo) {
@@ -446,8 +469,8 @@ public class StoryMgr : TSingleton<StoryMgr> {
 				// low; 0 selects high quality and 1 low.
 				bool high_Quality = BattleCsvData.is_3d && !Global.isSystemMemoryLow();
 				// シーン変更（戦闘）
-				SimpleSceneMgr.instance.setNextSceneID((int)SceneDefine.eSceneID.BATTLE_3D,
-				                                       (int)SceneDefine.eBattleSceneID.STORY,
+				SimpleSceneMgr.instance.setNextSceneID((int)SCENE_ID.SCENE_BATTLE,
+				                                       (int)BATTLE5_MODE.STORY,
 				                                       high_Quality ? 0 : 1,
 				                                       scene.SimpleSceneMgr.RENDITION.ONEWAY);
 			}
@@ -491,7 +514,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			m_state = STATE.INIT;
 			m_step = 0;
 			SimpleSceneMgr.instance.setNextSceneID(
-				(int)SceneDefine.eSceneID.BATTLE_STORY_MENU,
+				(int)SCENE_ID.SCENE_STORY,
 				0,
 				0,
 				SimpleSceneMgr.RENDITION.ONEWAY);
@@ -595,7 +618,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			_recvData.cost_initial = -1;
 			// シードの発行
 			_recvData.seed = 0;
-			_commonData.res_code = (int)proto.RESPONSE_CODE.SUCCESS;
+			_commonData.res_code = (int)SV_ERR.NONE;
 			onStoryMainStart(ref _recvData, _commonData);
 		}
 	}
@@ -608,13 +631,13 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			return true;
 		}
 		switch(commonData.res_code) {
-		case (int)proto.RESPONSE_CODE.LIMITOVER_CARD:
+		case (int)SV_ERR.CARD_SIZE_OVER:
 			TSingleton<DialogMgr>.instance.openCardLimitErrorDialog();
 			break;
-		case (int)proto.RESPONSE_CODE.LIMITOVER_SPHERE:
+		case (int)SV_ERR.SPHR_SIZE_OVER:
 			TSingleton<DialogMgr>.instance.openSphrLimitErrorDialog();
 			break;
-		case (int)proto.RESPONSE_CODE.NOT_ENOUGH_ITEM_EXP:
+		case (int)SV_ERR.USER_NOTENOUGH_AP:
 			UIMgr.create2DAsync("Cmn_WindowItemUse", Global.ANCHOR.C, Global.LAYER.N, loadedObj => {
 				var obj = loadedObj;
 				if(obj == null) {
@@ -655,7 +678,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			m_step = 0;
 			_loadMainStoryTalkData();
 			SimpleSceneMgr.instance.setNextSceneID(
-				(int)SceneDefine.eSceneID.BATTLE_STORY_MENU,
+				(int)SCENE_ID.SCENE_STORY,
 				0,
 				0,
 				SimpleSceneMgr.RENDITION.ONEWAY);
@@ -701,7 +724,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		} else {
 			proto.StoryMainEndReceiveData _recvData = new proto.StoryMainEndReceiveData();
 			proto.CommonReceiveData _commonData = new proto.CommonReceiveData();
-			_commonData.res_code = (int)proto.RESPONSE_CODE.SUCCESS;
+			_commonData.res_code = (int)SV_ERR.NONE;
 			onStoryMainEnd(ref _recvData, _commonData);
 		}
 	}
@@ -740,7 +763,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 				// 戦闘の結果情報 作成
 				ResultMgr.instance.setStoryEndData(ref receiveData);
 				SimpleSceneMgr.instance.setNextSceneID(
-						(int)SceneDefine.eSceneID.STORY_RESULT,
+						(int)SCENE_ID.SCENE_RESULT,
 						0);
 			} else {
 				backStoryScene();
@@ -918,7 +941,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			m_step = 0;
 			_loadSubStoryTalkData();
 			SimpleSceneMgr.instance.setNextSceneID(
-				(int)SceneDefine.eSceneID.BATTLE_STORY_MENU,
+				(int)SCENE_ID.SCENE_STORY,
 				0,
 				0,
 				SimpleSceneMgr.RENDITION.ONEWAY);
@@ -977,7 +1000,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 				ref receiveData
 				);
 			SimpleSceneMgr.instance.setNextSceneID(
-				(int)SceneDefine.eSceneID.STORY_RESULT,
+				(int)SCENE_ID.SCENE_RESULT,
 				0);
 		} else {
 			backStoryScene();
@@ -1013,7 +1036,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		m_step = 0;
 		_loadTeamBattleStoryTalkData();
 		SimpleSceneMgr.instance.setNextSceneID(
-				(int)SceneDefine.eSceneID.BATTLE_STORY_MENU,
+				(int)SCENE_ID.SCENE_STORY,
 				0,
 				0,
 				SimpleSceneMgr.RENDITION.ONEWAY);
@@ -1053,7 +1076,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			TSingleton<ResultMgr>.instance.setStoryEndData(ref receiveData, ref isSolo);
 
 			SimpleSceneMgr.instance.setNextSceneID(
-					(int)SceneDefine.eSceneID.STORY_RESULT,
+					(int)SCENE_ID.SCENE_RESULT,
 					0);
 		} else {
 			// 報酬がない/リザルトが必要ない場合は前の画面に戻る
@@ -1133,11 +1156,11 @@ public class StoryMgr : TSingleton<StoryMgr> {
 				TalkCsvData talkCsvData = new TalkCsvData();
 
 				// ID
-				talkCsvData.id = _id.parseLong();
+				talkCsvData.id = Global.parseLong(_id);
 				// キャラクター名
 				talkCsvData.name = _csv.popString();
 				// 吹き出しメッセージ
-				talkCsvData.msg = _csv.popString().convTag();
+				talkCsvData.msg = StrTable.convTag(_csv.popString());
 				// 音声ID
 				talkCsvData.voice_id = _csv.popInt();
 
@@ -1165,11 +1188,11 @@ public class StoryMgr : TSingleton<StoryMgr> {
 				TalkCsvData talkCsvData = new TalkCsvData();
 
 				// ID
-				talkCsvData.id = _id.parseLong();
+				talkCsvData.id = Global.parseLong(_id);
 				// キャラクター名
 				talkCsvData.name = _csv.popString();
 				// 吹き出しメッセージ
-				talkCsvData.msg = _csv.popString().convTag();
+				talkCsvData.msg = StrTable.convTag(_csv.popString());
 				// 音声ID
 				talkCsvData.voice_id = _csv.popInt();
 
@@ -1197,11 +1220,11 @@ public class StoryMgr : TSingleton<StoryMgr> {
 				TalkCsvData talkCsvData = new TalkCsvData();
 
 				// ID
-				talkCsvData.id = _id.parseLong();
+				talkCsvData.id = Global.parseLong(_id);
 				// キャラクター名
 				talkCsvData.name = _csv.popString();
 				// 吹き出しメッセージ
-				talkCsvData.msg = _csv.popString().convTag();
+				talkCsvData.msg = StrTable.convTag(_csv.popString());
 				// 音声ID
 				talkCsvData.voice_id = _csv.popInt();
 
@@ -1353,7 +1376,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			}
 		})) {
 			// ストーリーの背景を設定する
-			m_scriptor.setValue(BG_VALUE_NAME, new ScriptorVariableImage(TSceneBaseBehaviourSingleton<Story>.instance.ࡼ.gameObject));
+			m_scriptor.setValue(BG_VALUE_NAME, new ScriptorVariableImage(TSceneBaseBehaviourSingleton<Story>.instance.BGImage.gameObject));
 
 			// セーブ済みか設定
 			m_scriptor.setValue(IS_CLEAR_VALUE_NAME, new ScriptorVariableInt(_isPlayed ? 1 : 0));
@@ -1397,7 +1420,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			}
 		})) {
 			// ストーリーの背景を設定する
-			m_scriptor.setValue(BG_VALUE_NAME, new ScriptorVariableImage(TSceneBaseBehaviourSingleton<Story>.instance.ࡼ.gameObject));
+			m_scriptor.setValue(BG_VALUE_NAME, new ScriptorVariableImage(TSceneBaseBehaviourSingleton<Story>.instance.BGImage.gameObject));
 
 			// セーブ済みか設定
 			m_scriptor.setValue(IS_CLEAR_VALUE_NAME, new ScriptorVariableInt(_isPlayed ? 1 : 0));
@@ -1440,7 +1463,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			}
 		})) {
 			// ストーリーの背景を設定する
-			m_scriptor.setValue(BG_VALUE_NAME, new ScriptorVariableImage(TSceneBaseBehaviourSingleton<Story>.instance.ࡼ.gameObject));
+			m_scriptor.setValue(BG_VALUE_NAME, new ScriptorVariableImage(TSceneBaseBehaviourSingleton<Story>.instance.BGImage.gameObject));
 
 			// セーブ済みか設定
 			m_scriptor.setValue(IS_CLEAR_VALUE_NAME, new ScriptorVariableInt(_isPlayed ? 1 : 0));

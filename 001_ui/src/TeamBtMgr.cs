@@ -470,8 +470,8 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		{
 			return;
 		}
-		this.mbossGrpInfo = TSingleton<StageMgr>.instance.mstageInfo.boss_quest_info.boss_group;
-		this.mbossInfo = TSingleton<StageMgr>.instance.mbossInfo;
+		this.mbossGrpInfo = TSingleton<StageMgr>.instance.select_stage.team_bt_boss_data.BossGroupInfo;
+		this.mbossInfo = TSingleton<StageMgr>.instance.select_boss;
 	}
 
 	public void SetStageBossInfo(TeamBattleBossInfo a_boss)
@@ -522,7 +522,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			int count = list.Count;
 			while (i < count)
 			{
-				TeamBattleBossGroupInfo mInfo = list[i].mInfo;
+				TeamBattleBossGroupInfo mInfo = list[i].BossGroupInfo;
 				if (mInfo.boss_groupid == a_bossGrpId)
 				{
 					this.SetBossType(bossType);
@@ -544,7 +544,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			int count = list.Count;
 			while (i < count)
 			{
-				TeamBattleBossGroupInfo mInfo = list[i].mInfo;
+				TeamBattleBossGroupInfo mInfo = list[i].BossGroupInfo;
 				if (mInfo.bosses != null)
 				{
 					int j = 0;
@@ -577,7 +577,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			int count = list.Count;
 			while (i < count)
 			{
-				TeamBattleBossGroupInfo mInfo = list[i].mInfo;
+				TeamBattleBossGroupInfo mInfo = list[i].BossGroupInfo;
 				if (mInfo.stories != null)
 				{
 					int j = 0;
@@ -743,7 +743,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			}
 			else
 			{
-				UserInfo userInfo = TSingleton<GameMgr>.instance.mplayer;
+				UserInfo userInfo = TSingleton<GameMgr>.instance.User;
 				PartnerInfo partnerInfo = new PartnerInfo();
 				partnerInfo.userid = userInfo.userid;
 				partnerInfo.name = a_partners[j].name;
@@ -841,7 +841,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		this.m_recv_callback = a_func;
 		// In FREE continue mode no request is sent. The callback gets a success result with code 0
 		// at once.
-		if (TSingleton<BattleMgr>.instance.playContinueMode == CONTINUE_MODE.FREE)
+		if (TSingleton<BattleMgr>.instance.continueMode == CONTINUE_MODE.FREE)
 		{
 			if (this.m_recv_callback != null)
 			{
@@ -857,8 +857,8 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		// progress is the next continue number: continueCount + 1. The inputs and enemy-dead bits
 		// are sent along with it.
 		teamBattleSoloContinueSendData.progress = TSingleton<BattleMgr>.instance.continueCount + 1;
-		teamBattleSoloContinueSendData.input_cmd = TSingleton<BattleMgr>.instance.playSimulation.getInputCmds();
-		teamBattleSoloContinueSendData.enemy_dead_bit = TSingleton<BattleMgr>.instance.playSimulation.getEnemyDeadBits();
+		teamBattleSoloContinueSendData.input_cmd = TSingleton<BattleMgr>.instance.battleFunction.getInputCmds();
+		teamBattleSoloContinueSendData.enemy_dead_bit = TSingleton<BattleMgr>.instance.battleFunction.getEnemyDeadBits();
 		ProtoMgr.instance.isContinueCommand = true;
 		ProtoMgr.instance.TeamBattleSoloContinueSend(teamBattleSoloContinueSendData);
 	}
@@ -869,7 +869,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		{
 			TSingleton<GameMgr>.instance.setUserInfoCoin(a_recvData.coin, a_recvData.coin_free);
 			this.mbsvFreeContinueCnt = a_recvData.free_continue_remain;
-			TSingleton<BattleMgr>.instance.playSimulation.updateContinueMode();
+			TSingleton<BattleMgr>.instance.battleFunction.updateContinueMode();
 		}
 		this.m_recv_callback.Invoke(a_cmnData);
 	}
@@ -933,7 +933,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		sbyte active_arthur_type;
 		this.m_deck_arthur_type = (active_arthur_type = TSingleton<CardMgr>.instance.activeArthurType);
 		teamBattleMultiRoomSearchSendData.deck_arthur_type = active_arthur_type;
-		teamBattleMultiRoomSearchSendData.deck_arthur_type_idx = TSingleton<CardMgr>.instance.activeDeckIndex;
+		teamBattleMultiRoomSearchSendData.deck_arthur_type_idx = TSingleton<CardMgr>.instance.select_deck_arthur_type_idx;
 		teamBattleMultiRoomSearchSendData.pass = (this.mroomPass = a_pass);
 		teamBattleMultiRoomSearchSendData.is_rookie = (sbyte)a_isRookie;
 		teamBattleMultiRoomSearchSendData.bossid = a_boss_id;
@@ -1003,7 +1003,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		sbyte active_arthur_type;
 		this.m_deck_arthur_type = (active_arthur_type = TSingleton<CardMgr>.instance.activeArthurType);
 		teamBattleMultiRoomEnterSendData.deck_arthur_type = active_arthur_type;
-		teamBattleMultiRoomEnterSendData.deck_arthur_type_idx = TSingleton<CardMgr>.instance.activeDeckIndex;
+		teamBattleMultiRoomEnterSendData.deck_arthur_type_idx = TSingleton<CardMgr>.instance.select_deck_arthur_type_idx;
 		ProtoMgr.instance.TeamBattleMultiRoomEnterSend(teamBattleMultiRoomEnterSendData);
 	}
 
@@ -1070,7 +1070,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		this.mbsvConnecting = true;
 		// A return of -1 means the connect attempt failed at once. The callback is called with
 		// false and released. Otherwise the result comes later through onBattleSvConnect.
-		if (TSingleton<BattlesvMgr>.instance.Initialize(BattlesvMgr.PLAY_MODE.TEAMBATTLE, a_stopTimeout).teamConnect.Connect(this.mbattleSvInfo) == -1)
+		if (TSingleton<BattlesvMgr>.instance.Initialize(BattlesvMgr.PLAY_MODE.TEAMBATTLE, a_stopTimeout).m_btlsv_client.Connect(this.mbattleSvInfo) == -1)
 		{
 			this.mbsvConnecting = false;
 			if (this.m_res_callback != null)
@@ -1092,7 +1092,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		this.mbsvConnecting = true;
 		// Unlike BattleSvConnect, this reuses the existing BattlesvMgr connection object and does
 		// not initialize it again.
-		if (TSingleton<BattlesvMgr>.instance.teamConnect.Connect(this.mbattleSvInfo) == -1)
+		if (TSingleton<BattlesvMgr>.instance.m_btlsv_client.Connect(this.mbattleSvInfo) == -1)
 		{
 			this.mbsvConnecting = false;
 			if (this.m_res_callback != null)
@@ -1126,7 +1126,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		CardMgr instance = TSingleton<CardMgr>.instance;
 		this.mbsvRoomCreating = true;
 		this.m_res_str_callback = a_func;
-		TSingleton<BattlesvMgr>.instance.teamConnect.SendRoomCreateRequest(TSingleton<GameMgr>.instance.mplayer.userid, this.mbossInfo.bossid, (sbyte)this.mroomType, this.mroomPass, instance.activeArthurType, (int)this.mroomNeedRank, this.mroomNeedHp, this.mroomNeedFame, this.mbattleSvInfo.auth_token, this.mbattleSvInfo.signature, "Android");
+		TSingleton<BattlesvMgr>.instance.m_btlsv_client.SendRoomCreateRequest(TSingleton<GameMgr>.instance.User.userid, this.mbossInfo.bossid, (sbyte)this.mroomType, this.mroomPass, instance.activeArthurType, (int)this.mroomNeedRank, this.mroomNeedHp, this.mroomNeedFame, this.mbattleSvInfo.auth_token, this.mbattleSvInfo.signature, "Android");
 	}
 
 	public void onBattleSvRoomCreateRequest(int a_ret, string a_str)
@@ -1147,7 +1147,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		this.mbsvRoomEnterRequesting = true;
 		// This uses the arthur type stored by the most recent show, search, enter or reserve
 		// request, not the current active type.
-		TSingleton<BattlesvMgr>.instance.teamConnect.SendRoomEnterRequest(TSingleton<GameMgr>.instance.mplayer.userid, this.mroomInfo.roomid, this.mroomPass, this.m_deck_arthur_type, this.mbattleSvInfo.auth_token, this.mbattleSvInfo.signature, "Android");
+		TSingleton<BattlesvMgr>.instance.m_btlsv_client.SendRoomEnterRequest(TSingleton<GameMgr>.instance.User.userid, this.mroomInfo.roomid, this.mroomPass, this.m_deck_arthur_type, this.mbattleSvInfo.auth_token, this.mbattleSvInfo.signature, "Android");
 	}
 
 	public void onBattleSvRoomEnterRequest(int a_ret, string a_str)
@@ -1254,10 +1254,10 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	public void SetNowTeamBattleSceneTransitionInfo()
 	{
 		TeamBattleSceneTransitionInfo teamBattleSceneTransitionInfo = new TeamBattleSceneTransitionInfo();
-		if (TSingleton<StageMgr>.instance != null && TSingleton<StageMgr>.instance.mstageInfo.stage_quest.stageid != 0)
+		if (TSingleton<StageMgr>.instance != null && TSingleton<StageMgr>.instance.select_stage != null && TSingleton<StageMgr>.instance.select_stage.data.stageid != 0)
 		{
-			teamBattleSceneTransitionInfo.stageid = TSingleton<StageMgr>.instance.mstageInfo.stage_quest.stageid;
-			teamBattleSceneTransitionInfo.stage_areaid = TSingleton<StageMgr>.instance.mstageInfo_cache.stage_quest.areaid;
+			teamBattleSceneTransitionInfo.stageid = TSingleton<StageMgr>.instance.select_stage.data.stageid;
+			teamBattleSceneTransitionInfo.stage_areaid = TSingleton<StageMgr>.instance.return_areaid;
 		}
 		if (this.mbossInfo != null)
 		{
@@ -1268,12 +1268,12 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		teamBattleSceneTransitionInfo.is_solo = (sbyte)((this.mplayMode != TeamBtMgr.PLAY_MODE.SOLO) ? 0 : 1);
 		if (TSingleton<TowerQuestMgr>.instance != null)
 		{
-			teamBattleSceneTransitionInfo.tower_floor = TSingleton<TowerQuestMgr>.instance.mtower_floor;
+			teamBattleSceneTransitionInfo.tower_floor = TSingleton<TowerQuestMgr>.instance.questFloor;
 		}
-		teamBattleSceneTransitionInfo.towerid = TSingleton<GameMgr>.instance.mtowerid;
+		teamBattleSceneTransitionInfo.towerid = TSingleton<GameMgr>.instance.TowerId;
 		if (TSingleton<GameMgr>.instance != null)
 		{
-			TSingleton<GameMgr>.instance.mstart_transition = teamBattleSceneTransitionInfo;
+			TSingleton<GameMgr>.instance.TeamBattleSceneTransition = teamBattleSceneTransitionInfo;
 		}
 	}
 
@@ -1448,7 +1448,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			return null;
 		}
 		// The index must be in the range [0, deck_max_per_arthur) for the player.
-		if (arthurIdx < 0 || arthurIdx >= TSingleton<GameMgr>.instance.mplayer.deck_max_per_arthur)
+		if (arthurIdx < 0 || arthurIdx >= TSingleton<GameMgr>.instance.User.deck_max_per_arthur)
 		{
 			return null;
 		}
@@ -1626,7 +1626,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			}
 		}
 		// KEY groups are never added to m_boss_list[2] directly. They are kept in
-		// m_key_boss_master_list and the shown list is rebuilt from it, with mBuyForbit entries
+		// m_key_boss_master_list and the shown list is rebuilt from it, with locked (IsLock) entries
 		// moved to the end.
 		this.m_boss_list[2] = this.CreateKeyBossDataList(this.m_key_boss_master_list);
 		// eventHolding follows whether the EVENT list (index 5) has any groups after this rebuild.
@@ -1642,7 +1642,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		// by its id, not its old index. Only the KEY list (index 2) is searched, so the index is
 		// restored only when the selected group is a key group; otherwise mbossGrpSelect keeps its
 		// old value.
-		int num = this.m_boss_list[2].FindIndex((TeamBtBossData item) => item.mInfo.boss_groupid == select_boss_group_id);
+		int num = this.m_boss_list[2].FindIndex((TeamBtBossData item) => item.BossGroupInfo.boss_groupid == select_boss_group_id);
 		if (num != -1)
 		{
 			this.mbossGrpSelect = num;
@@ -1693,13 +1693,13 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			{
 				foreach (TeamBtBossData current2 in current)
 				{
-					if (current2.mInfo.bosses != null)
+					if (current2.BossGroupInfo.bosses != null)
 					{
-						for (int j = 0; j < current2.mInfo.bosses.Length; j++)
+						for (int j = 0; j < current2.BossGroupInfo.bosses.Length; j++)
 						{
-							if (current2.mInfo.bosses[j].bossid == up.bossid)
+							if (current2.BossGroupInfo.bosses[j].bossid == up.bossid)
 							{
-								current2.mInfo.bosses[j] = up;
+								current2.BossGroupInfo.bosses[j] = up;
 								current2.UpdateLockInfo();
 							}
 						}
@@ -1709,9 +1709,9 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		}
 		// The master key list shares its TeamBtBossData objects with the old shown list, so the
 		// updates above reach it too. The shown order is rebuilt afterwards because a lock change
-		// can change mBuyForbit.
+		// can change IsLock.
 		this.m_boss_list[2] = this.CreateKeyBossDataList(this.m_key_boss_master_list);
-		int num = this.m_boss_list[2].FindIndex((TeamBtBossData item) => item.mInfo.boss_groupid == select_boss_group_id);
+		int num = this.m_boss_list[2].FindIndex((TeamBtBossData item) => item.BossGroupInfo.boss_groupid == select_boss_group_id);
 		if (num != -1)
 		{
 			this.mbossGrpSelect = num;
@@ -1728,7 +1728,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		for (int i = 0; i < array.Length; i++)
 		{
 			TeamBattleBossScheduleInfo data = array[i];
-			int num = this.m_boss_list[3].FindIndex((TeamBtBossData item) => item.mInfo.boss_groupid == data.info.boss_groupid);
+			int num = this.m_boss_list[3].FindIndex((TeamBtBossData item) => item.BossGroupInfo.boss_groupid == data.info.boss_groupid);
 			if (num == -1)
 			{
 				continue;
@@ -1750,7 +1750,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			int count = list.Count;
 			while (i < count)
 			{
-				TeamBattleBossGroupInfo mInfo = list[i].mInfo;
+				TeamBattleBossGroupInfo mInfo = list[i].BossGroupInfo;
 				int j = 0;
 				int num = mInfo.bosses.Length;
 				while (j < num)
@@ -1813,7 +1813,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		{
 			return null;
 		}
-		return this.mbossList[a_index].mInfo;
+		return this.mbossList[a_index].BossGroupInfo;
 	}
 
 	public TeamBattleBossGroupInfo GetBossGroupInfo(int boss_groupid)
@@ -1822,9 +1822,9 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		{
 			foreach (TeamBtBossData current2 in current)
 			{
-				if (current2.mInfo != null && current2.mInfo.boss_groupid == boss_groupid)
+				if (current2.BossGroupInfo != null && current2.BossGroupInfo.boss_groupid == boss_groupid)
 				{
-					return current2.mInfo;
+					return current2.BossGroupInfo;
 				}
 			}
 		}
@@ -1839,11 +1839,11 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		}
 		// This assumes mInfo and its bosses array are not null. Only the group index is checked
 		// against the list.
-		if (this.mbossList[a_bossGrpIdx].mInfo.bosses.Length <= a_bossIdx)
+		if (this.mbossList[a_bossGrpIdx].BossGroupInfo.bosses.Length <= a_bossIdx)
 		{
 			return null;
 		}
-		return this.mbossList[a_bossGrpIdx].mInfo.bosses[a_bossIdx];
+		return this.mbossList[a_bossGrpIdx].BossGroupInfo.bosses[a_bossIdx];
 	}
 
 	private TeamBattleBossInfo GetBossInfoFromBossID(int a_bossGrpIdx, int a_bossid)
@@ -1853,19 +1853,19 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		{
 			return null;
 		}
-		if (this.mbossList[a_bossGrpIdx].mInfo == null)
+		if (this.mbossList[a_bossGrpIdx].BossGroupInfo == null)
 		{
 			return null;
 		}
 		// When the id is found, mbossDifSelect is also updated as a side effect, so the difficulty
 		// index matches the chosen boss.
-		int num = (this.mbossList[a_bossGrpIdx].mInfo.bosses == null) ? -1 : Array.FindIndex<TeamBattleBossInfo>(this.mbossList[a_bossGrpIdx].mInfo.bosses, (TeamBattleBossInfo item) => bossid == item.bossid);
+		int num = (this.mbossList[a_bossGrpIdx].BossGroupInfo.bosses == null) ? -1 : Array.FindIndex<TeamBattleBossInfo>(this.mbossList[a_bossGrpIdx].BossGroupInfo.bosses, (TeamBattleBossInfo item) => bossid == item.bossid);
 		if (num < 0)
 		{
 			return null;
 		}
 		this.mbossDifSelect = num;
-		return this.mbossList[a_bossGrpIdx].mInfo.bosses[num];
+		return this.mbossList[a_bossGrpIdx].BossGroupInfo.bosses[num];
 	}
 
 	private StoryTeamBattleInfo GetStoryInfoFromStoryID(int a_bossGrpIdx, int a_storyid)
@@ -1875,22 +1875,22 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		{
 			return null;
 		}
-		if (this.mbossList[a_bossGrpIdx].mInfo == null)
+		if (this.mbossList[a_bossGrpIdx].BossGroupInfo == null)
 		{
 			return null;
 		}
-		int num = (this.mbossList[a_bossGrpIdx].mInfo.stories == null) ? -1 : Array.FindIndex<StoryTeamBattleInfo>(this.mbossList[a_bossGrpIdx].mInfo.stories, (StoryTeamBattleInfo item) => storyid == item.story_teambattleid);
+		int num = (this.mbossList[a_bossGrpIdx].BossGroupInfo.stories == null) ? -1 : Array.FindIndex<StoryTeamBattleInfo>(this.mbossList[a_bossGrpIdx].BossGroupInfo.stories, (StoryTeamBattleInfo item) => storyid == item.story_teambattleid);
 		if (num < 0)
 		{
 			return null;
 		}
 		// The story index found here is kept, and later used by SetStorySelectDiffIndex.
 		this.mstoryDifSelect = num;
-		return this.mbossList[a_bossGrpIdx].mInfo.stories[num];
+		return this.mbossList[a_bossGrpIdx].BossGroupInfo.stories[num];
 	}
 
 	/// <summary>
-	/// Returns a new list in which entries with mBuyForbit come after the others. Each part keeps
+	/// Returns a new list in which entries with IsLock come after the others. Each part keeps
 	/// its input order, so the split is stable. Example: [A(forbid), B, C(forbid), D] becomes [B,
 	/// D, A, C].
 	/// </summary>
@@ -1900,7 +1900,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		List<TeamBtBossData> list2 = new List<TeamBtBossData>();
 		foreach (TeamBtBossData current in a_list)
 		{
-			if (current.mBuyForbit)
+			if (current.IsLock)
 			{
 				list2.Add(current);
 			}
@@ -1915,7 +1915,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	public bool IsAllClearNormalBossGroup()
 	{
 		// This reads only the first NORMAL group, and it throws if that list is empty.
-		return this.m_boss_list[0][0].mIsCleared;
+		return this.m_boss_list[0][0].IsDefeated;
 	}
 
 	public bool IsEventBossGroup()

@@ -330,7 +330,7 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 			TSingleton<BattlesvMgr>.instance.Initialize(BattlesvMgr.PLAY_MODE.TEAMRACE, isNeedSimulation);
 		}
 		
-		if (TSingleton<BattlesvMgr>.Instance.SvCore.Connect(m_tm_entry_data.racesv) == -1)
+		if (TSingleton<BattlesvMgr>.Instance.m_btlsv_client.Connect(m_tm_entry_data.racesv) == -1)
 		{
 			this.connectError(false);
 		}
@@ -436,7 +436,7 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 
 		CardMgr card_mgr = TSingleton<CardMgr>.Instance;
 
-		TSingleton<BattlesvMgr>.Instance.SvCore.SendRaceRoomCreateRequest(
+		TSingleton<BattlesvMgr>.Instance.m_btlsv_client.SendRaceRoomCreateRequest(
 						TSingleton<GameMgr>.Instance.ProfileData.userid,
 						m_tm_entry_data.roomid,
 						Pass,
@@ -480,7 +480,7 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 			return;
 		}
 		CardMgr card_mgr = TSingleton<CardMgr>.Instance;
-		TSingleton<BattlesvMgr>.Instance.SvCore.SendRaceRoomEnterRequest(
+		TSingleton<BattlesvMgr>.Instance.m_btlsv_client.SendRaceRoomEnterRequest(
 						TSingleton<GameMgr>.Instance.ProfileData.userid,
 						m_tm_entry_data.roomid,
 						Pass,

@@ -294,8 +294,8 @@ public class TeamSlStMItemPickerItem : DynamicPickerItem
                 // The story battle id is sent as bossid, so the battle scene treats the story like
                 // a boss.
                 _transitionInfo.bossid = _storyInfo.story_teambattleid;
-                StoryMgr.GetInstance().m_teamBattleTransitionInfo = _transitionInfo;
-                StoryMgr.GetInstance().m_storyID = _storyInfo.talkid;
+                StoryMgr.GetInstance().TeamBattleTransitionInfo = _transitionInfo;
+                StoryMgr.GetInstance().StoryId = _storyInfo.talkid;
                 StoryMgr.GetInstance().StoryTeamBattleStartSend(_storyInfo.story_teambattleid);
             },
 			null, null, null, true, Global.LAYER.N);

@@ -109,7 +109,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 			file_loader.clearCatalog();
 			file_loader.setSourceURL(null);
 
-			var asset_info = file_loader.asset_catalog.GetAssetInfo(FileLoader.modifyAssetName(UIMgr.getAssetPath("Title_TitleBase")));
+			var asset_info = file_loader.catalog.GetAssetInfo(FileLoader.modifyAssetName(UIMgr.getAssetPath("Title_TitleBase")));
 			if(asset_info != null){
 				ClearOldTitleBase(asset_info.bundle_name);
 			}
@@ -422,7 +422,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 		case RuntimePlatform.WindowsEditor:
 		case RuntimePlatform.WebGLPlayer:
 			// サーバーよりURLを取得
-			string url = Global.bridge_url;
+			string url = SettingsMgr.Instance.bridgeRegisterUrl;
 			if (!string.IsNullOrEmpty(url))
 			{
 				WebMgr.Instance.openWeb( url , false);
@@ -667,7 +667,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
         string url = refund_url;
         DialogMgr.Instance.openOneBtnDialog(
             StaticStrTable.getString(StaticStrTable.MAIN_ID.INHERIT, 0, 9),
-            StaticStrTable.format(StaticStrTable.MAIN_ID.INHERIT, 0, SettingsMgr.Instance.settings.is_alt_store ? 15 : 14, new object[]{
+            StaticStrTable.format(StaticStrTable.MAIN_ID.INHERIT, 0, SettingsMgr.Instance.settings.isBrowserMarket ? 15 : 14, new object[]{
                 coin
             }),
             StaticStrTable.getString(StaticStrTable.MAIN_ID.COMMON, 0, 2),
@@ -1091,14 +1091,14 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 			// a new one is built from the loader's catalog.
 			if (patch_system != null)
 			{
-				patch_system.setSourceURL(file_loader.source_url);
+				patch_system.setSourceURL(file_loader.sourceURL);
 			}
 			else
 			{
 				// This path reads file_loader's members without a null check, so the FileLoader
 				// service must exist when download_patch is on.
 				patch_system = ServiceLocator<PatchSystem>.instance;
-				patch_system.initialize(file_loader.asset_catalog, file_loader.source_url);
+				patch_system.initialize(file_loader.catalog, file_loader.sourceURL);
 			}
 			patch_system.requestPatchList(onRecvPatchList);
 		}
@@ -1127,7 +1127,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 		}
 
 		var patch_system = ServiceLocator<PatchSystem>.Instance;
-		var baseBundleInfos = patch_system.getUpdateBundles( (int) PatchSystem.PATCH_SYSTEM_LIST_TYPE.BASE);
+		var baseBundleInfos = patch_system.getUpdateBundles( (int) PatchSystem.Category.CONTAINER);
 		
 		// DL対象があるかどうか
 		int is_dl_necessary = 0;
@@ -1136,7 +1136,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 			// A zero-length base list means no base download is needed. The diff list is skipped
 			// when the init_dl_complete flag is 1. Result: 0 means the base patch must download, 1
 			// means only diffs are pending, and 2 means nothing is pending.
-			if (PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), 0) == 1 || patch_system.getUpdateBundles( (int) PatchSystem.PATCH_SYSTEM_LIST_TYPE.DIFF).Count == 0){
+			if (PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), 0) == 1 || patch_system.getUpdateBundles( (int) PatchSystem.Category.TUTORIAL).Count == 0){
 				// 差分もない
 				is_dl_necessary = 2;
 			}
@@ -1159,7 +1159,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 		}
 		else
 		{// ベースパッチのダウンロードが必要
-			patch_system.requestPatchData( (int) PatchSystem.PATCH_SYSTEM_LIST_TYPE.BASE, onRecvPatchData);
+			patch_system.requestPatchData( (int) PatchSystem.Category.CONTAINER, onRecvPatchData);
 			
 			// Banners are hidden only while the request has actually left the patch system
 			// updating.

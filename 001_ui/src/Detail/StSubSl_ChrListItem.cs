@@ -27,7 +27,7 @@ public class StSubSl_ChrListItem : ui.common.DynamicPickerItem
 			}
 			
 			StoryMgr storyMgr = TSingleton<StoryMgr>.instance;
-			proto.StorySubSectionInfo[] chara = storyMgr.m_oStorySubShowReceiveData.characters[storyMgr.m_nSelectCharaTgl].sections;
+			proto.StorySubSectionInfo[] chara = storyMgr.SubShowData.characters[storyMgr.SubCharaIndex].sections;
 			return string.Format(SoundMgr.CHARACTER_VOICE_FILE_NAME_FORMAT, chara[m_index].story_sub_sectionid); 
 		}
 	}
@@ -35,7 +35,7 @@ public class StSubSl_ChrListItem : ui.common.DynamicPickerItem
 	{
 		get{
 			StoryMgr storyMgr = TSingleton<StoryMgr>.instance;
-			proto.StorySubSectionInfo[] chara = storyMgr.m_oStorySubShowReceiveData.characters[storyMgr.m_nSelectCharaTgl].sections;
+			proto.StorySubSectionInfo[] chara = storyMgr.SubShowData.characters[storyMgr.SubCharaIndex].sections;
 			return chara[m_index].story_sub_sectionid;
 		}
 	}
@@ -118,7 +118,7 @@ public class StSubSl_ChrListItem : ui.common.DynamicPickerItem
 		// 選択決定.
 		if(a)
 		{
-			TSingleton<StoryMgr>.instance.m_nSelectSubStoryIndex = m_index;
+			TSingleton<StoryMgr>.instance.SubStoryIndex = m_index;
 			m_instance.SubStoryChrPanelClick();
 		}
 		
@@ -131,7 +131,7 @@ public class StSubSl_ChrListItem : ui.common.DynamicPickerItem
 		
 		if(isSelectItem() && m_instance != null)
 		{
-			TSingleton<StoryMgr>.instance.m_nSelectSubStoryIndex = m_index;
+			TSingleton<StoryMgr>.instance.SubStoryIndex = m_index;
 			m_instance.SubStoryChrPanelSelect();
 		}
 		
@@ -142,25 +142,25 @@ public class StSubSl_ChrListItem : ui.common.DynamicPickerItem
 	{
 		StoryMgr storyMgr = TSingleton<StoryMgr>.instance;
 		proto.StorySubSectionInfo[] chara = null;
-		if(storyMgr.m_oStorySubShowReceiveData != null)
+		if(storyMgr.SubShowData != null)
 		{
-			chara = storyMgr.m_oStorySubShowReceiveData.characters[storyMgr.m_nSelectCharaTgl].sections;
+			chara = storyMgr.SubShowData.characters[storyMgr.SubCharaIndex].sections;
 		}
 		else
 		{
-			proto.StorySubShowReceiveData oStorySubShowReceiveData = TSingleton<StoryMgr>.instance.m_oStorySubShowReceiveData;
+			proto.StorySubShowReceiveData oStorySubShowReceiveData = TSingleton<StoryMgr>.instance.SubShowData;
 			
 			if(oStorySubShowReceiveData == null)
 			{
 				return false;
 			}
 			
-			if(m_index >= oStorySubShowReceiveData.characters[storyMgr.m_nSelectCharaTgl].sections.Length)
+			if(m_index >= oStorySubShowReceiveData.characters[storyMgr.SubCharaIndex].sections.Length)
 			{
 				return false;
 			}
 			
-			chara = oStorySubShowReceiveData.characters[storyMgr.m_nSelectCharaTgl].sections;
+			chara = oStorySubShowReceiveData.characters[storyMgr.SubCharaIndex].sections;
 		}
 
 		switch(chara[m_index].story_sub_section_type)
@@ -371,8 +371,8 @@ namespace Detail
 		public void SubStoryChrPanelSelect()
 		{
 			StoryMgr storyMgr = TSingleton<StoryMgr>.instance;
-			proto.StorySubCharaInfo chara = storyMgr.m_oStorySubShowReceiveData.characters[storyMgr.m_nSelectCharaTgl];
-			proto.StorySubSectionInfo data = chara.sections[TSingleton<StoryMgr>.instance.m_nSelectSubStoryIndex];
+			proto.StorySubCharaInfo chara = storyMgr.SubShowData.characters[storyMgr.SubCharaIndex];
+			proto.StorySubSectionInfo data = chara.sections[TSingleton<StoryMgr>.instance.SubStoryIndex];
 			instance.SetCharaImage(data.pictid);
 		}
 		

@@ -113,6 +113,10 @@ namespace battle
 			{
 				return m_battle_idx;
 			}
+			set
+			{
+				m_battle_idx = value;
+			}
 		}
 
 		public int NextBattleIdx
@@ -214,6 +218,30 @@ namespace battle
 				m_battle_speed_mode = value;
 			}
 		}
+
+		// Battle state that BattleMgr reads through; the mode functions set it while the battle
+		// runs. Ids and the turn start at -1 (unknown), retire and skip start allowed.
+		protected bool m_is_retire_enable = true;
+		protected bool m_is_skip_enable = true;
+		protected bool m_is_clear;
+		protected bool m_is_pause;
+		protected int m_stage_id = -1;
+		protected int m_quest_id = -1;
+		protected int m_floor_id = -1;
+		protected int m_turn_no = -1;
+		protected int m_continue_count;
+		protected int m_retry_count;
+
+		public bool isRetireEnable { get { return m_is_retire_enable; } set { m_is_retire_enable = value; } }
+		public bool isSkipEnable { get { return m_is_skip_enable; } set { m_is_skip_enable = value; } }
+		public bool isClear { get { return m_is_clear; } set { m_is_clear = value; } }
+		public bool isPause { get { return m_is_pause; } set { m_is_pause = value; } }
+		public int stageID { get { return m_stage_id; } set { m_stage_id = value; } }
+		public int questID { get { return m_quest_id; } set { m_quest_id = value; } }
+		public int floorID { get { return m_floor_id; } set { m_floor_id = value; } }
+		public int turnNo { get { return m_turn_no; } set { m_turn_no = value; } }
+		public int continueCount { get { return m_continue_count; } set { m_continue_count = value; } }
+		public int retryCount { get { return m_retry_count; } set { m_retry_count = value; } }
 
 		public virtual bool initialize(BATTLE5_MODE battle_mode, bool is_2d)
 		{
@@ -578,7 +606,7 @@ namespace battle
 				break;
 			}
 			}
-			Dbg.LogBattle(string.Concat((object)global::System.Reflection.MethodBase.GetCurrentMethod().Name + ": error! battle_mode=" + BattleMode), logcatonly: true);
+			Dbg.LogBattle(string.Concat((object)global::System.Reflection.MethodBase.GetCurrentMethod().Name + ": error! battle_mode=" + BattleMode));
 			return -1;
 		}
 
@@ -614,7 +642,7 @@ namespace battle
 				break;
 			}
 			}
-			Dbg.LogBattle(string.Concat((object)global::System.Reflection.MethodBase.GetCurrentMethod().Name + ": error! battle_mode=" + BattleMode), logcatonly: true);
+			Dbg.LogBattle(string.Concat((object)global::System.Reflection.MethodBase.GetCurrentMethod().Name + ": error! battle_mode=" + BattleMode));
 			return ENEMY_TYPE.MOB;
 		}
 
@@ -647,7 +675,7 @@ namespace battle
 				{
 					return type switch
 					{
-						TEAMBATTLE_MINISTORY.START => resEnd2.start_talkscript[battle_idx], 
+						TEAMBATTLE_MINISTORY.BATTLE_START => resEnd2.start_talkscript[battle_idx], 
 						_ => resEnd2.end_talkscript[battle_idx], 
 					};
 				}
@@ -657,7 +685,7 @@ namespace battle
 			case BATTLE5_MODE.TEAMRACE:
 				return string.Empty;
 			}
-			Dbg.LogBattle(string.Concat((object)global::System.Reflection.MethodBase.GetCurrentMethod().Name + ": error! battle_mode=" + BattleMode), logcatonly: true);
+			Dbg.LogBattle(string.Concat((object)global::System.Reflection.MethodBase.GetCurrentMethod().Name + ": error! battle_mode=" + BattleMode));
 			return string.Empty;
 		}
 
@@ -687,7 +715,7 @@ namespace battle
 				{
 					return type switch
 					{
-						TEAMBATTLE_MINISTORY.START => resEnd2.start_talkid[battle_idx], 
+						TEAMBATTLE_MINISTORY.BATTLE_START => resEnd2.start_talkid[battle_idx], 
 						_ => resEnd2.end_talkid[battle_idx], 
 					};
 				}
@@ -697,7 +725,7 @@ namespace battle
 			case BATTLE5_MODE.TEAMRACE:
 				return 0;
 			}
-			Dbg.LogBattle(string.Concat((object)global::System.Reflection.MethodBase.GetCurrentMethod().Name + ": error! battle_mode=" + BattleMode), logcatonly: true);
+			Dbg.LogBattle(string.Concat((object)global::System.Reflection.MethodBase.GetCurrentMethod().Name + ": error! battle_mode=" + BattleMode));
 			return 0;
 		}
 
@@ -1011,7 +1039,7 @@ namespace battle
 						{
 							// Any existing buddy effect on the model is removed before the player
 							// model is set again.
-							modelInfo.model.effect.DeleteBuddyEffect();
+							modelInfo.modelAnimation.EventCall.DeleteBuddyEffect();
 						}
 						if (memberData2.arthur.isBurst() && memberData2.arthur.isBurstChangeModel())
 						{
@@ -1122,7 +1150,7 @@ namespace battle
 					// other modes instead of resuming.
 					if (TSingleton<BattleParamMgr>._instance.BattleEndType != 0)
 					{
-						switch (TSingleton<BattleMgr>._instance.BattleMode)
+						switch (TSingleton<BattleMgr>._instance.battleMode)
 						{
 						case BATTLE5_MODE.PVP_ONLINE:
 							TSingleton<BattleDirectionMgr>._instance.resultDirection.cbBattleEndDirectEnd();

@@ -150,7 +150,7 @@ namespace battle
             TSingleton<BattleDamageMgr>.instance.complete_callback = cbEffectEnd;
 
             // 被ダメージ者を検索
-            BATTLE5_MEMBER_TYPE target_type = ( BATTLE5_MEMBER_TYPE )result_cmd.main_cmd.args[1];
+            BATTLE5_MEMBER_TYPE target_type = ( BATTLE5_MEMBER_TYPE )result_cmd.cmd.args[1];
 
             // 回復演出指示数更新
             remaining_heal_direction = 0;

@@ -56,19 +56,19 @@ namespace battle
             SkillRoleCsvData data = null;
             bool flag = false;
             // Other commands leave actor and target as NONE and skill_id as -1.
-            switch (this.m_rescmdgrp.ࡠ.cmd)
+            switch (this.m_rescmdgrp.cmd.cmd)
             {
                 case BATTLE5_RESULT_CMD.CARD_SKILL:
                 case BATTLE5_RESULT_CMD.SPHR_SKILL:
-                    actor_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.ࡠ[0]);
-                    target_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.ࡠ[3]);
-                    skill_id = this.m_rescmdgrp.ࡠ[8];
+                    actor_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.cmd[0]);
+                    target_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.cmd[3]);
+                    skill_id = this.m_rescmdgrp.cmd[8];
                     data = TSingleton<SkillDataContainer>.ࠚ.getPlayerSkillRoleCsvData(skill_id);
                     break;
 
                 case BATTLE5_RESULT_CMD.HOLD_SKILL:
-                    target_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.ࡠ[4]);
-                    skill_id = this.m_rescmdgrp.ࡠ[8];
+                    target_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.cmd[4]);
+                    skill_id = this.m_rescmdgrp.cmd[8];
                     // For a hold skill the same member is both the actor and the target.
                     actor_type = target_type;
                     data = TSingleton<SkillDataContainer>.ࠚ.getSkillRoleCsvData(skill_id);

@@ -51,8 +51,8 @@ namespace battle
                 return false;
             }
             BATTLE5_MEMBER_TYPE actor_type = BATTLE5_MEMBER_TYPE.ENEMY1;
-            BATTLE5_MEMBER_TYPE target_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.ࡠ[2]);
-            int enemy_action_id = this.m_rescmdgrp.ࡠ[5];
+            BATTLE5_MEMBER_TYPE target_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.cmd[2]);
+            int enemy_action_id = this.m_rescmdgrp.cmd[5];
             SkillRoleCsvData data = TSingleton<SkillDataContainer>.ࠚ.getEnemySkillRoleCsvData(enemy_action_id);
             bool flag = false;
             TSingleton<BattleDamageMgr>.ࠚ.setDamageData(actor_type, enemy_action_id, this.m_rescmdgrp);

@@ -305,7 +305,7 @@ namespace battle
 			if (TSingleton<BattleMgr>.getInstance() != null)
 			{
 				BattleMgr mgr = TSingleton<BattleMgr>.getInstance();
-				switch(mgr.battle_speed_mode)
+				switch(mgr.battleSpeedMode)
 				{
 					case BATTLE_SPEED_MODE.SPEED_DEFAULT:	return 1.0f;
 					case BATTLE_SPEED_MODE.SPEED_UP1:	return 1.5f;
@@ -381,7 +381,7 @@ namespace battle
 			{
 				// Only team battle, online PvP and team race count as online. Offline PvP and
 				// story do not.
-				switch (TSingleton<BattleMgr>.getInstance().getBattleMode())
+				switch (TSingleton<BattleMgr>.getInstance().battleMode)
 				{
 					case BATTLE5_MODE.TEAMBATTLE:
 					case BATTLE5_MODE.PVP_ONLINE:
@@ -407,7 +407,7 @@ namespace battle
 			else
 			{
 				// Multi-battle excludes both PvP modes, even online PvP.
-				switch (TSingleton<BattleMgr>.getInstance().getBattleMode())
+				switch (TSingleton<BattleMgr>.getInstance().battleMode)
 				{
 					case BATTLE5_MODE.TEAMBATTLE:
                     case BATTLE5_MODE.TEAMRACE:
@@ -431,7 +431,7 @@ namespace battle
 			}
 			else
 			{
-				switch (TSingleton<BattleMgr>.getInstance().getBattleMode())
+				switch (TSingleton<BattleMgr>.getInstance().battleMode)
 				{
 					case BATTLE5_MODE.PVP:
 					case BATTLE5_MODE.PVP_ONLINE:
@@ -487,7 +487,7 @@ namespace battle
 			}
 
 			// 各モードに応じた個別の事情で判定する
-			switch (TSingleton<BattleMgr>.getInstance().getBattleMode())
+			switch (TSingleton<BattleMgr>.getInstance().battleMode)
 			{
 				// TeamBattleの場合はできない.
 				case BATTLE5_MODE.TEAMBATTLE: return false;

@@ -28,7 +28,7 @@ namespace battle
 				if( battleFunction == null ){
 					return BATTLE5_MODE.EXPLORE;
 				}
-				return battleFunction.battleMode;
+				return battleFunction.BattleMode;
 			}
 		}
 
@@ -37,7 +37,7 @@ namespace battle
 				if( battleFunction == null ){
 					return CONTINUE_MODE.NONE;
 				}
-				return battleFunction.continueMode;
+				return battleFunction.ContinueMode;
 			}
 		}
 
@@ -115,7 +115,7 @@ namespace battle
 				if( battleFunction == null ){
 					return -1;
 				}
-				return battleFunction.waveNo;
+				return battleFunction.BattleIdx;
 			}
 		}
 
@@ -124,7 +124,7 @@ namespace battle
 				if( battleFunction == null ){
 					return -1;
 				}
-				return battleFunction.waveMax;
+				return battleFunction.BattleMax;
 			}
 		}
 
@@ -142,13 +142,13 @@ namespace battle
 				if( battleFunction == null ){
 					return NEXTBATTLE_TYPE.NONE;
 				}
-				return battleFunction.nextBattleType;
+				return battleFunction.NextBattleType;
 			}
 			set{
 				if( battleFunction == null ){
 					return;
 				}
-				battleFunction.nextBattleType = value;
+				battleFunction.NextBattleType = value;
 			}
 		}
 
@@ -206,13 +206,13 @@ namespace battle
 				if( battleFunction == null ){
 					return BATTLE_SPEED_MODE.SPEED_DEFAULT;
 				}
-				return battleFunction.battleSpeedMode;
+				return battleFunction.BattleSpeedMode;
 			}
 			set{
 				if( battleFunction == null ){
 					return;
 				}
-				battleFunction.battleSpeedMode = value;
+				battleFunction.BattleSpeedMode = value;
 				if( TMonoBehaviourSingleton< SpeedChangeBtn >.instance != null ) {
 					TMonoBehaviourSingleton< SpeedChangeBtn >.instance.onChangeSpeedMode();
 				}
@@ -230,7 +230,7 @@ namespace battle
 		public bool initialize( BATTLE5_MODE battle_mode, bool is_continue ){
 			// Auto-clear stays off for the battle's lifetime and is switched back on in release.
 			if( ServiceLocator< FileLoader >.instance != null ) {
-				ServiceLocator< FileLoader >.instance.isAutoClear = false;
+				ServiceLocator< FileLoader >.instance.autoClearCache = false;
 			}
 
 			// A previous battle function is released first so re-initializing never leaves two
@@ -275,7 +275,7 @@ namespace battle
 				m_function = null;
 			}
 			if( ServiceLocator< FileLoader >.instance != null ) {
-				ServiceLocator< FileLoader >.instance.isAutoClear = true;
+				ServiceLocator< FileLoader >.instance.autoClearCache = true;
 			}
 			if( m_movie != null ) {
 				m_movie.release();
@@ -326,7 +326,7 @@ namespace battle
 					// battle server path falls through to the TOP scene change.
 					if( BattleDefs.isOnlineBattle() ) {
 						if( TSingleton< BattlesvMgr >.instance != null ) {
-							TSingleton< BattlesvMgr >.instance.client.SendRetire();
+							TSingleton< BattlesvMgr >.instance.m_btlsv_client.SendRetire();
 							TSingleton< BattlesvMgr >.instance.retire();
 						}
 						if( TSingleton< PvPsvMgr >.instance != null ) {
@@ -344,7 +344,7 @@ namespace battle
 					}
 					
 					// TOPに移動.
-					TSingleton<SimpleSceneMgr>.instance.setNextSceneID( (int)SCENE_ID.TOP, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0 );
+					TSingleton<SimpleSceneMgr>.instance.setNextSceneID( (int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0 );
 					break;
 			}
 		}

@@ -336,7 +336,7 @@ namespace battle{
 			case BATTLE5_MODE.TEAMRACE:
 			{
 				EnemyPartyCsvData enemy_party_data =
-					TSingleton<EnemyPartyDataContainer>.instance.getEnemyPartyCsvData( TSingleton<BattleMgr>.instance.encount_data.getEnemyPartyID() );
+					TSingleton<EnemyPartyDataContainer>.instance.getEnemyPartyCsvData( TSingleton<BattleMgr>.instance.battleFunction.getEnemyPartyID() );
 				if( enemy_party_data != null )
 				{
 					for( int battle_index=0; battle_index < Const.ENEMY_BATTLE_MAX; ++battle_index )
@@ -346,7 +346,7 @@ namespace battle{
 				}
 
 				// This reads encount_data for the boss flag even when no party data was found.
-				TSingleton<BattleMgr>.instance.is_boss_battle = BattleDefs.isBoss( TSingleton<BattleMgr>.instance.encount_data.getEnemyType() );
+				TSingleton<BattleMgr>.instance.battleFunction.IsBoss = BattleDefs.isBoss( TSingleton<BattleMgr>.instance.battleFunction.getEnemyType() );
 			}
 				break;
 			case BATTLE5_MODE.PVP:
@@ -1984,9 +1984,9 @@ namespace battle{
 						// Drops are taken only from the current battle of the start data. Within
 						// it, only entries whose enemy_idx equals this slot's battle_index are
 						// used.
-						if( TSingleton<BattleMgr>.instance.battle_index < start_data.battles.Length )
+						if( TSingleton<BattleMgr>.instance.battleFunction.BattleIdx < start_data.battles.Length )
 						{
-							proto.TeamBattleSoloBattleInfo battle = start_data.battles[ TSingleton<BattleMgr>.instance.battle_index ];
+							proto.TeamBattleSoloBattleInfo battle = start_data.battles[ TSingleton<BattleMgr>.instance.battleFunction.BattleIdx ];
 							if( battle.drop != null )
 							{
 								for( int drop_index=0; drop_index < battle.drop.Length; ++drop_index )

@@ -213,7 +213,7 @@ namespace battle {
 		public override void Start(Action<string> callback) {
 			// The enemy type is read from the BattleMgr singleton at call time, so it must be set
 			// before Start runs.
-			IntPtr ptr					= m_dll_import.Start(TSingleton<BattleMgr>.I.ica.getEnemyType());
+			IntPtr ptr					= m_dll_import.Start(TSingleton<BattleMgr>.I.battleFunction.getEnemyType());
 			string cmd					= ConvertIntPtr2String(ptr);
 			callback(cmd);
 		}

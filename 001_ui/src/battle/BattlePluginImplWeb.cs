@@ -220,7 +220,7 @@ namespace battle
 				return;
 			}
 
-			var enemyType = TSingleton<BattleMgr>.ࠚ.ica.getEnemyType();
+			var enemyType = TSingleton<BattleMgr>.ࠚ.battleFunction.getEnemyType();
 			var command = GetBattleAPICommand(BATTLE_PROTO_API.START, enemyType);
 
 			SendBattleAPIAsync(command, callback);
@@ -750,8 +750,8 @@ namespace battle
 
 		private void OnComeback(int primaryValue, int secondaryValue, string response)
 		{
-			TSingleton<BattleMgr>.jcu.ici = primaryValue;
-			TSingleton<BattleMgr>.jcu.icj = secondaryValue;
+			TSingleton<BattleMgr>.jcu.battleFunction.BattleIdx = primaryValue;
+			TSingleton<BattleMgr>.jcu.battleFunction.setProgress(secondaryValue);
 
 			TSingleton<BattleResultCmdMgr>.jcu.notifyRoomComeback();
 			TSingleton<BattleResultCmdMgr>.jcu.onRecvAdd("RecvRoomComeback", response, false, false, false);

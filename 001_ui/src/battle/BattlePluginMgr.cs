@@ -115,7 +115,7 @@ namespace battle
 			if (TSingleton<BattleMgr>.instance.m_battle_count != 0) {
 				return;
 			}
-			TSingleton<BattleMgr>.instance.replay_data.setFirstInputCmd(this.m_plugin.battle5_api_input_cmd_get());
+			TSingleton<BattleMgr>.instance.battleFunction.setFirstInputCmd(this.m_plugin.battle5_api_input_cmd_get());
 		}
 		
 		/// <summary>
@@ -160,7 +160,7 @@ namespace battle
 				}
 				dead_flag |= 1 << (i & 31);
 			}
-			TSingleton<BattleMgr>.instance.replay_data.setReport(input_cmd, dead_flag);
+			TSingleton<BattleMgr>.instance.battleFunction.setReport(input_cmd, dead_flag);
 		}
 		
 		/// <summary>
@@ -820,7 +820,7 @@ namespace battle
 			if (arthurPanel.m_is_waiting) {
 				return;
 			}
-			ARTHUR_OPERATE_MODE operate_mode = TSingleton<BattleMgr>.instance.operate_mode;
+			ARTHUR_OPERATE_MODE operate_mode = TSingleton<BattleMgr>.instance.arthur_operate_mode;
 			switch (operate_mode) {
 			case ARTHUR_OPERATE_MODE.ALL_MANUAL:
 				if (!memberData.arthur.playlog.isPlayPlayLog()) {
@@ -887,7 +887,7 @@ namespace battle
 			}
 			for (int i = (int)(Const.BATTLE5_USER_MAX - 1); i >= 0; i--) {
 				ui.battle.ArthurPanelBase arthurPanelBase = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.instance.m_usrArthurPanels[i];
-				MemberData memberData = TSingleton<BattleParamMgr>.instance.getMemberData(arthurPanelBase.m_member_type);
+				MemberData memberData = TSingleton<BattleParamMgr>.instance.getMemberData(arthurPanelBase.memberType);
 				if (memberData == null) {
 					continue;
 				}
@@ -904,9 +904,9 @@ namespace battle
 					continue;
 				}
 				if (memberData.arthur.hands_data.getDecideHandSlots().Length <= 0) {
-					this.CPUCardPlay(arthurPanelBase.m_member_type);
+					this.CPUCardPlay(arthurPanelBase.memberType);
 				} else {
-					this.UserCardPlay(arthurPanelBase.m_member_type);
+					this.UserCardPlay(arthurPanelBase.memberType);
 				}
 			}
 		}

@@ -394,7 +394,7 @@ namespace battle
 		/// Pulls commands of one type out of the front group and applies them at once; with
 		/// is_delete false the commands are left in the group as well.
 		/// </summary>
-		protected void execExtract(BATTLE5_RESULT_CMD resCmdID, bool is_delete, bool is_num)
+		protected void execExtract(BATTLE5_RESULT_CMD resCmdID, bool is_delete = false, bool is_num = false)
 		{
 			if (this.m_res_cmd_grp_list.Count <= 0)
 			{

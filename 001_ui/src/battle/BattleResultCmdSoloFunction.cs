@@ -241,8 +241,8 @@ namespace battle
 					TSingleton<BattleDirectionMgr>.I.notifyContinue();
 					return;
 				}
-				else if(TSingleton<BattleMgr>.I.getWaveNo() == 0
-					|| TSingleton<BattleMgr>.I.getBattleMode() == BATTLE5_MODE.STORY)
+				else if(TSingleton<BattleMgr>.I.waveNo == 0
+					|| TSingleton<BattleMgr>.I.battleMode == BATTLE5_MODE.STORY)
 				{
 					// コンティニュー待ちのメンバーを取得する
 					BATTLE5_MEMBER_TYPE[] contiune_num = TSingleton<BattleParamMgr>.I.getContinueWaitList();

@@ -131,7 +131,7 @@ namespace battle
 			case "RecvApiGameOver":
 				// Unlike solo mode, the continue end direction also needs a wave number other than
 				// 0.
-				if (TSingleton<BattleParamMgr>.I.getContinueWaitNum() <= 0 && TSingleton<BattleMgr>.I.getWaveNo() != 0)
+				if (TSingleton<BattleParamMgr>.I.getContinueWaitNum() <= 0 && TSingleton<BattleMgr>.I.waveNo != 0)
 				{
 					m_wait_direction = true;
 					TSingleton<BattleDirectionMgr>.I.notifyContinueEnd();
@@ -189,7 +189,7 @@ namespace battle
 					break;
 				case "RecvApiGameOver":
 					if(TSingleton<BattlesvMgr>.I==null) break;
-					if (TSingleton<BattleParamMgr>.I.getContinueWaitNum() <= 0 && TSingleton<BattleMgr>.I.getWaveNo() != 0)
+					if (TSingleton<BattleParamMgr>.I.getContinueWaitNum() <= 0 && TSingleton<BattleMgr>.I.waveNo != 0)
 					{
 						TSingleton<BattlesvMgr>.I.ine.SendGameOverPhaseFinish();
 					}

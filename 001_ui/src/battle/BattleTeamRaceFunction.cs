@@ -86,7 +86,7 @@ namespace battle
     		{
     			// Both branches start the battle, so continue_mode does not change the outcome
     			// here.
-    			if (TSingleton<BattleMgr>.instance.continue_mode == 0)
+    			if (TSingleton<BattleMgr>.instance.continueMode == 0)
     			{
     				_battleStart();
     			}

@@ -191,7 +191,7 @@ namespace battle
 				{
 					return false;
 				}
-				BATTLE5_MODE battle_MODE = TSingleton<BattleMgr>.ࠚ.ࢳ;
+				BATTLE5_MODE battle_MODE = TSingleton<BattleMgr>.ࠚ.battleMode;
 				bool flag2 = battle_MODE == BATTLE5_MODE.PVP_ONLINE;
 				if (flag2)
 				{

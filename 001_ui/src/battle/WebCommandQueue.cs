@@ -208,12 +208,12 @@ namespace battle
 			}
 
 			private void LockBattleDirectionWait() {
-				if(BattleDirectionMgr.I == null || BattleDirectionMgr.I.battleController == null) return;
-				BattleDirectionMgr.I.battleController.BeginWaitEndCallback();
+				if(BattleDirectionMgr.I == null || BattleDirectionMgr.I.direction == null) return;
+				BattleDirectionMgr.I.direction.BeginWaitEndCallback();
 			}
 			private void UnockBattleDirectionWait() {
-				if(BattleDirectionMgr.I == null || BattleDirectionMgr.I.battleController == null) return;
-				BattleDirectionMgr.I.battleController.EndWaitEndCallback();
+				if(BattleDirectionMgr.I == null || BattleDirectionMgr.I.direction == null) return;
+				BattleDirectionMgr.I.direction.EndWaitEndCallback();
 			}
 
 			private class RetryDataFook : proto.ProtoGen {

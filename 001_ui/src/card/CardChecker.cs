@@ -282,11 +282,11 @@ namespace card {
 			CardFusionDataPool card_fusion_data_pool = CardFusionDataPool.instance;
 
 			// When the fusion data pool flag is off, no fame warning is possible.
-			if (!card_fusion_data_pool.igi) {
+			if (!card_fusion_data_pool.IsCard) {
 				return false;
 			}
 
-			CardInfo base_ci = cm.GetCardInfoFromUniqID (card_fusion_data_pool.unique_id);
+			CardInfo base_ci = cm.GetCardInfoFromUniqID (card_fusion_data_pool.ExpBaseUniqueID);
 			CardCsvData base_ccd = CardDataContainer.instance.getCardCsvData (base_ci.cardid);
 
 			int base_fame = base_ci.fame;
@@ -383,14 +383,14 @@ namespace card {
 			CardMgr cm = CardMgr.instance;
 			CardFusionDataPool card_fusion_data_pool = CardFusionDataPool.instance;
 			// When the fusion data pool flag is off, this check always returns false.
-			if (!card_fusion_data_pool.igi) {
+			if (!card_fusion_data_pool.IsCard) {
 				return false;
 			}
 
-			CardInfo base_ci = cm.GetCardInfoFromUniqID (card_fusion_data_pool.base_unique_id);
+			CardInfo base_ci = cm.GetCardInfoFromUniqID (card_fusion_data_pool.EvoBaseUniqueID);
 			// Only evolutions of type GOD can warn about excess fame. Every other evolution type
 			// returns false.
-			if (CardUtility.GetEvolutionType (base_ci.cardid, card_fusion_data_pool.evo_type) != EVOLUTION_TYPE.GOD) {
+			if (CardUtility.GetEvolutionType (base_ci.cardid, card_fusion_data_pool.EvoIndex) != EVOLUTION_TYPE.GOD) {
 				return false;
 			}
 
@@ -398,7 +398,7 @@ namespace card {
 			if (ci == null) {
 				return false;
 			}
-			CardEvoCsvData.EvoInfo.MatInfo[] mats = CardUtility.GetEvolutionMaterialInfos (base_ci.cardid, card_fusion_data_pool.evo_type);
+			CardEvoCsvData.EvoInfo.MatInfo[] mats = CardUtility.GetEvolutionMaterialInfos (base_ci.cardid, card_fusion_data_pool.EvoIndex);
 			// base_deck_index is the material's position in the input, and it is used directly as
 			// the index into the evolution material list. Position i must therefore match
 			// evolution material slot i.
@@ -486,7 +486,7 @@ namespace card {
 			CardFusionDataPool card_fusion_data_pool = CardFusionDataPool.instance;
 			// Which path runs depends on the base type recorded in the fusion data pool, not on
 			// the flag arrays. Bases that are neither sphere nor buddy are treated as cards.
-			switch (card_fusion_data_pool.base_type) {
+			switch (card_fusion_data_pool.BaseType) {
 			case CardFusionDataPool.BASE_TYPE.SPHERE:
 				return SphereExpCheckFunc (unique_ids, deck_index, is_fusion_arrey);
 			case CardFusionDataPool.BASE_TYPE.BUDDY:
@@ -504,7 +504,7 @@ namespace card {
 			CardWarehouseMgr cwm = CardWarehouseMgr.instance;
 			CardFusionDataPool card_fusion_data_pool = CardFusionDataPool.instance;
 
-			CardInfo base_ci = cm.GetCardInfoFromUniqID (card_fusion_data_pool.unique_id);
+			CardInfo base_ci = cm.GetCardInfoFromUniqID (card_fusion_data_pool.ExpBaseUniqueID);
 
 			CardCsvData base_ccd = CardDataContainer.instance.getCardCsvData (base_ci.cardid);
 
@@ -569,13 +569,13 @@ namespace card {
 						// base is already at max level while at least one material is still
 						// unused. With max level reached after two materials, the third pass
 						// returns true, warning that the third would be wasted.
-						if (base_max_lv <= CardUtility.GetLevelFromTotalExp (base_exp_table_id, base_ci.exp + fame_offset + exp_offset, base_max_lv)) {
+						if (base_max_lv <= CardUtility.GetLevelFromTotalExp (base_exp_table_id, base_ci.exp + fame_offset + exp_offset, base_max_lv, false)) {
 							return true;
 						}
 						exp_offset += info_list [i].add_exp;
 					}
 				} else {
-					if (base_max_lv <= CardUtility.GetLevelFromTotalExp (base_exp_table_id, base_ci.exp + fame_offset + exp_offset, base_max_lv)) {
+					if (base_max_lv <= CardUtility.GetLevelFromTotalExp (base_exp_table_id, base_ci.exp + fame_offset + exp_offset, base_max_lv, false)) {
 						return true;
 					}
 					// Exp from materials that are not fame-up builds up in fame_offset. It is
@@ -596,7 +596,7 @@ namespace card {
 			CardWarehouseMgr cwm = CardWarehouseMgr.instance;
 			CardFusionDataPool card_fusion_data_pool = CardFusionDataPool.instance;
 
-			SphrInfo base_si = cm.GetSphereInfo (card_fusion_data_pool.unique_id);
+			SphrInfo base_si = cm.GetSphereInfo (card_fusion_data_pool.ExpBaseUniqueID);
 			SphrCsvData base_csv = SphrContainer.instance.getData (base_si.sphrid);
 
 			List<CardInfo> card_list = new List<CardInfo> ();
@@ -671,7 +671,7 @@ namespace card {
 			CardWarehouseMgr cwm = CardWarehouseMgr.instance;
 			CardFusionDataPool card_fusion_data_pool = CardFusionDataPool.instance;
 
-			BuddyInfo base_si = cm.GetBuddyInfo (card_fusion_data_pool.unique_id);
+			BuddyInfo base_si = cm.GetBuddyInfo (card_fusion_data_pool.ExpBaseUniqueID);
 			BuddyCsvData base_csv = BuddyDataContainer.instance.getBuddyCsvData (base_si.buddyid);
 
 			List<CardInfo> card_list = new List<CardInfo> ();

@@ -44,19 +44,19 @@ namespace card_inve
 			case InventoryViewMode.Normal:
 				num = userInfo.card_container_num;
 				num2 = userInfo.card_container_max;
-				this.inventoryUI.numTitleLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 50u, 31u);
+				this.inventoryUI.numTitleLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 50, 31);
 				break;
 			case InventoryViewMode.Warehouse:
 				// The warehouse count is the total of all cards, set against card_max.
 				num = TSingleton<CardMgr>.Instance.GetAllCardNum();
 				num2 = userInfo.card_max;
-				this.inventoryUI.numTitleLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 50u, 30u);
+				this.inventoryUI.numTitleLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 50, 30);
 				break;
 			}
 			// Format 10 is below capacity, 11 is at or over; e.g. 50 of 50 uses 11.
 			if (num < num2)
 			{
-				this.inventoryUI.retentionLabel.text = StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 50u, 10u, new object[]
+				this.inventoryUI.retentionLabel.text = StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 50, 10, new object[]
 				{
 					num,
 					num2
@@ -64,7 +64,7 @@ namespace card_inve
 			}
 			else
 			{
-				this.inventoryUI.retentionLabel.text = StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 50u, 11u, new object[]
+				this.inventoryUI.retentionLabel.text = StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 50, 11, new object[]
 				{
 					num,
 					num2
@@ -92,11 +92,11 @@ namespace card_inve
 			// Hint 9 applies outside the warehouse, hint 10 inside it.
 			if (a != InventoryViewMode.Warehouse)
 			{
-				this.inventoryUI.infoLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 40u, 9u);
+				this.inventoryUI.infoLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 40, 9);
 			}
 			else
 			{
-				this.inventoryUI.infoLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 40u, 10u);
+				this.inventoryUI.infoLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 40, 10);
 			}
 		}
 	}

@@ -57,14 +57,14 @@ namespace card_inve
 		{
 			base.UpdateInventory(a);
 			CardInventorySettings instance = TSingleton<CardInventorySettings>.Instance;
-			// Sphere selections live in sphereIDs, every other view prices selectIDs as cards.
+			// Sphere selections are priced as spheres, every other view prices the selection as cards.
 			if (a != InventoryViewMode.Sphere)
 			{
-				this.inventoryUI.moneyUpdater.UpdateMoneyDisp(CardSellCalculator.CalcSellPrice(instance.cardDic, instance.selectIDs, CardSellCalculator.ListType.Card));
+				this.inventoryUI.moneyUpdater.UpdateMoneyDisp(CardSellCalculator.CalcSellPrice(instance.selectUniqIDList, instance.selectCardIDList, CardSellCalculator.ListType.Card));
 			}
 			else
 			{
-				this.inventoryUI.moneyUpdater.UpdateMoneyDisp(CardSellCalculator.CalcSellPrice(instance.cardDic, instance.sphereIDs, CardSellCalculator.ListType.Sphere));
+				this.inventoryUI.moneyUpdater.UpdateMoneyDisp(CardSellCalculator.CalcSellPrice(instance.selectUniqIDList, instance.selectSphereIDList, CardSellCalculator.ListType.Sphere));
 			}
 		}
 
@@ -88,20 +88,20 @@ namespace card_inve
 		public override void SetInformationText(InventoryViewMode a)
 		{
 			// Tag 3 is the default hint; only Material, Sphere and Buddy override it.
-			uint tagId = 3u;
+			int tagId = 3;
 			switch (a)
 			{
 			case InventoryViewMode.Material:
-				tagId = 6u;
+				tagId = 6;
 				break;
 			case InventoryViewMode.Sphere:
-				tagId = 14u;
+				tagId = 14;
 				break;
 			case InventoryViewMode.Buddy:
-				tagId = 16u;
+				tagId = 16;
 				break;
 			}
-			this.inventoryUI.infoLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 40u, tagId);
+			this.inventoryUI.infoLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 40, tagId);
 		}
 
 		public override bool IsShowWarehouseExtensionButton()

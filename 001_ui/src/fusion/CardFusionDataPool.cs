@@ -142,6 +142,7 @@ namespace fusion
 		}
 
 		public int CurrentMaterialSlot { get; set; }
+		public int EvoIndex { get; set; }	// 進化:選択中の進化先 (evo_infos のインデックス)
 
 		// バトルカード強化用のProto
 		public CardFusion2ReceiveData CardFusionReceiveData { get; set; }

@@ -40,7 +40,7 @@ namespace fusion
 
 			// An unlisted result type leaves currentController null, and notifyBack would then
 			// throw.
-			switch (TSingleton<CardFusionDataPool>.instance.resultType)
+			switch (TSingleton<CardFusionDataPool>.instance.ResultFusionResultType)
 			{
 			case FusionResultType.Exp:
 				currentController = expUIController;
@@ -132,7 +132,7 @@ namespace fusion
 		{
 			base.registAddScenes();
 
-			switch (TSingleton<CardFusionDataPool>.instance.resultType)
+			switch (TSingleton<CardFusionDataPool>.instance.ResultFusionResultType)
 			{
 			case FusionResultType.Exp:
 			case FusionResultType.Evolution:

@@ -37,6 +37,13 @@ namespace menu
             get { return m_title; }
         }
 
+        // Other names callers use for the title bar.
+        public Menu_Title titleBar { get { return m_title; } }
+        public Menu_Title header { get { return m_title; } }
+        public Menu_Title headerInfo { get { return m_title; } }
+        public Menu_Title title_module { get { return m_title; } }
+        public Menu_Title title { get { return m_title; } }
+
         public Menu_Status getMenuStatus
         {
             get { return m_status; }

@@ -178,7 +178,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
     {
       if( m_now_scene == null )
       {
-        m_now_scene = (SceneBaseBehaviour)FindObjectOfType(typeof(SceneBaseBehaviour));
+        m_now_scene = (SceneBaseBehaviour)UnityEngine.Object.FindObjectOfType(typeof(SceneBaseBehaviour));
       }
       return m_now_scene;
     }
@@ -417,14 +417,16 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
       {
         var preload_mgr = PreloadAssetsMgr.instance;
 
-        if (preload_mgr != null && preload_mgr.is_initialized == true && preload_mgr.all_preload_done == true ) {
+        // Waits here while the preload tables are still being read.
+        if (preload_mgr != null && preload_mgr.isLoaded == true && preload_mgr.isLoading == true ) {
           break;
         }
 
-        if (preload_mgr != null && preload_mgr.is_initialized == true) {
-          if (!preload_mgr.all_preload_done) {
-            // Scene-specific assets are queued only while the full preload is unfinished.
+        if (preload_mgr != null && preload_mgr.isLoaded == true) {
+          if (!preload_mgr.isLoading) {
+            // Scene-specific assets are queued once the tables are read.
             // preload() then starts the queue.
+
             preload_mgr.preloadSceneAssets((SCENE_ID)m_next_scene_id);
           }
 
@@ -533,7 +535,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
     // シーンが始まるのを待つ
     case STEP.WAIT_BEGIN_SCENE:
       // Holds here every frame until the found scene sets started.
-      if( nowScene.started == false )
+      if( nowScene.IsInitialized == false )
       {
         return;
       }
@@ -556,7 +558,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
       {
         var preload_mgr = TSingleton<PreloadAssetsMgr>.instance;
 
-        if (preload_mgr != null && preload_mgr.is_initialized == true) {
+        if (preload_mgr != null && preload_mgr.isLoaded == true) {
           preload_mgr.preload();
         }
 
@@ -619,7 +621,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
 
           if( TSingleton<QuestGuideMgr>.instance != null )
           {
-            TSingleton<QuestGuideMgr>.instance.SetupGuide( (int)GuideManager.GUIDE_TYPE.NONE );
+            TSingleton<QuestGuideMgr>.instance.SetupGuide( 0 );
           }
 
           if( this.rendition_end_callback != null )

@@ -21,16 +21,16 @@ namespace skill_filter
             switch( filterTarget )
             {
                 case FILTER_TARGET.NORMAL_SKILL:
-                    Last_Index = SkillFilterContainer.Instance.NORMAL_SKILL_LAST_INDEX;
+                    Last_Index = SkillFilterContainer.Instance.skill_filter_list.Count - 1;
                     break;
                 case FILTER_TARGET.SUPPORT_SKILL:
-                    Last_Index = SkillFilterContainer.Instance.SUPPORT_SKILL_LAST_INDEX;
+                    Last_Index = SkillFilterContainer.Instance.support_skill_filter_list.Count - 1;
                     break;
                 case FILTER_TARGET.BUDDY_SKILL:
-                    Last_Index = SkillFilterContainer.Instance.BUDDY_SKILL_LAST_FILTER_INDEX;
+                    Last_Index = SkillFilterContainer.Instance.buddy_skill_filter_list.Count - 1;
                     break;
                 case FILTER_TARGET.BUDDY_PASSIVE_SKILL:
-                    Last_Index = SkillFilterContainer.Instance.BUDDY_PASSIVE_LAST_INDEX;
+                    Last_Index = SkillFilterContainer.Instance.buddy_passive_skill_filter_list.Count - 1;
                     break;
             }
 
@@ -112,9 +112,9 @@ namespace skill_filter
         public static bool isMatchFilter( CardCsvData card, ARTHUR_TYPE arthurType, string filterName )
         {
             string Name = filterName;
-            // The filter id is the position of the matching name in FILTER_TABLE, so the table
+            // The filter id is the position of the matching name in skill_filter_list, so the table
             // order must match the ids used by getFilterCsvData.
-            int filterIndex = SkillFilterContainer.Instance.FILTER_TABLE.FindIndex( (_) => _.name.Equals( Name ) );
+            int filterIndex = SkillFilterContainer.Instance.skill_filter_list.FindIndex( (_) => _.name.Equals( Name ) );
             if ( filterIndex < 0 )
                 return false;
 
@@ -166,7 +166,7 @@ namespace skill_filter
             if ( param != null )
             {
                 // A role with no target of its own is judged by the target of the skill.
-                if ( role.role_target == SKILL_ROLE_TARGET.NONE )
+                if ( role.role_target == SKILL_ROLE_TARGET.SELECT )
                 {
                     return param.skill_target.Contains( skillData.target );
                 }
@@ -273,7 +273,7 @@ namespace skill_filter
                 var targetParam = SkillFilterContainer.Instance.getSameRoleTarget( target );
                 if ( targetParam != null )
                 {
-                    if ( role.role_target == SKILL_ROLE_TARGET.NONE )
+                    if ( role.role_target == SKILL_ROLE_TARGET.SELECT )
                     {
                         if ( !targetParam.skill_target.Contains( skillData.target ) )
                             continue;
@@ -303,7 +303,7 @@ namespace skill_filter
                 }
 
                 // ロールの数値情報が空(0)になっていたら、無条件で通過させる
-                if ( skill.param_type == SKILL_ROLE_PARAM.NONE )
+                if ( skill.param_type == SKILL_ROLE_PARAM.NULL )
                     return true;
 
                 // 数値情報が必要な場合は、ロールの情報取得
@@ -323,7 +323,7 @@ namespace skill_filter
                     int param = role.role_params[paramNum];
 
                     // 定義なし
-                    if ( type == SKILL_ROLE_PARAM.NONE )
+                    if ( type == SKILL_ROLE_PARAM.NULL )
                     {
                         break;
                     }

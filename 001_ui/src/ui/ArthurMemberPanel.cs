@@ -96,7 +96,7 @@ namespace ui
 				// do/while(false) lets the null check break out without nested ifs.
 				do {
 					if(TSingleton<BattleDirectionMgr>.instance == null)break;
-					switch(TSingleton<BattleDirectionMgr>.instance.m_step) {
+					switch(TSingleton<BattleDirectionMgr>.instance.direction.step) {
 						case BattleDirectionBase.STEP.USER_PHASE_INPUTSTART:
 						case BattleDirectionBase.STEP.USER_PHASE_INPUT:
 						// Only during input do NORMAL and HOLD toggle the select marker; in other
@@ -265,7 +265,7 @@ namespace ui
 
 				// Rebuilds hand and hold display from battle data to match the current step:
 				// unlocked during input, locked otherwise.
-				switch(TSingleton<BattleDirectionMgr>.instance.m_step) {
+				switch(TSingleton<BattleDirectionMgr>.instance.direction.step) {
 					case BattleDirectionBase.STEP.USER_PHASE_INPUTSTART:
 					case BattleDirectionBase.STEP.USER_PHASE_INPUT: {
 							setLock( false );
@@ -305,7 +305,7 @@ namespace ui
 												ArthurSelectCard selectcard = m_selectcards[ j ];
 												if( selectcard.m_card_type == hand_slot.hand.card_type
 												&&  selectcard.m_sphr_slot == hand_slot.hand.sphr_slot ) {
-													selectcard.m_select_card_obj.gameObject.SetActive( false );
+													selectcard.gameObject.SetActive( false );
 													break;
 												}
 											}

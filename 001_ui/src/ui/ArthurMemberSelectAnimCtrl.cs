@@ -23,7 +23,7 @@ namespace ui
 			public bool initialize() {
 				m_enabled = false;
 				if(TSingleton<BattleMgr>.instance != null) {
-					m_enabled = TSingleton<BattleMgr>.instance.m_mode == BATTLE5_MODE.TEAMBATTLE;
+					m_enabled = TSingleton<BattleMgr>.instance.battleMode == BATTLE5_MODE.TEAMBATTLE;
 				}
 
 				if(m_enabled) {

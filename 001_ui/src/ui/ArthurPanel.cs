@@ -87,7 +87,7 @@ namespace ui
 
 				do {
 					if(TSingleton<BattleDirectionMgr>.instance == null)break;
-					switch(TSingleton<BattleDirectionMgr>.instance.m_step) {
+					switch(TSingleton<BattleDirectionMgr>.instance.direction.step) {
 						case BattleDirectionBase.STEP.USER_PHASE_INPUTSTART:
 						case BattleDirectionBase.STEP.USER_PHASE_INPUT: {
 							switch(display) {
@@ -145,7 +145,7 @@ namespace ui
 
 				// Rebuilds all the player's input UI from battle data for the new member; unlike
 				// member panels, no decided cards are replayed during input.
-				switch(TSingleton<BattleDirectionMgr>.instance.m_step) {
+				switch(TSingleton<BattleDirectionMgr>.instance.direction.step) {
 					case BattleDirectionBase.STEP.USER_PHASE_INPUTSTART:
 					case BattleDirectionBase.STEP.USER_PHASE_INPUT: {
 						setLock( false );
@@ -328,16 +328,16 @@ namespace ui
 					// the result is hold, blank, blank, hidden.
 					TerritoryData.Hold hold = (i < member_data.arthur.territory_data.remaind_holds.Count) ? member_data.arthur.territory_data.remaind_holds[i] : null;
 					if(hold != null) {
-						holdcard.m_select_card_obj.gameObject.SetActive( true );
+						holdcard.gameObject.SetActive( true );
 						holdcard.setHold( hold.card_type, hold.sphr_slot, hold.append_card_index );
 
 						m_territory_data.setHold( hold.card_type, hold.sphr_slot, hold.append_card_index, true );
 					} else {
 						if(i < member_data.arthur.territory_data.hold_max) {
-							holdcard.m_select_card_obj.gameObject.SetActive( true );
+							holdcard.gameObject.SetActive( true );
 							holdcard.setBlank();
 						} else {
-							holdcard.m_select_card_obj.gameObject.SetActive( false );
+							holdcard.gameObject.SetActive( false );
 						}
 
 						holdcard.reset();
@@ -355,10 +355,10 @@ namespace ui
 				for(int i=0,max=m_holdcards.Length; i<max; ++i) {
 					ArthurSelectCard holdcard = m_holdcards[i];
 					if(i < member_data.arthur.territory_data.hold_max) {
-						holdcard.m_select_card_obj.gameObject.SetActive( true );
+						holdcard.gameObject.SetActive( true );
 						holdcard.setBlank();
 					} else {
-						holdcard.m_select_card_obj.gameObject.SetActive( false );
+						holdcard.gameObject.SetActive( false );
 					}
 
 					holdcard.reset();

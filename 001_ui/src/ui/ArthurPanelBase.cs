@@ -548,7 +548,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 			ArthurSelectCard		hcard = m_holdcards[i];
 			// The append card index is part of the key because several hold slots can share a type
 			// and slot and differ only by that index.
-			if (hcard.card_type == card_type && hcard.sphr_slot == sphr_slot && hcard.append_card_index == append_card_index)
+			if (hcard.card_type == card_type && hcard.sphr_slot == sphr_slot && hcard.appendState == append_card_index)
 				return hcard;
 		}
 		return null;
@@ -896,7 +896,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 			resetHolds();
 			
 			// With no direction manager, direction counts as on, so the lose voice still plays.
-			bool		is_direct			= (TSingleton<BattleDirectionMgr>.Instance != null) ? TSingleton<BattleDirectionMgr>.Instance.isPlayDirection : true;
+			bool		is_direct			= (TSingleton<BattleDirectionMgr>.Instance != null) ? TSingleton<BattleDirectionMgr>.Instance.isDirect() : true;
 			
 			if (is_direct == true) {
 				// The bar's value may be clamped by its range, so the raw hp is checked again here
@@ -1063,7 +1063,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 			// slot in array order.
 			if (scard.card_type == BATTLE5_CARD_TYPE.INVALID && scard.sphr_slot == BATTLE5_SPHR_SLOT.INVALID) {
 				select_card	= scard;
-				select_card.card_icon.gameObject.SetActive(true);
+				select_card.icon.gameObject.SetActive(true);
 				select_card.set(ope_card, sphr_slot, skill_id, skill_lv);
 				break;
 			}
@@ -1090,15 +1090,15 @@ public class ArthurPanelBase : ui.common.GroupClone
 				
 				// The icon is hidden while the script animates it; the script is given the icon
 				// object to show it again.
-				select_card.card_icon.gameObject.SetActive(false);
+				select_card.icon.gameObject.SetActive(false);
 				s.setValue(DIRECT_PLAYER_PANEL_VALUE_NAME, new ScriptorVariableGameObject(GameObject, false));
 				s.setValue(DIRECT_PLAYER_FACE_VALUE_NAME, new ScriptorVariableImage(m_arthur_img.Image.gameObject, false));
-				s.setValue(DIRECT_CARD_ICON_VALUE_NAME, new ScriptorVariableGameObject(select_card.card_icon.gameObject, false));
+				s.setValue(DIRECT_CARD_ICON_VALUE_NAME, new ScriptorVariableGameObject(select_card.icon.gameObject, false));
 				s.setValue(DIRECT_IS_SELF_VALUE_NAME, new ScriptorVariableInt(getPanelType() == PANEL_TYPE.SELF ? 1 : 0));
 				// A chain count is passed as one more than stored, so 2 becomes 3. Zero or below
 				// is passed as 0.
-				s.setValue(DIRECT_CHAIN_NUM_VALUE_NAME, new ScriptorVariableInt((select_card.card_icon.chain_num > 0) ? (select_card.card_icon.chain_num + 1) : (0)));
-				s.setValue(DIRECT_ATTR_VALUE_NAME, new ScriptorVariableInt((int)select_card.card_icon.attribute_param.attr));
+				s.setValue(DIRECT_CHAIN_NUM_VALUE_NAME, new ScriptorVariableInt((select_card.icon.chain_num > 0) ? (select_card.icon.chain_num + 1) : (0)));
+				s.setValue(DIRECT_ATTR_VALUE_NAME, new ScriptorVariableInt((int)select_card.icon.attribute_param.attr));
 				s.start(false, onCardPlayScriptorEnd);
 			} else {
 				// When the script is missing, the end handler runs at once so isCardPlaying is
@@ -1119,7 +1119,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 
 		for (int i = 0; i < m_selectcards.Length; i++) {
 			ArthurSelectCard		scard = m_selectcards[i];
-			scard.card_icon.gameObject.SetActive(false);
+			scard.icon.gameObject.SetActive(false);
 			scard.reset();
 		}
 	}
@@ -1250,7 +1250,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 		scriptor.setValue(DIRECT_COSTUME_ID_NAME, new ScriptorVariableInt(m_arthur_img.costume_id));
 		// Voice is on in PvP. Outside PvP it follows the direction flag, which counts as on when
 		// there is no manager.
-		scriptor.setValue(DIRECT_IS_VOICE_VALUE_NAME, new ScriptorVariableInt((global::battle.BattleDefs.isPvPMode() == true && true) || ((TSingleton<BattleDirectionMgr>.Instance != null) ? TSingleton<BattleDirectionMgr>.Instance.isPlayDirection : true) ? 1 : 0));
+		scriptor.setValue(DIRECT_IS_VOICE_VALUE_NAME, new ScriptorVariableInt((global::battle.BattleDefs.isPvPMode() == true && true) || ((TSingleton<BattleDirectionMgr>.Instance != null) ? TSingleton<BattleDirectionMgr>.Instance.isDirect() : true) ? 1 : 0));
 	}
 	
 	// ダメージ時のダメージウィンドウ表示
@@ -1275,12 +1275,12 @@ public class ArthurPanelBase : ui.common.GroupClone
 				int		user_index = global::battle.BattleDefs.getUserMemberTypeIndex(memberType);
 				// The index comes from the member type, so this member must be a user type or the
 				// index may fall outside the array.
-				if (TSingleton<BattleDirectionMgr>.Instance.directionInfo.voiceInfo.is_play_damage_voices[user_index]) {
+				if (TSingleton<BattleDirectionMgr>.Instance.direction.skillDirection.is_play_damage_voices[user_index]) {
 					s.setValue(DIRECT_IS_VOICE_VALUE_NAME, new ScriptorVariableInt(0));
 				} else {
 					ScriptorVariableInt		is_voice = s.getValue<ScriptorVariableInt>(DIRECT_IS_VOICE_VALUE_NAME);
 					if (is_voice != null && is_voice.getBool()) {
-						TSingleton<BattleDirectionMgr>.Instance.directionInfo.voiceInfo.is_play_damage_voices[user_index] = true;
+						TSingleton<BattleDirectionMgr>.Instance.direction.skillDirection.is_play_damage_voices[user_index] = true;
 					}
 				}
 			}
@@ -1450,8 +1450,8 @@ public class ArthurPanelBase : ui.common.GroupClone
 		if (_loadScriptor(out s, DIRECT_PLAYER_CONTINUE_FILE_PATH) == true) {
 			setScriptorCommonValue(s);
 			// This always uses the first select card's icon.
-			s.setValue(DIRECT_CARD_ICON_VALUE_NAME, new ScriptorVariableGameObject(selectCards[0].card_icon.gameObject, false));
-			s.setValue(DIRECT_IS_TEAMRACE_VALUE_NAME, new ScriptorVariableInt((TSingleton<global::battle.BattleMgr>.Instance.mode == BATTLE5_MODE.TEAMRACE) ? 1 : 0));
+			s.setValue(DIRECT_CARD_ICON_VALUE_NAME, new ScriptorVariableGameObject(selectCards[0].icon.gameObject, false));
+			s.setValue(DIRECT_IS_TEAMRACE_VALUE_NAME, new ScriptorVariableInt((TSingleton<global::battle.BattleMgr>.Instance.battleMode == BATTLE5_MODE.TEAMRACE) ? 1 : 0));
 			s.start(false);
 		}
 		
@@ -1504,12 +1504,12 @@ public class ArthurPanelBase : ui.common.GroupClone
 			// order. Each is flagged by whether it stays held.
 			for (int i = 0; i < m_selectcards.Length; i++) {
 				ArthurSelectCard		scard = m_selectcards[i];
-				if (scard.card_icon.gameObject.activeSelf == false)
+				if (scard.icon.gameObject.activeSelf == false)
 					continue;
 				
 				global::battle.TerritoryData.Hold		hold = md.arthur.territory_data.getHoldRemaind(scard.card_type, scard.sphr_slot, 0);
 				
-				s.setValue(DIRECT_CARD_ICON_VALUE_NAME + append_index.ToString(), new ScriptorVariableGameObject(scard.card_icon.gameObject, false));
+				s.setValue(DIRECT_CARD_ICON_VALUE_NAME + append_index.ToString(), new ScriptorVariableGameObject(scard.icon.gameObject, false));
 				s.setValue(DIRECT_IS_HOLD_STORE_VALUE_NAME + append_index.ToString(), new ScriptorVariableInt(hold != null ? 1 : 0));
 				append_index++;
 			}
@@ -1864,7 +1864,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 			ArthurSelectCard		scard = m_selectcards[i];
 			// Cards that are still held at turn end stay visible; all others are cleared.
 			if (md.arthur.territory_data.isExistHold(scard.card_type, scard.sphr_slot, 0) == false) {
-				scard.card_icon.gameObject.SetActive(false);
+				scard.icon.gameObject.SetActive(false);
 				scard.reset();
 			}
 		}
@@ -1906,7 +1906,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 				continue;
 			
 			ArthurSelectCard		sel_card = m_selectcards[append_index];
-			sel_card.card_icon.gameObject.SetActive(true);
+			sel_card.icon.gameObject.SetActive(true);
 			sel_card.set(hold.card_type, hold.sphr_slot, 0, 0);
 			append_index++;
 		}
@@ -2108,11 +2108,11 @@ public class ArthurPanelBase : ui.common.GroupClone
 			global::battle.TerritoryData.Hold		hold = i < md.arthur.territory_data.remaind_holds.Count ? md.arthur.territory_data.remaind_holds[i] : null;
 			
 			if (hold != null) {
-				hcard.card_icon.gameObject.SetActive(true);
+				hcard.icon.gameObject.SetActive(true);
 				hcard.setHold(hold.card_type, hold.sphr_slot, hold.append_card_index);
 				m_territory_data.setHold(hold.card_type, hold.sphr_slot, hold.append_card_index, true);
 			} else {
-				hcard.card_icon.gameObject.SetActive(false);
+				hcard.icon.gameObject.SetActive(false);
 				hcard.reset();
 			}
 		}
@@ -2125,7 +2125,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 		m_territory_data.clear();
 		for (int i = 0; i < m_holdcards.Length; i++) {
 			ArthurSelectCard		hcard = m_holdcards[i];
-			hcard.card_icon.gameObject.SetActive(false);
+			hcard.icon.gameObject.SetActive(false);
 			hcard.reset();
 		}
 		

@@ -62,7 +62,7 @@ namespace ui
 					return false;
 				}
 
-				BuddyCsvData buddyData = parentList.buddyData;
+				BuddyCsvData buddyData = parentList.buddyCsv;
 				if (buddyData == null)
 				{
 					return false;
@@ -103,7 +103,7 @@ namespace ui
 				// スキルの強化等のテキストの設定
 				if(buddyData.skill_id.skills[index].skillid != 0 && GetLv() >= buddySkillCsvData.release_lv){
 					// スキル解禁済み
-					skillInfoLbl.text			= TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(skillData.skillid, skillData, GetLv());
+					skillInfoLbl.text			= TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(skillData.explan, skillData, GetLv());
 					// White marks an unlocked skill; the locked branch below sets gray.
 					skillIconImage.setColor(Color.white);
 				}else{
@@ -113,7 +113,7 @@ namespace ui
 					string missingStr	= TSingleton<BuddyDataContainer>.instance.GetMissingLimit(buddyData, index);
 
 					// スキルの説明部分の取得
-					string skillExplan	= TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(skillData.skillid, skillData, buddySkillCsvData.release_lv);
+					string skillExplan	= TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(skillData.explan, skillData, buddySkillCsvData.release_lv);
 
 					// The three branches cover a missing skill id with the level too low, a
 					// missing id only, and the level too low only. If none of them match, the
@@ -201,7 +201,7 @@ namespace ui
 					return parentList.buddyInfo.lv;
 
 				if(TSceneBaseBehaviourSingleton<BuddyInfoScene>.inst != null)
-					return TSceneBaseBehaviourSingleton<BuddyInfoScene>.inst.buddyLv;
+					return TSceneBaseBehaviourSingleton<BuddyInfoScene>.inst.buddyInfo.lv;
 
 				return 1;
 			}

@@ -262,13 +262,13 @@ namespace ui
         if (selectCard == null) return;
         // Curse and bless append cards go to the hold panel, which also takes a count. Every other
         // card type goes to the main skill panel.
-        switch (selectCard.ࢨ) {
+        switch (selectCard.card_type) {
         case BATTLE5_CARD_TYPE.APPEND_CARD_CURSE:
         case BATTLE5_CARD_TYPE.APPEND_CARD_BLESS:
-          setHold(selectCard.isv, selectCard.ࢨ, selectCard.isw, selectCard.isx);
+          setHold(selectCard.member_type, selectCard.card_type, selectCard.sphr_slot, selectCard.appendState);
           break;
         default:
-          set(selectCard.isv, selectCard.ࢨ, selectCard.isw);
+          set(selectCard.member_type, selectCard.card_type, selectCard.sphr_slot);
           break;
         }
       }

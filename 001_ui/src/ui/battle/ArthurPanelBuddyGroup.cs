@@ -422,9 +422,9 @@ namespace ui.battle {
 			}
 
 			//画像が正しくなければ抜ける
-			if (m_buddy_ui_grp.afterBurstBar != null && (!m_buddy_ui_grp.afterBurstBar.is_effective || m_buddy_ui_grp.afterBurstBar.max_user_value <= 0))
+			if (m_buddy_ui_grp.afterBurstBar != null && (!m_buddy_ui_grp.afterBurstBar.initialized || m_buddy_ui_grp.afterBurstBar.max <= 0))
 				return;
-			if (m_buddy_ui_grp.beforeBurstBar != null && (!m_buddy_ui_grp.beforeBurstBar.is_effective || m_buddy_ui_grp.beforeBurstBar.max_user_value <= 0))
+			if (m_buddy_ui_grp.beforeBurstBar != null && (!m_buddy_ui_grp.beforeBurstBar.initialized || m_buddy_ui_grp.beforeBurstBar.max <= 0))
 				return;
 
 
@@ -433,16 +433,16 @@ namespace ui.battle {
 			int dummy_gauge_framenum = 0;		//バースト時にafterだけ置いてるので、
 			if (m_buddy_ui_grp.afterBurstBar != null) {
 				//いくつゲージが溜まっているか
-				long t_over = value / (long)m_buddy_ui_grp.afterBurstBar.max_user_value;		//バースト回数分
+				long t_over = value / (long)m_buddy_ui_grp.afterBurstBar.max;		//バースト回数分
 				// When the value is an exact multiple of the bar maximum, the remainder is shown
 				// as a full bar on the previous frame instead of an empty bar on the next. Example
 				// with max 100: value 200 gives t_over 2 and value2 0, which becomes t_over 1 and
 				// value2 100.
-				long value2 = value % (long)m_buddy_ui_grp.afterBurstBar.max_user_value;	//１ゲージでの値
+				long value2 = value % (long)m_buddy_ui_grp.afterBurstBar.max;	//１ゲージでの値
 
 				if (value2 == 0 && t_over > 0) {
 					t_over -= 1;
-					value2 = (long)m_buddy_ui_grp.afterBurstBar.max_user_value;
+					value2 = (long)m_buddy_ui_grp.afterBurstBar.max;
 				}
 
 				//Bar設定
@@ -467,18 +467,18 @@ namespace ui.battle {
 				long t_over;
 				long value2;
 				//ゲージが最大値を超えない時で、ゲージの減り方がうごいてない時は固定にする
-				if ((data.arthur.burst_state == USER_BURST_GAUGE_STATE.NORMAL || type == Type.Transformable) && value >= (long)m_buddy_ui_grp.beforeBurstBar.max_user_value) {
+				if ((data.arthur.burst_state == USER_BURST_GAUGE_STATE.NORMAL || type == Type.Transformable) && value >= (long)m_buddy_ui_grp.beforeBurstBar.max) {
 					t_over = 0;
-					value2 = (long)m_buddy_ui_grp.beforeBurstBar.max_user_value;
+					value2 = (long)m_buddy_ui_grp.beforeBurstBar.max;
 				} else {
 
 					//いくつゲージが溜まっているか
-					t_over = value / (long)m_buddy_ui_grp.beforeBurstBar.max_user_value;		//バースト回数分
-					value2 = value % (long)m_buddy_ui_grp.beforeBurstBar.max_user_value;	//１ゲージでの値
+					t_over = value / (long)m_buddy_ui_grp.beforeBurstBar.max;		//バースト回数分
+					value2 = value % (long)m_buddy_ui_grp.beforeBurstBar.max;	//１ゲージでの値
 
 					if (value2 == 0 && t_over > 0) {
 						t_over -= 1;
-						value2 = (long)m_buddy_ui_grp.beforeBurstBar.max_user_value;
+						value2 = (long)m_buddy_ui_grp.beforeBurstBar.max;
 					}
 				}
 

@@ -15,7 +15,7 @@ namespace ui.battle
 		/// <summary>
 		/// バディーCSVデータを返す.
 		/// </summary>
-		public BuddyCsvData buddyCsvData { get { return m_icon.csvData; } }
+		public BuddyCsvData buddyCsvData { get { return m_icon.buddyCsvData; } }
 
 		//===========================================================
 		// <T>バディ情報を返す.</T> 
@@ -287,7 +287,7 @@ namespace ui.battle
 				// Anchored at the left-top, so x = half width puts the panel at horizontal centre
 				// and y = -half height + 24 sits 24 units above the bottom edge before the
 				// inspector offset is added.
-				var pos = new Vector3(Global.screenHalfWidth, -Global.screenHalfHeight - -24f, 0.0f);
+				var pos = new Vector3(Global.UISCREEN_WH, -Global.UISCREEN_HH - -24f, 0.0f);
 				pos += m_skillinfo_revise_pos;
 				TSingleton<SkillInfoPanelMgr>.Instance.initPos();
 				TSingleton<SkillInfoPanelMgr>.Instance.setTransform(Global.getAnchor(Global.ANCHOR.LT).transform, true, true);

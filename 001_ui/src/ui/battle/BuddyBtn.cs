@@ -137,10 +137,10 @@ namespace ui.battle
 			// 手操作ではないなら.
 			if (BattleDefs.isManualArthurOperateMode() == false)
 			{
-				var operate_mode = ui.TMonoBehaviourSingleton<ArthurPanelSet>.Ref.display;
+				var operate_mode = TMonoBehaviourSingleton<ArthurPanelSet>.Ref.display;
 				if (operate_mode == ArthurPanelSet.DISPLAY.HOLD)
 				{
-					ui.TMonoBehaviourSingleton<ArthurPanelSet>.Ref.setDisplay(ArthurPanelSet.DISPLAY.NORMAL);
+					TMonoBehaviourSingleton<ArthurPanelSet>.Ref.setDisplay(ArthurPanelSet.DISPLAY.NORMAL);
 				}
 
 				return;
@@ -154,10 +154,10 @@ namespace ui.battle
 			// 持ち上げ停止なら.
 			if (m_is_up == false)
 			{
-				var operate_mode = ui.TMonoBehaviourSingleton<ArthurPanelSet>.Ref.display;
+				var operate_mode = TMonoBehaviourSingleton<ArthurPanelSet>.Ref.display;
 				if (operate_mode == ArthurPanelSet.DISPLAY.HOLD)
 				{
-					ui.TMonoBehaviourSingleton<ArthurPanelSet>.Ref.setDisplay(ArthurPanelSet.DISPLAY.NORMAL);
+					TMonoBehaviourSingleton<ArthurPanelSet>.Ref.setDisplay(ArthurPanelSet.DISPLAY.NORMAL);
 				}
 				
 				// Before raising, any card selection is cancelled or sphere mode is switched back

@@ -37,7 +37,7 @@ namespace ui.battle
 		{
 			// ALL_MANUAL makes each player confirm their own Arthur; any other mode uses the
 			// single-player flow.
-			if( TSingleton<BattleMgr>.getInstance().getArthurOperatMode() == ARTHUR_OPERATE_MODE.ALL_MANUAL) {
+			if( TSingleton<BattleMgr>.getInstance().arthur_operate_mode == ARTHUR_OPERATE_MODE.ALL_MANUAL) {
 				m_mode_action = new AllArthurMode();
 			}
 			else {
@@ -117,7 +117,7 @@ namespace ui.battle
 			// In solo battles with one manual Arthur, every requested mode becomes FINISH, so the
 			// button never shows pass there.
 			if (!BattleDefs.isMultiBattle()) {//ソロならパスは無い
-				if (BattleMgr.getInstance().getArthurOperatMode() == ARTHUR_OPERATE_MODE.ONE_MANUAL) {
+				if (BattleMgr.getInstance().arthur_operate_mode == ARTHUR_OPERATE_MODE.ONE_MANUAL) {
 					next_mode = MODE.FINISH;
 				}
 			}
@@ -274,7 +274,7 @@ namespace ui.battle
 		{
 			// Rebuilds the mode handler when operation mode changes; the new handler starts with
 			// no state besides the button link.
-			if(  TSingleton<BattleMgr>.getInstance().getArthurOperatMode() == ARTHUR_OPERATE_MODE.ALL_MANUAL) {
+			if(  TSingleton<BattleMgr>.getInstance().arthur_operate_mode == ARTHUR_OPERATE_MODE.ALL_MANUAL) {
 				m_mode_action = new AllArthurMode();
 			}
 			else {

@@ -207,7 +207,7 @@ namespace ui.battle
 		// ダミーフレームの表示を更新するメソッド.
 		private void updateDispDummyFrame()
 		{
-			BATTLE5_MODE mode = btl.BattleMgr.Instance.mode;
+			BATTLE5_MODE mode = btl.BattleMgr.Instance.battleMode;
 			switch( mode )
 			{
 			case BATTLE5_MODE.PVP_ONLINE:

@@ -130,7 +130,7 @@ public class EnemyHPSet : INSMonoBehaviour
 		m_hpgauge_grp.bar.initialize();
 		// The last two characters of the sprite's jhl are dropped so a two-digit index can be
 		// appended later, so every such jhl needs at least two characters.
-		m_hpbar_img_name = (m_hpgauge_grp.bar_img != null) ? m_hpgauge_grp.bar_img.jhl.Substring(0, m_hpgauge_grp.bar_img.jhl.Length-2) : string.Empty;
+		m_hpbar_img_name = (m_hpgauge_grp.bar_img != null) ? m_hpgauge_grp.bar_img.spriteName.Substring(0, m_hpgauge_grp.bar_img.spriteName.Length-2) : string.Empty;
 		m_hpdmybar_scale = (m_hpgauge_grp.dmybar_img != null) ? m_hpgauge_grp.dmybar_img.transform.localScale : Vector3.zero;
 
 		m_cond_icon.initialize();
@@ -139,9 +139,9 @@ public class EnemyHPSet : INSMonoBehaviour
 		//覚醒ゲージ
 		if( m_trancegauge_grp.obj != null ) {
 			m_trance_state = tranceState;
-			m_trancecover_img_name = (m_trancegauge_grp.cover_img != null) ? m_trancegauge_grp.cover_img.jhl.Substring(0, m_trancegauge_grp.cover_img.jhl.Length-2) : string.Empty;
-			m_trancebar_img_name = (m_trancegauge_grp.bar_img != null) ? m_trancegauge_grp.bar_img.jhl.Substring(0, m_trancegauge_grp.bar_img.jhl.Length-2) : string.Empty;
-			m_trancefont_img_name = (m_trancegauge_grp.trancefont_img != null) ? m_trancegauge_grp.trancefont_img.jhl.Substring(0, m_trancegauge_grp.trancefont_img.jhl.Length-2) : string.Empty;
+			m_trancecover_img_name = (m_trancegauge_grp.cover_img != null) ? m_trancegauge_grp.cover_img.spriteName.Substring(0, m_trancegauge_grp.cover_img.spriteName.Length-2) : string.Empty;
+			m_trancebar_img_name = (m_trancegauge_grp.bar_img != null) ? m_trancegauge_grp.bar_img.spriteName.Substring(0, m_trancegauge_grp.bar_img.spriteName.Length-2) : string.Empty;
+			m_trancefont_img_name = (m_trancegauge_grp.trancefont_img != null) ? m_trancegauge_grp.trancefont_img.spriteName.Substring(0, m_trancegauge_grp.trancefont_img.spriteName.Length-2) : string.Empty;
 			m_trancegauge_grp.obj.SetActive((m_trance_state != ENEMY_TRANCE_GAUGE_STATE.NONE) && true);
 			m_trancegauge_grp.bar.initialize();
 			if( m_trance_state == ENEMY_TRANCE_GAUGE_STATE.NONE ) {
@@ -239,7 +239,7 @@ public class EnemyHPSet : INSMonoBehaviour
 	// 属性を更新する
 	public void setAttr(ATTR attr)
 	{
-		m_hpgauge_grp.attr_icon.jhl = string.Format("{0}{1:d2}", m_hpgauge_grp.attr_icon.jhl.Substring(0, m_hpgauge_grp.attr_icon.jhl.Length-2), (int)attr);
+		m_hpgauge_grp.attr_icon.spriteName = string.Format("{0}{1:d2}", m_hpgauge_grp.attr_icon.spriteName.Substring(0, m_hpgauge_grp.attr_icon.spriteName.Length-2), (int)attr);
 	}
 	// 属性アイコンを隠す
 	public void setAttrHide(bool hide)
@@ -251,7 +251,7 @@ public class EnemyHPSet : INSMonoBehaviour
 	public void setJob(JOB_TYPE job)
 	{
 		if(m_hpgauge_grp.job_icon == null) { return; }
-		m_hpgauge_grp.job_icon.jhl = string.Format("{0}{1:d2}", m_hpgauge_grp.job_icon.jhl.Substring(0, m_hpgauge_grp.job_icon.jhl.Length-2), (int)job);
+		m_hpgauge_grp.job_icon.spriteName = string.Format("{0}{1:d2}", m_hpgauge_grp.job_icon.spriteName.Substring(0, m_hpgauge_grp.job_icon.spriteName.Length-2), (int)job);
 	}
 
 	// 付加効果を設定する
@@ -446,13 +446,13 @@ public class EnemyHPSet : INSMonoBehaviour
 		}
 
 		if(m_hpgauge_grp.bar_img != null) {
-			m_hpgauge_grp.bar_img.jhl = string.Format("{0}{1:d2}", m_hpbar_img_name, (barCount + 1L));
+			m_hpgauge_grp.bar_img.spriteName = string.Format("{0}{1:d2}", m_hpbar_img_name, (barCount + 1L));
 		}
 		if(m_hpgauge_grp.dmybar_img != null) {
 			// With no bar left behind (barCount 0), the dummy bar is hidden by scaling it to zero
 			// instead of disabling it.
 			if(barCount > 0L) {
-				m_hpgauge_grp.dmybar_img.jhl = string.Format("{0}{1:d2}", m_hpbar_img_name, barCount);
+				m_hpgauge_grp.dmybar_img.spriteName = string.Format("{0}{1:d2}", m_hpbar_img_name, barCount);
 				m_hpgauge_grp.dmybar_img.transform.localScale = m_hpdmybar_scale;
 			}
 			else {
@@ -485,9 +485,9 @@ public class EnemyHPSet : INSMonoBehaviour
 			m_trancegauge_grp.ohfont_img.enabled = false;
 			m_trancegauge_grp.ohturnfont_img.enabled = false;
 			m_trancegauge_grp.ohturn_num.setEnabledSprite(false);
-			m_trancegauge_grp.cover_img.jhl = string.Format("{0}{1:d2}", m_trancecover_img_name, img_index);
-			m_trancegauge_grp.bar_img.jhl = string.Format("{0}{1:d2}", m_trancebar_img_name, img_index);
-			m_trancegauge_grp.trancefont_img.jhl = string.Format("{0}{1:d2}", m_trancefont_img_name, img_index);
+			m_trancegauge_grp.cover_img.spriteName = string.Format("{0}{1:d2}", m_trancecover_img_name, img_index);
+			m_trancegauge_grp.bar_img.spriteName = string.Format("{0}{1:d2}", m_trancebar_img_name, img_index);
+			m_trancegauge_grp.trancefont_img.spriteName = string.Format("{0}{1:d2}", m_trancefont_img_name, img_index);
 
 			int	trance_value = 0;
 			switch(m_trance_state) {
@@ -519,7 +519,7 @@ public class EnemyHPSet : INSMonoBehaviour
 				m_trancegauge_grp.ohturnfont_img.enabled = false;
 				m_trancegauge_grp.ohturn_num.setEnabledSprite(false);
 			}
-			m_trancegauge_grp.cover_img.jhl = string.Format("{0}{1:d2}", m_trancecover_img_name, oh_img_index);
+			m_trancegauge_grp.cover_img.spriteName = string.Format("{0}{1:d2}", m_trancecover_img_name, oh_img_index);
 			break;
 		}
 	}

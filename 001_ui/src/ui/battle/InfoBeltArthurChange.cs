@@ -108,7 +108,7 @@ namespace ui.battle
 		/// </summary>
 		public void setMsg(string msg)
 		{
-			m_bodyText.Text = StrTable.convTag(msg);
+			m_bodyText.text = StrTable.convTag(msg);
 		}
 		#endregion
 		#endregion

@@ -64,7 +64,7 @@ namespace ui.battle {
 				return;
 			}
 
-			var battle_speed_mode		= BattleMgr.self.speedMode;
+			var battle_speed_mode		= BattleMgr.self.battleSpeedMode;
 			var battle_speed			= BattleDefs.getBattleGameSpeed();
 			// The game-side scale is stored one less than the engine time scale; for example a
 			// speed of 2.0 stores 1.0.
@@ -79,22 +79,22 @@ namespace ui.battle {
 		public void onClick() {
 			// Cycles default, up1, up2, up3, then back to default; the sprite and time scale
 			// change only in onChangeSpeedMode.
-			switch( BattleMgr.self.speedMode )
+			switch( BattleMgr.self.battleSpeedMode )
 			{
 				case BATTLE_SPEED_MODE.SPEED_DEFAULT :
-					BattleMgr.self.speedMode = BATTLE_SPEED_MODE.SPEED_UP1;
+					BattleMgr.self.battleSpeedMode = BATTLE_SPEED_MODE.SPEED_UP1;
 				break;
 				
 				case BATTLE_SPEED_MODE.SPEED_UP1 :
-					BattleMgr.self.speedMode = BATTLE_SPEED_MODE.SPEED_UP2;
+					BattleMgr.self.battleSpeedMode = BATTLE_SPEED_MODE.SPEED_UP2;
 				break;
 				
 				case BATTLE_SPEED_MODE.SPEED_UP2 :
-					BattleMgr.self.speedMode = BATTLE_SPEED_MODE.SPEED_UP3;
+					BattleMgr.self.battleSpeedMode = BATTLE_SPEED_MODE.SPEED_UP3;
 				break;
 				
 				case BATTLE_SPEED_MODE.SPEED_UP3 :
-					BattleMgr.self.speedMode = BATTLE_SPEED_MODE.SPEED_DEFAULT;
+					BattleMgr.self.battleSpeedMode = BATTLE_SPEED_MODE.SPEED_DEFAULT;
 				break;		
 			}
 		}

@@ -186,8 +186,8 @@ namespace ui.battle
                 m_mode = a_mode;
                 // Event names end in a two-digit mode suffix that is replaced here, e.g. "Name01"
                 // becomes "Name02" for SPHERE; names must be at least two characters long.
-                m_btn_img.Event = String.Format("{0}{1:d2}", m_btn_img.Event.Substring(0, m_btn_img.Event.Length - 2), (Int32)m_mode);
-                m_btn_buddy_img.Event = String.Format("{0}{1:d2}", m_btn_buddy_img.Event.Substring(0, m_btn_buddy_img.Event.Length - 2), (Int32)m_mode);
+                m_btn_img.spriteName = String.Format("{0}{1:d2}", m_btn_img.spriteName.Substring(0, m_btn_img.spriteName.Length - 2), (Int32)m_mode);
+                m_btn_buddy_img.spriteName = String.Format("{0}{1:d2}", m_btn_buddy_img.spriteName.Substring(0, m_btn_buddy_img.spriteName.Length - 2), (Int32)m_mode);
 
                 // Initial setup only changes the sprite and skips both the all-used check and the
                 // hand layout switch.
@@ -197,8 +197,8 @@ namespace ui.battle
             // When every sphere is used the sprite shows USED, but the layout below still follows
             // the requested mode.
             m_mode = (isAllUsed()) ? MODE.USED : a_mode;
-            m_btn_img.Event = String.Format("{0}{1:d2}", m_btn_img.Event.Substring(0, m_btn_img.Event.Length - 2), (Int32)m_mode);
-            m_btn_buddy_img.Event = String.Format("{0}{1:d2}", m_btn_buddy_img.Event.Substring(0, m_btn_buddy_img.Event.Length - 2), (Int32)m_mode);
+            m_btn_img.spriteName = String.Format("{0}{1:d2}", m_btn_img.spriteName.Substring(0, m_btn_img.spriteName.Length - 2), (Int32)m_mode);
+            m_btn_buddy_img.spriteName = String.Format("{0}{1:d2}", m_btn_buddy_img.spriteName.Substring(0, m_btn_buddy_img.spriteName.Length - 2), (Int32)m_mode);
 
             //	レイアウトを変える
             switch (a_mode)

@@ -87,12 +87,12 @@ namespace ui.card {
                 switch( view_type ) {
                     case CARD_CATEGORY_VIEW_TYPE.L: {
                             this.m_size = this.largeSize;
-                            this.m_org_size = this.largeSize;
+                            this.m_hit_size = this.largeSize;
                             break;
                         }
                     default: {
                             this.m_size = this.shortSize;
-                            this.m_org_size = this.shortSize;
+                            this.m_hit_size = this.shortSize;
                             break;
                         }
                 }
@@ -103,7 +103,7 @@ namespace ui.card {
             }
 
             // Leaves 20 pixels of padding for the label inside the button.
-            this.m_name_lbl.MaxWidth = (int)m_size.x - 20;
+            this.m_name_lbl.maxWidth = (int)m_size.x - 20;
             this.m_name_lbl.text = this.m_group_csvdata.name;
             this.updateState();
             return true;

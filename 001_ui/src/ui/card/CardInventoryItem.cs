@@ -593,7 +593,7 @@ namespace ui.card
 					var context = DeckSl.Instance;
 					DeckInfo deckInfo = context.GetDeckInfoProxy(context.ArthurType, context.DeckIndex);
 					isSupport = DeckUtility.IsUseCardFromSupportDeck(uniqid, deckInfo);
-					if (inventorySettings.IsShowEquipArthur)
+					if (inventorySettings.isOpenExDeckEquip)
 					{
 						// The loop walks enum values upward from MERCENARY and stops once the int
 						// value reaches 5. Each type is checked against the deck that type
@@ -736,7 +736,7 @@ namespace ui.card
 					break;
 			}
 
-			if (inventorySettings.IsShowEquipArthur)
+			if (inventorySettings.isOpenExDeckEquip)
 			{
 				var context = DeckSl.Instance;
 				for (var arthur = ARTHUR_TYPE.MERCENARY; (int)arthur < 5; ++arthur)
@@ -841,7 +841,7 @@ namespace ui.card
 					break;
 			}
 
-			if (inventorySettings.IsShowEquipArthur)
+			if (inventorySettings.isOpenExDeckEquip)
 			{
 				var context = DeckSl.Instance;
 				for (var arthur = ARTHUR_TYPE.MERCENARY; (int)arthur < 5; ++arthur)

@@ -89,7 +89,7 @@ namespace ui.cardinfo
 				return false;
 			}
 
-			CardCsvData card_csvdata = TSingleton< CardDataContainer>.instance.getCardCsvData( TMonoBehaviourSingleton< CardInfoWindow>.instance.iid);
+			CardCsvData card_csvdata = TSingleton< CardDataContainer>.instance.getCardCsvData( TMonoBehaviourSingleton< CardInfoWindow>.instance.cardID);
 
 			if( card_csvdata == null)
 			{
@@ -98,13 +98,13 @@ namespace ui.cardinfo
 
 			CardGroupCsvData[] csv_datas = TSingleton< CardGroupDataContainer>.instance.getGroupCsvDatas( card_csvdata.profile.GetValidGroupIDs());
 			
-			// idx indexes the card's valid groups; rows past the end are hidden.
-			if( idx >= csv_datas.Length)
+			// index indexes the card's valid groups; rows past the end are hidden.
+			if( index >= csv_datas.Length)
 			{
 				return false;
 			}
 
-			m_group_csvdata = csv_datas[ idx];
+			m_group_csvdata = csv_datas[ index];
 
 			// 名前
 			this.m_name_lbl.text = m_group_csvdata.name;
@@ -126,7 +126,7 @@ namespace ui.cardinfo
 			// それ以外は使用可能かチェック.
 			else
 			{
-				m_is_jump = TSingleton<CardClMgr>.instance.IsUseCardCollection(TMonoBehaviourSingleton<CardInfoWindow>.instance.iid);
+				m_is_jump = TSingleton<CardClMgr>.instance.IsUseCardCollection(TMonoBehaviourSingleton<CardInfoWindow>.instance.cardID);
 			}
 
 			if (m_is_jump)

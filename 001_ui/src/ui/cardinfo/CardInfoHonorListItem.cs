@@ -24,17 +24,17 @@ namespace ui.cardinfo
 				return false;
 			}
 
-			CardCsvData card_csvdata	= TSingleton< CardDataContainer>.instance.getCardCsvData( TMonoBehaviourSingleton< CardInfoWindow>.instance.iid);
+			CardCsvData card_csvdata	= TSingleton< CardDataContainer>.instance.getCardCsvData( TMonoBehaviourSingleton< CardInfoWindow>.instance.cardID);
 			// The honor list is rebuilt on every row update, and rows at or beyond its length are
 			// hidden.
 			List<HonorData> honor_list	= HonorDefs.getHonorDataListFromCardCsvData( card_csvdata);
 
-			if( idx >= honor_list.Count)
+			if( index >= honor_list.Count)
 			{
 				return false;
 			}
 
-			HonorData honor_data = honor_list[ idx];
+			HonorData honor_data = honor_list[ index];
 			// 名前
 			this.m_name_lbl.text = honor_data.name;
 			// 取得方法

@@ -42,7 +42,7 @@ namespace ui.cardinfo
 			this.is_init = true;
 			// The height gap between the two button lists, subtracted in CalcLength when the
 			// evolution list is shown so the row fits the shorter layout.
-			this.diffSizeY = (float)System.Math.Abs(this.getTypeList.heightSize - this.evoTypeList.heightSize);
+			this.diffSizeY = (float)System.Math.Abs(this.getTypeList.ratioHeghtScale - this.evoTypeList.ratioHeghtScale);
 			this.listItemSizeY = this.m_size.y;
 			this.listItemHitSizeY = this.m_hit_size.y;
 		}

@@ -61,7 +61,7 @@ namespace ui.cardinfo
 			{
 				return;
 			}
-			int cardid = TMonoBehaviourSingleton<CardInfoWindow>.instance.m_cardid;
+			int cardid = TMonoBehaviourSingleton<CardInfoWindow>.instance.cardID;
 			this.howToGetCardInfoList.Clear();
 			TSingleton<CardMgr>.instance.SendHowToGetCard(cardid, delegate
 			{
@@ -124,10 +124,10 @@ namespace ui.cardinfo
 			{
 				return;
 			}
-			int cardid = TMonoBehaviourSingleton<CardInfoWindow>.instance.m_lost_params.cardid;
+			int cardid = TMonoBehaviourSingleton<CardInfoWindow>.instance.cardID;
 			this.howToGetCardInfoList.Clear();
 			// Every cached list whose card id matches is merged into the same groups.
-			foreach (proto.HowToGetCardList current in TSingleton<TeamBtMgr>.instance.m_clear_how_to_get_card_list_dataes)
+			foreach (proto.HowToGetCardList current in TSingleton<TeamBtMgr>.instance.mhowToGetCardList)
 			{
 				if (cardid == current.cardid)
 				{

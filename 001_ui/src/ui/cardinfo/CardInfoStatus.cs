@@ -734,7 +734,7 @@ namespace ui.cardinfo
 			}
 			else if (skill_csv != null)
 			{
-				string skill_explan = TSingleton<BattlePluginMgr>.instance.GetSkillInfo2Explan(skill_csv.skill_id, skill_csv, GetLevel());
+				string skill_explan = TSingleton<BattlePluginMgr>.instance.GetSkillInfo2Explan(skill_csv.explan, skill_csv, GetLevel());
 				m_skill_grp.name_lbl.text = skill_csv.name;
 				m_skill_grp.subname_lbl.text = skill_csv.sub_name;
 				switch (m_disp_type)
@@ -752,7 +752,7 @@ namespace ui.cardinfo
 			else if (love_skill_csv != null)
 			{
 				SupportSkillLvupCsvData ss_lvup_csv_2 = TSingleton<SupportSkillLvupDataContainer>.instance.getSupportSkillLvupCsvData(1);
-				string skill_explan = TSingleton<BattlePluginMgr>.instance.GetSkillInfo2Explan(love_skill_csv.skill_id, love_skill_csv, GetLevel());
+				string skill_explan = TSingleton<BattlePluginMgr>.instance.GetSkillInfo2Explan(love_skill_csv.explan, love_skill_csv, GetLevel());
 				m_skill_grp.name_lbl.text =StrTable.format(StrTable.MAIN_ID.CARD_INFO, 0, (int)StrTable.CARD_INFO.LOVE_BEFORE_SKILL_NAME, love_skill_csv.name);
 				m_skill_grp.subname_lbl.text = StrTable.format(StrTable.MAIN_ID.CARD_INFO, 0, (int)StrTable.CARD_INFO.LOVE_BEFORE_SKILL_NAME, love_skill_csv.sub_name);
 				m_skill_grp.explan_lbl.text = StrTable.format(StrTable.MAIN_ID.CARD_INFO, 0, (int)StrTable.CARD_INFO.LOVE_BEFORE_SKILL_LOCK, ss_lvup_csv_2.love_rate, skill_explan);

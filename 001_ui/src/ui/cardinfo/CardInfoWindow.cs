@@ -80,6 +80,7 @@ public class CardInfoWindow
 	private	ui.common.CardIcon10_00	m_card_icon			= null;
 	private	proto.CardInfo			m_card_info			= null;	// カード所持情報(ユニークID無しの場合はnull)
 	private int						m_card_id			= 0;	// カードID
+	public int						cardID { get { return m_card_id; } }	// 表示中のカードID
 	private	CardState				nowStatus			= CardState.Early;
 	private int						normalEvolutionCardID = 0; // 通常進化
 	private int						godEvolutionCardID	= 0; // 神化進化

@@ -153,9 +153,9 @@ namespace ui.common {
 				}
 				// A skillid of 0 means an empty slot, so its image is hidden.
 				if(skills[i].skillid == 0) {
-					skillIconImages[i].visible = false;
+					skillIconImages[i].enableImage = false;
 				}else{
-					skillIconImages[i].visible = true;
+					skillIconImages[i].enableImage = true;
 				}
 			}
 			
@@ -235,7 +235,7 @@ namespace ui.common {
 					texCutOff.enabled = true;
 					m_img.enabled = true;
 					// 同じものだったら設定しない.
-					if(texCutOff.texture == null || tex.name != texCutOff.texture.name) {
+					if(texCutOff.MainTexture == null || tex.name != texCutOff.MainTexture.name) {
 						texCutOff.SetTexture(tex);	
 					}	
 				}

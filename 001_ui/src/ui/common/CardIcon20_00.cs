@@ -204,7 +204,7 @@ namespace ui.common
             // The stack count is capped at 99999, so 120000 shows as 99999. The capped value is
             // kept and later compared in setChangeToMatNum.
             m_card_stack_num = System.Math.Min(num, 99999);
-            numObject.text = StrTable.format(100, 10, 0, new object[] { m_card_stack_num });
+            numObject.numberText = StrTable.format(100, 10, 0, new object[] { m_card_stack_num });
             // The number badge is shown only for stacks of two or more. A count of 0 or 1 hides
             // it.
             numObject.gameObject.SetActive(m_card_stack_num > 1);
@@ -400,7 +400,7 @@ namespace ui.common
             int rarityPlus = m_data.rarity_plus;
             // When bit 8 of the feature flags is clear, a rarity_plus of 2 uses the sprite set for
             // 0.
-            if ((TSingleton<GameMgr>.instance.featureFlags & 8L) == 0L && rarityPlus == 2)
+            if ((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 8L) == 0L && rarityPlus == 2)
             {
                 rarityPlus = 0;
             }
@@ -425,7 +425,7 @@ namespace ui.common
             }
             m_love_icon.enabled = m_data.is_stack == 0;
             int rarityPlus = m_data.rarity_plus;
-            if ((TSingleton<GameMgr>.instance.featureFlags & 8L) == 0L && rarityPlus == 2)
+            if ((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 8L) == 0L && rarityPlus == 2)
             {
                 rarityPlus = 0;
             }
@@ -618,7 +618,7 @@ namespace ui.common
             ARTHUR_TYPE arthurType = m_data.GetArthurType();
             // The bonus skill replaces the normal one only when a deck screen exists and its
             // selected type equals the card's non-zero type. CostVisible applies the same rule.
-            if (m_data.GetBonusSkillID() != 0 && TSceneBaseBehaviourSingleton<DeckSl>.instance != null && arthurType != 0 && arthurType == TSceneBaseBehaviourSingleton<DeckSl>.instance.selectedArthurType)
+            if (m_data.GetBonusSkillID() != 0 && TSceneBaseBehaviourSingleton<DeckSl>.instance != null && arthurType != 0 && arthurType == TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType)
             {
                 skillId = CardUtility.GetBonusSkillID(m_data);
             }
@@ -957,7 +957,7 @@ namespace ui.common
                         // kept only when the selected type matches the card's non-zero type.
                         if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null)
                         {
-                            if (arthurType == 0 || arthurType != TSceneBaseBehaviourSingleton<DeckSl>.instance.selectedArthurType)
+                            if (arthurType == 0 || arthurType != TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType)
                             {
                                 skillId = m_data.GetNormalSkillID();
                             }
@@ -1222,7 +1222,7 @@ namespace ui.common
                         if (m_data.GetBonusSkillID() != 0 && TSceneBaseBehaviourSingleton<DeckSl>.instance != null)
                         {
                             ARTHUR_TYPE arthurType = m_data.GetArthurType();
-                            if (arthurType != 0 && arthurType == TSceneBaseBehaviourSingleton<DeckSl>.instance.selectedArthurType)
+                            if (arthurType != 0 && arthurType == TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType)
                             {
                                 skillId = CardUtility.GetBonusSkillID(m_data);
                             }

@@ -7,12 +7,12 @@ namespace ui.common
 		private void OnLeftButton( GameObject obj )
 		{
 			// Moves one item left and right; setItemIndex receives the index unclamped.
-			setItemIndex( m_index-1,true );
+			setItemIndex( item_index-1,true );
 		}
 
 		private void OnRightButton( GameObject obj )
 		{
-			setItemIndex( m_index+1,true );
+			setItemIndex( item_index+1,true );
 		}
 	}
 }

@@ -44,7 +44,7 @@ namespace ui.deck
             ui.common.SkillList parentList = UnityEngine.Object.FindObjectOfType<ui.common.SkillList>();
             // Whichever SkillList is found first in the scene is handed to the servant control, so
             // it assumes only one SkillList is present.
-            m_SkillListServants.SkillList = parentList;
+            m_SkillListServants.list = parentList;
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace ui.deck
                 return false;
             }
 
-            proto.CardInfo cardInfo = GetCardInfoDelegate.Invoke(Index);
+            proto.CardInfo cardInfo = GetCardInfoDelegate.Invoke(index);
 
             if (cardInfo == null)
             {
@@ -84,7 +84,7 @@ namespace ui.deck
             if (cardCsvData.GetBonusSkillID() != 0)
             {
                 ARTHUR_TYPE arthurType = cardCsvData.GetArthurType();
-                if (arthurType == TSceneBaseBehaviourSingleton<DeckSl>.instance.currentSelectArthur)
+                if (arthurType == TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType)
                 {
                     skilIdFirst = CardUtility.GetBonusSkillID(cardCsvData);
                     isBonus = true;

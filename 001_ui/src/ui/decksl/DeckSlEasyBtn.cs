@@ -8,7 +8,7 @@ namespace ui.decksl
         public override void Open(Action callback = null)
         {
             // オートで編成ボタン解放.
-            if ((TSingleton<GameMgr>.jcu.ࠓ.unlock_feature_flag & 32768L) != 0)
+            if ((TSingleton<GameMgr>.jcu.NotificationInfo.unlock_feature_flag & 32768L) != 0)
             {
                 switch (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioo)
                 {
@@ -43,7 +43,7 @@ namespace ui.decksl
         {
             // Close and click are ignored while the object is not open, which avoids closing twice
             // or acting on a hidden button.
-            if (ivz == false)
+            if (isOpen == false)
             {
                 return;
             }
@@ -53,7 +53,7 @@ namespace ui.decksl
 
         void onClick()
         {
-            if (ivz == false)
+            if (isOpen == false)
             {
                 return;
             }

@@ -91,7 +91,7 @@ namespace ui.decksl
 
             friend_mgr.FollowAddSend(userID, () => 
             {
-                CommonReceiveData ret = friend_mgr.ige;
+                CommonReceiveData ret = friend_mgr.CommonReceiveData_data;
                 if (ret.res_code == 0)
                 {
                 }

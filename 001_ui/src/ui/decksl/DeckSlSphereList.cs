@@ -117,7 +117,7 @@ namespace ui.decksl
 					SkillCsvData csv = TSingleton<SkillDataContainer>.instance.getPlayerSkillCsvData(m_sphr_csv_data.passive_skill_id);
 					if (csv != null)
 					{
-						SetPassiveSkillLabel(TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(csv.Exp, csv, lv));
+						SetPassiveSkillLabel(TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(csv.explan, csv, lv));
 					}
 					else
 					{// 該当無し
@@ -172,7 +172,7 @@ namespace ui.decksl
 					SkillCsvData csv = TSingleton<SkillDataContainer>.instance.getPlayerSkillCsvData(m_sphr_csv_data.passive_skill_id);
 					if (csv != null)
 					{
-						SetPassiveSkillLabel(TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(csv.Exp, csv, level));
+						SetPassiveSkillLabel(TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(csv.explan, csv, level));
 					}
 					else
 					{// 該当無し
@@ -191,7 +191,7 @@ namespace ui.decksl
 				if (m_sphere_icon != null) {
 					m_sphere_icon.gameObject.SetActive(true);
 					m_sphere_icon.setDataFromSphrInfo(m_sphr_info);
-					m_sphere_icon.ViewModeState = m_view_mode;
+					m_sphere_icon.viewMode = m_view_mode;
 				} else {
 					createSphereIcon();
 				}
@@ -272,7 +272,7 @@ namespace ui.decksl
 					m_sphere_icon.setData(m_sphr_csv_data);
 				}
 				// Unlike the buddy list, the caller's view mode is passed on to the icon.
-				m_sphere_icon.ViewModeState = m_view_mode;
+				m_sphere_icon.viewMode = m_view_mode;
 			}
 		}
 

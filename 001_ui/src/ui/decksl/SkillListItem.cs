@@ -135,7 +135,7 @@ namespace ui.decksl
 			}
 
 			//! カードステータス取得
-			proto.CardInfo l_info = SkillListWindow.instance.GetCardInfo(index);
+			proto.CardInfo l_info = SkillListWindow.instance.GetCardInfo(item_index);
 			if (l_info == null)
 			{
 				return false;
@@ -199,7 +199,7 @@ namespace ui.decksl
 
 					if (l_skillCsv != null)
 					{
-						m_skill_grp.explan_lbl.text = TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(l_skillCsv.effectDesc, l_skillCsv, l_info.lv);
+						m_skill_grp.explan_lbl.text = TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(l_skillCsv.explan, l_skillCsv, l_info.lv);
 					}
 					else
 					{
@@ -229,9 +229,9 @@ namespace ui.decksl
 
 
 					m_size = new Vector3(m_size.x, l_base_y, 0);
-					// The same height is written to the size and the limit size the parent list
-					// uses for layout.
-					m_limit_size = m_size;
+					// The same height is written to the size the parent list uses for layout and
+					// to the hit size.
+					hitsize = m_size;
 
 
 					m_base_img.transform.localScale = new Vector3(m_base_img.transform.localScale.x, l_base_y, 1);
@@ -267,7 +267,7 @@ namespace ui.decksl
 
 
 					m_size = new Vector3(m_size.x, l_base_size, 0);
-					m_limit_size = m_size;
+					hitsize = m_size;
 
 					m_base_img.transform.localScale = new Vector3(m_base_img.transform.localScale.x, l_base_size, 1);
 					m_base1_img.transform.localScale = new Vector3(m_base1_img.transform.localScale.x, l_base1_size, 1);

@@ -30,7 +30,7 @@ namespace ui.decksl
 			}
 
 			//! カードステータス取得
-			proto.CardInfo l_info = SkillListWindow.instance.GetCardInfo(m_parent_item.index);
+			proto.CardInfo l_info = SkillListWindow.instance.GetCardInfo(m_parent_item.item_index);
 			if (l_info == null)
 			{
 				return false;

@@ -32,13 +32,13 @@ public class CharStoryListItem : DynamicListItem
 			Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00,1f);
 
 			//中央のキャラのみ押せる
-			TSingleton<StoryMgr>.Instance.char_idx = m_index;
+			TSingleton<StoryMgr>.Instance.SubCharaIndex = m_index;
 			TSceneBaseBehaviourSingleton<StoryMenu>.Instance.selectCharStory();
 		}
 		
 		protected override bool updateItem ()
 		{
-			proto.StorySubCharaInfo charInfo = TSingleton<StoryMgr>.Instance.char_story_info.characters[m_index];
+			proto.StorySubCharaInfo charInfo = TSingleton<StoryMgr>.Instance.SubShowData.characters[m_index];
 	
 			pictImg.setImage(charInfo.pictid);
 			this.charName.text = charInfo.name;

@@ -27,7 +27,7 @@ namespace ui.story
 				var story_mgr = TSingleton<StoryMgr>.Instance;
 				// The chapter index must be stored before the screen handlers run, since they read
 				// it from StoryMgr.
-				story_mgr.chapter_idx = m_index;
+				story_mgr.MainSectionIndex = m_index;
 
 				TSceneBaseBehaviourSingleton<StMainSl>.Instance.ChapterPanelClick();
 				TSceneBaseBehaviourSingleton<StMainSl>.Instance.selectBtnClick();
@@ -41,7 +41,7 @@ namespace ui.story
 			base.notifySelect( is_center );
 			
 			if( is_center ) {
-				TSingleton<StoryMgr>.Instance.chapter_idx = m_index;
+				TSingleton<StoryMgr>.Instance.MainSectionIndex = m_index;
 				TSceneBaseBehaviourSingleton<StMainSl>.Instance.ChapterPanelClick();
 			}
 
@@ -51,7 +51,7 @@ namespace ui.story
 		protected override bool updateItem()
 		{
 			StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
-			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.story_main_info;
+			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.MainShowData;
 
 			// Items at or past the section count report false so the picker treats them as empty
 			// slots; only part 0 is listed here.
@@ -71,7 +71,7 @@ namespace ui.story
 		private void PanelSelect()
 		{
 			var story_mgr = TSingleton<StoryMgr>.Instance;
-			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.story_main_info;
+			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.MainShowData;
 			if( m_index >= story_main_data_info.parts[0].sections.Length ) {
 				return;
 			}

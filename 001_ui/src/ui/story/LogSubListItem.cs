@@ -24,7 +24,7 @@ namespace ui.story
 				Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00,1f);
 
 				//初期化
-				TSingleton<StoryMgr>.Instance.story_idx = m_index;
+				TSingleton<StoryMgr>.Instance.MainStoryIndex = m_index;
 
 				TSceneBaseBehaviourSingleton<StMainSl>.Instance.StoryPanelClick();
 			}
@@ -38,7 +38,7 @@ namespace ui.story
 			
 			if( is_center ) {
 				StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
-				story_mgr.story_idx = m_index;
+				story_mgr.MainStoryIndex = m_index;
 
 				TSceneBaseBehaviourSingleton<StMainSl>.Instance.StoryPanelClick();
 			}
@@ -49,8 +49,8 @@ namespace ui.story
 		protected override bool updateItem()
 		{
 			StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
-			int chapter_idx = story_mgr.chapter_idx;
-			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.story_main_info;
+			int chapter_idx = story_mgr.MainSectionIndex;
+			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.MainShowData;
 
 			// Stories are read from the chapter chosen in StoryMgr, so chapter_idx must be valid
 			// before this list is refreshed.

@@ -27,7 +27,7 @@ namespace ui.story{
 		{
 			get {
 				int part_idx = TSceneBaseBehaviourSingleton<StoryMenu>.Instance.part_idx;
-				proto.StoryMainShowReceiveData story_main_data_info = TSingleton<StoryMgr>.Instance.story_main_info;
+				proto.StoryMainShowReceiveData story_main_data_info = TSingleton<StoryMgr>.Instance.MainShowData;
 				if( m_index >= story_main_data_info.parts[ part_idx ].sections.Length ) {
 					return string.Empty;
 				}
@@ -52,7 +52,7 @@ namespace ui.story{
 
 				//초기화
 				var story_mgr = TSingleton<StoryMgr>.Instance;
-				story_mgr.chapter_idx = m_index;
+				story_mgr.MainSectionIndex = m_index;
 
 				TSceneBaseBehaviourSingleton<StoryMenu>.Instance.ChapterPanelClick();
 
@@ -67,7 +67,7 @@ namespace ui.story{
 			base.notifySelect( is_center );
 			
 			if( is_center ) {
-				TSingleton<StoryMgr>.Instance.chapter_idx = m_index;
+				TSingleton<StoryMgr>.Instance.MainSectionIndex = m_index;
 				TSceneBaseBehaviourSingleton<StoryMenu>.Instance.ChapterPanelClick();
 			}
 
@@ -102,7 +102,7 @@ namespace ui.story{
 		{
 			int part_idx = TSceneBaseBehaviourSingleton<StoryMenu>.Instance.part_idx;
 			StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
-			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.story_main_info;
+			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.MainShowData;
 
 			// This assumes m_index is in range and the section has at least one story, because
 			// there is no bounds check here.
@@ -122,7 +122,7 @@ namespace ui.story{
 		{
 			int part_idx = TSceneBaseBehaviourSingleton<StoryMenu>.Instance.part_idx;
 			StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
-			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.story_main_info;
+			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.MainShowData;
 			if( m_index >= story_main_data_info.parts[ part_idx ].sections.Length ) {
 				return;
 			}

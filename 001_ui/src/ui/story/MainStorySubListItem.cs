@@ -58,7 +58,7 @@ namespace ui.story
 				Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1.0f);
 				// The selection is stored on StoryMgr before StoryPanelClick runs, so the menu
 				// reads the new index.
-				TSingleton<StoryMgr>.instance.m_nSelectStoryIndex = m_index;
+				TSingleton<StoryMgr>.instance.MainStoryIndex = m_index;
 				TSceneBaseBehaviourSingleton<StoryMenu>.instance.StoryPanelClick();
 			}
 
@@ -73,7 +73,7 @@ namespace ui.story
             if (a)
             {
                 StoryMgr mgr = TSingleton<StoryMgr>.instance;
-                mgr.m_nSelectStoryIndex = m_index;
+                mgr.MainStoryIndex = m_index;
                 TSceneBaseBehaviourSingleton<StoryMenu>.instance.StoryPanelClick();
             }
 
@@ -85,8 +85,8 @@ namespace ui.story
             int nSlPartNo = TSceneBaseBehaviourSingleton<StoryMenu>.instance.m_nSlPartNo;
 
             StoryMgr mgr = TSingleton<StoryMgr>.instance;
-            int nSectionNo = mgr.m_nSelectSectionTgl;
-            proto.StoryMainShowReceiveData receiveData = mgr.m_oStoryMainShowReceiveData;
+            int nSectionNo = mgr.MainSectionIndex;
+            proto.StoryMainShowReceiveData receiveData = mgr.MainShowData;
 
             // The picker can ask for more entries than the section has; returning false there
             // hides this slot.
@@ -112,8 +112,8 @@ namespace ui.story
             int nSlPartNo = TSceneBaseBehaviourSingleton<StoryMenu>.instance.m_nSlPartNo;
 
             StoryMgr mgr = TSingleton<StoryMgr>.instance;
-            int nSectionNo = mgr.m_nSelectSectionTgl;
-            proto.StoryMainShowReceiveData receiveData = mgr.m_oStoryMainShowReceiveData;
+            int nSectionNo = mgr.MainSectionIndex;
+            proto.StoryMainShowReceiveData receiveData = mgr.MainShowData;
 
             if (m_index >= receiveData.parts[nSlPartNo].sections[nSectionNo].stories.Length)
             {
@@ -198,8 +198,8 @@ namespace ui.story
             }
 
             StoryMgr mgr = TSingleton<StoryMgr>.instance;
-            int nSectionNo = mgr.m_nSelectSectionTgl;
-            proto.StoryMainShowReceiveData receiveData = mgr.m_oStoryMainShowReceiveData;
+            int nSectionNo = mgr.MainSectionIndex;
+            proto.StoryMainShowReceiveData receiveData = mgr.MainShowData;
 
             // The selection may have changed while the window loaded; an out-of-range index leaves
             // the window open but empty.

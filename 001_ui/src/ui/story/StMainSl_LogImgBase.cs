@@ -21,7 +21,7 @@ namespace ui.story
 		public void SetLogStory( int section_idx, int story_idx, bool is_extend )
 		{
 			StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
-			proto.StoryMainShowReceiveData story_main_info = story_mgr.story_main_info;
+			proto.StoryMainShowReceiveData story_main_info = story_mgr.MainShowData;
 			if( story_main_info == null ) {
 				return;
 			}

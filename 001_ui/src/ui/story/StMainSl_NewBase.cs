@@ -21,7 +21,7 @@ namespace ui.story
 		public void SetNewStory()
 		{
 			StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
-			proto.StoryMainShowReceiveData story_main_info = story_mgr.story_main_info;
+			proto.StoryMainShowReceiveData story_main_info = story_mgr.MainShowData;
 			if( story_main_info == null ) {
 				return;
 			}

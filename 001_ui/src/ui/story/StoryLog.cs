@@ -27,9 +27,9 @@ namespace ui.story
 			// Resetting the count to zero first forces every item to refresh even when the log
 			// length is unchanged.
 			m_log_list.setItemCount( 0 );
-			m_log_list.setItemCount( story_mgr.m_log.Count );
+			m_log_list.setItemCount( story_mgr.LogList.Count );
 			// Scrolls to the newest entry; with an empty log this index is minus one.
-			m_log_list.setItemIndex( story_mgr.m_log.Count - 1, false );
+			m_log_list.setItemIndex( story_mgr.LogList.Count - 1, false );
 		}
 
 		public void close()

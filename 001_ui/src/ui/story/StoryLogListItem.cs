@@ -17,11 +17,11 @@ namespace ui.story
 		protected override bool updateItem()
 		{
 			StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
-			if( m_index >= story_mgr.m_log.Count ) {
+			if( m_index >= story_mgr.LogList.Count ) {
 				return false;
 			}
 
-			MessageWindowBase.MsgData msgData = story_mgr.m_log[m_index];
+			MessageWindowBase.MsgData msgData = story_mgr.LogList[m_index];
 
 			m_title_lbl.text = msgData.name;
 			m_body_lbl.text  = msgData.msg;
@@ -50,11 +50,11 @@ namespace ui.story
 
 			StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
 			// The log may have shrunk since this item was drawn, so the index is checked again.
-			if( m_index >= story_mgr.m_log.Count ) {
+			if( m_index >= story_mgr.LogList.Count ) {
 				return;
 			}
 
-			MessageWindowBase.MsgData msgData = story_mgr.m_log[m_index];
+			MessageWindowBase.MsgData msgData = story_mgr.LogList[m_index];
 			sl.playLogVoice( msgData.voice_id );
 		}
 	}

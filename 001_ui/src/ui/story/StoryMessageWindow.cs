@@ -340,17 +340,17 @@ namespace ui.story
 		if (m_msg != null && TSingleton<StoryMgr>.instance != null)
 		{
 			StoryMgr storyMgr = TSingleton<StoryMgr>.instance;
-			if (storyMgr.m_Talks.Count > 0)
+			if (storyMgr.LogList.Count > 0)
 			{
 				// Compares by reference so resetting the same message does not add a duplicate log
 				// entry; an equal but separate message is still added.
-				if (!object.ReferenceEquals(m_msg, storyMgr.m_Talks[storyMgr.m_Talks.Count - 1]))
+				if (!object.ReferenceEquals(m_msg, storyMgr.LogList[storyMgr.LogList.Count - 1]))
 				{
-					storyMgr.m_Talks.Add(m_msg);
+					storyMgr.LogList.Add(m_msg);
 				}
 			}else
 			{
-				storyMgr.m_Talks.Add(m_msg);
+				storyMgr.LogList.Add(m_msg);
 			}
 
 		}
