@@ -89,10 +89,10 @@ public class BattleDirection2D : BattleDirectionBase {
 				// Enemy target positions are passed by index, up to ENEMY_BATTLE_MAX and never
 				// past the enemies present.
 				for (int index = 0; index < Const.ENEMY_BATTLE_MAX; index++) {
-					if (index >= TMonoBehaviourSingleton<EnemySet>.Instance.enemy_list.Count) {
+					if (index >= TMonoBehaviourSingleton<EnemySet>.Instance.enemyList.Count) {
 						break;
 					}
-					var enemy = TMonoBehaviourSingleton<EnemySet>.Instance.enemy_list[ index ];
+					var enemy = TMonoBehaviourSingleton<EnemySet>.Instance.enemyList[ index ];
 					scriptor2.setValue(DIRECT_ENEMY_TARGET_POS_VALUE_NAME + index.ToString("d"), new ScriptorVariableVector3(enemy.getTargetPos()));
 				}
 
@@ -143,7 +143,7 @@ public class BattleDirection2D : BattleDirectionBase {
 			// While the battle continues, the end of the turn phase hands over to the charge
 			// sequence and returns before the base handler runs. The base step advance happens
 			// only when the battle has ended.
-			if (!TSingleton<BattleParamMgr>.Instance.is_battle_end) {
+			if (!TSingleton<BattleParamMgr>.Instance.is_sequence_end) {
 				notifyChargeDirection();
 				return;
 			}
@@ -202,8 +202,8 @@ public class BattleDirection2D : BattleDirectionBase {
 					// consume the TURN group without waiting.
 					if (TSingleton<BattleParamMgr>.Instance.battle_mode == BATTLE5_MODE.NORMAL) {
 						if (loadScriptor(out scriptor, DIRECT_TURNCOUNT_FILE_PATH)) {
-							scriptor.setValue(DIRECT_TURN_NUM_VALUE_NAME, new ScriptorVariableInt(TSingleton<BattleParamMgr>.Instance.turn_num));
-							scriptor.setValue(DIRECT_TURN_LIMIT_NUM_VALUE_NAME, new ScriptorVariableInt(TSingleton<BattleParamMgr>.Instance.turn_limit));
+							scriptor.setValue(DIRECT_TURN_NUM_VALUE_NAME, new ScriptorVariableInt(TSingleton<BattleParamMgr>.Instance.turn));
+							scriptor.setValue(DIRECT_TURN_LIMIT_NUM_VALUE_NAME, new ScriptorVariableInt(TSingleton<BattleParamMgr>.Instance.limit_turn));
 
 							m_direct_list.Add(scriptor);
 							scriptor.start(false, cbActionDirectEnd);
@@ -475,7 +475,7 @@ public class BattleDirection2D : BattleDirectionBase {
 						// missing voice table, leaves the invoke voice unset.
 						if (1 <= m_skilldirection.skill_csvdata.voice_no && m_skilldirection.skill_csvdata.voice_no <= 10) {
 							var enemy = TMonoBehaviourSingleton<EnemySet>.Instance.getEnemyForMemberType(member_type);
-							var enemy_voice_csvdata = enemy.voice_csvdata;
+							var enemy_voice_csvdata = enemy.voice_csv_data;
 							if (enemy_voice_csvdata != null) {
 								int voice_no = 8 + (m_skilldirection.skill_csvdata.voice_no - 1);
 								scriptor.setValue(DIRECT_SKILL_INVOKEVOICE_ID_VALUE_NAME, new ScriptorVariableInt(enemy_voice_csvdata.ids[ voice_no ]));
@@ -942,7 +942,7 @@ public class BattleDirection2D : BattleDirectionBase {
 						var member_type = BattleDefs.cnvMemberType(rescmdgrp.result_cmd[ 0 ]);
 						var enemy = TMonoBehaviourSingleton<EnemySet>.Instance.getEnemyForMemberType(member_type);
 						// The enemy's charge turn is reset to 1 here, with no sequence.
-						enemy.md.charge.turn = 1;
+						enemy.status.charge.turn = 1;
 					}
 					break;
 				case BATTLE5_RESULT_CMD.GAME_OVER:
@@ -965,7 +965,7 @@ public class BattleDirection2D : BattleDirectionBase {
 						var enemy = TMonoBehaviourSingleton<EnemySet>.Instance.getEnemyForMemberType(member_type);
 						// The attack sign is stored on the enemy's member data and shown without a
 						// sequence.
-						enemy.md.attack_sign = rescmdgrp.result_cmd[ 1 ];
+						enemy.status.attack_sign = rescmdgrp.result_cmd[ 1 ];
 					}
 					break;
 				case BATTLE5_RESULT_CMD.ENEMY_TRANCE_GAUGE_REACTION:

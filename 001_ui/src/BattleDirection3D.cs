@@ -99,7 +99,7 @@ public class BattleDirection3D : BattleDirectionBase
 			panel.updateHP();
 			panel.updateBuffData();
 		}
-		foreach (Enemy enemy in EnemySet.instance.m_enemy) {
+		foreach (Enemy enemy in EnemySet.instance.enemyList) {
 			enemy.updateHP();
 			enemy.updateBuffData();
 		}
@@ -168,7 +168,7 @@ public class BattleDirection3D : BattleDirectionBase
 			panel.updateHP();
 			panel.updateBuffData();
 		}
-		foreach (Enemy enemy in EnemySet.instance.m_enemy) {
+		foreach (Enemy enemy in EnemySet.instance.enemyList) {
 			enemy.updateHP();
 			enemy.updateBuffData();
 		}
@@ -498,7 +498,7 @@ public class BattleDirection3D : BattleDirectionBase
 	/// </summary>
 	protected override void battleEnd()
 	{
-		BATTLE_END_TYPE end_type = BattleParamMgr.instance.end_type;
+		BATTLE_END_TYPE end_type = BattleParamMgr.instance.battle_end_type;
 		if( end_type == BATTLE_END_TYPE.USER_WIN){
 			BattleActionMgr.instance.ChangeActionWin(delegate(){
 				base.battleEnd();
@@ -525,8 +525,8 @@ public class BattleDirection3D : BattleDirectionBase
 			case BATTLE5_RESULT_CMD.TURN:
 				if (TSingleton<BattleParamMgr>.instance.battle_prog_kind == BattleParamMgr.BATTLE_PROG_KIND.NORMAL) {
 					if (loadScriptor(out direct, DIRECT_TURNCOUNT_FILE_PATH)) {
-						direct.setValue(DIRECT_TURN_NUM_VALUE_NAME, new ScriptorVariableInt(BattleParamMgr.instance.turn_count));
-						direct.setValue(DIRECT_TURN_LIMIT_NUM_VALUE_NAME, new ScriptorVariableInt(BattleParamMgr.instance.turn_count_limit));
+						direct.setValue(DIRECT_TURN_NUM_VALUE_NAME, new ScriptorVariableInt(BattleParamMgr.instance.turn));
+						direct.setValue(DIRECT_TURN_LIMIT_NUM_VALUE_NAME, new ScriptorVariableInt(BattleParamMgr.instance.limit_turn));
 						m_direct_list.Add(direct);
 						direct.start(false, cbActionDirectEnd);
 						is_break = true;
@@ -1206,7 +1206,7 @@ public class BattleDirection3D : BattleDirectionBase
 			case BATTLE5_RESULT_CMD.CHARGE_START:
 				BATTLE5_MEMBER_TYPE member_type20 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
 				Enemy enemy20 = EnemySet.instance.getEnemyForMemberType(member_type20);
-				enemy20.m_resdat.charge.turn = 1;
+				enemy20.status.charge.turn = 1;
 				break;
 
 			case BATTLE5_RESULT_CMD.PARTS_BREAK:
@@ -1234,7 +1234,7 @@ public class BattleDirection3D : BattleDirectionBase
 			case BATTLE5_RESULT_CMD.ENEMY_ATTACK_SIGN:
 				BATTLE5_MEMBER_TYPE member_type26 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
 				Enemy enemy26 = EnemySet.instance.getEnemyForMemberType(member_type26);
-				enemy26.m_resdat.attack_sign = (int)rescmdgrp.m_root[1];
+				enemy26.status.attack_sign = (int)rescmdgrp.m_root[1];
 				break;
 
 			case BATTLE5_RESULT_CMD.ENEMY_TRANCE_GAUGE_STATE_CHANGE:

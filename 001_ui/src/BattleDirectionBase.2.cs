@@ -532,9 +532,9 @@ public abstract partial class BattleDirectionBase
 	{
 		// Each enemy's HP panel restarts its animation from the beginning; boss enemies play a
 		// named intro chosen by dual mode, and the others play their default clip.
-		for (int i = 0; i < TMonoBehaviourSingleton<ui.battle.EnemySet>.Instance.list.Count; i++)
+		for (int i = 0; i < TMonoBehaviourSingleton<ui.battle.EnemySet>.Instance.enemyList.Count; i++)
 		{
-			ui.battle.Enemy enemy = TMonoBehaviourSingleton<ui.battle.EnemySet>.Instance.list[i];
+			ui.battle.Enemy enemy = TMonoBehaviourSingleton<ui.battle.EnemySet>.Instance.enemyList[i];
 			enemy.gameObject.SetActive(true);
 			if (null != enemy.enhpPanel)
 			{
@@ -569,9 +569,9 @@ public abstract partial class BattleDirectionBase
 			int targetIdx = targetIdxValue.getInt();
 			// The index comes from the script, so it is bounds-checked against the live enemy list
 			// before use; any out-of-range value, including -1, falls through to the reset below.
-			if (targetIdx >= 0 && targetIdx < TMonoBehaviourSingleton<ui.battle.EnemySet>.Instance.list.Count)
+			if (targetIdx >= 0 && targetIdx < TMonoBehaviourSingleton<ui.battle.EnemySet>.Instance.enemyList.Count)
 			{
-				ui.battle.Enemy enemy = TMonoBehaviourSingleton<ui.battle.EnemySet>.Instance.list[targetIdx];
+				ui.battle.Enemy enemy = TMonoBehaviourSingleton<ui.battle.EnemySet>.Instance.enemyList[targetIdx];
 				if (null != enemy)
 				{
 					bool charged = enemy.directCharge() != null;

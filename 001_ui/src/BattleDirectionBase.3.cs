@@ -412,13 +412,13 @@ public abstract partial class BattleDirectionBase
 				break;
 
 			case BATTLE5_MODE.PVP:
-				PvPFieldCsvData pvp_offline_setting = TSingleton<PvPFieldContainer>.instance.getData(TSingleton<PvPMgr>.instance.param.fieldid);
+				PvPFieldCsvData pvp_offline_setting = TSingleton<PvPFieldContainer>.instance.getData(TSingleton<PvPMgr>.instance.pvpStartData.fieldid);
 				// When the field has no data, the PvP modes fall back to the same BGM as explore.
 				m_bgm_id = pvp_offline_setting != null ? pvp_offline_setting.bgm_id : 10200;
 				break;
 
 			case BATTLE5_MODE.PVP_ONLINE:
-				PvPFieldCsvData pvp_online_setting = TSingleton<PvPFieldContainer>.instance.getData(TSingleton<PvPMgr>.instance.onlineParam.fieldid);
+				PvPFieldCsvData pvp_online_setting = TSingleton<PvPFieldContainer>.instance.getData(TSingleton<PvPMgr>.instance.pvpOnlineEntryData.fieldid);
 				m_bgm_id = pvp_online_setting != null ? pvp_online_setting.bgm_id : 10200;
 				break;
 		}
@@ -492,7 +492,7 @@ public abstract partial class BattleDirectionBase
 			RetireBtn.instance.setLock(true);
 		}
 		// ゲットされるアイテムリストの取得
-		switch (BattleParamMgr.instance.battleEndType)
+		switch (BattleParamMgr.instance.battle_end_type)
 		{
 			case BATTLE_END_TYPE.USER_WIN:
 			case BATTLE_END_TYPE.AWAKE:
@@ -550,7 +550,7 @@ public abstract partial class BattleDirectionBase
 
 		// For any end type not listed, file_name stays empty and loading is expected to fail, so
 		// the end callback runs directly.
-		switch (BattleParamMgr.instance.battleEndType)
+		switch (BattleParamMgr.instance.battle_end_type)
 		{
 			case BATTLE_END_TYPE.USER_WIN:
 				// Raid battles use the finish sequence for a win, a loss and a draw alike.

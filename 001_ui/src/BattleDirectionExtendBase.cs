@@ -372,7 +372,7 @@ public class BattleDirectionExtendBase
 
         // The coroutine runs on the current Battle scene. If the active scene is not a Battle, the
         // request is dropped silently.
-        Battle battle = TSingleton<SimpleSceneMgr>.Instance.CurrentScene as Battle;
+        Battle battle = TSingleton<SimpleSceneMgr>.Instance.nowScene as Battle;
         if(battle != null)
         {
             battle.StartCoroutine(open8closeWait(true));
@@ -383,7 +383,7 @@ public class BattleDirectionExtendBase
     {
         if(m_comebackexec_dialog == null) return;
 
-        Battle battle = TSingleton<SimpleSceneMgr>.Instance.CurrentScene as Battle;
+        Battle battle = TSingleton<SimpleSceneMgr>.Instance.nowScene as Battle;
         if(battle != null)
         {
             battle.StartCoroutine(open8closeWait(false));

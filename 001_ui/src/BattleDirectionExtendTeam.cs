@@ -138,7 +138,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 		 case BattleDirectionBase.STEP.BATTLESTART_END:
 			 return TSingleton<NPCEventMgr>.instance.play(NPCEventMgr.EVENT_TYPE.MINISTORY_BATTLE,TSingleton<BattleDirectionMgr>.instance.direction.step);
 		 case BattleDirectionBase.STEP.BATTLEEND:
-			 return TSingleton<NPCEventMgr>.instance.play(NPCEventMgr.EVENT_TYPE.MINISTORY_BATTLE,TSingleton<BattleDirectionMgr>.instance.direction.step,TSingleton<BattleParamMgr>.instance.endType);
+			 return TSingleton<NPCEventMgr>.instance.play(NPCEventMgr.EVENT_TYPE.MINISTORY_BATTLE,TSingleton<BattleDirectionMgr>.instance.direction.step,TSingleton<BattleParamMgr>.instance.battle_end_type);
 		 default:
 			 return TSingleton<NPCEventMgr>.instance.play(NPCEventMgr.EVENT_TYPE.MINISTORY_BATTLE,TSingleton<BattleDirectionMgr>.instance.direction.step,TSingleton<BattleParamMgr>.instance.directParam);
 		}
@@ -322,7 +322,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 		TeamBtMgr teamBtMgr = TSingleton<TeamBtMgr>.instance;
 		// Every end type other than ENEMY_WIN counts as cleared. Stage types 13 and 16 are treated
 		// as reward stages even on a loss.
-		bool isClear = (TSingleton<BattleParamMgr>.instance.endType != BATTLE_END_TYPE.ENEMY_WIN);
+		bool isClear = (TSingleton<BattleParamMgr>.instance.battle_end_type != BATTLE_END_TYPE.ENEMY_WIN);
 		bool isReward = (teamBtMgr.battleData.stage_type == 13 || teamBtMgr.battleData.stage_type == 16);
 		TSingleton<BattleMgr>.instance.nextBattleType = NEXTBATTLE_TYPE.NONE;
 
@@ -333,7 +333,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 			if(isClear && !isReward && 
 				TSingleton<BattleMgr>.instance.isNextBattle())
 			{
-				switch(battleParamMgr.endType)
+				switch(battleParamMgr.battle_end_type)
 				{
 				// ▼目覚めた
 				case BATTLE_END_TYPE.AWAKE:

@@ -111,7 +111,7 @@ public class BattleDirectionPvP : BattleDirectionBase
 
 	protected virtual string getEnemyName()
 	{
-		return TSingleton<PvPMgr>.instance.recvdata.enemy_info.name;
+		return TSingleton<PvPMgr>.instance.pvpStartData.enemy_info.name;
 	}
 
 	//----------------------------------------
@@ -168,10 +168,10 @@ public class BattleDirectionPvP : BattleDirectionBase
 					//敵位置
 					EnemySet enemyset	= TMonoBehaviourSingleton<EnemySet>.instance;
 					for( int i=0; i<(int)Const.ENEMY_BATTLE_MAX; i++ ){
-						if( i >= enemyset.m_enemy_list.Count ){
+						if( i >= enemyset.enemyList.Count ){
 							break;
 						}
-						Enemy enemy		= enemyset.m_enemy_list[i];
+						Enemy enemy		= enemyset.enemyList[i];
 						scriptor.setValue( (DIRECT_ENEMY_TARGET_POS_VALUE_NAME+i.ToString("d")), new ScriptorVariableVector3( enemy.getTargetPos() ) );
 					}
 
@@ -282,15 +282,15 @@ public class BattleDirectionPvP : BattleDirectionBase
 			UserInfo user_info		= TSingleton<GameMgr>.instance.User;
 
 			//PVPランキング情報
-			PvPRankCsvData my_rank_data	= TSingleton<PvPRankContainer>.instance.getRankDataByTotalPoint( TSingleton<PvPMgr>.instance.recvdata.bf_pvp_point );
+			PvPRankCsvData my_rank_data	= TSingleton<PvPRankContainer>.instance.getRankDataByTotalPoint( TSingleton<PvPMgr>.instance.pvpStartData.bf_pvp_point );
 			//プレイヤーアーサー
 			ARTHUR_TYPE arthur_type			= pmd.arthur.user_data.arthur_type;
 
 			//敵情報
-			PvpEnemyInfo enemy_info			= TSingleton<PvPMgr>.instance.recvdata.enemy_info;
+			PvpEnemyInfo enemy_info			= TSingleton<PvPMgr>.instance.pvpStartData.enemy_info;
 			PvPRankCsvData enemy_rank_data	= TSingleton<PvPRankContainer>.instance.getRankDataByTotalPoint( enemy_info.pvp_point );
 			//敵アーサー
-			ARTHUR_TYPE enemy_arthur_type	= (ARTHUR_TYPE)TSingleton<PvPMgr>.instance.recvdata.pvp_enemy_deck[0].arthur_type;
+			ARTHUR_TYPE enemy_arthur_type	= (ARTHUR_TYPE)TSingleton<PvPMgr>.instance.pvpStartData.pvp_enemy_deck[0].arthur_type;
 
 			//ベースのセット
 			scriptor.setValue( BattleDirectionBase.DIRECT_BATTLE_UI_VALUE_NAME, new ScriptorVariableGameObject( m_battle_ui,false ) );
@@ -510,7 +510,7 @@ public class BattleDirectionPvP : BattleDirectionBase
 						// loop goes straight on.
 						if( loadScriptor( out scriptor, DIRECT_TURNCOUNT_FILE_PATH, null ) ){
 							scriptor.setValue( DIRECT_TURN_NUM_VALUE_NAME, new ScriptorVariableInt( TSingleton<battle.BattleParamMgr>.instance.turn ) );
-							scriptor.setValue( DIRECT_TURN_LIMIT_NUM_VALUE_NAME, new ScriptorVariableInt( TSingleton<battle.BattleParamMgr>.instance.turn_limit ) );
+							scriptor.setValue( DIRECT_TURN_LIMIT_NUM_VALUE_NAME, new ScriptorVariableInt( TSingleton<battle.BattleParamMgr>.instance.limit_turn ) );
 
 							//演出リストに突っ込む
 							m_direct_list.Add( (ScriptorBase)scriptor );
@@ -884,7 +884,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 scriptor.setValue( DIRECT_SKILL_PHYSICS_TYPE_VALUE_NAME,new ScriptorVariableInt( (int)m_skilldirection.skill_csvdata.physics_type ) );
                                 scriptor.setValue( DIRECT_TARGET_NAME_VALUE_NAME,		new ScriptorVariableString( getSkillTargetName( m_skilldirection.tgt, m_skilldirection.tgt_member_type ) ) );
                                 if( model != null ){
-                                    scriptor.setValue( DIRECT_MODEL_VALUE_NAME,				new ScriptorVariableBattleModel( model.m_models.gameObject, false ) );
+                                    scriptor.setValue( DIRECT_MODEL_VALUE_NAME,				new ScriptorVariableBattleModel( model.ModelObject, false ) );
                                 }
                                 scriptor.setValue( DIRECT_USER_NAME,	new ScriptorVariableString( user_name ) );
 
@@ -1078,7 +1078,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 scriptor.setValue( DIRECT_SKILL_PHYSICS_TYPE_VALUE_NAME,new ScriptorVariableInt( (int)m_skilldirection.skill_csvdata.physics_type ) );
                                 scriptor.setValue( DIRECT_TARGET_NAME_VALUE_NAME,		new ScriptorVariableString( getSkillTargetName( m_skilldirection.tgt, m_skilldirection.tgt_member_type ) ) );
                                 if( model != null ){
-                                    scriptor.setValue( DIRECT_MODEL_VALUE_NAME,				new ScriptorVariableBattleModel( model.m_models.gameObject, false ) );
+                                    scriptor.setValue( DIRECT_MODEL_VALUE_NAME,				new ScriptorVariableBattleModel( model.ModelObject, false ) );
                                 }
                                 scriptor.setValue( DIRECT_USER_NAME,	new ScriptorVariableString( user_name ) );
 
@@ -1179,7 +1179,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 scriptor.setValue( DIRECT_POWER_VALUE_NAME,			new ScriptorVariableInt( (hold != null) ? hold.power : -1 ) );
                                 scriptor.setValue( DIRECT_TARGET_NAME_VALUE_NAME,	new ScriptorVariableString( getSkillTargetName( m_skilldirection.tgt, m_skilldirection.tgt_member_type ) ) );
                                 if( model != null ){
-                                    scriptor.setValue( DIRECT_MODEL_VALUE_NAME,			new ScriptorVariableBattleModel( model.m_models.gameObject, false ) );
+                                    scriptor.setValue( DIRECT_MODEL_VALUE_NAME,			new ScriptorVariableBattleModel( model.ModelObject, false ) );
                                 }
                                 scriptor.setValue( DIRECT_USER_NAME,	new ScriptorVariableString( user_name ) );
 
@@ -1307,7 +1307,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                         Enemy enemy = TMonoBehaviourSingleton<ui.battle.EnemySet>.instance.getEnemyForMemberType( member_type );
                         // The enemy's reserved charge is set to one turn directly, with no script
                         // to wait on.
-                        enemy.m_reserver.charge.turn = 1;
+                        enemy.status.charge.turn = 1;
                     }
                     break;
 
@@ -1714,7 +1714,7 @@ public class BattleDirectionPvP : BattleDirectionBase
 			// This path is taken when no player panel exists for the member type. The enemy is
 			// matched by m_member_type directly, so a member with neither panel nor enemy gets
 			// only the state change.
-			EnemyArthur enemy					= (EnemyArthur)TMonoBehaviourSingleton<EnemySet>.instance.m_enemy_list.Find( ( ui.battle.Enemy x ) => { return x.m_member_type == member_type; } );
+			EnemyArthur enemy					= (EnemyArthur)TMonoBehaviourSingleton<EnemySet>.instance.enemyList.Find( ( ui.battle.Enemy x ) => { return x.member_type == member_type; } );
 			if( enemy != null ){
 				enemy.pass();
 			}

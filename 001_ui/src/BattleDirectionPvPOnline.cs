@@ -52,7 +52,7 @@ public class BattleDirectionPvPOnline : BattleDirectionPvP
 
             // The player's rank is derived from total PvP points through the rank table, while the
             // enemy's rank is taken as sent in the room info.
-            PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.Instance.getRankDataByTotalPoint( TSingleton<PvPMgr>.Instance.pvp_data.pvp_point );
+            PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.Instance.getRankDataByTotalPoint( TSingleton<PvPMgr>.Instance.pvpShowData.pvp_point );
             ARTHUR_TYPE user_arthur_type = member.arthur.user_data.arthur_type;
             PvPRoomMemberInfo enemy_member_info = TSingleton<PvPsvMgr>.Instance.getEnemyRoomMemberInfo();
             // The enemy's character type arrives as an int in the room info and is cast to

@@ -239,7 +239,7 @@ public class BattleDirectionTeamRace : BattleDirection2D
         }
 
         string msg = string.Empty;
-        switch( TSingleton<BattleParamMgr>.Instance.BattleEndType )
+        switch( TSingleton<BattleParamMgr>.Instance.battle_end_type )
         {
         case BATTLE_END_TYPE.USER_WIN:
             {

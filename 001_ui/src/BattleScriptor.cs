@@ -462,11 +462,11 @@ public class BattleScriptor : Scriptor
 
 			var member_type = (BATTLE5_MEMBER_TYPE)pos.getInt();
 			var model = TSingleton<PvPModelMgr>.instance.getPlayerModel(member_type);
-			if (model == null || model.player_camera == null) return Scriptor.BRANCH_ERROR;
+			if (model == null || model.Control == null) return Scriptor.BRANCH_ERROR;
 
 			// The start and end callbacks keep m_play_buddy_num up to date, and WaitPlayTranceAnim
 			// waits until that count is back to zero or below.
-			model.player_camera.playTranceEntryAnimation(cbStartAnimation, cbEndAnimation);
+			model.Control.playTranceEntryAnimation(cbStartAnimation, cbEndAnimation);
 
 			return Scriptor.CONTINUE_EXEC_NEXT;
 		}
@@ -477,9 +477,9 @@ public class BattleScriptor : Scriptor
 
 			var member_type = (BATTLE5_MEMBER_TYPE)pos.getInt();
 			var model = TSingleton<PvPModelMgr>.instance.getPlayerModel(member_type);
-			if (model == null || model.player_camera == null) return Scriptor.BRANCH_ERROR;
+			if (model == null || model.Control == null) return Scriptor.BRANCH_ERROR;
 
-			model.player_camera.playTranceBreakAnimation(cbStartAnimation, cbEndAnimation);
+			model.Control.playTranceBreakAnimation(cbStartAnimation, cbEndAnimation);
 
 			return Scriptor.CONTINUE_EXEC_NEXT;
 		}

@@ -15,6 +15,12 @@ public class BundleDownloader : Downloader
 	/// <summary>最大リトライ数</summary>
 	static int MaxRetryCount = 5;
 
+	/// <summary>
+	/// 仮想ストレージに読み込むだけのダウンローダか(インストールしないので、バンドルごとにバージョンファイルを書かない)
+	/// </summary>
+	public bool isPersistent { get { return m_vstorage != null; } }
+
+
 	// --------------------------------------------------
 	// 関数
 	// --------------------------------------------------

@@ -114,14 +114,14 @@ public class CardCl : TSceneBaseBehaviourSingleton<CardCl>
 		// カードカテゴリリストを取得.
 		TSingleton<CardMgr>.instance.CardCategoryGetSend( );
 		// Each request is awaited before the next is sent, because they share the connecting flag.
-		while( TSingleton<CardMgr>.instance.isConnecting ){ yield return( true ); }		// Lock.
+		while( TSingleton<CardMgr>.instance.is_busy ){ yield return( true ); }		// Lock.
 
 		TSingleton<CardClMgr>.instance.CardCollectionShowSend( );
 		while( TSingleton<CardClMgr>.instance.isConnecting ){ yield return( true ); }		// Lock.
 
 		// カードコレクションランク制限なしのカードリストを取得.
 		TSingleton<CardMgr>.instance.DeckLimitCardFilterSend( null );
-		while( TSingleton<CardMgr>.instance.isConnecting ){ yield return( true ); }		// Lock.
+		while( TSingleton<CardMgr>.instance.is_busy ){ yield return( true ); }		// Lock.
 
 		yield return null;
 	}
@@ -181,19 +181,19 @@ public class CardCl : TSceneBaseBehaviourSingleton<CardCl>
 		CardClGetOnlyBtn.inst.setMode( m_is_getonly );
 
 		// シーンごとのデータ種別を取得.
-		switch( (PAGE_DATA_TYPE)TSingleton<scene.SimpleSceneMgr>.instance.dataType )
+		switch( (PAGE_DATA_TYPE)TSingleton<scene.SimpleSceneMgr>.instance.nowPageID )
 		{
 			//Focus対象のカードあり.
 			case PAGE_DATA_TYPE.FOCUS_CARD_ID:
 				// With FOCUS_CARD_ID the scene data value is read as a card id. The jump to its
 				// page happens in _UpdateInit.
-				m_focuscard_id = (int)TSingleton<scene.SimpleSceneMgr>.instance.dataValue;
+				m_focuscard_id = (int)TSingleton<scene.SimpleSceneMgr>.instance.nowPageData;
 				break;
 			//カード画面から遷移し、グループフィルタ状態.
 			case PAGE_DATA_TYPE.FILTER_GROUP_ID:
 
 				List<int> group_id_list = new List<int>( );
-				group_id_list.Add( (int)TSingleton<scene.SimpleSceneMgr>.instance.dataValue );
+				group_id_list.Add( (int)TSingleton<scene.SimpleSceneMgr>.instance.nowPageData );
 				// The group filter is set before INIT, so the first UpdatePageList already applies
 				// it.
 				SetGroupFilter( group_id_list );
@@ -306,9 +306,9 @@ public class CardCl : TSceneBaseBehaviourSingleton<CardCl>
 				m_jump_window = go.GetComponent<CardClJumpWindow>();
 				if( m_jump_window == null ){ return; }
 				m_jump_window.funcOKButton += () => {
-					// The OK handler reads m_pageNum from the window when the button is pressed,
+					// The OK handler reads pageNumber from the window when the button is pressed,
 					// and SetPage clamps it.
-					this.SetPage( this.m_jump_window.m_pageNum );
+					this.SetPage( this.m_jump_window.pageNumber );
 					return;
 				};
 
@@ -530,9 +530,10 @@ public class CardCl : TSceneBaseBehaviourSingleton<CardCl>
 		// ブランク表示.
 		m_pagelist_grp.brank_obj.SetActive( page_num <= 0 ? true : false );
 		if( page_num <= 0 ){
-			m_pagelist_grp.brank_lbl.text = StrTable.format(
+			m_pagelist_grp.brank_lbl.text = StrTable.getString(
 				StrTable.MAIN_ID.CARD_COLLECTION,
-				10
+				10,
+				0
 			);
 		}
 

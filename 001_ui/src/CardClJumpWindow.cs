@@ -108,7 +108,7 @@ public class CardClJumpWindow : CmnWindowBase
 	protected override void DoOpen()
 	{
 		// pageNum is 0-based inside the window and shown 1-based to the user.
-		labelPageNum.text = (pageNum + 1).ToString();
+		labelPageNum.Text = (pageNum + 1).ToString();
 		labelPageMax.text = StrTable.format( StrTable.MAIN_ID.COMMON, 10, 1, string.Empty, pageMax.ToString() );
 
 		// 入力できる文字数制限
@@ -131,7 +131,7 @@ public class CardClJumpWindow : CmnWindowBase
 	public void Open( int _pageNum, int _pageMax )
 	{
 		// 開いていたら閉じるまでOpenできない
-		if( isOpen_ ) {
+		if( isOpen ) {
 			return;
 		}
 		// 先送りするページ数を格納
@@ -156,7 +156,7 @@ public class CardClJumpWindow : CmnWindowBase
 			// 入力値を格納
 			pageNum = num - 1;
 		}
-		labelPageNum.text = (pageNum + 1).ToString();
+		labelPageNum.Text = (pageNum + 1).ToString();
 	}
 
 	// ======================

@@ -741,7 +741,7 @@ public class CardImage_Enlarged : UI_InOut
 		string _res_name = GetEnlargedIconName(card_id, _is_use_png);
 		// The image is fetched from the server's resource URL under MERGE_CHR_PATH as a .png,
 		// whatever use_png is.
-		return TSingleton<SettingsMgr>.I.serverInfo.resource_url + MERGE_CHR_PATH + _res_name + PATH_EXTENSION;
+		return TSingleton<SettingsMgr>.I.settings.res_img_url + MERGE_CHR_PATH + _res_name + PATH_EXTENSION;
 	}
 
 	// 拡大画像の名前を取得します.

@@ -113,6 +113,12 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 			}
 		}
 
+		// Other names callers read the same ids under.
+		public long uniqId { get { return uniqID; } set { uniqID = value; } }
+		public int cardId { get { return cardSerialID; } set { cardSerialID = value; } }
+		public int sphrId { get { return sphereSerialID; } set { sphereSerialID = value; } }
+		public int buddyId { get { return buddySerialID; } set { buddySerialID = value; } }
+
 		public bool isCardSerialID
 		{
 			get { return idType == SerialIDType.Card; }

@@ -16,6 +16,14 @@ public static class CardUtility
 
 	}
 
+	//! 同じカード判定の区分 (IsSameCard 系の srchType に渡す値)
+	public enum EQUIP_CARD_CATEGORIE
+	{
+		MAIN_AND_SUPPORT = 0,	// same_cardid と same_supportcardid の両方が一致
+		MAIN = 1,				// same_cardid が一致
+		SUPPORT = 2,			// same_supportcardid が一致
+	}
+
 	public static readonly int MAX_STACK_CARD_NUM = 99999;		// 素材カードの最大個数
 	public static readonly int BASE_ATTR_NUM = 5;				// 各属性に振り分けられるステータス値
 

@@ -75,11 +75,11 @@ public class Chat : TSceneBaseBehaviourSingleton<Chat>
 	}
 	public bool isWindowOpen()
 	{
-		return (m_chat_window != null) && (m_chat_window.open_flag);
+		return (m_chat_window != null) && (m_chat_window.isInitialized);
 	}
 	public bool isWindowInOut()
 	{
-		return (m_chat_window != null) && (m_chat_window.is_in_out);
+		return (m_chat_window != null) && (m_chat_window.isChatWindowOn);
 	}
 	public void SwitchInOut()
 	{
@@ -114,12 +114,12 @@ public class Chat : TSceneBaseBehaviourSingleton<Chat>
 
 		// The local panel still shows the stamp when the socket is down, so the sender always sees
 		// their own chat.
-		if (battle_sv_mgr.socket.IsConnected())
+		if (battle_sv_mgr.m_btlsv_client.IsConnected())
 		{
-			battle_sv_mgr.socket.SendChat(chat_idx_);
+			battle_sv_mgr.m_btlsv_client.SendChat(chat_idx_);
 		}
 		// チャット表示
-		ShowChat(battle_sv_mgr.player_type, chat_idx_);
+		ShowChat(battle_sv_mgr.m_player_member_type, chat_idx_);
 	}
 	public void RecvChat(BATTLE5_MEMBER_TYPE player_type_, int chat_idx_)
 	{

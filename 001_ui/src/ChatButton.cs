@@ -22,11 +22,11 @@ public class ChatButton : TMonoBehaviourSingleton<ChatButton>
 		
 		if(null != TMonoBehaviourSingleton<ChatWindow>.Instance){
 			
-			if(TMonoBehaviourSingleton<ChatWindow>.Instance.isOpen){
-				TMonoBehaviourSingleton<ChatWindow>.Instance.Close();
+			if(TMonoBehaviourSingleton<ChatWindow>.Instance.isInitialized){
+				TMonoBehaviourSingleton<ChatWindow>.Instance.close();
 			}
 			else{
-				TMonoBehaviourSingleton<ChatWindow>.Instance.Open();
+				TMonoBehaviourSingleton<ChatWindow>.Instance.open();
 			}
 		}
 	}

@@ -33,11 +33,11 @@ public class ChatCategoryListItem : DynamicListItem
 
                 default:
                     // Rows past the stamp groups report that they have nothing to show.
-                    if (TSingleton<ChatStampMgr>.instance.dic.Count <= (this.itemIndex - 2))
+                    if (TSingleton<ChatStampMgr>.instance.stamp_list.Count <= (this.itemIndex - 2))
                     {
                         return false;
                     }
-                    StampData data = TSingleton<ChatStampMgr>.instance.dic[this.itemIndex - 2];
+                    StampData data = TSingleton<ChatStampMgr>.instance.stamp_list[this.itemIndex - 2];
                     if (data == null)
                     {
                         // A null group is still counted as updated but its icon keeps its old
@@ -49,7 +49,7 @@ public class ChatCategoryListItem : DynamicListItem
             }
             this.categoryIcon.setData(categori);
             // Highlighted when the chat's current category equals this row index.
-            this.categoryIcon.setSelected(TSceneBaseBehaviourSingleton<Chat>.instance.curCategory == this.itemIndex);
+            this.categoryIcon.setSelected(TSceneBaseBehaviourSingleton<Chat>.instance.select_category_id == this.itemIndex);
         }
         return true;
     }

@@ -50,7 +50,7 @@ public class ChatEdit : TSceneBaseBehaviourSingleton<ChatEdit>
 		TSingleton<ChatStampMgr>.instance.stampShowSend(() => {
 			TSceneBaseBehaviourSingleton<ChatSelect>.Get().initialize(
 				TSingleton<ChatStampMgr>.instance.CloneMyFavoriteArray(),
-				(ARTHUR_TYPE)TSingleton<SimpleSceneMgr>.instance.ARTHUR_MODE
+				(ARTHUR_TYPE)TSingleton<SimpleSceneMgr>.instance.nowPageID
 			);
 			TSceneBaseBehaviourSingleton<ChatSelect>.Get().open();
 
@@ -102,7 +102,7 @@ public class ChatEdit : TSceneBaseBehaviourSingleton<ChatEdit>
 		// has to unwind.
 		if (call_scene_id != 14)
 		{
-			if (TSingleton<GameMgr>.instance.data_loss != null)
+			if (TSingleton<GameMgr>.instance.TeamBattleSceneTransition != null)
 			{
 				// データロス途中なら
 				// 画面遷移スタックに残っている探索シーンから戻る

@@ -14,7 +14,7 @@ public class ChatPreview : ChatPlay
 		base.setArthur(aType, aCostumeId);
 
 		// Skips the rebuild when type and costume already match, avoiding a needless image reload.
-		if(m_arthur_image.iType == (int)aType && m_arthur_image.iCostume == aCostumeId)
+		if(m_arthur_image.type == (int)aType && m_arthur_image.costume_pict_id == aCostumeId)
 			return;
 
 		// Type is reset to 0 before the costume changes, then set again, so the image rebuilds

@@ -162,7 +162,7 @@ public class ChatSelect : TSceneBaseBehaviourSingleton<ChatSelect>
 			}
 
 			// スタック
-			TSingleton<SimpleSceneMgr>.instance.pushNowAndChange(25, 0, 0, (long)SHOP_TYPE.FIXED_SHOP, SimpleSceneMgr.RENDITION.DEFAULT);	// ショップシーンに遷移する
+			TSingleton<SimpleSceneMgr>.instance.pushNowAndChange(25, 0, 0, (long)ITEM_SHOP_TAB_TYPE.STAMP, SimpleSceneMgr.RENDITION.DEFAULT);	// ショップシーンに遷移する
 
 			// Closed after the push so the current screen is already stacked to return to from the
 			// shop.
@@ -206,35 +206,35 @@ public class ChatSelect : TSceneBaseBehaviourSingleton<ChatSelect>
 		m_stamp_list.Clear();
 
 		// 一時的にメニューボタン処理を悪用して、folder_notifyのかわりをする。
-		TSceneBaseBehaviourSingleton<menu.Menu>.Get().on_notify_close_from_screen = () =>
+		TSceneBaseBehaviourSingleton<menu.Menu>.Get().onMenuOpenCallback = () =>
 		{
 			if (m_open_flag && m_filter.is_open)
 			{
 				m_filter.Close();
 			}
 		};
-		TSceneBaseBehaviourSingleton<menu.Menu>.Get().on_notify_open_from_screen = () =>
+		TSceneBaseBehaviourSingleton<menu.Menu>.Get().onMenuCloseCallback = () =>
 		{
 			if (m_open_flag && m_filter.is_open == false)
 			{
 				m_filter.Open();
 			}
 		};
-		TSceneBaseBehaviourSingleton<menu.Menu>.Get().to_change_page1 = () =>
+		TSceneBaseBehaviourSingleton<menu.Menu>.Get().onMenuChanegSceneCallback = () =>
 		{
 			if (TSceneBaseBehaviourSingleton<menu.Menu>.Get() == null)
 			{
 				return;
 			}
 			// 参照を切る
-			TSceneBaseBehaviourSingleton<menu.Menu>.Get().on_notify_close_from_screen = null;
-			TSceneBaseBehaviourSingleton<menu.Menu>.Get().on_notify_open_from_screen = null;
-			TSceneBaseBehaviourSingleton<menu.Menu>.Get().to_change_page1 = null;
+			TSceneBaseBehaviourSingleton<menu.Menu>.Get().onMenuOpenCallback = null;
+			TSceneBaseBehaviourSingleton<menu.Menu>.Get().onMenuCloseCallback = null;
+			TSceneBaseBehaviourSingleton<menu.Menu>.Get().onMenuChanegSceneCallback = null;
 		};
 
-		for (int i = 0; i < TSingleton<ChatStampMgr>.instance.stamp_display_order_list.Count; ++i)
+		for (int i = 0; i < TSingleton<ChatStampMgr>.instance.stamp_list.Count; ++i)
 		{
-			StampData data = TSingleton<ChatStampMgr>.instance.stamp_display_order_list[i];
+			StampData data = TSingleton<ChatStampMgr>.instance.stamp_list[i];
 			StampInfoList info_list = new StampInfoList();
 			info_list.display_order = data.display_order;
 

@@ -7,7 +7,7 @@ public class ChatSelectFilter : UI_InOutObject
 
 	public void Initialize()
 	{
-		int count = TSceneBaseBehaviourSingleton<ChatSelect>.I.filterList.Count;
+		int count = TSceneBaseBehaviourSingleton<ChatSelect>.I.stamp_list.Count;
 		m_list.setItemCount( count );
 		m_list.updateItems();
 		// When the list has shrunk, the position is pulled back to the last item so it points at a
@@ -36,7 +36,7 @@ public class ChatSelectFilter : UI_InOutObject
 	protected void OnOpen()
 	{
 		if(TSceneBaseBehaviourSingleton<menu.Menu>.I != null)
-			if(TSceneBaseBehaviourSingleton<menu.Menu>.I.isOpenMenu)
+			if(TSceneBaseBehaviourSingleton<menu.Menu>.I.isOpening)
 				TSceneBaseBehaviourSingleton<menu.Menu>.I.SwitchMenu();
 	}
 

@@ -17,8 +17,8 @@ public class ChatSelectFilterItem : ui.common.DynamicListItem
 			return false;
 		}
 
-		int category = TSceneBaseBehaviourSingleton<ChatSelect>.I.filterList[dataIndex].display_order.category;
-		bool on = TSceneBaseBehaviourSingleton<ChatSelect>.I.filterList[dataIndex].isEditValid;
+		int category = TSceneBaseBehaviourSingleton<ChatSelect>.I.stamp_list[dataIndex].display_order.category;
+		bool on = TSceneBaseBehaviourSingleton<ChatSelect>.I.stamp_list[dataIndex].is_edit_valid;
 		string path = TextureMgr.getChatStampCategoryFilterName(category, on);
 
 		if(m_last_load_tex_path != path)
@@ -45,7 +45,7 @@ public class ChatSelectFilterItem : ui.common.DynamicListItem
 	protected bool isValid()
 	{
 		if(TSceneBaseBehaviourSingleton<ChatSelect>.I == null) return false;
-		if(TSceneBaseBehaviourSingleton<ChatSelect>.I.filterList.Count <= dataIndex) return false;
+		if(TSceneBaseBehaviourSingleton<ChatSelect>.I.stamp_list.Count <= dataIndex) return false;
 		return true;
 	}
 
@@ -55,7 +55,7 @@ public class ChatSelectFilterItem : ui.common.DynamicListItem
 		if(!isValid()) return;
 		Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1f);
 		// Flips the category's edit flag, then redraws right away so the on/off texture changes.
-		TSceneBaseBehaviourSingleton<ChatSelect>.I.filterList[dataIndex].SwitchEditValid();
+		TSceneBaseBehaviourSingleton<ChatSelect>.I.stamp_list[dataIndex].SwitchEditValid();
 		updateItem();
 	}
 }

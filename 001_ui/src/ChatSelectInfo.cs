@@ -19,7 +19,7 @@ public class ChatSelectInfo : UI_InOutObject
 
 	public void updateDisp()
 	{
-		int count = (TSceneBaseBehaviourSingleton<ChatSelect>.I.stampList != null)? TSceneBaseBehaviourSingleton<ChatSelect>.I.stampList.Count : 0;
+		int count = (TSceneBaseBehaviourSingleton<ChatSelect>.I.display_stamp_list != null)? TSceneBaseBehaviourSingleton<ChatSelect>.I.display_stamp_list.Count : 0;
 		m_list.setItemCount(count);
 		m_list.updateItems();
 		// After the stamp count shrinks, the list position is pulled back to the last valid item.

@@ -66,7 +66,7 @@ public class ChatSelectStampItem : ui.common.DynamicListItem
 		if(m_icon != null)
 			setIcon();
 
-		int deck_idx = TSceneBaseBehaviourSingleton<ChatSelect>.I.stampList[dataIndex].deck_idx;
+		int deck_idx = TSceneBaseBehaviourSingleton<ChatSelect>.I.display_stamp_list[dataIndex].deck_idx;
 		m_idx_sprite.enabled = (0 <= deck_idx);
 		if(m_idx_sprite.enabled)
 		{
@@ -83,18 +83,18 @@ public class ChatSelectStampItem : ui.common.DynamicListItem
 
 	protected void setIcon()
 	{
-		m_icon.setData(isValid()? TSceneBaseBehaviourSingleton<ChatSelect>.I.stampList[dataIndex].csv_data : null);
+		m_icon.setData(isValid()? TSceneBaseBehaviourSingleton<ChatSelect>.I.display_stamp_list[dataIndex].csv_data : null);
 
 		// A positive continue count shows every stamp in full colour; otherwise only stamps in the
 		// deck are coloured.
-		int isContinue = isValid()? TSceneBaseBehaviourSingleton<ChatSelect>.I.continueCount : 1;
+		int isContinue = isValid()? TSceneBaseBehaviourSingleton<ChatSelect>.I.remaining_num : 1;
 		if(0 < isContinue)
 		{
 			m_icon.setColor(true);
 		}
 		else
 		{
-			int deck_idx = TSceneBaseBehaviourSingleton<ChatSelect>.I.stampList[dataIndex].deck_idx;
+			int deck_idx = TSceneBaseBehaviourSingleton<ChatSelect>.I.display_stamp_list[dataIndex].deck_idx;
 			m_icon.setColor(0 <= deck_idx);
 		}
 		
@@ -104,8 +104,8 @@ public class ChatSelectStampItem : ui.common.DynamicListItem
 	protected bool isValid()
 	{
 		if(TSceneBaseBehaviourSingleton<ChatSelect>.I == null) return false;
-		if(TSceneBaseBehaviourSingleton<ChatSelect>.I.stampList == null) return false;
-		if(TSceneBaseBehaviourSingleton<ChatSelect>.I.stampList.Count <= dataIndex) return false;
+		if(TSceneBaseBehaviourSingleton<ChatSelect>.I.display_stamp_list == null) return false;
+		if(TSceneBaseBehaviourSingleton<ChatSelect>.I.display_stamp_list.Count <= dataIndex) return false;
 		return true;
 	}
 

@@ -185,13 +185,13 @@ public class ChatStampMgr : TSingleton<ChatStampMgr> {
 
 		if( 0 > common_rcv_data.res_code ) {
 			// On error, busy stays true; the callback still runs below.
-			dialog.ErrorCloseDialog.Data data = TSingleton<DialogMgr>.hasInstance().openErrorDialogDefault(ref common_rcv_data, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+			TSingleton<DialogMgr>.hasInstance().openErrorDialogDefault(ref common_rcv_data, DialogMgr.ERROR_DIALOG_CB.CLOSE);
 		}
 		else {
 			// 取得情報からスタンプ内のスタンプ情報を作成			
 			{
 				if ( rcv_data.stampids != null ) {
-					List<StampData> dispList = TSingleton<StampContainer>.hasInstance().displayList;
+					List<StampData> dispList = TSingleton<StampContainer>.hasInstance().sorted_regist_stamp_list;
 					for ( int i = 0; i < dispList.Count; ++i ) {
 						StampData data = new StampData();
 						data.display_order = dispList[i].display_order;
@@ -309,7 +309,7 @@ public class ChatStampMgr : TSingleton<ChatStampMgr> {
 				m_send_stamp_deck = null;
 			}
 		} else {
-			dialog.ErrorCloseDialog.Data data = TSingleton<DialogMgr>.hasInstance().openErrorDialogDefault(ref common_rcv_data, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+			TSingleton<DialogMgr>.hasInstance().openErrorDialogDefault(ref common_rcv_data, DialogMgr.ERROR_DIALOG_CB.CLOSE);
 		}
 		var tmp = m_ret_callback;
 		m_ret_callback = null;

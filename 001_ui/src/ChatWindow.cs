@@ -32,7 +32,7 @@ public class ChatWindow : INSMonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		if( m_stamp_list.itemIndex != m_page_mark.selectIndex )
+		if( m_stamp_list.itemIndex != m_page_mark.SelectIndex )
 		{
 			m_page_mark.SetSelectIndex(m_stamp_list.itemIndex);
 		}	
@@ -51,7 +51,7 @@ public class ChatWindow : INSMonoBehaviour
 	private System.Collections.IEnumerator waitOpenCroutine()
 	{
 		// チャット表示ボタンを何度も連打して出てくるバグ抑止
-		while(TSingleton<ChatStampMgr>.I == null || TSingleton<ChatStampMgr>.I.isLoading)
+		while(TSingleton<ChatStampMgr>.I == null || TSingleton<ChatStampMgr>.I.busy)
 		{
 			// Any yielded value waits one frame; the value itself is not used.
 			yield return false;
@@ -111,11 +111,11 @@ public class ChatWindow : INSMonoBehaviour
 	{
 		// The extra two categories come before the character ones; with 3 owned characters there
 		// are 5 category items.
-		int category_size = 2 + TSingleton<ChatStampMgr>.I.ownedArthurList.Count;	//基本スタンプ、よく使うスタンプ、＋　入手済みアルソアのスタンプ数
+		int category_size = 2 + TSingleton<ChatStampMgr>.I.stamp_list.Count;	//基本スタンプ、よく使うスタンプ、＋　入手済みアルソアのスタンプ数
 		m_category_list.setItemCount(category_size, category_size);
 		m_category_list.updateItems();
 
-		ChatStampMgr.KIND stamptype =  (ChatStampMgr.KIND)TSceneBaseBehaviourSingleton<Chat>.I.stampKind;
+		ChatStampMgr.KIND stamptype =  (ChatStampMgr.KIND)TSceneBaseBehaviourSingleton<Chat>.I.select_category_id;
 		List<StampCsvData> list = TSingleton<ChatStampMgr>.I.GetStampCsvList(stamptype);
 		
 		// One page holds STAMP_DECK_STAMP_MAX stamps, rounded up; for example, 13 stamps at 8 per

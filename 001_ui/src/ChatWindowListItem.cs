@@ -91,7 +91,7 @@ public class ChatWindowListItem : ui.common.DynamicListItem
 
 		m_disp_list.Clear();
 
-		ChatStampMgr.KIND stamptype =  (ChatStampMgr.KIND)TSceneBaseBehaviourSingleton<Chat>.I.stampKind;
+		ChatStampMgr.KIND stamptype =  (ChatStampMgr.KIND)TSceneBaseBehaviourSingleton<Chat>.I.select_category_id;
 		List<StampCsvData> list = TSingleton<ChatStampMgr>.I.GetStampCsvList(stamptype);
 		if(list == null) {
 			for(int i = 0; i < m_chat_stamps.Length; i++)
@@ -143,9 +143,9 @@ public class ChatWindowListItem : ui.common.DynamicListItem
 		Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1f);
 		TSceneBaseBehaviourSingleton<Chat>.I.SendChat(stamp.id);
 		
-		ChatStampMgr.KIND stamptype =  (ChatStampMgr.KIND)TSceneBaseBehaviourSingleton<Chat>.I.stampKind;
+		ChatStampMgr.KIND stamptype =  (ChatStampMgr.KIND)TSceneBaseBehaviourSingleton<Chat>.I.select_category_id;
 		// Basic stamps are kept out of the history that feeds the frequently used category.
-		if(stamptype != ChatStampMgr.KIND.BASIC)
+		if(stamptype != ChatStampMgr.KIND.MY_FAVORITE)
 			TSingleton<ChatStampMgr>.I.addUsedStampToHistory(stamp.id);
 	}
 

@@ -65,7 +65,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         private set
         {
             this.isOpenInventory_ = value;
-            menu.Menu.I.ipz.SetupScene(SCENE_ID.SCENE_DECK);
+            menu.Menu.I.getMenuTitle.SetupScene(SCENE_ID.SCENE_DECK);
         }
         get
         {
@@ -146,14 +146,14 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         CardMgr card_mgr = TSingleton<CardMgr>.I;
 
         card_mgr.CardShowSend(null, true, true);
-        while (card_mgr.iec) yield return null;
+        while (card_mgr.is_busy) yield return null;
 
         // 所持カードカテゴリ情報を取得
         card_mgr.CardCategoryGetSend();
-        while (card_mgr.iec) yield return true;
+        while (card_mgr.is_busy) yield return true;
         // デッキ編成で排除するカード情報を取得
         card_mgr.DeckLimitCardFilterSend(null);
-        while (card_mgr.iec) yield return true;
+        while (card_mgr.is_busy) yield return true;
 
         if (card_mgr.idw.decks == null)
         {
@@ -173,7 +173,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         //イベントセット
-        menu.Menu.I.iqc = new Action(ResetMainMenuEvents);
+        menu.Menu.I.onMenuChanegSceneCallback = new Action(ResetMainMenuEvents);
         this.SetDeckMenuEvents();
         TSceneBaseBehaviourSingleton<DeckSl>.I.OnChangeRentalDeckFunc += this.OnChangeRentalDeck;
         TSceneBaseBehaviourSingleton<DeckSl>.I.OnPrevChangeArthurFunc += this.CheckChangeableArthur;
@@ -183,7 +183,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         cardInventory.OnInventoryBackFunc += OnBackInventory;
         cardInventory.OnClickInventoryItemFunc += (a) =>
         {
-            switch (cardInventory.iog)
+            switch (cardInventory.currentKind)
             {
                 case InventoryStateKind.DeckOneEdit:
                 case InventoryStateKind.SupportDeckOneEdit:
@@ -196,7 +196,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
         // The menu callback stops the deck list and then allows leaving only when validation
         // passes.
-        menu.Menu.I.ࠕ = () =>
+        menu.Menu.I.onMenuClickPrevCallback = () =>
         {
             TSceneBaseBehaviourSingleton<DeckSl>.I.stopDeckList();
             return this.IsExitDeckScene();
@@ -233,7 +233,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         // バディ情報ウインドウシーンの「戻る」命令は、Deckシーンでは処理しない
-        if (BuddyInfoScene.I != null && BuddyInfoScene.I.isOpen_)
+        if (BuddyInfoScene.I != null && BuddyInfoScene.I.isActive)
         {
             BuddyInfoScene.I.notifyBack();
             return;
@@ -247,7 +247,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         //インベントリを閉じる処理
-        if (cardInventory.ioi)
+        if (cardInventory.isOpen)
         {
             CloseInventory();
             return;
@@ -322,7 +322,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     {
         // In skill view, skill values for all selectable cards are computed before the inventory
         // opens; otherwise it opens right away.
-        if (this.IsSelectingSkillViewInventory(TSingleton<CardInventorySettings>.I.ࡎ))
+        if (this.IsSelectingSkillViewInventory(TSingleton<CardInventorySettings>.I.invenKind))
         {
             // 選択し得る全カードのスキル値を算出（画面おおい中）
             battle.SkillParameterCacheRunner.StartAllCard(this,
@@ -381,7 +381,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         if (this.IsAtherPlayerDeckCopying())
         {
             // 相手のデッキコピー用としてカードインベントリ起動？
-            settings.ࡎ = InventoryStateKind.DeckEdit;
+            settings.invenKind = InventoryStateKind.DeckEdit;
         }
 
         // 編集対象のデッキを取得
@@ -400,11 +400,11 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         {
             case global::decksl.DISPLAY.Deck:
                 {
-                    settings.ࡎ = InventoryStateKind.DeckEdit;
-                    settings.ࡍ = InventoryViewMode.Normal;
+                    settings.invenKind = InventoryStateKind.DeckEdit;
+                    settings.viewMode = InventoryViewMode.Normal;
                     // The selection limit matches each slot group. Support uses the unlocked slot
                     // count, which is 0 when there is no slot info.
-                    settings.iet = Const.DECK_CARD_MAX;
+                    settings.selectableNum = Const.DECK_CARD_MAX;
 
                     initcards = editDeck.card_uniqid;
                 }
@@ -412,9 +412,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             // サポート
             case global::decksl.DISPLAY.Support:
                 {
-                    settings.ࡎ = InventoryStateKind.SupportDeckEdit;
-                    settings.ࡍ = InventoryViewMode.Normal;
-                    settings.iet = slotNum;
+                    settings.invenKind = InventoryStateKind.SupportDeckEdit;
+                    settings.viewMode = InventoryViewMode.Normal;
+                    settings.selectableNum = slotNum;
 
                     initcards = editDeck.support_card_uniqid;
                 }
@@ -422,9 +422,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             // 混沌の器
             case global::decksl.DISPLAY.Sphere:
                 {
-                    settings.ࡎ = InventoryStateKind.SphereDeckEdit;
-                    settings.ࡍ = InventoryViewMode.Sphere;
-                    settings.iet = Const.DECK_SPHR_MAX;
+                    settings.invenKind = InventoryStateKind.SphereDeckEdit;
+                    settings.viewMode = InventoryViewMode.Sphere;
+                    settings.selectableNum = Const.DECK_SPHR_MAX;
 
                     initcards = editDeck.sphr_uniqid;
                 }
@@ -432,9 +432,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             // バディ
             case global::decksl.DISPLAY.Buddy:
                 {
-                    settings.ࡎ = InventoryStateKind.BuddyDeckEdit;
-                    settings.ࡍ = InventoryViewMode.Buddy;
-                    settings.iet = Const.DECK_BUDDY_MAX;
+                    settings.invenKind = InventoryStateKind.BuddyDeckEdit;
+                    settings.viewMode = InventoryViewMode.Buddy;
+                    settings.selectableNum = Const.DECK_BUDDY_MAX;
 
                     initcards = editDeck.buddy_uniqid;
                 }
@@ -447,12 +447,12 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
                 break;
         }
         // いままで選択されていたカードをクリア
-        settings.ieu.Clear();
+        settings.selectedList.Clear();
 
         // カードスロット表示にデッキDataのカード情報リストを渡す
         foreach (long uniqid in initcards)
         {
-            settings.ieu.Add(new CardInventorySettings.SelectedData() { ࡼ = uniqid });
+            settings.selectedList.Add(new CardInventorySettings.SelectedData() { uniqID = uniqid });
         }
 
         // Added before the inventory opens so that the exit checks and the save include this deck
@@ -487,7 +487,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         // ワンタップ編集で表示するウインドウを切り替え
-        switch (card_slot.iyz)
+        switch (card_slot.state)
         {
             //ワンタップ編集一つ目のウインドウ
             case ui.decksl.DeckListCardSlot.STATE.OPEN:
@@ -504,7 +504,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
                     wnd.endedOpenAnimationFunc += () => { ScreenEffectMgr.I.clearCreateWall(); };
                     wnd.endedCloseAnimationFunc += () => { Destroy(obj); };
                     wnd.gameObject.SetActive(false);
-                    wnd.set(card_slot.ࡈ);
+                    wnd.set(card_slot.index);
                     wnd.Open();
                 }, null);
                 break;
@@ -519,7 +519,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
                     window.endedOpenAnimationFunc += () => { ScreenEffectMgr.I.clearCreateWall(); };
                     window.endedCloseAnimationFunc += () => { Destroy(obj); };
                     window.gameObject.SetActive(false);
-                    window.set(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, card_slot.ࡈ);
+                    window.set(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, card_slot.index);
                     window.Open();
                 }, null);
                 break;
@@ -544,12 +544,12 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         CardInventorySettings settings = TSingleton<CardInventorySettings>.I;
         DeckSl decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
 
-        settings.ࡎ = InventoryStateKind.BuddyDeckOneEdit;
+        settings.invenKind = InventoryStateKind.BuddyDeckOneEdit;
 
-        settings.ࡍ = InventoryViewMode.Buddy;
+        settings.viewMode = InventoryViewMode.Buddy;
         // One-slot edit allows exactly one pick. The current card in the tapped slot (0 when the
         // index is past the array end) is passed as the starting value.
-        settings.iet = 1;
+        settings.selectableNum = 1;
 
 
         editDeck = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
@@ -561,16 +561,16 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
         long[] cards = editDeck.buddy_uniqid;
         long uniqid = cards.Length > num ? cards[num] : 0;
-        settings.ࢂ = uniqid;
-        settings.ࢰ = uniqid;
+        settings.nowSelectedDeckCardUniqueID = uniqid;
+        settings.originSelectedDeckCardUniqueID = uniqid;
 
-        settings.ieu.Clear();
+        settings.selectedList.Clear();
         foreach (var card in cards)
         {
-            settings.ieu.Add(new CardInventorySettings.SelectedData() { ࡼ = card });
+            settings.selectedList.Add(new CardInventorySettings.SelectedData() { uniqID = card });
         }
 
-        settings.ifa = num; // ワンタップ編集で開いたカードスロット位置
+        settings.currentSelectedDeckCardIndex = num; // ワンタップ編集で開いたカードスロット位置
 
         AddEditedDeckList(editDeck);            // 編集デッキに加える
 
@@ -600,10 +600,10 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         CardInventorySettings settings = TSingleton<CardInventorySettings>.I;
         DeckSl decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
 
-        settings.ࡎ = InventoryStateKind.SphereDeckOneEdit;
+        settings.invenKind = InventoryStateKind.SphereDeckOneEdit;
 
-        settings.ࡍ = InventoryViewMode.Sphere;
-        settings.iet = 1;
+        settings.viewMode = InventoryViewMode.Sphere;
+        settings.selectableNum = 1;
 
 
         editDeck = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
@@ -615,16 +615,16 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
         long[] cards = editDeck.sphr_uniqid;
         long uniqid = cards.Length > num ? cards[num] : 0;
-        settings.ࢂ = uniqid;
-        settings.ࢰ = uniqid;
+        settings.nowSelectedDeckCardUniqueID = uniqid;
+        settings.originSelectedDeckCardUniqueID = uniqid;
 
-        settings.ieu.Clear();
+        settings.selectedList.Clear();
         foreach (var card in cards)
         {
-            settings.ieu.Add(new CardInventorySettings.SelectedData() { ࡼ = card });
+            settings.selectedList.Add(new CardInventorySettings.SelectedData() { uniqID = card });
         }
 
-        settings.ifa = num; // ワンタップ編集で開いたカードスロット位置
+        settings.currentSelectedDeckCardIndex = num; // ワンタップ編集で開いたカードスロット位置
 
         AddEditedDeckList(editDeck);            // 編集デッキに加える
 
@@ -861,8 +861,8 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         //完了しました
-        TSingleton<DialogMgr>.I.openBeltDialog(StrTable.format(StrTable.MAIN_ID.DECK, 11), null, null, null);
-        // Copy mode ends without a fade, and the inventory opens on the result. ihs is cleared
+        TSingleton<DialogMgr>.I.openBeltDialog(StrTable.format(StrTable.MAIN_ID.DECK, 11, 0), null, null, null);
+        // Copy mode ends without a fade, and the inventory opens on the result. CopyDeckInfo is cleared
         // last, so OnEdit still sees another player's copy as in progress.
         OnEndCopySelect(false);
         OnEdit();
@@ -991,7 +991,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         //「デッキ情報をコピーしました。」
-        TSingleton<DialogMgr>.I.openBeltDialog(StrTable.format(StrTable.MAIN_ID.DECK, 11), null, null, null);
+        TSingleton<DialogMgr>.I.openBeltDialog(StrTable.format(StrTable.MAIN_ID.DECK, 11, 0), null, null, null);
         OnEndCopySelect(true);	// 暗転演出にするか
     }
 
@@ -1068,7 +1068,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             return;
         }
 
-        menu.Menu.I.ipz.SetTitle(Title.DeckCopy);
+        menu.Menu.I.getMenuTitle.SetTitle(menu.Title.DeckCopy);
         menu.Menu.I.CloseMenuBtn();
 
         DeckSideBtn.I.setMode(DeckSideBtn.MODE.DECK_COPY);
@@ -1079,7 +1079,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
     public void OnEndCopySelect(bool is_fade = true)
     {
-        menu.Menu.I.ipz.SetPrevTitle();
+        menu.Menu.I.getMenuTitle.SetPrevTitle();
         menu.Menu.I.OpenMenuBtn();
 
         DeckSideBtn.I.setMode(DeckSideBtn.MODE.DECK_SWITCH);
@@ -1174,26 +1174,26 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     {
         // モードによって表示方法を変更
         CardInventorySettings settings = TSingleton<CardInventorySettings>.I;
-        switch (settings.ࡎ)
+        switch (settings.invenKind)
         {
             case InventoryStateKind.DeckEdit:
             case InventoryStateKind.DeckOneEdit:
                 //編集リストにデッキ編集時の情報を代入する
                 {
-                    int iRestNum = Const.DECK_CARD_MAX - settings.ieu.Count;
+                    int iRestNum = Const.DECK_CARD_MAX - settings.selectedList.Count;
 
                     if (iRestNum > 0)
                     {
                         for (int i = 0; i < iRestNum; i++)
                         {
-                            settings.ieu.Add(new CardInventorySettings.SelectedData());
+                            settings.selectedList.Add(new CardInventorySettings.SelectedData());
                         }
                     }
                 }
                 {
                     // A card now placed in the main deck is cleared from the support deck. Each
                     // main card removes at most one matching support slot, because of the break.
-                    editDeck.card_uniqid = settings.iev;
+                    editDeck.card_uniqid = settings.selectUniqIDList;
                     // 重複しているサポートカードを外す
                     for (int i = 0; i < editDeck.card_uniqid.Length; i++)
                     {
@@ -1214,20 +1214,20 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             case InventoryStateKind.SupportDeckOneEdit:
                 //編集リストにサポートデッキ編集時の情報を代入する
                 {
-                    int iRestNum = Const.SUPPORT_DECK_CARD_MAX - settings.ieu.Count;
+                    int iRestNum = Const.SUPPORT_DECK_CARD_MAX - settings.selectedList.Count;
 
                     if (iRestNum > 0)
                     {
                         for (int i = 0; i < iRestNum; i++)
                         {
-                            settings.ieu.Add(new CardInventorySettings.SelectedData());
+                            settings.selectedList.Add(new CardInventorySettings.SelectedData());
                         }
                     }
                 }
                 {
                     // Mirror of the main-deck case: a support card clears at most one matching
                     // main-deck slot.
-                    editDeck.support_card_uniqid = settings.iev;
+                    editDeck.support_card_uniqid = settings.selectUniqIDList;
                     // 重複しているカードを外す
                     for (int i = 0; i < editDeck.support_card_uniqid.Length; i++)
                     {
@@ -1246,77 +1246,77 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             case InventoryStateKind.BuddyDeckEdit:
                 {
                     // 全体のバディ
-                    int iRestNum = Const.DECK_BUDDY_MAX - settings.ieu.Count;
+                    int iRestNum = Const.DECK_BUDDY_MAX - settings.selectedList.Count;
 
                     if (iRestNum > 0)
                     {
                         for (int i = 0; i < iRestNum; i++)
                         {
-                            settings.ieu.Add(new CardInventorySettings.SelectedData());
+                            settings.selectedList.Add(new CardInventorySettings.SelectedData());
                         }
                     }
                 }
                 {
                     //バディのセット
-                    editDeck.buddy_uniqid = settings.iev;
+                    editDeck.buddy_uniqid = settings.selectUniqIDList;
                 }
                 break;
             case InventoryStateKind.SphereDeckOneEdit:
                 {
-                    int iRestNum = Const.DECK_SPHR_MAX - settings.ieu.Count;
+                    int iRestNum = Const.DECK_SPHR_MAX - settings.selectedList.Count;
 
                     if (iRestNum > 0)
                     {
                         for (int i = 0; i < iRestNum; i++)
                         {
-                            settings.ieu.Add(new CardInventorySettings.SelectedData());
+                            settings.selectedList.Add(new CardInventorySettings.SelectedData());
                         }
                     }
                 }
                 {
                     //混沌の器のセット
-                    editDeck.sphr_uniqid = settings.iev;
+                    editDeck.sphr_uniqid = settings.selectUniqIDList;
                 }
                 break;
             // In full vessel editing, the first CHALICE vessel found is moved to index 0, so it
             // always takes the first vessel slot. Only one is moved, because of the break.
             case InventoryStateKind.SphereDeckEdit:
                 {
-                    for (int i = 0; i < settings.ieu.Count; i++)
+                    for (int i = 0; i < settings.selectedList.Count; i++)
                     {
-                        if (settings.ieu[i].ࡼ == 0)
+                        if (settings.selectedList[i].uniqID == 0)
                         {
                             continue;
                         }
 
                         // GetSphereInfo is assumed to return a value for every non-zero selected
                         // id. Its sphrid is read without a null test.
-                        proto.SphrInfo info = TSingleton<CardMgr>.I.GetSphereInfo(settings.ieu[i].ࡼ);
+                        proto.SphrInfo info = TSingleton<CardMgr>.I.GetSphereInfo(settings.selectedList[i].uniqID);
                         SphrCsvData data = TSingleton<SphrContainer>.I.getData(info.sphrid);
                         if (data != null && data.type == SPHR_TYPE.CHALICE)
                         {
                             // Reorder
-                            CardInventorySettings.SelectedData selected = settings.ieu[i];
-                            settings.ieu.Remove(selected);
-                            settings.ieu.Insert(0, selected);
+                            CardInventorySettings.SelectedData selected = settings.selectedList[i];
+                            settings.selectedList.Remove(selected);
+                            settings.selectedList.Insert(0, selected);
                             break;
                         }
                     }
                 }
                 {
-                    int iRestNum = Const.DECK_SPHR_MAX - settings.ieu.Count;
+                    int iRestNum = Const.DECK_SPHR_MAX - settings.selectedList.Count;
 
                     if (iRestNum > 0)
                     {
                         for (int i = 0; i < iRestNum; i++)
                         {
-                            settings.ieu.Add(new CardInventorySettings.SelectedData());
+                            settings.selectedList.Add(new CardInventorySettings.SelectedData());
                         }
                     }
                 }
                 {
                     //混沌の器のセット
-                    editDeck.sphr_uniqid = settings.iev;
+                    editDeck.sphr_uniqid = settings.selectUniqIDList;
                 }
                 break;
         }
@@ -1336,7 +1336,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     void OnDecisionInventory()
     {
         // Card-move selection never commits a deck.
-        if (cardInventory.iog == InventoryStateKind.CardMoveSelect)
+        if (cardInventory.currentKind == InventoryStateKind.CardMoveSelect)
         {
             return;
         }
@@ -1350,15 +1350,15 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         //デッキチェック
         {
             bool isErrCheck = false;
-            switch (settings.ࡎ)
+            switch (settings.invenKind)
             {
                 case InventoryStateKind.DeckEdit:
                 case InventoryStateKind.DeckOneEdit:
                     {
                         // サポートデッキとのかぶり
-                        for (int i = 0; i < settings.ieu.Count; i++)
+                        for (int i = 0; i < settings.selectedList.Count; i++)
                         {
-                            long uniqid = settings.ieu[i].ࡼ;
+                            long uniqid = settings.selectedList[i].uniqID;
 
                             // Values of zero or below mean an empty slot and are skipped in the
                             // overlap test.
@@ -1379,9 +1379,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
                 case InventoryStateKind.SupportDeckOneEdit:
                     {
                         // デッキとのかぶり
-                        for (int i = 0; i < settings.ieu.Count; i++)
+                        for (int i = 0; i < settings.selectedList.Count; i++)
                         {
-                            long uniqid = settings.ieu[i].ࡼ;
+                            long uniqid = settings.selectedList[i].uniqID;
 
                             if (uniqid <= 0)
                             {
@@ -1422,11 +1422,11 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
                         // For one-slot edits, the tapped card (settings.ife) is selected again
                         // with cardid 0 so the conflicting pick is undone. Full edits leave the
                         // selection as it is.
-                        switch (settings.ࡎ)
+                        switch (settings.invenKind)
                         {
                             case InventoryStateKind.DeckOneEdit:
                             case InventoryStateKind.SupportDeckOneEdit:
-                                long uniqId = settings.ife;
+                                long uniqId = settings.nowSelectedDeckCardUniqueID;
                                 settings.CardSelectProcess(new CardIDPair()
                                 {
                                     uniqid = uniqId,
@@ -1443,8 +1443,8 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
                     wnd.gameObject.SetActive(false);
 
                     // テキストとボタン
-                    wnd.SetTitleText(StrTable.format(StrTable.MAIN_ID.DECK, 331));
-                    switch (settings.ࡎ)
+                    wnd.SetTitleText(StrTable.format(StrTable.MAIN_ID.DECK, 331, 0));
+                    switch (settings.invenKind)
                     {
                         case InventoryStateKind.DeckEdit:
                         case InventoryStateKind.DeckOneEdit:
@@ -1455,7 +1455,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
                             wnd.SetBodyText(StrTable.format(StrTable.MAIN_ID.DECK, 331, 2));
                             break;
                     }
-                    wnd.SetLeftButtonText(StrTable.format(StrTable.MAIN_ID.COMMON, 0));
+                    wnd.SetLeftButtonText(StrTable.format(StrTable.MAIN_ID.COMMON, 0, 0));
                     wnd.SetRightButtonText(StrTable.format(StrTable.MAIN_ID.COMMON, 0, 10));
                     wnd.Open();
                 }, null);
@@ -1832,14 +1832,14 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
     void SetDeckMenuEvents()
     {
-        menu.Menu.I.iqa = TSceneBaseBehaviourSingleton<DeckSl>.I.CurrentMenuUI.CloseMenuUI;
-        menu.Menu.I.iqb = TSceneBaseBehaviourSingleton<DeckSl>.I.CurrentMenuUI.OpenMenuUI;
+        menu.Menu.I.onMenuOpenCallback = TSceneBaseBehaviourSingleton<DeckSl>.I.CurrentMenuUI.CloseMenuUI;
+        menu.Menu.I.onMenuCloseCallback = TSceneBaseBehaviourSingleton<DeckSl>.I.CurrentMenuUI.OpenMenuUI;
     }
 
     void SetInventoryMenuEvents()
     {
-        menu.Menu.I.iqa = cardInventory.CloseInventoryMenu;
-        menu.Menu.I.iqb = cardInventory.OpenInventoryMenu;
+        menu.Menu.I.onMenuOpenCallback = cardInventory.CloseInventoryMenu;
+        menu.Menu.I.onMenuCloseCallback = cardInventory.OpenInventoryMenu;
     }
 
     void ResetMainMenuEvents()
@@ -1849,9 +1849,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             return;
         }
 
-        menu.Menu.I.iqa = null;
-        menu.Menu.I.iqb = null;
-        menu.Menu.I.iqc = null;
+        menu.Menu.I.onMenuOpenCallback = null;
+        menu.Menu.I.onMenuCloseCallback = null;
+        menu.Menu.I.onMenuChanegSceneCallback = null;
     }
     #endregion
 

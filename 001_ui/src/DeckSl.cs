@@ -35,7 +35,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         public void OpenMenuUI()
         {
             menuObj.GetComponent<Animation>().Play("Cmn_Std_In03_00");
-            if (isOpenArthurStatus && !TSceneBaseBehaviourSingleton<menu.Menu>.Instance.StatusUI.IsOpen)
+            if (isOpenArthurStatus && !TSceneBaseBehaviourSingleton<menu.Menu>.Instance.getMenuStatus.IsOpen)
             {
                 TSceneBaseBehaviourSingleton<menu.Menu>.Instance.OpenStatus();
             }
@@ -46,7 +46,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
             menuObj.GetComponent<Animation>().Play("Cmn_Std_Out03_00");
             // Recorded after the close animation starts, so OpenMenuUI can restore the status
             // window later.
-            isOpenArthurStatus = TSceneBaseBehaviourSingleton<menu.Menu>.Instance.StatusUI.IsOpen;
+            isOpenArthurStatus = TSceneBaseBehaviourSingleton<menu.Menu>.Instance.getMenuStatus.IsOpen;
         }
     }
 
@@ -334,6 +334,12 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         }
     }
 
+    /// <summary>
+    /// False while the screen must not take card-slot clicks (for example during a scene change
+    /// started from this screen).
+    /// </summary>
+    public bool IsInputEnable { get; set; } = true;
+
     public bool IsDeleteDeckCopy
     {
         get
@@ -401,18 +407,18 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     {
         CardMgr cm = TSingleton<CardMgr>.Instance;
         // Deck data is read below, so this waits until CardMgr has finished loading.
-        while (cm.IsLoading)
+        while (cm.is_busy)
         {
             yield return null;
         }
         m_menuUI.viewChangeButton.OnChangeImageFunc += OnChangeViewMode;
         DeckListItem.OnChangeRentalFunc += OnSetRentalDeck;
-        SelectedArthurType = (ARTHUR_TYPE)cm.SelectArthurType;
-        SelectedDeckIndex = cm.SelectDeckIndex;
+        SelectedArthurType = (ARTHUR_TYPE)cm.select_deck_arthur_type;
+        SelectedDeckIndex = cm.select_deck_arthur_type_idx;
         // Prefers the class's active deck over the stored index when one is marked active.
-        if (cm.DeckData.decks != null)
+        if (cm.cardshow_data.decks != null)
         {
-            DeckInfo[] select_arthur_decks = cm.DeckData.decks.Where((DeckInfo deck) => deck.arthur_type == (sbyte)SelectedArthurType).ToArray();
+            DeckInfo[] select_arthur_decks = cm.cardshow_data.decks.Where((DeckInfo deck) => deck.arthur_type == (sbyte)SelectedArthurType).ToArray();
             int active_deck_idx = Array.FindIndex(select_arthur_decks, delegate (DeckInfo a)
             {
                 return a.is_active != 0;
@@ -468,7 +474,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                                  idx = index
                              })
                              let one = 1L
-                             let flags = (long)TSingleton<GameMgr>.Instance.HomeNotification.unlock_feature_flag
+                             let flags = (long)TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag
                              select new CSharpExtension.Tuple<ARTHUR_TYPE, bool>(a.feature.Item2, (one << (int)a.feature.Item1 & flags) != 0))
                     {
                         isOpenArthurs.Add(z);
@@ -477,20 +483,20 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     {
                         this.OnGetDeckInfoFunc += GetDeckInfo;
                     }
-                    HomeNotificationInfo noticeInfo = TSingleton<GameMgr>.Instance.HomeNotification;
+                    HomeNotificationInfo noticeInfo = TSingleton<GameMgr>.Instance.NotificationInfo;
                     // Tests a single bit of unlock_feature_flag. When it is set, the buddy
                     // model-change button is shown.
                     buddy_active = (noticeInfo.unlock_feature_flag & 536870912) != 0;
                     arthurList.setItemCount(Const.ARTHUR_TYPE_MAX);
                     arthurListPageMark.SetPageCount(Const.ARTHUR_TYPE_MAX);
-                    int deck_max_num = TSingleton<GameMgr>.Instance.Config.deck_max_per_arthur;
+                    int deck_max_num = TSingleton<GameMgr>.Instance.user_info.deck_max_per_arthur;
                     deckList.setItemCount(deck_max_num, deck_max_num);
                     deckListPageMark.SetPageCount(deck_max_num);
                     // The static request is used once and then reset, so a later plain Open falls
                     // back to CardMgr's stored class.
-                    SelectedArthurType = ((requestSelectArthurType == ARTHUR_TYPE.NULL) ? ((ARTHUR_TYPE)cardMgr.SelectArthurType) : requestSelectArthurType);
+                    SelectedArthurType = ((requestSelectArthurType == ARTHUR_TYPE.NULL) ? ((ARTHUR_TYPE)cardMgr.select_deck_arthur_type) : requestSelectArthurType);
                     requestSelectArthurType = ARTHUR_TYPE.NULL;
-                    DeckInfo[] select_arthur_decks2 = cardMgr.DeckData.decks.Where((DeckInfo a) => a.arthur_type == (sbyte)SelectedArthurType).ToArray();
+                    DeckInfo[] select_arthur_decks2 = cardMgr.cardshow_data.decks.Where((DeckInfo a) => a.arthur_type == (sbyte)SelectedArthurType).ToArray();
                     int active_deck_idx2 = Array.FindIndex(select_arthur_decks2, (DeckInfo deck) => deck.is_active != 0);
                     m_arthur_deck_list.Clear();
                     // Runs before the deck index is chosen below, so for any class that has an
@@ -515,7 +521,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     }
                     else if (active_deck_idx2 == -1)
                     {
-                        SelectedDeckIndex = cardMgr.SelectDeckIndex;
+                        SelectedDeckIndex = cardMgr.select_deck_arthur_type_idx;
                     }
                     else
                     {
@@ -526,7 +532,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     reserveSelectedDeckIndex = SelectedDeckIndex;
                     CardViewMode = CardIcon20_00.ViewMode.Skill;
                     BuddyViewMode = CardIcon20_00.ViewMode.Level;
-                    m_menuUI.viewChangeButton.ImageIndex = (int)((Display != decksl.DISPLAY.Buddy) ? CardViewMode : BuddyViewMode);
+                    m_menuUI.viewChangeButton.selectedIndex = (int)((Display != decksl.DISPLAY.Buddy) ? CardViewMode : BuddyViewMode);
                     break;
                 }
             case decksl.OpenType.MyDeckView:
@@ -549,7 +555,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     }
                     // ArthurPartnerDatas is indexed by class value minus one. SelectedDeckIndex
                     // must be a valid position in my_decks, as set by OpenMyDeckView.
-                    TeamSlPl.PartnerData[] mydecks = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.ArthurPartnerDatas[(int)SelectedArthurType - 1].my_decks.ToArray();
+                    TeamSlPl.PartnerData[] mydecks = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_partners_list[(int)SelectedArthurType - 1].my_decks.ToArray();
                     if (mydecks != null)
                     {
                         // Converts the list position into the deck's own idx. onMoveDeckEdit uses
@@ -571,7 +577,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     arthurListPageMark.gameObject.SetActive(arthurNum2 > 1);
                     arthurRightSwipeObject.SetActive(arthurNum2 > 1);
                     arthurLeftSwipeObject.SetActive(arthurNum2 > 1);
-                    int deckNum2 = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.ArthurPartnerDatas[(int)SelectedArthurType - 1].my_decks.Count;
+                    int deckNum2 = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_partners_list[(int)SelectedArthurType - 1].my_decks.Count;
                     deckList.setItemCount(deckNum2, deckNum2);
                     deckListPageMark.SetPageCount(deckNum2);
                     deckList.setItemIndex(SelectedDeckIndex, false);
@@ -580,7 +586,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     deckLeftSwipeObject.SetActive(deckNum2 > 1);
                     CardViewMode = CardIcon20_00.ViewMode.Skill;
                     BuddyViewMode = CardIcon20_00.ViewMode.Abiruty;
-                    m_menuUI.viewChangeButton.ImageIndex = (int)((Display != decksl.DISPLAY.Buddy) ? CardViewMode : BuddyViewMode);
+                    m_menuUI.viewChangeButton.selectedIndex = (int)((Display != decksl.DISPLAY.Buddy) ? CardViewMode : BuddyViewMode);
                     break;
                 }
             case decksl.OpenType.DeckView:
@@ -595,12 +601,12 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     // In DeckView the first deck of the selected partner decides which class is
                     // shown. If there is none, class value 1 is used.
                     PartnerDeckInfo select_partner_deck_data = ((select_partner_deck_list != null) ? select_partner_deck_list[0] : null);
-                    SelectedArthurType = ((CurrentOpenType == decksl.OpenType.DeckView) ? ((ARTHUR_TYPE)((select_partner_deck_data != null) ? select_partner_deck_data.arthur_type : 1)) : ((ARTHUR_TYPE)TSingleton<CardMgr>.Instance.SelectArthurType));
+                    SelectedArthurType = ((CurrentOpenType == decksl.OpenType.DeckView) ? ((ARTHUR_TYPE)((select_partner_deck_data != null) ? select_partner_deck_data.arthur_type : 1)) : ((ARTHUR_TYPE)TSingleton<CardMgr>.Instance.select_deck_arthur_type));
                     List<PartnerDeckInfo> arthur_deck2 = m_arthur_deck_list[SelectedArthurType].partners;
                     // Counts the filled partner slots of the selected class. For example, slots
                     // [A, null, B, null] give 2. If there is no partner list, the configured
                     // per-class maximum is used.
-                    m_max_deck_num = ((arthur_deck2 != null) ? arthur_deck2.FindAll((PartnerDeckInfo deck) => deck != null).Count() : TSingleton<GameMgr>.Instance.Config.deck_max_per_arthur);
+                    m_max_deck_num = ((arthur_deck2 != null) ? arthur_deck2.FindAll((PartnerDeckInfo deck) => deck != null).Count() : TSingleton<GameMgr>.Instance.user_info.deck_max_per_arthur);
                     int deck_num = ((select_partner_deck_list != null) ? select_partner_deck_list.Count() : m_max_deck_num);
                     deckList.setItemCount(deck_num, deck_num);
                     deckListPageMark.SetPageCount(deck_num);
@@ -867,7 +873,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
             {
                 SelectedJobType = (JOB_TYPE)select_deck2.job_type;
             }
-            TSingleton<CardMgr>.Instance.SelectArthurType = (sbyte)SelectedArthurType;
+            TSingleton<CardMgr>.Instance.select_deck_arthur_type = (sbyte)SelectedArthurType;
         }
         else if (m_arthur_deck_list[arthur_type] != null && m_arthur_deck_list[arthur_type].partners != null)
         {
@@ -914,11 +920,11 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         if (!IsPartnerDeckView && !IsMyDeckView)
         {
             SetActiveDeck(GetDeckInfoProxy(SelectedArthurType, index));
-            TSingleton<CardMgr>.Instance.SelectDeckIndex = (sbyte)SelectedDeckIndex;
+            TSingleton<CardMgr>.Instance.select_deck_arthur_type_idx = (sbyte)SelectedDeckIndex;
         }
         if (IsMyDeckView)
         {
-            TeamSlPl.PartnerData[] mydecks = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.ArthurPartnerDatas[(int)SelectedArthurType - 1].my_decks.ToArray();
+            TeamSlPl.PartnerData[] mydecks = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_partners_list[(int)SelectedArthurType - 1].my_decks.ToArray();
             int select_deck_idx = mydecks[SelectedDeckIndex].deck.idx;
             arthurSelectedMyDeckParamIndex[SelectedArthurType] = select_deck_idx;
         }
@@ -1000,7 +1006,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     public void UpdateArthurDeckList(ARTHUR_TYPE type)
     {
         ArthurDeckList arthurDeck = new ArthurDeckList();
-        int deckNum = TSingleton<GameMgr>.Instance.Config.deck_max_per_arthur;
+        int deckNum = TSingleton<GameMgr>.Instance.user_info.deck_max_per_arthur;
         if (IsPartnerDeckView)
         {
             arthurDeck.partners = new List<PartnerDeckInfo>();
@@ -1127,12 +1133,12 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         if (display == decksl.DISPLAY.Buddy)
         {
             m_menuUI.viewChangeButton.SetOpenType(CardViewImageChangeBtn.OpenType.Buddy);
-            m_menuUI.viewChangeButton.ImageIndex = (int)BuddyViewMode;
+            m_menuUI.viewChangeButton.selectedIndex = (int)BuddyViewMode;
         }
         else
         {
             m_menuUI.viewChangeButton.SetOpenType(CardViewImageChangeBtn.OpenType.Card);
-            m_menuUI.viewChangeButton.ImageIndex = (int)CardViewMode;
+            m_menuUI.viewChangeButton.selectedIndex = (int)CardViewMode;
         }
         UpdateDeckListDisplay();
         if (TMonoBehaviourSingleton<DeckSideBtn>.Instance != null)
@@ -1159,7 +1165,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             OpenImpl(open_type2);
         }
-        if (TSingleton<QuestGuideMgr>.Instance.HasGuide(1) && TSceneBaseBehaviourSingleton<Deck>.Instance != null && TSceneBaseBehaviourSingleton<Deck>.Instance.IsOpen)
+        if (TSingleton<QuestGuideMgr>.Instance.HasGuide(1) && TSceneBaseBehaviourSingleton<Deck>.Instance != null && TSceneBaseBehaviourSingleton<Deck>.Instance.isEditDeckChanged)
         {
             TSingleton<QuestGuideMgr>.Instance.SetupGuide(1);
         }
@@ -1188,7 +1194,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     public void OpenImpl(decksl.OpenType openType)
     {
         IsOpen = true;
-        TSceneBaseBehaviourSingleton<menu.Menu>.Instance.StatusUI.Close();
+        TSceneBaseBehaviourSingleton<menu.Menu>.Instance.getMenuStatus.Close();
         if (CurrentOpenType != openType)
         {
             Display = decksl.DISPLAY.Deck;
@@ -1222,7 +1228,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         bool defaultBossSkillCost = true;
         if (TSingleton<TeamBtMgr>.Instance != null)
         {
-            int bossId = TSingleton<TeamBtMgr>.Instance.BossId;
+            int bossId = TSingleton<TeamBtMgr>.Instance.mbossIdSelect;
             defaultBossSkillCost = !TSingleton<TeamBtMgr>.Instance.isDeckLimitBoss(bossId);
         }
         if (defaultBossSkillCost)
@@ -1235,7 +1241,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         ChangeArthur(SelectedArthurType);
         ChangeDeckIndex(SelectedDeckIndex);
         UpdateDisplay();
-        SCENE_ID scene_id = (SCENE_ID)TSingleton<SimpleSceneMgr>.Instance.NowSceneId;
+        SCENE_ID scene_id = (SCENE_ID)TSingleton<SimpleSceneMgr>.Instance.nowSceneID;
         // A pending copy deck in the deck scene switches the screen to copy mode and to the copy's
         // class.
         if (scene_id == SCENE_ID.SCENE_DECK && TSingleton<GameMgr>.InstanceOrCreate != null && TSingleton<GameMgr>.InstanceOrCreate.CopyDeckInfo != null)
@@ -1289,7 +1295,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
             m_select_partner_user_id = user_id;
             OnSetClearDeckList(deck_list2.ToArray());
             Open(decksl.OpenType.ClearDeckView);
-            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.TitleUI.SetTitle(menu.Title.BattleSelectPartnerDeckView, true);
+            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.getMenuTitle.SetTitle(menu.Title.BattleSelectPartnerDeckView, true);
         });
     }
 
@@ -1309,7 +1315,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
             bool defaultBossSkillCost = true;
             if (TSingleton<TeamBtMgr>.Instance != null)
             {
-                int bossId = TSingleton<TeamBtMgr>.Instance.BossId;
+                int bossId = TSingleton<TeamBtMgr>.Instance.mbossIdSelect;
                 defaultBossSkillCost = !TSingleton<TeamBtMgr>.Instance.isDeckLimitBoss(bossId);
             }
             if (defaultBossSkillCost)
@@ -1336,8 +1342,8 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             TSingleton<GameMgr>.Instance.setArthurType(SelectedArthurType);
         }
-        TSingleton<CardMgr>.Instance.SelectArthurType = (sbyte)SelectedArthurType;
-        TSingleton<CardMgr>.Instance.SelectDeckIndex = (sbyte)SelectedDeckIndex;
+        TSingleton<CardMgr>.Instance.select_deck_arthur_type = (sbyte)SelectedArthurType;
+        TSingleton<CardMgr>.Instance.select_deck_arthur_type_idx = (sbyte)SelectedDeckIndex;
         reserveSelectedArthurType = SelectedArthurType;
         reserveSelectedDeckIndex = SelectedDeckIndex;
         arthurList.setItemIndex((int)SelectedArthurType - 1, false);
@@ -1356,7 +1362,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     {
         List<DeckInfo> send_deck_list = new List<DeckInfo>();
         DeckInfo target_rental_deck = null;
-        int deck_num = TSingleton<GameMgr>.Instance.Config.deck_max_per_arthur;
+        int deck_num = TSingleton<GameMgr>.Instance.user_info.deck_max_per_arthur;
         if (isRental)
         {
             DeckInfo target_deck = GetDeckInfoProxy(SelectedArthurType, deckIndex);
@@ -1541,11 +1547,11 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     /// </summary>
     private DeckInfo GetMyDeckInfo(ARTHUR_TYPE arthurType, int index)
     {
-        if (TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.ArthurPartnerDatas[(int)SelectedArthurType - 1].my_decks == null || TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.ArthurPartnerDatas[(int)SelectedArthurType - 1].my_decks.Count <= index)
+        if (TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_partners_list[(int)SelectedArthurType - 1].my_decks == null || TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_partners_list[(int)SelectedArthurType - 1].my_decks.Count <= index)
         {
             return null;
         }
-        return TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.ArthurPartnerDatas[(int)SelectedArthurType - 1].my_decks[index].deck;
+        return TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_partners_list[(int)SelectedArthurType - 1].my_decks[index].deck;
     }
 
     public int GetArthurSelectedDeckIndex(ARTHUR_TYPE type)
@@ -1648,7 +1654,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             return;
         }
-        int deck_num = TSingleton<GameMgr>.Instance.Config.deck_max_per_arthur;
+        int deck_num = TSingleton<GameMgr>.Instance.user_info.deck_max_per_arthur;
         for (int deckLoop = 0; deckLoop < deck_num; deckLoop++)
         {
             DeckInfo deckInfoProxy = GetDeckInfoProxy(SelectedArthurType, deckLoop);
@@ -1709,17 +1715,17 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                 deck_name2 = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
-                    component.OnSkillFunc = delegate
+                    component.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
                     };
-                    component.OnSupportSkillFunc = delegate
+                    component.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
                     };
-                    component.OnSphereFunc = delegate
+                    component.callback03 = delegate
                     {
                         OpenSphereWindowView(deck_info2);
                     };
@@ -1761,25 +1767,25 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                 deck_name2 = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
-                    component.OnSkillFunc = delegate
+                    component.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
                     };
-                    component.OnSupportSkillFunc = delegate
+                    component.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
                     };
-                    component.OnSphereFunc = delegate
+                    component.callback03 = delegate
                     {
                         OpenSphereWindowView(deck_info2);
                     };
-                    component.OnBuddyAbilityFunc = delegate
+                    component.callback04 = delegate
                     {
                         OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.ABILITY);
                     };
-                    component.OnBuddyBurstFunc = delegate
+                    component.callback05 = delegate
                     {
                         OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.BURST);
                     };
@@ -1819,17 +1825,17 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                 deck_name2 = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
-                    component.OnSkillFunc = delegate
+                    component.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
                     };
-                    component.OnSupportSkillFunc = delegate
+                    component.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
                     };
-                    component.OnSphereFunc = delegate
+                    component.callback03 = delegate
                     {
                         OpenSphereWindowView(deck_info2);
                     };
@@ -1869,25 +1875,25 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                 deck_name2 = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
-                    component.OnSkillFunc = delegate
+                    component.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
                     };
-                    component.OnSupportSkillFunc = delegate
+                    component.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
                     };
-                    component.OnSphereFunc = delegate
+                    component.callback03 = delegate
                     {
                         OpenSphereWindowView(deck_info2);
                     };
-                    component.OnBuddyAbilityFunc = delegate
+                    component.callback04 = delegate
                     {
                         OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.ABILITY);
                     };
-                    component.OnBuddyBurstFunc = delegate
+                    component.callback05 = delegate
                     {
                         OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.BURST);
                     };
@@ -2188,7 +2194,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     /// </summary>
     public void OnStartAtherPlayerCopy()
     {
-        TSceneBaseBehaviourSingleton<menu.Menu>.Instance.TitleUI.SetTitle(menu.Title.DeckCopy);
+        TSceneBaseBehaviourSingleton<menu.Menu>.Instance.getMenuTitle.SetTitle(menu.Title.DeckCopy);
         TSceneBaseBehaviourSingleton<menu.Menu>.Instance.CloseMenuBtn();
         if (TMonoBehaviourSingleton<DeckSideBtn>.Instance != null)
         {
@@ -2206,7 +2212,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     }
 
     /// <summary>
-    /// Returns to the copied class and deck only if a copy was made. CopyInfo is cleared either
+    /// Returns to the copied class and deck only if a copy was made. CopyDestData is cleared either
     /// way.
     /// </summary>
     public void OnEndCopySelect(bool isCopied)
@@ -2215,10 +2221,10 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         m_menuUI.chatBtn.SetActive(true);
         if (isCopied)
         {
-            ChangeArthur(TSceneBaseBehaviourSingleton<Deck>.Instance.CopyInfo.arthur_type);
-            ChangeDeckIndex(TSceneBaseBehaviourSingleton<Deck>.Instance.CopyInfo.deck_index);
+            ChangeArthur(TSceneBaseBehaviourSingleton<Deck>.Instance.CopyDestData.arthur_type);
+            ChangeDeckIndex(TSceneBaseBehaviourSingleton<Deck>.Instance.CopyDestData.deck_index);
         }
-        TSceneBaseBehaviourSingleton<Deck>.Instance.CopyInfo.clear();
+        TSceneBaseBehaviourSingleton<Deck>.Instance.CopyDestData.clear();
         UpdateDisplay();
     }
 
@@ -2345,7 +2351,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     /// </summary>
     public void onMoveDeckEdit()
     {
-        if (TSingleton<GameMgr>.Instance != null && (TSingleton<GameMgr>.Instance.HomeNotification.unlock_feature_flag & 32768) == 0L)
+        if (TSingleton<GameMgr>.Instance != null && (TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag & 32768) == 0L)
         {
             string text = StrTable.getString(StrTable.MAIN_ID.MENU, 10, 0);
             TSingleton<DialogMgr>.Instance.openErrorDialogDefault(text, DialogMgr.ERROR_DIALOG_CB.CLOSE);
@@ -2380,8 +2386,8 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             SelectedArthurType = reserveSelectedArthurType;
             SelectedDeckIndex = reserveSelectedDeckIndex;
-            TSingleton<CardMgr>.Instance.SelectArthurType = (sbyte)SelectedArthurType;
-            TSingleton<CardMgr>.Instance.SelectDeckIndex = (sbyte)SelectedDeckIndex;
+            TSingleton<CardMgr>.Instance.select_deck_arthur_type = (sbyte)SelectedArthurType;
+            TSingleton<CardMgr>.Instance.select_deck_arthur_type_idx = (sbyte)SelectedDeckIndex;
         }
         if (TSingleton<GameMgr>.Instance != null)
         {
@@ -2418,9 +2424,9 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     {
         if (!(TSceneBaseBehaviourSingleton<menu.Menu>.Instance == null))
         {
-            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.OnCloseMenuUI = m_menuUI.CloseMenuUI;
-            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.OnOpenMenuUI = m_menuUI.OpenMenuUI;
-            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.OnResetMenuEvents = ResetMainMenuEvents;
+            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.onMenuOpenCallback = m_menuUI.CloseMenuUI;
+            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.onMenuCloseCallback = m_menuUI.OpenMenuUI;
+            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.onMenuChanegSceneCallback = ResetMainMenuEvents;
         }
     }
 
@@ -2428,9 +2434,9 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     {
         if (!(TSceneBaseBehaviourSingleton<menu.Menu>.Instance == null))
         {
-            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.OnCloseMenuUI = null;
-            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.OnOpenMenuUI = null;
-            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.OnResetMenuEvents = null;
+            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.onMenuOpenCallback = null;
+            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.onMenuCloseCallback = null;
+            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.onMenuChanegSceneCallback = null;
         }
     }
 

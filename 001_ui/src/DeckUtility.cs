@@ -284,7 +284,7 @@ public static class DeckUtility
 				var right_main_card = mainDecks[ j ];
 				var right_main_csv = mainCsvs[ j ];
 
-				if( CardUtility.IsSameCard( left_main_card, left_main_csv, right_main_card, right_main_csv, false, CardUtility.EQUIP_CARD_CATEGORIE.MAIN ) != (int)ConfrictResult.NONE )
+				if( CardUtility.IsSameCard( left_main_card, left_main_csv, right_main_card, right_main_csv, false, (int)CardUtility.EQUIP_CARD_CATEGORIE.MAIN ) != (int)card_inve.CardCmpType.None )
 				{
 					return -2;
 				}
@@ -318,7 +318,7 @@ public static class DeckUtility
 				var right_main_card = supportDecks[ j ];
 				var right_main_csv = supportCsvs[ j ];
 
-				if( CardUtility.IsSameCard( left_main_card, left_main_csv, right_main_card, right_main_csv, false, CardUtility.EQUIP_CARD_CATEGORIE.SUPPORT ) != (int)ConfrictResult.NONE )
+				if( CardUtility.IsSameCard( left_main_card, left_main_csv, right_main_card, right_main_csv, false, (int)CardUtility.EQUIP_CARD_CATEGORIE.SUPPORT ) != (int)card_inve.CardCmpType.None )
 				{
 					return -3;
 				}
@@ -333,7 +333,7 @@ public static class DeckUtility
 
 			// Every support slot is compared against the whole main deck. Empty slots rely on
 			// IsSameCardFromGroup treating null as no conflict.
-			if( CardUtility.IsSameCardFromGroup( support_card, support_csv, mainDecks, mainCsvs, false, CardUtility.EQUIP_CARD_CATEGORIE.MAIN_AND_SUPPORT ) != (int)ConfrictResult.NONE )
+			if( CardUtility.IsSameCardFromGroup( support_card, support_csv, mainDecks, mainCsvs, false, (int)CardUtility.EQUIP_CARD_CATEGORIE.MAIN_AND_SUPPORT ) != (int)card_inve.CardCmpType.None )
 			{
 				return -1;
 			}
@@ -365,7 +365,7 @@ public static class DeckUtility
 
 		// With no slot info for this arthur, the unlocked count is 0, so every support slot has to
 		// be empty.
-		var slot = TSingleton<CardMgr>.Instance.userData.getSupportCardSlotInfo( ( ARTHUR_TYPE )deckInfo.arthur_type );
+		var slot = TSingleton<CardMgr>.Instance.cardshow_data.getSupportCardSlotInfo( ( ARTHUR_TYPE )deckInfo.arthur_type );
 		sbyte max = slot != null ? slot.unlock_slot_num : ( sbyte )0;
 		return IsValidDeck( deckInfo.card_uniqid, deckInfo.support_card_uniqid, max );
 	}
@@ -387,7 +387,7 @@ public static class DeckUtility
 		// Results for the main deck: 2 from the conflict check is passed on as 2, and any other
 		// non-zero value gives -3. Against the support deck, 2 gives -5 and other conflicts give
 		// -4. A full deck gives -2, and 1 means the card can be added.
-		switch( CardUtility.IsSameCardFromGroup( cardInfo, cardCsvData, mainDeck, false, CardUtility.EQUIP_CARD_CATEGORIE.MAIN ) )
+		switch( CardUtility.IsSameCardFromGroup( cardInfo, cardCsvData, mainDeck, false, (int)CardUtility.EQUIP_CARD_CATEGORIE.MAIN ) )
 		{
 		case 0:
 			break;
@@ -396,7 +396,7 @@ public static class DeckUtility
 		default:
 			return -3;
 		}
-		switch( CardUtility.IsSameCardFromGroup( cardInfo, cardCsvData, supportDeck, false, CardUtility.EQUIP_CARD_CATEGORIE.SUPPORT ) )
+		switch( CardUtility.IsSameCardFromGroup( cardInfo, cardCsvData, supportDeck, false, (int)CardUtility.EQUIP_CARD_CATEGORIE.SUPPORT ) )
 		{
 		case 0:
 			break;
@@ -440,7 +440,7 @@ public static class DeckUtility
 
 		// The return codes mirror IsSetMainDeck, but the check against the main deck uses the
 		// SUPPORT category.
-		switch( CardUtility.IsSameCardFromGroup( cardInfo, cardCsvData, supportDeck, false, CardUtility.EQUIP_CARD_CATEGORIE.SUPPORT ) )
+		switch( CardUtility.IsSameCardFromGroup( cardInfo, cardCsvData, supportDeck, false, (int)CardUtility.EQUIP_CARD_CATEGORIE.SUPPORT ) )
 		{
 		case 0:
 			break;
@@ -449,7 +449,7 @@ public static class DeckUtility
 		default:
 			return -3;
 		}
-		switch( CardUtility.IsSameCardFromGroup( cardInfo, cardCsvData, mainDeck, false, CardUtility.EQUIP_CARD_CATEGORIE.SUPPORT ) )
+		switch( CardUtility.IsSameCardFromGroup( cardInfo, cardCsvData, mainDeck, false, (int)CardUtility.EQUIP_CARD_CATEGORIE.SUPPORT ) )
 		{
 		case 0:
 			break;
@@ -476,7 +476,7 @@ public static class DeckUtility
 		if( deckInfo == null )
 			return 0;
 
-		var slot = TSingleton<CardMgr>.Instance.userData.getSupportCardSlotInfo( ( ARTHUR_TYPE )deckInfo.arthur_type );
+		var slot = TSingleton<CardMgr>.Instance.cardshow_data.getSupportCardSlotInfo( ( ARTHUR_TYPE )deckInfo.arthur_type );
 		sbyte max = slot != null ? slot.unlock_slot_num : ( sbyte )0;
 
 		return IsSetSupportDeck( cardInfo, cardCsvData, deckInfo.card_uniqid, deckInfo.support_card_uniqid, max );
@@ -677,7 +677,7 @@ public static class DeckUtility
 				continue;
 
 			var cvs = cn.getData(sphere.sphrid);
-			if (CardUtility.IsSameSphr(info, sphereCvs, sphere, cvs, false) != (int)ConfrictResult.NONE )
+			if (CardUtility.IsSameSphr(info, sphereCvs, sphere, cvs, false) != (int)card_inve.CardCmpType.None )
 				return true;
 		}
 
@@ -706,7 +706,7 @@ public static class DeckUtility
 				continue;
 
 			var cvs = cn.getBuddyCsvData(buddy.buddyid);
-			if (CardUtility.IsSameBuddy(info, buddyCvs, buddy, cvs, false) != (int)ConfrictResult.NONE)
+			if (CardUtility.IsSameBuddy(info, buddyCvs, buddy, cvs, false) != (int)card_inve.CardCmpType.None)
 				return true;
 		}
 
@@ -735,7 +735,7 @@ public static class DeckUtility
 				continue;
 
 			var cvs = tb.getCardCsvData( card.cardid );
-			if( CardUtility.IsSameCard( cardInfo, cardCsv, card, cvs, false, CardUtility.EQUIP_CARD_CATEGORIE.SUPPORT ) != (int)ConfrictResult.NONE )
+			if( CardUtility.IsSameCard( cardInfo, cardCsv, card, cvs, false, (int)CardUtility.EQUIP_CARD_CATEGORIE.SUPPORT ) != (int)card_inve.CardCmpType.None )
 				return true;
 		}
 
@@ -765,7 +765,7 @@ public static class DeckUtility
 		int res3 = CardUtility.IsSameBuddyFromGroups(buddyInfos.ToArray(), true);
 		// Any conflict in support cards, spheres or buddies across the decks opens the conflict
 		// window and blocks the battle.
-		if (res1 != (int)ConfrictResult.NONE || res2 != (int)ConfrictResult.NONE || res3 != (int)ConfrictResult.NONE)
+		if (res1 != (int)card_inve.CardCmpType.None || res2 != (int)card_inve.CardCmpType.None || res3 != (int)card_inve.CardCmpType.None)
 		{
 			//編成エラー
 			OpenDeckConfrictError(deckInfos);
@@ -1305,7 +1305,7 @@ public static class DeckUtility
 		List<proto.CardInfo> supports= new List<proto.CardInfo>();
 		List<long> uniqueIDs = new List<long>();
 
-		var info = TSingleton<CardMgr>.Instance.userData.getSupportCardSlotInfo( arth );
+		var info = TSingleton<CardMgr>.Instance.cardshow_data.getSupportCardSlotInfo( arth );
 		sbyte max = info != null ? info.unlock_slot_num : ( sbyte )0;
 		foreach( var param in cardSortDataList )
 		{
@@ -1476,7 +1476,7 @@ public static class DeckUtility
 						arthur, 
 						desc.attr,
 						desc.important_id,
-						TSingleton<CardMgr>.Instance.userData.cards,
+						TSingleton<CardMgr>.Instance.cardshow_data.card_array,
 						TSingleton<CardDataContainer>.Instance,
 						TSingleton<SkillDataContainer>.Instance, 
 						autoEditCon, 
@@ -1487,10 +1487,10 @@ public static class DeckUtility
 			case DECK_KIND.SUPPORT:
 				// The current main deck is passed as the IDs to leave out, so no card appears in
 				// both the main and the support deck.
-				deckInfo.support_card_uniqid = DeckUtility.CreateRecommendSupportDeckUniqueIDArray(arthur, TSingleton<CardMgr>.Instance.userData.cards, TSingleton<CardDataContainer>.Instance, deckInfo.card_uniqid/* メインカードに含まれているサポートカードを除く*/);
+				deckInfo.support_card_uniqid = DeckUtility.CreateRecommendSupportDeckUniqueIDArray(arthur, TSingleton<CardMgr>.Instance.cardshow_data.card_array, TSingleton<CardDataContainer>.Instance, deckInfo.card_uniqid/* メインカードに含まれているサポートカードを除く*/);
 				break;
 			case DECK_KIND.SPHERE:
-				deckInfo.sphr_uniqid = DeckUtility.CreateRecommendSphereUniqueIDArray(arthur, TSingleton<CardMgr>.Instance.userData.sphrs, TSingleton<SphrContainer>.Instance, TSingleton<SkillDataContainer>.Instance);
+				deckInfo.sphr_uniqid = DeckUtility.CreateRecommendSphereUniqueIDArray(arthur, TSingleton<CardMgr>.Instance.cardshow_data.sphr_array, TSingleton<SphrContainer>.Instance, TSingleton<SkillDataContainer>.Instance);
 				break;
 		}
 	}
@@ -1582,7 +1582,7 @@ public static class DeckUtility
 					if( decision_cb != null ){
 						decision_cb( kind, deck_idx, null );
 					}
-				});
+				}, null, null, null, true);
 			break;
 		}
 	}

@@ -85,7 +85,11 @@ public class ExploreMgr : INSMonoBehaviour {
 	}
 	private bool m_is_busy;
 	private ExploreMgr.ExploreExecuteData m_exec_data;
+	/// <summary> 探索中のレベルアップ通知先(ホームに戻ると解除される) </summary>
+	public System.Action level_up_callback;
+
 	public bool IsBusy
+
 	{
 		get
 		{

@@ -125,6 +125,9 @@ public class GameMgr : TSingleton<GameMgr>
 	// プレイフラグ（bit0: カードの初期パラメータで計算する）
 	public long PlayFlags { get; set; }
 
+	// 機能切り替えフラグ（bit3: レアリティプラス2の表示, bit7: スフィアタブを機能解放で制限）
+	public long featureFlags { get; set; }
+
 	// 入手方法確認でインベントリーを開く対象のカードID（0: 指定なし）
 	public int how_to_get_card_id { get; set; }
 	// インベントリーを開いた時にスクロール位置を合わせるカードID（0: 指定なし）

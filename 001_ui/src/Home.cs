@@ -154,14 +154,14 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 		TSingleton<TutorialMgr>.SafeInstance.initialize();
 
 		// 初期化
-		Global.target_frame_rate	=			30;
+		Global.TARGET_FRAME_RATE	=			30;
 
 		// 初回ログインでユーザ作成済みならば
 		// 新規作成ならばFirstLogin、再ログインならばReLogin
 		SimpleSceneMgr s_mgr		=			TSingleton<SimpleSceneMgr>.Instance;
 		// bootArg is read as a NaviBehaviourID; FirstLogin selects the first-login greeting and
 		// tracking, and anything else counts as a re-login.
-		NaviBehaviourID behaviourID	=			((NaviBehaviourID) s_mgr.bootArg);
+		NaviBehaviourID behaviourID	=			((NaviBehaviourID) s_mgr.nowPageData);
 		switch (behaviourID)
 		{
 		case NaviBehaviourID.FirstLogin:
@@ -183,8 +183,8 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 			GameMgr game_mgr			=		TSingleton<GameMgr>.Instance;
 			// Flag bit 0x01 or the auto-retire list clears all downloaded append files and resets
 			// the cache-clear option.
-			if(game_mgr.isAutoRetireList == true
-			   || (game_mgr.isParamList.enable_flag & 0x01) == 0x01)
+			if(game_mgr.IsCacheClear == true
+			   || (game_mgr.GameOptionInfo.enable_flag & 0x01) == 0x01)
 			{
 				file_loader.removeAllAppendFiles();
 				PlayerPrefs.SetInt("Option_iscacheclear", 0);
@@ -214,7 +214,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 	{
 		// Pauses the navi while a web request runs and restarts it with a fresh timer afterwards.
 		// The timer is cancelled on stop so only one timer is ever running.
-		if (TSingleton<WebMgr>.SafeInstance.isBusy)
+		if (TSingleton<WebMgr>.SafeInstance.isOpen)
 		{
 			if (m_live2d_model.isStop() == false)
 			{
@@ -266,10 +266,10 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 	{
 		//ナビJOB変更時にスクロール位置を補正するため、白エレメリアサーチをチェックするためのTowerIDをセット
 		m_home_receive_data = data;
-		TSingleton<GameMgr>.Instance.isAppearTowerID = data.appear_towerid;
+		TSingleton<GameMgr>.Instance.TowerId = data.appear_towerid;
 
 		//見習い報酬
-		TSingleton<GameMgr>.Instance.isRookieBonus = data.rookie_bonus != null ? data.rookie_bonus[0] : null;
+		TSingleton<GameMgr>.Instance.RookieInfo = data.rookie_bonus != null ? data.rookie_bonus[0] : null;
 
 		// ホーム画面の情報をセット
 		TSceneBaseBehaviourSingleton<Menu>.Instance.SetRookie();
@@ -295,7 +295,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 		TSceneBaseBehaviourSingleton<Menu>.Instance.SetBanner();
 
 		// ログインボーナス処理
-		if(TSingleton<SimpleSceneMgr>.Instance.bootArg == (int)Home.NaviBehaviourID.FirstLogin)
+		if(TSingleton<SimpleSceneMgr>.Instance.nowPageData == (int)Home.NaviBehaviourID.FirstLogin)
 		{
 			ExecFirstLoginPreProcess();
 		}
@@ -354,7 +354,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 		}
 
 		// ゲーム内音声未DL
-		if (ServiceLocator<SoundMgr>.instance.DownLoadMode == SoundMgr.DOWNLOAD_SOUND_MODE.EASY && m_live2d_model.isPlayableMotion("navi", 8))
+		if (ServiceLocator<SoundMgr>.instance.downloadMode == SoundMgr.DOWNLOAD_SOUND_MODE.EASY && m_live2d_model.isPlayableMotion("navi", 8))
 		{
 			addNaviEvent(NaviBehaviourID.SoundDL);
 		}
@@ -504,7 +504,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 	{
 		Dbg.Log("ログインボーナス処理終了");
 		// 初回ログインチュートリアルの場合
-		if (TSingleton<SimpleSceneMgr>.Instance.bootArg == (int)Home.NaviBehaviourID.FirstLogin)
+		if (TSingleton<SimpleSceneMgr>.Instance.nowPageData == (int)Home.NaviBehaviourID.FirstLogin)
 		{
 			ExecFirstLoginPostProcess();	// ログインボーナス演出後の初回ログイン処理
 		}
@@ -597,7 +597,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 	{
 		// Notification lines are added before Chat and TimeMessage. Idle is added only when
 		// nothing else qualified.
-		SetupNaviBehaviourList(TSingleton<GameMgr>.Instance.notificationInfo);
+		SetupNaviBehaviourList(TSingleton<GameMgr>.Instance.NotificationInfo);
 		addNaviEvent(NaviBehaviourID.Chat);
 		addNaviEvent(NaviBehaviourID.TimeMessage);
 		if (m_navi_message_list.Count == 0)
@@ -656,7 +656,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 			return;
 		}
 
-		TSingleton<GameMgr>.Instance.naviSelectInfo.navi_type = 0;			// ID　元に戻しておく
+		TSingleton<GameMgr>.Instance.User.navi_type = 0;			// ID　元に戻しておく
 		TSingleton<GameMgr>.Instance.onNaviSelectReceiveCallback -= this.onNaviChangeCallback;
 	}
 
@@ -746,7 +746,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 			// Minutes since local midnight, 0 to 1439; 13:05 gives 785. Time-message rows use the
 			// same minute scale.
 			int now_total_minute = DateTime.Now.Hour * 60 + DateTime.Now.Minute;
-			List<NaviTimeMessageCsvData> data_list = TSingleton<NaviTimeMessageDataContainer>.Instance.naviTimeMessageCsvDataList;
+			List<NaviTimeMessageCsvData> data_list = TSingleton<NaviTimeMessageDataContainer>.Instance.navi_time_message_list;
 			for(int i=0; i<data_list.Count;++i)
 			{
 				bool is_play = false;

@@ -354,7 +354,7 @@ public class IntroMgr : INSMonoBehaviour
 		
 		// The mode can be chosen only while the sound manager is ready and no mode is set yet; the
 		// download steps wait while this stays true.
-		if( snd.isStandBy() && snd.ࡴ == SoundMgr.DOWNLOAD_SOUND_MODE.UNKOWN )
+		if( snd.isStandBy() && snd.downloadMode == SoundMgr.DOWNLOAD_SOUND_MODE.NULL )
 		{
 			return true;
 		}
@@ -684,8 +684,8 @@ public class IntroMgr : INSMonoBehaviour
 		// If the movie cannot play, the step skips straight to sub step 3 so the intro does not
 		// hang.
 		case 1:		if( resSubStep > 0 ) { subStep = 2; if( !playMovie() ) { if( TSingleton<WebMgr>.ࠚ != null ) { TSingleton<WebMgr>.ࠚ.closeWeb(); } subStep = 3; } }	break;
-		// Waits until the player exposes its ࡒ member before closing the web view over it.
-		case 2:		if( m_movie != null && m_movie.ࡒ != null ) { if( TSingleton<WebMgr>.ࠚ != null ) { TSingleton<WebMgr>.ࠚ.closeWeb(); } subStep = 3; }	break;
+		// Waits until the player has its movie controller before closing the web view over it.
+		case 2:		if( m_movie != null && m_movie.movie_controller != null ) { if( TSingleton<WebMgr>.ࠚ != null ) { TSingleton<WebMgr>.ࠚ.closeWeb(); } subStep = 3; }	break;
 		case 3:		//物語(C0)へ
 					if( m_movie == null || m_movie.isPlaying() == false )
 					{
@@ -735,7 +735,7 @@ public class IntroMgr : INSMonoBehaviour
 		// Playback waits for the loading UI to close, and also starts once all assets are queued,
 		// even if the movie callback never set the sub step.
 		case 1:		if( LoadingUIMgr.isShow() ) { return; } if( resSubStep > 0 || resStep >= RES_STEP.ASSETS ) { TSingleton<ScreenEffectMgr>.ࠚ.clearFade(); subStep = 2; if( !playMovie() ) { subStep = 3; } }	break;
-		case 2:		if( m_movie != null && m_movie.ࡒ != null ) { subStep = 3; }	break;
+		case 2:		if( m_movie != null && m_movie.movie_controller != null ) { subStep = 3; }	break;
 		case 3:		if( m_movie == null || m_movie.isPlaying() == false )
 					{
 						step = STEP.INTRO_USERCREATE;
@@ -1060,7 +1060,7 @@ public class IntroMgr : INSMonoBehaviour
 	{
 		if( TSingleton<StoryMgr>.ࠚ == null ) { TSingleton<StoryMgr>.jcu.initialize(); }
 		StoryMgr story 	= TSingleton<StoryMgr>.ࠚ;
-		story.ࣀ		= m_capterscript.script_id;
+		story.StoryId		= m_capterscript.script_id;
 		story.StoryMainStartSend();
 	}
 }

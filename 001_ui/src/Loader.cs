@@ -1066,9 +1066,9 @@ public class Loader : MonoBehaviour {
 				
 				string fmt = string.Empty;
 				if(m_is_disk_full) {
-					fmt = StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.PROTO_ERR, 0, 3, new object[0]));
+					fmt = StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.PROTO_ERR, 0, 3));
 				} else {
-					fmt = StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.PROTO_ERR, 0, 2, new object[0]));
+					fmt = StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.PROTO_ERR, 0, 2));
 				}
 				StartCoroutine(this.openErrorDialog(fmt));
 
@@ -1281,7 +1281,7 @@ public class Loader : MonoBehaviour {
 		scene.SimpleSceneMgr ssm = TSingleton<scene.SimpleSceneMgr>.Instance;
 		if(TSingleton<scene.SimpleSceneMgr>.Instance != null)
 		{
-			if(ssm.m_state == Def.STATE.LOADING || PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete")) != 1)
+			if(ssm.isRetainsEndRenditionOfThisFrame == false || PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete")) != 1)
 			{
 				Dbg.Log("write_table from quit_save");
 				writeTableText();

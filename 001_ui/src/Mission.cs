@@ -119,7 +119,7 @@ public class Mission : SceneBaseBehaviour
 
 		// Waits for the mission list request to finish, since tab selection below reads
 		// notReceiveList and receivedList.
-		while( missionMgr.isReqMissionList ) {
+		while( missionMgr.isDataLoading ) {
 			yield return null;
 		}
 		PlayUIAnimation(UI_InOut.ANIMATION.In);
@@ -139,13 +139,13 @@ public class Mission : SceneBaseBehaviour
 
 		// The scene param packs a ParamType in its high part and a mission id or tab index in its
 		// low part.
-		ParamType paramType = (ParamType)Utility.Param.High(SimpleSceneMgr.Instance.param);
+		ParamType paramType = (ParamType)Utility.Param.High(SimpleSceneMgr.Instance.nowPageData);
 		if( paramType == ParamType.MissionId ){
 			// ミッションリストからミッションIDを取り出す
-			int missonid = Utility.Param.Low(SimpleSceneMgr.Instance.param);
+			int missonid = Utility.Param.Low(SimpleSceneMgr.Instance.nowPageData);
 			// currentListType is still NotReceive at this point, so the id is looked up among
 			// unclaimed missions.
-			MissionInfo[] mission_infos = (currentListType == ListType.Received) ? missionMgr.receivedList : missionMgr.notReceiveList;
+			MissionInfo[] mission_infos = (currentListType == ListType.Received) ? missionMgr.MissionData_recive : missionMgr.MissionData_NO_recive;
 			if (missonid != 0) {
 				bool is_hound = false;
 				for( int i = 0; i < mission_infos.Length; ++i ){
@@ -169,7 +169,7 @@ public class Mission : SceneBaseBehaviour
 		else if( paramType == ParamType.Tab ){
 			// The tab index from the param is used without the range check applied to the saved
 			// index.
-			mission_tab_index = Utility.Param.Low(SimpleSceneMgr.Instance.param);
+			mission_tab_index = Utility.Param.Low(SimpleSceneMgr.Instance.nowPageData);
 			missionTypeToggleGroup.SetToggleState( mission_tab_index, ToggleState.Selected, true );
 		}
 		else{
@@ -183,7 +183,7 @@ public class Mission : SceneBaseBehaviour
 	private void OnPresentButton( GameObject go )
 	{
 		PlayUIAnimation(UI_InOut.ANIMATION.Out);
-		SimpleSceneMgr.Instance.setNextSceneID( (int)SCENE_ID.PRESENT_BOX, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true );
+		SimpleSceneMgr.Instance.setNextSceneID( (int)SCENE_ID.SCENE_PRESENT, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true );
 	}
 
 	private void OnHomeBackButton( GameObject go )
@@ -192,12 +192,12 @@ public class Mission : SceneBaseBehaviour
 		if( SimpleSceneMgr.Instance.isStack() ) {
 			SimpleSceneMgr.Instance.pop( true );
 		} else {
-			SimpleSceneMgr.Instance.setNextSceneID( (int)SCENE_ID.HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true );
+			SimpleSceneMgr.Instance.setNextSceneID( (int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true );
 		}
 	}
 
 	private void OnEventButton( GameObject go ) {
-		SimpleSceneMgr.Instance.setNextSceneID( (int)SCENE_ID.TOWERTOP, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true );
+		SimpleSceneMgr.Instance.setNextSceneID( (int)SCENE_ID.SCENE_TOWER_QUEST_ENTRY, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true );
 	}
 
 	private void PlayUIAnimation(UI_InOut.ANIMATION anim)
@@ -218,7 +218,7 @@ public class Mission : SceneBaseBehaviour
 	private void OnChangeToggleState( ToggleBase select_toggle, int select_index )
 	{
 		// Toggle groups report deselection too; only the newly selected toggle drives a refresh.
-		if( select_toggle.state != ToggleState.Selected ) return;
+		if( select_toggle.selectedState != ToggleState.Selected ) return;
 		currentTabType = (MISSION_TAB_TYPE)select_index;
 		UpdateDisplay( (MISSION_TAB_TYPE)select_index, currentListType == ListType.Received );
 	}
@@ -251,10 +251,10 @@ public class Mission : SceneBaseBehaviour
 
 		// The bulk-claim button depends on the unclaimed list even while the claimed view is
 		// shown.
-		if(missionMgr.notReceiveList == null) return;
+		if(missionMgr.MissionData_NO_recive == null) return;
 
 		//　未受け取りタブのときに受け取れるものがあったらフラグを立てる
-		if( currentListType == ListType.NotReceive && missionMgr.notReceiveList.Any( f => f.state == 1 ) ) {
+		if( currentListType == ListType.NotReceive && missionMgr.MissionData_NO_recive.Any( f => f.state == 1 ) ) {
 			allReceiveButton.SetActive(true);
 		}
 		else {
@@ -274,7 +274,7 @@ public class Mission : SceneBaseBehaviour
 
 	private MissionInfo[] GetMissionInfos()
 	{
-		MissionInfo[] missionInfos = (currentListType == ListType.Received) ? missionMgr.receivedList : missionMgr.notReceiveList;
+		MissionInfo[] missionInfos = (currentListType == ListType.Received) ? missionMgr.MissionData_recive : missionMgr.MissionData_NO_recive;
 		if( missionInfos != null ) {
 			// 一個あたりはタブごと
 			return missionInfos.Where( a => a.tab_type == (int)currentTabType ).ToArray( );
@@ -290,17 +290,17 @@ public class Mission : SceneBaseBehaviour
 
 		// ミッションリストを未受け取りと受け取り済みの２つ分切り替えて要求対象としているがリスト内を１つ減らし
 		// Receiveした物は未受領から削除されてしまうため受領済みの物が何かしら返ってくる様にfixをソンリサ内部側に行う
-		if( missionMgr.receivedList == null || missionMgr.receivedList.Length <= 0 ) {
+		if( missionMgr.MissionData_recive == null || missionMgr.MissionData_recive.Length <= 0 ) {
 			// Claimed missions are fetched only when none are held yet; the coroutine below waits
 			// for that request before switching views.
 			missionMgr.MissionListShowSend( true );
 		}
-		StartCoroutine(OnListStateChange(toggle.state));
+		StartCoroutine(OnListStateChange(toggle.selectedState));
 	}
 
 	private IEnumerator OnListStateChange(ToggleState toggleState)
 	{
-		while(missionMgr.isReqMissionListShow)
+		while(missionMgr.isDataLoading)
 		{
 			yield return null;
 		}
@@ -376,7 +376,7 @@ public class Mission : SceneBaseBehaviour
 	private void OnMissionRewardAllReceiveSend()
 	{
 		missionMgr.OnMissionRewardReceiveFunc += OnMissionRewardReceive;
-		MissionInfo[] uncollected = missionMgr.notReceiveList;
+		MissionInfo[] uncollected = missionMgr.MissionData_NO_recive;
 		if(uncollected == null) return;
 
 		// Sends at most Const.MISSION_REWARD_MULTI_RECV_MAX claimable missions per request, taken

@@ -71,13 +71,13 @@ public class MissionListItem : DynamicPickerItem
 	protected override bool updateItem()
 	{
 		bool result;
-		if (!((TSingleton<scene.SimpleSceneMgr>.Instance.CurrentScene as Mission) != null))
+		if (!((TSingleton<scene.SimpleSceneMgr>.Instance.nowScene as Mission) != null))
 		{
 			result = false;
 		}
 		else
 		{
-			MissionInfo missionInfo = (TSingleton<scene.SimpleSceneMgr>.Instance.CurrentScene as Mission).GetMissionInfo(index);
+			MissionInfo missionInfo = (TSingleton<scene.SimpleSceneMgr>.Instance.nowScene as Mission).GetMissionInfo(index);
 			if (missionInfo == null)
 			{
 				result = false;
@@ -183,7 +183,7 @@ public class MissionListItem : DynamicPickerItem
 
 	private void OnMissionDetailButton(GameObject obj)
 	{
-		Mission mission = TSingleton<scene.SimpleSceneMgr>.Instance.CurrentScene as Mission;
+		Mission mission = TSingleton<scene.SimpleSceneMgr>.Instance.nowScene as Mission;
 		if (mission == null)
 		{
 			return;
@@ -193,7 +193,7 @@ public class MissionListItem : DynamicPickerItem
 
 	private void OnMissionActionButton(GameObject obj)
 	{
-		Mission mission = TSingleton<scene.SimpleSceneMgr>.Instance.CurrentScene as Mission;
+		Mission mission = TSingleton<scene.SimpleSceneMgr>.Instance.nowScene as Mission;
 		if (mission == null)
 		{
 			return;
@@ -203,7 +203,7 @@ public class MissionListItem : DynamicPickerItem
 
 	private void updateLimitTimeText()
 	{
-		Mission mission = TSingleton<scene.SimpleSceneMgr>.Instance.CurrentScene as Mission;
+		Mission mission = TSingleton<scene.SimpleSceneMgr>.Instance.nowScene as Mission;
 		if (mission == null)
 		{
 			return;

@@ -341,7 +341,7 @@ public class MoviePlayer_forMana
 		m_movie_img = NGUITools.AddWidget<UITexture>(anchor);
 		m_movie_img.name = "MovieLayer";
 		// Height is width × 9/16 for a 16:9 frame: 1280 gives 720.
-		m_movie_img.transform.localScale = new Vector3(Global.ims, Global.ims/16f*9f, 0f);
+		m_movie_img.transform.localScale = new Vector3(Global.UISCREEN_W, Global.UISCREEN_W/16f*9f, 0f);
 		m_movie_img.transform.localPosition = new Vector3(0f, 0f, Global.getLayerZ(Global.LAYER.MOVIE));
 		m_movie_img.pivot = UIWidget.Pivot.Center;
 		m_movie_img.color = Color.white;
@@ -388,8 +388,8 @@ public class MoviePlayer_forMana
 		m_bg_img.name = "MovieBG";
 		m_bg_img.transform.localScale = new Vector3
 			(
-				Global.ims, 
-				Global.imt,
+				Global.UISCREEN_W, 
+				Global.UISCREEN_H,
 				0f
 				);
 		m_bg_img.transform.localPosition = new Vector3

@@ -155,7 +155,7 @@ public class PopupMgr : INSMonoBehaviour
     {
         // On a server error the user is sent to the title and the pending callback is neither run
         // nor cleared.
-        if( recv_data.res_code != (int)proto.CommonError.OK )
+        if( recv_data.res_code != (int)SV_ERR.NONE )
         {
             DialogMgr.Instance.openErrorDialogDefault(ref recv_data,DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
             return;
@@ -185,7 +185,7 @@ public class PopupMgr : INSMonoBehaviour
             // repeated opens can stack handlers.
             scene.SimpleSceneMgr.Instance.before_change_scene_callback += onBeforeSceneChange;
         }
-        if (info.popup_type != (int)POPUP_TYPE.NOTICE_URL)
+        if (info.popup_type != (int)POPUP_TYPE.WEB_VIEW)
         {
             addOpenRequest(info, PopupModel.CreateUpdateDictionaly(info));
         }

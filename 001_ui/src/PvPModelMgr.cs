@@ -61,20 +61,20 @@ public class PvPModelMgr : TSingleton<PvPModelMgr>
 			}
 
 			m_player_model[(int)member_type] = v;
-			v.ࠤ.setType(ModelControlBase.TYPE.PLAYER);
+			v.Control.setType(ModelControlBase.TYPE.PLAYER);
 			v.BattleSetup( member_type, arthur_type, delegate(){
-				v.idb.name = member_type.ToString();
-				v.ࠤ.playWaitAnimation(false, false);
+				v.ModelObject.name = member_type.ToString();
+				v.Control.playWaitAnimation(false, false);
 
 				// Placement uses the most recently added or looked-up placement data, if there is
 				// any.
 				if( m_current_placement != null ){
-					m_current_placement.output( placement_type, v.idb.transform );
+					m_current_placement.output( placement_type, v.ModelObject.transform );
 				}
 
 				if( TSingleton<battle.BattleParamMgr>.ࠚ != null ){
 					MemberData memberData = TSingleton<battle.BattleParamMgr>.ࠚ.getMemberData( member_type );
-					memberData.target_transform = v.ࠤ.ࣂ.GetNodeTransform(BattleModelManage.PLAYER_TARGET_NODE_NAME);
+					memberData.target_transform = v.Control.modelAnimation.GetNodeTransform(BattleModelManage.PLAYER_TARGET_NODE_NAME);
 				}
 
 				res_callback(true);

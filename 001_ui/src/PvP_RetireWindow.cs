@@ -118,7 +118,7 @@ public class PvP_RetireWindow : INSMonoBehaviour
 	private void openPvP()
 	{
 		string text = string.Format(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 21), TSingleton<PvPMgr>.getInstance().getMatchInfo().enemy_info.name);
-		text += ((TSingleton<PvPMgr>.getInstance().getBattleType() != PVP_BATTLE_TYPE.RANK) ? StrTable.getString(StrTable.MAIN_ID.PVP, 30, 2) : StrTable.getString(StrTable.MAIN_ID.PVP, 30, 22));
+		text += ((TSingleton<PvPMgr>.getInstance().battleType != PVP_BATTLE_TYPE.RANK) ? StrTable.getString(StrTable.MAIN_ID.PVP, 30, 2) : StrTable.getString(StrTable.MAIN_ID.PVP, 30, 22));
 		m_cmn_window.SetTitleText(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 20));
 		m_cmn_window.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 23));
 		// Saves the time scales now, so onPvPCloseEvent can put them back after onPvPOpenEvent
@@ -135,7 +135,7 @@ public class PvP_RetireWindow : INSMonoBehaviour
 	private void openPvPOnline()
 	{
 		string text = string.Format(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 1), TSingleton<PvPsvMgr>.getInstance().getRoomMemberInfo(BATTLE5_MEMBER_TYPE.ENEMY1).name);
-		text += ((TSingleton<PvPMgr>.getInstance().getBattleType() != PVP_BATTLE_TYPE.RANK) ? StrTable.getString(StrTable.MAIN_ID.PVP, 30, 2) : StrTable.getString(StrTable.MAIN_ID.PVP, 30, 3));
+		text += ((TSingleton<PvPMgr>.getInstance().battleType != PVP_BATTLE_TYPE.RANK) ? StrTable.getString(StrTable.MAIN_ID.PVP, 30, 2) : StrTable.getString(StrTable.MAIN_ID.PVP, 30, 3));
 		m_cmn_window.SetTitleText(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 0));
 		m_cmn_window.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 10));
 		m_cmn_window.SetBodyText(text);
@@ -190,7 +190,7 @@ public class PvP_RetireWindow : INSMonoBehaviour
 
 	private void onPvPOnlineLeftBtnEvent()
 	{
-		if (TSingleton<PvPMgr>.getInstance().getBattleType() == PVP_BATTLE_TYPE.RANK)
+		if (TSingleton<PvPMgr>.getInstance().battleType == PVP_BATTLE_TYPE.RANK)
 		{
 			TSingleton<PvPsvMgr>.getInstance().SendRetire();
 		}

@@ -314,7 +314,7 @@ public class PvPsvClient : BattlesvClient
 		// The phase goes to the match manager before the remainder is queued, so the manager sees
 		// the game start before any result command built from it.
 		TSingleton<PvPsvMgr>.instance.RecvApiGameStart(phase);
-		TSingleton<battle.BattleResultCmdMgr>.instance.onRecvAdd("RecvApiGameStart", val);
+		TSingleton<battle.BattleResultCmdMgr>.instance.onRecvAdd("RecvApiGameStart", val, false, false, false);
 		return 0;
 	}
 

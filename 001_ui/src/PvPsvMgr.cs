@@ -436,7 +436,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		GameMgr gameMgr = TSingleton<GameMgr>.ࠚ;
 		string passwd;
 		// Ranked matches never send a password.
-		if(TSingleton<PvPMgr>.ࠚ.iin == PVP_BATTLE_TYPE.RANK) {
+		if(TSingleton<PvPMgr>.ࠚ.battleType == PVP_BATTLE_TYPE.RANK) {
 			passwd = String.Empty;
 		} else {
 			if(gameMgr.ihj.is_password == 0) {
@@ -447,9 +447,9 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		}
 
 		// The player's rank is looked up from the total PvP points and sent with the request.
-		PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.ࠚ.getRankDataByTotalPoint(TSingleton<PvPMgr>.ࠚ.iil.pvp_point);
+		PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.ࠚ.getRankDataByTotalPoint(TSingleton<PvPMgr>.ࠚ.pvpShowData.pvp_point);
 		
-		m_pvpsv_client.SendRoomCreateRequestPvP(gameMgr.ihc.userid, (int)TSingleton<PvPMgr>.ࠚ.iin, passwd, TSingleton<PvPMgr>.ࠚ.ࢳ, TSingleton<PvPMgr>.ࠚ.iim.fieldid, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
+		m_pvpsv_client.SendRoomCreateRequestPvP(gameMgr.ihc.userid, (int)TSingleton<PvPMgr>.ࠚ.battleType, passwd, TSingleton<PvPMgr>.ࠚ.ࢳ, TSingleton<PvPMgr>.ࠚ.iim.fieldid, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
 	}
 
 	// 入室
@@ -463,7 +463,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		}
 		GameMgr gameMgr = TSingleton<GameMgr>.ࠚ;
 		string passwd;
-		if(TSingleton<PvPMgr>.ࠚ.iin == PVP_BATTLE_TYPE.RANK) {
+		if(TSingleton<PvPMgr>.ࠚ.battleType == PVP_BATTLE_TYPE.RANK) {
 			passwd = String.Empty;
 		} else {
 			if(gameMgr.ihj.is_password == 0) {
@@ -473,7 +473,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 			}
 		}
 
-		PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.ࠚ.getRankDataByTotalPoint(TSingleton<PvPMgr>.ࠚ.iil.pvp_point);
+		PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.ࠚ.getRankDataByTotalPoint(TSingleton<PvPMgr>.ࠚ.pvpShowData.pvp_point);
 
 		m_pvpsv_client.SendRoomEnterRequestPvP(gameMgr.ihc.userid, TSingleton<PvPMgr>.ࠚ.iim.roomid, passwd, TSingleton<PvPMgr>.ࠚ.ࢳ, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
 	}
@@ -840,7 +840,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 			return;
 		}
 		TSingleton<ResultMgr>.ࠚ.setTempInfoBattle(false);
-		if(TSingleton<PvPMgr>.ࠚ.iin == PVP_BATTLE_TYPE.RANK) {
+		if(TSingleton<PvPMgr>.ࠚ.battleType == PVP_BATTLE_TYPE.RANK) {
 			TSingleton<SaveDataMgr>.ࠚ.savePvPOnline();
 		}
 		if(result.res_code == 0){

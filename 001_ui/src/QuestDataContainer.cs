@@ -4,11 +4,11 @@ public class QuestDataContainer : DataContainerBase<QuestDataContainer, int, Que
 {
 	private static readonly string QUEST_CSV_FILE_PATH = "Container/quest/quest.csv";
 	/// <summary>
-	/// Sets ifp before base initialization so it is in effect when loading runs.
+	/// Sets m_need_download before base initialization so it is in effect when loading runs.
 	/// </summary>
 	public override bool initialize(Action<bool> result = null)
 	{
-		ifp = true;
+		m_need_download = true;
 		return base.initialize(result);
 	}
 
@@ -44,7 +44,7 @@ public class QuestDataContainer : DataContainerBase<QuestDataContainer, int, Que
 				// NONE.
 				int _quest_id = Global.parseInt(data);
 				_data.quest_id = _quest_id;
-				_data.tracking_type = _csv.popEnum<Advertise.TrackingType>(Advertise.TrackingType.NONE);
+				_data.tracking_type = _csv.popEnum<advertise.sdk.Advertise.TrackingType>(advertise.sdk.Advertise.TrackingType.NONE);
 				
 				m_datacontainer.Add(_quest_id, _data);
 			}

@@ -76,7 +76,7 @@ public class QuestExecutor
 					receiveWindow.SetActive(false);
 
 					var window = receiveWindow.GetComponent<ui.home.TutorialWindow>();
-					if(window.is_initialized) {
+					if(window.isInitialize) {
 						window.SetRewardInfo(quest_info.reward != null ? quest_info.reward[0] : null, quest_info.feature_flag);
 						window.SetTutorialText(quest_info.description);
 						window.SetCommentTexts(quest_info.receive_comment);
@@ -116,7 +116,7 @@ public class QuestExecutor
 
 		QuestData quest_data = TSingleton<QuestDataContainer>.instance.getQuestData(clear_quest_info.questid);
 		if(quest_data != null) {
-			if(quest_data.tracking_type != advertise.sdk.TrackEvent.NONE) {
+			if(quest_data.tracking_type != advertise.sdk.Advertise.TrackingType.NONE) {
 				advertise.sdk.Advertise.trackEvent(quest_data.tracking_type);
 			}
 		}
@@ -137,7 +137,7 @@ public class QuestExecutor
 					clearWindow.SetActive(false);
 
 					var window = clearWindow.GetComponent<ui.home.TutorialWindow>();
-					if(window.is_initialized) {
+					if(window.isInitialize) {
 						window.SetRewardInfo(
 								clear_quest_info.reward != null ? clear_quest_info.reward[0].reward : null,
 								clear_quest_info.feature_flag

@@ -77,7 +77,7 @@ public class QuestGuideMgr : TSingleton<QuestGuideMgr>
 	{
 		get
 		{
-			proto.HomeNotificationInfo result = TSingleton<GameMgr>.Instance.homeNotificationInfo;
+			proto.HomeNotificationInfo result = TSingleton<GameMgr>.Instance.NotificationInfo;
 			if (result == null || result.quest_progress == null) {
 				return null;
 			}
@@ -183,7 +183,7 @@ public class QuestGuideMgr : TSingleton<QuestGuideMgr>
 	{
 		bool res = false;
 		var sceneName = scene.SimpleSceneMgr.SCENE_NAME[
-			TSingleton<scene.SimpleSceneMgr>.Instance.Now];
+			TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID];
 		TSingleton<QuestGuideContainer>.Instance.EachQuestGuide(QuestID, Progress, page, sceneName,
 		(QuestGuide data) =>
 		{
@@ -203,7 +203,7 @@ public class QuestGuideMgr : TSingleton<QuestGuideMgr>
 		ClearGuide();
 		
 		var sceneName = scene.SimpleSceneMgr.SCENE_NAME[
-			TSingleton<scene.SimpleSceneMgr>.Instance.Now];
+			TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID];
 		TSingleton<QuestGuideContainer>.Instance.EachQuestGuide(QuestID, Progress, page, sceneName,
 		(QuestGuide data) =>
 		{
@@ -240,7 +240,7 @@ public class QuestGuideMgr : TSingleton<QuestGuideMgr>
 		pointers.RemoveAll(currentObj => currentObj.pointer == null);
 
 		// 画面ないやつ
-		Rect screenRect = new Rect(Vector2.zero, new Vector2(Global.SCREEN_WIDTH, Global.SCREEN_HEIGHT));
+		Rect screenRect = new Rect(Vector2.zero, new Vector2(Global.SCREEN_W, Global.SCREEN_H));
 		bool first = true;
 		foreach(GUideObject current in pointers)
 		{

@@ -45,8 +45,8 @@ public class ResourceVersionChecker : TSingleton<ResourceVersionChecker>
         if (TSingleton<SettingsMgr>.I.settings.download_patch == true)
         {
             TSingleton<CPKMgr>.I.downloadCsv((request) => {
-                TSingleton<CPKMgr>.I.downloadPatchText(OnLoadNewPatchInfoFile);
-            });
+                TSingleton<CPKMgr>.I.downloadPatchText(OnLoadNewPatchInfoFile, null);
+            }, null);
         }
         else
         {

@@ -74,20 +74,20 @@ public class ResultMgr : TSingleton<ResultMgr>
 			case BATTLE5_MODE.EXPLORE :
 			case BATTLE5_MODE.STORY :
 				{
-					if( TSingleton<TeamBtMgr>.instance == null || TSingleton<TeamBtMgr>.instance.fa_boss_groupinfo == null
-					 || TSingleton<TeamBtMgr>.instance.fa_bossinfo == null)
+					if( TSingleton<TeamBtMgr>.instance == null || TSingleton<TeamBtMgr>.instance.mbossGrpInfo == null
+					 || TSingleton<TeamBtMgr>.instance.mbossInfo == null)
 					{
 						// On an early return the fresh TempInfo is left with defaults and the
 						// costume id is not recorded either.
 						return;
 					}
 
-					TeamBattleBossGroupInfo	bossgrp = TSingleton<TeamBtMgr>.instance.fa_boss_groupinfo;
-					TeamBattleBossInfo bossinfo = TSingleton<TeamBtMgr>.instance.fa_bossinfo;
+					TeamBattleBossGroupInfo	bossgrp = TSingleton<TeamBtMgr>.instance.mbossGrpInfo;
+					TeamBattleBossInfo bossinfo = TSingleton<TeamBtMgr>.instance.mbossInfo;
 
 					// In tower battles the difficulty text takes the place of the boss group name
 					// that is shown.
-					bool is_tower = TSingleton<TeamBtMgr>.instance.boss_type == TeamBtMgr.BOSS_TYPE.TOWER && true;
+					bool is_tower = TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.TOWER && true;
 
 					temp_info.boss_name = bossgrp.name;
 					if(is_tower) {
@@ -105,12 +105,12 @@ public class ResultMgr : TSingleton<ResultMgr>
 				}
 			case BATTLE5_MODE.TEAMBATTLE :
 				{
-					if( TSingleton<TeamBtMgr>.instance == null || TSingleton<TeamBtMgr>.instance.fa_boss_groupinfo == null)
+					if( TSingleton<TeamBtMgr>.instance == null || TSingleton<TeamBtMgr>.instance.mbossGrpInfo == null)
 					{
 						return;
 					}
 
-					TeamBattleBossGroupInfo	bossgrp = TSingleton<TeamBtMgr>.instance.fa_boss_groupinfo;
+					TeamBattleBossGroupInfo	bossgrp = TSingleton<TeamBtMgr>.instance.mbossGrpInfo;
 
 					temp_info.room_id = TSingleton<TeamBtMgr>.instance.fs_roomid;
 					temp_info.boss_name = bossgrp.name;

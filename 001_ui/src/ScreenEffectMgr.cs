@@ -28,13 +28,13 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 
 	// screen width with margin
 	public float screen_x {
-		// Ten units larger than Global.ims, so full-screen quads and colliders overlap the edges
+		// Ten units larger than Global.UISCREEN_W, so full-screen quads and colliders overlap the edges
 		// instead of leaving a seam.
-		get { return Global.ims + 10f; }
+		get { return Global.UISCREEN_W + 10f; }
 	}
 	// screen height with margin
 	public float screen_y {
-		get { return Global.imt + 10f; }
+		get { return Global.UISCREEN_H + 10f; }
 	}
 
 	// ==============================================
@@ -682,14 +682,14 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 		y = tgAnchor.transform.localPosition.y + pos.y - ltAnchor.transform.localPosition.y;
 
 		hold = new GameObject();
-		w = Global.ims;
+		w = Global.UISCREEN_W;
 		// The top band runs from the screen top down to the hole. Example: y = -100 gives a height
 		// of 100. Heights are rounded up and clamped to the screen so the bands overlap rather
 		// than leave gaps.
 		h = -y;
 		if (h < 0.0f)		h = 0.0f;
 		if (h != (int)h)	h = (int)h + 1;
-		if (h > Global.imt)	h = Global.imt;
+		if (h > Global.UISCREEN_H)	h = Global.UISCREEN_H;
 		UITexture tex = hold.AddComponent<UITexture>();
 		tex.material = new Material(Shader.Find("Unlit/Transparent Colored"));	// ※ユーザー定義のシェーダーをセットするとifとforの値が壊れる
 		tex.color = color;
@@ -701,13 +701,13 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 		hold.transform.localScale = new Vector3(w, h, 1.0f);
 		hold.transform.localPosition = new Vector3(0, 0, 0);
 		hold = new GameObject();
-		w = Global.ims;
+		w = Global.UISCREEN_W;
 		// The bottom band covers everything below the hole. Example: imt 960, y -100 and size.y
 		// 200 give 660.
-		h = Global.imt - (-y + size.y);
+		h = Global.UISCREEN_H - (-y + size.y);
 		if (h < 0.0f)		h = 0.0f;
 		if (h != (int)h)	h = (int)h + 1;
-		if (h > Global.imt)	h = Global.imt;
+		if (h > Global.UISCREEN_H)	h = Global.UISCREEN_H;
 		tex = hold.AddComponent<UITexture>();
 		tex.material = new Material(Shader.Find("Unlit/Transparent Colored"));	// ※ユーザー定義のシェーダーをセットするとifとforの値が壊れる
 		tex.color = color;
@@ -723,11 +723,11 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 		w = x;
 		if (w < 0.0f)		w = 0.0f;
 		if (w != (int)w)	w = (int)w + 1;
-		if (w > Global.ims)	w = Global.ims;
+		if (w > Global.UISCREEN_W)	w = Global.UISCREEN_W;
 		h = size.y;
 		if (h < 0.0f)		h = 0.0f;
 		if (h != (int)h)	h = (int)h + 1;
-		if (h > Global.imt)	h = Global.imt;
+		if (h > Global.UISCREEN_H)	h = Global.UISCREEN_H;
 		tex = hold.AddComponent<UITexture>();
 		tex.material = new Material(Shader.Find("Unlit/Transparent Colored"));	// ※ユーザー定義のシェーダーをセットするとifとforの値が壊れる
 		tex.color = color;
@@ -740,14 +740,14 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 		hold.transform.localPosition = new Vector3(0, y, 0);
 		hold = new GameObject();
 		// The right band runs from the hole's right edge to the screen edge.
-		w = Global.ims - (x + size.x);
+		w = Global.UISCREEN_W - (x + size.x);
 		if (w < 0.0f)		w = 0.0f;
 		if (w != (int)w)	w = (int)w + 1;
-		if (w > Global.ims)	w = Global.ims;
+		if (w > Global.UISCREEN_W)	w = Global.UISCREEN_W;
 		h = size.y;
 		if (h < 0.0f)		h = 0.0f;
 		if (h != (int)h)	h = (int)h + 1;
-		if (h > Global.imt)	h = Global.imt;
+		if (h > Global.UISCREEN_H)	h = Global.UISCREEN_H;
 		tex = hold.AddComponent<UITexture>();
 		tex.material = new Material(Shader.Find("Unlit/Transparent Colored"));	// ※ユーザー定義のシェーダーをセットするとifとforの値が壊れる
 		tex.color = color;
@@ -853,8 +853,8 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 		// height, leaving part of the screen uncovered.
 		if (offset != Vector4.zero) {
 			evt.obj.transform.localPosition = new Vector3(evt.obj.transform.localPosition.x - offset.x, evt.obj.transform.localPosition.y - offset.y, evt.obj.transform.localPosition.z);
-			col_vector.x	= Global.ims - offset.w;
-			col_vector.y	= Global.imt - offset.z;
+			col_vector.x	= Global.UISCREEN_W - offset.w;
+			col_vector.y	= Global.UISCREEN_H - offset.z;
 		}
 		col.size	= col_vector;
 		col.center	= new Vector3(col_vector.x * 0.5f, -(col_vector.y * 0.5f), col_vector.z);

@@ -44,6 +44,7 @@ public sealed class SettingsMgr : TSingleton<SettingsMgr> {
 		public string ui_font_name;
 		public string ui_font_path;
 		public string smart_beat_key;
+		public bool tag_use;
 
 
 		// 他の Setting に分けてもいい
@@ -244,6 +245,8 @@ public sealed class SettingsMgr : TSingleton<SettingsMgr> {
 				case "ui_font_name":					m_settings.ui_font_name = csv.popString( string.Empty ); break;
 				case "ui_font_path":					m_settings.ui_font_path = csv.popString( string.Empty ); break;
 				case "smart_beat_key":					m_settings.smart_beat_key = csv.popString( string.Empty ); break;
+				case "tag_use":							m_settings.tag_use = csv.popBool( false ); break;
+
 
 
 				}

@@ -112,6 +112,9 @@ public class SkillFilterContainer : DataContainerBase<SkillFilterContainer>
 	public int cnt_exc_buddy_passive_skill_list { get; private set; }
 
 	public List<FilterCsvData> skill_filter_list { get { return m_skill_filter_datacontainer; } }
+	// 絞り込みなしのフィルターID（先頭行。保存値が無い時も先頭行が使われる）
+	public int DefaultFilter { get { return 0; } }
+	public int ExDefaultFilter { get { return 0; } }
 	public List<FilterCsvData> support_skill_filter_list { get { return m_support_skill_filter_datacontainer; } }
 	public List<FilterCsvData> buddy_skill_filter_list { get { return m_buddy_skill_filter_datacontainer; } }
 	public List<FilterCsvData> buddy_passive_skill_filter_list { get { return m_buddy_passive_skill_filter_datacontainer; } }

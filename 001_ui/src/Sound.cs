@@ -140,7 +140,7 @@ public sealed class Sound
 		SoundMgr sm = ServiceLocator<SoundMgr>.instanceNoCreate;
 		if( sm == null )
 			return -1;
-		return sm.currentBGMID;
+		return sm.bgmId;
 	}
 	public static bool changeBGM( int id, float fadeTime=DEFAULT_BGM_FADE_TIME )
 	{
@@ -208,7 +208,7 @@ public sealed class Sound
 		if( exploreMgr == null )
 			return -1;
 
-		ExploreStageMapCsvData currentMapData = exploreMgr.currentMapData;
+		ExploreStageMapCsvData currentMapData = exploreMgr.StageMapData;
 
 		// カレント取れなかったらチュートリアルのbgmにしとく
 		if( currentMapData != null )

@@ -272,9 +272,9 @@ public class SoundMgr : INSMonoBehaviour {
         // BGM再生ID
         m_bgm_id = -1;
 
-        // Binding is skipped when the CPKMgr flag is false; the shown code treats that case as the
+        // Binding is skipped while CPKMgr is not initialized; the shown code treats that case as the
         // Editor elsewhere.
-        if(TSingleton<CPKMgr>.ࠚ.ࡾ) {
+        if(TSingleton<CPKMgr>.ࠚ.is_initialized) {
             // StreamingAssetsにある初期cpkをBind
             bindCpkFromStreamingAssets(INIT_CPK_NAME);
 
@@ -355,15 +355,15 @@ public class SoundMgr : INSMonoBehaviour {
     public List<string> getC0DownloadCandidateNameList() {
         List<string> candidate_list = new List<string>();
 
-        if(TSingleton<CPKMgr>.ࠚ.ࡾ == false) {
+        if(TSingleton<CPKMgr>.ࠚ.is_initialized == false) {
             return candidate_list;
         }
 
         // プロローグのDL情報を取得
         IntroMgr intro_mng = ServiceLocator<IntroMgr>.jct;
         if(intro_mng != null) {
-            if(intro_mng.iia != null) {
-                CpkFileCsvData cpk_csv = TSingleton<CPKMgr>.ࠚ.getCsvData(string.Format(STORY_VOICE_FILE_NAME_FORMAT, intro_mng.iia.sound_id));
+            if(intro_mng.capterScript != null) {
+                CpkFileCsvData cpk_csv = TSingleton<CPKMgr>.ࠚ.getCsvData(string.Format(STORY_VOICE_FILE_NAME_FORMAT, intro_mng.capterScript.sound_id));
                 if(cpk_csv != null && TSingleton<CPKMgr>.ࠚ.isExistCpkFile(cpk_csv.cpk_name) == false) {
                     candidate_list.Add(cpk_csv.cpk_name);
                 }
@@ -377,7 +377,7 @@ public class SoundMgr : INSMonoBehaviour {
     public List<string> getDownloadCandidateNameList(DOWNLOAD_SOUND_MODE mode) {
         List<string> candidate_list = new List<string>();
 
-        if(TSingleton<CPKMgr>.ࠚ.ࡾ == false) {
+        if(TSingleton<CPKMgr>.ࠚ.is_initialized == false) {
             return candidate_list;
         }
 
@@ -491,7 +491,7 @@ public class SoundMgr : INSMonoBehaviour {
     
     // DLの必要な状況かどうか
     public bool isUpdateSoundCpk() {
-        if(TSingleton<CPKMgr>.ࠚ.ࡾ == false) {
+        if(TSingleton<CPKMgr>.ࠚ.is_initialized == false) {
             // Editor用
             return true;
         }
@@ -509,7 +509,7 @@ public class SoundMgr : INSMonoBehaviour {
     
     // cpkが存在しているか
     public bool isExistCpk() {
-        if(TSingleton<CPKMgr>.ࠚ.ࡾ == false) {
+        if(TSingleton<CPKMgr>.ࠚ.is_initialized == false) {
             // Editor用
             return true;
         }
@@ -965,7 +965,7 @@ public class SoundMgr : INSMonoBehaviour {
 
     private List<string> getInitialBindCpkList(DOWNLOAD_SOUND_MODE mode) {
         List<string> ret_file_name_list = new List<string>();
-        if(TSingleton<CPKMgr>.ࠚ.ࡾ == false) {
+        if(TSingleton<CPKMgr>.ࠚ.is_initialized == false) {
             // Editor用
             return ret_file_name_list;
         }

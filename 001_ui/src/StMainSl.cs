@@ -104,7 +104,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 
 		if (!StoryMgr.Instance.IsConnecting)
 		{
-			long param = SimpleSceneMgr.Instance.nowParam;
+			long param = SimpleSceneMgr.Instance.nowPageData;
 			// nowParam packs the page into the low byte and a section index into the next byte.
 			// For example, 0x0301 opens RecollectionStory with section 3. voiceDlBtnClick builds
 			// the same layout, so either side changes only with the other.
@@ -116,7 +116,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 	protected override void OnDestroy()
 	{
 		// 次がストーリーでない場合のみ初期化する
-		if (SimpleSceneMgr.Instance.nowSceneId != (int)scene.SCENE.STORY && StoryMgr.Instance != null) StoryMgr.Instance.release();
+		if (SimpleSceneMgr.Instance.nowSceneID != (int)scene.SCENE_ID.SCENE_STORY && StoryMgr.Instance != null) StoryMgr.Instance.release();
 		base.OnDestroy();
 	}
 
@@ -405,7 +405,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 		{
 			//ホーム
 			case State.ReturnHome:
-				SimpleSceneMgr.Instance.setNextSceneID((int)scene.SCENE.HOME);
+				SimpleSceneMgr.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME);
 				break;
 			//メインスト画面
 			case State.ReturnNewStory:
@@ -477,7 +477,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 					break;
 			}
 			// ダウンロード画面へ
-			SimpleSceneMgr.Instance.pushNowAndChange((int)scene.SCENE.DOWNLOAD, 0, (int)page | (section << 8), 1, SimpleSceneMgr.RENDITION.DEFAULT);
+			SimpleSceneMgr.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_DOWNLOAD, 0, (int)page | (section << 8), 1, SimpleSceneMgr.RENDITION.DEFAULT);
 		}
 	}
 

@@ -122,7 +122,7 @@ public class StSubSl : SceneBaseBehaviour
 		SimpleSceneMgr inst = scene.SimpleSceneMgr.Instance;
 		// The story data is kept alive when the next scene is STORYTRANS, since that scene goes on
 		// to use it. Any other exit releases it.
-		if (inst.currentSceneId != (int)SCENE_ID.STORYTRANS && StoryMgr.Instance != null) {
+		if (inst.nowSceneID != (int)SCENE_ID.SCENE_STORY && StoryMgr.Instance != null) {
 			StoryMgr.Instance.release();
 		}
 
@@ -407,11 +407,11 @@ public class StSubSl : SceneBaseBehaviour
 		switch (retbtn)
 		{
 		case State.ReturnHome:
-			SimpleSceneMgr.Instance.setNextSceneID((int)SCENE_ID.HOME);
+			SimpleSceneMgr.Instance.setNextSceneID((int)SCENE_ID.SCENE_HOME);
 			break;
 		// ReturnMain and ReturnHome both go home, since there is no main panel to go back to.
 		case State.ReturnMain:
-			SimpleSceneMgr.Instance.setNextSceneID((int)SCENE_ID.HOME);
+			SimpleSceneMgr.Instance.setNextSceneID((int)SCENE_ID.SCENE_HOME);
 			break;
 		case State.ReturnChrList:
 			inout_chrList.ChangeInOut(UI_InOut.ANIMATION.In);

@@ -101,7 +101,7 @@ public class StageInfoDifficultyListItem : DynamicPickerItem {
 	{
 		m_difficulty_label.text = boss.difficulty;
 		// SOLO play shows the full bp_use cost. Other modes show bp_use_half.
-		m_cost_label.text = (TSingleton<TeamBtMgr>.Instance.playMode == TeamBtMgr.PLAY_MODE.SOLO ? boss.bp_use : boss.bp_use_half).ToString();
+		m_cost_label.text = (TSingleton<TeamBtMgr>.Instance.mplayMode == TeamBtMgr.PLAY_MODE.SOLO ? boss.bp_use : boss.bp_use_half).ToString();
 
 		// 表示状態を切り替える
 		m_clear_obj.gameObject.SetActive(boss.state == 2);		// クリアオブジェクト
@@ -322,8 +322,8 @@ public class StageInfoDifficultyListItem : DynamicPickerItem {
 					proto.TeamBattleSceneTransitionInfo info = new proto.TeamBattleSceneTransitionInfo();
 					// Exactly one of is_owner or is_solo is 1 in ROOM_CREATE or SOLO modes. Other
 					// modes leave both at 0.
-					info.is_owner = (TSingleton<TeamBtMgr>.Instance.playMode == TeamBtMgr.PLAY_MODE.ROOM_CREATE)?(sbyte)1:(sbyte)0;
-					info.is_solo = (TSingleton<TeamBtMgr>.Instance.playMode == TeamBtMgr.PLAY_MODE.SOLO)?(sbyte)1:(sbyte)0;
+					info.is_owner = (TSingleton<TeamBtMgr>.Instance.mplayMode == TeamBtMgr.PLAY_MODE.ROOM_CREATE)?(sbyte)1:(sbyte)0;
+					info.is_solo = (TSingleton<TeamBtMgr>.Instance.mplayMode == TeamBtMgr.PLAY_MODE.SOLO)?(sbyte)1:(sbyte)0;
 					// A story has no boss, so its story_teambattleid goes in the bossid slot of
 					// the transition info.
 					info.bossid = story.story_teambattleid;			// IDはstoryのIDだけどストーリーはボスがいないので

@@ -107,7 +107,7 @@ public class StageMgr : TSingleton<StageMgr> {
 	public void SetReturnParam(TeamBattleSceneTransitionInfo info){
 		int boss_area_id = 0;
 		if(TSingleton<TeamBtMgr>.Instance.SearchBossID(info.bossid)){
-			boss_area_id = TSingleton<TeamBtMgr>.Instance.boss_int_info.boss_groupid;
+			boss_area_id = TSingleton<TeamBtMgr>.Instance.mbossGrpInfo.boss_groupid;
 		}
 		// is_solo must be exactly 1 for solo; any other value maps to the team background.
 		this.return_bg_type = (info.is_solo == 1) ? BG_SOLO : BG_TEAM;

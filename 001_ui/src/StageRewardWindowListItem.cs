@@ -20,7 +20,7 @@ public class StageRewardWindowListItem :  DynamicListItem
         // The cast gives null if the result data is of another type, and the next line would then
         // throw.
         var baseResult = TSingleton<ResultMgr>.Instance.teamBattleResultData as ResultMgr.TeamBattleResultData;
-        var info = baseResult.stage.quest_reward.attack_rewards[indexToEntryNum];
+        var info = baseResult.stage.quest_reward.attack_rewards[m_index];
 
         SetAchievementPt(info.point);
         // The same assumption applies here.

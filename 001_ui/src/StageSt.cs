@@ -330,7 +330,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
             }
             break;
 		case PAGE.PAGE_CLEAR_DECK_VIEW:
-			TSceneBaseBehaviourSingleton<DeckSl>.Instance.OpenClearDeckView(TSingleton<TeamBtMgr>.Instance.clear_data.partner_deck);
+			TSceneBaseBehaviourSingleton<DeckSl>.Instance.OpenClearDeckView(TSingleton<TeamBtMgr>.Instance.mcrearDeckShowInfo.partner_deck);
 			TSceneBaseBehaviourSingleton<Menu>.Instance.footer.Close();
 			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetTitle(Title.BattleSelectPartnerDeckView);
             m_bg_tex.enabled = true;
@@ -474,7 +474,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 		}
 		else
 		{
-			if (TSingleton<TeamBtMgr>.Instance.partner_show_data != null && TSingleton<TeamBtMgr>.Instance.partner_show_boss_id == TSingleton<TeamBtMgr>.Instance.select_stage.bossid)
+			if (TSingleton<TeamBtMgr>.Instance.msoloPlInfo != null && TSingleton<TeamBtMgr>.Instance.msoloInfoBossId == TSingleton<TeamBtMgr>.Instance.mbossInfo.bossid)
 			{
 			}
 			else
@@ -485,7 +485,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 				{
 					if (_res.res_code == 0)
 					{
-						TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.SetArthurPartnerInfo(ref TSingleton<TeamBtMgr>.Instance.partner_show_data.arthurs, TSingleton<TeamBtMgr>.Instance.is_skip_partner_show);
+						TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.SetArthurPartnerInfo(ref TSingleton<TeamBtMgr>.Instance.msoloPlInfo.arthurs, TSingleton<TeamBtMgr>.Instance.is_skip_partner_show);
 						OpenPage(PAGE.PAGE_STAGE_PARTNER, true);
 					}
 					else

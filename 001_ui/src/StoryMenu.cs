@@ -185,7 +185,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
         if (TSingleton<ItemCache>.Instance != null)
             TSingleton<ItemCache>.Instance.OnGetItemFunc -= StartStoryScene;
 
-        long opt = TSingleton<scene.SimpleSceneMgr>.Instance.opt;
+        long opt = TSingleton<scene.SimpleSceneMgr>.Instance.nowPageData;
         // The page to open and its tag come from the scene option: the page from Param.High(opt)
         // and the tag from Param.Low(opt). A page value outside PageID falls into the default
         // branch of Open and shows the main chapter list.
@@ -427,7 +427,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
         // does not check it.
         mainChapterListPicker.setItemCount(reData.parts[partIndex].sections.Length);
 
-        if (mainChapterListPicker.index >= reData.parts[partIndex].sections.Length)
+        if (mainChapterListPicker.ixys >= reData.parts[partIndex].sections.Length)
         {
             mainChapterListPicker.setItemIndex(reData.parts[partIndex].sections.Length, false);
         }
@@ -470,7 +470,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
     {
         // Only the three episode pages can start a story; on every other page the enter button
         // does nothing.
-        switch (inoutControl.curID)
+        switch (inoutControl.curKey)
         {
             case PageID.MainEpisode:
                 onMainStoryEnter();
@@ -581,7 +581,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
     private void OnBackBtn()
     {
-        switch (inoutControl.curID)
+        switch (inoutControl.curKey)
         {
             case PageID.MainChapter:
             case PageID.SubChar:
@@ -618,7 +618,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
         proto.StoryMainShowReceiveData reData = storyMgr.MainShowData;
         ui.story.StMainSl_LogImgBase login_story = ui.story.StMainSl_LogImgBase.Instance;
         // The log image is set for the chosen chapter before the episode list is built.
-        login_story.SetLogStory(storyMgr.MainSectionIndex, 0);
+        login_story.SetLogStory(storyMgr.MainSectionIndex, 0, false);
 
         proto.StoryMainSectionInfo section = reData.parts[partIndex].sections[storyMgr.MainSectionIndex];
         int listNum = section.stories.Length;
@@ -676,7 +676,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
     public void OnMainClick( GameObject go )
     {
-        if (inoutControl.curID == PageID.MainChapter)
+        if (inoutControl.curKey == PageID.MainChapter)
         {
             return;
         }
@@ -713,7 +713,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
                     mainChapterListPicker.setItemIndex(i, false);
                     mainChapterListPicker.updateItems();
 
-                    ui.story.StMainSl_LogImgBase.Instance.SetLogStory(storyMgr.MainSectionIndex, 0);
+                    ui.story.StMainSl_LogImgBase.Instance.SetLogStory(storyMgr.MainSectionIndex, 0, false);
                     proto.StoryMainSectionInfo section = reData.parts[partIndex].sections[storyMgr.MainSectionIndex];
                     int listNum = section.stories.Length;
                     int lastElementIndex = section.stories.Length - 1;
@@ -775,12 +775,12 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
         // If the picker index is past the end of the section, the window stays open without text
         // or a close handler.
-        if (mainEpisodeListPicker.index >= reData.parts[partIndex].sections[index].stories.Length)
+        if (mainEpisodeListPicker.ixys >= reData.parts[partIndex].sections[index].stories.Length)
         {
             return;
         }
 
-        proto.StoryMainInfo StoryData = reData.parts[partIndex].sections[index].stories[mainEpisodeListPicker.index];
+        proto.StoryMainInfo StoryData = reData.parts[partIndex].sections[index].stories[mainEpisodeListPicker.ixys];
         
         cmnWindow06.onCenterButtonFunc += () => {
             // CenterButton
@@ -1089,7 +1089,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
         // Story data is released unless the next scene is ID 11, so it stays loaded for that
         // scene.
-        if (TSingleton<scene.SimpleSceneMgr>.Instance.sceneID != 11 &&
+        if (TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID != 11 &&
             TSingleton<StoryMgr>.Instance != null)
         {
             TSingleton<StoryMgr>.Instance.release();

@@ -295,7 +295,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 		proto.TeamBattleMultiRoomSearchSendData send_data = this.m_side_btn.getSearchData();
 
 		// 通信開始
-		this.search_.RoomShowSend(send_data.pass, send_data.is_rookie, send_data.searchid, send_data.boss_groupid, TSingleton<TeamBtMgr>.Ap.boss.bossid, true, delegate {
+		this.search_.RoomShowSend(send_data.pass, send_data.is_rookie, send_data.searchid, send_data.boss_groupid, TSingleton<TeamBtMgr>.Ap.mbossInfo.bossid, true, delegate {
 			// 排他処理フラグOFF
 			this.m_is_busy = false;
 
@@ -303,7 +303,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 			bool is_exist = false;
 
 			// 取得した値が存在するかチェック
-			var roomData = TSingleton<TeamBtMgr>.Ap.RoomData;
+			var roomData = TSingleton<TeamBtMgr>.Ap.mmultiRoomInfo;
 			// Any null level, or an empty room array, reports false to the caller without
 			// selecting a room.
 			if( roomData != null ) {

@@ -98,7 +98,7 @@ public class TeamLoDeckSelectWindow : ui.cmn.CmnWindowBase
 			return;
 		}
 
-        this.reserveLimitTime = TSingleton<TeamBtMgr>.Instance.m_reservationLimitTime;
+        this.reserveLimitTime = TSingleton<TeamBtMgr>.Instance.mbsvReserveTime;
         // The reservation limit arrives as Unix time and is converted to local time to match
         // SVTime.GetNow.
         this.limitDateTime = Global.UnixTime.FromUnixTime(this.reserveLimitTime).ToLocalTime();
@@ -216,14 +216,14 @@ public class TeamLoDeckSelectWindow : ui.cmn.CmnWindowBase
 		}
 
         // ランクは足りているのか
-        if (deck_info.deck_rank < (int)TbtMgr.m_needRank)
+        if (deck_info.deck_rank < (int)TbtMgr.mroomNeedRank)
 		{
 			hs.Add(WARNING_TYPE.UNDER_RANK);
 		}
 
 		// HPは足りているのか
 		int[] hp_info = DeckUtility.GetDeckParam(deck_info);
-		if (hp_info[0] < TbtMgr.m_needHp)
+		if (hp_info[0] < TbtMgr.mroomNeedHp)
 		{
 			hs.Add(WARNING_TYPE.UNDER_HP);
 		}
@@ -238,7 +238,7 @@ public class TeamLoDeckSelectWindow : ui.cmn.CmnWindowBase
 		}
 
 		// フェイムは足りているのか
-		if (liderCardInfo.fame < TbtMgr.m_needFame)
+		if (liderCardInfo.fame < TbtMgr.mroomNeedFame)
 		{
 			hs.Add(WARNING_TYPE.UNDER_FAME);
 		}

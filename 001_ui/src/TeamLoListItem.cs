@@ -141,21 +141,21 @@ public class TeamLoListItem : ui.common.DynamicPickerItem
 		{
 			return false;
 		}
-		if (null == TSingleton<TeamBtMgr>.Instance.m_teamBtRoomSearch)
+		if (null == TSingleton<TeamBtMgr>.Instance.mmultiRoomInfo)
 		{
 			return false;
 		}
-		if (null == TSingleton<TeamBtMgr>.Instance.m_teamBtRoomSearch.rooms)
+		if (null == TSingleton<TeamBtMgr>.Instance.mmultiRoomInfo.rooms)
 		{
 			return false;
 		}
-		if (TSingleton<TeamBtMgr>.Instance.m_teamBtRoomSearch.rooms.Length <= this.m_index)
+		if (TSingleton<TeamBtMgr>.Instance.mmultiRoomInfo.rooms.Length <= this.m_index)
 		{
 			return false;
 		}
 
 		// バトルルーム情報
-		TeamBattleRoomInfo room = TSingleton<TeamBtMgr>.Instance.m_teamBtRoomSearch.rooms[this.m_index];
+		TeamBattleRoomInfo room = TSingleton<TeamBtMgr>.Instance.mmultiRoomInfo.rooms[this.m_index];
 
 		// 項目展開
 		{

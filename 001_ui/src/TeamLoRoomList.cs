@@ -32,10 +32,10 @@ public class TeamLoRoomList : UI_InOutObject
 
 		bool isWarningDeck = false;
 		List<TeamBattleRoomInfo> items = new List<TeamBattleRoomInfo>();
-		if(null != TSingleton<TeamBtMgr>.Instance.m_teamBtRoomSearch	&&
-			null != TSingleton<TeamBtMgr>.Instance.m_teamBtRoomSearch.rooms)
+		if(null != TSingleton<TeamBtMgr>.Instance.mmultiRoomInfo	&&
+			null != TSingleton<TeamBtMgr>.Instance.mmultiRoomInfo.rooms)
 		{
-			items.AddRange(TSingleton<TeamBtMgr>.Instance.m_teamBtRoomSearch.rooms);
+			items.AddRange(TSingleton<TeamBtMgr>.Instance.mmultiRoomInfo.rooms);
 		}
 
 		// アイテム数
@@ -60,12 +60,12 @@ public class TeamLoRoomList : UI_InOutObject
 			}
 		}
 
-		if(null != TSingleton<TeamBtMgr>.Instance.m_teamBtRoomSearch	&&
-			null != TSingleton<TeamBtMgr>.Instance.m_teamBtRoomSearch.rooms)
+		if(null != TSingleton<TeamBtMgr>.Instance.mmultiRoomInfo	&&
+			null != TSingleton<TeamBtMgr>.Instance.mmultiRoomInfo.rooms)
 		{
 			// The shared room array is replaced by the filtered list, so TeamLoListItem indexes
 			// only the rooms that remain.
-			TSingleton<TeamBtMgr>.Instance.m_teamBtRoomSearch.rooms = items.ToArray();
+			TSingleton<TeamBtMgr>.Instance.mmultiRoomInfo.rooms = items.ToArray();
 		}
 
 		// アイテム数

@@ -111,7 +111,7 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
 		// data is set again.
 		if (TSingleton<TeamBtMgr>.instance != null)
 		{
-			TSingleton<TeamBtMgr>.instance.ilv = null;
+			TSingleton<TeamBtMgr>.instance.mmultiRoomInfo = null;
 		}
 	}
 	
@@ -530,7 +530,7 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
 			// not stale entries.
 			m_id_list.Clear();
 			m_str_list.Clear();
-			var l_type = TSingleton<TeamBtMgr>.instance.ilv.search_datas;
+			var l_type = TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.search_datas;
 			if(l_type == null)
 			{
 				return;
@@ -557,10 +557,10 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
 			m_id_list.Add(0);
 			m_str_list.Clear();
 			m_str_list.Add(all);
-			var l_normal_group = TSingleton<TeamBtMgr>.instance.ilv.normal_groups;
-			var l_special_group = TSingleton<TeamBtMgr>.instance.ilv.special_groups;
-			var l_key_group = TSingleton<TeamBtMgr>.instance.ilv.key_groups;
-			var l_event_group = TSingleton<TeamBtMgr>.instance.ilv.event_groups;
+			var l_normal_group = TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.normal_groups;
+			var l_special_group = TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.special_groups;
+			var l_key_group = TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.key_groups;
+			var l_event_group = TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.event_groups;
 			if (l_event_group != null)
 			{
 				for (int i = 0, i_max = l_event_group.Length; i < i_max; i++)
@@ -645,10 +645,10 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
 			m_id_list.Add(0);
 			m_str_list.Clear();
 			m_str_list.Add(all);
-			var l_normal_group = TSingleton<TeamBtMgr>.instance.ilv.normal_groups;
-			var l_special_group = TSingleton<TeamBtMgr>.instance.ilv.special_groups;
-			var l_key_group = TSingleton<TeamBtMgr>.instance.ilv.key_groups;
-			var l_event_group = TSingleton<TeamBtMgr>.instance.ilv.event_groups;
+			var l_normal_group = TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.normal_groups;
+			var l_special_group = TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.special_groups;
+			var l_key_group = TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.key_groups;
+			var l_event_group = TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.event_groups;
 			if (l_event_group != null)
 			{
 				for (int i = 0, i_max = l_event_group.Length; i < i_max; i++)

@@ -314,9 +314,9 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 	private void OnClickChallengeBtn() {
 		int boss_id = 0;
 		if( TSingleton<BattlesvMgr>.Instance.IsHostSelf() ) {
-			boss_id = TSingleton<TeamBtMgr>.Instance.BossInfo?.bossid ?? 0;
+			boss_id = TSingleton<TeamBtMgr>.Instance.mbossInfo?.bossid ?? 0;
 		}else {
-			boss_id = TSingleton<TeamBtMgr>.Instance.RoomInfo?.bossid ?? 0;
+			boss_id = TSingleton<TeamBtMgr>.Instance.mroomInfo?.bossid ?? 0;
 		}
 
 		TSingleton<TeamBtMgr>.Instance.ChallengeShowSend( boss_id, ( CommonReceiveData response ) => {
@@ -395,29 +395,29 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 			m_stage_info_belt.Open();
 			m_quit_btn.Open();
 
-			if( (0 < TSingleton<TeamBtMgr>.Instance.Password.Length) ) {
+			if( (0 < TSingleton<TeamBtMgr>.Instance.mroomPass.Length) ) {
 				m_party_info.Open();
-				m_party_info.SetPassword( TSingleton<TeamBtMgr>.Instance.Password );
+				m_party_info.SetPassword( TSingleton<TeamBtMgr>.Instance.mroomPass );
 			}
 
-			if( 0 < TSingleton<TeamBtMgr>.Instance.Comment.Length ) {
+			if( 0 < TSingleton<TeamBtMgr>.Instance.mroomComment.Length ) {
 				m_comment.Open();
-				m_comment.SetComment( TSingleton<TeamBtMgr>.Instance.Comment );
+				m_comment.SetComment( TSingleton<TeamBtMgr>.Instance.mroomComment );
 			}
 
 			// Only the host gets the setup button, and only when there is something to reset: a
 			// join limit or a password.
 			if( TSingleton<BattlesvMgr>.Instance.IsHostSelf() && ! m_setup_btn.IsOpen ) {
-				if( TeamBtMgr.MAKE_IN_LIMIT.NO_LIMIT != TSingleton<TeamBtMgr>.Instance.MakeInLimit || ( 0 < TSingleton<TeamBtMgr>.Instance.Password.Length ) ) {
+				if( TeamBtMgr.MAKE_IN_LIMIT.NO_LIMIT != TSingleton<TeamBtMgr>.Instance.MakeInLimit || ( 0 < TSingleton<TeamBtMgr>.Instance.mroomPass.Length ) ) {
 					m_setup_btn.Open();
 				}
 			}
 
 			proto.ChallengeProgress[] challenge_progress = null;
 			if( TSingleton<BattlesvMgr>.Instance.IsHostSelf() ) {
-				challenge_progress = TSingleton<TeamBtMgr>.Instance.BossInfo?.challenge;
+				challenge_progress = TSingleton<TeamBtMgr>.Instance.mbossInfo?.challenge;
 			}else {
-				proto.TeamBattleBossGroupInfo boss_group_info = TSingleton<TeamBtMgr>.Instance.RoomInfo?.boss_group;
+				proto.TeamBattleBossGroupInfo boss_group_info = TSingleton<TeamBtMgr>.Instance.mroomInfo?.boss_group;
 				// A guest reads challenge data from the first boss of the room's boss group. An
 				// empty group yields no challenge button.
 				TeamBattleBossInfo boss_info = ( ( boss_group_info == null || boss_group_info.bosses.Length <= 0 ) ? null : boss_group_info.bosses[ 0 ] );
@@ -439,7 +439,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 				if( TSingleton<StageMgr>.Instance != null ) {
 					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_STAGE_START, 0 );
 				}else if( TSingleton<TeamBtMgr>.Instance != null ) {
-					switch( TSingleton<TeamBtMgr>.Instance.PlayMode ) {
+					switch( TSingleton<TeamBtMgr>.Instance.mplayMode ) {
 						case TeamBtMgr.PLAY_MODE.ROOM_CREATE:
 						TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_TEAM_START_MAKE, 0 );
 						break;

@@ -14,7 +14,7 @@ public class TeamSLStEventChangeBtn : UI_InOutObject
     {
         string spr_name = EVENT_ICON_NAME;
         
-        switch (TSingleton<TeamBtMgr>.instance.bossType)
+        switch (TSingleton<TeamBtMgr>.instance.mbossType)
         {
             case TeamBtMgr.BOSS_TYPE.EVENT:
                 Close();

@@ -136,16 +136,16 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		{
 			if (TSingleton<TeamBtMgr>.instance.SearchBossGroupID(team_battle_id))
 			{
-				this.m_start_large_idx = TSingleton<TeamBtMgr>.instance.search_group_index;
-				this.SetType(TSingleton<TeamBtMgr>.instance.boss_type);
+				this.m_start_large_idx = TSingleton<TeamBtMgr>.instance.mbossGrpSelect;
+				this.SetType(TSingleton<TeamBtMgr>.instance.mbossType);
 				// Only the group was found, so the middle page opens only when share_state is 1.
 				this.NotifySelectLargeItem(this.m_start_large_idx, share_state == 1L);
 			}
 			else if (TSingleton<TeamBtMgr>.instance.SearchBossID(team_battle_id))
 			{
-				this.m_start_large_idx = TSingleton<TeamBtMgr>.instance.search_group_index;
-				this.m_start_middle_id = TSingleton<TeamBtMgr>.instance.search_id;
-				this.SetType(TSingleton<TeamBtMgr>.instance.boss_type);
+				this.m_start_large_idx = TSingleton<TeamBtMgr>.instance.mbossGrpSelect;
+				this.m_start_middle_id = TSingleton<TeamBtMgr>.instance.mbossIdSelect;
+				this.SetType(TSingleton<TeamBtMgr>.instance.mbossType);
 				// Passes true so the large-item step moves to the middle page.
 				// NotifySelectMiddleItemFromBossID returns early unless the page is MIDDLE_ITEM.
 				this.NotifySelectLargeItem(this.m_start_large_idx, true);
@@ -153,9 +153,9 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			}
 			else if (TSingleton<TeamBtMgr>.instance.SearchStoryID(team_battle_id))
 			{
-				this.m_start_large_idx = TSingleton<TeamBtMgr>.instance.search_group_index;
-				this.m_start_middle_id = TSingleton<TeamBtMgr>.instance.search_story_id;
-				this.SetType(TSingleton<TeamBtMgr>.instance.boss_type);
+				this.m_start_large_idx = TSingleton<TeamBtMgr>.instance.mbossGrpSelect;
+				this.m_start_middle_id = TSingleton<TeamBtMgr>.instance.mstoryIdNow;
+				this.SetType(TSingleton<TeamBtMgr>.instance.mbossType);
 				this.NotifySelectLargeItem(this.m_start_large_idx, true);
 			}
 			else
@@ -188,7 +188,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			// KEY and SCHEDULE are overlay types. Falling back uses internal_boss_type, and when
 			// that is itself KEY or SCHEDULE, is_editable_boss_group_time chooses NORMAL over
 			// SPECIAL.
-			switch (TSingleton<TeamBtMgr>.instance.boss_type)
+			switch (TSingleton<TeamBtMgr>.instance.mbossType)
 			{
 			case TeamBtMgr.BOSS_TYPE.NORMAL:
 				// Once every normal group is cleared, the screen opens on SPECIAL instead of
@@ -198,14 +198,14 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 					this.SetType(TeamBtMgr.BOSS_TYPE.SPECIAL);
 					break;
 				}
-				this.SetType(TSingleton<TeamBtMgr>.instance.boss_type);
+				this.SetType(TSingleton<TeamBtMgr>.instance.mbossType);
 				break;
 			default:
-				this.SetType(TSingleton<TeamBtMgr>.instance.boss_type);
+				this.SetType(TSingleton<TeamBtMgr>.instance.mbossType);
 				break;
 			case TeamBtMgr.BOSS_TYPE.KEY:
 			case TeamBtMgr.BOSS_TYPE.SCHEDULE:
-				switch (TSingleton<TeamBtMgr>.instance.internal_boss_type)
+				switch (TSingleton<TeamBtMgr>.instance.mbossType)
 				{
 				case TeamBtMgr.BOSS_TYPE.KEY:
 				case TeamBtMgr.BOSS_TYPE.SCHEDULE:
@@ -217,7 +217,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 					this.SetType(TeamBtMgr.BOSS_TYPE.SPECIAL);
 					break;
 				default:
-					this.SetType(TSingleton<TeamBtMgr>.instance.internal_boss_type);
+					this.SetType(TSingleton<TeamBtMgr>.instance.mbossType);
 					break;
 				}
 				break;
@@ -235,7 +235,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		// When no TeamBtMgr instance exists, the type falls back to NORMAL.
 		if (TSingleton<TeamBtMgr>.instance != null)
 		{
-			switch (TSingleton<TeamBtMgr>.instance.boss_type)
+			switch (TSingleton<TeamBtMgr>.instance.mbossType)
 			{
 			case TeamBtMgr.BOSS_TYPE.NORMAL:
 			case TeamBtMgr.BOSS_TYPE.EVENT:
@@ -246,7 +246,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 				break;
 			case TeamBtMgr.BOSS_TYPE.KEY:
 			case TeamBtMgr.BOSS_TYPE.SCHEDULE:
-				switch (TSingleton<TeamBtMgr>.instance.internal_boss_type)
+				switch (TSingleton<TeamBtMgr>.instance.mbossType)
 				{
 				case TeamBtMgr.BOSS_TYPE.NORMAL:
 					bossType = TeamBtMgr.BOSS_TYPE.SPECIAL;
@@ -277,7 +277,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 	public void OnChangeKeyQuest(GameObject i_object)
 	{
 		TeamBtMgr.BOSS_TYPE bossType = TeamBtMgr.BOSS_TYPE.NORMAL;
-		switch (TSingleton<TeamBtMgr>.instance.boss_type)
+		switch (TSingleton<TeamBtMgr>.instance.mbossType)
 		{
 		case TeamBtMgr.BOSS_TYPE.NORMAL:
 		case TeamBtMgr.BOSS_TYPE.SPECIAL:
@@ -286,7 +286,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			break;
 		case TeamBtMgr.BOSS_TYPE.KEY:
 		case TeamBtMgr.BOSS_TYPE.SCHEDULE:
-			switch (TSingleton<TeamBtMgr>.instance.internal_boss_type)
+			switch (TSingleton<TeamBtMgr>.instance.mbossType)
 			{
 			case TeamBtMgr.BOSS_TYPE.NORMAL:
 				bossType = TeamBtMgr.BOSS_TYPE.SPECIAL;
@@ -302,7 +302,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	public void OnChangeEventQuest(GameObject i_object)
 	{
-		if (TSingleton<TeamBtMgr>.instance.boss_type == TeamBtMgr.BOSS_TYPE.EVENT)
+		if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.EVENT)
 			return;
 		this.SetType(TeamBtMgr.BOSS_TYPE.EVENT);
 	}
@@ -311,7 +311,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 	{
 		// The first argument is true only in SOLO matching mode. The type switches only once the
 		// server replies.
-		TSingleton<TeamBtMgr>.instance.TeamBattleScheduleShowSend(TSingleton<TeamBtMgr>.instance.matching_mode == TeamBtMgr.PLAY_MODE.SOLO, new System.Action<proto.CommonReceiveData>(this.OnScheduleShow));
+		TSingleton<TeamBtMgr>.instance.TeamBattleScheduleShowSend(TSingleton<TeamBtMgr>.instance.mplayMode == TeamBtMgr.PLAY_MODE.SOLO, new System.Action<proto.CommonReceiveData>(this.OnScheduleShow));
 	}
 
 	private void OnScheduleShow(proto.CommonReceiveData i_recv_data)
@@ -336,13 +336,13 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			return;
 		// Reads the row at search_group_index, not the current selection; an index past the end of
 		// the chain throws here, while an empty or null chain has already returned.
-		int num = instance2.large_item_data_chain[instance2.search_group_index].is_disp_dialog ? 1 : 0;
+		int num = instance2.large_item_data_chain[instance2.mbossGrpSelect].is_disp_dialog ? 1 : 0;
 		// Either a non-zero is_disp_dialog on the group or a non-zero enable_flag sends the
 		// schedule update at once. Only when both are zero does the player first see the window
 		// that asks to turn notifications on.
 		if (num != 0 || instance1.team_battle_setting_info.enable_flag != 0)
 		{
-			instance2.TeamBattleScheduleUpdateSend(instance2.matching_mode == TeamBtMgr.PLAY_MODE.SOLO, instance2.large_item_data.boss_groupid, new System.Action<proto.CommonReceiveData>(this.OnUpdatePushState));
+			instance2.TeamBattleScheduleUpdateSend(instance2.mplayMode == TeamBtMgr.PLAY_MODE.SOLO, instance2.mbossGrpInfo.boss_groupid, new System.Action<proto.CommonReceiveData>(this.OnUpdatePushState));
 		}
 		else
 		{
@@ -395,15 +395,15 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		{
 			this.m_siwtch_btn.Open((System.Action) null);
 			this.m_eventSiwtch_btn.Open((System.Action) null);
-			this.SetKeyAndReserveBtn(TSingleton<TeamBtMgr>.instance.boss_type);
-			this.SetEventBtn(TSingleton<TeamBtMgr>.instance.boss_type);
+			this.SetKeyAndReserveBtn(TSingleton<TeamBtMgr>.instance.mbossType);
+			this.SetEventBtn(TSingleton<TeamBtMgr>.instance.mbossType);
 		}
 		if (this.page == TeamSlSt.PAGE.LARGE_ITEM)
 			this.m_large_item_list.Open((System.Action) null);
 		else if (this.page == TeamSlSt.PAGE.MIDDLE_ITEM)
 		{
 			this.m_middle_item_list.Open((System.Action) null);
-			if (TSingleton<TeamBtMgr>.instance.large_item_data.stage_type != 0 && (UnityEngine.Object) this.m_info_controler != (UnityEngine.Object) null)
+			if (TSingleton<TeamBtMgr>.instance.mbossGrpInfo.stage_type != 0 && (UnityEngine.Object) this.m_info_controler != (UnityEngine.Object) null)
 				this.m_info_controler.Open();
 		}
 		// The ranking window stays open across Close and Open. It is only reactivated here if it
@@ -452,21 +452,21 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		TSingleton<TeamBtMgr>.instance.SetBossSelectGroupIndex(i_idx);
 		if (this.m_middle_item_idx != i_idx)
 		{
-			if (TSingleton<TeamBtMgr>.instanceNoCreate.boss_type == TeamBtMgr.BOSS_TYPE.NORMAL)
+			if (TSingleton<TeamBtMgr>.instanceNoCreate.mbossType == TeamBtMgr.BOSS_TYPE.NORMAL)
 			{
 				// NORMAL groups draw the stage background of the first boss. This assumes bosses
 				// is non-empty.
-				proto.TeamBattleBossInfo bossInfo = TSingleton<TeamBtMgr>.instance.large_item_data.bosses[0];
+				proto.TeamBattleBossInfo bossInfo = TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses[0];
 				this.m_bg.m_background.SetStage(bossInfo.bg_num);
 			}
 			else
 			{
-				int pictId = TSingleton<TeamBtMgr>.instance.large_item_data.pictid;
+				int pictId = TSingleton<TeamBtMgr>.instance.mbossGrpInfo.pictid;
 				// Other types show the group picture. When pictid is 0 and the group is not a
 				// stage quest, the first boss's picture is used.
-				if (pictId == 0 && !TeamBattleBossGroupInfoEx.IsStageQuest(TSingleton<TeamBtMgr>.instance.large_item_data) && TSingleton<TeamBtMgr>.instance.large_item_data.bosses != null)
+				if (pictId == 0 && !TeamBattleBossGroupInfoEx.IsStageQuest(TSingleton<TeamBtMgr>.instance.mbossGrpInfo) && TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses != null)
 				{
-					proto.TeamBattleBossInfo bossInfo = TSingleton<TeamBtMgr>.instance.large_item_data.bosses[0];
+					proto.TeamBattleBossInfo bossInfo = TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses[0];
 					pictId = bossInfo.pictid;
 				}
 				this.m_bg.m_enemy.SetEnemy(pictId);
@@ -477,9 +477,9 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			return;
 		// Stage-quest groups leave this screen for the STAGE scene instead of opening the
 		// difficulty page.
-		if (TeamBattleBossGroupInfoEx.IsStageQuest(TSingleton<TeamBtMgr>.instance.large_item_data))
+		if (TeamBattleBossGroupInfoEx.IsStageQuest(TSingleton<TeamBtMgr>.instance.mbossGrpInfo))
 		{
-			TSingleton<StageMgr>.instanceNoCreate.SetReturnParam(TSingleton<TeamBtMgr>.instance.large_item_data);
+			TSingleton<StageMgr>.instanceNoCreate.SetReturnParam(TSingleton<TeamBtMgr>.instance.mbossGrpInfo);
 			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(Scene.ID.STAGE, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, (Expedition) null, true, 0L);
 		}
 		else
@@ -508,18 +508,18 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	public void OnSelectMiddleItem()
 	{
-		proto.TeamBattleBossInfo middleItemData = TSingleton<TeamBtMgr>.instance.middle_item_data;
+		proto.TeamBattleBossInfo middleItemData = TSingleton<TeamBtMgr>.instance.mbossInfo;
 		// Lock checks come in this order: server lock on the boss, server lock on the story, then
 		// the key lock from IsLock.
-		if (TSingleton<TeamBtMgr>.instance.middle_item_data != null && TSingleton<TeamBtMgr>.instance.middle_item_data.is_lock == 1)
+		if (TSingleton<TeamBtMgr>.instance.mbossInfo != null && TSingleton<TeamBtMgr>.instance.mbossInfo.is_lock == 1)
 		{
-			this.SetLockInfoWindow(TSingleton<TeamBtMgr>.instance.middle_item_data);
+			this.SetLockInfoWindow(TSingleton<TeamBtMgr>.instance.mbossInfo);
 		}
 		else
 		{
-			if (TSingleton<TeamBtMgr>.instance.story_item_data != null && TSingleton<TeamBtMgr>.instance.story_item_data.is_lock == 1)
+			if (TSingleton<TeamBtMgr>.instance.mstoryInfo != null && TSingleton<TeamBtMgr>.instance.mstoryInfo.is_lock == 1)
 			{
-				this.SetLockInfoWindow(TSingleton<TeamBtMgr>.instance.story_item_data);
+				this.SetLockInfoWindow(TSingleton<TeamBtMgr>.instance.mstoryInfo);
 				return;
 			}
 			// middleItemData is dereferenced here, so a null middle_item_data throws on this path.
@@ -584,7 +584,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 				// bp_max it can never be paid, so an error is shown instead of the stamina item
 				// window. For example, bp_max 10 and a cost of 12 gives the error, while bp 5 and
 				// a cost of 8 opens the item window.
-				int num = TSingleton<TeamBtMgr>.instance.matching_mode != TeamBtMgr.PLAY_MODE.SOLO ? TSingleton<TeamBtMgr>.instance.middle_item_data.bp_use_half : TSingleton<TeamBtMgr>.instance.middle_item_data.bp_use;
+				int num = TSingleton<TeamBtMgr>.instance.mplayMode != TeamBtMgr.PLAY_MODE.SOLO ? TSingleton<TeamBtMgr>.instance.mbossInfo.bp_use_half : TSingleton<TeamBtMgr>.instance.mbossInfo.bp_use;
 				if (TSingleton<GameMgr>.instance.user_info.bp_max < num)
 				{
 					TSingleton<DialogMgr>.instance.openErrorDialogDefault(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 500, 14), DialogMgr.ERROR_DIALOG_CB.CLOSE);
@@ -625,7 +625,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			return;
 		if ((UnityEngine.Object) this.m_stage_info_window != (UnityEngine.Object) null && this.m_stage_info_window.is_open)
 			return;
-		switch (TSingleton<TeamBtMgr>.instance.boss_type)
+		switch (TSingleton<TeamBtMgr>.instance.mbossType)
 		{
 		case TeamBtMgr.BOSS_TYPE.KEY:
 		case TeamBtMgr.BOSS_TYPE.SCHEDULE:
@@ -633,7 +633,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			// instead of leaving the screen. The rule matches InitializePage.
 			if (this.page == TeamSlSt.PAGE.LARGE_ITEM)
 			{
-				switch (TSingleton<TeamBtMgr>.instance.internal_boss_type)
+				switch (TSingleton<TeamBtMgr>.instance.mbossType)
 				{
 				case TeamBtMgr.BOSS_TYPE.KEY:
 				case TeamBtMgr.BOSS_TYPE.SCHEDULE:
@@ -645,7 +645,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 					this.SetType(TeamBtMgr.BOSS_TYPE.SPECIAL);
 					break;
 				default:
-					this.SetType(TSingleton<TeamBtMgr>.instance.internal_boss_type);
+					this.SetType(TSingleton<TeamBtMgr>.instance.mbossType);
 					break;
 				}
 			}
@@ -758,13 +758,13 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 					return;
 				this.m_limit_card_info_window.setCardInfoList(data.cards);
 				// Closing the card list reopens the stage info for the current selection.
-				this.m_limit_card_info_window.Open((System.Action) (() => this.OpenStageInfoWindow(TSingleton<TeamBtMgr>.instance.middle_item_data, TSingleton<TeamBtMgr>.instance.large_item_data)));
+				this.m_limit_card_info_window.Open((System.Action) (() => this.OpenStageInfoWindow(TSingleton<TeamBtMgr>.instance.mbossInfo, TSingleton<TeamBtMgr>.instance.mbossGrpInfo)));
 			}), (object) this);
 		}
 		else
 		{
 			this.m_limit_card_info_window.setCardInfoList(data.cards);
-			this.m_limit_card_info_window.Open((System.Action) (() => this.OpenStageInfoWindow(TSingleton<TeamBtMgr>.instance.middle_item_data, TSingleton<TeamBtMgr>.instance.large_item_data)));
+			this.m_limit_card_info_window.Open((System.Action) (() => this.OpenStageInfoWindow(TSingleton<TeamBtMgr>.instance.mbossInfo, TSingleton<TeamBtMgr>.instance.mbossGrpInfo)));
 		}
 	}
 
@@ -1015,7 +1015,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			break;
 		case TeamSlSt.PAGE.LARGE_ITEM:
 			this.SetMenuTitle();
-			switch (TSingleton<TeamBtMgr>.instance.boss_type)
+			switch (TSingleton<TeamBtMgr>.instance.mbossType)
 			{
 			case TeamBtMgr.BOSS_TYPE.KEY:
 			case TeamBtMgr.BOSS_TYPE.SCHEDULE:
@@ -1027,9 +1027,9 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			}
 			this.m_large_item_list.Open(this.m_start_large_idx, is_animation);
 			this.m_middle_item_list.Hide();
-			if (TSingleton<TeamBtMgr>.instance.boss_type == TeamBtMgr.BOSS_TYPE.NORMAL)
+			if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.NORMAL)
 				this.m_bg.m_background.ZoomOut(true);
-			if (TSingleton<TeamBtMgr>.instanceNoCreate.matching_mode == TeamBtMgr.PLAY_MODE.SOLO)
+			if (TSingleton<TeamBtMgr>.instanceNoCreate.mplayMode == TeamBtMgr.PLAY_MODE.SOLO)
 			{
 				// The tutorial script starts only in SOLO mode and only once per screen. The
 				// ScriptPause handler is added again on each visit.
@@ -1048,9 +1048,9 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			this.m_back_btn.SetBtnSprite(TeamSlStBackBtn.TYPE.BACK);
 			this.m_large_item_list.Hide();
 			this.m_middle_item_list.Open(this.m_start_middle_id);
-			if (TSingleton<TeamBtMgr>.instance.boss_type == TeamBtMgr.BOSS_TYPE.NORMAL)
+			if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.NORMAL)
 				this.m_bg.m_background.ZoomIn(true);
-			if (TSingleton<TeamBtMgr>.instanceNoCreate.matching_mode == TeamBtMgr.PLAY_MODE.SOLO)
+			if (TSingleton<TeamBtMgr>.instanceNoCreate.mplayMode == TeamBtMgr.PLAY_MODE.SOLO)
 			{
 				if (this.m_floor_select_scriptor == null)
 					this.m_floor_select_scriptor = TSingleton<tutorial.TutorialMgr>.instance.runScript(TUTORIAL_FLAG.TEAMBT_SINGLEFLOORSELECT);
@@ -1061,7 +1061,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			}
 			// stage_type non-zero marks groups that show the info controller on the difficulty
 			// page. Open checks it the same way.
-			if (TSingleton<TeamBtMgr>.instance.large_item_data.stage_type != 0 && (UnityEngine.Object) this.m_info_controler != (UnityEngine.Object) null)
+			if (TSingleton<TeamBtMgr>.instance.mbossGrpInfo.stage_type != 0 && (UnityEngine.Object) this.m_info_controler != (UnityEngine.Object) null)
 				this.m_info_controler.Open();
 			break;
 		}
@@ -1073,7 +1073,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		switch (this.page)
 		{
 		case TeamSlSt.PAGE.LARGE_ITEM:
-			if (TSingleton<TeamBtMgr>.instance.boss_type == TeamBtMgr.BOSS_TYPE.NORMAL)
+			if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.NORMAL)
 			{
 				title = menu.Title.StageSelect_Normal;
 				break;
@@ -1081,7 +1081,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			title = menu.Title.TeamSelectEnemy;
 			break;
 		case TeamSlSt.PAGE.MIDDLE_ITEM:
-			if (TSingleton<TeamBtMgr>.instance.boss_type == TeamBtMgr.BOSS_TYPE.NORMAL)
+			if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.NORMAL)
 			{
 				title = menu.Title.FloorSelect_Normal;
 				break;
@@ -1264,7 +1264,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			// update path. This must happen before the schedule update is sent.
 			TSingleton<GameMgr>.instance.team_battle_setting_info.enable_flag = -1;
 			TeamBtMgr instance = TSingleton<TeamBtMgr>.instance;
-			instance.TeamBattleScheduleUpdateSend(instance.matching_mode == TeamBtMgr.PLAY_MODE.SOLO, instance.large_item_data.boss_groupid, new System.Action<proto.CommonReceiveData>(this.OnUpdatePushState));
+			instance.TeamBattleScheduleUpdateSend(instance.mplayMode == TeamBtMgr.PLAY_MODE.SOLO, instance.mbossGrpInfo.boss_groupid, new System.Action<proto.CommonReceiveData>(this.OnUpdatePushState));
 		}
 	}
 

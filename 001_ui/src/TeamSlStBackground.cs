@@ -29,7 +29,7 @@ public class TeamSlStBackground
     public void Open()
     {
         // Only STORY uses the stage map; every other boss type uses the event background.
-        if (TSingleton<TeamBtMgr>.instance.bossType == TeamBtMgr.BOSS_TYPE.STORY)
+        if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.STORY)
         {
             m_bg_st.Open();
             return;
@@ -39,7 +39,7 @@ public class TeamSlStBackground
 
     public void Close()
     {
-        if (TSingleton<TeamBtMgr>.instance.bossType == TeamBtMgr.BOSS_TYPE.STORY)
+        if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.STORY)
         {
             m_bg_st.Close();
             return;
@@ -49,7 +49,7 @@ public class TeamSlStBackground
 
     public void SetType()
     {
-        if (TSingleton<TeamBtMgr>.instance.bossType == TeamBtMgr.BOSS_TYPE.STORY)
+        if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.STORY)
         {
             // 最初はページトップのみを表示する
             m_bg_st.Open();
@@ -59,7 +59,7 @@ public class TeamSlStBackground
         else
         {
             // A SCHEDULE boss with no event areas shows neither background.
-            if (TSingleton<TeamBtMgr>.instance.bossType == TeamBtMgr.BOSS_TYPE.SCHEDULE 
+            if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.SCHEDULE 
                 && (TSingleton<TeamBtMgr>.instance.eventAreaList == null 
                 || TSingleton<TeamBtMgr>.instance.eventAreaList.Count <= 0))
             {
@@ -80,7 +80,7 @@ public class TeamSlStBackground
             m_bg_en.setNomalBG();
 
             // Only EVENT boss types replace the normal background with the event one.
-            if (TSingleton<TeamBtMgr>.instance.bossType == TeamBtMgr.BOSS_TYPE.EVENT)
+            if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.EVENT)
             {
                 m_bg_en.setEventBG();
             }

@@ -113,14 +113,14 @@ public class TeamSlStDeckLimitCardInfoWindow : CmnWindowBase
         Open();
         // Added after Open(), and the label update is skipped when boss data is missing.
         m_closeCallback += callback;
-        proto.TeamBattleBossInfo battleInfo = TSingleton<TeamBtMgr>.ࠚ.ࠅ;
+        proto.TeamBattleBossInfo battleInfo = TSingleton<TeamBtMgr>.ࠚ.mbossInfo;
 
         if (battleInfo == null)
         {
             return;
         }
 
-        proto.TeamBattleBossGroupInfo bossInfo = TSingleton<TeamBtMgr>.ࠚ.ilj;
+        proto.TeamBattleBossGroupInfo bossInfo = TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo;
 
         if (bossInfo == null)
         {

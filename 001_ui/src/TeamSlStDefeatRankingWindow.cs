@@ -106,8 +106,8 @@ public class TeamSlStDefeatRankingWindow : ui.cmn.CmnWindowBase
         if(mgr==null){
              return;
         }
-        proto.TeamBattleBossGroupInfo groupInfo = mgr.groupInfo;
-        proto.TeamBattleBossInfo bossInfo = mgr.bossInfo;
+        proto.TeamBattleBossGroupInfo groupInfo = mgr.mbossGrpInfo;
+        proto.TeamBattleBossInfo bossInfo = mgr.mbossInfo;
         if(groupInfo == null || bossInfo == null)
             return;
 
@@ -117,7 +117,7 @@ public class TeamSlStDefeatRankingWindow : ui.cmn.CmnWindowBase
 
         typeButtonSetObj.gameObject.SetActive(!isSolo);
 
-        foreach(TeamBtBossData data in mgr.bossDataList) {
+        foreach(TeamBtBossData data in mgr.mbossList) {
             // When several boss entries share the group id, the last match sets the sprite.
             if(data.bossConstData.boss_groupid == groupInfo.boss_groupid) {
                 enemyTypeSprite.spriteName = data.bossTypeSpriteName;
@@ -132,7 +132,7 @@ public class TeamSlStDefeatRankingWindow : ui.cmn.CmnWindowBase
         // deck index is set.
         UpdateArthurTypeButton(JOB_TYPE.MERCENARY);
 
-        rankData = TSingleton<TeamBtMgr>.Instance.dailyClearRankShowRcvData;
+        rankData = TSingleton<TeamBtMgr>.Instance.mdailyClear;
         OnSetListData();
         
         // The scale object is hidden before Open when the window is closed; if it is already open,

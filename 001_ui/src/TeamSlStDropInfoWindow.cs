@@ -56,7 +56,7 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 
 		int item_count_x = 0;
 
-		proto.TeamBattleBossInfo boss_info = TeamBtMgr.Instance.boss_info_;
+		proto.TeamBattleBossInfo boss_info = TeamBtMgr.Instance.mbossInfo;
 		if (boss_info != null) {
 			// One list slot per reward card plus one per reward sphere. A null array counts as
 			// zero, so 3 cards and 2 spheres give 5 slots.
@@ -156,7 +156,7 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 			m_defeatRankingBtn.SetActive(false);
 			m_clearDeckBtn.SetActive(false);
 			
-			proto.TeamBattleScoreRewardLineupReceiveData score_setting = TeamBtMgr.Instance.pointReward_info_;
+			proto.TeamBattleScoreRewardLineupReceiveData score_setting = TeamBtMgr.Instance.mscoreRewards;
 			long score = score_setting.high_score;
 			// Thousands separators, so 1234567 shows as "1,234,567". A score of zero or less shows
 			// "-".
@@ -275,12 +275,12 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 			int index = 0;
 			TeamBtMgr tbMgr = TeamBtMgr.Instance;
 			// The index defaults to 0 when the group list or the current boss is missing.
-			if(tbMgr.allBossGroupList_ != null && tbMgr.boss_info_ != null)
+			if(tbMgr.mbossGrpInfo != null && tbMgr.mbossInfo != null)
 			{
-				proto.TeamBattleBossInfo[] bossList = tbMgr.allBossGroupList_.bosses;
+				proto.TeamBattleBossInfo[] bossList = tbMgr.mbossGrpInfo.bosses;
 				
 				// ボスIDと単独チーム情報が紐付いたIDを合わせ
-				index = (bossList != null) ? Array.FindIndex(bossList, (info) => tbMgr.boss_info_.bossid == info.bossid) : 0; 
+				index = (bossList != null) ? Array.FindIndex(bossList, (info) => tbMgr.mbossInfo.bossid == info.bossid) : 0; 
 				
 				// ソレでも見つからなかったら先頭を表示
 				index = Math.Max(index,0);
@@ -308,7 +308,7 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 			}
 
 			// 情報を取得.
-			proto.DailyClearRankShowReceiveData recvData = TeamBtMgr.Instance.dailyClearRankInfo_;
+			proto.DailyClearRankShowReceiveData recvData = TeamBtMgr.Instance.mdailyClear;
 
 			// A null deck array, or no entry with ranks, ends in the same generic error message.
 			if (recvData.deck == null) {
@@ -351,7 +351,7 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 			
 			try
 			{
-				proto.PartnerDeckInfo[] recvData = TeamBtMgr.Instance.clearTeamInfo_.partner_deck;
+				proto.PartnerDeckInfo[] recvData = TeamBtMgr.Instance.mcrearDeckShowInfo.partner_deck;
 
 				if (recvData == null)
 				{
@@ -385,7 +385,7 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 				TeamSlSt.instance.Close();
 			}
 			if(StageInfo.instance != null) StageInfo.instance.Close();
-			DeckSl.instance.playerFollowBtn.SetFriendInfo(TeamBtMgr.Instance.clearTeamInfo_.friend_state_list);
+			DeckSl.instance.playerFollowBtn.SetFriendInfo(TeamBtMgr.Instance.mcrearDeckShowInfo.friend_state_list);
 			
 			if(TeamSlSt.instance != null)
 			{
@@ -399,7 +399,7 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 				};
 				// The deck view is opened in whichever parent screen still exists, checked in this
 				// order: TeamSlSt, then StageInfo with StageSt, then TowerQuestEntry.
-				DeckSl.instance.OpenClearDeckView(TeamBtMgr.Instance.clearTeamInfo_.partner_deck, 0, 0);
+				DeckSl.instance.OpenClearDeckView(TeamBtMgr.Instance.mcrearDeckShowInfo.partner_deck, 0, 0);
 				menu.Menu.instance.titleView.SetTitle( menu.Title.BattleSelectPartnerDeckView, true );
 			}
 			else if(StageInfo.instance != null && StageSt.instance != null)
@@ -417,10 +417,10 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 	{
 		TeamBtMgr tbMgr = TeamBtMgr.Instance;
 
-		proto.TeamBattleBossInfo bossInfo = tbMgr.boss_info_;
+		proto.TeamBattleBossInfo bossInfo = tbMgr.mbossInfo;
 
 		Close();
-		TeamSlSt.instance.OpenPetitRaidRewardWindow(TeamBtMgr.Instance.pointReward_info_ ,bossInfo,tbMgr.allBossGroupList_);
+		TeamSlSt.instance.OpenPetitRaidRewardWindow(TeamBtMgr.Instance.mscoreRewards ,bossInfo,tbMgr.mbossGrpInfo);
 	}
 	
 	
@@ -440,7 +440,7 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 	// 挑戦ボタンクリック.
 	void OnChallengeConfirmButton()
 	{
-		proto.TeamBattleBossInfo boss_info = TeamBtMgr.Instance.boss_info_;
+		proto.TeamBattleBossInfo boss_info = TeamBtMgr.Instance.mbossInfo;
 		
 		TeamBtMgr.Instance.ChallengeShowSend(boss_info.bossid, (proto.CommonReceiveData ret) => {
 			
@@ -451,7 +451,7 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 				return;
 			}
 			
-			if(TeamBtMgr.Instance.challengeShowInfo_ == null || TeamBtMgr.Instance.challengeShowInfo_.infos == null)
+			if(TeamBtMgr.Instance.mchallenge == null || TeamBtMgr.Instance.mchallenge.infos == null)
 				return;
 			
 			// 新規の赤マルをはずす
@@ -467,7 +467,7 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 				                                             {
 					// Captures the boss info from when the button was pressed, not the manager's
 					// state at the time the callback runs.
-					TeamSlSt.instance.OpenStageInfoWindow(boss_info, tbMgr.allBossGroupList_, null);
+					TeamSlSt.instance.OpenStageInfoWindow(boss_info, tbMgr.mbossGrpInfo, null);
 				                                             });
 			}
 			else if(StageInfo.instance != null)

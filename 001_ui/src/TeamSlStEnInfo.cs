@@ -21,12 +21,12 @@ public class TeamSlStEnInfo : UI_InOutObject {
 		TeamBtMgr tbMgr = TeamBtMgr.Instance;
 		if( tbMgr == null ) return;
 
-		if( tbMgr.boss_info_ != null )
+		if( tbMgr.mbossInfo != null )
 		{
 			baseObject.SetActive(true);
 
 			// 敵ヒントを表示.
-			labelEnemyInfo.text = StrTable.convTag( tbMgr.boss_info_.hint );
+			labelEnemyInfo.text = StrTable.convTag( tbMgr.mbossInfo.hint );
 		}else if( tbMgr.infoClass_ != null )
 		{
 			//ラッセルイベント対応クエストのカードなしの場合敵ヒントがnullで叩き落とされる

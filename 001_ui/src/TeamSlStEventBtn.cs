@@ -102,7 +102,7 @@ public class TeamSlStEventBtn : INSMonoBehaviour
         {
             var smgr = TSingleton<scene.SimpleSceneMgr>.ࠚ;
             var sceneID = smgr.ijn;
-            var boss_id = TSingleton<TeamBtMgr>.ࠚ.ilj.boss_groupid;
+            var boss_id = TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.boss_groupid;
             smgr.push(sceneID, boss_id, 1L, null );
         }
     }

@@ -39,17 +39,17 @@ public class TeamSlStInfoController : INSMonoBehaviour
         if (manager == null) return;
 
         // Skips the work while neither id has changed since the last refresh.
-        if (manager.ili == enemyID || manager.ilk == enemyID ) return;
+        if (manager.mbossIdSelect == enemyID || manager.mstoryIdNow == enemyID ) return;
 
         //選択された敵のNPCのIDを取得する
-        if (manager.ࠅ != null) enemyID = manager.ili;
+        if (manager.mbossInfo != null) enemyID = manager.mbossIdSelect;
         //もし選択されていない場合確保された敵のNPCのIDを取得する
-        else if (manager.ࡪ != null) enemyID = manager.ilk;
+        else if (manager.mstoryInfo != null) enemyID = manager.mstoryIdNow;
         //それもなければ対戦相手が確保されていない状態なので何もしない
         else return;
 
         // The restriction lookup always uses ili, even when enemyID was taken from ilk.
-        int questID = TSingleton<TeamBtMgr>.ࠚ.ili;
+        int questID = TSingleton<TeamBtMgr>.ࠚ.mbossIdSelect;
         var limitInfo = TSingleton<TeamBtMgr>.ࠚ.getDeckLimitInfo(questID);
 
         //デッキ制限の情報が取れない場合
@@ -97,7 +97,7 @@ public class TeamSlStInfoController : INSMonoBehaviour
         enemyID = -1;
         isOpen = true;
 
-        int questID = TSingleton<TeamBtMgr>.ࠚ.ili;
+        int questID = TSingleton<TeamBtMgr>.ࠚ.mbossIdSelect;
         var limitInfo = TSingleton<TeamBtMgr>.ࠚ.getDeckLimitInfo(questID);
 
         //デッキ制限の情報が取れない場合
@@ -116,12 +116,12 @@ public class TeamSlStInfoController : INSMonoBehaviour
 
         // Only the first string of each array is used, and a null array leaves that button's
         // command empty so that button hides.
-        if (TSingleton<TeamBtMgr>.ࠚ.ilj.button_str1 != null) button1 = TSingleton<TeamBtMgr>.ࠚ.ilj.button_str1[0];
-        if (TSingleton<TeamBtMgr>.ࠚ.ilj.button_str2 != null) button2 = TSingleton<TeamBtMgr>.ࠚ.ilj.button_str2[0];
+        if (TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str1 != null) button1 = TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str1[0];
+        if (TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str2 != null) button2 = TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str2[0];
 
         // The group opens if either array exists; a missing side gets an empty command and is
         // hidden.
-        if(TSingleton<TeamBtMgr>.ࠚ.ilj.button_str1 != null || TSingleton<TeamBtMgr>.ࠚ.ilj.button_str2 != null )
+        if(TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str1 != null || TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str2 != null )
         {
             if (!event_btn_group.ivz) event_btn_group.Open();
             event_btn_group.setEvent(button1, button2);

@@ -42,7 +42,7 @@ public class TeamSlStJoinInfo : UI_InOutObject
 
         if (manager == null) return;
 
-        int questID = TSingleton<TeamBtMgr>.ࠚ.ili;
+        int questID = TSingleton<TeamBtMgr>.ࠚ.mbossIdSelect;
         var limitInfo = TSingleton<TeamBtMgr>.ࠚ.getDeckLimitInfo(questID);
 
         if (limitInfo == null) return;

@@ -82,7 +82,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
     {
         if ( isClick)
         {
-            var data = TSingleton<TeamBtMgr>.ࠚ.ࠒ[ࠊ];
+            var data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
 
             //予定の場合は詳細を開かない
             bool isDetail = data.ࠋ != TeamBtBossData.DATA_TYPE.SCHEDULE;
@@ -123,10 +123,10 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         if (manager == null) return false;
 
         // The item index can run past the list after the data shrinks, so the update is skipped.
-        if (manager.ࠒ.Count <= ࠊ) return false;
+        if (manager.mbossList.Count <= ࠊ) return false;
 
         TeamBtBossData data;
-        data = TSingleton<TeamBtMgr>.ࠚ.ࠒ[ࠊ];
+        data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
 
         switch (data.ࠋ)
         {
@@ -159,7 +159,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     private void updateNormalItem()
     {
-        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.ࠒ[ࠊ];
+        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
 
         //newアイコン表示判定
         m_new_sprite.enabled = data.ࢬ;
@@ -186,7 +186,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     private void updateScheduleItem()
     {
-        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.ࠒ[ࠊ];
+        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
 
         //newアイコン非表示
         m_new_sprite.enabled = false;
@@ -219,7 +219,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         if (TSingleton<TeamBtMgr>.ࠚ == null) { return; }
 
         // Unlike the other methods, this indexes the list without a bounds check.
-        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.ࠒ[ࠊ];
+        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
 
 
         // 状態に違いがあれば再度ロックの表示設定をする
@@ -239,8 +239,8 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
     protected void SetBaseSprite()
     {
         if (TSingleton<TeamBtMgr>.ࠚ == null) { return; }
-        if (TSingleton<TeamBtMgr>.ࠚ.ࠒ.Count <= ࠊ) { return; }
-        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.ࠒ[ࠊ];
+        if (TSingleton<TeamBtMgr>.ࠚ.mbossList.Count <= ࠊ) { return; }
+        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
         int atlas_idx = 0;
         int base_type_idx = 0;
         int base_sprite_idx = 0;
@@ -292,7 +292,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
             base_sprite_idx = 2;
         }
         // 選ばれた
-        else if (TSingleton<TeamBtMgr>.ࠚ.ilg == ࠊ)
+        else if (TSingleton<TeamBtMgr>.ࠚ.mbossGrpSelect == ࠊ)
         {
             base_sprite_idx = 1;
         }
@@ -315,9 +315,9 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     protected void SetRemainingTimeMsg()
     {
-        if (ࠊ < TSingleton<TeamBtMgr>.ࠚ.ࠒ.Count)
+        if (ࠊ < TSingleton<TeamBtMgr>.ࠚ.mbossList.Count)
         {
-            TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.ࠒ[ࠊ];
+            TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
             // The time label shows only when the boss data flag allows it.
             m_time_label.enabled = data.iku.ila;
             if (m_time_label.enabled)
@@ -355,9 +355,9 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     protected void SetBeginingTimeMsg()
     {
-        if (ࠊ < TSingleton<TeamBtMgr>.ࠚ.ࠒ.Count)
+        if (ࠊ < TSingleton<TeamBtMgr>.ࠚ.mbossList.Count)
         {
-            TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.ࠒ[ࠊ];
+            TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
             //リスト開始時間表示
             m_time_label.text = data.ikz.ToString("開始日時 MM/dd HH:mm");
 

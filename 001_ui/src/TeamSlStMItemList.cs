@@ -25,7 +25,7 @@ public class TeamSlStMItemList : UI_InOutObject
     public bool IsStory(int index)
     {
         int idx = index;
-        var infos = TSingleton<TeamBtMgr>.ࠚ.ilj;
+        var infos = TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo;
         // True when the id at this index belongs to a story rather than a boss.
         return infos.stories == null ? false : Array.Find(infos.stories, story => { return m_sort_list[idx] == story.story_teambattleid; } ) != null;
     }
@@ -48,7 +48,7 @@ public class TeamSlStMItemList : UI_InOutObject
         int id = bossID;
 
         // ソート結果を残しておく
-        var infos = TSingleton<TeamBtMgr>.ࠚ.ilj;
+        var infos = TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo;
         m_sort_list.Clear();
         if (infos.bosses != null)
         {
@@ -70,13 +70,13 @@ public class TeamSlStMItemList : UI_InOutObject
         Open(null);
         // リスト数はソート結果を元にかぞえる
         int count = 0;
-        if (TSingleton<TeamBtMgr>.ࠚ.ilj.bosses != null)
+        if (TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.bosses != null)
         {
-            count += TSingleton<TeamBtMgr>.ࠚ.ilj.bosses.Length;
+            count += TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.bosses.Length;
         }
-        if (TSingleton<TeamBtMgr>.ࠚ.ilj.stories != null)
+        if (TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.stories != null)
         {
-            count += TSingleton<TeamBtMgr>.ࠚ.ilj.stories.Length;
+            count += TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.stories.Length;
         }
         // If the id is not in the list, FindIndex returns -1 and that value goes to the picker.
         int index = m_sort_list.FindIndex(sortID => { return id == sortID; } );

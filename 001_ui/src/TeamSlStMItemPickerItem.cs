@@ -81,7 +81,7 @@ public class TeamSlStMItemPickerItem : DynamicPickerItem
     /// </summary>
     protected void Update()
     {
-        TeamBattleBossGroupInfo _groupInfo = TeamBtMgr.GetInstance().m_groupInfo;
+        TeamBattleBossGroupInfo _groupInfo = TeamBtMgr.GetInstance().mbossGrpInfo;
 
         //ボスならアンロックになるまで表示を更新し続ける
         if (!m_is_story)
@@ -173,7 +173,7 @@ public class TeamSlStMItemPickerItem : DynamicPickerItem
     /// <returns></returns>
     protected override bool updateItem()
     {
-        TeamBattleBossGroupInfo _groupInfo = TeamBtMgr.GetInstance().m_groupInfo;
+        TeamBattleBossGroupInfo _groupInfo = TeamBtMgr.GetInstance().mbossGrpInfo;
         // Cached here because Update and SetRemainingTimeText read m_is_story without asking the
         // list again.
         m_is_story = m_parent_list.IsStory(m_index);
@@ -211,7 +211,7 @@ public class TeamSlStMItemPickerItem : DynamicPickerItem
         m_new_sprite.enabled = (a_bossInfo.state == TEAMBATTLE_TOP_STATE.NEW && a_bossInfo.is_lock != 1);                    //NEW表示
         m_clear_sprite.enabled = (a_bossInfo.state == TEAMBATTLE_TOP_STATE.CLEARED);        //クリア済み表示
         // Solo play charges the full BP cost; every other play mode shows the half cost.
-        m_use_bp_label.text = ((TeamBtMgr.GetInstance().m_playMode == TeamBtMgr.PLAY_MODE.SOLO) ? a_bossInfo.bp_use : a_bossInfo.bp_use_half).ToString();
+        m_use_bp_label.text = ((TeamBtMgr.GetInstance().mplayMode == TeamBtMgr.PLAY_MODE.SOLO) ? a_bossInfo.bp_use : a_bossInfo.bp_use_half).ToString();
 
         m_difficlty_label.text = a_bossInfo.difficulty;
 
@@ -285,12 +285,12 @@ public class TeamSlStMItemPickerItem : DynamicPickerItem
                 if (StoryMgr.GetInstance() == null) StoryMgr.instance.initialize();
                 
                 //チームバトルの成功通信に送る情報を作成
-                TeamBattleBossGroupInfo _groupInfo = TeamBtMgr.GetInstance().m_groupInfo;
+                TeamBattleBossGroupInfo _groupInfo = TeamBtMgr.GetInstance().mbossGrpInfo;
                 StoryTeamBattleInfo _storyInfo = Array.Find(_groupInfo.stories, a => select_id == a.story_teambattleid);
 
                 TeamBattleSceneTransitionInfo _transitionInfo = new TeamBattleSceneTransitionInfo();
-                _transitionInfo.is_owner = (TeamBtMgr.GetInstance().m_playMode == TeamBtMgr.PLAY_MODE.ROOM_CREATE) ? (sbyte)1 : (sbyte)0;
-                _transitionInfo.is_solo = (TeamBtMgr.GetInstance().m_playMode == TeamBtMgr.PLAY_MODE.SOLO) ? (sbyte)1 : (sbyte)0;
+                _transitionInfo.is_owner = (TeamBtMgr.GetInstance().mplayMode == TeamBtMgr.PLAY_MODE.ROOM_CREATE) ? (sbyte)1 : (sbyte)0;
+                _transitionInfo.is_solo = (TeamBtMgr.GetInstance().mplayMode == TeamBtMgr.PLAY_MODE.SOLO) ? (sbyte)1 : (sbyte)0;
                 // The story battle id is sent as bossid, so the battle scene treats the story like
                 // a boss.
                 _transitionInfo.bossid = _storyInfo.story_teambattleid;
@@ -309,12 +309,12 @@ public class TeamSlStMItemPickerItem : DynamicPickerItem
         int idx;
 
         //チームバトルグループの情報を取得
-        TeamBattleBossGroupInfo _groupInfo = TeamBtMgr.GetInstance().m_groupInfo;
+        TeamBattleBossGroupInfo _groupInfo = TeamBtMgr.GetInstance().mbossGrpInfo;
 
         if (m_parent_list.IsStory(m_index))
         {
             //選んでるものは1
-            if (TeamBtMgr.GetInstance().m_selectStoryID == m_parent_list.GetID(m_index)) idx = 1;
+            if (TeamBtMgr.GetInstance().mstoryIdNow == m_parent_list.GetID(m_index)) idx = 1;
             else idx = 0;
 
             //ロックされているものは2（優先度が一番上）
@@ -337,7 +337,7 @@ public class TeamSlStMItemPickerItem : DynamicPickerItem
         else
         {
             //選んでるものは1
-            if (TeamBtMgr.GetInstance().m_selectBossID == m_parent_list.GetID(m_index)) idx = 1;
+            if (TeamBtMgr.GetInstance().mbossIdSelect == m_parent_list.GetID(m_index)) idx = 1;
             else idx = 0;
 
             //ロックされているものは2（優先度が一番上）
@@ -363,7 +363,7 @@ public class TeamSlStMItemPickerItem : DynamicPickerItem
     /// </summary>
     protected void SetRemainingTimeText()
     {
-        TeamBattleBossGroupInfo _groupInfo = TeamBtMgr.GetInstance().m_groupInfo;
+        TeamBattleBossGroupInfo _groupInfo = TeamBtMgr.GetInstance().mbossGrpInfo;
 
         if (!m_is_story)
         {
@@ -394,7 +394,7 @@ public class TeamSlStMItemPickerItem : DynamicPickerItem
     {
         // Moves the list to this item before the window opens with the selected difficulty info.
         m_parent_list.setItemIndex(m_index);
-        TSceneBaseBehaviourSingleton<TeamSlSt>.GetInstance().OpenStageInfoWindow(TeamBtMgr.GetInstance().m_selectDifficultyInfo, TeamBtMgr.GetInstance().m_groupInfo, null);
+        TSceneBaseBehaviourSingleton<TeamSlSt>.GetInstance().OpenStageInfoWindow(TeamBtMgr.GetInstance().mbossInfo, TeamBtMgr.GetInstance().mbossGrpInfo, null);
     }
 
     /// <summary>
@@ -439,13 +439,13 @@ public class TeamSlStMItemPickerItem : DynamicPickerItem
         // list's current state.
         if (m_is_story)
         {
-            TeamBattleBossGroupInfo _groupIndo = TeamBtMgr.GetInstance().m_groupInfo;
+            TeamBattleBossGroupInfo _groupIndo = TeamBtMgr.GetInstance().mbossGrpInfo;
             StoryTeamBattleInfo _storyInfo = Array.Find(_groupIndo.stories, p => m_parent_list.GetID(m_index) == p.story_teambattleid);
             TSceneBaseBehaviourSingleton<TeamSlSt>.GetInstance().SetLockInfoWindow(_storyInfo);
         }
         else
         {
-            TeamBattleBossGroupInfo _groupIndo = TeamBtMgr.GetInstance().m_groupInfo;
+            TeamBattleBossGroupInfo _groupIndo = TeamBtMgr.GetInstance().mbossGrpInfo;
             TeamBattleBossInfo _bossInfo = Array.Find(_groupIndo.bosses, p => m_parent_list.GetID(m_index) == p.bossid);
             TSceneBaseBehaviourSingleton<TeamSlSt>.GetInstance().SetLockInfoWindow(_bossInfo);
         }

@@ -156,7 +156,7 @@ public class TeamStOne : TeamSt<TeamStOne>
 				// Stays busy after handing off to the battle scene so back presses during the
 				// transition are ignored.
 				m_is_busy = true;
-				int num = TSingleton<TeamBtMgr>.I.data.bossid;
+				int num = TSingleton<TeamBtMgr>.I.mbossInfo.bossid;
 				if (PlayerPrefs.HasKey(num.ToString()))
 				{
 					PlayerPrefs.DeleteKey(num.ToString());
@@ -173,12 +173,12 @@ public class TeamStOne : TeamSt<TeamStOne>
 
 	private void OnSelectStageOK()
 	{
-		int num = TSingleton<TeamBtMgr>.I.data.bossid;
+		int num = TSingleton<TeamBtMgr>.I.mbossInfo.bossid;
 		// While the stage state is 0 and no preference keyed by this boss id exists, OK opens the
 		// stage info window and stays on stage select instead of moving on.
-		if (TSingleton<TeamBtMgr>.I.data.state == 0 && !PlayerPrefs.HasKey(num.ToString()))
+		if (TSingleton<TeamBtMgr>.I.mbossInfo.state == 0 && !PlayerPrefs.HasKey(num.ToString()))
 		{
-			TSceneBaseBehaviourSingleton<TeamSlSt>.I.OpenStageInfoWindow(TSingleton<TeamBtMgr>.I.data, TSingleton<TeamBtMgr>.I.limit_range_arthurs, null);
+			TSceneBaseBehaviourSingleton<TeamSlSt>.I.OpenStageInfoWindow(TSingleton<TeamBtMgr>.I.mbossInfo, TSingleton<TeamBtMgr>.I.limit_range_arthurs, null);
 			return;
 		}
 		// Reached only when the stage is past state 0 or a preference keyed by the boss id already
@@ -195,7 +195,7 @@ public class TeamStOne : TeamSt<TeamStOne>
 		m_page = PAGE.DeckSl;
 		TSceneBaseBehaviourSingleton<DeckSl>.I.openFinishedCallback += delegate
 		{
-			TSceneBaseBehaviourSingleton<DeckSl>.I.SetArthurLimit((ARTHUR_TYPE)TSingleton<TeamBtMgr>.I.data.arthur_limit);
+			TSceneBaseBehaviourSingleton<DeckSl>.I.SetArthurLimit((ARTHUR_TYPE)TSingleton<TeamBtMgr>.I.mbossInfo.arthur_limit);
 		};
 		OpenDeck();
 	}
@@ -244,13 +244,13 @@ public class TeamStOne : TeamSt<TeamStOne>
 			{
 				// Partner data is refetched when none is cached or it was loaded for a different
 				// quest than the current boss id.
-				if (TSingleton<TeamBtMgr>.I.active_arthur_partner_infos == null || TSingleton<TeamBtMgr>.I.last_quest_id != TSingleton<TeamBtMgr>.I.data.bossid)
+				if (TSingleton<TeamBtMgr>.I.msoloPlInfo == null || TSingleton<TeamBtMgr>.I.msoloInfoBossId != TSingleton<TeamBtMgr>.I.mbossInfo.bossid)
 				{
 					TSingleton<TeamBtMgr>.I.TeamBattleSoloPartnerShowSend(delegate(proto.CommonReceiveData _res)
 					{
 						if (_res.res_code == 0)
 						{
-							TSceneBaseBehaviourSingleton<TeamSlPl>.I.SetArthurPartnerInfo(ref TSingleton<TeamBtMgr>.I.active_arthur_partner_infos.arthurs, TSingleton<TeamBtMgr>.I.is_partner_limit);
+							TSceneBaseBehaviourSingleton<TeamSlPl>.I.SetArthurPartnerInfo(ref TSingleton<TeamBtMgr>.I.msoloPlInfo.arthurs, TSingleton<TeamBtMgr>.I.is_partner_limit);
 							openSelectPlayer();
 						}
 						else
@@ -340,7 +340,7 @@ public class TeamStOne : TeamSt<TeamStOne>
 		m_page = PAGE.DeckSl;
 		TSceneBaseBehaviourSingleton<DeckSl>.I.openFinishedCallback += delegate
 		{
-			TSceneBaseBehaviourSingleton<DeckSl>.I.SetArthurLimit((ARTHUR_TYPE)TSingleton<TeamBtMgr>.I.data.arthur_limit);
+			TSceneBaseBehaviourSingleton<DeckSl>.I.SetArthurLimit((ARTHUR_TYPE)TSingleton<TeamBtMgr>.I.mbossInfo.arthur_limit);
 		};
 		OpenDeck();
 		if (m_partner_select_scriptor != null)

@@ -238,7 +238,7 @@ public class TeamStSearch : TeamSt<TeamStSearch> {
 					if( timerReSendAutoMatching < 0.0f ) {
 						if( TeamLo.instance != null ) {
 							// 時間をリセット
-							timerReSendAutoMatching = TSingleton<TeamBtMgr>.instance.matchingSetting.auto_search_time;
+							timerReSendAutoMatching = TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.auto_search_time;
 							m_is_busy = true;
 
 							TeamLo.instance.AutoRoomReserve( ( bool isGetRoom ) => {
@@ -258,7 +258,7 @@ public class TeamStSearch : TeamSt<TeamStSearch> {
 								m_is_busy = false;
 								// After any reply, success or not, the next try waits
 								// retry_interval milliseconds converted to seconds.
-								timerReSendAutoMatching = ( (float)TSingleton<TeamBtMgr>.instance.matchingSetting.retry_interval / 1000.0f );
+								timerReSendAutoMatching = ( (float)TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.retry_interval / 1000.0f );
 
 							} );
 
@@ -564,8 +564,8 @@ public class TeamStSearch : TeamSt<TeamStSearch> {
 			return;
 		}
 
-		timerCloseAutoMatching	= TSingleton<TeamBtMgr>.instance.matchingSetting.auto_search_time;
-		timerReSendAutoMatching = ( (float)TSingleton<TeamBtMgr>.instance.matchingSetting.retry_interval / 1000.0f );
+		timerCloseAutoMatching	= TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.auto_search_time;
+		timerReSendAutoMatching = ( (float)TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.retry_interval / 1000.0f );
 		isCancelAutoMatching	= false;
 
 		// The window object is kept after closing and reused, so only the first open creates it.

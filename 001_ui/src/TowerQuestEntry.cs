@@ -387,7 +387,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 				break;
 
 			case TowerQuestStatus.ClearDeckView:
-				DeckSl.Inst.OpenClearDeckView( TeamBtMgr.Inst.teamData.partner_deck, 0, 0);
+				DeckSl.Inst.OpenClearDeckView( TeamBtMgr.Inst.mcrearDeckShowInfo.partner_deck, 0, 0);
 				menu.Menu.Inst.drop_button.Close(null);
 				menu.Menu.Inst.headerInfo.SetTitle(menu.Title.BattleSelectPartnerDeckView,true);
 				if( StageSl.Inst != null )

@@ -24,7 +24,7 @@ public class UIMgr
 	/// <param name="L">UIを配置する処理優先順位.</param>
 	/// <param name="I_Callback">生成完了時に呼ばれるコールバック.</param>
 	/// <param name="I_CallbackParam">コールバックに渡すユーザーデータ.</param>
-	public static void create2DAsync( string UIName, Global.ANCHOR anchor, Global.LAYER L, Action<GameObject> I_Callback, object I_CallbackParam )
+	public static void create2DAsync( string UIName, Global.ANCHOR anchor, Global.LAYER L, Action<GameObject> I_Callback, object I_CallbackParam = null )
 	{
 		// All overloads resolve the folder from the name itself, so callers pass only the resource
 		// name.

@@ -612,7 +612,7 @@ public class WebMgr : TSingleton<WebMgr>
 
             // 裏アドレスから来た場合はクローズボタンを隠す
             if ( TSingleton<SettingsMgr>.i != null ){
-                string weburl = TSingleton<SettingsMgr>.i.weburl;
+                string weburl = TSingleton<SettingsMgr>.i.settings.info_url;
                 if ( !string.IsNullOrEmpty( weburl ) ){
                     if ( m_url.Contains( weburl ) || url.Contains( weburl ) ){
                         if ( m_webview_wnd != null ){
@@ -754,11 +754,11 @@ public class WebMgr : TSingleton<WebMgr>
                 m_webview_wnd           = go.GetComponent<CmnWindowWebView>();
                 m_webview_wnd.open();
                 m_webview_wnd.showIndicator( true );
-                Vector3 screen_check_size   = Global.convNGUIScreenToUnityScreen( new Vector3( ( float )-m_webview_wnd.RIGHT_WIDTH,   0.0f,    0.0f ), Global.ANCHOR.RT );
+                Vector3 screen_check_size   = Global.convNGUIScreenToUnityScreen( new Vector3( ( float )-m_webview_wnd.width,   0.0f,    0.0f ), Global.ANCHOR.RT );
 
                 m_url   = url;
                 m_webview_obj.Init( new System.Action<string>[] { CallFromJS, StartLoad, FinishLoad, ErrorLoadURL }, false, ua );
-                m_webview_obj.SetMargins( 0, 0, ( int )( Global.imq - screen_check_size.x ), 0 );  // 余白の設定
+                m_webview_obj.SetMargins( 0, 0, ( int )( Global.SCREEN_W - screen_check_size.x ), 0 );  // 余白の設定
                 m_webview_obj.LoadURL( m_url );
                 m_webview_obj.SetVisibility( true );
                 m_is_open   = true;
@@ -770,10 +770,10 @@ public class WebMgr : TSingleton<WebMgr>
             rect.x              = screen_check_size.x;
             // 上
             screen_check_size   = Global.convNGUIScreenToUnityScreen( new Vector3( 0.0f,     -rect.y,    0.0f ), Global.ANCHOR.T );
-            rect.y              = Global.imr - screen_check_size.y;
+            rect.y              = Global.SCREEN_H - screen_check_size.y;
             // 右
             screen_check_size   = Global.convNGUIScreenToUnityScreen( new Vector3( -rect.w,  0.0f,       0.0f ), Global.ANCHOR.R );
-            rect.w              = Global.imq - screen_check_size.x;
+            rect.w              = Global.SCREEN_W - screen_check_size.x;
             // 下
             screen_check_size   = Global.convNGUIScreenToUnityScreen( new Vector3( 0.0f,    rect.z,     0.0f ), Global.ANCHOR.B );
             rect.z              = screen_check_size.y;
@@ -866,11 +866,11 @@ public class WebMgr : TSingleton<WebMgr>
         if ( maintenance == true )  { addGetParam( ref params_str, PARAM_MAINTENANCE_NAME  , "true" ); }
         if ( invite == true )       { addGetParam( ref params_str, PARAM_INVITE_NAME       , "true" ); }
         if ( TSingleton<GameMgr>.i != null ){
-            addGetParam( ref params_str, PARAM_USERID_NAME     , TSingleton<GameMgr>.i.m_player_id.ToString() );
+            addGetParam( ref params_str, PARAM_USERID_NAME     , TSingleton<GameMgr>.i.UserId.ToString() );
             if ( TSingleton<SettingsMgr>.i.settings.tag_use ){
-                addGetParam( ref params_str, PARAM_TAGNAME_NAME, TSingleton<GameMgr>.i.m_tagname_new );
+                addGetParam( ref params_str, PARAM_TAGNAME_NAME, TSingleton<GameMgr>.i.TagName );
             }else{
-                addGetParam( ref params_str, PARAM_TAGNAME_NAME, TSingleton<GameMgr>.i.m_tagname );
+                addGetParam( ref params_str, PARAM_TAGNAME_NAME, TSingleton<GameMgr>.i.TagName );
             }
         }
         if ( TSingleton<HttpMgr>.i != null  ){

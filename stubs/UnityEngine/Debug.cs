@@ -79,4 +79,9 @@ namespace UnityEngine
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
 	}
+
+	public static class StackTraceUtility
+	{
+		public static string ExtractStackTrace() { return System.Environment.StackTrace; }
+	}
 }

@@ -444,7 +444,7 @@ namespace battle
 				// AWAKE fights are skipped unless the battle ended with the AWAKE end type. For
 				// example, with BattleIdx 0 and types [MOB, AWAKE, BOSS], the next index is 2
 				// unless the end type is AWAKE, in which case it is 1.
-				if (getEnemyType(NextBattleIdx) != ENEMY_TYPE.AWAKE || TSingleton<BattleParamMgr>._instance.BattleEndType == BATTLE_END_TYPE.AWAKE)
+				if (getEnemyType(NextBattleIdx) != ENEMY_TYPE.AWAKE || TSingleton<BattleParamMgr>._instance.battle_end_type == BATTLE_END_TYPE.AWAKE)
 				{
 					break;
 				}
@@ -1148,7 +1148,7 @@ namespace battle
 					// A nonzero end type after execComeback means the battle already has a result,
 					// so the flow moves on to the end direction in online PvP or to scene 1 in
 					// other modes instead of resuming.
-					if (TSingleton<BattleParamMgr>._instance.BattleEndType != 0)
+					if (TSingleton<BattleParamMgr>._instance.battle_end_type != 0)
 					{
 						switch (TSingleton<BattleMgr>._instance.battleMode)
 						{

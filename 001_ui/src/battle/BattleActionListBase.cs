@@ -198,7 +198,7 @@ namespace battle{
 									if( ui.battle.EnemySet.Instance != null ){
 										ui.battle.Enemy enemy = ui.battle.EnemySet.Instance.getEnemyForMemberType(BattleActionMgr.Instance.IndicatedMemberType);
 										if (enemy != null) {
-											play_wait_anim = enemy.isLive;
+											play_wait_anim = enemy.is_alive;
 										}
 									}
 								}

@@ -893,7 +893,7 @@ namespace battle
             if (isRstAll)
             {
                 //衣装をRST定義に書き替える
-                ud.costume_id = TSingleton<PvPMgr>.getInstance().MyBattleRstInfo.pvp_my_costumeid[info.arthur_type-1];
+                ud.costume_id = TSingleton<PvPMgr>.getInstance().pvpStartData.pvp_my_costumeid[info.arthur_type-1];
             }
             
 			ud.hold_max = hold_max;

@@ -249,7 +249,7 @@ namespace battle
 			{
 				return false;
 			}
-			return ( (BattleParamMgr.singleton.isBattleEnd == true) ? true : false );
+			return ( (BattleParamMgr.singleton.is_sequence_end == true) ? true : false );
 		}
 
 		// 演出前の生成
@@ -557,7 +557,7 @@ namespace battle
 			do
 			{
 				// ゲームクリアならば
-				if( BattleParamMgr.singleton.isBattleEnd )
+				if( BattleParamMgr.singleton.is_sequence_end )
 				{
 					if( BattlesvMgr.singleton == null )
 					{
@@ -581,7 +581,7 @@ namespace battle
 			do
 			{
 				// ゲームクリアならば
-				if( BattleParamMgr.singleton.isBattleEnd )
+				if( BattleParamMgr.singleton.is_sequence_end )
 				{
 					if( BattlesvMgr.singleton == null )
 					{

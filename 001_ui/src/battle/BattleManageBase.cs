@@ -24,7 +24,7 @@ namespace battle
 			// Every battle manager ensures the file loader and effect manager exist before its own
 			// Awake logic uses them.
 			ServiceLocator< FileLoader >.instance.initialize();
-			if( !TSingleton< EffectMgr >.ensuredInstance.isInitialized ) {
+			if( !TSingleton< EffectMgr >.ensuredInstance.checkInitialize ) {
 				TSingleton< EffectMgr >.ensuredInstance.initialize( null );
 			}
 		}

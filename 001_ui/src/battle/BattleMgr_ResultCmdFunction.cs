@@ -22,7 +22,7 @@ namespace battle
             switch (cmd.cmd)
             {
                 case BATTLE5_RESULT_CMD.TURN:
-                    BattleParamMgr.inb.turn_count = cmd[0];
+                    BattleParamMgr.inb.turn = cmd[0];
                     break;
                 default:
                     base.execResultCmd(cmd);
@@ -202,7 +202,7 @@ namespace battle
             switch (cmd.cmd)
             {
                 case BATTLE5_RESULT_CMD.TURN:
-                    BattleParamMgr.inb.turn_count = cmd[0];
+                    BattleParamMgr.inb.turn = cmd[0];
                     break;
 
                 case BATTLE5_RESULT_CMD.END:
@@ -213,7 +213,7 @@ namespace battle
                     if (BattleDefs.isEnemyMember(BattleDefs.getSelfMemberType()))
                     {
                         // 自分が敵の場合は反転する
-                        switch (BattleParamMgr.inb.getBattleEnd())
+                        switch (BattleParamMgr.inb.battle_end_type)
                         {
                             case BATTLE_END_TYPE.USER_WIN:
                                 BattleParamMgr.inb.setBattleEndType(BATTLE_END_TYPE.ENEMY_WIN);
@@ -226,7 +226,7 @@ namespace battle
                     break;
 
                 case BATTLE5_RESULT_CMD.RESUME_TURN:
-                    BattleParamMgr.inb.turn_count = cmd[0];
+                    BattleParamMgr.inb.turn = cmd[0];
                     break;
                 default:
                     base.execResultCmd(cmd);

@@ -79,6 +79,15 @@ namespace battle{
 			private set { m_is_sequence_end = value; }
 		}
 
+		// Random seed of this battle, set by the battle function and handed to the plugin.
+		private int m_seed;
+		public
+		int seed
+		{
+			get { return m_seed; }
+			set { m_seed = value; }
+		}
+
 		public
 		BATTLE_END_TYPE battle_end_type
 		{
@@ -213,7 +222,7 @@ namespace battle{
 				{
 					var start_data =
 						TSingleton<TeamBtMgr>.instance != null ?
-							TSingleton<TeamBtMgr>.instance.start_data :
+							TSingleton<TeamBtMgr>.instance.msoloStart :
 							null;
 					if( start_data != null )
 					{
@@ -304,7 +313,7 @@ namespace battle{
 				{
 					var pvp_data =
 						TSingleton<PvPMgr>.instance != null ?
-							TSingleton<PvPMgr>.instance.start_data :
+							TSingleton<PvPMgr>.instance.pvpStartData :
 							null;
 					if( pvp_data != null )
 					{
@@ -355,7 +364,7 @@ namespace battle{
 				int hold_continue_num_max = -1;
 				var pvp_data =
 					TSingleton<PvPMgr>.instance != null ?
-						TSingleton<PvPMgr>.instance.start_data :
+						TSingleton<PvPMgr>.instance.pvpStartData :
 						null;
 				if( pvp_data != null )
 				{
@@ -927,9 +936,9 @@ namespace battle{
 			if( TSingleton<PvPModelMgr>.instance != null )
 			{
 				CharaModel cg = TSingleton<PvPModelMgr>.instance.getPlayerModel(member_type);
-				if(cg!=null && cg.battle_model != null)
+				if(cg!=null && cg.Control != null)
 				{
-					cg.battle_model.notifyGameOver(true);
+					cg.Control.notifyGameOver(true);
 				}
 			}
 		}
@@ -998,7 +1007,7 @@ namespace battle{
 									List<proto.DeckInfo> enemy_decks;
 									if( TSingleton<PvPMgr>.instance != null)
 									{
-										enemy_decks = TSingleton<PvPMgr>.instance.deck_infos;
+										enemy_decks = TSingleton<PvPMgr>.instance.selectDeckList;
 									} 
 									else 
 									{
@@ -1025,8 +1034,8 @@ namespace battle{
 							if( member_type < BATTLE5_MEMBER_TYPE.USER1 ) break;
 							// For PVP, deck_infos is indexed by member type relative to USER1. The
 							// count check compares against the raw enum value, not the offset.
-							if( TSingleton<PvPMgr>.instance == null || TSingleton<PvPMgr>.instance.deck_infos.Count < (int)member_type ) break;
-							return TSingleton<PvPMgr>.instance.deck_infos[(int)member_type - (int)BATTLE5_MEMBER_TYPE.USER1];
+							if( TSingleton<PvPMgr>.instance == null || TSingleton<PvPMgr>.instance.selectDeckList.Count < (int)member_type ) break;
+							return TSingleton<PvPMgr>.instance.selectDeckList[(int)member_type - (int)BATTLE5_MEMBER_TYPE.USER1];
 						}
 					default:
 						break;
@@ -1060,7 +1069,7 @@ namespace battle{
 						int partner_index = (int)member_type - (int)BATTLE5_MEMBER_TYPE.USER2;
 						return
 							TSingleton<TeamBtMgr>.instance != null ?
-								TSingleton<TeamBtMgr>.instance.partner_infos[partner_index] : null;
+								TSingleton<TeamBtMgr>.instance.mpartnerList[partner_index] : null;
 					}
 				}
 				break;
@@ -1082,7 +1091,7 @@ namespace battle{
 					{
 						var start_data =
 							TSingleton<TeamBtMgr>.instance != null ?
-								TSingleton<TeamBtMgr>.instance.start_data :
+								TSingleton<TeamBtMgr>.instance.msoloStart :
 								null;
 						if( start_data != null )
 						{
@@ -1110,7 +1119,7 @@ namespace battle{
 					{
 						var start_data =
 							TSingleton<PvPMgr>.instance != null ?
-								TSingleton<PvPMgr>.instance.start_data :
+								TSingleton<PvPMgr>.instance.pvpStartData :
 								null;
 						if( start_data != null )
 						{
@@ -1406,8 +1415,8 @@ namespace battle{
 					if( partner_deck != null ) {
 						// In explore, a boss entry in the fixed-deck table for this boss and
 						// arthur type overrides the partner's own buddies.
-						if( TSingleton<TeamBtMgr>.instance != null && TSingleton<TeamBtMgr>.instance.boss_info != null ) {
-							deckfix = TSingleton<DeckFixDataContainer>.instance.getDeckFixCsvData( TSingleton<TeamBtMgr>.instance.boss_info.bossid, (ARTHUR_TYPE)partner_deck.arthur_type );
+						if( TSingleton<TeamBtMgr>.instance != null && TSingleton<TeamBtMgr>.instance.mbossInfo != null ) {
+							deckfix = TSingleton<DeckFixDataContainer>.instance.getDeckFixCsvData( TSingleton<TeamBtMgr>.instance.mbossInfo.bossid, (ARTHUR_TYPE)partner_deck.arthur_type );
 						}
 						buddy_infos = new proto.BuddyInfo[ Const.DECK_BUDDY_MAX ];
 
@@ -1497,8 +1506,8 @@ namespace battle{
 				{
 					// The same fixed-deck override applies to the owned-deck fallback whenever a
 					// team battle boss is set, whatever the battle mode.
-					if( TSingleton<TeamBtMgr>.instance != null && TSingleton<TeamBtMgr>.instance.boss_info != null ) {
-						deckfix = TSingleton<DeckFixDataContainer>.instance.getDeckFixCsvData( TSingleton<TeamBtMgr>.instance.boss_info.bossid, (ARTHUR_TYPE)deck_info.arthur_type );
+					if( TSingleton<TeamBtMgr>.instance != null && TSingleton<TeamBtMgr>.instance.mbossInfo != null ) {
+						deckfix = TSingleton<DeckFixDataContainer>.instance.getDeckFixCsvData( TSingleton<TeamBtMgr>.instance.mbossInfo.bossid, (ARTHUR_TYPE)deck_info.arthur_type );
 					}
 
 					buddy_infos = new proto.BuddyInfo[ Const.DECK_BUDDY_MAX ];
@@ -1661,7 +1670,7 @@ namespace battle{
 					if( partner_info != null && partner_deck_info != null )
 					{
 						// 固定編成データ
-						proto.TeamBattleBossInfo deffix = TSingleton<TeamBtMgr>.instance.boss_info;
+						proto.TeamBattleBossInfo deffix = TSingleton<TeamBtMgr>.instance.mbossInfo;
 						BattleDefs.cnvPartnerDeckInfo2UserData( ref member_data.arthur.user_data, continue_num_for_team, hold_continue_num_max, partner_deck_info );
 						// For an only-my-deck boss the name comes from the string table by arthur
 						// type minus 1, so arthur types are 1-based. Otherwise the partner's name
@@ -1679,7 +1688,7 @@ namespace battle{
 					// owned deck below, carrying the start data's avatar.
 					var start_data =
 						TSingleton<TeamBtMgr>.instance != null ?
-							TSingleton<TeamBtMgr>.instance.start_data :
+							TSingleton<TeamBtMgr>.instance.msoloStart :
 							null;
 					if( start_data != null )
 					{
@@ -1750,7 +1759,7 @@ namespace battle{
 					{
 						var start_data =
 							TSingleton<PvPMgr>.instance != null ?
-								TSingleton<PvPMgr>.instance.start_data :
+								TSingleton<PvPMgr>.instance.pvpStartData :
 								null;
 						proto.PvpEnemyDeckInfo deck_info = getPvpEnemyDeckInfo(member_type);
 						if( start_data != null )
@@ -1978,7 +1987,7 @@ namespace battle{
 				{
 					proto.TeamBattleSoloStartReceiveData start_data =
 						TSingleton<TeamBtMgr>.instance != null ?
-							TSingleton<TeamBtMgr>.instance.start_data : null;
+							TSingleton<TeamBtMgr>.instance.msoloStart : null;
 					if( start_data != null )
 					{
 						// Drops are taken only from the current battle of the start data. Within
@@ -2113,10 +2122,10 @@ namespace battle{
 			switch( m_battle_mode )
 			{
 			case BATTLE5_MODE.PVP:
-				m_max_turn = TSingleton<PvPMgr>.instance.start_data.turn_max;
+				m_max_turn = TSingleton<PvPMgr>.instance.pvpStartData.turn_max;
 				break;
 			case BATTLE5_MODE.PVP_ONLINE:
-				m_max_turn = TSingleton<PvPMgr>.instance.online_start_data.turn_max;
+				m_max_turn = TSingleton<PvPMgr>.instance.pvpOnlineEntryData.turn_max;
 				break;
 			default:
 				break;

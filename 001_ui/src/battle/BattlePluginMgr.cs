@@ -198,7 +198,7 @@ namespace battle
 			if (memberData.arthur == null) {
 				return false;
 			}
-			if (!this.m_plugin.battle5_api_user_set(member_type, ref memberData.arthur.user_data, TSingleton<BattleParamMgr>.instance.stage_no)) {
+			if (!this.m_plugin.battle5_api_user_set(member_type, ref memberData.arthur.user_data, TSingleton<BattleParamMgr>.instance.seed)) {
 				return false;
 			}
 			int num = (int)Const.BATTLE5_CARD_DECK_MAX + (int)Const.BATTLE5_CARD_SUPPORT_DECK_MAX;
@@ -736,7 +736,7 @@ namespace battle
 			}
 			int id;
 			if (TSingleton<PvPMgr>.instance != null) {
-				id = TSingleton<PvPMgr>.instance.current_pvpstage.gimmickid;
+				id = TSingleton<PvPMgr>.instance.pvpStartData.gimmickid;
 			} else {
 				id = -1;
 			}

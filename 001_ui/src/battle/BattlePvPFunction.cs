@@ -43,7 +43,7 @@ public class BattlePvPFunction : BattleFunctionBase
 	protected virtual void DoInitialize()
 	{
 		// PvPMaxTurnの適用
-		TSingleton<BattlePluginMgr>.instance.PvPMaxTurnSet(TSingleton<PvPMgr>.instance.pvp_data.turn_max);
+		TSingleton<BattlePluginMgr>.instance.PvPMaxTurnSet(TSingleton<PvPMgr>.instance.pvpStartData.turn_max);
 
 		m_field_id = TSingleton<PvPMgr>.instance.pvp_data.fieldid;
 
@@ -55,7 +55,7 @@ public class BattlePvPFunction : BattleFunctionBase
 		TSingleton<BattleParamMgr>.instance.setupUserMemberdata();
 
 		// 乱数の初期値
-		TSingleton<BattleParamMgr>.instance.battle_seed = TSingleton<PvPMgr>.instance.pvp_data.seed;
+		TSingleton<BattleParamMgr>.instance.seed = TSingleton<PvPMgr>.instance.pvpStartData.seed;
 
 		m_first_input_cmd = string.Empty;
 

@@ -22,7 +22,7 @@ namespace battle
     	{
     		// Unlike the log-replay version, this sets no max turn and no seed and leaves the
     		// operate mode unchanged; only the command and dead-bit arrays are reset.
-    		m_field_id = TSingleton<PvPMgr>.instance.online_pvp_data.fieldid;
+    		m_field_id = TSingleton<PvPMgr>.instance.pvpOnlineEntryData.fieldid;
     
     		// 自分
     		BattleDefs.setSelfMemberType(TSingleton<PvPsvMgr>.instance.self_member_type);

@@ -956,7 +956,7 @@ namespace battle
 					Enemy target = (TMonoBehaviourSingleton<EnemySet>.Inst != null) ? TMonoBehaviourSingleton<EnemySet>.Inst.getEnemyForMemberType(type) : null;
 					if (target != null)
 					{
-						target.member.charge.role_id = -1;
+						target.status.charge.role_id = -1;
 					}
 					break;
 				}
@@ -1070,7 +1070,7 @@ namespace battle
 					Enemy target = (TMonoBehaviourSingleton<EnemySet>.Inst != null) ? TMonoBehaviourSingleton<EnemySet>.Inst.getEnemyForMemberType(type) : null;
 					if (target != null)
 					{
-						target.member.charge.role_id = res_cmd[2];
+						target.status.charge.role_id = res_cmd[2];
 					}
 					break;
 				}

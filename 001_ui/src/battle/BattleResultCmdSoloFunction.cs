@@ -56,7 +56,7 @@ namespace battle
 					// SPHR選択状態の場合は終了しない
 					if (TMonoBehaviourSingleton<ui.battle.SphrSelectWindow>.I != null &&
 						TMonoBehaviourSingleton<ui.battle.SphrSelectWindow>.I.isSphrSelectStatus() &&
-						false == TSingleton<BattleParamMgr>.I.isEnd()) {
+						false == TSingleton<BattleParamMgr>.I.is_sequence_end) {
 						return;
 					}
 
@@ -227,7 +227,7 @@ namespace battle
 			if(string.IsNullOrEmpty(m_res_cmd_grp_name))
 			{
 				// バトル終了演出の開始
-				if(TSingleton<BattleParamMgr>.I.isEnd())
+				if(TSingleton<BattleParamMgr>.I.is_sequence_end)
 				{
 					TSingleton<BattleDirectionMgr>.I.notifyBattleEnd();
 					return;
@@ -258,7 +258,7 @@ namespace battle
 				}
 
 				// バトル終了でない時だけ処理する
-				if(!TSingleton<BattleParamMgr>.I.isEnd()
+				if(!TSingleton<BattleParamMgr>.I.is_sequence_end
 					&& !TSingleton<BattleParamMgr>.I.isBattleContinueWait())
 				{
 					DisableCanDoNextPhase();

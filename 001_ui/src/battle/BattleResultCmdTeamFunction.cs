@@ -154,7 +154,7 @@ namespace battle
 
 			if(string.IsNullOrEmpty(m_res_cmd_grp_name))
 			{
-				if(TSingleton<BattleParamMgr>.I.isEnd())
+				if(TSingleton<BattleParamMgr>.I.is_sequence_end)
 				{
 					// There is no return here, so the finish of the last group is still sent after
 					// the battle end direction starts.

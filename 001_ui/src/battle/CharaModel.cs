@@ -105,7 +105,7 @@ namespace battle
 			this.m_chr_equip = model.GetComponentInChildren<chr.ChrEquipController>();
 			// Assumes the model has a ChrModel child; without one this throws after the control
 			// was already added.
-			this.m_chr_model.ࢢ = model_id;
+			this.m_chr_model.model_type = model_id;
 
 			return true;
 		}
@@ -215,13 +215,13 @@ namespace battle
 				{
 					// Without idl the loaded object is skipped but still counted, so the end
 					// callback still runs.
-					if (this.m_control.idl != null)
+					if (this.m_control.attachControl != null)
 					{
 						GameObject attach_obj = UnityEngine.Object.Instantiate(obj) as GameObject;
 						var outline = attach_obj.GetComponent<ToonOutlineControl>();
 						// Outline control is removed from attached items before attaching.
 						if (outline != null) { UnityEngine.Object.Destroy(outline); }
-						this.m_control.idl.AddAttach(attach_node, attach_obj, is_active);
+						this.m_control.attachControl.AddAttach(attach_node, attach_obj, is_active);
 					}
 
 					--load_count;
@@ -229,9 +229,9 @@ namespace battle
 					{
 						// The node list is rebuilt after all attachments are parented, so their
 						// nodes can be looked up.
-						if (this.m_control.ࣂ.ࡏ != null)
+						if (this.m_control.modelAnimation.model_nodelist != null)
 						{
-							this.m_control.ࣂ.ࡏ.SetNodeList();
+							this.m_control.modelAnimation.model_nodelist.SetNodeList();
 						}
 						if (end_callback != null) { end_callback(); }
 					}

@@ -71,7 +71,7 @@ namespace battle
             foreach (CharaModel charaModel in m_CharaModelList)
             {
                 // Drops only the animation clips; the models stay in the list.
-                charaModel.model_animation_.ClearAnimeClip();
+                charaModel.Control.ClearAnimeClip();
             }
         }
 

@@ -26,25 +26,25 @@ namespace card_inve {
         // public function
         public virtual bool Initialize(InventoryUI in_inventoryUI, MoneyDisplayUpdater.PriceType in_price_type,  bool in_menu = false) {
             inventoryUI = in_inventoryUI;
-            inventoryUI.moneyUpdater.type = in_price_type;
+            inventoryUI.moneyUpdater.Type = in_price_type;
             this.isOpenInventoryMenu = in_menu;
 
             // Toggle indices follow the tabs: 0 cards, 1 materials, 2 warehouse, 3 spheres, 4
             // buddies. The predicates are virtual, so each state decides which tabs are usable.
-            this.inventoryUI.viewChangeToggleGroup.SetToggleState( 1, (this.IsMaterialChangeable())    ? ui.common.ToggleState.Enable : ui.common.ToggleState.Disable, false );
-            this.inventoryUI.viewChangeToggleGroup.SetToggleState( 4, (this.IsBuddySelectable())       ? ui.common.ToggleState.Enable : ui.common.ToggleState.Disable, false );
-            this.inventoryUI.viewChangeToggleGroup.SetToggleState( 3, (this.IsSphereSelectable())         ? ui.common.ToggleState.Enable : ui.common.ToggleState.Disable, false );
+            this.inventoryUI.viewChangeToggleGroup.SetToggleState( 1, (this.IsMaterialChangeable())    ? ui.common.ToggleState.Unselected : ui.common.ToggleState.Disable, false );
+            this.inventoryUI.viewChangeToggleGroup.SetToggleState( 4, (this.IsBuddySelectable())       ? ui.common.ToggleState.Unselected : ui.common.ToggleState.Disable, false );
+            this.inventoryUI.viewChangeToggleGroup.SetToggleState( 3, (this.IsSphereSelectable())         ? ui.common.ToggleState.Unselected : ui.common.ToggleState.Disable, false );
             // Feature flag bit 128 gates the sphere tab on the user's unlock bit 32768; with the
             // gate on and the bit clear, the sphere toggle is forced off even if
             // IsSphereSelectable returned true. This must run after the toggle 3 line above or
             // that line would override it.
             if( GameMgr.instance != null && (GameMgr.instance.featureFlags & 128) != 0 ){
-                if( (GameMgr.instance.userStatus.unlock_feature_flag & 32768) == 0 ){
+                if( (GameMgr.instance.NotificationInfo.unlock_feature_flag & 32768) == 0 ){
                     this.inventoryUI.viewChangeToggleGroup.SetToggleState( 3, ui.common.ToggleState.Disable, false );
                 }
             }
-            this.inventoryUI.viewChangeToggleGroup.SetToggleState( 0, (this.IsCardSelectable())        ? ui.common.ToggleState.Enable : ui.common.ToggleState.Disable, false );
-            this.inventoryUI.viewChangeToggleGroup.SetToggleState( 2, (this.IsWarehouseSelectable())   ? ui.common.ToggleState.Enable : ui.common.ToggleState.Disable, false );
+            this.inventoryUI.viewChangeToggleGroup.SetToggleState( 0, (this.IsCardSelectable())        ? ui.common.ToggleState.Unselected : ui.common.ToggleState.Disable, false );
+            this.inventoryUI.viewChangeToggleGroup.SetToggleState( 2, (this.IsWarehouseSelectable())   ? ui.common.ToggleState.Unselected : ui.common.ToggleState.Disable, false );
 
             return true;
         }
@@ -186,16 +186,16 @@ namespace card_inve {
                     this.inventoryUI.numTitleLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 50, 31);
                     break;
                 case InventoryViewMode.Sphere:
-                    CardMgr.CardShowData sphr_data = CardMgr.instance.showData;
+                    CardMgr.CardShowData sphr_data = CardMgr.instance.cardshow_data;
                     // A null sphere array counts as 0 held, not an error; the buddy case below
                     // works the same way.
-                    num = (sphr_data.sphrs == null) ? 0 : sphr_data.sphrs.Length;
+                    num = (sphr_data.sphr_list == null) ? 0 : sphr_data.sphr_list.Count;
                     max = userinfo.sphr_max;
                     this.inventoryUI.numTitleLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 50, 30);
                     break;
                 case InventoryViewMode.Buddy:
-                    CardMgr.CardShowData buddy_data = CardMgr.instance.showData;
-                    num = (buddy_data.buddies == null) ? 0 : buddy_data.buddies.Length;
+                    CardMgr.CardShowData buddy_data = CardMgr.instance.cardshow_data;
+                    num = (buddy_data.buddy_list == null) ? 0 : buddy_data.buddy_list.Count;
                     max = userinfo.buddy_max;
                     this.inventoryUI.numTitleLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 50, 30);
                     break;
@@ -211,7 +211,7 @@ namespace card_inve {
             }
             this.SetInformationText(in_view_mode);
             this.inventoryUI.subTitle.ChangeTitle((int)in_view_mode);
-            this.inventoryUI.info_lbl_changer.updateColor(CardInventorySettings.instance.mode);
+            this.inventoryUI.info_lbl_changer.updateColor(CardInventorySettings.instance.invenKind);
         }
 
         /// <summary>表示モードを変更.</summary>
@@ -452,33 +452,33 @@ namespace card_inve {
 			long base_uniq_id = (instance.selectedDataList.Count == 0) ? 0 : instance.selectedDataList[0].uniqId;
 			// Buddy bases use their own price formula; for the others the sphere flag picks the
 			// rate. The count passed is the number of selected materials.
-			this.inventoryUI.moneyUpdater.UpdateMoneyDisp((pool.isBuddyBase) ? (FusionCalculator.CalcBuddyExpPrice(base_uniq_id, pool.selectedList.Count)) : (FusionCalculator.CalcExpPrice(base_uniq_id, pool.selectedList.Count, pool.isSphereBase)));
+			this.inventoryUI.moneyUpdater.UpdateMoneyDisp((pool.IsBuddy) ? (FusionCalculator.CalcBuddyExpPrice(base_uniq_id, pool.ExpMaterialList.Count)) : (FusionCalculator.CalcExpPrice(base_uniq_id, pool.ExpMaterialList.Count, pool.IsSphere)));
 			CardMgr card_mgr = CardMgr.instance;
-			switch (pool.baseType)
+			switch (pool.BaseType)
 			{
 				case CardFusionDataPool.BASE_TYPE.SPHERE:
 					SphrInfo sphr_info = card_mgr.GetSphereInfo(base_uniq_id);
 					// Sphere and card bases pass the sphere ids and null for buddies; the buddy
 					// branch passes them the other way round. CalcAddExp takes four parallel
 					// arrays.
-					this.inventoryUI.levelUpdater.UpdateLevelDisplay(sphr_info, FusionCalculator.CalcAddExp(pool.materials.Select((CardInventorySettings.SelectedData in_data) => in_data.uniqId).ToArray(), pool.materials.Select((CardInventorySettings.SelectedData in_data) => in_data.cardId).ToArray(), pool.selectedList.Select((CardInventorySettings.SelectedData in_data) => in_data.sphrId).ToArray(), null));
+					this.inventoryUI.levelUpdater.UpdateLevelDisplay(sphr_info, FusionCalculator.CalcAddExp(pool.ExpMaterialArray.Select((CardInventorySettings.SelectedData in_data) => in_data.uniqId).ToArray(), pool.ExpMaterialArray.Select((CardInventorySettings.SelectedData in_data) => in_data.cardId).ToArray(), pool.ExpMaterialList.Select((CardInventorySettings.SelectedData in_data) => in_data.sphrId).ToArray(), null));
 					break;
 				case CardFusionDataPool.BASE_TYPE.BUDDY:
 					BuddyInfo buddy_info = card_mgr.GetBuddyInfo(base_uniq_id);
-					this.inventoryUI.levelUpdater.UpdateLevelDisplay(buddy_info, FusionCalculator.CalcAddExp(pool.materials.Select((CardInventorySettings.SelectedData in_data) => in_data.uniqId).ToArray(), pool.materials.Select((CardInventorySettings.SelectedData in_data) => in_data.cardId).ToArray(), null, pool.selectedList.Select((CardInventorySettings.SelectedData in_data) => in_data.buddyId).ToArray()));
+					this.inventoryUI.levelUpdater.UpdateLevelDisplay(buddy_info, FusionCalculator.CalcAddExp(pool.ExpMaterialArray.Select((CardInventorySettings.SelectedData in_data) => in_data.uniqId).ToArray(), pool.ExpMaterialArray.Select((CardInventorySettings.SelectedData in_data) => in_data.cardId).ToArray(), null, pool.ExpMaterialList.Select((CardInventorySettings.SelectedData in_data) => in_data.buddyId).ToArray()));
 					break;
 				default:
 					CardInfo card_info = card_mgr.GetCardInfoFromUniqID(base_uniq_id);
-					this.inventoryUI.levelUpdater.UpdateLevelDisplay(card_info, FusionCalculator.CalcAddExp(pool.materials.Select((CardInventorySettings.SelectedData in_data) => in_data.uniqId).ToArray(), pool.materials.Select((CardInventorySettings.SelectedData in_data) => in_data.cardId).ToArray(), pool.selectedList.Select((CardInventorySettings.SelectedData in_data) => in_data.sphrId).ToArray(), null));
+					this.inventoryUI.levelUpdater.UpdateLevelDisplay(card_info, FusionCalculator.CalcAddExp(pool.ExpMaterialArray.Select((CardInventorySettings.SelectedData in_data) => in_data.uniqId).ToArray(), pool.ExpMaterialArray.Select((CardInventorySettings.SelectedData in_data) => in_data.cardId).ToArray(), pool.ExpMaterialList.Select((CardInventorySettings.SelectedData in_data) => in_data.sphrId).ToArray(), null));
 					List<CardInfo> list = new List<CardInfo>();
 					int i = 0;
-					for (int count = pool.materials.Length; i < count; i++)
+					for (int count = pool.ExpMaterialArray.Length; i < count; i++)
 					{
 						// Entries with card id 0 are left out of the fame calculation, so the fame
 						// gain comes only from real card materials.
-						if (pool.materials[i].cardId != 0)
+						if (pool.ExpMaterialArray[i].cardId != 0)
 						{
-							CardInfo cardinfo = CardUtility.GetCardInfoFromID(pool.materials[i].uniqId, pool.materials[i].cardId, 0);
+							CardInfo cardinfo = CardUtility.GetCardInfoFromID(pool.ExpMaterialArray[i].uniqId, pool.ExpMaterialArray[i].cardId, 0);
 							list.Add(cardinfo);
 						}
 					}
@@ -626,25 +626,25 @@ namespace card_inve {
 		{
 			base.UpdateInventory(in_view_mode);
 			CardFusionDataPool pool = CardFusionDataPool.instance;
-			long base_uniq_id = pool.baseUniqId;
+			long base_uniq_id = pool.ExpBaseUniqueID;
 			CardInventorySettings instance = CardInventorySettings.instance;
 			// Here the base comes from the fusion pool and the count from the current selection;
 			// ExpBaseSelectState does it the other way round.
-			this.inventoryUI.moneyUpdater.UpdateMoneyDisp((pool.isBuddyBase) ? (FusionCalculator.CalcBuddyExpPrice(base_uniq_id, instance.selectedDataList.Count)) : (FusionCalculator.CalcExpPrice(base_uniq_id, instance.selectedDataList.Count, pool.isSphereBase)));
+			this.inventoryUI.moneyUpdater.UpdateMoneyDisp((pool.IsBuddy) ? (FusionCalculator.CalcBuddyExpPrice(base_uniq_id, instance.selectedDataList.Count)) : (FusionCalculator.CalcExpPrice(base_uniq_id, instance.selectedDataList.Count, pool.IsSphere)));
 			CardMgr card_mgr = CardMgr.instance;
-			switch (pool.baseType)
+			switch (pool.BaseType)
 			{
 				case CardFusionDataPool.BASE_TYPE.SPHERE:
 					SphrInfo sphr_info = card_mgr.GetSphereInfo(base_uniq_id);
-					this.inventoryUI.levelUpdater.UpdateLevelDisplay(sphr_info, FusionCalculator.CalcAddExp(instance.uniqIds, instance.cardIds, instance.sphrIds, null));
+					this.inventoryUI.levelUpdater.UpdateLevelDisplay(sphr_info, FusionCalculator.CalcAddExp(instance.selectUniqIDList, instance.selectCardIDList, instance.selectSphereIDList, null));
 					break;
 				case CardFusionDataPool.BASE_TYPE.BUDDY:
 					BuddyInfo buddy_info = card_mgr.GetBuddyInfo(base_uniq_id);
-					this.inventoryUI.levelUpdater.UpdateLevelDisplay(buddy_info, FusionCalculator.CalcAddExp(instance.uniqIds, instance.cardIds, instance.sphrIds, instance.buddyIds));
+					this.inventoryUI.levelUpdater.UpdateLevelDisplay(buddy_info, FusionCalculator.CalcAddExp(instance.selectUniqIDList, instance.selectCardIDList, instance.selectSphereIDList, instance.selectBuddyIDList));
 					break;
 				default:
 					CardInfo card_info = card_mgr.GetCardInfoFromUniqID(base_uniq_id);
-					this.inventoryUI.levelUpdater.UpdateLevelDisplay(card_info, FusionCalculator.CalcAddExp(instance.uniqIds, instance.cardIds, null, null));
+					this.inventoryUI.levelUpdater.UpdateLevelDisplay(card_info, FusionCalculator.CalcAddExp(instance.selectUniqIDList, instance.selectCardIDList, null, null));
 					List<CardInfo> list = new List<CardInfo>();
 					int i = 0;
 					// Unlike ExpBaseSelectState, no entry is skipped here: every selected entry
@@ -680,7 +680,7 @@ namespace card_inve {
 			// Card tab is usable with a card base, with nothing chosen yet, or with no base and
 			// only non-sphere, non-buddy materials, so a sphere or buddy pick locks the card tab
 			// out.
-			return (pool.isCardBase && pool.baseUniqId != 0L) || ((pool.baseUniqId == 0L && pool.materials.Length == 0) || (pool.baseUniqId == 0L && pool.materials.Length != 0 && !pool.hasSphereMaterial && !pool.hasBuddyMaterial));
+			return (pool.IsCard && pool.ExpBaseUniqueID != 0L) || ((pool.ExpBaseUniqueID == 0L && pool.ExpMaterialArray.Length == 0) || (pool.ExpBaseUniqueID == 0L && pool.ExpMaterialArray.Length != 0 && !pool.hasSphereMaterial && !pool.hasBuddyMaterial));
 		}
 
 		public override bool IsMaterialChangeable()
@@ -689,7 +689,7 @@ namespace card_inve {
 			// When feature flag bit 128 is clear, any chosen base allows materials; when it is
 			// set, a sphere base blocks material view and, with no base, sphere materials already
 			// chosen block it too.
-			return (GameMgr.instance != null && (GameMgr.instance.featureFlags & 128) == 0) ? (pool.baseUniqId != 0L) || ((pool.baseUniqId == 0L && pool.materials.Length == 0)) : ((!pool.isSphereBase && pool.baseUniqId != 0L) || ((pool.baseUniqId == 0L && pool.materials.Length == 0) || (pool.baseUniqId == 0L && pool.materials.Length != 0 && !pool.hasSphereMaterial)));
+			return (GameMgr.instance != null && (GameMgr.instance.featureFlags & 128) == 0) ? (pool.ExpBaseUniqueID != 0L) || ((pool.ExpBaseUniqueID == 0L && pool.ExpMaterialArray.Length == 0)) : ((!pool.IsSphere && pool.ExpBaseUniqueID != 0L) || ((pool.ExpBaseUniqueID == 0L && pool.ExpMaterialArray.Length == 0) || (pool.ExpBaseUniqueID == 0L && pool.ExpMaterialArray.Length != 0 && !pool.hasSphereMaterial)));
 		}
 
 		public override bool IsWarehouseSelectable()
@@ -697,7 +697,7 @@ namespace card_inve {
 			CardFusionDataPool pool = CardFusionDataPool.instance;
 			// Same condition as IsCardSelectable, so the card and warehouse tabs are always
 			// enabled or disabled together.
-			return (pool.isCardBase && pool.baseUniqId != 0L) || ((pool.baseUniqId == 0L && pool.materials.Length == 0) || (pool.baseUniqId == 0L && pool.materials.Length != 0 && !pool.hasSphereMaterial && !pool.hasBuddyMaterial));
+			return (pool.IsCard && pool.ExpBaseUniqueID != 0L) || ((pool.ExpBaseUniqueID == 0L && pool.ExpMaterialArray.Length == 0) || (pool.ExpBaseUniqueID == 0L && pool.ExpMaterialArray.Length != 0 && !pool.hasSphereMaterial && !pool.hasBuddyMaterial));
 		}
 
 		public override bool IsSphereSelectable()
@@ -706,7 +706,7 @@ namespace card_inve {
 			// Unlike the card test, a selected base of another type does not matter here: sphere
 			// materials with no buddy materials enable the tab. With no base and no materials the
 			// tab is disabled.
-			return (pool.isSphereBase && pool.baseUniqId != 0L) || (pool.materials.Length != 0 && pool.hasSphereMaterial && !pool.hasBuddyMaterial);
+			return (pool.IsSphere && pool.ExpBaseUniqueID != 0L) || (pool.ExpMaterialArray.Length != 0 && pool.hasSphereMaterial && !pool.hasBuddyMaterial);
 		}
 
 		public override bool IsBuddySelectable()
@@ -714,7 +714,7 @@ namespace card_inve {
 			CardFusionDataPool pool = CardFusionDataPool.instance;
 			// Mirror of IsSphereSelectable: buddy materials present and no sphere materials, or a
 			// buddy base chosen.
-			return (pool.isBuddyBase && pool.baseUniqId != 0L) || (pool.materials.Length != 0 && !pool.hasSphereMaterial && pool.hasBuddyMaterial);
+			return (pool.IsBuddy && pool.ExpBaseUniqueID != 0L) || (pool.ExpMaterialArray.Length != 0 && !pool.hasSphereMaterial && pool.hasBuddyMaterial);
 		}
 
 		public override void SetInformationText(InventoryViewMode in_view_mode)
@@ -802,19 +802,19 @@ namespace card_inve {
 			CardFusionDataPool pool = CardFusionDataPool.instance;
 			// The tab is usable only when the fusion base matches its type, so evolution materials
 			// must be the same kind as the base.
-			return pool != null && pool.isSphereBase && true;
+			return pool != null && pool.IsSphere && true;
 		}
 
 		public override bool IsBuddySelectable()
 		{
 			CardFusionDataPool pool = CardFusionDataPool.instance;
-			return pool != null && pool.isBuddyBase && true;
+			return pool != null && pool.IsBuddy && true;
 		}
 
 		public override bool IsCardSelectable()
 		{
 			CardFusionDataPool pool = CardFusionDataPool.instance;
-			return pool != null && pool.isCardBase && true;
+			return pool != null && pool.IsCard && true;
 		}
 
 		public override bool IsWarehouseSelectable()

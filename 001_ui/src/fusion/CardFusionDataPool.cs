@@ -83,6 +83,16 @@ namespace fusion
 		{
 			get{ return ExpMaterialList.FindIndex( w => w.isObstacle ) >= 0; }
 		}
+		// 経験値強化:スフィア強化用の素材を含むか
+		public bool hasSphereMaterial
+		{
+			get{ return ExpMaterialList.FindIndex( w => w.isSphereSerialID || CardMgr.instance.isSphereMaterialCard( w.cardSerialID ) ) >= 0; }
+		}
+		// 経験値強化:あくまAI強化用の素材を含むか
+		public bool hasBuddyMaterial
+		{
+			get{ return ExpMaterialList.FindIndex( w => w.isBuddySerialID || CardMgr.instance.isBuddyMaterialCard( w.cardSerialID ) ) >= 0; }
+		}
 		public void RemoveExpMaterial( int num )
 		{
 			if( num < 0 )

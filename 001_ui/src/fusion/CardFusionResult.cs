@@ -381,7 +381,7 @@ namespace fusion
 
                         // Taps are routed to this state's onClick; onClick only reacts in SKILL
                         // and STATUS, so taps during transitions are ignored.
-                        m_ui_desc.m_touch_screen.yielder = onClick;
+                        m_ui_desc.m_touch_screen.Callback = onClick;
                         m_ui_desc.m_touch_screen.show();
 
                         m_current_step = Step.SKILL;
@@ -391,7 +391,7 @@ namespace fusion
                         m_ui_desc.m_skill_obj.SetActive(false);
                         m_ui_desc.m_status_anim.Play("FusionRe_Status_In_00");
 
-                        m_ui_desc.m_touch_screen.yielder = onClick;
+                        m_ui_desc.m_touch_screen.Callback = onClick;
                         m_ui_desc.m_touch_screen.show();
 
                         m_current_step = Step.STATUS;
@@ -458,7 +458,7 @@ namespace fusion
                         // or Dispose.
                         TSingleton<EffectMgr>.safeInstance.create2DAsync("ef_Cmn_FameComplete00", Global.ANCHOR.C, Global.LAYER.N, 0.0f, fx => { m_fame_max_fx = fx; });
 
-                        m_ui_desc.m_touch_screen.yielder = onClick;
+                        m_ui_desc.m_touch_screen.Callback = onClick;
                         m_ui_desc.m_card_icon.gameObject.SetActive(true);
                         m_ui_desc.m_touch_screen.show();
 

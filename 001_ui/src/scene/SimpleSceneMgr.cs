@@ -197,6 +197,9 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   public int   currentSceneID { get{ return (m_now_scene_id); } }
   /// <summary> 現在遷移しているか </summary>
   public bool isChanging { get { return m_step == STEP.NONE; } }
+  /// <summary> このフレームの時点でシーン切り替えの演出まで終わっているか(遷移中でなければ true) </summary>
+  public bool isRetainsEndRenditionOfThisFrame { get { return m_step == STEP.NONE; } }
+
 
 
   /*============================================================================*/

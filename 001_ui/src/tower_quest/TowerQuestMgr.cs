@@ -71,7 +71,7 @@ namespace tower_quest
 		{
 			if (TSingleton<TeamBtMgr>.instance == null) return;
 
-			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.questInfo;
+			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.mtowerQuestShow;
 
 			challengeFloor = data.floor;
 			lastBattleFloor = data.last_battle_floor;
@@ -91,7 +91,7 @@ namespace tower_quest
 			if (floor == null) return;
 
 			//	mgrのボスリストから情報を取得
-			List<TeamBtBossData> bossList = mgr.groupList;
+			List<TeamBtBossData> bossList = mgr.mbossList;
 			int nBoss = -1;
 			for (int i = 0; i < bossList.Count; i++)
 			{
@@ -127,7 +127,7 @@ namespace tower_quest
 			TeamBtMgr mgr = TSingleton<TeamBtMgr>.instance;
 			if (mgr == null) return null;
 
-			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.questInfo;
+			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.mtowerQuestShow;
 			int rankChallnege = 0;
 
 			//	現在進行中のデータを取得
@@ -150,7 +150,7 @@ namespace tower_quest
 			TeamBtMgr mgr = TSingleton<TeamBtMgr>.instance;
 			if (mgr == null) return false;
 
-			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.questInfo;
+			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.mtowerQuestShow;
 			// A floor of 0 means there is no current challenge; questInfo is assumed non-null
 			// here.
 			return data.floor != 0;
@@ -167,7 +167,7 @@ namespace tower_quest
 			TeamBtMgr mgr = TSingleton<TeamBtMgr>.instance;
 			if (mgr == null) return null;
 
-			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.questInfo;
+			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.mtowerQuestShow;
 			return data == null ? null : data.floors
 				.FirstOrDefault(d => d.floor == floor);
 		}
@@ -177,7 +177,7 @@ namespace tower_quest
 			TeamBtMgr mgr = TSingleton<TeamBtMgr>.instance;
 			if (mgr == null) return null;
 
-			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.questInfo;
+			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.mtowerQuestShow;
 			if (data == null) return null;
 
 			// Floors below 1 mean there is no active challenge.
@@ -192,7 +192,7 @@ namespace tower_quest
 			TeamBtMgr mgr = TSingleton<TeamBtMgr>.instance;
 			if (mgr == null) return null;
 
-			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.questInfo;
+			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.mtowerQuestShow;
 			// Highest floor first, so index 0 is the top floor of that rank.
 			return data.floors
 				.OrderByDescending(a => a.floor)
@@ -226,7 +226,7 @@ namespace tower_quest
 			TeamBtMgr mgr = TSingleton<TeamBtMgr>.instance;
 			if (mgr == null) return null;
 
-			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.questInfo;
+			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.mtowerQuestShow;
 			return (data != null && data.win != null && 0 < data.win.Length) ? data.win[0] : null;
 		}
 		public TowerQuestLoseInfo GetLoseInfo()
@@ -234,7 +234,7 @@ namespace tower_quest
 			TeamBtMgr mgr = TSingleton<TeamBtMgr>.instance;
 			if ( mgr == null ) return null;
 
-			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.questInfo;
+			TowerQuestShowReceiveData data = TSingleton<TeamBtMgr>.instance.mtowerQuestShow;
 			return (data != null && data.lose != null && 0 < data.lose.Length) ? data.lose[ 0 ] : null;
 		}
 

@@ -30,11 +30,13 @@ namespace ui
 				// see the same values or the handler is left registered on the singleton.
 				if( buyCrystalWindow.mode == CmnBuyCrystalWindow.Mode.DEVICE )
 				{
+#if UNITY_ANDROID
 					if( TSingleton<SettingsMgr>.instance.settings.galbelia )
 					{
 						TMonoBehaviourSingleton<GALBELIAMgr>.instance.me_monthry_purchase_callback += this.OnMonthryPurchase;
 					}
 					else
+#endif
 					{
 						ServiceLocator<StoreMgr>.instance.monthry_purchase_callback += this.OnMonthryPurchase;
 					}
@@ -46,11 +48,13 @@ namespace ui
 			{
 				if( buyCrystalWindow.mode == CmnBuyCrystalWindow.Mode.DEVICE )
 				{
+#if UNITY_ANDROID
 					if( TSingleton<SettingsMgr>.instance.settings.galbelia )
 					{
 						TMonoBehaviourSingleton<GALBELIAMgr>.instance.me_monthry_purchase_callback -= this.OnMonthryPurchase;
 					}
 					else
+#endif
 					{
 						ServiceLocator<StoreMgr>.instance.monthry_purchase_callback -= this.OnMonthryPurchase;
 					}
@@ -136,11 +140,13 @@ namespace ui
 				var buyData = buyCrystalWindow.GetTestCrystalInfo( _index );
 				if( buyData != null )
 				{
+#if UNITY_ANDROID
 					if( TSingleton<SettingsMgr>.instance.settings.galbelia )
 					{
 						visible = TMonoBehaviourSingleton<GALBELIAMgr>.instance.IsMonthryPurchase( buyData.price );
 					}
 					else
+#endif
 					{
 						visible = ServiceLocator<StoreMgr>.instance.IsMonthryPurchase( buyData.price );
 					}

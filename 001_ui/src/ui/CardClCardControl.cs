@@ -184,7 +184,7 @@ namespace ui
 					TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
 					return false;
 				}
-				CardCsvData cardCsv = icon.cardCsvData;
+				CardCsvData cardCsv = icon.Data;
 				if( cardCsv == null ) {
 					TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
 					return false;
@@ -200,7 +200,7 @@ namespace ui
 				TMonoBehaviourSingleton<CardInfoWindow>.instance.open_end_cb += () => {
 					TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
 				};
-				TMonoBehaviourSingleton<CardInfoWindow>.instance.set( cardCsv.id );
+				TMonoBehaviourSingleton<CardInfoWindow>.instance.set( cardCsv.id, 1, 0 );
 				TMonoBehaviourSingleton<CardInfoWindow>.instance.open( CardInfoWindow.DECIDEBTN_TYPE.HOWTO_SINGLE );
 
 				return true;

@@ -76,7 +76,7 @@ namespace ui
 					// it snaps, or it is clamped into range.
 					if( m_is_press || m_is_card_press ){
 						updateTargetPress();	// Scroll Align Move.
-					} else if( isSnap ){
+					} else if( is_snap ){
 						snapItem();
 					} else {
 						// 範囲内に制限.

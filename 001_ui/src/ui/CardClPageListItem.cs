@@ -101,12 +101,12 @@ namespace ui
 
 				// 表示データがない。
 				int item_start_idx = Const.CARD_COLLECTION_MAX_PER_PAGE*index;
-				if (item_start_idx >= TSceneBaseBehaviourSingleton<CardCl>.inst.cardList.Count)
+				if (item_start_idx >= TSceneBaseBehaviourSingleton<CardCl>.inst.cardinfo_list.Count)
 				{
 					return false;
 				}
 				// 表示設定
-				List<proto.CardCollectionCardInfo> list = TSceneBaseBehaviourSingleton<CardCl>.inst.cardList;
+				List<proto.CardCollectionCardInfo> list = TSceneBaseBehaviourSingleton<CardCl>.inst.cardinfo_list;
 				for (int i = 0; i < Const.CARD_COLLECTION_MAX_PER_PAGE; i++)
 				{
 					// ページに属するデータのインデックス
@@ -127,7 +127,7 @@ namespace ui
 						icon.gameObject.SetActive(true);
 						
 						// ミッションクリアか
-						if( Global.bit_and( info.state_bit, proto.enums.CardCollectionCardState.ON )){
+						if( Global.bit_and( info.state_bit, 0 )){
 							v_icon_change.color = UnityEngine.Color.white;			// 色元に戻す
 						}
 						else{

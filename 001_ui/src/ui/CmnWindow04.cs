@@ -103,15 +103,15 @@ public class CmnWindow04 : CmnWindowBase	{
 				var wnd = dialog_obj.GetComponent<CmnWindow04>();
 
 				GameObject.DontDestroyOnLoad(dialog_obj);
-				proto.UserInfo ui = GameMgr.getIns().getUserInfo();
+				proto.UserInfo ui = GameMgr.getIns().User;
 
-				wnd.SetTitleText(StrTable.getString(StrTable.MAIN_ID.ERROR_MSG, 20, 1));
+				wnd.SetTitleText(StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 20, 1));
 				// The current count and the maximum are formatted into the body text, for example
 				// 300 and 300.
-				wnd.SetBodyText(StrTable.format(StrTable.MAIN_ID.ERROR_MSG, 20, 2, ui.card_num, ui.card_max));
-				wnd.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.ERROR_MSG, 20, 3));
-				wnd.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.ERROR_MSG, 20, 4));
-				wnd.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.ERROR_MSG, 20, 5));
+				wnd.SetBodyText(StrTable.format(StrTable.MAIN_ID.CARD_COMMON, 20, 2, ui.card_num, ui.card_max));
+				wnd.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 20, 3));
+				wnd.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 20, 4));
+				wnd.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 20, 5));
 
 				wnd.onLeftButtonFunc += () => {
 					wnd.Close();
@@ -159,13 +159,13 @@ public class CmnWindow04 : CmnWindowBase	{
 				var wnd = dialog_obj.GetComponent<CmnWindow04>();
 
 				GameObject.DontDestroyOnLoad(dialog_obj);
-				proto.UserInfo ui = GameMgr.getIns().getUserInfo();
+				proto.UserInfo ui = GameMgr.getIns().User;
 
-				wnd.SetTitleText(StrTable.getString(StrTable.MAIN_ID.ERROR_MSG, 20, 1));
-				wnd.SetBodyText(StrTable.format(StrTable.MAIN_ID.ERROR_MSG, 20, 42, ui.sphr_num, ui.sphr_max));
-				wnd.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.ERROR_MSG, 20, 3));
-				wnd.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.ERROR_MSG, 20, 4));
-				wnd.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.ERROR_MSG, 20, 5));
+				wnd.SetTitleText(StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 20, 1));
+				wnd.SetBodyText(StrTable.format(StrTable.MAIN_ID.CARD_COMMON, 20, 42, ui.sphr_num, ui.sphr_max));
+				wnd.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 20, 3));
+				wnd.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 20, 4));
+				wnd.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 20, 5));
 
 				wnd.onLeftButtonFunc += () => {
 					wnd.Close();
@@ -209,13 +209,13 @@ public class CmnWindow04 : CmnWindowBase	{
 				var wnd = dialog_obj.GetComponent<CmnWindow04>();
 
 				GameObject.DontDestroyOnLoad(dialog_obj);
-				proto.UserInfo ui = GameMgr.getIns().getUserInfo();
+				proto.UserInfo ui = GameMgr.getIns().User;
 
-				wnd.SetTitleText(StrTable.getString(StrTable.MAIN_ID.ERROR_MSG, 20, 1));
-				wnd.SetBodyText(StrTable.format(StrTable.MAIN_ID.ERROR_MSG, 20, 52, ui.buddy_num, ui.buddy_max));
-				wnd.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.ERROR_MSG, 20, 3));
-				wnd.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.ERROR_MSG, 20, 4));
-				wnd.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.ERROR_MSG, 20, 5));
+				wnd.SetTitleText(StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 20, 1));
+				wnd.SetBodyText(StrTable.format(StrTable.MAIN_ID.CARD_COMMON, 20, 52, ui.buddy_num, ui.buddy_max));
+				wnd.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 20, 3));
+				wnd.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 20, 4));
+				wnd.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 20, 5));
 
 				wnd.onLeftButtonFunc += () => {
 					wnd.Close();

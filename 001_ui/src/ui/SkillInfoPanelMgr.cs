@@ -11,6 +11,8 @@ namespace ui
     public class SkillInfoPanelMgr : TSingleton<SkillInfoPanelMgr>
     {
       public Vector3 basePos { get; set; }
+      // Position correction the skill info panel last applied; other panels add the same offset.
+      public Vector3 revise { get; set; }
       private bool m_initialized = false;
       private SkillInfoPanel m_skillinfopanel = null;
       private HoldSkillInfoPanel m_hold_skillinfopanel = null;

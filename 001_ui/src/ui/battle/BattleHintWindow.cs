@@ -30,7 +30,7 @@ namespace ui.battle
         /// This is only true while the window is open or opening; it does not read the
         /// timed-display flag.
         /// </summary>
-        public bool isConstantTimeDisplay { get { return isOpenedOrOpening; } }
+        public bool isConstantTimeDisplay { get { return isOpened; } }
 
         protected override void OnDestroy()
         {
@@ -126,7 +126,7 @@ namespace ui.battle
         public void setIconID(int char_id, int face_id)
         {
             // Icons are not swapped while the window is visible.
-            if (isOpenedOrOpening)
+            if (isOpened)
             {
                 return;
             }

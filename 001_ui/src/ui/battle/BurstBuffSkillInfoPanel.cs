@@ -141,14 +141,14 @@ namespace ui.battle
 			{
 				// Each item is placed one previous-item height below the last, so the items stack
 				// in order of m_index.
-				currentitem.transform.localPosition = new Vector3(currentitem.transform.localPosition.x, previtem.transform.localPosition.y - previtem.height, currentitem.transform.localPosition.z);
+				currentitem.transform.localPosition = new Vector3(currentitem.transform.localPosition.x, previtem.transform.localPosition.y - previtem.BaseHeightWithLiconeOffset, currentitem.transform.localPosition.z);
 			}
 
 			// 項目アイテムに説明文を挿入する.
 			currentitem.setExplan(explan, m_skillexplan_lbl_line_h, m_skillexplan_lbl_line_subcount);
 
 			// 背景を広げる.
-			m_bg.transform.localScale = new Vector3(m_bg.transform.localScale.x, m_bg.transform.localScale.y + currentitem.height, m_bg.transform.localScale.z);
+			m_bg.transform.localScale = new Vector3(m_bg.transform.localScale.x, m_bg.transform.localScale.y + currentitem.BaseHeightWithLiconeOffset, m_bg.transform.localScale.z);
 		}
 
 		//===========================================================

@@ -53,7 +53,7 @@ namespace ui.battle
 				{
 					m_img.enabled = true;
 				}
-			});
+			}, this);
 
 			// 線の表示切り替え
 			m_line_obj.SetActive(index > 0);

@@ -67,7 +67,7 @@ namespace ui.battle
 
 		public override void update()
 		{
-			if ( itu )
+			if ( isShow )
 			{
 				// プレスしてなかったら隠す
 				if ( !TSingleton<InputMgr>.ࠚ.isPress() )
@@ -293,7 +293,7 @@ namespace ui.battle
 			if ( m_bg == null )	return;
 
 			// The offset is added on every call, not assigned.
-			transform.localPosition = transform.localPosition + TSingleton<SkillInfoPanelMgr>.jcu.idv;
+			transform.localPosition = transform.localPosition + TSingleton<SkillInfoPanelMgr>.jcu.revise;
 		}
 
 		// ページ切り替わりアニメーション

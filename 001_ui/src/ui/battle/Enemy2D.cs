@@ -90,7 +90,7 @@ public class Enemy2D : Enemy {
 
             // The per-slot offset is added after the snap to the top anchor; in the other order
             // the snap would wipe out the offset.
-            m_hpset.transform.localPosition += EnemySet.instance.kanban_pos_config.poss[global::battle.BattleDefs.getEnemyMemberTypeIndex(member_type)].hpset;
+            m_hpset.transform.localPosition += EnemySet.instance.uiposData.poss[global::battle.BattleDefs.getEnemyMemberTypeIndex(member_type)].hpset;
 
             // A trance gauge limit of zero means the bar is built without a trance gauge.
             m_hpset.initialize(m_member_data.enemy.is_boss,m_member_data.battle_param.hp,m_member_data.battle_param.hp_max.param,m_member_data.enemy.hp_bar_num,
@@ -99,7 +99,7 @@ public class Enemy2D : Enemy {
             m_hpset.setAttr(m_member_data.attr);
         }
 
-        m_base_data.target.target_data = TSingleton<EnemyTargetDataContainer>.instance.getEnemyTargetCsvData(enemy_id);
+        m_status.target.target_data = TSingleton<EnemyTargetDataContainer>.instance.getEnemyTargetCsvData(enemy_id);
 
         // Each insert goes to the front, so the lookup order ends up as the 2D folder, then the
         // shared battle folder, then earlier entries.
@@ -143,10 +143,10 @@ public class Enemy2D : Enemy {
 
     public override Vector3 getTargetRevisePos() {
         Vector3 revise = Vector3.zero;
-        if (m_base_data.target.target_data != null) {
+        if (m_status.target.target_data != null) {
             // Entry 0 of the target data holds the correction for the flat layout; the modelled
             // enemy reads entry 1.
-            revise = m_base_data.target.target_data.poss[0].e;
+            revise = m_status.target.target_data.poss[0].e;
         }
 
         return revise;
@@ -200,8 +200,8 @@ public class Enemy2D : Enemy {
         uint state = Global.convValuesToFlags(STATUS_STATE.ENTRY);
         uint mask = state;
 
-        Global.setFlags(ref m_base_data.state_flags,state,mask);
-        Global.setFlags(ref m_base_data.statedirect_flags,state,mask);
+        Global.setFlags(ref m_status.state_flags,state,mask);
+        Global.setFlags(ref m_status.statedirect_flags,state,mask);
 
         Scriptor scriptor = null;
         // Only the root member plays the entry script; parts are shown and run their own
@@ -238,7 +238,7 @@ public class Enemy2D : Enemy {
         uint mask = state;
 
         // Unlike entry, only the direction flags get the break bit.
-        Global.setFlags(ref m_base_data.statedirect_flags,state,mask);
+        Global.setFlags(ref m_status.statedirect_flags,state,mask);
 
         Scriptor scriptor = null;
 

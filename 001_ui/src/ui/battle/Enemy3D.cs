@@ -52,7 +52,7 @@ namespace ui.battle{
 
                 // The per-slot offset is added after the snap to the top anchor; in the other
                 // order the snap would wipe out the offset.
-                m_hpset.transform.localPosition += EnemySet.instance.kanban_pos_config.poss[BattleDefs.getEnemyMemberTypeIndex(member_type)].hpset;
+                m_hpset.transform.localPosition += EnemySet.instance.uiposData.poss[BattleDefs.getEnemyMemberTypeIndex(member_type)].hpset;
 
                 m_hpset.initialize(m_member_data.enemy.is_boss,m_member_data.battle_param.hp,m_member_data.battle_param.hp_max.param,m_member_data.enemy.hp_bar_num,
                     (m_member_data.enemy.trance_gauge_limit != 0 ? ENEMY_TRANCE_GAUGE_STATE.EXIST : ENEMY_TRANCE_GAUGE_STATE.NON_EXIST),m_member_data.enemy.trance_gauge_limit,

@@ -127,7 +127,7 @@ namespace ui.battle
 					// offset applies.
 					Vector3 anchor_pos = Global.getAnchor( Global.ANCHOR.T ).transform.position;
 					m_hpset.transform.position = new Vector3( m_hpset.transform.position.x , anchor_pos.y , m_hpset.transform.position.z );
-					m_hpset.transform.localPosition = m_hpset.transform.localPosition + TMonoBehaviourSingleton<EnemySet>.I.hpset_offset.poss[ btl.BattleDefs.getEnemyMemberTypeIndex( member_type ) ].hpset;
+					m_hpset.transform.localPosition = m_hpset.transform.localPosition + TMonoBehaviourSingleton<EnemySet>.I.uiposData.poss[ btl.BattleDefs.getEnemyMemberTypeIndex( member_type ) ].hpset;
 					m_hpset.initialize( false , m_member_data.battle_param.hp , m_member_data.battle_param.hp_max.param , 1 ,ENEMY_TRANCE_GAUGE_STATE.NONE , 0 , string.Empty , 0 , this );
 					m_hpset.setAttr( m_member_data.attr );
 					m_hpset.setJob( m_member_data.arthur.user_data.job_type );
@@ -221,9 +221,9 @@ namespace ui.battle
 			// missing.
 			if( pmodel != null )
 			{
-				if( pmodel.model != null )
+				if( pmodel.ModelObject != null )
 				{
-					scriptor.setValue( DIRECT_MODEL_VALUE_NAME , new ScriptorVariableBattleModel( pmodel.model.gameObject , false ) );											// モデル.
+					scriptor.setValue( DIRECT_MODEL_VALUE_NAME , new ScriptorVariableBattleModel( pmodel.ModelObject , false ) );											// モデル.
 				}
 			}
 			

@@ -92,7 +92,7 @@ public class EnemyHPSet : INSMonoBehaviour
 			Color	base_color;
 			base_color = new Color();
 			base_color = m_trancegauge_fx.BaseColor;
-			base_color.a = m_trancegauge_grp.bar_img.ࡾ.a;
+			base_color.a = m_trancegauge_grp.bar_img.color.a;
 			m_trancegauge_fx.BaseColor = base_color;
 		}
 	}
@@ -269,7 +269,7 @@ public class EnemyHPSet : INSMonoBehaviour
 
 		// Without force, the call does nothing when the state, the trance value and the overheat
 		// turn number all match what is stored.
-		if((force == false) && (state == m_trance_state) && (trance == m_trance) && (ohturn == m_trancegauge_grp.ohturn_num.ࣀ)) { return; }
+		if((force == false) && (state == m_trance_state) && (trance == m_trance) && (ohturn == m_trancegauge_grp.ohturn_num.num)) { return; }
 
 		_setTrance(state, trance, ohturn);
 		_updateTranceBar(m_trance);
@@ -285,7 +285,7 @@ public class EnemyHPSet : INSMonoBehaviour
 		m_trancegauge_grp.bar.setRange(0.0, (float)m_mtrance);
 		// The values are unchanged and only the range moved, so force is needed to get past the
 		// no-change check.
-		setTrance(m_trance_state, m_trance, m_trancegauge_grp.ohturn_num.ࣀ, true);
+		setTrance(m_trance_state, m_trance, m_trancegauge_grp.ohturn_num.num, true);
 	}
 	//覚醒ゲージの最大値と覚醒ゲージを設定する
 	public void  setTrance(ENEMY_TRANCE_GAUGE_STATE state, int trance, int mtrance, int ohturn)
@@ -428,10 +428,10 @@ public class EnemyHPSet : INSMonoBehaviour
 	// HPゲージを更新する
 	private void _updateHpBar(long hpValue)
 	{
-		if(m_hpgauge_grp.bar.ࢣ == false) { return; }
+		if(m_hpgauge_grp.bar.initialized == false) { return; }
 
 		// 今のゲージ枚数
-		long barMax = (long)m_hpgauge_grp.bar.iwc;
+		long barMax = (long)m_hpgauge_grp.bar.max;
 		// A zero or negative range, for example after a max HP of 0, leaves the bar untouched.
 		if(barMax <= 0L) { return; }
 
@@ -470,7 +470,7 @@ public class EnemyHPSet : INSMonoBehaviour
 	void _updateTranceBar(int trance)
 	{
 		if(m_trancegauge_grp.obj == null) { return; }
-		if(m_trancegauge_grp.bar.ࢣ == false) { return; }
+		if(m_trancegauge_grp.bar.initialized == false) { return; }
 
 		m_trancegauge_grp.obj.SetActive((m_trance_state != ENEMY_TRANCE_GAUGE_STATE.NONE) && true);
 
@@ -509,7 +509,7 @@ public class EnemyHPSet : INSMonoBehaviour
 			m_trancegauge_grp.bar_img.enabled = false;
 			m_trancegauge_grp.trancefont_img.enabled = false;
 			// The overheat text and turn number are shown only while the turn count is above 0.
-			if(m_trancegauge_grp.ohturn_num.ࣀ > 0) {
+			if(m_trancegauge_grp.ohturn_num.num > 0) {
 				m_trancegauge_grp.ohfont_img.enabled = true;
 				m_trancegauge_grp.ohturnfont_img.enabled = true;
 				m_trancegauge_grp.ohturn_num.setEnabledSprite(true);

@@ -161,7 +161,7 @@ namespace ui.battle
                                         if (e == null) {
                                             continue;
                                         }
-                                        int enemy_id = BattleParamMgr.instance.getEnemyID(e.memberType);
+                                        int enemy_id = BattleParamMgr.instance.getEnemyID(e.member_type);
                                         EnemyCsvData other_csv_data = enemy_container.getEnemyCsvData(enemy_id);
                                         if (other_csv_data == null || other_csv_data.size != EnemyCsvData.SIZE.P) {
                                             continue;
@@ -372,7 +372,7 @@ namespace ui.battle
         {
             for (int i = 0; i < m_enemy_list.Count; i++) {
                 Enemy enemy = m_enemy_list[i];
-                if (enemy.memberType == member_type) {
+                if (enemy.member_type == member_type) {
                     enemy.setDamage(hp, dmg_hp, dmg_hp_attr, parts_hp, parts_dmg_hp);
                 }
             }
@@ -381,7 +381,7 @@ namespace ui.battle
         {
             for (int i = 0; i < m_enemy_list.Count; i++) {
                 Enemy enemy = m_enemy_list[i];
-                if (enemy.memberType == index) {
+                if (enemy.member_type == index) {
                     return enemy;
                 }
             }
@@ -395,7 +395,7 @@ namespace ui.battle
         {
             for (int i = 0; i < m_enemy_list.Count; i++) {
                 Enemy enemy = m_enemy_list[i];
-                if (!enemy.enemyStatus.isStateDirect(Enemy.STATUS_STATE.ENTRY)) {
+                if (!enemy.status.isStateDirect(Enemy.STATUS_STATE.ENTRY)) {
                     return enemy;
                 }
             }
@@ -409,8 +409,8 @@ namespace ui.battle
         {
             for (int i = 0; i < m_enemy_list.Count; i++) {
                 Enemy enemy = m_enemy_list[i];
-                if (enemy.enemyStatus.isState(Enemy.STATUS_STATE.BREAK) &&
-                        !enemy.enemyStatus.isStateDirect(Enemy.STATUS_STATE.BREAK)) {
+                if (enemy.status.isState(Enemy.STATUS_STATE.BREAK) &&
+                        !enemy.status.isStateDirect(Enemy.STATUS_STATE.BREAK)) {
                     return enemy;
                 }
             }
@@ -496,7 +496,7 @@ namespace ui.battle
         {
             for (int i = 0; i < m_enemy_list.Count; i++) {
                 Enemy enemy = m_enemy_list[i];
-                enemy.enemyStatus.charge.initialize();
+                enemy.status.charge.initialize();
             }
             setTarget(TARGET_STATE.OFF);
             setAllTarget(TARGET_STATE.OFF);
@@ -594,7 +594,7 @@ namespace ui.battle
                 return;
             }
             m_select_enemy = enemy;
-            selectHpSet = enemy.enemyHpset;
+            selectHpSet = enemy.hpset;
         }
         public void onMouseOutTarget()
         {
@@ -616,10 +616,10 @@ namespace ui.battle
                 if (e == null) {
                     continue;
                 }
-                if (e.memberType != member_type) {
+                if (e.member_type != member_type) {
                     continue;
                 }
-                if (!e.isAlive) {
+                if (!e.is_alive) {
                     continue;
                 }
                 enemy = e;
@@ -687,7 +687,7 @@ namespace ui.battle
             if (m_select_enemy == null) {
                 return;
             }
-            if (m_select_enemy.enemyHpset == null) {
+            if (m_select_enemy.hpset == null) {
                 return;
             }
             if (m_is_create_target_fx) {
@@ -703,7 +703,7 @@ namespace ui.battle
             case BATTLE5_MODE.TEAMBATTLE:
             case BATTLE5_MODE.STORY:
             case BATTLE5_MODE.TEAMRACE:
-                size = (int)m_select_enemy.enemyData.size;
+                size = (int)m_select_enemy.enemy_csv_data.size;
                 break;
             case BATTLE5_MODE.PVP:
             case BATTLE5_MODE.PVP_ONLINE:
@@ -721,7 +721,7 @@ namespace ui.battle
             // Set before the async load so Update and onMouseOverTarget do not start a second one.
             // Every path through the callback clears it again.
             m_is_create_target_fx = true;
-            EffectMgr.instance.create2DAsync(TARGET_HP_HIGHLIGHT_FX_NAME[size], m_select_enemy.enemyHpset.gameObject.transform, 0.0f, delegate(GameObject fx) {
+            EffectMgr.instance.create2DAsync(TARGET_HP_HIGHLIGHT_FX_NAME[size], m_select_enemy.hpset.gameObject.transform, 0.0f, delegate(GameObject fx) {
                 // If the load failed or the hover ended before it completed, the highlight state
                 // is cleared and no effect is kept.
                 if (fx == null || m_select_enemy == null) {
@@ -755,7 +755,7 @@ namespace ui.battle
             if (enemy == null) {
                 return;
             }
-            if (enemy.enemyHpset == null) {
+            if (enemy.hpset == null) {
                 return;
             }
             if (!isShowTargetEffectMode()) {
@@ -769,8 +769,8 @@ namespace ui.battle
             case BATTLE5_MODE.STORY:
             case BATTLE5_MODE.TEAMRACE:
                 // Enemies without CSV data fall back to size 0.
-                if (enemy.enemyData != null) {
-                    size = (int)enemy.enemyData.size;
+                if (enemy.enemy_csv_data != null) {
+                    size = (int)enemy.enemy_csv_data.size;
                 }
                 break;
             case BATTLE5_MODE.PVP:
@@ -785,7 +785,7 @@ namespace ui.battle
             if (ACTION_FX_NAME[size].Length <= 0) {
                 return;
             }
-            EffectMgr.instance.create2DAsync(ACTION_FX_NAME[size], enemy.enemyHpset.gameObject.transform, 0.0f, delegate(GameObject fx) {
+            EffectMgr.instance.create2DAsync(ACTION_FX_NAME[size], enemy.hpset.gameObject.transform, 0.0f, delegate(GameObject fx) {
                 if (fx == null) {
                     return;
                 }

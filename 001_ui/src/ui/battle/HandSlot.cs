@@ -197,7 +197,7 @@ namespace ui.battle
 
 							// Only the darkness state has an effect here; any other active state
 							// leaves its slot untouched.
-							if ( s != BATTLE_CARD_HAND_SLOT_STATE.STATE_DARKNESS )
+							if ( s != BATTLE_CARD_HAND_SLOT_STATE.DARKNESS )
 							{	continue;	}
 
 							if	( m_state_fxs[ i ][ j ]	== null )

@@ -33,7 +33,7 @@ namespace ui.battle
 			if ( BattlesvMgr.Instance != null && m_owner != null )
 			{
 				// The server manager takes the inverse: sound on means not muted.
-				BattlesvMgr.Instance.SetMuteState( m_owner.iso , !bstate );
+				BattlesvMgr.Instance.SetMuteState( m_owner.iARTHUR_TYPE , !bstate );
 			}
 			isStampSound = bstate;
 		}

@@ -33,7 +33,7 @@ namespace ui.battle {
 					case BATTLE5_MODE.TEAMRACE:	//	スピード対戦
 						// The PvP retire window is shared; if one already exists, no second one is
 						// created.
-						if ( PvP_RetireWindow.RetireWindow != null ) { return; }
+						if ( PvP_RetireWindow.getInstance() != null ) { return; }
 
 						// Created asynchronously, so until the callback runs RetireWindow is null
 						// and onClick does nothing in PvP modes.
@@ -64,7 +64,7 @@ namespace ui.battle {
 		protected override void OnDestroy()
 		{
 			//	シーンをまたいで残っている可能性があるため
-			if (  ui.cmn.CmnWindowPause.PauseWindow != null ) { GameObject.Destroy( ui.cmn.CmnWindowPause.PauseWindow.gameObject ); }
+			if (  ui.cmn.CmnWindowPause.Instance != null ) { GameObject.Destroy( ui.cmn.CmnWindowPause.Instance.gameObject ); }
 			
 			base.OnDestroy();
 		}
@@ -127,19 +127,19 @@ namespace ui.battle {
 				case BATTLE5_MODE.PVP :
 				case BATTLE5_MODE.PVP_ONLINE : 
 				case BATTLE5_MODE.TEAMRACE:
-					if ( PvP_RetireWindow.RetireWindow == null ) { return; }
+					if ( PvP_RetireWindow.getInstance() == null ) { return; }
 					
-					PvP_RetireWindow.RetireWindow.open();
+					PvP_RetireWindow.getInstance().open();
 				break;
 
 				case BATTLE5_MODE.EXPLORE :
 				case BATTLE5_MODE.TEAMBATTLE :
 					if ( isCanOpenPause() == false ) { return; }
 
-					if ( cmn.CmnWindowPause.PauseWindow != null )
+					if ( cmn.CmnWindowPause.Instance != null )
 					{				
-						cmn.CmnWindowPause.PauseWindow.setMode( m_mode );
-						cmn.CmnWindowPause.PauseWindow.Open();
+						cmn.CmnWindowPause.Instance.setMode( m_mode );
+						cmn.CmnWindowPause.Instance.Open();
 					}
 					else
 					{
@@ -152,8 +152,8 @@ namespace ui.battle {
 							// while the prefab loaded.
 							if ( isCanOpenPause() == false ) { return; }
 							
-							cmn.CmnWindowPause.PauseWindow.setMode( m_mode );
-							cmn.CmnWindowPause.PauseWindow.Open();
+							cmn.CmnWindowPause.Instance.setMode( m_mode );
+							cmn.CmnWindowPause.Instance.Open();
 
 						} , null);
 					}
@@ -163,10 +163,10 @@ namespace ui.battle {
 				default :
 					if ( isCanOpenPause() == false ) { return; }
 
-					if ( cmn.CmnWindowPause.PauseWindow != null )
+					if ( cmn.CmnWindowPause.Instance != null )
 					{				
-						cmn.CmnWindowPause.PauseWindow.setMode( m_mode );
-						cmn.CmnWindowPause.PauseWindow.Open();
+						cmn.CmnWindowPause.Instance.setMode( m_mode );
+						cmn.CmnWindowPause.Instance.Open();
 					}
 					else
 					{
@@ -174,8 +174,8 @@ namespace ui.battle {
 						{
 							if ( isCanOpenPause() == false ) { return; }
 							
-							cmn.CmnWindowPause.PauseWindow.setMode( m_mode );
-							cmn.CmnWindowPause.PauseWindow.Open();
+							cmn.CmnWindowPause.Instance.setMode( m_mode );
+							cmn.CmnWindowPause.Instance.Open();
 
 						} , null);
 					}
@@ -187,9 +187,9 @@ namespace ui.battle {
 		//	PvPのバトル中フォーカスを失ったため棄権ボタン禁止
 		public void RetirePvPWindowClose()
 		{
-			if ( PvP_RetireWindow.RetireWindow == null ) { return; }
+			if ( PvP_RetireWindow.getInstance() == null ) { return; }
 			
-			PvP_RetireWindow.RetireWindow.close();
+			PvP_RetireWindow.getInstance().close();
 		}
 		
 		/// <summary>

@@ -130,11 +130,11 @@ namespace ui.battle
 
 		}
 		protected void _setExplan( SkillCsvData skill_data, ref global::battle.SkillData sd ){
-			_setExplan( global::battle.BattlePluginMgr.instance.GetSkillInfo( skill_data.id, ref sd ) );
+			_setExplan( global::battle.BattlePluginMgr.instance.GetSkillInfo( skill_data.explan, ref sd ) );
 		}
 		
 		protected void _setExplan( SkillCsvData skill_data, int lv ){
-			_setExplan( global::battle.BattlePluginMgr.instance.GetSkillInfo2Explan( skill_data.id, skill_data, lv ) );
+			_setExplan( global::battle.BattlePluginMgr.instance.GetSkillInfo2Explan( skill_data.explan, skill_data, lv ) );
 		}
 
 		protected virtual SkillCsvData _getSkillCsvData( int id )

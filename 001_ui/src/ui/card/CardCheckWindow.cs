@@ -161,8 +161,8 @@ namespace ui.card
 
         private void OnLeftButton(GameObject obj)
         {
-            // Actions wait until the window's base class allows button dispatch.
-            if (this.isEnableDispatchButtonFunc && (this.onLeftButtonFunc != null))
+            // Actions are dispatched only while the window is open.
+            if (this.isOpened && (this.onLeftButtonFunc != null))
             {
                 this.onLeftButtonFunc();
             }
@@ -170,7 +170,7 @@ namespace ui.card
 
         private void OnRightButton(GameObject obj)
         {
-            if (this.isEnableDispatchButtonFunc && (this.onRightButtonFunc != null))
+            if (this.isOpened && (this.onRightButtonFunc != null))
             {
                 this.onRightButtonFunc();
             }

@@ -134,7 +134,7 @@ namespace ui.card {
         //---------------------------------.
         protected override void updateTarget() {
             // No auto-snapping while the scrollbar itself is being dragged.
-            if( m_scrollbar != null && m_scrollbar.m_dragscrollbar != null && m_scrollbar.m_dragscrollbar.mIsDragging ) {
+            if( m_scrollbar != null && m_scrollbar.thumb != null && m_scrollbar.thumb.IsPress ) {
                 return;
             }
 
@@ -156,7 +156,7 @@ namespace ui.card {
         protected override void applyScroll() {
             updateScrollBar();
 
-            float max_width = m_region.x;
+            float max_width = m_size.x;
 
             m_line_count = 1;
 
@@ -166,7 +166,7 @@ namespace ui.card {
             float now_height = m_org_item.transform.localPosition.y;
             foreach( CtrlClipItem item in m_items ) {
                 Vector3 target = item.transform.localPosition;
-                Vector2 size = item.m_size;
+                Vector2 size = item.size;
 
                 // The first item on a line is never wrapped, even if it is wider than the region.
                 if( max_width < (add_num + size.x) && item_count > 0 ) {
@@ -190,41 +190,41 @@ namespace ui.card {
 
 
         protected override void calcLength() {
-            float line_width = m_region.x;
-            float line_height = m_org_item.m_size.y;
+            float line_width = m_size.x;
+            float line_height = m_org_item.size.y;
             m_item_range.x = line_width;
             // Height of all lines minus the trailing margin, e.g. 3 lines of height 40 with a
             // margin of 5 give 130. It uses the template's height, not each row's own size.
             m_item_range.y = ((line_height + m_margin.y) * m_line_count) - m_margin.y;
 
-            if( m_region.x <= m_panel_size.x ) {
-                m_range.x = m_panel_size.x;
-                m_length.x = m_panel_size.x - m_region.x;
+            if( m_size.x <= m_item_range.x ) {
+                m_range.x = m_item_range.x;
+                m_length.x = m_item_range.x - m_size.x;
             } else {
-                m_range.x = m_region.x;
+                m_range.x = m_size.x;
                 m_length.x = 0.0f;
             }
 
-            if( m_region.y <= m_panel_size.y ) {
-                m_range.y = m_panel_size.y;
-                m_length.y = m_panel_size.y - m_region.y;
+            if( m_size.y <= m_item_range.y ) {
+                m_range.y = m_item_range.y;
+                m_length.y = m_item_range.y - m_size.y;
             } else {
-                m_range.y = m_region.y;
+                m_range.y = m_size.y;
                 m_length.y = 0.0f;
             }
 
 
             if( m_scrollbar != null ) {
                 if( m_scrollbar.isDirH() ) {
-                    m_scrollbar.setRange( 0, (m_item_range.x > m_region.x) ? m_item_range.x : m_region.x );
-                    m_scrollbar.setPage( m_region.x );
+                    m_scrollbar.setRange( 0, (m_item_range.x > m_size.x) ? m_item_range.x : m_size.x, false );
+                    m_scrollbar.setPage( m_size.x, false );
                 } else if( m_scrollbar.isDirV() ) {
-                    m_scrollbar.setRange( 0, (m_item_range.y > m_region.y) ? m_item_range.y : m_region.y );
-                    m_scrollbar.setPage( m_region.y );
+                    m_scrollbar.setRange( 0, (m_item_range.y > m_size.y) ? m_item_range.y : m_size.y, false );
+                    m_scrollbar.setPage( m_size.y, false );
                 }
 
                 // The scrollbar is hidden when its current range is zero or less.
-                m_scrollbar.gameObject.SetActive( (!(m_scrollbar.cur_range <= 0)) ? true : false );
+                m_scrollbar.gameObject.SetActive( (!(m_scrollbar.whole <= 0)) ? true : false );
             }
         }
 

@@ -58,7 +58,7 @@ namespace ui.card
             // toggles add nothing.
             for (int i = 0; i < this.filterSpecialToggles.Length; i++)
             {
-                if (this.filterSpecialToggles[i].CurrentState == ui.common.ToggleState.Selected)
+                if (this.filterSpecialToggles[i].selectedState == ui.common.ToggleState.Selected)
                 {
                     switch (i)
                     {
@@ -187,8 +187,8 @@ namespace ui.card
                     num = i;
                 }
             }
-            this.selectFilterType[num] = TSingleton<SkillFilterContainer>.Instance.DEFAULT_ID;
-            FilterCsvData buddySkillFilterCsvData = TSingleton<SkillFilterContainer>.Instance.getBuddySkillFilterCsvData(TSingleton<SkillFilterContainer>.Instance.DEFAULT_ID);
+            this.selectFilterType[num] = TSingleton<SkillFilterContainer>.Instance.DefaultFilter;
+            FilterCsvData buddySkillFilterCsvData = TSingleton<SkillFilterContainer>.Instance.getBuddySkillFilterCsvData(TSingleton<SkillFilterContainer>.Instance.DefaultFilter);
             this.skillFilterLbl[num].text = (buddySkillFilterCsvData != null) ? buddySkillFilterCsvData.name : string.Empty;
         }
 
@@ -242,7 +242,7 @@ namespace ui.card
                 }
                 int selectIndex = this.selectExFilterType[this.openExFilterIdx];
                 List<string> items = new List<string>();
-                int count = TSingleton<SkillFilterContainer>.Instance.BUDDY_PASSIVE_SKILL_FILTER_CSV.Count;
+                int count = TSingleton<SkillFilterContainer>.Instance.buddy_passive_skill_filter_list.Count;
                 for (int j = 0; j < count; j++)
                 {
                     FilterCsvData buddyPassiveSkillFilterCsvData = TSingleton<SkillFilterContainer>.Instance.getBuddyPassiveSkillFilterCsvData(j);
@@ -273,7 +273,7 @@ namespace ui.card
                 }
                 int selectIndex = this.selectFilterType[this.openFilterIdx];
                 List<string> items = new List<string>();
-                int count = TSingleton<SkillFilterContainer>.Instance.BUDDY_SKILL_FILTER_CSV.Count;
+                int count = TSingleton<SkillFilterContainer>.Instance.buddy_skill_filter_list.Count;
                 for (int j = 0; j < count; j++)
                 {
                     FilterCsvData buddySkillFilterCsvData = TSingleton<SkillFilterContainer>.Instance.getBuddySkillFilterCsvData(j);
@@ -318,13 +318,13 @@ namespace ui.card
 
         public void reset()
         {
-            int defaultId = TSingleton<SkillFilterContainer>.Instance.DEFAULT_ID;
+            int defaultId = TSingleton<SkillFilterContainer>.Instance.DefaultFilter;
             // Reset uses the Buddy defaults whatever the current view mode is, and it does not
             // change the sort.
             this.SetActiveFilter(TSingleton<CardInventorySettings>.Instance.getInitFilterList(InventoryViewMode.Buddy));
             this.SetActiveGroup(null);
             this.SetActiveFilterType(new int[] { defaultId, defaultId });
-            this.SetActiveExFilterType(new int[] { TSingleton<SkillFilterContainer>.Instance.ExDEFAULT_ID });
+            this.SetActiveExFilterType(new int[] { TSingleton<SkillFilterContainer>.Instance.ExDefaultFilter });
             // updateView also re-snapshots, so closing without confirming keeps the reset values
             // rather than the earlier ones.
             this.updateView();
@@ -356,7 +356,7 @@ namespace ui.card
             // empty list leaves none selected.
             foreach (ui.common.ToggleBase base2 in this.filterSpecialToggles)
             {
-                base2.CurrentState = ui.common.ToggleState.Unselected;
+                base2.selectedState = ui.common.ToggleState.Unselected;
             }
             foreach (FILTER_CONFIG filter_config in filterSortConfigList)
             {
@@ -373,11 +373,11 @@ namespace ui.card
                             switch (filter_config)
                             {
                                 case FILTER_CONFIG.CHECK_LEVEL_MAX:
-                                    this.filterSpecialToggles[0].CurrentState = ui.common.ToggleState.Selected;
+                                    this.filterSpecialToggles[0].selectedState = ui.common.ToggleState.Selected;
                                     break;
 
                                 case FILTER_CONFIG.CHECK_ROCK:
-                                    this.filterSpecialToggles[1].CurrentState = ui.common.ToggleState.Selected;
+                                    this.filterSpecialToggles[1].selectedState = ui.common.ToggleState.Selected;
                                     break;
                             }
                             break;

@@ -294,11 +294,11 @@ namespace ui.card
 		{
 			foreach (common.ToggleBase toggleBase in this.filterToggles)
 			{
-				toggleBase.state = ui.common.ToggleState.Unselected;
+				toggleBase.selectedState = ui.common.ToggleState.Unselected;
 			}
 			foreach (common.ToggleBase toggleBase2 in this.filterSpecialToggles)
 			{
-				toggleBase2.state = ui.common.ToggleState.Unselected;
+				toggleBase2.selectedState = ui.common.ToggleState.Unselected;
 			}
 			foreach (card_filtersort.FILTER_CONFIG filter_CONFIG in InITFilter)
 			{
@@ -323,7 +323,7 @@ namespace ui.card
 						{
 							if (filter_CONFIG == card_filtersort.FILTER_CONFIG.CHECK_LEVEL_MAX)
 							{
-								this.filterSpecialToggles[0].state = ui.common.ToggleState.Selected;
+								this.filterSpecialToggles[0].selectedState = ui.common.ToggleState.Selected;
 							}
 							continue;
 						}
@@ -334,13 +334,13 @@ namespace ui.card
 							switch (filter_CONFIG)
 							{
 							case card_filtersort.FILTER_CONFIG.CHECK_LEVEL_MAX:
-								this.filterSpecialToggles[0].state = ui.common.ToggleState.Selected;
+								this.filterSpecialToggles[0].selectedState = ui.common.ToggleState.Selected;
 								break;
 							case card_filtersort.FILTER_CONFIG.CHECK_ROCK:
-								this.filterSpecialToggles[1].state = ui.common.ToggleState.Selected;
+								this.filterSpecialToggles[1].selectedState = ui.common.ToggleState.Selected;
 								break;
 							case card_filtersort.FILTER_CONFIG.CHECK_EX:
-								this.filterSpecialToggles[2].state = ui.common.ToggleState.Selected;
+								this.filterSpecialToggles[2].selectedState = ui.common.ToggleState.Selected;
 								break;
 							}
 						}
@@ -354,7 +354,7 @@ namespace ui.card
 								// Special toggles follow enum order starting at 34. For example,
 								// CHECK_ROCK minus 34 gives the toggle index. CreateFilterList
 								// adds 34 back for the same mapping.
-								this.filterSpecialToggles[(int)filter_CONFIG - 34].state = ui.common.ToggleState.Selected;
+								this.filterSpecialToggles[(int)filter_CONFIG - 34].selectedState = ui.common.ToggleState.Selected;
 								break;
 							}
 							continue;
@@ -367,7 +367,7 @@ namespace ui.card
 					{
 						continue;
 					}
-					this.filterToggles[(int)filter_CONFIG].state = ui.common.ToggleState.Selected;
+					this.filterToggles[(int)filter_CONFIG].selectedState = ui.common.ToggleState.Selected;
 				}
 			}
 		}
@@ -450,12 +450,12 @@ namespace ui.card
 			int num = 0;
 			if (global::decksl.DeckSlDefs.isDisplay(global::decksl.DISPLAY.Support))
 			{
-				this.SetActiveFilter(TSingleton<CardInventorySettings>.instance.getExInitFilterList(TSingleton<CardInventorySettings>.instance.saveKind));
+				this.SetActiveFilter(TSingleton<CardInventorySettings>.instance.getExInitFilterList(TSingleton<CardInventorySettings>.instance.viewMode));
 				num = TSingleton<SkillFilterContainer>.instance.ExDefaultFilter;
 			}
 			else
 			{
-				this.SetActiveFilter(TSingleton<CardInventorySettings>.instance.getInitFilterList(TSingleton<CardInventorySettings>.instance.saveKind));
+				this.SetActiveFilter(TSingleton<CardInventorySettings>.instance.getInitFilterList(TSingleton<CardInventorySettings>.instance.viewMode));
 				num = TSingleton<SkillFilterContainer>.instance.DefaultFilter;
 			}
 			this.SetActiveGroup(null);
@@ -548,9 +548,9 @@ namespace ui.card
 				}
 				int selSkill = this.selectFilterType[this.openFilterIdx];
 				List<string> list = new List<string>();
-				// Both modes size the list from FilterCsvDataList, and null entries are dropped,
+				// Both modes size the list from skill_filter_list, and null entries are dropped,
 				// so the picker index can differ from the CSV id when gaps exist.
-				int count = TSingleton<SkillFilterContainer>.instance.FilterCsvDataList.Count;
+				int count = TSingleton<SkillFilterContainer>.instance.skill_filter_list.Count;
 				for (int j = 0; j < count; j++)
 				{
 					FilterCsvData filterCsvData;
@@ -587,7 +587,7 @@ namespace ui.card
 				}
 				int num = this.selectExFilterType[this.openExFilterIdx];
 				List<string> list = new List<string>();
-				int count = TSingleton<SkillFilterContainer>.instance.FilterCsvDataList.Count;
+				int count = TSingleton<SkillFilterContainer>.instance.skill_filter_list.Count;
 				for (int j = 0; j < count; j++)
 				{
 					FilterCsvData exSkillFilterCsvData = TSingleton<SkillFilterContainer>.instance.getExSkillFilterCsvData(j);
@@ -755,7 +755,7 @@ namespace ui.card
 			bool flag = false;
 			for (int i = InStart; i < InEnd; i++)
 			{
-				if (this.filterToggles[i].state == ui.common.ToggleState.Unselected)
+				if (this.filterToggles[i].selectedState == ui.common.ToggleState.Unselected)
 				{
 					flag = true;
 					break;
@@ -776,7 +776,7 @@ namespace ui.card
 					{
 						num = 1;
 					}
-					toggleBase.state = (ui.common.ToggleState)num;
+					toggleBase.selectedState = (ui.common.ToggleState)num;
 				}
 			}
 		}
@@ -798,7 +798,7 @@ namespace ui.card
 				tog,
 				idx = i
 			})
-			where t.tog.state == ui.common.ToggleState.Selected
+			where t.tog.selectedState == ui.common.ToggleState.Selected
 			select t)
 			{
 				list.Add((card_filtersort.FILTER_CONFIG)item.idx);
@@ -825,7 +825,7 @@ namespace ui.card
 						tog,
 						idx = i
 					})
-					where t.tog.state == ui.common.ToggleState.Selected
+					where t.tog.selectedState == ui.common.ToggleState.Selected
 					select t)
 					{
 						// This is the reverse of the minus-34 mapping in SetActiveFilter.
@@ -837,7 +837,7 @@ namespace ui.card
 				{
 					for (int j = 0; j < 3; j++)
 					{
-						if (this.filterSpecialToggles[j].state == ui.common.ToggleState.Selected)
+						if (this.filterSpecialToggles[j].selectedState == ui.common.ToggleState.Selected)
 						{
 							switch (j)
 							{
@@ -863,7 +863,7 @@ namespace ui.card
 				// toggle adds it more than once.
 				foreach (common.ToggleBase toggleBase in this.filterSpecialToggles)
 				{
-					if (toggleBase.state == ui.common.ToggleState.Selected)
+					if (toggleBase.selectedState == ui.common.ToggleState.Selected)
 					{
 						list.Add(card_filtersort.FILTER_CONFIG.CHECK_LEVEL_MAX);
 						Dbg.Log("CHECK_LEVEL_MAX");

@@ -94,6 +94,7 @@ namespace ui.cmn
 				{
 					shopMgr.store_list_callback -= OnReady;
 				}
+#if UNITY_ANDROID
 				if (TSingleton<SettingsMgr>.Instance.settings.galbelia)
 				{
 					GALBELIAMgr sqkmMgr = TMonoBehaviourSingleton<GALBELIAMgr>.Instance;
@@ -104,6 +105,7 @@ namespace ui.cmn
 					}
 				}
 				else
+#endif
 				{
 					StoreMgr storeMgr = ServiceLocator<StoreMgr>.Instance;
 					if (storeMgr != null)
@@ -148,12 +150,14 @@ namespace ui.cmn
 		{
 			m_current_disp_element.m_lineup_list.setItemCount(0) ;
 			ServiceLocator<ShopMgr>.Instance.store_list_callback += OnReady;
+#if UNITY_ANDROID
 			if (TSingleton<SettingsMgr>.Instance.settings.galbelia)
 			{
 				TMonoBehaviourSingleton<GALBELIAMgr>.Instance.me_purchase_callback += OnPurchaseGALBELIA;
 				TMonoBehaviourSingleton<GALBELIAMgr>.Instance.me_reload_callback += OnReload;
 			}
 			else
+#endif
 			{
 				ServiceLocator<StoreMgr>.Instance.purchase_callback += OnPurchase;
 			}
@@ -202,6 +206,7 @@ namespace ui.cmn
 			}
 			m_bonus_info_button.SetActive(( gameMgr.EventInfoStore != null ) && !string.IsNullOrEmpty( gameMgr.EventInfoStore.info_url )) ;
 			int product_num = 0 ;
+#if UNITY_ANDROID
 			if(TSingleton<SettingsMgr>.Instance.settings.galbelia)
 			{
 				// A missing product list counts as zero products, which gives an empty list.
@@ -209,6 +214,7 @@ namespace ui.cmn
 				m_galbelia_point_num_text.text = TMonoBehaviourSingleton<GALBELIAMgr>.Instance.PaidCoinNum.ToString();
 			}
 			else
+#endif
 			{
 				StoreMgr storeMgr = ServiceLocator<StoreMgr>.Instance;
 				product_num = storeMgr._itemDatas != null ? storeMgr._itemDatas.Count : 0 ;
@@ -218,6 +224,7 @@ namespace ui.cmn
 			m_buy_crystal_info = new ShortageCrystalExecutor.CrystalInfo[ product_num ];
 			UnityEngine.Debug.Log("m_buy_crystal_info:Length [" + m_buy_crystal_info.Length + "]");
 
+#if UNITY_ANDROID
 			if(TSingleton<SettingsMgr>.Instance.settings.galbelia)
 			{
 				for( int i = 0 ; i < product_num ; i ++ ) {
@@ -237,6 +244,7 @@ namespace ui.cmn
 				UnityEngine.Debug.Log("m_buy_crystal_info:End");
 			}
 			else
+#endif
 			{
 				StoreMgr storeMgr = ServiceLocator<StoreMgr>.Instance;
 				for( int i = 0 ; i < product_num ; i ++ ) {
@@ -361,6 +369,7 @@ namespace ui.cmn
 			}
 		}
 
+#if UNITY_ANDROID
 		private void OnPurchaseGALBELIA(proto.GalbeliaPurchaseProductCompleteReceiveData data )
 		{
 			if( data == null ) {
@@ -371,6 +380,7 @@ namespace ui.cmn
 				this.onBuyButtonFunc() ;
 			}
 		}
+#endif
 			
 		private void OnCancelButton(GameObject go)
 		{

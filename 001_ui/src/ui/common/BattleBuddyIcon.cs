@@ -131,7 +131,7 @@ namespace ui.common
 					tex_cutoff.enabled = true;
 					m_img.enabled = true;
 					// 同じものだったら設定しない.
-					if(tex_cutoff.texture == null || tex.name != tex_cutoff.texture.name) {
+					if(tex_cutoff.MainTexture == null || tex.name != tex_cutoff.MainTexture.name) {
 						tex_cutoff.SetTexture(tex);	
 					}
 				}

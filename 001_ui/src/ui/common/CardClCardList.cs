@@ -27,7 +27,7 @@ namespace ui.common
 		{
 			// While the scrollbar is being dragged, the scrollbar owns the position and the target
 			// is left alone.
-			if (this.m_scrollbar != null && this.m_scrollbar.m_scrollbar_collider != null && this.m_scrollbar.m_scrollbar_collider.isDrag)
+			if (this.m_scrollbar != null && this.m_scrollbar.thumb != null && this.m_scrollbar.thumb.IsPress)
 			{
 				return;
 			}
@@ -59,7 +59,7 @@ namespace ui.common
 			else
 			{
 				Vector3 vector = this.m_target - this.getScrollPos();
-				vector *= this.MOVE_SCALE;
+				vector *= MOVE_SCALE;
 				// Each step is capped at m_speed_limit; zero means no cap. Squared lengths avoid a
 				// square root.
 				if (this.m_speed_limit != 0f && vector.sqrMagnitude > this.m_speed_limit * this.m_speed_limit)
@@ -82,12 +82,12 @@ namespace ui.common
 
 		protected void OnLeftButton(GameObject a_buttonEvent)
 		{
-			this.setItemIndex(this.m_select_item_idx - 1, true);
+			this.setItemIndex(this.item_index - 1, true);
 		}
 
 		protected void OnRightButton(GameObject a_buttonEvent)
 		{
-			this.setItemIndex(this.m_select_item_idx + 1, true);
+			this.setItemIndex(this.item_index + 1, true);
 		}
 	}
 }

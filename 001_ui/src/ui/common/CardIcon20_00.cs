@@ -400,7 +400,7 @@ namespace ui.common
             int rarityPlus = m_data.rarity_plus;
             // When bit 8 of the feature flags is clear, a rarity_plus of 2 uses the sprite set for
             // 0.
-            if ((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 8L) == 0L && rarityPlus == 2)
+            if ((TSingleton<GameMgr>.instance.featureFlags & 8L) == 0L && rarityPlus == 2)
             {
                 rarityPlus = 0;
             }
@@ -425,7 +425,7 @@ namespace ui.common
             }
             m_love_icon.enabled = m_data.is_stack == 0;
             int rarityPlus = m_data.rarity_plus;
-            if ((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 8L) == 0L && rarityPlus == 2)
+            if ((TSingleton<GameMgr>.instance.featureFlags & 8L) == 0L && rarityPlus == 2)
             {
                 rarityPlus = 0;
             }

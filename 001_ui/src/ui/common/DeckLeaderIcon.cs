@@ -257,7 +257,7 @@ namespace ui.common
             // qualifies.
             if (m_data.GetBonusSkillID() != 0 && null != TSceneBaseBehaviourSingleton<DeckSl>.instance)
             {
-                if (arthur_type != ARTHUR_TYPE.NULL && arthur_type == TSceneBaseBehaviourSingleton<DeckSl>.instance.selectedArthurType)
+                if (arthur_type != ARTHUR_TYPE.NULL && arthur_type == TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType)
                 {
                     main_skill_id = CardUtility.GetBonusSkillID(m_data);
                 }
@@ -550,7 +550,7 @@ namespace ui.common
                     if (m_data.GetBonusSkillID() != 0 && null != TSceneBaseBehaviourSingleton<DeckSl>.instance)
                     {
                         ARTHUR_TYPE arthur_type = m_data.GetArthurType();
-                        if (arthur_type != ARTHUR_TYPE.NULL && arthur_type == TSceneBaseBehaviourSingleton<DeckSl>.instance.selectedArthurType)
+                        if (arthur_type != ARTHUR_TYPE.NULL && arthur_type == TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType)
                         {
                             skill_id = CardUtility.GetBonusSkillID(m_data);
                         }
@@ -604,7 +604,7 @@ namespace ui.common
                 {
                     int param;
                     float modify_param = 0;
-                    if (TSingleton<battle.BattlePluginMgr>.instance.GetSkillParam(out param, ref skill, m_info.lv))
+                    if (TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillParam(out param, ref skill, m_info.lv))
                     {
                         // Raw param is scaled by the skill's display multiplier; when the lookup
                         // fails, 0 is shown.
@@ -797,7 +797,7 @@ namespace ui.common
                     if (m_data.GetBonusSkillID() != 0 && null != TSceneBaseBehaviourSingleton<DeckSl>.instance)
                     {
                         ARTHUR_TYPE arthur_type = m_data.GetArthurType();
-                        if (arthur_type != ARTHUR_TYPE.NULL && arthur_type == TSceneBaseBehaviourSingleton<DeckSl>.instance.selectedArthurType)
+                        if (arthur_type != ARTHUR_TYPE.NULL && arthur_type == TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType)
                         {
                             skill_id = CardUtility.GetBonusSkillID(m_data);
                         }
@@ -899,7 +899,7 @@ namespace ui.common
                 {
                     int param;
                     float modify_param = 0;
-                    if (TSingleton<battle.BattlePluginMgr>.instance.GetSkillParam(out param, ref skill, m_info.lv))
+                    if (TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillParam(out param, ref skill, m_info.lv))
                     {
                         modify_param = param * skill.skill_info_param_multi_num;
                     }

@@ -14,6 +14,7 @@ public class DynamicListItem : CtrlClipItem {
 	public int itemIndex { get { return m_index; } set { m_index = value; } }
 	public int item_index { get { return m_index; } set { m_index = value; } }
 	public int ixt { get { return m_index; } set { m_index = value; } }
+	public int dataIndex { get { return m_index; } set { m_index = value; } }
 
 	protected int m_index;									//	インデックス.
 	protected int m_old_index = -1;							//	旧インデックス.

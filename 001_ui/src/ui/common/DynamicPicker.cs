@@ -263,7 +263,7 @@ namespace ui.common
         /// </summary>
         /// <param name="a_index">アイテムインデックス</param>
         /// <param name="a_is_arrive">true : 到達扱い</param>
-        public virtual void setItemIndex( int a_index, bool a_is_arrive )
+        public virtual void setItemIndex( int a_index, bool a_is_arrive = false )
         {
             // Splits a linear index into column and row, e.g. index 7 with 3 columns gives x=1,
             // y=2. There is no lower clamp here, so a negative index gives negative cells.
@@ -276,7 +276,7 @@ namespace ui.common
         /// </summary>
         /// <param name="a_index_x">アイテムインデックス</param>
         /// <param name="a_is_arrive">true : 到達扱い</param>
-        public virtual void setItemIndex( int a_index_x, int a_index_y, bool a_is_arrive )
+        public virtual void setItemIndex( int a_index_x, int a_index_y, bool a_is_arrive = false )
         {
             if( !m_initialized )
             {
@@ -740,6 +740,7 @@ namespace ui.common
             get{ return m_index; }
             set{ m_index = value; }
         }
+        public int dataIndex { get { return m_index; } set { m_index = value; } }
 
         /// <summary>
         /// 表示の更新.

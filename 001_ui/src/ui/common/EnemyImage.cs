@@ -225,7 +225,7 @@ namespace ui.common {
 
 			if(this.animCtrl != null) {
 				// The frame animation runs only for the plain icon, not for Live2D output.
-				this.animCtrl.isAnimation = ( this.rendererImpl == null );
+				this.animCtrl.isIdlePlay = ( this.rendererImpl == null );
 			}
 		}
 

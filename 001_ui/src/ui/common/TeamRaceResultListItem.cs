@@ -44,7 +44,7 @@ namespace ui.common
             const int REWARD_CONDITION_STRING_SUB_ID = 110;
 
             // 対象アイテム確認.
-            proto.TeamRaceRewardInfo teamraceinfo = m_parent.getPointInfo(indexToEntryNum);
+            proto.TeamRaceRewardInfo teamraceinfo = m_parent.getPointInfo(m_index);
             if (teamraceinfo == null || teamraceinfo.reward == null)
             {
                 return false;

@@ -75,12 +75,12 @@ namespace ui.deck
         public void onChangedArthurType()
         {
             int selectedToggleIndex = deckSwitchGroup.GetSelectedToggleIndex();
-            // rerange is false here so that relocking does not reorder the toggles before the
+            // postEvents is false here so that relocking raises no change event before the
             // selection check below.
-            deckSwitchGroup.SetToggleState(3, (!isEnableBuddy()) ? ToggleState.Locked : ToggleState.UnSelected, rerange: false);
+            deckSwitchGroup.SetToggleState(3, (!isEnableBuddy()) ? ToggleState.Disable : ToggleState.Unselected, false);
             if (selectedToggleIndex == 3 && !isEnableBuddy())
             {
-                deckSwitchGroup.SetToggleState(0, ToggleState.Selected);
+                deckSwitchGroup.SetToggleState(0, ToggleState.Selected, true);
             }
         }
 
@@ -94,9 +94,9 @@ namespace ui.deck
             {
                 return false;
             }
-            // The check list is indexed by openArthur minus 1, so openArthur must be at least 1
+            // The check list is indexed by SelectedArthurType minus 1, so it must be at least 1
             // and within the list length.
-            if (TSingleton<GameMgr>.instance.IsBurstArthurChecks()[(int)TSceneBaseBehaviourSingleton<DeckSl>.instance.openArthur - 1].item2)
+            if (TSingleton<GameMgr>.instance.IsBurstArthurChecks()[(int)TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType - 1].item2)
             {
                 return true;
             }
@@ -118,8 +118,8 @@ namespace ui.deck
 
         private void onCopyConfirm()
         {
-            // A pending copyDeck decides the copy; otherwise a normal deck decision is made.
-            if (TSingleton<GameMgr>.instance.copyDeck != null)
+            // A pending CopyDeckInfo decides the copy; otherwise a normal deck decision is made.
+            if (TSingleton<GameMgr>.instance.CopyDeckInfo != null)
             {
                 TSceneBaseBehaviourSingleton<Deck>.instance.OnDecideCopy();
             }
@@ -142,7 +142,7 @@ namespace ui.deck
         {
             if (!isEnableBuddy())
             {
-                TSingleton<DialogMgr>.instance.openOneBtnDialog(StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 13)), StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.DECK, 333)), StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 12)));
+                TSingleton<DialogMgr>.instance.openOneBtnDialog(StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 13)), StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.DECK, 333, 0)), StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 12)));
             }
         }
     }

@@ -93,7 +93,7 @@ namespace ui.decksl
                 return false;
             }
             bool result = false;
-            if (TSceneBaseBehaviourSingleton<DeckSl>.instance.isBuddyPartner)
+            if (TSceneBaseBehaviourSingleton<DeckSl>.instance.IsPartnerDeckView)
             {
                 if (DeckSlDefs.isOpenType(OpenType.ClearDeckView))
                 {
@@ -104,7 +104,7 @@ namespace ui.decksl
                     result = updatePartnerDeck();
                 }
             }
-            else if (TSceneBaseBehaviourSingleton<DeckSl>.instance.is_openDeckView)
+            else if (TSceneBaseBehaviourSingleton<DeckSl>.instance.IsMyDeckView)
             {
                 result = updateMyDeckView();
             }
@@ -211,9 +211,8 @@ namespace ui.decksl
             {
                 return false;
             }
-            // The deck index is taken from burstArthurArrIdx for the open character, not from this
-            // item's own selection.
-            partnerDeckInfo = instance.getPartnerDeckInfo(isOpenArthurs[item_index].item1, instance.burstArthurArrIdx[(int)instance.openArthur]);
+            // The deck index is the one selected on the screen, not this item's own selection.
+            partnerDeckInfo = instance.getPartnerDeckInfo(isOpenArthurs[item_index].item1, instance.SelectedDeckIndex);
             if (isOpenArthurs[item_index].item2)
             {
                 lockObject.SetActive(value: false);
@@ -412,7 +411,7 @@ namespace ui.decksl
 
         private void SetDeckRankSprite(DeckInfo deck_info)
         {
-            DECK_RANK dECK_RANK = DeckUtility.CalcDeckRank(deck_info, TSingleton<GameMgr>.instance.characterStatus.jobs[deck_info.job_type], TSingleton<CardDataContainer>.instance, TSingleton<SkillDataContainer>.instance, TSingleton<ArthurStatusRankContainer>.instance, TSingleton<SkillRankContainer>.instance);
+            DECK_RANK dECK_RANK = DeckUtility.CalcDeckRank(deck_info, TSingleton<GameMgr>.instance.user_info.jobs[deck_info.job_type], TSingleton<CardDataContainer>.instance, TSingleton<SkillDataContainer>.instance, TSingleton<ArthurStatusRankContainer>.instance, TSingleton<SkillRankContainer>.instance);
             deckRankSprite.gameObject.SetActive(value: true);
             deckRankSprite.spriteName = $"Deck_Rank_{(int)dECK_RANK:d2}";
         }

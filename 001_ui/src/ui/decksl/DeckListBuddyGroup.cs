@@ -288,7 +288,7 @@ namespace ui.decksl
 			// refresh and handlers do not pile up.
 			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.onClose -= onCloseBuddyInfo;
 			DeckSl current = TSceneBaseBehaviourSingleton<DeckSl>.Instance;
-			DeckInfo deck = TSingleton<CardMgr>.Instance.GetDeckInfo((sbyte)current.m_selected_arthur_type, (sbyte)current.current_index);
+			DeckInfo deck = TSingleton<CardMgr>.Instance.GetDeckInfo((sbyte)current.SelectedArthurType, (sbyte)current.SelectedDeckIndex);
 			for( int i= 0, l = deck.buddy_uniqid.Length; i < l; ++i)
 			{
 				// An id of 0 marks an empty buddy slot, which has nothing to refresh.
@@ -319,7 +319,7 @@ namespace ui.decksl
 			if( global::decksl.DeckSlDefs.isOpenType( global::decksl.OpenType.DeckSelect ) || global::decksl.DeckSlDefs.isOpenType( global::decksl.OpenType.MyDeckView ) )
 			{
 				// 入れかえ前のデッキとマージ.
-				var info = TSingleton<CardMgr>.Instance.GetDeckInfo( ( sbyte ) current.m_selected_arthur_type, ( sbyte ) current.current_index );
+				var info = TSingleton<CardMgr>.Instance.GetDeckInfo( ( sbyte ) current.SelectedArthurType, ( sbyte ) current.SelectedDeckIndex );
 				long buddy_uniq = info.buddy_uniqid[ index ];
 				// An id of 0 means the slot is empty, so nothing opens.
 				if( buddy_uniq != 0 )
@@ -331,7 +331,7 @@ namespace ui.decksl
 			else
 			{
 				// サポートデッキ.
-				var info = current.getPartnerDeckInfo( current.m_selected_arthur_type, current.current_index );
+				var info = current.getPartnerDeckInfo( current.SelectedArthurType, current.SelectedDeckIndex );
 				var buddy = info.buddys[ index ];
 				if( buddy.buddyid != 0 )
 				{

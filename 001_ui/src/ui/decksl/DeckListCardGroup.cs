@@ -127,7 +127,7 @@ namespace ui.decksl
 			createParts();
 
 			for( int i = 0; i < m_parts.Length; ++i ) {
-				GameObject parts = Parts[ i ];
+				GameObject parts = m_parts[ i ];
 				if( parts == null ) {
 					continue;
 				}
@@ -158,7 +158,7 @@ namespace ui.decksl
 				var slot = m_cardslots[ i ];
 				// action runs once for every slot that finishes, not once overall. Only the final
 				// call sees isInitialized() as true.
-				slot.OnInitializeEnd = () => {
+				slot.initialize_cb = () => {
 					m_init_wait_count--;
 
 					// 終了コールバックがあれば呼ぶ.
@@ -224,7 +224,7 @@ namespace ui.decksl
 			}
 
 			CardIcon20_00.ViewTarget target = CardIcon20_00.ViewTarget.Normal;
-			if( TSceneBaseBehaviourSingleton<DeckSl>.Instance.DisplayType == global::decksl.DISPLAY.Support )
+			if( TSceneBaseBehaviourSingleton<DeckSl>.Instance.Display == global::decksl.DISPLAY.Support )
 			{
 				target = CardIcon20_00.ViewTarget.Support;
 			}
@@ -253,7 +253,7 @@ namespace ui.decksl
 						setBaseType(DeckListCardGroup.BASE_TYPE.NORMAL);
 						setCategory(DeckListCardGroup.CATEGORY.NONE);
 						// アーサーが全て未開放の場合、通常デッキを表示しない.
-						if( !DeckSl.Instance.IsUnlockArthur( DeckSl.Instance.m_selected_arthur_type ) || deck == null || deck.card_uniqid.Length == 0 ) {
+						if( !DeckSl.Instance.IsUnlockArthur( DeckSl.Instance.SelectedArthurType ) || deck == null || deck.card_uniqid.Length == 0 ) {
 							LeaderSlot.setDataFromUniqID( 0 );
 							for( int i = 0; i < SupportSlots.Length; ++i ) {
 								SupportSlots[ i ].setDataFromUniqID( 0 );
@@ -297,7 +297,7 @@ namespace ui.decksl
 
 						// A null deck is replaced by an empty one carrying the selected arthur
 						// type, so updateState never receives null.
-						var info = deck ?? new proto.DeckInfo() { arthur_type = ( sbyte ) TSceneBaseBehaviourSingleton<DeckSl>.Instance.m_selected_arthur_type };
+						var info = deck ?? new proto.DeckInfo() { arthur_type = ( sbyte ) TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectedArthurType };
 						for( int i = 0; i < CardSlots.Length; ++i ) {
 							CardSlots[ i ].updateState( info, false );
 						}
@@ -310,7 +310,7 @@ namespace ui.decksl
 						setBaseType(DeckListCardGroup.BASE_TYPE.NOT_FRIEND);
 						setCategory(DeckListCardGroup.CATEGORY.SUPPORT);
 						// アーサーが全て未開放の場合、レンタルサポートを表示しない.
-						if( !DeckSl.Instance.IsUnlockArthur( DeckSl.Instance.m_selected_arthur_type ) || deck == null || deck.support_card_uniqid.Length == 0 ) {
+						if( !DeckSl.Instance.IsUnlockArthur( DeckSl.Instance.SelectedArthurType ) || deck == null || deck.support_card_uniqid.Length == 0 ) {
 							m_card_leader_slot.setDataFromUniqID( 0 );
 							for( int i = 0; i < SupportSlots.Length; ++i ) {
 								SupportSlots[ i ].setDataFromUniqID( 0 );
@@ -338,7 +338,7 @@ namespace ui.decksl
 						m_rental_tgl.gameObject.SetActive(false);
 						DeckNameEditBtn.SetActive(false);
 
-						var info = deck ?? new proto.DeckInfo() { arthur_type = ( sbyte ) TSceneBaseBehaviourSingleton<DeckSl>.Instance.m_selected_arthur_type };
+						var info = deck ?? new proto.DeckInfo() { arthur_type = ( sbyte ) TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectedArthurType };
 						for( int i = 0; i < CardSlots.Length; ++i ) {
 							CardSlots[ i ].updateState( info, true );
 						}
@@ -365,7 +365,7 @@ namespace ui.decksl
 					{
 						setBaseType( DeckListCardGroup.BASE_TYPE.NOT_FRIEND );
 						setCategory( DeckListCardGroup.CATEGORY.MAIN );
-						if( !DeckSl.Instance.IsUnlockArthur( DeckSl.Instance.m_selected_arthur_type ) || deck == null || deck.deck.Length == 0 ) {
+						if( !DeckSl.Instance.IsUnlockArthur( DeckSl.Instance.SelectedArthurType ) || deck == null || deck.deck.Length == 0 ) {
 							m_card_leader_slot.setDataFromPartnerCardInfo( null );
 							for( int i = 0; i < m_card_support_slot.Length; ++i ) {
 								m_card_support_slot[ i ].setDataFromPartnerCardInfo( null );
@@ -401,7 +401,7 @@ namespace ui.decksl
 								RentalToggle.SetSelectedFlagNotEvents(ToggleState.Selected);
 							}
 						}
-						var info = deck ?? new PartnerDeckInfo() { arthur_type = (sbyte)TSceneBaseBehaviourSingleton<DeckSl>.Instance.m_selected_arthur_type };
+						var info = deck ?? new PartnerDeckInfo() { arthur_type = (sbyte)TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectedArthurType };
 						for( int i = 0; i < CardSlots.Length; ++i ) {
 							CardSlots[ i ].updateState( info, false );
 						}
@@ -413,7 +413,7 @@ namespace ui.decksl
 					{
 						setBaseType( DeckListCardGroup.BASE_TYPE.NOT_FRIEND );
 						setCategory( DeckListCardGroup.CATEGORY.SUPPORT );
-						if( !DeckSl.Instance.IsUnlockArthur( DeckSl.Instance.m_selected_arthur_type ) || deck == null || deck.support_deck == null || deck.support_deck.Length == 0 ) {
+						if( !DeckSl.Instance.IsUnlockArthur( DeckSl.Instance.SelectedArthurType ) || deck == null || deck.support_deck == null || deck.support_deck.Length == 0 ) {
 							m_card_leader_slot.setDataFromPartnerCardInfo( null );
 							for( int i = 0; i < m_card_support_slot.Length; ++i ) {
 								m_card_support_slot[ i ].setDataFromPartnerCardInfo( null );
@@ -439,7 +439,7 @@ namespace ui.decksl
 						// 帰還クォーツ使用.
 						RentalToggle.gameObject.SetActive(false);
 
-						var info = deck ?? new PartnerDeckInfo() { arthur_type = (sbyte)TSceneBaseBehaviourSingleton<DeckSl>.Instance.m_selected_arthur_type };
+						var info = deck ?? new PartnerDeckInfo() { arthur_type = (sbyte)TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectedArthurType };
 						for( int i = 0; i < CardSlots.Length; ++i ) {
 							CardSlots[ i ].updateState( info, true );
 						}
@@ -464,11 +464,11 @@ namespace ui.decksl
 			// never the leader; no match gives -1.
 			for( int i = 0; i < m_card_support_slot.Length; ++i ) {
 				var cardIcon = m_card_support_slot[ i ];
-				if( cardIcon.Icon == null ) {
+				if( cardIcon.card_icon == null ) {
 					continue;
 				}
 
-				if( slot == cardIcon.Icon ) {
+				if( slot == cardIcon.card_icon ) {
 					retval = i;
 					break;
 				}
@@ -514,7 +514,7 @@ namespace ui.decksl
 				return;
 			}
 
-			if( !ui.cardinfo.CardInfoWindow.Instants.isCloseEnd() ) {
+			if( !ui.cardinfo.CardInfoWindow.Instance.isCloseEnd() ) {
 				return;
 			}
 

@@ -174,7 +174,7 @@ namespace ui.decksl {
 			// ボタン押せない様にグレーアウトする対策.
 			bool isWarningDeck = false;
 			if( TSingleton<TeamBtMgr>.ࠚ != null){
-				int quest_id = TSingleton<TeamBtMgr>.ࠚ.ili;
+				int quest_id = TSingleton<TeamBtMgr>.ࠚ.mbossIdSelect;
 				if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioo == global::decksl.OpenType.DeckSelect
 				|| TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioo == global::decksl.OpenType.MyDeckView)
 				{

@@ -26,7 +26,7 @@ namespace ui.decksl
 			this.gameObject.SetActive(isActive);
 
 			// フラグによってボタンを押下可否制御
-			if (TSingleton<GameMgr>.instance == null || 0 < (TSingleton<GameMgr>.instance.playerInfo.unlock_feature_flag & (long)player.UnlockFeatureFlag.GUILD))
+			if (TSingleton<GameMgr>.instance == null || TSingleton<GameMgr>.instance.isUnlockFeature(FEATURE_TYPE.TEAMBATTLE_MULTI))
 			{
 				deckSelectButton.defaultColor = defaultColor;
 				deckSelectButton.hover = defaultColor;
@@ -49,7 +49,7 @@ namespace ui.decksl
 		{
 			// While the feature is locked the button stays clickable but only shows the unlock
 			// message.
-			if (TSingleton<GameMgr>.instance != null && 0 == (TSingleton<GameMgr>.instance.playerInfo.unlock_feature_flag & (long)player.UnlockFeatureFlag.GUILD))
+			if (TSingleton<GameMgr>.instance != null && !TSingleton<GameMgr>.instance.isUnlockFeature(FEATURE_TYPE.TEAMBATTLE_MULTI))
 			{
 				string message = StrTable.getString(StrTable.MAIN_ID.MENU, 11, 0);	// 機能解放前メッセージ
 				TSingleton<DialogMgr>.instance.openErrorDialogDefault(message, DialogMgr.ERROR_DIALOG_CB.CLOSE);
@@ -77,14 +77,14 @@ namespace ui.decksl
 
 			// The deck type and index are narrowed to sbyte, so they must fit between -128 and
 			// 127.
-			TSingleton<CardMgr>.instance.selectedDeckType = (sbyte)TSceneBaseBehaviourSingleton<DeckSl>.instance.nowDeckType;
-			TSingleton<CardMgr>.instance.selectedDeckIndex = (sbyte)TSceneBaseBehaviourSingleton<DeckSl>.instance.nowDeckIndex;
+			TSingleton<CardMgr>.instance.select_deck_arthur_type = (sbyte)TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType;
+			TSingleton<CardMgr>.instance.select_deck_arthur_type_idx = (sbyte)TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedDeckIndex;
 
 			TSingleton<scene.SimpleSceneMgr>.instance.pushNowAndChange(
-				(int)scene.SimpleSceneMgr.SCENE_ID.CHAT,
-				(int)TSceneBaseBehaviourSingleton<DeckSl>.instance.nowDeckType,
+				(int)scene.SCENE_ID.SCENE_CHAT_EDIT,
+				(int)TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType,
 				0,
-				TSceneBaseBehaviourSingleton<DeckSl>.instance.nowDeckIndex,
+				TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedDeckIndex,
 				scene.SimpleSceneMgr.RENDITION.DEFAULT
 			);
 		}

@@ -19,7 +19,7 @@ namespace ui.decksl
 			}
 
 			// フラグによって選択画面へ遷移
-			if (0 == (gameMgr.playerInfo.unlock_feature_flag & (long)player.UnlockFeatureFlag.GUILD))
+			if (!gameMgr.isUnlockFeature(FEATURE_TYPE.TEAMBATTLE_MULTI))
 			{
 				string message = StrTable.getString(StrTable.MAIN_ID.MENU, 11, 0);	// 機能解放前メッセージ
 				TSingleton<DialogMgr>.instance.openErrorDialogDefault(message, DialogMgr.ERROR_DIALOG_CB.CLOSE);
@@ -29,7 +29,7 @@ namespace ui.decksl
 			}
 
 			// 選択しているデッキを取得
-			proto.PartnerDeckInfo deckData = deckSelScene.getPartnerDeckInfo(deckSelScene.nowDeckType, deckSelScene.nowDeckIndex);
+			proto.PartnerDeckInfo deckData = deckSelScene.getPartnerDeckInfo(deckSelScene.SelectedArthurType, deckSelScene.SelectedDeckIndex);
 			bool isExistCard = false;
 
 			if (deckData == null)
@@ -52,13 +52,13 @@ namespace ui.decksl
 
 			if (isExistCard)
 			{
-				gameMgr.copyPartnerDeckInfo = deckData;
+				gameMgr.CopyDeckInfo = deckData;
 
 				if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null)
 				{
 					// Turns off input on the deck screen so that it cannot be used during the
 					// scene change.
-					TSceneBaseBehaviourSingleton<DeckSl>.instance.isInputEnable = false;
+					TSceneBaseBehaviourSingleton<DeckSl>.instance.IsInputEnable = false;
 				}
 
 				// シーン遷移前にチーム系データ保持
@@ -69,7 +69,7 @@ namespace ui.decksl
 
 				// デッキが有効なのでデッキコピー画面へ移行
 				TSingleton<scene.SimpleSceneMgr>.instance.pushNowAndChange(
-					(int)scene.SimpleSceneMgr.SCENE_ID.DECK_COPY,
+					(int)scene.SCENE_ID.SCENE_DECK,
 					0,
 					0,
 					0,

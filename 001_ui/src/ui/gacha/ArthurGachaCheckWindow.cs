@@ -158,7 +158,7 @@ namespace ui.gacha
             }
 
             // 最後にクリスタル表示を更新します
-            var userInfo = TSingleton<GameMgr>.getInstance().getUserInfo();
+            var userInfo = TSingleton<GameMgr>.getInstance().userInfo;
             // The crystal count shown is paid plus free coins added together.
             haveCrystalLabel.text = StrTable.format(StrTable.MAIN_ID.GACHA, 1, 1, userInfo.coin + userInfo.coin_free);
         }

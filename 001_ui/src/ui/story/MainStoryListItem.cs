@@ -26,7 +26,7 @@ namespace ui.story{
 		private string section_voice_filename
 		{
 			get {
-				int part_idx = TSceneBaseBehaviourSingleton<StoryMenu>.Instance.part_idx;
+				int part_idx = TSceneBaseBehaviourSingleton<StoryMenu>.Instance.StoryPartIndex;
 				proto.StoryMainShowReceiveData story_main_data_info = TSingleton<StoryMgr>.Instance.MainShowData;
 				if( m_index >= story_main_data_info.parts[ part_idx ].sections.Length ) {
 					return string.Empty;
@@ -100,7 +100,7 @@ namespace ui.story{
 		*/
 		protected override bool updateItem()
 		{
-			int part_idx = TSceneBaseBehaviourSingleton<StoryMenu>.Instance.part_idx;
+			int part_idx = TSceneBaseBehaviourSingleton<StoryMenu>.Instance.StoryPartIndex;
 			StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
 			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.MainShowData;
 
@@ -120,7 +120,7 @@ namespace ui.story{
 
 		private void PanelSelect()
 		{
-			int part_idx = TSceneBaseBehaviourSingleton<StoryMenu>.Instance.part_idx;
+			int part_idx = TSceneBaseBehaviourSingleton<StoryMenu>.Instance.StoryPartIndex;
 			StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
 			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.MainShowData;
 			if( m_index >= story_main_data_info.parts[ part_idx ].sections.Length ) {

@@ -82,7 +82,7 @@ namespace ui.story
 
         protected override bool updateItem()
         {
-            int nSlPartNo = TSceneBaseBehaviourSingleton<StoryMenu>.instance.m_nSlPartNo;
+            int nSlPartNo = TSceneBaseBehaviourSingleton<StoryMenu>.instance.StoryPartIndex;
 
             StoryMgr mgr = TSingleton<StoryMgr>.instance;
             int nSectionNo = mgr.MainSectionIndex;
@@ -109,7 +109,7 @@ namespace ui.story
 
         private void PanelSelect()
         {
-            int nSlPartNo = TSceneBaseBehaviourSingleton<StoryMenu>.instance.m_nSlPartNo;
+            int nSlPartNo = TSceneBaseBehaviourSingleton<StoryMenu>.instance.StoryPartIndex;
 
             StoryMgr mgr = TSingleton<StoryMgr>.instance;
             int nSectionNo = mgr.MainSectionIndex;
@@ -180,7 +180,7 @@ namespace ui.story
         private void onLockWindowComplete(GameObject a_window)
         {
 
-            int nSlPartNo = TSceneBaseBehaviourSingleton<StoryMenu>.instance.m_nSlPartNo;
+            int nSlPartNo = TSceneBaseBehaviourSingleton<StoryMenu>.instance.StoryPartIndex;
 
             // Stored before the null check so OnDestroy can clean it up.
             LockInfoWindow = a_window;

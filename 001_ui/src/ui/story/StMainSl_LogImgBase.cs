@@ -27,7 +27,7 @@ namespace ui.story
 			}
 
 			// Unlike the pickers, this reads the part chosen in StoryMenu rather than part 0.
-			proto.StoryMainSectionInfo section_info	= story_main_info.parts[TSceneBaseBehaviourSingleton<StoryMenu>.Instance.part_idx].sections[section_idx];
+			proto.StoryMainSectionInfo section_info	= story_main_info.parts[TSceneBaseBehaviourSingleton<StoryMenu>.Instance.StoryPartIndex].sections[section_idx];
 			proto.StoryMainInfo story_info			= section_info.stories[story_idx];
 
 			//Title・Subtitle
