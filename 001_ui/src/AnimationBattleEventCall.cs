@@ -117,7 +117,7 @@ public class AnimationBattleEventCall : INSMonoBehaviour
 		if(_chr_model != null){ //ChrModel構造
 			UnityEngine.GameObject parts = null;
 			Slot slot = Slot.Invalid;
-			if(_chr_model.GetPartsByName(node_name,out parts,out slot)){
+			if(_chr_model.GetPartsByName(node_name,ref parts,ref slot)){
 				parts.SetActive(true);
 				_chr_model.PlayPartsAnimation(slot,anim_name);
 			}
@@ -151,7 +151,7 @@ public class AnimationBattleEventCall : INSMonoBehaviour
 		if(_chr_model != null){ //ChrModel構造
 			UnityEngine.GameObject parts = null;
 			Slot slot = Slot.Invalid;
-			if(_chr_model.GetPartsByName(node_name,out parts,out slot)){
+			if(_chr_model.GetPartsByName(node_name,ref parts,ref slot)){
 				parts.SetActive(false);
 			}
 		}else if(_attach_control != null){ //Attach構造
@@ -893,7 +893,7 @@ public class AnimationBattleEventCall : INSMonoBehaviour
 
 		// The 3D position is converted to NGUI screen space with the 2D camera. The effect is
 		// anchored to the top left.
-		Vector3 position = Global.convPos3DToNGUIScreen(BattleCameraManage.Instance._camera_2d,target.position); //UI座標に変換
+		Vector3 position = Global.convPos3DToNGUIScreen(BattleCameraManage.Instance.cameraScript,target.position); //UI座標に変換
 		
 		//エフェクト設置:2D
 		TSingleton<EffectMgr>.Instance.create2DAsync(effect_name,position,Quaternion.identity,Global.ANCHOR.LT,Global.LAYER.N,0.0f,(GameObject effect)=>
@@ -1039,7 +1039,7 @@ public class AnimationBattleEventCall : INSMonoBehaviour
 			return false;
 		}
 
-		model_info.model_control.animator.enabled = enabled;
+		model_info.modelAnimation.model_animation.enabled = enabled;
 		return true;
 	}
 	#endregion

@@ -63,7 +63,7 @@ public class AnimationEventCall : INSMonoBehaviour
 		if ( m_arthur_type == ARTHUR_TYPE.NULL )
 		{
 			// 初回時のみここで作る
-			SortedList<string, BattleVoiceCsvData> csv_data = TSingleton<BattleVoiceCsvDataContainer>.instance != null ? TSingleton<BattleVoiceCsvDataContainer>.instance.GchVoiceParam : null;
+			SortedList<string, BattleVoiceCsvData> csv_data = TSingleton<BattleVoiceCsvDataContainer>.instance != null ? TSingleton<BattleVoiceCsvDataContainer>.instance.datacontainer : null;
 			// Dictionary.Add throws if the CSV has two rows with the same event_id. Rows with a
 			// negative event_id are skipped and never get a voice.
 			arthur_voice_list.Clear();
@@ -1059,7 +1059,7 @@ public class AnimationEventCall : INSMonoBehaviour
 			if (model == null) {
 				break;
 			}
-			model.mapRoot.SetActive (hideFlag);
+			model.Model.SetActive (hideFlag);
 			index++;
 		}
 
@@ -1371,7 +1371,7 @@ public class AnimationEventCall : INSMonoBehaviour
 			return true;
 		}
 		// ダメージ系アニメーションかどうか
-		bool is_damage = ( model_animation.playAnimationName.Contains( "damage" ) )? true: false;
+		bool is_damage = ( model_animation.now_anim.Contains( "damage" ) )? true: false;
 		// ダメージ系モーションでない場合、未再生状態とは無関係で真を返す
 		if( !is_damage )
 		{

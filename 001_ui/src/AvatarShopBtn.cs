@@ -20,7 +20,7 @@ public class AvatarShopBtn : UI_InOutObject {
 	/// </summary>
 	public void initialize(Avatar a_instance) {
 		m_scene_base = a_instance;
-		var notification_info = TSingleton<GameMgr>.getInstance().home_notification_info;
+		var notification_info = TSingleton<GameMgr>.getInstance().NotificationInfo;
 		if (notification_info != null && notification_info.is_avatar_shop_new != 0) {
 			UIMgr.create2DAsync("Menu_Pop02", m_new_icon_link.transform, (a_prefab)=> {
 				m_new_icon = a_prefab;

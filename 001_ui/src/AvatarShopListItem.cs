@@ -136,16 +136,16 @@ public class AvatarShopListItem : ui.common.DynamicPickerItem
 				switch (data.info.sales_list[i].sales[j].pay_type)
 				{
 					case PAY_TYPE.GOLD:
-						possession = TSingleton<GameMgr>.instance.playerData.gold;
+						possession = TSingleton<GameMgr>.instance.User.gold;
 						break;
 					case PAY_TYPE.FP:
-						possession = TSingleton<GameMgr>.instance.playerData.fp;
+						possession = TSingleton<GameMgr>.instance.User.fp;
 						break;
 					case PAY_TYPE.COIN:
 						possession = TSingleton<GameMgr>.instance.platinumCoin;
 						break;
 					case PAY_TYPE.SECURE_COIN:
-						possession = TSingleton<GameMgr>.instance.playerData.coin;
+						possession = TSingleton<GameMgr>.instance.User.coin;
 						break;
 					case PAY_TYPE.ITEM:
 						possession = TSingleton<ItemCache>.instance.GetHaveItemNumFromID(data.info.sales_list[i].sales[j].pay_typeid);

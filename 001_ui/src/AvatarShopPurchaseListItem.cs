@@ -49,24 +49,24 @@ public class AvatarShopPurchaseListItem : ui.common.DynamicPickerItem
 				switch (sales.sales[i].pay_type)
 				{
 					case PAY_TYPE.GOLD:
-						need_item.type = RewardType.GOLD;
-						possession = TSingleton<GameMgr>.instance.playerData.gold;
+						need_item.type = (int)REWARD_TYPE.GOLD;
+						possession = TSingleton<GameMgr>.instance.User.gold;
 						break;
 					case PAY_TYPE.FP:
-						need_item.type = RewardType.FP;
-						possession = TSingleton<GameMgr>.instance.playerData.fp;
+						need_item.type = (int)REWARD_TYPE.FP;
+						possession = TSingleton<GameMgr>.instance.User.fp;
 						break;
 					case PAY_TYPE.COIN:
-						need_item.type = RewardType.COIN;
+						need_item.type = (int)REWARD_TYPE.COIN;
 						possession = TSingleton<GameMgr>.instance.platinumCoin;
 						break;
 					case PAY_TYPE.SECURE_COIN:
 						// Both coin kinds share the COIN icon; only the owned amount differs.
-						need_item.type = RewardType.COIN;
-						possession = TSingleton<GameMgr>.instance.playerData.coin;
+						need_item.type = (int)REWARD_TYPE.COIN;
+						possession = TSingleton<GameMgr>.instance.User.coin;
 						break;
 					case PAY_TYPE.ITEM:
-						need_item.type = RewardType.ITEM;
+						need_item.type = (int)REWARD_TYPE.ITEM;
 						need_item.reward_typeid = sales.sales[i].pay_typeid;
 						possession = TSingleton<ItemCache>.instance.GetHaveItemNumFromID(sales.sales[i].pay_typeid);
 						break;

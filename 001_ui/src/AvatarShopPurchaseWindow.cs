@@ -138,16 +138,16 @@ public class AvatarShopPurchaseWindow : CmnWindowBase
 			switch (sales.sales[i].pay_type)
 			{
 				case PAY_TYPE.GOLD:
-					possession = TSingleton<GameMgr>.instance.playerData.gold;
+					possession = TSingleton<GameMgr>.instance.User.gold;
 					break;
 				case PAY_TYPE.FP:
-					possession = TSingleton<GameMgr>.instance.playerData.fp;
+					possession = TSingleton<GameMgr>.instance.User.fp;
 					break;
 				case PAY_TYPE.COIN:
 					possession = TSingleton<GameMgr>.instance.platinumCoin;
 					break;
 				case PAY_TYPE.SECURE_COIN:
-					possession = TSingleton<GameMgr>.instance.playerData.coin;
+					possession = TSingleton<GameMgr>.instance.User.coin;
 					break;
 				case PAY_TYPE.ITEM:
 					possession = TSingleton<ItemCache>.instance.GetHaveItemNumFromID(sales.sales[i].pay_typeid);
@@ -266,16 +266,16 @@ public class AvatarShopPurchaseWindow : CmnWindowBase
 				switch (sales.sales[j].pay_type)
 				{
 					case PAY_TYPE.GOLD:
-						possession = TSingleton<GameMgr>.instance.playerData.gold;
+						possession = TSingleton<GameMgr>.instance.User.gold;
 						break;
 					case PAY_TYPE.FP:
-						possession = TSingleton<GameMgr>.instance.playerData.fp;
+						possession = TSingleton<GameMgr>.instance.User.fp;
 						break;
 					case PAY_TYPE.COIN:
 						possession = TSingleton<GameMgr>.instance.platinumCoin;
 						break;
 					case PAY_TYPE.SECURE_COIN:
-						possession = TSingleton<GameMgr>.instance.playerData.coin;
+						possession = TSingleton<GameMgr>.instance.User.coin;
 						break;
 					case PAY_TYPE.ITEM:
 						possession = TSingleton<ItemCache>.instance.GetHaveItemNumFromID(sales.sales[j].pay_typeid);

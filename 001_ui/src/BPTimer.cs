@@ -8,7 +8,7 @@ public class BPTimer : PointTimer
 		gameMgr.onUserInfoReceiveCallback += OnUserInfoReceiveCallback;
 		gameMgr.onUserInfoBpReceiveCallback += OnUserInfoReceiveCallback;
 		// Pulls in the current values at once instead of waiting for the next server update.
-		OnUserInfoReceiveCallback(gameMgr.me);
+		OnUserInfoReceiveCallback(gameMgr.User);
 	}
 	protected override void OnDestroy()
 	{
@@ -24,8 +24,8 @@ public class BPTimer : PointTimer
 
 	protected override void UpdateLocalData()
 	{
-		if( TSingleton<GameMgr>.instance != null && TSingleton<GameMgr>.instance.me != null )
-			TSingleton<GameMgr>.instance.me.bp = this.m_now;
+		if( TSingleton<GameMgr>.instance != null && TSingleton<GameMgr>.instance.User != null )
+			TSingleton<GameMgr>.instance.User.bp = this.m_now;
 	}
 
 	void OnUserInfoReceiveCallback(proto.UserInfo gu)

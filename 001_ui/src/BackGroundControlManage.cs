@@ -146,7 +146,7 @@ public class BackGroundControlManage : INSMonoBehaviour {
 
 	void UpdateMenuOpen(){
 		if (menu != null) {
-			if (menu.isOpen == false) {
+			if (menu.isOpening == false) {
 				ChangeUpdate (UPDATE_TYPE.MenuClose);
 			}
 		}
@@ -176,7 +176,7 @@ public class BackGroundControlManage : INSMonoBehaviour {
 		}
 
 		// A missing menu counts as open, so the backgrounds ease back instead of staying offset.
-		if (menu == null || menu.isOpen == true) {
+		if (menu == null || menu.isOpening == true) {
 			ChangeUpdate (UPDATE_TYPE.MenuOpening);
 		}
 	}
@@ -184,7 +184,7 @@ public class BackGroundControlManage : INSMonoBehaviour {
 	void UpdateMenuOpening(){
 		// If the menu closes again mid-restore, dragging resumes from the ratios as they are,
 		// since they are only zeroed on reaching MenuOpen.
-		if (menu != null && menu.isOpen == false) {
+		if (menu != null && menu.isOpening == false) {
 			ChangeUpdate (UPDATE_TYPE.MenuClose);
 		} else {
 			m_update_time -= Time.deltaTime;

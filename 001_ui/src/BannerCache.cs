@@ -68,7 +68,7 @@ public class BannerCache : TSingleton<BannerCache> {
     Dbg.Log( "BannerCache.SetBannerData: バナー情報設定" );
 
     //ホームバナーに関しては開放情報がサーバーから降りてこない為自前で計算する
-    proto.HomeNotificationInfo home_info = GameMgr.instance.InfoHome;
+    proto.HomeNotificationInfo home_info = GameMgr.instance.NotificationInfo;
     bool is_released_home_banner = ( home_info.unlock_feature_flag & 16L ) != 0; //ピックアップタイム開放
     bool is_released_team_banner = ( home_info.unlock_feature_flag & 16384L ) != 0; //チームバトル開放
 

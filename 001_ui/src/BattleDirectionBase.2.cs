@@ -509,7 +509,7 @@ public abstract partial class BattleDirectionBase
 		else
 		{
 			entryTarget.directEntry();
-			a.setValue(DIRECT_TARGET_IDX_VALUE_NAME, new ScriptorVariableInt(entryTarget.index));
+			a.setValue(DIRECT_TARGET_IDX_VALUE_NAME, new ScriptorVariableInt(entryTarget.target_index));
 		}
 	}
 
@@ -524,7 +524,7 @@ public abstract partial class BattleDirectionBase
 		else
 		{
 			entryTarget.directEntry();
-			a.setValue(DIRECT_TARGET_IDX_VALUE_NAME, new ScriptorVariableInt(entryTarget.index));
+			a.setValue(DIRECT_TARGET_IDX_VALUE_NAME, new ScriptorVariableInt(entryTarget.target_index));
 		}
 	}
 
@@ -579,7 +579,7 @@ public abstract partial class BattleDirectionBase
 					// plus one (index 0 gives 1), and when it returns something the script
 					// receives -1, so a script sees -1 for a charged target and a positive value
 					// otherwise.
-					a.setValue(DIRECT_TARGET_IDX_VALUE_NAME, new ScriptorVariableInt((!charged) ? (enemy.index + 1) : -1));
+					a.setValue(DIRECT_TARGET_IDX_VALUE_NAME, new ScriptorVariableInt((!charged) ? (enemy.target_index + 1) : -1));
 					return;
 				}
 			}

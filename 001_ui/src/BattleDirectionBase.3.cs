@@ -500,7 +500,7 @@ public abstract partial class BattleDirectionBase
 				{
 					// Drops are added to RewardMgr only on a user win or AWAKE. Each entry is
 					// copied into a new RewardInfo before it is added.
-					List<proto.RewardInfo> res = BattleParamMgr.instance.getDropRewardInfos(false);
+					List<proto.RewardInfo> res = new List<proto.RewardInfo>(BattleParamMgr.instance.getDropRewardInfos(false));
 					foreach (var temp in res)
 					{
 						proto.RewardInfo info = new proto.RewardInfo();

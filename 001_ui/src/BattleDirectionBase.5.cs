@@ -36,7 +36,7 @@ public abstract partial class BattleDirectionBase
 				{
 					// Read the dead flag before setHP so the revive effect can compare the old and
 					// new dead state.
-					bool dead_old = arthur_panel.m_dead;
+					bool dead_old = !arthur_panel.isAlive;
 
 					arthur_panel.setHP(hp_new1, hp_old1);
 
@@ -50,7 +50,7 @@ public abstract partial class BattleDirectionBase
 							// with null, so the end handling runs the same way either way.
 							Scriptor direct = null;
 
-							direct = arthur_panel.directContinueRevive(dead_old, arthur_panel.m_dead);
+							direct = arthur_panel.directContinueRevive(dead_old, !arthur_panel.isAlive);
 							if(direct != null)
 							{
 								m_direct_list.Add(direct);

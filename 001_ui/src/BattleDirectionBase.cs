@@ -255,8 +255,8 @@ public abstract partial class BattleDirectionBase
 		{
 			return;
 		}
-		this.m_touch_screen.isE_SINGLE_TAP = false;
-		this.m_touch_screen.onTapScreen = delegate()
+		this.m_touch_screen.NotifyClose = false;
+		this.m_touch_screen.Callback = delegate()
 		{
 			this.skipDirect();
 			this.m_touch_screen.close();
@@ -446,7 +446,7 @@ public abstract partial class BattleDirectionBase
 					}
 				}
 				scriptor.setValue(BattleDirectionBase.DIRECT_CAMERA_VALUE_NAME, new ScriptorVariableGameObject(this.getCameraObj(), false));
-				scriptor.setValue(BattleDirectionBase.DIRECT_MAP_VALUE_NAME, new ScriptorVariableModel((mapModelFromIndex != null) ? mapModelFromIndex.root : null, false));
+				scriptor.setValue(BattleDirectionBase.DIRECT_MAP_VALUE_NAME, new ScriptorVariableModel((mapModelFromIndex != null) ? mapModelFromIndex.Model : null, false));
 				scriptor.setValue(BattleDirectionBase.DIRECT_NEXTBATTLE_TYPE_VALUE_NAME, new ScriptorVariableInt((int)TSingleton<BattleMgr>.Instance.nextBattleType));
 				// Scripts read the boss flag as an int, 1 for a boss and 0 otherwise.
 				scriptor.setValue(BattleDirectionBase.DIRECT_ENEMY_IS_BOSS_VALUE_NAME, new ScriptorVariableInt((!isBoss) ? 0 : 1));

@@ -491,7 +491,7 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 				recv_data.CsvParse( csv_str );
 
 				// Chat from any room other than the player's own race room is ignored.
-				if( recv_data.roomid != TSingleton<TeamRaceMgr>.Instance.room_id ){ return; }
+				if( recv_data.roomid != TSingleton<TeamRaceMgr>.Instance.RoomId ){ return; }
 
 				Chat.Instance.RecvChat(
 					recv_data.member_type,
@@ -674,6 +674,14 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 		get;
 		private set;
 	}
+	// Other names callers use for the battle server client.
+	public BattlesvClient Client { get { return m_btlsv_client; } }
+	public BattlesvClient connection { get { return m_btlsv_client; } }
+	public BattlesvClient sendMgr { get { return m_btlsv_client; } }
+	public BattlesvClient server { get { return m_btlsv_client; } }
+	public BattlesvClient ine { get { return m_btlsv_client; } }
+	public BattlesvClient getConnection() { return m_btlsv_client; }
+	public BattlesvClient getBattleRoom() { return m_btlsv_client; }
 	public RoomInfo m_room_info
 	{
 		get;
@@ -821,7 +829,7 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 			m_notify_mode = new TeamRaceMode();
 			// Only two room ids are given: the player's own room and 0 for the other room. This
 			// assumes that TEAMRACE_ROOM_MAX is no larger than 2.
-			long[] max_room_id = { TSingleton<TeamRaceMgr>.Instance.room_id, 0 };
+			long[] max_room_id = { TSingleton<TeamRaceMgr>.Instance.RoomId, 0 };
 			m_tm_member_info_list = new List<RoomMemberInfoList>();
 			for( int i = 0; i < Const.TEAMRACE_ROOM_MAX; ++i ){
 				m_tm_member_info_list.Add( new RoomMemberInfoList( max_room_id[i] ) );
@@ -1010,7 +1018,7 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 	{
 		return GetRaceRoomMemberInfo(
 			m_player_member_type,
-			TSingleton<TeamRaceMgr>.Instance.room_id
+			TSingleton<TeamRaceMgr>.Instance.RoomId
 		);
 	}
 
@@ -1048,7 +1056,7 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 	{
 		// Only the player's own room is checked against the host, because m_room_info holds the
 		// owner for that room alone.
-		if( roomid != TSingleton<TeamRaceMgr>.Instance.room_id ){ return false; }
+		if( roomid != TSingleton<TeamRaceMgr>.Instance.RoomId ){ return false; }
 		return (member_type == m_room_info.owner_member_type);
 	}
 
@@ -1057,7 +1065,7 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 	{
 		return IsRaceHostMember(
 			m_player_member_type,
-			TSingleton<TeamRaceMgr>.Instance.room_id
+			TSingleton<TeamRaceMgr>.Instance.RoomId
 		);
 	}
 

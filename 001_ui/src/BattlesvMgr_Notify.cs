@@ -581,7 +581,7 @@ public partial class BattlesvMgr
 	{
 		if( TSingleton<battle.BattleActionMgr>.Instance == null ){ return; }
 		
-		string action_name = TSingleton<battle.BattleActionMgr>.Instance.playlist_name;
+		string action_name = TSingleton<battle.BattleActionMgr>.Instance.ActionPlayListName;
 		// みなし判定用の文字列が入っていない場合
 		if( string.IsNullOrEmpty( action_name ) ){ return; }
 		// 敵の蒼再生中のみ

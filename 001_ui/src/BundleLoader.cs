@@ -202,7 +202,7 @@ public class BundleLoader : MonoBehaviour
 			byte[] buffer = null;
 
 			// データを読み込み
-			if( !m_storage.load( path, out buffer, Scramble.Decode ) )
+			if( !m_storage.load( path, ref buffer, Scramble.Decode ) )
 			{
 				// The load failure is only logged here; LoadFromMemory then receives a null buffer
 				// and the null check below reports the failure.
@@ -226,7 +226,7 @@ public class BundleLoader : MonoBehaviour
 		bundle.bundle = unity_bundle;
 
 		// 登録
-		if( !m_bundle_cache.add( bundle_name, bundle, out handle ) )
+		if( !m_bundle_cache.add( bundle_name, bundle, ref handle ) )
 		{
 			return null;
 		}
@@ -382,7 +382,7 @@ public class BundleLoader : MonoBehaviour
 		{
 			// IO経由でデータを取得
 			byte[] buffer = null;
-			if( !m_storage.load( path, out buffer, Scramble.Decode ) )
+			if( !m_storage.load( path, ref buffer, Scramble.Decode ) )
 			{
 				FileLoader.outputWarningLog( "BundleLoader.execRequest( {0} ) : IStorage.Load() failed.", path );
 				m_exec_requests.Remove( request );
@@ -412,7 +412,7 @@ public class BundleLoader : MonoBehaviour
 		Cache<Bundle>.Handle handle = null;
 		// add fails when the name is already cached, for example after a direct load(); callers
 		// then get null, not the existing bundle.
-		if( m_bundle_cache.add( bundle_name, bundle, out handle ) )
+		if( m_bundle_cache.add( bundle_name, bundle, ref handle ) )
 		{
 			// バンドルの登録に成功
 			FileLoader.outputLog( "BundleLoader.execRequest( {0} ) : AssetBundle can get with publics( complete )...", bundle_name );

@@ -39,6 +39,14 @@ public class CPKMgr
 	public List<CpkFileCsvData> csvdata_list {
 		get { return m_csvdata_list; }
 	}
+
+	/// <summary>
+	/// CPKリスト(csv)をダウンロードして読み込み済みか
+	/// </summary>
+	public bool isDownloaded {
+		get { return m_csvdata_list.Count > 0; }
+	}
+
 	#endregion
 
 

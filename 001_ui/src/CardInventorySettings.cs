@@ -118,6 +118,12 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		public int cardId { get { return cardSerialID; } set { cardSerialID = value; } }
 		public int sphrId { get { return sphereSerialID; } set { sphereSerialID = value; } }
 		public int buddyId { get { return buddySerialID; } set { buddySerialID = value; } }
+		public long uniqid { get { return uniqID; } set { uniqID = value; } }
+		public int cardid { get { return cardSerialID; } set { cardSerialID = value; } }
+		public int sphrid { get { return sphereSerialID; } set { sphereSerialID = value; } }
+		public bool isCard { get { return isCardSerialID; } }
+		public bool isSphere { get { return isSphereSerialID; } }
+		public bool isBuddy { get { return isBuddySerialID; } }
 
 		public bool isCardSerialID
 		{
@@ -264,6 +270,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 	public int[] non_active_uniqids = new int[0];			// 絞り込みに合わないもの
 
 	public bool isOpenExDeckEquip { get; set; }				// 各デッキでの装備状況を表示するか
+	public Vector3 listScrollPos { get; set; }				// 前回表示時のリストのスクロール位置
 
 	//---------------------------------------------
 	// ベース

@@ -239,7 +239,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
             // カード選択時にフィルター情報を常駐させる
             if (TSceneBaseBehaviourSingleton<CardInventory>.Instance != null)
             {
-                AddExtendFilter(TSceneBaseBehaviourSingleton<CardInventory>.Instance.original_view_state_, filter_list);
+                AddExtendFilter(TSceneBaseBehaviourSingleton<CardInventory>.Instance.prevKind, filter_list);
             }
         }
         card_filtersort.FilterResult result = null;

@@ -56,7 +56,7 @@ public class CardSell : SceneBaseBehaviour
     protected override IEnumerator PreStart()
     {
 		TSingleton<CardMgr>.getInstance().CardShowSend(null, true, true);
-		while (TSingleton<CardMgr>.getInstance().iec)
+		while (TSingleton<CardMgr>.getInstance().is_busy)
 		{
 			yield return true;
 		}
@@ -76,12 +76,12 @@ public class CardSell : SceneBaseBehaviour
         modeChangeButton.OnStateChangedFunc += (toggle) =>
         {
             InventoryStateKind toState = InventoryStateKind.Inventory;
-            if (toggle.toggleState == ui.common.ToggleState.Selected)
+            if (toggle.selectedState == ui.common.ToggleState.Selected)
             {
                 sideLayout.PlayOutAnimation(this);
                 toState = InventoryStateKind.Inventory;
             }
-            else if(toggle.toggleState == ui.common.ToggleState.Unselected)
+            else if(toggle.selectedState == ui.common.ToggleState.Unselected)
             {
                 sideLayout.PlayInAnimation(this);
                 toState = InventoryStateKind.SellSelect;
@@ -150,13 +150,13 @@ public class CardSell : SceneBaseBehaviour
     IEnumerator PretreatScene()
     {
 		TSingleton<CardMgr>.getInstance().CardCategoryGetSend();
-		while (TSingleton<CardMgr>.getInstance().iec)
+		while (TSingleton<CardMgr>.getInstance().is_busy)
 		{
 			yield return true;
 		}
 
 		TSingleton<CardMgr>.getInstance().DeckLimitCardFilterSend();
-		while (TSingleton<CardMgr>.getInstance().iec)
+		while (TSingleton<CardMgr>.getInstance().is_busy)
 		{
 			yield return true;
 		}
@@ -173,13 +173,13 @@ public class CardSell : SceneBaseBehaviour
 
         // Caps how many items can be selected at once. OnChangeInventoryStateKind sets the same
         // cap again when the state changes.
-        TSingleton<CardInventorySettings>.getInstance().selectLimitMax = Const.CARD_SELL_MAX;
+        TSingleton<CardInventorySettings>.getInstance().selectableNum = Const.CARD_SELL_MAX;
 
         // The main menu opening or closing also hides or shows the inventory menu. These hooks are
         // set to null in ResetMainMenuEvents.
-        mainMenu.StartedOpenAnimationFunc = cardInventory.CloseInventoryMenu;
-        mainMenu.StartedCloseAnimationFunc = cardInventory.OpenInventoryMenu;
-        mainMenu.MainHomeButtonPushedFunc = SceneChangeProcess;
+        mainMenu.onMenuOpenCallback = cardInventory.CloseInventoryMenu;
+        mainMenu.onMenuCloseCallback = cardInventory.OpenInventoryMenu;
+        mainMenu.onMenuChanegSceneCallback = SceneChangeProcess;
 
         // The three windows load asynchronously and start hidden. Until a callback runs, its field
         // stays null. If a prefab fails to load, the field is never set.
@@ -258,7 +258,7 @@ public class CardSell : SceneBaseBehaviour
         {
             case InventoryStateKind.Inventory:
             case InventoryStateKind.SellSelect:
-                TSingleton<CardInventorySettings>.getInstance().selectLimitMax = Const.CARD_SELL_MAX;
+                TSingleton<CardInventorySettings>.getInstance().selectableNum = Const.CARD_SELL_MAX;
                 OpenSellUI();
                 break;
             default:
@@ -269,12 +269,12 @@ public class CardSell : SceneBaseBehaviour
 
     private void OpenSellUI()
     {
-        modeChangeButtonAnimation.Play(ANIMATION_NAME.Cmn_Std_In02_00);
+        modeChangeButtonAnimation.Play("Cmn_Std_In02_00");
     }
 
     private void CloseSellUI()
     {
-        modeChangeButtonAnimation.Play(ANIMATION_NAME.Cmn_Std_Out02_00);
+        modeChangeButtonAnimation.Play("Cmn_Std_Out02_00");
     }
 
     /// <summary>
@@ -299,7 +299,7 @@ public class CardSell : SceneBaseBehaviour
         {
             OpenSellUI();
         }
-        homeBackButton.GetComponent<Animation>().Play(ANIMATION_NAME.Cmn_Std_In02_00);
+        homeBackButton.GetComponent<Animation>().Play("Cmn_Std_In02_00");
     }
 
     private void PlayOutAnimation()
@@ -307,7 +307,7 @@ public class CardSell : SceneBaseBehaviour
         cardInventory.Close();
 
         CloseSellUI();
-        homeBackButton.GetComponent<Animation>().Play(ANIMATION_NAME.Cmn_Std_Out02_00);
+        homeBackButton.GetComponent<Animation>().Play("Cmn_Std_Out02_00");
     }
 
 
@@ -317,7 +317,7 @@ public class CardSell : SceneBaseBehaviour
     /// </summary>
     private void OnSellButton(GameObject button)
     {
-        long[] sell_uids = TSingleton<CardInventorySettings>.getInstance().GetSelectedIDArray();
+        long[] sell_uids = TSingleton<CardInventorySettings>.getInstance().selectUniqIDList;
 
         // If GetCardTypeNum of the selection is below 10, a one-button dialog is shown and nothing
         // is sold.
@@ -441,17 +441,17 @@ public class CardSell : SceneBaseBehaviour
         {
             // One true flag per selected uid, so every item is included in the warning checks.
             bool[] available_checks = Enumerable.Repeat(true, sell_uids.Length).ToArray();
-            warningList = CardChecker.CheckCardUseWarning(check_list, sell_uids, inventory_settings.sphereView, available_checks);
+            warningList = CardChecker.CheckCardUseWarning(check_list, sell_uids, inventory_settings.selectSphereIDList, available_checks);
         }
         else
         if(CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Buddy))
         {
             bool[] available_checks = Enumerable.Repeat(true, sell_uids.Length).ToArray();
-            warningList = CardChecker.CheckCardUseWarning(check_list, sell_uids, inventory_settings.buddyView, null, available_checks);
+            warningList = CardChecker.CheckCardUseWarning(check_list, sell_uids, inventory_settings.selectBuddyIDList, null, available_checks);
         }
         else
         {
-            warningList = CardChecker.CheckCardUseWarning(check_list, sell_uids, inventory_settings.cardView);
+            warningList = CardChecker.CheckCardUseWarning(check_list, sell_uids, inventory_settings.selectCardIDList);
         }
 
         //デッキ編成チェックに引っかかった場合
@@ -503,9 +503,9 @@ public class CardSell : SceneBaseBehaviour
 
                 // The selection is split by which kind of deck uses each uid. The window opens in
                 // card mode first, then sphere, then buddy, whichever has entries first.
-                long[] card_uids = sell_uids.Where((x) => TSingleton<CardMgr>.getInstance().isUseCard(x)).ToArray();
-                long[] sphere_uids = sell_uids.Where((x) => TSingleton<CardMgr>.getInstance().isUseSphereDeck(x)).ToArray();
-                long[] buddy_uids = sell_uids.Where((x) => TSingleton<CardMgr>.getInstance().isUseBuddyDeck(x)).ToArray();
+                long[] card_uids = sell_uids.Where((x) => TSingleton<CardMgr>.getInstance().isUseCard(x, 0)).ToArray();
+                long[] sphere_uids = sell_uids.Where((x) => TSingleton<CardMgr>.getInstance().isUseSphereDeck(x, 0)).ToArray();
+                long[] buddy_uids = sell_uids.Where((x) => TSingleton<CardMgr>.getInstance().isUseBuddyDeck(x, 0)).ToArray();
 
             warning_window.SetDeckCardUniqIds(card_uids);
                 warning_window.SetDeckSphereUniqIds(sphere_uids);
@@ -592,15 +592,15 @@ public class CardSell : SceneBaseBehaviour
         sellCheckWindow.SetTitleText(StrTable.getString(StrTable.MAIN_ID.CARD_SELL, 20, 0));
         sellCheckWindow.SetBodyText(StrTable.getString(StrTable.MAIN_ID.CARD_SELL, 20, 2));
 
-        // Only Sphere view uses sphereView. Buddy and Card views both pass cardView here, while
+        // Only Sphere view passes the sphere ids. Buddy and Card views both pass the card ids here, while
         // the list type below still tells Buddy and Card apart.
-        switch (inventory_setting.inventoryViewMode)
+        switch (inventory_setting.viewMode)
         {
             case InventoryViewMode.Sphere:
-                sellCheckWindow.SetCheckCardIDArray(inventory_setting.GetSelectedIDArray(), inventory_setting.sphereView);
+                sellCheckWindow.SetCheckCardIDArray(inventory_setting.selectUniqIDList, inventory_setting.selectSphereIDList);
                 break;
             default:
-                sellCheckWindow.SetCheckCardIDArray(inventory_setting.GetSelectedIDArray(), inventory_setting.cardView);
+                sellCheckWindow.SetCheckCardIDArray(inventory_setting.selectUniqIDList, inventory_setting.selectCardIDList);
                 break;
         }
 
@@ -609,7 +609,7 @@ public class CardSell : SceneBaseBehaviour
         sellCheckWindow.onLeftButtonFunc += OnSellConfirmOkButton;
         sellCheckWindow.onRightButtonFunc += OnSellConfirmNoButton;
         sellCheckWindow.notifyBackFunc += OnSellConfirmNoButton;
-        sellCheckWindow.Open(ui.card.CardCheckWindow.OpenMode.Delete,
+        sellCheckWindow.Open(ui.card.CardCheckWindow.OpenMode.Sell,
             CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Sphere) ? ui.card.CardCheckWindow.ListType.Sphere :
             CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Buddy) ? ui.card.CardCheckWindow.ListType.Buddy :
             ui.card.CardCheckWindow.ListType.Card);
@@ -647,12 +647,12 @@ public class CardSell : SceneBaseBehaviour
 
         if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Sphere))
         {
-            // Spheres and buddies are sold by uid only. Entries whose type or buddyType is None
-            // are left out of the request.
+            // Spheres and buddies are sold by uid only. Entries that are not a sphere (or not a
+            // buddy) are left out of the request.
             SphrSellSender.sphrSellReceiveFunc += onSphrSell;
 
-            long[] uid_ary = TSingleton<CardInventorySettings>.getInstance().inventorySelectedDataList
-                .Where(x => x.type != CardInventorySettings.SelectedType.None).Select(x => x.uid).ToArray();
+            long[] uid_ary = TSingleton<CardInventorySettings>.getInstance().selectedList
+                .Where(x => x.isSphereSerialID).Select(x => x.uniqID).ToArray();
             SphrSellSender.SphrSellSend(uid_ary);
         }
         else
@@ -660,8 +660,8 @@ public class CardSell : SceneBaseBehaviour
         {
             BuddySellSender.buddySellReceiveFunc += onBuddySell;
 
-            long[] uid_ary = TSingleton<CardInventorySettings>.getInstance().inventorySelectedDataList
-                .Where(x => x.buddyType != CardInventorySettings.SelectedBuddyType.None).Select(x => x.uid).ToArray();
+            long[] uid_ary = TSingleton<CardInventorySettings>.getInstance().selectedList
+                .Where(x => x.isBuddySerialID).Select(x => x.uniqID).ToArray();
             BuddySellSender.BuddySellSend(uid_ary);
         }
         else
@@ -691,8 +691,8 @@ public class CardSell : SceneBaseBehaviour
                 if (result_data.is_warehouse)
                 {
                     CardWarehouseMgr warehouse_mgr = TSingleton<CardWarehouseMgr>.getInstance();
-                    inventory_setting_temp.inventorySelectedDataList
-                        .ForEach((d) => warehouse_mgr.RemoveCardInfo(d.uid));
+                    inventory_setting_temp.selectedList
+                        .ForEach((d) => warehouse_mgr.RemoveCardInfo(d.uniqID));
 
                     if (warehouse_mgr.cards != null)
                     {
@@ -703,19 +703,19 @@ public class CardSell : SceneBaseBehaviour
                 {
                     TSingleton<GameMgr>.getInstance().user_info.card_num = result_data.card_num;
 
-                    inventory_setting_temp.inventorySelectedDataList
+                    inventory_setting_temp.selectedList
                     .ForEach((d) =>
                     {
-                        // Stack-fixed entries are removed by uid. Then every entry removes one
-                        // copy by cardId. Both passes must finish before ClearSelectedIDList
+                        // Entries with a uid are removed by uid. Then every entry removes one
+                        // stack copy by cardId. Both passes must finish before ClearSelectedIDList
                         // empties the list they read.
-                        if (d.isCardStackFixed)
+                        if (d.uniqID != 0)
                         {
-                            card_mgr.removeCardData(d.uid);
+                            card_mgr.removeCardData(d.uniqID);
                         }
                     });
 
-                    inventory_setting_temp.inventorySelectedDataList
+                    inventory_setting_temp.selectedList
                     .ForEach((d) => card_mgr.removeCardData(d.cardId, 1));
                 }
 
@@ -752,14 +752,14 @@ public class CardSell : SceneBaseBehaviour
                 CardInventorySettings inventory_setting = TSingleton<CardInventorySettings>.getInstance();
                 // uid 0 entries are dropped from the uid list. Card IDs are sent only for entries
                 // whose CSV data has is_stack >= 1.
-                var uid_ary = inventory_setting.inventorySelectedDataList.FindAll(x => x.uid != 0).Select(x => x.uid);
-                var cardid_ary = inventory_setting.inventorySelectedDataList.FindAll((a) =>
+                var uid_ary = inventory_setting.selectedList.FindAll(x => x.uniqID != 0).Select(x => x.uniqID);
+                var cardid_ary = inventory_setting.selectedList.FindAll((a) =>
                 {
                     var info = TSingleton<CardDataContainer>.getInstance().getCardCsvData(a.cardId);
                     return (info.is_stack >= 1);
                 }).Select(x => x.cardId);
 
-                CardSellSender.CardSellSend(uid_ary.ToArray(), cardid_ary.ToArray(), inventory_setting.inventoryViewMode);
+                CardSellSender.CardSellSend(uid_ary.ToArray(), cardid_ary.ToArray(), inventory_setting.viewMode);
             }
 
         }   //cardView
@@ -785,8 +785,8 @@ public class CardSell : SceneBaseBehaviour
         CardMgr card_mgr = TSingleton<CardMgr>.getInstance();
 
         //  デッキ編成されているインフォがくるのでデッキからスフィアを削除する
-        settings.inventorySelectedDataList
-            .ForEach(d => card_mgr.removeSphrData(d.uid));
+        settings.selectedList
+            .ForEach(d => card_mgr.removeSphrData(d.uniqID));
 
         settings.ClearSelectedIDList();
 
@@ -827,8 +827,8 @@ public class CardSell : SceneBaseBehaviour
         CardMgr card_mgr = TSingleton<CardMgr>.getInstance();
 
         //  デッキ編成されているインフォがくるのでデッキからバディを削除する
-        settings.inventorySelectedDataList
-            .ForEach(d => card_mgr.removeBuddyData(d.uid));
+        settings.selectedList
+            .ForEach(d => card_mgr.removeBuddyData(d.uniqID));
 
         settings.ClearSelectedIDList();
 
@@ -894,9 +894,9 @@ public class CardSell : SceneBaseBehaviour
             return;
         }
 
-        mainMenu.StartedOpenAnimationFunc = null;
-        mainMenu.StartedCloseAnimationFunc = null;
-        mainMenu.MainHomeButtonPushedFunc = null;
+        mainMenu.onMenuOpenCallback = null;
+        mainMenu.onMenuCloseCallback = null;
+        mainMenu.onMenuChanegSceneCallback = null;
     }
 
     protected override void OnDestroy()
@@ -986,7 +986,7 @@ public class CardSell : SceneBaseBehaviour
             yield break;
         }
 
-        InventoryStateKind kind = settings.inventoryKind;
+        InventoryStateKind kind = settings.invenKind;
 
         if (settings.loadCardViewMode(kind) != ui.common.CardIcon20_00.ViewMode.Level)
         {

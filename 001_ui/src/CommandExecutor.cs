@@ -244,7 +244,7 @@ public static class CommandExecutor {
                                 Dbg.Log( string.Format("banner.action: stage_id {0}", chapter_id) );
                             }
                         }
-                        proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                        proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                         SimpleSceneMgr.eSCENE scene = SimpleSceneMgr.eSCENE.QUEST_SEL;
                         // Bit 13 unlocks team battle and team battle join, and bit 12 unlocks
                         // one-drop battle; when the feature is locked, NONE is returned and the
@@ -273,7 +273,7 @@ public static class CommandExecutor {
                 break;
             case TYPE.TEAM_BATTLE_JOIN:
                 {
-                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( type == TYPE.TEAM_BATTLE_JOIN && 
                         ( notice.unlock_feature_flag & ( 1<<13 ) ) != 0 )
                     {
@@ -284,7 +284,7 @@ public static class CommandExecutor {
                 break;
             case TYPE.GACHA:
                 {
-                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     // Either bit 19 or bit 20 unlocks the gacha.
                     long bit_flag = 1<<19 | 1<<20;
                     if( ( notice.unlock_feature_flag & bit_flag ) != 0 )
@@ -311,7 +311,7 @@ public static class CommandExecutor {
 
             case TYPE.ARENA:
                 {
-                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<28 ) ) != 0 )
                     {
                         TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SimpleSceneMgr.eSCENE.ARENA, isForce: true);
@@ -322,7 +322,7 @@ public static class CommandExecutor {
 
             case TYPE.MAIN_STORY:
                 {
-                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<8 ) ) != 0 )
                     {
                         TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SimpleSceneMgr.eSCENE.STORY, isForce: true );
@@ -332,7 +332,7 @@ public static class CommandExecutor {
                 break;
             case TYPE.SUB_STORY:
                 {
-                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<9 ) ) != 0 )
                     {
                         long sel_story_type = Utility.Param.Make((byte)SJRC.StorySelectType.SIDE);
@@ -343,7 +343,7 @@ public static class CommandExecutor {
                 break;
             case TYPE.EVENT_STORY:
                 {
-                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     // Event story uses the same unlock bit 9 as sub story.
                     if( ( notice.unlock_feature_flag & ( 1<<9 ) ) != 0 )
                     {
@@ -356,7 +356,7 @@ public static class CommandExecutor {
 
             case TYPE.EXP_FUSION:
                 {
-                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<16 ) ) != 0 )
                     {
                         TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SimpleSceneMgr.eSCENE.FUSION_EXP_DEFAULT, isForce: true);
@@ -367,7 +367,7 @@ public static class CommandExecutor {
 
             case TYPE.EVO_FUSION:
                 {
-                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<17 ) ) != 0 )
                     {
                         TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SimpleSceneMgr.eSCENE.FUSION_EVO_DEFAULT, isForce: true);
@@ -378,7 +378,7 @@ public static class CommandExecutor {
 
             case TYPE.CARD_COLLECTION:
                 {
-                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<10 ) ) != 0 )
                     {
                         TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SimpleSceneMgr.eSCENE.COLLECTION, isForce: true);
@@ -388,7 +388,7 @@ public static class CommandExecutor {
                 break;
             case TYPE.TRADE:
                 {
-                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<25 ) ) != 0 )
                     {
                         int exchange_id = 0;
@@ -414,7 +414,7 @@ public static class CommandExecutor {
                 break;
             case TYPE.MISSION:
                 {
-                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<27 ) ) != 0 )
                     {
                         int num = 0;
@@ -440,7 +440,7 @@ public static class CommandExecutor {
                 break;
             case TYPE.TOWERQUEST:
                 {
-                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.home_notification;
+                    proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     // Bit 31 is the sign bit of an int literal, so this test depends on the type
                     // of unlock_feature_flag.
                     if( ( notice.unlock_feature_flag & ( 1<<31 ) ) != 0 )

@@ -61,7 +61,7 @@ public class EventPageFunctionBtn : UI_InOutObject
 
 		public void SetBtnPop(EVENT_BUTTON_TYPE type, bool is_new) 
 		{
-			proto.HomeNotificationInfo homeInfo = TSingleton<GameMgr>.Instance.homeNotificationInfo;
+			proto.HomeNotificationInfo homeInfo = TSingleton<GameMgr>.Instance.NotificationInfo;
 			popNew.SetActive(is_new);
 			switch (type)
 			{

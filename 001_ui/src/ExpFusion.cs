@@ -47,21 +47,21 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         }
         
         // カードのタイプによって、カード、球体
-        if (SimpleSceneMgr.Instance.changeID != 0)
+        if (SimpleSceneMgr.Instance.nowPageData != 0)
         {
             fusionDataPool.ClearExpBaseArray();
-            fusionDataPool.mCardBaseUniqIDs = new long[1] { SimpleSceneMgr.Instance.changeID };
+            fusionDataPool.ExpBaseUniqueIDArray = new long[1] { SimpleSceneMgr.Instance.nowPageData };
             
-            switch ((CardInventorySettings.SerialIDType)SimpleSceneMgr.Instance.intParam)
+            switch ((CardInventorySettings.SerialIDType)SimpleSceneMgr.Instance.nowPageID)
             {
                 case CardInventorySettings.SerialIDType.Card:
-                    fusionDataPool.mCurrentSelectCardType = CardFusionDataPool.BASE_TYPE.CARD;
+                    fusionDataPool.BaseType = CardFusionDataPool.BASE_TYPE.CARD;
                     break;
                 case CardInventorySettings.SerialIDType.Sphere:
-                    fusionDataPool.mCurrentSelectCardType = CardFusionDataPool.BASE_TYPE.SPHERE;
+                    fusionDataPool.BaseType = CardFusionDataPool.BASE_TYPE.SPHERE;
                     break;
                 case CardInventorySettings.SerialIDType.Buddy:
-                    fusionDataPool.mCurrentSelectCardType = CardFusionDataPool.BASE_TYPE.BUDDY;
+                    fusionDataPool.BaseType = CardFusionDataPool.BASE_TYPE.BUDDY;
                     break;
             }
         }
@@ -98,23 +98,23 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
     }
     
     /// <summary>
-    /// Each request waits for the previous send to finish, since IsSending covers only one request
+    /// Each request waits for the previous send to finish, since is_busy covers only one request
     /// at a time.
     /// </summary>
     protected override IEnumerator PostStart()
     {
         // 全カード取得
         CardMgr.Instance.CardShowSend(null,true);
-        while (CardMgr.Instance.IsSending)
+        while (CardMgr.Instance.is_busy)
             yield return true;
         
         // カテゴリ取得
         CardMgr.Instance.CardCategoryGetSend();
-        while (CardMgr.Instance.IsSending) yield return true;
+        while (CardMgr.Instance.is_busy) yield return true;
         
         // デッキ情報取得
         CardMgr.Instance.DeckLimitCardFilterSend(null);
-        while (CardMgr.Instance.IsSending) yield return true;
+        while (CardMgr.Instance.is_busy) yield return true;
 
         // 背景表示
         TextureMgr.loadAsyncSceneBg("05_Image_Assets/bg/Bg_Cmn01", "Bg_Deck00/Bg_Deck00", this);
@@ -138,7 +138,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         {
             TSceneBaseBehaviourSingleton<SphrInfoScene>.I.notifyBack();
         }
-        else if (cardInventory.isOpenInventory)
+        else if (cardInventory.isOpen)
         {
             OnBackInventory();
         }
@@ -170,30 +170,30 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
     /// <param name="isSceneChange"></param>
     protected override void PlayOutAnimation(bool isSceneChange = false)
     {
-        if(fusionUI.isAppear)
+        if(fusionUI.IsOpen)
             fusionUI.Close(isSceneChange);
     }
 
     protected override void OpenInventory(InventoryStateKind kind, int selectNum, long[] uniqueIds, int[] cardIds, int[] sphrIds, int[] buddyIds, int mode)
     {
         var settings = CardInventorySettings.Instance;
-            settings.currentInventoryStateKind = kind;
+            settings.currentStateKind = kind;
         switch (kind)
         {
             case InventoryStateKind.ExpBaseSelect:
             case InventoryStateKind.SphereExpMaterialSelect:
                 // The sphere view is forced only when a sphere base is already chosen; otherwise
                 // the view mode left from the last open is kept for these two states.
-                if (settings.currentBaseData.uniqId != 0 && settings.currentBaseData.isSphere)
+                if (CardFusionDataPool.Instance.ExpBaseUniqueID != 0 && CardFusionDataPool.Instance.IsSphere)
                 {
-                    settings.currentInventoryViewMode = InventoryViewMode.Sphere;
+                    settings.currentViewMode = InventoryViewMode.Sphere;
                 }
                 break;
             default:
-                settings.currentInventoryViewMode = InventoryViewMode.Normal;
+                settings.currentViewMode = InventoryViewMode.Normal;
                 break;
         }
-            settings.currentSelectedMax = selectNum;
+            settings.selectableNum = selectNum;
         settings.SetSelectedID(uniqueIds, cardIds, sphrIds, buddyIds);
 
         // Menu buttons are redirected to the inventory while it is on top; closing the inventory
@@ -220,7 +220,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
 
     public void moveTop()
     {
-        if (cardInventory.isOpenInventory)
+        if (cardInventory.isOpen)
         {
             OnBackInventory();
         }
@@ -228,7 +228,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
     
     public bool IsTop()
     {
-        return !(cardInventory.isOpenInventory);
+        return !(cardInventory.isOpen);
     }
     
     public void FusionUIUpdate()
@@ -245,8 +245,8 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         RestartScript();
 
         // シーン終了時以外はCardFusionDataPool解放
-        if (SimpleSceneMgr.Instance.changeSceneID != 15 &&
-            SimpleSceneMgr.Instance.changeSceneID != 17)
+        if (SimpleSceneMgr.Instance.nextSceneID != 15 &&
+            SimpleSceneMgr.Instance.nextSceneID != 17)
         {
             FinalizeScene();
         }
@@ -266,15 +266,15 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
     /// </summary>
     IEnumerator PretreatScene()
     {
-        while (CardMgr.Instance.IsSending)
+        while (CardMgr.Instance.is_busy)
             yield return null;
 
         CardMgr.Instance.AutoFusionShowSend();
-        while (CardMgr.Instance.IsSending) yield return true;
+        while (CardMgr.Instance.is_busy) yield return true;
 
         // UI管理クラスの取得と初期化
         mainMenu = TSceneBaseBehaviourSingleton<Menu>.I;
-        mainMenu.SceneChengeEvent   = SceneChangeProcess;
+        mainMenu.onMenuChanegSceneCallback   = SceneChangeProcess;
         SetFusionMenuEvents();
 
         fusionUI.Initialize();
@@ -286,7 +286,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         // toggles the item.
         cardInventory.OnClickInventoryItemFunc += (index) =>
         {
-            switch (cardInventory.current)
+            switch (cardInventory.currentKind)
             {
                 //ベース素材のみダブルクリックでも選択することにする
                 case InventoryStateKind.ExpBaseSelect:
@@ -305,8 +305,8 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
     /// </summary>
     void SetFusionMenuEvents()
     {
-        mainMenu.CloseMenuEvent = fusionUI.CloseFusionMenu;
-        mainMenu.OpenMenuEvent  = fusionUI.OpenFusionMenu;
+        mainMenu.onMenuOpenCallback = fusionUI.CloseFusionMenu;
+        mainMenu.onMenuCloseCallback  = fusionUI.OpenFusionMenu;
     }
 
     /// <summary>
@@ -314,8 +314,8 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
     /// </summary>
     void SetInventoryMenuEvents()
     {
-        mainMenu.CloseMenuEvent = cardInventory.CloseInventoryMenu;
-        mainMenu.OpenMenuEvent  = cardInventory.OpenInventoryMenu;
+        mainMenu.onMenuOpenCallback = cardInventory.CloseInventoryMenu;
+        mainMenu.onMenuCloseCallback  = cardInventory.OpenInventoryMenu;
     }
 
     /// <summary>
@@ -331,7 +331,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         var fusionDataPool  = CardFusionDataPool.Instance;
         var _inventoryState = InventoryStateKind.ExpBaseSelect;
         var _selectNum      = BaseSelectableNum;
-        var _cardUniqueIds  = fusionDataPool.mCardBaseUniqIDs;
+        var _cardUniqueIds  = fusionDataPool.ExpBaseUniqueIDArray;
         var _cardIds        = new int[0];
         var _sphrIds        = new int[0];
         var _buddyIds       = new int[0];
@@ -356,31 +356,28 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
 
         // インベントリに送る情報を作成
         var fusionDataPool  = CardFusionDataPool.Instance;
-        // && binds tighter than ||, so this reads (sphere fusion with a base) or buddy fusion,
-        // then (fusionable with a base) or exp-over-fame; with no base chosen a sphere fusion
-        // falls through to the plain material state.
-        var _inventoryState = (fusionDataPool.isSphereFusion && fusionDataPool.mSphereBaseUniqueID != 0
-                                || fusionDataPool.isBuddyFusion)
+        // A sphere or buddy base (once one is chosen) picks its own material state; anything
+        // else uses the plain material state.
+        var _inventoryState = (fusionDataPool.IsSphere && fusionDataPool.ExpBaseUniqueID != 0)
                                 ? InventoryStateKind.SphereExpMaterialSelect
-                                : (fusionDataPool.isFusionable && fusionDataPool.mSphereBaseUniqueID != 0
-                                || fusionDataPool.isExpOverFame)
+                                : (fusionDataPool.IsBuddy && fusionDataPool.ExpBaseUniqueID != 0)
                                 ? InventoryStateKind.BuddyExpMaterialSelect
                                 : InventoryStateKind.ExpMaterialSelect;
 
         // Spheres and cards have separate material limits; buddy fusion uses the card limit.
-        var _selectNum     = fusionDataPool.isSphereFusion
+        var _selectNum     = fusionDataPool.IsSphere
                                 ? Const.SPHR_FUSION_ADD_SPHR_MAX
                                 : Const.CARD_FUSION_ADD_CARD_MAX;
-        var _cardUniqueIds = fusionDataPool.mSelectCardList
-                                .Select(_ => _.id)
+        var _cardUniqueIds = fusionDataPool.ExpMaterialList
+                                .Select(_ => _.uniqId)
                                 .ToArray();
-        var _cardIds       = fusionDataPool.mSelectCardList
+        var _cardIds       = fusionDataPool.ExpMaterialList
                                 .Select(_ => _.cardId)
                                 .ToArray();
-        var _sphrIds       = fusionDataPool.mSelectCardList
+        var _sphrIds       = fusionDataPool.ExpMaterialList
                                 .Select(_ => _.sphrId)
                                 .ToArray();
-        var _buddyIds      = fusionDataPool.mSelectCardList
+        var _buddyIds      = fusionDataPool.ExpMaterialList
                                 .Select(_ => _.buddyId)
                                 .ToArray();
         var tutorialFlag   = TUTORIAL_FLAG.EXPFUSION_MATERIALSELECT;
@@ -413,28 +410,28 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
             CardChecker.CheckType.LimitCount
         };
         var pool = CardFusionDataPool.Instance;
-        switch (pool.mCurrentSelectCardType)
+        switch (pool.BaseType)
         {
             case CardFusionDataPool.BASE_TYPE.SPHERE:
                 // Sphere materials pass the sphere id for sphere entries and the card id for the
                 // rest, plus a per-entry sphere flag in the fourth slot; buddies use the fifth
                 // slot instead.
                 warningList = CardChecker.CheckCardUseWarning(data,
-                    pool.mSelectCardList.Select(_ => _.id).ToArray(),
-                    pool.mSelectCardList.Select(_ => _.isSphere ? _.sphrId : _.cardId).ToArray(),
-                    pool.mSelectCardList.Select(_ => _.isSphere).ToArray());
+                    pool.ExpMaterialList.Select(_ => _.uniqId).ToArray(),
+                    pool.ExpMaterialList.Select(_ => _.isSphere ? _.sphrId : _.cardId).ToArray(),
+                    pool.ExpMaterialList.Select(_ => _.isSphere).ToArray());
                 break;
             case CardFusionDataPool.BASE_TYPE.BUDDY:
                 warningList = CardChecker.CheckCardUseWarning(data,
-                    pool.mSelectCardList.Select(_ => _.id).ToArray(),
-                    pool.mSelectCardList.Select(_ => _.isBuddy ? _.buddyId : _.cardId).ToArray(),
+                    pool.ExpMaterialList.Select(_ => _.uniqId).ToArray(),
+                    pool.ExpMaterialList.Select(_ => _.isBuddy ? _.buddyId : _.cardId).ToArray(),
                     null,
-                    pool.mSelectCardList.Select(_ => _.isBuddy).ToArray());
+                    pool.ExpMaterialList.Select(_ => _.isBuddy).ToArray());
                 break;
             default:
                 warningList = CardChecker.CheckCardUseWarning(data,
-                    pool.mSelectCardList.Select(_ => _.id).ToArray(),
-                    pool.mSelectCardList.Select(_ => _.cardId).ToArray(),
+                    pool.ExpMaterialList.Select(_ => _.uniqId).ToArray(),
+                    pool.ExpMaterialList.Select(_ => _.cardId).ToArray(),
                     null,
                     null);
                 break;
@@ -443,9 +440,9 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         if (warningList.Contains(WarningType.UseDeck))
         {
             // デッキ警告用のリスト作成
-            long[]  cardIds  = pool.mSelectCardList.Select(_ => _.id).Where(j => CardMgr.Instance.isUseCard(j)).ToArray();
-            long[]  sphereIds= pool.mSelectCardList.Select(_ => _.id).Where(j => CardMgr.Instance.isUseSphereDeck(j)).ToArray();
-            long[]  buddyIds = pool.mSelectCardList.Select(_ => _.id).Where(j => CardMgr.Instance.isUseBuddyDeck(j)).ToArray();
+            long[]  cardIds  = pool.ExpMaterialList.Select(_ => _.uniqId).Where(j => CardMgr.Instance.isUseCard(j)).ToArray();
+            long[]  sphereIds= pool.ExpMaterialList.Select(_ => _.uniqId).Where(j => CardMgr.Instance.isUseSphereDeck(j)).ToArray();
+            long[]  buddyIds = pool.ExpMaterialList.Select(_ => _.uniqId).Where(j => CardMgr.Instance.isUseBuddyDeck(j)).ToArray();
 
             // 渡し
             deckUseCheckWindow.SetDeckCardUniqIds(cardIds);
@@ -460,7 +457,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
             deckUseCheckWindow.onLeftButtonFunc += OnDeckCardUseCautionWindowOk;
             deckUseCheckWindow.onRightButtonFunc += OnDeckCardUseCautionWindowNo;
             deckUseCheckWindow.notifyBackFunc += OnDeckCardUseCautionWindowNo;
-            switch (pool.mCurrentSelectCardType)
+            switch (pool.BaseType)
             {
                 case CardFusionDataPool.BASE_TYPE.SPHERE:
                     deckUseCheckWindow.Open(DeckCardUseCheckWindow.OpenMode.SphereMaterial);
@@ -496,30 +493,30 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
     void OpenBaseCardInfo(int index)
     {
         // フュージョンUI表示中か判定(演出中も含めて呼ばれるので)
-        if (!fusionUI.isAppear)
+        if (!fusionUI.IsOpen)
         {
             return;
         }
 
         // 進化先が選択状態か判定
         var fusionDataPool = CardFusionDataPool.Instance;
-        // mSphereBaseUniqueID holds the base id for every base type, not only spheres.
-        if (fusionDataPool.mSphereBaseUniqueID == 0) return;
+        // ExpBaseUniqueID holds the base id for every base type, not only spheres.
+        if (fusionDataPool.ExpBaseUniqueID == 0) return;
 
         // 詳細を開く
-        switch (fusionDataPool.mCurrentSelectCardType)
+        switch (fusionDataPool.BaseType)
         {
             case CardFusionDataPool.BASE_TYPE.SPHERE:
-                TSceneBaseBehaviourSingleton<SphrInfoScene>.I.Open(fusionDataPool.mSphereBaseUniqueID);
+                TSceneBaseBehaviourSingleton<SphrInfoScene>.I.Open(fusionDataPool.ExpBaseUniqueID);
                 TSceneBaseBehaviourSingleton<SphrInfoScene>.I.onClose += OnCloseSphereInfo;
                 break;
             case CardFusionDataPool.BASE_TYPE.BUDDY:
-                TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.Open(fusionDataPool.mSphereBaseUniqueID);
+                TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.Open(fusionDataPool.ExpBaseUniqueID);
                 TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.onClose += OnCloseBuddyInfo;
                 break;
             default:
                 TMonoBehaviourSingleton<CardInfoWindow>.I.close_cb = OnCloseCardInfo;
-                TMonoBehaviourSingleton<CardInfoWindow>.I.set(CardMgr.Instance.GetCardInfoFromUniqID(fusionDataPool.mSphereBaseUniqueID));
+                TMonoBehaviourSingleton<CardInfoWindow>.I.set(CardMgr.Instance.GetCardInfoFromUniqID(fusionDataPool.ExpBaseUniqueID));
                 TMonoBehaviourSingleton<CardInfoWindow>.I.open(CardInfoWindow.DECIDEBTN_TYPE.FUSION, true, true, 0, CardInfoWindow.BACKBTN_TYPE.BACK, ui.cardinfo.CardInfoStatus.DISP_TYPE.NONE);
                 break;
         }
@@ -532,7 +529,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
     public void OpenMaterialInfo(int index)
     {
         // フュージョンUI表示中か判定(演出中も含めて呼ばれるので)
-        if (!fusionUI.isAppear)
+        if (!fusionUI.IsOpen)
         {
             return;
         }
@@ -540,29 +537,29 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         // インデックスが要素数を超えていないか判定
         var fusionDataPool = CardFusionDataPool.Instance;
         // A slot index past the selected materials is an empty slot and opens nothing.
-        if (fusionDataPool.mSelectCardList.Count <= index) return;
+        if (fusionDataPool.ExpMaterialList.Count <= index) return;
 
         // 別の詳細表示中は新たに開かない
         if (TMonoBehaviourSingleton<CardInfoWindow>.I.close_cb != null)
             return;
 
         // 詳細を開く
-        if (fusionDataPool.mSelectCardList[index].isCard)
+        if (fusionDataPool.ExpMaterialList[index].isCard)
         {
             TMonoBehaviourSingleton<CardInfoWindow>.I.close_cb = OnCloseMaterialCardInfo;
-            long id = fusionDataPool.mSelectCardList[index].id;
-            int cardId = fusionDataPool.mSelectCardList[index].cardId;
+            long id = fusionDataPool.ExpMaterialList[index].uniqId;
+            int cardId = fusionDataPool.ExpMaterialList[index].cardId;
             TMonoBehaviourSingleton<CardInfoWindow>.I.set(CardUtility.GetCardInfoFromID(id, cardId));
             TMonoBehaviourSingleton<CardInfoWindow>.I.open(CardInfoWindow.DECIDEBTN_TYPE.FUSION, true, true, 0, CardInfoWindow.BACKBTN_TYPE.BACK, ui.cardinfo.CardInfoStatus.DISP_TYPE.NONE);
         }
-        else if (fusionDataPool.mSelectCardList[index].isSphere)
+        else if (fusionDataPool.ExpMaterialList[index].isSphere)
         {
-            TSceneBaseBehaviourSingleton<SphrInfoScene>.I.Open(fusionDataPool.mSelectCardList[index].id);
+            TSceneBaseBehaviourSingleton<SphrInfoScene>.I.Open(fusionDataPool.ExpMaterialList[index].uniqId);
             TSceneBaseBehaviourSingleton<SphrInfoScene>.I.onClose += OnCloseMaterialSphrInfo;
         }
-        else if (fusionDataPool.mSelectCardList[index].isBuddy)
+        else if (fusionDataPool.ExpMaterialList[index].isBuddy)
         {
-            TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.Open(fusionDataPool.mSelectCardList[index].id);
+            TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.Open(fusionDataPool.ExpMaterialList[index].uniqId);
             TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.onClose += OnCloseMaterialBuddyInfo;
         }
     }
@@ -574,7 +571,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
     {
         // A decision while moving cards must not replace the fusion selection or close the
         // inventory.
-        if (cardInventory.current == InventoryStateKind.CardMoveSelect) { return; }
+        if (cardInventory.currentKind == InventoryStateKind.CardMoveSelect) { return; }
         ApplyInventorySelectInfo();
         CheckSelectLockCard();
         cardInventory.Close();
@@ -643,8 +640,8 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         // message tells the player; only entries of the same kind with that unique id are removed.
         if (TMonoBehaviourSingleton<CardInfoWindow>.I.cardInfo.is_lock != 0)
         {
-            fusionDataPool.mSelectCardList.RemoveAll(_ => _.isCard
-                && _.id == TMonoBehaviourSingleton<CardInfoWindow>.I.cardInfo.uniqid);
+            fusionDataPool.ExpMaterialList.RemoveAll(_ => _.isCard
+                && _.uniqId == TMonoBehaviourSingleton<CardInfoWindow>.I.cardInfo.uniqid);
 
             // ベルト表示
             UIMgr.create2DAsync("Cmn_Belt", ANCHOR.C, LAYER.N,
@@ -653,7 +650,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
                     if (a == null) return;
                     var belt = a.GetComponent<CmnBeltWindow>();
                     belt.SetText(StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 1, 30));
-                    belt.bInfo = true;
+                    belt.attr_DeletedWithAnimationEnd = true;
                 }, this);
 
             fusionUI.UpdateUI();
@@ -670,8 +667,8 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         var fusionDataPool = CardFusionDataPool.Instance;
         if (TSceneBaseBehaviourSingleton<SphrInfoScene>.I.infoData.is_lock != 0)
         {
-            fusionDataPool.mSelectCardList.RemoveAll(_ => _.isSphere
-                && _.id == TSceneBaseBehaviourSingleton<SphrInfoScene>.I.infoData.uniqid);
+            fusionDataPool.ExpMaterialList.RemoveAll(_ => _.isSphere
+                && _.uniqId == TSceneBaseBehaviourSingleton<SphrInfoScene>.I.infoData.uniqid);
 
             // ベルト表示
             UIMgr.create2DAsync("Cmn_Belt", ANCHOR.C, LAYER.N,
@@ -680,7 +677,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
                     if (a == null) return;
                     var belt = a.GetComponent<CmnBeltWindow>();
                     belt.SetText(StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 1, 30));
-                    belt.bInfo = true;
+                    belt.attr_DeletedWithAnimationEnd = true;
                 }, this);
 
             fusionUI.UpdateUI();
@@ -693,10 +690,10 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.onClose -= OnCloseMaterialBuddyInfo;
 
         var fusionDataPool = CardFusionDataPool.Instance;
-        if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.buddyData.is_lock != 0)
+        if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.buddyInfo.is_lock != 0)
         {
-            fusionDataPool.mSelectCardList.RemoveAll(_ => _.isBuddy
-                && _.id == TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.buddyData.uniqid);
+            fusionDataPool.ExpMaterialList.RemoveAll(_ => _.isBuddy
+                && _.uniqId == TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.buddyInfo.uniqid);
 
             // ベルト表示
             UIMgr.create2DAsync("Cmn_Belt", ANCHOR.C, LAYER.N,
@@ -705,7 +702,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
                     if (a == null) return;
                     var belt = a.GetComponent<CmnBeltWindow>();
                     belt.SetText(StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 1, 30));
-                    belt.bInfo = true;
+                    belt.attr_DeletedWithAnimationEnd = true;
                 }, this);
 
             fusionUI.UpdateUI();
@@ -793,14 +790,14 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         var fusionDataPool = CardFusionDataPool.Instance;
 
         // ロックされているカードを外す
-        fusionDataPool.mSelectCardList.RemoveAll(_ => _.isCard
-            && CardUtility.GetCardInfoFromID(_.id, _.cardId) != null
-            && CardUtility.GetCardInfoFromID(_.id, _.cardId).is_lock != 0);
+        fusionDataPool.ExpMaterialList.RemoveAll(_ => _.isCard
+            && CardUtility.GetCardInfoFromID(_.uniqId, _.cardId) != null
+            && CardUtility.GetCardInfoFromID(_.uniqId, _.cardId).is_lock != 0);
 
         // ロックされているスフィアを外す
-        fusionDataPool.mSelectCardList.RemoveAll(_ => _.isSphere
-            && CardMgr.Instance.GetSphereInfo(_.id) != null
-            && CardMgr.Instance.GetSphereInfo(_.id).is_lock != 0);
+        fusionDataPool.ExpMaterialList.RemoveAll(_ => _.isSphere
+            && CardMgr.Instance.GetSphereInfo(_.uniqId) != null
+            && CardMgr.Instance.GetSphereInfo(_.uniqId).is_lock != 0);
     }
 
     /// <summary>
@@ -841,9 +838,9 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         {
             return;
         }
-        mainMenu.OpenMenuEvent      = null;
-        mainMenu.CloseMenuEvent     = null;
-        mainMenu.SceneChengeEvent   = null;
+        mainMenu.onMenuCloseCallback      = null;
+        mainMenu.onMenuOpenCallback     = null;
+        mainMenu.onMenuChanegSceneCallback   = null;
     }
 
     void RestartScript()
@@ -869,7 +866,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
     bool CanOpenInventory()
     {
         // UI非表示・インベントリ表示中は呼ばない
-        if (!fusionUI.isAppear) { return false; }
+        if (!fusionUI.IsOpen) { return false; }
 
         // カード詳細表示中なら呼ばない
         if (TMonoBehaviourSingleton<CardInfoWindow>.I.isOpen()) { return false; }
@@ -878,7 +875,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         if (TSceneBaseBehaviourSingleton<SphrInfoScene>.I.isAppear) { return false; }
 
         // バディ詳細表示中なら呼ばない
-        if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.isAppear) { return false; }
+        if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.isActive) { return false; }
 
         return true;
     }

@@ -24,29 +24,29 @@ public abstract class FusionSceneBase<TScene> : TSceneBaseBehaviourSingleton<TSc
 			// An empty selection clears the base rather than keeping an old one.
 			if (settings.selectedList.Count > 0)
 			{
-				// baseType is reset first so that every view mode ends with an explicit base type.
-				pool.baseType = fusion.CardFusionDataPool.BASE_TYPE.NONE;
-				pool.expBaseUniqId = settings.selectedUniqId;
+				// BaseType is reset first so that every view mode ends with an explicit base type.
+				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.NONE;
+				pool.ExpBaseUniqueIDArray = settings.selectUniqIDList;
 				switch (settings.viewMode)
 				{
 				case card_inve.InventoryViewMode.Sphere:
-					pool.baseType = fusion.CardFusionDataPool.BASE_TYPE.SPHERE;
+					pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.SPHERE;
 					break;
 				case card_inve.InventoryViewMode.Buddy:
-					pool.baseType = fusion.CardFusionDataPool.BASE_TYPE.BUDDY;
+					pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.BUDDY;
 					break;
 				default:
-					pool.baseType = fusion.CardFusionDataPool.BASE_TYPE.CARD;
+					pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.CARD;
 					break;
 				}
 
 				//ベースに合わない素材が含まれていたら素材をクリア
-				for (int i = 0; i < pool.expMaterialList.Count; i++)
+				for (int i = 0; i < pool.ExpMaterialList.Count; i++)
 				{
-					var material = pool.expMaterialList[i];
+					var material = pool.ExpMaterialList[i];
 					// A single mismatching material clears the whole material list. The loop keeps
 					// reading Count, so it stops once the list is empty.
-					switch (pool.baseType)
+					switch (pool.BaseType)
 					{
 					case fusion.CardFusionDataPool.BASE_TYPE.SPHERE:
 						if (!material.isSphere
@@ -84,68 +84,67 @@ public abstract class FusionSceneBase<TScene> : TSceneBaseBehaviourSingleton<TSc
 		case card_inve.InventoryStateKind.ExpMaterialSelect:
 		case card_inve.InventoryStateKind.SphereExpMaterialSelect:
 		case card_inve.InventoryStateKind.BuddyExpMaterialSelect:
-			// The selected list is assigned as is, so the pool and settings share one list until
-			// ClearSelectedIDList runs.
-			pool.expMaterialList = settings.selectedList;
+			// The pool copies the selected list, so ClearSelectedIDList below leaves the materials
+			// in place.
+			pool.ExpMaterialList = settings.selectedList;
 			break;
 
 		case card_inve.InventoryStateKind.EvoBaseSelect:
 		case card_inve.InventoryStateKind.HowToGetCardSelect:
-			pool.selectEvoBaseUniqId = settings.selectedUniqId;
-			// This checks evoBaseUniqId, not the selectEvoBaseUniqId just set. A zero base clears
-			// the evolution materials.
-			if (pool.evoBaseUniqId == 0L)
+			pool.EvoBaseUniqueIDArray = settings.selectUniqIDList;
+			// A zero base (nothing selected) clears the evolution materials.
+			if (pool.EvoBaseUniqueID == 0L)
 			{
 				pool.ClearEvoMaterialArray();
 			}
 			else if (card_inve.CardInventoryDefs.isInventoryViewMode(card_inve.InventoryViewMode.Sphere))
 			{
-				pool.baseType = fusion.CardFusionDataPool.BASE_TYPE.SPHERE;
+				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.SPHERE;
 				// Sphere and buddy evolutions hold one material slot, left at 0.
-				pool.evoMaterialCardIds = new int[1];
+				pool.EvoMaterialSelectCardIDArray = new int[1];
 			}
 			else if (card_inve.CardInventoryDefs.isInventoryViewMode(card_inve.InventoryViewMode.Buddy))
 			{
-				pool.baseType = fusion.CardFusionDataPool.BASE_TYPE.BUDDY;
-				pool.evoMaterialCardIds = new int[1];
+				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.BUDDY;
+				pool.EvoMaterialSelectCardIDArray = new int[1];
 			}
 			else
 			{
-				pool.baseType = fusion.CardFusionDataPool.BASE_TYPE.CARD;
-				// A card base takes its material IDs from the card ID and the phantom selection.
-				pool.evoMaterialCardIds = CardUtility.GetEvolutionMaterialCardIDs(
-					CardUtility.GetCardIDFromUniqID(pool.evoBaseUniqId), pool.phantomSelectUniqId);
+				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.CARD;
+				// A card base takes its material IDs from the card ID and the chosen evolution.
+				pool.EvoMaterialSelectCardIDArray = CardUtility.GetEvolutionMaterialCardIDs(
+					CardUtility.GetCardIDFromUniqID(pool.EvoBaseUniqueID), pool.EvoIndex);
 			}
 			break;
 
 		case card_inve.InventoryStateKind.EvoMaterialSelect:
-			CardInventorySettings.SelectedData selected = settings.selectedData;
+			CardInventorySettings.SelectedData selected = settings.lastCard;
 			if (selected != null)
 			{
 				int id = 0;
-				// evoMaterialIndex picks the slot being edited; it must fall within both
-				// evoMaterialUniqIds and evoMaterialIds.
-				pool.evoMaterialUniqIds[pool.evoMaterialIndex] = selected.uniqId;
+				// CurrentMaterialSlot picks the slot being edited; it must fall within both
+				// EvoMaterialUniqueIDArray and EvoMaterialCardIDArray.
+				pool.EvoMaterialUniqueIDArray[pool.CurrentMaterialSlot] = selected.uniqId;
 				if (selected.isCard)
 				{
 					id = selected.cardId;
 				}
 				else if (selected.isSphere)
 				{
-					id = selected.sphereId;
+					id = selected.sphrid;
 				}
 				else if (selected.isBuddy)
 				{
 					id = selected.buddyId;
 				}
 				// id stays 0 when the selection is none of card, sphere or buddy.
-				pool.evoMaterialIds[pool.evoMaterialIndex] = id;
+				pool.EvoMaterialCardIDArray[pool.CurrentMaterialSlot] = id;
 			}
 			else
 			{
 				// No selection empties the slot with 0 in both arrays.
-				pool.evoMaterialUniqIds[pool.evoMaterialIndex] = 0L;
-				pool.evoMaterialIds[pool.evoMaterialIndex] = 0;
+				pool.EvoMaterialUniqueIDArray[pool.CurrentMaterialSlot] = 0L;
+				pool.EvoMaterialCardIDArray[pool.CurrentMaterialSlot] = 0;
 			}
 			break;
 		}

@@ -180,7 +180,7 @@ public class GachaMgr : INSMonoBehaviour
 		// throws ArgumentOutOfRangeException.
 		string source = string.Format(
 			"{0}{1}{2}{3}{4}{5}{6}{7}{8}{9}{10}{11}{12}",
-			TSingleton<GameMgr>.I.m_last_user_info.userid.ToString(),
+			TSingleton<GameMgr>.I.User.userid.ToString(),
 			Convert.ToChar(Convert.ToInt32(hash_source.Substring(0, 2), 16)),
 			Convert.ToChar(Convert.ToInt32(hash_source.Substring(2, 2), 16)),
 			Convert.ToChar(Convert.ToInt32(hash_source.Substring(4, 2), 16)),

@@ -47,7 +47,7 @@ public class GachaMoneyDispUpdater : INSMonoBehaviour
 	public void UpdateDisp()
 	{
 		// プレイヤー情報を取得する。
-		proto.UserInfo _playerInfo = TSingleton<GameMgr>.I.m_last_user_info;
+		proto.UserInfo _playerInfo = TSingleton<GameMgr>.I.User;
 		// Before any user info has arrived, the labels are left as they are.
 		if (_playerInfo == null)
 		{

@@ -33,9 +33,9 @@ public class IntroSlPlInfo : UI_InOutObject
 	{
 		int	i_index	= (int)(a_arthur_type - 1);
 
-		m_info_label.text	= StrTable.getString(STR_TABLE.INTRO, 10, i_index);
-        m_cv_label.text     = StrTable.getString(STR_TABLE.INTRO, 20, i_index);
-        m_illust_label.text = StrTable.getString(STR_TABLE.INTRO, 30, i_index);
+		m_info_label.text	= StrTable.getString(StrTable.MAIN_ID.INTRO, 10, i_index);
+        m_cv_label.text     = StrTable.getString(StrTable.MAIN_ID.INTRO, 20, i_index);
+        m_illust_label.text = StrTable.getString(StrTable.MAIN_ID.INTRO, 30, i_index);
 
         // 最後の 2 桁以外を再取得
         string i_name_base  = m_name_sprite.spriteName.Substring(0, m_name_sprite.spriteName.Length - 2);

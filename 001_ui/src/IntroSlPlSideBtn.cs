@@ -75,9 +75,9 @@ public class IntroSlPlSideBtn : UI_InOutObject
 					return;
 				}
 
-				m_cmn_window02.SetTitleText(StrTable.getString(STR_TABLE.COMMON, 0, 13));
-				m_cmn_window02.SetLeftButtonText(StrTable.getString(STR_TABLE.COMMON, 0, 0));
-				m_cmn_window02.SetRightButtonText(StrTable.getString(STR_TABLE.COMMON, 0, 10));
+				m_cmn_window02.SetTitleText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 13));
+				m_cmn_window02.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 0));
+				m_cmn_window02.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10));
 
 				m_cmn_window02.onLeftButtonFunc	+= () =>
 				{
@@ -106,7 +106,7 @@ public class IntroSlPlSideBtn : UI_InOutObject
 	{
 		// The body text names the current type each time, so the reused window follows later
 		// SetArthur calls.
-		m_cmn_window02.SetBodyText(StrTable.format(STR_TABLE.INTRO, 40, 1, new object[] { StrTable.getString(STR_TABLE.MAIN, Definitions.MAIN_STR_INDEX_ARTHUR_NAME, (int)m_arthur_type) }));
+		m_cmn_window02.SetBodyText(StrTable.format(StrTable.MAIN_ID.INTRO, 40, 1, new object[] { StrTable.getString(StrTable.MAIN_ID.ARTHUR, 0, (int)m_arthur_type) }));
 
 		m_cmn_window02.Open();
 	}

@@ -79,7 +79,7 @@ public class ItemUseListItem : DynamicPickerItem
 			{
 				m_item_icon.setImageFromPictID((int)ui.common.ItemIconImage.TYPE.RANDOM_BOX);
 
-				SetLabelItemName(StrTable.getString(STR_TABLE.SYSTEM, STR_GROUP.SYSTEM_ORB, STR_INDEX.SYSTEM_ORB_GACHA_2));
+				SetLabelItemName(StrTable.getString(StrTable.MAIN_ID.SYSTEM, STR_GROUP.SYSTEM_ORB, STR_INDEX.SYSTEM_ORB_GACHA_2));
 				SetLabelHaveNum(TSingleton<GameMgr>.Instance.item_have_num.ToString());
 			}
 		}

@@ -38,14 +38,14 @@ public class MoneyDisplayUpdater : INSMonoBehaviour
     /// <param name="price">更新する値</param>
     public void UpdateMoneyDisp(int price)
     {
-        if (TSingleton<GameMgr>.getInstance().getUserInfo() == null) return;
+        if (TSingleton<GameMgr>.getInstance().User == null) return;
 
         switch (Type)
         {
             case PriceType.Fusion:
                 // When the fusion price exceeds the player's gold, a separate formatted string is
                 // used in place of the plain number.
-                if (price > TSingleton<GameMgr>.getInstance().getUserInfo().gold)
+                if (price > TSingleton<GameMgr>.getInstance().User.gold)
                 {
                     priceLabel.text = StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 1, 21, price);
                 }
@@ -73,6 +73,6 @@ public class MoneyDisplayUpdater : INSMonoBehaviour
     {
         // Unlike UpdateMoneyDisp, this has no null check on user info and relies on it being
         // loaded.
-        playerMoneyLabel.text = TSingleton<GameMgr>.getInstance().getUserInfo().gold.ToString();
+        playerMoneyLabel.text = TSingleton<GameMgr>.getInstance().User.gold.ToString();
     }
 }

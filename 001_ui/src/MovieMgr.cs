@@ -146,7 +146,7 @@ internal class MovieMgr : TSingleton<MovieMgr>
 		}
 
 		// もうDLしかないので、Loadingに移る
-		TSingleton<SimpleSceneMgr>.Instance.pushNowAndChange(GAME_CORE_SCENE.LOADING, 0, 0, 2L, SimpleSceneMgr.RENDITION.DEFAULT, null);
+		TSingleton<SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_DOWNLOAD, 0, 0, 2L, SimpleSceneMgr.RENDITION.DEFAULT, null);
 	}
 
 	public MoviePlayer_forMana play( CpkFileCsvData cpk, float speed = 1.0f, System.Action on_start = null, System.Action on_stop = null, System.Action on_end = null )

@@ -73,6 +73,14 @@ public class PopupUIMgr : TSingleton<PopupUIMgr>
     }
   }
 
+  //! 全種類のポップアップを即座に消す.
+  public void clear()
+  {
+    for(int i = 0;i < (int)KIND.sizeof_KIND;i++){
+      clear((KIND)i);
+    }
+  }
+
   public void clear(KIND kind)
   {
     if(!m_initialized)    return;

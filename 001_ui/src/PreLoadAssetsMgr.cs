@@ -169,7 +169,7 @@ public class PreloadAssetsMgr : TSingleton<PreloadAssetsMgr>
             string data_file_editor_path = "Assets/Resources/" + resource_file_path + ".txt";
             // A table is loaded if it is in the asset list or exists as a text file under
             // Assets/Resources; otherwise the scene is skipped.
-            if (fl.assets.GetAssetInfo(resource_file_path) == null )
+            if (fl.catalog.GetAssetInfo(resource_file_path) == null )
             {
                 if (!File.Exists(data_file_editor_path))
                 {

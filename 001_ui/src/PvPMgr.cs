@@ -296,25 +296,25 @@ public class PvPMgr :TSingleton<PvPMgr>
 			if (pvpResultCmdInfo == null)
 				continue;
 
-			switch ((BATTLE5_INPUT_API)pvpResultCmdInfo.input_api) {
-			case BATTLE5_INPUT_API.PVP_START:
+			switch ((BATTLE_PROTO_API)pvpResultCmdInfo.input_api) {
+			case BATTLE_PROTO_API.PVP_INIT:
 				pvpInitLogData = new PvPInitLogData();
 				pvpInitLogData.PvPStartCmd = pvpResultCmdInfo.result_cmd;
 				break;
-			case BATTLE5_INPUT_API.PVP_TURN_PHASE:
+			case BATTLE_PROTO_API.PVP_TURN_PHASE:
 				if (pvpTurnLogData != null)
 					pvpTrunLogDataList.Add(pvpTurnLogData);
 
 				pvpTurnLogData = new PvPTurnLogData();
 				pvpTurnLogData.PvPTurnPhaseCmd = pvpResultCmdInfo.result_cmd;
 				break;
-			case BATTLE5_INPUT_API.PVP_USER_PHASE:
+			case BATTLE_PROTO_API.PVP_USER_PHASE:
 				if (pvpTurnLogData == null)
 					continue;
 
 				pvpTurnLogData.PvPUserPhaseCmd = pvpResultCmdInfo.result_cmd;
 				break;
-			case BATTLE5_INPUT_API.CPU_CARD_PLAY:
+			case BATTLE_PROTO_API.CPU_CARD_PLAY:
 				if (pvpTurnLogData == null)
 					continue;
 
@@ -331,7 +331,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 
 				pvpTurnLogData.cpuCardPlayCmds.Add ((BATTLE5_MEMBER_TYPE)pos, pvpResultCmdInfo.result_cmd);
 				break;
-			case BATTLE5_INPUT_API.PVP_USER_ATTACK:
+			case BATTLE_PROTO_API.PVP_USER_ATTACK:
 				if (pvpTurnLogData == null)
 					continue;
 

@@ -28,7 +28,7 @@ public class PvPModelMgr : TSingleton<PvPModelMgr>
 		// the old model before the new one loads.
 		if( m_map_model != null )
 		{
-			if( m_map_model.ࣂ == map_id ){
+			if( m_map_model.MapId == map_id ){
 				res_callback(true);
 				return;
 			}

@@ -46,7 +46,7 @@ public class Result : TSceneBaseBehaviourSingleton<Result>
 	//! 非同期初期化
 	protected override IEnumerator PreStart()
 	{
-        ResultMgr.ResultData res_data = TSingleton<ResultMgr>.Instance.result_data;
+        ResultMgr.ResultData res_data = TSingleton<ResultMgr>.Instance.res_data;
 		//クエスト(エピソード)種類による処理を決定
 		switch(res_data.kind)
 		{
@@ -108,7 +108,7 @@ public class Result : TSceneBaseBehaviourSingleton<Result>
         //リザルト用のカードデータを更新
         TSingleton<CardMgr>.Instance.CardCategoryGetSend();
         // Waits for the card category data to arrive before the result flow starts.
-        while (TSingleton<CardMgr>.Instance.isCardCategoryLoading)
+        while (TSingleton<CardMgr>.Instance.is_busy)
 		{
 			yield return true;
 		}
@@ -154,7 +154,7 @@ public class Result : TSceneBaseBehaviourSingleton<Result>
 		}
 
 		// リトライ時は解放しない
-		if (ResultMgr.Instance != null && !ResultMgr.Instance.last_result_data.is_retry)
+		if (ResultMgr.Instance != null && !ResultMgr.Instance.temp_info.is_retry)
 		{
 			TSingleton<ResultMgr>.Instance.release();
 		}

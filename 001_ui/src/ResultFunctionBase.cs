@@ -131,7 +131,7 @@ public class ResultFunctionBase
 
 	protected void OnUnlockGo(string text)
 	{
-		ResultMgr.ResultData resultData = TSingleton<ResultMgr>.getInstance().getResultData();
+		ResultMgr.ResultData resultData = TSingleton<ResultMgr>.getInstance().res_data;
 		if(resultData == null)
 		{
 			return;

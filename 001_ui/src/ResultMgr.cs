@@ -70,7 +70,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 		// TempInfo initial values, such as room_id -1 and is_win true.
 		m_temp_info = new TempInfo();
 
-		switch(TSingleton<battle.BattleMgr>.instance.mode) {
+		switch(TSingleton<battle.BattleMgr>.instance.battleMode) {
 			case BATTLE5_MODE.EXPLORE :
 			case BATTLE5_MODE.STORY :
 				{
@@ -94,12 +94,12 @@ public class ResultMgr : TSingleton<ResultMgr>
 						temp_info.boss_name = bossinfo.difficulty;
 					}
 					temp_info.boss_id = bossinfo.bossid;
-					temp_info.progress = TSingleton<battle.BattleMgr>.instance.progress;
-					temp_info.input_cmds = TSingleton<battle.BattleMgr>.instance.cutin_panel.getInputCmds();
-					temp_info.enemy_dead_bits = TSingleton<battle.BattleMgr>.instance.cutin_panel.getEnemyDeadBits();
+					temp_info.progress = TSingleton<battle.BattleMgr>.instance.battleFunction.Progress;
+					temp_info.input_cmds = TSingleton<battle.BattleMgr>.instance.battleFunction.getInputCmds();
+					temp_info.enemy_dead_bits = TSingleton<battle.BattleMgr>.instance.battleFunction.getEnemyDeadBits();
 					temp_info.is_tower = is_tower;
 					temp_info.is_win = is_win;
-					temp_info.tower_id = TSingleton<GameMgr>.instance.curr_tower_id;
+					temp_info.tower_id = TSingleton<GameMgr>.instance.TowerId;
 
 					break;
 				}
@@ -112,7 +112,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 
 					TeamBattleBossGroupInfo	bossgrp = TSingleton<TeamBtMgr>.instance.mbossGrpInfo;
 
-					temp_info.room_id = TSingleton<TeamBtMgr>.instance.fs_roomid;
+					temp_info.room_id = (TSingleton<TeamBtMgr>.instance.mroomInfo != null) ? TSingleton<TeamBtMgr>.instance.mroomInfo.roomid : -1L;
 					temp_info.boss_name = bossgrp.name;
 					break;
 				}
@@ -123,25 +123,25 @@ public class ResultMgr : TSingleton<ResultMgr>
 						return;
 					}
 
-					temp_info.floor_id = TSingleton<TeamRaceMgr>.instance.fs_floorid;
-					temp_info.room_id = TSingleton<TeamRaceMgr>.instance.fs_roomid;
+					temp_info.floor_id = TSingleton<TeamRaceMgr>.instance.FloorId;
+					temp_info.room_id = TSingleton<TeamRaceMgr>.instance.RoomId;
 					temp_info.is_win = is_win;
 				}
 				break;
 			case BATTLE5_MODE.PVP_ONLINE :
 				{
-					temp_info.room_id = TSingleton<PvPsvMgr>.instance.fs_roomid;
+					temp_info.room_id = TSingleton<PvPsvMgr>.instance.RoomId;
 					temp_info.is_win = is_win;
-					temp_info.input_cmds = TSingleton<battle.BattleMgr>.instance.cutin_panel.getInputCmds();
-					temp_info.pvp_battle_mode = (int)TSingleton<PvPMgr>.instance.battle_mode;
+					temp_info.input_cmds = TSingleton<battle.BattleMgr>.instance.battleFunction.getInputCmds();
+					temp_info.pvp_battle_mode = (int)TSingleton<PvPMgr>.instance.battleType;
 					break;
 				}
 		}
 
-		// select_avatar is 1-based, so the avatar entry is read at select_avatar-1.
-		if(TSingleton<CardMgr>.instance != null && TSingleton<CardMgr>.instance.user_info.avatars != null) {
+		// select_deck_arthur_type is 1-based, so the avatar entry is read at select_deck_arthur_type-1.
+		if(TSingleton<CardMgr>.instance != null && TSingleton<CardMgr>.instance.cardshow_data.avatars != null) {
 			int arthur_type = TSingleton<CardMgr>.instance.select_deck_arthur_type;
-			temp_info.costume_id = TSingleton<CardMgr>.instance.user_info.avatars[arthur_type-1].costumeid;
+			temp_info.costume_id = TSingleton<CardMgr>.instance.cardshow_data.avatars[arthur_type-1].costumeid;
 		}
 	}
 
@@ -389,7 +389,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 		// A tower id of 0 means no tower was recorded, so the current tower in GameMgr is left
 		// alone.
 		if(m_temp_info.tower_id != 0) {
-			TSingleton<GameMgr>.instance.curr_tower_id = m_temp_info.tower_id;
+			TSingleton<GameMgr>.instance.TowerId = m_temp_info.tower_id;
 		}
 
 		proto_mgr.TeamBattleSoloEndSend(send_data);
@@ -799,19 +799,19 @@ public class ResultMgr : TSingleton<ResultMgr>
 
 					//個別開放のバディライブ
 					if(TSingleton<GameMgr>.instance != null &&
-						TSingleton<GameMgr>.instance.extend_data != null) {
+						TSingleton<GameMgr>.instance.NotificationInfo != null) {
 						switch(_unlock_infos[ii].arthur_type) {
 							case ARTHUR_TYPE.MERCENARY:
-								TSingleton<GameMgr>.instance.extend_data.unlock_feature_flag |= 4294967296L;
+								TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag |= 4294967296L;
 								break;
 							case ARTHUR_TYPE.MILLIONAIRE:
-								TSingleton<GameMgr>.instance.extend_data.unlock_feature_flag |= 8589934592L;
+								TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag |= 8589934592L;
 								break;
 							case ARTHUR_TYPE.THIEF:
-								TSingleton<GameMgr>.instance.extend_data.unlock_feature_flag |= 17179869184L;
+								TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag |= 17179869184L;
 								break;
 							case ARTHUR_TYPE.SINGER:
-								TSingleton<GameMgr>.instance.extend_data.unlock_feature_flag |= 34359738368L;
+								TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag |= 34359738368L;
 								break;
 						}
 					}
@@ -1062,10 +1062,10 @@ public class ResultMgr : TSingleton<ResultMgr>
 			kind = RESULT_KIND.EXPLORE;
 
 			ExploreMgr exp_mgr = ServiceLocator<ExploreMgr>.instance;
-			ExploreMgr.ExploreExecuteData exp_data = exp_mgr.explore_data;
+			ExploreMgr.ExploreExecuteData exp_data = exp_mgr.ExecData;
 			explore = new EXPLORE();
-			explore.stage = exp_data.stage_name;
-			explore.floor = exp_data.floor_num;
+			explore.stage = exp_data.StageName;
+			explore.floor = exp_data.FloorName;
 
 			setMoney(_data.result_rewards, _before_user.gold);
 			setBP(_data.result_rewards);
@@ -1088,7 +1088,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 		protected override void setArthur(int _costume_id)
 		{
 			arthur = new ARTHUR();
-			arthur.select_arthur_type = (ARTHUR_TYPE)ServiceLocator<ExploreMgr>.instance.explore_data.enter_data.arthur_type;
+			arthur.select_arthur_type = (ARTHUR_TYPE)ServiceLocator<ExploreMgr>.instance.ExecData.enter_data.arthur_type;
 			arthur.costume_id = _costume_id;
 		}
 	}
@@ -1393,7 +1393,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 			for (int ii = 0; ii < fame.npc_flags.Length; ii++) {
 				fame.npc_flags[ii] = true;
 			}
-			// select_avatar is 1-based, so the player's own type maps to index select_avatar-1.
+			// select_deck_arthur_type is 1-based, so the player's own type maps to index select_deck_arthur_type-1.
 			// The player's slot is cleared because that character is not an NPC.
 			fame.npc_flags[TSingleton<CardMgr>.instance.select_deck_arthur_type-1] = false; // プレイヤー参戦時は除外
 
@@ -1405,7 +1405,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 					for (int ii = 0; ii < members.Length; ii++) {
 						// is_online is parallel to members by index. A member's slot becomes false
 						// when is_online is non-zero for that member. arthur_type is 1-based like
-						// select_avatar.
+						// select_deck_arthur_type.
 						fame.npc_flags[members[ii].arthur_type-1] = (is_online[ii]==0);
 					}
 				}
@@ -1534,8 +1534,8 @@ public class ResultMgr : TSingleton<ResultMgr>
 			arthur = new ARTHUR();
 			arthur.select_arthur_type = (ARTHUR_TYPE)TSingleton<CardMgr>.instance.select_deck_arthur_type;
 			// The costume passed in is ignored. The costume is read from the selected avatar's
-			// current data, with select_avatar 1-based.
-			arthur.costume_id = TSingleton<CardMgr>.instance.user_info.avatars[(int)arthur.select_arthur_type-1].costumeid;
+			// current data, with select_deck_arthur_type 1-based.
+			arthur.costume_id = TSingleton<CardMgr>.instance.cardshow_data.avatars[(int)arthur.select_arthur_type-1].costumeid;
 		}
 	}
 	//--------------------------------

@@ -166,7 +166,7 @@ public class StEventSl_EventListItem : ui.common.DynamicPickerItem {
                 SoundMgr sndMgr = ServiceLocator<SoundMgr>.instance;
                 // The file is queued and the screen changes, pushing the current scene so it can
                 // be returned to. The event id is passed through the parameter.
-                sndMgr.download_list = new List<string>() { filename };
+                sndMgr.downloadSoundCpkList = new List<string>() { filename };
                 long param = Utility.Param.Make(5, settingsss);
                 TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(
                     21,

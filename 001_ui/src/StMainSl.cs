@@ -76,12 +76,12 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
         CardMgr.Instance.CardShowSend(null, true, true);
         // Both CardMgr requests are awaited one after the other while iec is set, so that card and
         // category data are loaded before the panels are built.
-        while (CardMgr.Instance.iec)
+        while (CardMgr.Instance.is_busy)
         {
             yield return true;
         }
         CardMgr.Instance.CardCategoryGetSend();
-        while (CardMgr.Instance.iec)
+        while (CardMgr.Instance.is_busy)
         {
             yield return true;
         }
@@ -157,11 +157,11 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
         inout_btn_newSide.ChangeInOut(UI_InOut.ANIMATION.In);
 		inout_btn_home.ChangeInOut(UI_InOut.ANIMATION.In);
 
-		menu.Menu.Instance.setParam.SetTitle(menu.Title.MainStory, true);
+		menu.Menu.Instance.getMenuTitle.SetTitle(menu.Title.MainStory, true);
 
         // ストーリRECの回想アイテムを表示
-		TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.imgItemBtn.SetActive(true);
-		TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.normalItemBtn.SetActive(true);
+		TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.startBtn.SetActive(true);
+		TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.logBtn.SetActive(true);
 
 		// The newest chapter is always the last story of the last section.
 		StoryMainSectionInfo section = receive.parts[0].sections[sectionsLength - 1];
@@ -180,9 +180,9 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 		{
 			//既読から再生
             TMonoBehaviourSingleton<StMainSl_Waiting>.Instance.initialize();
-            TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.imgItemBtn.SetActive(false);
-            TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.normalVoiceBtn.SetActive(false);
-			TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.nodataVoiceBtn.SetActive(false);
+            TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.startBtn.SetActive(false);
+            TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.voicedlBtn.SetActive(false);
+			TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.voicedelBtn.SetActive(false);
 			TMonoBehaviourSingleton<StMainSl_NewBase>.Instance.gameObject.SetActive(false);
 			TMonoBehaviourSingleton<StMainSl_NewLock>.Instance.gameObject.SetActive(false);
 		}
@@ -191,9 +191,9 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 			//鍵ストーリー
 			inout_newLock.ChangeInOut(UI_InOut.ANIMATION.In);
 			TMonoBehaviourSingleton<StMainSl_NewLock>.Instance.unlockText(info.unlock_text);
-            TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.imgItemBtn.SetActive(false);
-            TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.normalVoiceBtn.SetActive(false);
-			TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.nodataVoiceBtn.SetActive(false);
+            TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.startBtn.SetActive(false);
+            TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.voicedlBtn.SetActive(false);
+			TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.voicedelBtn.SetActive(false);
 		}
 		else
 		{
@@ -289,7 +289,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 		section = receive.parts[0].sections[0];
 		CPKMgr.DOWNLOAD_STATUS voice_cpk_result = CPKMgr.Instance.getCpkFileStatus(string.Format(SoundMgr.STORY_VOICE_FILE_NAME_FORMAT, section.story_main_sectionid));
         TMonoBehaviourSingleton<StMainSl_LogSideBtn>.Instance.setVoiceBtnForStatus(voice_cpk_result);
-		TMonoBehaviourSingleton<StMainSl_LogSideBtn>.Instance.btn_delete.SetActive(false);
+		TMonoBehaviourSingleton<StMainSl_LogSideBtn>.Instance.voicedelBtn.SetActive(false);
 
 		TMonoBehaviourSingleton<StMainSl_Waiting>.Instance.gameObject.SetActive(false);
 		inout_btn_logSide.ChangeInOut(UI_InOut.ANIMATION.In);
@@ -302,7 +302,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 		// locked newest chapter.
 		if (TMonoBehaviourSingleton<StMainSl_NewLock>.Instance.gameObject.activeInHierarchy) inout_newLock.ChangeInOut(UI_InOut.ANIMATION.Out);
 
-		menu.Menu.Instance.setParam.SetTitle(menu.Title.MainStory_RecollectionPlay, true);
+		menu.Menu.Instance.getMenuTitle.SetTitle(menu.Title.MainStory_RecollectionPlay, true);
         
 		retbtn = State.ReturnNewStory;
 	}
@@ -332,10 +332,10 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 			excepted_story_array_size = last_story_idx;
 		}
 
-		TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.imgItemBtn.SetActive(true);
-		TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.normalItemBtn.SetActive(false);
-		TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.normalVoiceBtn.SetActive(false);
-		TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.nodataVoiceBtn.SetActive(false);
+		TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.startBtn.SetActive(true);
+		TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.logBtn.SetActive(false);
+		TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.voicedlBtn.SetActive(false);
+		TMonoBehaviourSingleton<StMainSl_NewSideBtn>.Instance.voicedelBtn.SetActive(false);
 		TMonoBehaviourSingleton<StMainSl_LogSideBtn>.Instance.gameObject.SetActive(false);
 		m_logmain_obj.SetActive(false);
 
@@ -461,7 +461,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 		{
 			List<string> cpkList = new List<string>();
 			cpkList.Add(cpk_data.cpk_name);
-			LBSoundMgr_.Instance.dl_list = cpkList;
+			LBSoundMgr_.Instance.downloadSoundCpkList = cpkList;
 
 			PageID page = PageID.MainStory;
 			switch (retbtn)

@@ -217,14 +217,14 @@ public class StSubSl : SceneBaseBehaviour
 		
 		// Card ownership has to finish before the category request is sent, because both go
 		// through the same isReqCommunication flag.
-		while (CardMgr.Instance.isReqCommunication) {
+		while (CardMgr.Instance.is_busy) {
 			yield return true;
 		}
 		
 		// カードカテゴリ取得
 		CardMgr.Instance.CardCategoryGetSend();
 		
-		while (CardMgr.Instance.isReqCommunication) {
+		while (CardMgr.Instance.is_busy) {
 			yield return true;
 		}
 		yield return null;

@@ -169,7 +169,7 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
 
     // Entry cost depends on the half-item state: full bp_use unless the half item is in use, then
     // bp_use_half.
-    var useBp = (TSingleton<TeamBtMgr>.ࠚ.ile == TeamBtMgr.TeamBtUseHalfItemState.NOT_USED) ? TSingleton<StageMgr>.ࠚ.ࢱ.bp_use : TSingleton<StageMgr>.ࠚ.ࢱ.bp_use_half;
+    var useBp = (TSingleton<TeamBtMgr>.ࠚ.ile == TeamBtMgr.TeamBtUseHalfItemState.NOT_USED) ? TSingleton<StageMgr>.ࠚ.select_boss.bp_use : TSingleton<StageMgr>.ࠚ.select_boss.bp_use_half;
 
     // 입장에 필요한 스태미너가 최대보다 크면 입장할 수 없음
     if (TSingleton<GameMgr>.ࠚ.ihc.bp_max < useBp)

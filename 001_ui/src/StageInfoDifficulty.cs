@@ -12,7 +12,7 @@ public class StageInfoDifficulty : UI_InOutObject {
 	/// <returns></returns>
 	public bool IsStory(int idx)
 	{
-		var quest = TSingleton<StageMgr>.Instance.selectStage.quest;
+		var quest = TSingleton<StageMgr>.Instance.select_stage.data;
 
 		var raid_boss = quest.raid_boss;
 
@@ -48,9 +48,9 @@ public class StageInfoDifficulty : UI_InOutObject {
 		m_sort_list.Clear();
 
 		// A closed stage leaves the list empty and count at 0, so the picker shows no items.
-		if(TSingleton<StageMgr>.Instance.selectStage.isOpen)
+		if(TSingleton<StageMgr>.Instance.select_stage.enable)
 		{
-			proto.StageQuestObject info = TSingleton<StageMgr>.Instance.selectStage.quest;
+			proto.StageQuestObject info = TSingleton<StageMgr>.Instance.select_stage.data;
 			if(info.raid_boss != null)
 			{
 				proto.StageQuestRaidBoss raid_boss = info.raid_boss[0];

@@ -161,7 +161,7 @@ public class StageInfoDifficultyListItem : DynamicPickerItem {
 	/// </summary>
 	protected proto.TeamBattleBossGroupInfo GetBossGroupInfo()
 	{
-		var quest = TSingleton<StageMgr>.Instance.selectStage.quest;
+		var quest = TSingleton<StageMgr>.Instance.select_stage.data;
 		if(quest == null)
 		{
 			return null;
@@ -310,7 +310,7 @@ public class StageInfoDifficultyListItem : DynamicPickerItem {
 					// Creates and initializes StoryMgr on first use, before the story data is set.
 					TSingleton<StoryMgr>.instance.initialize();
 				}
-				var quest = TSingleton<StageMgr>.Instance.selectStage.quest;
+				var quest = TSingleton<StageMgr>.Instance.select_stage.data;
 
 				if (quest.raid_boss != null)
 				{
@@ -328,7 +328,7 @@ public class StageInfoDifficultyListItem : DynamicPickerItem {
 					// the transition info.
 					info.bossid = story.story_teambattleid;			// IDはstoryのIDだけどストーリーはボスがいないので
 					info.stageid = quest.stageid;
-					info.stage_areaid = TSingleton<StageMgr>.Instance.stageData.stage_quest.areaid;
+					info.stage_areaid = TSingleton<StageMgr>.Instance.data.stage_quest.areaid;
 					
 					TSingleton<StoryMgr>.Instance.TeamBattleTransitionInfo = info;
 					TSingleton<StoryMgr>.Instance.StoryId = story.talkid;

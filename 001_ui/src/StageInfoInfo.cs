@@ -119,11 +119,11 @@ public class StageInfoInfo : UI_InOutObject {
 
 		public void SetData()
 		{
-			proto.StageQuestRaidBoss raid = TSingleton<StageMgr>.Instance.selectStage.raidBoss;
+			proto.StageQuestRaidBoss raid = TSingleton<StageMgr>.Instance.select_stage.raid_boss;
 
 			// The boss counts as done when HP is gone or the quest is marked cleared, even if
 			// hp_rate is still above 0.
-			bool boss_done = (raid.hp_rate <= 0 || TSingleton<StageMgr>.Instance.selectStage.quest.is_clear_done != 0);
+			bool boss_done = (raid.hp_rate <= 0 || TSingleton<StageMgr>.Instance.select_stage.data.is_clear_done != 0);
 
 			// 表示の更新
 			m_name_label.text = raid.boss_group.name;									// 名前
@@ -140,7 +140,7 @@ public class StageInfoInfo : UI_InOutObject {
 					}
 				}, this);
 
-			proto.StageQuestObject stagequest = TSingleton<StageMgr>.Instance.selectStage.quest;
+			proto.StageQuestObject stagequest = TSingleton<StageMgr>.Instance.select_stage.data;
 			m_boss_obj.SetActive(false);
 			m_extra_obj.SetActive(false);
 			m_stage_obj.SetActive(false);
@@ -158,7 +158,7 @@ public class StageInfoInfo : UI_InOutObject {
 				// ボス以外はステージ番号を出す
 				m_stage_obj.SetActive(true);
 				// The stage number is 1-based, so index 0 shows as 1.
-				m_stage_num.updateNumber( TSingleton<StageMgr>.Instance.selectStageIndex + 1 );
+				m_stage_num.updateNumber( TSingleton<StageMgr>.Instance.stage_select_idx + 1 );
 			}
 
 			// initialize may fail, so the value is only set after checking isInitialized again.
@@ -191,10 +191,10 @@ public class StageInfoInfo : UI_InOutObject {
 
 		public void SetData()
 		{
-			proto.StageQuestRaidBoss stages = TSingleton<StageMgr>.Instance.selectStage.raidBoss;
+			proto.StageQuestRaidBoss stages = TSingleton<StageMgr>.Instance.select_stage.raid_boss;
 			if (stages.clear_reward != null)
 			{
-				bool boss_done = (stages.hp_rate <= 0 || TSingleton<StageMgr>.Instance.selectStage.quest.is_clear_done != 0);
+				bool boss_done = (stages.hp_rate <= 0 || TSingleton<StageMgr>.Instance.select_stage.data.is_clear_done != 0);
 
 				if (boss_done == false)
 				{
@@ -240,7 +240,7 @@ public class StageInfoInfo : UI_InOutObject {
 
 		public void SetData()
 		{
-			proto.StageQuestRaidBoss stages = TSingleton<StageMgr>.Instance.selectStage.raidBoss;
+			proto.StageQuestRaidBoss stages = TSingleton<StageMgr>.Instance.select_stage.raid_boss;
 			if (stages.attack_reward != null)
 			{
 				// Stays -1 when point already meets every need_point. This relies on attack_reward
@@ -289,7 +289,7 @@ public class StageInfoInfo : UI_InOutObject {
 
 		public void SetData()
 		{
-			var bonusTarget = TSingleton<StageMgr>.Instance.selectStage.bossData;
+			var bonusTarget = TSingleton<StageMgr>.Instance.select_stage.bossData;
 
 			// A null bossData leaves the icons in their previous state.
 			if (bonusTarget != null)

@@ -12,9 +12,9 @@ public class StageInfoLockInfo : INSMonoBehaviour {
 	/// </summary>
 	public void SetData()
 	{
-		StageMgr.Stage stage = TSingleton<StageMgr>.Instance.selectStage;
+		StageMgr.Stage stage = TSingleton<StageMgr>.Instance.select_stage;
 
-		if(stage.isOpen)
+		if(stage.enable)
 		{
 			// 開放済みの場合は無効
 			gameObject.SetActive(false);
@@ -26,14 +26,14 @@ public class StageInfoLockInfo : INSMonoBehaviour {
 			string text = string.Empty;
 			int index = 0;
 
-			for(int i = 0; i < stage.quest.require_stageid.Length; i++)
+			for(int i = 0; i < stage.data.require_stageid.Length; i++)
 			{
-				int id = stage.quest.require_stageid[i];
+				int id = stage.data.require_stageid[i];
 
 				// Required stages are shown by their 1-based position in stageList, not by stage
 				// id. Ids not in the list are skipped.
 				int stage_index = 
-					TSingleton<StageMgr>.Instance.stageList.FindIndex (x => x.quest.stageid == id);
+					TSingleton<StageMgr>.Instance.stage_list.FindIndex (x => x.data.stageid == id);
 
 				if (0 <= stage_index)
 				{

@@ -46,7 +46,7 @@ public class StageInfoRewardWindow : ui.cmn.CmnWindowBase
         this.gameObject.SetActive(true);
         this.m_scale_obj.SetActive(true);
         
-        StageQuestRaidBoss raid_info = StageMgr.Instance.raid_data.raid_boss_info;
+        StageQuestRaidBoss raid_info = StageMgr.Instance.select_stage.raid_boss;
         int required_pt = 0;
         int item_count = 0;
         // Stored before the list refresh below, because the list items branch on this value.

@@ -27,7 +27,7 @@ public class StageInfoRewardWindowListItem : ui.common.DynamicListItem
 
         public proto.RewardInfo info
         {
-            get { return this.m_reward_icon.info; }
+            get { return this.m_reward_icon.rewardInfo; }
         }
 
         public void Initialize(StageInfoRewardWindow awd)
@@ -72,7 +72,7 @@ public class StageInfoRewardWindowListItem : ui.common.DynamicListItem
     }
     protected override bool updateItem()
     {
-        StageQuestRaidBoss info = StageMgr.Instance.raid_data.raid_boss_info;
+        StageQuestRaidBoss info = StageMgr.Instance.select_stage.raid_boss;
         if(info == null) {
             return false;
         }
@@ -82,10 +82,10 @@ public class StageInfoRewardWindowListItem : ui.common.DynamicListItem
             }
             // Row indexes past the end of the array yield false, so the list can hold more rows
             // than entries.
-            if( info.clear_reward.Length <= this.idx ) {
+            if( info.clear_reward.Length <= this.m_index ) {
                 return false;
             }
-            StageQuestRaidBossClearRewardInfo reward_info = info.clear_reward[this.idx];
+            StageQuestRaidBossClearRewardInfo reward_info = info.clear_reward[this.m_index];
             // Clear rewards use the server's is_already flag, while attack rewards compare the
             // need_point threshold with the current points.
             SetAchievementPt(reward_info.need_point, reward_info.is_already != 0);
@@ -94,14 +94,14 @@ public class StageInfoRewardWindowListItem : ui.common.DynamicListItem
             if(info.attack_reward == null) {
                 return false;
             }
-            if(info.attack_reward.Length <= this.idx) {
+            if(info.attack_reward.Length <= this.m_index) {
                 return false;
             }
-            int point = info.attack_reward[this.idx].need_point;
+            int point = info.attack_reward[this.m_index].need_point;
             // A row counts as earned once info.point reaches the threshold. For example, with a
             // need of 500 and 500 points, it shows as earned.
             SetAchievementPt(point, point <= info.point);
-            SetReward(ref info.attack_reward[this.idx].rewards);
+            SetReward(ref info.attack_reward[this.m_index].rewards);
         }
         return base.updateItem();
     }

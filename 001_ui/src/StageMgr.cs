@@ -96,7 +96,7 @@ public class StageMgr : TSingleton<StageMgr> {
 	}
 
 	public void SetReturnParam(TeamBattleBossGroupInfo info){
-		this.return_bg_type = SimpleSceneMgr.Instance.bg_type;
+		this.return_bg_type = SimpleSceneMgr.Instance.nowSceneID;
 		this.return_raidbossbg_type = info.boss_groupid;
 		this.return_areaid = info.stage_quest_areaid;
 	}
@@ -229,7 +229,7 @@ public class StageMgr : TSingleton<StageMgr> {
 					DialogMgr.Instance.openErrorDialog(ref cm, (go) =>
 					{
 						DialogMgr.Instance.onErrorDialogClose(go);
-						SimpleSceneMgr.Instance.setNextSceneID(SimpleSceneMgr.SCENEKIND.HOME_TITLE);
+						SimpleSceneMgr.Instance.setNextSceneID(SCENE_ID.SCENE_HOME);
 					});
 					break;
 

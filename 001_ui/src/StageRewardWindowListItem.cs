@@ -19,7 +19,7 @@ public class StageRewardWindowListItem :  DynamicListItem
     {
         // The cast gives null if the result data is of another type, and the next line would then
         // throw.
-        var baseResult = TSingleton<ResultMgr>.Instance.teamBattleResultData as ResultMgr.TeamBattleResultData;
+        var baseResult = TSingleton<ResultMgr>.Instance.res_data as ResultMgr.TeamBattleResultData;
         var info = baseResult.stage.quest_reward.attack_rewards[m_index];
 
         SetAchievementPt(info.point);

@@ -56,15 +56,15 @@ public class StageSlInfo : UI_InOutObject
             return ;
         }
 
-        if(StageMgr.Instance.quest_list == null ){
+        if(StageMgr.Instance.data == null ){
             return ;
         }
 
-        if(StageMgr.Instance.quest_list.stage_quest == null ){
+        if(StageMgr.Instance.data.stage_quest == null ){
             return ;
         }
 
-        string url = StageMgr.Instance.quest_list.stage_quest.info_url;
+        string url = StageMgr.Instance.data.stage_quest.info_url;
         // An empty url opens nothing.
         if(0 < url.Length){
             WebMgr.Instance.openWeb(url, true);

@@ -64,13 +64,13 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 	protected override IEnumerator PostStart()
 	{
 		TSingleton<CardMgr>.Instance.CardShowSend(null, true, true);
-		while (TSingleton<CardMgr>.Instance.is_sending)
+		while (TSingleton<CardMgr>.Instance.is_busy)
 		{
 			yield return true;
 		}
 
 		TSingleton<CardMgr>.Instance.CardCategoryGetSend();
-		while (TSingleton<CardMgr>.Instance.is_sending)
+		while (TSingleton<CardMgr>.Instance.is_busy)
 		{
 			yield return true;
 		}
@@ -105,7 +105,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 
 		// The stage and team battle managers are kept only when moving on to battle or the team
 		// room, because those scenes go on using the selected stage. Any other exit deletes them.
-		var scene_id = (SCENE_ID)TSingleton<SimpleSceneMgr>.Instance.cur_scene_id;
+		var scene_id = (SCENE_ID)TSingleton<SimpleSceneMgr>.Instance.nowSceneID;
 		switch (scene_id)
 		{
 		case SCENE_ID.SCENE_BATTLE:
@@ -117,7 +117,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 			break;
 		}
 
-		if (TSingleton<SimpleSceneMgr>.Instance.cur_scene_id != 11 &&
+		if (TSingleton<SimpleSceneMgr>.Instance.nowSceneID != 11 &&
 				TSingleton<StoryMgr>.Instance != null) {
 			TSingleton<StoryMgr>.Instance.release();
 		}
@@ -238,12 +238,12 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 			// with no PlayerPrefs key for the boss id, the info window opens instead and the page
 			// does not change. The key is deleted again after a solo start that succeeds.
 			if (TSingleton<StageMgr>.Instance.IsSoloBattle() && page == PAGE.PAGE_STAGE_DECK) {
-				var stage = TSingleton<StageMgr>.Instance.current_stage;
+				var stage = TSingleton<StageMgr>.Instance.select_stage;
 				var key = stage.bossid;
 				var has_new_team_member = stage.state == 0 && !PlayerPrefs.HasKey(key.ToString());
 
 				if (has_new_team_member) {
-					TSceneBaseBehaviourSingleton<StageInfo>.Instance.OpenStageInfoWindow(TSingleton<StageMgr>.Instance.current_stage);
+					TSceneBaseBehaviourSingleton<StageInfo>.Instance.OpenStageInfoWindow(TSingleton<StageMgr>.Instance.select_stage);
 					return;
 				}
 			}
@@ -293,7 +293,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
             }
             break;
 		case PAGE.PAGE_STAGE_DECK:
-			TSceneBaseBehaviourSingleton<DeckSl>.Instance.SetArthurLimit((ARTHUR_TYPE)TSingleton<StageMgr>.Instance.current_stage.arthur_limit);
+			TSceneBaseBehaviourSingleton<DeckSl>.Instance.SetArthurLimit((ARTHUR_TYPE)TSingleton<StageMgr>.Instance.select_stage.arthur_limit);
 			TSceneBaseBehaviourSingleton<DeckSl>.Instance.Open(decksl.OpenType.DeckSelect);
 			TSceneBaseBehaviourSingleton<Menu>.Instance.footer.Close();
 			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetQuestTitle(Title.BattleSelectDeck, true, !TSingleton<StageMgr>.Instance.IsSoloBattle());
@@ -363,7 +363,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 				var decks = new List<DeckInfo>();
 				// The conflict dialog lists every rental partner deck together with the player's
 				// own selected deck.
-				decks.AddRange(TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.partner_deck_infos);
+				decks.AddRange(TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_participate_deck_infos);
 				decks.Add(TSingleton<CardMgr>.Instance.select_deck_info);
 				DeckUtility.OpenDeckConfrictError(decks.ToArray());
 				break;
@@ -394,7 +394,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 		m_is_busy = true;
 
 		TSingleton<ScreenEffectMgr>.Instance.waitWall();
-		TSingleton<TeamBtMgr>.Instance.TeamBattleSoloStartSend(TSingleton<CardMgr>.Instance.select_arthur_type, TSingleton<CardMgr>.Instance.select_deck_index, ref a, delegate(CommonReceiveData request) {
+		TSingleton<TeamBtMgr>.Instance.TeamBattleSoloStartSend(TSingleton<CardMgr>.Instance.select_deck_arthur_type, TSingleton<CardMgr>.Instance.select_deck_arthur_type_idx, ref a, delegate(CommonReceiveData request) {
 			m_is_busy = false;
 			TSingleton<ScreenEffectMgr>.Instance.clearWaitWall();
 
@@ -406,7 +406,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 			TSingleton<TeamBtMgr>.Instance.GoToBattleScene();
 			m_is_busy = true;
 
-			var stage = TSingleton<StageMgr>.Instance.current_stage;
+			var stage = TSingleton<StageMgr>.Instance.select_stage;
 			var key = stage.bossid;
 			if (PlayerPrefs.HasKey(key.ToString())) {
 				PlayerPrefs.DeleteKey(key.ToString());
@@ -512,7 +512,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 			if (deck_info != null)
 			{
 				TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.setArthurPartnerInfo(deck_info);
-				var arthur_cell = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.member_list.GetSelectMember();
+				var arthur_cell = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.getTeamSlPlMember.GetSelectMember();
 				// The rental deck fills the selected member slot only when its arthur type matches
 				// the slot.
 				if (arthur_cell != null && (int)arthur_cell.arthur_type == deck_info.arthur_type)
@@ -536,7 +536,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 		TSingleton<TeamBtMgr>.Instance.SetStageBossSelect();
 
 		TSingleton<ScreenEffectMgr>.Instance.waitWall();
-		TSingleton<TeamBtMgr>.Instance.TeamBattleMultiRoomCreateSend(TSingleton<CardMgr>.Instance.select_arthur_type, TSingleton<CardMgr>.Instance.select_deck_index, delegate(CommonReceiveData _res)
+		TSingleton<TeamBtMgr>.Instance.TeamBattleMultiRoomCreateSend(TSingleton<CardMgr>.Instance.select_deck_arthur_type, TSingleton<CardMgr>.Instance.select_deck_arthur_type_idx, delegate(CommonReceiveData _res)
 		{
 			m_is_busy = false;
 			TSingleton<ScreenEffectMgr>.Instance.clearWaitWall();

@@ -505,7 +505,7 @@ public class StoreMgr : INSMonoBehaviour
 		{
 			// The purchase is refused once the bonus point balance reaches the limit the server
 			// sent. With no server data the limit is 0, so any balance of 0 or more refuses.
-			if (current_point_limit_amount <= GameMgr.Instance.BonusPoint)
+			if (current_point_limit_amount <= GameMgr.Instance.User.coin)
 			{
 				m_complete_func(PurchaseStatus.Failure_PointLimit);
 				return;
@@ -517,7 +517,7 @@ public class StoreMgr : INSMonoBehaviour
 
 		// The bonus state is recorded before asking the server, so onPurchaseCheck can detect a
 		// change that happened in between.
-		m_is_prev_bonus = GameMgr.Instance.IsBonus;
+		m_is_prev_bonus = GameMgr.Instance.IsBonusPeriod;
 
 		// サーバに購入確認
 		PurchaseCheckSend();
@@ -554,7 +554,7 @@ public class StoreMgr : INSMonoBehaviour
 
 		// The session counts as connected only if login is active. Otherwise Update and Purchase
 		// stay blocked until SessionStart runs again.
-		m_sv_connect = TSingleton<LoginMgr>.instance.get_login;
+		m_sv_connect = TSingleton<LoginMgr>.instance.is_login;
 
 		// 再初期化
 		if (m_re_init)

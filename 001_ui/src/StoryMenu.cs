@@ -133,18 +133,18 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
     protected override IEnumerator PostStart()
     {
         // キャラ情報取得
-        TSingleton<CardMgr>.Instance.CardShowSend(callback: null, dataLoadOnly: true, exBusy: true);
+        TSingleton<CardMgr>.Instance.CardShowSend(callback: null);
         // CardShowSend works asynchronously, so this loop waits one frame at a time until
         // isUpdating clears. The category request below must not start while the card data is
         // still loading.
-        while (TSingleton<CardMgr>.Instance.isUpdating)
+        while (TSingleton<CardMgr>.Instance.is_busy)
 		{
             yield return true;
         }
 
         // カテゴリ情報取得
         TSingleton<CardMgr>.Instance.CardCategoryGetSend();
-        while (TSingleton<CardMgr>.Instance.isUpdating)
+        while (TSingleton<CardMgr>.Instance.is_busy)
         {
             yield return true;
         }

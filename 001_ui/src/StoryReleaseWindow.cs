@@ -193,7 +193,7 @@ public class StoryReleaseWindow : CmnWindowBase
 					rewardType = REWARD_TYPE.FP;
 					break;
 				case PAY_TYPE.COIN:
-					num = TSingleton<GameMgr>.instance.commonCoin;
+					num = TSingleton<GameMgr>.instance.TotalCoin;
 					// COIN and SECURE_COIN both show the coin icon but are checked against
 					// different balances.
 					rewardType = REWARD_TYPE.COIN;

@@ -27,7 +27,7 @@ public class StoryResultFunction : ResultFunctionBase
 
     protected override bool _initialize()
     {
-        ResultMgr.ResultData res_data = TSingleton<ResultMgr>.Instance.result_data;
+        ResultMgr.ResultData res_data = TSingleton<ResultMgr>.Instance.res_data;
         if( res_data == null )
         {
             return false;
@@ -46,7 +46,7 @@ public class StoryResultFunction : ResultFunctionBase
 
         // ストーリータイトル表示
         if( TSceneBaseBehaviourSingleton<menu.Menu>.Instance != null ) {
-            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.TitleBar.SetTitle(
+            TSceneBaseBehaviourSingleton<menu.Menu>.Instance.getMenuTitle.SetTitle(
                 menu.Title.ExplorePreparation_Result,
                 true
             );
@@ -125,7 +125,7 @@ public class StoryResultFunction : ResultFunctionBase
         case 1:
             // Both checks are needed: the window must report closed and its object must be
             // deactivated before moving on, so its close animation is not cut off.
-            if( !m_bonus_wnd.isOpen() &&
+            if( !m_bonus_wnd.isOpen &&
                 m_bonus_wnd.gameObject.activeSelf == false )
             {
                 setSubStep( 2 );
@@ -232,7 +232,7 @@ public class StoryResultFunction : ResultFunctionBase
             }
             break;
         case 2:
-            if( !m_unlock_wnd.isOpen() )
+            if( !m_unlock_wnd.isOpen )
             {
                 // Advancing only after the window closes keeps the notices in list order, one at a
                 // time.

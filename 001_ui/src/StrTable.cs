@@ -126,6 +126,19 @@ public class StrTable
 		return StrTable.find(main_id, sub_id, item_id);
 	}
 
+	/// <summary> 項目IDを省略した場合は項目 0 </summary>
+	public static string getString(StrTable.MAIN_ID main_id, int sub_id)
+	{
+		return StrTable.getString((int)main_id, sub_id, 0);
+	}
+
+	/// <summary> 項目IDを省略した場合は項目 0 </summary>
+	public static string format(StrTable.MAIN_ID main_id, int sub_id)
+	{
+		return StrTable.format((int)main_id, sub_id, 0);
+	}
+
+
 	public static string format(StrTable.MAIN_ID main_id, int sub_id, int item_id, params object[] prm)
 	{
 		return StrTable.format((int)main_id, sub_id, item_id, prm);

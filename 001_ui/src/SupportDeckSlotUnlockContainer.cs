@@ -8,6 +8,15 @@ using UnityEngine;
 [Serializable]
 public class SupportDeckSlotUnlockCsvData
 {
+	//! 解放条件の種類 (Unknown は種類の数)
+	public enum RequirementType
+	{
+		Level,
+		CardCollectionValue,
+		GameMoney,
+		Unknown,
+	}
+
 	public int slot_index;
 	public int lv;
 	public int card_collection_num;

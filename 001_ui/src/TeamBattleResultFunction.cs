@@ -69,7 +69,7 @@ public class TeamBattleResultFunction : ResultFunctionBase
 
 	protected override bool _initialize()
 	{
-		ResultMgr.ResultData resData = TSingleton<ResultMgr>.Instance.result_data;
+		ResultMgr.ResultData resData = TSingleton<ResultMgr>.Instance.res_data;
 		if( resData == null ) {
 			return false;
 		}
@@ -703,7 +703,7 @@ public class TeamBattleResultFunction : ResultFunctionBase
 
 	private void openChallengeResult()
 	{
-		ResultMgr.ResultData.CHALLENGE challenge = TSingleton<ResultMgr>.Instance.result_data.challenge;
+		ResultMgr.ResultData.CHALLENGE challenge = TSingleton<ResultMgr>.Instance.res_data.challenge;
 		if( challenge == null ) {
 			return;
 		}

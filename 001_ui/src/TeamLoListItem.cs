@@ -189,7 +189,7 @@ public class TeamLoListItem : ui.common.DynamicPickerItem
 						// icon.
 						obj.GetComponent<BoxCollider>().enabled = false;
 						this.m_card_icon = obj.GetComponent<CardIcon20_00>();
-						this.m_card_icon.ViewIconMode = CardIcon20_00.ViewMode.Level;
+						this.m_card_icon.viewMode = CardIcon20_00.ViewMode.Level;
 
 						// player_info is captured here, so a load that finishes late shows the
 						// room from the time it was requested.

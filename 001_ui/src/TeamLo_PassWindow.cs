@@ -144,7 +144,7 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
         // Saved values are applied after the reset, so a saved search overrides the defaults;
         // inputLimitedUI then runs last so that a saved password can still disable the filters.
         loadSave();
-		inputLimitedUI(m_pass.text);
+		inputLimitedUI(m_pass.Text);
 	}
 	
 	protected override void DoNotifyBack() 
@@ -189,7 +189,7 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
 	{
 		if (m_is_search == true)
 		{
-			a.pass = m_pass.text;
+			a.pass = m_pass.Text;
             // The index of the selected rookie toggle is sent as is, so OFF maps to 0 and ON to 1.
             a.is_rookie = (sbyte)m_rookie.GetSelectedToggleIndex();
             a.searchid = m_type_list.getID(getSelectIndex(MODE.TYPE));
@@ -218,7 +218,7 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
 	/// </summary>
 	private bool isCheckPasswordErr()
 	{
-		return 0 < m_pass.text.Length && m_pass.text.Length != m_pass.limit;
+		return 0 < m_pass.Text.Length && m_pass.Text.Length != m_pass.maxChars;
 	}
 	
 	private int getSelectIndex(MODE a)
@@ -304,7 +304,7 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
 			return;
 		}
 		m_is_save = false;
-		PlayerPrefs.SetString("teamlo_roomsearch_password", m_pass.text);
+		PlayerPrefs.SetString("teamlo_roomsearch_password", m_pass.Text);
         PlayerPrefs.SetInt("teamlo_roomsearch_rookie", m_rookie.GetSelectedToggleIndex());
         PlayerPrefs.SetInt("teamlo_roomsearch_type", m_type_list.getID(getSelectIndex(MODE.TYPE)));
 		PlayerPrefs.SetInt("teamlo_roomsearch_group", m_group_list.getID(getSelectIndex(MODE.GROUP)));
@@ -315,7 +315,7 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
 	{
 		if(PlayerPrefs.HasKey("teamlo_roomsearch_password"))
 		{
-			m_pass.text = PlayerPrefs.GetString("teamlo_roomsearch_password");
+			m_pass.Text = PlayerPrefs.GetString("teamlo_roomsearch_password");
 		}
         if (PlayerPrefs.HasKey("teamlo_roomsearch_rookie"))
         {
@@ -406,7 +406,7 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
     {
         if (isCheckPasswordErr())
         {
-            string l_mes = string.Format(StrTable.getString((int)StrTable.MAIN_ID.TEAM_BATTLE, 20, 20), m_pass.limit);
+            string l_mes = string.Format(StrTable.getString((int)StrTable.MAIN_ID.TEAM_BATTLE, 20, 20), m_pass.maxChars);
             TSingleton<DialogMgr>.instance.openErrorDialogDefault(l_mes, DialogMgr.ERROR_DIALOG_CB.CLOSE);
             return;
         }

@@ -69,7 +69,7 @@ public class TeamRaceBattleSetup : CmnWindowBase
 	/// </summary>
 	protected override bool DoInitialize()
 	{
-		m_password_input.maxLength = Const.TEAMBATTLE_ROOM_PASSWORD_LEN;
+		m_password_input.maxChars = Const.TEAMBATTLE_ROOM_PASSWORD_LEN;
 		m_password_input.me_submit += new Action<string>(OnSubmitPassword);
 		m_description_label.text = StrTable.convTag(StrTable.getString(241, 30, 0));
 		if (TSingleton<GameMgr>.getInstance().tr_set_room == null)
@@ -113,7 +113,7 @@ public class TeamRaceBattleSetup : CmnWindowBase
 				is_password = 1;
 			}
 			roomData.is_password = is_password;
-			m_password_input.text = m_room_data.password;
+			m_password_input.Text = m_room_data.password;
 			SwitchPassword(true);
 			m_open_init = false;
 		}
@@ -129,7 +129,7 @@ public class TeamRaceBattleSetup : CmnWindowBase
 
 	private void SaveRoomSettings()
 	{
-		m_room_data.password = m_password_input.text;
+		m_room_data.password = m_password_input.Text;
 		m_room_data.Save();
 		TSingleton<GameMgr>.getInstance().tr_set_room = m_room_data.Clone();
 	}
@@ -158,7 +158,7 @@ public class TeamRaceBattleSetup : CmnWindowBase
 		m_password_input.SetActive(flag);
 		// Starts typing straight away only on a user toggle, and only when the password is not yet
 		// full length.
-		if (flag && m_password_input.text.Length != m_password_input.maxLength && !is_update)
+		if (flag && m_password_input.Text.Length != m_password_input.maxChars && !is_update)
 		{
 			m_password_input.InputStart();
 		}
@@ -167,9 +167,9 @@ public class TeamRaceBattleSetup : CmnWindowBase
 	private void OnSubmitPassword(string text)
 	{
 		// A short password is rejected and input restarts; the stored password is left as it was.
-		if (text.Length < m_password_input.maxLength)
+		if (text.Length < m_password_input.maxChars)
 		{
-			TSingleton<DialogMgr>.getInstance().openErrorDialog(string.Format(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 20), m_password_input.maxLength), delegate(GameObject obj)
+			TSingleton<DialogMgr>.getInstance().openErrorDialog(string.Format(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 20), m_password_input.maxChars), delegate(GameObject obj)
 			{
 				TSingleton<DialogMgr>.getInstance().onErrorDialogClose(obj);
 				m_password_input.InputStart();

@@ -16,7 +16,7 @@ public class TeamRaceResultFunction : ResultFunctionBase
 
 	protected override bool _initialize()
 	{
-		ResultMgr.ResultData resData = TSingleton<ResultMgr>.Instance.result_data;
+		ResultMgr.ResultData resData = TSingleton<ResultMgr>.Instance.res_data;
 		if( resData == null ) {
 			return false;
 		}

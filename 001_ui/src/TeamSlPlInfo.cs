@@ -163,7 +163,7 @@ public class TeamSlPlInfo : INSMonoBehaviour
                         Destroy(obj);
                         return;
                     }
-                    this.m_card_icon.SetViewMode(ui.common.CardIcon20_00.ViewMode.None);
+                    this.m_card_icon.viewMode = ui.common.CardIcon20_00.ViewMode.None;
                     this.m_card_icon.notifyLoadEnd += () =>
                     {
                         // Toggling active after load makes the widgets redraw with the loaded

@@ -124,14 +124,14 @@ public class TeamSlPlList : UI_InOutObject
 				return;
 			}
 
-			var data_list = scene.m_list;
+			var data_list = scene.get_partners;
 
 			//data
-			if( data_list == null || data_list.list ==null  ||   data_list.list.Count <= m_press_idx){
+			if( data_list == null || data_list.PartnerList ==null  ||   data_list.PartnerList.Count <= m_press_idx){
 				//data count over return
 				return;
 			}
-			var data = data_list.list [ m_press_idx ];
+			var data = data_list.PartnerList [ m_press_idx ];
 
 			if( data == null  ){
 				return;

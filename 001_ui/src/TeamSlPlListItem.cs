@@ -74,7 +74,7 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 		TeamSlPl ts = TSceneBaseBehaviourSingleton<TeamSlPl>.instance;
 		if (ts != null)
 		{
-			TeamSlPlInfo info = ts.m_member.GetSelectMember();
+			TeamSlPlInfo info = ts.getTeamSlPlMember.GetSelectMember();
 			if (info != null && info.partner_data != null && info.mydeck == m_is_mydeck)
 			{
 				// A row is highlighted only when the slot holds a deck from the same kind of list
@@ -93,12 +93,12 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 		if (pressed_)
 		{
 			TeamSlPl ts = TSceneBaseBehaviourSingleton<TeamSlPl>.instance;
-			if (ts == null || ts.pl_list == null)
+			if (ts == null || ts.getTeamSlPlList == null)
 			{
 				return;
 			}
 
-			ts.pl_list.onPressItem(m_index);
+			ts.getTeamSlPlList.onPressItem(m_index);
 		}
 	}
 	public override void notifyRelease(bool pressed_)
@@ -106,12 +106,12 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 		if (pressed_)
 		{
 			TeamSlPl ts = TSceneBaseBehaviourSingleton<TeamSlPl>.instance;
-			if (ts == null || ts.pl_list == null)
+			if (ts == null || ts.getTeamSlPlList == null)
 			{
 				return;
 			}
 
-			ts.pl_list.onReleaseItem();
+			ts.getTeamSlPlList.onReleaseItem();
 		}
 	}
 
@@ -138,7 +138,7 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 			TeamSlPl ts = TSceneBaseBehaviourSingleton<TeamSlPl>.instance;
 			if (ts != null)
 			{
-				ts.pl_list.onSelectItem(this);
+				ts.getTeamSlPlList.onSelectItem(this);
 			}
 		}
 	}
@@ -158,22 +158,22 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 			return false;
 		}
 
-		TeamSlPl.PartnerDataList data = TSceneBaseBehaviourSingleton<TeamSlPl>.instance.pl_data;
+		TeamSlPl.PartnerDataList data = TSceneBaseBehaviourSingleton<TeamSlPl>.instance.get_partners;
 		if (data == null)
 		{
 			return false;
 		}
-		if (data.m_list == null)
+		if (data.PartnerList == null)
 		{
 			return false;
 		}
 		// Rows beyond the data count are skipped, so the picker may create more items than there
 		// are entries.
-		if (data.m_list.Count <= m_index)
+		if (data.PartnerList.Count <= m_index)
 		{
 			return false;
 		}
-		if (data.m_list[m_index] == null)
+		if (data.PartnerList[m_index] == null)
 		{
 			return false;
 		}
@@ -185,7 +185,7 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 		// values for own decks.
 		ARTHUR_TYPE arthurtype = ARTHUR_TYPE.NULL;
 		int idx = -1;
-		TeamSlPl.PartnerData pdata = data.m_list[m_index];
+		TeamSlPl.PartnerData pdata = data.PartnerList[m_index];
 		if (pdata.partner != null)
 		{
 			proto.PartnerInfo pinfo = pdata.partner;
@@ -243,7 +243,7 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 		// finished.
 		m_card_icon.setColorFilter(!isWarning);
 
-		DisplaySwitch(TSceneBaseBehaviourSingleton<TeamSlPl>.instance.pl_list.display);
+		DisplaySwitch(TSceneBaseBehaviourSingleton<TeamSlPl>.instance.getTeamSlPlList.display);
 		return true;
 	}
 

@@ -12,11 +12,11 @@ public class TeamSlPlListItemPlayLog : INSMonoBehaviour
 
 	public void SetTurn(int turn)
 	{
-		m_turn_num.m_num = turn;
+		m_turn_num.num = turn;
 
 		// Reads the value back from the widget, and a turn of 0 or less hides both the icon and
 		// the number.
-		ShowHide(m_turn_num.m_num >= 1);
+		ShowHide(m_turn_num.num >= 1);
 	}
 
 	public void ShowHide(bool isShow)

@@ -416,29 +416,29 @@ public class TeamSlPlMember : UI_InOutObject
 			if (idx >= 0)
 			{
 				// select_move is false so that the cursor stays still while each slot is filled.
-				SetMemberInfo(info.index, dataList.m_list[idx], idx, false);
+				SetMemberInfo(info.index, dataList.PartnerList[idx], idx, false);
 			}
 		}
 	}
 
 	private int StrongestPartnerSelection(TeamSlPl.PartnerDataList datalist)
 	{
-		if (datalist == null || datalist.m_list == null || datalist.m_list.Count <= 0)
+		if (datalist == null || datalist.PartnerList == null || datalist.PartnerList.Count <= 0)
 		{
 			return -1;
 		}
 
-		SortData[] sorts = new SortData[datalist.m_list.Count];
-		for (int i = 0, max = datalist.m_list.Count; i < max; i++)
+		SortData[] sorts = new SortData[datalist.PartnerList.Count];
+		for (int i = 0, max = datalist.PartnerList.Count; i < max; i++)
 		{
 			sorts[i] = new SortData();
-			sorts[i].data = datalist.m_list[i];
+			sorts[i].data = datalist.PartnerList[i];
 			sorts[i].idx = i;
 
 			// warning判定
-			if (datalist.m_list[i].deck != null)
+			if (datalist.PartnerList[i].deck != null)
 			{
-				proto.DeckInfo deckinf = datalist.m_list[i].deck;
+				proto.DeckInfo deckinf = datalist.PartnerList[i].deck;
 				if (TSingleton<TeamBtMgr>.instance != null)
 				{
 					int event_id = TSingleton<TeamBtMgr>.instance.selectEventId;
@@ -447,10 +447,10 @@ public class TeamSlPlMember : UI_InOutObject
 			}
 
 			// プレイログ判定
-			if (datalist.m_list[i].partner != null)
+			if (datalist.PartnerList[i].partner != null)
 			{
 				// A log counts only when the turn is above zero.
-				sorts[i].isLog = datalist.m_list[i].partner.play_log_turn > 0 ? 1 : 0;
+				sorts[i].isLog = datalist.PartnerList[i].partner.play_log_turn > 0 ? 1 : 0;
 			}
 		}
 

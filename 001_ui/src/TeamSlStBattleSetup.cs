@@ -107,7 +107,7 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
     /// <returns>初期化完了</returns>
     protected override bool DoInitialize()
     {
-        m_password_input.ixd = Const.PVP_ROOM_PASSWORD_MAX_LEN;
+        m_password_input.maxChars = Const.PVP_ROOM_PASSWORD_MAX_LEN;
         m_password_input.me_submit += new Action<string>(OnSubmitPassword);
 
         // The shared room data is created and loaded once and then reused on later openings
@@ -158,7 +158,7 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
         // Inverted on purpose: SwitchPassword inverts it again, so the stored flag ends up
         // restored while the checkbox sprite and input box get refreshed.
         m_room_data.is_password = ((0 == m_room_data.is_password) ? 1 : 0);
-        m_password_input.ixc = m_room_data.password;
+        m_password_input.Text = m_room_data.password;
         // Passing true stops the toggle from opening the keyboard during setup.
         SwitchPassword(true);
         m_open_init = false;
@@ -186,7 +186,7 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
     /// </summary>
     private void SaveRoomSettings()
     {
-        m_room_data.password = m_password_input.ixc;
+        m_room_data.password = m_password_input.Text;
         m_room_data.Save();
         TSingleton<GameMgr>.ࠚ.ihj = m_room_data.Clone();
     }
@@ -212,7 +212,7 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
         m_password_input.SetActive(flag);
 
         // 入力ボックス表示、かつ最大文字数に満たない場合、入力開始
-        if (flag && m_password_input.ixc.Length != m_password_input.ixd && false == a_flag)
+        if (flag && m_password_input.Text.Length != m_password_input.maxChars && false == a_flag)
         {
             m_password_input.InputStart();
         }
@@ -228,7 +228,7 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
         if (obj.Length < MIN_PASS_LEN)
         {
             // エラーダイアログ表示
-            TSingleton<DialogMgr>.ࠚ.openErrorDialog(string.Format(StrTable.getString(StrTable.MAIN_ID.PVP, 0, 30), MIN_PASS_LEN, m_password_input.ixd), delegate(GameObject a_go)
+            TSingleton<DialogMgr>.ࠚ.openErrorDialog(string.Format(StrTable.getString(StrTable.MAIN_ID.PVP, 0, 30), MIN_PASS_LEN, m_password_input.maxChars), delegate(GameObject a_go)
             {
                 TSingleton<DialogMgr>.ࠚ.onErrorDialogClose(a_go);
                 m_password_input.InputStart();

@@ -92,7 +92,7 @@ public class TeamSlStDefeatRankingListItem : ui.common.DynamicPickerItem {
 		
 		// Comparing with the logged-in user's id first gives the MYSELF state, so a player can
 		// never follow their own entry.
-		if(TSingleton<GameMgr>.Instance.player.userid ==deck_info.userid) {
+		if(TSingleton<GameMgr>.Instance.User.userid ==deck_info.userid) {
 			friend_state=FRIEND_STATE.MYSELF;
 		} else {
     		if(rankData.friend_state_list !=null) {

@@ -119,8 +119,8 @@ public class TeamSlStDefeatRankingWindow : ui.cmn.CmnWindowBase
 
         foreach(TeamBtBossData data in mgr.mbossList) {
             // When several boss entries share the group id, the last match sets the sprite.
-            if(data.bossConstData.boss_groupid == groupInfo.boss_groupid) {
-                enemyTypeSprite.spriteName = data.bossTypeSpriteName;
+            if(data.BossGroupInfo.boss_groupid == groupInfo.boss_groupid) {
+                enemyTypeSprite.spriteName = data.IconName;
             }
         }
 

@@ -14,7 +14,7 @@ public class TeamSlStEnInfo : UI_InOutObject {
 	public void OnUpdate()
 	{
 		// Does nothing while closed.
-		if( !m_is_open ) {
+		if( !isOpen ) {
 			return;
 		}
 
@@ -39,7 +39,7 @@ public class TeamSlStEnInfo : UI_InOutObject {
 	public override void Open( System.Action close_finish = null )
 	{
 		// Opening again while already open does nothing, so the open transition does not restart.
-		if( m_is_open ) {
+		if( isOpen ) {
 			return;
 		}
 

@@ -70,7 +70,7 @@ public class TeamSlStEventBtn : INSMonoBehaviour
         {
 	        //交換がアンロックされていない場合はチュートリアルメッセージを表示する
             case EventType.TRADE:
-                if ((TSingleton<GameMgr>.jcu.ࠓ.unlock_feature_flag & 33554432L) == 0)
+                if ((TSingleton<GameMgr>.jcu.NotificationInfo.unlock_feature_flag & 33554432L) == 0)
                 {
                     tutorialErrorDialog();
                     return;
@@ -78,7 +78,7 @@ public class TeamSlStEventBtn : INSMonoBehaviour
                 break;
             //ミッションがアンロックされていない場合はチュートリアルメッセージを表示する
             case EventType.MISSION:
-                if ((TSingleton<GameMgr>.jcu.ࠓ.unlock_feature_flag & 134217728L) == 0)
+                if ((TSingleton<GameMgr>.jcu.NotificationInfo.unlock_feature_flag & 134217728L) == 0)
                 {
                     tutorialErrorDialog();
                     return;
@@ -86,7 +86,7 @@ public class TeamSlStEventBtn : INSMonoBehaviour
                 break;
             //ガチャがアンロックされていない場合はチュートリアルメッセージを表示する
             case EventType.GACHA:
-                if ((TSingleton<GameMgr>.jcu.ࠓ.unlock_feature_flag & 1048576L) == 0)
+                if ((TSingleton<GameMgr>.jcu.NotificationInfo.unlock_feature_flag & 1048576L) == 0)
                 {
                     tutorialErrorDialog();
                     return;

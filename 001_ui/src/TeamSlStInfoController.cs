@@ -55,17 +55,17 @@ public class TeamSlStInfoController : INSMonoBehaviour
         //デッキ制限の情報が取れない場合
         if(limitInfo == null )
         {
-            if (!enemy_info.ivz) enemy_info.Open();
-            if (join_info.ivz) join_info.Close();
+            if (!enemy_info.isOpen) enemy_info.Open();
+            if (join_info.isOpen) join_info.Close();
         }
         else
         {
-            if (!join_info.ivz) join_info.Open();
-            if (enemy_info.ivz) enemy_info.Close();
+            if (!join_info.isOpen) join_info.Open();
+            if (enemy_info.isOpen) enemy_info.Close();
         }
 
-        if (enemy_info.ivz) enemy_info.OnUpdate();
-        if (join_info.ivz) join_info.OnUpdate();
+        if (enemy_info.isOpen) enemy_info.OnUpdate();
+        if (join_info.isOpen) join_info.OnUpdate();
 
         // Runs after the panels update, so the height reflects the newly resized restriction
         // panel.
@@ -79,7 +79,7 @@ public class TeamSlStInfoController : INSMonoBehaviour
     {
         Vector3 move = defTransformPosition;
 
-        if(join_info.ivz)
+        if(join_info.isOpen)
         {
             float y = join_info.getHeight();
 
@@ -103,11 +103,11 @@ public class TeamSlStInfoController : INSMonoBehaviour
         //デッキ制限の情報が取れない場合
         if (limitInfo == null)
         {
-            if (!enemy_info.ivz) enemy_info.Open();
+            if (!enemy_info.isOpen) enemy_info.Open();
         }
         else
         {
-            if (!join_info.ivz) join_info.Open();
+            if (!join_info.isOpen) join_info.Open();
         }
 
 
@@ -123,7 +123,7 @@ public class TeamSlStInfoController : INSMonoBehaviour
         // hidden.
         if(TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str1 != null || TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str2 != null )
         {
-            if (!event_btn_group.ivz) event_btn_group.Open();
+            if (!event_btn_group.isOpen) event_btn_group.Open();
             event_btn_group.setEvent(button1, button2);
         }
     }
@@ -131,9 +131,9 @@ public class TeamSlStInfoController : INSMonoBehaviour
     public void Close()
     {
         isOpen = false;
-        if (enemy_info.ivz) enemy_info.Close();
-        if (join_info.ivz) join_info.Close();
-        if (event_btn_group.ivz) event_btn_group.Close();
+        if (enemy_info.isOpen) enemy_info.Close();
+        if (join_info.isOpen) join_info.Close();
+        if (event_btn_group.isOpen) event_btn_group.Close();
     }
 
 }

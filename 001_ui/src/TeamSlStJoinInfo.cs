@@ -36,7 +36,7 @@ public class TeamSlStJoinInfo : UI_InOutObject
 
     public void OnUpdate()
     {
-        if (!ivz) return;
+        if (!isOpen) return;
 
         var manager = TSingleton<TeamBtMgr>.ࠚ;
 
@@ -72,7 +72,7 @@ public class TeamSlStJoinInfo : UI_InOutObject
 
     public override void Open(System.Action onComplete = null)
     {
-        if (ivz) return;
+        if (isOpen) return;
         base.Open(onComplete);
     }
 

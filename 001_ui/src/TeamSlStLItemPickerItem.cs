@@ -82,17 +82,17 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
     {
         if ( isClick)
         {
-            var data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
+            var data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
 
             //予定の場合は詳細を開かない
-            bool isDetail = data.ࠋ != TeamBtBossData.DATA_TYPE.SCHEDULE;
+            bool isDetail = data.DataType != TeamBtBossData.DATA_TYPE.SCHEDULE;
 
             if (isDetail)
             {
                 Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1.0f);
             }
 
-            TSceneBaseBehaviourSingleton<TeamSlSt>.ࡎ.NotifySelectLargeItem(ࠊ, isDetail);
+            TSceneBaseBehaviourSingleton<TeamSlSt>.ࡎ.NotifySelectLargeItem(m_index, isDetail);
             if (m_admin != null) { m_admin.NotifySelectItem(this); }
             SetBaseSprite();
         }
@@ -107,7 +107,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         if (isSelectItem())
         {
             //詳細は開かずに選び直した通知
-            TSceneBaseBehaviourSingleton<TeamSlSt>.ࡎ.NotifySelectLargeItem(ࠊ, false);
+            TSceneBaseBehaviourSingleton<TeamSlSt>.ࡎ.NotifySelectLargeItem(m_index, false);
             if (m_admin != null) { m_admin.NotifySelectItem(this); }
         }
         // 画面外へ流れていたのなら更新する
@@ -123,12 +123,12 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         if (manager == null) return false;
 
         // The item index can run past the list after the data shrinks, so the update is skipped.
-        if (manager.mbossList.Count <= ࠊ) return false;
+        if (manager.mbossList.Count <= m_index) return false;
 
         TeamBtBossData data;
-        data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
+        data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
 
-        switch (data.ࠋ)
+        switch (data.DataType)
         {
             case TeamBtBossData.DATA_TYPE.NORMAL:
                 updateNormalItem();
@@ -145,7 +145,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         {
             // Bonus icons appear only on NORMAL entries, one per bonus info, and any extra icons
             // are hidden.
-            if (i < infos.Length && data.ࠋ == TeamBtBossData.DATA_TYPE.NORMAL)
+            if (i < infos.Length && data.DataType == TeamBtBossData.DATA_TYPE.NORMAL)
             {
                 m_bonusIcons[i].enabled = true;
                 // The suffix is the bonus value plus one, so value 0 uses suffix 1.
@@ -159,22 +159,22 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     private void updateNormalItem()
     {
-        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
+        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
 
         //newアイコン表示判定
-        m_new_sprite.enabled = data.ࢬ;
+        m_new_sprite.enabled = data.IsPlayable;
 
         //クリア済み判定
-        m_clear_sprite.enabled = data.ikv;
+        m_clear_sprite.enabled = data.IsDefeated;
 
         //タイプアイコン
-        m_stage_type_icon_sprite.spriteName = data.ikw;
+        m_stage_type_icon_sprite.spriteName = data.IconName;
 
         // 表示名設定
-        m_name_label.text = data.ikt.name;
+        m_name_label.text = data.BossGroupInfo.name;
 
         // ロックならロック表示
-        m_lock_sprite.enabled = data.ࠎ;
+        m_lock_sprite.enabled = data.IsLock;
 
         m_reserved_icon.SetActive(false);
 
@@ -186,7 +186,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     private void updateScheduleItem()
     {
-        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
+        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
 
         //newアイコン非表示
         m_new_sprite.enabled = false;
@@ -196,15 +196,15 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         m_clear_sprite.enabled = false;
 
         //stageタイプ
-        m_stage_type_icon_sprite.spriteName = data.ikw;
+        m_stage_type_icon_sprite.spriteName = data.IconName;
 
         // 表示名設定
-        m_name_label.text = data.ikt.name;
+        m_name_label.text = data.BossGroupInfo.name;
 
         // ロック表示なし
         m_lock_sprite.enabled = false;
 
-        m_reserved_icon.SetActive(data.iky);
+        m_reserved_icon.SetActive(data.IsPush);
 
         m_base_sprite_idx = -1;
         m_base_sprite_type_idx = -1;
@@ -219,14 +219,14 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         if (TSingleton<TeamBtMgr>.ࠚ == null) { return; }
 
         // Unlike the other methods, this indexes the list without a bounds check.
-        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
+        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
 
 
         // 状態に違いがあれば再度ロックの表示設定をする
         data.UpdateLockInfo();
-        if (m_lock_sprite.enabled != data.ࠎ)
+        if (m_lock_sprite.enabled != data.IsLock)
         {
-            m_lock_sprite.enabled = data.ࠎ;
+            m_lock_sprite.enabled = data.IsLock;
         }
 
         // A bonus change triggers a full item redraw.
@@ -239,13 +239,13 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
     protected void SetBaseSprite()
     {
         if (TSingleton<TeamBtMgr>.ࠚ == null) { return; }
-        if (TSingleton<TeamBtMgr>.ࠚ.mbossList.Count <= ࠊ) { return; }
-        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
+        if (TSingleton<TeamBtMgr>.ࠚ.mbossList.Count <= m_index) { return; }
+        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
         int atlas_idx = 0;
         int base_type_idx = 0;
         int base_sprite_idx = 0;
         // Stage types not listed keep atlas 0 and type 0.
-        switch ((STAGE_TYPE)data.ikt.stage_type)
+        switch ((STAGE_TYPE)data.BossGroupInfo.stage_type)
         {
             case STAGE_TYPE.STAGE_QUEST:
             case STAGE_TYPE.MAIN_STAGE_QUEST:
@@ -267,7 +267,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
                 break;
         }
 
-        switch ((STAGE_TYPE)data.ikt.stage_type)
+        switch ((STAGE_TYPE)data.BossGroupInfo.stage_type)
         {
             case STAGE_TYPE.BURST_ARTHUR:
 
@@ -285,14 +285,14 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         }
 
         // セレクト中
-        if (data.iku != null && data.iku.ilb)
+        if (data.Limit != null && data.Limit.IsTimeOver)
         {
             // Priority: the entry's own selected flag (2) over the manager's chosen index (1),
             // else 0.
             base_sprite_idx = 2;
         }
         // 選ばれた
-        else if (TSingleton<TeamBtMgr>.ࠚ.mbossGrpSelect == ࠊ)
+        else if (TSingleton<TeamBtMgr>.ࠚ.mbossGrpSelect == m_index)
         {
             base_sprite_idx = 1;
         }
@@ -315,14 +315,14 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     protected void SetRemainingTimeMsg()
     {
-        if (ࠊ < TSingleton<TeamBtMgr>.ࠚ.mbossList.Count)
+        if (m_index < TSingleton<TeamBtMgr>.ࠚ.mbossList.Count)
         {
-            TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
+            TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
             // The time label shows only when the boss data flag allows it.
-            m_time_label.enabled = data.iku.ila;
+            m_time_label.enabled = data.Limit.IsValid;
             if (m_time_label.enabled)
             {
-                m_time_label.text = data.iku.ilc;
+                m_time_label.text = data.Limit.LimitText;
             }
 
             SetBaseSprite();
@@ -332,7 +332,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
     private void SetQuestGuide(TeamBtBossData data)
     {
         bool isGuide = false;
-        switch((STAGE_TYPE)data.ikt.stage_type)
+        switch((STAGE_TYPE)data.BossGroupInfo.stage_type)
         {
             case STAGE_TYPE.MAIN_EVENT:
             case STAGE_TYPE.MAIN_STAGE_QUEST:
@@ -344,7 +344,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
                 break;
         }
 
-        if (data.ࠋ == TeamBtBossData.DATA_TYPE.SCHEDULE) isGuide = false;
+        if (data.DataType == TeamBtBossData.DATA_TYPE.SCHEDULE) isGuide = false;
 
         // The guide sprites also need the quest-guide flag for this item type; schedule entries
         // never show them.
@@ -355,11 +355,11 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     protected void SetBeginingTimeMsg()
     {
-        if (ࠊ < TSingleton<TeamBtMgr>.ࠚ.mbossList.Count)
+        if (m_index < TSingleton<TeamBtMgr>.ࠚ.mbossList.Count)
         {
-            TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[ࠊ];
+            TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
             //リスト開始時間表示
-            m_time_label.text = data.ikz.ToString("開始日時 MM/dd HH:mm");
+            m_time_label.text = data.ScheduleDate.ToString("開始日時 MM/dd HH:mm");
 
             SetBaseSprite();
         }

@@ -58,7 +58,7 @@ public class TeamSlStPetitRaidRewardWindowListItem : DynamicListItem
         var reward = m_owner_window.rewardData.rewards[m_owner_window.selectScoreIndex].reward[index];
 
         // 報酬をセット
-        m_reward_icon.setReward(reward.reward);
+        m_reward_icon.setReward(reward.reward, true);
 
         // 固定報酬アイコン
         m_fix_icon.enabled = (reward.is_fixed == 1);

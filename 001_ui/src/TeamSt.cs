@@ -185,7 +185,7 @@ public class TeamSt<TScene> : TSceneBaseBehaviourSingleton<TScene>
                 // deck, because a duplicate can occur between any of them.
                 case (int)SV_ERR.MYDECK_SUPPORT_CARDID_DUPLICATE:
                     List<DeckInfo> decks = new List<DeckInfo>();
-                    decks.AddRange(TSceneBaseBehaviourSingleton<TeamSlPl>.getInstance().deckinfo_list);
+                    decks.AddRange(TSceneBaseBehaviourSingleton<TeamSlPl>.getInstance().get_participate_deck_infos);
                     decks.Add(TSingleton<CardMgr>.getInstance().mydeck_support_card_info);
                     DeckUtility.OpenDeckConfrictError(decks.ToArray());
                     break;

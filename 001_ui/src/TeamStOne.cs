@@ -376,7 +376,7 @@ public class TeamStOne : TeamSt<TeamStOne>
 				if (selectPartnerDeckInfo != null)
 				{
 					TSceneBaseBehaviourSingleton<TeamSlPl>.I.setArthurPartnerInfo(selectPartnerDeckInfo);
-					TeamSlPlInfo selectMember = TSceneBaseBehaviourSingleton<TeamSlPl>.I.current_info.GetSelectMember();
+					TeamSlPlInfo selectMember = TSceneBaseBehaviourSingleton<TeamSlPl>.I.getTeamSlPlMember.GetSelectMember();
 					// The borrowed deck is only applied to the selected member when its arthur
 					// type matches that member's.
 					if (selectMember != null && (int)selectMember.arthur_type == selectPartnerDeckInfo.arthur_type)

@@ -113,11 +113,11 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 			CardMgr.Inst.CardShowSend(()=>{
 				isCardError = false;
 			}, true, true);
-			while (CardMgr.Inst.isSending()) yield return true;
+			while (CardMgr.Inst.is_busy) yield return true;
 
 			// カードカテゴリー読み込み
 			CardMgr.Inst.CardCategoryGetSend();
-			while (CardMgr.Inst.isSending()) yield return true;
+			while (CardMgr.Inst.is_busy) yield return true;
 
 		DeckSl.Inst.back_btn. click_callback += notifyBack;
 		DeckSl.Inst.ok_btn.   click_callback += () => { OpenPage(TowerQuestStatus.SelectPartner); };
@@ -177,7 +177,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 				OnPlayEffectQuestLose(loseInfo);
 		} else {
 			// 無し
-			TowerQuestSelect.Inst.irg = false;
+			TowerQuestSelect.Inst.IsAlwaysPlayStartEffect = false;
 		}
 	}
 
@@ -361,7 +361,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 					return;
 				}
 
-				TowerQuestFloorInfo questData = questMgr.GetQuest(questMgr.GetSelectIndex());
+				TowerQuestFloorInfo questData = questMgr.GetQuest(questMgr.questFloor);
 				if (questData == null) {
 					return;
 				}
@@ -462,7 +462,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 		isConnectiong = true;
 
 		// isConnectiong blocks back and next input until the show response arrives.
-		TowerQuestMgr.Inst.TowerQuestShowSend(GameMgr.Inst.GetCurrentRegionID(), (cmnData) => {
+		TowerQuestMgr.Inst.TowerQuestShowSend(GameMgr.Inst.TowerId, (cmnData) => {
 			isConnectiong = false;
 			
 			if (CheckProtoStartError(cmnData)) {
@@ -514,7 +514,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 			}
 			
 			// ここでアイテムが有るか無いか確認して、無かったらはじく
-			TowerQuestFloorInfo selectQuest = questMgr.GetQuest (questMgr.GetSelectIndex ());
+			TowerQuestFloorInfo selectQuest = questMgr.GetQuest (questMgr.questFloor);
 			if (selectQuest == null) {
 				return;
 			}
@@ -538,7 +538,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 			ScreenEffectMgr.Inst.waitWall();
 			
 			if (TowerQuestMgr.Inst != null) {
-				TowerQuestMgr.Inst.TowerQuestStartSend(CardMgr.Inst.deck_idx, CardMgr.Inst.partner_deck_idx, ref partnaers, (cmnData) => {
+				TowerQuestMgr.Inst.TowerQuestStartSend(CardMgr.Inst.select_deck_arthur_type, CardMgr.Inst.select_deck_arthur_type_idx, ref partnaers, (cmnData) => {
 					isConnectiong = false;
 					
 					ScreenEffectMgr.Inst.clearWaitWall();
@@ -554,7 +554,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 			}
 		};
 
-		TowerQuestFloorInfo data = TowerQuestMgr.Inst.GetQuest(TowerQuestMgr.Inst.GetSelectIndex());
+		TowerQuestFloorInfo data = TowerQuestMgr.Inst.GetQuest(TowerQuestMgr.Inst.questFloor);
 		if (data == null)
 			return;
 

@@ -176,10 +176,10 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
         numLoseMax = 1;
         if (towerMgr != null)
         {
-            numLoseMax = towerMgr.maxLoseCount;
-            if (towerMgr.allClearString != null)
+            numLoseMax = towerMgr.nAll;
+            if (towerMgr.strAllClear != null)
             {
-                labelAllClearText.text = StrTable.convTag(towerMgr.allClearString);
+                labelAllClearText.text = StrTable.convTag(towerMgr.strAllClear);
             }
         }
 
@@ -287,12 +287,12 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
             return;
         }
 
-        ShowChallengeQuestLoseCount(towerMgr.loseCount, true);
+        ShowChallengeQuestLoseCount(towerMgr.nCurrent, true);
 
         bool isShowChangeQuest = true;
         // When the floor has not changed there is nothing to switch to; only the lose marks
         // refreshed above are updated.
-        if (towerMgr.baseQuestFloor == towerMgr.nextQuestFloor)
+        if (towerMgr.lastBattleFloor == towerMgr.challengeFloor)
         {
             return;
         }
@@ -306,13 +306,13 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
 
         IsAlwaysPlayStartEffect = false;
 
-        int nextPlayQuestFloor = towerMgr.nextQuestFloor;
+        int nextPlayQuestFloor = towerMgr.challengeFloor;
         lastStatusShow = ShowStatus.Challenge;
         // A next floor of zero or less is treated as the whole tower cleared, so the base floor
         // stays selected and the challenge window switches to its all-clear form.
         if (nextPlayQuestFloor <= 0)
         {
-            nextPlayQuestFloor = towerMgr.baseQuestFloor;
+            nextPlayQuestFloor = towerMgr.lastBattleFloor;
             lastStatusShow = ShowStatus.Challenge;
             // クリアしたものの上にはもう勝てないのできれいにしておく
             this.isAllClear = true;
@@ -402,7 +402,7 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
         }
         if (towerStatus == ShowStatus.Challenge)
         {
-            int showQuestFloor = towerMgr.nextQuestFloor;
+            int showQuestFloor = towerMgr.challengeFloor;
             proto.TowerQuestWinInfo winInfo = towerMgr.GetWinInfo();
             proto.TowerQuestLoseInfo loseInfo = towerMgr.GetLoseInfo();
             // While the start effect is still pending after a rank-up or a loss, the panel keeps
@@ -413,9 +413,9 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
                         (winInfo != null && winInfo.is_rank_up != 0) || loseInfo != null)
                )
             {
-                if (towerMgr.baseQuestFloor != 0)
+                if (towerMgr.lastBattleFloor != 0)
                 {
-                    showQuestFloor = towerMgr.baseQuestFloor;
+                    showQuestFloor = towerMgr.lastBattleFloor;
                 }
             }
             proto.TowerQuestFloorInfo floorInfo = towerMgr.GetQuest(showQuestFloor);
@@ -486,7 +486,7 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
         {
             // The looping cross effect plays only once IsAlwaysPlayStartEffect has been cleared;
             // before that, static marks are shown.
-            ShowChallengeQuestLoseCount(towerMgr.loseCount, !IsAlwaysPlayStartEffect);
+            ShowChallengeQuestLoseCount(towerMgr.nCurrent, !IsAlwaysPlayStartEffect);
         }
 
         TeamSlStEnImage image = objImageBossEnemy.GetComponent<TeamSlStEnImage>();
@@ -730,9 +730,9 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
 
         // After a battle (win or lose info present) the challenge panel is shown. A plain visit
         // with a base floor opens the past-floor panel instead.
-        if (towerMgr.baseQuestFloor > 0)
+        if (towerMgr.lastBattleFloor > 0)
         {
-            towerMgr.SelectQuest(towerMgr.baseQuestFloor);
+            towerMgr.SelectQuest(towerMgr.lastBattleFloor);
             if (winInfo == null && loseInfo == null)
             {
                 lastStatusShow = ShowStatus.Past;
@@ -744,7 +744,7 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
 
             // The challenge button is opened here only after a rank-up with no next floor.
             // Otherwise a next floor of exactly zero marks the tower cleared.
-            if ((winInfo == null && loseInfo == null) || towerMgr.nextQuestFloor <= 0)
+            if ((winInfo == null && loseInfo == null) || towerMgr.challengeFloor <= 0)
             {
                 if (winInfo != null && winInfo.is_rank_up != 0)
                 {
@@ -752,7 +752,7 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
                 }
                 else
                 {
-                    if (towerMgr.nextQuestFloor == 0)
+                    if (towerMgr.challengeFloor == 0)
                     {
                         isAllClear = true;
                     }
@@ -760,7 +760,7 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
                 }
             }
         }
-        else if (towerMgr.nextQuestFloor == 0)
+        else if (towerMgr.challengeFloor == 0)
         {
             isAllClear = true;
             this.lastStatusShow = ShowStatus.Challenge;
@@ -768,7 +768,7 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
         }
         else
         {
-            towerMgr.SelectQuest(towerMgr.nextQuestFloor);
+            towerMgr.SelectQuest(towerMgr.challengeFloor);
         }
     }
 
@@ -1141,9 +1141,9 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
         else if (lastStatusShow == ShowStatus.Past)
         {
             // When the next floor is zero, the current selection is kept.
-            if (towerMgr.nextQuestFloor != 0)
+            if (towerMgr.challengeFloor != 0)
             {
-                towerMgr.SelectQuest(towerMgr.nextQuestFloor);
+                towerMgr.SelectQuest(towerMgr.challengeFloor);
             }
             ShowQuest(ShowStatus.Challenge);
         }

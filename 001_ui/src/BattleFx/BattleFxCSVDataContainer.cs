@@ -147,6 +147,7 @@ public class BattleFxCsvData
 		NONE = 0,
 		ARTHUR,
 		ENEMY,
+		PARTNER,	// the other side's arthur in PvP
 	}
 	public TARGET target;
 	public BUFF_EFFECT_POS effect_pos;

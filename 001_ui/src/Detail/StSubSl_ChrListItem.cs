@@ -271,7 +271,7 @@ public class StSubSl_ChrListItem : ui.common.DynamicPickerItem
 			{
 				// The download scene reads the file list from SoundMgr, so it is set before the
 				// scene change.
-				ServiceLocator<SoundMgr>.instance.m_szDlFileNameList = new System.Collections.Generic.List<string>() { cpk_name };
+				ServiceLocator<SoundMgr>.instance.downloadSoundCpkList = new System.Collections.Generic.List<string>() { cpk_name };
 				long data = Utility.Param.Make(3,m_story_id);
 				TSingleton<scene.SimpleSceneMgr>.instance.pushNowAndChange(21, 0, data);
 			}

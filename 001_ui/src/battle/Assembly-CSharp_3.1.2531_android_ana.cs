@@ -598,7 +598,7 @@ namespace battle
 			case BATTLE5_MODE.TEAMBATTLE:
 			case BATTLE5_MODE.TEAMRACE:
 			{
-				RoomCountdownFinish resEnd2 = TSingleton<BattlesvMgr>._instance?.resEnd;
+				RoomCountdownFinish resEnd2 = TSingleton<BattlesvMgr>._instance?.m_roomcountdown_finish;
 				if (resEnd2 != null && battle_idx < resEnd2.enemy_partyid.Length)
 				{
 					return resEnd2.enemy_partyid[battle_idx];
@@ -634,7 +634,7 @@ namespace battle
 			case BATTLE5_MODE.TEAMBATTLE:
 			case BATTLE5_MODE.TEAMRACE:
 			{
-				RoomCountdownFinish resEnd2 = TSingleton<BattlesvMgr>._instance?.resEnd;
+				RoomCountdownFinish resEnd2 = TSingleton<BattlesvMgr>._instance?.m_roomcountdown_finish;
 				if (resEnd2 != null && battle_idx < resEnd2.enemy_type.Length)
 				{
 					return (ENEMY_TYPE)resEnd2.enemy_type[battle_idx];
@@ -670,7 +670,7 @@ namespace battle
 			}
 			case BATTLE5_MODE.TEAMBATTLE:
 			{
-				RoomCountdownFinish resEnd2 = TSingleton<BattlesvMgr>._instance?.resEnd;
+				RoomCountdownFinish resEnd2 = TSingleton<BattlesvMgr>._instance?.m_roomcountdown_finish;
 				if (resEnd2 != null && battle_idx < resEnd2.enemy_type.Length)
 				{
 					return type switch
@@ -710,7 +710,7 @@ namespace battle
 			}
 			case BATTLE5_MODE.TEAMBATTLE:
 			{
-				RoomCountdownFinish resEnd2 = TSingleton<BattlesvMgr>._instance?.resEnd;
+				RoomCountdownFinish resEnd2 = TSingleton<BattlesvMgr>._instance?.m_roomcountdown_finish;
 				if (resEnd2 != null && battle_idx < resEnd2.enemy_type.Length)
 				{
 					return type switch

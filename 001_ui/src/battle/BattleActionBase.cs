@@ -128,7 +128,7 @@ namespace battle
             {
                 // Sets the manager-wide skip flag, so later steps check it in OnActionStart and
                 // can end immediately.
-                TSingleton<BattleActionMgr>.ࠚ.ࠄ = true;
+                TSingleton<BattleActionMgr>.ࠚ.EventSkipMode = true;
             }
             // Zeroing the count makes the following EndCallback drop to -1 and exit at once.
             this.m_entry_end_callback_num = 0;

@@ -79,7 +79,7 @@ namespace battle
             // that will never come.
             if( !CalcBuffEffect() )
             {
-                CalcEndCallback();
+                EndCallback();
             }
         }
 
@@ -96,7 +96,7 @@ namespace battle
                     wait_count += UnityEngine.Time.deltaTime;
                     if( wait_count >= WAIT_UPDATE )
                     {
-                        CalcEndCallback();
+                        EndCallback();
                     }
                 }
                 break;
@@ -112,8 +112,8 @@ namespace battle
             ChangeUpdate( UPDATE_TYPE.NONE );
             // The callbacks are cleared because the damage manager is shared, and a stale delegate
             // would call back into this finished action.
-            TSingleton<BattleDamageMgr>.instance.start_callback = null;
-            TSingleton<BattleDamageMgr>.instance.complete_callback = null;
+            TSingleton<BattleDamageMgr>.instance.SetAnimStartCallback = null;
+            TSingleton<BattleDamageMgr>.instance.SetAnimEndCallback = null;
         }
 
         /// <summary>
@@ -146,8 +146,8 @@ namespace battle
             remaining_damage_direction = 0;
 
             // コールバック設定
-            TSingleton<BattleDamageMgr>.instance.start_callback = cbEffectStart;
-            TSingleton<BattleDamageMgr>.instance.complete_callback = cbEffectEnd;
+            TSingleton<BattleDamageMgr>.instance.SetAnimStartCallback = cbEffectStart;
+            TSingleton<BattleDamageMgr>.instance.SetAnimEndCallback = cbEffectEnd;
 
             // 被ダメージ者を検索
             BATTLE5_MEMBER_TYPE target_type = ( BATTLE5_MEMBER_TYPE )result_cmd.cmd.args[1];
@@ -193,7 +193,7 @@ namespace battle
             if( remaining_heal_direction <= 0
             && remaining_damage_direction <= 0 )
             {
-                CalcEndCallback();
+                EndCallback();
             }
         }
 

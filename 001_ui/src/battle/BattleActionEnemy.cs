@@ -56,9 +56,9 @@ namespace battle
             SkillRoleCsvData data = TSingleton<SkillDataContainer>.ࠚ.getEnemySkillRoleCsvData(enemy_action_id);
             bool flag = false;
             TSingleton<BattleDamageMgr>.ࠚ.setDamageData(actor_type, enemy_action_id, this.m_rescmdgrp);
-            TSingleton<BattleActionMgr>.ࠚ.ibl = actor_type;
-            TSingleton<BattleActionMgr>.ࠚ.ࢊ = target_type;
-            TSingleton<BattleActionMgr>.ࠚ.ibm = (data != null) ? data.direct.movie_name : string.Empty;
+            TSingleton<BattleActionMgr>.ࠚ.ActorType = actor_type;
+            TSingleton<BattleActionMgr>.ࠚ.TargetType = target_type;
+            TSingleton<BattleActionMgr>.ࠚ.MovieName = (data != null) ? data.direct.movie_name : string.Empty;
             string action_tag = TSingleton<BattleActionMgr>.ࠚ.GetActionTag(actor_type);
             if ((data != null) && !string.IsNullOrEmpty(data.direct.playlist_name))
             {

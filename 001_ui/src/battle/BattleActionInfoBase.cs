@@ -108,8 +108,8 @@ namespace battle
             this.m_entry_end_callback_num = 0;
             if (this.m_action_info != null)
             {
-                bool is_omit = TSingleton<BattleActionMgr>.ࠚ.ࢷ;
-                bool flag2 = TSingleton<BattleActionMgr>.ࠚ.ࠄ;
+                bool is_omit = TSingleton<BattleActionMgr>.ࠚ.IsCallOmit;
+                bool flag2 = TSingleton<BattleActionMgr>.ࠚ.EventSkipMode;
                 // In normal mode, an action flagged not_omit_skip is dropped at once, without
                 // animating.
                 if (!is_omit && this.m_action_info.not_omit_skip)
@@ -158,7 +158,7 @@ namespace battle
                 {
                     BattleCameraManage.CameraInfo info;
                     // Omit mode uses its own camera setup.
-                    if (TSingleton<BattleActionMgr>.ࠚ.ࢷ)
+                    if (TSingleton<BattleActionMgr>.ࠚ.IsCallOmit)
                     {
                         info = this.m_action_info.camera_omit_info;
                     }
@@ -180,7 +180,7 @@ namespace battle
             }
             // The action tag is recorded only when the camera step succeeded or the genre is
             // Movie.
-            BattleManageBase<BattleCameraManage>.ibz.ibq = this.m_action_info.action_tag;
+            BattleManageBase<BattleCameraManage>.ibz.BattleEventStr = this.m_action_info.action_tag;
             return true;
         }
 
@@ -255,7 +255,7 @@ namespace battle
                 }
                 case BattleActionMgr.ACTION_GENRE.PlayerOne:
                 {
-                    BATTLE5_MEMBER_TYPE actor_type = TSingleton<BattleActionMgr>.ࠚ.ibl;
+                    BATTLE5_MEMBER_TYPE actor_type = TSingleton<BattleActionMgr>.ࠚ.ActorType;
                     if (actor_type != BATTLE5_MEMBER_TYPE.NONE)
                     {
                         model_info = model_manage.GetModelInfo(actor_type);
@@ -415,7 +415,7 @@ namespace battle
                             {
                                 case BattlePlacementManage.PLACEMENT_TYPE.Near:
                                 {
-                                    BATTLE5_MEMBER_TYPE target_type = TSingleton<BattleActionMgr>.ࠚ.ࢊ;
+                                    BATTLE5_MEMBER_TYPE target_type = TSingleton<BattleActionMgr>.ࠚ.TargetType;
                                     if (target_type != BATTLE5_MEMBER_TYPE.NONE)
                                     {
                                         // Converts the target into a slot on the placement layout.
@@ -434,7 +434,7 @@ namespace battle
                                         // where it is.
                                         if (userMemberTypeIndex < Const.BATTLE5_USER_MAX)
                                         {
-                                            BattlePlacementManage.PlacementInfo.Player player = placement_manage.ࡘ.GetPlayer(userMemberTypeIndex);
+                                            BattlePlacementManage.PlacementInfo.Player player = placement_manage.Placement.GetPlayer(userMemberTypeIndex);
                                             model_info.SetPosition(player.enemy_position);
                                             // Turns the enemy to face the targeted player.
                                             model_manage.SetDirection(player.player_position, BATTLE5_MEMBER_TYPE.ENEMY1);
@@ -481,7 +481,7 @@ namespace battle
                 {
                     // Uses the movie name published by the skill setup step. If it is empty, the
                     // Movie genre does nothing.
-                    string ibm = TSingleton<BattleActionMgr>.ࠚ.ibm;
+                    string ibm = TSingleton<BattleActionMgr>.ࠚ.MovieName;
                     if (!string.IsNullOrEmpty(ibm))
                     {
                         BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;

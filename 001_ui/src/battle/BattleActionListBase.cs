@@ -39,7 +39,7 @@ namespace battle{
 			}
 			
 			if( BattleActionMgr.Instance != null ){
-				BATTLE5_MEMBER_TYPE member_type = BattleActionMgr.Instance.IndicatedMemberType;
+				BATTLE5_MEMBER_TYPE member_type = BattleActionMgr.Instance.TargetType;
 				switch( member_type ){
 					// Only ENEMY1 gets its rotation reset to identity, and only when its model is
 					// loaded and has a non-empty model id.
@@ -172,7 +172,7 @@ namespace battle{
 					// Enemy death and awake playlists leave the model in its final pose, with no
 					// return to wait.
 					bool set_winpose = true;
-					string play_list_name = BattleActionMgr.Instance.PlayListName;
+					string play_list_name = BattleActionMgr.Instance.ActionPlayListName;
 					if( !string.IsNullOrEmpty(play_list_name) ){
 						if( play_list_name.Contains(BattleDefs.ENEMY_DEATH_PLAYLIST_NAME) || play_list_name.Contains(BattleDefs.ENEMY_AWAKE_PLAYLIST_NAME) ){
 							set_winpose = false;
@@ -180,14 +180,14 @@ namespace battle{
 					}
 					
 					if( set_winpose && BattleModelManage.Instance != null ){
-						BattleModelManage.ModelInfo m_info = BattleModelManage.Instance.GetModelInfo( BattleActionMgr.Instance.IndicatedMemberType );
+						BattleModelManage.ModelInfo m_info = BattleModelManage.Instance.GetModelInfo( BattleActionMgr.Instance.TargetType );
 						if( m_info != null ){
 
 							bool play_wait_anim = true;
-							if( BattleDefs.isUserMember(BattleActionMgr.Instance.IndicatedMemberType) ){
+							if( BattleDefs.isUserMember(BattleActionMgr.Instance.TargetType) ){
 								{
 									if( ui.battle.ArthurPanelSet.Instance != null ){
-										ui.battle.ArthurPanelBase arthurPanel = ui.battle.ArthurPanelSet.Instance.getArthurPanel(BattleActionMgr.Instance.IndicatedMemberType);
+										ui.battle.ArthurPanelBase arthurPanel = ui.battle.ArthurPanelSet.Instance.getArthurPanel(BattleActionMgr.Instance.TargetType);
 										if (arthurPanel != null) {
 											play_wait_anim = arthurPanel.IsShow;
 										}
@@ -196,7 +196,7 @@ namespace battle{
 							}else{
 								{
 									if( ui.battle.EnemySet.Instance != null ){
-										ui.battle.Enemy enemy = ui.battle.EnemySet.Instance.getEnemyForMemberType(BattleActionMgr.Instance.IndicatedMemberType);
+										ui.battle.Enemy enemy = ui.battle.EnemySet.Instance.getEnemyForMemberType(BattleActionMgr.Instance.TargetType);
 										if (enemy != null) {
 											play_wait_anim = enemy.is_alive;
 										}

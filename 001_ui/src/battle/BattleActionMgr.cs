@@ -341,6 +341,10 @@ public class BattleActionMgr : TSingleton<BattleActionMgr>
 	BATTLE5_MEMBER_TYPE					m_target_type;						// ターゲットタイプ
 	BATTLE5_MEMBER_TYPE					m_target_type_support;				// サポートのターゲットタイプ
 	string								m_tag_title;						// たいとる
+	BATTLE5_MEMBER_TYPE					m_actor_type;						// 行動するメンバー
+	string								m_movie_name = string.Empty;		// 再生するムービー
+	bool								m_is_call_omit;						// OMIT中か
+	bool								m_event_skip_mode;					// スキップ中か
 
 	//--------------------------------------------------------------------------
 	/// <summary>
@@ -397,6 +401,40 @@ public class BattleActionMgr : TSingleton<BattleActionMgr>
 	public BATTLE5_MEMBER_TYPE TargetTypeSupport {
 		set { m_target_type_support = value; }
 		get { return m_target_type_support; }
+	}
+	//--------------------------------------------------------------------------
+	/// <summary>
+	/// Member acting in the skill or enemy action being played (set by those actions).
+	/// </summary>
+	public BATTLE5_MEMBER_TYPE ActorType {
+		set { m_actor_type = value; }
+		get { return m_actor_type; }
+	}
+	//--------------------------------------------------------------------------
+	/// <summary>
+	/// Movie of the skill being played, empty when it has none.
+	/// </summary>
+	public string MovieName {
+		set { m_movie_name = value; }
+		get { return m_movie_name; }
+	}
+	//--------------------------------------------------------------------------
+	/// <summary>
+	/// True once OmitAction was called during the current play list; steps then use their omit
+	/// setup. Cleared when the play list ends.
+	/// </summary>
+	public bool IsCallOmit {
+		set { m_is_call_omit = value; }
+		get { return m_is_call_omit; }
+	}
+	//--------------------------------------------------------------------------
+	/// <summary>
+	/// True once a step was skipped during the current play list, so later skippable steps end at
+	/// once. Cleared when the play list ends.
+	/// </summary>
+	public bool EventSkipMode {
+		set { m_event_skip_mode = value; }
+		get { return m_event_skip_mode; }
 	}
 	//--------------------------------------------------------------------------
 	/// <summary>
@@ -597,6 +635,7 @@ public class BattleActionMgr : TSingleton<BattleActionMgr>
 	/// </summary>
 	public void OmitAction()
 	{
+		m_is_call_omit = true;
 		if(m_actions != null && this.IsAction() == true && m_actions[(int)m_action_type] != null) {
 			m_actions[(int)m_action_type].Omit();
 		}
@@ -1095,7 +1134,7 @@ public class BattleActionMgr : TSingleton<BattleActionMgr>
 			}
 		}
 
-		m_touch_screen.onTouch = ()=>{
+		m_touch_screen.Callback = ()=>{
 			this.SkipAction();
 
 			// The host forwards the skip so the other players skip too.
@@ -1159,6 +1198,8 @@ public class BattleActionMgr : TSingleton<BattleActionMgr>
 			}
 		}
 		m_played_playlist = false;
+		m_is_call_omit = false;
+		m_event_skip_mode = false;
 		HideSkipUI();
 	}
 	//==========================================================================

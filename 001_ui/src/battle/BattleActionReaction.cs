@@ -122,8 +122,8 @@ namespace battle{
 			
 			// The callback and data are set before setDamageData, so callbacks fired during that
 			// call already reach EndCallback.
-			BattleDamageMgr.Instance.m_dataBox = null;
-			BattleDamageMgr.Instance.dm_callback = EndCallback;
+			BattleDamageMgr.Instance.SetAnimStartCallback = null;
+			BattleDamageMgr.Instance.SetAnimEndCallback = EndCallback;
 			BattleDamageMgr.Instance.setDamageData( BATTLE5_MEMBER_TYPE.NONE, -1, m_rescmdgrp );
 	
 			return true;
@@ -135,8 +135,8 @@ namespace battle{
 			if( m_entry_end_callback_num <= 0 ){
 				// The damage manager hooks are cleared so later damage displays do not call back
 				// into this finished action.
-				BattleDamageMgr.Instance.m_dataBox = null;
-				BattleDamageMgr.Instance.dm_callback = null;
+				BattleDamageMgr.Instance.SetAnimStartCallback = null;
+				BattleDamageMgr.Instance.SetAnimEndCallback = null;
 				
 				if( m_reaction_type != REACTION_TYPE.NONE ){
 					m_wait_time = WAIT_TIME;

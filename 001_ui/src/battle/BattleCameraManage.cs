@@ -160,7 +160,7 @@ namespace battle
 		{
 			set {
 				if ( m_battleEventCall != null ) {
-					m_battleEventCall.BE_filepath	= value;
+					m_battleEventCall._ActionTag	= value;
 				}
 			}
 		}
@@ -569,8 +569,8 @@ namespace battle
 					// Player and Enemy are handled the same way: the camera is attached to the
 					// model of the current acting id, and an id of 0 means no target, so the call
 					// returns false.
-					if ( (int)TSingleton<BattleActionMgr>.instance.currentModelId != 0 ) {
-						BattleModelManage.ModelInfo	targetInfo = BattleModelManage.instance.GetModelInfo( TSingleton<BattleActionMgr>.instance.currentModelId );
+					if ( (int)TSingleton<BattleActionMgr>.instance.ActorType != 0 ) {
+						BattleModelManage.ModelInfo	targetInfo = BattleModelManage.instance.GetModelInfo( TSingleton<BattleActionMgr>.instance.ActorType );
 						if ( targetInfo != null ) {
 							parentTransform		= targetInfo.modelTransform;
 						}

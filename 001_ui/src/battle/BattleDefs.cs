@@ -1657,7 +1657,7 @@ namespace battle
 			if (csv == null) return false;
 			
 			// NONEなら必ずtrue.
-			if (csv.target_hand_order.skill_kind == SKILL_KIND.NONE)
+			if (csv.target_hand_order.skill_kind == SKILL_KIND.NULL)
 			{
 				return true;
 			}

@@ -52,7 +52,7 @@ namespace battle
 				case BATTLE5_MODE.EXPLORE:
 					{
 						// サーバーからの情報
-						proto.TeamBattleSoloStartReceiveData data = (TeamBtMgr.singleton != null) ? TeamBtMgr.singleton.soloStartReceiveData : null;
+						proto.TeamBattleSoloStartReceiveData data = (TeamBtMgr.singleton != null) ? TeamBtMgr.singleton.msoloStart : null;
 						// Without the server start data there is no seed or battle count, so the
 						// battle cannot be reproduced and setup fails.
 						if( data == null )
@@ -313,7 +313,7 @@ namespace battle
 		// BP
 		private void SetupBattlePlugin()
 		{
-			if( BattlePlugin.IsEnableWeb( m_mode ) )
+			if( BattlePlugin.IsEnableWeb( BattleMode ) )
 			{
 				SetupBattlePluginWeb();
 			}
@@ -370,7 +370,7 @@ namespace battle
 				// ターン制限設定
 				if( TeamBtMgr.singleton != null )
 				{
-					proto.TeamBattleSoloStartReceiveData battle_start = TeamBtMgr.singleton.soloStartReceiveData;
+					proto.TeamBattleSoloStartReceiveData battle_start = TeamBtMgr.singleton.msoloStart;
 					// A turn limit is applied only when the server sent a positive end_turn.
 					if( battle_start != null && 0 < battle_start.end_turn && !BattlePluginMgr.singleton.LimitTurnSet( battle_start.end_turn ) )
 					{
@@ -402,7 +402,7 @@ namespace battle
 				}
 			}
 
-			BATTLE5_MODE mode = m_mode;
+			BATTLE5_MODE mode = BattleMode;
 			switch( mode )
 			{
 				// ストーリー
@@ -422,7 +422,7 @@ namespace battle
 		{
 			if( m_turn == (int)TURN_NUM.FIRST_TURN )
 			{
-				BattlePluginMgr.singleton.InitBattle( m_mode );
+				BattlePluginMgr.singleton.InitBattle( BattleMode );
 			}
 			BattlePluginMgr.singleton.InitEnemy();
 		}
@@ -430,7 +430,7 @@ namespace battle
 		// バトルオブジェクト生成完了
 		private void OnCreateBattleObjectEnd()
 		{
-			if( BattlePlugin.IsEnableWeb( m_mode ) )
+			if( BattlePlugin.IsEnableWeb( BattleMode ) )
 			{
 				// In web mode the start waits for the plugin's delayed callback; in native mode it
 				// starts at once.
@@ -502,7 +502,7 @@ namespace battle
 			BattleParamMgr.singleton.setupUserMemberdata();
 
 			// サーバーからの本数情報
-			RoomCountdownFinish svdata = (BattlesvMgr.singleton != null) ? BattlesvMgr.singleton.roomCountdownFinish : null;
+			RoomCountdownFinish svdata = (BattlesvMgr.singleton != null) ? BattlesvMgr.singleton.m_roomcountdown_finish : null;
 			// If the server has not sent countdown data, m_battle_max keeps its base value.
 			if( svdata != null )
 			{

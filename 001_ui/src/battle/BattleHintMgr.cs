@@ -121,7 +121,7 @@ namespace battle
 			// display again.
 			m_is_action = false;
 			int enemy_party_id = TSingleton< BattleMgr >.instance.battleFunction.getEnemyPartyID();
-			int internal_turn = TSingleton< BattleParamMgr >.instance.internalTurn;
+			int internal_turn = TSingleton< BattleParamMgr >.instance.turn;
 			EnemyPartyHintCsvData csv_data = TSingleton< EnemyPartyDataContainer >.instance.getEnemyPartyHintCsvDataForPartyID( enemy_party_id, internal_turn );
 			// No hint row for this party and turn leaves both window and button hidden for the
 			// phase.

@@ -427,13 +427,13 @@ namespace battle
             {
                 case "RecvApiTurnPhase":
                     if(BattlesvMgr.inb == null) { break; }
-                    if(BattlesvMgr.inb.tmpGimmickPreview == null) { break; }
+                    if(BattlesvMgr.inb.m_gimmick_preview == null) { break; }
                     BattleDirectionMgr.inb.notifyGimmickPreview();
                     return;
 
                 case "RecvApiUserAttack":
                     if(BattlesvMgr.inb == null) { break; }
-                    if(BattlesvMgr.inb.tmpGimmickFix == null) { break; }
+                    if(BattlesvMgr.inb.m_gimmick_fix == null) { break; }
                     BattleDirectionMgr.inb.notifyGimmickFix();
                     return;
 

@@ -349,9 +349,9 @@ namespace battle {
 			case BattleCameraManage.CAMERA_TYPE.Player: {
 				// The result camera follows the attack target when it is a user, otherwise the
 				// attacking member.
-				BATTLE5_MEMBER_TYPE	type = TSingleton<BattleActionMgr>.Instance.attack_target;
-				if(!BattleDefs.isUserMember( TSingleton<BattleActionMgr>.Instance.attack_target)) {
-					type = TSingleton<BattleActionMgr>.Instance.attack_member;
+				BATTLE5_MEMBER_TYPE	type = TSingleton<BattleActionMgr>.Instance.TargetType;
+				if(!BattleDefs.isUserMember( TSingleton<BattleActionMgr>.Instance.TargetType)) {
+					type = TSingleton<BattleActionMgr>.Instance.ActorType;
 				}
 				if(type != BATTLE5_MEMBER_TYPE.NONE) {
 					BATTLE5_MEMBER_TYPE self_type = BattleDefs.getSelfMemberType();

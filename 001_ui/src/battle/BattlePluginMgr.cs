@@ -112,7 +112,7 @@ namespace battle
 			if (!this.isValid()) {
 				return;
 			}
-			if (TSingleton<BattleMgr>.instance.m_battle_count != 0) {
+			if (TSingleton<BattleMgr>.instance.battleFunction.BattleCount != 0) {
 				return;
 			}
 			TSingleton<BattleMgr>.instance.battleFunction.setFirstInputCmd(this.m_plugin.battle5_api_input_cmd_get());
@@ -304,7 +304,7 @@ namespace battle
 			if (deck_info != null) {
 				proto.UserInfo uinfo;
 				if (TSingleton<GameMgr>.instance != null) {
-					uinfo = TSingleton<GameMgr>.instance.uinfo;
+					uinfo = TSingleton<GameMgr>.instance.userInfo;
 				} else {
 					uinfo = null;
 				}
@@ -509,7 +509,7 @@ namespace battle
 			BATTLE5_MODE battle_mode = this.m_battle_mode;
 			if (battle_mode == BATTLE5_MODE.EXPLORE) {
 				if (TSingleton<TeamBtMgr>.instance != null) {
-					proto.TeamBattleBossInfo bossinfo = TSingleton<TeamBtMgr>.instance.bossinfo;
+					proto.TeamBattleBossInfo bossinfo = TSingleton<TeamBtMgr>.instance.mbossInfo;
 					AwakeTakeOverData data = new AwakeTakeOverData ();
 					data.is_turn = bossinfo.awake.is_turn;
 					data.is_cost = bossinfo.awake.is_cost;
@@ -607,7 +607,7 @@ namespace battle
 			if (!this.isValid()) {
 				return false;
 			}
-			BurstGaugeSetData burstGaugeSetData = TSingleton<SkillDefineDataContainer>.instance.PParamBurst;
+			BurstGaugeSetData burstGaugeSetData = TSingleton<SkillDefineDataContainer>.instance.烈火ゲージの定義;
 			return this.m_plugin.battle5_api_burst_gauge_set(ref burstGaugeSetData);
 		}
 		
@@ -626,8 +626,8 @@ namespace battle
 			BATTLE5_MODE battle_mode = this.m_battle_mode;
 			switch (battle_mode) {
 			case BATTLE5_MODE.EXPLORE:
-				num = TSingleton<TeamBtMgr>.instance.param.burst_gauge_initial;
-				flag = (TSingleton<TeamBtMgr>.instance.param.is_active_only_burst_gauge_initial != 0 && true);
+				num = TSingleton<TeamBtMgr>.instance.msoloStart.burst_gauge_initial;
+				flag = (TSingleton<TeamBtMgr>.instance.msoloStart.is_active_only_burst_gauge_initial != 0 && true);
 				break;
 			case BATTLE5_MODE.STORY:
 				if (TSingleton<StoryMgr>.instance != null) {
@@ -673,7 +673,7 @@ namespace battle
 			if (TSingleton<NpcAIDataContainer>.instance == null) {
 				return false;
 			}
-			List<NpcAICsvData> npcAIList = TSingleton<NpcAIDataContainer>.instance.NpcAIList;
+			List<NpcAICsvData> npcAIList = TSingleton<NpcAIDataContainer>.instance.npc_ai_datacontainer;
 			if (npcAIList.Count <= 0) {
 				return false;
 			}
@@ -886,7 +886,7 @@ namespace battle
 				return;
 			}
 			for (int i = (int)(Const.BATTLE5_USER_MAX - 1); i >= 0; i--) {
-				ui.battle.ArthurPanelBase arthurPanelBase = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.instance.m_usrArthurPanels[i];
+				ui.battle.ArthurPanelBase arthurPanelBase = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.instance.arthurpanels[i];
 				MemberData memberData = TSingleton<BattleParamMgr>.instance.getMemberData(arthurPanelBase.memberType);
 				if (memberData == null) {
 					continue;
@@ -1102,7 +1102,7 @@ namespace battle
 			if (battle_mode == BATTLE5_MODE.EXPLORE) {
 				proto.TeamBattleSoloStartReceiveData teamBattleSoloStartReceiveData;
 				if (TSingleton<TeamBtMgr>.instance != null) {
-					teamBattleSoloStartReceiveData = TSingleton<TeamBtMgr>.instance.param;
+					teamBattleSoloStartReceiveData = TSingleton<TeamBtMgr>.instance.msoloStart;
 				} else {
 					teamBattleSoloStartReceiveData = null;
 				}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using static battle.BATTLE5_PARTY_GEN;
 
 namespace battle
 {
@@ -170,7 +171,7 @@ public class BattlePvPFunction : BattleFunctionBase
 	public override void setFirstInputCmd(string cmd)
 	{
 		// Only the first battle keeps a leading command; later calls are ignored.
-		if(m_battleCount != 0) return;
+		if(m_battle_count != 0) return;
 
 		m_first_input_cmd = cmd;
 	}
@@ -196,7 +197,7 @@ public class BattlePvPFunction : BattleFunctionBase
 		}
 		
 		
-		if (m_battleCount == 0)
+		if (m_battle_count == 0)
 		{
 			// Trailing NUL characters are trimmed from both parts before joining. For example,
 			// "A\0\0" and "B\0" become "AB", so padding from a fixed buffer never ends up inside
@@ -270,7 +271,7 @@ public class BattlePvPFunction : BattleFunctionBase
 	{
 		// User, NPC AI and field skills are set only on the first battle; enemies are reset for
 		// every battle. A false return stops the remaining steps.
-		if (m_battleCount == 0)
+		if (m_battle_count == 0)
 		{
 			if (!TSingleton<BattlePluginMgr>.instance.UserSet())
 			{
@@ -293,7 +294,7 @@ public class BattlePvPFunction : BattleFunctionBase
 
 	private void SetupBattlePluginWeb()
 	{
-		if (m_battleCount == 0)
+		if (m_battle_count == 0)
 		{
 			TSingleton<BattlePluginMgr>.instance.InitBattle(debug_mode);
 		}

@@ -1,3 +1,4 @@
+using static battle.BATTLE5_PARTY_GEN;
 namespace battle
 {
     /// <summary>

@@ -42,7 +42,7 @@ namespace battle
 				TSingleton<BattleDirectionMgr>.I.notifyCloseSynchroWait();	// SynchroWait閉じる処理を入れる(協力は同期待ち入ったり、入らなかったりしないから)
 				TSingleton<BattleParamMgr>.I.notifyTurnPhase();
 				execExtract(BATTLE5_RESULT_CMD.TURN);
-				if (TSingleton<BattleParamMgr>.I.isPvP())
+				if (BattleDefs.isPvPMode())
 					execExtract(BATTLE5_RESULT_CMD.COST);
 				m_wait_direction = true;
 				TSingleton<BattleDirectionMgr>.I.notifyTurnPhase();

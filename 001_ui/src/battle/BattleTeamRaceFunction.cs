@@ -63,7 +63,7 @@ namespace battle
     
     		// From the second battle on, the user is marked ready before the setup-finished
     		// message is sent.
-    		if (m_battleCount > 0)
+    		if (m_battle_count > 0)
     		{
     			TSingleton<BattlesvMgr>.instance.is_user_ready = true;
     		}

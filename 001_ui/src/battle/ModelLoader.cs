@@ -332,7 +332,7 @@ namespace battle
                 MapModel model = m_MapModelList[i];
                 // Returns the first model whose world_id matches; field and battle models for one
                 // map share the same list.
-                if( model.world_id == MapID ) { return model; }
+                if( model.MapId == MapID ) { return model; }
             }
 
             return null;

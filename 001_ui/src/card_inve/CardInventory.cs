@@ -279,15 +279,15 @@ namespace card_inve
 			// kind.
 			prevOpenMode = (currentInventoryStateKind = InventoryStateKind.ExpBaseSelect);
 			m_inventory_settings = TSingleton<CardInventorySettings>.safeInstance;
-			int open_param = TSingleton<SimpleSceneMgr>.instance.intParam;
+			int open_param = TSingleton<SimpleSceneMgr>.instance.nowPageID;
 			m_inventory_settings.currentStateKind = CardInventoryDefs.getInventoryStateKindForBit(open_param);
 			m_inventory_settings.currentViewMode = (InventoryViewMode)open_param;
-			m_inventory_settings.selectCardIds.Clear();
-			m_inventory_settings.allCardId = CardListCreator.all();
-			m_inventory_settings.allStackCardId = CardListCreator.allStack();
-			m_inventory_settings.allWarehouseCardVariety = CardListCreator.allWarehouse();
-			m_inventory_settings.allSphereVariety = CardListCreator.allSphere();
-			m_inventory_settings.allBuddyVariety = CardListCreator.allBuddy();
+			m_inventory_settings.selectedList.Clear();
+			m_inventory_settings.card_list = CardListCreator.all();
+			m_inventory_settings.stack_list = CardListCreator.allStack();
+			m_inventory_settings.warehouse_list = CardListCreator.allWarehouse();
+			m_inventory_settings.sphere_list = CardListCreator.allSphere();
+			m_inventory_settings.buddy_list = CardListCreator.allBuddy();
 			// The list updater must be initialized before the state instance is created and the
 			// list is first updated.
 			inventoryUI.listUpdater.Initialize();
@@ -366,15 +366,15 @@ namespace card_inve
 			m_inventory_settings.loadViewMode();
 			if (decksl.DeckSlDefs.isDisplay(decksl.DISPLAY.Support))
 			{
-				m_inventory_settings.filterSortExConfig = m_inventory_settings.loadFilterSortSaveData(InventoryViewMode.Normal);
-				m_inventory_settings.filterSortExWarehouseConfig = m_inventory_settings.loadFilterSortSaveData(InventoryViewMode.Warehouse);
-				m_inventory_settings.filterSortExMaterialConfig = m_inventory_settings.loadFilterSortSaveData(InventoryViewMode.Material);
+				m_inventory_settings.filterSortSupportConfig = m_inventory_settings.loadFilterSortSaveData(InventoryViewMode.Normal);
+				m_inventory_settings.filterSortSupportWarehouseConfig = m_inventory_settings.loadFilterSortSaveData(InventoryViewMode.Warehouse);
+				m_inventory_settings.filterSortSupportMaterialConfig = m_inventory_settings.loadFilterSortSaveData(InventoryViewMode.Material);
 				inventoryUI.exFilterSortWindow.OnChangeActiveOpenFunc += OpenExFilterSortWindowSetting;
 				inventoryUI.exFilterSortWindow.SetSave(true);
-				inventoryUI.exFilterSortWindow.SetActiveSort(m_inventory_settings.filterSortExConfig.sort_type);
-				inventoryUI.exFilterSortWindow.SetActiveGroup(m_inventory_settings.filterSortExConfig.filter_detail.group_id_list);
-				inventoryUI.exFilterSortWindow.SetActiveFilter(m_inventory_settings.filterSortExConfig.filter_list);
-				inventoryUI.exFilterSortWindow.SetActiveFilterType(m_inventory_settings.filterSortExConfig.filter_type.ToArray());
+				inventoryUI.exFilterSortWindow.SetActiveSort(m_inventory_settings.filterSortSupportConfig.sort_type);
+				inventoryUI.exFilterSortWindow.SetActiveGroup(m_inventory_settings.filterSortSupportConfig.filter_detail.group_id_list);
+				inventoryUI.exFilterSortWindow.SetActiveFilter(m_inventory_settings.filterSortSupportConfig.filter_list);
+				inventoryUI.exFilterSortWindow.SetActiveFilterType(m_inventory_settings.filterSortSupportConfig.filter_type.ToArray());
 			}
 			else
 			{
@@ -403,7 +403,7 @@ namespace card_inve
 				inventoryUI.buddyFilterSortWindow.SetActiveFilterType(m_inventory_settings.filterSortBuddyConfig.filter_type.ToArray());
 				inventoryUI.buddyFilterSortWindow.SetActiveExFilterType(m_inventory_settings.filterSortBuddyConfig.ex_filter_type.ToArray());
 			}
-			inventoryUI.cardViewChangeBtn.currentType = (int)cardViewMode;
+			inventoryUI.cardViewChangeBtn.selectedIndex = (int)cardViewMode;
 			// The ex deck button shows only when DeckSl exists and the Deck display is not active.
 			inventoryUI.exDeckButtonObj.SetActive(TSceneBaseBehaviourSingleton<DeckSl>.instance != null && !decksl.DeckSlDefs.isDisplay(decksl.DISPLAY.Deck));
 			SetExDeckButtonSprite();
@@ -452,12 +452,12 @@ namespace card_inve
 					m_last_base_select_uniqid = base_card_uniqid;
 					// A sphere or buddy base opens the matching view and skips the id checks
 					// below.
-					if (TSingleton<fusion.CardFusionDataPool>.instance.isSphereBaseSel && TSingleton<CardMgr>.instance.GetSphereInfo(base_card_uniqid) != null)
+					if (TSingleton<fusion.CardFusionDataPool>.instance.IsSphere && TSingleton<CardMgr>.instance.GetSphereInfo(base_card_uniqid) != null)
 					{
 						m_inventory_settings.currentViewMode = InventoryViewMode.Sphere;
 						break;
 					}
-					if (TSingleton<fusion.CardFusionDataPool>.instance.isBuddyBaseSel && TSingleton<CardMgr>.instance.GetBuddyInfo(base_card_uniqid) != null)
+					if (TSingleton<fusion.CardFusionDataPool>.instance.IsBuddy && TSingleton<CardMgr>.instance.GetBuddyInfo(base_card_uniqid) != null)
 					{
 						m_inventory_settings.currentViewMode = InventoryViewMode.Buddy;
 						break;
@@ -505,13 +505,13 @@ namespace card_inve
 				}
 				{
 					fusion.CardFusionDataPool instance = TSingleton<fusion.CardFusionDataPool>.instance;
-					if (instance.isSphereBaseSel || instance.selectedDataList.FindIndex((CardInventorySettings.SelectedData data) => data.isSphere) >= 0)
+					if (instance.IsSphere || instance.ExpMaterialList.FindIndex((CardInventorySettings.SelectedData data) => data.isSphere) >= 0)
 					{
 						// Material view is used when only a stack card id is known, since stack
 						// cards are listed there.
 						m_inventory_settings.currentViewMode = ((m_last_select_uniqid == 0L && m_last_select_cardid != 0) ? InventoryViewMode.Material : InventoryViewMode.Sphere);
 					}
-					else if (instance.isBuddyBaseSel || instance.selectedDataList.FindIndex((CardInventorySettings.SelectedData data) => data.isBuddy) >= 0)
+					else if (instance.IsBuddy || instance.ExpMaterialList.FindIndex((CardInventorySettings.SelectedData data) => data.isBuddy) >= 0)
 					{
 						m_inventory_settings.currentViewMode = ((m_last_select_uniqid == 0L && m_last_select_cardid != 0) ? InventoryViewMode.Material : InventoryViewMode.Buddy);
 					}
@@ -548,9 +548,9 @@ namespace card_inve
 				case InventoryStateKind.BuddyExpMaterialSelect:
 				{
 					fusion.CardFusionDataPool instance2 = TSingleton<fusion.CardFusionDataPool>.instance;
-					if (instance2.lastBaseUniqid != 0L)
+					if (instance2.ExpBaseUniqueID != 0L)
 					{
-						SetListScrollPosFromUniqID(instance2.lastBaseUniqid);
+						SetListScrollPosFromUniqID(instance2.ExpBaseUniqueID);
 					}
 					break;
 				}
@@ -599,7 +599,7 @@ namespace card_inve
 						SetListScrollPosFromUniqID(m_last_select_uniqid);
 						m_last_select_uniqid = 0L;
 					}
-					else if (!TSingleton<fusion.CardFusionDataPool>.instance.isSphereBaseSel && m_last_select_cardid != 0)
+					else if (!TSingleton<fusion.CardFusionDataPool>.instance.IsSphere && m_last_select_cardid != 0)
 					{
 						SetListScrollPosFromCardID(m_last_select_cardid);
 						m_last_select_cardid = 0;
@@ -655,7 +655,7 @@ namespace card_inve
 			}
 			PlayInAnimation();
 			inventoryUI.listUpdater.ChangeViewMode(cardViewMode);
-			inventoryUI.cardViewChangeBtn.currentType = (int)cardViewMode;
+			inventoryUI.cardViewChangeBtn.selectedIndex = (int)cardViewMode;
 		}
 
 		/// <summary>
@@ -687,38 +687,38 @@ namespace card_inve
 			case InventoryStateKind.ExpBaseSelect:
 			{
 				ExpBaseSelectState expBaseSelectState = new ExpBaseSelectState();
-				expBaseSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Fusion, prevState != null && prevState.isMenuOpen);
+				expBaseSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Fusion, prevState != null && prevState.IsOpenInventoryMenu);
 				return expBaseSelectState;
 			}
 			case InventoryStateKind.EvoBaseSelect:
 			{
 				EvoBaseSelectState evoBaseSelectState = new EvoBaseSelectState();
-				evoBaseSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Fusion, prevState != null && prevState.isMenuOpen);
+				evoBaseSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Fusion, prevState != null && prevState.IsOpenInventoryMenu);
 				return evoBaseSelectState;
 			}
 			case InventoryStateKind.HowToGetCardSelect:
 			{
 				EvoBaseSelectState evoBaseSelectState2 = new EvoBaseSelectState();
-				evoBaseSelectState2.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Fusion, prevState != null && prevState.isMenuOpen);
+				evoBaseSelectState2.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Fusion, prevState != null && prevState.IsOpenInventoryMenu);
 				return evoBaseSelectState2;
 			}
 			case InventoryStateKind.ExpMaterialSelect:
 			{
 				MaterialSelectState materialSelectState = new MaterialSelectState();
-				materialSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Fusion, prevState != null && prevState.isMenuOpen);
+				materialSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Fusion, prevState != null && prevState.IsOpenInventoryMenu);
 				return materialSelectState;
 			}
 			case InventoryStateKind.SphereExpMaterialSelect:
 			case InventoryStateKind.BuddyExpMaterialSelect:
 			{
 				SphrMaterialSelectState sphrMaterialSelectState = new SphrMaterialSelectState();
-				sphrMaterialSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Fusion, prevState != null && prevState.isMenuOpen);
+				sphrMaterialSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Fusion, prevState != null && prevState.IsOpenInventoryMenu);
 				return sphrMaterialSelectState;
 			}
 			case InventoryStateKind.EvoMaterialSelect:
 			{
 				EvoMaterialSelectState evoMaterialSelectState = new EvoMaterialSelectState();
-				evoMaterialSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Fusion, prevState != null && prevState.isMenuOpen);
+				evoMaterialSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Fusion, prevState != null && prevState.IsOpenInventoryMenu);
 				return evoMaterialSelectState;
 			}
 			case InventoryStateKind.DeckEdit:
@@ -727,45 +727,45 @@ namespace card_inve
 			case InventoryStateKind.SupportDeckOneEdit:
 			{
 				DeckEditState deckEditState = new DeckEditState();
-				deckEditState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.isMenuOpen);
+				deckEditState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.IsOpenInventoryMenu);
 				return deckEditState;
 			}
 			case InventoryStateKind.SphereDeckOneEdit:
 			case InventoryStateKind.SphereDeckEdit:
 			{
 				DeckEditSphereState deckEditSphereState = new DeckEditSphereState();
-				deckEditSphereState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.isMenuOpen);
+				deckEditSphereState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.IsOpenInventoryMenu);
 				return deckEditSphereState;
 			}
 			case InventoryStateKind.BuddyDeckOneEdit:
 			case InventoryStateKind.BuddyDeckEdit:
 			{
 				DeckEditBuddyState deckEditBuddyState = new DeckEditBuddyState();
-				deckEditBuddyState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.isMenuOpen);
+				deckEditBuddyState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.IsOpenInventoryMenu);
 				return deckEditBuddyState;
 			}
 			case InventoryStateKind.SellSelect:
 			{
 				SellSelectState sellSelectState = new SellSelectState();
-				sellSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.isMenuOpen);
+				sellSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.IsOpenInventoryMenu);
 				return sellSelectState;
 			}
 			case InventoryStateKind.CardMoveSelect:
 			{
 				CardMoveSelectState cardMoveSelectState = new CardMoveSelectState();
-				cardMoveSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.isMenuOpen);
+				cardMoveSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.IsOpenInventoryMenu);
 				return cardMoveSelectState;
 			}
 			case InventoryStateKind.Inventory:
 			{
 				InventoryState inventoryState = new InventoryState();
-				inventoryState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.isMenuOpen);
+				inventoryState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.IsOpenInventoryMenu);
 				return inventoryState;
 			}
 			case InventoryStateKind.Exchange:
 			{
 				CardExchangeSelectState cardExchangeSelectState = new CardExchangeSelectState();
-				cardExchangeSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.isMenuOpen);
+				cardExchangeSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.IsOpenInventoryMenu);
 				return cardExchangeSelectState;
 			}
 			default:
@@ -784,15 +784,15 @@ namespace card_inve
 			switch (currentKind)
 			{
 			case InventoryStateKind.ExpBaseSelect:
-				m_last_base_select_uniqid = m_inventory_settings.currentSelectData.uniqid;
+				m_last_base_select_uniqid = m_inventory_settings.lastSelectCard.uniqid;
 				break;
 			case InventoryStateKind.ExpMaterialSelect:
 			case InventoryStateKind.SphereExpMaterialSelect:
 			case InventoryStateKind.BuddyExpMaterialSelect:
 			{
-				m_last_select_uniqid = m_inventory_settings.currentSelectData.uniqid;
-				m_last_select_cardid = m_inventory_settings.currentSelectData.cardid;
-				m_last_select_sphrid = m_inventory_settings.currentSelectData.sphrid;
+				m_last_select_uniqid = m_inventory_settings.lastSelectCard.uniqid;
+				m_last_select_cardid = m_inventory_settings.lastSelectCard.cardid;
+				m_last_select_sphrid = m_inventory_settings.lastSelectCard.sphrid;
 				Vector3 listScrollPos = inventoryUI.listUpdater.GetListScrollPos();
 				m_inventory_settings.listScrollPos = listScrollPos;
 				m_save_poss[(int)m_inventory_settings.currentViewMode] = listScrollPos;
@@ -819,7 +819,7 @@ namespace card_inve
 			{
 			case InventoryStateKind.Inventory:
 			case InventoryStateKind.CardMoveSelect:
-				m_inventory_settings.selectCardIds.Clear();
+				m_inventory_settings.selectedList.Clear();
 				break;
 			}
 			UpdateInventory();
@@ -870,7 +870,7 @@ namespace card_inve
 		{
 			if (decksl.DeckSlDefs.isDisplay(decksl.DISPLAY.Support))
 			{
-				if (inventoryUI.exFilterSortWindow.isOn)
+				if (inventoryUI.exFilterSortWindow.isOpen)
 				{
 					inventoryUI.exFilterSortWindow.Close();
 				}
@@ -881,7 +881,7 @@ namespace card_inve
 			}
 			else if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Sphere))
 			{
-				if (inventoryUI.sphrFilterSortWindow.isOn)
+				if (inventoryUI.sphrFilterSortWindow.isOpen)
 				{
 					inventoryUI.sphrFilterSortWindow.Close();
 				}
@@ -892,7 +892,7 @@ namespace card_inve
 			}
 			else if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Buddy))
 			{
-				if (inventoryUI.buddyFilterSortWindow.isOn)
+				if (inventoryUI.buddyFilterSortWindow.isOpen)
 				{
 					inventoryUI.buddyFilterSortWindow.Close();
 				}
@@ -901,7 +901,7 @@ namespace card_inve
 					inventoryUI.buddyFilterSortWindow.Open();
 				}
 			}
-			else if (inventoryUI.filterSortWindow.isOn)
+			else if (inventoryUI.filterSortWindow.isOpen)
 			{
 				inventoryUI.filterSortWindow.Close();
 			}
@@ -976,10 +976,10 @@ namespace card_inve
 				switch (m_inventory_settings.currentViewMode)
 				{
 				case InventoryViewMode.Material:
-					m_inventory_settings.filterSortExMaterialConfig = new FilterSortConfig(config);
+					m_inventory_settings.filterSortSupportMaterialConfig = new FilterSortConfig(config);
 					break;
 				case InventoryViewMode.Warehouse:
-					m_inventory_settings.filterSortExWarehouseConfig = new FilterSortConfig(config);
+					m_inventory_settings.filterSortSupportWarehouseConfig = new FilterSortConfig(config);
 					break;
 				case InventoryViewMode.Sphere:
 					m_inventory_settings.filterSortSphrConfig = new FilterSortConfig(config);
@@ -988,7 +988,7 @@ namespace card_inve
 					m_inventory_settings.filterSortBuddyConfig = new FilterSortConfig(config);
 					break;
 				default:
-					m_inventory_settings.filterSortExConfig = new FilterSortConfig(config);
+					m_inventory_settings.filterSortSupportConfig = new FilterSortConfig(config);
 					break;
 				}
 			}
@@ -1037,11 +1037,11 @@ namespace card_inve
 		}
 
 		/// <summary>
-		/// Acts only while backButton.enableInput is false.
+		/// Acts only while backButton.isPlaying is false.
 		/// </summary>
 		private void OnBackButton(GameObject a)
 		{
-			if (!inventoryUI.backButton.enableInput)
+			if (!inventoryUI.backButton.isPlaying)
 			{
 				if (this.OnInventoryBackFunc != null)
 				{
@@ -1082,9 +1082,9 @@ namespace card_inve
 					MoneyDisplayUpdater obj = inventoryUI.moneyUpdater;
 					long baseUniqid;
 					// An empty selection prices with base id 0.
-					if (m_inventory_settings.selectCardIds.Count != 0)
+					if (m_inventory_settings.selectedList.Count != 0)
 					{
-						baseUniqid = m_inventory_settings.selectCardIds[0].uniqid;
+						baseUniqid = m_inventory_settings.selectedList[0].uniqid;
 					}
 					else
 					{
@@ -1096,9 +1096,9 @@ namespace card_inve
 				{
 					MoneyDisplayUpdater obj3 = inventoryUI.moneyUpdater;
 					long baseUniqid;
-					if (m_inventory_settings.selectCardIds.Count != 0)
+					if (m_inventory_settings.selectedList.Count != 0)
 					{
-						baseUniqid = m_inventory_settings.selectCardIds[0].uniqid;
+						baseUniqid = m_inventory_settings.selectedList[0].uniqid;
 					}
 					else
 					{
@@ -1110,15 +1110,15 @@ namespace card_inve
 				{
 					MoneyDisplayUpdater obj2 = inventoryUI.moneyUpdater;
 					long baseUniqid;
-					if (m_inventory_settings.selectCardIds.Count != 0)
+					if (m_inventory_settings.selectedList.Count != 0)
 					{
-						baseUniqid = m_inventory_settings.selectCardIds[0].uniqid;
+						baseUniqid = m_inventory_settings.selectedList[0].uniqid;
 					}
 					else
 					{
 						baseUniqid = 0L;
 					}
-					obj2.UpdateMoneyDisp(fusion.FusionCalculator.CalcEvoPrice(baseUniqid, TSingleton<fusion.CardFusionDataPool>.instance.evoBaseCard));
+					obj2.UpdateMoneyDisp(fusion.FusionCalculator.CalcEvoPrice(baseUniqid, TSingleton<fusion.CardFusionDataPool>.instance.EvoIndex));
 				}
 				break;
 			case InventoryStateKind.ExpMaterialSelect:
@@ -1131,7 +1131,7 @@ namespace card_inve
 			{
 				// Each selection's master id comes from the card, buddy or sphere id depending on
 				// its type; it lines up by position with selectUniqIds.
-				int[] cardIDs = m_inventory_settings.selectCardIds.Select(delegate(CardInventorySettings.SelectedData a)
+				int[] cardIDs = m_inventory_settings.selectedList.Select(delegate(CardInventorySettings.SelectedData a)
 				{
 					int result;
 					if (a.isCard)
@@ -1145,7 +1145,7 @@ namespace card_inve
 					return result;
 				}).ToArray();
 				MoneyDisplayUpdater obj4 = inventoryUI.moneyUpdater;
-				long[] ary_uniqID = m_inventory_settings.selectUniqIds.ToArray();
+				long[] ary_uniqID = m_inventory_settings.selectUniqIDList.ToArray();
 				int[] ary_cardID = cardIDs;
 				CardSellCalculator.ListType listType;
 				if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Sphere))
@@ -1240,8 +1240,8 @@ namespace card_inve
 			TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.close_end_cb = OnCloseCardInfo;
 			// Subscribed on every open and removed inside OnCloseSphrInfo.
 			TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.onClose += OnCloseSphrInfo;
-			ARTHUR_TYPE arthur_type = (TSceneBaseBehaviourSingleton<DeckSl>.instance == null) ? default(ARTHUR_TYPE) : (ARTHUR_TYPE)TSceneBaseBehaviourSingleton<DeckSl>.instance.arthurType;
-			JOB_TYPE job_type = (TSceneBaseBehaviourSingleton<DeckSl>.instance == null) ? default(JOB_TYPE) : (JOB_TYPE)TSceneBaseBehaviourSingleton<DeckSl>.instance.jobType;
+			ARTHUR_TYPE arthur_type = (TSceneBaseBehaviourSingleton<DeckSl>.instance == null) ? default(ARTHUR_TYPE) : (ARTHUR_TYPE)TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType;
+			JOB_TYPE job_type = (TSceneBaseBehaviourSingleton<DeckSl>.instance == null) ? default(JOB_TYPE) : (JOB_TYPE)TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedJobType;
 			TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.set(card_info, false, arthur_type, job_type);
 			switch (m_inventory_settings.currentStateKind)
 			{
@@ -1257,7 +1257,7 @@ namespace card_inve
 				CardCsvData cardCsvData = TSingleton<CardDataContainer>.instance.getCardCsvData(TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.cardID);
 				// Normal-type materials get a fusion decision button only when the card is not in
 				// the warehouse.
-				if (cardCsvData != null && cardCsvData.mat_type == MAT_TYPE.NORMAL && !TSingleton<CardWarehouseMgr>.instance.isHaveCard(TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.warehouseCardInfo.uniqid))
+				if (cardCsvData != null && cardCsvData.mat_type == CARD_MATERIAL_TYPE.NONE && !TSingleton<CardWarehouseMgr>.instance.isHaveCard(TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.cardInfo.uniqid))
 				{
 					TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.open(ui.cardinfo.CardInfoWindow.DECIDEBTN_TYPE.FUSION, true, true, 0, ui.cardinfo.CardInfoWindow.BACKBTN_TYPE.BACK, ui.cardinfo.CardInfoStatus.DISP_TYPE.NONE);
 				}
@@ -1295,13 +1295,13 @@ namespace card_inve
 			case InventoryStateKind.BuddyExpMaterialSelect:
 			case InventoryStateKind.SellSelect:
 			case InventoryStateKind.Exchange:
-				if (TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.warehouseCardInfo != null && TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.warehouseCardInfo.is_lock != 0)
+				if (TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.cardInfo != null && TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.cardInfo.is_lock != 0)
 				{
-					m_inventory_settings.selectCardIds.RemoveAll((CardInventorySettings.SelectedData data) => data.isCard && data.uniqid == TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.warehouseCardInfo.uniqid);
+					m_inventory_settings.selectedList.RemoveAll((CardInventorySettings.SelectedData data) => data.isCard && data.uniqid == TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.cardInfo.uniqid);
 					inventoryState.UpdateInventory(m_inventory_settings.currentViewMode);
 					if (CardInventoryDefs.isInventoryStateKind(InventoryStateKind.Exchange) && TSceneBaseBehaviourSingleton<CardExchange>.instance != null)
 					{
-						TSceneBaseBehaviourSingleton<CardExchange>.instance.workCardExchange.RemoveSelectUniqueID(TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.warehouseCardInfo.uniqid);
+						TSceneBaseBehaviourSingleton<CardExchange>.instance.workCardExchange.RemoveSelectUniqueID(TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.cardInfo.uniqid);
 					}
 				}
 				break;
@@ -1323,7 +1323,7 @@ namespace card_inve
 			case InventoryStateKind.SellSelect:
 				if (TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.workSphrInfo != null && TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.workSphrInfo.is_lock != 0)
 				{
-					m_inventory_settings.selectCardIds.RemoveAll((CardInventorySettings.SelectedData data) => data.isSphere && data.uniqid == TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.workSphrInfo.uniqid);
+					m_inventory_settings.selectedList.RemoveAll((CardInventorySettings.SelectedData data) => data.isSphere && data.uniqid == TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.workSphrInfo.uniqid);
 					inventoryState.UpdateInventory(m_inventory_settings.currentViewMode);
 				}
 				break;
@@ -1340,9 +1340,9 @@ namespace card_inve
 			case InventoryStateKind.ExpMaterialSelect:
 			case InventoryStateKind.BuddyExpMaterialSelect:
 			case InventoryStateKind.SellSelect:
-				if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.workBuddyInfo != null && TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.workBuddyInfo.is_lock != 0)
+				if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.buddyInfo != null && TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.buddyInfo.is_lock != 0)
 				{
-					m_inventory_settings.selectCardIds.RemoveAll((CardInventorySettings.SelectedData data) => data.isBuddy && data.uniqid == TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.workBuddyInfo.uniqid);
+					m_inventory_settings.selectedList.RemoveAll((CardInventorySettings.SelectedData data) => data.isBuddy && data.uniqid == TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.buddyInfo.uniqid);
 					inventoryState.UpdateInventory(m_inventory_settings.currentViewMode);
 				}
 				break;
@@ -1368,12 +1368,12 @@ namespace card_inve
 		}
 
 		/// <summary>
-		/// Acts only while toWarehouseButton.enableInput is false. A full destination leaves the
+		/// Acts only while toWarehouseButton.isPlaying is false. A full destination leaves the
 		/// input wall up until the error dialog is dismissed.
 		/// </summary>
 		private void OnCardMoveChange(GameObject a)
 		{
-			if (!inventoryUI.toWarehouseButton.enableInput)
+			if (!inventoryUI.toWarehouseButton.isPlaying)
 			{
 				TSingleton<ScreenEffectMgr>.instance.createWall();
 				if (IsHaveCardNumError())
@@ -1383,7 +1383,7 @@ namespace card_inve
 				TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
 				// Snapshots the settings so that OnCardMoveCancel can restore them.
 				m_inventory_settings.SaveSettingsData();
-				m_inventory_settings.restSelectableNum = GetCardMoveSelectableNum(m_inventory_settings.currentViewMode);
+				m_inventory_settings.selectableNum = GetCardMoveSelectableNum(m_inventory_settings.currentViewMode);
 				if (!CardInventoryDefs.isInventoryStateKind(InventoryStateKind.CardMoveSelect))
 				{
 					ChangeInventoryStateKind(InventoryStateKind.CardMoveSelect);
@@ -1400,7 +1400,7 @@ namespace card_inve
 		/// </summary>
 		private void OnCardMoveCancel()
 		{
-			if (!inventoryUI.moveCancelButton.enableInput)
+			if (!inventoryUI.moveCancelButton.isPlaying)
 			{
 				this.OnInventoryDecisionFunc -= OnDecisionCardMoveSelect;
 				ChangeInventoryStateKind(prevOpenMode);
@@ -1419,7 +1419,7 @@ namespace card_inve
 			{
 				return;
 			}
-			long[] array = m_inventory_settings.selectUniqIds.ToArray();
+			long[] array = m_inventory_settings.selectUniqIDList.ToArray();
 			if (array.Length <= 0)
 			{
 				TSingleton<DialogMgr>.instance.openOneBtnDialog(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 14), StrTable.getString(StrTable.MAIN_ID.CARD_WAREHOUSE, 100, 10), StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 12), null, delegate
@@ -1440,7 +1440,7 @@ namespace card_inve
 				{
 					CardChecker.CheckType.UseDeck
 				};
-				List<WarningType> list = CardChecker.CheckCardUseWarning(ary_checkType, array, m_inventory_settings.selectCardIdArray, null, null);
+				List<WarningType> list = CardChecker.CheckCardUseWarning(ary_checkType, array, m_inventory_settings.selectCardIDList, null, null);
 				// Cards used in a deck need an extra confirmation before the normal move check.
 				if (list.Contains(WarningType.UseDeck))
 				{
@@ -1500,7 +1500,7 @@ namespace card_inve
 				moveCheckWindow.SetBodyText(StrTable.getString(StrTable.MAIN_ID.CARD_WAREHOUSE, 0, 2));
 				break;
 			}
-			moveCheckWindow.SetCheckCardIDArray(m_inventory_settings.selectUniqIds, m_inventory_settings.selectCardIdArray);
+			moveCheckWindow.SetCheckCardIDArray(m_inventory_settings.selectUniqIDList, m_inventory_settings.selectCardIDList);
 			moveCheckWindow.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 0));
 			moveCheckWindow.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10));
 			// Handlers are added on every open and removed in CancelMoveConfirmButtonEvents. Both
@@ -1518,10 +1518,10 @@ namespace card_inve
 			switch (m_inventory_settings.currentViewMode)
 			{
 			case InventoryViewMode.Normal:
-				TSingleton<CardWarehouseMgr>.instance.CardMoveSend(true, m_inventory_settings.selectUniqIds.ToArray(), OnCardMove);
+				TSingleton<CardWarehouseMgr>.instance.CardMoveSend(true, m_inventory_settings.selectUniqIDList.ToArray(), OnCardMove);
 				break;
 			case InventoryViewMode.Warehouse:
-				TSingleton<CardWarehouseMgr>.instance.CardMoveSend(false, m_inventory_settings.selectUniqIds.ToArray(), OnCardMove);
+				TSingleton<CardWarehouseMgr>.instance.CardMoveSend(false, m_inventory_settings.selectUniqIDList.ToArray(), OnCardMove);
 				break;
 			}
 		}
@@ -1548,7 +1548,7 @@ namespace card_inve
 			CancelMoveConfirmButtonEvents();
 			moveCheckWindow.Close();
 			m_inventory_settings.ClearSelectedIDList();
-			m_inventory_settings.restSelectableNum = GetCardMoveSelectableNum(m_inventory_settings.currentViewMode);
+			m_inventory_settings.selectableNum = GetCardMoveSelectableNum(m_inventory_settings.currentViewMode);
 			OnDecisionFilterAndSort(m_inventory_settings.GetFilterSortConfig(m_inventory_settings.currentViewMode));
 			UpdateInventory();
 			InventoryViewMode currentViewMode = m_inventory_settings.currentViewMode;
@@ -1568,7 +1568,7 @@ namespace card_inve
 		/// </summary>
 		private bool IsHaveCardNumError()
 		{
-			UserInfo gameUserInfo = TSingleton<GameMgr>.instance.gameUserInfo;
+			UserInfo gameUserInfo = TSingleton<GameMgr>.instance.user_info;
 			switch (m_inventory_settings.currentViewMode)
 			{
 			case InventoryViewMode.Normal:
@@ -1628,7 +1628,7 @@ namespace card_inve
 			// scroll position.
 			InventoryViewMode before = m_inventory_settings.currentViewMode;
 			m_inventory_settings.currentViewMode = (InventoryViewMode)op;
-			inventoryUI.cardViewChangeBtn.currentType = (int)cardViewMode;
+			inventoryUI.cardViewChangeBtn.selectedIndex = (int)cardViewMode;
 			inventoryUI.cardViewChangeBtn.SetOpenType(CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Buddy) ? ui.common.CardViewImageChangeBtn.OpenType.Buddy : ui.common.CardViewImageChangeBtn.OpenType.Card);
 			switch (m_inventory_settings.currentViewMode)
 			{
@@ -1663,7 +1663,7 @@ namespace card_inve
 				return;
 			case InventoryViewMode.Sphere:
 			{
-				SphrInfo[] sphrInfoAry = TSingleton<CardMgr>.instance.additionalInfo.sphrInfoAry;
+				SphrInfo[] sphrInfoAry = TSingleton<CardMgr>.instance.cardshow_data.sphr_array;
 				// Empty or missing sphere and buddy lists skip the cache and update right away.
 				if (sphrInfoAry != null && sphrInfoAry.Length > 0)
 				{
@@ -1677,7 +1677,7 @@ namespace card_inve
 			}
 			case InventoryViewMode.Buddy:
 			{
-				BuddyInfo[] buddyInfoAry = TSingleton<CardMgr>.instance.additionalInfo.buddyInfoAry;
+				BuddyInfo[] buddyInfoAry = TSingleton<CardMgr>.instance.cardshow_data.buddy_array;
 				if (buddyInfoAry != null && buddyInfoAry.Length > 0)
 				{
 					CacheBurstSkillParameter(buddyInfoAry, delegate
@@ -2010,7 +2010,7 @@ namespace card_inve
 		private bool isFusionMatBySelectionDesc(CardInfo _info, ui.card.BatchSelectWindow.SelectionDesc _data)
 		{
 			CardCsvData cardCsvData = TSingleton<CardDataContainer>.instance.getCardCsvData(_info.cardid);
-			long lastBaseUniqid = TSingleton<fusion.CardFusionDataPool>.safeInstance.lastBaseUniqid;
+			long lastBaseUniqid = TSingleton<fusion.CardFusionDataPool>.safeInstance.ExpBaseUniqueID;
 			CardInfo cardInfoFromUniqID = TSingleton<CardMgr>.instance.GetCardInfoFromUniqID(lastBaseUniqid);
 			if (_data.is_fusion_mat)
 			{
@@ -2048,7 +2048,7 @@ namespace card_inve
 			CardMgr instance = TSingleton<CardMgr>.instance;
 			CardDataContainer instance2 = TSingleton<CardDataContainer>.instance;
 			fusion.CardFusionDataPool instance3 = TSingleton<fusion.CardFusionDataPool>.instance;
-			long lastBaseUniqid = instance3.lastBaseUniqid;
+			long lastBaseUniqid = instance3.ExpBaseUniqueID;
 			CardInfo cardInfoFromUniqID = instance.GetCardInfoFromUniqID(lastBaseUniqid);
 			CardUtility.CardListInfo cardListInfo = CardUtility.GetCardListInfo(InventoryViewMode.Normal);
 			CardUtility.CardListInfo cardListInfo2 = CardUtility.GetCardListInfo(InventoryViewMode.Material);
@@ -2070,7 +2070,7 @@ namespace card_inve
 					cardIDPair.cardid = item.cardid;
 					// Skips cards that are in use and the fusion base card itself, since the base
 					// cannot also be its own material.
-					if (!instance.isUseCard(cardIDPair.uniqid, cardIDPair.cardid) && instance3.lastBaseUniqid != cardIDPair.uniqid)
+					if (!instance.isUseCard(cardIDPair.uniqid, cardIDPair.cardid) && instance3.ExpBaseUniqueID != cardIDPair.uniqid)
 					{
 						CardCsvData cardCsvData = instance2.getCardCsvData(cardIDPair.cardid);
 						if (cardInfoFromUniqID != null && cardCsvData.is_stack != 1 && !m_inventory_settings.IsBaseCardFameMax(cardIDPair.cardid))
@@ -2095,7 +2095,7 @@ namespace card_inve
 				{
 					continue;
 				}
-				if (instance3.lastBaseUniqid != 0L && instance3.lastBaseUniqid == cardIDPair2.uniqid)
+				if (instance3.ExpBaseUniqueID != 0L && instance3.ExpBaseUniqueID == cardIDPair2.uniqid)
 				{
 					continue;
 				}
@@ -2255,10 +2255,10 @@ namespace card_inve
 			switch (m_inventory_settings.currentViewMode)
 			{
 			case InventoryViewMode.Normal:
-				num = TSingleton<GameMgr>.instance.gameUserInfo.card_container_max - TSingleton<GameMgr>.instance.gameUserInfo.card_container_num;
+				num = TSingleton<GameMgr>.instance.user_info.card_container_max - TSingleton<GameMgr>.instance.user_info.card_container_num;
 				break;
 			case InventoryViewMode.Warehouse:
-				num = TSingleton<GameMgr>.instance.gameUserInfo.card_max - instance.GetAllCardNum();
+				num = TSingleton<GameMgr>.instance.user_info.card_max - instance.GetAllCardNum();
 				break;
 			}
 			int result;
@@ -2296,7 +2296,7 @@ namespace card_inve
 			if (m_is_from_decision)
 			{
 				TSingleton<CardMgr>.instance.OnAutoFusionSetReceiveFunc += OnAutoFusionSetReceive;
-				TSingleton<CardMgr>.instance.AutoFusionSetSend(m_inventory_settings.selectUniqIds.ToArray(), _data.rarity_less_equal, _data.is_same_card_prio, _data.is_lowest_only, _data.is_except_mat, _data.is_fusion_mat_only, _data.notify_type);
+				TSingleton<CardMgr>.instance.AutoFusionSetSend(m_inventory_settings.selectUniqIDList.ToArray(), _data.rarity_less_equal, _data.is_same_card_prio, _data.is_lowest_only, _data.is_except_mat, _data.is_fusion_mat_only, _data.notify_type);
 			}
 			m_auto_fusion_settings.rarity_less_equal = (int)_data.rarity_less_equal;
 			m_auto_fusion_settings.is_prefer_same_card = (sbyte)(_data.is_same_card_prio ? 1 : 0);
@@ -2317,7 +2317,7 @@ namespace card_inve
 			if (m_is_from_decision)
 			{
 				TSingleton<CardMgr>.instance.OnAutoLoveupSetReceiveFunc += OnAutoLoveupSetReceive;
-				TSingleton<CardMgr>.instance.AutoLoveupSetSend(m_inventory_settings.selectUniqIds.ToArray(), _data.notify_type);
+				TSingleton<CardMgr>.instance.AutoLoveupSetSend(m_inventory_settings.selectUniqIDList.ToArray(), _data.notify_type);
 			}
 			m_auto_loveup_settings.is_favorite_only = 0;
 			m_auto_loveup_settings.notify_type = (int)_data.notify_type;
@@ -2430,19 +2430,19 @@ namespace card_inve
 		/// </summary>
 		private void OnSelectSortTypeFunc(card_filtersort.SORT _set_type)
 		{
-			if (inventoryUI.filterSortWindow.isOn)
+			if (inventoryUI.filterSortWindow.isOpen)
 			{
 				inventoryUI.filterSortWindow.OnSelectSortTypeFunc(_set_type);
 			}
-			else if (inventoryUI.exFilterSortWindow.isOn)
+			else if (inventoryUI.exFilterSortWindow.isOpen)
 			{
 				inventoryUI.exFilterSortWindow.OnSelectSortTypeFunc(_set_type);
 			}
-			else if (inventoryUI.sphrFilterSortWindow.isOn)
+			else if (inventoryUI.sphrFilterSortWindow.isOpen)
 			{
 				inventoryUI.sphrFilterSortWindow.OnSelectSortTypeFunc(_set_type);
 			}
-			else if (inventoryUI.buddyFilterSortWindow.isOn)
+			else if (inventoryUI.buddyFilterSortWindow.isOpen)
 			{
 				inventoryUI.buddyFilterSortWindow.OnSelectSortTypeFunc(_set_type);
 			}
@@ -2458,19 +2458,19 @@ namespace card_inve
 
 		private void OnDecisionButtonFunc(int _index)
 		{
-			if (inventoryUI.filterSortWindow.isOn)
+			if (inventoryUI.filterSortWindow.isOpen)
 			{
 				inventoryUI.filterSortWindow.OnDecisionButtonFunc(_index);
 			}
-			else if (inventoryUI.exFilterSortWindow.isOn)
+			else if (inventoryUI.exFilterSortWindow.isOpen)
 			{
 				inventoryUI.exFilterSortWindow.OnDecisionButtonFunc(_index);
 			}
-			else if (inventoryUI.sphrFilterSortWindow.isOn)
+			else if (inventoryUI.sphrFilterSortWindow.isOpen)
 			{
 				inventoryUI.sphrFilterSortWindow.OnDecisionButtonFunc(_index);
 			}
-			else if (inventoryUI.buddyFilterSortWindow.isOn)
+			else if (inventoryUI.buddyFilterSortWindow.isOpen)
 			{
 				inventoryUI.buddyFilterSortWindow.OnDecisionButtonFunc(_index);
 			}

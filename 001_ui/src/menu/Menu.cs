@@ -29,7 +29,7 @@ namespace menu
 
         public bool isOpening
         {
-            get { return m_itemm_mgr.isOpening; }
+            get { return m_itemm_mgr.IsOpen; }
         }
 
         public Menu_Title getMenuTitle
@@ -90,21 +90,21 @@ namespace menu
 
             // Fills the status bar from data already held, so it is not blank until the next user
             // info callback.
-            SetStatus(game_mgr.UserData);
+            SetStatus(game_mgr.User);
 
 			// Outside home these are set once here. On home, OpenMenuItems sets them instead.
-			if((scene.SCENE_ID)scene_mgr.CurrentSceneID != scene.SCENE_ID.SCENE_HOME)
+			if((scene.SCENE_ID)scene_mgr.nowSceneID != scene.SCENE_ID.SCENE_HOME)
 			{
-				SetNotification(game_mgr.Notice);
+				SetNotification(game_mgr.NotificationInfo);
                 SetBanner();
 
                 // ルーキーキャンペーン
                 SetRookie();
 			}
 
-            this.SetupScene((scene.SCENE_ID)scene_mgr.CurrentSceneID);
+            this.SetupScene((scene.SCENE_ID)scene_mgr.nowSceneID);
 
-            SetCrystalBonusInfo(game_mgr.CrystalBonusInfo);
+            SetCrystalBonusInfo(game_mgr.BonusInfo);
 
             yield return null;
 		}
@@ -180,9 +180,9 @@ namespace menu
             // あらかじめ開いておいて非表示にする
             _OpenMenuBar(true, false);
 
-            if((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.CurrentSceneID == scene.SCENE_ID.SCENE_HOME)
+            if((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID == scene.SCENE_ID.SCENE_HOME)
             {
-                SetNotification(TSingleton<GameMgr>.Instance.Notice);
+                SetNotification(TSingleton<GameMgr>.Instance.NotificationInfo);
                 SetBanner();
             }
 		}
@@ -228,7 +228,7 @@ namespace menu
             {
                 // The result is whatever Move reports. Callers treat false as meaning the move did
                 // not take place.
-                return InOut.Move((isOpen ? UI_InOut.ANIMATION.IN : UI_InOut.ANIMATION.OUT));
+                return InOut.Move((isOpen ? UI_InOut.ANIMATION.In : UI_InOut.ANIMATION.Out), null);
             }
             return false;
 		}
@@ -243,7 +243,7 @@ namespace menu
 			// On home the filter is never opened, but it can still be closed.
 			if(TSingleton<scene.SimpleSceneMgr>.Instance != null)
 			{
-				switch((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.CurrentSceneID)
+				switch((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID)
 				{
 					case scene.SCENE_ID.SCENE_HOME:
 						if(isOpen)
@@ -284,7 +284,7 @@ namespace menu
 
 			if(TSingleton<scene.SimpleSceneMgr>.Instance != null)
 			{
-				switch((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.CurrentSceneID)
+				switch((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID)
 				{
 					case scene.SCENE_ID.SCENE_HOME:
 						_OpenStatus(isOpen);
@@ -329,11 +329,11 @@ namespace menu
 		}
 		
 		/// <summary>
-		/// ITEM.MAX is passed because closing needs no particular item.
+		/// ITEM.None is passed because closing needs no particular item.
 		/// </summary>
 		public void CloseMenu()
 		{
-			this._OpenMainMenu( false, ITEM.MAX );
+			this._OpenMainMenu( false, ITEM.None );
 		}
 
 		/// <summary>
@@ -342,23 +342,23 @@ namespace menu
 		/// </summary>
 		public void SwitchMenu()
 		{
-            if(this.m_title.title_close)
+            if(this.m_title.isBusy)
             {
                 return;
             }
 
 			// The new state is the inverse of the item manager's current state.
-			bool isOpen = !m_itemm_mgr.isOpening;
+			bool isOpen = !m_itemm_mgr.IsOpen;
 			
 			_OpenMenuBar( isOpen, false );
 
-			switch((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.CurrentSceneID)
+			switch((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID)
 			{
 				case scene.SCENE_ID.SCENE_HOME:
 					if( isOpen == true ){ getMenuTitle.SetTitle( Title.Home, true ); }
 					else
 					{
-  						if(m_title.isCurrent == true){ getMenuTitle.Close(); }
+  						if(m_title.isOpen == true){ getMenuTitle.Close(); }
 					}
 					break;
 						
@@ -367,11 +367,11 @@ namespace menu
 					// checks in turn: restore the previous title, close it, or set it without the
 					// flag.
 					if( isOpen == true ){ getMenuTitle.SetTitle( Title.Menu, true ); }
-					else if(m_title.IsCurrent == true)
+					else if(m_title.isPrevOpen == true)
 					{
 						getMenuTitle.SetPrevTitle(true);
 					}
-					else if(m_title.isCurrent == true)
+					else if(m_title.isOpen == true)
 					{
 						getMenuTitle.ClosePrevTitle();
 					}
@@ -382,7 +382,7 @@ namespace menu
 					break;
 			}
 
-			_OpenMainMenu( isOpen, ITEM.MAX );
+			_OpenMainMenu( isOpen, ITEM.None );
 		}
 
         /// <summary>
@@ -399,21 +399,21 @@ namespace menu
             {
                 getMenuTitle.Open();
             }
-            else if(getMenuTitle.isCurrent == true)
+            else if(getMenuTitle.isOpen == true)
             {
                 getMenuTitle.Close();
             }
 
             if(isOpen)
             {
-                if((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.CurrentSceneID == scene.SCENE_ID.SCENE_HOME)
+                if((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID == scene.SCENE_ID.SCENE_HOME)
                 {
-                    _OpenMainMenu(true, ITEM.MAX);
+                    _OpenMainMenu(true, ITEM.None);
                 }
             }
             else
             {
-                _OpenMainMenu(false, ITEM.MAX);
+                _OpenMainMenu(false, ITEM.None);
             }
         }
 
@@ -434,7 +434,7 @@ namespace menu
 			
 			_OpenFilter (isOpen);
 
-			if(m_itemm_mgr.isOpening)
+			if(m_itemm_mgr.IsOpen)
 			{
 				if(m_menu_open_callback != null)
 				{
@@ -625,7 +625,7 @@ namespace menu
 
 			if(TSingleton<scene.SimpleSceneMgr>.Instance == null){ return false;}
 
-			switch((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.CurrentSceneID)
+			switch((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID)
 			{
 				case scene.SCENE_ID.SCENE_HOME:
 				case scene.SCENE_ID.SCENE_STORY_SELECT:

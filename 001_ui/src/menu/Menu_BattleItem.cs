@@ -78,7 +78,7 @@ public class Menu_BattleItem : Menu_Item {
 
 	public override void FirstStart() {
 		// Restores the page last opened, so the battle menu comes back to the same sub-page.
-		m_page = GameMgr.instance.runtime_data.battle_page;
+		m_page = GameMgr.instance.LastSelectedItem.battle_page;
 	}
 
 	public override void SetTowerID(){
@@ -199,7 +199,7 @@ public class Menu_BattleItem : Menu_Item {
 
 	public override void SetBanner() {
 		// チーム戦のバナー設定
-		m_banner_list.SetList(BannerCache.KIND.TEAM_BATTLE);
+		m_banner_list.SetList(BannerCache.KIND.TEAM_BATTLE, 0);
 		// バナー数設定
 		m_banner_list.SetItemCount();
 	}
@@ -230,7 +230,7 @@ public class Menu_BattleItem : Menu_Item {
 
 	protected override void OpenMenu() {
 		// The In animation is skipped if it is already running, so it does not restart.
-		if( m_sub_menu[(int)SUB_MENU.BANNER].ani_state != UI_InOut.ANIMATION.In ) {
+		if( m_sub_menu[(int)SUB_MENU.BANNER].animation_state != UI_InOut.ANIMATION.In ) {
 			m_sub_menu[(int)SUB_MENU.BANNER].ChangeInOut( UI_InOut.ANIMATION.In );
 		}
 
@@ -269,18 +269,18 @@ public class Menu_BattleItem : Menu_Item {
 		}
 		
 		// Saved so that FirstStart can reopen this page later.
-		GameMgr.instance.runtime_data.battle_page = m_page;
+		GameMgr.instance.LastSelectedItem.battle_page = m_page;
 	}
 	
 	protected override void CloseMenu() {
 		if( this.m_sub_menu[(int)SUB_MENU.BANNER] != null ) {
-			if( this.m_sub_menu[(int)SUB_MENU.BANNER].ani_state == UI_InOut.ANIMATION.In ) {
+			if( this.m_sub_menu[(int)SUB_MENU.BANNER].animation_state == UI_InOut.ANIMATION.In ) {
 				this.m_sub_menu[(int)SUB_MENU.BANNER].ChangeInOut( UI_InOut.ANIMATION.Out );
 			}
 		}
 		
 		if( m_open_menu != null ) {
-			if( m_open_menu.ani_state == UI_InOut.ANIMATION.In ) {
+			if( m_open_menu.animation_state == UI_InOut.ANIMATION.In ) {
 				m_open_menu.ChangeInOut( UI_InOut.ANIMATION.Out );
 			}
 		}
@@ -302,12 +302,12 @@ public class Menu_BattleItem : Menu_Item {
 	protected void UpdateTowerBtn(){
 		// This reads GameMgr.instance before the null check below, so that check cannot keep a
 		// null instance from throwing.
-		bool l_flg = (GameMgr.instance.max_tower_id != 0) ;
+		bool l_flg = (GameMgr.instance.TowerId != 0) ;
 
 		if( GameMgr.instance != null) {
-			// While bit 0x20 of new_bit is set, the tower button stays hidden even when a tower id
+			// While bit 0x20 of the client behaviour flags is set, the tower button stays hidden even when a tower id
 			// exists.
-			if( (GameMgr.instance.new_bit & 0x20L) != 0 ) {
+			if( (GameMgr.instance.ClBehaviorFlag & 0x20L) != 0 ) {
 				l_flg = false;
 			}
 		}
@@ -460,12 +460,12 @@ public class Menu_BattleItem : Menu_Item {
 	
 	private void onClickPvP() {
 		// 残り時間表示
-		if(!TimeDeterminationExtensions.checkInfo(GameMgr.instance.pvp_data.pvp_reset)) {
+		if(!TimeDeterminationExtensions.checkInfo(GameMgr.instance.NotificationInfo.pvp_reset)) {
 			return;
 		}
-		if(TimeDeterminationExtensions.timeDetermination(GameMgr.instance.pvp_data.pvp_reset)) {
+		if(TimeDeterminationExtensions.timeDetermination(GameMgr.instance.NotificationInfo.pvp_reset)) {
 			TSingleton<DialogMgr>.instance.openErrorDialogDefault(StrTable.format(StrTable.MAIN_ID.PVP, 20, 5, new object[] {
-				TimeDeterminationExtensions.remainingTime(GameMgr.instance.pvp_data.pvp_reset).Minute.ToString()
+				TimeDeterminationExtensions.remainingTime(GameMgr.instance.NotificationInfo.pvp_reset).Minute.ToString()
 			} ), DialogMgr.ERROR_DIALOG_CB.CLOSE);
 			return;
 		}

@@ -516,13 +516,13 @@ public class Menu_HomeItem : Menu_Item
 	{
 		// The arena checks run before the input gate: inside the reset window a dialog gives the
 		// remaining minutes and nothing opens.
-		if (!GameMgr.GetIns().m_HomeNotificationInfo.pvp_reset.checkInfo())
+		if (!GameMgr.GetIns().NotificationInfo.pvp_reset.checkInfo())
 		{
 			return;
 		}
-		if (GameMgr.GetIns().m_HomeNotificationInfo.pvp_reset.timeDetermination())
+		if (GameMgr.GetIns().NotificationInfo.pvp_reset.timeDetermination())
 		{
-			DialogMgr.GetIns().openErrorDialogDefault(StrTable.format(StrTable.MAIN_ID.PVP, 20, 5, GameMgr.GetIns().m_HomeNotificationInfo.pvp_reset.remainingTime().Minute.ToString()), DialogMgr.ERROR_DIALOG_CB.CLOSE);
+			DialogMgr.GetIns().openErrorDialogDefault(StrTable.format(StrTable.MAIN_ID.PVP, 20, 5, GameMgr.GetIns().NotificationInfo.pvp_reset.remainingTime().Minute.ToString()), DialogMgr.ERROR_DIALOG_CB.CLOSE);
 			return;
 		}
 		if (!m_mgr.isMainMenuShowInput() || isPlaying())

@@ -38,6 +38,12 @@ namespace menu
 
 		public bool IsOpen => m_open;
 
+		/// <summary>
+		/// Items take input only while the menu is open and its in/out animation has finished.
+		/// </summary>
+		public bool enable_input => m_open && (m_inout == null || !m_inout.IsPlaying());
+
+
 		public ITEM SelectedItemIndex => m_select_item_idx;
 
 		/// <summary>
@@ -56,7 +62,7 @@ namespace menu
 			{
 				menuItem.Mgr = this;
 			}
-			HomeEventInfo homeEventInfo = TSingleton<EventPageMgr>.jcu.ifw;
+			HomeEventInfo homeEventInfo = TSingleton<EventPageMgr>.jcu.CurrentEventInfo;
 			SetEventObj(homeEventInfo);
 		}
 
@@ -89,9 +95,9 @@ namespace menu
 					Menu_Item item = m_items[(int)open_item];
 					SelectItem(item);
 				}
-				else if (m_select_item_idx == ITEM.sizeof_ITEM && TSingleton<GameMgr>.ࠚ.ihh.item != ITEM.sizeof_ITEM)
+				else if (m_select_item_idx == ITEM.sizeof_ITEM && TSingleton<GameMgr>.ࠚ.LastSelectedItem.item != ITEM.sizeof_ITEM)
 				{
-					Menu_Item menuItem = m_items[(int)TSingleton<GameMgr>.ࠚ.ihh.item];
+					Menu_Item menuItem = m_items[(int)TSingleton<GameMgr>.ࠚ.LastSelectedItem.item];
 					menuItem.FirstStart();
 					SelectItem(menuItem);
 				}
@@ -99,20 +105,20 @@ namespace menu
 				{
 					m_select_item.Open();
 				}
-				if (m_present_btn.ࠨ != ANIM_STATUS.OPENED)
+				if (m_present_btn.animation_state != UI_InOut.ANIMATION.In)
 				{
 					m_present_btn.ChangeInOut(UI_InOut.ANIMATION.In);
 				}
 				// The event sub button is shown on every tab except HOME, and not during the
-				// INITIALIZE_SOUND state or after the event has expired.
-				if (m_select_item_idx != ITEM.HOME)
+				// time the sound manager is still initializing or after the event has expired.
+				if (m_select_item_idx != ITEM.Home)
 				{
-					if (TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn != scene.SIMPLE_STATE.INITIALIZE_SOUND && TSingleton<EventPageMgr>.ࠚ.ifw != null && HomeEventInfoEx.StillValid(TSingleton<EventPageMgr>.ࠚ.ifw) && m_eventSub_btn.ࠨ != ANIM_STATUS.OPENED)
+					if (ServiceLocator<SoundMgr>.instanceNoCreate != null && ServiceLocator<SoundMgr>.instanceNoCreate.isStandBy() && TSingleton<EventPageMgr>.ࠚ.CurrentEventInfo != null && HomeEventInfoEx.StillValid(TSingleton<EventPageMgr>.ࠚ.CurrentEventInfo) && m_eventSub_btn.animation_state != UI_InOut.ANIMATION.In)
 					{
 						m_eventSub_btn.ChangeInOut(UI_InOut.ANIMATION.In);
 					}
 				}
-				else if (m_eventSub_btn.ࠨ == ANIM_STATUS.OPENED)
+				else if (m_eventSub_btn.animation_state == UI_InOut.ANIMATION.In)
 				{
 					m_eventSub_btn.ChangeInOut(UI_InOut.ANIMATION.Out);
 				}
@@ -129,11 +135,11 @@ namespace menu
 				{
 					m_select_item.Close();
 				}
-				if (m_present_btn != null && m_present_btn.ࠨ == ANIM_STATUS.OPENED)
+				if (m_present_btn != null && m_present_btn.animation_state == UI_InOut.ANIMATION.In)
 				{
 					m_present_btn.ChangeInOut(UI_InOut.ANIMATION.Out);
 				}
-				if (m_eventSub_btn != null && m_eventSub_btn.ࠨ == ANIM_STATUS.OPENED)
+				if (m_eventSub_btn != null && m_eventSub_btn.animation_state == UI_InOut.ANIMATION.In)
 				{
 					m_eventSub_btn.ChangeInOut(UI_InOut.ANIMATION.Out);
 				}
@@ -148,7 +154,7 @@ namespace menu
 		{
 			if (info != null)
 			{
-				if (HomeEventInfoEx.StillValid(info) && (TSingleton<GameMgr>.ࠚ.ࠓ.unlock_feature_flag & 8192) != 0)
+				if (HomeEventInfoEx.StillValid(info) && (TSingleton<GameMgr>.ࠚ.NotificationInfo.unlock_feature_flag & 8192) != 0)
 				{
 					// The banner arrives asynchronously, so the buttons switch before the texture
 					// is set.
@@ -223,19 +229,19 @@ namespace menu
 				{
 					m_select_item_idx = ITEM.sizeof_ITEM;
 				}
-				if (m_present_btn.ࠨ != ANIM_STATUS.OPENED)
+				if (m_present_btn.animation_state != UI_InOut.ANIMATION.In)
 				{
 					m_present_btn.ChangeInOut(UI_InOut.ANIMATION.In);
 				}
 				// HOME is stored as sizeof_ITEM, so the next Open restores no tab and lands on
 				// home.
-				if (m_select_item_idx == ITEM.HOME)
+				if (m_select_item_idx == ITEM.Home)
 				{
-					TSingleton<GameMgr>.ࠚ.ihh.item = ITEM.sizeof_ITEM;
+					TSingleton<GameMgr>.ࠚ.LastSelectedItem.item = ITEM.sizeof_ITEM;
 				}
 				else
 				{
-					TSingleton<GameMgr>.ࠚ.ihh.item = m_select_item_idx;
+					TSingleton<GameMgr>.ࠚ.LastSelectedItem.item = m_select_item_idx;
 				}
 			}
 		}

@@ -88,7 +88,7 @@ public class Menu_ShopItem : Menu_Item
 	/// </summary>
 	public override void SetCrystalBonusInfo(PurchaseBonusInfo _data)
 	{
-		HomeNotificationInfo homeNotificationInfo = GameMgr.GetIns().m_HomeNotificationInfo;
+		HomeNotificationInfo homeNotificationInfo = GameMgr.GetIns().NotificationInfo;
 		if (0 != (homeNotificationInfo.unlock_feature_flag & 33554432))
 		{
 			if (GameMgr.GetIns().isGameTip())

@@ -274,8 +274,8 @@ namespace menu {
 		}
 
 		protected override void DoOpen() {
-			this.pushFlag = TSingleton<GameMgr>.instance.PushNotice.enable_flag;
-			this.gameFlag = TSingleton<GameMgr>.instance.GameSetting.enable_flag;
+			this.pushFlag = TSingleton<GameMgr>.instance.PushOptionInfo.enable_flag;
+			this.gameFlag = TSingleton<GameMgr>.instance.GameOptionInfo.enable_flag;
 			// Toggle index 0 means sound on. The same index is stored under "Volume" and set on
 			// the toggle group directly.
 			int volumeIndex = PlayerPrefs.GetInt("Volume", 0);
@@ -290,7 +290,7 @@ namespace menu {
 			// Rule: the navi save value must have at least one bit set, because element 0 is read
 			// below without a length check.
 			this.unlockNaviIDArray = CreateUnlockNaviIDArray(game_mgr.NaviSaveValue);
-			this.selectedNaviIndex = System.Array.FindIndex(this.unlockNaviIDArray, (id) => id == game_mgr.PlayerInfo.navi_type);
+			this.selectedNaviIndex = System.Array.FindIndex(this.unlockNaviIDArray, (id) => id == game_mgr.User.navi_type);
 			// If the player's current navi is not unlocked, the first unlocked one is shown
 			// instead.
 			if (this.selectedNaviIndex == -1) {
@@ -310,7 +310,7 @@ namespace menu {
 			this.prevNaviIndex = this.selectedNaviIndex;
 
 			// The server flag is non-zero when notices are on, which maps to toggle index 0.
-			this.pushNoticeButtonGroup.SetToggleState(game_mgr.PushNotice.enable_flag != 0 ? 0 : 1, ui.common.ToggleState.Selected, false);
+			this.pushNoticeButtonGroup.SetToggleState(game_mgr.PushOptionInfo.enable_flag != 0 ? 0 : 1, ui.common.ToggleState.Selected, false);
 
 			this.tabGroup.OnGroupStateChangeFunc += this.OnChangeGroup;
 			this.volumeButtonGroup.OnGroupStateChangeFunc += this.OnChangeVolume;
@@ -719,12 +719,12 @@ namespace menu {
 				TSingleton<GameMgr>.instance.NaviSelectSend(this.unlockNaviIDArray[this.selectedNaviIndex]);
 				return;
 			}
-			else if (this.pushFlag != TSingleton<GameMgr>.instance.PushNotice.enable_flag) {
+			else if (this.pushFlag != TSingleton<GameMgr>.instance.PushOptionInfo.enable_flag) {
 				TSingleton<GameMgr>.instance.onPushOptionChangeCallback += this.onPushOptionChangeCallback;
 				TSingleton<GameMgr>.instance.PushOptionChangeSend(this.pushFlag);
 				return;
 			}
-			else if (this.gameFlag != TSingleton<GameMgr>.instance.GameSetting.enable_flag) {
+			else if (this.gameFlag != TSingleton<GameMgr>.instance.GameOptionInfo.enable_flag) {
 				TSingleton<GameMgr>.instance.onGameOptionChangeCallback += this.onGameOptionChangeCallback;
 				TSingleton<GameMgr>.instance.GameOptionChangeSend(this.gameFlag);
 				return;
@@ -743,7 +743,7 @@ namespace menu {
 				return;
 			}
 			// 設定反映
-			TSingleton<GameMgr>.instance.PushNotice.enable_flag = pushFlag;
+			TSingleton<GameMgr>.instance.PushOptionInfo.enable_flag = pushFlag;
 
 			this.sendChecker();
 		}
@@ -754,7 +754,7 @@ namespace menu {
 				return;
 			}
 			// 設定反映
-			TSingleton<GameMgr>.instance.GameSetting.enable_flag = gameFlag;
+			TSingleton<GameMgr>.instance.GameOptionInfo.enable_flag = gameFlag;
 
 			this.sendChecker();
 		}
@@ -767,11 +767,11 @@ namespace menu {
 			// 設定反映
 			this.prevNaviIndex = this.selectedNaviIndex;
 			// Navi IDs come from bit positions 0 to 63, so they fit in an sbyte.
-			TSingleton<GameMgr>.instance.PlayerInfo.navi_type = (sbyte)this.unlockNaviIDArray[this.selectedNaviIndex];
+			TSingleton<GameMgr>.instance.User.navi_type = (sbyte)this.unlockNaviIDArray[this.selectedNaviIndex];
 
 			// Listeners hear about the new navi only after the server has accepted it.
 			if (OptionWindow.OnChangeNaviIDFunc != null) {
-				OptionWindow.OnChangeNaviIDFunc((int)TSingleton<GameMgr>.instance.PlayerInfo.navi_type);
+				OptionWindow.OnChangeNaviIDFunc((int)TSingleton<GameMgr>.instance.User.navi_type);
 			}
 
 			this.sendChecker();
@@ -802,12 +802,12 @@ namespace menu {
 		/// </summary>
 		private void onError(proto.CommonReceiveData res) {
 			// 最終状態に設定
-			if (this.pushFlag != TSingleton<GameMgr>.instance.PushNotice.enable_flag) {
-				this.pushNoticeButtonGroup.SetToggleState(TSingleton<GameMgr>.instance.PushNotice.enable_flag != 0 ? 0 : 1,
+			if (this.pushFlag != TSingleton<GameMgr>.instance.PushOptionInfo.enable_flag) {
+				this.pushNoticeButtonGroup.SetToggleState(TSingleton<GameMgr>.instance.PushOptionInfo.enable_flag != 0 ? 0 : 1,
 					ui.common.ToggleState.Selected, true);
 			}
 
-			if (this.gameFlag != TSingleton<GameMgr>.instance.GameSetting.enable_flag) {
+			if (this.gameFlag != TSingleton<GameMgr>.instance.GameOptionInfo.enable_flag) {
 				if (this.isDefferenceGameOptionFlag(GAME_OPTION_FLAG.AVATAR_MODEL))
 				{
 					this.avatarButtonGroup.SetToggleState(
@@ -839,7 +839,7 @@ namespace menu {
 		{
 			// Reads the saved server setting, not the pending gameFlag. The bit for an option is 1
 			// << its enum value.
-			return (TSingleton<GameMgr>.instance.GameSetting.enable_flag & 1 << (int)flag) > 0;
+			return (TSingleton<GameMgr>.instance.GameOptionInfo.enable_flag & 1 << (int)flag) > 0;
 		}
 	}
 }

@@ -53,7 +53,7 @@ namespace menu
             // The seconds left until end_time, added to the epoch base. Example: end_time 1000
             // with now at 400 gives the epoch plus 600 seconds, which is read as a duration. The
             // value comes from GameMgr's notice, not from self.
-            DateTime cut = start.AddSeconds(TSingleton<GameMgr>.Instance.Notice.pvp_reset.end_time - (long)(TSingleton<SVTime>.Instance.GetNow() - local).TotalSeconds);
+            DateTime cut = start.AddSeconds(TSingleton<GameMgr>.Instance.NotificationInfo.pvp_reset.end_time - (long)(TSingleton<SVTime>.Instance.GetNow() - local).TotalSeconds);
             return cut;
         }
     }

@@ -28,13 +28,13 @@ namespace popup
             {
                 return 0;
             }
-            if(TSingleton<GameMgr>.Instance.userData == null)
+            if(TSingleton<GameMgr>.Instance.User == null)
             {
                 return 0;
             }
             // Paid and free coins are summed, e.g. 120 paid + 30 free gives 150; returns 0 before
             // user data exists.
-            return TSingleton<GameMgr>.Instance.userData.coin + TSingleton<GameMgr>.Instance.userData.coin_free;
+            return TSingleton<GameMgr>.Instance.User.coin + TSingleton<GameMgr>.Instance.User.coin_free;
         }
     }
 }

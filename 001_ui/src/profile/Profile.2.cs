@@ -26,7 +26,7 @@ namespace profile
 
         void showProfile(bool result)
         {
-            proto.UserInfo iUserInfo_ = TSingleton<GameMgr>.Instance.iUserInfo_;
+            proto.UserInfo iUserInfo_ = TSingleton<GameMgr>.Instance.User;
             // StackID NONE means the player's own profile; any other value is read as the searched
             // player's user id.
             switch ((SEARCH_MODE)TSingleton<scene.SimpleSceneMgr>.Instance.StackID)

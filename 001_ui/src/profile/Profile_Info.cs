@@ -61,7 +61,7 @@ namespace profile
             m_exp_group.SetActive(p_is_active);
             if (p_is_active)
             {
-                proto.UserInfo data = TSingleton<GameMgr>.instance.PlayerInfo;
+                proto.UserInfo data = TSingleton<GameMgr>.instance.User;
                 if (data != null)
                 {
                     // The bar's maximum is current plus remaining, so it fills by progress within

@@ -275,7 +275,7 @@ public class StageSl : TSceneBaseBehaviourSingleton<StageSl>
     //-----------------------------------------------------------------------------------
     public void SetStageInfo()
     {
-        proto.StageQuestInfo stage_info = StageMgr.Inst.ShowData.stage_quest;
+        proto.StageQuestInfo stage_info = StageMgr.Inst.data.stage_quest;
         // 背景
         string tex_path = string.Format( "05_Image_Assets/bg/Bg_Stage{0:D8}", stage_info.area_pictid );
         TextureMgr.loadAsyncSceneBg( tex_path, m_bg_tex, this );
@@ -416,7 +416,7 @@ public class StageSl : TSceneBaseBehaviourSingleton<StageSl>
             }
         }
 
-        proto.StageQuestShowReceiveData data = StageMgr.Inst.ShowData;
+        proto.StageQuestShowReceiveData data = StageMgr.Inst.data;
         if (data.stage_quest.is_reset == 1)
         {
             // The flag is reset before the dialog opens. Show runs again after the tutorial ends,
@@ -453,9 +453,9 @@ public class StageSl : TSceneBaseBehaviourSingleton<StageSl>
 
         StageMgr mgr = StageMgr.Inst;
         //- 選択したアイコンの状況を調べ
-        int index = mgr.StageList.FindIndex( stage => { return ( stage.Info.stageid == stage_id ); } );
+        int index = mgr.stage_list.FindIndex( stage => { return ( stage.data.stageid == stage_id ); } );
         if ( index < 0 ) { return; }
-        StageMgr.Stage select_stage = mgr.StageList[ index ];
+        StageMgr.Stage select_stage = mgr.stage_list[ index ];
         //- 挑戦中でない場合は何も処理しない
         if ( select_stage.IsChallenge == false ) { return; }
 
@@ -512,9 +512,9 @@ public class StageSl : TSceneBaseBehaviourSingleton<StageSl>
     void OnMapInfo()
     {
         if (!OnOpen) { return; }
-        if ( StageMgr.Inst.ShowData == null ) { return; }
-        if ( StageMgr.Inst.ShowData.stage_quest == null ) { return; }
-        string url = StageMgr.Inst.ShowData.stage_quest.info_url;
+        if ( StageMgr.Inst.data == null ) { return; }
+        if ( StageMgr.Inst.data.stage_quest == null ) { return; }
+        string url = StageMgr.Inst.data.stage_quest.info_url;
         // A URL of length 0 means no info page, so nothing opens.
         if (0 < url.Length)
         {
@@ -535,7 +535,7 @@ public class StageSl : TSceneBaseBehaviourSingleton<StageSl>
 
         m_icon_graph.createRouteObject( () => { 
             int notification_clears = 0;
-            proto.StageQuestShowReceiveData data = StageMgr.Inst.ShowData;
+            proto.StageQuestShowReceiveData data = StageMgr.Inst.data;
 
             foreach( stage.StageIconGraph.Node node in m_icon_graph.NodeList )
             {
@@ -575,7 +575,7 @@ public class StageSl : TSceneBaseBehaviourSingleton<StageSl>
     //-----------------------------------------------------------------------------------
     void OnStageClear()
     {        
-        proto.StageQuestShowReceiveData show_data = StageMgr.Inst.ShowData;
+        proto.StageQuestShowReceiveData show_data = StageMgr.Inst.data;
         //ステージ選択画面で、ステージをクリアしたとき、そのステージ関係の通知情報をセットし、通知を表示する
         stage.NotificationProcesser notification_processor = new stage.NotificationProcesser();
         // The chain runs in this order: clear notices, then route animation for newly cleared
@@ -634,15 +634,15 @@ public class StageSl : TSceneBaseBehaviourSingleton<StageSl>
         int stage_idx = 0;
         // Walks every stage in order and plays each pending talk one at a time; the coroutine
         // waits for each script to finish before moving to the next talk.
-        while ( stage_idx < stg_mgr.StageList.Count )
+        while ( stage_idx < stg_mgr.stage_list.Count )
         {
-            StageMgr.Stage stage = stg_mgr.StageList[ stage_idx++ ];
-            if ( stage.Info.talk_info == null ) { continue; }
+            StageMgr.Stage stage = stg_mgr.stage_list[ stage_idx++ ];
+            if ( stage.data.talk_info == null ) { continue; }
 
             int talk_idx = 0;
-            while( talk_idx < stage.Info.talk_info.Length )
+            while( talk_idx < stage.data.talk_info.Length )
             {
-                proto.MinistoryTalkInfo talk_info = stage.Info.talk_info[ talk_idx++ ];
+                proto.MinistoryTalkInfo talk_info = stage.data.talk_info[ talk_idx++ ];
                 // An entry with talkid 0 and an empty script name counts as already played or
                 // empty, and is skipped.
                 if ( talk_info.talkid == 0 && string.IsNullOrEmpty( talk_info.script_name ) ) { continue; }

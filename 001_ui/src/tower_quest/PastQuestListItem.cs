@@ -29,7 +29,7 @@ namespace tower_quest
 			{
 				return base.updateItem();
 			}
-			List<proto.TowerQuestFloorInfo> rankQuest = instance.GetRankQuest(instance.m_recommendFloor);
+			List<proto.TowerQuestFloorInfo> rankQuest = instance.GetRankQuest(instance.pastSelectRank);
 			if (rankQuest == null || this.index >= rankQuest.Count)
 			{
 				return base.updateItem();

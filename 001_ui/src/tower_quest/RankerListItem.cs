@@ -180,7 +180,7 @@ namespace tower_quest
 		{
 			this.floorBoss.text = data.rank_name;
 			this.floor.number = data.floor;
-			this.score.number = data.score;
+			this.score.num_long = data.score;
 		}
 	}
 }

@@ -21,6 +21,10 @@ namespace tower_quest
 		public int questDeckNo { get; set; }
 		public int questFloor { get; set; }
 
+		//	過去クエスト一覧で選択中のランクとフロア
+		public int pastSelectRank { get; set; }
+		public int pastSelectFloor { get; set; }
+
 		//	初期化(Board入場からはじまる)
 		public bool Initialize()
 		{
@@ -40,7 +44,7 @@ namespace tower_quest
 		public void release()
 		{
 			//	スマートホンの戻るキーでTitleにもどったときのため
-			scene.SCENE_ID id = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.toID;
+			scene.SCENE_ID id = (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID;
 			// TeamBtMgr is kept alive when going into battle, since the battle scene uses it.
 			if (id != scene.SCENE_ID.SCENE_BATTLE)
 			{
@@ -96,7 +100,7 @@ namespace tower_quest
 			for (int i = 0; i < bossList.Count; i++)
 			{
 				// Only the first boss of each group is compared with the floor's boss.
-				if (bossList[i].info.bosses[0].bossid == floor.boss.bossid)
+				if (bossList[i].BossGroupInfo.bosses[0].bossid == floor.boss.bossid)
 				{
 					nBoss = i;
 					break;

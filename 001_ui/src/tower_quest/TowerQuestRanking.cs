@@ -41,7 +41,7 @@ public class TowerQuestRanking : TSceneBaseBehaviourSingleton<TowerQuestRanking>
 
 	//ランキングを開きます
 	public void Open() {
-		TowerQuestMgr.Inst.TowerRankingShowSend(GameMgr.Inst.GetCurrentRegionID());
+		TowerQuestMgr.Inst.TowerRankingShowSend(GameMgr.Inst.TowerId);
 	}
 
 	/// <summary>

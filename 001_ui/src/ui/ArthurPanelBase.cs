@@ -2143,7 +2143,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 		
 		bool result = false;
 		
-		switch (svmgr.play_mode) {
+		switch (svmgr.m_play_mode) {
 		case BattlesvMgr.PLAY_MODE.TEAMRACE:
 			// Team race decides the host by team position; other modes check the member type
 			// alone.

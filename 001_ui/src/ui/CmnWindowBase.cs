@@ -87,7 +87,7 @@ public class CmnWindowBase : WindowBase	{
 	}
 	public void Open()
 	{
-		if (IsOpened())
+		if (IsOpened)
 		{
 			return;
 		}
@@ -109,7 +109,7 @@ public class CmnWindowBase : WindowBase	{
 	}
 	public void Close()
 	{
-		if (IsOpened() == false)
+		if (IsOpened == false)
 		{
 			return;
 		}

@@ -119,7 +119,7 @@ namespace ui
                 //level
 				if( m_mode == MODE.SPHERE && ((TSingleton<GameMgr>.instance.ShopMaintenanceFlag & 128L) != 0))
 				{
-					if((TSingleton<GameMgr>.instance.PlayerInfo.unlock_feature_flag & 32768) != 0 || (TSingleton<GameMgr>.instance.PlayerInfo.unlock_feature_flag & 65536) != 0)
+					if((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 32768) != 0 || (TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 65536) != 0)
 					{
 						m_warning_exp_lbl.text = StrTable.format( StrTable.MAIN_ID.CARD_INFO, type, 5);
 					}
@@ -133,7 +133,7 @@ namespace ui
 				}
 				else
 				{
-					if((TSingleton<GameMgr>.instance.PlayerInfo.unlock_feature_flag & 65536) != 0)
+					if((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 65536) != 0)
 					{
 						m_warning_exp_lbl.text = StrTable.format( StrTable.MAIN_ID.CARD_INFO, type, 5);
 					}
@@ -145,7 +145,7 @@ namespace ui
 				}
 
 				//limitcount
-				if((TSingleton<GameMgr>.instance.PlayerInfo.unlock_feature_flag & 131072) != 0)
+				if((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 131072) != 0)
 				{
 					m_warning_evo_lbl.text = StrTable.format( StrTable.MAIN_ID.CARD_INFO, type, 6);
 				}

@@ -110,7 +110,7 @@ namespace ui
                 m_timer_lbl.gameObject.SetActive(false);
 
                 // ナビID取得と設定
-                int chr_id = TSingleton<GameMgr>.instance.PlayerNaviData.navi_type;
+                int chr_id = TSingleton<GameMgr>.instance.User.navi_type;
                 m_navi_img.initialize(80);
                 m_navi_img.setDataFromID(chr_id);
 

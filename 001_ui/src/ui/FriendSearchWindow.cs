@@ -56,7 +56,7 @@ namespace ui
 				}
 
 				// プレイヤーIDをセット
-				global::proto.UserInfo user_info = TSingleton<GameMgr>.Instance.USER_INFO;
+				global::proto.UserInfo user_info = TSingleton<GameMgr>.Instance.User;
 				if (user_info != null)
 				{
 					// The player's own invite id is shown in groups of three and needs at least 9

@@ -65,7 +65,7 @@ namespace ui
 					{		
 						// Bit 64 of unlock_feature_flag gates team editing; when clear, an error
 						// dialog is shown and nothing is sent.
-						if((TSingleton<GameMgr>.Instance.model.unlock_feature_flag & 64L) == 0)
+						if((TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag & 64L) == 0)
 						{
 							string err = StrTable.getString(StrTable.MAIN_ID.MENU, 11, 0);
 							TSingleton<DialogMgr>.Instance.openErrorDialogDefault(err , DialogMgr.ERROR_DIALOG_CB.CLOSE);

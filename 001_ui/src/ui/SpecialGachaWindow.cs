@@ -39,7 +39,7 @@ namespace ui
 					{		
 						// Bit 1048576 of unlock_feature_flag gates the draw feature; when clear,
 						// an error dialog is shown instead.
-						if((TSingleton<GameMgr>.Instance.model.unlock_feature_flag & 1048576L) == 0)
+						if((TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag & 1048576L) == 0)
 						{
 							string err = StrTable.getString(StrTable.MAIN_ID.MENU, 11, 0);
 							TSingleton<DialogMgr>.Instance.openErrorDialogDefault(err , DialogMgr.ERROR_DIALOG_CB.CLOSE);

@@ -48,7 +48,7 @@ namespace ui
 					{
 						// Bit 33554432 of unlock_feature_flag gates item purchases; when clear, an
 						// error dialog is shown instead.
-						if((TSingleton<GameMgr>.Instance.model.unlock_feature_flag & 33554432L) == 0)
+						if((TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag & 33554432L) == 0)
 						{
 							string err = StrTable.getString(StrTable.MAIN_ID.MENU, 11, 0);
 							TSingleton<DialogMgr>.Instance.openErrorDialogDefault(err , DialogMgr.ERROR_DIALOG_CB.CLOSE);

@@ -44,7 +44,7 @@ namespace ui
 					// instead of purchasing.
 					window.clickedBuybuttonEvent = delegate
 					{
-						if ((TSingleton<GameMgr>.Instance.IDSrcOption.unlock_feature_flag & 33554432L) == 0L)
+						if ((TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag & 33554432L) == 0L)
 						{
 							string contents = StrTable.getString(StrTable.MAIN_ID.MENU, 11, 0);
 							TSingleton<DialogMgr>.Instance.openErrorDialogDefault(contents, DialogMgr.ERROR_DIALOG_CB.CLOSE);

@@ -74,7 +74,7 @@ namespace ui
 					{
 						// When feature bit 134217728 is off, pressing the decision button shows an
 						// error dialog instead of starting the challenge.
-						if ((TSingleton<GameMgr>.Instance.IDSrcOption.unlock_feature_flag & 134217728L) == 0L)
+						if ((TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag & 134217728L) == 0L)
 						{
 							string title = StrTable.getString(StrTable.MAIN_ID.MENU, 11, 0);
 							TSingleton<DialogMgr>.Instance.openErrorDialogDefault(title, DialogMgr.ERROR_DIALOG_CB.CLOSE);

@@ -78,9 +78,9 @@ namespace ui.battle
 					{
 						// Copying another entering member's loading animation time keeps all ENTRY
 						// spinners in step; only the first match is used.
-						foreach (ArthurPanelBase panel in TMonoBehaviourSingleton<ArthurPanelSet>.I.arthur_panels)
+						foreach (ArthurPanelBase panel in TMonoBehaviourSingleton<ArthurPanelSet>.I.arthurpanels)
 						{
-							ArthurMemberInfo member = panel.member;
+							ArthurMemberInfo member = panel.memberInfo;
 							if(member != null && member != this)
 							{
 								if (member.disp == DISP.ENTRY)
@@ -120,9 +120,9 @@ namespace ui.battle
 					
 					if (next == (int)DISP.ENTRY)
 					{
-						foreach (ArthurPanelBase panel in TMonoBehaviourSingleton<ArthurPanelSet>.I.arthur_panels)
+						foreach (ArthurPanelBase panel in TMonoBehaviourSingleton<ArthurPanelSet>.I.arthurpanels)
 						{
-							ArthurMemberInfo member = panel.member;
+							ArthurMemberInfo member = panel.memberInfo;
 							if (member != null && member != this)
 							{
 								if (member.disp == DISP.ENTRY)

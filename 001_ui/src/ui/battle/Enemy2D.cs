@@ -129,7 +129,7 @@ public class Enemy2D : Enemy {
         GameObject obj = m_obj;
         // A part is aimed at through its parent's object, so every part of one enemy shares the
         // parent's point.
-        if (is_root_member == false) {
+        if (is_main_body == false) {
             Enemy parent_enemy = EnemySet.instance.getEnemyForMemberType(m_parent_member_type);
             obj = parent_enemy.m_obj;
         }
@@ -168,7 +168,7 @@ public class Enemy2D : Enemy {
         }
 
         Enemy2D parent_enemy = this;
-        if (is_root_member == false) {
+        if (is_main_body == false) {
             // When no parent is found, the enemy's own objects are used.
             Enemy2D scanned_parent_enemy = (Enemy2D)EnemySet.instance.getEnemyForMemberType(m_parent_member_type);
             if (scanned_parent_enemy != null) {
@@ -206,7 +206,7 @@ public class Enemy2D : Enemy {
         Scriptor scriptor = null;
         // Only the root member plays the entry script; parts are shown and run their own
         // animations, and the result is null.
-        if (is_root_member) {
+        if (is_main_body) {
             if (_loadScriptor(out scriptor,DIRECT_ENEMY_ENTRY_FILE_PATH)) {
                 setScriptorCommonValue(scriptor);
 
@@ -242,7 +242,7 @@ public class Enemy2D : Enemy {
 
         Scriptor scriptor = null;
 
-        if (is_root_member) {
+        if (is_main_body) {
             if (_loadScriptor(out scriptor,DIRECT_ENEMY_BREAK_FILE_PATH)) {
                 //共通値を設定
                 setScriptorCommonValue(scriptor);

@@ -181,7 +181,7 @@ namespace ui.battle
 		{
 			// The offset comes from the second entry of the target data, and is zero when there is
 			// none.
-			return (m_param.target.target_data != null)? m_param.target.target_data.poss[ 1 ].pos : Vector3.zero;
+			return (m_status.target.target_data != null)? m_status.target.target_data.poss[ 1 ].pos : Vector3.zero;
 		}
 
 

@@ -41,7 +41,7 @@ namespace ui.battle {
     }
 
     public void SetName(string name) {
-			this.nameLabel.text = name;
+			this.nameLabel.numberText = name;
 			// Shifts the icon row by half the label's width change so it stays aligned with the
 			// centred name.
 			this.buffObj.transform.localPosition = new Vector3(this.basePosX + this.nameLabel.GetDiffWidth() / 2f, this.buffObj.transform.localPosition.y, this.buffObj.transform.localPosition.z);
@@ -90,17 +90,17 @@ namespace ui.battle {
 							{
 								bgW += itemWidth;
 							}
-							if (i + 1 >= buffIconList.columnCount)
+							if (i + 1 >= buffIconList.item_count_x)
 							{
 								break;
 							}
 						}
 					}
-					if (condList.Count > buffIconList.columnCount)
+					if (condList.Count > buffIconList.item_count_x)
 					{
 						// Integer division: with 4 columns, 5 icons add one row and 8 icons add
 						// two, so an exactly full extra row gets its height too.
-						int addRow = condList.Count / buffIconList.columnCount;
+						int addRow = condList.Count / buffIconList.item_count_x;
 						bgH += addRow * itemWidth;
 					}
 					// The scale is written only when it changes, so an unchanged icon count leaves

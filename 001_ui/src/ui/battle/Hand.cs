@@ -63,8 +63,8 @@ namespace ui.battle {
 		private static readonly string NUM_FX_NAME_FMT									= "ef_Btl_CardNumber{0:d2}";
 		
 		public ui.common.BattleCardIcon				icon				{ get { return m_icon; } }
-		public CardCsvData							cardDefine			{ get { return m_icon.cardDefine; } }
-		public proto.CardInfo						cardInfo			{ get { return m_icon.cardInfo; } }
+		public CardCsvData							cardDefine			{ get { return m_icon.Data; } }
+		public proto.CardInfo						cardInfo			{ get { return m_icon.Info; } }
 		public BATTLE5_CARD_TYPE					cardType			{ get { return m_card_type; } }
 		public BATTLE5_SPHR_SLOT					sphrSlot			{ get { return m_sphr_slot; } }
 		public global::battle.TARGET_STATE			targetState			{ get { return m_target_state; } }
@@ -858,7 +858,7 @@ namespace ui.battle {
 			switch(skill.target) {
 				case SKILL_TARGET.HAND_SELECT:
 				case SKILL_TARGET.HAND_ALL:
-					return global::battle.BattleDefs.isTargetHand(skill, icon.cardDefine, icon.sphrDefine);
+					return global::battle.BattleDefs.isTargetHand(skill, icon.Data, icon.skill_data);
 				default:
 					return true;
 			}

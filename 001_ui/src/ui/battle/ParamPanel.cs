@@ -71,7 +71,7 @@ namespace ui.battle {
 					// Substring throws.
 					string tex_name = this.limitgauge_bar_img.spriteName.Substring(0, this.limitgauge_bar_img.spriteName.Length - 2 - "_uv_anim".Length);
 					// Pattern 00 while below the cap, 01 once the stat reaches or passes it.
-					int img_pattern = this.limitgauge_bar.rate < 1.0f ? 0 : 1;
+					int img_pattern = this.limitgauge_bar.per < 1.0f ? 0 : 1;
 					string change_tex_name = string.Format(base_fmt, tex_name, img_pattern);
 					// The sprite is reassigned only when the name changes, so an unchanged state
 					// does not reset the sprite.
@@ -321,7 +321,7 @@ namespace ui.battle {
 			m_grailsphr_grp.sphr_img.setData(a_data_o);
 			if (psv_skill != null) {
 				//スキル説明.
-				SetPassiveSkillLabel(StrTable.convTag(TSingleton<global::battle.BattlePluginMgr>.Instance.GetSkillInfo2Explan(psv_skill.condition_id, psv_skill, a_terms_deg)));
+				SetPassiveSkillLabel(StrTable.convTag(TSingleton<global::battle.BattlePluginMgr>.Instance.GetSkillInfo2Explan(psv_skill.explan, psv_skill, a_terms_deg)));
 			}
 			else {
 				// Without a passive skill a fixed table string fills the text instead.
@@ -454,7 +454,7 @@ namespace ui.battle {
 					// The background widens by one icon slot for each icon past its base width, up
 					// to one line of icons.
 					if (listSize * m_cond_list.Count > bgSizeW) {
-						var iconLineMax = buffIconList.itemMaxCount;
+						var iconLineMax = buffIconList.item_count_x;
 						// Example: base width 100, slot 40, five icons with a line max of 4: icons
 						// 3 and 4 each add 40, giving 180, then the loop stops at the line max.
 						for (int i = 0; i < m_cond_list.Count; i++) {
@@ -531,7 +531,7 @@ namespace ui.battle {
 					}
 
 					m_burst_grp.chr_texture.SetTexture(texture);
-				});
+				}, this);
 			}
 		}
 

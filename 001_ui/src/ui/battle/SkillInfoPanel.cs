@@ -101,7 +101,7 @@ namespace ui.battle
 				return;
 			}
 
-			int gimmick_id = TSingleton<BattlesvMgr>.Instance.info.gimmickid;
+			int gimmick_id = TSingleton<BattlesvMgr>.Instance.m_roomcountdown_finish.gimmickid;
 			GimmickSkillCsvData gimmick_skill_csv_data_o = TSingleton<GimmickSkillContainer>.Instance.getData( gimmick_id );
 			if (gimmick_skill_csv_data_o == null)
 			{

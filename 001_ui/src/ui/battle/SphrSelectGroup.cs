@@ -48,7 +48,7 @@ namespace ui.battle
 		}
 
 		/// <summary>
-		/// panel_no indexes ArthurPanelSet.arthur_panels and must be in range for it.
+		/// panel_no indexes ArthurPanelSet.arthurpanels and must be in range for it.
 		/// </summary>
 		public void setGroupData(ARTHUR_TYPE arthur, int panel_no)
 		{
@@ -59,7 +59,7 @@ namespace ui.battle
 			}
 			// With no panel set, the member falls back to NONE, and the icon step below is skipped
 			// when no member data is found.
-			BATTLE5_MEMBER_TYPE type = (!(TMonoBehaviourSingleton<ArthurPanelSet>.self != null)) ? BATTLE5_MEMBER_TYPE.NONE : TMonoBehaviourSingleton<ArthurPanelSet>.self.arthur_panels[panel_no].member;
+			BATTLE5_MEMBER_TYPE type = (!(TMonoBehaviourSingleton<ArthurPanelSet>.self != null)) ? BATTLE5_MEMBER_TYPE.NONE : TMonoBehaviourSingleton<ArthurPanelSet>.self.arthurpanels[panel_no].memberType;
 			MemberData memberData = (!(TSingleton<BattleParamMgr>.self != null)) ? null : TSingleton<BattleParamMgr>.self.getMemberData(type);
 			if (memberData != null && memberData.arthur != null)
 			{

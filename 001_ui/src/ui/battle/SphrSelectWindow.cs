@@ -182,7 +182,7 @@ namespace ui.battle
 			{
 				// The panel index for the member doubles as the index into reservedIcons and
 				// self_group.
-				num = Array.FindIndex<ArthurPanelBase>(TMonoBehaviourSingleton<ArthurPanelSet>.self.arthur_panels, (ArthurPanelBase a) => a.member == member_type);
+				num = Array.FindIndex<ArthurPanelBase>(TMonoBehaviourSingleton<ArthurPanelSet>.self.arthurpanels, (ArthurPanelBase a) => a.memberType == member_type);
 			}
 			if (num >= 0 && this.reservedIcons[num].isOpen)
 			{
@@ -224,7 +224,7 @@ namespace ui.battle
 			{
 				return;
 			}
-			if (this.self_window.isInOut)
+			if (this.self_window.isPlaying)
 			{
 				return;
 			}
@@ -242,10 +242,10 @@ namespace ui.battle
 		{
 			for (int i = 0; i < this.self_group.Length; i++)
 			{
-				ArthurPanelBase arthurPanelBase = (!(TMonoBehaviourSingleton<ArthurPanelSet>.self != null)) ? null : TMonoBehaviourSingleton<ArthurPanelSet>.self.arthur_panels[i];
+				ArthurPanelBase arthurPanelBase = (!(TMonoBehaviourSingleton<ArthurPanelSet>.self != null)) ? null : TMonoBehaviourSingleton<ArthurPanelSet>.self.arthurpanels[i];
 				if (arthurPanelBase != null)
 				{
-					this.self_group[i].setGroupData(arthurPanelBase.arthursType, i);
+					this.self_group[i].setGroupData(arthurPanelBase.iARTHUR_TYPE, i);
 				}
 			}
 			// The animated highlight is shown only when some orb can be used this turn.
@@ -258,7 +258,7 @@ namespace ui.battle
 			if (TMonoBehaviourSingleton<ArthurPanelSet>.self != null)
 			{
 				// Panels are matched by reference to find the matching icon and group index.
-				num = Array.FindIndex<ArthurPanelBase>(TMonoBehaviourSingleton<ArthurPanelSet>.self.arthur_panels, (ArthurPanelBase p) => p == panel);
+				num = Array.FindIndex<ArthurPanelBase>(TMonoBehaviourSingleton<ArthurPanelSet>.self.arthurpanels, (ArthurPanelBase p) => p == panel);
 			}
 			if (num >= 0)
 			{
@@ -269,7 +269,7 @@ namespace ui.battle
 						this.reservedIcons[num].Close(null);
 						// In multi battles, other players' reservations play a select sound; the
 						// local player (USER1) hears none here.
-						if (BattleDefs.isMultiBattle() && panel.member != BATTLE5_MEMBER_TYPE.USER1)
+						if (BattleDefs.isMultiBattle() && panel.memberType != BATTLE5_MEMBER_TYPE.USER1)
 						{
 							Sound.onShotSE(Sound.SE_ID.BATTLE_HAND_SELECT, 1f);
 						}
@@ -278,11 +278,11 @@ namespace ui.battle
 				else
 				{
 					// One-based slot to zero-based data index.
-					this.reservedIcons[num].setReserved(panel.arthursType, (int)slot - 1);
+					this.reservedIcons[num].setReserved(panel.iARTHUR_TYPE, (int)slot - 1);
 					if (!this.reservedIcons[num].isOpen)
 					{
 						this.reservedIcons[num].Open(null);
-						if (BattleDefs.isMultiBattle() && panel.member != BATTLE5_MEMBER_TYPE.USER1)
+						if (BattleDefs.isMultiBattle() && panel.memberType != BATTLE5_MEMBER_TYPE.USER1)
 						{
 							Sound.onShotSE(Sound.SE_ID.BATTLE_HAND_SELECT, 1f);
 						}

@@ -57,8 +57,8 @@ namespace ui.battle
 			// A locked panel, an empty slot (type MAX) or a zero count drops the hold and hides
 			// any tooltip.
 			if (m_is_lock
-				|| item.gimmick_type >= TEAMBATTLE_GIMMICK_TYPE.MAX
-				|| item.now_num <= 0)
+				|| item.type >= TEAMBATTLE_GIMMICK_TYPE.sizeof_TEAMBATTLE_GIMMICK_TYPE
+				|| item.num <= 0)
 			{
 				this.onMouseOut();
 				return;
@@ -76,8 +76,8 @@ namespace ui.battle
 			}
 			TSingleton<SkillInfoPanelMgr>.Instance.setTransform(Global.getAnchor(Global.ANCHOR.R).transform, true, true);
 			TSingleton<SkillInfoPanelMgr>.Instance.setLocalPos(new Vector3((-600), 150, 0));
-			TSingleton<SkillInfoPanelMgr>.Instance.set(item.gimmick_type);
-			TSingleton<SkillInfoPanelMgr>.Instance.show();
+			TSingleton<SkillInfoPanelMgr>.Instance.set(item.type);
+			TSingleton<SkillInfoPanelMgr>.Instance.show(true, BATTLE5_CARD_TYPE.NONE);
 		}
 		public void uiInOut(bool is_in, bool is_finish = false)
 		{
@@ -104,12 +104,12 @@ namespace ui.battle
 			{
 				scriptor.setValue(GIMMICK_ITEM_OBJ_VALUE_NAME, new ScriptorVariableGameObject(m_item_list[idx].gameObject));
 				scriptor.setValue(GIMMICK_ITEM_IDX_VALUE_NAME, new ScriptorVariableInt(idx));
-				scriptor.setValue(GIMMICK_ITEM_NOW_NUM_VALUE_NAME, new ScriptorVariableInt(m_item_list[idx].now_num));
+				scriptor.setValue(GIMMICK_ITEM_NOW_NUM_VALUE_NAME, new ScriptorVariableInt(m_item_list[idx].num));
 				if (TSingleton<BattlesvMgr>.Instance == null)
 				{
 					return;
 				}
-				GimmickPreview preview = TSingleton<BattlesvMgr>.Instance.gimmick_preview;
+				GimmickPreview preview = TSingleton<BattlesvMgr>.Instance.m_gimmick_preview;
 				if (preview == null)
 				{
 					return;
@@ -132,14 +132,14 @@ namespace ui.battle
 			{
 				return false;
 			}
-			GimmickPreview preview = TSingleton<BattlesvMgr>.Instance.gimmick_preview;
+			GimmickPreview preview = TSingleton<BattlesvMgr>.Instance.m_gimmick_preview;
 			if (preview == null)
 			{
 				return false;
 			}
 			// True only when the preview count differs from the shown count, i.e. there is
 			// something to animate.
-			return (m_item_list[idx].now_num != preview.num_list[idx]);
+			return (m_item_list[idx].num != preview.num_list[idx]);
 		}
 		public void notifyGimmickFix(ScriptorBase scriptor, int idx)
 		{
@@ -152,12 +152,12 @@ namespace ui.battle
 			{
 				scriptor.setValue(GIMMICK_ITEM_OBJ_VALUE_NAME, new ScriptorVariableGameObject(m_item_list[idx].gameObject));
 				scriptor.setValue(GIMMICK_ITEM_IDX_VALUE_NAME, new ScriptorVariableInt(idx));
-				scriptor.setValue(GIMMICK_ITEM_NOW_NUM_VALUE_NAME, new ScriptorVariableInt(m_item_list[idx].now_num));
+				scriptor.setValue(GIMMICK_ITEM_NOW_NUM_VALUE_NAME, new ScriptorVariableInt(m_item_list[idx].num));
 				if (TSingleton<BattlesvMgr>.Instance == null)
 				{
 					return;
 				}
-				GimmickFix fix = TSingleton<BattlesvMgr>.Instance.gimmick_fix;
+				GimmickFix fix = TSingleton<BattlesvMgr>.Instance.m_gimmick_fix;
 				if (fix == null)
 				{
 					return;
@@ -179,12 +179,12 @@ namespace ui.battle
 			{
 				return false;
 			}
-			GimmickFix fix = TSingleton<BattlesvMgr>.Instance.gimmick_fix;
+			GimmickFix fix = TSingleton<BattlesvMgr>.Instance.m_gimmick_fix;
 			if (fix == null)
 			{
 				return false;
 			}
-			return (m_item_list[idx].now_num != fix.num_list[idx]);
+			return (m_item_list[idx].num != fix.num_list[idx]);
 		}
 		/// <summary>
 		/// Unlike preview and fix, this takes the type from the item itself and sends a next count
@@ -198,10 +198,10 @@ namespace ui.battle
 				// Has no bounds check, so idx must be a valid slot.
 				scriptor.setValue(GIMMICK_ITEM_OBJ_VALUE_NAME, new ScriptorVariableGameObject(m_item_list[idx].gameObject, false));
 				scriptor.setValue(GIMMICK_ITEM_IDX_VALUE_NAME, new ScriptorVariableInt(idx));
-				scriptor.setValue(GIMMICK_ITEM_NOW_NUM_VALUE_NAME, new ScriptorVariableInt(m_item_list[idx].now_num));
-				scriptor.setValue(GIMMICK_ITEM_BASE_GIMMICK_TYPE_VALUE_NAME, new ScriptorVariableInt((int)m_item_list[idx].gimmick_type));
+				scriptor.setValue(GIMMICK_ITEM_NOW_NUM_VALUE_NAME, new ScriptorVariableInt(m_item_list[idx].num));
+				scriptor.setValue(GIMMICK_ITEM_BASE_GIMMICK_TYPE_VALUE_NAME, new ScriptorVariableInt((int)m_item_list[idx].type));
 				scriptor.setValue(GIMMICK_ITEM_NEXT_NUM_VALUE_NAME, new ScriptorVariableInt(0));
-				scriptor.setValue(GIMMICK_ITEM_PICT_ID_VALUE_NAME, new ScriptorVariableInt(this.getPictID((int)m_item_list[idx].gimmick_type)));
+				scriptor.setValue(GIMMICK_ITEM_PICT_ID_VALUE_NAME, new ScriptorVariableInt(this.getPictID((int)m_item_list[idx].type)));
 			}
 		}
 		public bool checkGimmickPhaseAction(int idx)
@@ -210,14 +210,14 @@ namespace ui.battle
 			{
 				return false;
 			}
-			GimmickAction action = TSingleton<BattlesvMgr>.Instance.gimmick_action;
+			GimmickAction action = TSingleton<BattlesvMgr>.Instance.m_gimmick_action;
 			if (action == null)
 			{
 				return false;
 			}
 			// Compares against the gimmick action counts from the server, not the preview or fix
 			// data.
-			return (m_item_list[idx].now_num != action.num_list[idx]);
+			return (m_item_list[idx].num != action.num_list[idx]);
 		}
 		public void notifyGimmickComeback(int idx)
 		{
@@ -225,7 +225,7 @@ namespace ui.battle
 			{
 				return;
 			}
-			GimmickComeback next = TSingleton<BattlesvMgr>.Instance.gimmick_comeback;
+			GimmickComeback next = TSingleton<BattlesvMgr>.Instance.m_gimmick_comeback;
 			if (next == null)
 			{
 				return;
@@ -236,7 +236,7 @@ namespace ui.battle
 			}
 			// A count of 0 shows the slot as empty by using MAX as the type, whatever type the
 			// server sent.
-			TEAMBATTLE_GIMMICK_TYPE next_gimmick = next.num_list[idx] == 0 ? TEAMBATTLE_GIMMICK_TYPE.MAX : (TEAMBATTLE_GIMMICK_TYPE)next.gimmick_type_list[idx];
+			TEAMBATTLE_GIMMICK_TYPE next_gimmick = next.num_list[idx] == 0 ? TEAMBATTLE_GIMMICK_TYPE.sizeof_TEAMBATTLE_GIMMICK_TYPE : (TEAMBATTLE_GIMMICK_TYPE)next.gimmick_type_list[idx];
 			m_item_list[idx].updateItemIcon(next_gimmick);
 			m_item_list[idx].updateItemNum(next.num_list[idx]);
 		}
@@ -294,7 +294,7 @@ namespace ui.battle
 		/// </summary>
 		int getPictID(int gimmick_type)
 		{
-			GimmickSkillCsvData data = TSingleton<GimmickSkillContainer>.Instance.getData(TSingleton<BattlesvMgr>.Instance.mine_team.gimmickid);
+			GimmickSkillCsvData data = TSingleton<GimmickSkillContainer>.Instance.getData(TSingleton<BattlesvMgr>.Instance.m_roomcountdown_finish.gimmickid);
 			if (data == null)
 			{
 				return 0;

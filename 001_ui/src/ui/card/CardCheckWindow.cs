@@ -35,6 +35,9 @@ namespace ui.card
 
         public event Action onLeftButtonFunc;
 
+        // 決定（左）ボタンで閉じたか。開くたびに false に戻る
+        public bool isSuccess { get; private set; }
+
         public event Action onRightButtonFunc;
 
         protected override bool DoInitialize()
@@ -48,6 +51,7 @@ namespace ui.card
 
         public void Open(OpenMode sellMode, ListType listType)
         {
+            this.isSuccess = false;
             this.Open();
             switch (sellMode)
             {
@@ -164,6 +168,7 @@ namespace ui.card
             // Actions are dispatched only while the window is open.
             if (this.isOpened && (this.onLeftButtonFunc != null))
             {
+                this.isSuccess = true;
                 this.onLeftButtonFunc();
             }
         }

@@ -321,7 +321,7 @@ public class CardInfoWindow
 			// The how-to-get button is hidden for card ids on the exclusion list.
 			can_use_how_to_get_btn = !CardHowToBlackListDataContainer.inst.IsExcludeCard( m_card_id );
 			// 戻りタイプ.
-			how_to_get_type	= decidebtn_type == DECIDEBTN_TYPE.HOWTO_SINGLE ? CardInfoHowToGetCardBtn.OPEN_TYPE.SINGLE_OPEN : CardInfoHowToGetCardBtn.OPEN_TYPE.MODAL_CLOSE;
+			how_to_get_type	= decidebtn_type == DECIDEBTN_TYPE.HOWTO_SINGLE ? CardInfoHowToGetCardBtn.OPEN_TYPE.SINGLE_OPEN : CardInfoHowToGetCardBtn.OPEN_TYPE.CLEAR_DECK_OPEN;
 			break;
 		}
 		CardInfoDecideBtn.inst.gameObject.SetActive( is_use_decide_btn );
@@ -468,7 +468,7 @@ public class CardInfoWindow
 
         if (DeckSl.inst != null)
         {
-            isFusionActive = !DeckSl.inst.IsFusionUnActive;
+            isFusionActive = !DeckSl.inst.IsPartnerDeckView;
         }
         else
         {
@@ -585,7 +585,7 @@ public class CardInfoWindow
 
 		if (CardInfoHowToGetCardBtn.inst != null)
 		{
-			CardInfoHowToGetCardBtn.inst.open_type = how_to_get_type;
+			CardInfoHowToGetCardBtn.inst.openType = how_to_get_type;
 
 			// 排出カードに入っていれば入手方法ボタンを表示
 			CardInfoHowToGetCardBtn.inst.gameObject.SetActive(can_use_how_to_get_btn);
@@ -681,7 +681,7 @@ public class CardInfoWindow
 		{
 			if(TSingleton<TeamBtMgr>.inst != null)
 			{
-				TSingleton<TeamBtMgr>.inst.DeckLimitShowSend();
+				TSingleton<TeamBtMgr>.inst.DeckLimitShowSend(null);
 			}
 		});
 	}
@@ -1389,7 +1389,7 @@ public class CardInfoWindow
 		// ストーリー情報があるか
 		bool isStorySet = StorySubSectionDataContainer.inst.HasSection(card_id);
 		// ストーリー解放状態か
-		bool isStoryOk = HomeNotificationInfoEx.IsSubStoryUnlock(GameMgr.inst.Stage);
+		bool isStoryOk = HomeNotificationInfoEx.IsSubStoryUnlock(GameMgr.inst.NotificationInfo);
 		// カード図鑑で開けるかどうか
 		bool isCollectionOk = CardClMgr.inst.IsUseCardCollection(card_id);
 

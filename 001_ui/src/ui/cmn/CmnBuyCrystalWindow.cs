@@ -166,7 +166,7 @@ namespace ui.cmn
 			gameMgr.onUserInfoCoinReceiveCallback += OnUserInfoCoinReceive;
 			// The current coin count is shown straight away instead of waiting for the next
 			// user-info event.
-			OnUserInfoCoinReceive(gameMgr.UserInfo);
+			OnUserInfoCoinReceive(gameMgr.User);
 			SetBonusTime() ;
 
 			m_galbelia_point_text.gameObject.SetActive(TSingleton<SettingsMgr>.Instance.settings.galbelia);

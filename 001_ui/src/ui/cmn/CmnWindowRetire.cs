@@ -109,7 +109,7 @@ public class CmnWindowRetire : CmnWindowDropBase
 		// The argument 80 is passed to the navi image unchanged; its meaning is defined by
 		// NaviImage.
 		m_navi_img.initialize(80);
-		m_navi_img.setDataFromID(gameMgr.m_PlayerData.navi_type);
+		m_navi_img.setDataFromID(gameMgr.User.navi_type);
 		
 		updateItemList();
 	}

@@ -98,7 +98,7 @@ namespace ui.common
 					// colour it had.
 					if( f )
 					{
-						num.color = num_color;
+						num.num_Color = num_color;
 						for( int j=0; j<objs.Length; j++ )
 						{
 							objs[j].img.color = objs[j].img_color;
@@ -216,7 +216,7 @@ namespace ui.common
 
 		void Awake ()
 		{
-			initialize (20);
+			initialize (20, false);
 			// Forces the first setShow to apply its pattern instead of matching a stale serialized
 			// index.
 			m_skillpower_grp.show_type_idx = -1;
@@ -340,7 +340,7 @@ namespace ui.common
 			}
 
 			// スキル効果値
-			if( m_skill_data.skill_info_param_show_type!=SKILL_INFO_PARAM_SHOW_TYPE.NONE )
+			if( m_skill_data.skill_info_param_show_type!=SKILL_INFO_PARAM_SHOW_TYPE.NULL )
 			{
 				var show_type = m_skill_data.skill_info_param_show_type;
 				var param = (hand_slot!=null)? hand_slot.hand.power : hold.power;
@@ -436,7 +436,7 @@ namespace ui.common
 			}
 
 			// スキル効果値
-			if( m_skill_data.skill_info_param_show_type!=SKILL_INFO_PARAM_SHOW_TYPE.NONE )
+			if( m_skill_data.skill_info_param_show_type!=SKILL_INFO_PARAM_SHOW_TYPE.NULL )
 			{
 				SkillCsvData skill_data = m_skill_data;
 				// A negative power means "unknown": it is looked up from the skill at level lv,
@@ -533,7 +533,7 @@ namespace ui.common
 			m_is_boost = (hand_slot!=null)? hand_slot.hand.isBoost() : hold.isBoost();
 
 			// スキル効果値
-			if( m_skill_data.skill_info_param_show_type!=SKILL_INFO_PARAM_SHOW_TYPE.NONE )
+			if( m_skill_data.skill_info_param_show_type!=SKILL_INFO_PARAM_SHOW_TYPE.NULL )
 			{
 				var show_type = m_skill_data.skill_info_param_show_type;
 				var param = (hand_slot!=null)? hand_slot.hand.power : hold.power;

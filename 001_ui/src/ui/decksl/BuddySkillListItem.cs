@@ -71,7 +71,7 @@ namespace ui.decksl
 			 this
 			);
 
-			cardctrl.ࢾ = parentList;
+			cardctrl.vl = parentList;
 		}
 
 		protected override void OnDestroy()
@@ -120,22 +120,22 @@ namespace ui.decksl
 						return false;
 					}
 					var buddyCsv = TSingleton<BuddyDataContainer>.ࠚ.getBuddyCsvData(buddyInfo.buddyid);
-					var skill = TSingleton<BuddyDataContainer>.ࠚ.GetSkill(buddyCsv, ࢲ);
+					var skill = TSingleton<BuddyDataContainer>.ࠚ.GetSkill(buddyCsv, item_index);
 					var csv = TSingleton<SkillDataContainer>.ࠚ.getPlayerSkillCsvData(skill.skillid);
 
 
 					skillGrp.skillIcon.setImage(skill.genre);
 					// A skill that is set up but not yet reached by level is explained at its
 					// release level and drawn greyed out.
-					if (buddyCsv.skill_id.skills[ࢲ].skillid != 0 && buddyInfo.lv >= skill.release_lv)
+					if (buddyCsv.skill_id.skills[item_index].skillid != 0 && buddyInfo.lv >= skill.release_lv)
 					{
-						skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.ࢉ, csv, buddyInfo.lv);
+						skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.explan, csv, buddyInfo.lv);
 						skillGrp.explanLbl.color = Color.black;
 						skillGrp.skillIcon.setColor(Color.white);
 					}
 					else
 					{
-						skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.ࢉ, csv, skill.release_lv);
+						skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.explan, csv, skill.release_lv);
 						skillGrp.explanLbl.color = offColor;
 						skillGrp.skillIcon.setColor(Color.gray);
 					}
@@ -147,7 +147,7 @@ namespace ui.decksl
 					buddyIcon.gameObject.SetActive(true);
 					skillGrp.skillIcon.gameObject.SetActive(false);
 
-					var buddyInfo = BuddySkillListWindow.Instance.GetBuddyInfo(ࢲ);
+					var buddyInfo = BuddySkillListWindow.Instance.GetBuddyInfo(item_index);
 					if (buddyInfo == null)
 					{
 						return false;
@@ -155,7 +155,7 @@ namespace ui.decksl
 					var buddyCsv = TSingleton<BuddyDataContainer>.ࠚ.getBuddyCsvData(buddyInfo.buddyid);
 					var csv = TSingleton<SkillDataContainer>.ࠚ.getPlayerSkillCsvData(buddyCsv.skill_id.passive_skillid);
 
-					skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.ࢉ, csv, buddyInfo.lv);
+					skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.explan, csv, buddyInfo.lv);
 					buddyIcon.setDataFromBuddyInfo(buddyInfo);
 					buddyIcon.SetVisibleLockIcon(false);
 				}
@@ -193,8 +193,8 @@ namespace ui.decksl
 			skillGrp.explanLbl.transform.localPosition = explanLblPos;
 
 			// 折り返し行で行の高さが低く見える対策.
-			ixj = new Vector3(ixj.x, baseImgH, 0);
-			ixk = ixj;
+			size = new Vector3(size.x, baseImgH, 0);
+			hitsize = size;
 
 			baseImg.transform.localScale = new Vector3(baseImg.transform.localScale.x, baseImgH, 1.0f);
 			base1Img.transform.localScale = new Vector3(base1Img.transform.localScale.x, base1ImgH, 1.0f);

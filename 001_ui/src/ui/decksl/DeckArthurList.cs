@@ -52,16 +52,16 @@ namespace ui.decksl
             {
                 num = 0;
             }
-            if (num2 + m_item_show_count_y > m_item_count_y)
+            if (num2 + m_item_show_count_y > item_count_y)
             {
-                num2 = m_item_count_y - m_item_show_count_y;
+                num2 = item_count_y - m_item_show_count_y;
             }
             if (num2 + m_item_show_count_y > item_count)
             {
                 num2 = 0;
             }
             DynamicListItem[] array = m_items as DynamicListItem[];
-            for (int i = 0; i < m_item_total; i++)
+            for (int i = 0; i < item_show_count; i++)
             {
                 int num5 = num + i % m_item_show_count_x;
                 int num6 = num2 + i / m_item_show_count_x;
@@ -85,7 +85,7 @@ namespace ui.decksl
                     continue;
                 }
                 dynamicListItem.item_index = num7;
-                dynamicListItem.local_pos = (Vector3)(vector + m_patting + m_base_pos) + getScrollPos();
+                dynamicListItem.pos = (Vector3)(vector + m_patting + m_base_pos) + getScrollPos();
                 dynamicListItem.notifyScroll();
                 m_exec_list.Add(dynamicListItem);
             }
@@ -99,7 +99,7 @@ namespace ui.decksl
                 }
                 DynamicListItem item2 = item.item;
                 item2.item_index = m_not_find_index_list[item.idx].item1;
-                item2.local_pos = (Vector3)(m_not_find_index_list[item.idx].item2 + m_patting + m_base_pos) + getScrollPos();
+                item2.pos = (Vector3)(m_not_find_index_list[item.idx].item2 + m_patting + m_base_pos) + getScrollPos();
                 item2.notifyScroll();
                 m_exec_list.Add(item2);
             }
@@ -124,9 +124,9 @@ namespace ui.decksl
             {
                 m_item_index_x = m_item_count_x - 1;
             }
-            if (m_item_index_y >= m_item_count_y)
+            if (m_item_index_y >= item_count_y)
             {
-                m_item_index_y = m_item_count_y - 1;
+                m_item_index_y = item_count_y - 1;
             }
         }
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using common;
-
 using card;
 using ui.common;
 using ui.cardinfo;
@@ -212,7 +210,7 @@ namespace ui.decksl
 					}
 					if (this.index < unlock_slot_num)
 					{
-						if (TSingleton<SimpleSceneMgr>.ࠚ.ijn == SCENE_ID.SCENE_DECK)
+						if ((SCENE_ID)TSingleton<SimpleSceneMgr>.ࠚ.ijn == SCENE_ID.SCENE_DECK)
 						{
 							bool is_active;
 							if (this.isLeader())
@@ -231,7 +229,7 @@ namespace ui.decksl
 							}
 						}
 					}
-					else if (TSingleton<SimpleSceneMgr>.ࠚ.ijn == SCENE_ID.SCENE_DECK)
+					else if ((SCENE_ID)TSingleton<SimpleSceneMgr>.ࠚ.ijn == SCENE_ID.SCENE_DECK)
 					{
 						bool is_next;
 						// Index 0 counts as the next slot to unlock. For other indexes, index - 1
@@ -338,7 +336,7 @@ namespace ui.decksl
 					}
 					if (this.index < unlock_slot_num)
 					{
-						if (TSingleton<SimpleSceneMgr>.ࠚ.ijn == SCENE_ID.SCENE_DECK)
+						if ((SCENE_ID)TSingleton<SimpleSceneMgr>.ࠚ.ijn == SCENE_ID.SCENE_DECK)
 						{
 							bool is_active;
 							if (this.isLeader())
@@ -471,13 +469,13 @@ namespace ui.decksl
 		{
 			if (this.isLeader())
 			{
-				m_leader_icon.setViewTarget(view_target, (m_leader_icon.iwt == view_mode));
-				m_leader_icon.iwt = view_mode;
+				m_leader_icon.setViewTarget(view_target, (m_leader_icon.viewMode == view_mode));
+				m_leader_icon.viewMode = view_mode;
 			}
 			else if (m_card_icon != null)
 			{
-				m_card_icon.setViewTarget(view_target, (m_card_icon.iwo == view_mode));
-				m_card_icon.iwo = view_mode;
+				m_card_icon.setViewTarget(view_target, (m_card_icon.viewMode == view_mode));
+				m_card_icon.viewMode = view_mode;
 			}
 		}
 
@@ -645,13 +643,13 @@ namespace ui.decksl
 				};
 
 				// カード情報表示
-				TMonoBehaviourSingleton<CardInfoWindow>.jcv.set(card_image.ࠁ, false, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.SelectedJobType);
+				TMonoBehaviourSingleton<CardInfoWindow>.jcv.set(card_image.Info, false, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.SelectedJobType);
 				CardInfoWindow.DECIDEBTN_TYPE decide_btn_type = CardInfoWindow.DECIDEBTN_TYPE.FUSION;
 
 				// カード基本情報画面にどこへの遷移するボタンの表示をするか
 				if(not_havecheck == false)
 				{
-					if(DeckSlDefs.isOpenType(OpenType.ClearDeckView) == true && TSingleton<TeamBtMgr>.ࠚ.isNotHaveCard(card_image.ࠁ.cardid) == true)
+					if(DeckSlDefs.isOpenType(OpenType.ClearDeckView) == true && TSingleton<TeamBtMgr>.ࠚ.isNotHaveCard(card_image.Info.cardid) == true)
 					{
 						decide_btn_type = CardInfoWindow.DECIDEBTN_TYPE.HOWTO_SINGLE;
 					}

@@ -70,7 +70,7 @@ namespace ui.decksl {
 			// Each group calls updateItem once it is ready. updateItem returns false until all
 			// three groups have done so.
 			m_cardGroup.initialize( m_parentList, () => { updateItem(); } );
-			m_cardGroup.iyy.OnStateChangedFunc += OnChangeRental;
+			m_cardGroup.RentalToggle.OnStateChangedFunc += OnChangeRental;
 			m_buddyGroup.initialize( m_parentList, () => { updateItem(); } );
 			m_sphereGroup.initialize( m_parentList, () => { updateItem(); } );
 		}
@@ -86,7 +86,7 @@ namespace ui.decksl {
 			} else {
 				// スクロール停止したアイテムのちょうどな位置の時のみマッチアースのアイコンを表示する.
 				// その他のアイテムは常にアイコン非表示.
-				if ( ixt != m_parentList.ixm) {
+				if ( ixt != m_parentList.ItemIndex) {
 					m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ );
 					// Rows other than the centred one stop here, so only that row does the press
 					// reset and the name-edit sync below.
@@ -104,7 +104,7 @@ namespace ui.decksl {
 			if (m_deckNameEdit.selected) {
 				// On the first frame of editing, the field is seeded with the current label. The
 				// flag keeps later frames from overwriting what the user types.
-				if (!m_isInputEdit && !TSingleton<CardMgr>.ࠚ.iec) {
+				if (!m_isInputEdit && !TSingleton<CardMgr>.ࠚ.is_busy) {
 					m_deckNameEdit.value = m_deckNameLabel.text;
 					m_isInputEdit = true;
 				}
@@ -150,11 +150,11 @@ namespace ui.decksl {
 
 			m_selectIcon.gameObject.SetActive( false );
 			if( TSceneBaseBehaviourSingleton<Deck>.ࡎ != null ){
-				if( TSceneBaseBehaviourSingleton<Deck>.ࡎ.ion.isValid() ){
+				if( TSceneBaseBehaviourSingleton<Deck>.ࡎ.CopyDestData.isValid() ){
 					// The selection mark needs the same arthur type and the same deck index as the
 					// Deck scene's current deck.
-					if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ == TSceneBaseBehaviourSingleton<Deck>.ࡎ.ion.arthur_type ){
-						if( ixt == TSceneBaseBehaviourSingleton<Deck>.ࡎ.ion.deck_index ){
+					if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ == TSceneBaseBehaviourSingleton<Deck>.ࡎ.CopyDestData.arthur_type ){
+						if( ixt == TSceneBaseBehaviourSingleton<Deck>.ࡎ.CopyDestData.deck_index ){
 							m_selectIcon.gameObject.SetActive( true );
 						}
 					}
@@ -244,7 +244,7 @@ namespace ui.decksl {
 
 			if (TSingleton<global::battle.BattlePluginMgr>.ࠚ != null)
 			{
-				if (ixt == m_parentList.ixm)
+				if (ixt == m_parentList.ItemIndex)
 				{
 					// Only the centred row passes its deck to the plugin, so the plugin follows
 					// the current selection.
@@ -262,12 +262,12 @@ namespace ui.decksl {
 					m_buddyGroup.setData( deck_info, ࢍ, true );
 					// In this mode the card group is inactive, but this child of it is still
 					// explicitly hidden.
-					m_cardGroup.iyx.SetActive( false );
+					m_cardGroup.DeckNameEditBtn.SetActive( false );
 					break;
 
 				case global::decksl.DISPLAY.Sphere:
 					m_sphereGroup.setData( deck_info, ࢍ, true );
-					m_cardGroup.iyx.SetActive( false );
+					m_cardGroup.DeckNameEditBtn.SetActive( false );
 					break;
 			}
 
@@ -291,11 +291,11 @@ namespace ui.decksl {
 			}
 
 			//パートナーデッキは召喚石表示しない
-			m_cardGroup.iyx.SetActive( false );
+			m_cardGroup.DeckNameEditBtn.SetActive( false );
 
 			if (TSingleton<global::battle.BattlePluginMgr>.ࠚ != null)
 			{
-				if (ixt == m_parentList.ixm)
+				if (ixt == m_parentList.ItemIndex)
 				{
 					TSingleton<global::battle.BattlePluginMgr>.ࠚ.UserSetForSetPartnerDeck(partner_deck_info);
 				}
@@ -312,7 +312,7 @@ namespace ui.decksl {
 					int[] buddy_lvs = new int[]{ };
 					if( partner_deck_info != null && partner_deck_info.buddys != null ){
 						buddy_ids = partner_deck_info.buddys.Select( a => a.buddyid ).ToArray();
-						buddy_lvs = partner_deck_info.buddys.Select( b => b.lv ).ToArray();
+						buddy_lvs = partner_deck_info.buddys.Select( b => (int)b.lv ).ToArray();
 					}
 					// Each id and level array comes from the same buddys list, so both have the
 					// same length as setData expects.
@@ -353,9 +353,9 @@ namespace ui.decksl {
 			{
 				// Only deck editing can turn rental on and off. A refusal from the handler puts
 				// the toggle back to its previous state.
-				if (OnChangeRentalFunc != null && !OnChangeRentalFunc(ixt, toggle.iwf == ui.common.ToggleState.Selected))
+				if (OnChangeRentalFunc != null && !OnChangeRentalFunc(ixt, toggle.selectedState == ui.common.ToggleState.Selected))
 				{
-					if (toggle.iwf == ui.common.ToggleState.Unselected)
+					if (toggle.selectedState == ui.common.ToggleState.Unselected)
 						toggle.SetSelectedFlagNotEvents(ui.common.ToggleState.Selected);
 					else
 						toggle.SetSelectedFlagNotEvents(ui.common.ToggleState.Unselected);
@@ -367,7 +367,7 @@ namespace ui.decksl {
 
 			// Outside deck editing the toggle cannot be cleared; a deselect is turned back into a
 			// select, without events.
-			if (toggle.iwf == ui.common.ToggleState.Unselected)
+			if (toggle.selectedState == ui.common.ToggleState.Unselected)
 				toggle.SetSelectedFlagNotEvents(ui.common.ToggleState.Selected);
 		}
 
@@ -379,7 +379,7 @@ namespace ui.decksl {
 			}
 
 			// 名前の編集期間をせき止める処理.
-			long unlockflag = TSingleton<GameMgr>.ࠚ.ࠓ.unlock_feature_flag;
+			long unlockflag = TSingleton<GameMgr>.ࠚ.NotificationInfo.unlock_feature_flag;
 			ARTHUR_TYPE arthurType = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ;
 
 			// クライアントのロック or
@@ -463,7 +463,7 @@ namespace ui.decksl {
 		{
 			// Sends only when the name actually changed, matches the tracked input text, and
 			// CardMgr is not busy. Otherwise the label is restored.
-			if (ࡋ[ixt] != name && DeckListItem.inputText == name && !TSingleton<CardMgr>.ࠚ.iec)
+			if (ࡋ[ixt] != name && DeckListItem.inputText == name && !TSingleton<CardMgr>.ࠚ.is_busy)
 			{
 				if (ࡱ != null && ixt < ࡱ.Length)
 				{

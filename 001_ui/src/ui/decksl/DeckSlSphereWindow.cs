@@ -217,14 +217,14 @@ namespace ui.decksl
       gameObject.SetActive(false);
 
       CardMgr cmgr = TSingleton<CardMgr>.instance;
-      if(cmgr.is_card_show == true)
+      if(cmgr.is_busy == true)
       {
         // The list opens only after onCardShow reports the card as shown; if it is reported
         // hidden, the window stays closed.
         cmgr.notify_show_recv += onCardShow;
 
         //  カードが表示中でなければ、見えるようにする
-        if(cmgr.is_card_show == false)
+        if(cmgr.is_busy == false)
         {
           cmgr.CardShowSend(null, true, true);
         }
@@ -275,8 +275,8 @@ namespace ui.decksl
       m_data_list.Clear();
 
       // 持っているシルフの一覧生成条件
-      if( mgr.player_info.sphr_infos != null
-      && 0 < mgr.player_info.sphr_infos.Length
+      if( mgr.cardshow_data.sphr_array != null
+      && 0 < mgr.cardshow_data.sphr_array.Length
       && m_deck_info != null
       ) {
         // デッキに装備しているシルフが先頭に来るようにする
@@ -303,9 +303,9 @@ namespace ui.decksl
         {
           // arthur_type is 1-based while is_equip_limit is 0-based; type 1 checks index 0.
           int arthur_equip_type = m_deck_info.arthur_type - 1;
-          for(int i = 0; i < mgr.player_info.sphr_infos.Length; ++i)
+          for(int i = 0; i < mgr.cardshow_data.sphr_array.Length; ++i)
           {
-            SphrInfo    sphr_info      = mgr.player_info.sphr_infos[i];
+            SphrInfo    sphr_info      = mgr.cardshow_data.sphr_array[i];
             SphrCsvData sphr_csv_data  = TSingleton<SphrContainer>.instance.getData(sphr_info.sphrid);
             if(sphr_csv_data != null && sphr_csv_data.is_equip_limit[arthur_equip_type])
             {
@@ -359,7 +359,7 @@ namespace ui.decksl
         // ビューワー モードの時は、自分の名前を設定
         m_deck_name_label.text = StrTable.format(
             StrTable.MAIN_ID.DECK, 0,
-            (int)DeckSl.instance.arthur_type - 1, DeckSl.instance.list_page + 1);
+            (int)DeckSl.instance.SelectedArthurType - 1, DeckSl.instance.SelectedDeckIndex + 1);
       }
       else
       {

@@ -39,7 +39,7 @@ public class DeckSlSphereWindowItem : VariableListItem {
       {
         normal_text.text
           = TSingleton<BattlePluginMgr>.instance.GetSkillInfo2Explan(
-              data.skill_csv_data.info, data.skill_csv_data,
+              data.skill_csv_data.explan, data.skill_csv_data,
               (data.sphr_info != null ? data.sphr_info.lv : 1));
       }
       else
@@ -101,7 +101,7 @@ public class DeckSlSphereWindowItem : VariableListItem {
       {
         passive_text.text
           = TSingleton<BattlePluginMgr>.instance.GetSkillInfo2Explan(
-              data.passive_csv_data.info, data.passive_csv_data,
+              data.passive_csv_data.explan, data.passive_csv_data,
               (data.sphr_info != null ? data.sphr_info.lv : 1));
       }
       else
@@ -190,12 +190,12 @@ public class DeckSlSphereWindowItem : VariableListItem {
   protected override bool updateItem()
   {
     // Rows past the end of the list are reported as unused.
-    if(m_window.data_list.Count <= item_idx)
+    if(m_window.data_list.Count <= item_index)
     {
       return false;
     }
 
-    DeckSlSphereWindow.Data data = m_window.data_list[item_idx];
+    DeckSlSphereWindow.Data data = m_window.data_list[item_index];
 
     bool is_chalice = (data.sphr_csv_data.type == SPHR_TYPE.CHALICE);
     m_normal_text.SetActive(!is_chalice);
@@ -243,9 +243,9 @@ public class DeckSlSphereWindowItem : VariableListItem {
     {
       height = m_normal_text.AdjustTextArea(m_def_base_sprite_scale.y);
     }
-    // The old size is set to the same value so the list sees the new height as already applied.
-    item_size = new UnityEngine.Vector3(item_size.x, height, 0);
-    item_old_size = item_size;
+    // The hit size is set to the same value so the touch area covers the new height.
+    size = new UnityEngine.Vector3(size.x, height, 0);
+    hitsize = size;
     m_base_sprite.transform.localScale = new UnityEngine.Vector3(m_base_sprite.transform.localScale.x, height, 1);
 
     return true;
@@ -289,7 +289,7 @@ public class DeckSlSphereWindowItem : VariableListItem {
 
     // Reads the row's current index at the time of the call, so an icon that arrives late shows
     // whatever data the row holds then.
-    DeckSlSphereWindow.Data data = m_window.data_list[item_idx];
+    DeckSlSphereWindow.Data data = m_window.data_list[item_index];
 
     m_sphere_icon.gameObject.SetActive(data.sphr_csv_data != null);
     if(m_sphere_icon.gameObject.activeSelf)
@@ -308,7 +308,7 @@ public class DeckSlSphereWindowItem : VariableListItem {
   protected void onClick()
   {
     // シルフを装備する
-    m_window.equipSphere(m_window.data_list[item_idx]);
+    m_window.equipSphere(m_window.data_list[item_index]);
   }
 }
 }

@@ -41,7 +41,7 @@ namespace ui.decksl
       // Each result is stored under its requirement index and only coloured its own label; the
       // three results are never combined here.
       bClear[(int)SupportDeckSlotUnlockCsvData.RequirementType.Level]					= csvData.isClearLv( info.lv );
-      bClear[(int)SupportDeckSlotUnlockCsvData.RequirementType.CardCollectionValue]		= csvData.isClearCardCollection( TSingleton<CardClMgr>.instance.gain_equip_param );
+      bClear[(int)SupportDeckSlotUnlockCsvData.RequirementType.CardCollectionValue]		= csvData.isClearCardCollection( TSingleton<CardClMgr>.instance.restoration_num );
       bClear[(int)SupportDeckSlotUnlockCsvData.RequirementType.GameMoney]				= csvData.isClearGold( info.gold );
 
       m_req00_lbl.text = StrTable.format( StrTable.MAIN_ID.DECK, 330, 11, csvData.lv );

@@ -134,8 +134,8 @@ namespace ui.decksl
                     return;
                 }
 
-				global::decksl.DISPLAY l_display = DeckSl.I.display;
-				bool l_info_flg = DeckSl.I.dont_skill_info == false;
+				global::decksl.DISPLAY l_display = DeckSl.I.Display;
+				bool l_info_flg = DeckSl.I.IsPartnerDeckView == false;
 
 				// When the detail window finishes closing, the rows are refreshed so they show any
 				// change made inside it.
@@ -146,7 +146,7 @@ namespace ui.decksl
 				};
 
 
-				TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.I.set(l_card_img.m_id, false, DeckSl.I.fromBonus, DeckSl.I.curDeckNo);
+				TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.I.set(l_card_img.Info, false, DeckSl.I.SelectedArthurType, DeckSl.I.SelectedJobType);
 				switch (l_display)
 				{
 					default:

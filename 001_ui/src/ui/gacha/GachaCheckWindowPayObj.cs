@@ -61,8 +61,8 @@ namespace ui.gacha
                 this.m_coin_icon_right_tex.setImageFromPictID(CrystalIconID); // クリスタルのアイコン画像
                 // The left label shows coin_free and the right label shows coin, both read from
                 // GameMgr at the moment initialize runs; they do not refresh on their own.
-                this.m_coin_num_left_label.text = TSingleton<GameMgr>.Instance.chsi.coin_free.ToString(); // 支払える分
-                this.m_coin_num_right_label.text = TSingleton<GameMgr>.Instance.chsi.coin.ToString(); // 持ってる全部
+                this.m_coin_num_left_label.text = TSingleton<GameMgr>.Instance.User.coin_free.ToString(); // 支払える分
+                this.m_coin_num_right_label.text = TSingleton<GameMgr>.Instance.User.coin.ToString(); // 持ってる全部
             }
             else {
                 this.m_one_group_obj.gameObject.SetActive(true);

@@ -28,7 +28,7 @@ namespace ui.pvp
 			}
 			// The reward type is filled into string 100 of the TEAM_RACE table.
 			m_reward_title.text = string.Format(StrTable.getString(StrTable.MAIN_ID.TEAM_RACE, 100, m_reward_info.type));
-			m_reward_icon.setReward(m_reward_info.reward);
+			m_reward_icon.setReward(m_reward_info.reward, true);
 			return true;
 		}
 	}

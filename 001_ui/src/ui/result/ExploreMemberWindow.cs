@@ -30,20 +30,20 @@ namespace ui.result {
 
 			m_member = GetComponentInChildren<Member>( );
 
-			if( result_mgr.exploreData == null ) {
+			if( result_mgr.res_data == null ) {
 				Debug.Log( "必要なデータが足りません" );
 				return;
 			}
 			
-			if (result_mgr.exploreData.friend.members == null ||
+			if (result_mgr.res_data.friend.members == null ||
 				m_member == null ||
-				result_mgr.exploreData.friend.members.Length <= 0)
+				result_mgr.res_data.friend.members.Length <= 0)
 			{
 				Debug.Log("必要なデータが足りません");
 				return ;
 			}
 
-			m_member.SetData( result_mgr.exploreData.friend.members[ 0 ] );
+			m_member.SetData( result_mgr.res_data.friend.members[ 0 ] );
 
 			m_inout = (UI_InOut)gameObject.GetComponent(typeof(UI_InOut));
 			if (m_inout == null)
@@ -92,7 +92,7 @@ namespace ui.result {
 		/// </summary>
 		private void FpDisp() {
 
-			int fp = TSingleton<ResultMgr>.instance.exploreData != null ? TSingleton<ResultMgr>.instance.exploreData.friend.fp : 0;
+			int fp = TSingleton<ResultMgr>.instance.res_data != null ? TSingleton<ResultMgr>.instance.res_data.friend.fp : 0;
 			if(fp <= 0)
 				return ;
 			
@@ -116,10 +116,10 @@ namespace ui.result {
 			obj.transform.localPosition = new Vector3(0.0f, 0.0f, -1.0f);;
 			
 			// 文章の設定
-			int fp = TSingleton<ResultMgr>.instance.exploreData != null ? TSingleton<ResultMgr>.instance.exploreData.friend.fp : 0;
+			int fp = TSingleton<ResultMgr>.instance.res_data != null ? TSingleton<ResultMgr>.instance.res_data.friend.fp : 0;
 			string text = string.Format(StrTable.getString( 212, 11, 10 ),fp);
 			windowComponent.SetText(text);
-			windowComponent.autoClose = true;
+			windowComponent.attr_DeletedWithAnimationEnd = true;
 		}
 		
 		private void onClickClose()

@@ -108,11 +108,11 @@ namespace ui.result
 				leaderCardIcon.gameObject.SetActive(true);
 				leaderCardIcon.setDataFromID(info.leaderCardId);
 				leaderCardIcon.setFame(info.leaderCardFame);
-				leaderCardIcon.iwo = ui.common.CardIcon20_00.ViewMode.Fame;
+				leaderCardIcon.viewMode = ui.common.CardIcon20_00.ViewMode.Fame;
 				if (0 < info.bonusFameNum)
 				{
 					bonusFameRoot.SetActive(true);
-					bonusFameNum.ࣀ = info.bonusFameNum;
+					bonusFameNum.num = info.bonusFameNum;
 				}
 				else
 				{

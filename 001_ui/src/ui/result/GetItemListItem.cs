@@ -23,7 +23,7 @@ namespace ui.result
 
 		protected override bool updateItem()
 		{
-			ResultMgr.ResultData resultData = TSingleton<ResultMgr>.ࠚ.ijd;
+			ResultMgr.ResultData resultData = TSingleton<ResultMgr>.ࠚ.res_data;
 			if (resultData == null)
 			{
 				return false;

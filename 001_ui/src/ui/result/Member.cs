@@ -125,7 +125,7 @@ namespace ui.result {
 		 */
 		private	 void	SetName( string name ) {
 			// The local player's own row shows a fixed table string in place of the name.
-			if( UserInfo.userid == TSingleton< GameMgr >.getInstance().playerID ) {
+			if( UserInfo.userid == TSingleton< GameMgr >.getInstance().User.userid ) {
 				m_name.text = StrTable.getString( StrTable.MAIN_ID.DECK, 200 );
 			} else {
 				m_name.text = name;

@@ -82,20 +82,20 @@ namespace ui.result
 
 			var resultMgr = TSingleton<ResultMgr>.Instance;
 
-			if( resultMgr.teamBattleResultData != null
-			 && resultMgr.teamBattleResultData.friend.members != null 
-			 && resultMgr.teamBattleResultData.friend.members.Length == m_member.Length)
+			if( resultMgr.res_data != null
+			 && resultMgr.res_data.friend.members != null 
+			 && resultMgr.res_data.friend.members.Length == m_member.Length)
 			{
 				bool is_try_set_follow_add = false;
 				for(int i =0; i < m_member.Length; i++)
 				{
-					m_member[i].SetData(resultMgr.teamBattleResultData.friend.members[i]);
-					if(resultMgr.teamBattleResultData.friend.members[i].state == (int)FRIEND_STATE.OTHER)
+					m_member[i].SetData(resultMgr.res_data.friend.members[i]);
+					if(resultMgr.res_data.friend.members[i].state == (int)FRIEND_STATE.OTHER)
 					{
 						is_try_set_follow_add = true;
 					}
 
-					if(resultMgr.teamBattleResultData.friend.members[i].state != (int)FRIEND_STATE.MYSELF)
+					if(resultMgr.res_data.friend.members[i].state != (int)FRIEND_STATE.MYSELF)
 					{
 						m_is_all_self = false;
 					}
@@ -258,7 +258,7 @@ namespace ui.result
 		void FpDisp()
 		{
 			// 1Pだけ表示
-			int fp = TSingleton<ResultMgr>.Instance.teamBattleResultData != null?  TSingleton<ResultMgr>.Instance.teamBattleResultData.friend.fp : 0;
+			int fp = TSingleton<ResultMgr>.Instance.res_data != null?  TSingleton<ResultMgr>.Instance.res_data.friend.fp : 0;
 			// A belt is shown only when the earned FP is positive.
 			if(fp<=0)
 				return;
@@ -283,7 +283,7 @@ namespace ui.result
 			// z of -1 puts the belt in front of this window.
 			obj.transform.localPosition = new Vector3(0, 0, -1);
 
-			int fp = TSingleton<ResultMgr>.Instance.teamBattleResultData != null?  TSingleton<ResultMgr>.Instance.teamBattleResultData.friend.fp : 0;
+			int fp = TSingleton<ResultMgr>.Instance.res_data != null?  TSingleton<ResultMgr>.Instance.res_data.friend.fp : 0;
 		
 			string str = string.Format( StrTable.getString(212, 10, 10)
 			                           ,fp

@@ -222,7 +222,7 @@ namespace ui.story{
 				this.is_downloading = true;
 
 				// ダウンロード開始
-				ServiceLocator<SoundMgr>.Instance.m_dl_file_list	= new System.Collections.Generic.List<string>(){ dl_name };
+				ServiceLocator<SoundMgr>.Instance.downloadSoundCpkList	= new System.Collections.Generic.List<string>(){ dl_name };
 				ServiceLocator<SoundMgr>.Instance.startSoundCpkDownload();
 			});
 		}
@@ -237,7 +237,7 @@ namespace ui.story{
 			if( gm.m_download ) {	//ダウンロード中
 				// Progress is scaled to the bar maximum, and values above 100 are skipped so the
 				// label never shows more than 100.
-				float percentage = (float)( gm.getProgress() * this.downloadBar.maximum );
+				float percentage = (float)( gm.getProgress() * this.downloadBar.max );
 				if( percentage <= 100 ) {
 					this.downloadBar.setValue(percentage);
 					this.downloadPerLbl.text = StrTable.format( StrTable.MAIN_ID.STORY, 80, 0, Mathf.Floor(percentage).ToString() );
@@ -248,7 +248,7 @@ namespace ui.story{
 
 				//done
 				TSceneBaseBehaviourSingleton<StoryMenu>.Instance.showMessageBelt( StoryMenu.MSG_TYPE.DL_FINISH );
-				if( downloadObject.current_state == 0 ) {
+				if( downloadObject.animation_state == UI_InOut.ANIMATION.In ) {
 					Dbg.Log("downloadObject ChangeInOut Out");
 					this.downloadObject.ChangeInOut(UI_InOut.ANIMATION.Out,null);
 				}

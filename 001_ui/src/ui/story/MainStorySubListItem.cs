@@ -219,7 +219,7 @@ namespace ui.story
 
             cmnWindow.SetTitleText(StrTable.getString(StrTable.MAIN_ID.STORY, 10, 20));
             cmnWindow.SetBodyText(StrTable.convTag(data.unlock_text));
-            cmnWindow.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.WINDOW, 0, 12));
+            cmnWindow.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 12));
 
         }
 

@@ -30,7 +30,7 @@ namespace ui.story
 		public bool initialize()
 		{
 			if( TSingleton<NaviDataContainer>.Instance == null ||
-				!TSingleton<NaviDataContainer>.Instance.is_initialized )
+				!TSingleton<NaviDataContainer>.Instance.initialized )
 			{
 				// OnOpen runs only after the navi data has loaded; on failure the screen stays
 				// closed and only an error is logged.
@@ -58,7 +58,7 @@ namespace ui.story
 		{
 			TMonoBehaviourSingleton<StMainSl_Waiting>.Instance.GetComponent<UI_InOut>().ChangeInOut(UI_InOut.ANIMATION.In,null);
 
-			int navi_id = TSingleton<GameMgr>.Instance.m_main_player_data.navi_type;
+			int navi_id = TSingleton<GameMgr>.Instance.User.navi_type;
 
 			//ナビ取得
 			m_navi_img.initialize(80);
@@ -66,8 +66,8 @@ namespace ui.story
 
 			//コメントセット
 			m_comment_lbl.text = string.Empty;
-			if( m_navi_img.navi_data != null ) {
-				m_comment_lbl.text = StrTable.convTag( m_navi_img.navi_data.GetCommentText( NaviCommentCsvData.COMMENT_TYPE.STORY_WAIT ) );
+			if( m_navi_img.data != null ) {
+				m_comment_lbl.text = StrTable.convTag( m_navi_img.data.GetCommentText( NaviCommentCsvData.COMMENT_TYPE.STORY_WAIT ) );
 			}
 		}
 	}

@@ -153,7 +153,7 @@ namespace ui.story
 		}
 
 		// 操作できない状態ならばスルー.
-		if (isOperate == false)
+		if (isStateIdle == false)
 		{
 			return;
 		}
@@ -184,7 +184,7 @@ namespace ui.story
 		}
 
 		// 操作できない状態ならばスルー.
-		if (isOperate == false)
+		if (isStateIdle == false)
 		{
 			return;
 		}

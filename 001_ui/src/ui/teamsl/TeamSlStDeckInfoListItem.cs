@@ -173,7 +173,7 @@ namespace ui.teamsl
                 {
                     col.enabled = false;
                 }
-                m_leader_icon.iwo = CardIcon20_00.ViewMode.Rarity;
+                m_leader_icon.viewMode = CardIcon20_00.ViewMode.Rarity;
                 updateItem();
             }, this);
         }
@@ -247,7 +247,7 @@ namespace ui.teamsl
                     if (card_info != null)
                     {
                         m_leader_icon.gameObject.SetActive(true);
-                        m_leader_icon.iwo = CardIcon20_00.ViewMode.Rarity;
+                        m_leader_icon.viewMode = CardIcon20_00.ViewMode.Rarity;
                         m_leader_icon.setDataFromCardInfo(card_info);
                     }
                 }

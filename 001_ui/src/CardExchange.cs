@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using card_filtersort;
+
+/// <summary>
+/// カード交換所シーン。表示中の交換所の情報と、交換に使うカードの選択を持つ。
+/// シーンが読み込まれていない間は instance が null のままになる。
+/// </summary>
+public class CardExchange : TSceneBaseBehaviourSingleton<CardExchange>
+{
+	/// <summary>
+	/// 交換に使うカードの選択（ユニークID）
+	/// </summary>
+	public class WorkCardExchange
+	{
+		private List<long> m_select_uniqids = new List<long>();
+
+		public List<long> selectUniqueIDs
+		{
+			get { return m_select_uniqids; }
+		}
+
+		// 選択から外す（ロックされたカードなど）
+		public void RemoveSelectUniqueID(long uniqid)
+		{
+			m_select_uniqids.RemoveAll(a => a == uniqid);
+		}
+	}
+
+	/// <summary>
+	/// 表示中の交換所の基本データ
+	/// </summary>
+	public class ShopBaseData
+	{
+		public List<FILTER_CONFIG> m_all_str_filter_flg = new List<FILTER_CONFIG>();	// 交換所のカード一覧に掛けるフィルター
+	}
+
+	/// <summary>
+	/// 表示中の交換所
+	/// </summary>
+	public class CardExchangeInfo
+	{
+		public proto.TradeShopInfo2 trade_shop;
+	}
+
+	public WorkCardExchange workCardExchange = new WorkCardExchange();
+	public ShopBaseData shopBaseData_ = new ShopBaseData();
+	public CardExchangeInfo _cardExchangeInfo = new CardExchangeInfo();
+}
