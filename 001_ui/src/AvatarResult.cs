@@ -100,7 +100,7 @@ public class AvatarResult : SceneBaseBehaviour
 	{
 		close ();
 		{
-			SimpleSceneMgr.instance.setNextSceneID ((int)SCENE_ID.SCENE_AVATAR_RESULT_PBOX, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true);
+			SimpleSceneMgr.instance.setNextSceneID ((int)SCENE_ID.SCENE_PRESENT, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true);
 		}
 	}
 }

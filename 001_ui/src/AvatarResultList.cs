@@ -6,7 +6,7 @@ public class AvatarResultList : UI_InOutObject {
 		var instance = TSingleton<AvatarMgr>.getInstance();
 		// Item count comes straight from the current result rewards; the picker is reset to the
 		// first entry each time.
-		m_picker.setItemCount(instance.module_result.result_rewards.Length, true);
+		m_picker.setItemCount(instance.buy_res.result_rewards.Length, true);
 		m_picker.setItemIndex(0, false);
 		m_picker.updateItems();
 	}

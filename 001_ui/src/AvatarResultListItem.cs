@@ -4,31 +4,31 @@ using battle;
 
 public class AvatarResultListItem : ui.common.DynamicPickerItem {
 	/// <summary>
-	/// Returns false while any source is missing or cur_idx is past the reward array, so pooled
+	/// Returns false while any source is missing or index is past the reward array, so pooled
 	/// items beyond the count draw nothing.
 	/// </summary>
 	protected override bool updateItem() {
 		if (TSingleton<AvatarMgr>.getInstance() == null) {
 			return false;
 		}
-		if (TSingleton<AvatarMgr>.getInstance().module_result == null) {
+		if (TSingleton<AvatarMgr>.getInstance().buy_res == null) {
 			return false;
 		}
-		if (TSingleton<AvatarMgr>.getInstance().module_result.result_rewards == null) {
+		if (TSingleton<AvatarMgr>.getInstance().buy_res.result_rewards == null) {
 			return false;
 		}
 		// 报酬情報
-		if (TSingleton<AvatarMgr>.getInstance().module_result.result_rewards.Length <= cur_idx) {
+		if (TSingleton<AvatarMgr>.getInstance().buy_res.result_rewards.Length <= index) {
 			return false;
 		}
 		if (TSingleton<BattlePluginMgr>.getInstance() == null) {
 			return false;
 		}
 
-		var reward_info = TSingleton<AvatarMgr>.getInstance().module_result.result_rewards[cur_idx].reward;
+		var reward_info = TSingleton<AvatarMgr>.getInstance().buy_res.result_rewards[index].reward;
 		m_name_label.text = Reward.getName(reward_info);
 		m_text_label.text = Reward.getDescription(reward_info);
-		m_reward_icon.setReward(reward_info);
+		m_reward_icon.setReward(reward_info, true);
 
 		// Sphere rewards need skill parameters cached before the panel can show; every other type
 		// hides the sphere panel.

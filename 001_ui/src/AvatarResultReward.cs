@@ -18,7 +18,7 @@ public class AvatarResultReward : UI_InOutObject {
 	/// Any click while a reward is shown advances to the next one.
 	/// </summary>
 	protected void Update() {
-		if (isOpen() && TSingleton<InputMgr>.getInstance().isClick()) {
+		if (isOpen && TSingleton<InputMgr>.getInstance().isClick()) {
 			open(m_idx+1);
 		}
 	}
@@ -51,8 +51,8 @@ public class AvatarResultReward : UI_InOutObject {
 		ServiceLocator<FileLoader>.instance.removeCallback(this);
 		// 開始
 		m_idx = idx;
-		if (idx < TSingleton<AvatarMgr>.getInstance().module_result.result_rewards.Length) {
-			var reward = TSingleton<AvatarMgr>.getInstance().module_result.result_rewards[idx];
+		if (idx < TSingleton<AvatarMgr>.getInstance().buy_res.result_rewards.Length) {
+			var reward = TSingleton<AvatarMgr>.getInstance().buy_res.result_rewards[idx];
 			var item_name = string.Empty;
 			var pict_id = string.Empty;
 

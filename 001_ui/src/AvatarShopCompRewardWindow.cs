@@ -47,7 +47,7 @@ public class AvatarShopCompRewardWindow : CmnWindowBase {
 		var reward = a_reward_data.getRewardInfo();
 		m_name_label.text = Reward.getName(reward);
 		m_text_label.text = Reward.getDescription(reward);
-		m_reward_icon.setReward(reward);
+		m_reward_icon.setReward(reward, true);
 		m_scale_obj.SetActive(false);
 		Open();
 	}

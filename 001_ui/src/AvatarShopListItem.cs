@@ -142,7 +142,7 @@ public class AvatarShopListItem : ui.common.DynamicPickerItem
 						possession = TSingleton<GameMgr>.instance.User.fp;
 						break;
 					case PAY_TYPE.COIN:
-						possession = TSingleton<GameMgr>.instance.platinumCoin;
+						possession = TSingleton<GameMgr>.instance.TotalCoin;
 						break;
 					case PAY_TYPE.SECURE_COIN:
 						possession = TSingleton<GameMgr>.instance.User.coin;

@@ -58,7 +58,7 @@ public class AvatarShopPurchaseListItem : ui.common.DynamicPickerItem
 						break;
 					case PAY_TYPE.COIN:
 						need_item.type = (int)REWARD_TYPE.COIN;
-						possession = TSingleton<GameMgr>.instance.platinumCoin;
+						possession = TSingleton<GameMgr>.instance.TotalCoin;
 						break;
 					case PAY_TYPE.SECURE_COIN:
 						// Both coin kinds share the COIN icon; only the owned amount differs.
@@ -77,7 +77,7 @@ public class AvatarShopPurchaseListItem : ui.common.DynamicPickerItem
 				}
 				
 
-				m_need_items[i].reward_icon.setReward(need_item);
+				m_need_items[i].reward_icon.setReward(need_item, false);
 				m_need_items[i].num_label.text = string.Format("x{0:D}", sales.sales[i].price);
 				m_need_items[i].possession_label.text = StrTable.format(StrTable.MAIN_ID.AVATAR, 105, 0, possession);
 			}	

@@ -144,7 +144,7 @@ public class AvatarShopPurchaseWindow : CmnWindowBase
 					possession = TSingleton<GameMgr>.instance.User.fp;
 					break;
 				case PAY_TYPE.COIN:
-					possession = TSingleton<GameMgr>.instance.platinumCoin;
+					possession = TSingleton<GameMgr>.instance.TotalCoin;
 					break;
 				case PAY_TYPE.SECURE_COIN:
 					possession = TSingleton<GameMgr>.instance.User.coin;
@@ -272,7 +272,7 @@ public class AvatarShopPurchaseWindow : CmnWindowBase
 						possession = TSingleton<GameMgr>.instance.User.fp;
 						break;
 					case PAY_TYPE.COIN:
-						possession = TSingleton<GameMgr>.instance.platinumCoin;
+						possession = TSingleton<GameMgr>.instance.TotalCoin;
 						break;
 					case PAY_TYPE.SECURE_COIN:
 						possession = TSingleton<GameMgr>.instance.User.coin;

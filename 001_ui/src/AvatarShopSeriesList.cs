@@ -53,7 +53,7 @@ public class AvatarShopSeriesList : UI_InOutObject
 	public void onClickSeries(int seriesId)
 	{
 		// Does nothing unless the current scene is the avatar shop.
-		AvatarShop shop = TSingleton<scene.SimpleSceneMgr>.instance.currentScene as AvatarShop;
+		AvatarShop shop = TSingleton<scene.SimpleSceneMgr>.instance.nowScene as AvatarShop;
 		if (shop == null)
 		{
 			return;

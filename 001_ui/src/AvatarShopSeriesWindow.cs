@@ -75,7 +75,7 @@ public class AvatarShopSeriesWindow : CmnWindowBase
 			m_parts[i].setEnable(false);
 		}
 
-		foreach (int parts_id in m_open_data.series_comp_csv_data.partsids)
+		foreach (int parts_id in m_open_data.series_comp_csv_data.valid_parts_ids)
 		{
 			AvatarPartsCsvData data = TSingleton<AvatarPartsContainer>.instance.getData(parts_id);
 			for (int i = 0; i < Const.AVATAR_PARTS_SERIES_PARTSID_MAX; i++)
@@ -131,7 +131,7 @@ public class AvatarShopSeriesWindow : CmnWindowBase
 			if (m_comp_reward[i].gameobject.activeSelf)
 			{
 				m_comp_reward[i].reward_data = reward_data;
-				m_comp_reward[i].reward_icon.setReward(reward_data.getRewardInfo());
+				m_comp_reward[i].reward_icon.setReward(reward_data.getRewardInfo(), true);
 			}
 		}
 	}

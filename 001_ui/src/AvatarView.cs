@@ -47,17 +47,17 @@ public class AvatarView : SceneBaseBehaviour
 		ARTHUR_TYPE type2 = type;
 		Vector3 position2 = position;
 		Quaternion rotation2 = rotation;
-		TSingleton<chr.ChrLoader>.instance.LoadPlayerModelAsync(type2, 0, null, isAutLoop: true, delegate(battle.CharaModel model)
+		TSingleton<chr.ChrLoader>.instance.LoadPlayerModelAsync(type2, 0, null, waitComplete: true, delegate(battle.CharaModel model)
 		{
-			GameObject gameObject = chr.Extension.Find(model.rootObject, "chr_shadow");
+			GameObject gameObject = chr.Extension.Find(model.ModelObject, "chr_shadow");
 			if (gameObject != null)
 			{
 				gameObject.SetActive(value: false);
 			}
-			model.rootObject.name = type2.ToString();
-			model.rootObject.transform.position = position2;
-			model.rootObject.transform.rotation = rotation2;
-			Animation component = model.charaObject.GetComponent<Animation>();
+			model.ModelObject.name = type2.ToString();
+			model.ModelObject.transform.position = position2;
+			model.ModelObject.transform.rotation = rotation2;
+			Animation component = model.CharaChrModel.gameObject.GetComponent<Animation>();
 			// Every clip is set to play once, so the model stops after the wait motion instead of
 			// looping.
 			foreach (AnimationState item in component)

@@ -325,7 +325,7 @@ public class BannerCache : TSingleton<BannerCache> {
     // first get null so that waiters are not left hanging.
     m_load = false;
 
-    var id = (scene.SCENE_ID)scene.SimpleSceneMgr.instance.now_scene;
+    var id = (scene.SCENE_ID)scene.SimpleSceneMgr.instance.nowSceneID;
     switch( id ){
       case scene.SCENE_ID.SCENE_HOME: //探索を抜けた時
         Dbg.LogWarning( "BannerCache.OnChangeScene: 残りのロードリクエストを失敗で返す" );

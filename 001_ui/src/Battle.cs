@@ -13,8 +13,8 @@ public class Battle : SceneBaseBehaviour
 
     protected override void Awake()
     {
-        var mode = (BATTLE5_MODE)TSingleton<SimpleSceneMgr>.Instance.battle_mode;
-        bool is_swap = TSingleton<SimpleSceneMgr>.Instance.swap_mode != 0L;
+        var mode = (BATTLE5_MODE)TSingleton<SimpleSceneMgr>.Instance.nowPageID;
+        bool is_swap = TSingleton<SimpleSceneMgr>.Instance.nowPageData != 0L;
         // The 2D camera is used only in swap mode, and the 3D camera is used otherwise.
         bool is_swap_battle_3d = is_swap && true;
         m_cam_2d.gameObject.SetActive(is_swap_battle_3d);
@@ -36,16 +36,16 @@ public class Battle : SceneBaseBehaviour
 
         // The current rate is saved so OnDestroy can put it back. The field starts at 30 in case
         // Awake never runs.
-        m_old_target_framerate = Global.targetFrameRate;
+        m_old_target_framerate = Global.TARGET_FRAME_RATE;
 
         base.Awake();
     }
 
     protected override void OnDestroy()
     {
-        // Bit 4 of touch_mode skips the speed reset and the speed save. A missing GameMgr counts
+        // Bit 4 of the tutorial flag skips the speed reset and the speed save. A missing GameMgr counts
         // as the bit being clear.
-        if (TSingleton<GameMgr>.Instance == null || (TSingleton<GameMgr>.Instance.touch_mode & 4L) == 0L)
+        if (TSingleton<GameMgr>.Instance == null || (TSingleton<tutorial.TutorialMgr>.Instance.flag & 4L) == 0L)
         {
             if (TMonoBehaviourSingleton<App>.Instance != null)
             {
@@ -62,7 +62,7 @@ public class Battle : SceneBaseBehaviour
 
         // The result manager is kept when the next scene id is 12, so that scene can still read
         // the results.
-        if (TSingleton<SimpleSceneMgr>.Instance.next_scene_id != 12 && TSingleton<ResultMgr>.Instance != null)
+        if (TSingleton<SimpleSceneMgr>.Instance.nextSceneID != 12 && TSingleton<ResultMgr>.Instance != null)
         {
             TSingleton<ResultMgr>.Instance.release();
         }
@@ -100,7 +100,7 @@ public class Battle : SceneBaseBehaviour
             }
         }
 
-        Global.targetFrameRate = m_old_target_framerate;
+        Global.TARGET_FRAME_RATE = m_old_target_framerate;
         battle.BattleDefs.setSelfMemberType(BATTLE5_MEMBER_TYPE.NONE);
         battle.BattleDefs.setPlayerMemberType(BATTLE5_MEMBER_TYPE.NONE);
         base.OnDestroy();
@@ -108,13 +108,13 @@ public class Battle : SceneBaseBehaviour
 
     public override void notifyBeginScene()
     {
-        if (!TSingleton<BattleMgr>.Instance.swap_mode)
+        if (!TSingleton<BattleMgr>.Instance.is2D)
         {
             // The frame rate is capped at 30 only for the 3D battle, which is not swap mode.
-            Global.targetFrameRate = TARGET_FRAMERATE_3D;
+            Global.TARGET_FRAME_RATE = TARGET_FRAMERATE_3D;
         }
 
-        if (TSingleton<GameMgr>.Instance != null && (TSingleton<GameMgr>.Instance.touch_mode & 4L) == 0L)
+        if (TSingleton<GameMgr>.Instance != null && (TSingleton<tutorial.TutorialMgr>.Instance.flag & 4L) == 0L)
         {
             if (IsSoloBattleMode())
             {
@@ -154,7 +154,7 @@ public class Battle : SceneBaseBehaviour
             return false;
         }
 
-        var mode = (BATTLE5_MODE)TSingleton<SimpleSceneMgr>.Instance.battle_mode;
+        var mode = (BATTLE5_MODE)TSingleton<SimpleSceneMgr>.Instance.nowPageID;
         switch (mode)
         {
             case BATTLE5_MODE.EXPLORE:

@@ -576,7 +576,7 @@ public class BattleDirection2D : BattleDirectionBase {
 								scriptor.setValue(DIRECT_CARD_ICON_VALUE_NAME + "0", new ScriptorVariableGameObject(select_card.icon.gameObject, false));
 								scriptor.setValue(DIRECT_SKILL_MAT_VALUE_NAME, new ScriptorVariableInt(1));
 							}else {
-								scriptor.setValue(DIRECT_HOLD_BTN_VALUE_NAME, new ScriptorVariableGameObject(arthur_panel.hold_btn, false));
+								scriptor.setValue(DIRECT_HOLD_BTN_VALUE_NAME, new ScriptorVariableGameObject(arthur_panel.SwitchHoldBtn, false));
 								scriptor.setValue(DIRECT_SKILL_MAT_VALUE_NAME, new ScriptorVariableInt(3));
 							}
 						}
@@ -717,7 +717,7 @@ public class BattleDirection2D : BattleDirectionBase {
 								scriptor.setValue(DIRECT_CARD_ICON_VALUE_NAME + "0", new ScriptorVariableGameObject(select_card.icon.gameObject, false));
 								scriptor.setValue(DIRECT_SKILL_MAT_VALUE_NAME, new ScriptorVariableInt(2));
 							}else {
-								scriptor.setValue(DIRECT_HOLD_BTN_VALUE_NAME, new ScriptorVariableGameObject(arthur_panel.hold_btn, false));
+								scriptor.setValue(DIRECT_HOLD_BTN_VALUE_NAME, new ScriptorVariableGameObject(arthur_panel.SwitchHoldBtn, false));
 								scriptor.setValue(DIRECT_SKILL_MAT_VALUE_NAME, new ScriptorVariableInt(4));
 							}
 						}
@@ -838,7 +838,7 @@ public class BattleDirection2D : BattleDirectionBase {
 						scriptor.setValue(DIRECT_IS_BOOST_VALUE_NAME, new ScriptorVariableInt((boost_flag != 0) ? 1 : 0));
 						scriptor.setValue(DIRECT_IS_COUNTER_VALUE_NAME, new ScriptorVariableInt((m_skilldirection.skill_csvdata.isDelay()) ? 1 : 0));
 						if (arthur_panel != null) {
-							scriptor.setValue(DIRECT_HOLD_BTN_VALUE_NAME, new ScriptorVariableGameObject(arthur_panel.hold_btn, false));
+							scriptor.setValue(DIRECT_HOLD_BTN_VALUE_NAME, new ScriptorVariableGameObject(arthur_panel.SwitchHoldBtn, false));
 							scriptor.setValue(DIRECT_SKILL_MAT_VALUE_NAME, new ScriptorVariableInt(5));
 						}
 						scriptor.setValue(DIRECT_CARD_TYPE_VALUE_NAME, new ScriptorVariableInt((int)card_type));

@@ -834,7 +834,7 @@ public class BattleDirection3D : BattleDirectionBase
 						direct.setValue(DIRECT_SKILL_MAT_VALUE_NAME, new ScriptorVariableInt(1));		//-1:ハンド.
 					}
 					else {
-						direct.setValue(DIRECT_HOLD_BTN_VALUE_NAME, new ScriptorVariableGameObject(panel12.m_holdBtn, false));
+						direct.setValue(DIRECT_HOLD_BTN_VALUE_NAME, new ScriptorVariableGameObject(panel12.SwitchHoldBtn, false));
 						direct.setValue(DIRECT_SKILL_MAT_VALUE_NAME, new ScriptorVariableInt(3));		//-3:ホールドボタン.
 					}
 				}
@@ -990,7 +990,7 @@ public class BattleDirection3D : BattleDirectionBase
 						direct.setValue(DIRECT_SKILL_MAT_VALUE_NAME, new ScriptorVariableInt(2));		//-2:スフィア.
 					}
 					else {
-						direct.setValue(DIRECT_HOLD_BTN_VALUE_NAME, new ScriptorVariableGameObject(panel14.m_holdBtn, false));
+						direct.setValue(DIRECT_HOLD_BTN_VALUE_NAME, new ScriptorVariableGameObject(panel14.SwitchHoldBtn, false));
 						direct.setValue(DIRECT_SKILL_MAT_VALUE_NAME, new ScriptorVariableInt(4));		//-4:ホールドボタン.
 					}
 				}
@@ -1083,7 +1083,7 @@ public class BattleDirection3D : BattleDirectionBase
 				direct.setValue(DIRECT_IS_COUNTER_VALUE_NAME, new ScriptorVariableInt(m_skilldirection.skill_csvdata.isDelay() ? 1 : 0));
 
 				if (panel15 != null) {
-					direct.setValue(DIRECT_HOLD_BTN_VALUE_NAME, new ScriptorVariableGameObject(panel15.m_holdBtn, false));
+					direct.setValue(DIRECT_HOLD_BTN_VALUE_NAME, new ScriptorVariableGameObject(panel15.SwitchHoldBtn, false));
 					direct.setValue(DIRECT_SKILL_MAT_VALUE_NAME, new ScriptorVariableInt(5));		//-5:ホールドボタン.
 				}
 

@@ -536,18 +536,18 @@ public abstract partial class BattleDirectionBase
 		{
 			ui.battle.Enemy enemy = TMonoBehaviourSingleton<ui.battle.EnemySet>.Instance.enemyList[i];
 			enemy.gameObject.SetActive(true);
-			if (null != enemy.enhpPanel)
+			if (null != enemy.hpset)
 			{
-				enemy.enhpPanel.gameObject.SetActive(true);
-				if (enemy.bossEff)
+				enemy.hpset.gameObject.SetActive(true);
+				if (enemy.is_boss)
 				{
-					enemy.enhpPanel.GetComponent<Animation>().Stop();
-					enemy.enhpPanel.GetComponent<Animation>().Play((!enemy.dualMode) ? BattleDirectionBase.ENHP_IN00_ANIM_NAME : BattleDirectionBase.ENHPL_IN00_ANIM_NAME);
+					enemy.hpset.GetComponent<Animation>().Stop();
+					enemy.hpset.GetComponent<Animation>().Play((!enemy.dualMode) ? BattleDirectionBase.ENHP_IN00_ANIM_NAME : BattleDirectionBase.ENHPL_IN00_ANIM_NAME);
 				}
 				else
 				{
-					enemy.enhpPanel.GetComponent<Animation>().Stop();
-					enemy.enhpPanel.GetComponent<Animation>().Play();
+					enemy.hpset.GetComponent<Animation>().Stop();
+					enemy.hpset.GetComponent<Animation>().Play();
 				}
 			}
 		}

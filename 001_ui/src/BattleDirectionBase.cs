@@ -352,7 +352,7 @@ public abstract partial class BattleDirectionBase
 		this.m_direct_list.Clear();
 		this.m_step = BattleDirectionBase.STEP.NONE;
 		// Nothing further happens once the battle manager reports that no battle is running.
-		if (!TSingleton<BattleMgr>.Instance.battleFunction.IsBattle)
+		if (!TSingleton<BattleMgr>.Instance.isBattle)
 		{
 			return;
 		}

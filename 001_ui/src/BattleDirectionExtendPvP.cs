@@ -147,7 +147,7 @@ public class BattleDirectionExtendPvP : BattleDirectionExtendBase
 			// example, with vs_user_party 1, panel indexes 0,1,2 map to members 0,2,3.
 			for (int i = 0; i < Const.BATTLE5_USER_MAX; i++)
 			{
-				ui.battle.ArthurPanelBase panel = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.instance.panel[i];
+				ui.battle.ArthurPanelBase panel = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.instance.arthurpanels[i];
 
 				switch (panel.getPanelType())
 				{

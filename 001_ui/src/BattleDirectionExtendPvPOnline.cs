@@ -166,7 +166,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 		closeComebackExec();
 
 		// Cancelling a reconnect abandons the battle and returns to the home scene.
-		TSingleton<SimpleSceneMgr>.instance.setNextSceneID((int)SCENE_TYPE.HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null);
+		TSingleton<SimpleSceneMgr>.instance.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null);
 	}
 
 	//! 入力時間切れイベント
@@ -318,7 +318,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 	{
 		// A limit-time message proves the connection is alive. The timer is reset only if it has
 		// not already started; otherwise it keeps its current value.
-		if (m_input_timer.IsTimerStart() == true)
+		if (m_input_timer.isRun() == true)
 		{ return; }
 		// 時間切れしていたらスルー
 		m_input_timer.initialize();
@@ -442,7 +442,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 			// panel takes the next member type that skips the player's own type.
 			for (int i = 0; i < (int)Const.BATTLE5_USER_MAX; ++i)
 			{
-				ArthurPanelBase panelbase = TMonoBehaviourSingleton<ArthurPanelSet>.instance.panels[i];
+				ArthurPanelBase panelbase = TMonoBehaviourSingleton<ArthurPanelSet>.instance.arthurpanels[i];
 
 				switch (panelbase.getPanelType())
 				{
@@ -502,7 +502,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 			m_select_timer = timebutton.GetComponent<TimeCounter>();
 			// The select timer is initialised only when it is first found. Later starts reset it
 			// through notifySelectArthurTimerStart.
-			m_select_timer.initialize( SELECT_ARTHUR_TIME );
+			m_select_timer.initialize( SELECT_ARTHUR_TIME, 0f, true );
 		}
 
 		m_select_timer.setRun(false);
@@ -577,7 +577,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 	{
 		bool is_win = false;
 		// Any end type other than ENEMY_WIN counts as a win, including ties or other outcomes.
-		if (TSingleton<BattleParamMgr>.instance.m_battle_end_type != BATTLE_END_TYPE.ENEMY_WIN)
+		if (TSingleton<BattleParamMgr>.instance.battle_end_type != BATTLE_END_TYPE.ENEMY_WIN)
 		{
 			is_win = true;
 		}
@@ -587,7 +587,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 		TSingleton<ResultMgr>.instance.setTempInfoBattle(is_win);
 
 		// ランク戦ならセーブ
-		if (TSingleton<PvPMgr>.instance.m_battle_type == PVP_BATTLE_TYPE.RANK)
+		if (TSingleton<PvPMgr>.instance.battleType == PVP_BATTLE_TYPE.RANK)
 		{
 			// Local save happens only for ranked battles and always before the result is sent.
 			TSingleton<SaveDataMgr>.instance.savePvPOnline();
@@ -601,9 +601,9 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 	protected override void registHeadPath()
 	{
 		// BaseのPVP3Dパスを変更
-		TSingleton<BattleDirectionMgr>.instance.m_direction_assetbundle.m_semi_path.Insert(0, "script/battle/3d/pvp/");
+		TSingleton<BattleDirectionMgr>.instance.direction.headPathList.Insert(0, "script/battle/3d/pvp/");
 
-		TSingleton<BattleDirectionMgr>.instance.m_direction_assetbundle.m_semi_path.Insert(0, "script/battle/3d/pvp/one_on_one/");
+		TSingleton<BattleDirectionMgr>.instance.direction.headPathList.Insert(0, "script/battle/3d/pvp/one_on_one/");
 	}
 
 	//! 情報欄の表示
@@ -631,7 +631,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 		// included.
 		for (int i = Const.BATTLE5_USER_MAX - 1; i >= 0; --i)
 		{
-			ArthurPanelBase panel_base = TMonoBehaviourSingleton<ArthurPanelSet>.instance.panels[i];
+			ArthurPanelBase panel_base = TMonoBehaviourSingleton<ArthurPanelSet>.instance.arthurpanels[i];
 			MemberData member_data = TSingleton<BattleParamMgr>.instance.getMemberData(panel_base.memberType);
 			if (member_data == null) { continue; }
 			if (member_data.arthur == null) { continue; }
@@ -670,7 +670,7 @@ public class BattleDirectionExtendPvPOnline : BattleDirectionExtendPvP
 	{
 		for (int i = Const.BATTLE5_USER_MAX - 1; i >= 0; --i)
 		{
-			ArthurPanelBase panel_base = TMonoBehaviourSingleton<ArthurPanelSet>.instance.panels[i];
+			ArthurPanelBase panel_base = TMonoBehaviourSingleton<ArthurPanelSet>.instance.arthurpanels[i];
 			MemberData member_data = TSingleton<BattleParamMgr>.instance.getMemberData(panel_base.memberType);
 			if (member_data == null) { continue; }
 			if (member_data.arthur == null) { continue; }

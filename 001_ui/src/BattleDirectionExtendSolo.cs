@@ -120,7 +120,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 
 			// The flag is cleared only on success, so a failed request leaves the continue state
 			// as it was.
-			battle.BattleParamMgr.Instance.is_continue = false;
+			battle.BattleParamMgr.Instance.is_continue_phase = false;
 			battle.BattlePluginMgr.Instance.Continue(battle.BattleDefs.getPlayerMemberType());
 		});
 	}
@@ -134,7 +134,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 	{
 		// Every member still waiting on a continue is sent to game over; a null wait list does
 		// nothing.
-		battle.BattleParamMgr.Instance.is_continue = false;
+		battle.BattleParamMgr.Instance.is_continue_phase = false;
 
 		BATTLE5_MEMBER_TYPE[] member_types =
 			battle.BattleParamMgr.Instance.getContinueWaitList();
@@ -410,7 +410,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 					(BATTLE5_MEMBER_TYPE)(BATTLE5_MEMBER_TYPE.USER1 + ii);
 
 				ui.battle.ArthurPanelBase arthurPanel
-					= ui.battle.ArthurPanelSet.Instance.arthurPanel[ii];
+					= ui.battle.ArthurPanelSet.Instance.arthurpanels[ii];
 
 				battle.MemberData memberData =
 					battle.BattleParamMgr.Instance.getMemberData(member_type);
@@ -652,7 +652,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 	private void initializeWeb()
 	{
 		//バトルＷＥＢが有効なら、復帰選択画面の処理を追加する
-		if (battle.BattlePlugin.IsEnableWeb(battle.BattleMgr.Instance.web_type))
+		if (battle.BattlePlugin.IsEnableWeb(battle.BattleMgr.Instance.battleMode))
 		{
 			//対戦時にポーズ→「戻る」→YesNo三段→通信遮断
 			if (m_comebackexec_dialog == null) {

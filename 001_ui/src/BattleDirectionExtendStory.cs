@@ -32,7 +32,7 @@ public class BattleDirectionExtendStory : BattleDirectionExtendSolo
 		}
 
 		// StoryMgr may be missing or have no battle data; both cases give -1.
-		StoryBattleCsvData data = TSingleton<StoryMgr>.Instance == null ? null : TSingleton<StoryMgr>.Instance.getBattleData();
+		StoryBattleCsvData data = TSingleton<StoryMgr>.Instance == null ? null : TSingleton<StoryMgr>.Instance.BattleCsvData;
 		m_btl_id = data == null ? -1 : data.id;
 		
 		return true;

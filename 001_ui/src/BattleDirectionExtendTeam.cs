@@ -486,7 +486,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 			// ▼アーサーパネルを初期化する
 			for (int i = 0; i < Const.BATTLE5_USER_MAX; ++i)
 			{
-				ArthurPanelBase panel = ArthurPanelSet.instance.arthurPanles[i];
+				ArthurPanelBase panel = ArthurPanelSet.instance.arthurpanels[i];
 				BATTLE5_MEMBER_TYPE	memberType	= tyepeList[i];
 
 				RoomMemberInfo roomMemberInfo = getRoomMemberInfo(memberType);
@@ -511,8 +511,8 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 
 				// A nonzero is_cpu marks the member as a CPU player.
 				memberPanel.setPlayerType( roomMemberInfo.is_cpu != 0
-					? ArthurMemberPanel.PLAYER_TYPE.CPU
-					: ArthurMemberPanel.PLAYER_TYPE.USER);
+					? ArthurMemberPanel.PLAYER_TYPE.NPC
+					: ArthurMemberPanel.PLAYER_TYPE.ONLINE);
 			}
 		}
 

@@ -54,7 +54,7 @@ public class BattleDirectionExtendTeamRace : BattleDirectionExtendTeam
 
 						TSingleton<BattlesvMgr>.instance.retire();
 
-						TSingleton<SimpleSceneMgr>.instance.setNextSceneID((int)SCENE_TYPE.HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null);
+						TSingleton<SimpleSceneMgr>.instance.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null);
 
 					}, null);
 				}
@@ -72,7 +72,7 @@ public class BattleDirectionExtendTeamRace : BattleDirectionExtendTeam
 	public override void cbBattleEndDirectEnd()
 	{
 		bool is_win = false;
-		if (TSingleton<BattleParamMgr>.instance.m_battle_end_type != BATTLE_END_TYPE.ENEMY_WIN)
+		if (TSingleton<BattleParamMgr>.instance.battle_end_type != BATTLE_END_TYPE.ENEMY_WIN)
 		{
 			is_win = true;
 		}
@@ -254,13 +254,13 @@ public class BattleDirectionExtendTeamRace : BattleDirectionExtendTeam
 	protected override void registHeadPath()
 	{ 
 		//BaseのTeam2D/3Dパスを挿入
-		string path = TSingleton<BattleDirectionMgr>.instance.m_is_2d_team ? "2d" : "3d";
+		string path = TSingleton<BattleDirectionMgr>.instance.is2D ? "2d" : "3d";
 		// The team path is chosen by the 2D flag and is inserted first. teamrace is inserted last,
 		// so it takes priority when paths are looked up.
-		TSingleton<BattleDirectionMgr>.instance.m_direction_assetbundle.m_semi_path.Insert(0, "script/battle/" + path + "/team/");
+		TSingleton<BattleDirectionMgr>.instance.direction.headPathList.Insert(0, "script/battle/" + path + "/team/");
 
 		// 自身のTeamRace2Dパスを挿入
-		TSingleton<BattleDirectionMgr>.instance.m_direction_assetbundle.m_semi_path.Insert(0, "script/battle/2d/teamrace/");
+		TSingleton<BattleDirectionMgr>.instance.direction.headPathList.Insert(0, "script/battle/2d/teamrace/");
 	}
 
 	// 不自然なハブ村帰還のバグの修正
@@ -269,7 +269,7 @@ public class BattleDirectionExtendTeamRace : BattleDirectionExtendTeam
 	{
 		// Member info comes from the race room and is indexed by the player's master index, not
 		// from the base room lookup.
-		return TSingleton<BattlesvMgr>.instance.GetRaceRoomMemberInfo(type, TSingleton<TeamRaceMgr>.instance.my_master_index);
+		return TSingleton<BattlesvMgr>.instance.GetRaceRoomMemberInfo(type, TSingleton<TeamRaceMgr>.instance.RoomId);
 	}
 
 	// 不自然なハブ村帰還のバグの修正

@@ -96,7 +96,7 @@ public class BattleDirectionPvP : BattleDirectionBase
 	public override GameObject getCameraObj()
 	{
 		if( TSingleton<CameraMgr>.instance != null ){
-			return TSingleton<CameraMgr>.instance.battle_camera.realcamera.gameObject;
+			return TSingleton<CameraMgr>.instance.main_camera.camera.gameObject;
 		}
 		return null;
 	}
@@ -104,7 +104,7 @@ public class BattleDirectionPvP : BattleDirectionBase
 	public override Camera getCamera()
 	{
 		if( TSingleton<CameraMgr>.instance != null ){
-			return TSingleton<CameraMgr>.instance.battle_camera.realcamera;
+			return TSingleton<CameraMgr>.instance.main_camera.camera;
 		}
 		return null;
 	}
@@ -332,17 +332,17 @@ public class BattleDirectionPvP : BattleDirectionBase
 	{
 		//エネミーを表示にする
 		//エネミーUIに対してENHP_IN00を再生
-		for( int i=0; i<TMonoBehaviourSingleton<ui.battle.EnemySet>.instance.m_enemy_list.Count; i++ ){
-			ui.battle.Enemy enemy	= TMonoBehaviourSingleton<ui.battle.EnemySet>.instance.m_enemy_list[i];
+		for( int i=0; i<TMonoBehaviourSingleton<ui.battle.EnemySet>.instance.enemyList.Count; i++ ){
+			ui.battle.Enemy enemy	= TMonoBehaviourSingleton<ui.battle.EnemySet>.instance.enemyList[i];
 
 			//モデル表示
 			((Component)enemy).gameObject.SetActive( true );
 
 			//エネミーUI表示
-			if( enemy.ui_anim != null ){
-				((Component)enemy.ui_anim).gameObject.SetActive( true );
-				((Component)enemy.ui_anim).GetComponent<Animation>().Stop();
-				((Component)enemy.ui_anim).GetComponent<Animation>().Play( ENHP_IN00_ANIM_NAME );
+			if( enemy.hpset != null ){
+				((Component)enemy.hpset).gameObject.SetActive( true );
+				((Component)enemy.hpset).GetComponent<Animation>().Stop();
+				((Component)enemy.hpset).GetComponent<Animation>().Play( ENHP_IN00_ANIM_NAME );
 			}
 		}
 	}
@@ -848,11 +848,11 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 if( owner_panel != null && BattleDefs.isHandCard( card_type ) ){
                                     ArthurSelectCard select_card	= owner_panel.getSelectCard( card_type, BATTLE5_SPHR_SLOT.NONE );
                                     if( select_card != null ){
-                                        scriptor.setValue( DIRECT_CARD_ICON_VALUE_NAME + "0",			new ScriptorVariableGameObject( select_card.m_icon.gameObject, false ) );
+                                        scriptor.setValue( DIRECT_CARD_ICON_VALUE_NAME + "0",			new ScriptorVariableGameObject( select_card.icon.gameObject, false ) );
                                         scriptor.setValue( DIRECT_SKILL_MAT_VALUE_NAME,			new ScriptorVariableInt( 1 ) );
                                     }
                                     else{
-                                        scriptor.setValue( DIRECT_HOLD_BTN_VALUE_NAME,			new ScriptorVariableGameObject( owner_panel.m_hold_btn, false ) );
+                                        scriptor.setValue( DIRECT_HOLD_BTN_VALUE_NAME,			new ScriptorVariableGameObject( owner_panel.SwitchHoldBtn, false ) );
                                         scriptor.setValue( DIRECT_SKILL_MAT_VALUE_NAME,			new ScriptorVariableInt( 3 ) );
                                     }
                                 }
@@ -1046,11 +1046,11 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 if( owner_panel != null ){
                                     ArthurSelectCard select_card	= owner_panel.getSelectCard( BATTLE5_CARD_TYPE.NONE, sphr_slot );
                                     if( select_card != null ){
-                                        scriptor.setValue( DIRECT_CARD_ICON_VALUE_NAME + "0",			new ScriptorVariableGameObject( select_card.m_icon.gameObject, false ) );
+                                        scriptor.setValue( DIRECT_CARD_ICON_VALUE_NAME + "0",			new ScriptorVariableGameObject( select_card.icon.gameObject, false ) );
                                         scriptor.setValue( DIRECT_SKILL_MAT_VALUE_NAME,			new ScriptorVariableInt( 2 ) );
                                     }
                                     else{
-                                        scriptor.setValue( DIRECT_HOLD_BTN_VALUE_NAME,			new ScriptorVariableGameObject( owner_panel.m_hold_btn, false ) );
+                                        scriptor.setValue( DIRECT_HOLD_BTN_VALUE_NAME,			new ScriptorVariableGameObject( owner_panel.SwitchHoldBtn, false ) );
                                         scriptor.setValue( DIRECT_SKILL_MAT_VALUE_NAME,			new ScriptorVariableInt( 4 ) );
                                     }
                                 }
@@ -1160,7 +1160,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 scriptor.setValue( DIRECT_IS_BOOST_VALUE_NAME,		new ScriptorVariableInt( (skill_boost != 0) ? 1 : 0 ) );
                                 scriptor.setValue( DIRECT_IS_COUNTER_VALUE_NAME,	new ScriptorVariableInt( m_skilldirection.skill_csvdata.isDelay() ? 1 : 0 ) );
                                 if( owner_panel != null ){
-                                    scriptor.setValue( DIRECT_HOLD_BTN_VALUE_NAME,			new ScriptorVariableGameObject( owner_panel.m_hold_btn, false ) );
+                                    scriptor.setValue( DIRECT_HOLD_BTN_VALUE_NAME,			new ScriptorVariableGameObject( owner_panel.SwitchHoldBtn, false ) );
                                     scriptor.setValue( DIRECT_SKILL_MAT_VALUE_NAME,			new ScriptorVariableInt( 5 ) );
                                 }
                                 else if( enemy != null ){

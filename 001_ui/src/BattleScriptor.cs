@@ -528,7 +528,7 @@ public class BattleScriptor : Scriptor
 	protected bool isBattleStart()
 	{
 		if(TSingleton<BattleMgr>.instance != null) {
-			return TSingleton<BattleMgr>.instance.battleFunction != null && TSingleton<BattleMgr>.instance.battleFunction.IsBattle;
+			return TSingleton<BattleMgr>.instance.isBattle;
 		}
 		return false;
 	}

@@ -133,7 +133,7 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 				// Without a level panel the state reads as 1.
 				return 1;
 			}
-			return buddyInfoLevel.currentLvMax;
+			return buddyInfoLevel.MaxLevel;
 		}
 	}
 
@@ -145,7 +145,7 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 			{
 				return 1;
 			}
-			return buddyInfoLevel.currentState;
+			return buddyInfoLevel.Level;
 		}
 	}
 
@@ -208,7 +208,7 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 					return;
 				}
 				buddyIcon = createObj.GetComponent<ui.common.BuddyIcon30_00>();
-			});
+			}, null);
 		}
 
 		if (this.protectBtn != null)
@@ -372,8 +372,8 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 		if (TSingleton<StorySubSectionDataContainer>.instance.HasSection(buddyCsvData.id))
 		{
 			int section_id = TSingleton<StorySubSectionDataContainer>.instance.GetSectionId(buddyCsvData.id);
-			var arg = Utility.Param.Make((int)SimpleSceneMgr.eSTORY_INPUT.CHAR_TOP, section_id);
-			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(SimpleSceneMgr.SCENE_ID.STORY, 0, arg);
+			var arg = Utility.Param.Make((int)StoryMenu.PageID.SubCharType, section_id);
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_STORY_MENU, 0, arg);
 		}
 	}
 
@@ -386,7 +386,7 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 	public bool IsEnableStoryInfo(int buddyId)
 	{
 		var is_have_sub_story	= TSingleton<StorySubSectionDataContainer>.instance.HasSection(buddyId);
-		var is_sub_story_open	= HomeNotificationInfoEx.IsSubStoryUnlock(TSingleton<GameMgr>.instance.tutorialState);
+		var is_sub_story_open	= HomeNotificationInfoEx.IsSubStoryUnlock(TSingleton<GameMgr>.instance.NotificationInfo);
 		// The story button shows only when the character has a section and the tutorial has
 		// reached the point where sub stories unlock.
 		return is_have_sub_story && is_sub_story_open;
@@ -660,7 +660,7 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 	//---------------------------------------------------------------------------
 	public void onClickEvoAndExp()
 	{
-		if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null && TSceneBaseBehaviourSingleton<DeckSl>.instance.isTransition) return;
+		if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null && !TSceneBaseBehaviourSingleton<DeckSl>.instance.IsInputEnable) return;
 		if (this.buddyInfo == null)
 		{
 			return;
@@ -698,16 +698,16 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 				// Evolution stays available at the final stage when an overlimit item exists,
 				// since evo_id of zero alone marks the last evolution.
 				this.fusionWindow.SetEvoBtnActive(!is_overpower_max || is_over_limit);
-				this.fusionWindow.is_overlimit = is_over_limit;
+				this.fusionWindow.isXlca = is_over_limit;
 
 				this.fusionWindow.Open();
-			});
+			}, null);
 		}
 		else
 		{
 			this.fusionWindow.SetExpBtnActive(!is_lv_max);
 			this.fusionWindow.SetEvoBtnActive(!is_overpower_max || is_over_limit);
-			this.fusionWindow.is_overlimit = is_over_limit;
+			this.fusionWindow.isXlca = is_over_limit;
 			this.fusionWindow.Open();
 		}
 	}
@@ -969,7 +969,7 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 
 		// When not already in exp fusion, the callback may veto the move; if it returns false the
 		// window closes and no scene change happens.
-		if (TSingleton<scene.SimpleSceneMgr>.instance.nowScene != SimpleSceneMgr.SCENE_ID.EXP_FUSION)
+		if (TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID != (int)SCENE_ID.SCENE_CARDEXPFUSION)
 		{
 			if (onMoveExpOrEvo != null && !onMoveExpOrEvo.Invoke())
 			{
@@ -981,11 +981,11 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 			{
 				// A card that can be powered up is passed to the exp fusion scene as the base;
 				// otherwise the scene opens with no base selected.
-				TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SimpleSceneMgr.SCENE_ID.EXP_FUSION, 0, this.buddyInfo.uniqid, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 3L);
+				TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_CARDEXPFUSION, 0, this.buddyInfo.uniqid, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 3L);
 			}
 			else
 			{
-				TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SimpleSceneMgr.SCENE_ID.EXP_FUSION, 0, 0);
+				TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_CARDEXPFUSION, 0, 0);
 			}
 		}
 		else
@@ -997,25 +997,25 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 				if (fusion.FusionChecker.IsBuddyPowerupPossible(this.buddyInfo.uniqid, this.buddyInfo.buddyid))
 				{
 					TSingleton<fusion.CardFusionDataPool>.instance.ClearExpBaseArray();
-					TSingleton<fusion.CardFusionDataPool>.instance.expBaseArray = new long[] { this.buddyInfo.uniqid };
-					TSingleton<fusion.CardFusionDataPool>.instance.type = fusion.CardFusionDataPool.BASE_TYPE.BUDDY;
+					TSingleton<fusion.CardFusionDataPool>.instance.ExpBaseUniqueIDArray = new long[] { this.buddyInfo.uniqid };
+					TSingleton<fusion.CardFusionDataPool>.instance.BaseType = fusion.CardFusionDataPool.BASE_TYPE.BUDDY;
 					
 					//タイプを同じにする
 					fusion.CardFusionDataPool instance = TSingleton<fusion.CardFusionDataPool>.instance;
 					// The index only advances when nothing was removed, so after
-					// RemoveExpMaterial(i) the next element, now at i, is checked too; an unlocked
-					// material that is not a buddy or not a buddy exp card clears the whole
-					// material list and ends the loop.
-					for (var i = 0; i < instance.expMaterialArray.Count;)
+					// RemoveExpMaterial(i) the next element, now at i, is checked too; a material
+					// that is neither a buddy nor a buddy exp card clears the whole material list
+					// and ends the loop.
+					for (var i = 0; i < instance.ExpMaterialList.Count;)
 					{
-						if (!instance.expMaterialArray[i].isLocked)
+						if (!instance.ExpMaterialList[i].isBuddy)
 						{
-							if (!instance.expMaterialArray[i].isBuddy)
+							if (!instance.ExpMaterialList[i].isCard)
 							{
 								instance.ClearExpMaterialArray();
 								break;
 							}
-							if (!TSingleton<CardMgr>.instance.isBuddyExpMaterialCard(instance.expMaterialArray[i].uniqueID))
+							if (!TSingleton<CardMgr>.instance.isBuddyExpMaterialCard(instance.ExpMaterialList[i].cardId))
 							{
 								instance.ClearExpMaterialArray();
 								break;
@@ -1023,8 +1023,8 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 						}
 
 						// The card being levelled cannot also be its own material, so its entry is
-						// dropped even when locked.
-						if (instance.expMaterialArray[i].uniqueID == buddyInfo.uniqid)
+						// dropped.
+						if (instance.ExpMaterialList[i].uniqId == buddyInfo.uniqid)
 						{
 							instance.RemoveExpMaterial(i);
 							continue;
@@ -1101,8 +1101,8 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 				// the target stage at its maximum level.
 				lvmax = this.buddyInfo.lv;
 				break;
-			case ui.buddyinfo.BuddyInfoLvMaxStateChangeBtn.BuddyState.Evolution:
-			case ui.buddyinfo.BuddyInfoLvMaxStateChangeBtn.BuddyState.Limit:
+			case ui.buddyinfo.BuddyInfoLvMaxStateChangeBtn.BuddyState.LevelMax:
+			case ui.buddyinfo.BuddyInfoLvMaxStateChangeBtn.BuddyState.LevelMaxPlus1:
 			default:
 				lvmax = buddyData.lv_max;
 				break;
@@ -1155,7 +1155,7 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 
 		// Mirrors the exp path: outside evo fusion the scene is changed, inside it the pool's base
 		// and materials are replaced with this card.
-		if (TSingleton<scene.SimpleSceneMgr>.instance.nowScene != SimpleSceneMgr.SCENE_ID.EVO_FUSION)
+		if (TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID != (int)SCENE_ID.SCENE_CARDEVOFUSION)
 		{
 			if (onMoveExpOrEvo != null && !onMoveExpOrEvo.Invoke())
 			{
@@ -1165,11 +1165,11 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 
 			if (fusion.FusionChecker.IsExistFutureEvolutionBuddy(this.buddyInfo.uniqid))
 			{
-				TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SimpleSceneMgr.SCENE_ID.EVO_FUSION, 0, this.buddyInfo.uniqid, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 3L);
+				TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_CARDEVOFUSION, 0, this.buddyInfo.uniqid, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 3L);
 			}
 			else
 			{
-				TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SimpleSceneMgr.SCENE_ID.EVO_FUSION, 0, 0);
+				TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_CARDEVOFUSION, 0, 0);
 			}
 		}
 		else
@@ -1182,8 +1182,8 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 					// for another base may not suit this card.
 					TSingleton<fusion.CardFusionDataPool>.instance.ClearEvoBaseArray();
 					TSingleton<fusion.CardFusionDataPool>.instance.ClearEvoMaterialArray();
-					TSingleton<fusion.CardFusionDataPool>.instance.evoBaseArray = new long[] { this.buddyInfo.uniqid };
-					TSingleton<fusion.CardFusionDataPool>.instance.type = fusion.CardFusionDataPool.BASE_TYPE.BUDDY;
+					TSingleton<fusion.CardFusionDataPool>.instance.EvoBaseUniqueIDArray = new long[] { this.buddyInfo.uniqid };
+					TSingleton<fusion.CardFusionDataPool>.instance.BaseType = fusion.CardFusionDataPool.BASE_TYPE.BUDDY;
 				}
 
 				if (TSceneBaseBehaviourSingleton<EvoFusion>.instance != null)

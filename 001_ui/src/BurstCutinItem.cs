@@ -111,7 +111,7 @@ public class BurstCutinItem : INSMonoBehaviour
 		loadEndCallback = _callBack;
 
 		// 現在読み込み中の画像と同じなら、読み込みなし
-		if (image.isValid() && _id == image.data.id)
+		if (image.isValid() && _id == image.buddyCsvData.id)
 		{
 			OnLoadEnd();
 			return;
@@ -234,10 +234,10 @@ public class BurstCutinItem : INSMonoBehaviour
 		// 前回の音を止める
 		ClearSound();
 
-		if (image.data == null) return;
+		if (image.buddyCsvData == null) return;
 
 		// Uses the voice at index 3 of the character's voice list.
-		SoundData2D soundData = Sound.onShotVoice(image.data.voices[3], _delay);
+		SoundData2D soundData = Sound.onShotVoice(image.buddyCsvData.voices[3], _delay);
 		if (soundData != null)
 		{
 			soundList.Add(soundData);

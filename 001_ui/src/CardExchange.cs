@@ -42,7 +42,19 @@ public class CardExchange : TSceneBaseBehaviourSingleton<CardExchange>
 		public proto.TradeShopInfo2 trade_shop;
 	}
 
+	/// <summary> バナーからイベント限定の交換所として開かれたか (CommandExecutor が設定する) </summary>
+	public static bool is_event;
+
 	public WorkCardExchange workCardExchange = new WorkCardExchange();
+
 	public ShopBaseData shopBaseData_ = new ShopBaseData();
 	public CardExchangeInfo _cardExchangeInfo = new CardExchangeInfo();
+
+	/// <summary>
+	/// 入手方法から誘導された交換所 (GameMgr.how_to_get_content_id) のラインナップを取り直す
+	/// </summary>
+	public void OpenProduct()
+	{
+		TSingleton<CardExchangeMgr>.instance.TradeShopLineupShowSend(TSingleton<GameMgr>.instance.how_to_get_content_id);
+	}
 }

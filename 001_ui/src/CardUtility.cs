@@ -16,6 +16,15 @@ public static class CardUtility
 
 	}
 
+	//! GetCardParam が返す配列の並び
+	public enum PARAM
+	{
+		HP = 0,
+		ATK,
+		INT,
+		MND,
+	}
+
 	//! 同じカード判定の区分 (IsSameCard 系の srchType に渡す値)
 	public enum EQUIP_CARD_CATEGORIE
 	{

@@ -8,6 +8,10 @@ using System.Collections.Generic;
 /// </summary>
 public class ChallengeResultList : ui.common.DynamicList
 {
+	// 同時に表示する行数(行の高さが行ごとに違うので、表示サイズからは求めない)
+	[UnityEngine.SerializeField] protected int maxShowCount = 1;
+
+
 	public void UpdateList()
 	{
 		calcLength();
@@ -52,14 +56,14 @@ public class ChallengeResultList : ui.common.DynamicList
 	}
 	/// <summary>
 	/// Restacks the visible rows downward from the first row's y, each step being that row's own
-	/// height plus the vertical margin. Rows past min(itemCountY, maxShowCount) keep their
+	/// height plus the vertical margin. Rows past min(item_count_y, maxShowCount) keep their
 	/// position.
 	/// </summary>
 	protected override void applyScroll()
 	{
 		base.applyScroll();
 	
-		int l = (itemCountY < maxShowCount) ? itemCountY : maxShowCount;
+		int l = (item_count_y < maxShowCount) ? item_count_y : maxShowCount;
 
 		float yPos = 0;
 		if (m_items != null && m_items.Length > 0)
@@ -72,7 +76,7 @@ public class ChallengeResultList : ui.common.DynamicList
 				{
 					m_items[s].gameObject.transform.localPosition = new Vector3(m_items[s].gameObject.transform.localPosition.x, yPos, m_items[s].gameObject.transform.localPosition.z);
 
-					yPos -= (m_items[s].itemSize.y + m_margin.y);
+					yPos -= (m_items[s].size.y + m_margin.y);
 				}
 			}
 		}
@@ -81,8 +85,8 @@ public class ChallengeResultList : ui.common.DynamicList
 	protected override void calcLength()
 	{
 		// Counts are clamped to maxShowCount so the visible range covers only the rows that exist.
-		int max = (itemCountX < maxShowCount) ? itemCountX : maxShowCount;
-		int num = (itemCountY < maxShowCount) ? itemCountY : maxShowCount;
+		int max = (m_item_count_x < maxShowCount) ? m_item_count_x : maxShowCount;
+		int num = (item_count_y < maxShowCount) ? item_count_y : maxShowCount;
 
 		if (m_org_item == null)
 		{
@@ -92,14 +96,14 @@ public class ChallengeResultList : ui.common.DynamicList
 			m_org_item.transform.localPosition.x - m_base_pos.x,
 			m_org_item.transform.localPosition.y - m_base_pos.y);
 
-		m_item_w = m_org_item.itemSize.x;
-		m_item_h = m_org_item.itemSize.y;
+		m_item_w = m_org_item.size.x;
+		m_item_h = m_org_item.size.y;
 
 		m_im_w = m_item_w + m_margin.x;
 		// Width example: 3 items of 100 with margin 10 and padding 5 gives 110*3 - 10 + 10 = 330.
-		m_range.x = m_im_w * (itemCountX) - m_margin.x + (m_patting.x + m_patting.x);
+		m_range.x = m_im_w * (m_item_count_x) - m_margin.x + (m_patting.x + m_patting.x);
 		m_item_range.x = m_im_w * max - m_margin.x + (m_patting.x + m_patting.x);
-		if (viewSize.x <= rangeSize.x)	m_length.x = (rangeSize.x - viewSize.x);
+		if (m_size.x <= m_item_range.x)	m_length.x = (m_item_range.x - m_size.x);
 		else				m_length.x = 0;
 
 		m_im_h = m_item_h + m_margin.y;
@@ -113,36 +117,36 @@ public class ChallengeResultList : ui.common.DynamicList
 				if (channelIdx < num)
 				{
 					m_range.y += m_margin.y - (m_patting.y + m_patting.y);
-					m_range.y += m_items[channelIdx].itemSize.y;
+					m_range.y += m_items[channelIdx].size.y;
 
 					m_item_range.y += m_margin.y - (m_patting.y + m_patting.y);
-					m_item_range.y += m_items[channelIdx].itemSize.y;
+					m_item_range.y += m_items[channelIdx].size.y;
 				}
 			}
 		}
 		else
 		{
-			m_range.y = m_im_h * (itemCountY) - m_margin.y - (m_patting.y + m_patting.y);
+			m_range.y = m_im_h * (item_count_y) - m_margin.y - (m_patting.y + m_patting.y);
 			m_item_range.y = m_im_h * num - m_margin.y - (m_patting.y + m_patting.y);
 		}
-		if (viewSize.y <= rangeSize.y) m_length.y = (rangeSize.y - viewSize.y);
+		if (m_size.y <= m_item_range.y) m_length.y = (m_item_range.y - m_size.y);
 		else			 m_length.y = 0;
 
 		if (m_scrollbar != null)
 		{
 			if (m_scrollbar.isDirH())
 			{
-				m_scrollbar.setRange(0f, (viewSize.x < m_item_range.x) ? m_item_range.x : viewSize.x, false);
-				m_scrollbar.setPage(viewSize.x, false);
+				m_scrollbar.setRange(0f, (m_size.x < m_item_range.x) ? m_item_range.x : m_size.x, false);
+				m_scrollbar.setPage(m_size.x, false);
 			}
 			else if (m_scrollbar.isDirV())
 			{
-				m_scrollbar.setRange(0f, (viewSize.y < m_item_range.y) ? m_item_range.y : viewSize.y, false);
-				m_scrollbar.setPage(viewSize.y, false);
+				m_scrollbar.setRange(0f, (m_size.y < m_item_range.y) ? m_item_range.y : m_size.y, false);
+				m_scrollbar.setPage(m_size.y, false);
 			}
 
 			// The scrollbar is hidden when there is nothing to scroll.
-			m_scrollbar.gameObject.SetActive(m_scrollbar.scrollLength > 0f);
+			m_scrollbar.gameObject.SetActive(m_scrollbar.whole > 0f);
 		}
 	}
 

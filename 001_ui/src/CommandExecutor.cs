@@ -245,26 +245,26 @@ public static class CommandExecutor {
                             }
                         }
                         proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
-                        SimpleSceneMgr.eSCENE scene = SimpleSceneMgr.eSCENE.QUEST_SEL;
+                        SCENE_ID scene = SCENE_ID.SCENE_STAGE_SELECT;
                         // Bit 13 unlocks team battle and team battle join, and bit 12 unlocks
                         // one-drop battle; when the feature is locked, NONE is returned and the
                         // scene does not change.
                         if( type == TYPE.TEAM_BATTLE && 
                             ( notice.unlock_feature_flag & ( 1<<13 ) ) != 0)
                         {
-                            scene = SimpleSceneMgr.eSCENE.TEAM_BATTLE_SELECT;
+                            scene = SCENE_ID.SCENE_TEAMSELECTSTAGE;
                         }
                         else if(type == TYPE.TEAM_BATTLE_ONE && 
                             (notice.unlock_feature_flag & ( 1<<12 ) ) != 0)
                         {
-                            scene = SimpleSceneMgr.eSCENE.TEAM_BATTLE_ONE_SELECT;
+                            scene = SCENE_ID.SCENE_TEAM_START_ONE;
                         }
                         else
                         {
                             return TYPE.NONE;
                         }
 
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)scene, chapter_id, stage_id_raw, SimpleSceneMgr.RENDITION.DEFAULT, isForce: true);
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)scene, chapter_id, stage_id_raw, SimpleSceneMgr.RENDITION.DEFAULT);
                         return type;
                     }
                 }
@@ -277,7 +277,7 @@ public static class CommandExecutor {
                     if( type == TYPE.TEAM_BATTLE_JOIN && 
                         ( notice.unlock_feature_flag & ( 1<<13 ) ) != 0 )
                     {
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SimpleSceneMgr.eSCENE.TEAM_BATTLE_JOIN, isForce: true);
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SCENE_ID.SCENE_TEAM_START_SEARCH);
                         return type;
                     }
                 }
@@ -303,7 +303,7 @@ public static class CommandExecutor {
                                 gacha_id = int.Parse(str);
                             }
                         }
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SimpleSceneMgr.eSCENE.GACHA, gacha_id, isForce: true);
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SCENE_ID.SCENE_GACHA, gacha_id);
                         return type;
                     }
                 }
@@ -314,7 +314,7 @@ public static class CommandExecutor {
                     proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<28 ) ) != 0 )
                     {
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SimpleSceneMgr.eSCENE.ARENA, isForce: true);
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SCENE_ID.SCENE_PVP_START_NPC);
                         return type;
                     }
                 }
@@ -325,7 +325,7 @@ public static class CommandExecutor {
                     proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<8 ) ) != 0 )
                     {
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SimpleSceneMgr.eSCENE.STORY, isForce: true );
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SCENE_ID.SCENE_STORY_MENU);
                         return type;
                     }
                 }
@@ -335,8 +335,8 @@ public static class CommandExecutor {
                     proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<9 ) ) != 0 )
                     {
-                        long sel_story_type = Utility.Param.Make((byte)SJRC.StorySelectType.SIDE);
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SimpleSceneMgr.eSCENE.STORY, 0, sel_story_type, isForce: true);
+                        long sel_story_type = Utility.Param.Make((int)StoryMenu.PageID.SubChar, 0);
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SCENE_ID.SCENE_STORY_MENU, 0, sel_story_type);
                         return type;
                     }
                 }
@@ -347,8 +347,8 @@ public static class CommandExecutor {
                     // Event story uses the same unlock bit 9 as sub story.
                     if( ( notice.unlock_feature_flag & ( 1<<9 ) ) != 0 )
                     {
-                        long sel_story_type = Utility.Param.Make((byte)SJRC.StorySelectType.EVENT);
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SimpleSceneMgr.eSCENE.STORY, 0, sel_story_type, isForce: true);
+                        long sel_story_type = Utility.Param.Make((int)StoryMenu.PageID.EventStory, 0);
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SCENE_ID.SCENE_STORY_MENU, 0, sel_story_type);
                         return type;
                     }
                 }
@@ -359,7 +359,7 @@ public static class CommandExecutor {
                     proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<16 ) ) != 0 )
                     {
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SimpleSceneMgr.eSCENE.FUSION_EXP_DEFAULT, isForce: true);
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_CARDEXPFUSION);
                         return type;
                     }
                 }
@@ -370,7 +370,7 @@ public static class CommandExecutor {
                     proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<17 ) ) != 0 )
                     {
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SimpleSceneMgr.eSCENE.FUSION_EVO_DEFAULT, isForce: true);
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_CARDEVOFUSION);
                         return type;
                     }
                 }
@@ -381,7 +381,7 @@ public static class CommandExecutor {
                     proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<10 ) ) != 0 )
                     {
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SimpleSceneMgr.eSCENE.COLLECTION, isForce: true);
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SCENE_ID.SCENE_CARDCL);
                         return type;
                     }
                 }
@@ -403,10 +403,10 @@ public static class CommandExecutor {
                                 exchange_id = int.Parse(str);
                                 // The exchange id is stored only when one is given; without one,
                                 // the value left from an earlier banner is kept.
-                                TSingleton<GameMgr>.Instance.pickup_banner_exchange_id = exchange_id;
+                                TSingleton<GameMgr>.Instance.TradeShopidWhenOpening = exchange_id;
                             }
                         }
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SimpleSceneMgr.eSCENE.CARD_EXCHANGE, isForce: true);
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( (int)SCENE_ID.SCENE_CARD_EXCHANGE);
                         CardExchange.is_event = is_event;
                         return type;
                     }
@@ -432,7 +432,7 @@ public static class CommandExecutor {
                         // The mission number after the colon goes into the second field of
                         // Param.Make, and the first field is 1; with no number it is 0.
                         long sel_type = Utility.Param.Make(1, num);
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SimpleSceneMgr.eSCENE.MISSION, 0, sel_type, isForce: true);
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_MISSION, 0, sel_type);
                         Mission.is_event = is_event;
                         return type;
                     }
@@ -445,7 +445,7 @@ public static class CommandExecutor {
                     // of unlock_feature_flag.
                     if( ( notice.unlock_feature_flag & ( 1<<31 ) ) != 0 )
                     {
-                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SimpleSceneMgr.eSCENE.TOWER_QUEST_SEL, isForce: true);
+                        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_TOWER_QUEST_SELECT);
                         return type;
                     }
                 }

@@ -70,26 +70,26 @@ public class DL_ChrInfoListItem : ui.common.DynamicListItem
 
         // An empty id list ends the update here, which also keeps the modulo below from dividing
         // by zero.
-        if (this.m_list.cardIds.Length == 0)
+        if (this.m_list.view_cardid.Length == 0)
         {
             return false;
         }
 
         // Indexes wrap around the id list. With 5 ids, dataIndex 7 shows cardIds[2].
-        CardCsvData card_csv_data   = TSingleton<CardDataContainer>.Instance.getCardCsvData(this.m_list.cardIds[this.dataIndex % this.m_list.cardIds.Length]);
+        CardCsvData card_csv_data   = TSingleton<CardDataContainer>.Instance.getCardCsvData(this.m_list.view_cardid[this.dataIndex % this.m_list.view_cardid.Length]);
         if (card_csv_data == null)
         {
             Dbg.LogError("Not Card Csv!!");
             return false;
         }
 
-        this.chrInfo.info.chr_name.text    = card_csv_data.name;
-        this.chrInfo.info.cv_name.text     = card_csv_data.voicer;
-        this.chrInfo.info.chr_commnet.text = card_csv_data.GetComment(CardCsvData.COMMENT_TYPE.DOWNLOADING);
-        this.chrInfo.info.illustrator_name.text = card_csv_data.author;
-        this.chrInfo.info.chr_image_L.gameObject.SetActive(false);
-        this.chrInfo.info.chr_image_M.gameObject.SetActive(false);
-        this.chrInfo.info.chr_image_S.gameObject.SetActive(false);
+        this.chrInfo.chrinfo.chr_name.text    = card_csv_data.name;
+        this.chrInfo.chrinfo.cv_name.text     = card_csv_data.voicer;
+        this.chrInfo.chrinfo.chr_commnet.text = card_csv_data.GetComment(CardCsvData.COMMENT_TYPE.DOWNLOADING);
+        this.chrInfo.chrinfo.illustrator_name.text = card_csv_data.author;
+        this.chrInfo.chrinfo.chr_image_L.gameObject.SetActive(false);
+        this.chrInfo.chrinfo.chr_image_M.gameObject.SetActive(false);
+        this.chrInfo.chrinfo.chr_image_S.gameObject.SetActive(false);
 
         // The old path is cleared and any pending request cancelled before the new card is set up.
         // A response for the previous card then no longer matches m_request_path and is never
@@ -111,7 +111,7 @@ public class DL_ChrInfoListItem : ui.common.DynamicListItem
         string url          = url_path + local_path;
 
         UnityEngine.Texture2D tex = null;
-        tex                 = this.m_list.texCache.getTexture(url);
+        tex                 = this.m_list.cache.getTexture(url);
         // A cache hit is shown at once and leaves m_request_path null, so requestImage does
         // nothing for this row.
         if (tex != null)
@@ -169,7 +169,7 @@ public class DL_ChrInfoListItem : ui.common.DynamicListItem
             else
             {
                 // Every texture received is cached, even one for a card the row no longer shows.
-                this.m_list.texCache.storeTexture(url, tex);
+                this.m_list.cache.storeTexture(url, tex);
             }
 
             // Only a response for the current path is displayed. Clearing the path ends requests
@@ -204,30 +204,30 @@ public class DL_ChrInfoListItem : ui.common.DynamicListItem
         switch (this.m_tex_size)
         {
             case ui.cardinfo.ENLARGED_SIZE.L:
-                this.chrInfo.info.chr_image_L.gameObject.SetActive(true);
-                this.chrInfo.info.chr_image_M.gameObject.SetActive(false);
-                this.chrInfo.info.chr_image_S.gameObject.SetActive(false);
-                this.chrInfo.info.chr_image_L.mainTexture             = tex;
-                this.chrInfo.info.chr_image_L.mainTexture.filterMode   = UnityEngine.FilterMode.Bilinear;
+                this.chrInfo.chrinfo.chr_image_L.gameObject.SetActive(true);
+                this.chrInfo.chrinfo.chr_image_M.gameObject.SetActive(false);
+                this.chrInfo.chrinfo.chr_image_S.gameObject.SetActive(false);
+                this.chrInfo.chrinfo.chr_image_L.mainTexture             = tex;
+                this.chrInfo.chrinfo.chr_image_L.mainTexture.filterMode   = UnityEngine.FilterMode.Bilinear;
                 break;
             case ui.cardinfo.ENLARGED_SIZE.M:
-                this.chrInfo.info.chr_image_L.gameObject.SetActive(false);
-                this.chrInfo.info.chr_image_M.gameObject.SetActive(true);
-                this.chrInfo.info.chr_image_S.gameObject.SetActive(false);
-                this.chrInfo.info.chr_image_M.mainTexture              = tex;
-                this.chrInfo.info.chr_image_M.mainTexture.filterMode   = UnityEngine.FilterMode.Bilinear;
+                this.chrInfo.chrinfo.chr_image_L.gameObject.SetActive(false);
+                this.chrInfo.chrinfo.chr_image_M.gameObject.SetActive(true);
+                this.chrInfo.chrinfo.chr_image_S.gameObject.SetActive(false);
+                this.chrInfo.chrinfo.chr_image_M.mainTexture              = tex;
+                this.chrInfo.chrinfo.chr_image_M.mainTexture.filterMode   = UnityEngine.FilterMode.Bilinear;
                 break;
             case ui.cardinfo.ENLARGED_SIZE.S:
-                this.chrInfo.info.chr_image_L.gameObject.SetActive(false);
-                this.chrInfo.info.chr_image_M.gameObject.SetActive(false);
-                this.chrInfo.info.chr_image_S.gameObject.SetActive(true);
-                this.chrInfo.info.chr_image_S.mainTexture              = tex;
-                this.chrInfo.info.chr_image_S.mainTexture.filterMode   = UnityEngine.FilterMode.Bilinear;
+                this.chrInfo.chrinfo.chr_image_L.gameObject.SetActive(false);
+                this.chrInfo.chrinfo.chr_image_M.gameObject.SetActive(false);
+                this.chrInfo.chrinfo.chr_image_S.gameObject.SetActive(true);
+                this.chrInfo.chrinfo.chr_image_S.mainTexture              = tex;
+                this.chrInfo.chrinfo.chr_image_S.mainTexture.filterMode   = UnityEngine.FilterMode.Bilinear;
                 break;
             default:
-                this.chrInfo.info.chr_image_L.gameObject.SetActive(false);
-                this.chrInfo.info.chr_image_M.gameObject.SetActive(false);
-                this.chrInfo.info.chr_image_S.gameObject.SetActive(false);
+                this.chrInfo.chrinfo.chr_image_L.gameObject.SetActive(false);
+                this.chrInfo.chrinfo.chr_image_M.gameObject.SetActive(false);
+                this.chrInfo.chrinfo.chr_image_S.gameObject.SetActive(false);
                 break;
         }
     }

@@ -340,6 +340,18 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     /// </summary>
     public bool IsInputEnable { get; set; } = true;
 
+    /// <summary>
+    /// True while the deck quest guide (page 1) is running; moves away from the deck screen are
+    /// refused then.
+    /// </summary>
+    public bool isTutorialPlaying
+    {
+        get
+        {
+            return TSingleton<QuestGuideMgr>.Instance.HasGuide(1);
+        }
+    }
+
     public bool IsDeleteDeckCopy
     {
         get

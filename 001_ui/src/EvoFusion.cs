@@ -67,6 +67,11 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		set { isHowToInfoIDReset = value; }
 	}
 
+	/// <summary>
+	/// Cleared by the how-to-get routes when they leave this scene for another one.
+	/// </summary>
+	public bool isReturnPart { get; set; }
+
 	protected override void Awake()
 	{
 		base.Awake();
@@ -140,16 +145,16 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		// Each request is sent only after the one before has finished, by waiting while the
 		// manager reports it is connecting.
 		TSingleton<CardMgr>.Instance.CardShowSend(null, true, true);
-		while (TSingleton<CardMgr>.Instance.isConnecting)
+		while (TSingleton<CardMgr>.Instance.is_busy)
 			yield return true;
 		TSingleton<CardWarehouseMgr>.Instance.CardWarehouseShowSend(null, false);
-		while (TSingleton<CardWarehouseMgr>.Instance.isConnecting)
+		while (TSingleton<CardWarehouseMgr>.Instance.is_busy)
 			yield return true;
 		TSingleton<CardMgr>.Instance.CardCategoryGetSend();
-		while (TSingleton<CardMgr>.Instance.isConnecting)
+		while (TSingleton<CardMgr>.Instance.is_busy)
 			yield return true;
 		TSingleton<CardMgr>.Instance.DeckLimitCardFilterSend(null);
-		while (TSingleton<CardMgr>.Instance.isConnecting)
+		while (TSingleton<CardMgr>.Instance.is_busy)
 			yield return true;
 
 		TSingleton<CardClMgr>.Instance.CardCollectionShowSend();
@@ -157,7 +162,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			yield return true;
 
 		cardCollectionList.Clear();
-		CardCollectionShowReceiveData cardCollection = TSingleton<CardClMgr>.Instance.clShow;
+		CardCollectionShowReceiveData cardCollection = TSingleton<CardClMgr>.Instance.cardCollectionData;
 		if (cardCollection != null)
 		{
 			for (int i = 0; i < cardCollection.pages.Length; i++)
@@ -173,7 +178,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 						continue;
 					// Only owned cards are kept, and the first entry for a card ID wins, so
 					// isNewCardID is true for cards the player has never owned.
-					if (!Global.bit_and(card.state_bit, CL_STATE_BIT.OWN))
+					if (!Global.bit_and(card.state_bit, (int)CARD_COLLECTION_STATE.GET))
 						continue;
 
 					if (cardCollectionList.ContainsKey(card.cardid))
@@ -195,17 +200,17 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 	{
 		var fdp = CardFusionDataPool.Instance;
 		#region EvoList SwipeAnimation
-		if (fdp.evoListable)
+		if (fdp.IsCard)
 		{
 			// The up arrow shows only when the list is past the first item, the down arrow only
 			// when it can still scroll and has more than one entry.
-			if (evoList.SelectItemIndex <= 0)
+			if (evoList.ixys <= 0)
 				evoListUpSwipeObject.SetActive(false);
-			else if (!evoListUpSwipeObject.activeSelf && evoList.SelectItemIndex > 0)
+			else if (!evoListUpSwipeObject.activeSelf && evoList.ixys > 0)
 				PlaySwipeAnimation(evoListUpSwipeObject.GetComponent<Animation>(), evoListDownSwipeObject.GetComponent<Animation>());
 			if (evoList.isScrollEnd())
 				evoListDownSwipeObject.SetActive(false);
-			else if (!evoListDownSwipeObject.activeSelf && !evoList.isScrollEnd() && evoList.DataCount > BaseSelectableNum)
+			else if (!evoListDownSwipeObject.activeSelf && !evoList.isScrollEnd() && evoList.item_count > BaseSelectableNum)
 				PlaySwipeAnimation(evoListUpSwipeObject.GetComponent<Animation>(), evoListDownSwipeObject.GetComponent<Animation>());
 		}
 		else
@@ -216,11 +221,11 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		#endregion
 
 		#region EvolutionMaterial SwipeAnimation
-		switch (fdp.careBaseType)
+		switch (fdp.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.SPHERE:
 			// Material arrows show only with more than one material; cards never show them.
-			if (fdp.materialCardIDs.Length > 1)
+			if (fdp.EvoMaterialCardIDArray.Length > 1)
 			{
 				if (fusionUI.GetSphereMaretialIndex() <= 0)
 					evoMaterialListUpSwipeObject.SetActive(false);
@@ -238,7 +243,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			}
 			break;
 		case CardFusionDataPool.BASE_TYPE.BUDDY:
-			if (fdp.materialCardIDs.Length > 1)
+			if (fdp.EvoMaterialCardIDArray.Length > 1)
 			{
 				if (fusionUI.GetBuddyMaretialIndex() <= 0)
 					evoMaterialListUpSwipeObject.SetActive(false);
@@ -263,10 +268,10 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		}
 		#endregion
 		// The UI is rebuilt only when the list selection really changes, not on every frame.
-		if (lastEvoIndex == evoList.SelectItemIndex)
+		if (lastEvoIndex == evoList.ixys)
 			return;
-		fdp.EvoIndex = lastEvoIndex = evoList.SelectItemIndex;
-		fusionUI.UpdateUI(true);
+		fdp.EvoIndex = lastEvoIndex = evoList.ixys;
+		fusionUI.UpdateUI(true, true);
 	}
 
 	// 戻る
@@ -284,7 +289,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		}
 		else
 		{
-			if (cardInventory.IsOpenInventoryUI)
+			if (cardInventory.isOpen)
 				OnBackInventory();
 			else
 				OnHomeBackButton(null);
@@ -310,10 +315,10 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 
 	IEnumerator PretreatScene()
 	{
-		while (CardMgr.Instance.isConnecting)
+		while (CardMgr.Instance.is_busy)
 			yield return null;
 		mainMenu = TSceneBaseBehaviourSingleton<Menu>.Instance;
-		mainMenu.toHomeDispEndCB = SceneChangeProcess;
+		mainMenu.onMenuChanegSceneCallback = SceneChangeProcess;
 		SetFusionMenuEvents();
 		fusionUI.Initialize();
 		cardInventory = TSceneBaseBehaviourSingleton<CardInventory>.Instance;
@@ -322,7 +327,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		cardInventory.OnInventoryBackFunc += OnBackInventory;
 		cardInventory.OnClickInventoryItemFunc += (selectedIndex) =>
 		{
-			switch (cardInventory.stateKind)
+			switch (cardInventory.currentKind)
 			{
 			case card_inve.InventoryStateKind.EvoBaseSelect:
 			case card_inve.InventoryStateKind.EvoMaterialSelect:
@@ -337,21 +342,21 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		};
 		// A shared card ID set by the scene manager opens straight on that base and skips the
 		// normal open and how-to paths.
-		if (SimpleSceneMgr.Instance.next_shared_card_uid != 0)
+		if (SimpleSceneMgr.Instance.nowPageData != 0)
 		{
 			var pool = CardFusionDataPool.Instance;
 			pool.EvoIndex = 0;
-			pool.selectedUniqIDs = new long[1] { SimpleSceneMgr.Instance.next_shared_card_uid };
-			switch ((CardInventorySettings.SerialIDType)SimpleSceneMgr.Instance.serialIDType)
+			pool.EvoBaseUniqueIDArray = new long[1] { SimpleSceneMgr.Instance.nowPageData };
+			switch ((CardInventorySettings.SerialIDType)SimpleSceneMgr.Instance.nowPageID)
 			{
 			case CardInventorySettings.SerialIDType.Card:
-				pool.careBaseType = fusion.CardFusionDataPool.BASE_TYPE.CARD;
+				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.CARD;
 				break;
 			case CardInventorySettings.SerialIDType.Sphere:
-				pool.careBaseType = fusion.CardFusionDataPool.BASE_TYPE.SPHERE;
+				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.SPHERE;
 				break;
 			case CardInventorySettings.SerialIDType.Buddy:
-				pool.careBaseType = fusion.CardFusionDataPool.BASE_TYPE.BUDDY;
+				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.BUDDY;
 				break;
 			}
 			CacheSkillParameterBuddyCard(delegate
@@ -367,9 +372,9 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			});
 			yield break;
 		}
-		if (GameMgr.Instance.howToCardID != 0)
+		if (GameMgr.Instance.how_to_get_card_id != 0)
 		{
-			OpenHowToGetInventory(GameMgr.Instance.howToCardID);
+			OpenHowToGetInventory(GameMgr.Instance.how_to_get_card_id);
 			fusionUI.Close();
 		}
 		else
@@ -384,9 +389,9 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 	/// </summary>
 	public void OpenHowToGetCardInventory()
 	{
-		if (GameMgr.Instance.howToCardID != 0)
+		if (GameMgr.Instance.how_to_get_card_id != 0)
 		{
-			OpenHowToGetInventory(GameMgr.Instance.howToCardID);
+			OpenHowToGetInventory(GameMgr.Instance.how_to_get_card_id);
 			fusionUI.Close();
 		}
 	}
@@ -399,7 +404,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 
 	protected override void PlayOutAnimation(bool backSe = false)
 	{
-		if (fusionUI.IsOpenFusionUI)
+		if (fusionUI.IsOpen)
 		{
 			fusionUI.Close(backSe);
 		}
@@ -407,13 +412,13 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 
 	void SetFusionMenuEvents()
 	{
-		mainMenu.openFunc = fusionUI.CloseFusionMenu;
-		mainMenu.closeFunc = fusionUI.OpenFusionMenu;
+		mainMenu.onMenuOpenCallback = fusionUI.CloseFusionMenu;
+		mainMenu.onMenuCloseCallback = fusionUI.OpenFusionMenu;
 	}
 	void SetInventoryMenuEvents()
 	{
-		mainMenu.openFunc = cardInventory.CloseInventoryMenu;
-		mainMenu.closeFunc = cardInventory.OpenInventoryMenu;
+		mainMenu.onMenuOpenCallback = cardInventory.CloseInventoryMenu;
+		mainMenu.onMenuCloseCallback = cardInventory.OpenInventoryMenu;
 	}
 
 
@@ -421,15 +426,15 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 
 	void OnBaseSelectButton(GameObject go)
 	{
-		if (!fusionUI.IsOpenFusionUI)
+		if (!fusionUI.IsOpen)
 			return;
 
 		CardFusionDataPool fdp = CardFusionDataPool.Instance;
 
         // The list position is saved before it is reset to 0, so backing out of the inventory
         // restores it.
-        reserveSelectEvoListIndex = evoList.SelectIndex;
-		switch (fdp.careBaseType)
+        reserveSelectEvoListIndex = evoList.ixys;
+		switch (fdp.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.SPHERE:
 			evoSphereList.setItemIndex(0, false);
@@ -449,34 +454,34 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
         {
             // A list that isn't listable passes an empty array, so that kind adds no selectable
             // IDs.
-            OpenInventory(kind, BaseSelectableNum, fdp.selectedUniqIDs, 
-                          fdp.evoListable ? fdp.selectableCardIDs : new int[0], 
-			              fdp.evoSphereListable ? fdp.selectableCardIDs : new int[0], 
-                          fdp.evoBuddyListable ? fdp.selectableCardIDs : new int[0]);
+            OpenInventory(kind, BaseSelectableNum, fdp.EvoBaseUniqueIDArray, 
+                          fdp.IsCard ? fdp.EvoMaterialSelectCardIDArray : new int[0], 
+			              fdp.IsSphere ? fdp.EvoMaterialSelectCardIDArray : new int[0], 
+                          fdp.IsBuddy ? fdp.EvoMaterialSelectCardIDArray : new int[0]);
         });
 	}
 
 	public bool OpenBaseCardInfo()
 	{
-		if (!fusionUI.IsOpenFusionUI)
+		if (!fusionUI.IsOpen)
 			return false;
 		CardFusionDataPool fdp = CardFusionDataPool.Instance;
-		if (fdp.careUniqID == 0)
+		if (fdp.EvoBaseUniqueID == 0)
 			return false;
-		switch (fdp.careBaseType)
+		switch (fdp.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.SPHERE:
 			TSceneBaseBehaviourSingleton<SphrInfoScene>.Instance.onClose += OnCloseCardInfo;
-			TSceneBaseBehaviourSingleton<SphrInfoScene>.Instance.Open(fdp.careUniqID);
+			TSceneBaseBehaviourSingleton<SphrInfoScene>.Instance.Open(fdp.EvoBaseUniqueID);
 			break;
 		case CardFusionDataPool.BASE_TYPE.BUDDY:
 			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.onClose += OnCloseCardInfo;
-			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.Open(fdp.careUniqID);
+			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.Open(fdp.EvoBaseUniqueID);
 			break;
 		case CardFusionDataPool.BASE_TYPE.CARD:
 		default:
 			ui.cardinfo.CardInfoWindow.Instance.close_end_cb = OnCloseCardInfo;
-			ui.cardinfo.CardInfoWindow.Instance.set(CardMgr.Instance.GetCardInfoFromUniqID(fdp.careUniqID), false, ARTHUR_TYPE.NULL, JOB_TYPE.NULL);
+			ui.cardinfo.CardInfoWindow.Instance.set(CardMgr.Instance.GetCardInfoFromUniqID(fdp.EvoBaseUniqueID), false, ARTHUR_TYPE.NULL, JOB_TYPE.NULL);
 			ui.cardinfo.CardInfoWindow.Instance.open(
 				ui.cardinfo.CardInfoWindow.DECIDEBTN_TYPE.FUSION, true, true, 0,
 				ui.cardinfo.CardInfoWindow.BACKBTN_TYPE.BACK, ui.cardinfo.CardInfoStatus.DISP_TYPE.NONE);
@@ -487,33 +492,33 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 
 	void OnMaterialSelectButton(int index)
 	{
-		if (!fusionUI.IsOpenFusionUI)
+		if (!fusionUI.IsOpen)
 			return;
 		CardFusionDataPool fdp = CardFusionDataPool.Instance;
-		if (fdp.careUniqID == 0)
+		if (fdp.EvoBaseUniqueID == 0)
 			return;
-		if (fdp.materialUniqIDs.Length <= index)
+		if (fdp.EvoMaterialUniqueIDArray.Length <= index)
 			return;
-		switch (fdp.careBaseType)
+		switch (fdp.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.SPHERE:
         case CardFusionDataPool.BASE_TYPE.BUDDY:
-            fdp.careMatetialIndex = index;
+            fdp.CurrentMaterialSlot = index;
             {
                 card_inve.InventoryStateKind kind = card_inve.InventoryStateKind.EvoMaterialSelect;
                 CacheSkillParameterIfIsSelectingSkillView(kind, () =>
                 {
-                    OpenInventory(kind, BaseSelectableNum, fdp.materialUniqIDs, 
+                    OpenInventory(kind, BaseSelectableNum, fdp.EvoMaterialUniqueIDArray, 
                                   new int[0],
-                                  fdp.evoSphereListable ? fdp.selectableCardIDs : new int[0],
-                                  fdp.evoBuddyListable ? fdp.selectableCardIDs : new int[0], index);            
+                                  fdp.IsSphere ? fdp.EvoMaterialSelectCardIDArray : new int[0],
+                                  fdp.IsBuddy ? fdp.EvoMaterialSelectCardIDArray : new int[0], index);            
                 });
             }
             break;
 		case CardFusionDataPool.BASE_TYPE.CARD:
 		default:
 			// 進化後のカードで選ばれた時除外を行うため
-			long uniq_id = fdp.careUniqID;
+			long uniq_id = fdp.EvoBaseUniqueID;
 			CardInfo info = CardMgr.Instance.GetCardInfoFromUniqID(uniq_id);
 			int currentIndex = fdp.EvoIndex;
 			// Card materials can only be picked by hand for a god evolution; any other type
@@ -521,21 +526,21 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			if (CardUtility.GetEvolutionType(info.cardid, currentIndex) != EVOLUTION_TYPE.GOD)
 				return;
 			// A zero material card ID means there is no material in that slot, so nothing opens.
-			if (index >= fdp.materialCardIDs.Length || fdp.materialCardIDs[index] == 0)
+			if (index >= fdp.EvoMaterialCardIDArray.Length || fdp.EvoMaterialCardIDArray[index] == 0)
 				return;
 
-			fdp.careMatetialIndex = index;
+			fdp.CurrentMaterialSlot = index;
 			// The current list position is kept so OnBackInventory can put the list back where it
 			// was.
-			reserveSelectEvoListIndex = evoList.SelectItemIndex;
+			reserveSelectEvoListIndex = evoList.ixys;
 
             {
                 card_inve.InventoryStateKind kind = card_inve.InventoryStateKind.EvoMaterialSelect;
                 CacheSkillParameterIfIsSelectingSkillView(kind, () =>
                 {
                     OpenInventory(kind, BaseSelectableNum,
-                                  fdp.materialUniqIDs, 
-                                  fdp.selectableCardIDs, new int[0], new int[0], index);
+                                  fdp.EvoMaterialUniqueIDArray, 
+                                  fdp.EvoMaterialSelectCardIDArray, new int[0], new int[0], index);
                 });
             }
 			break;
@@ -545,10 +550,10 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 	public bool OpenMaterialCardInfo(int index)
 	{
 		CardFusionDataPool fdp = CardFusionDataPool.Instance;
-		if (fdp.materialUniqIDs.Length <= index)
+		if (fdp.EvoMaterialUniqueIDArray.Length <= index)
 			return false;
-		long uniqID = fdp.materialUniqIDs[index];
-		int cardID = fdp.materialCardIDs[index];
+		long uniqID = fdp.EvoMaterialUniqueIDArray[index];
+		int cardID = fdp.EvoMaterialCardIDArray[index];
 		// A selected material is looked up in the main inventory first, then the warehouse; with
 		// no unique ID only the card ID is shown.
 		if (uniqID != 0)
@@ -580,16 +585,16 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 	public bool OpenMaterialSphrInfo(int index)
 	{
 		CardFusionDataPool fdp = CardFusionDataPool.Instance;
-		if (fdp.materialUniqIDs.Length <= index)
+		if (fdp.EvoMaterialUniqueIDArray.Length <= index)
 			return false;
 		TSceneBaseBehaviourSingleton<SphrInfoScene>.Instance.onClose += OnCloseCardInfo;
-		if (fdp.materialUniqIDs[index] == 0)
+		if (fdp.EvoMaterialUniqueIDArray[index] == 0)
 		{
-			TSceneBaseBehaviourSingleton<SphrInfoScene>.Instance.OpenFromSphrID(fdp.materialCardIDs[index]);
+			TSceneBaseBehaviourSingleton<SphrInfoScene>.Instance.OpenFromSphrID(fdp.EvoMaterialCardIDArray[index]);
 		}
 		else
 		{
-			TSceneBaseBehaviourSingleton<SphrInfoScene>.Instance.Open(fdp.materialUniqIDs[index]);
+			TSceneBaseBehaviourSingleton<SphrInfoScene>.Instance.Open(fdp.EvoMaterialUniqueIDArray[index]);
 			TSceneBaseBehaviourSingleton<SphrInfoScene>.Instance.SetVisibleDecideBtn(false);
 		}
 		return true;
@@ -598,16 +603,16 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 	public bool OpenMaterialBuddyInfo(int index)
 	{
 		CardFusionDataPool fdp = CardFusionDataPool.Instance;
-		if (fdp.materialUniqIDs.Length <= index)
+		if (fdp.EvoMaterialUniqueIDArray.Length <= index)
 			return false;
 		TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.onClose += OnCloseCardInfo;
-		if (fdp.materialUniqIDs[index] == 0)
+		if (fdp.EvoMaterialUniqueIDArray[index] == 0)
 		{
-			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.OpenFromBuddyID(fdp.materialCardIDs[index]);
+			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.OpenFromBuddyID(fdp.EvoMaterialCardIDArray[index]);
 		}
 		else
 		{
-			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.Open(fdp.materialUniqIDs[index]);
+			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.Open(fdp.EvoMaterialUniqueIDArray[index]);
 			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.SetVisibleDecideBtn(false);
 		}
 		return true;
@@ -620,7 +625,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 	void OnCloseCardInfo()
 	{
 		var fdp = CardFusionDataPool.Instance;
-		switch (fdp.careBaseType)
+		switch (fdp.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.SPHERE:
 			TSceneBaseBehaviourSingleton<SphrInfoScene>.Instance.onClose -= OnCloseCardInfo;
@@ -642,9 +647,9 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		CardInventorySettings settings = CardInventorySettings.Instance;
 		CardFusionDataPool fdp = CardFusionDataPool.Instance;
 		settings.stateKind = state;
-		settings.SelectableNum = selectableNum;
+		settings.selectableNum = selectableNum;
 		settings.SetSelectedID(beSelected, addSelectable, addSelectableSphere, addSelectableBuddy);
-        switch (fdp.careBaseType)
+        switch (fdp.BaseType)
         {
         case CardFusionDataPool.BASE_TYPE.SPHERE:
 			settings.inventoryMode = card_inve.InventoryViewMode.Sphere;
@@ -659,26 +664,26 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
             {
                 // The warehouse view opens when the material in the tapped slot is a warehouse
                 // card; with the slot empty, the evolution data for the base decides instead.
-                if (beSelected.Length > fdp.careMatetialIndex
-                    && beSelected[fdp.careMatetialIndex] != 0)
+                if (beSelected.Length > fdp.CurrentMaterialSlot
+                    && beSelected[fdp.CurrentMaterialSlot] != 0)
                 {
                     if (CardWarehouseMgr.Instance != null
-                        && CardWarehouseMgr.Instance.GetCardInfoFromUniqID(beSelected[fdp.careMatetialIndex]) != null)
+                        && CardWarehouseMgr.Instance.GetCardInfoFromUniqID(beSelected[fdp.CurrentMaterialSlot]) != null)
                     {
 						settings.inventoryMode = card_inve.InventoryViewMode.Warehouse;
                     }
                 }
-                else if (fdp.careUniqID != 0)
+                else if (fdp.EvoBaseUniqueID != 0)
                 {
                     // 進化後のカードと進化素材のカードの指定がある場合
-                    int cardID = CardMgr.Instance.GetCardInfoFromUniqID(fdp.careUniqID).cardid;
+                    int cardID = CardMgr.Instance.GetCardInfoFromUniqID(fdp.EvoBaseUniqueID).cardid;
                     CardEvoCsvData evoCsvData = CardEvoDataContainer.Instance.getCardEvoCsvData(cardID);
                     // EvoIndex must be a valid index into evo_infos for the base card.
                     CardEvoCsvData.EvoInfo evoInfo = evoCsvData.evo_infos[fdp.EvoIndex];
-                    long[] evoMatUniqIDs = CardUtility.GetEvoMatUniqueIDs(evoInfo.mat_infos, fdp.selectedUniqIDs);
+                    long[] evoMatUniqIDs = CardUtility.GetEvoMatUniqueIDs(evoInfo.mat_infos, fdp.EvoBaseUniqueIDArray);
                     if (evoMatUniqIDs.Length != 0 
                         && CardWarehouseMgr.Instance != null
-						&& CardWarehouseMgr.Instance.GetCardInfoFromUniqID(evoMatUniqIDs[fdp.careMatetialIndex]) != null)
+						&& CardWarehouseMgr.Instance.GetCardInfoFromUniqID(evoMatUniqIDs[fdp.CurrentMaterialSlot]) != null)
                     {
 						settings.inventoryMode = card_inve.InventoryViewMode.Warehouse;
                     }
@@ -697,8 +702,8 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		CardInventorySettings settings = CardInventorySettings.Instance;
 		CardFusionDataPool fdp = CardFusionDataPool.Instance;
 		settings.stateKind = card_inve.InventoryStateKind.HowToGetCardSelect;
-		settings.SelectableNum = 1;
-		settings.SetCardSelectedID(fdp.selectedUniqIDs, fdp.selectableCardIDs);
+		settings.selectableNum = 1;
+		settings.SetCardSelectedID(fdp.EvoBaseUniqueIDArray, fdp.EvoMaterialSelectCardIDArray);
 		settings.inventoryMode = card_inve.InventoryViewMode.Normal;
 		// Normal view wins when the card is in the main inventory; the warehouse is used only when
 		// the card is found there and not in the main one.
@@ -718,7 +723,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 	}
 	public void moveTop()
 	{
-		if (cardInventory.IsOpenInventoryUI)
+		if (cardInventory.isOpen)
 			OnBackInventory();
 	}
 
@@ -739,18 +744,18 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 
 	public bool IsTop()
 	{
-		return !cardInventory.IsOpenInventoryUI;
+		return !cardInventory.isOpen;
 	}
 
 	public void FusionUIUpdate()
 	{
 		var fdp = CardFusionDataPool.Instance;
-		fdp.materialCardIDs = CardUtility.GetEvolutionMaterialCardIDs(CardUtility.GetCardIDFromUniqID(fdp.careUniqID), fdp.EvoIndex);
+		fdp.EvoMaterialCardIDArray = CardUtility.GetEvolutionMaterialCardIDs(CardUtility.GetCardIDFromUniqID(fdp.EvoBaseUniqueID), fdp.EvoIndex);
 		fusionUI.UpdateUI(true, true);
 	}
 	public long GetBaseUniqueID()
 	{
-		return CardFusionDataPool.Instance.careUniqID;
+		return CardFusionDataPool.Instance.EvoBaseUniqueID;
 	}
 	public bool isNewCardID(int cardid)
 	{
@@ -776,7 +781,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			return;
 
 		var fdp = CardFusionDataPool.Instance;
-		switch (fdp.careBaseType)
+		switch (fdp.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.SPHERE:
 		{
@@ -787,8 +792,8 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			int targetIndex = fusionUI.GetSphereMaretialIndex();
 			// The sphere and buddy checks look at one slot only, the material currently shown in
 			// the list, not every material.
-			long[] targetCardUniqIDs = new long[] { fdp.materialUniqIDs[targetIndex] };
-			int[] targetCardIDs = new int[] { fdp.selectableCardIDs[targetIndex] };
+			long[] targetCardUniqIDs = new long[] { fdp.EvoMaterialUniqueIDArray[targetIndex] };
+			int[] targetCardIDs = new int[] { fdp.EvoMaterialSelectCardIDArray[targetIndex] };
 			// Only the first material slot is marked as a sphere for the checker; every other
 			// index gets false. The same holds for buddies below.
 			bool[] isSphere = new bool[]{ targetIndex == 0 ? true : false};
@@ -802,8 +807,8 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 												CardChecker.CheckType.UseDeck,
 												CardChecker.CheckType.LimitCount};
 			int targetIndex = fusionUI.GetBuddyMaretialIndex();
-			long[] targetCardUniqIDs = new long[] { fdp.materialUniqIDs[targetIndex] };
-			int[] targetCardIDs = new int[] { fdp.selectableCardIDs[targetIndex] };
+			long[] targetCardUniqIDs = new long[] { fdp.EvoMaterialUniqueIDArray[targetIndex] };
+			int[] targetCardIDs = new int[] { fdp.EvoMaterialSelectCardIDArray[targetIndex] };
 			bool[] isBuddy = new bool[]{ targetIndex == 0 ? true : false};
 			warningList = CardChecker.CheckCardUseWarning(checkTypes, targetCardUniqIDs, targetCardIDs, null, isBuddy);
 		}
@@ -815,7 +820,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
                                                         CardChecker.CheckType.EvoOverFame,
                                                         CardChecker.CheckType.UseDeck};
                 // Cards check every material slot at once, including slots still zero.
-                warningList = CardChecker.CheckCardUseWarning(checkTypes, fdp.materialUniqIDs, fdp.materialCardIDs, null, null);
+                warningList = CardChecker.CheckCardUseWarning(checkTypes, fdp.EvoMaterialUniqueIDArray, fdp.EvoMaterialCardIDArray, null, null);
 			}
 			break;
 		}
@@ -832,32 +837,32 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			deckUseCheckWindow.onRightButtonFunc += OnDeckCardUseCautionWindowNo;
 			deckUseCheckWindow.notifyBackFunc += OnDeckCardUseCautionWindowNo;
 
-			switch (fdp.careBaseType)
+			switch (fdp.BaseType)
 			{
 			case CardFusionDataPool.BASE_TYPE.SPHERE:
 				deckUseCheckWindow.SetDeckSphereUniqIds(
-					fdp.materialUniqIDs.Where((x) =>
-								  CardMgr.Instance.isUseSphereDeck(x)).ToArray());
+					fdp.EvoMaterialUniqueIDArray.Where((x, i) =>
+								  CardMgr.Instance.isUseSphereDeck(x, i < fdp.EvoMaterialCardIDArray.Length ? fdp.EvoMaterialCardIDArray[i] : 0)).ToArray());
 				deckUseCheckWindow.Open(DeckCardUseCheckWindow.OpenMode.SphereMaterial);
 				break;
 			case CardFusionDataPool.BASE_TYPE.BUDDY:
 				deckUseCheckWindow.SetDeckBuddyUniqIds(
-					fdp.materialUniqIDs.Where((x) =>
-								  CardMgr.Instance.isUseBuddyDeck(x)).ToArray());
+					fdp.EvoMaterialUniqueIDArray.Where((x, i) =>
+								  CardMgr.Instance.isUseBuddyDeck(x, i < fdp.EvoMaterialCardIDArray.Length ? fdp.EvoMaterialCardIDArray[i] : 0)).ToArray());
 				deckUseCheckWindow.Open(DeckCardUseCheckWindow.OpenMode.BuddyMaterial);
 				break;
 			case CardFusionDataPool.BASE_TYPE.CARD:
 			default:
 				deckUseCheckWindow.SetDeckCardUniqIds(
-					fdp.materialUniqIDs.Where((x) =>
-								  CardMgr.Instance.isUseCard(x)).ToArray());
+					fdp.EvoMaterialUniqueIDArray.Where((x, i) =>
+								  CardMgr.Instance.isUseCard(x, i < fdp.EvoMaterialCardIDArray.Length ? fdp.EvoMaterialCardIDArray[i] : 0)).ToArray());
 				deckUseCheckWindow.Open(DeckCardUseCheckWindow.OpenMode.Material);
 				break;
 			}
 			return;
 		}
 
-		proto.CardInfo baseInfo = CardMgr.Instance.GetCardInfoFromUniqID(fdp.careUniqID);
+		proto.CardInfo baseInfo = CardMgr.Instance.GetCardInfoFromUniqID(fdp.EvoBaseUniqueID);
 		if (baseInfo != null)
 		{
 			CardEvoCsvData dataSet = CardEvoDataContainer.Instance.getCardEvoCsvData(baseInfo.cardid);
@@ -873,11 +878,11 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 					// normal or god evolution path; confirming skips the skill-loss dialog and the
 					// fame and other warnings and goes straight to OpenConfirmWindow.
 					TSingleton<DialogMgr>.Instance.openTwoBtnDialog(
-						mytitle: StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 30, 0),
-						mytext: StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 30, 1),
-						myleftbtnstr: StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 0),
-						myrightbtnstr: StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10),
-						leftbtn_callback: OpenConfirmWindow);
+						caption: StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 30, 0),
+						desc: StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 30, 1),
+						ok_name: StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 0),
+						cancel_name: StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10),
+						ok_function: OpenConfirmWindow, ok_exit_function: null, cancel_function: null, cancel_exit_function: null, pc: true);
 					return;
 				}
 			}
@@ -902,7 +907,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 																StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 30, 3, new object[1] { StrTable.getString(StrTable.MAIN_ID.COMMON, 1006, (int)skillData.attr) }),
 																StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 0),
 																StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10),
-																OpenConfirmWindow);
+																OpenConfirmWindow, null, null, null, true);
 				return;
 			}
 
@@ -918,7 +923,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			CardMgr cardMgr = CardMgr.Instance;
 			List<int> targetFames = new List<int>();
 
-			CardInfo cardinfo = cardMgr.GetCardInfoFromUniqID(fdp.careUniqID);
+			CardInfo cardinfo = cardMgr.GetCardInfoFromUniqID(fdp.EvoBaseUniqueID);
 			CardEvoCsvData EvoCsvData = CardEvoDataContainer.Instance.getCardEvoCsvData(cardinfo.cardid);
 			foreach (CardEvoCsvData.EvoInfo.MatInfo matinfo in EvoCsvData.evo_infos[fdp.EvoIndex].mat_infos)
 			{
@@ -934,7 +939,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			overFameConfirmWindow.onRightButtonFunc += OnOverFameConfirmWindowNo;
 			overFameConfirmWindow.notifyBackFunc += OnOverFameConfirmWindowNo;
 
-			overFameConfirmWindow.SetDeckCardUniqIds(targetFames.ToArray(), fdp.materialUniqIDs.Where(a => a != 0).ToArray());
+			overFameConfirmWindow.SetDeckCardUniqIds(targetFames.ToArray(), fdp.EvoMaterialUniqueIDArray.Where(a => a != 0).ToArray());
 			overFameConfirmWindow.Open();
 			return;
 		}
@@ -956,29 +961,29 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 	{
 		TSingleton<DialogMgr>.Instance.openTwoBtnScrollDialog(
 			// タイトル
-			mytitle: StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 1, 1)
+			caption: StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 1, 1)
 			// 本文
-			, mytext: StrTable.convTag(warningText)
+			, desc: StrTable.convTag(warningText)
 			// 左ボタンのテキスト
-			, myleftbtnstr: StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 0)
+			, ok_name: StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 0)
 			// 右ボタンのテキスト
-			, myrightbtnstr: StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10)
+			, cancel_name: StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10)
 			// 左ボタン押されたら呼ばれる関数
-			, leftbtn_callback: OnCautionWindowOk);
+			, ok_function: OnCautionWindowOk, ok_exit_function: null, cancel_function: null, cancel_exit_function: null);
 	}
 
 	void OpenConfirmWindow()
 	{
 		var fdp = CardFusionDataPool.Instance;
 
-		switch (fdp.careBaseType)
+		switch (fdp.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.SPHERE:
 			fusionUI.SendFusionInfo();
 			break;
 		case CardFusionDataPool.BASE_TYPE.BUDDY:
 			//バディの進化前最大値警告
-			long uniqueid2 = fdp.careUniqID;
+			long uniqueid2 = fdp.EvoBaseUniqueID;
 			BuddyInfo buddyInfo = CardMgr.Instance.GetBuddyInfoFromUniqID(uniqueid2);
 			if (buddyInfo != null)
 			{
@@ -989,15 +994,15 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 				{
 					TSingleton<DialogMgr>.Instance.openTwoBtnScrollDialog(
 						// タイトル
-						mytitle: StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 1, 1)
+						caption: StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 1, 1)
 						// 本文
-						, mytext: StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 30, 12)
+						, desc: StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 30, 12)
 						// 左ボタンのテキスト
-						, myleftbtnstr: StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 0)
+						, ok_name: StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 0)
 						// 右ボタンのテキスト
-						, myrightbtnstr: StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10)
+						, cancel_name: StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10)
 						// 左ボタン押されたら呼ばれる関数
-						, leftbtn_callback: OnBuddyOverLimitConfirmOKButton);
+						, ok_function: OnBuddyOverLimitConfirmOKButton, ok_exit_function: null, cancel_function: null, cancel_exit_function: null);
 					return;
 				}
 			}
@@ -1006,7 +1011,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		case CardFusionDataPool.BASE_TYPE.CARD:
 		default:
 
-			long uniqueid = fdp.careUniqID;
+			long uniqueid = fdp.EvoBaseUniqueID;
 			proto.CardInfo info = CardMgr.Instance.GetCardInfoFromUniqID(uniqueid);
 			CardEvoCsvData dataSet = CardEvoDataContainer.Instance.getCardEvoCsvData(info.cardid);
 			int currentIndex = fdp.EvoIndex;
@@ -1020,7 +1025,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			// Zero entries are empty material slots and are left out of the list shown to the
 			// player.
 			deckUseCheckWindow.SetDeckCardUniqIds(
-				fdp.materialUniqIDs.Where((x) => x != 0).ToArray());
+				fdp.EvoMaterialUniqueIDArray.Where((x) => x != 0).ToArray());
 			deckUseCheckWindow.SetTitleText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 13));
 			deckUseCheckWindow.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 0));
 			deckUseCheckWindow.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10));
@@ -1135,13 +1140,13 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 	void OnHomeBackButton(GameObject go)
 	{
 		SceneChangeProcess();
-		SimpleSceneMgr.Instance.setNextSceneID((int)SceneType.HOME, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+		SimpleSceneMgr.Instance.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 	}
 
 	void OnDecisionInventory()
 	{
 		// A card move selection doesn't change the evolution state.
-		if (cardInventory.stateKind == card_inve.InventoryStateKind.CardMoveSelect)
+		if (cardInventory.currentKind == card_inve.InventoryStateKind.CardMoveSelect)
 			return;
 		var is_base_change = IsChangedBaseCard();
         // Selections are applied on every decision except choosing the same base again; re-picking
@@ -1191,11 +1196,11 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			var fdp = CardFusionDataPool.Instance;
 			var settings = CardInventorySettings.Instance;
 
-			if (fdp.careUniqID != 0
-				&& settings.beSelected.Count != 0)
+			if (fdp.EvoBaseUniqueID != 0
+				&& settings.selectedList.Count != 0)
 			{
 				// Only the first selected entry is compared, since a base pick allows one item.
-				is_changed_base_card = fdp.careUniqID != settings.beSelected[0].uniq_id;
+				is_changed_base_card = fdp.EvoBaseUniqueID != settings.selectedList[0].uniqId;
 			}
 		}
 		else{
@@ -1206,7 +1211,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 
 	void CacheSkillParameterBuddyCard(System.Action callback)
 	{
-		var careUniqueID = CardFusionDataPool.Instance.careUniqID;
+		var careUniqueID = CardFusionDataPool.Instance.EvoBaseUniqueID;
 		// With no future evolution the callback runs at once and nothing is cached.
 		if (!FusionChecker.IsExistFutureEvolutionBuddy(careUniqueID))
 		{
@@ -1236,7 +1241,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 
 	void CacheSkillParameterSphereCard(System.Action callback)
 	{
-		var careUniqueID = CardFusionDataPool.Instance.careUniqID;
+		var careUniqueID = CardFusionDataPool.Instance.EvoBaseUniqueID;
 		if (!FusionChecker.IsExistFutureEvolutionSphere(careUniqueID))
 		{
 			if (callback != null)
@@ -1263,7 +1268,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 
 	void CacheSkillParameterEvoCard(System.Action callback)
 	{
-		var careUniqueID = CardFusionDataPool.Instance.careUniqID;
+		var careUniqueID = CardFusionDataPool.Instance.EvoBaseUniqueID;
 		var info = CardMgr.Instance.GetCardInfoFromUniqID(careUniqueID);
 		if (info == null)
 		{
@@ -1290,7 +1295,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 	void OnBackInventory()
 	{
 		var fdp = CardFusionDataPool.Instance;
-		switch (fdp.careBaseType)
+		switch (fdp.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.SPHERE:
 			evoSphereList.setItemIndex(reserveSelectEvoListIndex, false);
@@ -1315,12 +1320,12 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		RestartScript();
 		if (isHowToInfoIDReset && GameMgr.Instance != null)
 		{
-			GameMgr.Instance.howToCardID = 0;
+			GameMgr.Instance.how_to_get_card_id = 0;
 		}
-		// Pool and settings are kept when going into battle, so the screen can come back with the
-		// same state.
-		if (SimpleSceneMgr.Instance.next_scene_id != (int)SceneType.BATTLE5
-			&& SimpleSceneMgr.Instance.next_scene_id != (int)SceneType.RBATTLE1)
+		// Pool and settings are kept when going to the fusion result or back into this scene, so
+		// the screen can come back with the same state.
+		if (SimpleSceneMgr.Instance.nextSceneID != (int)SCENE_ID.SCENE_CARDFUSIONRESULT
+			&& SimpleSceneMgr.Instance.nextSceneID != (int)SCENE_ID.SCENE_CARDEVOFUSION)
 		{
 			FinalizeScene();
 		}
@@ -1355,9 +1360,9 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 	{
 		if (mainMenu == null)
 			return;
-		mainMenu.openFunc = null;
-		mainMenu.closeFunc = null;
-		mainMenu.toHomeDispEndCB = null;
+		mainMenu.onMenuOpenCallback = null;
+		mainMenu.onMenuCloseCallback = null;
+		mainMenu.onMenuChanegSceneCallback = null;
 	}
 
 	void RestartScript()

@@ -164,10 +164,10 @@ internal class EvoFusionUI : FusionBaseUI
 	public void UpdateUI(bool _is_sphere_auto_set, bool _is_auto_set)
 	{
 		CardFusionDataPool pool = CardFusionDataPool.instance;
-		long uniq_id = pool.baseUniqId;
-		int evo_idx = pool.currentEvoIdx;
+		long uniq_id = pool.EvoBaseUniqueID;
+		int evo_idx = pool.EvoIndex;
 
-		switch(pool.baseType)
+		switch(pool.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.SPHERE:
 			baseCardUpdater.UpdateBaseCard(uniq_id);
@@ -271,7 +271,7 @@ internal class EvoFusionUI : FusionBaseUI
 					// current index is kept.
 					int godEvoIndex = System.Array.FindIndex(evoData.evo_infos, (CardEvoCsvData.EvoInfo info) => { return info.type == EVOLUTION_TYPE.GOD; });
 					if(godEvoIndex != -1)
-						evo_idx = pool.currentEvoIdx = godEvoIndex;
+						evo_idx = pool.EvoIndex = godEvoIndex;
 					evoList.setItemIndex(evo_idx, false);
 				}
 
@@ -309,13 +309,13 @@ internal class EvoFusionUI : FusionBaseUI
 
 		// The hint label uses -1 as the material index, while IsFusionable passes the picker's
 		// index.
-		if (pool.isBuddyEvolution == true)
+		if (pool.IsBuddy == true)
 		{
-			evoInfoLabel.text = GetSimpleErrorText(FusionChecker.IsBuddyEvoFusionable(uniq_id, pool.materialUniqIdArray, pool.consumeMaterialCategoryArray, -1));
+			evoInfoLabel.text = GetSimpleErrorText(FusionChecker.IsBuddyEvoFusionable(uniq_id, pool.EvoMaterialUniqueIDArray, pool.EvoMaterialCardIDArray, -1));
 		}
 		else
 		{
-			evoInfoLabel.text = GetSimpleErrorText(FusionChecker.IsEvoFusionable(uniq_id, pool.materialUniqIdArray, pool.consumeMaterialCategoryArray, evo_idx, -1));
+			evoInfoLabel.text = GetSimpleErrorText(FusionChecker.IsEvoFusionable(uniq_id, pool.EvoMaterialUniqueIDArray, pool.EvoMaterialCardIDArray, evo_idx, -1));
 		}
 	}
 
@@ -325,18 +325,18 @@ internal class EvoFusionUI : FusionBaseUI
 	public void UpdateBaseAndMaterialUI()
 	{
 		CardFusionDataPool pool = CardFusionDataPool.instance;
-		long uniq_id = pool.baseUniqId;
+		long uniq_id = pool.EvoBaseUniqueID;
 		baseCardUpdater.UpdateBaseCard(uniq_id);
 		materialUpdater.UpdateMaterial();
 
-		if (pool.isBuddyEvolution == true)
+		if (pool.IsBuddy == true)
 		{
-			evoInfoLabel.text = GetSimpleErrorText(FusionChecker.IsBuddyEvoFusionable(uniq_id, pool.materialUniqIdArray, pool.consumeMaterialCategoryArray, -1));
+			evoInfoLabel.text = GetSimpleErrorText(FusionChecker.IsBuddyEvoFusionable(uniq_id, pool.EvoMaterialUniqueIDArray, pool.EvoMaterialCardIDArray, -1));
 		}
 		else
 		{
 
-			evoInfoLabel.text = GetSimpleErrorText(FusionChecker.IsEvoFusionable(uniq_id, pool.materialUniqIdArray, pool.consumeMaterialCategoryArray, pool.currentEvoIdx, -1));
+			evoInfoLabel.text = GetSimpleErrorText(FusionChecker.IsEvoFusionable(uniq_id, pool.EvoMaterialUniqueIDArray, pool.EvoMaterialCardIDArray, pool.EvoIndex, -1));
 		}
 		
 	}
@@ -378,26 +378,26 @@ internal class EvoFusionUI : FusionBaseUI
 		// Clears earlier receive handlers so only the handler added below runs for this request;
 		// each handler also unsubscribes itself on receipt.
 		CardFusionSender.ClearEvent();
-		switch (pool.baseType)
+		switch (pool.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.SPHERE:
 			int sphereIdx = materialUpdater.GetSphereMaretialIndex();
 			CardFusionSender.sphereEvoFusionReceiveFunc += OnSphereEvoFusionReceive;
 			// The sphere request sends only the one material slot chosen by the material picker,
 			// not every slot.
-			CardFusionSender.SphrEvoFusionSend(pool.baseUniqId, pool.materialUniqIdArray[sphereIdx], pool.materialSerialIdArray[sphereIdx]);
+			CardFusionSender.SphrEvoFusionSend(pool.EvoBaseUniqueID, pool.EvoMaterialUniqueIDArray[sphereIdx], pool.EvoMaterialCardIDArray[sphereIdx]);
 			break;
 		case CardFusionDataPool.BASE_TYPE.BUDDY:
 			int buddyIdx = materialUpdater.GetBuddyMaretialIndex();
 
 			CardFusionSender.buddyEvoFusionReceiveFunc += OnBuddyEvoFusionReceive;
-			CardFusionSender.BuddyEvoFusionSend(pool.baseUniqId, pool.materialUniqIdArray[buddyIdx], pool.materialSerialIdArray[buddyIdx]);
+			CardFusionSender.BuddyEvoFusionSend(pool.EvoBaseUniqueID, pool.EvoMaterialUniqueIDArray[buddyIdx], pool.EvoMaterialCardIDArray[buddyIdx]);
 			break;
 		default:
-			proto.CardInfo cardInfo = CardMgr.instance.GetCardInfoFromUniqID(pool.baseUniqId);
+			proto.CardInfo cardInfo = CardMgr.instance.GetCardInfoFromUniqID(pool.EvoBaseUniqueID);
 			CardWarehouseMgr cardWarehouse = CardWarehouseMgr.instance;
 			CardEvoCsvData evoData = CardEvoDataContainer.instance.getCardEvoCsvData(cardInfo.cardid);
-			int evoIndex = pool.currentEvoIdx;
+			int evoIndex = pool.EvoIndex;
 			List<long> materialUniqIdList = new List<long>();
 			List<long> sameEvoCardUniqIdList = new List<long>();
 			List<int> consumeMaterialList = new List<int>();
@@ -406,7 +406,7 @@ internal class EvoFusionUI : FusionBaseUI
 			// as a category instead.
 			for (int i = 0; i < Const.CARD_EVOLUTION_ADD_CARD_MAX; i++)
 			{
-				long materialUniqId = pool.materialUniqIdArray[i];
+				long materialUniqId = pool.EvoMaterialUniqueIDArray[i];
 				if (materialUniqId != 0)
 				{
 					if (cardWarehouse.GetCardInfoFromUniqID(materialUniqId) != null)
@@ -418,13 +418,13 @@ internal class EvoFusionUI : FusionBaseUI
 						materialUniqIdList.Add(materialUniqId);
 					}
 				}
-				else if (pool.consumeMaterialCategoryArray[i] != 0)
+				else if (pool.EvoMaterialCardIDArray[i] != 0)
 				{
-					consumeMaterialList.Add(pool.consumeMaterialCategoryArray[i]);
+					consumeMaterialList.Add(pool.EvoMaterialCardIDArray[i]);
 				}
 			}
 			CardFusionSender.evoFusionReceiveFunc += OnEvoFusionReceive;
-			CardFusionSender.EvoFusionSend(pool.baseUniqId, evoData.evo_infos[evoIndex].cardid, materialUniqIdList.ToArray(), sameEvoCardUniqIdList.ToArray(), consumeMaterialList.ToArray());
+			CardFusionSender.EvoFusionSend(pool.EvoBaseUniqueID, evoData.evo_infos[evoIndex].cardid, materialUniqIdList.ToArray(), sameEvoCardUniqIdList.ToArray(), consumeMaterialList.ToArray());
 			break;
 		}
 	}
@@ -446,23 +446,23 @@ internal class EvoFusionUI : FusionBaseUI
 		CardMgr cardMgr = CardMgr.instance;
 		CardFusionDataPool pool = CardFusionDataPool.instance;
 		// なにが合成されたのかを保存
-		pool.fusionType = FusionResultType.SphereEvolution;
+		pool.ResultFusionResultType = FusionResultType.SphereEvolution;
 		// レスポンスで渡されてきたのはコンテナに入っているオブジェクトの数だけ
 		//   編集メニューの数や、ガチャ召喚演出で使う為カード、バディ、変身石の最大数を取得して保存
-		GameMgr.instance.haveCardData.sphr_num = recv.sphr_num;
-		GameMgr.instance.haveCardData.gold = recv.gold;
+		GameMgr.instance.user_info.sphr_num = recv.sphr_num;
+		GameMgr.instance.user_info.gold = recv.gold;
 
 		// 進化結果を保存しておく
-		pool.sphrEvoResult = recv;
-		pool.fusionCount = 1;
+		pool.SphereEvoReceiveData = recv;
+		pool.ResultMaterialCount = 1;
 		// 素材コンテナ、APIコンテナの合成前をコピー
-		pool.resultBaseSphrObj = CardUtility.CloneSphrInfo(cardMgr.GetSphereInfo(pool.baseUniqId));
+		pool.ResultSphereInfo = CardUtility.CloneSphrInfo(cardMgr.GetSphereInfo(pool.EvoBaseUniqueID));
 		//  レスポンスで返ってきた合成後のデータでカード一覧を更新
-		cardMgr.updateSphrInfo(pool.sphrEvoResult.base_sphr);
+		cardMgr.updateSphrInfo(pool.SphereEvoReceiveData.base_sphr);
 		// 演出で使う素材のIDを取得
 		int materialIdx = materialUpdater.GetSphereMaretialIndex();
-		long uniqId = pool.materialUniqIdArray[materialIdx];
-		long serialId = pool.materialSerialIdArray[materialIdx];
+		long uniqId = pool.EvoMaterialUniqueIDArray[materialIdx];
+		long serialId = pool.EvoMaterialCardIDArray[materialIdx];
 		Debug.Log(string.Format("uniqid({0}) serialid({1})", uniqId, serialId));
 		pool.ClearEvoBaseArray();
 		pool.ClearEvoMaterialArray();
@@ -487,19 +487,19 @@ internal class EvoFusionUI : FusionBaseUI
 		CardMgr cardMgr = CardMgr.instance;
 		CardFusionDataPool pool = CardFusionDataPool.instance;
 		// なにが合成されたのかを保存
-		pool.fusionType = FusionResultType.BuddyEvolution;
+		pool.ResultFusionResultType = FusionResultType.BuddyEvolution;
 		// レスポンスで渡されてきたのはコンテナに入っているオブジェクトの数だけ
 		//   編集メニューの数や、ガチャ召喚演出で使う為カード、バディ、変身石の最大数を取得して保存
-		GameMgr.instance.haveCardData.buddy_num = recv.buddy_num;
-		GameMgr.instance.haveCardData.gold = recv.gold;
+		GameMgr.instance.user_info.buddy_num = recv.buddy_num;
+		GameMgr.instance.user_info.gold = recv.gold;
 
 		int materialIdx = materialUpdater.GetBuddyMaretialIndex();
-		long uniqId = pool.materialUniqIdArray[materialIdx];
-		int serialId = pool.materialSerialIdArray[materialIdx];
+		long uniqId = pool.EvoMaterialUniqueIDArray[materialIdx];
+		int serialId = pool.EvoMaterialCardIDArray[materialIdx];
 		Debug.Log(string.Format("uniqid({0}) serialid({1})", uniqId, serialId));
 
 
-		BuddyInfo buddy = CardMgr.instance.GetBuddyInfo(pool.baseUniqId);
+		BuddyInfo buddy = CardMgr.instance.GetBuddyInfo(pool.EvoBaseUniqueID);
 		// If the base buddy or its data cannot be found the handler returns after the gold and
 		// count are updated, without any scene change.
 		if (buddy == null)
@@ -543,12 +543,12 @@ internal class EvoFusionUI : FusionBaseUI
 			return;
 		}
 
-		pool.resultBaseBuddyObj = recv;
-		pool.fusionCount = 1;
+		pool.BuddyEvoReceiveData = recv;
+		pool.ResultMaterialCount = 1;
 		// 素材コンテナ、APIコンテナの合成前をコピー
-		pool.beforeBaseBuddyObj = CardUtility.CloneBuddyInfo(cardMgr.GetBuddyInfo(pool.baseUniqId));
+		pool.ResultBuddyInfo = CardUtility.CloneBuddyInfo(cardMgr.GetBuddyInfo(pool.EvoBaseUniqueID));
 		//  レスポンスで返ってきた合成後のデータでカード一覧を更新
-		cardMgr.updateBuddyInfo(pool.resultBaseBuddyObj.base_buddy);
+		cardMgr.updateBuddyInfo(pool.BuddyEvoReceiveData.base_buddy);
 
 		pool.ClearEvoBaseArray();
 		pool.ClearEvoMaterialArray();
@@ -570,29 +570,29 @@ internal class EvoFusionUI : FusionBaseUI
 		CardMgr cardMgr = CardMgr.instance;
 		CardFusionDataPool pool = CardFusionDataPool.instance;
 		// なにが合成されたのかを保存
-		pool.fusionType = FusionResultType.Evolution;
+		pool.ResultFusionResultType = FusionResultType.Evolution;
 		// レスポンスで渡されてきたのはコンテナに入っているオブジェクトの数だけ
 		//   編集メニューの数や、ガチャ召喚演出で使う為カード、バディ、変身石の最大数を取得して保存
-		GameMgr.instance.haveCardData.card_num = recv.card_num;
-		GameMgr.instance.haveCardData.gold = recv.gold;
+		GameMgr.instance.user_info.card_num = recv.card_num;
+		GameMgr.instance.user_info.gold = recv.gold;
 
 		// 進化結果を保存しておく
-		pool.cardEvoResult = recv;
-		proto.CardInfo cardInfo = cardMgr.GetCardInfoFromUniqID(pool.baseUniqId);
+		pool.CardEvoReceiveData = recv;
+		proto.CardInfo cardInfo = cardMgr.GetCardInfoFromUniqID(pool.EvoBaseUniqueID);
 		CardEvoCsvData evoData = CardEvoDataContainer.instance.getCardEvoCsvData(cardInfo.cardid);
 		CardWarehouseMgr cardWarehouse = CardWarehouseMgr.instance;
 
-		pool.evolutionType = evoData.evo_infos[pool.currentEvoIdx].type;
+		pool.ResutlEvoResultType = evoData.evo_infos[pool.EvoIndex].type;
 
 		// 素材コンテナ、APIコンテナの合成前をコピー
-		pool.resultBaseCardObj = CardUtility.CloneCardInfo(cardMgr.GetCardInfoFromUniqID(pool.baseUniqId));
+		pool.ResultCardInfo = CardUtility.CloneCardInfo(cardMgr.GetCardInfoFromUniqID(pool.EvoBaseUniqueID));
 		//  レスポンスで返ってきた合成後のデータでカード一覧を更新
-		cardMgr.updateCardInfo(pool.cardEvoResult.base_card);
+		cardMgr.updateCardInfo(pool.CardEvoReceiveData.base_card);
 		
 		// 素材コンテナ、APIコンテナの進化で使った素材をAPIコンテナから削除
 		int realConsumeMaterialNum = 0;
 		int deleteMaterialNum = 0;
-		CardEvoCsvData.EvoInfo.MatInfo[] matArray = evoData.evo_infos[pool.currentEvoIdx].mat_infos;
+		CardEvoCsvData.EvoInfo.MatInfo[] matArray = evoData.evo_infos[pool.EvoIndex].mat_infos;
 		foreach (CardEvoCsvData.EvoInfo.MatInfo mat in matArray)
 		{
 			if (mat.cardid == 0)
@@ -600,16 +600,16 @@ internal class EvoFusionUI : FusionBaseUI
 				continue;
 			}
 			// Recipe materials are matched to pool slots by position, skipping recipe entries with
-			// cardid 0. Slots beyond the pool array are still counted in fusionCount but nothing
+			// cardid 0. Slots beyond the pool array are still counted in ResultMaterialCount but nothing
 			// is removed locally.
-			if (pool.materialUniqIdArray.Length > realConsumeMaterialNum)
+			if (pool.EvoMaterialUniqueIDArray.Length > realConsumeMaterialNum)
 			{
-				if (cardWarehouse.GetCardInfoFromUniqID(pool.materialUniqIdArray[realConsumeMaterialNum]) != null)
+				if (cardWarehouse.GetCardInfoFromUniqID(pool.EvoMaterialUniqueIDArray[realConsumeMaterialNum]) != null)
 				{
 					// A material whose fame is higher than the recipe's required fame survives
 					// with reduced fame and is not counted as deleted; only removed cards lower
 					// the container count.
-					proto.CardInfo consumeCard = cardWarehouse.GetCardInfoFromUniqID(pool.materialUniqIdArray[realConsumeMaterialNum]);
+					proto.CardInfo consumeCard = cardWarehouse.GetCardInfoFromUniqID(pool.EvoMaterialUniqueIDArray[realConsumeMaterialNum]);
 					if (consumeCard.fame > mat.fame)
 					{
 						consumeCard.fame -= mat.fame;   // 名声を使用してる場合は名声値を減らすのみにする.
@@ -623,8 +623,8 @@ internal class EvoFusionUI : FusionBaseUI
 			}
 			realConsumeMaterialNum += 1;
 		}
-		GameMgr.instance.haveCardData.card_container_num -= deleteMaterialNum;
-		pool.fusionCount = realConsumeMaterialNum;
+		GameMgr.instance.user_info.card_container_num -= deleteMaterialNum;
+		pool.ResultMaterialCount = realConsumeMaterialNum;
 		pool.ClearEvoBaseArray();
 		pool.ClearEvoMaterialArray();
 		// 進化演出へ
@@ -638,13 +638,13 @@ internal class EvoFusionUI : FusionBaseUI
 	{
 		CardFusionDataPool pool = CardFusionDataPool.instance;
 		ErrorType result = ErrorType.None;
-		switch(pool.baseType)
+		switch(pool.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.BUDDY:
-			result = FusionChecker.IsBuddyEvoFusionable(pool.baseUniqId, pool.materialUniqIdArray, pool.consumeMaterialCategoryArray, materialUpdater.GetBuddyMaretialIndex());
+			result = FusionChecker.IsBuddyEvoFusionable(pool.EvoBaseUniqueID, pool.EvoMaterialUniqueIDArray, pool.EvoMaterialCardIDArray, materialUpdater.GetBuddyMaretialIndex());
 			break;
 		default:
-			result = FusionChecker.IsEvoFusionable(pool.baseUniqId, pool.materialUniqIdArray, pool.consumeMaterialCategoryArray, pool.currentEvoIdx, GetSphereMaretialIndex());
+			result = FusionChecker.IsEvoFusionable(pool.EvoBaseUniqueID, pool.EvoMaterialUniqueIDArray, pool.EvoMaterialCardIDArray, pool.EvoIndex, GetSphereMaretialIndex());
 			break;
 		}
 
@@ -712,7 +712,7 @@ internal class EvoFusionUI : FusionBaseUI
 		// When the error type has no short message, the label shows the default hint for the base
 		// type: buddy, sphere, or card.
 		CardFusionDataPool pool = CardFusionDataPool.instance;
-		switch (pool.baseType)
+		switch (pool.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.BUDDY:
 			return StrTable.getString(StrTable.MAIN_ID.CARD_COMMON, 100, 120);
@@ -745,7 +745,7 @@ internal class EvoFusionUI : FusionBaseUI
 	{
 		CardFusionDataPool pool = CardFusionDataPool.instance;
 		// Sets scene 15 with the base uniq id as the next scene, then closes the window.
-		SimpleSceneMgr.instance.setNextSceneID(15, 0, pool.baseUniqId);
+		SimpleSceneMgr.instance.setNextSceneID(15, 0, pool.EvoBaseUniqueID);
 		confirmWindow.Close();
 	}
 

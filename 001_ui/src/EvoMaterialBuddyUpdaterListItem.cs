@@ -75,7 +75,7 @@ public class EvoMaterialBuddyUpdaterListItem : DynamicPickerItem
                 CardIcon20_00 icon = go.GetComponent<CardIcon20_00>();
                 if (icon != null)
                 {
-                    icon.cardViewMode = CardIcon20_00.ViewMode.None;
+                    icon.viewMode = CardIcon20_00.ViewMode.None;
                 }
                 // pickerで使われる際のPickerControllerが代わりに、ジェスチャー周りを処理するのでcolliderはfalseに
                 // そうしないと、ドラッグ座標が違う可能性が出るため
@@ -102,7 +102,7 @@ public class EvoMaterialBuddyUpdaterListItem : DynamicPickerItem
                 BuddyIcon20_00 buddyIcon = go.GetComponent<BuddyIcon20_00>();
                 if (buddyIcon != null)
                 {
-                    buddyIcon.BuddyIconViewMode = CardIcon20_00.ViewMode.None;
+                    buddyIcon.viewMode = CardIcon20_00.ViewMode.None;
                 }
                 // pickerで使われる際のPickerControllerが代わりに、ジェスチャー周りを処理するのでcolliderはfalseに
                 // そうしないと、ドラッグ座標が違う可能性が出るため
@@ -154,7 +154,7 @@ public class EvoMaterialBuddyUpdaterListItem : DynamicPickerItem
 
         // A base UID of 0 means no base companion is chosen. Every slot then shows the placeholder
         // text and back object instead of an icon.
-        if (dataPool.baseCardUID == 0)
+        if (dataPool.EvoBaseUniqueID == 0)
         {
             // ポインター空の場合.
             foreach (var item in materialBuddyIconList.Select((a, i) => new { Index = i, Obj = a }))
@@ -169,7 +169,7 @@ public class EvoMaterialBuddyUpdaterListItem : DynamicPickerItem
         else
         {
             // For a non-buddy evolution the icons are left as they were.
-            if (dataPool.isBuddyEvolution)
+            if (dataPool.IsBuddy)
             {
                 BuddyEvoDisp();
             }
@@ -180,10 +180,10 @@ public class EvoMaterialBuddyUpdaterListItem : DynamicPickerItem
     private void BuddyEvoDisp()
     {
         CardFusionDataPool dataPool = TSingleton<CardFusionDataPool>.Instance;
-        var materialArray = dataPool.materialArray;
-        var materialVirtualArray = dataPool.materialVirtualArray;
+        var materialArray = dataPool.EvoMaterialUniqueIDArray;
+        var materialVirtualArray = dataPool.EvoMaterialSelectCardIDArray;
         CardMgr cardMgr = CardPool.Instance;
-        proto.BuddyInfo baseBuddyInfo = cardMgr.GetBuddyInfo(dataPool.baseCardUID);
+        proto.BuddyInfo baseBuddyInfo = cardMgr.GetBuddyInfo(dataPool.EvoBaseUniqueID);
         BuddyCsvData baseBuddyCSV = TSingleton<BuddyDataContainer>.Instance.getBuddyCsvData(baseBuddyInfo.buddyid);
         for (int i = 0; i < materialBuddyIconList.Length; i++)
         {
@@ -246,10 +246,10 @@ public class EvoMaterialBuddyUpdaterListItem : DynamicPickerItem
                 else
                 {
                     CardIcon20_00 materialCardIcon = materialCardIconList[i].GetComponent<CardIcon20_00>();
-                    int hadCardNum = cardMgr.GetCardNum(dataPool.materialVirtualArray[i]);
-                    // A slot past the end of pointCard gets 0. Materials reaching this branch are
+                    int hadCardNum = cardMgr.GetCardNum(dataPool.EvoMaterialSelectCardIDArray[i]);
+                    // A slot past the end of EvoMaterialCardIDArray gets 0. Materials reaching this branch are
                     // non-zero, so such a slot is never selectable.
-                    int pointCardUID = i < dataPool.pointCard.Length ? dataPool.pointCard[i] : 0;
+                    int pointCardUID = i < dataPool.EvoMaterialCardIDArray.Length ? dataPool.EvoMaterialCardIDArray[i] : 0;
 
                     materialBuddyIconList[i].SetActive(false);
                     materialCardIconList[i].SetActive(true);
@@ -259,7 +259,7 @@ public class EvoMaterialBuddyUpdaterListItem : DynamicPickerItem
                     materialCardIcon.setDeckSelectIconVisible(false);
                     // If the required card ID is the base buddy's own ID, the base is counted in
                     // GetCardNum and is removed from the owned count. Owning 1 then shows 0.
-                    if (cardMgr.GetBuddyInfo(dataPool.baseCardUID).buddyid == materialVirtualArray[i])
+                    if (cardMgr.GetBuddyInfo(dataPool.EvoBaseUniqueID).buddyid == materialVirtualArray[i])
                     {
                         hadCardNum--;
                     }

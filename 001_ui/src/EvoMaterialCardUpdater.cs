@@ -107,7 +107,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 
 	public int GetSphereMaretialIndex()
 	{
-		return sphereMaterialList.index;
+		return sphereMaterialList.ixys;
 	}
 	
 	public bool IsSphereMaretialScrollEnd()
@@ -117,7 +117,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 
 	public int GetBuddyMaretialIndex()
 	{
-		return buddyMaterialList.index;
+		return buddyMaterialList.ixys;
 	}
 	
 	public bool IsBuddyMaretialScrollEnd()
@@ -144,8 +144,8 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 		if( cardFusionDataPool_instance == null )
 			return;
 
-		if( cardFusionDataPool_instance.m_BaseCardUniqID != 0 ) {
-			switch( cardFusionDataPool_instance.m_BaseType )
+		if( cardFusionDataPool_instance.EvoBaseUniqueID != 0 ) {
+			switch( cardFusionDataPool_instance.BaseType )
 			{
 			case fusion.CardFusionDataPool.BASE_TYPE.SPHERE:
 				AutoSetSphereMaterial();
@@ -169,20 +169,20 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 		if( cardFusionDataPool_instance == null )
 			return;
 
-		// m_EvoBranchNo must be a valid index into evo_infos.
-		int 				baseCardID = TSingleton<CardMgr>.Instance.GetCardInfoFromUniqID( cardFusionDataPool_instance.m_BaseCardUniqID ).cardid;
+		// EvoIndex must be a valid index into evo_infos.
+		int 				baseCardID = TSingleton<CardMgr>.Instance.GetCardInfoFromUniqID( cardFusionDataPool_instance.EvoBaseUniqueID ).cardid;
 		CardEvoCsvData 		evoCsvData = TSingleton<CardEvoDataContainer>.Instance.getCardEvoCsvData(baseCardID);
-		CardEvoCsvData.EvoInfo evoInfo = evoCsvData.evo_infos[ cardFusionDataPool_instance.m_EvoBranchNo ];
+		CardEvoCsvData.EvoInfo evoInfo = evoCsvData.evo_infos[ cardFusionDataPool_instance.EvoIndex ];
 
-		long[] 		baseMaterialUniqIDs = CardUtility.GetEvoMatUniqueIDs(evoInfo.mat_infos, cardFusionDataPool_instance.m_MaterialRotIndex);
+		long[] 		baseMaterialUniqIDs = CardUtility.GetEvoMatUniqueIDs(evoInfo.mat_infos, cardFusionDataPool_instance.EvoBaseUniqueIDArray);
 		int[] 		baseMaterialCardIDs = CardUtility.GetEvoMatCardIDs(evoInfo.mat_infos);
 
-		cardFusionDataPool_instance.m_MaterialCardUniqIDs = baseMaterialUniqIDs;
-		cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs = baseMaterialCardIDs;
+		cardFusionDataPool_instance.EvoMaterialUniqueIDArray = baseMaterialUniqIDs;
+		cardFusionDataPool_instance.EvoMaterialSelectCardIDArray = baseMaterialCardIDs;
 
 		// Requirement IDs are computed separately from the base card, independent of the rotation
 		// index.
-		cardFusionDataPool_instance.m_MaterialCardIDs = CardUtility.GetEvolutionMaterialCardIDs( CardUtility.GetCardIDFromUniqID(cardFusionDataPool_instance.m_BaseCardUniqID) ,cardFusionDataPool_instance.m_EvoBranchNo );
+		cardFusionDataPool_instance.EvoMaterialCardIDArray = CardUtility.GetEvolutionMaterialCardIDs( CardUtility.GetCardIDFromUniqID(cardFusionDataPool_instance.EvoBaseUniqueID) ,cardFusionDataPool_instance.EvoIndex );
 	}
 
 	public void AutoSetSphereMaterial()
@@ -192,7 +192,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 		if( cardFusionDataPool_instance == null )
 			return;
 
-		int sphereId = TSingleton<CardMgr>.Instance.GetSphereInfo(cardFusionDataPool_instance.m_BaseCardUniqID).sphrid;
+		int sphereId = TSingleton<CardMgr>.Instance.GetSphereInfo(cardFusionDataPool_instance.EvoBaseUniqueID).sphrid;
 		proto.SphrInfo[] sphereInfos = TSingleton<CardMgr>.Instance.GetSphrInfoArrayFromSameSphrID(sphereId);
 
 		var baseMaterialUniqIDs = new List<long>();
@@ -209,7 +209,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 			{
 				// The base sphere can't be its own material, so it is skipped. Without this it
 				// could be chosen for slot 0.
-				if (cardFusionDataPool_instance.m_BaseCardUniqID == sphereInfos[index].uniqid)
+				if (cardFusionDataPool_instance.EvoBaseUniqueID == sphereInfos[index].uniqid)
 				{
 					continue;
 				}
@@ -294,7 +294,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 		}
 
 		// Stack materials are added after slot 0 with uniq ID 0, one entry per stack card. This
-		// keeps m_MaterialCardUniqIDs and m_MaterialCardIDs the same length. Example: 3 stack
+		// keeps EvoMaterialUniqueIDArray and EvoMaterialCardIDArray the same length. Example: 3 stack
 		// cards give arrays of length 4.
 		proto.CardInfo[] cardInfos = TSingleton<CardMgr>.Instance.GetStackCardInfoArray(CARD_MATERIAL_TYPE.SPHR_EVOLUTION);
 		if (cardInfos != null)
@@ -306,10 +306,10 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 			}
 		}
 
-		cardFusionDataPool_instance.m_MaterialCardUniqIDs = baseMaterialUniqIDs.ToArray();
-		cardFusionDataPool_instance.m_MaterialCardIDs     = baseMaterialCardIDs.ToArray();
+		cardFusionDataPool_instance.EvoMaterialUniqueIDArray = baseMaterialUniqIDs.ToArray();
+		cardFusionDataPool_instance.EvoMaterialCardIDArray     = baseMaterialCardIDs.ToArray();
 		// スフィア進化では素材が入れ替え可能のため、素材が能動的に変更される
-		cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs = baseMaterialCardIDs.ToArray();
+		cardFusionDataPool_instance.EvoMaterialSelectCardIDArray = baseMaterialCardIDs.ToArray();
 	}
 	
 	public void AutoSetBuddyMaterial()
@@ -319,7 +319,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 		if( cardFusionDataPool_instance == null )
 			return;
 
-		int buddyId = TSingleton<CardMgr>.Instance.GetBuddyInfo(cardFusionDataPool_instance.m_BaseCardUniqID).buddyid;
+		int buddyId = TSingleton<CardMgr>.Instance.GetBuddyInfo(cardFusionDataPool_instance.EvoBaseUniqueID).buddyid;
 		proto.BuddyInfo[] buddyInfos = TSingleton<CardMgr>.Instance.GetBuddyInfoArrayFromSameBuddyID(buddyId);
 
 		var baseMaterialUniqIDs = new List<long>();
@@ -332,7 +332,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 			var evoBuddyInfoDict = new SortedList<int, proto.BuddyInfo>();
 			for (int index = 0; index < buddyInfos.Length; index++)
 			{
-				if (cardFusionDataPool_instance.m_BaseCardUniqID == buddyInfos[index].uniqid)
+				if (cardFusionDataPool_instance.EvoBaseUniqueID == buddyInfos[index].uniqid)
 				{
 					continue;
 				}
@@ -423,10 +423,10 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 			}
 		}
 
-		cardFusionDataPool_instance.m_MaterialCardUniqIDs = baseMaterialUniqIDs.ToArray();
-		cardFusionDataPool_instance.m_MaterialCardIDs     = baseMaterialCardIDs.ToArray();
+		cardFusionDataPool_instance.EvoMaterialUniqueIDArray = baseMaterialUniqIDs.ToArray();
+		cardFusionDataPool_instance.EvoMaterialCardIDArray     = baseMaterialCardIDs.ToArray();
 		// バディ進化では素材が入れ替え可能のため、素材が能動的に変更される
-		cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs = baseMaterialCardIDs.ToArray();
+		cardFusionDataPool_instance.EvoMaterialSelectCardIDArray = baseMaterialCardIDs.ToArray();
 	}
 
 	void UpdateMaterialDisp()
@@ -441,7 +441,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 
 		// With no base selected, every slot shows its back and a placeholder label, and the sphere
 		// and buddy lists are hidden.
-		if( cardFusionDataPool_instance.m_BaseCardUniqID == 0 ) 
+		if( cardFusionDataPool_instance.EvoBaseUniqueID == 0 ) 
 		{
 			foreach( var tmp in materialCardIconList.Select((icon,index) => new { icon, index }) ) {
 
@@ -462,25 +462,25 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 			buddyMaterialList.gameObject.SetActive(false);
 		}
 		else {
-			switch( cardFusionDataPool_instance.m_BaseType )
+			switch( cardFusionDataPool_instance.BaseType )
 			{
 			case fusion.CardFusionDataPool.BASE_TYPE.SPHERE:
 				// The current scroll index is kept across the item count change. If it falls
 				// outside the new count it resets to 0. Example: index 5 with 3 items becomes 0.
-				int tempSphereIndex = sphereMaterialList.index;
-				sphereMaterialList.setItemCount(cardFusionDataPool_instance.m_MaterialCardIDs.Length);
+				int tempSphereIndex = sphereMaterialList.ixys;
+				sphereMaterialList.setItemCount(cardFusionDataPool_instance.EvoMaterialCardIDArray.Length);
 				sphereMaterialList.updateItems();
-				sphereMaterialList.setItemIndex(tempSphereIndex < cardFusionDataPool_instance.m_MaterialCardIDs.Length ? tempSphereIndex : 0);
+				sphereMaterialList.setItemIndex(tempSphereIndex < cardFusionDataPool_instance.EvoMaterialCardIDArray.Length ? tempSphereIndex : 0);
 				break;
 			case fusion.CardFusionDataPool.BASE_TYPE.BUDDY:
-				int tempBuddyIndex = buddyMaterialList.index;
-				buddyMaterialList.setItemCount(cardFusionDataPool_instance.m_MaterialCardIDs.Length);
+				int tempBuddyIndex = buddyMaterialList.ixys;
+				buddyMaterialList.setItemCount(cardFusionDataPool_instance.EvoMaterialCardIDArray.Length);
 				buddyMaterialList.updateItems();
-				buddyMaterialList.setItemIndex(tempBuddyIndex < cardFusionDataPool_instance.m_MaterialCardIDs.Length ? tempBuddyIndex : 0);
+				buddyMaterialList.setItemIndex(tempBuddyIndex < cardFusionDataPool_instance.EvoMaterialCardIDArray.Length ? tempBuddyIndex : 0);
 				break;
 			default:
 				
-				proto.CardInfo baseCardInfo = TSingleton<CardMgr>.Instance.GetCardInfoFromUniqID( cardFusionDataPool_instance.m_BaseCardUniqID ); 
+				proto.CardInfo baseCardInfo = TSingleton<CardMgr>.Instance.GetCardInfoFromUniqID( cardFusionDataPool_instance.EvoBaseUniqueID ); 
 
 				if( baseCardInfo == null ) break;
 
@@ -488,9 +488,9 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 
 				if( evoCsvData == null ) break;
 
-				// m_EvoBranchNo must index evo_infos. Unlike in the null checks above, an
+				// EvoIndex must index evo_infos. Unlike in the null checks above, an
 				// out-of-range value throws here.
-				CardEvoCsvData.EvoInfo evoInfo =  evoCsvData.evo_infos[cardFusionDataPool_instance.m_EvoBranchNo];
+				CardEvoCsvData.EvoInfo evoInfo =  evoCsvData.evo_infos[cardFusionDataPool_instance.EvoIndex];
 
 				switch( evoInfo.type )
 				{
@@ -511,9 +511,9 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 				break;
 			}
 
-			cardMaterialObject.SetActive(cardFusionDataPool_instance.m_BaseType == fusion.CardFusionDataPool.BASE_TYPE.CARD && true);
-			sphereMaterialList.gameObject.SetActive(cardFusionDataPool_instance.m_BaseType == fusion.CardFusionDataPool.BASE_TYPE.SPHERE && true);
-			buddyMaterialList.gameObject.SetActive(cardFusionDataPool_instance.m_BaseType == fusion.CardFusionDataPool.BASE_TYPE.BUDDY && true);
+			cardMaterialObject.SetActive(cardFusionDataPool_instance.BaseType == fusion.CardFusionDataPool.BASE_TYPE.CARD && true);
+			sphereMaterialList.gameObject.SetActive(cardFusionDataPool_instance.BaseType == fusion.CardFusionDataPool.BASE_TYPE.SPHERE && true);
+			buddyMaterialList.gameObject.SetActive(cardFusionDataPool_instance.BaseType == fusion.CardFusionDataPool.BASE_TYPE.BUDDY && true);
 		}
 	}
 
@@ -521,8 +521,8 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 	{
 		fusion.CardFusionDataPool	cardFusionDataPool_instance = TSingleton<fusion.CardFusionDataPool>.Instance;
 
-		long[] 						materialCardUniqIds = cardFusionDataPool_instance.m_MaterialCardUniqIDs;
-		int[] 						materialCardIds = cardFusionDataPool_instance.m_MaterialCardIDs;
+		long[] 						materialCardUniqIds = cardFusionDataPool_instance.EvoMaterialUniqueIDArray;
+		int[] 						materialCardIds = cardFusionDataPool_instance.EvoMaterialCardIDArray;
 		CardMgr						cardMgr = TSingleton<CardMgr>.Instance;
 
 		foreach( var tmp in materialCardIconList.Select((icon,index) => new { icon, index }) ) {
@@ -533,7 +533,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 
 				tmp.icon.SetActive(true);
 				
-				int baseMaterialCardID = ( tmp.index < cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs.Length ) ? cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs[tmp.index] : 0; 
+				int baseMaterialCardID = ( tmp.index < cardFusionDataPool_instance.EvoMaterialSelectCardIDArray.Length ) ? cardFusionDataPool_instance.EvoMaterialSelectCardIDArray[tmp.index] : 0; 
 				
 				proto.CardInfo cardInfo = CardUtility.GetCardInfoFromID(materialCardUniqIds[tmp.index], materialCardIds[tmp.index]);
 				int cardID = cardInfo.cardid;
@@ -547,7 +547,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 
 				// Don't count the base card among owned copies, since it can't be its own
 				// material. Example: owning 3 of the base's card ID shows 2.
-				if( cardMgr.GetCardInfoFromUniqID( cardFusionDataPool_instance.m_BaseCardUniqID ).cardid == cardID )
+				if( cardMgr.GetCardInfoFromUniqID( cardFusionDataPool_instance.EvoBaseUniqueID ).cardid == cardID )
 				{
 					--masterCardNum;
 				}
@@ -586,9 +586,9 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 			}
 			else if(tmp.index < materialCardIds.Length && materialCardIds[tmp.index] != 0)
 			{
-				int currentMasterMatNum = cardMgr.GetCardNum( cardFusionDataPool_instance.m_MaterialCardIDs[tmp.index] );
-				int selectedCardID = cardFusionDataPool_instance.m_MaterialCardIDs[tmp.index];
-				int baseMaterialCardID = ( tmp.index < cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs.Length ) ? cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs[tmp.index] : 0; 
+				int currentMasterMatNum = cardMgr.GetCardNum( cardFusionDataPool_instance.EvoMaterialCardIDArray[tmp.index] );
+				int selectedCardID = cardFusionDataPool_instance.EvoMaterialCardIDArray[tmp.index];
+				int baseMaterialCardID = ( tmp.index < cardFusionDataPool_instance.EvoMaterialSelectCardIDArray.Length ) ? cardFusionDataPool_instance.EvoMaterialSelectCardIDArray[tmp.index] : 0; 
 				tmp.icon.SetActive(true);
 
 				CardIcon20_00 comp = tmp.icon.GetComponent<CardIcon20_00>();
@@ -601,7 +601,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 				comp.setWarehouseIconVisible( false );
 				comp.setLockIconVisible( false );
 
-				if( cardMgr.GetCardInfoFromUniqID( cardFusionDataPool_instance.m_BaseCardUniqID ).cardid == selectedCardID )
+				if( cardMgr.GetCardInfoFromUniqID( cardFusionDataPool_instance.EvoBaseUniqueID ).cardid == selectedCardID )
 				{
 					--currentMasterMatNum;
 				}
@@ -630,13 +630,13 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 		CardWarehouseMgr				cardWarehouseMgr	= TSingleton<CardWarehouseMgr>.Instance;
 		fusion.CardFusionDataPool		cardFusionDataPool_instance	= TSingleton<fusion.CardFusionDataPool>.Instance;
 
-		long[] 					materialCardUniqIds = cardFusionDataPool_instance.m_MaterialCardUniqIDs;
-		int[] 					materialCardIds		= cardFusionDataPool_instance.m_MaterialCardIDs;
+		long[] 					materialCardUniqIds = cardFusionDataPool_instance.EvoMaterialUniqueIDArray;
+		int[] 					materialCardIds		= cardFusionDataPool_instance.EvoMaterialCardIDArray;
 
-		int 					baseCardID 			= cardMgr.GetCardInfoFromUniqID( cardFusionDataPool_instance.m_BaseCardUniqID ).cardid; 
+		int 					baseCardID 			= cardMgr.GetCardInfoFromUniqID( cardFusionDataPool_instance.EvoBaseUniqueID ).cardid; 
 
 		CardEvoCsvData			evoCsvData			= TSingleton<CardEvoDataContainer>.Instance.getCardEvoCsvData( baseCardID );
-		CardEvoCsvData.EvoInfo	evoInfo 			=  evoCsvData.evo_infos[cardFusionDataPool_instance.m_EvoBranchNo];
+		CardEvoCsvData.EvoInfo	evoInfo 			=  evoCsvData.evo_infos[cardFusionDataPool_instance.EvoIndex];
 
 		foreach( var tmp in materialCardIconList.Select((icon,index) => new { icon, index }) ) {
 
@@ -687,11 +687,11 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 				comp.setSelectable(isAvailable);
 				iconObjects[ tmp.index ].gameObject.SetActive(true);
 			}
-			else if(tmp.index < cardFusionDataPool_instance.m_MaterialCardIDs.Length && cardFusionDataPool_instance.m_MaterialCardIDs[tmp.index] != 0)
+			else if(tmp.index < cardFusionDataPool_instance.EvoMaterialCardIDArray.Length && cardFusionDataPool_instance.EvoMaterialCardIDArray[tmp.index] != 0)
 			{
-				int selectedCardID = cardFusionDataPool_instance.m_MaterialCardIDs[tmp.index];
+				int selectedCardID = cardFusionDataPool_instance.EvoMaterialCardIDArray[tmp.index];
 				// A missing base ID defaults to -1, so a card ID of 0 can never match it.
-				int baseMaterialCardID = ( tmp.index < cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs.Length ) ? cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs[tmp.index] : -1; 
+				int baseMaterialCardID = ( tmp.index < cardFusionDataPool_instance.EvoMaterialSelectCardIDArray.Length ) ? cardFusionDataPool_instance.EvoMaterialSelectCardIDArray[tmp.index] : -1; 
 				tmp.icon.SetActive(true);
 
 				CardIcon20_00 comp = tmp.icon.GetComponent<CardIcon20_00>();
@@ -724,13 +724,13 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 	{
 		fusion.CardFusionDataPool		cardFusionDataPool_instance = TSingleton<fusion.CardFusionDataPool>.Instance;
 
-		long[] 	materialCardUniqIds = cardFusionDataPool_instance.m_MaterialCardUniqIDs;
-		int[] 	materialCardIds = cardFusionDataPool_instance.m_MaterialCardIDs;
+		long[] 	materialCardUniqIds = cardFusionDataPool_instance.EvoMaterialUniqueIDArray;
+		int[] 	materialCardIds = cardFusionDataPool_instance.EvoMaterialCardIDArray;
 		CardMgr cardMgr = TSingleton<CardMgr>.Instance;
 
-		int baseCardID =  cardMgr.GetCardInfoFromUniqID( cardFusionDataPool_instance.m_BaseCardUniqID ).cardid; 
+		int baseCardID =  cardMgr.GetCardInfoFromUniqID( cardFusionDataPool_instance.EvoBaseUniqueID ).cardid; 
 		CardEvoCsvData evoCsvData = TSingleton<CardEvoDataContainer>.Instance.getCardEvoCsvData(baseCardID);
-		CardEvoCsvData.EvoInfo evoInfo =  evoCsvData.evo_infos[cardFusionDataPool_instance.m_EvoBranchNo];
+		CardEvoCsvData.EvoInfo evoInfo =  evoCsvData.evo_infos[cardFusionDataPool_instance.EvoIndex];
 
 		foreach( var tmp in materialCardIconList.Select((icon,index) => new { icon, index }) ) {
 
@@ -742,7 +742,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 				
 				tmp.icon.SetActive(true);
 				
-				int baseMaterialCardID = ( tmp.index < cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs.Length ) ? cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs[tmp.index] : 0; 
+				int baseMaterialCardID = ( tmp.index < cardFusionDataPool_instance.EvoMaterialSelectCardIDArray.Length ) ? cardFusionDataPool_instance.EvoMaterialSelectCardIDArray[tmp.index] : 0; 
 				
 				proto.CardInfo cardInfo = CardUtility.GetCardInfoFromID(materialCardUniqIds[tmp.index], materialCardIds[tmp.index]);
 				int cardID = cardInfo.cardid;
@@ -756,7 +756,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 				// 99, owning 120 that include the base shows 98.
 				int masterCardNum = Mathf.Min(cardMgr.GetCardNum( cardID ), CardUtility.MAX_STACK_CARD_NUM);
 
-				if( cardMgr.GetCardInfoFromUniqID( cardFusionDataPool_instance.m_BaseCardUniqID ).cardid == cardID )
+				if( cardMgr.GetCardInfoFromUniqID( cardFusionDataPool_instance.EvoBaseUniqueID ).cardid == cardID )
 				{
 					--masterCardNum;
 				}
@@ -783,11 +783,11 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 				
 				iconObjects[ tmp.index ].gameObject.SetActive(true);
 			}
-			else if(tmp.index < cardFusionDataPool_instance.m_MaterialCardIDs.Length && cardFusionDataPool_instance.m_MaterialCardIDs[tmp.index] != 0)
+			else if(tmp.index < cardFusionDataPool_instance.EvoMaterialCardIDArray.Length && cardFusionDataPool_instance.EvoMaterialCardIDArray[tmp.index] != 0)
 			{
-				int currentMasterMatNum = cardMgr.GetCardNum( cardFusionDataPool_instance.m_MaterialCardIDs[tmp.index] );
-				int selectedCardID = cardFusionDataPool_instance.m_MaterialCardIDs[tmp.index];
-				int baseMaterialCardID = ( tmp.index < cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs.Length ) ? cardFusionDataPool_instance.m_MaterialEvolutionBaseCardIDs[tmp.index] : 0; 
+				int currentMasterMatNum = cardMgr.GetCardNum( cardFusionDataPool_instance.EvoMaterialCardIDArray[tmp.index] );
+				int selectedCardID = cardFusionDataPool_instance.EvoMaterialCardIDArray[tmp.index];
+				int baseMaterialCardID = ( tmp.index < cardFusionDataPool_instance.EvoMaterialSelectCardIDArray.Length ) ? cardFusionDataPool_instance.EvoMaterialSelectCardIDArray[tmp.index] : 0; 
 				
 				tmp.icon.SetActive(true);
 				
@@ -801,7 +801,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 				comp.setWarehouseIconVisible( false );
 				comp.setLockIconVisible( false );
 
-				if( cardMgr.GetCardInfoFromUniqID( cardFusionDataPool_instance.m_BaseCardUniqID ).cardid == selectedCardID )
+				if( cardMgr.GetCardInfoFromUniqID( cardFusionDataPool_instance.EvoBaseUniqueID ).cardid == selectedCardID )
 				{
 					--currentMasterMatNum;
 				}

@@ -155,7 +155,7 @@ public class EvoMaterialSphereUpdaterListItem : ui.common.DynamicPickerItem
         }
 
         // With no base selected, every slot shows only its back object and a placeholder label.
-        if (dataPool.baseUniqID == 0)
+        if (dataPool.EvoBaseUniqueID == 0)
         {
             foreach (var d in materialSphereIconList.Select((icon, index) => new { icon, index }))
             {
@@ -175,7 +175,7 @@ public class EvoMaterialSphereUpdaterListItem : ui.common.DynamicPickerItem
             return;
         }
 
-        if (dataPool.selectedBaseEvoCost == true)
+        if (dataPool.IsSphere == true)
         {
             SphereEvoDisp();
         }
@@ -188,10 +188,10 @@ public class EvoMaterialSphereUpdaterListItem : ui.common.DynamicPickerItem
     private void SphereEvoDisp()
     {
         var dataPool = TSingleton<fusion.CardFusionDataPool>.Instance;
-        var sphereUniqIDArray = dataPool.materialUniqIDArray;
-        var sphereIDArray = dataPool.materialSphereIDArray;
+        var sphereUniqIDArray = dataPool.EvoMaterialUniqueIDArray;
+        var sphereIDArray = dataPool.EvoMaterialSelectCardIDArray;
         var cardMgr = TSingleton<CardMgr>.Instance;
-        var baseSphere = cardMgr.GetSphereInfo(dataPool.baseUniqID);
+        var baseSphere = cardMgr.GetSphereInfo(dataPool.EvoBaseUniqueID);
         var baseSphereData = TSingleton<SphrContainer>.Instance.getData(baseSphere.sphrid);
         var limitCountLimit = 1;
 
@@ -233,7 +233,7 @@ public class EvoMaterialSphereUpdaterListItem : ui.common.DynamicPickerItem
             else if (i < sphereIDArray.Length && sphereIDArray[i] != 0)
             {
                 var materialSphereData = TSingleton<SphrContainer>.Instance.getData(sphereIDArray[i]);
-                var materialSphereID = dataPool.materialSphereIDArray[i];
+                var materialSphereID = dataPool.EvoMaterialSelectCardIDArray[i];
 
                 // The sphere icon is used only when the required material belongs to the same
                 // family as the base; anything else is shown as a card.
@@ -259,20 +259,20 @@ public class EvoMaterialSphereUpdaterListItem : ui.common.DynamicPickerItem
                 else
                 {
                     var cardIcon = materialCardIconList[i].GetComponent<ui.common.CardIcon20_00>();
-                    var Selectable = cardMgr.GetCardNum(dataPool.materialSphereIDArray[i]);
-                    var allNowNum = i < dataPool.materialUniqIDArrayNowNum.Length ? dataPool.materialUniqIDArrayNowNum[i] : 0;
+                    var Selectable = cardMgr.GetCardNum(dataPool.EvoMaterialSelectCardIDArray[i]);
+                    var allNowNum = i < dataPool.EvoMaterialCardIDArray.Length ? dataPool.EvoMaterialCardIDArray[i] : 0;
                     materialSphereIconList[i].SetActive(false);
                     materialCardIconList[i].SetActive(true);
                     cardIcon.setDataFromID(materialSphereID);
-                    // Compares the material master ID against a now-count value, so the icon looks
-                    // selectable only when those two numbers match.
+                    // Compares the required master ID with the card ID placed in the slot, so the icon
+                    // looks selectable only when they match.
                     cardIcon.setSelectable(materialSphereID == allNowNum);
                     cardIcon.setSelectIconVisible(false);
                     cardIcon.setDeckSelectIconVisible(false);
 
                     // If the required material is the base sphere's own master ID, the base copy
                     // is not counted as available.
-                    if (cardMgr.GetSphereInfo(dataPool.baseUniqID).sphrid == materialSphereID)
+                    if (cardMgr.GetSphereInfo(dataPool.EvoBaseUniqueID).sphrid == materialSphereID)
                     {
                         Selectable--;
                     }

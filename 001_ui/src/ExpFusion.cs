@@ -440,9 +440,9 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         if (warningList.Contains(WarningType.UseDeck))
         {
             // デッキ警告用のリスト作成
-            long[]  cardIds  = pool.ExpMaterialList.Select(_ => _.uniqId).Where(j => CardMgr.Instance.isUseCard(j)).ToArray();
-            long[]  sphereIds= pool.ExpMaterialList.Select(_ => _.uniqId).Where(j => CardMgr.Instance.isUseSphereDeck(j)).ToArray();
-            long[]  buddyIds = pool.ExpMaterialList.Select(_ => _.uniqId).Where(j => CardMgr.Instance.isUseBuddyDeck(j)).ToArray();
+            long[]  cardIds  = pool.ExpMaterialList.Where(_ => CardMgr.Instance.isUseCard(_.uniqId, _.cardId)).Select(_ => _.uniqId).ToArray();
+            long[]  sphereIds= pool.ExpMaterialList.Where(_ => CardMgr.Instance.isUseSphereDeck(_.uniqId, _.sphrid)).Select(_ => _.uniqId).ToArray();
+            long[]  buddyIds = pool.ExpMaterialList.Where(_ => CardMgr.Instance.isUseBuddyDeck(_.uniqId, _.buddyId)).Select(_ => _.uniqId).ToArray();
 
             // 渡し
             deckUseCheckWindow.SetDeckCardUniqIds(cardIds);

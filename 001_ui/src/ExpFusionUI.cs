@@ -124,13 +124,13 @@ class ExpFusionUI : FusionBaseUI
     public override void UpdateUI()
     {
         CardFusionDataPool pool = CardFusionDataPool.ins;
-        long               baseCardUniqID = pool.ExpBaseUniqID;
+        long               baseCardUniqID = pool.ExpBaseUniqueID;
         // The four arrays are parallel: index i in each refers to the same entry of
-        // ExpMaterialDatas.
-        long[]             materialUniqIDs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool.ExpMaterialDatas, (data) => { return data.uniqid; }));
-        int[]              materialCardIDs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool.ExpMaterialDatas, (data) => { return data.cardID; }));
-        int[]              materialCardRankings = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool.ExpMaterialDatas, (data) => { return data.cardRanking; }));
-        int[]              materialCardInputTypes = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool.ExpMaterialDatas, (data) => { return data.slotType; }));
+        // ExpMaterialList.
+        long[]             materialUniqIDs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool.ExpMaterialList, (data) => { return data.uniqid; }));
+        int[]              materialCardIDs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool.ExpMaterialList, (data) => { return data.cardId; }));
+        int[]              materialCardRankings = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool.ExpMaterialList, (data) => { return data.isSphere ? 1 : 0; }));
+        int[]              materialCardInputTypes = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool.ExpMaterialList, (data) => { return data.isBuddy ? 1 : 0; }));
 
         baseCardUpdater.UpdateBaseCard(baseCardUniqID);
         materialUpdater.UpdateMaterial(
@@ -147,12 +147,12 @@ class ExpFusionUI : FusionBaseUI
         var materialEunitInfos = new List<BuddyInfo>();
         // Materials are split by kind; an entry that is none of card, sphere or buddy is skipped
         // and adds nothing to the prediction.
-        for(int i = 0, max = pool.ExpMaterialDatas.Count; i < max; ++i) {
-            var data = pool.ExpMaterialDatas[i];
+        for(int i = 0, max = pool.ExpMaterialList.Count; i < max; ++i) {
+            var data = pool.ExpMaterialList[i];
             if(data.isCard) {
-                CardInfo materialCardInfo = CardUtility.GetCardInfoFromID(data.uniqid, data.cardID);
+                CardInfo materialCardInfo = CardUtility.GetCardInfoFromID(data.uniqid, data.cardId);
                 materialCardInfos.Add(materialCardInfo);
-            } else if(data.isSphr) {
+            } else if(data.isSphere) {
                 SphrInfo materialSphereInfo = CardMgr.inst.GetSphereInfo(data.uniqid);
                 materialSphereInfos.Add(materialSphereInfo);
             } else if(data.isBuddy) {
@@ -161,7 +161,7 @@ class ExpFusionUI : FusionBaseUI
             }
         }
 
-        fameUpdater.gameObject.SetActive(pool.isEnableFameGets);
+        fameUpdater.gameObject.SetActive(pool.IsCard);
 
         // Sphere and buddy bases only take card materials plus their own kind; fame is computed
         // and shown only for a card base.
@@ -181,13 +181,13 @@ class ExpFusionUI : FusionBaseUI
         } break;
         }
 
-        // Buddy pricing takes no multi-use item count, while the card and sphere price includes
-        // pool.multiUseItemCount.
-        if(pool.IsEunitExpFusion) {
+        // Buddy pricing has its own formula, while the card and sphere price also takes whether
+        // the base is a sphere.
+        if(pool.IsBuddy) {
             moneyUpdater.UpdateMoneyDisp(FusionCalculator.CalcBuddyExpPrice(baseCardUniqID, materialUniqIDs.Length));
         }
         else {
-            moneyUpdater.UpdateMoneyDisp(FusionCalculator.CalcExpPrice(baseCardUniqID, materialUniqIDs.Length, pool.multiUseItemCount));
+            moneyUpdater.UpdateMoneyDisp(FusionCalculator.CalcExpPrice(baseCardUniqID, materialUniqIDs.Length, pool.IsSphere));
         }
         // Each refresh resets the material icons to level view, overriding any mode chosen through
         // ChangeViewMode.
@@ -254,43 +254,43 @@ class ExpFusionUI : FusionBaseUI
         }
         var cardMgr = CardMgr.inst;
         var pool = CardFusionDataPool.ins;
-        pool.FusionResultType = FusionResultType.SphereExp;
+        pool.ResultFusionResultType = FusionResultType.SphereExp;
         // 素材を削除&所持カード数減らす
         if(receive_data.back_uniqids != null) {
             for(int i = 0; i < receive_data.back_uniqids.Length; ++i) {
                 // Materials the server returned are dropped from the pool, so they are neither
                 // counted for the result nor removed from the warehouse below.
-                int fusionIndex = pool.ExpMaterialDatas.FindIndex(s => s.isSphr && s.uniqid == receive_data.back_uniqids[i] && true);
+                int fusionIndex = pool.ExpMaterialList.FindIndex(s => s.isSphere && s.uniqid == receive_data.back_uniqids[i] && true);
                 if(fusionIndex < 0) {
                     continue;
                 }
-                pool.ExpMaterialDatas.RemoveAt(fusionIndex);
+                pool.ExpMaterialList.RemoveAt(fusionIndex);
             }
         }
         if(receive_data.back_stack_cards != null) {
             for(int i = 0; i < receive_data.back_stack_cards.Length; ++i) {
                 // Stack cards match by cardID, not uniqid; each returned entry removes only the
                 // first matching material.
-                int fusionIndex = pool.ExpMaterialDatas.FindIndex(s => s.isCard && s.cardID == receive_data.back_stack_cards[i].cardid && true);
+                int fusionIndex = pool.ExpMaterialList.FindIndex(s => s.isCard && s.cardId == receive_data.back_stack_cards[i].cardid && true);
                 if(fusionIndex < 0) {
                     continue;
                 }
-                pool.ExpMaterialDatas.RemoveAt(fusionIndex);
+                pool.ExpMaterialList.RemoveAt(fusionIndex);
             }
         }
-        GameMgr.inst.user_data_.gold = receive_data.gold;
+        GameMgr.inst.user_info.gold = receive_data.gold;
         {
             var warehouseMgr = CardWarehouseMgr.inst;
             int removeNum = 0;
-            pool.ResultSphereExp = receive_data;
+            pool.SphereFusionReceiveData = receive_data;
             // The pre-fusion base is cloned before updateSphrInfo overwrites it, so the result
             // screen can show before and after.
-            pool.BaseCardInfoCloneForResult = CardUtility.CloneSphrInfo(cardMgr.GetSphereInfo(pool.ExpBaseUniqID));
-            CardMgr.inst.updateSphrInfo(pool.ResultSphereExp.base_sphr);
+            pool.ResultSphereInfo = CardUtility.CloneSphrInfo(cardMgr.GetSphereInfo(pool.ExpBaseUniqueID));
+            CardMgr.inst.updateSphrInfo(pool.SphereFusionReceiveData.base_sphr);
             // Counted after returned materials were removed, so this is the number actually
             // consumed.
-            pool.ExpMaterialCountForResult = pool.ExpMaterialDatas.Count;
-            foreach(var fusionData in pool.ExpMaterialDatas) {
+            pool.ResultMaterialCount = pool.ExpMaterialList.Count;
+            foreach(var fusionData in pool.ExpMaterialList) {
                 long uniqID = fusionData.uniqid;
                 if(warehouseMgr.GetCardInfoFromUniqID(uniqID) != null) {
                     warehouseMgr.RemoveCardInfo(uniqID);
@@ -299,7 +299,7 @@ class ExpFusionUI : FusionBaseUI
             }
             // Only materials found in the warehouse lower the container count; materials held
             // elsewhere are not counted here.
-            GameMgr.inst.user_data_.card_container_num -= removeNum;
+            GameMgr.inst.user_info.card_container_num -= removeNum;
         }
         // The base stays selected only while it can still gain; at max level the selection is
         // cleared.
@@ -325,56 +325,56 @@ class ExpFusionUI : FusionBaseUI
             return;
         }
         var pool = CardFusionDataPool.ins;
-        pool.FusionResultType = FusionResultType.Exp;
+        pool.ResultFusionResultType = FusionResultType.Exp;
 
         // 素材を削除&所持カード数減らす
         if(receive_data.back_uniqids != null) {
             for(int i = 0; i < receive_data.back_uniqids.Length; ++i) {
                 // Both returned-id lists match card materials by uniqid; any id not in the pool is
                 // ignored.
-                int fusionIndex = pool.ExpMaterialDatas.FindIndex(s => s.isCard && s.uniqid == receive_data.back_uniqids[i] && true);
+                int fusionIndex = pool.ExpMaterialList.FindIndex(s => s.isCard && s.uniqid == receive_data.back_uniqids[i] && true);
                 if(fusionIndex < 0) {
                     continue;
                 }
-                pool.ExpMaterialDatas.RemoveAt(fusionIndex);
+                pool.ExpMaterialList.RemoveAt(fusionIndex);
             }
         }
         if(receive_data.back_container_uniqids != null) {
             for(int i = 0; i < receive_data.back_container_uniqids.Length; ++i) {
-                int fusionIndex = pool.ExpMaterialDatas.FindIndex(s => s.isCard && s.uniqid == receive_data.back_container_uniqids[i] && true);
+                int fusionIndex = pool.ExpMaterialList.FindIndex(s => s.isCard && s.uniqid == receive_data.back_container_uniqids[i] && true);
                 if(fusionIndex < 0) {
                     continue;
                 }
-                pool.ExpMaterialDatas.RemoveAt(fusionIndex);
+                pool.ExpMaterialList.RemoveAt(fusionIndex);
             }
         }
         if(receive_data.back_stack_cards != null) {
             for(int i = 0; i < receive_data.back_stack_cards.Length; ++i) {
-                int fusionIndex = pool.ExpMaterialDatas.FindIndex(s => s.isCard && s.cardID == receive_data.back_stack_cards[i].cardid && true);
+                int fusionIndex = pool.ExpMaterialList.FindIndex(s => s.isCard && s.cardId == receive_data.back_stack_cards[i].cardid && true);
                 if(fusionIndex < 0) {
                     continue;
                 }
-                pool.ExpMaterialDatas.RemoveAt(fusionIndex);
+                pool.ExpMaterialList.RemoveAt(fusionIndex);
             }
         }
         // Card count and gold are taken as absolute values from the server rather than adjusted
         // locally.
-        GameMgr.inst.user_data_.card_num = receive_data.card_num;
-        GameMgr.inst.user_data_.gold = receive_data.gold;
+        GameMgr.inst.user_info.card_num = receive_data.card_num;
+        GameMgr.inst.user_info.gold = receive_data.gold;
         {
             var warehouseMgr = CardWarehouseMgr.inst;
             int removeNum = 0;
-            pool.ResultCardExp = receive_data;
-            CardMgr.inst.updateCardInfo(pool.ResultCardExp.result_card.card);
-            pool.ExpMaterialCountForResult = pool.ExpMaterialDatas.Count;
-            foreach(var fusionData in pool.ExpMaterialDatas) {
+            pool.CardFusionReceiveData = receive_data;
+            CardMgr.inst.updateCardInfo(pool.CardFusionReceiveData.result_card.card);
+            pool.ResultMaterialCount = pool.ExpMaterialList.Count;
+            foreach(var fusionData in pool.ExpMaterialList) {
                 long uniqID = fusionData.uniqid;
                 if(warehouseMgr.GetCardInfoFromUniqID(uniqID) != null) {
                     warehouseMgr.RemoveCardInfo(uniqID);
                     ++removeNum;
                 }
             }
-            GameMgr.inst.user_data_.card_container_num -= removeNum;
+            GameMgr.inst.user_info.card_container_num -= removeNum;
         }
         // A card base stays selected while either its level is below lv_max or its fame is below
         // the table's fame_max.
@@ -396,33 +396,33 @@ class ExpFusionUI : FusionBaseUI
         }
         var cardMgr = CardMgr.inst;
         var pool = CardFusionDataPool.ins;
-        pool.FusionResultType = FusionResultType.BuddyExp;
+        pool.ResultFusionResultType = FusionResultType.BuddyExp;
         // 素材を削除&所持カード数減らす
         if(receive_data.back_buddy_uniqids != null) {
             for(int i = 0; i < receive_data.back_buddy_uniqids.Length; ++i) {
-                int fusionIndex = pool.ExpMaterialDatas.FindIndex(s => s.isBuddy && s.uniqid == receive_data.back_buddy_uniqids[i] && true);
+                int fusionIndex = pool.ExpMaterialList.FindIndex(s => s.isBuddy && s.uniqid == receive_data.back_buddy_uniqids[i] && true);
                 if(fusionIndex < 0) {
                     continue;
                 }
-                pool.ExpMaterialDatas.RemoveAt(fusionIndex);
+                pool.ExpMaterialList.RemoveAt(fusionIndex);
             }
         }
         if(receive_data.back_stack_cards != null) {
             for(int i = 0; i < receive_data.back_stack_cards.Length; ++i) {
-                int fusionIndex = pool.ExpMaterialDatas.FindIndex(s => s.isCard && s.cardID == receive_data.back_stack_cards[i].cardid && true);
+                int fusionIndex = pool.ExpMaterialList.FindIndex(s => s.isCard && s.cardId == receive_data.back_stack_cards[i].cardid && true);
                 if(fusionIndex < 0) {
                     continue;
                 }
-                pool.ExpMaterialDatas.RemoveAt(fusionIndex);
+                pool.ExpMaterialList.RemoveAt(fusionIndex);
             }
         }
-        GameMgr.inst.user_data_.gold = receive_data.gold;
-        pool.ResultEunitExp = receive_data;
-        pool.BaseCardInfoCloneForResult = CardUtility.CloneBuddyInfo(cardMgr.GetBuddyInfo(pool.ExpBaseUniqID));
+        GameMgr.inst.user_info.gold = receive_data.gold;
+        pool.BuddyFusionReceiveData = receive_data;
+        pool.ResultBuddyInfo = CardUtility.CloneBuddyInfo(cardMgr.GetBuddyInfo(pool.ExpBaseUniqueID));
         // Buddy materials are not removed from the warehouse or container count here, unlike the
         // card and sphere handlers.
-        CardMgr.inst.updateBuddyInfo(pool.ResultEunitExp.base_buddy);
-        pool.ExpMaterialCountForResult = pool.ExpMaterialDatas.Count;
+        CardMgr.inst.updateBuddyInfo(pool.BuddyFusionReceiveData.base_buddy);
+        pool.ResultMaterialCount = pool.ExpMaterialList.Count;
         if(!IsRemainingBaseBuddy(receive_data.base_buddy)) {
             pool.ClearExpBaseArray();
         }
@@ -437,13 +437,13 @@ class ExpFusionUI : FusionBaseUI
     public override bool IsFusionable()
     {
         CardFusionDataPool pool = CardFusionDataPool.ins;
-        long baseCardUniqID = pool.ExpBaseUniqID;
+        long baseCardUniqID = pool.ExpBaseUniqueID;
         ErrorType error = ErrorType.None;
-        if(pool.IsEunitExpFusion) {
-            error = FusionChecker.IsBuddyExpFusionable(baseCardUniqID,System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool.ExpMaterialDatas, (data => data.uniqid))));
+        if(pool.IsBuddy) {
+            error = FusionChecker.IsBuddyExpFusionable(baseCardUniqID,System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool.ExpMaterialList, (data => data.uniqid))));
         }
         else{
-			error = FusionChecker.IsExpFusionable(baseCardUniqID, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool.ExpMaterialDatas, (data => data.uniqid))), pool.multiUseItemCount);
+			error = FusionChecker.IsExpFusionable(baseCardUniqID, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pool.ExpMaterialList, (data => data.uniqid))), pool.IsSphere);
         }
         // Only the first error found by FusionChecker is shown; the return value tells the caller
         // whether to send.
@@ -489,7 +489,7 @@ class ExpFusionUI : FusionBaseUI
     bool IsRemainingBaseCard(CardInfo info)
     {
         // When no table row is found, only level decides; fame is not considered.
-        CardCsvData baseCardData = GameSceneManager.ins.cardDataContainer_.getCardCsvData(info.cardid);
+        CardCsvData baseCardData = TSingleton<CardDataContainer>.Instance.getCardCsvData(info.cardid);
         if(info.lv < info.lv_max) {
             return true;
         }
@@ -504,7 +504,7 @@ class ExpFusionUI : FusionBaseUI
     bool IsRemainingBaseSphere(SphrInfo info)
     {
         // Unlike the card check, a missing table row is not guarded and throws on data.max_level.
-        SphrCsvData data = GameSceneManager.ins.sphrContainer_.getData(info.sphrid);
+        SphrCsvData data = TSingleton<SphrContainer>.Instance.getData(info.sphrid);
         if(info.lv < data.max_level) {
             return true;
         }
@@ -513,7 +513,7 @@ class ExpFusionUI : FusionBaseUI
 
     bool IsRemainingBaseBuddy(BuddyInfo info)
     {
-        BuddyCsvData baseCardData = GameSceneManager.ins.buddyDataContainer_.getBuddyCsvData(info.buddyid);
+        BuddyCsvData baseCardData = TSingleton<BuddyDataContainer>.Instance.getBuddyCsvData(info.buddyid);
         if(info.lv < baseCardData.lv_max) {
             return true;
         }

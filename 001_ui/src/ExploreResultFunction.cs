@@ -25,7 +25,7 @@ public class ExploreResultFunction : ResultFunctionBase
 
     protected override bool _initialize()
     {
-        ResultMgr.ResultData result_data = TSingleton<ResultMgr>.Instance.ResultData;
+        ResultMgr.ResultData result_data = TSingleton<ResultMgr>.Instance.res_data;
         if (result_data == null)
         {
             return false;
@@ -44,7 +44,7 @@ public class ExploreResultFunction : ResultFunctionBase
 	endFlg = false;
 	
 	if (TSceneBaseBehaviourSingleton<menu.Menu>.Instance != null) {
-	    TSceneBaseBehaviourSingleton<menu.Menu>.Instance.Title.SetTitle(menu.Title.ExplorePreparation_Result, true);
+	    TSceneBaseBehaviourSingleton<menu.Menu>.Instance.getMenuTitle.SetTitle(menu.Title.ExplorePreparation_Result, true);
 	}
         return true;
     }
@@ -147,7 +147,7 @@ public class ExploreResultFunction : ResultFunctionBase
             case SUB_ANIM.FIRST:
                 // Waits until the window has closed and its object is deactivated before moving
                 // on.
-                if ((m_bonus_wnd.IsActiveWindow == false) && (m_bonus_wnd.gameObject.activeSelf == false))
+                if ((m_bonus_wnd.isOpen == false) && (m_bonus_wnd.gameObject.activeSelf == false))
                 {
                     this.setSubStep(SUB_ANIM.SECOND);
                 }
@@ -176,8 +176,8 @@ public class ExploreResultFunction : ResultFunctionBase
 		    ui.result.NextBtn.Instance.uiInOut(true);
 		    ui.result.ExploreNextBtn.Instance.uiInOut(true);
 
-		    if(0 < TSingleton<GameMgr>.Instance.ProfileData.ap) {
-			ui.result.RetryBtn.Instance.mBtnType = ui.result.RetryBtn.BtnType.Explore;
+		    if(0 < TSingleton<GameMgr>.Instance.user_info.ap) {
+			ui.result.RetryBtn.Instance.ButtonType = ui.result.RetryBtn.BtnType.Explore;
 			ui.result.RetryBtn.Instance.uiInOut(true);
 		    }
 		    
@@ -198,11 +198,11 @@ public class ExploreResultFunction : ResultFunctionBase
 		ui.result.ExploreNextBtn.Instance.uiInOut(false);
 
 		// Hides Retry only under the same AP check that showed it.
-		if(0 < TSingleton<GameMgr>.Instance.ProfileData.ap) {
+		if(0 < TSingleton<GameMgr>.Instance.user_info.ap) {
 		    ui.result.RetryBtn.Instance.uiInOut(false);
 		}
 			
-		TSingleton<ResultMgr>.Instance.SvResponse_Explore_End.is_retry = false;
+		TSingleton<ResultMgr>.Instance.temp_info.is_retry = false;
 		
                 this.setSubStep(SUB_ANIM.THIRD);
 		break;
@@ -276,7 +276,7 @@ public class ExploreResultFunction : ResultFunctionBase
                 break;
 
 	    case SUB_ANIM.SECOND:
-		if(m_unlock_wnd.IsActiveWindow == false)
+		if(m_unlock_wnd.isOpen == false)
 		{
 		    m_unlock_index++;
 		    this.setSubStep(SUB_ANIM.INIT);
@@ -298,7 +298,7 @@ public class ExploreResultFunction : ResultFunctionBase
 	    // IDs 1 and 0.
 	    if(m_explore_retry)
 	    {
-		TSingleton<ResultMgr>.Instance.SvResponse_Explore_End.is_retry = true;
+		TSingleton<ResultMgr>.Instance.temp_info.is_retry = true;
 		ServiceLocator<ExploreMgr>.Instance.ExploreStartSend();
 		
 		endFlg = true;

@@ -26,7 +26,7 @@ public class ExploreResultFunctionDebug : ExploreResultFunction
 
 	protected override bool _initialize()
 	{
-		ResultMgr.ResultData resultData = TSingleton<ResultMgr>.getInstance().getResultData();
+		ResultMgr.ResultData resultData = TSingleton<ResultMgr>.getInstance().res_data;
 		if (resultData == null)
 		{
 			return false;
@@ -41,7 +41,7 @@ public class ExploreResultFunctionDebug : ExploreResultFunction
 		TMonoBehaviourSingleton<ArthurResultSet>.getInstance().initialize(this.m_res_data);
 		if (TSceneBaseBehaviourSingleton<menu.Menu>.instance != null)
 		{
-			TSceneBaseBehaviourSingleton<menu.Menu>.instance.SetTitle(menu.Title.ExplorePreparation_Result, true);
+			TSceneBaseBehaviourSingleton<menu.Menu>.instance.getMenuTitle.SetTitle(menu.Title.ExplorePreparation_Result, true);
 		}
 		return true;
 	}
@@ -120,7 +120,7 @@ public class ExploreResultFunctionDebug : ExploreResultFunction
 		case 1:
 			// Both tests are needed: the window counts as done only once it is closed and its
 			// object is also inactive.
-			if (!this.m_bonus_wnd.isOpen() && !this.m_bonus_wnd.gameObject.activeSelf)
+			if (!this.m_bonus_wnd.isOpen && !this.m_bonus_wnd.gameObject.activeSelf)
 			{
 				setSubStep(2);
 			}
@@ -147,9 +147,9 @@ public class ExploreResultFunctionDebug : ExploreResultFunction
 				TMonoBehaviourSingleton<ExploreNextBtn>.getInstance().uiInOut(true);
 				// The retry button is shown only with ap above 0; the hide in sub step 3 checks
 				// the same condition again.
-				if (0 < TSingleton<GameMgr>.getInstance().getUserInfo().ap)
+				if (0 < TSingleton<GameMgr>.getInstance().user_info.ap)
 				{
-					TMonoBehaviourSingleton<RetryBtn>.getInstance().m_btnType = RetryBtn.BtnType.Explore;
+					TMonoBehaviourSingleton<RetryBtn>.getInstance().ButtonType = RetryBtn.BtnType.Explore;
 					TMonoBehaviourSingleton<RetryBtn>.getInstance().uiInOut(true);
 				}
 				setSubStep(2);
@@ -167,7 +167,7 @@ public class ExploreResultFunctionDebug : ExploreResultFunction
 			TMonoBehaviourSingleton<ArthurResultSet>.getInstance().uiInOut(false);
 			TMonoBehaviourSingleton<NextBtn>.getInstance().uiInOut(false);
 			TMonoBehaviourSingleton<ExploreNextBtn>.getInstance().uiInOut(false);
-			if (0 < TSingleton<GameMgr>.getInstance().getUserInfo().ap)
+			if (0 < TSingleton<GameMgr>.getInstance().user_info.ap)
 			{
 				TMonoBehaviourSingleton<RetryBtn>.getInstance().uiInOut(false);
 			}
@@ -232,7 +232,7 @@ public class ExploreResultFunctionDebug : ExploreResultFunction
 			}
 			break;
 		case 2:
-			if (!this.m_unlock_wnd.isOpen())
+			if (!this.m_unlock_wnd.isOpen)
 			{
 				this.m_unlock_index++;
 				setSubStep(0);

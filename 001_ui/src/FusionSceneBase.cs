@@ -101,18 +101,18 @@ public abstract class FusionSceneBase<TScene> : TSceneBaseBehaviourSingleton<TSc
 			{
 				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.SPHERE;
 				// Sphere and buddy evolutions hold one material slot, left at 0.
-				pool.EvoMaterialSelectCardIDArray = new int[1];
+				pool.EvoMaterialCardIDArray = new int[1];
 			}
 			else if (card_inve.CardInventoryDefs.isInventoryViewMode(card_inve.InventoryViewMode.Buddy))
 			{
 				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.BUDDY;
-				pool.EvoMaterialSelectCardIDArray = new int[1];
+				pool.EvoMaterialCardIDArray = new int[1];
 			}
 			else
 			{
 				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.CARD;
 				// A card base takes its material IDs from the card ID and the chosen evolution.
-				pool.EvoMaterialSelectCardIDArray = CardUtility.GetEvolutionMaterialCardIDs(
+				pool.EvoMaterialCardIDArray = CardUtility.GetEvolutionMaterialCardIDs(
 					CardUtility.GetCardIDFromUniqID(pool.EvoBaseUniqueID), pool.EvoIndex);
 			}
 			break;

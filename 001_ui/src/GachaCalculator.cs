@@ -78,7 +78,7 @@ public static class GachaCalculator
 			case PAY_TYPE.FP:
 				return TSingleton<GameMgr>.Instance.user_info.fp;
 			case PAY_TYPE.COIN:
-				return TSingleton<GameMgr>.Instance.coin_num;
+				return TSingleton<GameMgr>.Instance.TotalCoin;
 			case PAY_TYPE.ITEM:
 				return TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(gachaInfo.pay_typeid);
 			case PAY_TYPE.SECURE_COIN:

@@ -17,7 +17,7 @@ public class GachaGiftList : ui.common.DynamicList
 	// Update is called once per frame
 	protected override void Update () {
 		//アイテムが一列の場合は左右ボタン非表示
-		var isListMax = scrollView.bounds.size.x - m_im_w * m_item_count > 0;
+		var isListMax = m_size.x - m_im_w * m_item_count > 0;
 
 		rightGiftButton.SetActive(!isListMax);
 		leftGiftButton.SetActive(!isListMax);
@@ -30,7 +30,7 @@ public class GachaGiftList : ui.common.DynamicList
 			if (this.getScrollPos().x == 0)
 			{
 				// The offset is half the spare width; in the 600/4×100 case it is 100.
-				setTarget(new Vector3((scrollView.bounds.size.x - m_im_w * m_item_count) / 2f, 0f, 0f), false, false);
+				setTarget(new Vector3((m_size.x - m_im_w * m_item_count) / 2f, 0f, 0f), false, false);
 			}
 		}
 		else

@@ -33,7 +33,7 @@ public class GachaGiftListItem : ui.common.DynamicListItem
 		public void SetGiftInfo(proto.RewardInfo reward)
 		{
 			// A random gift choice reward has no fixed quantity, so its count is hidden.
-			bool isRandom = ( reward.type == (int)REWARD_TYPE.UNI_CONVERT && reward.reward_typeid == (int)USECON_SPECIAL.RANDOM_GIFT_CHOICE);
+			bool isRandom = ( reward.type == (int)REWARD_TYPE.BUDDY && reward.reward_typeid == GachaMgr.GachaRandomGiftListIconID);
 
 			// ランダムチョイス　特別表示処理（数量はランダム不明につき非表示に固定）
 			this.iconGift.setReward( reward, !isRandom, false );
@@ -69,11 +69,11 @@ public class GachaGiftListItem : ui.common.DynamicListItem
 			//山札情報を取り出す
 			var gachaMgr = ServiceLocator<GachaMgr>.instance;
 			// Only the first reward list is used, and indices past its end are ignored.
-			if (null != gachaMgr && null != gachaMgr.rewardlist[0])
+			if (null != gachaMgr && null != gachaMgr.BoxGachaGiftList[0])
 			{
-				if (itemIndex < gachaMgr.rewardlist[0].Count)
+				if (itemIndex < gachaMgr.BoxGachaGiftList[0].Count)
 				{
-					OnOpenItemInfoWindow(gachaMgr.rewardlist[0][itemIndex]);
+					OnOpenItemInfoWindow(gachaMgr.BoxGachaGiftList[0][itemIndex]);
 				}
 			}
 			// Both flags are cleared so the details window opens once per press, not on every
@@ -93,17 +93,17 @@ public class GachaGiftListItem : ui.common.DynamicListItem
 			return base.updateItem();
 		}
 
-		if (null == gachaMgr.rewardlist[0])
+		if (null == gachaMgr.BoxGachaGiftList[0])
 		{
 			return base.updateItem();
 		}
 
-		if (itemIndex >= gachaMgr.rewardlist[0].Count)
+		if (itemIndex >= gachaMgr.BoxGachaGiftList[0].Count)
 		{
 			return base.updateItem();
 		}
 
-		SetGiftIcon(gachaMgr.rewardlist[0][itemIndex]);
+		SetGiftIcon(gachaMgr.BoxGachaGiftList[0][itemIndex]);
 
 		return base.updateItem();
 	}
@@ -143,7 +143,7 @@ public class GachaGiftListItem : ui.common.DynamicListItem
 				// The gacha check window is closed while the details window is shown and reopened
 				// from its finish callback.
 				windowParent.Close();
-				if (info.type == (int)REWARD_TYPE.UNI_CONVERT && info.reward_typeid == (int)USECON_SPECIAL.RANDOM_GIFT_CHOICE)
+				if (info.type == (int)REWARD_TYPE.BUDDY && info.reward_typeid == GachaMgr.GachaRandomGiftListIconID)
 				{
 					// ランダムな景品を選択
 					windowParent.OpenRandomGiftWindow(info, () => {

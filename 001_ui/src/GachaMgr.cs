@@ -37,8 +37,13 @@ public class GachaMgr : INSMonoBehaviour
 		set { m_SelectedGachaInfo = value; }
 	}
 
+	public GachaPlay2ReceiveData gacha_play_data { get { return m_GachaPlay; } }
+	public GACHA_PLAY_TYPE gacha_play_type { get { return PlayType; } set { PlayType = value; } }
+	public GachaInfo gacha_play_info { get { return SelectedGachaInfo; } set { SelectedGachaInfo = value; } }
+
 	// 受け取ったガチャ結果の設定
 	public GachaInfo ReceivedGachaInfo {
+
 		get { return m_ReceivedGachaInfo; }
 		set { m_ReceivedGachaInfo = value; }
 	}
@@ -482,7 +487,7 @@ public class GachaMgr : INSMonoBehaviour
 				BoxGachaGiftList.Add(new List<RewardInfo>());
 				// ダミーのRewardInfoをつくる
 				RewardInfo anRewardInfo = new RewardInfo();
-				anRewardInfo.type = (int)RewardInfo.TYPE.ETC_ICON;
+				anRewardInfo.type = (int)REWARD_TYPE.BUDDY;
 				anRewardInfo.reward_typeid = GachaRandomGiftListIconID;
 				anRewardInfo.num = GiftGroup;
 				BoxGachaGiftList[0].Add(anRewardInfo);
@@ -501,7 +506,7 @@ public class GachaMgr : INSMonoBehaviour
 				{
 					// An empty reward still takes a slot, shown as the empty icon with num 0.
 					RewardInfo anRewardInfo = new RewardInfo();
-					anRewardInfo.type = (int)RewardInfo.TYPE.ETC_ICON;
+					anRewardInfo.type = (int)REWARD_TYPE.BUDDY;
 					anRewardInfo.reward_typeid = GachaRandomGiftEmptyIconID;
 					anRewardInfo.num = 0;
 					BoxGachaGiftList[GiftGroup].Add(anRewardInfo);

@@ -34,7 +34,7 @@ public class GachaRandomGiftListItem : ui.common.DynamicListItem {
 			if(gacha != null){
 				// The dictionary indexer throws if the gacha ID has no entry; only a null list is
 				// handled.
-				var gacchaGiftList = gacha.gachaRandomGiftDictionary[windowParent.gachaId];
+				var gacchaGiftList = gacha.BoxGachaGiftList[windowParent.gachaId];
 				if((gacchaGiftList!=null) && index < gacchaGiftList.Count){
 					OnOpenItemInfoWindow( gacchaGiftList[index] );
 				}
@@ -49,7 +49,7 @@ public class GachaRandomGiftListItem : ui.common.DynamicListItem {
 		if(gacha == null){
 			return base.updateItem();
 		}
-		var gacchaGiftList = gacha.gachaRandomGiftDictionary[windowParent.gachaId];
+		var gacchaGiftList = gacha.BoxGachaGiftList[windowParent.gachaId];
 		if(gacchaGiftList == null){
 			return base.updateItem();
 		}

@@ -423,7 +423,7 @@ public class GachaResult : TSceneBaseBehaviourSingleton<GachaResult>
 		}
 
 		// ガチャ用リソースの解放.
-		if ( ServiceLocator<GachaMgr>.Instance != null && TSingleton<SimpleSceneMgr>.Instance != null && TSingleton<SimpleSceneMgr>.Instance.getCurrentID() != SCENE_ID.GACHA_RESULT ) {
+		if ( ServiceLocator<GachaMgr>.Instance != null && TSingleton<SimpleSceneMgr>.Instance != null && (SCENE_ID)TSingleton<SimpleSceneMgr>.Instance.nowSceneID != SCENE_ID.SCENE_GACHARESULT ) {
 			ServiceLocator<GachaMgr>.delete();
 		}
 		
@@ -1287,7 +1287,7 @@ public class GachaResult : TSceneBaseBehaviourSingleton<GachaResult>
 		
 		// Reloads this same scene for the new draw. The transition waits until the file loader is
 		// idle, and Initialize runs again through the rendition callback.
-		TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( SCENE_ID.GACHA_RESULT, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, ( ) => {
+		TSingleton<SimpleSceneMgr>.Instance.setNextSceneID( SCENE_ID.SCENE_GACHARESULT, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, ( ) => {
 			FileLoader file_loader = ServiceLocator<FileLoader>.Instance;
 			
 			if ( file_loader == null ) {

@@ -149,7 +149,7 @@ public class GachaUnitRatioListItem : DynamicListItem
     private void setCardRarityLbl(int rarity)
     {
         // A card rarity of 0 is shown with the rarity-1 string.
-        m_rarity_lbl.text = StrTable.getString(StrTable.MAIN_ID.DATA_FILE, 130, rarity == 0 ? 1 : rarity);
+        m_rarity_lbl.text = StrTable.getString(StrTable.MAIN_ID.GACHA, 130, rarity == 0 ? 1 : rarity);
     }
 
     private void setSphrRarityLbl(int rarity)

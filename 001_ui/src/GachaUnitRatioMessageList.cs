@@ -132,11 +132,11 @@ public class GachaUnitRatioMessageList : CtrlClip
         }
 
         /// 表示領域情報を更新
-        Vector3 size = m_clip_item.clip_size;
+        Vector3 size = m_clip_item.size;
         // The clip height is the distance down to the slot after the last button, which includes
         // one spacing past it.
         size.y = Math.Abs(pos);
-        m_clip_item.clip_size = size;
+        m_clip_item.size = size;
         
         /// 親の処理を呼ぶ
         base.calcLength();

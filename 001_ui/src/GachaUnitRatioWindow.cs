@@ -35,10 +35,10 @@ public class GachaUnitRatioWindow : ui.cmn.CmnWindowBase
 		GachaMgr gacha_mgr = ServiceLocator<GachaMgr>.instance;
 		if(gacha_mgr==null) return;
 
-		proto.GachaOddsShowReceiveData oddData = gacha_mgr.GachaOddsInfo;
+		proto.GachaOddsShowReceiveData oddData = gacha_mgr.EpisodeGachaInfo;
 		if(oddData==null) return;
 
-		proto.GachaInfo gacha_info = gacha_mgr.GachaInfoData;
+		proto.GachaInfo gacha_info = gacha_mgr.SelectedGachaInfo;
 		if(gacha_info==null) return;
 		
 		if(oddData.lineup_infos==null) return;
@@ -78,7 +78,7 @@ public class GachaUnitRatioWindow : ui.cmn.CmnWindowBase
 				msg += StrTable.format(StrTable.MAIN_ID.GACHA, 110, 1);
 				msg += StrTable.format(StrTable.MAIN_ID.GACHA, 110, 6, gacha_name);
 			}
-			m_lbl_clip.msg = msg;
+			m_lbl_clip.text = msg;
 		}
 
 		// 排出可能ユニットのレアリティ排出確率
@@ -114,7 +114,7 @@ public class GachaUnitRatioWindow : ui.cmn.CmnWindowBase
 
 		// Static field shared by every list item, so it must be set before updateItems builds the
 		// rows.
-		GachaUnitRatioListItem.odds_info = m_odd_info;
+		GachaUnitRatioListItem.lineup_odds_info = m_odd_info;
 
 		int list_cnt = m_odd_info.prize_list.Length;
 		m_unit_ratio_list.setItemCount(list_cnt);

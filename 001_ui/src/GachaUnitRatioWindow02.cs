@@ -44,10 +44,10 @@ public class GachaUnitRatioWindow02 : ui.cmn.CmnWindowBase
 		GachaMgr gacha_mgr = ServiceLocator<GachaMgr>.instance;
 		if(gacha_mgr==null) yield break;
 
-		proto.GachaInfo gacha_info = gacha_mgr.GachaInfoData;
+		proto.GachaInfo gacha_info = gacha_mgr.SelectedGachaInfo;
 		if(gacha_info==null) yield break;
 
-		proto.GachaOddsShowReceiveData oddData = gacha_mgr.GachaOddsInfo;
+		proto.GachaOddsShowReceiveData oddData = gacha_mgr.EpisodeGachaInfo;
 		if(oddData==null) yield break;
 		
 		{

@@ -130,6 +130,10 @@ public class GameMgr : TSingleton<GameMgr>
 
 	// 入手方法確認でインベントリーを開く対象のカードID（0: 指定なし）
 	public int how_to_get_card_id { get; set; }
+	// 入手方法確認で誘導する先のコンテンツID（交換所ID、ボスIDなど）
+	public int how_to_get_content_id { get; set; }
+	// 入手方法確認で誘導する塔のID
+	public int how_to_get_tower_id { get; set; }
 	// インベントリーを開いた時にスクロール位置を合わせるカードID（0: 指定なし）
 	public int consistency_card_id { get; set; }
 
@@ -206,6 +210,12 @@ public class GameMgr : TSingleton<GameMgr>
 	public PartnerDeckInfo CopyDeckInfo {
 		get { return m_copy_deck_info; }
 		set { m_copy_deck_info = value; }
+	}
+
+	// 交換所を開いたときに選択しておく交換所ID(バナーから指定される。使ったら 0 に戻す)
+	public int TradeShopidWhenOpening {
+		get { return m_trade_shopid_when_opening; }
+		set { m_trade_shopid_when_opening = value; }
 	}
 
 	// タワーID
@@ -326,6 +336,17 @@ public class GameMgr : TSingleton<GameMgr>
 
 	// タワーID
 	private int m_towerid = 0;
+
+	// 交換所を開いたときに選択しておく交換所ID
+	private int m_trade_shopid_when_opening = 0;
+
+	// プレゼントのコイン受取前に確認するか
+	public bool autoCoinConfirm = true;
+
+	// このセッションでコイン受取を一度確認済みか(以後は確認しない)
+	public bool autoCoinConfirmed = false;
+
+
 
 
 	//--------------------------

@@ -293,7 +293,7 @@ public class GameObjectMgr
         var setting = _obj.GetComponent<ui.common.AtlasSettings>();
         if (setting != null)
         {
-            setting.setAtlas();
+            setting.setAtlas(null);
         }
         if (activity_switch == false)
         {

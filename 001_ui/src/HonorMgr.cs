@@ -275,7 +275,7 @@ public class HonorMgr : TSingleton<HonorMgr>
 					}
 
 					window.Open(msg);
-					window.isAutoClose = true;
+					window.attr_DeletedWithAnimationEnd = true;
 					window.onDestroyFunc += () => {
 						if(onCloseWindowFunc != null)
 						{

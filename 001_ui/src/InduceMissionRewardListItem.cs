@@ -15,16 +15,16 @@ public class InduceMissionRewardListItem : DynamicListItem
 	protected override bool updateItem()
 	{
 		PopupMgr popupMgr = ServiceLocator<PopupMgr>.Instance;
-		if (popupMgr.CurrentPopupParam == null)
+		if (popupMgr.currentPopupInfo == null)
 		{
 			return false;
 		}
-		if (popupMgr.CurrentPopupParam.mission == null)
+		if (popupMgr.currentPopupInfo.mission == null)
 		{
 			return false;
 		}
 		// There is no bounds check: the list count must equal that mission's reward count.
-		MissionInfo missionInfo = popupMgr.CurrentPopupParam.mission[0];
+		MissionInfo missionInfo = popupMgr.currentPopupInfo.mission[0];
 		RewardInfo reward = missionInfo.rewards[this.index];
 		this.rewardIcon.setReward(reward, true, false);
 		return base.updateItem();

@@ -208,7 +208,7 @@ public sealed class InputMgr : TSingleton<InputMgr>
 					m_notinput_time = 0f;
 				}
 				//チュートリアル中以外
-				if(TSingleton<WebMgr>.CurrentInstance.isTutorialNow == false)
+				if((TSingleton<tutorial.TutorialMgr>.CurrentInstance == null || TSingleton<tutorial.TutorialMgr>.CurrentInstance.isRunning == false))
 				{
 					// タップエフェクトの生成 
 					TSingleton<EffectMgr>.Instance.create2D(resTapFx, Global.ANCHOR.LT, Global.LAYER.TOP, 0f, (fxobj) =>
@@ -226,7 +226,7 @@ public sealed class InputMgr : TSingleton<InputMgr>
 				
 				break;
 			}
-			if (TSingleton<WebMgr>.CurrentInstance.isTutorialNow == false)
+			if ((TSingleton<tutorial.TutorialMgr>.CurrentInstance == null || TSingleton<tutorial.TutorialMgr>.CurrentInstance.isRunning == false))
 			{
 				// is_slide_fx is set before the request, so each touch has at most one effect
 				// request in flight.
@@ -701,11 +701,11 @@ public sealed class InputMgr : TSingleton<InputMgr>
 		// does.
 		if(store_mgr != null)
 		{
-			if(store_mgr.isBusy)
+			if(store_mgr.get_store_conn)
 			{
 				return;
 			}
-			if(store_mgr.isNotInit)
+			if(store_mgr.IsStoreFlags(StoreMgr.Store.Initialize))
 			{
 				return;
 			}
@@ -713,7 +713,7 @@ public sealed class InputMgr : TSingleton<InputMgr>
 		
 		// ストア情報取得中の場合は実行しない
 		ShopMgr shop_mgr = ServiceLocator<ShopMgr>.Instance;
-		if(shop_mgr != null && shop_mgr.isNotInit)
+		if(shop_mgr != null && shop_mgr.IsCommunication)
 		{
 			return;
 		}
@@ -733,7 +733,7 @@ public sealed class InputMgr : TSingleton<InputMgr>
 		}
 		
 		// チュートリアル中の場合は実行しない
-		if(TSingleton<tutorial.TutorialMgr>.CurrentInstance != null && TSingleton<tutorial.TutorialMgr>.CurrentInstance.isProcess)
+		if(TSingleton<tutorial.TutorialMgr>.CurrentInstance != null && TSingleton<tutorial.TutorialMgr>.CurrentInstance.isRunning)
 		{
 			return;
 		}
@@ -765,7 +765,7 @@ public sealed class InputMgr : TSingleton<InputMgr>
 			if(TSceneBaseBehaviourSingleton<menu.Menu>.Instance != null)
 			{
 				// An open menu consumes the key and is switched closed before the scene is asked.
-				if(TSceneBaseBehaviourSingleton<menu.Menu>.Instance.isMenu)
+				if(TSceneBaseBehaviourSingleton<menu.Menu>.Instance.isOpening)
 				{
 					TSceneBaseBehaviourSingleton<menu.Menu>.Instance.SwitchMenu();
 					return;
@@ -773,10 +773,10 @@ public sealed class InputMgr : TSingleton<InputMgr>
 			}
 			
 			// 通常
-			if(TSingleton<scene.SimpleSceneMgr>.CurrentInstance.isAllReadyScene)
+			if(TSingleton<scene.SimpleSceneMgr>.CurrentInstance.isRetainsEndRenditionOfThisFrame)
 			{
 				// 現在のシーンで戻るボタンを押した時の処理を実行してシーンを遷移を決定
-				TSingleton<scene.SimpleSceneMgr>.CurrentInstance.mSceneControl.notifyBack();
+				TSingleton<scene.SimpleSceneMgr>.CurrentInstance.nowScene.notifyBack();
 			}
 		}
 	}

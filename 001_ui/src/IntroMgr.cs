@@ -146,7 +146,18 @@ public class IntroMgr : INSMonoBehaviour
 	*@brief	紙芝居データ
 	*/
 	//========================================================
+	//========================================================
+	/*!
+	*@brief	通信中か(ユーザー作成などの応答待ち)
+	*/
+	//========================================================
+	public bool isConnecting
+	{
+		get { return TSingleton<HttpMgr>.instanceNoCreate != null && TSingleton<HttpMgr>.instanceNoCreate.isBusy(); }
+	}
+
 	private CapterScript				m_capterscript			= null;
+
 	public CapterScript					capterScript					
     {
         get { return m_capterscript; }

@@ -86,7 +86,7 @@ public class IntroSlPl : TSceneBaseBehaviourSingleton<IntroSlPl>
        
         // The voice CPKs bound here must match the sound download mode. EASY and any unknown mode
         // fall back to the reduced voice set.
-        switch (ServiceLocator<SoundMgr>.instance.CurDownloadSoundMode)
+        switch (ServiceLocator<SoundMgr>.instance.downloadMode)
         {
             case SoundMgr.DOWNLOAD_SOUND_MODE.ALL:
                 m_bind_cpk_list = CPKMgr.instance.getCpkFileNameList(CPK_FILE_TYPE.BATTLE_VOICE, DOWNLOAD_TYPE.FULL);
@@ -129,7 +129,7 @@ public class IntroSlPl : TSceneBaseBehaviourSingleton<IntroSlPl>
                 chara_model.LoadAttachItem(battle.CharaModel.SettingType.Battle, () => OnLoadModel(chara_model, arthur));
 
                 // Hackだが必要なのでしょうがない
-                foreach (Transform t in chara_model.transform.GetComponentsInChildren<Transform>())
+                foreach (Transform t in chara_model.ModelTransform.GetComponentsInChildren<Transform>())
                 {
                     if (t.name == "s_051")
                     {
@@ -171,9 +171,9 @@ public class IntroSlPl : TSceneBaseBehaviourSingleton<IntroSlPl>
 
         IntroMgr intro_mgr = ServiceLocator<IntroMgr>.instance;
 
-        // The wait message is only shown while IntroMgr is in ARTHUR_ROBBY and reports a
+        // The wait message is only shown while IntroMgr is in INTRO_USERCREATE and reports a
         // connection in progress.
-        if (intro_mgr != null && intro_mgr.step == IntroMgr.STEP.ARTHUR_ROBBY)
+        if (intro_mgr != null && intro_mgr.step == IntroMgr.STEP.INTRO_USERCREATE)
         {
             m_wait_msg_obj.SetActive(intro_mgr.isConnecting);
         }
@@ -201,7 +201,7 @@ public class IntroSlPl : TSceneBaseBehaviourSingleton<IntroSlPl>
 
         if (chara_model != null)
         {
-            chara_model.gameObj.SetActive(false);
+            chara_model.ModelObject.SetActive(false);
         }
 
         m_arthur_model_load_count++;
@@ -232,7 +232,7 @@ public class IntroSlPl : TSceneBaseBehaviourSingleton<IntroSlPl>
 
             if (model != null)
             {
-                model.gameObj.SetActive(false);
+                model.ModelObject.SetActive(false);
             }
         }
 
@@ -262,8 +262,8 @@ public class IntroSlPl : TSceneBaseBehaviourSingleton<IntroSlPl>
 
             if (model != null)
             {
-                model.gameObj.SetActive(true);
-                model.player.playWaitAnimation();
+                model.ModelObject.SetActive(true);
+                model.Control.playWaitAnimation();
             }
         }
     }
@@ -355,7 +355,7 @@ public class IntroSlPl : TSceneBaseBehaviourSingleton<IntroSlPl>
                 DialogMgr.instance.onErrorDialogClose(callback_obj);
                 if (goto_title)
                 {
-                    DialogMgr.instance.onErrorDialogGotoTitle();
+                    DialogMgr.instance.onErrorDialogGotoTitle(null);
                 }
                 else
                 {

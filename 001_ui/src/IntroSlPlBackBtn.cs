@@ -12,7 +12,7 @@ public class IntroSlPlBackBtn : UI_InOutObject
 	/// </summary>
 	void OnClick()
 	{
-		Sound.onShotSE(Sound.SE_ID.BUTTON_CANCEL00, Sound.MIX_SE_DEFAULT_VOLUME);
+		Sound.onShotSE(Sound.SE_ID.BUTTON_CANCEL00, Sound.DEFAULT_SE_VOL);
 
 		IntroSlPl	i_sl_pl	= TSceneBaseBehaviourSingleton<IntroSlPl>.Instance;
 

@@ -29,7 +29,7 @@ public class IntroSlPlChr : UI_InOutObject
 	
 	void OnClick()
 	{
-		Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, Sound.MIX_SE_DEFAULT_VOLUME);
+		Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, Sound.DEFAULT_SE_VOL);
 
 		IntroSlPl	i_sl_pl	= TSceneBaseBehaviourSingleton<IntroSlPl>.Instance;
 

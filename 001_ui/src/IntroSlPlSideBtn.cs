@@ -49,7 +49,7 @@ public class IntroSlPlSideBtn : UI_InOutObject
 	//決定ボタンの処理
 	void OnClickOK()
 	{
-		Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, Sound.MIX_SE_DEFAULT_VOLUME);
+		Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, Sound.DEFAULT_SE_VOL);
 
 		if(m_cmn_window02 == null)
 		{
@@ -119,7 +119,7 @@ public class IntroSlPlSideBtn : UI_InOutObject
 
 		// 対象ボイス
 		int	i_voice_id	= 300000000 + i_num + (((int)m_arthur_type) * 10000);
-		Sound.onShotVoice(i_voice_id, Sound.MIX_VOICE_DEFAULT_VOLUME);
+		Sound.onShotVoice(i_voice_id, Sound.DEFAULT_VOICE_VOL);
 	}
 
 	#endregion // EVENT

@@ -473,7 +473,7 @@ public class ItemCache : TSingleton<ItemCache>
 		byte[] hashData;
 		
 		// ユーザIDを付与
-		string hashSource = GameMgr.I.userinfo.userid.ToString();
+		string hashSource = GameMgr.I.User.userid.ToString();
 
 		// コード生成用の文字列
 		hashSource += Convert.ToChar(Convert.ToInt32(hashId.Substring(0,2),16));

@@ -63,7 +63,7 @@ public class LineupSl : TSceneBaseBehaviourSingleton<LineupSl>
 
 
 		//ガチャ情報
-		var category = TSceneBaseBehaviourSingleton<Gacha>.Instance.sort_kind_category;
+		var category = TSceneBaseBehaviourSingleton<Gacha>.Instance.CurrentCategoryData;
 		if(category == null)
 		{
 			return null;

@@ -412,7 +412,7 @@ public class MoviePlayer_forMana
 	private void fadeBlackOut() {
 		// No fade while the scene is not ready; the wait steps then only wait for a fade already
 		// running.
-		if(TSingleton<scene.SimpleSceneMgr>.CurrentInstance != null && !TSingleton<scene.SimpleSceneMgr>.CurrentInstance.isAllReadyScene)
+		if(TSingleton<scene.SimpleSceneMgr>.CurrentInstance != null && !TSingleton<scene.SimpleSceneMgr>.CurrentInstance.isRetainsEndRenditionOfThisFrame)
 		{
 			return;
 		}
@@ -423,7 +423,7 @@ public class MoviePlayer_forMana
 	/// フェードイン開始
 	/// </summary>
 	private void fadeBlackIn() {
-		if(TSingleton<scene.SimpleSceneMgr>.CurrentInstance != null && !TSingleton<scene.SimpleSceneMgr>.CurrentInstance.isAllReadyScene)
+		if(TSingleton<scene.SimpleSceneMgr>.CurrentInstance != null && !TSingleton<scene.SimpleSceneMgr>.CurrentInstance.isRetainsEndRenditionOfThisFrame)
 		{
 			return;
 		}

@@ -286,11 +286,11 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 				// then tries to load the bare folder path.
 				switch((BattleDirectionBase.STEP)(int)event_params[0]){
 				case BattleDirectionBase.STEP.BATTLESTART_END:
-					script_name = TSingleton<BattleMgr>.ࠚ.ica.getEventScriptName(TEAMBATTLE_MINISTORY.BATTLE_START);
+					script_name = TSingleton<BattleMgr>.ࠚ.battleFunction.getEventScriptName(TEAMBATTLE_MINISTORY.BATTLE_START);
 					if (string.IsNullOrEmpty(script_name)) {
 						// ミニストーリー用のバトルスタート会話が決まっていない場合はスクリプトを通常のミニストーリーのデータを使う
 						script_name	= event_data.script_name;
-						event_id	= TSingleton<BattleMgr>.ࠚ.ica.getEventTalkID(TEAMBATTLE_MINISTORY.BATTLE_START);
+						event_id	= TSingleton<BattleMgr>.ࠚ.battleFunction.getEventTalkID(TEAMBATTLE_MINISTORY.BATTLE_START);
 						if (event_id <= 0) {
 							continue;
 						}
@@ -298,11 +298,11 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 					break;
 				case BattleDirectionBase.STEP.BATTLEEND: {
 						if( (int)event_params[1] != (int)event_data.param_list[1] )continue;
-						script_name = TSingleton<BattleMgr>.ࠚ.ica.getEventScriptName(TEAMBATTLE_MINISTORY.BATTLE_END);
+						script_name = TSingleton<BattleMgr>.ࠚ.battleFunction.getEventScriptName(TEAMBATTLE_MINISTORY.BATTLE_END);
 						if (string.IsNullOrEmpty(script_name)) {
 							// ミニストーリー用のバトルエンド会話が決まっていない場合はスクリプトを通常のミニストーリーのデータを使う
 							script_name	= event_data.script_name;
-							event_id	= TSingleton<BattleMgr>.ࠚ.ica.getEventTalkID(TEAMBATTLE_MINISTORY.BATTLE_END);
+							event_id	= TSingleton<BattleMgr>.ࠚ.battleFunction.getEventTalkID(TEAMBATTLE_MINISTORY.BATTLE_END);
 							if (event_id <= 0) {
 								continue;
 							}
@@ -312,11 +312,11 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 				}
 				break;
 			case EVENT_TYPE.MINISTORY_STAGEQUEST :
-				script_name = TSingleton<StageMgr>.ࠚ.ijw;
+				script_name = TSingleton<StageMgr>.ࠚ.ScriptName;
 				if (string.IsNullOrEmpty(script_name)) {
 					// ミニストーリー用のバトルスタート会話が決まっていない場合はスクリプトを通常のミニストーリーのデータを使う
 					script_name	= event_data.script_name;
-					event_id	= TSingleton<StageMgr>.ࠚ.ࡸ;
+					event_id	= TSingleton<StageMgr>.ࠚ.TalkId;
 				}
 				break;
 			}
@@ -457,7 +457,7 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 			}
 			else{
 				csv_path		= TALK_MINISTORY_UNIQ_CSV_FILE_PATH;
-				csv_filename	= string.Format( TALK_MINISTORY_UNIQ_CSV_FILE_NAME_FMT, scriptor.ࢄ );
+				csv_filename	= string.Format( TALK_MINISTORY_UNIQ_CSV_FILE_NAME_FMT, scriptor.m_cs_name );
 			}
 			break;
 		}

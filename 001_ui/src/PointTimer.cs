@@ -16,6 +16,8 @@ public class PointTimer : INSMonoBehaviour
 	public event Action<int, int> me_update_callback;
 	public event Action<int, int> me_time_update_callback;
 	public DateTime max_time { get { return this.m_max_time; } }
+	public DateTime next_time { get { return this.m_next_time; } }
+
 	public int heal_sec { get { return this.m_heal_sec; } }
 	public int now { get { return this.m_now; } }
 	public int max { get { return this.m_max; } }

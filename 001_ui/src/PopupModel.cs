@@ -160,7 +160,7 @@ public class PopupModel : MonoBehaviour {
 	}
 
 	void OnGachaReceiveFunc(proto.GachaPlay2ReceiveData recieve){
-		scene.SimpleSceneMgr.Instance.pushNowAndChange( scene.MAIN_MENU.GACHA_RESULT, 0, 0, 0L,scene.SimpleSceneMgr.RENDITION.DEFAULT);
+		scene.SimpleSceneMgr.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_GACHARESULT, 0, 0, 0L,scene.SimpleSceneMgr.RENDITION.DEFAULT);
 		gachaExecuter.Release();
 		gachaExecuter = null;
 	}
@@ -264,7 +264,7 @@ public class PopupModel : MonoBehaviour {
 		// instead.
 		ServiceLocator<PopupMgr>.Instance.PopupExecSend (()=>
             {
-                scene.SimpleSceneMgr.Instance.setNextSceneID( scene.MAIN_MENU.QUEST_MATCH_MENU, boss_id, 0L,scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L );
+                scene.SimpleSceneMgr.Instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH, boss_id, 0L,scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L );
             } 
         );
 		return true;

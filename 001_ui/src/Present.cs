@@ -540,7 +540,7 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 			// filtered list. Any filter other than All switches the button to sprite 01.
 			filterPopup.Open(delegate(PresentMgr.Filter filter)
 			{
-				ServiceLocator<PresentMgr>.Instance.m_filter = filter;
+				ServiceLocator<PresentMgr>.Instance.filter = filter;
 				updatePresentBox();
 				UISprite componentInChildren = m_btn_filter.GetComponentInChildren<UISprite>();
 				if (componentInChildren != null)
@@ -681,7 +681,7 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 			m_present_box_list.updateItems();
 			// Re-applies the current index after the count changes, so the scroll position is kept
 			// across claims and filter changes.
-			m_present_box_list.setItemIndex(m_present_box_list.index);
+			m_present_box_list.setItemIndex(m_present_box_list.ixy);
 		}
 		if (box_no_item_text != null)
 		{
@@ -697,13 +697,13 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 		{
 			// This line, and the count label below, read the manager without a null check, unlike
 			// the list fetch above.
-			m_btn_filter.SetActive(ServiceLocator<PresentMgr>.Instance.presentCount > 0);
+			m_btn_filter.SetActive(ServiceLocator<PresentMgr>.Instance.present_num > 0);
 		}
 		if (m_label_present_num != null)
 		{
 			m_label_present_num.text = StrTable.format(StrTable.MAIN_ID.PRESENT_BOX, 0, 0, new object[2]
 			{
-				ServiceLocator<PresentMgr>.Instance.presentCount,
+				ServiceLocator<PresentMgr>.Instance.present_num,
 				Const.PRESENT_BOX_MAX
 			});
 		}

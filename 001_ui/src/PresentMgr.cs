@@ -54,8 +54,12 @@ public class PresentMgr : INSMonoBehaviour
 
     //_________________________________________________________________________________________________________________	
 
+    // プレゼント一覧を一度でも受け取ったか
+    public bool isInit { get { return present_list != null; } }
+
     public int present_num
     {
+
         get
         {
             if (present_list == null)
@@ -541,7 +545,7 @@ public class PresentMgr : INSMonoBehaviour
                     // ダイアログ表示
                     DialogMgr.inb.openTwoBtnDialog(
                                 StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 13),
-                                StrTable.format(StrTable.MAIN_ID.PRESENT_BOX, 100, 12, SettingsMgr.inb.csvCommon.CoinName),
+                                StrTable.format(StrTable.MAIN_ID.PRESENT_BOX, 100, 12, SettingsMgr.inb.settings.coin_name),
                                 StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 2),
                                 StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 11),
                                 //------------------------------------------

@@ -70,6 +70,11 @@ public class PvPMgr :TSingleton<PvPMgr>
 	}
 
 	// pvpInit 
+	// Set by the result screen when it leaves for a replay, cleared when a result screen starts.
+	public bool replay { get; set; }
+	// Set by the result screen when it leaves for a retry; the next result screen reads it.
+	public bool beforeRetryPlayBack { get; set; }
+
 	public PvPInitLogData pvpInitLogData = null;
 	// pvpStart
 	public List<PvPTurnLogData>	pvpTrunLogDataList = new List<PvPTurnLogData>();
@@ -358,7 +363,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		// With no result data, the player is sent straight back to the city scene instead of the
 		// result screen.
 		if(pvpEndData == null){
-			TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_PATTERN.CITY, 0, default(long), scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+			TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, default(long), scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 			return;
 		}
 
@@ -391,7 +396,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		
 		BATTLE5_MODE mode = BATTLE5_MODE.PVP;
 		int param = 0;
-		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_PATTERN.PVP_REPLAY, (int)mode, param, scene.SimpleSceneMgr.RENDITION.ONEWAY, true, null, true, 0L);
+		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID((int)scene.SCENE_ID.SCENE_BATTLE, (int)mode, param, scene.SimpleSceneMgr.RENDITION.ONEWAY, true, null, true, 0L);
 	}
 
 	public void onPvPOnlineEntry(PvpOnlineEntryReceiveData entry_data, CommonReceiveData common)

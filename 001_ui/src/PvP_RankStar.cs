@@ -35,7 +35,7 @@ public class PvP_RankStar : INSMonoBehaviour
         {
             for (int i = 0; i < m_rank_star.Length; ++i)
             {
-                if (m_rank_star[i].isPlaying)
+                if (m_rank_star[i].isEffectPlaying)
                 {
                     return true;
                 }
@@ -85,7 +85,7 @@ public class PvP_RankStar : INSMonoBehaviour
                         continue;
                     }
                     // A star still running its effect is left alone and not lit this pass.
-                    if (m_rank_star[i].isPlaying == false)
+                    if (m_rank_star[i].isEffectPlaying == false)
                     {
                         m_rank_star[i].gameObject.SetActive(true);
 
@@ -93,14 +93,14 @@ public class PvP_RankStar : INSMonoBehaviour
                         {
                             // Only stars not already lit play the effect, each followed by a
                             // half-second wait.
-                            if (is_anim_play == true && m_rank_star[i].bg_target.spriteName != m_on_sprite_name)
+                            if (is_anim_play == true && m_rank_star[i].sprite.spriteName != m_on_sprite_name)
                             {
                                 playOn(i);
                                 yield return new WaitForSeconds(0.5f);
                             }
                             else
                             {
-                                m_rank_star[i].bg_target.spriteName = m_on_sprite_name;
+                                m_rank_star[i].sprite.spriteName = m_on_sprite_name;
                             }
                         }
                     }
@@ -116,16 +116,16 @@ public class PvP_RankStar : INSMonoBehaviour
                 // 消し点灯用
                 for (int i = m_rank_star.Length - 1; 0 <= i; --i)
                 {
-                    if (i < rank_data.next_rank_point - 1 && m_rank_star[i].isPlaying == false && now_num <= i)
+                    if (i < rank_data.next_rank_point - 1 && m_rank_star[i].isEffectPlaying == false && now_num <= i)
                     {
-                        if (is_anim_play == true && m_rank_star[i].bg_target.spriteName != m_off_sprite_name)
+                        if (is_anim_play == true && m_rank_star[i].sprite.spriteName != m_off_sprite_name)
                         {
                             playOff(i);
                             yield return new WaitForSeconds(0.5f);
                         }
                         else
                         {
-                            m_rank_star[i].bg_target.spriteName = m_off_sprite_name;
+                            m_rank_star[i].sprite.spriteName = m_off_sprite_name;
                         }
                     }
                 }

@@ -189,14 +189,14 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		} else {
 			// A lost link counts only during a PvP battle that has not ended and was not closed by
 			// the server. A server disconnect already showed its own dialog.
-			if(!m_is_disconnected && !m_is_gameend && TSingleton<BattleMgr>.ࠚ != null && TSingleton<BattleMgr>.ࠚ.icc){
+			if(!m_is_disconnected && !m_is_gameend && TSingleton<BattleMgr>.ࠚ != null && TSingleton<BattleMgr>.ࠚ.isBattle){
 				if(m_close_notify) return;
 				m_close_notify = true;
 				// If a fade is already running, a rejoin is not tried. The player is sent to the
 				// title screen instead.
 				if(TSingleton<ScreenEffectMgr>.ࠚ.isExistFade(Global.LAYER.FADE)){
 					TSingleton<DialogMgr>.ࠚ.openErrorDialog(StrTable.getString(240, 20, 3), obj => {
-							TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_ID.TITLE);
+							TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_ID.SCENE_TITLE);
 							TSingleton<ScreenEffectMgr>.ࠚ.fade(Color.black, Color.black, 0f, Global.LAYER.FADE, true, true);
 					});
 					return;
@@ -449,7 +449,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		// The player's rank is looked up from the total PvP points and sent with the request.
 		PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.ࠚ.getRankDataByTotalPoint(TSingleton<PvPMgr>.ࠚ.pvpShowData.pvp_point);
 		
-		m_pvpsv_client.SendRoomCreateRequestPvP(gameMgr.ihc.userid, (int)TSingleton<PvPMgr>.ࠚ.battleType, passwd, TSingleton<PvPMgr>.ࠚ.ࢳ, TSingleton<PvPMgr>.ࠚ.iim.fieldid, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
+		m_pvpsv_client.SendRoomCreateRequestPvP(gameMgr.ihc.userid, (int)TSingleton<PvPMgr>.ࠚ.battleType, passwd, TSingleton<PvPMgr>.ࠚ.selectArthurType, TSingleton<PvPMgr>.ࠚ.pvpOnlineEntryData.fieldid, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
 	}
 
 	// 入室
@@ -475,13 +475,13 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 
 		PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.ࠚ.getRankDataByTotalPoint(TSingleton<PvPMgr>.ࠚ.pvpShowData.pvp_point);
 
-		m_pvpsv_client.SendRoomEnterRequestPvP(gameMgr.ihc.userid, TSingleton<PvPMgr>.ࠚ.iim.roomid, passwd, TSingleton<PvPMgr>.ࠚ.ࢳ, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
+		m_pvpsv_client.SendRoomEnterRequestPvP(gameMgr.ihc.userid, TSingleton<PvPMgr>.ࠚ.pvpOnlineEntryData.roomid, passwd, TSingleton<PvPMgr>.ࠚ.selectArthurType, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
 	}
 
 	// ロード終了
 	public void SendLoadingFinish()
 	{
-		if(!TSingleton<BattleMgr>.ࠚ.icc) return;
+		if(!TSingleton<BattleMgr>.ࠚ.isBattle) return;
 		// A command is still pending, which means this is a resume. The server already tracks the
 		// resume count, so no loading-finish is sent.
 		if(TSingleton<BattleMgr>.ࠚ.ࡤ != BattleMgr.BATTLE_RESULT_CMD.NONE){
@@ -715,7 +715,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		// Marks the local player's own slot by matching the arthur type, only among ally slots.
 		if(info.member_type <= BATTLE5_MEMBER_TYPE.USER4
 		&& TSingleton<PvPMgr>.ࠚ!= null
-		&& info.arthur_type == TSingleton<PvPMgr>.ࠚ.ࢳ) {
+		&& info.arthur_type == TSingleton<PvPMgr>.ࠚ.selectArthurType) {
 			m_select_member_type = owner_member_type;
 		}
 
@@ -792,7 +792,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 			m_is_gameend = true;
 			TSingleton<DialogMgr>.ࠚ.openErrorDialog(result.res_str, (GameObject obj) => {
 					Close(false);
-					TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_ID.TITLE);
+					TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_ID.SCENE_TITLE);
 			});
 			return;
 		}
@@ -810,7 +810,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		TSingleton<BattleMgr>.ࠚ.battleFunction.BattleIdx = result.battle_idx;
 		TSingleton<BattleMgr>.ࠚ.battleFunction.setProgress(result.progress);
 		TSingleton<BattleResultCmdMgr>.ࠚ.notifyRoomComeback();
-		TSingleton<BattleResultCmdMgr>.ࠚ.onRecvAdd("RecvRoomComeback", result.result_cmd);
+		TSingleton<BattleResultCmdMgr>.ࠚ.onRecvAdd("RecvRoomComeback", result.result_cmd, false, false, false);
 		TSingleton<BattleDirectionMgr>.ࠚ.notifyRoomComeback();
 	}
 
@@ -823,7 +823,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		TSingleton<BattleDirectionMgr>.ࠚ.notifyComebackFailed();
 		TSingleton<DialogMgr>.ࠚ.openErrorDialog(result.res_str, (GameObject obj) => {
 				Close(false);
-				TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_ID.TITLE);
+				TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_ID.SCENE_TITLE);
 		});
 	}
 
@@ -835,7 +835,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		// A negative code is a failure. Zero sends the result, and a positive code only saves.
 		if(result.res_code < 0){
 			TSingleton<DialogMgr>.ࠚ.openErrorDialog(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 4), (GameObject obj) => {
-					TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_ID.TITLE);
+					TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_ID.SCENE_TITLE);
 			});
 			return;
 		}
@@ -871,8 +871,8 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		m_sv_info.nginx_port = m_sv_change.nginx_port;
 		m_sv_info.auth_token = m_sv_change.auth_token;
 		m_sv_info.signature = m_sv_change.signature;
-		TSingleton<PvPMgr>.ࠚ.iim.roomid = m_sv_change.roomid;
-		TSingleton<PvPMgr>.ࠚ.iim.fieldid = m_sv_change.fieldid;
+		TSingleton<PvPMgr>.ࠚ.pvpOnlineEntryData.roomid = m_sv_change.roomid;
+		TSingleton<PvPMgr>.ࠚ.pvpOnlineEntryData.fieldid = m_sv_change.fieldid;
 		Close(false);
 	}
 

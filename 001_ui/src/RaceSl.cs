@@ -55,8 +55,8 @@ public class RaceSl : TSceneBaseBehaviourSingleton<RaceSl> {
 			m_race_info_obj.Open();
 			m_race_image_obj.Open();
 			m_rule_btn.Open();
-			m_race_info.setInfo( raceMgr.raceInfo.race );
-			m_race_image.SetImage( raceMgr.raceInfo.race.pictid );
+			m_race_info.setInfo( raceMgr.TeamRaceData.race );
+			m_race_image.SetImage( raceMgr.TeamRaceData.race.pictid );
 		}else{
 			m_close_info_obj.Open();
 		}
@@ -71,7 +71,7 @@ public class RaceSl : TSceneBaseBehaviourSingleton<RaceSl> {
 		TeamRaceMgr raceMgr = TSingleton<TeamRaceMgr>.Instance;
 		// Chooses the panels to close from race_groupid, while open chooses them from
 		// isChallengeDateTime; the two have to agree.
-		if ( raceMgr.raceInfo.race.race_groupid != 0 ){
+		if ( raceMgr.TeamRaceData.race.race_groupid != 0 ){
 			m_race_info_obj.Close();
 			m_race_image_obj.Close();
 			m_rule_btn.Close();
@@ -85,13 +85,13 @@ public class RaceSl : TSceneBaseBehaviourSingleton<RaceSl> {
 			return;
 		}
 
-		m_schedule.setDateTime( raceInfo.race_groupid, raceInfo.start_time, raceInfo.end_time);
+		m_schedule.setDateTime( raceInfo.race_groupid, raceInfo.start_time, raceInfo.end_time, true);
 	}
 
 	public TeamRaceRewardInfo getRaceReward( int rewardNum ){
 		TeamRaceMgr raceMgr = TSingleton<TeamRaceMgr>.Instance;
 
-		TeamRaceInfo raceInfo = raceMgr.raceInfo.race;
+		TeamRaceInfo raceInfo = raceMgr.TeamRaceData.race;
 
 		// Returns null past the last reward; a negative index is not checked.
 		if ( rewardNum >= raceInfo.rewards.Length ){
@@ -110,7 +110,7 @@ public class RaceSl : TSceneBaseBehaviourSingleton<RaceSl> {
 
 	private void onRuleBtn(){
 		TeamRaceMgr raceMgr = TSingleton<TeamRaceMgr>.Instance;
-		TSingleton<WebMgr>.Instance.openWeb( raceMgr.raceInfo.race.open_url );
+		TSingleton<WebMgr>.Instance.openWeb( raceMgr.TeamRaceData.race.open_url );
 	}
 
 	private void onBackBtn(){

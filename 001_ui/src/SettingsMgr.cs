@@ -45,6 +45,7 @@ public sealed class SettingsMgr : TSingleton<SettingsMgr> {
 		public string ui_font_path;
 		public string smart_beat_key;
 		public bool tag_use;
+		public string coin_name;	// 有償通貨の表示名
 
 
 		// 他の Setting に分けてもいい
@@ -246,6 +247,8 @@ public sealed class SettingsMgr : TSingleton<SettingsMgr> {
 				case "ui_font_path":					m_settings.ui_font_path = csv.popString( string.Empty ); break;
 				case "smart_beat_key":					m_settings.smart_beat_key = csv.popString( string.Empty ); break;
 				case "tag_use":							m_settings.tag_use = csv.popBool( false ); break;
+				case "coin_name":						m_settings.coin_name = csv.popString( string.Empty ); break;
+
 
 
 

@@ -174,11 +174,11 @@ public class Shop : SceneBaseBehaviour
 		// 商品一覧取得、表示
 		ShopMgr shopMgr = ServiceLocator<ShopMgr>.Instance;
 		//前回の開いていた表示タブ表示
-		shopMgr.curTab = (ITEM_SHOP_TAB_TYPE)TSingleton<scene.SimpleSceneMgr>.Instance.openingTabIndex;
+		shopMgr.CurrentTabType = (ITEM_SHOP_TAB_TYPE)TSingleton<scene.SimpleSceneMgr>.Instance.openingTabIndex;
 		// The last opened tab index is restored; the tab value and the toggle index are assumed to
 		// share the same numbering. The false argument presumably avoids firing onTabChange while
 		// restoring.
-		m_tab_toggles.SetToggleState((int)shopMgr.curTab, ToggleState.Selected, false);
+		m_tab_toggles.SetToggleState((int)shopMgr.CurrentTabType, ToggleState.Selected, false);
 		m_tab_toggles.OnGroupStateChangeFunc += onTabChange;
 		//リスト表示
 		shopMgr.InitializeShop();
@@ -188,7 +188,7 @@ public class Shop : SceneBaseBehaviour
 	{
 		ShopMgr shop_mgr = ServiceLocator<ShopMgr>.InstanceOrNull;
 
-		List<ShopMgr.ItemShopData> lineup_list = shop_mgr.GetItemShopDataList(shop_mgr.curTab);
+		List<ShopMgr.ItemShopData> lineup_list = shop_mgr.GetItemShopDataList(shop_mgr.CurrentTabType);
 		int cnt = lineup_list.Count;
 		if (cnt <= 0)
 		{
@@ -245,7 +245,7 @@ public class Shop : SceneBaseBehaviour
 		ShopMgr _shopMgr = ServiceLocator<ShopMgr>.InstanceOrNull;
 		// The toggle state is cast directly to a tab type, so the toggle order must match
 		// ITEM_SHOP_TAB_TYPE.
-		_shopMgr.curTab = (ITEM_SHOP_TAB_TYPE)_state;
+		_shopMgr.CurrentTabType = (ITEM_SHOP_TAB_TYPE)_state;
 		updateLineupList();
 		m_lineup_list.setItemIndex(0, false);
 	}
@@ -267,7 +267,7 @@ public class Shop : SceneBaseBehaviour
 			return;
 		}
 		ShopMgr shopMgr = ServiceLocator<ShopMgr>.InstanceOrNull;
-		List<ShopMgr.ItemShopData> lineupList = shopMgr.GetItemShopDataList(shopMgr.curTab);
+		List<ShopMgr.ItemShopData> lineupList = shopMgr.GetItemShopDataList(shopMgr.CurrentTabType);
 		// _idx is not range-checked; it must be a valid index into the current tab's lineup.
 		m_set_detail_window.SetLineupInteriorInfos(lineupList[_idx].info.interiors);
 		m_set_detail_window.Open();

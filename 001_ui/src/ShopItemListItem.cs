@@ -57,7 +57,7 @@ public class ShopItemListItem : DynamicPickerItem
  protected override bool updateItem()
  {
   ShopMgr mgr = ServiceLocator<ShopMgr>.instance;
-  List<ShopMgr.ItemShopData> itemData = mgr.GetItemShopDataList( mgr.tabType );
+  List<ShopMgr.ItemShopData> itemData = mgr.GetItemShopDataList( mgr.CurrentTabType );
   // Rows beyond the current tab's list report false so the picker can treat them as empty.
   if ( itemData.Count <= index ) {
    return false;
@@ -380,7 +380,7 @@ public class ShopItemListItem : DynamicPickerItem
 
  private void OnOpenDetailWindow( GameObject btn_obj ) {
   Dbg.Log("OnOpenDetailWindow");
-  Shop shop = TSingleton<scene.SimpleSceneMgr>.get().currentScene as Shop;
+  Shop shop = TSingleton<scene.SimpleSceneMgr>.get().nowScene as Shop;
   if (shop == null) {
    return;
   }

@@ -141,7 +141,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
             inst.purchase_cancelled_callback += this.onPurchaseCancel;
 
             // 購入リストア処理を行わない.
-            inst.ࢠ = false;
+            inst.goo_complete_process_flow = false;
 
             // >> GooglePlay/App Store
         }
@@ -1108,12 +1108,12 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         {
             // コインの所持数をセット
             case PAY_TYPE.COIN:
-                have_num = TSingleton<GameMgr>.ࠚ.ihd;
+                have_num = TSingleton<GameMgr>.ࠚ.TotalCoin;
                 break;
 
             // 有料分のみチェック
             case PAY_TYPE.SECURE_COIN:
-                // SECURE_COIN counts only the coin field; COIN uses the total from ihd.
+                // SECURE_COIN counts only the coin field; COIN uses the total from TotalCoin.
                 have_num = TSingleton<GameMgr>.ࠚ.ihc.coin;
                 break;
 

@@ -110,7 +110,7 @@ public class SkillListCardControl : INSMonoBehaviour
             {
                 m_list.updateItems();
             };
-            TSceneBaseBehaviourSingleton<CardDetail>.Instance.setParam(icon.m_cardinfo, false, TSceneBaseBehaviourSingleton<DeckSl>.Instance.Arthur_type, TSceneBaseBehaviourSingleton<DeckSl>.Instance.Job_type);
+            TSceneBaseBehaviourSingleton<CardDetail>.Instance.setParam(icon.Info, false, TSceneBaseBehaviourSingleton<DeckSl>.Instance.Arthur_type, TSceneBaseBehaviourSingleton<DeckSl>.Instance.Job_type);
             TSceneBaseBehaviourSingleton<CardDetail>.Instance.openWindow(CardDetail.DecisionButtonType.None, true, 0, CardDetail.BackButtonType.Return);
             // The press state is cleared so the details window opens only once per hold.
             releaseCard();

@@ -82,7 +82,7 @@ public class SphrFilterFunction : CardFilterFunctionBase
 		CardInventorySettings instance = TSingleton<CardInventorySettings>.Instance;
 		// Bits 19 and 20 mark views where spheres already used by the deck held in settings are
 		// shown as DECK.
-		if (Global.bit_and_long(base.paramter, 19L) || Global.bit_and_long(base.paramter, 20L))
+		if (Global.bit_and_long(base.paramter, 19) || Global.bit_and_long(base.paramter, 20))
 		{
 			if (instance.ifb != null && DeckUtility.IsUseSphereFromSphererDeck(card.sphr_info.uniqid, instance.ifb))
 			{
@@ -91,7 +91,7 @@ public class SphrFilterFunction : CardFilterFunctionBase
 		}
 		// Bit 21 marks spheres already listed in the auto-upgrade data as DECK; bit 22 does the
 		// same for auto-affection data.
-		if (Global.bit_and_long(base.paramter, 21L))
+		if (Global.bit_and_long(base.paramter, 21))
 		{
 			proto.AutoFusionShowReceiveData ied = TSingleton<CardMgr>.Instance.auto_fusion_settings;
 			if (ied != null && ied.uniqids != null && Enumerable.Any(ied.uniqids, (long uniqid) => uniqid == card.sphr_info.uniqid))
@@ -99,7 +99,7 @@ public class SphrFilterFunction : CardFilterFunctionBase
 				return FILTER_RESULT.DECK;
 			}
 		}
-		if (Global.bit_and_long(base.paramter, 22L))
+		if (Global.bit_and_long(base.paramter, 22))
 		{
 			proto.AutoLoveupShowReceiveData autoLoveupShowReceiveData = TSingleton<CardMgr>.Instance.auto_loveup_settings;
 			if (autoLoveupShowReceiveData != null && autoLoveupShowReceiveData.uniqids != null && Enumerable.Any(autoLoveupShowReceiveData.uniqids, (long uniqid) => uniqid == card.sphr_info.uniqid))

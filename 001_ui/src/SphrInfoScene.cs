@@ -41,7 +41,7 @@ public class SphrInfoScene : TSceneBaseBehaviourSingleton<SphrInfoScene>
 	[SerializeField]
 	GameObject cmnWindowParent;
 	[SerializeField]
-	ui.cardinfo.CardInfo_InOut[] UIInouts;
+	ui.cardinfo.CardInfo_InOut[] UIInouts = new ui.cardinfo.CardInfo_InOut[0];
 	[SerializeField]
 	GameObject lockIcon;
 	[SerializeField]
@@ -301,7 +301,10 @@ public class SphrInfoScene : TSceneBaseBehaviourSingleton<SphrInfoScene>
 		this.IsGoingHome = false;
 
 		// Close removes this handler again, so each open and close pair leaves one subscription.
-		TMonoBehaviourSingleton<ui.sphrinfo.SphrInfoBackBtn>.instance.onCloseFunc += Close;
+		if (TMonoBehaviourSingleton<ui.sphrinfo.SphrInfoBackBtn>.instance != null)
+		{
+			TMonoBehaviourSingleton<ui.sphrinfo.SphrInfoBackBtn>.instance.onCloseFunc += Close;
+		}
 
 		if (this.nameLabel != null)
 		{
@@ -370,13 +373,18 @@ public class SphrInfoScene : TSceneBaseBehaviourSingleton<SphrInfoScene>
 			this.decideBtn.setMode(ui.sphrinfo.SphrInfoDecideBtn.MODE.FUSION);
 		}
 
+		this.isProtectRequesting = false;
+		this.isActive = true;
+
 		foreach (ui.cardinfo.CardInfo_InOut inout in this.UIInouts)
 		{
 			inout.ChangeInOut(UI_InOut.ANIMATION.In, this.OnEndOpenAnim);
 		}
-
-		this.isProtectRequesting = false;
-		this.isActive = true;
+		// Without panels there is no animation to wait for.
+		if (this.UIInouts.Length == 0)
+		{
+			OnEndOpenAnim();
+		}
 	}
 
 	/// <summary>
@@ -588,6 +596,10 @@ public class SphrInfoScene : TSceneBaseBehaviourSingleton<SphrInfoScene>
 		foreach (ui.cardinfo.CardInfo_InOut inout in this.UIInouts)
 		{
 			inout.ChangeInOut(UI_InOut.ANIMATION.Out, this.OnEndCloseAnim);
+		}
+		if (this.UIInouts.Length == 0)
+		{
+			OnEndCloseAnim();
 		}
 	}
 

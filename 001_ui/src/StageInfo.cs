@@ -133,7 +133,7 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
   public void OpenChallengeConfirmWindow(System.Action close_callback = null)
   {
     m_difficulty_list.updateListItem();
-    if (ui.cmn.CmnChallengeConfirmWindow.ivd == null)
+    if (ui.cmn.CmnChallengeConfirmWindow.instance == null)
     {
       TSingleton<ScreenEffectMgr>.ࠚ.createWall();
       // Unlike the other async loads, this callback never clears the create wall.
@@ -154,11 +154,11 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
 
   void OnOpenChallengeConfirmWindow(System.Action a = null)
   {
-    ui.cmn.CmnChallengeConfirmWindow.ivd.Open();
+    ui.cmn.CmnChallengeConfirmWindow.instance.Open();
 
     // 닫기 버튼에 액션 등록
     if (a != null)
-      ui.cmn.CmnChallengeConfirmWindow.ivd.onCloseCallback += a;
+      ui.cmn.CmnChallengeConfirmWindow.instance.onCloseCallback += a;
   }
 
   public void SelectDifficulty(int bossId, bool selectDifficulty)
@@ -169,7 +169,7 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
 
     // Entry cost depends on the half-item state: full bp_use unless the half item is in use, then
     // bp_use_half.
-    var useBp = (TSingleton<TeamBtMgr>.ࠚ.ile == TeamBtMgr.TeamBtUseHalfItemState.NOT_USED) ? TSingleton<StageMgr>.ࠚ.select_boss.bp_use : TSingleton<StageMgr>.ࠚ.select_boss.bp_use_half;
+    var useBp = (TSingleton<TeamBtMgr>.ࠚ.mplayMode == TeamBtMgr.PLAY_MODE.SOLO) ? TSingleton<StageMgr>.ࠚ.select_boss.bp_use : TSingleton<StageMgr>.ࠚ.select_boss.bp_use_half;
 
     // 입장에 필요한 스태미너가 최대보다 크면 입장할 수 없음
     if (TSingleton<GameMgr>.ࠚ.ihc.bp_max < useBp)

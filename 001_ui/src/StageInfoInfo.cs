@@ -162,11 +162,11 @@ public class StageInfoInfo : UI_InOutObject {
 			}
 
 			// initialize may fail, so the value is only set after checking isInitialized again.
-			if(!m_hp_bar.isInitialized)
+			if(!m_hp_bar.initialized)
 			{
 				m_hp_bar.initialize();
 			}
-			if(m_hp_bar.isInitialized)
+			if(m_hp_bar.initialized)
 			{
 				// hp_rate is read in thousandths. For example, 250 gives a bar at 0.25, and a done
 				// boss always shows 0.
@@ -289,7 +289,7 @@ public class StageInfoInfo : UI_InOutObject {
 
 		public void SetData()
 		{
-			var bonusTarget = TSingleton<StageMgr>.Instance.select_stage.bossData;
+			var bonusTarget = TSingleton<StageMgr>.Instance.select_stage.team_bt_boss_data;
 
 			// A null bossData leaves the icons in their previous state.
 			if (bonusTarget != null)

@@ -80,6 +80,9 @@ public class StageMgr : TSingleton<StageMgr> {
 	public System.DateTime next_release_time { get { return m_next_release_time; } private set { m_next_release_time = value; } }
 	public string product_time { get { return m_product_time; } private set { m_product_time = value; } }
 	public bool is_release_time { get { return m_is_release_time; } private set { m_is_release_time = value; } }
+	//ミニストーリー再生用 (スクリプト読み込み時に参照).
+	public int TalkId { get; set; }
+	public string ScriptName { get; set; }
 
 	/// <summary>
 	/// Per-frame poll: once the countdown target passes and no release is in effect, recompute the

@@ -24,7 +24,7 @@ public class StageRewardWindow : ui.cmn.CmnWindowBase
 
     protected void Update()
     {
-        // CmnBeltWindow.IsAutoDestroy is set false, so the window is removed here and the wall
+        // CmnBeltWindow.attr_DeletedWithAnimationEnd is set false, so the window is removed here and the wall
         // created in OnClickClose is cleared.
         if (m_belt_window != null && !m_belt_window.GetComponent<Animation>().isPlaying)
         {
@@ -53,7 +53,7 @@ public class StageRewardWindow : ui.cmn.CmnWindowBase
         m_scale_obj.SetActive(true);
         // Assumes the current result is TeamBattleResultData; any other type gives null and fails
         // on the next line.
-        ResultMgr.TeamBattleResultData teamBattleResultData = TSingleton<ResultMgr>.Instance.ResultData as ResultMgr.TeamBattleResultData;
+        ResultMgr.TeamBattleResultData teamBattleResultData = TSingleton<ResultMgr>.Instance.res_data as ResultMgr.TeamBattleResultData;
         m_is_send_present = teamBattleResultData.stage.is_send_present;
         m_title_label.text = StrTable.format(StrTable.MAIN_ID.RESULT, 110);
         m_comment_label.text = StrTable.format(StrTable.MAIN_ID.RESULT, 110, 2, teamBattleResultData.stage.quest_reward.get_point);
@@ -90,7 +90,7 @@ public class StageRewardWindow : ui.cmn.CmnWindowBase
                         else
                         {
                             m_belt_window.SetText(StrTable.format(StrTable.MAIN_ID.COMMON, 11));
-                            m_belt_window.IsAutoDestroy = false;
+                            m_belt_window.attr_DeletedWithAnimationEnd = false;
                         }
                     }
                 }, this);

@@ -225,7 +225,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 				return;
 			}
 
-			TSceneBaseBehaviourSingleton<StageSl>.Instance.Close();
+			TSceneBaseBehaviourSingleton<StageSl>.Instance.Close(null);
 			// Same as page != PAGE_STAGE_NONE. Going back to NONE leaves the scene, so the stage
 			// list is closed but not hidden.
 			if (page != 0)
@@ -238,12 +238,12 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 			// with no PlayerPrefs key for the boss id, the info window opens instead and the page
 			// does not change. The key is deleted again after a solo start that succeeds.
 			if (TSingleton<StageMgr>.Instance.IsSoloBattle() && page == PAGE.PAGE_STAGE_DECK) {
-				var stage = TSingleton<StageMgr>.Instance.select_stage;
+				var stage = TSingleton<StageMgr>.Instance.select_boss;
 				var key = stage.bossid;
 				var has_new_team_member = stage.state == 0 && !PlayerPrefs.HasKey(key.ToString());
 
 				if (has_new_team_member) {
-					TSceneBaseBehaviourSingleton<StageInfo>.Instance.OpenStageInfoWindow(TSingleton<StageMgr>.Instance.select_stage);
+					TSceneBaseBehaviourSingleton<StageInfo>.Instance.OpenStageInfoWindow(TSingleton<StageMgr>.Instance.select_boss);
 					return;
 				}
 			}
@@ -252,7 +252,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 			break;
 		case PAGE.PAGE_STAGE_DECK:
 			TSceneBaseBehaviourSingleton<DeckSl>.Instance.Close();
-			TSceneBaseBehaviourSingleton<Menu>.Instance.footer.Open();
+			TSceneBaseBehaviourSingleton<Menu>.Instance.OpenMenuBtn();
 			break;
 		case PAGE.PAGE_STAGE_PARTNER:
 			if (TSingleton<StageMgr>.Instance.IsSoloBattle()) {
@@ -262,21 +262,21 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 		case PAGE.PAGE_STAGE_DECK_VIEW:
 		case PAGE.PAGE_STAGE_MY_DECK_VIEW:
 			TSceneBaseBehaviourSingleton<DeckSl>.Instance.Close();
-			TSceneBaseBehaviourSingleton<Menu>.Instance.footer.Open();
+			TSceneBaseBehaviourSingleton<Menu>.Instance.OpenMenuBtn();
 			break;
 		case PAGE.PAGE_CLEAR_DECK_VIEW:
 			TSceneBaseBehaviourSingleton<DeckSl>.Instance.Close();
-			TSceneBaseBehaviourSingleton<Menu>.Instance.footer.Open();
+			TSceneBaseBehaviourSingleton<Menu>.Instance.OpenMenuBtn();
 			break;
 		}
 
 		switch (page)
 		{
 		case PAGE.PAGE_STAGE_NONE:
-			TSingleton<SimpleSceneMgr>.Instance.setNextSceneID(TSingleton<StageMgr>.Current.prev_scene_id, TSingleton<StageMgr>.Current.prev_scene_param, 0L, SimpleSceneMgr.RENDITION.DEFAULT);
+			TSingleton<SimpleSceneMgr>.Instance.setNextSceneID(TSingleton<StageMgr>.Current.return_bg_type, TSingleton<StageMgr>.Current.return_raidbossbg_type, 0L, SimpleSceneMgr.RENDITION.DEFAULT);
 			break;
 		case PAGE.PAGE_STAGE_SELECT:
-			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetQuestTitle(Title.TeamSelectEnemy, true, !TSingleton<StageMgr>.Instance.IsSoloBattle());
+			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetQuestTitle(menu.Title.TeamSelectEnemy, true, !TSingleton<StageMgr>.Instance.IsSoloBattle());
             m_bg_tex.enabled = false;
             if (TSceneBaseBehaviourSingleton<StageSl>.Instance != null) {
 				TSceneBaseBehaviourSingleton<StageSl>.Instance.SetBackTextureEnable(true);
@@ -286,17 +286,17 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
             break;
 		case PAGE.PAGE_STAGE_INFO:
 			TSceneBaseBehaviourSingleton<StageInfo>.Instance.Open();
-			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetQuestTitle(Title.TeamSelectEnemyDiff, true, !TSingleton<StageMgr>.Instance.IsSoloBattle());
+			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetQuestTitle(menu.Title.TeamSelectEnemyDiff, true, !TSingleton<StageMgr>.Instance.IsSoloBattle());
             m_bg_tex.enabled = true;
             if (TSceneBaseBehaviourSingleton<StageSl>.Instance != null) {
 				TSceneBaseBehaviourSingleton<StageSl>.Instance.SetBackTextureEnable(false);
             }
             break;
 		case PAGE.PAGE_STAGE_DECK:
-			TSceneBaseBehaviourSingleton<DeckSl>.Instance.SetArthurLimit((ARTHUR_TYPE)TSingleton<StageMgr>.Instance.select_stage.arthur_limit);
+			TSceneBaseBehaviourSingleton<DeckSl>.Instance.SetArthurLimit((ARTHUR_TYPE)TSingleton<StageMgr>.Instance.select_boss.arthur_limit);
 			TSceneBaseBehaviourSingleton<DeckSl>.Instance.Open(decksl.OpenType.DeckSelect);
-			TSceneBaseBehaviourSingleton<Menu>.Instance.footer.Close();
-			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetQuestTitle(Title.BattleSelectDeck, true, !TSingleton<StageMgr>.Instance.IsSoloBattle());
+			TSceneBaseBehaviourSingleton<Menu>.Instance.CloseMenuBtn();
+			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetQuestTitle(menu.Title.BattleSelectDeck, true, !TSingleton<StageMgr>.Instance.IsSoloBattle());
             m_bg_tex.enabled = true;
             if (TSceneBaseBehaviourSingleton<StageSl>.Instance != null) {
 				TSceneBaseBehaviourSingleton<StageSl>.Instance.SetBackTextureEnable(false);
@@ -313,8 +313,8 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
             break;
 		case PAGE.PAGE_STAGE_DECK_VIEW:
 			TSceneBaseBehaviourSingleton<DeckSl>.Instance.OpenDeckView(m_select_user_id, m_select_deck_idx);
-			TSceneBaseBehaviourSingleton<Menu>.Instance.footer.Close();
-			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetTitle(Title.BattleSelectPartnerDeckView);
+			TSceneBaseBehaviourSingleton<Menu>.Instance.CloseMenuBtn();
+			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetTitle(menu.Title.BattleSelectPartnerDeckView);
             m_bg_tex.enabled = true;
             if (TSceneBaseBehaviourSingleton<StageSl>.Instance != null) {
 				TSceneBaseBehaviourSingleton<StageSl>.Instance.SetBackTextureEnable(false);
@@ -322,8 +322,8 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
             break;
 		case PAGE.PAGE_STAGE_MY_DECK_VIEW:
 			TSceneBaseBehaviourSingleton<DeckSl>.Instance.OpenMyDeckView(m_select_my_deck_arthur_type, m_select_deck_idx);
-			TSceneBaseBehaviourSingleton<Menu>.Instance.footer.Close();
-			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetTitle(Title.BattleSelectPartnerDeckView);
+			TSceneBaseBehaviourSingleton<Menu>.Instance.CloseMenuBtn();
+			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetTitle(menu.Title.BattleSelectPartnerDeckView);
             m_bg_tex.enabled = true;
             if (TSceneBaseBehaviourSingleton<StageSl>.Instance != null) {
 				TSceneBaseBehaviourSingleton<StageSl>.Instance.SetBackTextureEnable(false);
@@ -331,8 +331,8 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
             break;
 		case PAGE.PAGE_CLEAR_DECK_VIEW:
 			TSceneBaseBehaviourSingleton<DeckSl>.Instance.OpenClearDeckView(TSingleton<TeamBtMgr>.Instance.mcrearDeckShowInfo.partner_deck);
-			TSceneBaseBehaviourSingleton<Menu>.Instance.footer.Close();
-			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetTitle(Title.BattleSelectPartnerDeckView);
+			TSceneBaseBehaviourSingleton<Menu>.Instance.CloseMenuBtn();
+			TSceneBaseBehaviourSingleton<Menu>.Instance.header.SetTitle(menu.Title.BattleSelectPartnerDeckView);
             m_bg_tex.enabled = true;
             if (TSceneBaseBehaviourSingleton<StageSl>.Instance != null) {
 				TSceneBaseBehaviourSingleton<StageSl>.Instance.SetBackTextureEnable(false);
@@ -406,7 +406,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 			TSingleton<TeamBtMgr>.Instance.GoToBattleScene();
 			m_is_busy = true;
 
-			var stage = TSingleton<StageMgr>.Instance.select_stage;
+			var stage = TSingleton<StageMgr>.Instance.select_boss;
 			var key = stage.bossid;
 			if (PlayerPrefs.HasKey(key.ToString())) {
 				PlayerPrefs.DeleteKey(key.ToString());
@@ -422,7 +422,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 	{
 		TSingleton<CardMgr>.Instance.notify_show_recv -= OnCardShow;
 
-		if (TSingleton<StageMgr>.Current.quest_data == null)
+		if (TSingleton<StageMgr>.Current.data == null)
 		{
 			TSingleton<StageMgr>.Current.StageQuestShowSend(true, delegate
 			{
@@ -501,10 +501,10 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 
 	private void OnPartnerRentalDeckOK()
 	{
-		var idx = TSceneBaseBehaviourSingleton<DeckSl>.Instance.select_partner_deck_idx;
-		if (TSceneBaseBehaviourSingleton<DeckSl>.Instance.is_my_deck_select)
+		var idx = TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectDeckListIndex;
+		if (TSceneBaseBehaviourSingleton<DeckSl>.Instance.IsMyDeckView)
 		{
-			TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.onMyDeckMembersDecision(TSceneBaseBehaviourSingleton<DeckSl>.Instance.select_my_deck, TSceneBaseBehaviourSingleton<DeckSl>.Instance.select_my_deck_arthur_type);
+			TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.onMyDeckMembersDecision(TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectedDeckIndex);
 		}
 		else
 		{

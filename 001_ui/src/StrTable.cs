@@ -65,6 +65,29 @@ public class StrTable
 		HOW_TO_GET_STR = 30,	// 入手方法(項目は HOW_TO_GET_CARD_TYPE)
 	}
 
+	/// <summary> CARD_INFO のサブID 0 の項目ID </summary>
+	public enum CARD_INFO
+	{
+		NOT_EXIST_SKILL = 0,			// スキルなし
+		BONUS_SKILL_INFO = 1,			// ボーナススキル説明
+		LOVE_BEFORE_SKILL_NAME = 2,		// 愛情度解放前のスキル名
+		LOVE_BEFORE_SKILL_LOCK = 3,		// 愛情度解放前のスキル説明
+	}
+
+	/// <summary> サブID別の項目ID (SUB_ID.メインID._サブID._項目ID) </summary>
+	public static class SUB_ID
+	{
+		public static class STAGE
+		{
+			public enum _50 { _10 = 10, _11 = 11 }
+			public enum _100 { _0 = 0, _1 = 1, _2 = 2, _3 = 3 }
+		}
+		public static class COMMON
+		{
+			public enum _0 { _2 = 2 }
+		}
+	}
+
 
 	private const string STR_TABLE_CSV_FILE_PATH = "settings/str_table.csv";
 

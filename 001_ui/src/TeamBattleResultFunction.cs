@@ -260,7 +260,7 @@ public class TeamBattleResultFunction : ResultFunctionBase
 			break;
 
 		case 1: // CLOSE_WAIT
-			if( !m_bonus_wnd.enableUpdate
+			if( !m_bonus_wnd.isOpen
 			&&  !m_bonus_wnd.gameObject.activeSelf ) {
 				setSubStep( 2 );
 			}
@@ -317,7 +317,7 @@ public class TeamBattleResultFunction : ResultFunctionBase
 			if( m_challenge_clear_wnd == null ) {
 				break;
 			}
-			if( !m_challenge_clear_wnd.enableUpdate
+			if( !m_challenge_clear_wnd.isOpen
 			&&  !m_challenge_clear_wnd.gameObject.activeSelf
 			)
 			{
@@ -644,7 +644,7 @@ public class TeamBattleResultFunction : ResultFunctionBase
 			break;
 
 		case 2:
-			if( !m_unlock_wnd.enableUpdate ) {
+			if( !m_unlock_wnd.isOpen ) {
 				m_unlock_index++;
 				setSubStep( 0 );
 			}
@@ -656,8 +656,8 @@ public class TeamBattleResultFunction : ResultFunctionBase
 	{
 		// Queued popups open one at a time. The next one opens only when no popup window is open,
 		// and END follows once the queue is empty.
-		if( ServiceLocator<PopupMgr>.Instance.count > 0 ) {
-			if( ServiceLocator<PopupMgr>.Instance.isWindowOpen )
+		if( ServiceLocator<PopupMgr>.Instance.popupnum > 0 ) {
+			if( ServiceLocator<PopupMgr>.Instance.covering )
 			{
 				return;
 			}

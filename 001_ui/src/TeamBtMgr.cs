@@ -17,6 +17,12 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		ROOM_ENTER
 	}
 
+	public enum MAKE_IN_LIMIT
+	{
+		NO_LIMIT,
+		LIMITED
+	}
+
 	public enum BOSS_TYPE
 	{
 		NORMAL,
@@ -187,6 +193,17 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	{
 		get;
 		set;
+	}
+
+	/// <summary>
+	/// Whether the room has any join condition (deck rank above F, HP or fame above 0).
+	/// </summary>
+	public TeamBtMgr.MAKE_IN_LIMIT MakeInLimit
+	{
+		get
+		{
+			return (this.mroomNeedRank != DECK_RANK.F || this.mroomNeedHp != 0 || this.mroomNeedFame != 0) ? TeamBtMgr.MAKE_IN_LIMIT.LIMITED : TeamBtMgr.MAKE_IN_LIMIT.NO_LIMIT;
+		}
 	}
 
 	public string mroomComment

@@ -74,7 +74,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 		this.SetMenuCallback();
 
 		if(  TSingleton<EventPageMgr>.instanceNoCreate != null ) {
-			this.eventFocus = TSingleton<EventPageMgr>.instanceNoCreate.Focus;
+			this.eventFocus = TSingleton<EventPageMgr>.instanceNoCreate.IsFocusFlg;
 		}
 		
 		TextureMgr.loadAsyncSceneBg(
@@ -211,8 +211,8 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 		this.searchDeckId = deckId;
 
 		// 部屋情報を全て削除する
-		sbyte charId = TSingleton<CardMgr>.Ap.useCharId;
-		sbyte deckIndex = TSingleton<CardMgr>.Ap.useDeckIndex;
+		sbyte charId = TSingleton<CardMgr>.Ap.select_deck_arthur_type;
+		sbyte deckIndex = TSingleton<CardMgr>.Ap.select_deck_arthur_type_idx;
 
 		// The list is emptied first so a refused or pending search never shows rooms from the
 		// previous result.
@@ -243,7 +243,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 		} else if(boss_groupid != 0) {
 			if(TSingleton<TeamBtMgr>.Ap.isWarningDeckForDeckLimitBossGroup(boss_groupid, (ARTHUR_TYPE)charId, deckIndex)) {
 				// 許可されていないデッキ
-				this.search_.openDeckLimitWarningWindow(string.Empty);
+				this.search_.openDeckLimitWarningWindow(string.Empty, false, false);
 
 				// リストをOpenし、クリアしないと表示されなくなってしまうため
 				m_list.Open(null);
@@ -352,9 +352,9 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 	/// </summary>
 	private void SetMenuCallback() {
 		if( TSceneBaseBehaviourSingleton<menu.Menu>.singleton != null ) {
-			TSceneBaseBehaviourSingleton<menu.Menu>.singleton.menuOpenCallback = this.OnMenuOpen;
-			TSceneBaseBehaviourSingleton<menu.Menu>.singleton.menuCloseCallback = this.OnMenuClose;
-			TSceneBaseBehaviourSingleton<menu.Menu>.singleton.sceneChgCallback = this.OnMenuSceneChg;
+			TSceneBaseBehaviourSingleton<menu.Menu>.singleton.onMenuOpenCallback = this.OnMenuOpen;
+			TSceneBaseBehaviourSingleton<menu.Menu>.singleton.onMenuCloseCallback = this.OnMenuClose;
+			TSceneBaseBehaviourSingleton<menu.Menu>.singleton.onMenuChanegSceneCallback = this.OnMenuSceneChg;
 		}
 	}
 
@@ -364,9 +364,9 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 	/// </summary>
 	private void ResetMenuCallback() {
 		if( TSceneBaseBehaviourSingleton<menu.Menu>.singleton != null ) {
-			TSceneBaseBehaviourSingleton<menu.Menu>.singleton.menuOpenCallback = null;
-			TSceneBaseBehaviourSingleton<menu.Menu>.singleton.menuCloseCallback = null;
-			TSceneBaseBehaviourSingleton<menu.Menu>.singleton.sceneChgCallback = null;
+			TSceneBaseBehaviourSingleton<menu.Menu>.singleton.onMenuOpenCallback = null;
+			TSceneBaseBehaviourSingleton<menu.Menu>.singleton.onMenuCloseCallback = null;
+			TSceneBaseBehaviourSingleton<menu.Menu>.singleton.onMenuChanegSceneCallback = null;
 		}
 	}
 

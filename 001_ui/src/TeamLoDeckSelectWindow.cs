@@ -25,13 +25,13 @@ public class TeamLoDeckSelectWindow : ui.cmn.CmnWindowBase
     void Start()
     {
 		// The list has one entry per deck allowed for each arthur, as set in the init data.
-		m_deck_list.setItemCount(TSingleton<GameMgr>.Instance.initic.deck_max_per_arthur);
+		m_deck_list.setItemCount(TSingleton<GameMgr>.Instance.User.deck_max_per_arthur);
         m_deck_list.updateItems();
     }
 
     private void Update()
     {
-	    if (!isActive)
+	    if (!isOpen)
 	    {
 		    return;
 	    }
@@ -121,8 +121,8 @@ public class TeamLoDeckSelectWindow : ui.cmn.CmnWindowBase
             yield return true;
         }
 
-        int deck_index = TSingleton<CardMgr>.Instance.DeckIndex;
-        m_deck_list.setItemCount(TSingleton<GameMgr>.Instance.initic.deck_max_per_arthur);
+        int deck_index = TSingleton<CardMgr>.Instance.select_deck_arthur_type_idx;
+        m_deck_list.setItemCount(TSingleton<GameMgr>.Instance.User.deck_max_per_arthur);
         m_deck_list.setItemIndex(deck_index);
         m_deck_list.updateItems();
     }
@@ -152,7 +152,7 @@ public class TeamLoDeckSelectWindow : ui.cmn.CmnWindowBase
 		}
 
 		// 現在のデッキ番号を保持しておく
-		cm.DeckIndex = (sbyte)index;
+		cm.select_deck_arthur_type_idx = (sbyte)index;
 
 		// ウィンドウクローズ
 		this.Close();
@@ -204,7 +204,7 @@ public class TeamLoDeckSelectWindow : ui.cmn.CmnWindowBase
 			return hs;
 		}
 
-		int bossId = TSingleton<TeamBtMgr>.Instance.m_setRoomSearchBossGroup.bossid;
+		int bossId = TSingleton<TeamBtMgr>.Instance.mbossInfo.bossid;
 		ARTHUR_TYPE arthurType = (ARTHUR_TYPE)deck_info.arthur_type;
 		sbyte deckIdx = deck_info.idx;
 		// A deck barred by the boss's deck limit gets NOT_ARCHIVED only, and the rank, HP and fame

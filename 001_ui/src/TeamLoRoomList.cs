@@ -41,9 +41,9 @@ public class TeamLoRoomList : UI_InOutObject
 		// アイテム数
 		itemCount = items.Count;
 
-		ARTHUR_TYPE arthurType = (ARTHUR_TYPE)TSingleton<CardMgr>.Instance.DeckType;
-		int deckIdx = TSingleton<CardMgr>.Instance.DeckIndex;
-		int setBossId = TSceneBaseBehaviourSingleton<TeamLo>.Instance.m_lobbyBossId;
+		ARTHUR_TYPE arthurType = (ARTHUR_TYPE)TSingleton<CardMgr>.Instance.select_deck_arthur_type;
+		int deckIdx = TSingleton<CardMgr>.Instance.select_deck_arthur_type_idx;
+		int setBossId = TSceneBaseBehaviourSingleton<TeamLo>.Instance.searchDeckId;
 
 		for (int i = 0; i < items.Count; i++)
 		{

@@ -22,7 +22,7 @@ public class TeamLoSideBtn : UI_InOutObject
 	{
 		// イベントページからの設定
 		var instance = TSceneBaseBehaviourSingleton<TeamLo>.Instance;
-		if (instance.eventFocus || TSingleton<EventPageMgr>.Instance.m_isEvent)
+		if (instance.eventFocus || TSingleton<EventPageMgr>.Instance.CurrentEventInfo != null)
 		{
 			// Search id 4 is used when arriving from an event page or during an event.
 			this.m_senddata.searchid = 4;
@@ -103,7 +103,6 @@ public class TeamLoSideBtn : UI_InOutObject
 	private void onOKButtonFunc()
 	{
 		this.m_password_window.getSearchData(ref this.m_senddata);
-		// is_auto is held in the send data but is not passed to the search.
-		TSceneBaseBehaviourSingleton<TeamLo>.Instance.RoomSearchSend(this.m_senddata.pass, this.m_senddata.is_rookie, this.m_senddata.searchid, this.m_senddata.boss_groupid, this.m_senddata.bossid);
+		TSceneBaseBehaviourSingleton<TeamLo>.Instance.RoomSearchSend(this.m_senddata.pass, this.m_senddata.is_rookie, this.m_senddata.searchid, this.m_senddata.boss_groupid, this.m_senddata.bossid, this.m_senddata.is_auto != 0);
 	}
 }

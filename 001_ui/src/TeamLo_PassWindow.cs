@@ -150,7 +150,7 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
 	protected override void DoNotifyBack() 
 	{
 		// While the picker is showing, back does nothing here and this window stays open.
-		if(m_picker.isActive)
+		if(m_picker.isOpen)
 		{
 			return;
 		}
@@ -173,11 +173,11 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
 		{
 			return;
 		}
-		if(!TSingleton<TeamBtMgr>.instance.isNeedUpdateList)
+		if(!TSingleton<TeamBtMgr>.instance.mbsvLimitEventInfoRunning)
 		{
 			return;
 		}
-		TSingleton<TeamBtMgr>.instance.isNeedUpdateList = false;
+		TSingleton<TeamBtMgr>.instance.mbsvLimitEventInfoRunning = false;
 		updateSearchList();
 	}
 	

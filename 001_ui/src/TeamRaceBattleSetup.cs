@@ -72,10 +72,10 @@ public class TeamRaceBattleSetup : CmnWindowBase
 		m_password_input.maxChars = Const.TEAMBATTLE_ROOM_PASSWORD_LEN;
 		m_password_input.me_submit += new Action<string>(OnSubmitPassword);
 		m_description_label.text = StrTable.convTag(StrTable.getString(241, 30, 0));
-		if (TSingleton<GameMgr>.getInstance().tr_set_room == null)
+		if (TSingleton<GameMgr>.getInstance().TeamRaceRmData == null)
 		{
-			TSingleton<GameMgr>.getInstance().tr_set_room = new RoomData();
-			TSingleton<GameMgr>.getInstance().tr_set_room.Load();
+			TSingleton<GameMgr>.getInstance().TeamRaceRmData = new RoomData();
+			TSingleton<GameMgr>.getInstance().TeamRaceRmData.Load();
 		}
 		m_open_init = true;
 		SetupLastInput();
@@ -98,7 +98,7 @@ public class TeamRaceBattleSetup : CmnWindowBase
 		// keeps the current edits.
 		if (m_open_init)
 		{
-			m_room_data = TSingleton<GameMgr>.getInstance().tr_set_room.Clone();
+			m_room_data = TSingleton<GameMgr>.getInstance().TeamRaceRmData.Clone();
 			RoomData roomData = m_room_data;
 			int is_password;
 			// Inverts the stored flag, because SwitchPassword below flips it back to the saved
@@ -131,7 +131,7 @@ public class TeamRaceBattleSetup : CmnWindowBase
 	{
 		m_room_data.password = m_password_input.Text;
 		m_room_data.Save();
-		TSingleton<GameMgr>.getInstance().tr_set_room = m_room_data.Clone();
+		TSingleton<GameMgr>.getInstance().TeamRaceRmData = m_room_data.Clone();
 	}
 
 	private void OnClickPassword()

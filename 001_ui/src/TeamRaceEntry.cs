@@ -13,7 +13,7 @@ public class TeamRaceEntry : TPvPStSingleton<TeamRaceEntry>
 	{
 		// Back is ignored while entering the battle server, so the screen cannot be left partway
 		// through room creation or entry.
-		if (TSingleton<TeamRaceMgr>.instance.m_is_enter_btlSV)
+		if (TSingleton<TeamRaceMgr>.instance.IsBusy)
 		{
 			return;
 		}
@@ -32,7 +32,7 @@ public class TeamRaceEntry : TPvPStSingleton<TeamRaceEntry>
 				break;
 
 			case PAGE.BossConfirm:
-				if (TSingleton<WebMgr>.instance.isStart)
+				if (TSingleton<WebMgr>.instance.isOpen)
 				{
 					TSingleton<WebMgr>.instance.closeWeb();
 				}
@@ -78,7 +78,7 @@ public class TeamRaceEntry : TPvPStSingleton<TeamRaceEntry>
 	{
 		TextureMgr.loadAsyncSceneBg("05_Image_Assets/bg/Bg_Cmn01", "Bg_RaceSl00/Bg_RaceSl00", this);
 		// Waits for the fade and card loading to finish before the description screen opens.
-		while (TSingleton<ScreenEffectMgr>.instance.isFade(Global.LAYER.FADE) || TSingleton<CardMgr>.instance.m_load)
+		while (TSingleton<ScreenEffectMgr>.instance.isFade(Global.LAYER.FADE) || TSingleton<CardMgr>.instance.is_busy)
 		{
 			yield return null;
 		}
@@ -87,9 +87,9 @@ public class TeamRaceEntry : TPvPStSingleton<TeamRaceEntry>
 
 	protected void openBossConfirm()
 	{
-		TSceneBaseBehaviourSingleton<menu.Menu>.instance.main_menu.Open(null);
+		TSceneBaseBehaviourSingleton<menu.Menu>.instance.OpenMenuBtn();
 		m_page = PAGE.BossConfirm;
-		TSceneBaseBehaviourSingleton<menu.Menu>.instance.title_bar.SetTitle(menu.Title.TeamRaceEntry, true);
+		TSceneBaseBehaviourSingleton<menu.Menu>.instance.getMenuTitle.SetTitle(menu.Title.TeamRaceEntry, true);
 		TSceneBaseBehaviourSingleton<RaceSl>.instance.open();
 	}
 
@@ -100,7 +100,7 @@ public class TeamRaceEntry : TPvPStSingleton<TeamRaceEntry>
 
 	protected override void openDeck()
 	{
-		TSceneBaseBehaviourSingleton<menu.Menu>.instance.main_menu.Close(null);
+		TSceneBaseBehaviourSingleton<menu.Menu>.instance.CloseMenuBtn();
 		createMatchingSettings();
 		m_page = PAGE.DeckSl;
 		base.openDeck();
@@ -111,7 +111,7 @@ public class TeamRaceEntry : TPvPStSingleton<TeamRaceEntry>
 		bool isError = checkProtoStartError(recvData);
 		if (!isError)
 		{
-			TSceneBaseBehaviourSingleton<RaceSl>.instance.setTeamRaceSchedule(TSingleton<TeamRaceMgr>.instance.m_show.race);
+			TSceneBaseBehaviourSingleton<RaceSl>.instance.setTeamRaceSchedule(TSingleton<TeamRaceMgr>.instance.TeamRaceData.race);
 			// Later show replies come from the schedule refresh: only the schedule is updated and
 			// the description reopened, so callbacks are not subscribed a second time.
 			if (m_is_show_proto)
@@ -151,7 +151,7 @@ public class TeamRaceEntry : TPvPStSingleton<TeamRaceEntry>
 	{
 		if (isSuccess)
 		{
-			switch (TSingleton<TeamRaceMgr>.instance.m_play_mode)
+			switch (TSingleton<TeamRaceMgr>.instance.PlayMode)
 			{
 				case TeamRaceMgr.PLAY_MODE.ROOM_CREATE:
 					TSingleton<TeamRaceMgr>.instance.roomCreateBtlSVSend(onEndTransmission);

@@ -268,7 +268,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 		if (m_count_num <= 0)
 			return;
 
-		m_info_belt.setMessage(TeamRaceMatchingInfoBelt.TYPE.Timer, 0 < m_count_num ? m_count_num : 0);
+		m_info_belt.setMessage(TeamRaceMatchingInfoBelt.TYPE.WaitingStart, 0 < m_count_num ? m_count_num : 0);
 	}
 
 	public void OnRoomCountdownCancel()
@@ -318,7 +318,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 				{
 					m_party_info.Close();
 				}
-			});
+			}, null, null, null, true);
 	}
 
 	public void OnRoomMatchingConditionReset()
@@ -354,10 +354,10 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 				m_info_belt.Close();
 
 				// The party info panel opens only when a team password is set.
-				if (0 < TSingleton<TeamRaceMgr>.Instance.team_password.Length)
+				if (0 < TSingleton<TeamRaceMgr>.Instance.Pass.Length)
 				{
 					m_party_info.Open();
-					m_party_info.SetPassword(TSingleton<TeamRaceMgr>.Instance.team_password);
+					m_party_info.SetPassword(TSingleton<TeamRaceMgr>.Instance.Pass);
 				}
 				SetupMember();
 
@@ -410,7 +410,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 			BATTLE5_MEMBER_TYPE.USER4 
 		};
 
-		BATTLE5_MEMBER_TYPE no_type = TSingleton<BattlesvMgr>.Instance.my_member_type;
+		BATTLE5_MEMBER_TYPE no_type = TSingleton<BattlesvMgr>.Instance.m_player_member_type;
 		// Swaps the player's own member type into slot 0 so the player always fills the first
 		// panel.
 		for (int i = 0; i < (int)Const.BATTLE5_USER_MAX; ++i)
@@ -424,30 +424,30 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 		}
 
 		// Assumes no more Arthur panels than user_type entries (4).
-		int arthur_count = ui.battle.ArthurPanelSet.Instance.arthur_panel.Length;
+		int arthur_count = ui.battle.ArthurPanelSet.Instance.arthurpanels.Length;
 		for (int i = 0; i < arthur_count; ++i)
 		{
-			RoomMemberInfo member_info = TSingleton<BattlesvMgr>.Instance.GetRaceRoomMemberInfo(user_type[i], TSingleton<TeamRaceMgr>.Instance.team_roomid);
+			RoomMemberInfo member_info = TSingleton<BattlesvMgr>.Instance.GetRaceRoomMemberInfo(user_type[i], TSingleton<TeamRaceMgr>.Instance.RoomId);
 			if (member_info != null)
 			{
-				ui.battle.ArthurPanelSet.Instance.arthur_panel[i].initialize(user_type[i], member_info);
+				ui.battle.ArthurPanelSet.Instance.arthurpanels[i].initialize(user_type[i], member_info);
 			}
 			else
 			{
-				ui.battle.ArthurPanelSet.Instance.arthur_panel[i].initialize(user_type[i], ARTHUR_TYPE.MERCENARY, string.Empty, 0, 0, false);
+				ui.battle.ArthurPanelSet.Instance.arthurpanels[i].initialize(user_type[i], ARTHUR_TYPE.MERCENARY, string.Empty, 0, 0, false);
 			}
 			ui.battle.ArthurPanelSet.Instance.setDisplay(ui.battle.ArthurPanelSet.DISPLAY.NORMAL);
 		}
 
 		int idx = 0;
-		int rr_max = TSingleton<BattlesvMgr>.Instance.race_roomid_max;
+		int rr_max = TSingleton<BattlesvMgr>.Instance.m_tmrace_member_info_num;
 		for (int i = 0; i < rr_max; ++i)
 		{
 			// Rooms beyond the number of panel sets get no panel.
 			if (idx >= m_panel_set_list.Count)
 				continue;
 
-			if (TSingleton<TeamRaceMgr>.Instance.team_roomid == TSingleton<BattlesvMgr>.Instance.getOrderOfRaceRoomID(i))
+			if (TSingleton<TeamRaceMgr>.Instance.RoomId == TSingleton<BattlesvMgr>.Instance.getOrderOfRaceRoomID(i))
 				continue;
 
 			m_panel_set_list[idx++].initialize(i);
@@ -455,7 +455,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 
 		BATTLE5_MEMBER_TYPE min_user = BATTLE5_MEMBER_TYPE.USER1;
 		BATTLE5_MEMBER_TYPE max_user = BATTLE5_MEMBER_TYPE.ENEMY1;
-		foreach (BattlesvMgr.RoomMemberInfoList member_list in TSingleton<BattlesvMgr>.Instance.room_member_lists)
+		foreach (BattlesvMgr.RoomMemberInfoList member_list in TSingleton<BattlesvMgr>.Instance.m_tmrace_member_info_list)
 		{
 			long roomid = member_list.getRoomID();
 			// Covers USER1 up to ENEMY1, not counting ENEMY1. The first missing member ends the
@@ -478,7 +478,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 
 		// Members of other rooms go to a panel set. If no set has their room yet, the first free
 		// set (room id <= 0) is used.
-		if (member_info.roomid != TSingleton<TeamRaceMgr>.Instance.team_roomid)
+		if (member_info.roomid != TSingleton<TeamRaceMgr>.Instance.RoomId)
 		{
 			ui.battle.TeamRaceMatchingPanelSet target = m_panel_set_list.Find((ui.battle.TeamRaceMatchingPanelSet _) =>
 			{
@@ -506,7 +506,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 
 		// Models are made only for the room being shown: the own team while nothing is selected,
 		// otherwise the selected room.
-		if (m_select_roomid < 0 && member_info.roomid != TSingleton<TeamRaceMgr>.Instance.team_roomid)
+		if (m_select_roomid < 0 && member_info.roomid != TSingleton<TeamRaceMgr>.Instance.RoomId)
 			return;
 		if (m_select_roomid >= 0 && m_select_roomid == member_info.roomid)
 			return;
@@ -532,7 +532,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 								return;
 
 							battle.BattleModelManage.ModelInfo model_info = battle.BattleModelManage.Instance.GetModelInfo(member_info.member_type);
-							model_info.chara_model.Model.gameObject.SetActive(false);
+							model_info.chara_model.ModelObject.gameObject.SetActive(false);
 
 							ModelInOut anim = new ModelInOut();
 							anim.member_type = member_info.member_type;
@@ -585,7 +585,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 			m_count_next_time = m_count_next_time.AddSeconds(sec);
 			m_count_num -= sec;
 
-			m_info_belt.setMessage(TeamRaceMatchingInfoBelt.TYPE.Timer, 0 < m_count_num ? m_count_num : 0);
+			m_info_belt.setMessage(TeamRaceMatchingInfoBelt.TYPE.WaitingStart, 0 < m_count_num ? m_count_num : 0);
 
 			// Stops only below zero, so 0 is shown for one tick before the countdown ends.
 			if (m_count_num < 0)
@@ -611,7 +611,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 					case ModelInOut.IN_OUT.In:
 						{
 							battle.BattleModelManage.ModelInfo model_info = battle.BattleModelManage.Instance.GetModelInfo(member_type);
-							model_info.chara_model.Model.gameObject.SetActive(true);
+							model_info.chara_model.ModelObject.gameObject.SetActive(true);
 							model_info.icn.playWaitAnimation(true, true);
 						}
 						break;

@@ -67,12 +67,12 @@ public class TeamRaceMatchingMemberPanel : INSMonoBehaviour
 		if (member_info.is_cpu != 0)
 		{
 			m_arthur_name_lbl.text = StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.TEAM_RACE, 0, 0));
-			m_arthur_img.widget.color = Color.grey;
+			m_arthur_img.image.color = Color.grey;
 		}
 		else
 		{
 			m_arthur_name_lbl.text = member_info.name;
-			m_arthur_img.widget.color = Color.white;
+			m_arthur_img.image.color = Color.white;
 		}
 		// Temporary data is drawn without a sound effect.
 		if (!member_info.is_temp_data)

@@ -47,6 +47,18 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 		}
 	}
 
+	// スケジュール再取得の失敗回数 (画面をまたいで保持する)
+	public int m_retry_count { get; set; }
+
+	// レース開催中か (スケジュール表示から設定)
+	public bool m_IsSession { get; set; }
+	// 挑戦可能な日時か
+	public bool isChallengeDateTime { get; set; }
+	// スケジュール更新を続けるか
+	public bool isOpenScheduleUpdate { get; set; }
+	// ソロ完了状態 (スケジュール終了で 0 に戻す)
+	public int updateSolo_complete_status { get; set; }
+
 	public PLAY_MODE PlayMode
 	{
 		get
@@ -181,7 +193,7 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 	/// </summary>
 	public void loadGimmickIcon(Action<bool> finished_cb)
 	{
-		int gimmick_id = TSingleton<BattlesvMgr>.Instance.BtlBeginData.gimmickid;
+		int gimmick_id = TSingleton<BattlesvMgr>.Instance.m_roomcountdown_finish.gimmickid;
 		var gimmick_data = TSingleton<GimmickSkillContainer>.Instance.getData(gimmick_id);
 		if (gimmick_data == null)
 		{
@@ -284,9 +296,9 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 		m_proto_cb = proto_cb;
 
 		CardMgr card_mgr = TSingleton<CardMgr>.Instance;
-		if (TSingleton<GameMgr>.Instance.RaceSetting.is_password > 0)
+		if (TSingleton<GameMgr>.Instance.TeamRaceRmData.is_password > 0)
 		{
-			Pass = TSingleton<GameMgr>.Instance.RaceSetting.password;
+			Pass = TSingleton<GameMgr>.Instance.TeamRaceRmData.password;
 		}
 		else
 		{
@@ -295,8 +307,8 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 
 		TeamRaceEntrySendData request = new TeamRaceEntrySendData()
 		{
-			deck_arthur_type = card_mgr.EnabledArthurType,
-			deck_arthur_type_idx = card_mgr.EnabledArthurTypeIdx,
+			deck_arthur_type = card_mgr.select_deck_arthur_type,
+			deck_arthur_type_idx = card_mgr.select_deck_arthur_type_idx,
 			pass = Pass
 		};
 
@@ -437,10 +449,10 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 		CardMgr card_mgr = TSingleton<CardMgr>.Instance;
 
 		TSingleton<BattlesvMgr>.Instance.m_btlsv_client.SendRaceRoomCreateRequest(
-						TSingleton<GameMgr>.Instance.ProfileData.userid,
+						TSingleton<GameMgr>.Instance.User.userid,
 						m_tm_entry_data.roomid,
 						Pass,
-						card_mgr.EnabledArthurType,
+						card_mgr.select_deck_arthur_type,
 						this.TeamRaceData.rating,
 						m_tm_entry_data.racesv.auth_token,
 						m_tm_entry_data.racesv.signature);
@@ -481,10 +493,10 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 		}
 		CardMgr card_mgr = TSingleton<CardMgr>.Instance;
 		TSingleton<BattlesvMgr>.Instance.m_btlsv_client.SendRaceRoomEnterRequest(
-						TSingleton<GameMgr>.Instance.ProfileData.userid,
+						TSingleton<GameMgr>.Instance.User.userid,
 						m_tm_entry_data.roomid,
 						Pass,
-						card_mgr.EnabledArthurType,
+						card_mgr.select_deck_arthur_type,
 						this.TeamRaceData.rating,
 						m_tm_entry_data.racesv.auth_token,
 						m_tm_entry_data.racesv.signature);

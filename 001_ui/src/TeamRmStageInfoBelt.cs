@@ -23,8 +23,8 @@ public class TeamRmStageInfoBelt : UI_InOutObject
 				base.Open (a);
 				// The main group and boss must already be set on TeamBtMgr; a null result would
 				// throw on the label lines.
-				proto.TeamBattleBossGroupInfo bossGroup =TSingleton<TeamBtMgr>.getInstance ().getMainGroup ();
-				proto.TeamBattleBossInfo bossinfo = TSingleton<TeamBtMgr>.getInstance ().getMainBoss ();
+				proto.TeamBattleBossGroupInfo bossGroup =TSingleton<TeamBtMgr>.getInstance ().mbossGrpInfo;
+				proto.TeamBattleBossInfo bossinfo = TSingleton<TeamBtMgr>.getInstance ().mbossInfo;
 				m_stage_label.text 			= bossGroup.name;  		// ステージ名表示
 				m_floor_label.text 	= bossinfo.difficulty; 	// 難易度表示
 		}

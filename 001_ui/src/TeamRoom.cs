@@ -73,7 +73,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 
 		// The stage and team managers are kept when moving to these scenes, which go on using
 		// them. Any other destination deletes them.
-		switch ( (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.CurrentSceneId ) {
+		switch ( (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID ) {
 		case scene.SCENE_ID.SCENE_TEAM_START_MAKE:
 		case scene.SCENE_ID.SCENE_TEAM_START_SEARCH:
 		case scene.SCENE_ID.SCENE_BATTLE:
@@ -154,7 +154,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 			if( m_infobelt != null ) {
 				m_infobelt.Close();
 			}
-			m_start_btn.Locked = false;
+			m_start_btn.IsDisable = false;
 			m_is_member_reserve = false;
 		}
 	}
@@ -171,7 +171,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 				m_infobelt.gameObject.SetActive( false );
 				m_infobelt.setMsg( StrTable.format( StrTable.MAIN_ID.BATTLE, 2, 0 ) );
 				m_infobelt.Open();
-			} );
+			}, null );
 		}else {
 			m_infobelt.Open();
 		}
@@ -222,7 +222,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 				if( m_setup_btn.IsOpen ) {
 					m_setup_btn.Close();
 				}
-			}, null, null );
+			}, null, null, null, true );
 	}
 
 	public void OnRoomMatchingConditionReset() {
@@ -252,7 +252,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 		}
 
 		//募集中の遠隔仲間
-		m_start_btn.Locked = true;
+		m_start_btn.IsDisable = true;
 		m_is_member_reserve = true;
 		openWaitMemberWindow();
 		SetupMember( reserve_info );
@@ -448,7 +448,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 						break;
 					}
 				}else {
-					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_TOP, 0 );
+					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_HOME, 0 );
 				}
 			});
 			break;
@@ -514,7 +514,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 			BATTLE5_MEMBER_TYPE.USER3,
 			BATTLE5_MEMBER_TYPE.USER4
 		};
-		BATTLE5_MEMBER_TYPE my_member_type = TSingleton<BattlesvMgr>.Instance.MemberType;
+		BATTLE5_MEMBER_TYPE my_member_type = TSingleton<BattlesvMgr>.Instance.m_player_member_type;
 		// Swap your own slot into index 0 so your panel comes first. For example, if you are USER3
 		// the order becomes USER3, USER2, USER1, USER4.
 		for( int i = 0; i < 4; ++i ) {
@@ -527,12 +527,12 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 
 		// Each panel i is filled from the reordered table. Empty slots are shown as a blank
 		// mercenary.
-		for( int i = 0, max = ui.battle.ArthurPanelSet.Instance.Panels.Length; i < max; i++ ) {
+		for( int i = 0, max = ui.battle.ArthurPanelSet.Instance.arthurpanels.Length; i < max; i++ ) {
 			RoomMemberInfo member = TSingleton<BattlesvMgr>.Instance.GetRoomMemberInfo( arthur_order_tbl[ i ] );
 			if( member != null ) {
-				ui.battle.ArthurPanelSet.Instance.Panels[ i ].initialize( arthur_order_tbl[ i ], member );
+				ui.battle.ArthurPanelSet.Instance.arthurpanels[ i ].initialize( arthur_order_tbl[ i ], member );
 			}else {
-				ui.battle.ArthurPanelSet.Instance.Panels[ i ].initialize( arthur_order_tbl[ i ], ARTHUR_TYPE.MERCENARY, "", 0, 0, false );
+				ui.battle.ArthurPanelSet.Instance.arthurpanels[ i ].initialize( arthur_order_tbl[ i ], ARTHUR_TYPE.MERCENARY, "", 0, 0, false );
 			}
 		}
 		ui.battle.ArthurPanelSet.Instance.setDisplay( ui.battle.ArthurPanelSet.DISPLAY.NORMAL );
@@ -620,7 +620,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 
 					// The model stays hidden while the in-effect plays. UpdateMember shows it and
 					// starts its wait animation when the timer runs out.
-					model_info.chara_model.Model.gameObject.SetActive( false );
+					model_info.chara_model.ModelObject.gameObject.SetActive( false );
 				} );
 			} );
 
@@ -666,8 +666,8 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 					case ModelInOut.IN_OUT.In:
 					battle.BattleModelManage.ModelInfo model_info = battle.BattleModelManage.Instance.GetModelInfo( member_type );
 					if( model_info != null ) {
-						model_info.chara_model.Model.gameObject.SetActive( true );
-						model_info.Controller.playWaitAnimation( true, true );
+						model_info.chara_model.ModelObject.gameObject.SetActive( true );
+						model_info.chara_model.Control.playWaitAnimation( true, true );
 					}
 					break;
 

@@ -155,7 +155,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
 	 */
     public battle.ARTHUR_OPERATE_MODE get_arthur_operate_mode
     {
-        get { return this.m_auto_btn.m_cur_operate_mode; }
+        get { return this.m_auto_btn.operate_mode; }
     }
 
     /*
@@ -185,7 +185,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
     public void updateSchedule()
     {
         if (TSingleton<PvPMgr>.Instance == null ||
-            TSingleton<PvPMgr>.Instance.pvp_info == null) {
+            TSingleton<PvPMgr>.Instance.pvpShowData == null) {
             return;
         }
     }
@@ -275,7 +275,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
 
         //現在の人を參考にしていたらチーム編成も更新する
         TeamSlPlInfo memberInfo = this.m_member.GetMemberInfo((ARTHUR_TYPE)info.arthur_type);
-        if(memberInfo != null && memberInfo.m_partner_data_idx == i){
+        if(memberInfo != null && memberInfo.info_idx == i){
             this.m_member.SetMemberInfo((ARTHUR_TYPE)info.arthur_type, data, i);
         }
 
@@ -343,7 +343,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
     {
         TSingleton<ScreenEffectMgr>.Instance.wall();
 
-        TSceneBaseBehaviourSingleton<menu.Menu>.Instance.title_bar.SetTitle(menu.Title.BattleSelectParty, true);
+        TSceneBaseBehaviourSingleton<menu.Menu>.Instance.getMenuTitle.SetTitle(menu.Title.BattleSelectParty, true);
         this.m_rank.Open();
         this.m_member.Open();
         this.m_list.Open();
@@ -363,17 +363,17 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
 
         PartnerData data = new PartnerData();
 
-        // The player's own deck (adic_deck) is always shown as the player slot, separate from the
+        // The player's own deck (select_deck_info) is always shown as the player slot, separate from the
         // partner slots.
-        data.SetDeckData(TSingleton<CardMgr>.Instance.adic_deck);
+        data.SetDeckData(TSingleton<CardMgr>.Instance.select_deck_info);
         this.m_member.SetPlayerArthur(data);
 
         // The cursor goes back to the member last selected. onReturn resets this to 0.
         this.m_member.MoveCursorMember(this.m_last_select_member_index, animation);
 
         PvPMgr pvp_mgr = TSingleton<PvPMgr>.Instance;
-        if (pvp_mgr != null && pvp_mgr.pvp_info != null) {
-            this.m_rank.setRank(pvp_mgr.pvp_info.pvp_point);
+        if (pvp_mgr != null && pvp_mgr.pvpShowData != null) {
+            this.m_rank.setRank(pvp_mgr.pvpShowData.pvp_point);
         }
 
         if (this.m_partners != null) {
@@ -440,7 +440,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
     override protected System.Collections.IEnumerator PostStart()
     {
         // The scene background is loaded only when the current process index is not 39.
-        if (TSingleton<scene.SimpleSceneMgr>.Instance.currProcessIndex != 39){
+        if (TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID != 39){
             TextureMgr.loadAsyncSceneBg("05_Image_Assets/bg/Bg_Cmn01", "Bg_TeamSlPl00/Bg_TeamSlPl00", this);
         }
 
@@ -464,7 +464,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
     {
         // The toggle reports every state change. Only the one switching ON is handled, and its
         // index is used directly as a DECK_TAG value.
-        if (sender.current_state != ui.common.ToggleBase.ToggleState.ON) {
+        if (sender.selectedState != ui.common.ToggleState.Selected) {
             return;
         }
         this.m_now_deck_tag = (DECK_TAG)index;
@@ -491,17 +491,17 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
         }
 
         //パートナー一覧を取得
-        this.m_partners = this.GetArthurPartnerList(a_info.m_arthur_type);
+        this.m_partners = this.GetArthurPartnerList(a_info.arthur_type);
         if (this.m_partners == null) {
             return;
         }
 
         //一覧を更新
-        this.m_list.ArthurSelectionChange(this.m_partners.PartnerList.Count, a_info.m_partner_data_idx);
+        this.m_list.ArthurSelectionChange(this.m_partners.PartnerList.Count, a_info.info_idx);
         this.m_list.Open();
 
         //リストから抜けるときの表示用に記録
-        this.m_last_select_member_index = a_info.m_index;
+        this.m_last_select_member_index = a_info.idx;
     }
 
     /*
@@ -550,9 +550,9 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
         }
 
         // The array holds one entry per member slot; unselected slots carry a null m_data.
-        PartnerData[] current = new PartnerData[this.getTeamSlPlMember.MemberNum];
-        for (int i = 0, max = this.getTeamSlPlMember.MemberNum; i < max; ++i) {
-            current[i] = this.getTeamSlPlMember.GetMemberInfo(i).m_data;
+        PartnerData[] current = new PartnerData[this.getTeamSlPlMember.member_num];
+        for (int i = 0, max = this.getTeamSlPlMember.member_num; i < max; ++i) {
+            current[i] = this.getTeamSlPlMember.GetMemberInfo(i).info;
         }
         TPvPStSingleton<PvPStNPC>.Instance.notifyMatchingClick(current);
     }
@@ -574,15 +574,15 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
     {
         if (this.next_callback != null) {
             //一応全メンバーの情報を記録しておきます
-            this.m_participate_infos = new PartnerData[this.getTeamSlPlMember.MemberNum];
-            for (int i = 0, max = this.getTeamSlPlMember.MemberNum; i < max; ++i) {
-                this.m_participate_infos[i] = this.getTeamSlPlMember.GetMemberInfo(i).m_data;
+            this.m_participate_infos = new PartnerData[this.getTeamSlPlMember.member_num];
+            for (int i = 0, max = this.getTeamSlPlMember.member_num; i < max; ++i) {
+                this.m_participate_infos[i] = this.getTeamSlPlMember.GetMemberInfo(i).info;
             }
             List<DeckInfo> decks = new List<DeckInfo>();
-            // The battle-start check covers the selected own decks plus the player's adic_deck,
+            // The battle-start check covers the selected own decks plus the player's select_deck_info,
             // and ignores follow decks.
             decks.AddRange(get_participate_deck_infos);
-            decks.Add(TSingleton<CardMgr>.Instance.adic_deck);
+            decks.Add(TSingleton<CardMgr>.Instance.select_deck_info);
 
             // If the check fails, the callback is not raised, but m_participate_infos already
             // holds the new selection.
@@ -658,8 +658,8 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
                 // Confirming fills the empty slots with recommended decks first. If any slot is
                 // still empty afterward, a message is shown and nothing proceeds.
                 this.getTeamSlPlMember.Recommended();
-                for (int i = 0; i < this.getTeamSlPlMember.MemberNum; ++i) {
-                    if (this.getTeamSlPlMember.GetMemberInfo(i).m_data == null){
+                for (int i = 0; i < this.getTeamSlPlMember.member_num; ++i) {
+                    if (this.getTeamSlPlMember.GetMemberInfo(i).info == null){
                         TSingleton<DialogMgr>.Instance.openOneBtnDialog(
                             StrTable.getString(global::StrTable.MAIN_ID.COMMON, 0, 30),
                             StrTable.getString(global::StrTable.MAIN_ID.TEAM_BATTLE, 21, 16),
@@ -670,7 +670,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
                     }
                 }
                 this.next(next_type);
-            });
+            }, null, null, null, true);
     }
 
     /// <summary>
@@ -770,7 +770,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
 
     public bool isOpenMatchingWindow ()
     {
-        return (this.m_matching_window != null && this.m_matching_window.isShowDialog);
+        return (this.m_matching_window != null && this.m_matching_window.isOpen);
     }
 
     public void openMyDeckView(MODE mode, int deck_list_index, int deck_index)

@@ -38,6 +38,9 @@ public class TeamSlPlInfo : INSMonoBehaviour
 
     public TeamSlPlMember m_admin = null;
 
+    // 操作可能か (メンバー窓が開始時に false で初期化する)
+    public bool is_interact { get; set; }
+
     private int m_partner_info_idx = -1;
     private ARTHUR_TYPE m_arthur_type = ARTHUR_TYPE.NULL;
     private TeamSlPl.PartnerData m_partner_info = null;

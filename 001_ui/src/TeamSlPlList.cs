@@ -110,7 +110,7 @@ public class TeamSlPlList : UI_InOutObject
 		DeckSl deck_select = TSceneBaseBehaviourSingleton<DeckSl>.getInstance();
 
 		//with open window
-		if(deck_select.is_with_window)
+		if(deck_select.IsOpen)
 		{
 			return;
 		}
@@ -198,8 +198,8 @@ public class TeamSlPlList : UI_InOutObject
 		{
 			return;
 		}
-		TSceneBaseBehaviourSingleton<TeamSlPl>.getInstance().onMembersDecision( _item.ix );
-		this.m_select_idx = _item.ix;
+		TSceneBaseBehaviourSingleton<TeamSlPl>.getInstance().onMembersDecision( _item.index );
+		this.m_select_idx = _item.index;
 	}
 
 	public void onPressItem(int idx)

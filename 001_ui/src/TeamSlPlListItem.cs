@@ -75,11 +75,11 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 		if (ts != null)
 		{
 			TeamSlPlInfo info = ts.getTeamSlPlMember.GetSelectMember();
-			if (info != null && info.partner_data != null && info.mydeck == m_is_mydeck)
+			if (info != null && info.info != null && info.is_my_deck == m_is_mydeck)
 			{
 				// A row is highlighted only when the slot holds a deck from the same kind of list
 				// and its m_roll equals this row's index.
-				SetBG(info.m_roll == m_index);
+				SetBG(info.info_idx == m_index);
 			}
 			else
 			{
@@ -233,7 +233,7 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 		bool isWarning = false;
 		if (TSingleton<TeamBtMgr>.instance != null)
 		{
-			int event_id = TSingleton<TeamBtMgr>.instance.selectEventId;
+			int event_id = TSingleton<TeamBtMgr>.instance.mbossIdSelect;
 			isWarning = TSingleton<TeamBtMgr>.instance.isWarningDeckForDeckLimitInfo(event_id, arthurtype, idx);
 		}
 
@@ -358,7 +358,7 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 					return;
 				}
 
-				m_card_icon.mode = ui.common.CardIcon20_00.ViewMode.None;
+				m_card_icon.viewMode = ui.common.CardIcon20_00.ViewMode.None;
 				// A card id of -1 loads the icon without setting a card.
 				if (cardid != -1)
 				{

@@ -34,7 +34,7 @@ public class TeamSlPlListItemSkillKind : INSMonoBehaviour
 			{
 				break;
 			}
-			if (skillKind == SKILL_KIND.NONE)
+			if (skillKind == SKILL_KIND.NULL)
 			{
 				continue;
 			}

@@ -84,8 +84,8 @@ public class TeamSlPlMember : UI_InOutObject
 		{
 			var teamSlPlInfo = m_member[i];
 			teamSlPlInfo.is_interact = false;
-			teamSlPlInfo.parent = this;
-			teamSlPlInfo.index = i;
+			teamSlPlInfo.member_window = this;
+			teamSlPlInfo.idx = i;
 		}
 	}
 
@@ -163,7 +163,7 @@ public class TeamSlPlMember : UI_InOutObject
 		for (int i = 0; i < m_member.Length; i++)
 		{
 			types[i] = m_member[i].arthur_type;
-			indexes[i] = m_member[i].m_roll;
+			indexes[i] = m_member[i].info_idx;
 		}
 
 		// Types are given in order from MERCENARY, skipping the player's own type. Example: own
@@ -191,7 +191,7 @@ public class TeamSlPlMember : UI_InOutObject
 				if (m_member[i].arthur_type == types[j])
 				{
 					List<TeamSlPl.PartnerData> datas = null;
-					if (m_member[i].mydeck)
+					if (m_member[i].is_my_deck)
 					{
 						datas = TSceneBaseBehaviourSingleton<TeamSlPl>.instance.GetArthurPartnerList(types[j]).my_decks;
 					}
@@ -237,7 +237,7 @@ public class TeamSlPlMember : UI_InOutObject
 			// some slot is empty.
 			for (int i = idx;;i = (i + 1) % m_member.Length)
 			{
-				if (m_member[i].partner_data != null)
+				if (m_member[i].info != null)
 				{
 					continue;
 				}
@@ -303,7 +303,7 @@ public class TeamSlPlMember : UI_InOutObject
 	{
 		foreach (TeamSlPlInfo member in m_member)
 		{
-			if (member.partner_data == null)
+			if (member.info == null)
 			{
 				return false;
 			}
@@ -416,7 +416,7 @@ public class TeamSlPlMember : UI_InOutObject
 			if (idx >= 0)
 			{
 				// select_move is false so that the cursor stays still while each slot is filled.
-				SetMemberInfo(info.index, dataList.PartnerList[idx], idx, false);
+				SetMemberInfo(info.idx, dataList.PartnerList[idx], idx, false);
 			}
 		}
 	}
@@ -441,7 +441,7 @@ public class TeamSlPlMember : UI_InOutObject
 				proto.DeckInfo deckinf = datalist.PartnerList[i].deck;
 				if (TSingleton<TeamBtMgr>.instance != null)
 				{
-					int event_id = TSingleton<TeamBtMgr>.instance.selectEventId;
+					int event_id = TSingleton<TeamBtMgr>.instance.mbossIdSelect;
 					sorts[i].isWarning = TSingleton<TeamBtMgr>.instance.isWarningDeckForDeckLimitInfo(event_id, (ARTHUR_TYPE)deckinf.arthur_type, deckinf.idx) ? 1 : 0;
 				}
 			}
@@ -661,7 +661,7 @@ public class TeamSlPlMember : UI_InOutObject
 		}
 
 		// チュートリアル判定.
-		if (TSceneBaseBehaviourSingleton<DeckSl>.instance.isTutorial)
+		if (TSceneBaseBehaviourSingleton<DeckSl>.instance.isTutorialPlaying)
 		{
 			return;
 		}

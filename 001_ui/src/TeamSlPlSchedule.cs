@@ -136,7 +136,7 @@ public class TeamSlPlSchedule : INSMonoBehaviour
         PvPMgr mpm = TSingleton<PvPMgr>.instance;
         if (mpm != null)
         {
-            mpm.isSession = m_is_session;
+            mpm.pvpFlag = m_is_session;
         }
     }  // DoSetDateTime 終了
 

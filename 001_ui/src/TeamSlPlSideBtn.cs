@@ -50,9 +50,9 @@ public class TeamSlPlSideBtn : UI_InOutObject
 
                 // PvP情報があるので、とりあえず次の順位を表示 
                 PvPMgr pvpmgr = TSingleton<PvPMgr>.instance;
-                if (pvpmgr != null && pvpmgr.showData != null)
+                if (pvpmgr != null && pvpmgr.pvpShowData != null)
                 {
-                    proto.PvpShowReceiveData evt = pvpmgr.showData;
+                    proto.PvpShowReceiveData evt = pvpmgr.pvpShowData;
                     m_next_pvp_rank_label.text = String.Format(StrTable.getString(StrTable.MAIN_ID.PVP, 0, 0), evt.challenge);
 
                     // 情報解釈しないモードなので絶対表示はしない
@@ -84,19 +84,19 @@ public class TeamSlPlSideBtn : UI_InOutObject
     private void onClickPvPRank()
     {
         //情報が送られてくるまで無視
-        if (!TimeDeterminationExtensions.checkInfo(TSingleton<PvPMgr>.instance.showData.pvp_reset))
+        if (!TimeDeterminationExtensions.checkInfo(TSingleton<PvPMgr>.instance.pvpShowData.pvp_reset))
         {
             return;
         }
 
         //送られた時刻が現在の指定の時刻をすぎているかどうか
-        bool isTimeOut = TSingleton<PvPMgr>.instance.showData.pvp_reset.timeDetermination();
+        bool isTimeOut = TSingleton<PvPMgr>.instance.pvpShowData.pvp_reset.timeDetermination();
 
         //タイムアウトがtrue(既に指定時間過ぎてるぜ)の場合はhome画面に遷移させて処理を抜ける
         if (isTimeOut)
         {
             // The dialog text gets the minute part of the remaining time only, not total minutes.
-            TSingleton<DialogMgr>.instance.openErrorDialog(StrTable.format(StrTable.MAIN_ID.PVP, 20, 5, new object[]{TSingleton<PvPMgr>.instance.showData.pvp_reset.remainingTime().Minute.ToString()}),
+            TSingleton<DialogMgr>.instance.openErrorDialog(StrTable.format(StrTable.MAIN_ID.PVP, 20, 5, new object[]{TSingleton<PvPMgr>.instance.pvpShowData.pvp_reset.remainingTime().Minute.ToString()}),
                                                      delegate(GameObject go)
                                                      {
                                                          TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true,0);
@@ -117,18 +117,18 @@ public class TeamSlPlSideBtn : UI_InOutObject
     private void onClickPvPFree()
     {
         //情報が送られてくるまで無視
-        if (!TimeDeterminationExtensions.checkInfo(TSingleton<PvPMgr>.instance.showData.pvp_reset))
+        if (!TimeDeterminationExtensions.checkInfo(TSingleton<PvPMgr>.instance.pvpShowData.pvp_reset))
         {
             return;
         }
         
         //送られた時刻が現在の指定の時刻をすぎているかどうか
-        bool isTimeOut = TSingleton<PvPMgr>.instance.showData.pvp_reset.timeDetermination();
+        bool isTimeOut = TSingleton<PvPMgr>.instance.pvpShowData.pvp_reset.timeDetermination();
 
         //タイムアウトがtrue(既に指定時間過ぎてるぜ)の場合はhome画面に遷移させて処理を抜ける
         if (isTimeOut)
         {
-            TSingleton<DialogMgr>.instance.openErrorDialog(StrTable.format(StrTable.MAIN_ID.PVP, 20, 5, new object[]{TSingleton<PvPMgr>.instance.showData.pvp_reset.remainingTime().Minute.ToString()}),
+            TSingleton<DialogMgr>.instance.openErrorDialog(StrTable.format(StrTable.MAIN_ID.PVP, 20, 5, new object[]{TSingleton<PvPMgr>.instance.pvpShowData.pvp_reset.remainingTime().Minute.ToString()}),
                                                      delegate(GameObject go)
                                                      {
                                                          TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true,0);
@@ -185,15 +185,15 @@ public class TeamSlPlSideBtn : UI_InOutObject
             return;
         }
 
-        pvpMgr.isSession = isSession;
-        pvpMgr.isChange = isChange;
+        pvpMgr.pvpFlag = isSession;
+        pvpMgr.pvpSubFlag = isChange;
         
-        if ((pvpMgr).isChange == true)
+        if ((pvpMgr).pvpSubFlag == true)
         {
             // The matching window is only reloaded when it is open at the change.
             if (TSceneBaseBehaviourSingleton<TeamSlPl>.instance.isOpenMatchingWindow() == true)
             {
-                pvpNpc.startScheduleCoroutine(pvpMgr.onlineInfo, false);
+                pvpNpc.startScheduleCoroutine(pvpMgr.battleType, false);
             }
             pvpNpc.startScheduleUpdateCoroutine();
         }

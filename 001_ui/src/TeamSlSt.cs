@@ -110,7 +110,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			UnityEngine.Object.Destroy((UnityEngine.Object) ui.cmn.CmnChallengeConfirmWindow.instance.gameObject);
 		// StoryMgr is kept when transit_article_id is 11. In every other case it is released with
 		// this screen.
-		if (TSingleton<scene.SimpleSceneMgr>.instance.transit_article_id != 11 && TSingleton<StoryMgr>.instance != null)
+		if (TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID != 11 && TSingleton<StoryMgr>.instance != null)
 			TSingleton<StoryMgr>.instance.release();
 		base.OnDestroy();
 	}
@@ -160,7 +160,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			}
 			else
 			{
-				if (TSingleton<GameMgr>.instance.how_to_get_error_card_type != 0)
+				if (TSingleton<GameMgr>.instance.how_to_get_card_id != 0)
 					TSingleton<GameMgr>.instance.OpenHowToGetError(HOW_TO_GET_CARD_TYPE.TEAMBATTLE);
 				team_battle_id = 0;
 			}
@@ -168,7 +168,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			// The branches above have already used these values to open the initial page.
 			this.m_start_large_idx = 0;
 			this.m_start_middle_id = 0;
-			TSingleton<GameMgr>.instance.how_to_get_error_card_type = 0;
+			TSingleton<GameMgr>.instance.how_to_get_card_id = 0;
 		}
 		// Any id that matched one of the searches has already picked a type and page, so the
 		// default page and type setup below is skipped. An id that matched nothing was zeroed
@@ -176,7 +176,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		if (team_battle_id != 0)
 			return;
 		this.SetPage(TeamSlSt.PAGE.LARGE_ITEM, true);
-		if (TSingleton<EventPageMgr>.instance.is_event_quest)
+		if (TSingleton<EventPageMgr>.instance.IsFocusFlg)
 		{
 			if (TSingleton<TeamBtMgr>.instance.IsEventBossGroup())
 				this.SetType(TeamBtMgr.BOSS_TYPE.EVENT);
@@ -209,7 +209,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 				{
 				case TeamBtMgr.BOSS_TYPE.KEY:
 				case TeamBtMgr.BOSS_TYPE.SCHEDULE:
-					if (TSingleton<TeamBtMgr>.instance.is_editable_boss_group_time)
+					if (TSingleton<TeamBtMgr>.instance.mbossTypeConfigComp)
 					{
 						this.SetType(TeamBtMgr.BOSS_TYPE.NORMAL);
 						break;
@@ -255,7 +255,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 					bossType = TeamBtMgr.BOSS_TYPE.NORMAL;
 					break;
 				default:
-					if (TSingleton<TeamBtMgr>.instance.is_editable_boss_group_time)
+					if (TSingleton<TeamBtMgr>.instance.mbossTypeConfigComp)
 					{
 						bossType = TeamBtMgr.BOSS_TYPE.SPECIAL;
 						break;
@@ -332,15 +332,15 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 	{
 		GameMgr instance1 = TSingleton<GameMgr>.instance;
 		TeamBtMgr instance2 = TSingleton<TeamBtMgr>.instance;
-		if (instance2.large_item_data_chain == null || instance2.large_item_data_chain.Count <= 0)
+		if (instance2.mbossList == null || instance2.mbossList.Count <= 0)
 			return;
 		// Reads the row at search_group_index, not the current selection; an index past the end of
 		// the chain throws here, while an empty or null chain has already returned.
-		int num = instance2.large_item_data_chain[instance2.mbossGrpSelect].is_disp_dialog ? 1 : 0;
+		int num = instance2.mbossList[instance2.mbossGrpSelect].IsPush ? 1 : 0;
 		// Either a non-zero is_disp_dialog on the group or a non-zero enable_flag sends the
 		// schedule update at once. Only when both are zero does the player first see the window
 		// that asks to turn notifications on.
-		if (num != 0 || instance1.team_battle_setting_info.enable_flag != 0)
+		if (num != 0 || instance1.PushOptionInfo.enable_flag != 0)
 		{
 			instance2.TeamBattleScheduleUpdateSend(instance2.mplayMode == TeamBtMgr.PLAY_MODE.SOLO, instance2.mbossGrpInfo.boss_groupid, new System.Action<proto.CommonReceiveData>(this.OnUpdatePushState));
 		}
@@ -348,7 +348,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		{
 			// This check is always true when reached, because the else branch only runs when both
 			// values are zero; the return is never taken.
-			if (num != 0 || instance1.team_battle_setting_info.enable_flag != 0)
+			if (num != 0 || instance1.PushOptionInfo.enable_flag != 0)
 				return;
 			if ((UnityEngine.Object) this.m_push_set_window == (UnityEngine.Object) null)
 			{
@@ -391,7 +391,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		this.m_back_btn.Open(new System.Action(() => TSingleton<ScreenEffectMgr>.instance.clearWall()));
 		// Bit 16384 of unlock_feature_flag gates the switch, event, key and reserve buttons.
 		// SetKeyAndReserveBtn and SetEventBtn check the same bit.
-		if ((TSingleton<GameMgr>.instance.player_info.unlock_feature_flag & 16384L) != 0L)
+		if ((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 16384L) != 0L)
 		{
 			this.m_siwtch_btn.Open((System.Action) null);
 			this.m_eventSiwtch_btn.Open((System.Action) null);
@@ -457,7 +457,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 				// NORMAL groups draw the stage background of the first boss. This assumes bosses
 				// is non-empty.
 				proto.TeamBattleBossInfo bossInfo = TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses[0];
-				this.m_bg.m_background.SetStage(bossInfo.bg_num);
+				this.m_bg.bgSt.SetStage(bossInfo.bg_num);
 			}
 			else
 			{
@@ -469,7 +469,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 					proto.TeamBattleBossInfo bossInfo = TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses[0];
 					pictId = bossInfo.pictid;
 				}
-				this.m_bg.m_enemy.SetEnemy(pictId);
+				this.m_bg.bgEn.SetEnemy(pictId);
 			}
 			this.m_middle_item_idx = i_idx;
 		}
@@ -480,7 +480,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		if (TeamBattleBossGroupInfoEx.IsStageQuest(TSingleton<TeamBtMgr>.instance.mbossGrpInfo))
 		{
 			TSingleton<StageMgr>.instanceNoCreate.SetReturnParam(TSingleton<TeamBtMgr>.instance.mbossGrpInfo);
-			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(Scene.ID.STAGE, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, (Expedition) null, true, 0L);
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_STAGE, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 		}
 		else
 			this.SetPage(TeamSlSt.PAGE.MIDDLE_ITEM, true);
@@ -637,7 +637,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 				{
 				case TeamBtMgr.BOSS_TYPE.KEY:
 				case TeamBtMgr.BOSS_TYPE.SCHEDULE:
-					if (TSingleton<TeamBtMgr>.instance.is_editable_boss_group_time)
+					if (TSingleton<TeamBtMgr>.instance.mbossTypeConfigComp)
 					{
 						this.SetType(TeamBtMgr.BOSS_TYPE.NORMAL);
 						break;
@@ -946,7 +946,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	private void SetKeyAndReserveBtn(TeamBtMgr.BOSS_TYPE i_type)
 	{
-		if ((TSingleton<GameMgr>.instance.player_info.unlock_feature_flag & 16384L) == 0L)
+		if ((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 16384L) == 0L)
 		{
 			this.m_key_schedule_btns.Hide();
 			this.m_reserve_btn.Hide();
@@ -975,7 +975,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	private void SetEventBtn(TeamBtMgr.BOSS_TYPE type)
 	{
-		if ((TSingleton<GameMgr>.instance.player_info.unlock_feature_flag & 16384L) == 0L || !TSingleton<TeamBtMgr>.instance.eventHolding)
+		if ((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 16384L) == 0L || !TSingleton<TeamBtMgr>.instance.eventHolding)
 		{
 			this.m_eventSiwtch_btn.Hide();
 		}
@@ -1028,7 +1028,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			this.m_large_item_list.Open(this.m_start_large_idx, is_animation);
 			this.m_middle_item_list.Hide();
 			if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.NORMAL)
-				this.m_bg.m_background.ZoomOut(true);
+				this.m_bg.bgSt.ZoomOut(true);
 			if (TSingleton<TeamBtMgr>.instanceNoCreate.mplayMode == TeamBtMgr.PLAY_MODE.SOLO)
 			{
 				// The tutorial script starts only in SOLO mode and only once per screen. The
@@ -1049,7 +1049,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			this.m_large_item_list.Hide();
 			this.m_middle_item_list.Open(this.m_start_middle_id);
 			if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.NORMAL)
-				this.m_bg.m_background.ZoomIn(true);
+				this.m_bg.bgSt.ZoomIn(true);
 			if (TSingleton<TeamBtMgr>.instanceNoCreate.mplayMode == TeamBtMgr.PLAY_MODE.SOLO)
 			{
 				if (this.m_floor_select_scriptor == null)
@@ -1092,7 +1092,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		if (title == menu.Title.None)
 			return;
 		// The last argument is false when this screen runs inside the TOWER scene.
-		TSceneBaseBehaviourSingleton<menu.Menu>.instance.menu_Bottom.SetQuestTitle(title, true, TSingleton<scene.SimpleSceneMgr>.instance.currentSceneID != (int) Scene.ID.TOWER);
+		TSceneBaseBehaviourSingleton<menu.Menu>.instance.getMenuTitle.SetQuestTitle(title, true, TSingleton<scene.SimpleSceneMgr>.instance.currentSceneID != (int) scene.SCENE_ID.SCENE_TOWER_QUEST_ENTRY);
 	}
 
 	private void OnOpenStageInfoWindow(proto.TeamBattleBossInfo boss_info, proto.TeamBattleBossGroupInfo boss_group_info)
@@ -1262,7 +1262,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		{
 			// Mirrors the change locally as -1 so that the next OnChangePushState takes the direct
 			// update path. This must happen before the schedule update is sent.
-			TSingleton<GameMgr>.instance.team_battle_setting_info.enable_flag = -1;
+			TSingleton<GameMgr>.instance.PushOptionInfo.enable_flag = -1;
 			TeamBtMgr instance = TSingleton<TeamBtMgr>.instance;
 			instance.TeamBattleScheduleUpdateSend(instance.mplayMode == TeamBtMgr.PLAY_MODE.SOLO, instance.mbossGrpInfo.boss_groupid, new System.Action<proto.CommonReceiveData>(this.OnUpdatePushState));
 		}

@@ -30,7 +30,7 @@ public class TeamSlStBackgroundEn : UI_InOutObject
     public override void Open(Action callback = null)
     {
         // 最初以外は、ステージゼロのタイミングで開くべき
-        if (TSceneBaseBehaviourSingleton<TeamSlSt>.instance.currentPage != TeamSlSt.PAGE.MIDDLE_ITEM)
+        if (TSceneBaseBehaviourSingleton<TeamSlSt>.instance.page != TeamSlSt.PAGE.MIDDLE_ITEM)
         {
             return;
         }
@@ -74,21 +74,21 @@ public class TeamSlStBackgroundEn : UI_InOutObject
     {
         int pict_id = 0;
 
-        // A boss picture id overrides a page picture id when both exist.
-        if (TSingleton<TeamBtMgr>.instanceNoCreate.eventPageInfo != null)
+        // The multi-play show's picture id overrides the solo show's when both exist.
+        if (TSingleton<TeamBtMgr>.instanceNoCreate.msoloInfo != null)
         {
-            pict_id = TSingleton<TeamBtMgr>.instance.eventPageInfo.event_bg_pictid;
+            pict_id = TSingleton<TeamBtMgr>.instance.msoloInfo.event_bg_pictid;
         }
 
-        if (TSingleton<TeamBtMgr>.instance.eventBossInfo != null)
+        if (TSingleton<TeamBtMgr>.instance.mmultiInfo != null)
         {
-            pict_id = TSingleton<TeamBtMgr>.instance.eventBossInfo.event_bg_pictid;
+            pict_id = TSingleton<TeamBtMgr>.instance.mmultiInfo.event_bg_pictid;
         }
 
         // Id 0 keeps the default event background loaded in Start.
         if (pict_id != 0)
         {
-            TextureMgr.loadAsyncSceneBg(TextureMgr.getEventPageBgTexName(TSingleton<EventPageMgr>.instanceNoCreate.eventInfo.eventid, pict_id), m_bg_event_texture, this);
+            TextureMgr.loadAsyncSceneBg(TextureMgr.getEventPageBgTexName(TSingleton<EventPageMgr>.instanceNoCreate.CurrentEventInfo.eventid, pict_id), m_bg_event_texture, this);
         }
     }
 } // 終了

@@ -36,7 +36,7 @@ public class TeamSlStBackgroundSt : UI_InOutObject
         Show();
 
         // 最初のページ以外は開く
-        if (TSceneBaseBehaviourSingleton<TeamSlSt>.instance.currentPage == TeamSlSt.PAGE.MIDDLE_ITEM)
+        if (TSceneBaseBehaviourSingleton<TeamSlSt>.instance.page == TeamSlSt.PAGE.MIDDLE_ITEM)
         {
             m_stage_name.Open();
         }
@@ -69,7 +69,7 @@ public class TeamSlStBackgroundSt : UI_InOutObject
     public void ZoomIn(bool anim)
     {
         // With no selected icon, nothing zooms and the stage name is not shown.
-        TeamSlStMapIcon icon = iconMgr.selectedIcon;  // 選択中のページのアイコン
+        TeamSlStMapIcon icon = iconMgr.m_selectIcon;  // 選択中のページのアイコン
         if (icon == null)
         {
             return;
@@ -86,7 +86,7 @@ public class TeamSlStBackgroundSt : UI_InOutObject
         // half the icon height.
         pos_x += ((-Global.screenOffsetX + m_stage_name.bgTransform.localPosition.x + m_stage_name.bgTransform.localScale.x/2)*ZOOM_SCALE);
         pos_y += ((m_stage_name.bgTransform.localPosition.y + m_stage_name.bgTransform.localScale.y / 2) * ZOOM_SCALE);
-        pos_y += (icon.size.y/2 * ZOOM_SCALE);
+        pos_y += (icon.m_scaleVec.y/2 * ZOOM_SCALE);
 
         pos_x += m_zoom_icon_offset.x;
         pos_y += m_zoom_icon_offset.y;
@@ -109,7 +109,7 @@ public class TeamSlStBackgroundSt : UI_InOutObject
         }
 
         // The name comes from TeamBtMgr's selected stage, which must be set before zooming.
-        m_stage_name.SetName(TSingleton<TeamBtMgr>.instance.selectStage.name);
+        m_stage_name.SetName(TSingleton<TeamBtMgr>.instance.mbossGrpInfo.name);
         m_stage_name.Open();
     }
 

@@ -112,10 +112,10 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
 
         // The shared room data is created and loaded once and then reused on later openings
         // instead of being read again.
-        if (null == TSingleton<GameMgr>.ࠚ.ihj)
+        if (null == TSingleton<GameMgr>.ࠚ.TeamSlStBattleRmData)
         {
-            TSingleton<GameMgr>.ࠚ.ihj = new RoomData();
-            TSingleton<GameMgr>.ࠚ.ihj.Load();
+            TSingleton<GameMgr>.ࠚ.TeamSlStBattleRmData = new RoomData();
+            TSingleton<GameMgr>.ࠚ.TeamSlStBattleRmData.Load();
         }
         
         m_open_init = true;
@@ -154,7 +154,7 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
             return;
         }
 
-        m_room_data = TSingleton<GameMgr>.ࠚ.ihj.Clone();
+        m_room_data = TSingleton<GameMgr>.ࠚ.TeamSlStBattleRmData.Clone();
         // Inverted on purpose: SwitchPassword inverts it again, so the stored flag ends up
         // restored while the checkbox sprite and input box get refreshed.
         m_room_data.is_password = ((0 == m_room_data.is_password) ? 1 : 0);
@@ -188,7 +188,7 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
     {
         m_room_data.password = m_password_input.Text;
         m_room_data.Save();
-        TSingleton<GameMgr>.ࠚ.ihj = m_room_data.Clone();
+        TSingleton<GameMgr>.ࠚ.TeamSlStBattleRmData = m_room_data.Clone();
     }
     #endregion
 

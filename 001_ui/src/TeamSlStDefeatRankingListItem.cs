@@ -77,7 +77,7 @@ public class TeamSlStDefeatRankingListItem : ui.common.DynamicPickerItem {
 
 		// Reads the row for this item's index from the deck group picked by the window; a null row
 		// makes updateItem return false.
-		proto.DailyClearRank deck_info = rankData.deck[parentWindow.GetSelectDeckIndex()].ranks[m_NowIndex];
+		proto.DailyClearRank deck_info = rankData.deck[parentWindow.GetSelectDeckIndex()].ranks[m_index];
 		if(deck_info == null) {
 			return false;
 		}
@@ -276,7 +276,7 @@ public class TeamSlStDefeatRankingListItem : ui.common.DynamicPickerItem {
 			()=>{
     			// The follow result is read from the FriendMgr receive data; only a res_code of 0
     			// marks the user as followed in the window's cached list.
-    			proto.CommonReceiveData facebook=ServiceLocator< FriendMgr >.Instance.facebookreceiveData;
+    			proto.CommonReceiveData facebook=ServiceLocator< FriendMgr >.Instance.CommonReceiveData_data;
 		    	if(facebook.res_code==0){
     				parentWindow.SetForrowUser(m_partner_deck_info.userid);
 		    		
@@ -300,7 +300,7 @@ public class TeamSlStDefeatRankingListItem : ui.common.DynamicPickerItem {
 		if(parentWindow.IsSolo) {
 			// Solo mode passes the deck at this rank from every deck group; team mode passes only
 			// this row's deck with its owner's id.
-			TSceneBaseBehaviourSingleton<DeckSl>.Instance.OpenClearDeckView(parentWindow.GetDailyClearRankDeckList(m_NowIndex), 0, 1);
+			TSceneBaseBehaviourSingleton<DeckSl>.Instance.OpenClearDeckView(parentWindow.GetDailyClearRankDeckList(m_index), 0, 1);
 		} else {
 			TSceneBaseBehaviourSingleton<DeckSl>.Instance.OpenClearDeckView(new proto.PartnerDeckInfo[]{m_partner_deck_info},m_partner_deck_info.userid, 0);
 		}

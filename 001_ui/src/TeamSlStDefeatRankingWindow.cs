@@ -137,7 +137,7 @@ public class TeamSlStDefeatRankingWindow : ui.cmn.CmnWindowBase
         
         // The scale object is hidden before Open when the window is closed; if it is already open,
         // only the list is refreshed.
-        if(! _isOpen){
+        if(! isOpen){
             scaleObj.SetActive(false);
              Open();
          }

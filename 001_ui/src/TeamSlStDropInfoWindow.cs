@@ -69,8 +69,8 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 		float item_size_x = item_count_x * m_card_list.ItemWidth;
 		// Arrows show only when the items are wider than the visible area. With 5 items 100 wide
 		// in a 400 wide view, 500 > 400 shows them.
-		m_rightBtn.SetActive(m_card_list.ScreenSize.x < item_size_x);
-		m_leftBtn.SetActive(m_card_list.ScreenSize.x < item_size_x);
+		m_rightBtn.SetActive(m_card_list.size.x < item_size_x);
+		m_leftBtn.SetActive(m_card_list.size.x < item_size_x);
 
 		// リスト作成.
 		m_card_list.setItemCount(item_count_x, item_count_x);
@@ -258,13 +258,13 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 
 	private void OnLeftButton()
 	{
-		int index = m_card_list.current_index;
+		int index = m_card_list.item_index;
 		m_card_list.setItemIndex( index-1, true );
 	}
 
 	private void OnRightButton()
 	{
-		int index = m_card_list.current_index;
+		int index = m_card_list.item_index;
 		m_card_list.setItemIndex( index+1, true );
 	}
 	
@@ -400,7 +400,7 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 				// The deck view is opened in whichever parent screen still exists, checked in this
 				// order: TeamSlSt, then StageInfo with StageSt, then TowerQuestEntry.
 				DeckSl.instance.OpenClearDeckView(TeamBtMgr.Instance.mcrearDeckShowInfo.partner_deck, 0, 0);
-				menu.Menu.instance.titleView.SetTitle( menu.Title.BattleSelectPartnerDeckView, true );
+				menu.Menu.instance.getMenuTitle.SetTitle( menu.Title.BattleSelectPartnerDeckView, true );
 			}
 			else if(StageInfo.instance != null && StageSt.instance != null)
 			{
@@ -486,7 +486,7 @@ public class TeamSlStDropInfoWindow : ui.cmn.CmnWindowBase {
 	void OnDeckLimitCardListConfirmButton()
 	{
 		// Uses selected_bossid_ rather than boss_info_.bossid, unlike the challenge request.
-		TeamBtMgr.Instance.DeckLimitCardShowSend( TeamBtMgr.Instance.selected_bossid_, ( proto.DeckLimitCardShowReceiveData resp ) => {
+		TeamBtMgr.Instance.DeckLimitCardShowSend( TeamBtMgr.Instance.mbossIdSelect, ( proto.DeckLimitCardShowReceiveData resp ) => {
 			
 			// エラー.
 			if(resp == null) {

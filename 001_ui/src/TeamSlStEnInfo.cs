@@ -27,7 +27,7 @@ public class TeamSlStEnInfo : UI_InOutObject {
 
 			// 敵ヒントを表示.
 			labelEnemyInfo.text = StrTable.convTag( tbMgr.mbossInfo.hint );
-		}else if( tbMgr.infoClass_ != null )
+		}else if( tbMgr.mstoryInfo != null )
 		{
 			//ラッセルイベント対応クエストのカードなしの場合敵ヒントがnullで叩き落とされる
 			labelEnemyInfo.text = StrTable.getString(StrTable.MAIN_ID.STORY,70,0);

@@ -208,8 +208,8 @@ public class TeamSlStMItemPickerItem : DynamicPickerItem
     /// <param name="a_bossInfo"></param>
     protected void UpdateBossInfo(TeamBattleBossInfo a_bossInfo)
     {
-        m_new_sprite.enabled = (a_bossInfo.state == TEAMBATTLE_TOP_STATE.NEW && a_bossInfo.is_lock != 1);                    //NEW表示
-        m_clear_sprite.enabled = (a_bossInfo.state == TEAMBATTLE_TOP_STATE.CLEARED);        //クリア済み表示
+        m_new_sprite.enabled = (a_bossInfo.state == (int)TEAMBATTLE_BOSS_STATE.NEW && a_bossInfo.is_lock != 1);                    //NEW表示
+        m_clear_sprite.enabled = (a_bossInfo.state == (int)TEAMBATTLE_BOSS_STATE.CLEAR);        //クリア済み表示
         // Solo play charges the full BP cost; every other play mode shows the half cost.
         m_use_bp_label.text = ((TeamBtMgr.GetInstance().mplayMode == TeamBtMgr.PLAY_MODE.SOLO) ? a_bossInfo.bp_use : a_bossInfo.bp_use_half).ToString();
 

@@ -96,21 +96,21 @@ public class TeamSt<TScene> : TSceneBaseBehaviourSingleton<TScene>
     protected void GoToHome()
     {
         Release();
-        SimpleSceneMgr.getInstance().setNextSceneID((int)SCENE_ID.HOME);
+        SimpleSceneMgr.getInstance().setNextSceneID((int)SCENE_ID.SCENE_HOME);
     }
 
     protected void OpenDeck()
     {
         DeckSl.getInstance().Open(OpenType.DeckSelect);
-        Menu.getInstance().main_menu.Close(null);
-        // The last flag is false only in the TEAMBT_AA scene.
-        Menu.getInstance().header.SetQuestTitle(Title.BattleSelectDeck, true, !(SimpleSceneMgr.getInstance().scene_id == (int)SCENE_ID.TEAMBT_AA));
+        Menu.getInstance().CloseMenuBtn();
+        // The last flag is false only in the solo start scene.
+        Menu.getInstance().header.SetQuestTitle(menu.Title.BattleSelectDeck, true, !(SimpleSceneMgr.getInstance().nowSceneID == (int)SCENE_ID.SCENE_TEAM_START_ONE));
     }
 
     protected void CloseDeck()
     {
         DeckSl.getInstance().Close();
-        Menu.getInstance().main_menu.Open(null);
+        Menu.getInstance().OpenMenuBtn();
     }
 
     /// <summary>
@@ -120,7 +120,7 @@ public class TeamSt<TScene> : TSceneBaseBehaviourSingleton<TScene>
     /// </summary>
     protected bool CheckProtoShowError(CommonReceiveData data)
     {
-        if (data.res_code != (int)SV_ERR.OK)
+        if (data.res_code != (int)SV_ERR.NONE)
         {
             switch (data.res_code)
             {
@@ -152,7 +152,7 @@ public class TeamSt<TScene> : TSceneBaseBehaviourSingleton<TScene>
     /// </summary>
     protected bool CheckProtoStartError(CommonReceiveData data)
     {
-        if (data.res_code != (int)SV_ERR.OK)
+        if (data.res_code != (int)SV_ERR.NONE)
         {
             switch (data.res_code)
             {
@@ -186,7 +186,7 @@ public class TeamSt<TScene> : TSceneBaseBehaviourSingleton<TScene>
                 case (int)SV_ERR.MYDECK_SUPPORT_CARDID_DUPLICATE:
                     List<DeckInfo> decks = new List<DeckInfo>();
                     decks.AddRange(TSceneBaseBehaviourSingleton<TeamSlPl>.getInstance().get_participate_deck_infos);
-                    decks.Add(TSingleton<CardMgr>.getInstance().mydeck_support_card_info);
+                    decks.Add(TSingleton<CardMgr>.getInstance().select_deck_info);
                     DeckUtility.OpenDeckConfrictError(decks.ToArray());
                     break;
                 default:
@@ -322,7 +322,7 @@ public class TeamStMake : TeamSt<TeamStMake>
         if (TSingleton<TutorialMgr>.getInstance().isFinished(TUTORIAL_FLAG.TEAMBT_SINGLESTAGESELECT) == true
             && TSingleton<TutorialMgr>.getInstance().isFinished(TUTORIAL_FLAG.TEAMBT_SINGLEFLOORSELECT) == true)
         {
-            select_floor_id = TSingleton<SimpleSceneMgr>.getInstance().select_stage_id;
+            select_floor_id = TSingleton<SimpleSceneMgr>.getInstance().nowPageID;
         }
         // A nonzero stage from GameMgr takes priority over the stored scene stage, even during the
         // tutorial.
@@ -330,7 +330,7 @@ public class TeamStMake : TeamSt<TeamStMake>
         {
             select_floor_id = TSingleton<GameMgr>.getInstance().select_btstg_id;
         }
-        long unLimitID = TSingleton<SimpleSceneMgr>.getInstance().unlimit_id;
+        long unLimitID = TSingleton<SimpleSceneMgr>.getInstance().nowPageData;
         TSceneBaseBehaviourSingleton<TeamSlSt>.getInstance().InitializePage(select_floor_id, unLimitID);
     }
 
@@ -341,7 +341,7 @@ public class TeamStMake : TeamSt<TeamStMake>
         // Three requests run in sequence here: create the room on the game server, connect to the
         // battle server, then create the room there. Each step raises the wait wall and clears it
         // as soon as its reply arrives, so the wall is up only while one request is pending.
-        TSingleton<TeamBtMgr>.getInstance().TeamBattleMultiRoomCreateSend(TSingleton<CardMgr>.getInstance().mydeck_category, TSingleton<CardMgr>.getInstance().mydeck_serial, delegate (CommonReceiveData data)
+        TSingleton<TeamBtMgr>.getInstance().TeamBattleMultiRoomCreateSend(TSingleton<CardMgr>.getInstance().select_deck_arthur_type, TSingleton<CardMgr>.getInstance().select_deck_arthur_type_idx, delegate (CommonReceiveData data)
         {
             m_is_busy = false;
             TSingleton<ScreenEffectMgr>.getInstance().clearWaitWall();
@@ -365,7 +365,7 @@ public class TeamStMake : TeamSt<TeamStMake>
                         // An error from the battle server always goes home rather than to the top
                         // page. By this point the game-server room already exists, so restarting
                         // stage selection in this scene is not offered.
-                        if (res_code != (int)SV_ERR.OK)
+                        if (res_code != (int)SV_ERR.NONE)
                         {
                             TSingleton<DialogMgr>.getInstance().openErrorDialog(res_text, delegate (GameObject dialog)
                             {
@@ -374,10 +374,10 @@ public class TeamStMake : TeamSt<TeamStMake>
                             });
                             return;
                         }
-                        // DeckSl is closed before switching to TEAMBT_A so the added deck scene is
+                        // DeckSl is closed before switching to the team room so the added deck scene is
                         // not left open over the next scene.
                         DeckSl.getInstance().Close();
-                        SimpleSceneMgr.getInstance().setNextSceneID((int)SCENE_ID.TEAMBT_A);
+                        SimpleSceneMgr.getInstance().setNextSceneID((int)SCENE_ID.SCENE_TEAMROOM);
                     });
                 }
                 else
@@ -417,9 +417,9 @@ public class TeamStMake : TeamSt<TeamStMake>
     }
     private void OnDeckOK()
     {
-        int stage_id = TSingleton<TeamBtMgr>.getInstance().stage_id;
-        ARTHUR_TYPE am_use_costume_id = TSceneBaseBehaviourSingleton<DeckSl>.getInstance().am_use_costume_id;
-        int selectDeckIndex = TSceneBaseBehaviourSingleton<DeckSl>.getInstance().selectDeckIndex;
+        int stage_id = TSingleton<TeamBtMgr>.getInstance().mbossIdSelect;
+        ARTHUR_TYPE am_use_costume_id = TSceneBaseBehaviourSingleton<DeckSl>.getInstance().SelectedArthurType;
+        int selectDeckIndex = TSceneBaseBehaviourSingleton<DeckSl>.getInstance().SelectedDeckIndex;
         DeckLimitDeckInfo deckLimitDeckInfo = TSingleton<TeamBtMgr>.getInstance().getDeckLimitDeckInfo(stage_id, am_use_costume_id, selectDeckIndex);
         // A null deck-limit entry means the stage has no limit for this deck, and the room is
         // created. Only an explicit 0 on either flag blocks creation.

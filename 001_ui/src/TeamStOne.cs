@@ -58,7 +58,7 @@ public class TeamStOne : TeamSt<TeamStOne>
 		case PAGE.SlSt:
 			// On the stage page the deck window may still be open, so back closes it first instead
 			// of leaving stage select.
-			if (TSceneBaseBehaviourSingleton<DeckSl>.I.is_open)
+			if (TSceneBaseBehaviourSingleton<DeckSl>.I.IsOpen)
 			{
 				OnDeckBack();
 			}
@@ -131,14 +131,14 @@ public class TeamStOne : TeamSt<TeamStOne>
 		int num = 0;
 		if (TSingleton<tutorial.TutorialMgr>.I.isFinished(TUTORIAL_FLAG.TEAMBT_SINGLESTAGESELECT) && TSingleton<tutorial.TutorialMgr>.I.isFinished(TUTORIAL_FLAG.TEAMBT_SINGLEFLOORSELECT))
 		{
-			num = TSingleton<scene.SimpleSceneMgr>.I.limit_type;
+			num = TSingleton<scene.SimpleSceneMgr>.I.nowPageID;
 		}
 		// A nonzero tutorial stage value overrides the limit type chosen above.
 		if (TSingleton<GameMgr>.I.tutotial_stage_no_talent != 0)
 		{
 			num = TSingleton<GameMgr>.I.tutotial_stage_no_talent;
 		}
-		long num2 = TSingleton<scene.SimpleSceneMgr>.I.limit_time;
+		long num2 = TSingleton<scene.SimpleSceneMgr>.I.nowPageData;
 		TSceneBaseBehaviourSingleton<TeamSlSt>.I.InitializePage(num, num2);
 	}
 
@@ -146,7 +146,7 @@ public class TeamStOne : TeamSt<TeamStOne>
 	{
 		m_is_busy = true;
 		TSingleton<ScreenEffectMgr>.I.waitWall();
-		TSingleton<TeamBtMgr>.I.TeamBattleSoloStartSend(TSingleton<CardMgr>.I.frdid, TSingleton<CardMgr>.I.ffdid, ref _partner_datas, delegate(proto.CommonReceiveData _res)
+		TSingleton<TeamBtMgr>.I.TeamBattleSoloStartSend(TSingleton<CardMgr>.I.select_deck_arthur_type, TSingleton<CardMgr>.I.select_deck_arthur_type_idx, ref _partner_datas, delegate(proto.CommonReceiveData _res)
 		{
 			m_is_busy = false;
 			TSingleton<ScreenEffectMgr>.I.clearWaitWall();
@@ -178,7 +178,7 @@ public class TeamStOne : TeamSt<TeamStOne>
 		// stage info window and stays on stage select instead of moving on.
 		if (TSingleton<TeamBtMgr>.I.mbossInfo.state == 0 && !PlayerPrefs.HasKey(num.ToString()))
 		{
-			TSceneBaseBehaviourSingleton<TeamSlSt>.I.OpenStageInfoWindow(TSingleton<TeamBtMgr>.I.mbossInfo, TSingleton<TeamBtMgr>.I.limit_range_arthurs, null);
+			TSceneBaseBehaviourSingleton<TeamSlSt>.I.OpenStageInfoWindow(TSingleton<TeamBtMgr>.I.mbossInfo, TSingleton<TeamBtMgr>.I.mbossGrpInfo, null);
 			return;
 		}
 		// Reached only when the stage is past state 0 or a preference keyed by the boss id already
@@ -202,9 +202,9 @@ public class TeamStOne : TeamSt<TeamStOne>
 
 	private void OnDeckOK()
 	{
-		int avatargossipid = TSingleton<TeamBtMgr>.I.avatargossipid;
-		ARTHUR_TYPE arthurType = TSceneBaseBehaviourSingleton<DeckSl>.I.arthur_tab;
-		int arthurIndex = TSceneBaseBehaviourSingleton<DeckSl>.I.selected_arthur_index;
+		int avatargossipid = TSingleton<TeamBtMgr>.I.mbossIdSelect;
+		ARTHUR_TYPE arthurType = TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType;
+		int arthurIndex = TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex;
 		proto.DeckLimitDeckInfo deckLimitDeckInfo = TSingleton<TeamBtMgr>.I.getDeckLimitDeckInfo(avatargossipid, arthurType, arthurIndex);
 		// A null limit info lets the deck through; the warning shows only when the deck or avatar
 		// check is 0.
@@ -351,10 +351,10 @@ public class TeamStOne : TeamSt<TeamStOne>
 
 	private void OnPartnerRentalDeckOK()
 	{
-		int selectPartnerDeckIndex = TSceneBaseBehaviourSingleton<DeckSl>.I.selectPartnerDeckIndex;
-		int avatargossipid = TSingleton<TeamBtMgr>.I.avatargossipid;
-		ARTHUR_TYPE arthurType = TSceneBaseBehaviourSingleton<DeckSl>.I.arthur_tab;
-		int arthurIndex = TSceneBaseBehaviourSingleton<DeckSl>.I.selected_arthur_index;
+		int selectPartnerDeckIndex = TSceneBaseBehaviourSingleton<DeckSl>.I.SelectDeckListIndex;
+		int avatargossipid = TSingleton<TeamBtMgr>.I.mbossIdSelect;
+		ARTHUR_TYPE arthurType = TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType;
+		int arthurIndex = TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex;
 		proto.DeckLimitDeckInfo deckLimitDeckInfo = TSingleton<TeamBtMgr>.I.getDeckLimitDeckInfo(avatargossipid, arthurType, arthurIndex);
 		if (deckLimitDeckInfo != null && (deckLimitDeckInfo.is_deck_ok == 0 || deckLimitDeckInfo.is_avatar_ok == 0))
 		{
@@ -366,9 +366,9 @@ public class TeamStOne : TeamSt<TeamStOne>
 		}
 		else
 		{
-			if (TSceneBaseBehaviourSingleton<DeckSl>.I.isMyDeck)
+			if (TSceneBaseBehaviourSingleton<DeckSl>.I.IsMyDeckView)
 			{
-				TSceneBaseBehaviourSingleton<TeamSlPl>.I.onMyDeckMembersDecision(TSceneBaseBehaviourSingleton<DeckSl>.I.arthur_tab, TSceneBaseBehaviourSingleton<DeckSl>.I.selectMyDeckIndex);
+				TSceneBaseBehaviourSingleton<TeamSlPl>.I.onMyDeckMembersDecision(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex);
 			}
 			else
 			{
@@ -398,7 +398,7 @@ public class TeamStOne : TeamSt<TeamStOne>
 		// select.
 		m_page = PAGE.DeckView;
 		TSceneBaseBehaviourSingleton<DeckSl>.I.OpenDeckView(_arthur_type, _partner_index);
-		TSceneBaseBehaviourSingleton<menu.Menu>.I.home.Close(null);
+		TSceneBaseBehaviourSingleton<menu.Menu>.I.CloseMenuBtn();
 		TSceneBaseBehaviourSingleton<menu.Menu>.I.title.SetTitle(menu.Title.BattleSelectPartnerDeckView, true);
 		if (m_partner_select_scriptor != null)
 		{
@@ -411,7 +411,7 @@ public class TeamStOne : TeamSt<TeamStOne>
 		TSceneBaseBehaviourSingleton<TeamSlPl>.I.Close();
 		m_page = PAGE.DeckView;
 		TSceneBaseBehaviourSingleton<DeckSl>.I.OpenMyDeckView(_arthur_type, _deck_index);
-		TSceneBaseBehaviourSingleton<menu.Menu>.I.home.Close(null);
+		TSceneBaseBehaviourSingleton<menu.Menu>.I.CloseMenuBtn();
 		TSceneBaseBehaviourSingleton<menu.Menu>.I.title.SetTitle(menu.Title.BattleSelectPartnerDeckView, true);
 		if (m_partner_select_scriptor != null)
 		{

@@ -77,7 +77,7 @@ public class TeamStSearch : TeamSt<TeamStSearch> {
 		// カードデータ読込待ち
 		var card_mgr = TSingleton<CardMgr>.instance;
 		// Waits for card data to load because the deck page needs it.
-		while( card_mgr.isLoading ) {
+		while( card_mgr.is_busy ) {
 			yield return null;
 		}
 
@@ -101,15 +101,15 @@ public class TeamStSearch : TeamSt<TeamStSearch> {
 
 
 		TSingleton<TeamBtMgr>.instance.Initialize( TeamBtMgr.PLAY_MODE.ROOM_ENTER );
-		TeamLo.instance.ownerNotify = this;
+		TeamLo.instance.search = this;
 
 		// コールバックバインド.
 		DeckSl.instance.back_btn.click_callback += OnDeckBack;
 		DeckSl.instance.ok_btn.click_callback += OnDeckOK;
 		TeamLo.instance.me_back_callback += OnSelectRoomBack;
-		// Bit 16 of instanceHashMode skips the reservation step: the next button enters the room
+		// Bit 16 of ClBehaviorFlag skips the reservation step: the next button enters the room
 		// directly instead of reserving first.
-		if( ( TSingleton<GameMgr>.instance.instanceHashMode & 16L ) != 0L ) {
+		if( ( TSingleton<GameMgr>.instance.ClBehaviorFlag & 16L ) != 0L ) {
 			TeamLo.instance.me_next_callback += OnSelectRoomOK;
 		} else {
 			TeamLo.instance.me_next_callback += OnRoomReserve;
@@ -457,9 +457,9 @@ public class TeamStSearch : TeamSt<TeamStSearch> {
 		text += "<br>";
 		// Text comes from m_err_room_pc and m_err_room, which must be set on TeamBtMgr before this
 		// dialog opens.
-		text += string.Format( StrTable.getString( StrTable.MAIN_ID.TEAM_BATTLE, 20, 62 ), TSingleton<TeamBtMgr>.instance.m_err_room_pc.name );	// 「ルーム：{0}」
+		text += string.Format( StrTable.getString( StrTable.MAIN_ID.TEAM_BATTLE, 20, 62 ), TSingleton<TeamBtMgr>.instance.mbossGrpInfo.name );	// 「ルーム：{0}」
 		text += "<br>";
-		text += string.Format( StrTable.getString( StrTable.MAIN_ID.TEAM_BATTLE, 20, 63 ), TSingleton<TeamBtMgr>.instance.m_err_room.difficulty );	// 「レベル：{0}」
+		text += string.Format( StrTable.getString( StrTable.MAIN_ID.TEAM_BATTLE, 20, 63 ), TSingleton<TeamBtMgr>.instance.mbossInfo.difficulty );	// 「レベル：{0}」
 
 		TSingleton<DialogMgr>.instance.openTwoBtnScrollDialog(
 			StrTable.getString( StrTable.MAIN_ID.TEAM_BATTLE, 20, 60 ),			// 「部屋に入室できません。」
@@ -623,7 +623,7 @@ public class TeamStSearch : TeamSt<TeamStSearch> {
 
 	// 自動マッチングウィンドウが開いているかどうかを取得
 	public bool IsOpenAutoMatchingWindow() {
-		return ( windowAutoMatching != null && windowAutoMatching.isOpenSelf );
+		return ( windowAutoMatching != null && windowAutoMatching.isOpen );
 	}
 
 	// 7369: [不具合]スキルレベル上限値を超えたカードの解放制限値を超えた場合の「デッキ編集」表示を追加

@@ -82,7 +82,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 	private void OnPartnerRentalDeckOK()
 	{
 		if( DeckSl.Inst.isDecision() ){		// 確定したときのみリストへ情報書き戻し
-			TeamSlPl.Inst.onMyDeckMembersDecision( DeckSl.Inst.deck_no, DeckSl.Inst.member_list );
+			TeamSlPl.Inst.onMyDeckMembersDecision( DeckSl.Inst.SelectedArthurType, DeckSl.Inst.SelectedDeckIndex );
 		}
 		OpenPage(TowerQuestStatus.SelectPartner);
 	}
@@ -92,7 +92,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 		OpenPage( TowerQuestStatus.PartnerView );
 		TeamSlPl.Inst.Close();
 		DeckSl.Inst.OpenMyDeckView( Deck,Formation );
-		menu.Menu.Inst.drop_button.Close(null);
+		menu.Menu.Inst.CloseMenuBtn();
 		menu.Menu.Inst.headerInfo.SetTitle(menu.Title.BattleSelectPartnerDeckView,true);
 	}
 
@@ -313,12 +313,12 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 			// 何か選ぶ前.
 			case TowerQuestStatus.SelectQuest:
 				TowerQuestSelect.Inst.Close();
-				menu.Menu.Inst.drop_button.Open(null);
+				menu.Menu.Inst.OpenMenuBtn();
 				break;
 
 			case TowerQuestStatus.SelectDeck:
 				DeckSl     .Inst.Close();
-				menu.Menu.Inst.drop_button.Open(null);
+				menu.Menu.Inst.OpenMenuBtn();
 				break;
 
 			case TowerQuestStatus.SelectPartner:
@@ -335,7 +335,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 
 			case TowerQuestStatus.ClearDeckView:
 				DeckSl.Inst.Close();
-				menu.Menu.Inst.drop_button.Open(null);
+				menu.Menu.Inst.OpenMenuBtn();
 				break;
 		}
 
@@ -370,7 +370,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 				DeckSl     .Inst.SetArthurLimit((ARTHUR_TYPE)questData.boss.arthur_limit);
 				DeckSl     .Inst.Open(decksl.OpenType.DeckSelect);
 
-				menu.Menu.Inst.drop_button.Close(null);
+				menu.Menu.Inst.CloseMenuBtn();
 				menu.Menu.Inst.headerInfo.SetTitle(menu.Title.BattleSelectDeck,true);
 
 				bgTexture.enabled = true;
@@ -388,7 +388,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 
 			case TowerQuestStatus.ClearDeckView:
 				DeckSl.Inst.OpenClearDeckView( TeamBtMgr.Inst.mcrearDeckShowInfo.partner_deck, 0, 0);
-				menu.Menu.Inst.drop_button.Close(null);
+				menu.Menu.Inst.CloseMenuBtn();
 				menu.Menu.Inst.headerInfo.SetTitle(menu.Title.BattleSelectPartnerDeckView,true);
 				if( StageSl.Inst != null )
 				{

@@ -30,6 +30,9 @@ public class TweenBase
     public PLAY_MODE            play_mode;          // 再生方法
     public INTERPOLATE_MODE     interpolate_mode;   // 補間方法
     public bool                 is_pause;           // 一時停止しているかどうか. true: 停止中, false: 再生中
+    public float                tween_delay;        // 開始までの待ち時間
+
+    protected float             m_delay_time;       // 開始待ちの経過時間
 
     protected float             m_current_time;     // 開始してから現在の経過時間
     protected SwapFromToFunc    m_swapfromto_func;  // from to 変更用
@@ -40,7 +43,6 @@ public class TweenBase
     /// </summary>
     public float current_time
     {
-        get { return m_current_time; }
         set
         {
             // A non-positive tween_time pins the time to tween_time.
@@ -93,7 +95,14 @@ public class TweenBase
         {
             return;
         }
+        // The tween starts only once tween_delay has passed.
+        if( m_delay_time < tween_delay )
+        {
+            m_delay_time += delta_time;
+            return;
+        }
         current_time += delta_time;
+
     }
 
     /// <summary>

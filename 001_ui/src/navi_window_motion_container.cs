@@ -40,7 +40,7 @@ public class NaviWindowMotionContainer : DataContainerBase<NaviWindowMotionConta
 	//======================================================================
 	public override bool initialize(Action<bool> onInitialize = null)
 	{
-		ifp = true;
+		m_need_download = true;
 		return base.initialize(onInitialize);
 	}
 

@@ -1,5 +1,4 @@
-// Stand-in for the engine's Java bridge (AndroidJavaObject/AndroidJavaClass): there is no Java runtime here, so
-// objects are inert: calls do nothing and return the type's default (null for objects and strings).
+// Stand-in for the engine's Java bridge (AndroidJavaObject/AndroidJavaClass): no Java here; calls do nothing, return defaults.
 using System;
 
 namespace UnityEngine

@@ -1,5 +1,4 @@
-// Stand-in for the engine's legacy animation (Animation, AnimationState, AnimationClip, AnimationCurve):
-// states keep and advance their time each frame and fire clip events; nothing is animated.
+// Stand-in for the engine's legacy animation (Animation, AnimationState, AnimationClip, AnimationCurve): times advance, clip events fire, nothing moves.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
-// Stand-in for the engine's application/device info (Application, Screen, SystemInfo, QualitySettings, Profiler):
-// paths point at local folders under $GAME_RUN_DATA (default ./run-data); Quit ends EngineLoop.Run.
+// Stand-in for the engine's Application/Screen/SystemInfo/Profiler: paths under $GAME_RUN_DATA (default ./run-data); Quit ends EngineLoop.Run.
 using System;
 using System.IO;
 

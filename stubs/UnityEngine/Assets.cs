@@ -1,5 +1,4 @@
-// Stand-in for the engine's asset loading (Resources, AssetBundle, TextAsset) resolved through AssetRegistry,
-// which the host fills; a missing asset gets a blank placeholder of the asked type.
+// Stand-in for the engine's asset loading (Resources, AssetBundle, TextAsset) through AssetRegistry; a missing asset gets a blank placeholder.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,4 @@
-// Stand-in for the engine's script attributes (SerializeField, RequireComponent, Header, Range...); markers only,
-// except RequireComponent, which AddComponent honours.
+// Stand-in for the engine's script attributes (SerializeField, RequireComponent, Header, Range...); RequireComponent is honoured by AddComponent.
 using System;
 
 namespace UnityEngine

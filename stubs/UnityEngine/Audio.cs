@@ -1,5 +1,4 @@
-// Stand-in for the engine's audio (AudioSource, AudioClip, AudioListener): keeps the settings and the play state
-// (a source plays for its clip's length), plays no sound.
+// Stand-in for the engine's audio (AudioSource, AudioClip, AudioListener): keeps settings and play state for the clip's length; no sound.
 using System;
 
 namespace UnityEngine

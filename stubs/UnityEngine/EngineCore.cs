@@ -1,5 +1,4 @@
-// Stand-in for the engine's player core: object registry, life cycle by reflection, coroutines, Invoke, Destroy,
-// Instantiate (deep copy of a hierarchy) and the frame loop entry for the host (UnityEngine.EngineLoop).
+// Stand-in for the engine's player core: object registry, reflective life cycle, coroutines, Invoke, Destroy, Instantiate, frame loop (EngineLoop).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
-// Stand-in for the engine's immediate-mode GUI (GUI, GUIStyle, GUISkin: nothing is drawn, controls report no input),
-// JsonUtility (public and [SerializeField] fields through System.Text.Json) and the small engine namespaces
-// UnityEngine.Events / EventSystems / UI / Rendering / Assertions / SocialPlatforms.Impl that project files import.
+// Stand-in for the engine's IMGUI (GUI: draws nothing), JsonUtility (System.Text.Json) and the small Events/EventSystems/UI/Rendering/Assertions namespaces.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

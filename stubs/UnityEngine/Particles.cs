@@ -1,5 +1,4 @@
-// Stand-in for the engine's particle system (ParticleSystem and its modules): keeps settings, play state, time and
-// the particles handed to SetParticles; emits and draws nothing.
+// Stand-in for the engine's ParticleSystem: keeps settings, play state, time and the particles given to SetParticles; emits and draws nothing.
 using System;
 
 namespace UnityEngine

@@ -1,5 +1,4 @@
-// Stand-in for the engine's physics types (Collider, BoxCollider, Rigidbody, Physics...): they keep their values;
-// ray casts test the colliders' world bounds.
+// Stand-in for the engine's physics types (Collider, BoxCollider, Rigidbody, Physics): they keep their values; ray casts test collider bounds.
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
-// Stand-in for the engine's PlayerPrefs: int/float/string values kept in a JSON file under Application.persistentDataPath
-// (written on Save, at the end of a frame with changes, and at quit).
+// Stand-in for the engine's PlayerPrefs: values in a JSON file under Application.persistentDataPath, written on Save, frame end and quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

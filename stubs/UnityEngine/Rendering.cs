@@ -1,5 +1,4 @@
-// Stand-in for the engine's rendering types (Texture2D, RenderTexture, Material, Shader, Mesh, Renderer, Camera,
-// Graphics, GL...): they keep their values and draw nothing.
+// Stand-in for the engine's rendering types (Texture2D, Material, Shader, Mesh, Renderer, Camera, Graphics, GL...): keep values, draw nothing.
 using System;
 using System.Collections.Generic;
 

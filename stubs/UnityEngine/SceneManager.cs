@@ -1,5 +1,4 @@
-// Stand-in for the engine's scene management (UnityEngine.SceneManagement): scenes are built by the builders
-// registered in AssetRegistry; a scene without a builder loads empty.
+// Stand-in for the engine's scene management (UnityEngine.SceneManagement): scenes built by AssetRegistry builders; unknown ones load empty.
 using System;
 using System.Collections.Generic;
 

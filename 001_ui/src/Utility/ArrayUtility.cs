@@ -7,7 +7,7 @@ namespace Utility
 		/// <summary>
 		/// True for null or zero length, so callers can check both in one call.
 		/// </summary>
-		public static bool isNullOrEmpty(Array array)
+		public static bool isNullOrEmpty(this Array array)
 		{
 			if (array == null || array.Length == 0)
 			{

@@ -268,7 +268,7 @@ namespace battle
 			{
 			case BATTLE5_MODE.STORY:
 				// A missing StoryMgr or story data is treated as not a tutorial.
-				m_is_tutorial = TSingleton<StoryMgr>._instance?.story_battleData?.is_tutorial ?? false;
+				m_is_tutorial = TSingleton<StoryMgr>._instance?.BattleCsvData?.is_tutorial ?? false;
 				if (m_is_tutorial)
 				{
 					// This operate mode is overwritten at the end of initialize, so the tutorial
@@ -293,7 +293,7 @@ namespace battle
 			ServiceLocator<SoundMgr>.Instance.bindCpks(m_always_sound_bind_list);
 			// The operate mode is read from PlayerPrefs with a default of 1 only when the arthur
 			// can be changed. Otherwise it is forced to 1.
-			m_arthur_operate_mode = (ARTHUR_OPERATE_MODE)(BattleDefs.isCanChangeArthur() ? PlayerPrefs.GetInt(BattleDefs.ARTHUR_OPERATE_MODE_NAME, 1) : 1);
+			m_arthur_operate_mode = (ARTHUR_OPERATE_MODE)(BattleDefs.isCanChangeArthur(false) ? PlayerPrefs.GetInt(BattleDefs.ARTHUR_OPERATE_MODE_NAME, 1) : 1);
 			return true;
 		}
 
@@ -513,7 +513,7 @@ namespace battle
 			TeamBtMgr team_bt = TSingleton<TeamBtMgr>._instance;
 			if (team_bt == null)
 			{
-				TSingleton<BattlePluginMgr>._instance?.ContinueSet(enable: false);
+				TSingleton<BattlePluginMgr>._instance?.ContinueSet(is_enable: false);
 				return;
 			}
 			if (team_bt.teamDataBtStart != null && team_bt.teamDataBtStart.is_continue != 0)
@@ -578,7 +578,7 @@ namespace battle
 			{
 			case BATTLE5_MODE.EXPLORE:
 			{
-				proto.TeamBattleSoloStartReceiveData battleSoloStartReceiveData2 = TSingleton<TeamBtMgr>._instance?.resDataBtStart;
+				proto.TeamBattleSoloStartReceiveData battleSoloStartReceiveData2 = TSingleton<TeamBtMgr>._instance?.msoloStart;
 				if (battleSoloStartReceiveData2 != null && battle_idx < battleSoloStartReceiveData2.battles.Length)
 				{
 					proto.TeamBattleSoloBattleInfo teamBattleSoloBattleInfo2 = battleSoloStartReceiveData2.battles[battle_idx];
@@ -588,7 +588,7 @@ namespace battle
 			}
 			case BATTLE5_MODE.STORY:
 			{
-				StoryBattleCsvData story_battleData2 = TSingleton<StoryMgr>._instance?.story_battleData;
+				StoryBattleCsvData story_battleData2 = TSingleton<StoryMgr>._instance?.BattleCsvData;
 				if (story_battleData2 != null)
 				{
 					return story_battleData2.enemyparty_id;
@@ -621,7 +621,7 @@ namespace battle
 			{
 			case BATTLE5_MODE.EXPLORE:
 			{
-				proto.TeamBattleSoloStartReceiveData battleSoloStartReceiveData2 = TSingleton<TeamBtMgr>._instance?.resDataBtStart;
+				proto.TeamBattleSoloStartReceiveData battleSoloStartReceiveData2 = TSingleton<TeamBtMgr>._instance?.msoloStart;
 				if (battleSoloStartReceiveData2 != null && battle_idx < battleSoloStartReceiveData2.battles.Length)
 				{
 					proto.TeamBattleSoloBattleInfo teamBattleSoloBattleInfo2 = battleSoloStartReceiveData2.battles[battle_idx];
@@ -657,7 +657,7 @@ namespace battle
 			{
 			case BATTLE5_MODE.EXPLORE:
 			{
-				proto.TeamBattleSoloStartReceiveData battleSoloStartReceiveData2 = TSingleton<TeamBtMgr>._instance?.resDataBtStart;
+				proto.TeamBattleSoloStartReceiveData battleSoloStartReceiveData2 = TSingleton<TeamBtMgr>._instance?.msoloStart;
 				if (battleSoloStartReceiveData2 != null && battle_idx < battleSoloStartReceiveData2.battles.Length)
 				{
 					proto.TeamBattleSoloBattleInfo teamBattleSoloBattleInfo2 = battleSoloStartReceiveData2.battles[battle_idx];
@@ -700,7 +700,7 @@ namespace battle
 			{
 			case BATTLE5_MODE.EXPLORE:
 			{
-				proto.TeamBattleSoloStartReceiveData battleSoloStartReceiveData2 = TSingleton<TeamBtMgr>._instance?.resDataBtStart;
+				proto.TeamBattleSoloStartReceiveData battleSoloStartReceiveData2 = TSingleton<TeamBtMgr>._instance?.msoloStart;
 				if (battleSoloStartReceiveData2 != null && battle_idx < battleSoloStartReceiveData2.battles.Length)
 				{
 					proto.TeamBattleSoloBattleInfo teamBattleSoloBattleInfo2 = battleSoloStartReceiveData2.battles[battle_idx];
@@ -1045,7 +1045,7 @@ namespace battle
 						{
 							costume_id = memberData2.arthur.buddymodel_csvdata.costume_id;
 						}
-						fieldSetter.SettingPlayer(0, memberType, memberData2.arthur.user_data.arthur_type, costume_id, array, enable_ev_effect: false, delegate
+						fieldSetter.SettingPlayer(0, memberType, memberData2.arthur.user_data.arthur_type, costume_id, array, false, delegate
 						{
 							ui.battle.ArthurPanelBase arthurPanel = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.getArthurPanel(memberType);
 							if ((UnityEngine.Object)arthurPanel != (UnityEngine.Object)null)
@@ -1057,7 +1057,7 @@ namespace battle
 								// The model info is looked up again after loading, because the one
 								// fetched earlier may refer to the model that was replaced.
 								modelInfo = BattleManageBase<BattleModelManage>.instance.GetModelInfo(memberType);
-								modelInfo?.anim.playTranceEffectAnimation();
+								modelInfo?.modelControl.playTranceEffectAnimation();
 							}
 							if (--load_model_count <= 0)
 							{

@@ -189,7 +189,7 @@ namespace battle{
 									if( ui.battle.ArthurPanelSet.Instance != null ){
 										ui.battle.ArthurPanelBase arthurPanel = ui.battle.ArthurPanelSet.Instance.getArthurPanel(BattleActionMgr.Instance.TargetType);
 										if (arthurPanel != null) {
-											play_wait_anim = arthurPanel.IsShow;
+											play_wait_anim = arthurPanel.isAlive;
 										}
 									}
 								}

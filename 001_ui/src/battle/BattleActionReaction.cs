@@ -47,7 +47,7 @@ namespace battle{
 		}
 		
 		public override void Update() {
-			if( !is_use_update ){
+			if( !IsExecAction ){
 				return;
 			}
 			

@@ -166,7 +166,7 @@ namespace battle
 
 			if( BattleCameraManage.instance != null )
 			{
-				obj = BattleCameraManage.instance.m_goCameraParent;
+				obj = BattleCameraManage.instance.cameraObject;
 			}
 
 			if( obj == null )
@@ -373,10 +373,10 @@ namespace battle
 				return false;
 			}
 
-			GameObject obj_camera = BattleCameraManage.instance.m_goCameraParent;
+			GameObject obj_camera = BattleCameraManage.instance.cameraObject;
 
 			camera_man.fieldOfView	= camera_info.field_of_view;
-			camera_man.nearClip		= camera_info.near_clip;
+			camera_man.nearClipPlane		= camera_info.near_clip;
 			obj_camera.transform.position	= placement_man.GetRootPosition() + camera_info.camera_position;
 
 			CalcRotate( placement_man.GetRootPosition() + camera_info.target_position );

@@ -32,6 +32,24 @@ namespace battle
 			}
 		}
 
+		public bool is2D{
+			get{
+				if( battleFunction == null ){
+					return false;
+				}
+				return battleFunction.Is2D;
+			}
+		}
+
+		public bool isBattle{
+			get{
+				if( battleFunction == null ){
+					return false;
+				}
+				return battleFunction.IsBattle;
+			}
+		}
+
 		public CONTINUE_MODE continueMode{
 			get{
 				if( battleFunction == null ){
@@ -56,6 +74,15 @@ namespace battle
 					return true;
 				}
 				return battleFunction.isSkipEnable;
+			}
+		}
+
+		public bool isTutorial{
+			get{
+				if( battleFunction == null ){
+					return false;
+				}
+				return battleFunction.IsTutorial;
 			}
 		}
 

@@ -79,6 +79,15 @@ namespace battle{
 			private set { m_is_sequence_end = value; }
 		}
 
+		// Set when a CONTINUE_PHASE result arrives; cleared once the continue is taken or refused.
+		private bool m_is_continue_phase;
+		public
+		bool is_continue_phase
+		{
+			get { return m_is_continue_phase; }
+			set { m_is_continue_phase = value; }
+		}
+
 		// Random seed of this battle, set by the battle function and handed to the plugin.
 		private int m_seed;
 		public
@@ -235,11 +244,11 @@ namespace battle{
 				{
 					var story_mode =
 						TSingleton<StoryMgr>.instance != null ?
-							TSingleton<StoryMgr>.instance.mode :
+							TSingleton<StoryMgr>.instance.CurrentMode :
 							StoryMgr.MODE.NONE;
 					var story_battle_data =
 						TSingleton<StoryMgr>.instance != null ?
-							TSingleton<StoryMgr>.instance.battle_csv_data :
+							TSingleton<StoryMgr>.instance.BattleCsvData :
 							null;
 					if( story_battle_data != null )
 					{
@@ -258,7 +267,7 @@ namespace battle{
 					case StoryMgr.MODE.MAIN_STORY:
 						{
 							proto.StoryMainStartReceiveData story_data =
-								TSingleton<StoryMgr>.instance.main_start_data;
+								TSingleton<StoryMgr>.instance.MainStartData;
 							if( story_data != null )
 							{
 								if( story_data.cost_initial >= 0 )
@@ -275,7 +284,7 @@ namespace battle{
 					case StoryMgr.MODE.SUB_STORY:
 						{
 							proto.StorySubStartReceiveData story_data =
-								TSingleton<StoryMgr>.instance.sub_start_data;
+								TSingleton<StoryMgr>.instance.SubStartData;
 							if( story_data != null )
 							{
 								if( story_data.cost_initial >= 0 )
@@ -292,7 +301,7 @@ namespace battle{
 					case StoryMgr.MODE.TEAMBATTLE_STORY:
 						{
 							proto.StoryTeamBattleStartReceiveData story_data =
-								TSingleton<StoryMgr>.instance.teambattle_start_data;
+								TSingleton<StoryMgr>.instance.TeamBattleStartData;
 							if( story_data != null )
 							{
 								if( story_data.cost_initial >= 0 )
@@ -404,7 +413,7 @@ namespace battle{
 				{
 					var story_battle_data =
 						TSingleton<StoryMgr>.instance != null ?
-							TSingleton<StoryMgr>.instance.battle_csv_data :
+							TSingleton<StoryMgr>.instance.BattleCsvData :
 							null;
 					if( story_battle_data != null )
 					{
@@ -636,7 +645,7 @@ namespace battle{
 				{
 					StoryBattleCsvData story_battle_data =
 						TSingleton<StoryMgr>.instance != null ?
-							TSingleton<StoryMgr>.instance.battle_csv_data :
+							TSingleton<StoryMgr>.instance.BattleCsvData :
 							null;
 					if( story_battle_data != null )
 					{
@@ -967,8 +976,8 @@ namespace battle{
 				{
 					switch( m_battle_mode )
 					{
-					case BATTLE5_MODE.STORY:	return GetActiveDeckInfo( cardmgr.select_arthur_type );
-					default:	return cardmgr.valid_deck_info;
+					case BATTLE5_MODE.STORY:	return GetActiveDeckInfo( cardmgr.select_deck_arthur_type );
+					default:	return cardmgr.select_deck_info;
 					}
 				}
 				else if( BattleDefs.isUserMember( member_type ) )
@@ -990,7 +999,7 @@ namespace battle{
 								--user_member_index;
 							}
 							sbyte user_deck_index = (sbyte)( 1 + user_member_index );
-							if( user_deck_index >= cardmgr.select_arthur_type )
+							if( user_deck_index >= cardmgr.select_deck_arthur_type )
 							{
 								++user_deck_index;
 							}
@@ -1719,7 +1728,7 @@ namespace battle{
 					}
 					// TEAMRACE and TEAMBATTLE return false when room info is missing, skipping the
 					// CardMgr fallback that other modes reach.
-					RoomMemberInfo roommember_info = TSingleton<BattlesvMgr>.instance.GetRaceRoomMemberInfo( member_type, team_race_mgr.team_index );
+					RoomMemberInfo roommember_info = TSingleton<BattlesvMgr>.instance.GetRaceRoomMemberInfo( member_type, team_race_mgr.RoomId );
 					if( roommember_info != null )
 					{
 						BattleDefs.cnvRoomMemberInfo2UserData( ref member_data.arthur.user_data, continue_num_for_team, hold_continue_num_max, roommember_info );
@@ -1887,7 +1896,7 @@ namespace battle{
 				break;
 			case BATTLE5_MODE.TEAMRACE:
 				{
-					RoomMemberInfo memberInfo = TSingleton<BattlesvMgr>.instance.GetRaceRoomMemberInfo( member_type, TSingleton<TeamRaceMgr>.instance.team_index );
+					RoomMemberInfo memberInfo = TSingleton<BattlesvMgr>.instance.GetRaceRoomMemberInfo( member_type, TSingleton<TeamRaceMgr>.instance.RoomId );
 					if( TSingleton<BattlesvMgr>.instance != null && TSingleton<TeamRaceMgr>.instance!=null && memberInfo != null ) {
 						if( BattleDefs.isSelfMemberType( member_type ) ) {
 							card_infos = getDeckCardInfos( member_type );

@@ -39,7 +39,7 @@ namespace battle
 			var callback = onError;
 			// The queue always receives a non-null delegate, and a null onError simply makes it do
 			// nothing.
-			commandQueue.ibk = delegate
+			commandQueue.RecoverableErrorHandler = delegate
 			{
 				if (callback != null)
 				{
@@ -84,7 +84,7 @@ namespace battle
 		{
 			get
 			{
-				var storyBattle = TSingleton<StoryMgr>.ࠚ != null ? TSingleton<StoryMgr>.ࠚ.ࠇ : null;
+				var storyBattle = TSingleton<StoryMgr>.ࠚ != null ? TSingleton<StoryMgr>.ࠚ.BattleCsvData : null;
 				return storyBattle != null && storyBattle.is_tutorial;
 			}
 		}
@@ -95,15 +95,15 @@ namespace battle
 
 			if (battleMode == BATTLE5_MODE.STORY)
 			{
-				tmpCommand = IsTutorialBattle ? BATTLE_PROTO_API.TUTORIAL_INIT_BATTLE : BATTLE_PROTO_API.STORY_INIT_BATTLE;
+				tmpCommand = IsTutorialBattle ? BATTLE_PROTO_API.TUTORIAL_INIT : BATTLE_PROTO_API.STORY_INIT;
 			}
 			else if (battleMode == BATTLE5_MODE.PVP)
 			{
-				tmpCommand = BATTLE_PROTO_API.PVP_INIT_BATTLE;
+				tmpCommand = BATTLE_PROTO_API.PVP_INIT;
 			}
 			else
 			{
-				tmpCommand = BATTLE_PROTO_API.INIT_BATTLE;
+				tmpCommand = BATTLE_PROTO_API.SOLO_INIT;
 			}
 
 			var command = GetBattleAPICommand(tmpCommand);
@@ -766,14 +766,14 @@ namespace battle
 		private void SendBattleAPIAsync(string command, Action<string> callback)
 		{
 			// The queue channel follows the mode stored by Init. STORY and PVP get their own
-			// channels, NONE maps to None, and every other mode uses BattleNormal.
+			// channels, NONE maps to Parameter, and every other mode uses TeamSolo.
 			var procotolType = mode == BATTLE5_MODE.NONE
-								? WebCommandQueue.ProtocolType.None
+								? WebCommandQueue.ProtocolType.Parameter
 								: mode == BATTLE5_MODE.STORY
-									? WebCommandQueue.ProtocolType.BattleStory
+									? WebCommandQueue.ProtocolType.Story
 									: mode == BATTLE5_MODE.PVP
-										? WebCommandQueue.ProtocolType.BattlePvP
-										: WebCommandQueue.ProtocolType.BattleNormal;
+										? WebCommandQueue.ProtocolType.PvPSolo
+										: WebCommandQueue.ProtocolType.TeamSolo;
 
 			commandQueue.AddBattleAPICommand(procotolType, command, callback);
 		}

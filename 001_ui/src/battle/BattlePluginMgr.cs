@@ -631,7 +631,7 @@ namespace battle
 				break;
 			case BATTLE5_MODE.STORY:
 				if (TSingleton<StoryMgr>.instance != null) {
-					StoryMgr.MODE mode = TSingleton<StoryMgr>.instance.mode;
+					StoryMgr.MODE mode = TSingleton<StoryMgr>.instance.CurrentMode;
 					switch (mode) {
 					case StoryMgr.MODE.MAIN_STORY:
 						num = TSingleton<StoryMgr>.instance.chapterDataCurrent.burstGaugeInitial;

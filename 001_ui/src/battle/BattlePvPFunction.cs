@@ -46,7 +46,7 @@ public class BattlePvPFunction : BattleFunctionBase
 		// PvPMaxTurnの適用
 		TSingleton<BattlePluginMgr>.instance.PvPMaxTurnSet(TSingleton<PvPMgr>.instance.pvpStartData.turn_max);
 
-		m_field_id = TSingleton<PvPMgr>.instance.pvp_data.fieldid;
+		m_field_id = TSingleton<PvPMgr>.instance.pvpStartData.fieldid;
 
 		// 自身のパーティ番号
 		BattleDefs.setSelfMemberType((BATTLE5_MEMBER_TYPE)TSingleton<PvPMgr>.instance.vs_user_party);
@@ -257,7 +257,7 @@ public class BattlePvPFunction : BattleFunctionBase
 
 	private void SetupBattlePlugin()
 	{
-		if (BattlePlugin.IsEnableWeb(debug_mode))
+		if (BattlePlugin.IsEnableWeb(BattleMode))
 		{
 			SetupBattlePluginWeb();
 		}
@@ -296,7 +296,7 @@ public class BattlePvPFunction : BattleFunctionBase
 	{
 		if (m_battle_count == 0)
 		{
-			TSingleton<BattlePluginMgr>.instance.InitBattle(debug_mode);
+			TSingleton<BattlePluginMgr>.instance.InitBattle(BattleMode);
 		}
 	}
 
@@ -314,7 +314,7 @@ public class BattlePvPFunction : BattleFunctionBase
 		// only when error is true.
 		if (error)
 		{
-			if (BattlePlugin.IsEnableWeb(debug_mode))
+			if (BattlePlugin.IsEnableWeb(BattleMode))
 			{
 				// With the web plugin, the start waits until the plugin reports that all delays
 				// have finished.
@@ -355,16 +355,16 @@ public class BattlePvPFunction : BattleFunctionBase
 	{
 		if (TSingleton<BattleParamMgr>.instance == null)
 		{
-			TSingleton<BattleParamMgr>.createInstance().initialize(m_debug_mode);
+			TSingleton<BattleParamMgr>.createInstance().initialize(BattleMode);
 		}
 
 		if (TSingleton<BattleResultCmdMgr>.instance == null)
 		{
-			TSingleton<BattleResultCmdMgr>.createInstance().initialize(m_debug_mode, m_is_webview);
+			TSingleton<BattleResultCmdMgr>.createInstance().initialize(BattleMode, Is2D);
 		}
 
-		// In webview mode no damage or action managers are created.
-		if (!m_is_webview)
+		// In 2D mode no damage or action managers are created.
+		if (!Is2D)
 		{
 			if (TSingleton<BattleDamageMgr>.instance == null)
 			{
@@ -379,7 +379,7 @@ public class BattlePvPFunction : BattleFunctionBase
 
 		if (TSingleton<BattleDirectionMgr>.instance == null)
 		{
-			TSingleton<BattleDirectionMgr>.createInstance().initialize(m_debug_mode, m_is_webview);
+			TSingleton<BattleDirectionMgr>.createInstance().initialize(BattleMode, Is2D);
 		}
 
 		if (TSingleton<PvPModelMgr>.instance == null)
@@ -445,7 +445,7 @@ public class BattlePvPFunction : BattleFunctionBase
 	{
 		// This cast assumes the current control is the PvPCameraControl selected in
 		// createMgrInstance.
-		PvPCameraControl cam_cont = (PvPCameraControl)TSingleton<CameraMgr>.instance.cur_cam_acs;
+		PvPCameraControl cam_cont = (PvPCameraControl)TSingleton<CameraMgr>.instance.camera_control;
 		cam_cont.loadCameraPoint("target", "Resources/text/Placement/PvP/Camera/target", (bool is_error) =>
 		{
 			if (!is_error)

@@ -26,7 +26,7 @@ namespace battle
     		m_field_id = TSingleton<PvPMgr>.instance.pvpOnlineEntryData.fieldid;
     
     		// 自分
-    		BattleDefs.setSelfMemberType(TSingleton<PvPsvMgr>.instance.self_member_type);
+    		BattleDefs.setSelfMemberType(TSingleton<PvPsvMgr>.instance.SelectMemberType);
     
     		//プレイヤー
     		BattleDefs.setPlayerMemberType(BattleDefs.getSelfMemberType());
@@ -75,7 +75,7 @@ namespace battle
     		// Restores state when rejoining a room: the fade is cleared, the battle is marked
     		// running and set up, then direction is notified before the result commands are
     		// replayed, and the UI parts are notified after.
-    		TSingleton<ScreenEffectMgr>.instance.clearFadeOther( Global.LAYER.FADE );
+    		TSingleton<ScreenEffectMgr>.instance.clearFadeOther( new Global.LAYER[] { Global.LAYER.FADE } );
     	
     		m_is_battle = true;
     		m_is_battle_setup_end = true;
@@ -113,15 +113,15 @@ namespace battle
     	{
     		if (TSingleton<BattleParamMgr>.instance == null)
     		{
-    			TSingleton<BattleParamMgr>.createInstance().initialize(m_debug_mode);
+    			TSingleton<BattleParamMgr>.createInstance().initialize(BattleMode);
     		}
     
     		if (TSingleton<BattleResultCmdMgr>.instance == null)
     		{
-    			TSingleton<BattleResultCmdMgr>.createInstance().initialize(m_debug_mode, m_is_webview);
+    			TSingleton<BattleResultCmdMgr>.createInstance().initialize(BattleMode, Is2D);
     		}
     
-    		if (!m_is_webview)
+    		if (!Is2D)
     		{
     			if (TSingleton<BattleDamageMgr>.instance == null)
     			{
@@ -131,7 +131,7 @@ namespace battle
     
     		if (TSingleton<BattleDirectionMgr>.instance == null)
     		{
-    			TSingleton<BattleDirectionMgr>.createInstance().initialize(m_debug_mode, m_is_webview);
+    			TSingleton<BattleDirectionMgr>.createInstance().initialize(BattleMode, Is2D);
     		}
     
     		if (TSingleton<PvPModelMgr>.instance == null) {

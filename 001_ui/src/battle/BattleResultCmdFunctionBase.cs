@@ -282,7 +282,7 @@ namespace battle
 			res_cmd.cmd = (BATTLE5_RESULT_CMD)pcmd;
 			// A string with only a command id yields an empty args array.
 			res_cmd.args = new long[result_string_ary.Length - 1];
-			for (int i = 0; i < res_cmd.arg_count; ++i)
+			for (int i = 0; i < res_cmd.Length; ++i)
 			{
 				res_cmd.args[i] = Global.parseLong(result_string_ary[i + 1], (long)0);
 			}
@@ -481,8 +481,8 @@ namespace battle
 			switch (res_cmd.cmd)
 			{
 			case BATTLE5_RESULT_CMD.TURN:
-				TSingleton<BattleParamMgr>.Inst.icp = res_cmd[0];
-				TSingleton<BattleParamMgr>.Inst.next_phase_timing = (BATTLE_SIDE)res_cmd[1];
+				TSingleton<BattleParamMgr>.Inst.turn = res_cmd[0];
+				TSingleton<BattleParamMgr>.Inst.turn_side = (BATTLE_SIDE)res_cmd[1];
 				break;
 			case BATTLE5_RESULT_CMD.END:
 				TSingleton<BattleParamMgr>.Inst.setBattleEnd(this.convBattleEndType(res_cmd[0]));
@@ -570,7 +570,7 @@ namespace battle
 					{
 						param = -1;
 					}
-					TSingleton<BattleParamMgr>.Inst.limit_turn_escape = param;
+					TSingleton<BattleParamMgr>.Inst.limit_turn = param;
 					break;
 				}
 			case BATTLE5_RESULT_CMD.CARD_DEAL:
@@ -1175,8 +1175,8 @@ namespace battle
 					break;
 				}
 			case BATTLE5_RESULT_CMD.RESUME_TURN:
-				TSingleton<BattleParamMgr>.Inst.icp = res_cmd[0];
-				TSingleton<BattleParamMgr>.Inst.next_phase_timing = (BATTLE_SIDE)res_cmd[1];
+				TSingleton<BattleParamMgr>.Inst.turn = res_cmd[0];
+				TSingleton<BattleParamMgr>.Inst.turn_side = (BATTLE_SIDE)res_cmd[1];
 				break;
 			case BATTLE5_RESULT_CMD.RESUME_CARD_HAND:
 				{
@@ -1405,7 +1405,7 @@ namespace battle
 		/// </summary>
 		protected void DisableCanDoNextPhase()
 		{
-			if (BattlePlugin.IsEnableWeb(TSingleton<BattleMgr>.Inst.battle_type))
+			if (BattlePlugin.IsEnableWeb(TSingleton<BattleMgr>.Inst.battleMode))
 			{
 				this.canDoNextPhase = false;
 			}

@@ -120,7 +120,7 @@ namespace battle
 				// Turn, cost and play log state are pulled out before the turn direction starts,
 				// so the parameters are already updated when it plays.
 				execExtract(BATTLE5_RESULT_CMD.TURN);
-				if (TSingleton<BattleParamMgr>.I.isPvP())
+				if (BattleDefs.isPvPMode())
 					execExtract(BATTLE5_RESULT_CMD.COST);
 				execExtract(BATTLE5_RESULT_CMD.PLAY_LOG_STATE);
 				// Setting the wait flag before the notify call keeps update from going on until
@@ -233,7 +233,7 @@ namespace battle
 					return;
 				}
 				// コンティニューに入る演出
-				else if(TSingleton<BattleParamMgr>.I.isBattleContinueWait())
+				else if(TSingleton<BattleParamMgr>.I.is_continue_phase)
 				{
 					// The finished group's name is kept so the phase can resume from it after the
 					// continue flow.
@@ -259,7 +259,7 @@ namespace battle
 
 				// バトル終了でない時だけ処理する
 				if(!TSingleton<BattleParamMgr>.I.is_sequence_end
-					&& !TSingleton<BattleParamMgr>.I.isBattleContinueWait())
+					&& !TSingleton<BattleParamMgr>.I.is_continue_phase)
 				{
 					DisableCanDoNextPhase();
 

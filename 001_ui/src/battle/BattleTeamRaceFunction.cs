@@ -65,14 +65,14 @@ namespace battle
     		// message is sent.
     		if (m_battle_count > 0)
     		{
-    			TSingleton<BattlesvMgr>.instance.is_user_ready = true;
+    			TSingleton<BattlesvMgr>.instance.m_loading_finish = true;
     		}
     		TSingleton<BattlesvMgr>.instance.SendGameStartSetupFinish();
     	}
     
     	protected override RoomMemberInfo getRoomMemberInfo(BATTLE5_MEMBER_TYPE in_member_type)
     	{
-    		return TSingleton<BattlesvMgr>.instance.GetRaceRoomMemberInfo(in_member_type, TSingleton<TeamRaceMgr>.instance.side);
+    		return TSingleton<BattlesvMgr>.instance.GetRaceRoomMemberInfo(in_member_type, TSingleton<TeamRaceMgr>.instance.RoomId);
     	}
     
     	private void loadGimmickIcon(bool error)

@@ -32,6 +32,11 @@ namespace battle
 		public chr.ChrModel CharaChrModel => this.m_chr_model;
 		public chr.ChrEquipController ChrEquip => this.m_chr_equip;
 
+		/// <summary> プレイヤーモデルのモーション情報(ChrLoader がプレイヤー生成時に設定する) </summary>
+		public class PlayerMotionData { public ARTHUR_TYPE arthur_type; public int costume_mask; }
+		public PlayerMotionData motion_data = new PlayerMotionData();
+
+
 		public bool Initialize(UnityEngine.Object prefab)
 		{
 			this.m_model = UnityEngine.Object.Instantiate(prefab) as GameObject;

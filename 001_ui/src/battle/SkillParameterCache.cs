@@ -156,7 +156,7 @@ namespace battle
 				return;
 			}
 
-			proto.CardInfo[] cardInfo = TSingleton<CardMgr>.instance.inventory.cards;
+			proto.CardInfo[] cardInfo = TSingleton<CardMgr>.instance.idw.card_array;
 
 			int minLoveRate = GetMinLoveRate();
 
@@ -253,7 +253,7 @@ namespace battle
 				return;
 			}
 
-			int deckMax = TSingleton<GameMgr>.instance.beginData.deck_max_per_arthur;
+			int deckMax = TSingleton<GameMgr>.instance.userInfo.deck_max_per_arthur;
 			// Deck types 1 to 4 are gathered for every deck slot up to deck_max_per_arthur.
 			for (sbyte buddyIndex = 0; buddyIndex < deckMax; buddyIndex++)
 			{
@@ -353,7 +353,7 @@ namespace battle
 				Debug.LogWarning("CardMgr is Uninitialized.");
 				return;
 			}
-			proto.SphrInfo[] sphereInfo = TSingleton<CardMgr>.instance.inventory.spheres;
+			proto.SphrInfo[] sphereInfo = TSingleton<CardMgr>.instance.idw.sphr_array;
 			foreach (var info in sphereInfo)
 			{
 				if (info == null)
@@ -404,7 +404,7 @@ namespace battle
 				Debug.LogWarning("CardMgr is Uninitialized.");
 				return;
 			}
-			proto.BuddyInfo[] buddyInfo = TSingleton<CardMgr>.instance.inventory.buddies;
+			proto.BuddyInfo[] buddyInfo = TSingleton<CardMgr>.instance.idw.buddy_array;
 			foreach (var info in buddyInfo)
 			{
 				if (info == null)

@@ -377,7 +377,7 @@ namespace chr
 				slot_mask	= csvdata.slot_mask
 			};
 
-			string data_path = "01_Character_Assets/player/" + GetAttributeFileName(csvdata, m_target.chr_id);
+			string data_path = "01_Character_Assets/player/" + GetAttributeFileName(csvdata, m_target.model_type);
 
 			// Item ids below 50 load at the high priority.
 			int load_priority = (item_id < 50) ? LOAD_PRIORITY_HIGH : LOAD_PRIORITY_LOW;

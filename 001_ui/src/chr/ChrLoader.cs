@@ -40,7 +40,7 @@ namespace chr
 
 		public void ReleaseAnimClips()
 		{
-			m_chr_models.ForEach(a => { a.anime_controller.ClearAnimeClip(); });
+			m_chr_models.ForEach(a => { a.Control.ClearAnimeClip(); });
 		}
 
 		public void	LoadRequestResidentPlayerAll()
@@ -207,7 +207,7 @@ namespace chr
 						}
 						m_chr_models.Add(model);
 
-						if (partsIDs != null && model.equip_controller != null)
+						if (partsIDs != null && model.ChrEquip != null)
 						{
 							bool hasRequest	 = false;
 							bool plrOnlyFlag = true;
@@ -215,7 +215,7 @@ namespace chr
 							int num = partsIDs.Length;
 							for (int i = 0; i < num; ++i)
 							{
-								if (model.equip_controller.RequestEquip(partsIDs[i]))
+								if (model.ChrEquip.RequestEquip(partsIDs[i]))
 									hasRequest = true;
 									
 								// An id above 50 turns off the forced wait; with ids of 50 or
@@ -231,21 +231,21 @@ namespace chr
 
 							if (hasRequest && waitComplete)
 							{
-								model.equip_controller.completeCallback = () =>
+								model.ChrEquip.completeCallback = () =>
 								{
 									callback(model);
-									model.equip_controller.completeCallback = null;
+									model.ChrEquip.completeCallback = null;
 								};
 							}
 						}
 
 						// プレイヤー専用データを設定したのでセット
-						model.anime_controller.motion_controller.motion_data.arthur_type = arthurType;
-						model.anime_controller.motion_controller.motion_data.costume_mask = (int)costumeID;
+						model.motion_data.arthur_type = arthurType;
+						model.motion_data.costume_mask = (int)costumeID;
 
 						// When a completion callback was set, it delivers the model later;
 						// otherwise it is delivered now.
-						if (model.equip_controller.completeCallback == null) {
+						if (model.ChrEquip.completeCallback == null) {
 							callback(model);
 						}
 					});

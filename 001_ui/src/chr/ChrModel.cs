@@ -259,11 +259,11 @@ public class ChrModel : MonoBehaviour
 
             for (int j = 0, n = m_attached[slot].Length; j < n; ++j)
             {
-                SkinnedMeshRenderer smr = m_attached[slot][j].GetComponent<SkinnedMeshRenderer>();
-                if (smr == null)    continue;
+                SkinnedMeshRenderer part_smr = m_attached[slot][j].GetComponent<SkinnedMeshRenderer>();
+                if (part_smr == null)    continue;
 
                 // ボーン調整
-                BoneWeight[] bws    = smr.sharedMesh.boneWeights;
+                BoneWeight[] bws    = part_smr.sharedMesh.boneWeights;
                 for (int k = 0, kn = bws.Length; k < kn; ++k) {
                     BoneWeight bw   = bws[k];
                     // Bone indices are offset by the number of bones gathered from earlier
@@ -277,22 +277,22 @@ public class ChrModel : MonoBehaviour
                     lstBoneWeight.Add(bw);
                 }
                 // ボーン数加算
-                bone_count  += smr.bones.Length;
+                bone_count  += part_smr.bones.Length;
                 // ボーンリスト
-                Transform[] bones   = smr.bones;
+                Transform[] bones   = part_smr.bones;
                 for (int k = 0, kn = bones.Length; k < kn; ++k) {
                     lstBone.Add(bones[k]);
                 }
                 // テクスチャ
-                if (smr.material.mainTexture != null) {
-                    lstTexture.Add(smr.material.mainTexture as Texture2D);
+                if (part_smr.material.mainTexture != null) {
+                    lstTexture.Add(part_smr.material.mainTexture as Texture2D);
                 }
                 // メッシュリスト
                 CombineInstance ci  = new CombineInstance();
-                ci.mesh             = smr.sharedMesh;
-                ci.transform        = smr.transform.localToWorldMatrix;
+                ci.mesh             = part_smr.sharedMesh;
+                ci.transform        = part_smr.transform.localToWorldMatrix;
                 lstCombine.Add(ci);
-                lstVertexCount.Add(smr.sharedMesh.vertexCount);
+                lstVertexCount.Add(part_smr.sharedMesh.vertexCount);
             }
 
             // Parts are detached after their meshes are read. The shared meshes and textures stay

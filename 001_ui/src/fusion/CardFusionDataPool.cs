@@ -174,6 +174,9 @@ namespace fusion
 		public SphrInfo ResultSphereInfo2 { get; set; }
 		public BuddyInfo ResultBuddyInfo2 { get; set; }
 
+		// 結果画面表示用の消費した素材数
+		public int ResultMaterialCount { get; set; }
+
 		// 結果のフュージョンタイプ
 		public FusionResultType ResultFusionResultType { get; set; }
 		// アクション進化種別

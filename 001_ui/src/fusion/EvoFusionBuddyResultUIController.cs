@@ -46,8 +46,8 @@ namespace fusion
 			}
 
 			CardFusionDataPool dataPool = CardFusionDataPool.Instance;
-			receiveData = dataPool.fusionResult;
-			BuddyInfo resultData = dataPool.resultData;
+			receiveData = dataPool.BuddyEvoReceiveData;
+			BuddyInfo resultData = dataPool.ResultBuddyInfo;
 
 			// Without both results there is nothing to show; initialization stops here and Start
 			// keeps waiting on isInitialized.
@@ -67,15 +67,15 @@ namespace fusion
 
 		private IEnumerator LoadResources()
 		{
-			GameObjectMgr.create3DAsync ("gb_01000", "02_Map_Assets/Gacha/GachaBg_01000/gb_01000");
+			GameObjectMgr.create3DAsync ("gb_01000", "02_Map_Assets/Gacha/GachaBg_01000/gb_01000", null, null, this);
 			GameObjectMgr.create3DAsync ("gu_01000", "02_Map_Assets/Gacha/GachaUnit_01000/gu_01000", null, a => {
 				gachaBuddyObject = a;
 				gachaBuddyObject.GetComponent<Animation> ().Stop ();
-			});
+			}, this);
 			GameObjectMgr.create3DAsync ("cm_gu_01000", "02_Map_Assets/Gacha/GachaUnit_01000/cm_gu_01000", null, a => {
 				gachaCameraObject = a;
 				gachaCameraObject.GetComponentInChildren<Animation>().Stop ();
-			});
+			}, this);
 			// Only the unit object is waited for, because the material load below needs its
 			// renderers; the background and camera may still be loading.
 			while (gachaBuddyObject == null) {
@@ -83,7 +83,7 @@ namespace fusion
 			}
 
 			var dataPool = CardFusionDataPool.Instance;
-			Debug.Log (dataPool.evolveBuddyID);
+			Debug.Log (dataPool.EvoBaseUniqueID);
 			string materialName = "02_Map_Assets/Gacha/GachaUnit_01000/Sources/Materials/GachaUnit01_13";
 			ServiceLocator<FileLoader>.instance.loadAsync (materialName, (a, b) => {
 				foreach(Renderer renderer in gachaBuddyObject.GetComponentsInChildren<Renderer>())
@@ -98,7 +98,7 @@ namespace fusion
 			TSingleton<EffectMgr>.Instance.create2DAsync ("ef_Cmn_CompositeCard01", Global.ANCHOR.C, Global.LAYER.N_FX, 0.0f, (a) => Destroy (a));
 			//レアリティ演出
 			foreach (RARITY rarity in Enum.GetValues(typeof(RARITY))) {
-				if (rarity == RARITY.UNKNOWN || rarity == RARITY.DUPLICATE_TICKET) {
+				if (rarity == RARITY.NULL || rarity == RARITY.sizeof_RARITY) {
 					continue;
 				}
 				// Each rarity effect is loaded and then destroyed at once, so it is ready in
@@ -160,7 +160,7 @@ namespace fusion
 		private void SetupParameter(BuddyInfo cardData, BuddyInfo buddyInfo)
 		{
 			BuddyCsvData buddyData = BuddyDataContainer.Instance.getBuddyCsvData (buddyInfo.buddyid);
-			TextureMgr.loadBuddyIconAsync (buddyData, 10, (t) => charaImage.mainTexture = t);
+			TextureMgr.loadBuddyIconAsync (buddyData, 10, (t) => charaImage.mainTexture = t, this);
 			StartCoroutine(PlayAnimationOnlyOneFrame (charaObject.GetComponent<Animation> (), "FusionRe_EvChr_In_00"));
 		}
 
@@ -212,7 +212,7 @@ namespace fusion
 				{
 					collider.enabled = false;
 				}
-				BuddyInfo newBuddyInfo = CardFusionDataPool.Instance.resultData;
+				BuddyInfo newBuddyInfo = CardFusionDataPool.Instance.ResultBuddyInfo;
 				BuddyIcon10_00 buddyIcon = baseBuddyObject.GetComponent<BuddyIcon10_00>();
 				CardImage backImage = null;
 				backImage = a.GetComponent<CardImage>();
@@ -258,7 +258,7 @@ namespace fusion
 			int playIdx = 0;
 			// Spawns one card effect per material, and each gets a random delay of up to 0.4
 			// seconds so they do not all fire together.
-			while(playIdx < dataPool.materialCnt)
+			while(playIdx < dataPool.ResultMaterialCount)
 			{
 				TSingleton<EffectMgr>.Instance.create2DAsync ("ef_Cmn_CompositeCard01", Global.ANCHOR.C, Global.LAYER.N_FX, 0.0f, (a) => {
 					a.AddComponent <ParticleStopToDestroy> ();
@@ -305,7 +305,7 @@ namespace fusion
 
 			// With a limit_count of 3, this builds "ef_Cmn_CompositeGrailCard32"; the value is
 			// read from the icon after setDataFromID above.
-			string effectName = string.Format ("ef_Cmn_CompositeGrailCard3{0:d}", buddyIcon.m_buddyInfo.limit_count - 1);
+			string effectName = string.Format ("ef_Cmn_CompositeGrailCard3{0:d}", buddyIcon.buddyCsvData.limit_count - 1);
 			TSingleton<EffectMgr>.Instance.create2DAsync (effectName, Global.ANCHOR.C, Global.LAYER.N, 0.0f, (a) => getEffect = a);
 
 			// Setting time to length and playing leaves the card at the final pose of the
@@ -392,7 +392,7 @@ namespace fusion
 
 			// Closing the detail view runs OnBackButton, which unsubscribes and pops this scene.
 			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.onClose += OnBackButton;
-			BuddyCsvData oldData = BuddyDataContainer.Instance.getBuddyCsvData(CardFusionDataPool.Instance.resultData.buddyid);
+			BuddyCsvData oldData = BuddyDataContainer.Instance.getBuddyCsvData(CardFusionDataPool.Instance.ResultBuddyInfo.buddyid);
 			BuddyCsvData newData = BuddyDataContainer.Instance.getBuddyCsvData(oldData.evo_id);
 			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.SetNewIcon (buddyInfo, oldData, newData);
 			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.Open (buddyInfo.uniqid);
@@ -444,7 +444,7 @@ namespace fusion
 
 		public override void notifyBack()
 		{
-			if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.isScene) { // 情報が開いているか
+			if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.isActive) { // 情報が開いているか
 				// 情報を開いている場合はそのバックボタン
 				TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.notifyBack ();
 			}

@@ -108,8 +108,8 @@ public class EvoFusionResultUIController : FusionResultUIController
 			this.effectFuncList.Add(key, new List<string>());
 		}
 		CardFusionDataPool tsingleton = TSingleton<CardFusionDataPool>.Instance;
-		this.receiveData = tsingleton.evoReceiveData;
-		proto.CardInfo evoTargetCard = tsingleton.evoTargetCard;
+		this.receiveData = tsingleton.CardEvoReceiveData;
+		proto.CardInfo evoTargetCard = tsingleton.ResultCardInfo;
 		// If the pool lacks the evolution result or the target card, nothing is set up and Start
 		// waits forever, since isInitialized stays false.
 		if (this.receiveData == null || evoTargetCard == null)
@@ -145,7 +145,7 @@ public class EvoFusionResultUIController : FusionResultUIController
 		CardFusionDataPool data_pool = TSingleton<CardFusionDataPool>.Instance;
 		// Indexed by evoType cast to int, so the material table needs an entry for every evoType
 		// value.
-		string material_name = "02_Map_Assets/Gacha/GachaUnit_01000/Sources/Materials/" + this.evoTypeMaterialNames[(int)data_pool.evoType];
+		string material_name = "02_Map_Assets/Gacha/GachaUnit_01000/Sources/Materials/" + this.evoTypeMaterialNames[(int)data_pool.EvolutionResultJudgeType];
 		ServiceLocator<FileLoader>.Instance.loadAsync(material_name, delegate(string a_path, UnityEngine.Object a_obj)
 		{
 			Renderer[] componentsInChildren = this.gachaSphereObject.GetComponentsInChildren<Renderer>();
@@ -202,9 +202,9 @@ public class EvoFusionResultUIController : FusionResultUIController
 		foreach (object obj in Enum.GetValues(typeof(RARITY)))
 		{
 			RARITY rarity = (RARITY)obj;
-			// NULL and MAX are range markers in the enum, not rarities, so they get no card-get
+			// NULL and sizeof_RARITY are range markers in the enum, not rarities, so they get no card-get
 			// effect.
-			if (rarity != RARITY.NULL && rarity != RARITY.MAX)
+			if (rarity != RARITY.NULL && rarity != RARITY.sizeof_RARITY)
 			{
 				TSingleton<EffectMgr>.Instance.create2DAsync(string.Format("ef_Exp_CardGet{0:d2}_00", (int)rarity), Global.ANCHOR.C, Global.LAYER.N, 0f, delegate(GameObject a)
 				{
@@ -360,7 +360,7 @@ public class EvoFusionResultUIController : FusionResultUIController
 			{
 				collider.enabled = false;
 			}
-			proto.CardInfo evoTargetCard = TSingleton<CardFusionDataPool>.Instance.evoTargetCard;
+			proto.CardInfo evoTargetCard = TSingleton<CardFusionDataPool>.Instance.ResultCardInfo;
 			ui.common.CardIcon10_00 component = this.baseCardObject.GetComponent<ui.common.CardIcon10_00>();
 			if (component == null)
 			{
@@ -439,7 +439,7 @@ public class EvoFusionResultUIController : FusionResultUIController
 		int play_idx = 0;
 		// Creates one flying card effect per fused card, each delayed by a random 0 to 0.4 seconds
 		// so they do not all start together.
-		while (play_idx < pool.fusedCardNum)
+		while (play_idx < pool.ResultMaterialCount)
 		{
 			TSingleton<EffectMgr>.Instance.create2DAsync("ef_Cmn_CompositeCard01", Global.ANCHOR.C, Global.LAYER.N_FX, 0f, delegate(GameObject a)
 			{
@@ -467,7 +467,7 @@ public class EvoFusionResultUIController : FusionResultUIController
 			cam_anim.Play("cm_gu_01000_event04");
 		}
 		// Indexed by evoType like the material table, and the array length has to match.
-		TSingleton<EffectMgr>.Instance.create3DAsync(this.evoCompositeEffectNames[(int)pool.evoType], null, 0f, delegate(GameObject a)
+		TSingleton<EffectMgr>.Instance.create3DAsync(this.evoCompositeEffectNames[(int)pool.EvolutionResultJudgeType], null, 0f, delegate(GameObject a)
 		{
 			this.rarityEffect = a;
 			KeyEventInspector component = this.rarityEffect.GetComponent<KeyEventInspector>();
@@ -503,7 +503,7 @@ public class EvoFusionResultUIController : FusionResultUIController
 		}
 		// The name comes from rarity and limit_count, for example rarity 3 and limit 1 give
 		// "ef_Exp_CardGet03_01".
-		string effect_name = string.Format("ef_Exp_CardGet{0:d2}_{1:d2}", card_icon.cardCsvData.rarity, card_icon.cardCsvData.limit_count);
+		string effect_name = string.Format("ef_Exp_CardGet{0:d2}_{1:d2}", card_icon.Data.rarity, card_icon.Data.limit_count);
 		TSingleton<EffectMgr>.Instance.create2DAsync(effect_name, Global.ANCHOR.C, Global.LAYER.N, 0f, delegate(GameObject a)
 		{
 			this.getEffect = a;
@@ -614,7 +614,7 @@ public class EvoFusionResultUIController : FusionResultUIController
 
 	private IEnumerator ShowCardDetailEffect()
 	{
-		proto.CardInfo old_card_info = TSingleton<CardFusionDataPool>.Instance.evoTargetCard;
+		proto.CardInfo old_card_info = TSingleton<CardFusionDataPool>.Instance.ResultCardInfo;
 		// Shows the fame-up belt only when fame changed with the evolution.
 		if (old_card_info.fame != (int)this.receiveData.base_card.fame)
 		{

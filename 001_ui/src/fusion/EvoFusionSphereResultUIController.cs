@@ -45,9 +45,9 @@ namespace fusion
 
 			CardFusionDataPool pool = CardFusionDataPool.Instance;
 
-			receiveData = pool.receiveSphrEvoData;
+			receiveData = pool.SphereEvoReceiveData;
 
-			proto.SphrInfo sphrInfo = pool.nowSphrInfo;
+			proto.SphrInfo sphrInfo = pool.ResultSphereInfo;
 
 			if (receiveData == null || sphrInfo == null)
 			{
@@ -89,7 +89,7 @@ namespace fusion
 			}
 
 			CardFusionDataPool pool = CardFusionDataPool.Instance;
-			Debug.Log(pool.receiveType);
+			Debug.Log(pool.ResultFusionResultType);
 			string texture_name = "02_Map_Assets/Gacha/GachaUnit_01000/Sources/Materials/GachaUnit01_13";
 			// The material is loaded after the machine exists because the callback writes it into
 			// the machine's renderers.
@@ -124,11 +124,11 @@ namespace fusion
 					Destroy(obj);
 				});
 
-			// One effect set is preloaded for each real rarity value; NONE and MAX are bounds, not
+			// One effect set is preloaded for each real rarity value; NULL and sizeof_RARITY are bounds, not
 			// rarities. A rarity of 5 gives the names ef_Exp_CardGet05_00 to _02.
 			foreach (RARITY rarity in System.Enum.GetValues(typeof(RARITY)))
 			{
-				if (rarity == RARITY.NONE || rarity == RARITY.MAX) continue;
+				if (rarity == RARITY.NULL || rarity == RARITY.sizeof_RARITY) continue;
 
 				EffectMgr.getInstance().create2DAsync(string.Format("ef_Exp_CardGet{0:d2}_00", (int)rarity),
 					Global.ANCHOR.C, Global.LAYER.N, 0f, (obj) =>
@@ -249,7 +249,7 @@ namespace fusion
 
 				ui.common.CardImage card_image = null;
 
-				proto.SphrInfo sphere = CardFusionDataPool.Instance.nowSphrInfo;
+				proto.SphrInfo sphere = CardFusionDataPool.Instance.ResultSphereInfo;
 				ui.common.Sphere10_00 card_sphere = baseCardObject.GetComponent<ui.common.Sphere10_00>();
 
 				card_image = obj.GetComponent<ui.common.CardImage>();
@@ -305,7 +305,7 @@ namespace fusion
 			int play_idx = 0;
 
 			// カード吸い込みエフェクト
-			while (play_idx < data_pool.sphereFuseNum)
+			while (play_idx < data_pool.ResultMaterialCount)
 			{
 				EffectMgr.getInstance().create2DAsync("ef_Cmn_CompositeCard01", Global.ANCHOR.C, Global.LAYER.N_FX, 0f,
 					(obj) =>
@@ -364,7 +364,7 @@ namespace fusion
 			cam_anim.Play("cm_gu_01000_event02");
 
 			int sphere_rarity = 0;
-			switch ((RARITY)sphere_icon.sphereData.rarity)
+			switch ((RARITY)sphere_icon.data.rarity)
 			{
 				case RARITY.NORMAL:
 					sphere_rarity = 0;
@@ -381,7 +381,7 @@ namespace fusion
 			// and 0 for any other rarity. The second digit is evo_count minus one. For a RARE
 			// sphere with evo_count 3 the name ends in "12". d1 does not cap the width, so a value
 			// of 10 or more would give a longer name.
-			string effect_name = string.Format("ef_Cmn_CompositeGrailSphr{0:d1}{1:d1}", sphere_rarity, sphere_icon.sphereData.evo_count - 1);
+			string effect_name = string.Format("ef_Cmn_CompositeGrailSphr{0:d1}{1:d1}", sphere_rarity, sphere_icon.data.evo_count - 1);
 			EffectMgr.getInstance().create2DAsync(effect_name, Global.ANCHOR.C, Global.LAYER.N_TOP, 0f,
 				(obj) =>
 				{

@@ -86,7 +86,7 @@ namespace fusion
 			}
 
 			// 素材データを取得
-			if(data_pool.SelectedBuddyInfo == null)
+			if(data_pool.ResultBuddyInfo == null)
 			{
 				// 素材情報がない
 				return false;
@@ -95,7 +95,7 @@ namespace fusion
 			// The step list has to be filled before LoadResources starts, because Start runs the
 			// steps as soon as loading is done.
 			setupEffectFunc(m_receive_data.base_buddy);
-			setupResultObjects(data_pool.SelectedBuddyInfo, m_receive_data.base_buddy);
+			setupResultObjects(data_pool.ResultBuddyInfo, m_receive_data.base_buddy);
 			StartCoroutine(LoadResources());
 
 			isInitialized	= true;
@@ -303,7 +303,7 @@ namespace fusion
 						card_image.CreateRenderer(null);
 					}
 
-					proto.BuddyInfo base_buddyInfo = TSingleton<CardFusionDataPool>.Instance.SelectedBuddyInfo;
+					proto.BuddyInfo base_buddyInfo = TSingleton<CardFusionDataPool>.Instance.ResultBuddyInfo;
 					ui.common.BuddyIcon10_00 buddy_icon = baseCardObject.GetComponent<ui.common.BuddyIcon10_00>();
 					buddy_icon.setDataFromBuddyInfo(base_buddyInfo);
 					buddy_icon.SetVisibleLockIcon(false);
@@ -358,7 +358,7 @@ namespace fusion
 
 
 			// 演出で使用する素材数
-			int mat_num = Mathf.Clamp(TSingleton<CardFusionDataPool>.Instance.NumberOfMaterials, 1, MAT_EFFECT_MAX_NUM);
+			int mat_num = Mathf.Clamp(TSingleton<CardFusionDataPool>.Instance.ResultMaterialCount, 1, MAT_EFFECT_MAX_NUM);
 			// 素材分ぶっこんでくるパーティクル作成
 
 			int play_idx = 0;
@@ -599,7 +599,7 @@ namespace fusion
 			CardFusionDataPool data_pool = TSingleton<CardFusionDataPool>.Instance;
 			m_fusion_result_window.startEffect(
 					// 素体(結果表示には合成前状態が必要)
-					data_pool.SelectedBuddyInfo,
+					data_pool.ResultBuddyInfo,
 					// 合成完了状態バディ
 					m_receive_data.base_buddy,
 					// おまけ結果があるかどうか
@@ -730,7 +730,7 @@ namespace fusion
 			CardFusionDataPool data_pool = TSingleton<CardFusionDataPool>.Instance;
 			proto.BuddyInfo[] buddyInfo = new proto.BuddyInfo[]{
 				m_receive_data.base_buddy,
-				data_pool.SelectedBuddyInfo
+				data_pool.ResultBuddyInfo
 			};
 
 			// スキルパラメータを作成

@@ -79,7 +79,7 @@ namespace fusion {
 			}
 
 			CardFusionDataPool pool = TSingleton<CardFusionDataPool>.Instance;
-			m_receive_data = pool.fusion2_receive_data;
+			m_receive_data = pool.CardFusionReceiveData;
 			if (m_receive_data == null) {
 				return false;
 			}
@@ -116,7 +116,7 @@ namespace fusion {
 					return;
 				}
 				m_fusion_result_window = a.GetComponent<CardFusionResult>();
-				m_fusion_result_window.initialize();
+				m_fusion_result_window.initialize(null);
 			}, this);
 			UIMgr.create2DAsync("Cmn_Belt", Global.ANCHOR.C, Global.LAYER.N, (a) => {
 				if (a == null) {
@@ -231,7 +231,7 @@ namespace fusion {
 						ui.common.CardImage card_image = null;
 						card_image = ba.GetComponent<ui.common.CardImage>();
 						if (card_image != null) {
-							card_image.CreateRenderer();
+							card_image.CreateRenderer(null);
 						}
 
 						ui.common.CardIcon10_00 setup_icon = baseCardObject.GetComponent<ui.common.CardIcon10_00>();
@@ -267,7 +267,7 @@ namespace fusion {
 
 			// At least one material effect always plays, even when the count is 0, and at most
 			// MAT_EFFECT_MAX_NUM play. Random waits stagger their start times.
-			int mat_num = Mathf.Clamp(TSingleton<CardFusionDataPool>.Instance.material_card_num, 1, MAT_EFFECT_MAX_NUM);
+			int mat_num = Mathf.Clamp(TSingleton<CardFusionDataPool>.Instance.ResultMaterialCount, 1, MAT_EFFECT_MAX_NUM);
 			int play_idx = 0;
 
 			while ( play_idx < mat_num) {
@@ -358,7 +358,7 @@ namespace fusion {
 			CardCsvData newCardCsvData = TSingleton<CardDataContainer>.Instance.getCardCsvData(m_receive_data.result_card.card.cardid);
 			Sound.onShotVoice(newCardCsvData.GetVoiceID(CardCsvData.VOICE_TYPE.LEVEL_UP));
 
-			resultGrowthRateLabel.ShowValue = 0;
+			resultGrowthRateLabel.num = 0;
 			cardExpBar.setValue(nowExpGaugeRate / 100.0f);
 
 			yield return StartCoroutine(PlayWaitAnimations(new Animation[]{ cardExpBarObject.GetComponent<Animation>(), cardCommentObject.GetComponent<Animation>() },
@@ -379,7 +379,7 @@ namespace fusion {
 				float exp_add_value = Time.deltaTime / 1.0f * expGaugeAddSpeedPerSecond;
 				nowExpGrowthRate += exp_add_value;
 				nowExpGaugeRate += exp_add_value;
-				resultGrowthRateLabel.ShowValue = (int)nowExpGrowthRate;
+				resultGrowthRateLabel.num = (int)nowExpGrowthRate;
 				cardExpBar.setValue(nowExpGaugeRate / 100.0f);
 
 				// When the gauge passes 100 it wraps by subtracting 100, but only while the new
@@ -414,7 +414,7 @@ namespace fusion {
 			card_icon.setDataFromUniqID(m_receive_data.result_card.card.uniqid);
 			// The label is snapped to the exact rate, because frame steps usually overshoot
 			// maxGrowthRate.
-			resultGrowthRateLabel.ShowValue = (int)maxGrowthRate;
+			resultGrowthRateLabel.num = (int)maxGrowthRate;
 
 			while (resultLevelUpObject.GetComponent<Animation>().isPlaying) {
 				yield return null;

@@ -120,7 +120,7 @@ namespace fusion
 			}
 
 			var fusionDataPool = TSingleton<CardFusionDataPool>.Instance;
-			m_receive_data = fusionDataPool.receive_data;
+			m_receive_data = fusionDataPool.SphereFusionReceiveData;
 
             // Returning false without setting isInitialized means Start never starts playback.
             if (m_receive_data == null)
@@ -131,13 +131,13 @@ namespace fusion
 			{
 				return false;
 			}
-			if(fusionDataPool.ign == null)
+			if(fusionDataPool.ResultSphereInfo == null)
 			{
 				return false;
 			}
 
             this.setupEffectFunc(m_receive_data.base_sphr);
-            this.setupResultObjects(fusionDataPool.ign, m_receive_data.base_sphr);
+            this.setupResultObjects(fusionDataPool.ResultSphereInfo, m_receive_data.base_sphr);
 
 			StartCoroutine(LoadResources());
 
@@ -171,12 +171,12 @@ namespace fusion
 			{
 				if (goWindow == null) return;
 				m_fusion_result_window = goWindow.GetComponent<SphereFusionResult>();
-				m_fusion_result_window.initialize();
+				m_fusion_result_window.initialize(null);
 			}
 			, this);
 
             // 成功失敗時のボイス再生のためにCPKを開いておく
-			ServiceLocator<SoundMgr>.Instance.bindCpks(TSingleton<CPKMgr>.Instance.getCpkFileNameList(cpkFileType: CPK_FILE_TYPE.CARD_VOICE));
+			ServiceLocator<SoundMgr>.Instance.bindCpks(TSingleton<CPKMgr>.Instance.getCpkFileNameList(CPK_FILE_TYPE.CARD_VOICE));
 
 			// カード読込完了まで待機
 			while (ServiceLocator<FileLoader>.Instance.isLoading())
@@ -285,10 +285,10 @@ namespace fusion
 
 				if (card_image != null)
 				{
-					card_image.CreateRenderer();
+					card_image.CreateRenderer(null);
 				}
 
-				proto.SphrInfo baseSphr = TSingleton<CardFusionDataPool>.Instance.ign;
+				proto.SphrInfo baseSphr = TSingleton<CardFusionDataPool>.Instance.ResultSphereInfo;
 
 				ui.common.Sphere10_00 sphereIcon = baseCardObject.GetComponent<ui.common.Sphere10_00>();
 
@@ -323,7 +323,7 @@ namespace fusion
 			TSingleton<EffectMgr>.Instance.create3DAsync("ef_Cmn_CompositeBaseCard00", null, 0, ret => { this.baseCardEffectObject = ret; });
 
 			//マットの枚数に応じてエフェクトを複数同時発生させる
-			var mat_num = Mathf.Clamp(TSingleton<CardFusionDataPool>.Instance.igj, 1, MAT_EFFECT_MAX_NUM);
+			var mat_num = Mathf.Clamp(TSingleton<CardFusionDataPool>.Instance.ResultMaterialCount, 1, MAT_EFFECT_MAX_NUM);
 
 			for (int play_idx = 0; play_idx < mat_num; ++play_idx)
 			{
@@ -429,7 +429,7 @@ namespace fusion
 
 		IEnumerator PreLevelUp()
 		{
-			resultGrowthRateLabel.Num = 0;
+			resultGrowthRateLabel.num = 0;
 			cardExpBar.setValue(nowExpGaugeRate/100f);
 
 			yield return StartCoroutine(PlayWaitAnimations(new Animation[] { cardExpBarObject.GetComponent<Animation>() }, new[] { "FusionRe_ExpGage_In_00" }));
@@ -453,7 +453,7 @@ namespace fusion
 				nowExpGrowthRate += expAddValue;
 				nowExpGaugeRate += expAddValue;
 
-                resultGrowthRateLabel.Num = (int)nowExpGrowthRate;
+                resultGrowthRateLabel.num = (int)nowExpGrowthRate;
 				cardExpBar.setValue(nowExpGaugeRate / 100f);
 
 				// Each time the gauge passes 100 a level-up effect fires and 100 is taken off,
@@ -478,7 +478,7 @@ namespace fusion
 			sphere_icon.setDataFromUniqID(m_receive_data.base_sphr.uniqid);
             // The loop can overshoot by up to one frame's step, so the label is set to the exact
             // final rate.
-            resultGrowthRateLabel.Num = (int)this.maxGrowthRate;
+            resultGrowthRateLabel.num = (int)this.maxGrowthRate;
 
 			while (resultLevelUpObject.GetComponent<Animation>().isPlaying)
 			{
@@ -502,7 +502,7 @@ namespace fusion
             bool isEndEffect = false;
 
             var fusionDataPool = TSingleton<CardFusionDataPool>.Instance;
-            m_fusion_result_window.startEffect(fusionDataPool.ign, m_receive_data.base_sphr, m_receive_data.back_uniqids != null, null, () =>
+            m_fusion_result_window.startEffect(fusionDataPool.ResultSphereInfo, m_receive_data.base_sphr, m_receive_data.back_uniqids != null, null, () =>
             {
                 isEndEffect = true;
             });
@@ -600,7 +600,7 @@ namespace fusion
 			}
 
             // SEの除去
-			foreach (string cpkName in TSingleton<CPKMgr>.Instance.getCpkFileNameList(cpkFileType: CPK_FILE_TYPE.CARD_VOICE))
+			foreach (string cpkName in TSingleton<CPKMgr>.Instance.getCpkFileNameList(CPK_FILE_TYPE.CARD_VOICE))
 			{
 				ServiceLocator<SoundMgr>.Instance.unbindCpk(cpkName);
 			}
@@ -618,7 +618,7 @@ namespace fusion
 			var sphrInfo = new[]
 			{
 				this.m_receive_data.base_sphr,
-				fusionDataPool.ign,
+				fusionDataPool.ResultSphereInfo,
 			};
 			var enumerator = battle.SkillParameterCacheRunner.CreateEnumerator( parameter =>
 			{

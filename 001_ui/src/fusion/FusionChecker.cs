@@ -44,7 +44,7 @@ namespace fusion
 				CardCsvData data = TSingleton<CardDataContainer>.Instance.getCardCsvData(card.cardid);
 
 				// Material-type cards can never be the base of a power-up.
-				if (data.mat_type != MATERIAL_TYPE.NONE)
+				if (data.mat_type != CARD_MATERIAL_TYPE.NONE)
 				{
 					return false;
 				}
@@ -245,7 +245,7 @@ namespace fusion
 		public static bool IsUsableEvoMaterial(long material_uniq_id, int mat_card_id)
 		{
 			CardFusionDataPool pool = TSingleton<CardFusionDataPool>.Instance;
-			return IsUsableEvoMaterial(pool.base_uniq_id, material_uniq_id, mat_card_id);
+			return IsUsableEvoMaterial(pool.EvoBaseUniqueID, material_uniq_id, mat_card_id);
 		}
 
 		public static bool IsUsableEvoMaterial(long base_uniq_id, long material_uniq_id, int mat_card_id)
@@ -258,7 +258,7 @@ namespace fusion
 
 			CardFusionDataPool pool = TSingleton<CardFusionDataPool>.Instance;
 
-			if (!pool.is_ready)
+			if (pool.EvoBaseUniqueID == 0)
 			{
 				return false;
 			}
@@ -266,8 +266,8 @@ namespace fusion
 			proto.CardInfo base_card = TSingleton<CardMgr>.Instance.GetCardInfoFromUniqID(base_uniq_id);
 
 			// Uses the pool's current evo step and material slot; base_card is not null-checked.
-			CardEvoCsvData.EvoInfo.MatInfo[] material_infos = CardUtility.GetEvolutionMaterialInfos(base_card.cardid, pool.cur_evo_num);
-			CardEvoCsvData.EvoInfo.MatInfo mat_info = material_infos[pool.cur_mat_idx];
+			CardEvoCsvData.EvoInfo.MatInfo[] material_infos = CardUtility.GetEvolutionMaterialInfos(base_card.cardid, pool.EvoIndex);
+			CardEvoCsvData.EvoInfo.MatInfo mat_info = material_infos[pool.CurrentMaterialSlot];
 
 			return IsUsableEvoMaterial(mat_info, material_uniq_id, mat_card_id);
 		}
@@ -304,16 +304,16 @@ namespace fusion
 		public static bool IsUsableEvoMaterialCardNum(int mat_card_id)
 		{
 			CardFusionDataPool pool = TSingleton<CardFusionDataPool>.Instance;
-			int mat_idx = pool.cur_mat_idx;
+			int mat_idx = pool.CurrentMaterialSlot;
 
 			// The card already placed in the current slot always stays selectable.
-			if (pool.evo_mat_card_id_ary[mat_idx] == mat_card_id)
+			if (pool.EvoMaterialCardIDArray[mat_idx] == mat_card_id)
 			{
 				return true;
 			}
 
-			int excluded_card_num = pool.excluded_card_ids.Count(a => a == mat_card_id);
-			int use_mat_card_id_num = pool.evo_mat_card_id_ary.Count(a => a == mat_card_id);
+			int excluded_card_num = pool.EvoMaterialSelectCardIDArray.Count(a => a == mat_card_id);
+			int use_mat_card_id_num = pool.EvoMaterialCardIDArray.Count(a => a == mat_card_id);
 			int card_num = CardUtility.GetCardNumFromID(mat_card_id);
 
 			if (card_num > use_mat_card_id_num)
@@ -321,7 +321,7 @@ namespace fusion
 				return true;
 			}
 
-			// Otherwise allowed while the owned count covers the excluded copies.
+			// Otherwise allowed while the owned count covers the copies the evolution asks for.
 			return card_num >= excluded_card_num;
 		}
 
@@ -502,7 +502,7 @@ namespace fusion
 			CardFusionDataPool pool = TSingleton<CardFusionDataPool>.Instance;
 			CardMgr cardMgr = TSingleton<CardMgr>.Instance;
 
-			if (pool.base_target == CardFusionDataPool.BASE_TYPE.CARD)
+			if (pool.BaseType == CardFusionDataPool.BASE_TYPE.CARD)
 			{
 				if (CardUtility.GetCardTypeNum(mat_uniq_ids) < 10)
 				{
@@ -572,14 +572,14 @@ namespace fusion
 				//同名最終進化時に最終進化枠に置いているか
 				int future_evo_card_id = CardUtility.GetEvoCardIDFromUniqID(base_uniq_id, evoNum);
 				CardCsvData future_card_csv = TSingleton<CardDataContainer>.Instance.getCardCsvData(future_evo_card_id);
-				proto.DeckInfo[] check_decks = DeckUtility.GetDeckArrayContainUniqueID(cardMgr.deck_data.decks, base_uniq_id);
+				proto.DeckInfo[] check_decks = DeckUtility.GetDeckArrayContainUniqueID(cardMgr.cardshow_data.decks, base_uniq_id);
 				foreach (proto.DeckInfo check_deck in check_decks)
 				{
 					proto.CardInfo[] main_cards = DeckUtility.GetDeckCardInfoArray(check_deck);
 					CardCsvData[] main_card_csvs = TSingleton<CardDataContainer>.Instance.getCardCsvDataArray(main_cards);
 					proto.CardInfo[] support_cards = DeckUtility.GetDeckSupportCardInfoArray(check_deck);
 					CardCsvData[] support_card_csvs = TSingleton<CardDataContainer>.Instance.getCardCsvDataArray(support_cards);
-					proto.SupportCardSlotInfo slot_info = TSingleton<CardMgr>.Instance.deck_data.getSupportCardSlotInfo((ARTHUR_TYPE)check_deck.arthur_type);
+					proto.SupportCardSlotInfo slot_info = TSingleton<CardMgr>.Instance.cardshow_data.getSupportCardSlotInfo((ARTHUR_TYPE)check_deck.arthur_type);
 					sbyte unlock_slot_num = (slot_info != null ? slot_info.unlock_slot_num : (sbyte)0);
 
 					for (int card_idx = 0; card_idx < main_cards.Length; ++card_idx)
@@ -617,7 +617,7 @@ namespace fusion
 					}
 				}
 			}
-			else if (pool.base_target == CardFusionDataPool.BASE_TYPE.SPHERE)
+			else if (pool.BaseType == CardFusionDataPool.BASE_TYPE.SPHERE)
 			{
 				// Only the first material slot is checked, either when it is named directly or
 				// when a single material is given.

@@ -103,7 +103,7 @@ public class Menu_ExploreItem : Menu_Item {
 		else {
 			// With AP above zero exploring starts; with zero AP the item window opens so AP can be
 			// healed.
-			if( 0 < GameMgr.instance.profile_data.ap ) {
+			if( 0 < GameMgr.instance.User.ap ) {
 				// 探索中ならデッキが書き変わっていないか確認する
 				if(Deck.instance != null) {
 					// With a deck loaded, the start is sent only when the callback reports that
@@ -173,7 +173,7 @@ public class Menu_ExploreItem : Menu_Item {
 		}
 		else {
 			// 探索入口からプロフィールボタンを要求された時自分のプロフィールを開くようにする
-			if (TSingleton<scene.SimpleSceneMgr>.instance.nextID != 23){
+			if (TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != 23){
 				TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 23 );
 				onClickPlaySE();
 			}
@@ -181,7 +181,7 @@ public class Menu_ExploreItem : Menu_Item {
 				// 自分のプロフィールを開く
 				if (profile.Profile.instance != null) {
 					profile.Profile.instance.Close();
-					profile.Profile.instance.Open( profile.Profile.USER.Player, GameMgr.instance.profile_data.userid );
+					profile.Profile.instance.Open( profile.Profile.USER.Player, GameMgr.instance.User.userid );
 				}
 				else {
 					TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 23 );

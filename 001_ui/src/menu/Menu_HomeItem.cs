@@ -303,10 +303,10 @@ public class Menu_HomeItem : Menu_Item
 	{
 		// Banners are only listed on the main menu scene; anywhere else the list is emptied with a
 		// count of zero.
-		SCENE_ID nowSceneID = SimpleSceneMgr.GetIns().getNowSceneID();
-		if (SCENE_ID.SCENE_MAIN_MENU == nowSceneID)
+		SCENE_ID nowSceneID = (SCENE_ID)SimpleSceneMgr.GetIns().nowSceneID;
+		if (SCENE_ID.SCENE_HOME == nowSceneID)
 		{
-			m_banner_list.SetList(BannerCache.KIND.HOME);
+			m_banner_list.SetList(BannerCache.KIND.HOME, 0);
 			m_banner_list.SetItemCount();
 		}
 		else
@@ -343,7 +343,7 @@ public class Menu_HomeItem : Menu_Item
 
 	protected override void OpenMenu()
 	{
-		if (UI_InOut.ANIMATION.None != m_sub_menu[0].curState)
+		if (UI_InOut.ANIMATION.None != m_sub_menu[0].animation_state)
 		{
 			m_sub_menu[0].ChangeInOut(UI_InOut.ANIMATION.In);
 		}
@@ -361,7 +361,7 @@ public class Menu_HomeItem : Menu_Item
 
 	protected override void CloseMenu()
 	{
-		if (null != m_sub_menu[0] && UI_InOut.ANIMATION.None == m_sub_menu[0].curState)
+		if (null != m_sub_menu[0] && UI_InOut.ANIMATION.None == m_sub_menu[0].animation_state)
 		{
 			m_sub_menu[0].ChangeInOut(UI_InOut.ANIMATION.Out);
 		}
@@ -378,14 +378,14 @@ public class Menu_HomeItem : Menu_Item
 
 	protected override void onClickMain()
 	{
-		if (!m_mgr.isMainMenuShowInput())
+		if (!m_mgr.enable_input)
 		{
 			return;
 		}
 		// Outside the main menu this button returns to it instead of toggling the sub menu.
-		if (SimpleSceneMgr.GetIns().getNowSceneID() != SCENE_ID.SCENE_MAIN_MENU)
+		if ((SCENE_ID)SimpleSceneMgr.GetIns().nowSceneID != SCENE_ID.SCENE_HOME)
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_MAIN_MENU, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_HOME, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			SetMainMenuTex(true);
 			onClickPlaySE();
 		}
@@ -397,7 +397,7 @@ public class Menu_HomeItem : Menu_Item
 
 	private void onClickNotice()
 	{
-		if (m_mgr.isMainMenuShowInput() && !isPlaying())
+		if (m_mgr.enable_input && !isPlaying())
 		{
 			WebMgr.GetIns().openWebInfo(false, false);
 		}
@@ -405,7 +405,7 @@ public class Menu_HomeItem : Menu_Item
 
 	private void onClickOption()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -435,7 +435,7 @@ public class Menu_HomeItem : Menu_Item
 
 	private void onClickStory()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -457,7 +457,7 @@ public class Menu_HomeItem : Menu_Item
 
 	private void onClickMission()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -469,14 +469,14 @@ public class Menu_HomeItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_MISSION, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_MISSION, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}
 
 	private void onClickPresent()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -488,14 +488,14 @@ public class Menu_HomeItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_PRESENT, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_PRESENT, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}
 
 	private void onClickQuest()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -525,7 +525,7 @@ public class Menu_HomeItem : Menu_Item
 			DialogMgr.GetIns().openErrorDialogDefault(StrTable.format(StrTable.MAIN_ID.PVP, 20, 5, GameMgr.GetIns().NotificationInfo.pvp_reset.remainingTime().Minute.ToString()), DialogMgr.ERROR_DIALOG_CB.CLOSE);
 			return;
 		}
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -544,7 +544,7 @@ public class Menu_HomeItem : Menu_Item
 			}
 			else
 			{
-				SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_PVP_LIST, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+				SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_PVP_START_NPC, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			}
 			onClickPlaySE();
 		}
@@ -552,7 +552,7 @@ public class Menu_HomeItem : Menu_Item
 
 	private void onClickTower()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -564,14 +564,14 @@ public class Menu_HomeItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_TOWER, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_TOWER_QUEST_ENTRY, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}
 
 	private void OpenMainStory()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -583,7 +583,7 @@ public class Menu_HomeItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_STORY_MAIN, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_STORY_SELECT, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}
@@ -598,7 +598,7 @@ public class Menu_HomeItem : Menu_Item
 
 	private void onClickSubStory()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -610,14 +610,14 @@ public class Menu_HomeItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_STORY_SUB, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_SUBSTORY_SELECT, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}
 
 	private void onClickCardCl()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -629,14 +629,14 @@ public class Menu_HomeItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_CARD_CL, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_CARDCL, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}
 
 	private void onClikStoryMenu()
 	{
-		if (m_mgr.isMainMenuShowInput() && !isPlaying())
+		if (m_mgr.enable_input && !isPlaying())
 		{
 			if (m_pop_lock.IsShowSub(2))
 			{
@@ -646,7 +646,7 @@ public class Menu_HomeItem : Menu_Item
 			}
 			else
 			{
-				SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_STORY_EVENT, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+				SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_EVENT_PAGE, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 				onClickPlaySE();
 			}
 		}

@@ -64,7 +64,7 @@ public class Menu_KnightItem : Menu_Item
 
 	protected override void onClickMain()
 	{
-		if (!m_mgr.isMainMenuShowInput())
+		if (!m_mgr.enable_input)
 		{
 			return;
 		}
@@ -84,7 +84,7 @@ public class Menu_KnightItem : Menu_Item
 
 	private void onClickDeck()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -100,7 +100,7 @@ public class Menu_KnightItem : Menu_Item
 			// plays.
 			if (!SimpleSceneMgr.GetIns().isNowSceneID(SCENE_ID.SCENE_DECK))
 			{
-				SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_DECK, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+				SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_DECK, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			}
 			onClickPlaySE();
 		}
@@ -108,7 +108,7 @@ public class Menu_KnightItem : Menu_Item
 
 	private void onClickExp()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -120,14 +120,14 @@ public class Menu_KnightItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_ENHANCE, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_CARDEXPFUSION, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}
 
 	private void onClickSell()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -139,14 +139,14 @@ public class Menu_KnightItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_SELECL, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_CARDSELL, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}
 
 	private void onClickEvo()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -158,7 +158,7 @@ public class Menu_KnightItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_EVOLUTION, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_CARDEVOFUSION, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}

@@ -193,7 +193,7 @@ namespace menu
 		/// out of range. Until the main icon has loaded, the request is only recorded;
 		/// CreateMainPopIcon replays it.
 		/// </summary>
-		public void Show(int index, int batch)
+		public void Show(int index, int batch = 0)
 		{
 			int sub_idx = index;
 			int batch_num = batch;

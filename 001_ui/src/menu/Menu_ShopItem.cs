@@ -50,7 +50,7 @@ public class Menu_ShopItem : Menu_Item
 			if (1 == _data.is_trade_shop_new)
 			{
 				m_pop_new.Show(0);
-				if (GameMgr.GetIns().isGameTip())
+				if (GameMgr.GetIns().IsBonusOrPresentPeriod)
 				{
 					m_pop_new.HideMain();
 				}
@@ -91,7 +91,7 @@ public class Menu_ShopItem : Menu_Item
 		HomeNotificationInfo homeNotificationInfo = GameMgr.GetIns().NotificationInfo;
 		if (0 != (homeNotificationInfo.unlock_feature_flag & 33554432))
 		{
-			if (GameMgr.GetIns().isGameTip())
+			if (GameMgr.GetIns().IsBonusOrPresentPeriod)
 			{
 				m_pop_bonus.Show(0);
 				m_pop_new.HideMain();
@@ -109,7 +109,7 @@ public class Menu_ShopItem : Menu_Item
 
 	protected override void onClickMain()
 	{
-		if (!m_mgr.isMainMenuShowInput())
+		if (!m_mgr.enable_input)
 		{
 			return;
 		}
@@ -127,7 +127,7 @@ public class Menu_ShopItem : Menu_Item
 
 	private void onClickCrystalShop()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -145,7 +145,7 @@ public class Menu_ShopItem : Menu_Item
 
 	private void onClickItemShop()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -155,14 +155,14 @@ public class Menu_ShopItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_TRADE_SHOP, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_CARD_EXCHANGE, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}
 
 	private void onClickItemInventory()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -174,14 +174,14 @@ public class Menu_ShopItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_ITEM_INVENTORY, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_ITEMINVENTORY, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}
 
 	private void onClickCardExchange()
 	{
-		if (!m_mgr.isMainMenuShowInput() || isPlaying())
+		if (!m_mgr.enable_input || isPlaying())
 		{
 			return;
 		}
@@ -191,7 +191,7 @@ public class Menu_ShopItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_CARD_EXCHANGE, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null, auto_async: true);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_CARD_EXCHANGE, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}

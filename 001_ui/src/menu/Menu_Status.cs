@@ -175,11 +175,11 @@ namespace menu
 
 			// The bar is shown before initializing; the second check skips setValue if
 			// initialization did not take.
-			if(!m_exp_bar.isInitialized) { 
+			if(!m_exp_bar.initialized) { 
 				m_exp_bar.initialize();
 			}
 
-			if(m_exp_bar.isInitialized)
+			if(m_exp_bar.initialized)
 			{
 				// A zero span gives 0 instead of dividing by zero; for example 30 of 120 sets the
 				// bar to 0.25.
@@ -195,8 +195,8 @@ namespace menu
 		{
 			//ユーザー情報取得
 			APTimer _ap_timer = ServiceLocator<APTimer>.instance;
-			SetAP(_ap_timer.now_val,_ap_timer.max_val);
-			SetAPTime(_ap_timer.minute,_ap_timer.second);
+			SetAP(_ap_timer.now,_ap_timer.max);
+			SetAPTime(_ap_timer.min,_ap_timer.sec);
 		}
 
 		/// <summary>
@@ -226,7 +226,7 @@ namespace menu
 			m_ap_time_label.text = string.Format("{0:D}:{1:D2}", m_val1,m_val2);
 			APTimer _ap_timer = ServiceLocator<APTimer>.instance;
 			// The countdown is hidden only when AP equals the maximum exactly.
-			m_ap_time_label.enabled = (_ap_timer.now_val == _ap_timer.max_val) ? false : true;
+			m_ap_time_label.enabled = (_ap_timer.now == _ap_timer.max) ? false : true;
 		}
 
 		/// <summary>
@@ -236,8 +236,8 @@ namespace menu
 		{
 			//ユーザー情報取得
 			BPTimer _bp_timer = ServiceLocator<BPTimer>.instance;
-			SetBP(_bp_timer.now_val,_bp_timer.max_val);
-			SetBPTime(_bp_timer.minute,_bp_timer.second);
+			SetBP(_bp_timer.now,_bp_timer.max);
+			SetBPTime(_bp_timer.min,_bp_timer.sec);
 		}
 		/// <summary>
 		/// BP設定(ステータスに合わせて色を変更する)
@@ -257,11 +257,11 @@ namespace menu
 
 			m_bp_bar.gameObject.SetActive(true);
 
-			if(!m_bp_bar.isInitialized) {
+			if(!m_bp_bar.initialized) {
 				m_bp_bar.initialize();
 			}
 
-			if(m_bp_bar.isInitialized)
+			if(m_bp_bar.initialized)
 			{
 				float _val_per = (0 < _max) ? ((float)_val/(float)_max) : 0;
 				// Caps the fill at 1 so over-cap BP still shows a full bar; a zero maximum gives
@@ -284,7 +284,7 @@ namespace menu
 			m_bp_time_label.text = string.Format("{0:D}:{1:D2}", h_val,m_val);
 			BPTimer _bp_timer = ServiceLocator<BPTimer>.instance;
 			// Hidden whenever BP is at or above the maximum, which also covers the over-cap case.
-			m_bp_time_label.enabled = _bp_timer.now_val < _bp_timer.max_val;
+			m_bp_time_label.enabled = _bp_timer.now < _bp_timer.max;
 		}
 
 		/// <summary>
@@ -306,7 +306,7 @@ namespace menu
 		/// </summary>
 		private void OnPressPopupOpen () {
 			// Ignores repeated presses while the popup is already open.
-			if (!m_info_popup.inout.isDoneOpen) {
+			if (!m_info_popup.inout.isOpened) {
 				m_info_popup.inout.Open();
 			}
 		}

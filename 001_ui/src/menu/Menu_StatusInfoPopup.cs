@@ -47,7 +47,7 @@ namespace menu
 
 			// Runs only while open: any frame with no input closes the popup, so it stays up only
 			// while held.
-			if (m_popup.isDoneOpen ) {
+			if (m_popup.isOpened ) {
 				InputMgr input_mgr = TSingleton<InputMgr>.instance;
 
 				if( input_mgr.isNotInput() ){
@@ -90,7 +90,7 @@ namespace menu
 			SetBP();
 
 
-			if(!m_popup.isDoneOpen) {
+			if(!m_popup.isOpened) {
 				m_popup.Hide();
 			}
 		}
@@ -101,7 +101,7 @@ namespace menu
 			//AP更新
 			SetAP();
 			
-			if(!m_popup.isDoneOpen) {
+			if(!m_popup.isOpened) {
 				m_popup.Hide();
 			}
 		}
@@ -112,7 +112,7 @@ namespace menu
 			//時計更新
 			SetBP();
 			
-			if(!m_popup.isDoneOpen) {
+			if(!m_popup.isOpened) {
 				m_popup.Hide();
 			}
 		}
@@ -125,16 +125,16 @@ namespace menu
 			if(_ap_timer != null){
 				// AP at exactly the maximum shows the full text; otherwise it shows the next
 				// recovery time as month, day, hour, minute and second.
-				if(_ap_timer.now_val == _ap_timer.max_val) {
+				if(_ap_timer.now == _ap_timer.max) {
 					m_ap_label.text = StrTable.convTag( StrTable.getString(StrTable.MAIN_ID.MENU ,100 , 10));
 				} else {
 					m_ap_label.text = StrTable.convTag( string.Format(
 											StrTable.getString(StrTable.MAIN_ID.MENU ,100 , 11),
-											_ap_timer.next.Month,
-											_ap_timer.next.Day,
-											_ap_timer.next.Hour,
-											_ap_timer.next.Minute,
-											_ap_timer.next.Second));
+											_ap_timer.next_time.Month,
+											_ap_timer.next_time.Day,
+											_ap_timer.next_time.Hour,
+											_ap_timer.next_time.Minute,
+											_ap_timer.next_time.Second));
 				}
 			}
 		}
@@ -146,14 +146,14 @@ namespace menu
 			if(_bp_timer != null){
 				// The reverse test of SetAP: BP at or above the maximum counts as full, matching
 				// the bar and timer label.
-				if(_bp_timer.now_val < _bp_timer.max_val) {
+				if(_bp_timer.now < _bp_timer.max) {
 					m_bp_label.text = StrTable.convTag( string.Format(
 											StrTable.getString(StrTable.MAIN_ID.MENU ,100 , 11),
-											_bp_timer.next.Month,
-											_bp_timer.next.Day,
-											_bp_timer.next.Hour,
-											_bp_timer.next.Minute,
-											_bp_timer.next.Second));
+											_bp_timer.next_time.Month,
+											_bp_timer.next_time.Day,
+											_bp_timer.next_time.Hour,
+											_bp_timer.next_time.Minute,
+											_bp_timer.next_time.Second));
 				} else {
 					m_bp_label.text = StrTable.convTag( StrTable.getString(StrTable.MAIN_ID.MENU ,100 , 10));
 				}

@@ -219,9 +219,9 @@ namespace menu
 			case scene.SCENE_ID.SCENE_DECK:
 				Deck deck = FindObjectOfType<Deck>();
 				title = Title.Deck;
-				// A new deck closes the banner instead of opening it. FindObjectOfType must find a
+				// While the deck inventory is open the banner is closed instead of opened. FindObjectOfType must find a
 				// Deck in the scene or this line throws.
-				if(deck.m_is_new){
+				if(deck.IsOpenInventory){
 					isOpen = false;
 					Close();
 				}else{

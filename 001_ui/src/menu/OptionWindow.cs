@@ -289,7 +289,7 @@ namespace menu {
 			GameMgr game_mgr = TSingleton<GameMgr>.instance;
 			// Rule: the navi save value must have at least one bit set, because element 0 is read
 			// below without a length check.
-			this.unlockNaviIDArray = CreateUnlockNaviIDArray(game_mgr.NaviSaveValue);
+			this.unlockNaviIDArray = CreateUnlockNaviIDArray(game_mgr.NaviUnlockFlag);
 			this.selectedNaviIndex = System.Array.FindIndex(this.unlockNaviIDArray, (id) => id == game_mgr.User.navi_type);
 			// If the player's current navi is not unlocked, the first unlocked one is shown
 			// instead.
@@ -336,10 +336,10 @@ namespace menu {
 			// colour-change state follows that.
 			lowGrp.soundsDLBtn.isEnabled = ServiceLocator<SoundMgr>.instance.isUpdateSoundCpk();
 			if (lowGrp.soundsDLBtn.isEnabled) {
-				lowGrp.soundsDLBtnChange.changeWhen = ui.common.WidgetState.Enabled;
+				lowGrp.soundsDLBtnChange.state_ = ui.common.WidgetState.Enabled;
 			}
 			else {
-				lowGrp.soundsDLBtnChange.changeWhen = ui.common.WidgetState.Disabled;
+				lowGrp.soundsDLBtnChange.state_ = ui.common.WidgetState.Disabled;
 			}
 
 			float size = TSingleton<CPKMgr>.instance.getDownloadFilesSize(ServiceLocator<SoundMgr>.instance.getDownloadCandidateNameList(SoundMgr.DOWNLOAD_SOUND_MODE.ALL));
@@ -389,19 +389,19 @@ namespace menu {
 		/// instead.
 		/// </summary>
 		protected override bool NotifyBack() {
-			if (this.naviSelectWindow.m_isOpen) {
+			if (this.naviSelectWindow.IsOpened) {
 				return false;
 			}
 
-			if (this.soundDownloadConfirmWindow.m_isOpen) {
+			if (this.soundDownloadConfirmWindow.IsOpened) {
 				return false;
 			}
 
-			if (this.naviChangeErrorWindow.m_isOpen) {
+			if (this.naviChangeErrorWindow.IsOpened) {
 				return false;
 			}
 
-			if (this.bridgeOpenConfirmWindow.m_isOpen) {
+			if (this.bridgeOpenConfirmWindow.IsOpened) {
 				return false;
 			}
 
@@ -664,10 +664,10 @@ namespace menu {
 				UnityEngine.Application.platform == RuntimePlatform.OSXPlayer ||
 				UnityEngine.Application.platform == RuntimePlatform.WindowsEditor
 			) {
-				TSingleton<WebMgr>.instance.openWeb(Global.imw, false);
+				TSingleton<WebMgr>.instance.openWeb(TSingleton<SettingsMgr>.instance.bridgeRegisterUrl, false);
 				this.bridgeOpenConfirmWindow.Close();
 			} else if(UnityEngine.Application.platform == RuntimePlatform.WebGLPlayer) {
-				UnityEngine.Application.ExternalEval(string.Format("window.open('{0}','_blank')", Global.imw));
+				UnityEngine.Application.ExternalEval(string.Format("window.open('{0}','_blank')", TSingleton<SettingsMgr>.instance.bridgeRegisterUrl));
 				this.bridgeOpenConfirmWindow.Close();
 			} else {
 				Dbg.LogWarning("WebMgr::initialize: error! un support platform");

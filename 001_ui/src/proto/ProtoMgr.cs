@@ -202,6 +202,20 @@ namespace proto_cl
 			return 0;
 		}
 
+		protected override int onSphrLock(SphrLockReceiveData d)
+		{
+			var h = global::SphrInfoScene.instance;
+			if (h != null) h.onSphrLock(d, m_common);
+			return 0;
+		}
+
+		protected override int onSphrUnlock(SphrUnlockReceiveData d)
+		{
+			var h = global::SphrInfoScene.instance;
+			if (h != null) h.onSphrUnlock(d, m_common);
+			return 0;
+		}
+
 		protected override int onCardCategoryGet(CardCategoryGetReceiveData d)
 		{
 			var h = global::CardMgr.instance;

@@ -286,14 +286,14 @@ public class StageSl : TSceneBaseBehaviourSingleton<StageSl>
             this.OnCreateIcon = true;
             m_icon_graph = stage.StageIconGraphBuilder.buildGraph( stage_info );
             ui.common.StageIcon last_icon = null;
-            int icon_graph_num = m_icon_graph.NodeList.Count;
+            int icon_graph_num = m_icon_graph.node_list.Count;
             // The wall goes up only when there is at least one node. With an empty graph no icon
             // callback ever fires, so OnCreateIcon stays true and route drawing never starts.
             if(0 < icon_graph_num){
                 // グラフの構成物が1つでもあれば壁を生成
                 ScreenEffectMgr.Inst.wall();
             }
-            foreach ( stage.StageIconGraph.Node n in m_icon_graph.NodeList )
+            foreach ( stage.StageIconGraph.Node n in m_icon_graph.node_list )
             {
                 stage.StageIconGraph.Node stage_node = n;
                 UIMgr.create2DAsync( "Stage/StageIcon"
@@ -457,7 +457,7 @@ public class StageSl : TSceneBaseBehaviourSingleton<StageSl>
         if ( index < 0 ) { return; }
         StageMgr.Stage select_stage = mgr.stage_list[ index ];
         //- 挑戦中でない場合は何も処理しない
-        if ( select_stage.IsChallenge == false ) { return; }
+        if ( select_stage.enable == false ) { return; }
 
         //- サウンド
         Sound.onShotSE( Sound.SE_ID.BUTTON_DECIDE00 );
@@ -537,7 +537,7 @@ public class StageSl : TSceneBaseBehaviourSingleton<StageSl>
             int notification_clears = 0;
             proto.StageQuestShowReceiveData data = StageMgr.Inst.data;
 
-            foreach( stage.StageIconGraph.Node node in m_icon_graph.NodeList )
+            foreach( stage.StageIconGraph.Node node in m_icon_graph.node_list )
             {
                 //クリア通知対象ステージは通路を描画しない
                 if (data.new_clear_stage != null && System.Linq.Enumerable.Contains(data.new_clear_stage, node.info.stageid))
@@ -662,7 +662,7 @@ public class StageSl : TSceneBaseBehaviourSingleton<StageSl>
                 if ( scr != null )
                 {
                     ScreenEffectMgr.Inst.wall();
-                    while ( NPCEventMgr.Inst.State == NPCEventMgr.STATE.INIT )
+                    while ( NPCEventMgr.Inst.state == NPCEventMgr.STATE.INIT )
                     {
                         yield return 1;
                     }

@@ -73,7 +73,7 @@ namespace ui
 							// Placed at the height of this panel's parent, so each member's window
 							// lines up with its own row.
 							m_mute_window.transform.localPosition = new Vector3( 310, transform.parent.localPosition.y, -300.0f );
-							m_mute_window.mp = this;
+							m_mute_window.owner = this;
 						}, this );
 					}
 				}
@@ -303,8 +303,8 @@ namespace ui
 											// match is hidden.
 											for(int j=0; j<m_selectcards.Length; ++j) {
 												ArthurSelectCard selectcard = m_selectcards[ j ];
-												if( selectcard.m_card_type == hand_slot.hand.card_type
-												&&  selectcard.m_sphr_slot == hand_slot.hand.sphr_slot ) {
+												if( selectcard.card_type == hand_slot.hand.card_type
+												&&  selectcard.sphr_slot == hand_slot.hand.sphr_slot ) {
 													selectcard.gameObject.SetActive( false );
 													break;
 												}
@@ -394,7 +394,7 @@ namespace ui
 
 			public void notifySelectCardClick()
 			{
-				if(TMonoBehaviourSingleton<ArthurPanelSet>.instance.m_enable != ArthurPanelSet.DISPLAY.NORMAL) return;
+				if(TMonoBehaviourSingleton<ArthurPanelSet>.instance.display != ArthurPanelSet.DISPLAY.NORMAL) return;
 
 				openSelectCards( !m_is_cardopen, false );
 			}
@@ -466,10 +466,10 @@ namespace ui
 			{
 				float time = 0.0f;
 				for(int i=0; i<Const.BATTLE5_USER_MAX; ++i) {
-					ArthurPanelBase panel = TMonoBehaviourSingleton<ArthurPanelSet>.instance.m_mp[ i ];
+					ArthurPanelBase panel = TMonoBehaviourSingleton<ArthurPanelSet>.instance.arthurpanels[ i ];
 					if(panel.getPanelType() != PANEL_TYPE.MEMBER)continue;
-					if(panel.m_member_type == m_member_type)continue;
-					global::battle.MemberData member_data = TSingleton<BattleParamMgr>.instance.getMemberData( panel.m_member_type );
+					if(panel.memberType == m_member_type)continue;
+					global::battle.MemberData member_data = TSingleton<BattleParamMgr>.instance.getMemberData( panel.memberType );
 					if(member_data == null)continue;
 					if(member_data.is_gameover)continue;
 					if(member_data.arthur.hands_data.is_selected)continue;
@@ -514,7 +514,7 @@ namespace ui
 				}
 
 				// Outside the NORMAL display, the marker is always hidden.
-				if(TMonoBehaviourSingleton<ArthurPanelSet>.instance.m_enable != ArthurPanelSet.DISPLAY.NORMAL) {
+				if(TMonoBehaviourSingleton<ArthurPanelSet>.instance.display != ArthurPanelSet.DISPLAY.NORMAL) {
 					is_enable = false;
 				}
 

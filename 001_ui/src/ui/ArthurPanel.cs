@@ -100,7 +100,7 @@ namespace ui
 									if(TMonoBehaviourSingleton<HandSlotSet>.instance != null) {
 										// Entering HOLD cancels pending hand slot picks before the
 										// slots slide out.
-										TMonoBehaviourSingleton<HandSlotSet>.instance.cancelHandSlots();
+										TMonoBehaviourSingleton<HandSlotSet>.instance.cancelHandSlots(false);
 										TMonoBehaviourSingleton<HandSlotSet>.instance.setMode( HandSlotSet.MODE.OUT );
 									}
 									break;
@@ -167,7 +167,7 @@ namespace ui
 							selectcard.notifyInputStart();
 						}
 
-						ArthurPanelSet.DISPLAY display = TMonoBehaviourSingleton<ArthurPanelSet>.instance.m_enable;
+						ArthurPanelSet.DISPLAY display = TMonoBehaviourSingleton<ArthurPanelSet>.instance.display;
 
 						switch(display) {
 							case ArthurPanelSet.DISPLAY.NORMAL: {
@@ -175,7 +175,7 @@ namespace ui
 								// a sphere set; this is skipped in buddy mode.
 								if(!TMonoBehaviourSingleton<SphereBtn>.instance.m_is_buddy) {
 									bool is_select = battle_member_data.arthur.deck_data.isSetSphr();
-									if(TMonoBehaviourSingleton<SphereBtn>.instance.m_is_enable) {
+									if(TMonoBehaviourSingleton<SphereBtn>.instance.IsIn) {
 										if(!is_select) {
 											TMonoBehaviourSingleton<SphereBtn>.instance.inout( false, true );
 										}
@@ -262,7 +262,7 @@ namespace ui
 				base.SetBuddy();
 				// The look after transformation is passed to every in-battle UI singleton; any
 				// that are missing are skipped.
-				bool is_after_config = (m_buddy_group.m_type == ArthurPanelBuddyGroup.Type.AfterTransformation);
+				bool is_after_config = (m_buddy_group.type == ArthurPanelBuddyGroup.Type.AfterTransformation);
 
 				if( Chat.Instance != null ) {
 					Chat.Instance.SetBuddy( is_after_config );

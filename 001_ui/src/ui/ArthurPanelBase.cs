@@ -179,7 +179,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 	
 	public bool isAlive
 	{
-		get { return (m_hp_bar.current_value > 0 && true); }
+		get { return (m_hp_bar.val > 0 && true); }
 	}
 	
 	public bool isCardPlayed
@@ -1092,7 +1092,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 				// object to show it again.
 				select_card.icon.gameObject.SetActive(false);
 				s.setValue(DIRECT_PLAYER_PANEL_VALUE_NAME, new ScriptorVariableGameObject(GameObject, false));
-				s.setValue(DIRECT_PLAYER_FACE_VALUE_NAME, new ScriptorVariableImage(m_arthur_img.Image.gameObject, false));
+				s.setValue(DIRECT_PLAYER_FACE_VALUE_NAME, new ScriptorVariableImage(m_arthur_img.image.gameObject, false));
 				s.setValue(DIRECT_CARD_ICON_VALUE_NAME, new ScriptorVariableGameObject(select_card.icon.gameObject, false));
 				s.setValue(DIRECT_IS_SELF_VALUE_NAME, new ScriptorVariableInt(getPanelType() == PANEL_TYPE.SELF ? 1 : 0));
 				// A chain count is passed as one more than stored, so 2 becomes 3. Zero or below
@@ -1245,8 +1245,8 @@ public class ArthurPanelBase : ui.common.GroupClone
 		scriptor.setValue(DIRECT_IS_SELF_VALUE_NAME, new ScriptorVariableInt(getPanelType() == PANEL_TYPE.SELF ? 1 : 0));
 		scriptor.setValue(DIRECT_LINK_NUM_VALUE_NAME, new ScriptorVariableGameObject(m_link_num_obj, false));
 		scriptor.setValue(DIRECT_PLAYER_PANEL_VALUE_NAME, new ScriptorVariableGameObject(GameObject, false));
-		scriptor.setValue(DIRECT_PLAYER_FACE_VALUE_NAME, new ScriptorVariableImage(m_arthur_img.Image != null ? m_arthur_img.Image.gameObject : null, false));
-		scriptor.setValue(DIRECT_ARTHUR_TYPE_NAME, new ScriptorVariableInt(m_arthur_img.arthur_type));
+		scriptor.setValue(DIRECT_PLAYER_FACE_VALUE_NAME, new ScriptorVariableImage(m_arthur_img.image != null ? m_arthur_img.image.gameObject : null, false));
+		scriptor.setValue(DIRECT_ARTHUR_TYPE_NAME, new ScriptorVariableInt(m_arthur_img.type));
 		scriptor.setValue(DIRECT_COSTUME_ID_NAME, new ScriptorVariableInt(m_arthur_img.costume_id));
 		// Voice is on in PvP. Outside PvP it follows the direction flag, which counts as on when
 		// there is no manager.
@@ -1271,7 +1271,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 			s.setValue(DIRECT_DAMAGE_TYPE_VALUE_NAME, new ScriptorVariableInt((int)damage_type));
 			
 			// 同じユーザのダメージボイスは一度だけ再生する
-			if (TSingleton<global::battle.BattleMgr>.Instance != null && TSingleton<global::battle.BattleMgr>.Instance.isOnline) {
+			if (TSingleton<global::battle.BattleMgr>.Instance != null && global::battle.BattleDefs.isOnlineBattle()) {
 				int		user_index = global::battle.BattleDefs.getUserMemberTypeIndex(memberType);
 				// The index comes from the member type, so this member must be a user type or the
 				// index may fall outside the array.
@@ -1975,10 +1975,10 @@ public class ArthurPanelBase : ui.common.GroupClone
 			// The face thresholds are: above 0.5 is BATTLE01, above 0.25 up to 0.5 is BATTLE02,
 			// and 0.25 or below is BATTLE03 with the warning colour. For example, 300 of 1200 HP
 			// is exactly 0.25 and gives BATTLE03.
-			if (m_hp_bar.rate > 0.5f) {
+			if (m_hp_bar.per > 0.5f) {
 				m_arthur_img.setFace(ArthurImage.FACE.BATTLE01);
 				m_face_color_anim_name	= FACE_COLOR00_ANIM_NAME;
-			} else if (0.5f >= m_hp_bar.rate && m_hp_bar.rate > 0.25f) {
+			} else if (0.5f >= m_hp_bar.per && m_hp_bar.per > 0.25f) {
 				m_arthur_img.setFace(ArthurImage.FACE.BATTLE02);
 				m_face_color_anim_name	= FACE_COLOR00_ANIM_NAME;
 			} else {
@@ -2147,7 +2147,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 		case BattlesvMgr.PLAY_MODE.TEAMRACE:
 			// Team race decides the host by team position; other modes check the member type
 			// alone.
-			result = svmgr.IsRaceHostMember(member_type, TSingleton<TeamRaceMgr>.Instance.teamPosition);
+			result = svmgr.IsRaceHostMember(member_type, TSingleton<TeamRaceMgr>.Instance.RoomId);
 			break;
 		default:
 			result = svmgr.IsHostMember(member_type);

@@ -28,7 +28,7 @@ namespace ui
 			{
 				// Subscription depends on mode and the galbelia setting at Start; OnDestroy must
 				// see the same values or the handler is left registered on the singleton.
-				if( buyCrystalWindow.mode == CmnBuyCrystalWindow.Mode.DEVICE )
+				if( buyCrystalWindow.currentMode == CmnBuyCrystalWindow.Mode.DEVICE )
 				{
 #if UNITY_ANDROID
 					if( TSingleton<SettingsMgr>.instance.settings.galbelia )
@@ -46,7 +46,7 @@ namespace ui
 			// 破棄時処理
 			protected override void OnDestroy()
 			{
-				if( buyCrystalWindow.mode == CmnBuyCrystalWindow.Mode.DEVICE )
+				if( buyCrystalWindow.currentMode == CmnBuyCrystalWindow.Mode.DEVICE )
 				{
 #if UNITY_ANDROID
 					if( TSingleton<SettingsMgr>.instance.settings.galbelia )
@@ -67,7 +67,7 @@ namespace ui
 			{
 				//-------------------
 				// データ取得
-				var buyData = buyCrystalWindow.GetTestCrystalInfo( _index );
+				var buyData = buyCrystalWindow.GetTestCrystalInfo( itemIndex );
 				// Returning false tells the list this slot has no data to show.
 				if( buyData == null )
 				{
@@ -78,7 +78,7 @@ namespace ui
 				// 表示更新
 				GameMgr gm = TSingleton<GameMgr>.instance;
 
-				if( buyCrystalWindow.mode == CmnBuyCrystalWindow.Mode.DEVICE )
+				if( buyCrystalWindow.currentMode == CmnBuyCrystalWindow.Mode.DEVICE )
 				{
 					// 名前
 					nameLabel.text = buyData.name;
@@ -87,7 +87,7 @@ namespace ui
 					// 数量
 					numLabel.text = string.Format(StrTable.getString(StrTable.MAIN_ID.SHOP, 1, 0), buyData.productNum, buyData.freeProductNum);
 					// ボーナスコメント
-					if( gm.isBonusEnable )
+					if( gm.IsBonusPeriod )
 					{
 						bonusCommentObject.SetActive( true );
 						bonusCommentLabel.text = StrTable.format(StrTable.MAIN_ID.SHOP, 80, 12, buyData.freeBonusProductNum);
@@ -104,13 +104,13 @@ namespace ui
 				else
 				{
 					// 名前
-					nameLabel.text = buyData.tag.ToString();
+					nameLabel.text = buyData.name;
 					// 金額
 					priceNumLabel.text = buyData.price.ToString();
 					// 数量
 					numLabel.text = string.Format(StrTable.getString(StrTable.MAIN_ID.SHOP, 1, 0), buyData.productNum, buyData.freeProductNum);
 					// ボーナスコメント
-					if( gm.isBonusEnable )
+					if( gm.IsBonusPeriod )
 					{
 						bonusCommentObject.SetActive( true );
 						bonusCommentLabel.text = StrTable.format(StrTable.MAIN_ID.SHOP, 80, 12, buyData.freeBonusProductNum);
@@ -128,7 +128,7 @@ namespace ui
 			{
 				// Only the index is sent; the parent window resolves the pack itself, and a
 				// missing receiver is ignored.
-				buyCrystalWindow.SendMessage( "OnBuyButton", _index, SendMessageOptions.DontRequireReceiver );
+				buyCrystalWindow.SendMessage( "OnBuyButton", itemIndex, SendMessageOptions.DontRequireReceiver );
 			}
 
 			// 月額一度購入したら購入ボタンの表示を変更する
@@ -137,7 +137,7 @@ namespace ui
 				bool visible = true;
 				// With no data for this index the button stays enabled, since visible keeps its
 				// default of true.
-				var buyData = buyCrystalWindow.GetTestCrystalInfo( _index );
+				var buyData = buyCrystalWindow.GetTestCrystalInfo( itemIndex );
 				if( buyData != null )
 				{
 #if UNITY_ANDROID

@@ -237,7 +237,7 @@ public class CmnWindowBonus : CmnWindowBase	{
 
 	private void Update()
 	{
-		if( !IsOpened() )
+		if( !IsOpened )
 		{
 			return;
 		}

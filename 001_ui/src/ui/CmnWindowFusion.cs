@@ -117,7 +117,7 @@ namespace ui
 				m_evo_btn_lbl.text = StrTable.format( StrTable.MAIN_ID.CARD_INFO, type, 4);
 
                 //level
-				if( m_mode == MODE.SPHERE && ((TSingleton<GameMgr>.instance.ShopMaintenanceFlag & 128L) != 0))
+				if( m_mode == MODE.SPHERE && ((TSingleton<GameMgr>.instance.featureFlags & 128L) != 0))
 				{
 					if((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 32768) != 0 || (TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 65536) != 0)
 					{

@@ -127,7 +127,7 @@ namespace ui
 					return;
 				}
 
-				m_card_icon.view_mode = CardIcon20_00.ViewMode.Level;
+				m_card_icon.viewMode = CardIcon20_00.ViewMode.Level;
 
 				if (m_card_id != -1) {
 					OnSetCard ();
@@ -161,7 +161,7 @@ namespace ui
 					Profile.USER user_type = Profile.USER.Others_SearchFriend;
 					// Scene 22 keeps the search-friend profile type; any other scene uses the
 					// search-menu type.
-					if (TSingleton<SimpleSceneMgr>.Instance.now_scene_id == 22)
+					if (TSingleton<SimpleSceneMgr>.Instance.nowSceneID == 22)
 					{
 						user_type = Profile.USER.Others_SearchFriend;
 					}

@@ -147,8 +147,8 @@ namespace ui
 				
 				ServiceLocator< FriendMgr >.Instance.FriendSearchSend (m_input.defaultText, () =>
 				                                                  {
-					CommonReceiveData msg               = ServiceLocator< FriendMgr >.Instance.common_data;
-					FriendSearchReceiveData search_data = ServiceLocator< FriendMgr >.Instance.friend_search_data;
+					CommonReceiveData msg               = ServiceLocator< FriendMgr >.Instance.CommonReceiveData_data;
+					FriendSearchReceiveData search_data = ServiceLocator< FriendMgr >.Instance.FriendSearch_data;
 
 
 					// Any failed or empty response ends silently here; no error is shown.

@@ -173,7 +173,7 @@ namespace ui
 					return ;
 				}
 				// Arthur types are reassigned from the panels each phase, so button order follows
-				// ArthurPanelSet.ArthurPanels.
+				// ArthurPanelSet.arthurpanels.
 				prepare();
 				inout( true, false );
 			}
@@ -259,9 +259,9 @@ namespace ui
 					{
 						// A missing panel set leaves the button with no arthur, which hides it on
 						// update.
-						ArthurPanelBase panel = ( ArthurPanelSet.Instance != null ? ArthurPanelSet.Instance.ArthurPanels[ i ] : null );
+						ArthurPanelBase panel = ( ArthurPanelSet.Instance != null ? ArthurPanelSet.Instance.arthurpanels[ i ] : null );
 
-						m_btns[ i ].setArthur( ( panel != null ) ? panel.Arthur : ARTHUR_TYPE.NULL );
+						m_btns[ i ].setArthur( ( panel != null ) ? panel.iARTHUR_TYPE : ARTHUR_TYPE.NULL );
 						m_btns[ i ].prepare();
 					}
 				}

@@ -115,8 +115,8 @@ namespace ui
 
 				Vector3 pos = transform.localPosition;
 
-				float one_screen_width	= Global.IM_ONE_SCREEN_WIDTH;
-				float one_screen_height	= Global.IM_ONE_SCREEN_HEIGHT;
+				float one_screen_width	= Global.UISCREEN_W;
+				float one_screen_height	= Global.UISCREEN_H;
 
 				Vector3 center_pos = Global.getUICamera().WorldToViewportPoint( transform.position );
 													   // Viewport y (0..1) is scaled to screen units so the

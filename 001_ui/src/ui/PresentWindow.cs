@@ -43,7 +43,7 @@ namespace ui
 					var popupMgr = ServiceLocator<PopupMgr>.Instance;
 					// Init runs before the handlers are wired and before UpdateUI, so they all
 					// read the same present data.
-					model.Init(popupMgr.present);
+					model.Init(popupMgr.currentPopupInfo);
 					window.clickBannerButtonEvent = () =>
 					{
 						model.OpenWebView();
@@ -54,11 +54,11 @@ namespace ui
 					};
 					// Only the first entry of item_icon is shown; an empty list would make the
 					// lambda throw when UpdateUI calls it.
-					if(popupMgr.present.item_icon != null)
+					if(popupMgr.currentPopupInfo.item_icon != null)
 					{
 						window.rewardInfoFunc = () =>
 						{
-							return popupMgr.present.item_icon[0];
+							return popupMgr.currentPopupInfo.item_icon[0];
 						};
 					}
 					window.clickDecisionButtonEvent = () =>

@@ -253,10 +253,10 @@ namespace ui
       public void setFromHand(Hand hand)
       {
         if (hand == null) return;
-        set(global::battle.BattleDefs.getPlayerMemberType(), hand.ࣁ, hand.ito);
+        set(global::battle.BattleDefs.getPlayerMemberType(), hand.cardType, hand.sphrSlot);
         // setBurstGrant already runs inside set, so the grant panel is filled twice. The second
         // call is skipped only when the main panel is null.
-        setBurstGrant(global::battle.BattleDefs.getPlayerMemberType(), hand.ࣁ);
+        setBurstGrant(global::battle.BattleDefs.getPlayerMemberType(), hand.cardType);
       }
 
       public void setFromSelectCard(ui.battle.ArthurSelectCard selectCard)
@@ -288,7 +288,7 @@ namespace ui
       public void setFromBurstSkill(BurstSkill burstSkill)
       {
         if (burstSkill == null) return;
-        setBurst(global::battle.BattleDefs.getPlayerMemberType(), burstSkill.ࡆ);
+        setBurst(global::battle.BattleDefs.getPlayerMemberType(), burstSkill.skill_slot);
       }
 
       /// <summary>
@@ -398,7 +398,7 @@ namespace ui
         for (int index0 = 0; index0 < m_skillinfopanels.Length; ++index0) {
           var panel = m_skillinfopanels[index0];
           if (panel == null) continue;
-          if (panel.itu) return true;
+          if (panel.isShow) return true;
         }
         return false;
       }

@@ -33,7 +33,7 @@ namespace ui
 					var window = popup_.GetComponent<SpecialBigBannerWindow>();
 					var model = popup_.GetComponent<PopupModel>();
 					var popupMgr = ServiceLocator<PopupMgr>.Instance;
-					model.Init(popupMgr.present);
+					model.Init(popupMgr.currentPopupInfo);
 					window.clickBannerButtonEvent = () =>
 					{
 						model.OpenWebView();
@@ -44,7 +44,7 @@ namespace ui
 					{
 						// The raw popup_type value is cast without a range check; values outside
 						// the handled cases change nothing.
-						return (POPUP_TYPE)popupMgr.present.popup_type;
+						return (POPUP_TYPE)popupMgr.currentPopupInfo.popup_type;
 					};
 
 					window.UpdateUI(param_);

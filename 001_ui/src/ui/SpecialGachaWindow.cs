@@ -34,7 +34,7 @@ namespace ui
 					var window = popup_.GetComponent<SpecialGachaWindow>();
 					var model = popup_.GetComponent<PopupModel>();
 					var popupMgr = ServiceLocator<PopupMgr>.Instance;
-					model.Init(popupMgr.present);
+					model.Init(popupMgr.currentPopupInfo);
 					window.clickGachaButtonEvent = () =>
 					{		
 						// Bit 1048576 of unlock_feature_flag gates the draw feature; when clear,

@@ -43,7 +43,7 @@ namespace ui
 					var window = popup_.GetComponent<SpecialItemShopWindow>();
 					var model = popup_.GetComponent<PopupModel>();
 					var popupMgr = ServiceLocator<PopupMgr>.Instance;
-					model.Init(popupMgr.present);
+					model.Init(popupMgr.currentPopupInfo);
 					window.clickBuybuttonEvent = () =>
 					{
 						// Bit 33554432 of unlock_feature_flag gates item purchases; when clear, an

@@ -39,7 +39,7 @@ namespace ui
 					CrystalPurchaseWindow window = gameObject.GetComponent<CrystalPurchaseWindow>();
 					PopupModel popupModel = gameObject.GetComponent<PopupModel>();
 					PopupMgr instance = ServiceLocator<PopupMgr>.Instance;
-					popupModel.Init(instance.CurrentPopupParam);
+					popupModel.Init(instance.currentPopupInfo);
 					// When feature bit 33554432 is off, a buy attempt shows an error dialog
 					// instead of purchasing.
 					window.clickedBuybuttonEvent = delegate

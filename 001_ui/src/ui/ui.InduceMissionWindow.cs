@@ -62,10 +62,10 @@ namespace ui
 					InduceMissionWindow window = gameObject.GetComponent<InduceMissionWindow>();
 					PopupModel popupModel = gameObject.GetComponent<PopupModel>();
 					PopupMgr popupmgr = ServiceLocator<PopupMgr>.Instance;
-					popupModel.Init(popupmgr.CurrentPopupParam);
+					popupModel.Init(popupmgr.currentPopupInfo);
 					// Reads the popup param when it is called, not when it is wired, so it follows
 					// the current param.
-					window.missionInfoFunc = (() => popupmgr.CurrentPopupParam.mission[0]);
+					window.missionInfoFunc = (() => popupmgr.currentPopupInfo.mission[0]);
 					window.clickBannerButtonEvent = delegate
 					{
 						popupModel.OpenWebView();
@@ -110,10 +110,10 @@ namespace ui
 				this.m_note_label.text = StrTable.convTag(param[PopupModel.UpdateParam.Body]);
 				this.m_banner_root.gameObject.SetActive(true);
 			}
-			if (popupmgr.CurrentPopupParam.mission != null && this.challengeBtn != null)
+			if (popupmgr.currentPopupInfo.mission != null && this.challengeBtn != null)
 			{
 				// The challenge button is shown only when the first mission has an open_url.
-				bool active = !string.IsNullOrEmpty(popupmgr.CurrentPopupParam.mission[0].open_url);
+				bool active = !string.IsNullOrEmpty(popupmgr.currentPopupInfo.mission[0].open_url);
 				this.challengeBtn.SetActive(active);
 			}
 			this.m_mission_name_label.text = StrTable.convTag(param[PopupModel.UpdateParam.MissionName]);
@@ -124,11 +124,11 @@ namespace ui
 				UnityEngine.Debug.Log(num);
 				this.rewardList.setItemIndex(0, false);
 				this.rewardList.setItemCount(num, num);
-				// Scrolls vertically only past 4 rewards. Example: 6 rewards with an item width of
+				// Scrolls horizontally only past 4 rewards. Example: 6 rewards with an item width of
 				// 100 give a clamp to 4 and x = -200.
-				this.rewardList.clip = ((num <= 4) ? CtrlClip.SCROLL.NONE : CtrlClip.SCROLL.VERTICAL);
+				this.rewardList.scroll = ((num <= 4) ? CtrlClip.SCROLL.NONE : CtrlClip.SCROLL.H);
 				num = Math.Min(4, num);
-				Vector3 iV_Size = this.baseListItem.IV_Size;
+				Vector3 iV_Size = this.baseListItem.size;
 				Vector3 localPosition = this.rewardList.transform.localPosition;
 				float x = -(iV_Size.x * (float)num) / 2f;
 				this.rewardList.transform.localPosition = new Vector3(x, localPosition.y, localPosition.z);

@@ -32,7 +32,7 @@ namespace ui
 					InduceQuestWindow window = gameObject.GetComponent<InduceQuestWindow>();
 					PopupModel popupModel = gameObject.GetComponent<PopupModel>();
 					PopupMgr instance = ServiceLocator<PopupMgr>.Instance;
-					popupModel.Init(instance.CurrentPopupParam);
+					popupModel.Init(instance.currentPopupInfo);
 					window.clickBannerButtonEvent = delegate
 					{
 						popupModel.OpenWebView();

@@ -32,7 +32,7 @@ namespace ui
 					InformationWindow window = gameObject.GetComponent<InformationWindow>();
 					PopupMgr instance = ServiceLocator<PopupMgr>.Instance;
 					PopupModel popupModel = gameObject.GetComponent<PopupModel>();
-					popupModel.Init(instance.CurrentPopupParam);
+					popupModel.Init(instance.currentPopupInfo);
 					gameObject.SetActive(false);
 					UnityEngine.Object.DontDestroyOnLoad(gameObject);
 					window.UpdateUI(param2);

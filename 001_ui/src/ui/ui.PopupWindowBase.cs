@@ -58,7 +58,7 @@ namespace ui
 		private void updateUserInfoCoinReceived(UserInfo userInfo)
 		{
 			PopupMgr instance = ServiceLocator<PopupMgr>.Instance;
-			this.UpdateUI(PopupModel.CreateUpdateDictionaly(instance.CurrentPopupParam));
+			this.UpdateUI(PopupModel.CreateUpdateDictionaly(instance.currentPopupInfo));
 		}
 
 		protected void UpdateUI(Dictionary<string, string> param)

@@ -30,7 +30,7 @@ namespace ui.battle
 		/// </summary>
 		public AnimationState animation
 		{
-			get { return this.m_loading_obj.anim; }
+			get { return this.m_loading_obj.animationState; }
 		}
 
 		/// <summary>
@@ -141,7 +141,7 @@ namespace ui.battle
 						// Collider turned off so the icon does not take taps in this panel.
 						card_obj.GetComponent<BoxCollider>().enabled = false;
 						this.m_card_icon = card_obj.GetComponent<ui.common.CardIcon20_00>();
-						m_card_icon.viewmode = ui.common.CardIcon20_00.ViewMode.Level;
+						m_card_icon.viewMode = ui.common.CardIcon20_00.ViewMode.Level;
 						OnSetupCardIcon();
 					}
 					

@@ -226,9 +226,9 @@ namespace ui.battle
 		{
 			for (int i = 0; i < m_burstskillslots.Length; ++i)
 			{
-				if (m_burstskillslots[i].burstSkill.slot == slot)
+				if (m_burstskillslots[i].burstskill.skill_slot == slot)
 				{
-					return m_burstskillslots[i].burstSkill;
+					return m_burstskillslots[i].burstskill;
 				}
 			}
 
@@ -249,7 +249,7 @@ namespace ui.battle
 			// Any previously chosen skill is cancelled before the new one is tested, so at most
 			// one burst skill is ever decided.
 			if (!data.arthur.isUseBurstSkill()) { return; }
-			var burstskillslotdata = data.arthur.hands_data.getBurstSkill(BATTLE5_BUDDY_TYPE.BUDDY1, burstskill.slot);
+			var burstskillslotdata = data.arthur.hands_data.getBurstSkill(BATTLE5_BUDDY_TYPE.BUDDY1, burstskill.skill_slot);
 			if (burstskillslotdata == null) { return; }
 			if (burstskillslotdata.isEmpty()) { return; }
 
@@ -266,14 +266,14 @@ namespace ui.battle
 				//----------------------------------------------
 				// 初期化.
 				//----------------------------------------------
-				var csvdata = burstskill.csvdata;
+				var csvdata = burstskill.skill_csvdata;
 
 				// 通知.
 				burstskill.decide();
 
 				// The decide state must be initialized before the hand and panel are notified,
 				// since they read its target settings.
-				data.arthur.hands_data.burstskill_decide.initialize(burstskill.slot, csvdata);
+				data.arthur.hands_data.burstskill_decide.initialize(burstskill.skill_slot, csvdata);
 				TMonoBehaviourSingleton<HandSlotSet>.Ref.notifySelectDecide(csvdata.target);
 				TMonoBehaviourSingleton<ArthurPanelSet>.Ref.notifySelectDecide(csvdata.target);
 
@@ -578,7 +578,7 @@ namespace ui.battle
 			m_buddyslot.buddy.setLock(isLock);
 			for (int i = 0; i < m_burstskillslots.Length; ++i)
 			{
-				m_burstskillslots[i].burstSkill.setLock(isLock);
+				m_burstskillslots[i].burstskill.setLock(isLock);
 			}
 		}
 
@@ -609,9 +609,9 @@ namespace ui.battle
 		private bool isOpenBurstSkillConfirmDialog()
 		{
 			if (m_burstskillconfirm_dialog == null) { return false; }
-			// NGUI's isEnabled is used as the open state; a dialog that has not loaded yet counts
+			// The window's IsOpened is used as the open state; a dialog that has not loaded yet counts
 			// as closed.
-			return m_burstskillconfirm_dialog.isEnabled == true;
+			return m_burstskillconfirm_dialog.IsOpened == true;
 		}
 
 

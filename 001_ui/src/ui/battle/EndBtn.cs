@@ -313,14 +313,14 @@ namespace ui.battle
 		{
 			MemberData md = BattleParamMgr.getInstance().getPlayerMemberData();
 			int actorIdx = (int)md.arthur.user_data.arthur_type - 1;
-			if( TMonoBehaviourSingleton<AutoBtn>.getInstance().getModeBuf() == AUTO_MODE.MANUAL) {//プレイヤー手動の場合
+			if( TMonoBehaviourSingleton<AutoBtn>.getInstance().getModeBuf() == ARTHUR_OPERATE_MODE.ALL_MANUAL) {//プレイヤー手動の場合
 				if( md.arthur.hands_data.is_selected) {
 					// The cancel button shows only for a manual player who has selected, during
-					// events from READY_TO_MAIN up to but not including WAIT_RESULT, and while the
-					// Arthur panel is not held.
-					if( ((int)(TSingleton<BattleDirectionMgr>.getInstance().getNowEvent()) >= (int)(BATTLE_EVENT.READY_TO_MAIN)) &&
-					   (((int)(TSingleton<BattleDirectionMgr>.getInstance().getNowEvent()) <  (int)(BATTLE_EVENT.WAIT_RESULT)))) {
-						if( (int)(TMonoBehaviourSingleton<ArthurPanelSet>.getInstance().isDisplay()) != (int)(ArthurPanelSet.DISPLAY.HOLD)) {
+					// the input steps from USER_PHASE_INPUTSTART up to but not including
+					// USER_PHASE_INPUTEND, and while the Arthur panel is not held.
+					if( ((int)(TSingleton<BattleDirectionMgr>.getInstance().direction.step) >= (int)(BattleDirectionBase.STEP.USER_PHASE_INPUTSTART)) &&
+					   (((int)(TSingleton<BattleDirectionMgr>.getInstance().direction.step) <  (int)(BattleDirectionBase.STEP.USER_PHASE_INPUTEND)))) {
+						if( (int)(TMonoBehaviourSingleton<ArthurPanelSet>.getInstance().display) != (int)(ArthurPanelSet.DISPLAY.HOLD)) {
 							TMonoBehaviourSingleton<CancelBtn>.getInstance().SetVisible( true);
 							return;
 						}
@@ -470,7 +470,7 @@ namespace ui.battle
 				// still records the selection without notifying.
 				md.arthur.hands_data.is_selected = true;
 				//Motionの対応
-				if (TMonoBehaviourSingleton<ArthurPanelSet>.getInstance().isMotionUpdating()) {
+				if (!TMonoBehaviourSingleton<ArthurPanelSet>.getInstance().isAnimEnd) {
 					return;
 				}
 				if (BattleParamMgr.getInstance().isHandSelectedMember()) {//ハンド選択済み

@@ -29,7 +29,7 @@ public class Enemy2D : Enemy {
                 return null;
             }
 
-            return m_icon.color_anim_icon.gameObject;
+            return m_icon.imgMesh.gameObject;
         }
     }
 
@@ -94,7 +94,7 @@ public class Enemy2D : Enemy {
 
             // A trance gauge limit of zero means the bar is built without a trance gauge.
             m_hpset.initialize(m_member_data.enemy.is_boss,m_member_data.battle_param.hp,m_member_data.battle_param.hp_max.param,m_member_data.enemy.hp_bar_num,
-                (m_member_data.enemy.trance_gauge_limit != 0 ? ENEMY_TRANCE_GAUGE_STATE.EXIST : ENEMY_TRANCE_GAUGE_STATE.NON_EXIST),m_member_data.enemy.trance_gauge_limit,
+                (m_member_data.enemy.trance_gauge_limit != 0 ? ENEMY_TRANCE_GAUGE_STATE.NORMAL : ENEMY_TRANCE_GAUGE_STATE.NONE),m_member_data.enemy.trance_gauge_limit,
                 m_member_data.name,m_member_data.enemy.tribal_id,this);
             m_hpset.setAttr(m_member_data.attr);
         }
@@ -131,7 +131,7 @@ public class Enemy2D : Enemy {
         // parent's point.
         if (is_main_body == false) {
             Enemy parent_enemy = EnemySet.instance.getEnemyForMemberType(m_parent_member_type);
-            obj = parent_enemy.m_obj;
+            obj = parent_enemy.obj;
         }
 
         // Depth is dropped so the point lies on the 2D UI plane.
@@ -210,9 +210,9 @@ public class Enemy2D : Enemy {
             if (_loadScriptor(out scriptor,DIRECT_ENEMY_ENTRY_FILE_PATH)) {
                 setScriptorCommonValue(scriptor);
 
-                EnemyVoiceCsvData voice_data = enemy_voice_data;
+                EnemyVoiceCsvData voice_data = voice_csv_data;
                 if (voice_data != null) {
-                    scriptor.setValue(DIRECT_ENEMY_VOICE_ID_VALUE_NAME,new ScriptorVariableInt(voice_data.ids[(int)BATTLE_VOICE.ENTRY]));
+                    scriptor.setValue(DIRECT_ENEMY_VOICE_ID_VALUE_NAME,new ScriptorVariableInt(voice_data.ids[(int)EnemyVoiceCsvData.VOICE.SPAWN]));
                 }
 
                 scriptor.start();
@@ -260,9 +260,9 @@ public class Enemy2D : Enemy {
                 scriptor.setValue(DIRECT_DROP_TYPE_VALUE_NAME,new ScriptorVariableInt(drop_type));
                 scriptor.setValue(DIRECT_DROP_NUM_VALUE_NAME,new ScriptorVariableInt(drop_num));
 
-                EnemyVoiceCsvData voice_data = enemy_voice_data;
+                EnemyVoiceCsvData voice_data = voice_csv_data;
                 if (voice_data != null) {
-                    scriptor.setValue(DIRECT_ENEMY_VOICE_ID_VALUE_NAME,new ScriptorVariableInt(voice_data.ids[(int)BATTLE_VOICE.BREAK]));
+                    scriptor.setValue(DIRECT_ENEMY_VOICE_ID_VALUE_NAME,new ScriptorVariableInt(voice_data.ids[(int)EnemyVoiceCsvData.VOICE.ENEMY_BREAK]));
                 }
 
                 scriptor.start();
@@ -277,11 +277,11 @@ public class Enemy2D : Enemy {
                 scriptor.setValue(DIRECT_DROP_TYPE_VALUE_NAME,new ScriptorVariableInt(drop_type));
                 scriptor.setValue(DIRECT_DROP_NUM_VALUE_NAME,new ScriptorVariableInt(drop_num));
 
-                EnemyVoiceCsvData voice_data = enemy_voice_data;
+                EnemyVoiceCsvData voice_data = voice_csv_data;
                 if (voice_data != null) {
                     // Each part's voice is taken at an offset from the first part-break voice,
                     // found by the part's index.
-                    scriptor.setValue(DIRECT_ENEMY_VOICE_ID_VALUE_NAME,new ScriptorVariableInt(voice_data.ids[(int)BATTLE_VOICE.PARTS_BREAK + m_parts_index]));
+                    scriptor.setValue(DIRECT_ENEMY_VOICE_ID_VALUE_NAME,new ScriptorVariableInt(voice_data.ids[(int)EnemyVoiceCsvData.VOICE.PARTS1_BREAK + parent_index]));
                 }
 
                 scriptor.start();

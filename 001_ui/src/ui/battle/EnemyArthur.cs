@@ -167,7 +167,7 @@ namespace ui.battle
 			}
 			else
 			{
-				Vector3 targetpos = Global.convPos3DToNGUIScreen( BattleDirectionMgr.Instance.getCamera() , m_model.transform.position );
+				Vector3 targetpos = Global.convPos3DToNGUIScreen( BattleDirectionMgr.Instance.getCamera() , m_obj.transform.position );
 				// Flattened onto the UI plane before the offset is added.
 				targetpos.z = 0.0f;
 				return targetpos + getTargetRevisePos();
@@ -206,7 +206,7 @@ namespace ui.battle
 				return;
 			}
 			
-			btl.CharaModel pmodel = btl.PvPModelMgr.Instance.getPlayerModel( m_member_type );
+			btl.CharaModel pmodel = global::PvPModelMgr.Instance.getPlayerModel( m_member_type );
 			
 			scriptor.setValue( DIRECT_IS_2D_VALUE_NAME , new ScriptorVariableInt( 0 ) );																						// 2Dの情報かどうか.
 			scriptor.setValue( DIRECT_NAME_VALUE_NAME , new ScriptorVariableString( m_member_data.name ) );																		// 名前.
@@ -242,7 +242,7 @@ namespace ui.battle
 				// kept.
 				uint statedirect_flags_bit = Global.convValuesToFlags( Enemy.STATUS_STATE.BREAK );
 				uint statedirect_flags_all = statedirect_flags_bit;
-				Global.setFlags( ref m_param.statedirect_flags , statedirect_flags_bit , statedirect_flags_all );
+				Global.setFlags( ref m_status.statedirect_flags , statedirect_flags_bit , statedirect_flags_all );
 			}
 			
 			Scriptor scriptor = null;
@@ -642,7 +642,7 @@ namespace ui.battle
 			}
 			else
 			{
-				if( m_link_card_parent_obj.IsMoving == false )
+				if( m_link_card_parent_obj.isPlaying == false )
 				{
 					m_link_card_parent_obj.Open();
 				}
@@ -663,7 +663,7 @@ namespace ui.battle
 		// ターンエンドの時に呼ばれるメソッド.
 		public override void notifyTurnEnd()
 		{
-			btl.MemberData mdata = btl.BattleParamMgr.Instance.getMemberData( m_param.member_type );
+			btl.MemberData mdata = btl.BattleParamMgr.Instance.getMemberData( m_member_type );
 			if( mdata == null )
 			{
 				return;
@@ -705,7 +705,7 @@ namespace ui.battle
 			base.notifyRoomComeback();
 			
 			// The display is hidden when HP is gone, but the slots below are still rebuilt.
-			if( m_param.hp <= 0 )
+			if( m_status.hp <= 0 )
 			{
 				// 死亡判定.
 				gameObject.SetActive( false );

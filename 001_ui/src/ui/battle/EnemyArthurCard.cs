@@ -148,7 +148,7 @@ namespace ui.battle
 			CardType = t;
 			SphrSlot = slot;
 			
-			m_icon.setDataForBattle(member_type, t, slot);
+			m_icon.setDataForBattle(member_type, t, slot, 0);
 			// The frame check reads the icon's card data, so it runs after the icon is set.
 			updateDispDummyFrame();
 		}
@@ -156,11 +156,11 @@ namespace ui.battle
 		
 		public void update()
 		{
-			m_icon.setDataForBattle(m_member_type, CardType, SphrSlot);
+			m_icon.setDataForBattle(m_member_type, CardType, SphrSlot, 0);
 		}
 		public void update2()
 		{
-			m_icon.updateForBattle(m_member_type, CardType, SphrSlot);
+			m_icon.updateForBattle(m_member_type, CardType, SphrSlot, 0);
 		}
 		
 		// 何も設定していないかどうかを返す.
@@ -213,7 +213,7 @@ namespace ui.battle
 			case BATTLE5_MODE.PVP_ONLINE:
 				// In online PvP, slot 0 and delay cards show the dummy frame instead of the icon.
 				// Other modes always show the icon.
-				if( m_idx == 0 || ( m_icon.CardData != null && m_icon.CardData.isDelay() == true ) )
+				if( m_idx == 0 || ( m_icon.skill_data != null && m_icon.skill_data.isDelay() == true ) )
 				{
 					m_dmy_frame.SetActive( true );
 					m_icon.gameObject.SetActive( false );

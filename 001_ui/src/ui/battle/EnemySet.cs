@@ -451,7 +451,7 @@ namespace ui.battle
         {
             for (int i = 0; i < m_enemy_list.Count; i++) {
                 var enemy = m_enemy_list[i] as EnemyArthur;
-                if (!enemy.isAlive) {
+                if (!enemy.is_alive) {
                     continue;
                 }
                 if (!enemy.isDirect) {

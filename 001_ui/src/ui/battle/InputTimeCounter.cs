@@ -83,7 +83,7 @@ namespace ui.battle
             if (BattleDefs.isOnlineBattle() && BattleDefs.isPvPMode())
             {
 				//	ルール値
-                return TSingleton< PvPsvMgr >.instance.InputTime;
+                return TSingleton< PvPsvMgr >.instance.LimitTime;
             }
 
 			// Offline or non-PvP battles get 40 seconds if any user member is in burst, otherwise

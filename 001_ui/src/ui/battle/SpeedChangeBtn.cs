@@ -27,7 +27,7 @@ namespace ui.battle {
 
 		public void inout( bool b) {
 			// While tutorial flag bit 4 is set, the speed button neither moves nor changes speed.
-			if( ( GameMgr.Instance.tutorialFlag & 4L ) != 0)
+			if( ( TSingleton<tutorial.TutorialMgr>.Instance.flag & 4L ) != 0)
 			{
 				return;
 			}
@@ -59,7 +59,7 @@ namespace ui.battle {
 		
 		//	コールバック
 		public void onChangeSpeedMode() {
-			if( ( GameMgr.Instance.tutorialFlag & 4L ) != 0)
+			if( ( TSingleton<tutorial.TutorialMgr>.Instance.flag & 4L ) != 0)
 			{
 				return;
 			}

@@ -88,7 +88,7 @@ namespace ui.battle
 		{
 			for (int i = 0; i < this.sphrBtns.Length; i++)
 			{
-				if (this.sphrBtns[i].use)
+				if (this.sphrBtns[i].isUsed)
 				{
 					return true;
 				}
@@ -99,7 +99,7 @@ namespace ui.battle
 		public void Exec()
 		{
 			// The active button is the one picked for this turn; -1 means none is picked.
-			int num = Array.FindIndex(this.sphrBtns, (SphrSelectBtn v) => v.isActive);
+			int num = Array.FindIndex(this.sphrBtns, (SphrSelectBtn v) => v.isReady);
 			if (num >= 0 && TSingleton<BattleParamMgr>.self != null)
 			{
 				MemberData memberData = TSingleton<BattleParamMgr>.self.getMemberData(this.arthurType);
@@ -116,7 +116,7 @@ namespace ui.battle
 			// Offline and outside recovery, the reservation goes straight to the plugin. Slot
 			// numbers are one-based, so index 0 maps to slot 1, and -1 with nothing picked maps to
 			// 0.
-			if (!TSingleton<BattleParamMgr>.self.isRecovery && !BattleDefs.isOnlineBattle())
+			if (!(TSingleton<global::BattlesvMgr>.Instance != null && TSingleton<global::BattlesvMgr>.Instance.IsComeback()) && !BattleDefs.isOnlineBattle())
 			{
 				MemberData memberData2 = TSingleton<BattleParamMgr>.self.getMemberData(this.arthurType);
 				if (memberData2 != null)
@@ -132,7 +132,7 @@ namespace ui.battle
 			{
 				// Slot numbers are one-based; NONE (0) gives -1, which matches no button and
 				// clears them all.
-				this.sphrBtns[i].isActive = (i == (int)(no - 1));
+				this.sphrBtns[i].isReady = (i == (int)(no - 1));
 			}
 		}
 
@@ -140,7 +140,7 @@ namespace ui.battle
 		{
 			// Tapping an active button reserves NONE, which cancels; tapping an inactive one
 			// reserves its slot.
-			BATTLE5_SPHR_SLOT slot = (!btn.isActive) ? ((BATTLE5_SPHR_SLOT)btn.slotNo) : BATTLE5_SPHR_SLOT.NONE;
+			BATTLE5_SPHR_SLOT slot = (!btn.isReady) ? btn.SphrSlot : BATTLE5_SPHR_SLOT.NONE;
 			// Offline, the icon updates locally; online, the choice goes to the server.
 			if (!BattleDefs.isOnlineBattle())
 			{

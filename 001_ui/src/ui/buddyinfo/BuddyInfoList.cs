@@ -136,7 +136,7 @@ namespace ui.buddyinfo
 		{
 			// STATUS mode shows only the skill section; every other mode hides it and shows the
 			// profile sections instead.
-			bool flag = TSceneBaseBehaviourSingleton<BuddyInfoScene>.ins.ins == BuddyInfoScene.MODE.STATUS;
+			bool flag = TSceneBaseBehaviourSingleton<BuddyInfoScene>.ins.displayMode == BuddyInfoScene.MODE.STATUS;
 			this.skillGrp.clipItem.gameObject.SetActive(flag);
 			this.profileAllGrp.SetActive(!flag);
 
@@ -243,7 +243,7 @@ namespace ui.buddyinfo
 			}
 			else {
 				this.skillGrp.passiveSkillName.text = playerSkillCsvData.name;
-				this.skillGrp.passiveSkillInfo.text = TSingleton<BattlePluginMgr>.ins.GetSkillInfo2Explan(playerSkillCsvData.type, playerSkillCsvData, this.GetLv());
+				this.skillGrp.passiveSkillInfo.text = TSingleton<BattlePluginMgr>.ins.GetSkillInfo2Explan(playerSkillCsvData.explan, playerSkillCsvData, this.GetLv());
 			}
 			this.skillGrp.passiveSkillName.gameObject.SetActive(false);
 			if (this.skillGrp.normalSkillInfoList != null) {
@@ -252,8 +252,8 @@ namespace ui.buddyinfo
 			}
 			// aMin.y and aMax.y both hold the section height; applyHeight reads aMax.y to place
 			// the next section.
-			this.skillGrp.clipItem.aMin = new Vector3(this.skillGrp.clipItem.aMin.x, num2, this.skillGrp.clipItem.aMin.z);
-			this.skillGrp.clipItem.aMax = new Vector3(this.skillGrp.clipItem.aMax.x, num2, this.skillGrp.clipItem.aMax.z);
+			this.skillGrp.clipItem.hitsize = new Vector3(this.skillGrp.clipItem.hitsize.x, num2, this.skillGrp.clipItem.hitsize.z);
+			this.skillGrp.clipItem.size = new Vector3(this.skillGrp.clipItem.size.x, num2, this.skillGrp.clipItem.size.z);
 
 
 		}
@@ -321,19 +321,19 @@ namespace ui.buddyinfo
 
 			float height = 0f;
 			applyItemHeight(this.buddyImageGrp.clipItem.transform, 0f);
-			float h = this.buddyImageGrp.clipItem.aMax.y;
+			float h = this.buddyImageGrp.clipItem.size.y;
 			// The image sits at 0 and the next section starts 5 units below its height; positions
 			// go increasingly negative downward.
 			height += -5f + -h;
 
-			if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.ins.ins != BuddyInfoScene.MODE.STATUS) {
+			if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.ins.displayMode != BuddyInfoScene.MODE.STATUS) {
 				applyItemHeight(this.otherGrp.clipItem.transform, height);
-				float h2 = this.otherGrp.clipItem.aMax.y;
+				float h2 = this.otherGrp.clipItem.size.y;
 				height += -ITEM_SPACE_H + -h2;
 
 				if (this.honorGrp.clipItem.gameObject.activeSelf) {
 					applyItemHeight(this.honorGrp.clipItem.transform, height);
-					float h3 = this.honorGrp.clipItem.aMax.y;
+					float h3 = this.honorGrp.clipItem.size.y;
 					height += -ITEM_SPACE_H + -h3;
 				}
 
@@ -348,8 +348,8 @@ namespace ui.buddyinfo
 				float height2 = this.bgGrp.baseH + lineH;
 				this.bgGrp.baseImg.transform.localScale = new Vector3(this.bgGrp.baseImg.transform.localScale.x, height2, this.bgGrp.baseImg.transform.localScale.z);
 				height2 = height2 + ITEM_TITLE_SPACE_H;
-				this.bgGrp.clipItem.aMin = new Vector3(this.bgGrp.clipItem.aMin.x, height2, this.bgGrp.clipItem.aMin.z);
-				this.bgGrp.clipItem.aMax = new Vector3(this.bgGrp.clipItem.aMax.x, height2, this.bgGrp.clipItem.aMax.z);
+				this.bgGrp.clipItem.hitsize = new Vector3(this.bgGrp.clipItem.hitsize.x, height2, this.bgGrp.clipItem.hitsize.z);
+				this.bgGrp.clipItem.size = new Vector3(this.bgGrp.clipItem.size.x, height2, this.bgGrp.clipItem.size.z);
 				height += -ITEM_SPACE_H + -(height2);
 
 				if (this.storyGrp.clipItem.gameObject.activeSelf) {
@@ -385,7 +385,7 @@ namespace ui.buddyinfo
 			}
 			if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.ins != null)
 			{
-				return TSceneBaseBehaviourSingleton<BuddyInfoScene>.ins.level;
+				return TSceneBaseBehaviourSingleton<BuddyInfoScene>.ins.buddyInfo.lv;
 			}
 			return 1;
 		}

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace ui.buddyinfo
 {
 	/// <summary>
-	/// Vertical skill list whose rows may differ in height; heights come from each item's aMax.y
+	/// Vertical skill list whose rows may differ in height; heights come from each item's size.y
 	/// rather than a fixed row size.
 	/// </summary>
 	public class BuddyInfoSkillList : ui.common.DynamicList
@@ -15,7 +15,7 @@ namespace ui.buddyinfo
 			float num = 0f;
 			// Adds up every created item, including any beyond the real data count.
 			foreach (var current in this.m_items) {
-				num += current.aMax.y;
+				num += current.size.y;
 			}
 			return num;
 		}
@@ -29,8 +29,8 @@ namespace ui.buddyinfo
 		protected override	void createShowItem()
 		{
 			this.m_item_show_count_x	= 1;
-			this.m_item_show_count_y	= itemCountP;
-			this.m_item_show_count 	= itemCountP;
+			this.m_item_show_count_y	= m_item_count;
+			this.m_item_show_count 	= m_item_count;
 			// Only the shortfall is instantiated; existing items are reused and never removed.
 			int num = this.m_item_show_count - ((this.m_items == null) ? 0 : this.m_items.Length);
 			List<ui.common.DynamicListItem> list = new List<ui.common.DynamicListItem>();
@@ -54,9 +54,9 @@ namespace ui.buddyinfo
 		protected override void applyScroll()
 		{
 			base.applyScroll();
-			// Only the first min(itemRealCount, itemCountP) items are restacked; the rest keep
+			// Only the first min(itemRealCount, m_item_count) items are restacked; the rest keep
 			// their positions.
-			int num = (this.itemRealCount < this.itemCountP) ? this.itemRealCount : this.itemCountP;
+			int num = (this.item_count_y < this.m_item_count) ? this.item_count_y : this.m_item_count;
 			float num2 = 0f;
 			if (this.m_items != null && this.m_items.Length > 0) {
 				ui.common.CtrlClipItem[] items = this.m_items;
@@ -67,7 +67,7 @@ namespace ui.buddyinfo
 					if (i < num) {
 						ui.common.CtrlClipItem ctrlClipItem = this.m_items[i];
 						ctrlClipItem.gameObject.transform.localPosition = new Vector3(ctrlClipItem.gameObject.transform.localPosition.x, num2, ctrlClipItem.gameObject.transform.localPosition.z);
-						num2 -= ctrlClipItem.aMax.y;
+						num2 -= ctrlClipItem.size.y;
 					}
 				}
 			}
@@ -75,21 +75,21 @@ namespace ui.buddyinfo
 
 		protected override void calcLength()
 		{
-			int num = (this.dataCount < this.itemCountP) ? this.dataCount : this.itemCountP;
-			int num2 = (this.itemRealCount < this.itemCountP) ? this.itemRealCount : this.itemCountP;
+			int num = (this.m_item_count_x < this.m_item_count) ? this.m_item_count_x : this.m_item_count;
+			int num2 = (this.item_count_y < this.m_item_count) ? this.item_count_y : this.m_item_count;
 			if (this.m_org_item == null)
 			{
 				return;
 			}
 			this.m_patting.Set(this.m_org_item.transform.localPosition.x - this.m_base_pos.x, this.m_org_item.transform.localPosition.y - this.m_base_pos.y);
-			this.m_item_w = this.m_org_item.aMax.x;
-			this.m_item_h = this.m_org_item.aMax.y;
+			this.m_item_w = this.m_org_item.size.x;
+			this.m_item_h = this.m_org_item.size.y;
 			this.m_im_w = this.m_item_w + this.m_margin.x;
-			this.m_range.x = this.m_im_w * (float)this.dataCount + -this.m_margin.x + (this.m_patting.x + this.m_patting.x);
+			this.m_range.x = this.m_im_w * (float)this.m_item_count_x + -this.m_margin.x + (this.m_patting.x + this.m_patting.x);
 			this.m_item_range.x = this.m_im_w * (float)num + -this.m_margin.x + (this.m_patting.x + this.m_patting.x);
-			if (this.m_aabb_size.x <= this.m_box_col_size.x)
+			if (this.m_size.x <= this.m_item_range.x)
 			{
-				this.m_length.x = this.m_box_col_size.x - this.m_aabb_size.x;
+				this.m_length.x = this.m_item_range.x - this.m_size.x;
 			}
 			else
 			{
@@ -104,17 +104,17 @@ namespace ui.buddyinfo
 				for (int i = 0; i < this.m_items.Length; i++)
 				{
 					if (i < num2) {
-						this.m_range.y += this.m_items[i].aMax.y;
-						this.m_item_range.y += this.m_items[i].aMax.y;
+						this.m_range.y += this.m_items[i].size.y;
+						this.m_item_range.y += this.m_items[i].size.y;
 					}
 				}
 			} else {
-				this.m_range.y = this.m_im_h * (float)this.itemRealCount + -this.m_margin.y + -(this.m_patting.y + this.m_patting.y);
+				this.m_range.y = this.m_im_h * (float)this.item_count_y + -this.m_margin.y + -(this.m_patting.y + this.m_patting.y);
 				this.m_item_range.y = this.m_im_h * (float)num2 + -this.m_margin.y + -(this.m_patting.y + this.m_patting.y);
 			}
-			if (this.m_aabb_size.y <= this.m_box_col_size.y)
+			if (this.m_size.y <= this.m_item_range.y)
 			{
-				this.m_length.y = this.m_box_col_size.y - this.m_aabb_size.y;
+				this.m_length.y = this.m_item_range.y - this.m_size.y;
 			}
 			else
 			{
@@ -123,15 +123,15 @@ namespace ui.buddyinfo
 			if (this.m_scrollbar != null)
 			{
 				if (this.m_scrollbar.isDirH()) {
-					this.m_scrollbar.setRange(0f, (this.m_item_range.x > this.m_aabb_size.x) ? this.m_item_range.x : this.m_aabb_size.x, false);
-					this.m_scrollbar.setPage(this.m_aabb_size.x, false);
+					this.m_scrollbar.setRange(0f, (this.m_item_range.x > this.m_size.x) ? this.m_item_range.x : this.m_size.x, false);
+					this.m_scrollbar.setPage(this.m_size.x, false);
 				} else {
 					if (this.m_scrollbar.isDirV()) {
-						this.m_scrollbar.setRange(0f, (this.m_item_range.y > this.m_aabb_size.y) ? this.m_item_range.y : this.m_aabb_size.y, false);
-						this.m_scrollbar.setPage(this.m_aabb_size.y, false);
+						this.m_scrollbar.setRange(0f, (this.m_item_range.y > this.m_size.y) ? this.m_item_range.y : this.m_size.y, false);
+						this.m_scrollbar.setPage(this.m_size.y, false);
 					}
 				}
-				this.m_scrollbar.gameObject.SetActive(this.m_scrollbar.m_length > 0f && true);
+				this.m_scrollbar.gameObject.SetActive(this.m_scrollbar.length > 0f && true);
 			}
 		}
 	}

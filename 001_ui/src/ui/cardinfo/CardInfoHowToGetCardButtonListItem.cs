@@ -156,7 +156,7 @@ namespace ui.cardinfo
 				case HOW_TO_GET_CARD_TYPE.GACHA:
 				{
 					// ガチャの解放条件を満たしているか確認
-					long FeatureFlags = TSingleton<GameMgr>.instanceIfExists.player_info.unlock_feature_flag;
+					long FeatureFlags = TSingleton<GameMgr>.instanceIfExists.NotificationInfo.unlock_feature_flag;
 					// The lottery needs both the card pool and the card pool view flags.
 					if((FeatureFlags & FEATURE_CARD_POOL) == 0L || ( FeatureFlags & FEATURE_CARD_POOL_VIEW) == 0L)
 					{
@@ -174,7 +174,7 @@ namespace ui.cardinfo
 						
 						// Leaving the evolution scene clears isReturnPart before any scene change,
 						// and every branch below repeats this.
-						if (TSingleton<scene.SimpleSceneMgr>.instance.currentSceneID == (int)scene.SCENE_ID.SCENE_EVO_FUSION
+						if (TSingleton<scene.SimpleSceneMgr>.instance.currentSceneID == (int)scene.SCENE_ID.SCENE_CARDEVOFUSION
 							&& (TSceneBaseBehaviourSingleton<EvoFusion>.instance != null))
 						{
 							// This flag is cleared before the scene change is requested.
@@ -188,7 +188,7 @@ namespace ui.cardinfo
 				case HOW_TO_GET_CARD_TYPE.TRADE_SHOP:
 				{
 					//カード交換　経路から入手の条件を達成していなければはじく
-					long FeatureFlags = TSingleton<GameMgr>.instanceIfExists.player_info.unlock_feature_flag;
+					long FeatureFlags = TSingleton<GameMgr>.instanceIfExists.NotificationInfo.unlock_feature_flag;
 					if ((FeatureFlags & FEATURE_TRADE_SHOP) == 0L)
 					{
 						OpenErrDialog();
@@ -204,7 +204,7 @@ namespace ui.cardinfo
 					else
 					{
 						
-						if (TSingleton<scene.SimpleSceneMgr>.instance.currentSceneID == (int)scene.SCENE_ID.SCENE_EVO_FUSION
+						if (TSingleton<scene.SimpleSceneMgr>.instance.currentSceneID == (int)scene.SCENE_ID.SCENE_CARDEVOFUSION
 							&& (TSceneBaseBehaviourSingleton<EvoFusion>.instance != null))
 						{
 							TSceneBaseBehaviourSingleton<EvoFusion>.instance.isReturnPart = false;
@@ -217,14 +217,14 @@ namespace ui.cardinfo
 				case	HOW_TO_GET_CARD_TYPE.MISSION:
 				{
 					//ミッションの条件を満たしていない
-					long FeatureFlags = TSingleton<GameMgr>.instanceIfExists.player_info.unlock_feature_flag;
+					long FeatureFlags = TSingleton<GameMgr>.instanceIfExists.NotificationInfo.unlock_feature_flag;
 					if ((FeatureFlags & FEATURE_MULTI_MISSION) == 0L)
 					{
 						OpenErrDialog();
 						return;
 					}
 
-					if (TSingleton<scene.SimpleSceneMgr>.instance.currentSceneID == (int)scene.SCENE_ID.SCENE_EVO_FUSION
+					if (TSingleton<scene.SimpleSceneMgr>.instance.currentSceneID == (int)scene.SCENE_ID.SCENE_CARDEVOFUSION
 						&& (TSceneBaseBehaviourSingleton<EvoFusion>.instance != null))
 					{
 						TSceneBaseBehaviourSingleton<EvoFusion>.instance.isReturnPart = false;
@@ -240,14 +240,14 @@ namespace ui.cardinfo
 				case	HOW_TO_GET_CARD_TYPE.TEAMBATTLE:
 				{
 					//必要な機能がロックされている
-					long FeatureFlags = TSingleton<GameMgr>.instanceIfExists.player_info.unlock_feature_flag;
+					long FeatureFlags = TSingleton<GameMgr>.instanceIfExists.NotificationInfo.unlock_feature_flag;
 					if ((FeatureFlags & FEATURE_BATTLE_STAGE) == 0L || (FeatureFlags & FEATURE_MULTI_BATTLE) == 0L)
 					{
 
 						OpenErrDialog();
 						return;
 					}
-					if (TSingleton<scene.SimpleSceneMgr>.instance.currentSceneID == (int)scene.SCENE_ID.SCENE_EVO_FUSION
+					if (TSingleton<scene.SimpleSceneMgr>.instance.currentSceneID == (int)scene.SCENE_ID.SCENE_CARDEVOFUSION
 						&& (TSceneBaseBehaviourSingleton<EvoFusion>.instance != null))
 					{
 						TSceneBaseBehaviourSingleton<EvoFusion>.instance.isReturnPart = false;
@@ -273,7 +273,7 @@ namespace ui.cardinfo
 									}
 									else
 									{
-										TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_STAGE_HOME, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT);
+										TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_STAGE, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT);
 									}
 								});
 							}
@@ -281,7 +281,7 @@ namespace ui.cardinfo
 						case HOW_TO_GET_CARD_SUB_TYPE.TOWER:
 						{
 							//試練の塔がアンロックされていない
-							if ((TSingleton<GameMgr>.instanceIfExists.player_info.unlock_feature_flag & FEATURE_MULTI_BATTLE_TOWER) == 0L)
+							if ((TSingleton<GameMgr>.instanceIfExists.NotificationInfo.unlock_feature_flag & FEATURE_MULTI_BATTLE_TOWER) == 0L)
 							{
 								OpenErrDialog();
 								return;
@@ -289,14 +289,14 @@ namespace ui.cardinfo
 
 							//塔の誘導
 							TSingleton<GameMgr>.instance.how_to_get_tower_id = howToGetCardInfo.contentid;
-							TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TOWER, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT);
+							TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TOWER_QUEST_ENTRY, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT);
 
 						}
 						break;
 						default:
 						{
 							TSingleton<GameMgr>.instance.how_to_get_content_id = howToGetCardInfo.contentid;
-							TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TEAMBATTLE, howToGetCardInfo.contentid, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT);
+							TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TEAMSELECTSTAGE, howToGetCardInfo.contentid, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT);
 						}
 						break;
 					}
@@ -310,7 +310,7 @@ namespace ui.cardinfo
 				case HOW_TO_GET_CARD_TYPE.LIMIT_EVOLUTION:
 				{
 					//進化・合成の条件を満たしていない
-					long FeatureFlags = TSingleton<GameMgr>.instanceIfExists.player_info.unlock_feature_flag;
+					long FeatureFlags = TSingleton<GameMgr>.instanceIfExists.NotificationInfo.unlock_feature_flag;
 					if ((FeatureFlags & FEATURE_EVO_FUSION) == 0L)
 					{
 
@@ -319,15 +319,15 @@ namespace ui.cardinfo
 					}
 
 					// 交換場所に誘導
-					TSingleton<GameMgr>.instance.how_to_get_content_id = howToGetCardInfo.contentid;
-					if (TSingleton<scene.SimpleSceneMgr>.instance.currentSceneID == (int)scene.SCENE_ID.SCENE_EVO_FUSION)
+					TSingleton<GameMgr>.instance.how_to_get_card_id = howToGetCardInfo.contentid;
+					if (TSingleton<scene.SimpleSceneMgr>.instance.currentSceneID == (int)scene.SCENE_ID.SCENE_CARDEVOFUSION)
 					{
 						//進化合成中なら表示を変更
 						TSceneBaseBehaviourSingleton<EvoFusion>.instance.OpenHowToGetCardInventory();
 					}
 					else
 					{
-						TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_EVO_FUSION, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT);
+						TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_CARDEVOFUSION, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT);
 					}
 					break;
 				}

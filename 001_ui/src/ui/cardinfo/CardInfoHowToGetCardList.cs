@@ -35,7 +35,7 @@ namespace ui.cardinfo
 
 			m_boxcollider.enabled = false;
 
-			if (UICamera.Raycast(span, out hit_info))
+			if (UICamera.Raycast(span, ref hit_info))
 				result_item = hit_info.collider.gameObject.GetComponentInParent<CardInfoHowToGetCardButtonListItem>();
 
 			m_boxcollider.enabled = save_collider_enable;
@@ -48,7 +48,7 @@ namespace ui.cardinfo
 		//-------------------------------------------------------------
 		public override void onClick()
 		{
-			if (!TSingleton<InputMgr>.instance.isInClickRect() && m_scroll != SCROLL_TYPE.NONE) return;
+			if (!TSingleton<InputMgr>.instance.isInClickRect() && m_scroll != SCROLL.NONE) return;
 
 			Vector3 span = TSingleton<InputMgr>.instance.getOrgPosForFingerID(UICamera.currentTouchID);
 
@@ -73,8 +73,8 @@ namespace ui.cardinfo
 		protected override void createShowItem()
 		{
 			m_item_show_count_x = 1;
-			m_item_show_count_y = m_item_view_count;
-			m_item_show_count = m_item_view_count;
+			m_item_show_count_y = m_item_count;
+			m_item_show_count = m_item_count;
 
 			int create_count = m_item_show_count - ((m_items != null) ? m_items.Length : 0);
 
@@ -106,7 +106,7 @@ namespace ui.cardinfo
 		protected override void applyScroll(){
 			base.applyScroll();
 
-			int item_count = Mathf.Min( m_item_total_count, m_item_view_count);
+			int item_count = Mathf.Min( item_count_y, m_item_count);
 			{
 				float offset_y = 0.0f;
 
@@ -121,7 +121,7 @@ namespace ui.cardinfo
 						        offset_y,
 						        m_items[ii].gameObject.transform.localPosition.z
 						    );
-						    offset_y -= m_items[ii].item_span.y;
+						    offset_y -= m_items[ii].size.y;
 						}
 					}
 				}
@@ -130,21 +130,21 @@ namespace ui.cardinfo
 		
 		protected override void calcLength()
 		{
-			int draw_item_total_count = Mathf.Min( this.m_item_total_count, this.m_item_view_count);		// 表示しているアイテム数
-			int draw_item_model_count = Mathf.Min( this.m_item_model_count, this.m_item_view_count);			// こっちは Itemのコンポーネント数に依存
+			int draw_item_total_count = Mathf.Min( this.item_count_y, this.m_item_count);		// 表示しているアイテム数
+			int draw_item_model_count = Mathf.Min( this.m_item_count_x, this.m_item_count);			// こっちは Itemのコンポーネント数に依存
 			if (this.m_org_item == null) return;
 			
 			m_patting.Set( this.m_org_item.transform.localPosition.x - m_base_pos.x, this.m_org_item.transform.localPosition.y - m_base_pos.y);
 
-			m_item_w = m_org_item.item_span.x;
-			m_item_h = m_org_item.item_span.y;
+			m_item_w = m_org_item.size.x;
+			m_item_h = m_org_item.size.y;
 			
 			m_im_w = m_item_w + m_margin.x;
-			m_range.x = ((m_im_w * this.m_item_model_count) + -m_margin.x + (m_patting.x + m_patting.x));
+			m_range.x = ((m_im_w * this.m_item_count_x) + -m_margin.x + (m_patting.x + m_patting.x));
 			m_item_range.x =( (m_im_w * draw_item_model_count) + -m_margin.x + (m_patting.x + m_patting.x));
 			
-			if (m_windows.x <= m_disp.x){
-				m_length.x = m_disp.x - m_windows.x;
+			if (m_size.x <= m_item_range.x){
+				m_length.x = m_item_range.x - m_size.x;
 			}
 			else{
 				m_length.x = 0.0f;
@@ -160,19 +160,19 @@ namespace ui.cardinfo
 				{
 					if( ii < draw_item_total_count)
 					{
-						this.m_range.y		+= m_items[ ii].item_span.y;
-						this.m_item_range.y += m_items[ ii].item_span.y;
+						this.m_range.y		+= m_items[ ii].size.y;
+						this.m_item_range.y += m_items[ ii].size.y;
 					}
 				}
 			}
 			else
 			{
-				this.m_range.y		= m_im_h * this.m_item_total_count - m_margin.y - (m_patting.y + m_patting.y);
+				this.m_range.y		= m_im_h * this.item_count_y - m_margin.y - (m_patting.y + m_patting.y);
 				this.m_item_range.y = m_im_h * draw_item_total_count - m_margin.y - (m_patting.y + m_patting.y);
 			}
 			
-			if (m_windows.y <= m_disp.y){
-				m_length.y = m_disp.y - m_windows.y;
+			if (m_size.y <= m_item_range.y){
+				m_length.y = m_item_range.y - m_size.y;
 			}
 			else{
 				m_length.y = 0.0f;
@@ -180,15 +180,15 @@ namespace ui.cardinfo
 			
 			if (m_scrollbar != null){
 				if (m_scrollbar.isDirH()){
-					m_scrollbar.setRange(0.0f, (m_item_range.x > m_windows.x) ? m_item_range.x : m_windows.x);
-					m_scrollbar.setPage(m_windows.x);
+					m_scrollbar.setRange(0.0f, (m_item_range.x > m_size.x) ? m_item_range.x : m_size.x);
+					m_scrollbar.setPage(m_size.x);
 				}
 				else if (m_scrollbar.isDirV()){
-					m_scrollbar.setRange(0.0f, (m_item_range.y > m_windows.y) ? m_item_range.y : m_windows.y);
-					m_scrollbar.setPage(m_windows.y);
+					m_scrollbar.setRange(0.0f, (m_item_range.y > m_size.y) ? m_item_range.y : m_size.y);
+					m_scrollbar.setPage(m_size.y);
 				}
 				
-				m_scrollbar.gameObject.SetActive(m_scrollbar.thumbPage > 0.0f);
+				m_scrollbar.gameObject.SetActive(m_scrollbar.length > 0.0f);
 			}
 		}
 

@@ -232,7 +232,7 @@ namespace ui.cardinfo
 			{
 				return;
 			}
-			TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.CARD_COLLECTION_WINDOW, 1, (long)this.m_card_csvdata.id, SimpleSceneMgr.RENDITION.DEFAULT, false, null, true, 0L);
+			TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_CARDCL, 1, (long)this.m_card_csvdata.id, SimpleSceneMgr.RENDITION.DEFAULT, false, null, true, 0L);
 		}
 
 		public void onClickJumpCharaStory()
@@ -244,9 +244,9 @@ namespace ui.cardinfo
 			if (TSingleton<StorySubSectionDataContainer>.instance.HasSection(this.m_card_csvdata.id))
 			{
 				int sectionId = TSingleton<StorySubSectionDataContainer>.instance.GetSectionId(this.m_card_csvdata.id);
-				// The story scene takes a packed parameter of the kind 3 and the section id.
-				long ll_param = Utility.Param.Make(3, sectionId);
-				TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SIDE_STORY_WINDOW, 0, ll_param, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+				// The story menu takes a packed parameter of the character sub-story page and the section id.
+				long ll_param = Utility.Param.Make((int)StoryMenu.PageID.SubCharType, sectionId);
+				TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_STORY_MENU, 0, ll_param, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 			}
 		}
 
@@ -254,9 +254,9 @@ namespace ui.cardinfo
 		{
 			this.m_group_grp.clip_item.gameObject.SetActive(false);
 			this.m_group_grp.btn_list.setItemCount(0);
-			if (this.m_group_grp.btn_list.listCollider != null)
+			if (this.m_group_grp.btn_list.boxcollider != null)
 			{
-				this.m_group_grp.btn_list.listCollider.enabled = false;
+				this.m_group_grp.btn_list.boxcollider.enabled = false;
 			}
 		}
 
@@ -279,9 +279,9 @@ namespace ui.cardinfo
 		{
 			this.m_honor_grp.clip_item.gameObject.SetActive(false);
 			this.m_honor_grp.honor_list.setItemCount(0);
-			if (this.m_honor_grp.honor_list.listCollider != null)
+			if (this.m_honor_grp.honor_list.boxcollider != null)
 			{
-				this.m_honor_grp.honor_list.listCollider.enabled = false;
+				this.m_honor_grp.honor_list.boxcollider.enabled = false;
 			}
 		}
 
@@ -409,16 +409,16 @@ namespace ui.cardinfo
 			this.m_ctrlclip.initScroll();
 			float num = 0f;
 			this.applyItemHeight(this.m_group_grp.clip_item.transform, num);
-			if (this.m_group_grp.btn_list.size > 0)
+			if (this.m_group_grp.btn_list.item_count > 0)
 			{
-				int linecnt = this.m_group_grp.btn_list.size_x;
+				int linecnt = this.m_group_grp.btn_list.item_count_y;
 				// Grows the base by one line per extra row: base 40, line 20, 3 rows gives 40 +
 				// 2*20 = 80.
 				float d = (linecnt < 2) ? 0f : ((float)(linecnt - 1) * this.m_group_grp.line_h);
 				float num2 = this.m_group_grp.base_h + d;
 				this.m_group_grp.base_img.transform.localScale = new Vector3(this.m_group_grp.base_img.transform.localScale.x, num2, this.m_group_grp.base_img.transform.localScale.z);
-				this.m_group_grp.clip_item.m_start_position = new Vector3(this.m_group_grp.clip_item.m_start_position.x, num2, this.m_group_grp.clip_item.m_start_position.z);
-				this.m_group_grp.clip_item.m_end_position = new Vector3(this.m_group_grp.clip_item.m_end_position.x, num2, this.m_group_grp.clip_item.m_end_position.z);
+				this.m_group_grp.clip_item.hitsize = new Vector3(this.m_group_grp.clip_item.hitsize.x, num2, this.m_group_grp.clip_item.hitsize.z);
+				this.m_group_grp.clip_item.size = new Vector3(this.m_group_grp.clip_item.size.x, num2, this.m_group_grp.clip_item.size.z);
 				BoxCollider component = this.m_group_grp.clip_item.GetComponent<BoxCollider>();
 				// The collider center sits half the height down, since sections extend downward
 				// from their origin.
@@ -428,27 +428,27 @@ namespace ui.cardinfo
 			else
 			{
 				this.m_group_grp.base_img.transform.localScale = new Vector3(this.m_group_grp.base_img.transform.localScale.x, 0f, this.m_group_grp.base_img.transform.localScale.z);
-				this.m_group_grp.clip_item.m_start_position = new Vector3(this.m_group_grp.clip_item.m_start_position.x, 0f, this.m_group_grp.clip_item.m_start_position.z);
-				this.m_group_grp.clip_item.m_end_position = new Vector3(this.m_group_grp.clip_item.m_end_position.x, 0f, this.m_group_grp.clip_item.m_end_position.z);
+				this.m_group_grp.clip_item.hitsize = new Vector3(this.m_group_grp.clip_item.hitsize.x, 0f, this.m_group_grp.clip_item.hitsize.z);
+				this.m_group_grp.clip_item.size = new Vector3(this.m_group_grp.clip_item.size.x, 0f, this.m_group_grp.clip_item.size.z);
 				BoxCollider component2 = this.m_group_grp.clip_item.GetComponent<BoxCollider>();
 				component2.center = new Vector3(component2.center.x, 0f, component2.center.z);
 			}
 			this.applyItemHeight(this.m_profile_grp.clip_item.transform, num);
-			float y = this.m_profile_grp.clip_item.m_end_position.y;
-			// Profile and other sections use their fixed end_position height as set in the scene.
+			float y = this.m_profile_grp.clip_item.size.y;
+			// Profile and other sections use their fixed size height as set in the scene.
 			num += -13f + -y;
 			this.applyItemHeight(this.m_other_grp.clip_item.transform, num);
-			float y2 = this.m_other_grp.clip_item.m_end_position.y;
+			float y2 = this.m_other_grp.clip_item.size.y;
 			num += -13f + -y2;
 			this.applyItemHeight(this.m_honor_grp.clip_item.transform, num);
-			if (this.m_honor_grp.honor_list.size > 0)
+			if (this.m_honor_grp.honor_list.item_count > 0)
 			{
-				int num3 = this.m_honor_grp.honor_list.size_x;
+				int num3 = this.m_honor_grp.honor_list.item_count_y;
 				float d2 = (num3 < 2) ? 0f : ((float)(num3 - 1) * this.m_honor_grp.line_h);
 				float num4 = this.m_honor_grp.base_h + d2;
 				this.m_honor_grp.base_img.transform.localScale = new Vector3(this.m_honor_grp.base_img.transform.localScale.x, num4, this.m_honor_grp.base_img.transform.localScale.z);
-				this.m_honor_grp.clip_item.m_start_position = new Vector3(this.m_honor_grp.clip_item.m_start_position.x, num4, this.m_honor_grp.clip_item.m_start_position.z);
-				this.m_honor_grp.clip_item.m_end_position = new Vector3(this.m_honor_grp.clip_item.m_end_position.x, num4, this.m_honor_grp.clip_item.m_end_position.z);
+				this.m_honor_grp.clip_item.hitsize = new Vector3(this.m_honor_grp.clip_item.hitsize.x, num4, this.m_honor_grp.clip_item.hitsize.z);
+				this.m_honor_grp.clip_item.size = new Vector3(this.m_honor_grp.clip_item.size.x, num4, this.m_honor_grp.clip_item.size.z);
 				BoxCollider component3 = this.m_honor_grp.clip_item.GetComponent<BoxCollider>();
 				component3.center = new Vector3(component3.center.x, -num4 * 0.5f, component3.center.z);
 				num += -13f + -num4;
@@ -456,8 +456,8 @@ namespace ui.cardinfo
 			else
 			{
 				this.m_honor_grp.base_img.transform.localScale = new Vector3(this.m_honor_grp.base_img.transform.localScale.x, 0f, this.m_honor_grp.base_img.transform.localScale.z);
-				this.m_honor_grp.clip_item.m_start_position = new Vector3(this.m_honor_grp.clip_item.m_start_position.x, 0f, this.m_honor_grp.clip_item.m_start_position.z);
-				this.m_honor_grp.clip_item.m_end_position = new Vector3(this.m_honor_grp.clip_item.m_end_position.x, 0f, this.m_honor_grp.clip_item.m_end_position.z);
+				this.m_honor_grp.clip_item.hitsize = new Vector3(this.m_honor_grp.clip_item.hitsize.x, 0f, this.m_honor_grp.clip_item.hitsize.z);
+				this.m_honor_grp.clip_item.size = new Vector3(this.m_honor_grp.clip_item.size.x, 0f, this.m_honor_grp.clip_item.size.z);
 				BoxCollider component4 = this.m_honor_grp.clip_item.GetComponent<BoxCollider>();
 				component4.center = new Vector3(component4.center.x, 0f, component4.center.z);
 			}
@@ -471,13 +471,13 @@ namespace ui.cardinfo
 			float d3 = (array.Length <= 1) ? 0f : ((float)(array.Length - 1) * this.m_bg_grp.line_h);
 			float num5 = this.m_bg_grp.base_h + d3;
 			this.m_bg_grp.base_img.transform.localScale = new Vector3(this.m_bg_grp.base_img.transform.localScale.x, num5, this.m_bg_grp.base_img.transform.localScale.z);
-			this.m_bg_grp.clip_item.m_start_position = new Vector3(this.m_bg_grp.clip_item.m_start_position.x, num5, this.m_bg_grp.clip_item.m_start_position.z);
-			this.m_bg_grp.clip_item.m_end_position = new Vector3(this.m_bg_grp.clip_item.m_end_position.x, num5, this.m_bg_grp.clip_item.m_end_position.z);
+			this.m_bg_grp.clip_item.hitsize = new Vector3(this.m_bg_grp.clip_item.hitsize.x, num5, this.m_bg_grp.clip_item.hitsize.z);
+			this.m_bg_grp.clip_item.size = new Vector3(this.m_bg_grp.clip_item.size.x, num5, this.m_bg_grp.clip_item.size.z);
 			BoxCollider component5 = this.m_bg_grp.clip_item.GetComponent<BoxCollider>();
 			component5.center = new Vector3(component5.center.x, -num5 * 0.5f, component5.center.z);
 			num += -13f + -num5;
 			this.applyItemHeight(this.m_cardcl_grp.clip_item.transform, num);
-			num += -13f + -this.m_cardcl_grp.clip_item.m_end_position.y;
+			num += -13f + -this.m_cardcl_grp.clip_item.size.y;
 			// The story item is placed only when shown; it is the last section, so num is not
 			// advanced.
 			if (this.m_story_grp.clip_item.gameObject.activeSelf)

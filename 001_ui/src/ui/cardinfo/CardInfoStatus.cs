@@ -265,7 +265,7 @@ namespace ui.cardinfo
 					m_move_fusion_window.evo_btn_func += onMoveEvoFusion;
 					m_move_fusion_window.SetExpBtnActive(!is_lv_max);
 					m_move_fusion_window.SetEvoBtnActive(is_evo);
-					m_move_fusion_window.m_mode = CmnWindowFusion.MODE.CARD;
+					m_move_fusion_window.mode = CmnWindowFusion.MODE.CARD;
 					m_move_fusion_window.Open();
 				}, null);
 			}
@@ -287,7 +287,7 @@ namespace ui.cardinfo
 			// If the next scene is not yet the enhancement screen, a scene change is queued.
 			// Otherwise the enhancement screen is already underneath, and its data pool is
 			// rewritten in place before both windows close.
-			if (TSingleton<scene.SimpleSceneMgr>.instance.next_scene_id != (int)scene.SimpleSceneMgr.SCENE_ID.EXP_FUSION)
+			if (TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != (int)scene.SCENE_ID.SCENE_CARDEXPFUSION)
 			{
 				if (TMonoBehaviourSingleton<CardInfoWindow>.Instance.scene_move_prev_cb != null)
 				{
@@ -300,39 +300,39 @@ namespace ui.cardinfo
 					}
 				}
 
-				if (FusionChecker.IsPowerupPossible(m_card_info.uniqid, m_card_info.cardid))
+				if (FusionChecker.IsPowerupPossible(m_card_info.uniqid, m_card_info.cardid, false))
 				{
-					TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SimpleSceneMgr.SCENE_ID.EXP_FUSION, 0, m_card_info.uniqid, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 1L);
+					TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_CARDEXPFUSION, 0, m_card_info.uniqid, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 1L);
 				}
 				else
 				{
-					TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SimpleSceneMgr.SCENE_ID.EXP_FUSION);
+					TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_CARDEXPFUSION);
 				}
 			}
 			else
 			{
 				if (TSingleton<CardFusionDataPool>.instance != null)
 				{
-					if (FusionChecker.IsPowerupPossible(m_card_info.uniqid, m_card_info.cardid))
+					if (FusionChecker.IsPowerupPossible(m_card_info.uniqid, m_card_info.cardid, false))
 					{
 						TSingleton<CardFusionDataPool>.instance.ClearExpBaseArray();
-						TSingleton<CardFusionDataPool>.instance.cfm_card_uniqid_array = new long[] { m_card_info.uniqid };
+						TSingleton<CardFusionDataPool>.instance.ExpBaseUniqueIDArray = new long[] { m_card_info.uniqid };
 
 						CardFusionDataPool data_pool = TSingleton<CardFusionDataPool>.instance;
 						// The index moves forward only when nothing was removed, because
 						// RemoveExpMaterial shifts the later entries down into slot i. If any
-						// material is limited or is a sphere or buddy material, the whole material
-						// list is cleared and the scan stops.
-						for (int i = 0; i < data_pool.material_list.Count; )
+						// material is a sphere, a buddy, or a sphere or buddy exp card, the whole
+						// material list is cleared and the scan stops.
+						for (int i = 0; i < data_pool.ExpMaterialList.Count; )
 						{
-							if (data_pool.material_list[i].limit_flg || data_pool.material_list[i].synthesis_limit_flg || TSingleton<CardMgr>.instance.isSphereExpMaterialCard(data_pool.material_list[i].cardid) || TSingleton<CardMgr>.instance.isBuddyExpMaterialCard(data_pool.material_list[i].cardid))
+							if (data_pool.ExpMaterialList[i].isSphere || data_pool.ExpMaterialList[i].isBuddy || TSingleton<CardMgr>.instance.isSphereExpMaterialCard(data_pool.ExpMaterialList[i].cardid) || TSingleton<CardMgr>.instance.isBuddyExpMaterialCard(data_pool.ExpMaterialList[i].cardid))
 							{
 								data_pool.ClearExpMaterialArray();
 								break;
 							}
 							// This removes the card from its own material list, so the new base
 							// card is not also consumed as fuel.
-							if (data_pool.material_list[i].uniqid == m_card_info.uniqid && data_pool.material_list[i].synthesis_sakura_flg)
+							if (data_pool.ExpMaterialList[i].uniqid == m_card_info.uniqid && data_pool.ExpMaterialList[i].isCard)
 							{
 								data_pool.RemoveExpMaterial(i);
 								continue;
@@ -340,7 +340,7 @@ namespace ui.cardinfo
 							++i;
 						}
 						
-						TSingleton<CardFusionDataPool>.instance.cur_base_type = CardFusionDataPool.BASE_TYPE.CARD;
+						TSingleton<CardFusionDataPool>.instance.BaseType = CardFusionDataPool.BASE_TYPE.CARD;
 						// The screen is redrawn only when it is already on top; otherwise moveTop
 						// below brings it forward.
 						if (TSceneBaseBehaviourSingleton<ExpFusion>.Instance != null && TSceneBaseBehaviourSingleton<ExpFusion>.Instance.IsTop())
@@ -366,7 +366,7 @@ namespace ui.cardinfo
 				return;
 			}
 
-			if (TSingleton<scene.SimpleSceneMgr>.instance.next_scene_id != (int)scene.SimpleSceneMgr.SCENE_ID.EVO_FUSION)
+			if (TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != (int)scene.SCENE_ID.SCENE_CARDEVOFUSION)
 			{
 				if (TMonoBehaviourSingleton<CardInfoWindow>.Instance.scene_move_prev_cb != null)
 				{
@@ -379,11 +379,11 @@ namespace ui.cardinfo
 
 				if (FusionChecker.IsExistFutureEvolutionCard(m_card_info.uniqid, m_card_info.cardid))
 				{
-					TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SimpleSceneMgr.SCENE_ID.EVO_FUSION, 0, m_card_info.uniqid, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 1L);
+					TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_CARDEVOFUSION, 0, m_card_info.uniqid, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 1L);
 				}
 				else
 				{
-					TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SimpleSceneMgr.SCENE_ID.EVO_FUSION);
+					TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_CARDEVOFUSION);
 				}
 			}
 			else
@@ -397,8 +397,8 @@ namespace ui.cardinfo
 					{
 						TSingleton<CardFusionDataPool>.instance.ClearEvoBaseArray();
 						TSingleton<CardFusionDataPool>.instance.ClearEvoMaterialArray();
-						TSingleton<CardFusionDataPool>.instance.cfm_evo_card_uniqid_array = new long[] { m_card_info.uniqid };
-						TSingleton<CardFusionDataPool>.instance.cur_base_type = CardFusionDataPool.BASE_TYPE.CARD;
+						TSingleton<CardFusionDataPool>.instance.EvoBaseUniqueIDArray = new long[] { m_card_info.uniqid };
+						TSingleton<CardFusionDataPool>.instance.BaseType = CardFusionDataPool.BASE_TYPE.CARD;
 					}
 					
 					if (TSceneBaseBehaviourSingleton<EvoFusion>.Instance != null)
@@ -522,7 +522,7 @@ namespace ui.cardinfo
 		{
 			m_load_end = false;
 			m_load_cardid = id;
-			TextureMgr.loadCardIconAsync(id, TextureMgr.KIND.HALF, false, onLoadCardImageEnd, this);
+			TextureMgr.loadCardIconAsync(id, 20, false, onLoadCardImageEnd, this);
 		}
 
 		private void onLoadCardImageEnd(Texture2D tex)
@@ -552,7 +552,7 @@ namespace ui.cardinfo
 					// This path loads directly with no pending-load guard. If set is called again
 					// quickly, an older callback can finish after a newer one and leave the
 					// previous card's image showing.
-					TextureMgr.loadCardIconAsync(m_card_info.cardid, TextureMgr.KIND.HALF, false, (tex) =>
+					TextureMgr.loadCardIconAsync(m_card_info.cardid, 20, false, (tex) =>
 					{
 						m_status_grp.card_img.mainTexture = tex;
 					}, this);

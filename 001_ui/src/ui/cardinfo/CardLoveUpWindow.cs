@@ -88,7 +88,7 @@ namespace ui.cardinfo
                             // level-ups are detected as the count-up passes each threshold.
                             m_love_per = m_love_set.getLovePer();
                             bool isSkillLv = false;
-                            List<SupportSkillLvupCsvData> supportSkillList = TSingleton<SupportSkillLvupDataContainer>.Instance.dataList;
+                            List<SupportSkillLvupCsvData> supportSkillList = TSingleton<SupportSkillLvupDataContainer>.Instance.lvup_datacontainer;
                             // スキルレベルMAXじゃない、愛情値が100を超えていない
                             if ((m_love_per <= 100) && (supportSkillList.Count > m_support_skill_lv))
                             {
@@ -110,14 +110,14 @@ namespace ui.cardinfo
                 case STEP.WAIT:
                     {
                         // リリースしたら
-                        if ((m_touch_screen.isPressing == false) && TSingleton<InputMgr>.Instance.isRelease())
+                        if ((m_touch_screen.IsTouchScreen == false) && TSingleton<InputMgr>.Instance.isRelease())
                         {
                             if (m_after_love_per >= 100.0f)
                             {
                                 m_lovemax_direct.initialize(m_card_info);
                                 if (m_lovemax_direct.isValid())
                                 {
-                                    m_lovemax_direct.isAutoClose = false;
+                                    m_lovemax_direct.isMovePhot = false;
                                     m_lovemax_direct.gameObject.SetActive(true);
                                     m_lovemax_direct.play();
                                     m_step = STEP.LOVE_MAX;
@@ -262,7 +262,7 @@ namespace ui.cardinfo
 
             m_info_lbl.text = StrTable.format(StrTable.MAIN_ID.CARD_INFO, 100, 0, m_card_csvdata.name);	// %sの愛情 を強化する
 
-            m_have_money_lbl.text = TSingleton<GameMgr>.Instance.userData.gold.ToString();             // 所持金
+            m_have_money_lbl.text = TSingleton<GameMgr>.Instance.user_info.gold.ToString();             // 所持金
             m_total_money_lbl.text = getTotalMoney().ToString();                            // 使う合計金
 
             updateLove();
@@ -321,7 +321,7 @@ namespace ui.cardinfo
             int total_money = getTotalMoney();
             // Gold is checked before the confirm dialog, so the send only runs when the total is
             // affordable at that moment.
-            if (TSingleton<GameMgr>.Instance.userData.gold < total_money)
+            if (TSingleton<GameMgr>.Instance.user_info.gold < total_money)
             {
                 TSingleton<DialogMgr>.Instance.openErrorDialogDefault(StrTable.getString(StrTable.MAIN_ID.CARD_INFO, 120, 1), DialogMgr.ERROR_DIALOG_CB.CLOSE);
                 return;

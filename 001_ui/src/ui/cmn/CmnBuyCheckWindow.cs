@@ -344,7 +344,7 @@ namespace ui.cmn {
 			}
 
 			switch( buyInfo.pay_type) {
-			case proto.PAY_TYPE.ITEM :
+			case PAY_TYPE.ITEM :
 				// Paying with an item shows that item's own icon; every other currency uses the
 				// reward picture for its pay type.
 				payItemIcon.setDataFromID( (int)buyInfo.pay_typeid ) ;

@@ -189,8 +189,8 @@ namespace ui.cmn
 		{
 			GameMgr gameMgr = TSingleton<GameMgr>.Instance;
 			
-			// All Double Day クリスタルPack中
-			if ( gameMgr.IsAdd_all_free_double && gameMgr.IsDouble_event)
+			// All Double Day クリスタルPack中 (ボーナス期間とプレゼント期間が両方とも開いている)
+			if ( gameMgr.IsBonusPeriod && gameMgr.IsPresentPeriod)
 			{
 				m_one_bonus_group.SetActive(false);
 				m_multi_bonus_group.SetActive(true);
@@ -204,7 +204,7 @@ namespace ui.cmn
 
 				m_current_disp_element = m_one_bonus_disp;
 			}
-			m_bonus_info_button.SetActive(( gameMgr.EventInfoStore != null ) && !string.IsNullOrEmpty( gameMgr.EventInfoStore.info_url )) ;
+			m_bonus_info_button.SetActive(( gameMgr.BonusInfo != null ) && !string.IsNullOrEmpty( gameMgr.BonusInfo.info_url )) ;
 			int product_num = 0 ;
 #if UNITY_ANDROID
 			if(TSingleton<SettingsMgr>.Instance.settings.galbelia)
@@ -217,7 +217,7 @@ namespace ui.cmn
 #endif
 			{
 				StoreMgr storeMgr = ServiceLocator<StoreMgr>.Instance;
-				product_num = storeMgr._itemDatas != null ? storeMgr._itemDatas.Count : 0 ;
+				product_num = storeMgr.item_list != null ? storeMgr.item_list.Count : 0 ;
 			}
 			// A null product entry leaves a null slot, so a row's index still matches the store
 			// index passed to PurchaseCrystal.
@@ -248,7 +248,7 @@ namespace ui.cmn
 			{
 				StoreMgr storeMgr = ServiceLocator<StoreMgr>.Instance;
 				for( int i = 0 ; i < product_num ; i ++ ) {
-					StoreMgr.ItemData item_data = storeMgr._itemDatas[ i ] ;
+					StoreMgr.ItemData item_data = storeMgr.item_list[ i ] ;
 					if( item_data != null ) {
 						ShortageCrystalExecutor.CrystalInfo info = new ShortageCrystalExecutor.CrystalInfo();
 						info.name = item_data.title ;
@@ -290,7 +290,7 @@ namespace ui.cmn
 			StringBuilder sb = new StringBuilder() ;
 
 			// 2倍イベント終了まで
-			TimeSpan timeesp = TSingleton<GameMgr>.Instance.double_event_end_time - TSingleton<SVTime>.Instance.GetNow().ToLocalTime();
+			TimeSpan timeesp = TSingleton<GameMgr>.Instance.PresentEndTime - TSingleton<SVTime>.Instance.GetNow().ToLocalTime();
 			if(timeesp.TotalDays >= 1 ) {
 				sb.AppendLine( StrTable.format(  StrTable.MAIN_ID.SHOP , 80 , 0 , timeesp.Days ) ) ;
 			} else if (timeesp.TotalHours >= 1 ) {
@@ -305,7 +305,7 @@ namespace ui.cmn
 			}
 
 			// ボーナス終了まで
-			timeesp = TSingleton<GameMgr>.Instance.end_time_store_bonus - TSingleton<SVTime>.Instance.GetNow().ToLocalTime();
+			timeesp = TSingleton<GameMgr>.Instance.BonusEndTime - TSingleton<SVTime>.Instance.GetNow().ToLocalTime();
 			if(timeesp.TotalDays >= 1 ) {
 				sb.AppendLine( StrTable.format(  StrTable.MAIN_ID.SHOP , 80 , 4 , timeesp.Days ) ) ;
 			} else if (timeesp.TotalHours >= 1 ) {
@@ -420,7 +420,7 @@ namespace ui.cmn
 
 		private void OnPurchaseBonusInfoButton( GameObject go )
 		{
-			TSingleton<WebMgr>.Instance.openWeb( TSingleton<GameMgr>.Instance.EventInfoStore.info_url , true ) ;
+			TSingleton<WebMgr>.Instance.openWeb( TSingleton<GameMgr>.Instance.BonusInfo.info_url , true ) ;
 		}
 
 		protected override void DoNotifyBack()

@@ -68,7 +68,7 @@ namespace ui.cmn
             case STEP.WAIT:
                 // The out animation starts as soon as the touch screen reports it is no longer
                 // touched.
-                if (!m_touch_screen.is_touch) {
+                if (!m_touch_screen.IsTouchScreen) {
                     playOut();
                 }
                 break;

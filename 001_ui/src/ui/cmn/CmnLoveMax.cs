@@ -99,7 +99,7 @@ namespace ui.cmn
                 }
                 break;
             case STEP.WAIT:
-                if (!m_touch_screen.is_touch) {
+                if (!m_touch_screen.IsTouchScreen) {
                     // It hides itself only when isMovePhot is set; otherwise the caller owns
                     // closing, though END and the callback still happen.
                     if(m_is_move_phot){

@@ -66,7 +66,7 @@ namespace ui.cmn
 
 		public int selectIndex {
 			get {
-				return picker.itemIndex;
+				return picker.ixys;
 			}
 		}
 		//--------------------------------------------

@@ -10,6 +10,10 @@ namespace ui.cmn
   /// </summary>
   public class CmnWindowDeckConflictList : DynamicList
   {
+    // 同時に表示する行数(行の高さが行ごとに違うので、表示サイズからは求めない)
+    [SerializeField] protected int m_view_item_num = 1;
+
+
     public void UpdateList()
     {
       this.calcLength();
@@ -46,7 +50,7 @@ namespace ui.cmn
     {
       base.applyScroll();
       // Rows past the item count keep their old position.
-      int showNum = this.m_items_num < this.m_view_item_num ? this.m_items_num : this.m_view_item_num;
+      int showNum = this.item_count_y < this.m_view_item_num ? this.item_count_y : this.m_view_item_num;
       float posY = 0.0f;
       if (this.m_items != null && this.m_items.Length > 0)
       {
@@ -56,7 +60,7 @@ namespace ui.cmn
           if (index < showNum)
           {
             this.m_items[index].gameObject.transform.localPosition = new Vector3(this.m_items[index].gameObject.transform.localPosition.x, posY, this.m_items[index].gameObject.transform.localPosition.z);
-            posY -= this.m_items[index].ItemSize.y;
+            posY -= this.m_items[index].size.y;
           }
         }
       }
@@ -68,18 +72,18 @@ namespace ui.cmn
     /// </summary>
     protected override void calcLength()
     {
-      int displayNum = this.m_display_item_num < this.m_view_item_num ? this.m_display_item_num : this.m_view_item_num;
-      int showNum = this.m_items_num < this.m_view_item_num ? this.m_items_num : this.m_view_item_num;
+      int displayNum = this.m_item_count_x < this.m_view_item_num ? this.m_item_count_x : this.m_view_item_num;
+      int showNum = this.item_count_y < this.m_view_item_num ? this.item_count_y : this.m_view_item_num;
       if ((Object) this.m_org_item == (Object) null)
         return;
       this.m_patting.Set(this.m_org_item.transform.localPosition.x - this.m_base_pos.x, this.m_org_item.transform.localPosition.y - this.m_base_pos.y);
-      this.m_item_w = this.m_org_item.ItemSize.x;
-      this.m_item_h = this.m_org_item.ItemSize.y;
+      this.m_item_w = this.m_org_item.size.x;
+      this.m_item_h = this.m_org_item.size.y;
       this.m_im_w = this.m_item_w + this.m_margin.x;
-      this.m_range.x = this.m_im_w * (float) this.m_display_item_num + -this.m_margin.x + (this.m_patting.x + this.m_patting.x);
+      this.m_range.x = this.m_im_w * (float) this.m_item_count_x + -this.m_margin.x + (this.m_patting.x + this.m_patting.x);
       this.m_item_range.x = this.m_im_w * (float) displayNum + -this.m_margin.x + (this.m_patting.x + this.m_patting.x);
-      if ((double) this.m_viewport.x <= (double) this.m_region.x)
-        this.m_length.x = this.m_region.x - this.m_viewport.x;
+      if ((double) this.m_size.x <= (double) this.m_item_range.x)
+        this.m_length.x = this.m_item_range.x - this.m_size.x;
       else
         this.m_length.x = 0.0f;
       this.m_im_h = this.m_item_h + this.m_margin.y;
@@ -91,34 +95,34 @@ namespace ui.cmn
         {
           if (index < showNum)
           {
-            this.m_range.y += this.m_items[index].ItemSize.y;
-            this.m_item_range.y += this.m_items[index].ItemSize.y;
+            this.m_range.y += this.m_items[index].size.y;
+            this.m_item_range.y += this.m_items[index].size.y;
           }
         }
       }
       else
       {
-        this.m_range.y = this.m_im_h * (float) this.m_items_num + -this.m_margin.y + -(this.m_patting.y + this.m_patting.y);
+        this.m_range.y = this.m_im_h * (float) this.item_count_y + -this.m_margin.y + -(this.m_patting.y + this.m_patting.y);
         this.m_item_range.y = this.m_im_h * (float) showNum + -this.m_margin.y + -(this.m_patting.y + this.m_patting.y);
       }
-      if ((double) this.m_viewport.y <= (double) this.m_region.y)
-        this.m_length.y = this.m_region.y - this.m_viewport.y;
+      if ((double) this.m_size.y <= (double) this.m_item_range.y)
+        this.m_length.y = this.m_item_range.y - this.m_size.y;
       else
         this.m_length.y = 0.0f;
       if (!((Object) this.m_scrollbar != (Object) null))
         return;
       if (this.m_scrollbar.isDirH())
       {
-        this.m_scrollbar.setRange(0.0f, (double) this.m_item_range.x <= (double) this.m_viewport.x ? this.m_viewport.x : this.m_item_range.x);
-        this.m_scrollbar.setPage(this.m_viewport.x);
+        this.m_scrollbar.setRange(0.0f, (double) this.m_item_range.x <= (double) this.m_size.x ? this.m_size.x : this.m_item_range.x);
+        this.m_scrollbar.setPage(this.m_size.x);
       }
       else if (this.m_scrollbar.isDirV())
       {
-        this.m_scrollbar.setRange(0.0f, (double) this.m_item_range.y <= (double) this.m_viewport.y ? this.m_viewport.y : this.m_item_range.y);
-        this.m_scrollbar.setPage(this.m_viewport.y);
+        this.m_scrollbar.setRange(0.0f, (double) this.m_item_range.y <= (double) this.m_size.y ? this.m_size.y : this.m_item_range.y);
+        this.m_scrollbar.setPage(this.m_size.y);
       }
       // The scrollbar is hidden when its range is zero.
-      this.m_scrollbar.gameObject.SetActive((double) this.m_scrollbar.range > 0.0);
+      this.m_scrollbar.gameObject.SetActive((double) this.m_scrollbar.whole > 0.0);
     }
   }
 }

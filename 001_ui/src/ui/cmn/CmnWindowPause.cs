@@ -183,12 +183,12 @@ public class CmnWindowPause : CmnWindowBase
 				{
 					m_is_timescale_protect = true;
 					m_timescale_system = Time.timeScale;
-					m_timescale_game = App.Instance.m_TimeScale;
+					m_timescale_game = App.Instance.battle_timescale_game;
 				}
 				Time.timeScale = 0.0f;
-				// Sets m_TimeScalePrev to 1 while paused. DoClose puts back the saved game speed,
+				// Sets battle_timescale_game to 1 while paused. DoClose puts back the saved game speed,
 				// and the retreat path adds 1 to it.
-				App.Instance.m_TimeScalePrev = 1.0f;
+				App.Instance.battle_timescale_game = 1.0f;
 
 				ScriptorMgr.Instance.pause(true);
 			}
@@ -208,7 +208,7 @@ public class CmnWindowPause : CmnWindowBase
 				{
 					m_is_timescale_protect = false;
 					Time.timeScale = m_timescale_system;
-					App.Instance.m_TimeScalePrev = m_timescale_game;
+					App.Instance.battle_timescale_game = m_timescale_game;
 
 					ScriptorMgr.Instance.pause(false);
 				}
@@ -237,10 +237,10 @@ public class CmnWindowPause : CmnWindowBase
 			return;
 		}
 
-		TeamBattleBossGroupInfo groupInfo = tbMgr.m_BossGroupInfo;
-		TeamBattleBossInfo bossInfo = tbMgr.m_BossInfo;
+		TeamBattleBossGroupInfo groupInfo = tbMgr.mbossGrpInfo;
+		TeamBattleBossInfo bossInfo = tbMgr.mbossInfo;
 		
-		switch(tbMgr.m_Type)
+		switch(tbMgr.mbossType)
 		{
 		case TeamBtMgr.BOSS_TYPE.TOWER:
 			{
@@ -279,7 +279,7 @@ public class CmnWindowPause : CmnWindowBase
 	}
 
 	/// <summary>
-	/// Shown 1-based. For example, m_EventIndex 0 with m_EventMax 3 displays "1 / 3". Without a
+	/// Shown 1-based. For example, waveNo 0 with waveMax 3 displays "1 / 3". Without a
 	/// battle manager it shows "1 / 1".
 	/// </summary>
 	protected int getEventIndex()
@@ -289,7 +289,7 @@ public class CmnWindowPause : CmnWindowBase
 			return 1;
 		}
 
-		return TSingleton<global::battle.BattleMgr>.Instance.m_EventIndex + 1;
+		return TSingleton<global::battle.BattleMgr>.Instance.waveNo + 1;
 	}
 
 	protected int getEventMax()
@@ -299,7 +299,7 @@ public class CmnWindowPause : CmnWindowBase
 			return 1;
 		}
 
-		return TSingleton<global::battle.BattleMgr>.Instance.m_EventMax;
+		return TSingleton<global::battle.BattleMgr>.Instance.waveMax;
 	}
 }
 

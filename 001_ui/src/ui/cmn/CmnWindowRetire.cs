@@ -63,10 +63,10 @@ public class CmnWindowRetire : CmnWindowDropBase
 		switch(m_mode)
 		{
 		case MODE.SOLOBATTLE:
-			// Time scale is rebuilt as 1 plus m_TimeScalePrev. With the pause window's value of 1,
+			// Time scale is rebuilt as 1 plus battle_timescale_game. With the pause window's value of 1,
 			// time resumes at 2.
-			Time.timeScale = 1.0f + App.Instance.m_TimeScalePrev;
-			App.Instance.m_TimeScalePrev = 1.0f;
+			Time.timeScale = 1.0f + App.Instance.battle_timescale_game;
+			App.Instance.battle_timescale_game = 1.0f;
 			ScriptorMgr.Instance.pause(false);
 			break;
 		}

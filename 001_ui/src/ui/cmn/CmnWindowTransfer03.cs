@@ -87,7 +87,7 @@ namespace ui.cmn
 			if(remain == _remain)
 				return;
 
-			body2Label.text = StaticStrTable.format(StaticStrTable.MAIN_ID.INHERIT, 5, 2, Global.convIntToTime(_remain));
+			body2Label.text = StaticStrTable.format(StaticStrTable.MAIN_ID.INHERIT, 5, 2, Global.convIntToTime(_remain, false, true, true, true));
 			remain = _remain;
 		}
 	}

@@ -132,7 +132,7 @@ namespace ui.cmn
 
 			// 所持情報を取っておく.
 			proto.UserInfo hold		= TSingleton<GameMgr>.Instance.user_info;	// 所持ユーザ情報.
-			int            coin_num = TSingleton<GameMgr>.Instance.coin;	// 所持クリスタル数
+			int            coin_num = TSingleton<GameMgr>.Instance.TotalCoin;	// 所持クリスタル数
 
 			// 拡張できないように対策(念のため)
 			bool is_extend = true;

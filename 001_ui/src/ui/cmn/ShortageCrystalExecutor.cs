@@ -278,12 +278,12 @@ namespace ui.cmn
 				StoreMgr store = ServiceLocator<StoreMgr>.Instance;
 				// Age check comes first: the purchase window opens only when an age is set or
 				// registration is not required.
-				if (store.is_age_set)
+				if (store.is_age_setteing_complete)
 				{
 					// クリスタル購入ウインドウを開く.
 					OpenBuyCrystalWindow();
 				}
-				else if (store.age == null)
+				else if (store.age_setting_info == null)
 				{
 					// 年齢設定情報を取得.
 					if (!store.AgeSettingInformationAcquisitionSend(OnAgeSetting))
@@ -308,7 +308,7 @@ namespace ui.cmn
 		{
 			// Called after the age information arrives, so is_age_set reflects the server answer.
 			StoreMgr store = ServiceLocator<StoreMgr>.Instance;
-			if (store.is_age_set)
+			if (store.is_age_setteing_complete)
 			{
 				// クリスタル購入ウインドウを開く.
 				OpenBuyCrystalWindow();
@@ -335,7 +335,7 @@ namespace ui.cmn
 		private void OnBuyCrystalButton()
 		{
 			// デバイス紐付けの場合、確認無しで購入処理を行う
-			if (this.buyCrystalWindow.mode == CmnBuyCrystalWindow.Mode.DEVICE)
+			if (this.buyCrystalWindow.currentMode == CmnBuyCrystalWindow.Mode.DEVICE)
 			{
 				// Device-linked mode skips the confirm step and closes the purchase window below.
 				this.OnBuyCrystal();
@@ -396,7 +396,7 @@ namespace ui.cmn
 		private void OpenConfirmWindow()
 		{
 			// クリスタル情報を取得する.
-			buyCrystalConfirmWindow.info = buyCrystalWindow.info;
+			buyCrystalConfirmWindow.CurrentInfo = buyCrystalWindow.PurchasedCrystalInfo;
 
 			OpenBuyCrystalConfirmWindow();
 		}

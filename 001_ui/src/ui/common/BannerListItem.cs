@@ -80,7 +80,7 @@ namespace ui.common
                 // バナーの種類によって表示形式を切り替える
                 if (banner_data.disp == Banner.DISP.QuestBanner)
                 {
-                    m_quest_label.text = StrTable.convTag(banner_data.questReceiveInfo.title);
+                    m_quest_label.text = StrTable.convTag(banner_data.quest_info.title);
                 }
                 else
                 {

@@ -397,10 +397,10 @@ namespace ui.common
             // per bar.
             m_uv_animator = base.gameObject.AddComponent<UVAnimator2>();
 
-            m_uv_animator.anims = new UVAnimator2.Anim2[m_sprite_outer_list.Count];
+            m_uv_animator.Anims = new UVAnimator2.Anim2[m_sprite_outer_list.Count];
             for (int i = 0; i < m_sprite_outer_list.Count; ++i)
             {
-                m_uv_animator.anims[i] = new UVAnimator2.Anim2();
+                m_uv_animator.Anims[i] = new UVAnimator2.Anim2();
             }
             m_uv_animator.initialize();
 
@@ -408,11 +408,11 @@ namespace ui.common
             // From and To are equal, so each rect is set at once rather than animated.
             for (int i = 0; i < m_sprite_outer_list.Count; ++i)
             {
-                m_uv_animator.anims[i].From = m_sprite_outer_list[i];
-                m_uv_animator.anims[i].To = m_sprite_outer_list[i];
-                m_uv_animator.anims[i].Tween.tween_time = 0.1f;
-                m_uv_animator.anims[i].Tween.tween_delay = 0.0f;
-                m_uv_animator.anims[i].Tween.play_mode = TweenBase.PLAY_MODE.PLAY_ONCE;
+                m_uv_animator.Anims[i].From = m_sprite_outer_list[i];
+                m_uv_animator.Anims[i].To = m_sprite_outer_list[i];
+                m_uv_animator.Anims[i].Tween.tween_time = 0.1f;
+                m_uv_animator.Anims[i].Tween.tween_delay = 0.0f;
+                m_uv_animator.Anims[i].Tween.play_mode = TweenBase.PLAY_MODE.PLAY_ONCE;
             }
 
             // Base setup runs last because it calls calcBar, which needs the animator to exist
@@ -451,11 +451,11 @@ namespace ui.common
                 return (a.name.CompareTo(sprite.GetAtlasSprite().name) == 0) ? true : false;
             });
 
-            if (idx >= m_uv_animator.anims.Length)
+            if (idx >= m_uv_animator.Anims.Length)
             {
                 return;
             }
-            if (m_uv_animator.anims[idx] == null)
+            if (m_uv_animator.Anims[idx] == null)
             {
                 return;
             }
@@ -496,8 +496,8 @@ namespace ui.common
                 to.y += (from.height - to.height);
             }
 
-            m_uv_animator.anims[idx].From = to;
-            m_uv_animator.anims[idx].To = to;
+            m_uv_animator.Anims[idx].From = to;
+            m_uv_animator.Anims[idx].To = to;
         }
     }
 }

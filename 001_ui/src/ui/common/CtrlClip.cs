@@ -479,10 +479,10 @@ public class CtrlClip : INSMonoBehaviour {
 			if(m_scrollbar.isDirH() == true){
 				// Scroll bar values are positive, so the horizontal value is negated to match the
 				// connect object's negative x.
-				pos.x = -m_scrollbar.value;
+				pos.x = -m_scrollbar.val;
 			}
 			if(m_scrollbar.isDirV() == true){
-				pos.y = m_scrollbar.value;
+				pos.y = m_scrollbar.val;
 			}
 
 			setTarget(pos, true);
@@ -517,7 +517,7 @@ public class CtrlClip : INSMonoBehaviour {
 			// from the top-left anchor, and the scroll bar grows by the same difference.
 			GameObject anchor = Global.getAnchorInverse(transform, Global.ANCHOR.LT);
 			Vector3 offset = (anchor != null) ? anchor.transform.InverseTransformPoint(transform.position) : Vector3.zero;
-			m_size.y = Global.screen_size.y + (offset.y + m_full_height_offset);
+			m_size.y = Global.UISCREEN_H + (offset.y + m_full_height_offset);
 			if(m_scrollbar != null){
 				Vector2 scrollbar_size = new Vector2();
 				scrollbar_size.x = 0f;
@@ -799,7 +799,7 @@ public class CtrlClip : INSMonoBehaviour {
 			}
 
 			// Scroll bar is hidden when its range is zero.
-			m_scrollbar.gameObject.SetActive(m_scrollbar.range > 0f);
+			m_scrollbar.gameObject.SetActive(m_scrollbar.whole > 0f);
 		}
 	}
 

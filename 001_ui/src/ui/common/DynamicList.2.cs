@@ -196,9 +196,9 @@ namespace ui.common
         protected override void updateTarget()
         {
             // スクロールバーを直接ドラッグされてる時は処理を止める
-            if( m_scrollbar != null && m_scrollbar.scroll != null )
+            if( m_scrollbar != null && m_scrollbar.thumb != null )
             {
-                if( m_scrollbar.scroll.m_is_press )
+                if( m_scrollbar.thumb.IsPress )
                 {
                     return;
                 }
@@ -245,27 +245,27 @@ namespace ui.common
             m_item_range.x -= m_base_pos.x;
             m_item_range.y -= -m_base_pos.y;
 
-            // The scroll length is computed from m_clip_range against m_panel_range; when the clip
+            // The scroll length is computed from m_item_range against m_size; when the clip
             // range does not exceed the panel range, the length is 0.
-            if( m_panel_range.x <= m_clip_range.x )
+            if( m_size.x <= m_item_range.x )
             {
-                m_range.x = m_clip_range.x;
-                m_length.x = m_clip_range.x - m_panel_range.x;
+                m_range.x = m_item_range.x;
+                m_length.x = m_item_range.x - m_size.x;
             }
             else
             {
-                m_range.x = m_panel_range.x;
+                m_range.x = m_size.x;
                 m_length.x = 0.0f;
             }
 
-            if( m_panel_range.y <= m_clip_range.y )
+            if( m_size.y <= m_item_range.y )
             {
-                m_range.y = m_clip_range.y;
-                m_length.y = m_clip_range.y - m_panel_range.y;
+                m_range.y = m_item_range.y;
+                m_length.y = m_item_range.y - m_size.y;
             }
             else
             {
-                m_range.y = m_panel_range.y;
+                m_range.y = m_size.y;
                 m_length.y = 0.0f;
             }
 
@@ -275,12 +275,12 @@ namespace ui.common
                 if( m_scrollbar.isDirH() )
                 {
                     m_scrollbar.setRange( 0.0f, m_range.x );
-                    m_scrollbar.setPage( m_panel_range.x );
+                    m_scrollbar.setPage( m_size.x );
                 }
                 else if( m_scrollbar.isDirV() )
                 {
                     m_scrollbar.setRange( 0.0f, m_range.y );
-                    m_scrollbar.setPage( m_panel_range.y );
+                    m_scrollbar.setPage( m_size.y );
                 }
 
                 // スクロールバー使用

@@ -394,9 +394,9 @@ public class DynamicList : CtrlClip {
     {
         // While the scrollbar's own button is held, the scrollbar moves the list, so no drag, snap
         // or target update happens here.
-        if (m_scrollbar != null && m_scrollbar.btn_press != null)
+        if (m_scrollbar != null && m_scrollbar.thumb != null)
         {
-            if (m_scrollbar.btn_press.m_is_press == true)
+            if (m_scrollbar.thumb.IsPress == true)
             {
                 return;
             }
@@ -505,7 +505,7 @@ public class DynamicList : CtrlClip {
 
             item.index = index;
             var local_pos = (Vector3)(post + m_patting + m_base_pos);
-            item.position = local_pos + (m_is_revers_list == true ? -list_pos : list_pos);
+            item.pos = local_pos + (m_is_revers_list == true ? -list_pos : list_pos);
             item.notifyScroll();
             m_exec_list.Add(item);
         }
@@ -520,7 +520,7 @@ public class DynamicList : CtrlClip {
             var item = a.no_exec_item;
             item.index = m_not_find_index_list[a.index].Item1;
             var local_pos = (Vector3)(m_not_find_index_list[a.index].Item2 + m_patting + m_base_pos);
-            item.position = local_pos + (m_is_revers_list == true ? -list_pos : list_pos);
+            item.pos = local_pos + (m_is_revers_list == true ? -list_pos : list_pos);
             item.notifyScroll();
             m_exec_list.Add(item);
         });
@@ -562,9 +562,9 @@ public class DynamicList : CtrlClip {
         m_im_w = m_item_w + m_margin.x;
         m_range.x = (m_im_w * m_item_count_x) - m_margin.x + (m_patting.x + m_patting.x);
         m_item_range.x = (m_im_w * item_x ) - m_margin.x + (m_patting.x + m_patting.x);
-        if (m_clip_size.x <= m_view_size.x)
+        if (m_size.x <= m_item_range.x)
         {
-            m_length.x = m_view_size.x - m_clip_size.x;
+            m_length.x = m_item_range.x - m_size.x;
         }
         else
         {
@@ -576,9 +576,9 @@ public class DynamicList : CtrlClip {
         // size.
         m_range.y = (m_im_h * item_count_y) - m_margin.y + (-(m_patting.y + m_patting.y));
         m_item_range.y = (m_im_h * item_y) - m_margin.y + (-(m_patting.y + m_patting.y));
-        if (m_clip_size.y <= m_view_size.y)
+        if (m_size.y <= m_item_range.y)
         {
-            m_length.y = m_view_size.y - m_clip_size.y;
+            m_length.y = m_item_range.y - m_size.y;
         }
         else
         {
@@ -591,17 +591,17 @@ public class DynamicList : CtrlClip {
             {
                 // The scrollbar range is at least one page, so a short list still gives a valid
                 // range.
-                m_scrollbar.setRange(0, m_item_range.x > m_clip_size.x ? m_item_range.x : m_clip_size.x, false);
-                m_scrollbar.setPage(m_clip_size.x, false);
+                m_scrollbar.setRange(0, m_item_range.x > m_size.x ? m_item_range.x : m_size.x, false);
+                m_scrollbar.setPage(m_size.x, false);
             }
             else if (m_scrollbar.isDirV() == true)
             {
-                m_scrollbar.setRange(0, m_item_range.y > m_clip_size.y ? m_item_range.y : m_clip_size.y, false);
-                m_scrollbar.setPage(m_clip_size.y, false);
+                m_scrollbar.setRange(0, m_item_range.y > m_size.y ? m_item_range.y : m_size.y, false);
+                m_scrollbar.setPage(m_size.y, false);
             }
 
             // The scrollbar is shown only when there is something to scroll.
-            m_scrollbar.gameObject.SetActive((m_scrollbar.scroll_length > 0) && !(false));
+            m_scrollbar.gameObject.SetActive((m_scrollbar.whole > 0) && !(false));
         }
     }
 
@@ -614,8 +614,8 @@ public class DynamicList : CtrlClip {
         {
             // Visible slots are the clip size over the item step, rounded up, plus one while
             // scrolling so a partly shown item at each edge is covered.
-            m_item_show_count_x = (int)(m_clip_size.x / m_im_w);
-            if (m_clip_size.x > (m_im_w * m_item_show_count_x))
+            m_item_show_count_x = (int)(m_size.x / m_im_w);
+            if (m_size.x > (m_im_w * m_item_show_count_x))
             {
                 ++m_item_show_count_x;
             }
@@ -628,8 +628,8 @@ public class DynamicList : CtrlClip {
 
         if (m_im_h != 0)
         {
-            m_item_show_count_y = (int)(m_clip_size.y / m_im_h);
-            if (m_clip_size.y > (m_im_h * m_item_show_count_y))
+            m_item_show_count_y = (int)(m_size.y / m_im_h);
+            if (m_size.y > (m_im_h * m_item_show_count_y))
             {
                 ++m_item_show_count_y;
             }

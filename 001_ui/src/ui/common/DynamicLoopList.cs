@@ -15,7 +15,7 @@ public class DynamicLoopList : DynamicList
 
         Vector3 adjust = target;
         // Axes that do not scroll are set to 0; z is always cleared.
-        switch (scroll_type)
+        switch (scroll)
         {
             case SCROLL.H:
                 adjust.Set(adjust.x, 0, 0);
@@ -239,8 +239,8 @@ public class DynamicLoopList : DynamicList
             pos.y += -(m_im_h * y);
 
             item.index = item_count_x * y + x;
-            item.position = (Vector3)(pos + m_patting + m_base_pos);
-            item.position = item.position + getScrollPos();
+            item.pos = (Vector3)(pos + m_patting + m_base_pos);
+            item.pos = item.pos + getScrollPos();
             item.notifyScroll();
             ++i;
             ++count;
@@ -268,8 +268,8 @@ public class DynamicLoopList : DynamicList
 
         if (m_im_w != 0)
         {
-            m_item_show_count_x = (int)(m_clip_size.x / m_im_w);
-            if (m_clip_size.x > (m_im_w * m_item_show_count_x))
+            m_item_show_count_x = (int)(m_size.x / m_im_w);
+            if (m_size.x > (m_im_w * m_item_show_count_x))
             {
                 ++m_item_show_count_x;
             }
@@ -285,8 +285,8 @@ public class DynamicLoopList : DynamicList
 
         if (m_im_h != 0)
         {
-            m_item_show_count_y = (int)(m_clip_size.y / m_im_h);
-            if (m_clip_size.y > (m_im_h * m_item_show_count_y))
+            m_item_show_count_y = (int)(m_size.y / m_im_h);
+            if (m_size.y > (m_im_h * m_item_show_count_y))
             {
                 ++m_item_show_count_y;
             }

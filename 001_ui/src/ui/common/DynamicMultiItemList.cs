@@ -289,7 +289,7 @@ public class DynamicMultiItemList : CtrlClip {
 	// ------------------------------------
 	// スクロールバードラッグ中はスキップ
 	protected override void updateTarget() {
-		if(m_scrollbar != null && m_scrollbar.m_slider != null && m_scrollbar.m_slider.m_is_drag) {
+		if(m_scrollbar != null && m_scrollbar.thumb != null && m_scrollbar.thumb.IsPress) {
 			return;
 		}
 
@@ -355,9 +355,9 @@ public class DynamicMultiItemList : CtrlClip {
 		// The visible rectangle in item space: x is negated from the scroll position, and y grows
 		// downward because layout stores y as negative.
 		float hit_sx = -pos.x;
-		float hit_ex = hit_sx + graphi_dim.x;
+		float hit_ex = hit_sx + m_size.x;
 		float hit_sy = pos.y;
-		float hit_ey = hit_sy + graphi_dim.y;
+		float hit_ey = hit_sy + m_size.y;
 
 		// 使用数のリセット
 		for(int i=0;i<m_item_use_counts.Length;i++) {
@@ -375,8 +375,8 @@ public class DynamicMultiItemList : CtrlClip {
 			// Layout positions go downward as negative y; negating makes both rectangles use
 			// positive-down coordinates for the overlap test.
 			float sy = -item_layout.item_pos.y;
-			float ex = sx + item.dim.x;
-			float ey = sy + item.dim.y;
+			float ex = sx + item.size.x;
+			float ey = sy + item.size.y;
 
 			// 当たり判定
 			if(ex < hit_sx || hit_ex < sx) { continue; }
@@ -389,7 +389,7 @@ public class DynamicMultiItemList : CtrlClip {
 			copied_item.index = item_layout.item_index;
 
 			// 位置更新
-			copied_item.pivot_pos = (Vector3)item_layout.item_pos;
+			copied_item.pos = (Vector3)item_layout.item_pos;
 
 			// アイテムの再構築
 			copied_item.notifyScroll();
@@ -451,10 +451,10 @@ public class DynamicMultiItemList : CtrlClip {
 			}
 
 			// 横位置
-			pos_x += item.dim.x + m_margin.x;
+			pos_x += item.size.x + m_margin.x;
 
 			// 最大の位置
-			float calc_min_y = pos_y + -(item.dim.y + m_margin.y);
+			float calc_min_y = pos_y + -(item.size.y + m_margin.y);
 			if(calc_min_y < pos_min_y) {
 				pos_min_y = calc_min_y;
 			}
@@ -479,9 +479,9 @@ public class DynamicMultiItemList : CtrlClip {
 		m_mapping_list.Clear();
 
 		float org_hit_sx = 0;
-		float org_hit_ex = graphi_dim.x;
+		float org_hit_ex = m_size.x;
 		float org_hit_sy = 0;
-		float org_hit_ey = graphi_dim.y;
+		float org_hit_ey = m_size.y;
 
 		float hit_sx = org_hit_sx;
 		float hit_ex = org_hit_ex;
@@ -503,8 +503,8 @@ public class DynamicMultiItemList : CtrlClip {
 					// コピー先アイテムの位置
 					float sx = item_layout.item_pos.x;
 					float sy = -item_layout.item_pos.y;
-					float ex = sx + item.dim.x;
-					float ey = sy + item.dim.y;
+					float ex = sx + item.size.x;
+					float ey = sy + item.size.y;
 
 					// 当たり判定
 					if(ex < hit_sx || hit_ex < sx) { continue; }
@@ -516,15 +516,15 @@ public class DynamicMultiItemList : CtrlClip {
 				m_mapping_list.Add(row + m_map_length_x*col,mapping_data);
 
 				// マッピング範囲の横位置更新
-				hit_sx += graphi_dim.x;
-				hit_ex += graphi_dim.x;
+				hit_sx += m_size.x;
+				hit_ex += m_size.x;
 			}
 
 			// マッピング範囲の左位置リセットして、マッピング範囲の縦位置更新
 			hit_sx = org_hit_sx;
-			hit_ex = graphi_dim.x;
-			hit_sy += graphi_dim.y;
-			hit_ey += graphi_dim.y;
+			hit_ex = m_size.x;
+			hit_sy += m_size.y;
+			hit_ey += m_size.y;
 		}
 	}
 
@@ -545,8 +545,8 @@ public class DynamicMultiItemList : CtrlClip {
 			DynamicMultiItemListItem item = m_org_items[item_layout.item_kind];
 
 			// 最大位置を求める
-			float temp_x = item_layout.item_pos.x + item.dim.x;
-			float temp_y = -item_layout.item_pos.y + item.dim.y;
+			float temp_x = item_layout.item_pos.x + item.size.x;
+			float temp_y = -item_layout.item_pos.y + item.size.y;
 
 			if(temp_x > item_length_x) { item_length_x = temp_x; }
 			if(temp_y > item_length_y) { item_length_y = temp_y; }
@@ -554,11 +554,11 @@ public class DynamicMultiItemList : CtrlClip {
 
 		m_range.x = item_length_x;
 		m_item_range.x = item_length_x;
-		m_length.x = (graphi_dim.x <= dim.x) ? (dim.x - graphi_dim.x) : 0f;
+		m_length.x = (m_size.x <= m_item_range.x) ? (m_item_range.x - m_size.x) : 0f;
 		{
 			// The number of tiles rounds up, with at least 1. For example, a content width of 1000
 			// over a view of 400 gives 2.5, so 3 tiles.
-			float map_length_x = (graphi_dim.x > 0f) ? item_length_x / graphi_dim.x : 1f;
+			float map_length_x = (m_size.x > 0f) ? item_length_x / m_size.x : 1f;
 			m_map_length_x = (int)map_length_x;
 			if(m_map_length_x < map_length_x) { m_map_length_x ++; }
 			if(m_map_length_x < 1) { m_map_length_x = 1; }
@@ -566,9 +566,9 @@ public class DynamicMultiItemList : CtrlClip {
 
 		m_range.y = item_length_y;
 		m_item_range.y = item_length_y;
-		m_length.y = (graphi_dim.y <= dim.y) ? (dim.y - graphi_dim.y) : 0f;
+		m_length.y = (m_size.y <= m_item_range.y) ? (m_item_range.y - m_size.y) : 0f;
 		{
-			float map_length_y = (graphi_dim.y > 0f) ? item_length_y / graphi_dim.y : 1f;
+			float map_length_y = (m_size.y > 0f) ? item_length_y / m_size.y : 1f;
 			m_map_length_y = (int)map_length_y;
 			if(m_map_length_y < map_length_y) { m_map_length_y ++; }
 			if(m_map_length_y < 1) { m_map_length_y = 1; }
@@ -577,11 +577,11 @@ public class DynamicMultiItemList : CtrlClip {
 		// scrollbarのresize処理
 		if(m_scrollbar != null) {
 			if(m_scrollbar.isDirH()) {
-				m_scrollbar.setRange(0f,(m_item_range.x > graphi_dim.x) ? m_item_range.x : graphi_dim.x,false);
-				m_scrollbar.setPage(graphi_dim.x,false);
+				m_scrollbar.setRange(0f,(m_item_range.x > m_size.x) ? m_item_range.x : m_size.x,false);
+				m_scrollbar.setPage(m_size.x,false);
 			} else if(m_scrollbar.isDirV()) {
-				m_scrollbar.setRange(0f,(m_item_range.y > graphi_dim.y) ? m_item_range.y : graphi_dim.y,false);
-				m_scrollbar.setPage(graphi_dim.y,false);
+				m_scrollbar.setRange(0f,(m_item_range.y > m_size.y) ? m_item_range.y : m_size.y,false);
+				m_scrollbar.setPage(m_size.y,false);
 			}
 			// The scrollbar is hidden when its length is zero.
 			m_scrollbar.gameObject.SetActive((m_scrollbar.length > 0f) ? true : false);
@@ -606,8 +606,8 @@ public class DynamicMultiItemList : CtrlClip {
 			List<DynamicMultiItemListItem> item_objs_1_type = m_item_lists[i];
 
 			// アイテムの縦横を座標を求める
-			float cost_x = org_item.dim.x + m_margin.x;
-			float cost_y = org_item.dim.y + m_margin.y;
+			float cost_x = org_item.size.x + m_margin.x;
+			float cost_y = org_item.size.y + m_margin.y;
 
 			int item_width_max = 0;
 			int item_height_max = 0;
@@ -621,8 +621,8 @@ public class DynamicMultiItemList : CtrlClip {
 			if(cost_x != 0f) {
 				// The pool holds enough copies of each kind to fill the view, rounded up, plus one
 				// extra row or column along the scroll direction for partially shown items.
-				item_width_max = (int)(graphi_dim.x / cost_x);
-				if(graphi_dim.x > cost_x * item_width_max) { item_width_max ++; }
+				item_width_max = (int)(m_size.x / cost_x);
+				if(m_size.x > cost_x * item_width_max) { item_width_max ++; }
 
 				if(isScrollH()) { item_width_max ++; }
 			}
@@ -631,8 +631,8 @@ public class DynamicMultiItemList : CtrlClip {
 			item_width_max = Mathf.Clamp(item_width_max,1,(org_item_count_x < this.item_count_x) ? this.item_count_x / org_item_count_x : 1);
 
 			if(cost_y != 0f) {
-				item_height_max = (int)(graphi_dim.y / cost_y);
-				if(graphi_dim.y > cost_y * item_height_max) { item_height_max ++; }
+				item_height_max = (int)(m_size.y / cost_y);
+				if(m_size.y > cost_y * item_height_max) { item_height_max ++; }
 
 				if(isScrollV()) { item_height_max ++; }
 			}
@@ -679,10 +679,10 @@ public class DynamicMultiItemList : CtrlClip {
 		float hit_sx = -pos.x;
 		float hit_sy = pos.y;
 
-		// Tile index of the view's top-left corner, clamped to the last tile. A graphi_dim of zero
+		// Tile index of the view's top-left corner, clamped to the last tile. A m_size of zero
 		// is not guarded here.
-		m_map_index_x = (int)(hit_sx / graphi_dim.x);
-		m_map_index_y = (int)(hit_sy / graphi_dim.y);
+		m_map_index_x = (int)(hit_sx / m_size.x);
+		m_map_index_y = (int)(hit_sy / m_size.y);
 
 		if(m_map_index_x >= m_map_length_x) { m_map_index_x = m_map_length_x - 1; }
 		if(m_map_index_y >= m_map_length_y) { m_map_index_y = m_map_length_y - 1; }

@@ -423,11 +423,11 @@ namespace ui.common
         protected override void updateTarget()
         {
             // スクロールバーを直接ドラッグされてる時は処理を止める
-            if( m_scrollbar != null && m_scrollbar.scroll != null )
+            if( m_scrollbar != null && m_scrollbar.thumb != null )
             {
                 // While the scrollbar itself is held, the bar drives the position, so drag and
                 // snap steering are paused.
-                if( m_scrollbar.scroll.m_is_press )
+                if( m_scrollbar.thumb.IsPress )
                 {
                     return;
                 }
@@ -504,10 +504,10 @@ namespace ui.common
 
                 item.owner = this;
                 item.index = m_item_count_x * iy + ix;
-                item.local_pos = fpos + m_patting + m_base_pos;
+                item.pos = fpos + m_patting + m_base_pos;
                 // Cells sit at their grid offset plus padding and base, then shifted by the
                 // current scroll position.
-                item.local_pos += getScrollPos();
+                item.pos += getScrollPos();
                 item.notifyScroll ();
             }
 
@@ -595,8 +595,8 @@ namespace ui.common
                 // Visible cells are the panel span divided by the pitch, rounded up, plus one
                 // spare when scrolling on that axis so a partly shown cell is covered. E.g. panel
                 // 250 at pitch 100 gives 3, or 4 when scrollable.
-                m_item_show_count_x = (int)( m_panel_range.x / m_im_w );
-                if( m_panel_range.x > m_im_w * (int)m_item_show_count_x )	{ ++m_item_show_count_x; }
+                m_item_show_count_x = (int)( m_size.x / m_im_w );
+                if( m_size.x > m_im_w * (int)m_item_show_count_x )	{ ++m_item_show_count_x; }
                 if( isScrollH() )	{ ++m_item_show_count_x; }
             }
             m_item_show_count_x = Mathf.Clamp( m_item_show_count_x, 1, m_item_count_x );
@@ -604,8 +604,8 @@ namespace ui.common
             // アイメージのサイズが0の時は生成しない
             if( m_im_h != 0 )
             {
-                m_item_show_count_y = (int)( m_panel_range.y / m_im_h );
-                if( m_panel_range.y > m_im_h * (int)m_item_show_count_y )	{ ++m_item_show_count_y; }
+                m_item_show_count_y = (int)( m_size.y / m_im_h );
+                if( m_size.y > m_im_h * (int)m_item_show_count_y )	{ ++m_item_show_count_y; }
                 if( isScrollV() )	{ ++m_item_show_count_y; }
             }
             m_item_show_count_y = Mathf.Clamp( m_item_show_count_y, 1, item_count_y );
@@ -741,6 +741,7 @@ namespace ui.common
             set{ m_index = value; }
         }
         public int dataIndex { get { return m_index; } set { m_index = value; } }
+        public int itemIndex { get { return m_index; } set { m_index = value; } }
 
         /// <summary>
         /// 表示の更新.

@@ -81,10 +81,10 @@ namespace ui.common
 			switch (m_num_type)
 			{
 				case NUM_TYPE.COMMON:
-					adjustSpriter.label = StrTable.format(100, 10, 0, m_num);
+					adjustSpriter.numberText = StrTable.format(100, 10, 0, m_num);
 					break;
 				case NUM_TYPE.LABEL:
-					adjustSpriter.label = m_num.ToString();
+					adjustSpriter.numberText = m_num.ToString();
 					break;
 			}
 		}

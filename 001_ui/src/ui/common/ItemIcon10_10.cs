@@ -50,7 +50,7 @@ namespace ui.common
 
 			// Unlike ItemIcon10_00, there is no null check: adjustSpriter and m_name_label must be
 			// assigned.
-			adjustSpriter.label = string.Format("×{0:D}", m_num);
+			adjustSpriter.numberText = string.Format("×{0:D}", m_num);
 		}
 
 		/// <summary>

@@ -73,7 +73,7 @@ namespace ui.common {
 			// テーブルから取得する。
 			//--------------------------------
 			NaviDataContainer navi_container = TSingleton<NaviDataContainer>.instance;
-			if(navi_container == null || !navi_container.isSetup) {
+			if(navi_container == null || !navi_container.initialized) {
 				// When the table is not ready, the image is set once it finishes loading and true
 				// is returned before then.
 				TSingleton<NaviDataContainer>.instance.initialize((is_setup)=>{

@@ -49,11 +49,11 @@ namespace ui.common
 		{
 			if (IsMarkEnabled)
 			{
-				targetSprite.jhl = enableSpriteName;
+				targetSprite.spriteName = enableSpriteName;
 			}
 			else
 			{
-				targetSprite.jhl = disableSpriteName;
+				targetSprite.spriteName = disableSpriteName;
 			}
 		}
 	}

@@ -112,7 +112,7 @@ namespace ui.common
 				case 2:
 					// Rarity plus 2 uses variant 10 only while flag bit 8 is set on GameMgr;
 					// otherwise it falls back to the normal variant.
-					if ((TSingleton<GameMgr>.Instance.flags & 8L) == 0L)
+					if ((TSingleton<GameMgr>.Instance.featureFlags & 8L) == 0L)
 						name_num = 8;
 					else
 						name_num = 10;

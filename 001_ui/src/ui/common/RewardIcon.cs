@@ -62,7 +62,7 @@ namespace ui.common
 			// their defaults.
 			proto.RewardInfo seal_reward_info = new proto.RewardInfo();
 
-			seal_reward_info.type = (uint)REWARD_TYPE.CARD;
+			seal_reward_info.type = (int)REWARD_TYPE.CARD;
 			setReward(seal_reward_info, enable_num);
 		}
 		public void SetCardIconViewMode(CardIcon20_00.ViewMode mode)
@@ -102,7 +102,7 @@ namespace ui.common
 			proto.RewardInfo seal_reward_info = new proto.RewardInfo();
 
 			// The type only selects the item icon; the picture id overrides any reward id.
-			seal_reward_info.type = (uint)REWARD_TYPE.ITEM;
+			seal_reward_info.type = (int)REWARD_TYPE.ITEM;
 			setReward(seal_reward_info, enable_num);
 		}
 

@@ -162,7 +162,7 @@ namespace ui.common
     /// </summary>
     /// <param name="a"></param>
     /// <param name="b"></param>
-    public void setRange(float a, float b, bool c)
+    public void setRange(float a, float b, bool c = false)
     {
       m_min = a;
       m_max = b;
@@ -178,7 +178,7 @@ namespace ui.common
     /// １画面に表示できる値の数を設定.
     /// </summary>
     /// <param name="page"></param>
-    public void setPage(float page, bool c)
+    public void setPage(float page, bool c = false)
     {
       // The page can never exceed the range, so max - page never drops below min in setValue.
       m_page = Mathf.Clamp(page, 0f, length);
@@ -194,7 +194,7 @@ namespace ui.common
     /// 現在の値を設定.
     /// </summary>
     /// <param name="a"></param>
-    public void setValue(float a, bool c)
+    public void setValue(float a, bool c = false)
     {
       // The top of the clamp leaves a full page visible, e.g. max 100 and page 20 caps val at 80.
       m_val = Mathf.Clamp(a, m_min, m_max - m_page);

@@ -462,7 +462,7 @@ namespace ui.common
 						// Raw parameter scaled for display; e.g. 150 with multiplier 0.1 shows 15.
 						disp_skill_param = skill_param * skill_data.skill_info_param_multi_num;
 					}
-					m_param_lbl.numFloat = disp_skill_param;
+					m_param_lbl.num_float = disp_skill_param;
 					m_last_lv = level;
 					m_last_skill_data = skill_data;
 				}

@@ -92,8 +92,8 @@ namespace ui.common {
 				// The scale loop and both loop animations are given the same time so they stay in
 				// step.
 				var ani1 = m_icon_animation["Cmn_Scale_Loop_00"];
-				var ani2 = m_ct_loop_animation.anime_state;
-				var ani3 = m_du_loop_animation.anime_state;
+				var ani2 = m_ct_loop_animation.animation_state;
+				var ani3 = m_du_loop_animation.animation_state;
 				ani1.time = ani2.time = ani3.time;
 			}
 		}
@@ -117,7 +117,7 @@ namespace ui.common {
 			// ステージ番号設定
 			if(m_stage_icon.activeSelf == true){
 
-				m_stage_no.typeid = m_info.stage_type;
+				m_stage_no.num = m_info.stage_type;
 			}
 
 			if(m_info.isClear() == true)

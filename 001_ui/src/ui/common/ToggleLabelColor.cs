@@ -34,7 +34,7 @@ namespace ui.common
 			{
 				// Switches on the stored state, not the argument, so Disable leaves label colours
 				// untouched.
-				switch (this.stat)
+				switch (this.selectedState)
 				{
 				case ToggleState.Selected:
 					label.color = selectedColor;
@@ -64,7 +64,7 @@ namespace ui.common
 
 			if (tweenColor != null)
 			{
-				switch (this.stat)
+				switch (this.selectedState)
 				{
 				case ToggleState.Selected:
 					// The tween's target follows the state, so a running tween ends on the right

@@ -23,7 +23,7 @@ namespace ui.common
 		void Start()
 		{
 			// Runs in Start rather than Awake so the state set before Start is the one shown.
-			SetSelectedFlagNotEvents(this.stat);
+			SetSelectedFlagNotEvents(this.selectedState);
 		}
 		
 		protected override void ChangeDisplay(ToggleState state)

@@ -16,7 +16,7 @@ namespace ui.gacha
         {
             // There is one list item for each gacha category, and the list starts at the first
             // category.
-            this.m_dynamic_list.setItemCount(TSceneBaseBehaviourSingleton<Gacha>.Instance.gachaSelector.GetGachaCategoryNum());
+            this.m_dynamic_list.setItemCount(TSceneBaseBehaviourSingleton<Gacha>.Instance.GachaSelector.GetGachaCategoryNum());
             this.m_dynamic_list.setItemIndex(0, false);
             this.m_dynamic_list.updateItems();
         }

@@ -18,7 +18,7 @@ namespace ui.gacha
         /// </summary>
         protected override bool updateItem()
         {
-            global::GachaSelector.CategoryData category_data = TSceneBaseBehaviourSingleton<Gacha>.Instance.gachaSelector.GetCategoryData(this.itemIndex);
+            global::GachaSelector.CategoryData category_data = TSceneBaseBehaviourSingleton<Gacha>.Instance.GachaSelector.GetCategoryData(this.itemIndex);
             if (category_data == null) {
                 // A missing category leaves the previous texture on screen but still reports the
                 // update as handled.

@@ -19,9 +19,9 @@ namespace ui.gacha
         // ガチャ選択画面のカテゴリーを設定して表示する
         public void SetGachaCategory( int index )
         {
-            if (TSceneBaseBehaviourSingleton<Gacha>.Instance.gacha_category != null)
+            if (TSceneBaseBehaviourSingleton<Gacha>.Instance.CurrentCategoryData != null)
             {
-                this.m_dynamic_picker.setItemCount(TSceneBaseBehaviourSingleton<Gacha>.Instance.gacha_category.group_data_list.Count);
+                this.m_dynamic_picker.setItemCount(TSceneBaseBehaviourSingleton<Gacha>.Instance.CurrentCategoryData.group_data_list.Count);
                 this.m_dynamic_picker.setItemIndex(index, false);
                 this.m_dynamic_picker.updateItems();
                 // If no category is set, the picker is left unchanged and is not opened.

@@ -87,7 +87,7 @@ namespace ui.gacha
             gachaInfoLeft = null;
             gachaInfoRight = null;
 
-            var categoryData = TSceneBaseBehaviourSingleton<Gacha>.Instance.gacha_category;
+            var categoryData = TSceneBaseBehaviourSingleton<Gacha>.Instance.CurrentCategoryData;
             if (categoryData == null)
             {
                 return false;
@@ -126,7 +126,7 @@ namespace ui.gacha
             });
 
             if (1 < this.gachaGroupData.gacha_info_list.Count) {
-                if (TSceneBaseBehaviourSingleton<Gacha>.Instance.gachaSelector.IsArthurGachaGroup(this.gachaGroupData.gacha_info_list[0].groupid)) {
+                if (TSceneBaseBehaviourSingleton<Gacha>.Instance.GachaSelector.IsArthurGachaGroup(this.gachaGroupData.gacha_info_list[0].groupid)) {
                     // Arthur系のガチャは情報の小さい方を左ボタンに割り当てる。
                     this.gachaInfoLeft = (this.gachaInfoRight = this.gachaGroupData.gacha_info_list[0]);
                     for (int i = 1; i < this.gachaGroupData.gacha_info_list.Count; i++) {

@@ -87,8 +87,8 @@ namespace ui.gacha {
 			int itemCount = 0;
 			var gacha = ServiceLocator<GachaMgr>.InstanceOrNull;
 			// The indexer throws when the ID has no entry; only a null list yields zero items.
-			if(gacha != null && gacha.gachaRandomGiftDictionary[_gachaId] != null){
-				itemCount = gacha.gachaRandomGiftDictionary[_gachaId].Count;
+			if(gacha != null && gacha.BoxGachaGiftList[_gachaId] != null){
+				itemCount = gacha.BoxGachaGiftList[_gachaId].Count;
 			}
 			listRandomGift.setItemCount( itemCount );
 			listRandomGift.updateItems();

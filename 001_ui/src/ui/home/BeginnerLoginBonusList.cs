@@ -25,12 +25,12 @@ namespace ui.home
 		private void OnLeftButton( GameObject obj )
 		{
 			// Arrows step one item at a time, with the passed flag set to true.
-			setItemIndex( getItemIndex() - 1, true );
+			setItemIndex( item_index - 1, true );
 		}
 		
 		private void OnRightButton( GameObject obj )
 		{
-			setItemIndex( getItemIndex() + 1, true );
+			setItemIndex( item_index + 1, true );
 		}
 	}
 }

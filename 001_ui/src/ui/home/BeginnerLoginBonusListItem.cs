@@ -70,7 +70,7 @@ namespace ui.home
 				getIconAnimation.gameObject.SetActive( false );
 			}
 			
-			rewardIcon.setReward( reward.reward, enableReceiptLabel: true );
+			rewardIcon.setReward( reward.reward, enable_reward_num: true );
 			
 			return true;
 		}

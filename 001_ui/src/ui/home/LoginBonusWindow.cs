@@ -195,7 +195,7 @@ namespace ui.home
 		
 		private void SetLoginBonusCommonInfo(BonusCommonInfo commonInfo)
 		{
-			this.rewardIcon.setReward( commonInfo.reward_info, enableReceiptLabel: true );
+			this.rewardIcon.setReward( commonInfo.reward_info, enable_reward_num: true );
 			
 			totalLoginLabel.text = StrTable.format(StrTable.MAIN_ID.HOME, 10, 2, commonInfo.day_num);
 		}

@@ -147,7 +147,7 @@ namespace ui.result {
 			// BP
 			setBp();
 			// BP fill is clamped to 0..1, so a bp above bp_max shows a full bar.
-			setBpBar( Mathf.Clamp( ( float )TSingleton<GameMgr>.Instance.boostPointMgr.bp / ( float )TSingleton<GameMgr>.Instance.boostPointMgr.bp_max, 0.0f, 1.0f ) );
+			setBpBar( Mathf.Clamp( ( float )TSingleton<GameMgr>.Instance.userInfo.bp / ( float )TSingleton<GameMgr>.Instance.userInfo.bp_max, 0.0f, 1.0f ) );
 
 			// 経験値のバー
 			setExpBar( res_data.exp.old.expper );
@@ -560,7 +560,7 @@ namespace ui.result {
 
 		// BP
 		private void setBp() {
-			m_bp_lbl.text = StrTable.format( StrTable.MAIN_ID.RESULT, 0, 1, TSingleton<GameMgr>.Instance.boostPointMgr.bp, TSingleton<GameMgr>.Instance.boostPointMgr.bp_max );
+			m_bp_lbl.text = StrTable.format( StrTable.MAIN_ID.RESULT, 0, 1, TSingleton<GameMgr>.Instance.userInfo.bp, TSingleton<GameMgr>.Instance.userInfo.bp_max );
 		}
 
 		/// <summary>

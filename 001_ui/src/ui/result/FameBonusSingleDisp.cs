@@ -557,7 +557,7 @@ namespace ui.result
 						newBuddyAnimSet.hide();
 						TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ.onClose = null;
 					};
-					TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ.Open(reward_info.reward, isDisableRedraw: true, isSpine: false);
+					TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ.Open(reward_info.reward);
 					TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ.SetDecideBtnType(ui.buddyinfo.BuddyInfoDecideBtn.MODE.OK);
 				}
 				while (isWaitCardInfo)

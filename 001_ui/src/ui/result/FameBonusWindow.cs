@@ -152,8 +152,8 @@ namespace ui.result
 					CardMgr instance = TSingleton<CardMgr>.ࠚ;
 					fameBonusInfo.is_rookie = fame.is_rookie;
 					fameBonusInfo.arthurType = (ARTHUR_TYPE)instance.idy;
-					fameBonusInfo.leaderCardId = instance.ࠁ.cardid;
-					fameBonusInfo.leaderCardFame = instance.ࠁ.fame;
+					fameBonusInfo.leaderCardId = instance.select_leader_card_info.cardid;
+					fameBonusInfo.leaderCardFame = instance.select_leader_card_info.fame;
 				}
 				else
 				{
@@ -177,9 +177,9 @@ namespace ui.result
 				fameBonusInfo.is_npc = fame.npc_flags[(int)arthur_type - 1];
 				bonusInfos.Add(fameBonusInfo);
 			}
-			foreach (ape<FameBonusSingleDisp, int> item in fameBonusDisps.Select((FameBonusSingleDisp s, int index) => new ape<FameBonusSingleDisp, int>(s, index)))
+			foreach ((FameBonusSingleDisp disp, int index) item in fameBonusDisps.Select((FameBonusSingleDisp s, int index) => (s, index)))
 			{
-				item.ࡐ.SetBonusInfo(resultKind, bonusInfos[item.ࢅ]);
+				item.disp.SetBonusInfo(resultKind, bonusInfos[item.index]);
 			}
 			GetComponent<WidgetChildColorChange>().updateWidgetList(true, false);
 		}

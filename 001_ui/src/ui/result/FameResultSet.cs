@@ -75,13 +75,13 @@ namespace ui.result
 		public bool isDirectionEnd()
 		{
 			// A window that is not open counts as finished, so the result flow never waits on it.
-			return bonusWindow.isDirectionEnd() || !bonusWindow.ࢭ;
+			return bonusWindow.isDirectionEnd() || !bonusWindow.isOpen;
 		}
 
 
 		private void Update()
 		{
-			if (!bonusWindow.ࢭ)
+			if (!bonusWindow.isOpen)
 			{
 				return;
 			}
@@ -99,7 +99,7 @@ namespace ui.result
 			{
 				bonusWindow.SkipNextNewCard();
 			}
-			else if (!bonusWindow.IsNewPlayingNewEffect() && TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.jcv.isCloseEnd() && !TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ.ࠊ)
+			else if (!bonusWindow.IsNewPlayingNewEffect() && TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.jcv.isCloseEnd() && !TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ.isActive)
 			{
 				bonusWindow.ForceDirectionEnd();
 			}

@@ -286,7 +286,7 @@ namespace ui.result {
 				ServiceLocator< FriendMgr >.Instance.FollowAddSend( m_user_info.userid, () => {
 					{
 						/* 申請完了 */
-						CommonReceiveData recv_data = ServiceLocator< FriendMgr >.Instance.commonReceiveData;
+						CommonReceiveData recv_data = ServiceLocator< FriendMgr >.Instance.CommonReceiveData_data;
 						if( recv_data.res_code == 0 ) {
 							// 1 is passed as the raw state value that SetFriendStat maps to a
 							// label.
@@ -302,7 +302,7 @@ namespace ui.result {
 		public void SetFollowAddRequestStatus() {
 			if( m_user_info != null ) {
 				/* 申請送信結果からフレンドの状態を設定 */
-				FollowAddReceiveData recv_data = ServiceLocator< FriendMgr >.Instance.followAddReceiveData;
+				FollowAddReceiveData recv_data = ServiceLocator< FriendMgr >.Instance.FollowAdd_data;
 				if( recv_data != null && recv_data.request_userids != null ) {
 					// A match means the request was accepted for this user; no match greys the
 					// button out as an error.

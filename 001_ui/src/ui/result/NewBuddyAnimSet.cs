@@ -57,7 +57,7 @@ namespace ui.result {
 				if(getHonorIDs != null && 0 < getHonorIDs.Length) {
 					m_step = STEP.HONOR_WAIT;
 
-					var honorMgr = TSingleton<honor.HonorMgr>.getInstance();
+					var honorMgr = TSingleton<global::HonorMgr>.getInstance();
 					honorMgr.OpenGetHonorWindow(getHonorIDs, () => { m_step = STEP.IDLE; });
                     // Cleared so the window opens once; the next pass through IDLE then goes to
                     // OUT.

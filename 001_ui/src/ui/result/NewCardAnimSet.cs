@@ -74,7 +74,7 @@ namespace ui.result {
 				if(getHonorIDs != null && 0 < getHonorIDs.Length) {
 					m_step = STEP.HONOR_WAIT;
 
-					var honorMgr = TSingleton<honor.HonorMgr>.getInstance();
+					var honorMgr = TSingleton<global::HonorMgr>.getInstance();
 					honorMgr.OpenGetHonorWindow(getHonorIDs, () => { m_step = STEP.IDLE; });
                     // Cleared after opening so returning to IDLE leads to OUT on the next tap and
                     // the window is not opened twice.

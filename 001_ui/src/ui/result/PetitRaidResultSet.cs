@@ -49,7 +49,7 @@ namespace ui.result
             m_res_data = a;
             // Adds an in/out component each call, so this should be called once per instance.
             m_arthur_img_inout = m_arthur_img.gameObject.AddComponent<UI_InOutObject>();
-            m_arthur_img.initialize(80, 30);
+            m_arthur_img.initialize(80, 30, (int)ui.common.ArthurImage.FACE.NORMAL01);
             setArthurImage(m_res_data.arthur.select_arthur_type, m_res_data.arthur.costume_id);
             m_petit_raid_result_info.Initialize(a, m_newcardanim_set);
             initDirection();
@@ -97,9 +97,9 @@ namespace ui.result
 
         public bool isAnimEnd()
         {
-            if (!m_arthur_img_inout.IsPlaying)
+            if (!m_arthur_img_inout.isPlaying)
             {
-                return !m_petit_raid_result_info.IsPlaying;
+                return !m_petit_raid_result_info.isPlaying;
             }
 
             return false;

@@ -49,7 +49,7 @@ namespace ui.result
 
             m_res_data = a;
             m_arthur_img_inout = m_arthur_img.gameObject.AddComponent<UI_InOutObject>();
-            m_arthur_img.initialize(80, 30);
+            m_arthur_img.initialize(80, 30, -1);
             setArthurImage(m_res_data.arthur.select_arthur_type, m_res_data.arthur.costume_id);
             m_pvp_rank.setRankPoint(m_res_data.pvp.bf_pvp_point, m_res_data.pvp.af_pvp_point, b);
             m_pvp_rank.setWin(a.pvp.is_win);
@@ -109,9 +109,9 @@ namespace ui.result
 
         public bool isAnimEnd()
         {
-            if (!m_arthur_img_inout.IsPlaying)
+            if (!m_arthur_img_inout.isPlaying)
             {
-                return !m_pvp_rank.IsPlaying;
+                return !m_pvp_rank.isPlaying;
             }
 
             return false;

@@ -97,15 +97,15 @@ namespace ui.result
             // remaining minutes and goes to scene 1 instead of retrying.
             if (PvPRetryBtnObj.activeInHierarchy)
             {
-                if (!TSingleton<PvPMgr>.Instance.PvPInfo.pvp_reset.checkInfo())
+                if (!TSingleton<PvPMgr>.Instance.pvpShowData.pvp_reset.checkInfo())
                 {
                     return;
                 }
 
-                if (TSingleton<PvPMgr>.Instance.PvPInfo.pvp_reset.timeDetermination())
+                if (TSingleton<PvPMgr>.Instance.pvpShowData.pvp_reset.timeDetermination())
                 {
                     TSingleton<DialogMgr>.Instance.openErrorDialog(StrTable.format(StrTable.MAIN_ID.PVP, 20,
-                            5, TSingleton<PvPMgr>.Instance.PvPInfo.pvp_reset.remainingTime().Minute.ToString()),
+                            5, TSingleton<PvPMgr>.Instance.pvpShowData.pvp_reset.remainingTime().Minute.ToString()),
                         delegate
                         {
                             TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(1);

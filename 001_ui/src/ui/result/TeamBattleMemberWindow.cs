@@ -141,15 +141,15 @@ namespace ui.result
 				int success = 0;
 				foreach(Member mem in m_member)
 				{
-					if(mem.data != null)
+					if(mem.UserInfo != null)
 					{
-						switch((FRIEND_STATE)mem.data.state)
+						switch((FRIEND_STATE)mem.UserInfo.state)
 						{
 						case FRIEND_STATE.OTHER:
 						case FRIEND_STATE.FOLLOWER:
 							{
 								++total;
-								if(mem.isFollowAddRequest)
+								if(mem.SendFlg)
 								{
 									++success;
 								}
@@ -289,7 +289,7 @@ namespace ui.result
 			                           ,fp
 			                           );
 			belt.SetText( str );
-			belt.isAutoClose = true;
+			belt.attr_DeletedWithAnimationEnd = true;
 
 		}
 
@@ -302,11 +302,11 @@ namespace ui.result
 				int[] user_ids = new int[Const.FRIEND_REQUEST_TOGETHER_MAX];
 				for(int i=0, j=0; i < m_member.Length; ++i)
 				{
-					if(m_member[i].data != null)
+					if(m_member[i].UserInfo != null)
 					{
 						// Members already requested take a 0 in their slot so that positions still
 						// match the member order.
-						user_ids[j++] = m_member[i].isFollowAddRequested ? 0 : m_member[i].data.userid;
+						user_ids[j++] = m_member[i].SendFlg ? 0 : m_member[i].UserInfo.userid;
 					}
 				}
 

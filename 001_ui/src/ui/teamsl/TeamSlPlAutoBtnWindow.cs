@@ -25,7 +25,7 @@ namespace ui.teamsl{
 		{
 			// Any touch release while the window is on screen closes it, including releases on its
 			// own buttons.
-			if (TSingleton<InputMgr>.getInstance ().isRelease () && this.InTweens) {
+			if (TSingleton<InputMgr>.getInstance ().isRelease () && this.isOpen) {
 				this.Close ();
 			}
 		}

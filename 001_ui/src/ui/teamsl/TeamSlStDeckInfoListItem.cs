@@ -142,7 +142,7 @@ namespace ui.teamsl
             do
             {
                 m_now_warning_idx++;
-                m_now_warning_idx %= (int)WARNING_TYPE.NUM;
+                m_now_warning_idx %= (int)WARNING_TYPE.sizeof_WARNING_TYPE;
             }
             while (!m_deck_warning_list.Contains((WARNING_TYPE)m_now_warning_idx));
 
@@ -194,7 +194,7 @@ namespace ui.teamsl
         /// </summary>
         private void OnChangeDispState()
         {
-            int next_mode = ((int)TeamSlStDeckInfoListItem.NowParamMode + 1) % (int)PARAM_MODE.NUM;
+            int next_mode = ((int)TeamSlStDeckInfoListItem.NowParamMode + 1) % (int)PARAM_MODE.sizeof_PARAM_MODE;
             // PARAM mode is skipped and wraps to ATTR when BattlePluginMgr is absent.
             if (next_mode == (int)PARAM_MODE.PARAM && TSingleton<global::battle.BattlePluginMgr>.ࠚ == null)
             {
@@ -311,7 +311,7 @@ namespace ui.teamsl
         private void SetDeckParam(PARAM_MODE _mode)
         {
             // m_deck_params needs at least PARAM_MODE.NUM entries, one per mode.
-            for (int i = 0; i < (int)PARAM_MODE.NUM; i++)
+            for (int i = 0; i < (int)PARAM_MODE.sizeof_PARAM_MODE; i++)
             {
                 m_deck_params[i].SetActive(false);
             }
@@ -470,12 +470,12 @@ namespace ui.teamsl
             {
                 // Values longer than 8 blank every skill label.
                 bool skill_invisible = (values.Length > 8);
-                attack.text = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.ATTACK].ToString();
-                sorcery.text = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.SORCERY].ToString();
-                recovery.text = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.RECOVERY].ToString();
-                support.text = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.SUPPORT].ToString();
-                jamming.text = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.JAMMING].ToString();
-                deffense.text = skill_invisible ? string.Empty : values[(int)CardUtility.SKILL.DEFFENSE].ToString();
+                attack.text = skill_invisible ? string.Empty : values[(int)SKILL_KIND.ATTACK].ToString();
+                sorcery.text = skill_invisible ? string.Empty : values[(int)SKILL_KIND.SORCERY].ToString();
+                recovery.text = skill_invisible ? string.Empty : values[(int)SKILL_KIND.RECOVERY].ToString();
+                support.text = skill_invisible ? string.Empty : values[(int)SKILL_KIND.SUPPORT].ToString();
+                jamming.text = skill_invisible ? string.Empty : values[(int)SKILL_KIND.JAMMING].ToString();
+                deffense.text = skill_invisible ? string.Empty : values[(int)SKILL_KIND.DEFENSE].ToString();
             }
         }
 
