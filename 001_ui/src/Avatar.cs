@@ -26,6 +26,7 @@ public class Avatar : SceneBaseBehaviour
 			return m_model;
 		}
 	}
+	public CharaModel ArthurModel { get { return m_model; } }
 
 	public AvatarModelWindow modelWindow
 	{
@@ -51,7 +52,7 @@ public class Avatar : SceneBaseBehaviour
 		AvatarMgr.getInstance().avatarPartsShowSend(()=>
 		{
 			// A stored type of NULL falls back to MERCENARY so a model always gets selected.
-			ARTHUR_TYPE arthur_type = (ARTHUR_TYPE)CardMgr.instance.arthurType;
+			ARTHUR_TYPE arthur_type = (ARTHUR_TYPE)CardMgr.instance.select_deck_arthur_type;
 			if (arthur_type == ARTHUR_TYPE.NULL) {
 				arthur_type = ARTHUR_TYPE.MERCENARY;
 			}
@@ -114,15 +115,15 @@ public class Avatar : SceneBaseBehaviour
 		// When opened on the scene stack, back pops instead of going to My Page and does not save
 		// through onBeforeSceneChange.
 		if (SimpleSceneMgr.instance.isStack ()) {
-			if (GameMgr.instance.execbattle != null) {
+			if (GameMgr.instance.TeamBattleSceneTransition != null) {
 				SimpleSceneMgr.instance.pop (false);
 				GameMgr.instance.ChangeBattleScene (false);
 			} else {
 				SimpleSceneMgr.instance.pop (true);
 			}
-		} else if (onBeforeSceneChange((int)SCENE_ID.SCENE_MYPAGE, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT)) {
+		} else if (onBeforeSceneChange((int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT)) {
 			close ();
-			SimpleSceneMgr.instance.setNextSceneID ((int)SCENE_ID.SCENE_MYPAGE, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true);
+			SimpleSceneMgr.instance.setNextSceneID ((int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true);
 		}
 	}
 
@@ -145,7 +146,7 @@ public class Avatar : SceneBaseBehaviour
 		{
 			// A late load for an arthur no longer selected is discarded so fast switching shows
 			// only the latest choice.
-			if (player_model != null && player_model.arthurType != m_select_arthur.arthurType) {
+			if (player_model != null && player_model.ArthurType != m_select_arthur.CurrentArthur) {
 				ChrLoader.getInstance().ReleaseChrModel(player_model);
 				return;
 			}
@@ -158,7 +159,7 @@ public class Avatar : SceneBaseBehaviour
 				m_equip_slot.setArthur(arthur_type);
 				return;
 			}
-			var allTransforms = player_model.getObj.GetComponentsInChildren<Transform>();
+			var allTransforms = player_model.ModelObject.GetComponentsInChildren<Transform>();
 			int max = allTransforms.Length;
 			for (int i = 0; i < max; ++i)
 			{
@@ -169,7 +170,7 @@ public class Avatar : SceneBaseBehaviour
 				}
 			}
 			m_equip_slot.setArthur(arthur_type);
-			player_model.m_anm.playWaitAnimation(true, false);
+			player_model.Control.playWaitAnimation(true, false);
                     return;
                 });
 	}

@@ -49,12 +49,12 @@ public class AvatarEquipList : UI_InOutObject
 		if( m_data != null ) m_equip_parts_list.Add(m_data);
 
 		// 装備可能なアバターをリストアップしてくださーい
-		for ( int i = 0; i < TSingleton<AvatarMgr>.Instance.AvatarPartsList.Count; ++i )
+		for ( int i = 0; i < TSingleton<AvatarMgr>.Instance.own_parts_list.Count; ++i )
 		{
-			AvatarPartsCsvData part_data = TSingleton<AvatarMgr>.Instance.AvatarPartsList[i];
+			AvatarPartsCsvData part_data = TSingleton<AvatarMgr>.Instance.own_parts_list[i];
 			if ( part_data == m_data ) continue;
 			// arthur_mask holds one bit per character type, e.g. type 2 needs bit value 4.
-			if ( ( part_data.arthur_mask & (1 << (int)arthur_type) ) == 0 ) continue;
+			if ( ( (int)part_data.arthur_mask & (1 << (int)arthur_type) ) == 0 ) continue;
 			if ( chr.Extension.IsContain( part_data.slot_mask, (chr.Slot)slot ) == false ) continue;
 
 			m_equip_parts_list.Add( part_data );

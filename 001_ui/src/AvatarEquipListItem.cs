@@ -29,10 +29,10 @@ public class AvatarEquipListItem : ui.common.DynamicPickerItem
 
     protected override bool updateItem()
     {
-        AvatarPartsCsvData data = m_admin.EquipPartsList[this.ItemIndex];
+        AvatarPartsCsvData data = m_admin.EquipPartsList[this.itemIndex];
 
         m_name_label.text = data.name;
-        AvatarSeriesCompleteCsvData series = data.series_data;
+        AvatarSeriesCompleteCsvData series = data.series_complete;
         m_series_label.text = series != null ? series.name : string.Empty;
         m_avater_parts_icon_tex.enabled = false;
         // Drops pending icon loads for this reused row so a late result cannot overwrite the new
@@ -81,7 +81,7 @@ public class AvatarEquipListItem : ui.common.DynamicPickerItem
 		// if the part uses that slot or 01 if not.
 		for(int i = 0; i < 7; ++i)
 		{
-			chr.Slot slot = (chr.Slot)( (int)chr.Slot.head + i );
+			chr.Slot slot = (chr.Slot)( (int)chr.Slot.Head + i );
 			string icon_sprite_name = m_slot_icon_sprite[i].spriteName;
 			bool is_visible = chr.Extension.IsContain(data.slot_mask, slot);
 			
@@ -93,7 +93,7 @@ public class AvatarEquipListItem : ui.common.DynamicPickerItem
 
     void onClickEquip()
     {
-        m_admin.notifyEquip(m_admin.EquipPartsList[ItemIndex]);
+        m_admin.notifyEquip(m_admin.EquipPartsList[itemIndex]);
     }
 
     void onClickRemove()

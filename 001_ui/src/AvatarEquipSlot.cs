@@ -52,7 +52,7 @@ public class AvatarEquipSlot : UI_InOutObject
 
     public override void Close(System.Action handler = null)
     {
-        if(m_equip_list.IsOpenState == true)
+        if(m_equip_list.isOpen == true)
         {
             m_equip_list.Close(null);
         }
@@ -79,7 +79,7 @@ public class AvatarEquipSlot : UI_InOutObject
 
                 // Subscribed before any RequestEquip so a load that finishes at once is not
                 // missed.
-                m_scene_base.ArthurModel.equip_controller.loaded_event += () =>
+                m_scene_base.ArthurModel.ChrEquip.completeCallback += () =>
                 {
                     endLoadParts();
                 };
@@ -91,7 +91,7 @@ public class AvatarEquipSlot : UI_InOutObject
 
                     if (parts_id != 0)
                     {
-                        ref_count += m_scene_base.ArthurModel.equip_controller.RequestEquip(parts_id) ? 1 : 0;
+                        ref_count += m_scene_base.ArthurModel.ChrEquip.RequestEquip(parts_id) ? 1 : 0;
                     }
                 }
 
@@ -112,27 +112,27 @@ public class AvatarEquipSlot : UI_InOutObject
     void startLoadParts()
     {
         TSingleton<ScreenEffectMgr>.Instance.createWall();
-        m_scene_base.LoadLink.setVisibleLoad(true);
+        m_scene_base.modelWindow.setVisibleLoad(true);
 
         // ロードが終わるまで見せないようにする
         if(m_scene_base.ArthurModel != null)
         {
-            Vector3 vec3_model_pos = m_scene_base.ArthurModel.model_container.localPosition;
+            Vector3 vec3_model_pos = m_scene_base.ArthurModel.ModelTransform.localPosition;
             vec3_model_pos.x = 0f;
-            m_scene_base.ArthurModel.model_container.localPosition = vec3_model_pos;
+            m_scene_base.ArthurModel.ModelTransform.localPosition = vec3_model_pos;
         }
     }
 
     void endLoadParts()
     {
         TSingleton<ScreenEffectMgr>.Instance.clearCreateWall();
-        m_scene_base.LoadLink.setVisibleLoad(false);
+        m_scene_base.modelWindow.setVisibleLoad(false);
 
         if (m_scene_base.ArthurModel != null)
         {
-            Vector3 vec3_model_pos = m_scene_base.ArthurModel.model_container.localPosition;
+            Vector3 vec3_model_pos = m_scene_base.ArthurModel.ModelTransform.localPosition;
             vec3_model_pos.x = 1000f;
-            m_scene_base.ArthurModel.model_container.localPosition = vec3_model_pos;
+            m_scene_base.ArthurModel.ModelTransform.localPosition = vec3_model_pos;
         }
     }
 
@@ -200,12 +200,12 @@ public class AvatarEquipSlot : UI_InOutObject
            		// Loading shows only when equipping; a failed request ends it at once, and a
            		// success waits for the loaded event.
            		startLoadParts();
-				result = m_scene_base.ArthurModel.equip_controller.RequestEquip(data.id, ref equip_ids);
+				result = m_scene_base.ArthurModel.ChrEquip.RequestEquip(data.id, ref equip_ids);
 				if ( result == false ) endLoadParts();
 			}
 			else
 			{
-				result = m_scene_base.ArthurModel.equip_controller.RequestRemove((chr.Slot)silot, ref equip_ids);
+				result = m_scene_base.ArthurModel.ChrEquip.RequestRemove((chr.Slot)silot, ref equip_ids);
 			}
 
 			if ( result )

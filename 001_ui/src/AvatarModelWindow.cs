@@ -34,7 +34,7 @@ public class AvatarModelWindow : UI_InOutObject
     protected void Update()
     {
         // The drag stops once input ends; pressing again restarts it from the new touch point.
-        if(IsOpenState == true && m_press == true)
+        if(isOpen == true && m_press == true)
         {
             InputMgr input = TSingleton<InputMgr>.Instance;
             
@@ -51,7 +51,7 @@ public class AvatarModelWindow : UI_InOutObject
 
                 if(add_rot_y != 0f)
                 {
-                    m_scene_base.ArthurModel.model_root.transform.Rotate(Vector3.up, add_rot_y);
+                    m_scene_base.ArthurModel.ModelObject.transform.Rotate(Vector3.up, add_rot_y);
                 }
 
                 m_last_touch_pos = now_pos;
@@ -117,23 +117,23 @@ public class AvatarModelWindow : UI_InOutObject
         // Cycles attack, buff, win on successive taps.
         m_motion_idx = (m_motion_idx + 1) % 3;
 
-        m_scene_base.ArthurModel.ModelController.playAnimation(
+        m_scene_base.ArthurModel.Control.playAnimation(
             anm_name,
             null,
             (is_event) =>
             {
                 if(is_event == true)
                 {
-                    m_scene_base.ArthurModel.ModelController.ChangeEventAnimation(ev_animation_name, false);
+                    m_scene_base.ArthurModel.Control.ChangeEventAnimation(ev_animation_name, false);
                 }
                 else
                 {
-                    m_scene_base.ArthurModel.ModelController.playWaitAnimation(true);
+                    m_scene_base.ArthurModel.Control.playWaitAnimation(true);
                 }
             },
             () => 
             {
-                m_scene_base.ArthurModel.ModelController.playWaitAnimation(true);
+                m_scene_base.ArthurModel.Control.playWaitAnimation(true);
             },
             0.0f,
             true,
@@ -144,7 +144,7 @@ public class AvatarModelWindow : UI_InOutObject
 
     void onPress()
     {
-        if(IsOpenState == true && m_press == false && TSingleton<InputMgr>.Instance != null)
+        if(isOpen == true && m_press == false && TSingleton<InputMgr>.Instance != null)
         {
             m_press = true;
             m_last_touch_pos = TSingleton<InputMgr>.Instance.getLastPos();

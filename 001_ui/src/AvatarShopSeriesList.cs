@@ -25,9 +25,9 @@ public class AvatarShopSeriesList : UI_InOutObject
 		// lineupInfoからdata作る
 		m_lineup_list.Clear();
 		// Order follows AvatarMgr's series lineup; the picker index is the index in this list.
-		for (int i = 0; i < TSingleton<AvatarMgr>.instance.AvatarSeriesLineup.Count; i++)
+		for (int i = 0; i < TSingleton<AvatarMgr>.instance.old_series_list.Count; i++)
 		{
-			AvatarMgr.AvatarSeriesLineupInfo lineup_info = TSingleton<AvatarMgr>.instance.AvatarSeriesLineup[i];
+			AvatarMgr.AvatarSeriesLineupInfo lineup_info = TSingleton<AvatarMgr>.instance.old_series_list[i];
 			AvatarSeriesCsvData data = TSingleton<AvatarSeriesContainer>.instance.getSeriesCsvData(lineup_info.series_id);
 
 			AvatarShopSeriesList.Data add_data = new AvatarShopSeriesList.Data();

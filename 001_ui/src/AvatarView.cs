@@ -49,7 +49,7 @@ public class AvatarView : SceneBaseBehaviour
 		Quaternion rotation2 = rotation;
 		TSingleton<chr.ChrLoader>.instance.LoadPlayerModelAsync(type2, 0, null, waitComplete: true, delegate(battle.CharaModel model)
 		{
-			GameObject gameObject = chr.Extension.Find(model.ModelObject, "chr_shadow");
+			GameObject gameObject = chr.Extension.Find(model.ModelObject, "chr_shadow", true);
 			if (gameObject != null)
 			{
 				gameObject.SetActive(value: false);

@@ -216,7 +216,7 @@ public class Download_Wait : SceneBaseBehaviour
         App.InitAssetsReqData reqData = new App.InitAssetsReqData();
         reqData.req_type = App.InitAssetsReqData.REQ_TYPE.CHANGE_SCENE;
         TMonoBehaviourSingleton<App>.Instance.initializeAssetsReq(reqData);
-        TMonoBehaviourSingleton<App>.Instance.is_initialized = false;
+        TMonoBehaviourSingleton<App>.Instance.is_reinit_assets = false;
 
         TSingleton<GameMgr>.Instance.gotoHomeFromStart(Home.NaviBehaviourID.ReLogin);
     }
@@ -307,9 +307,9 @@ public class Download_Wait : SceneBaseBehaviour
       */
     private void createDownloadFunc()
     {
-        // now_mode is cast straight to MODE; a value outside the enum matches no case and leaves
+        // The page data (the mode the caller pushed) is cast straight to MODE; a value outside the enum matches no case and leaves
         // m_function null.
-        m_mode = (MODE)TSingleton<SimpleSceneMgr>.Instance.now_mode;
+        m_mode = (MODE)TSingleton<SimpleSceneMgr>.Instance.nowPageData;
         switch(m_mode)
         {
             case MODE.DEFAULT:

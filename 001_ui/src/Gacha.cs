@@ -111,14 +111,14 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		mainMenu			= TSceneBaseBehaviourSingleton<menu.Menu>.instance;
 		// The money panel slides with the top menu, except while the lineup selector is swapping a
 		// character.
-		mainMenu.AddHideMenuFunc = () => {
-			if (!TMonoBehaviourSingleton<LineupSelectWindow>.it.character_change)
+		mainMenu.onMenuOpenCallback = () => {
+			if (!TMonoBehaviourSingleton<LineupSelectWindow>.it.isOpen)
 			{
 				moneyAnimation.Play("Cmn_Std_Out03_00");
 			}
 		};
-		mainMenu.AddDispMenuFunc = () => {
-			if (!TMonoBehaviourSingleton<LineupSelectWindow>.it.character_change)
+		mainMenu.onMenuCloseCallback = () => {
+			if (!TMonoBehaviourSingleton<LineupSelectWindow>.it.isOpen)
 			{
 				moneyAnimation.Play("Cmn_Std_In03_00");
 			}
@@ -131,8 +131,8 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		// animation is not played while leaving; the change waits until no file load is running,
 		// or until a loader exists.
 		GachaExecutor.onGachaReceiveFunc += (gacha_play_data) => {
-			mainMenu.AddHideMenuFunc = null;
-			mainMenu.AddDispMenuFunc = null;
+			mainMenu.onMenuOpenCallback = null;
+			mainMenu.onMenuCloseCallback = null;
 			
 			TSingleton<scene.SimpleSceneMgr>.i.pushNowAndChange(19, 0, 0L, 0L,
 				scene.SimpleSceneMgr.RENDITION.DEFAULT,
@@ -195,7 +195,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		}
 		// Any open lineup window or character-swap selector is closed first, so the jump is not
 		// hidden behind them.
-		if (TSceneBaseBehaviourSingleton<LineupSl>.instance != null && TMonoBehaviourSingleton<LineupSelectWindow>.it.character_change)
+		if (TSceneBaseBehaviourSingleton<LineupSl>.instance != null && TMonoBehaviourSingleton<LineupSelectWindow>.it.isOpen)
 		{
 			TMonoBehaviourSingleton<LineupSelectWindow>.it.close();
 		}
@@ -360,16 +360,16 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 	{
 		// The menu hooks are cleared before the close animation so later menu hide/show calls do
 		// not replay the money animation on a closing scene.
-		mainMenu.AddHideMenuFunc = null;
-		mainMenu.AddDispMenuFunc = null;
+		mainMenu.onMenuOpenCallback = null;
+		mainMenu.onMenuCloseCallback = null;
 		PlayCloseAnimation();
 		TSingleton<scene.SimpleSceneMgr>.i.setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 	}
 	
 	private void onClickBackButton(GameObject go)
 	{
-		mainMenu.AddHideMenuFunc = null;
-		mainMenu.AddDispMenuFunc = null;
+		mainMenu.onMenuOpenCallback = null;
+		mainMenu.onMenuCloseCallback = null;
 		PlayCloseAnimation();
 		if (TSingleton<scene.SimpleSceneMgr>.i.isStack()) {
 			TSingleton<scene.SimpleSceneMgr>.i.pop(true);
@@ -382,7 +382,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 	{				
 		// Back goes to the character-swap selector first while it is active; only otherwise does
 		// it leave the screen.
-		if(TMonoBehaviourSingleton<LineupSelectWindow>.it.character_change)
+		if(TMonoBehaviourSingleton<LineupSelectWindow>.it.isOpen)
 		{
 			TMonoBehaviourSingleton<LineupSelectWindow>.it.notifyBack();
 			return;

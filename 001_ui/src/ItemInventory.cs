@@ -146,7 +146,7 @@ public class ItemInventory : SceneBaseBehaviour {
 		m_item_list_anim.Play("Cmn_Std_In04_01");
 		m_crystal_view_anim.Play("Cmn_Std_In02_00");
 
-		TSceneBaseBehaviourSingleton<menu.Menu>.Instance.menu_bar.Open();
+		TSceneBaseBehaviourSingleton<menu.Menu>.Instance.OpenMenuBtn();
 		// Unsubscribes itself so the intro plays once even if the rendition callback fires again.
 		TSingleton<scene.SimpleSceneMgr>.Instance.rendition_end_callback -= this.PlayInAnimation;
 	}
@@ -160,7 +160,7 @@ public class ItemInventory : SceneBaseBehaviour {
 		m_crystal_view_anim.Play("Cmn_Std_Out02_00");
 
 
-		TSceneBaseBehaviourSingleton<menu.Menu>.Instance.menu_bar.Close();
+		TSceneBaseBehaviourSingleton<menu.Menu>.Instance.CloseMenuBtn();
 	}
 
 
@@ -168,7 +168,7 @@ public class ItemInventory : SceneBaseBehaviour {
 	private void UpdateDisplay()
 	{
 		UpdateList();
-		m_crystal_num_label.text = TSingleton<GameMgr>.Instance.crystal_num.ToString();
+		m_crystal_num_label.text = TSingleton<GameMgr>.Instance.TotalCoin.ToString();
 
 	}
 
@@ -186,7 +186,7 @@ public class ItemInventory : SceneBaseBehaviour {
 		m_item_list.setItemCount(current_item_tab_data_list.Count);
 		m_item_list.updateItems();
 		// Re-applies the current index after the count changes so the picker stays in range.
-		m_item_list.setItemIndex(m_item_list.current_index, false);
+		m_item_list.setItemIndex(m_item_list.ixy, false);
 
 		m_empty_view_obj.SetActive(false);
 

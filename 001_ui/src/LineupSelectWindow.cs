@@ -74,8 +74,8 @@ public class LineupSelectWindow : TMonoBehaviourSingleton<LineupSelectWindow>
 		
 		m_user_select_max = LineupSl.instance.select_group.user_select_max;
 		
-		menu.Menu.instance.m_Title.SetTitle (menu.Title.SelectGacha);
-		menu.Menu.instance.m_Title.Open ();
+		menu.Menu.instance.title.SetTitle (menu.Title.SelectGacha);
+		menu.Menu.instance.title.Open ();
 		Gacha.instance.PlayCloseAnimation ();
 
 		for (int i = 0; i < m_inouts.Length; ++i) {
@@ -98,7 +98,7 @@ public class LineupSelectWindow : TMonoBehaviourSingleton<LineupSelectWindow>
 	/// </summary>
 	public void close ()
 	{
-		menu.Menu.instance.m_Title.Close ();
+		menu.Menu.instance.title.Close ();
 		Gacha.instance.PlayOpenAnimation ();
 		
 		for (int i = 0; i < m_inouts.Length; ++i) {

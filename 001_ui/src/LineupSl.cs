@@ -16,6 +16,10 @@ public class LineupSl : TSceneBaseBehaviourSingleton<LineupSl>
 	public proto.GachaSelectLineupShowReceiveData select_lineup_info 	{ get { return m_select_lineup_info; } private set { m_select_lineup_info = value; } }
 	private proto.GachaInfo m_arthur_info;																//ガチャ情報
 	public proto.GachaInfo arthur_info 									{ get { return m_arthur_info; } private set { m_arthur_info = value; } }
+	// Other names callers use for the same lists.
+	public List<proto.GachaLineupInfo> select_ent_lineup			{ get { return m_select_info_list; } }
+	public proto.GachaSelectLineupShowReceiveData select_ent		{ get { return m_select_lineup_info; } }
+	public proto.GachaInfo select_group								{ get { return m_arthur_info; } }
 
 
 	protected override void Awake()

@@ -53,7 +53,7 @@ internal class LoginBonusExecutor
 		bonusWindow = window;
 
 		var window_script = bonusWindow.GetComponent<ui.home.BeginnerLoginBonusWindow>();
-		if(window_script.is_initialized) {
+		if(window_script.IsValid) {
 			window_script.endedCloseAnimationFunc += OnBeginnerBonusClose;
 			window_script.Open();
 			window_script.SetLoginBonusInfo(homeShowData.login_bonus_beginner[0]);
@@ -93,7 +93,7 @@ internal class LoginBonusExecutor
 		bonusWindow = window;
 
 		var window_script = bonusWindow.GetComponent<ui.home.LoginBonusWindow>();
-		if(window_script.is_initialized) {
+		if(window_script.IsValid) {
 			window_script.endedCloseAnimationFunc += OnDailyBonusClose;
 			window_script.Open();
 			window_script.SetLoginBonusInfo(homeShowData.login_bonus_daily[0]);
@@ -137,7 +137,7 @@ internal class LoginBonusExecutor
 		var window_script = bonusWindow.GetComponent<ui.home.LoginBonusWindow>();
 		// Unlike the other steps, the info is set before Open and the window is deactivated first,
 		// so Open starts from filled-in content.
-		if(window_script.is_initialized) {
+		if(window_script.IsValid) {
 			window_script.SetLoginBonusInfo(homeShowData.login_bonus_total[0]);
 			bonusWindow.SetActive(false);
 			window_script.endedCloseAnimationFunc += OnTotalBonusClose;
@@ -193,7 +193,7 @@ internal class LoginBonusExecutor
 			window_script = bonusWindow.GetComponent<ui.home.BeginnerLoginBonusWindow>();
 		}
 
-		if(window_script.is_initialized) {
+		if(window_script.IsValid) {
 			window_script.endedCloseAnimationFunc += OnEventBonusClose;
 			window_script.Open();
 			window_script.SetLoginBonusInfo(current_bonus_info);

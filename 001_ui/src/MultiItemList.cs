@@ -22,9 +22,9 @@ public class MultiItemList : ui.common.DynamicList
     protected override void updateTarget()
     {
         // スクロールバーを直接ドラッグされてる時は処理を止める
-        if( m_scrollbar != null && m_scrollbar.scroll != null )
+        if( m_scrollbar != null && m_scrollbar.thumb != null )
         {
-            if( m_scrollbar.scroll.m_is_press )
+            if( m_scrollbar.thumb.IsPress )
             {
                 return;
             }
@@ -40,7 +40,7 @@ public class MultiItemList : ui.common.DynamicList
             }
             else
             {
-                if( this.isSnapSet )
+                if( this.is_snap )
                 {
                     // どれかの要素に合わせる
                     snapItem();
@@ -95,7 +95,7 @@ public class MultiItemList : ui.common.DynamicList
 
         for( int i = 0; i < m_items.Length; ++i )
         {
-            ( m_items[ i ] as CtrlClipItem ).notifyPress( true );
+            ( m_items[ i ] as ui.common.CtrlClipItem ).notifyPress( true );
         }
     }
 
@@ -137,7 +137,7 @@ public class MultiItemList : ui.common.DynamicList
 
         for( int i = 0; i < m_items.Length; ++i )
         {
-            ( m_items[ i ] as CtrlClipItem ).notifyRelease( true );
+            ( m_items[ i ] as ui.common.CtrlClipItem ).notifyRelease( true );
         }
     }
 

@@ -553,11 +553,15 @@ public class PresentMgr : INSMonoBehaviour
                                     // はいを選択
                                     cb(true);
                                 },
+                                null,
                                 ()=> {
                                     // いいえを選択
                                     cb(false);
-                                }
+                                },
+                                null,
+                                false
                                 );
+
                 }
                 break;
         }

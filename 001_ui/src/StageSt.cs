@@ -454,7 +454,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 	private void OnArthurDeckOK()
 	{
 
-		if (TSingleton<TeamBtMgr>.Instance.is_skip_partner_show)
+		if (TSingleton<TeamBtMgr>.Instance.is_role_selected)
 		{
 			var arthurs = new ArthurPartnerInfo[]{
 				new ArthurPartnerInfo {
@@ -469,7 +469,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 				new ArthurPartnerInfo {
 					arthur_type = 4
 				}};
-			TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.SetArthurPartnerInfo(ref arthurs, TSingleton<TeamBtMgr>.Instance.is_skip_partner_show);
+			TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.SetArthurPartnerInfo(ref arthurs, TSingleton<TeamBtMgr>.Instance.is_role_selected);
 
 		}
 		else
@@ -485,7 +485,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 				{
 					if (_res.res_code == 0)
 					{
-						TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.SetArthurPartnerInfo(ref TSingleton<TeamBtMgr>.Instance.msoloPlInfo.arthurs, TSingleton<TeamBtMgr>.Instance.is_skip_partner_show);
+						TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.SetArthurPartnerInfo(ref TSingleton<TeamBtMgr>.Instance.msoloPlInfo.arthurs, TSingleton<TeamBtMgr>.Instance.is_role_selected);
 						OpenPage(PAGE.PAGE_STAGE_PARTNER, true);
 					}
 					else

@@ -52,6 +52,19 @@ public class StaticStrTable
 		return StaticStrTable.find(main_id, sub_id, item_id);
 	}
 
+	/// <summary> 項目IDを省略した場合は項目 0 </summary>
+	public static string getString(StaticStrTable.MAIN_ID main_id, int sub_id)
+	{
+		return StaticStrTable.getString((int)main_id, sub_id, 0);
+	}
+
+	/// <summary> 項目IDを省略した場合は項目 0 </summary>
+	public static string format(StaticStrTable.MAIN_ID main_id, int sub_id)
+	{
+		return StaticStrTable.format(main_id, sub_id, 0);
+	}
+
+
 	public static string format(StaticStrTable.MAIN_ID main_id, int sub_id, int item_id, params object[] prm)
 	{
 		return string.Format(StrTable.convTag(StaticStrTable.getString(main_id, sub_id, item_id)), prm);

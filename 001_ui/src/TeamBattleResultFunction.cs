@@ -576,9 +576,9 @@ public class TeamBattleResultFunction : ResultFunctionBase
 		switch( getSubStep() ) {
 		case 0:
 			if( m_member_wnd != null ) {
-				// When isFriendData is set, the member window is skipped. A null window keeps the
+				// When isAllSelf is set, the member window is skipped. A null window keeps the
 				// step waiting here.
-				if( m_member_wnd.isFriendData ) {
+				if( m_member_wnd.isAllSelf ) {
 					setSubStep(2);
 					break;
 				}

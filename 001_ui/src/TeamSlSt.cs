@@ -205,7 +205,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 				break;
 			case TeamBtMgr.BOSS_TYPE.KEY:
 			case TeamBtMgr.BOSS_TYPE.SCHEDULE:
-				switch (TSingleton<TeamBtMgr>.instance.mbossType)
+				switch (TSingleton<TeamBtMgr>.instance.mbossTypePrev)
 				{
 				case TeamBtMgr.BOSS_TYPE.KEY:
 				case TeamBtMgr.BOSS_TYPE.SCHEDULE:
@@ -217,7 +217,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 					this.SetType(TeamBtMgr.BOSS_TYPE.SPECIAL);
 					break;
 				default:
-					this.SetType(TSingleton<TeamBtMgr>.instance.mbossType);
+					this.SetType(TSingleton<TeamBtMgr>.instance.mbossTypePrev);
 					break;
 				}
 				break;
@@ -246,7 +246,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 				break;
 			case TeamBtMgr.BOSS_TYPE.KEY:
 			case TeamBtMgr.BOSS_TYPE.SCHEDULE:
-				switch (TSingleton<TeamBtMgr>.instance.mbossType)
+				switch (TSingleton<TeamBtMgr>.instance.mbossTypePrev)
 				{
 				case TeamBtMgr.BOSS_TYPE.NORMAL:
 					bossType = TeamBtMgr.BOSS_TYPE.SPECIAL;
@@ -286,7 +286,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			break;
 		case TeamBtMgr.BOSS_TYPE.KEY:
 		case TeamBtMgr.BOSS_TYPE.SCHEDULE:
-			switch (TSingleton<TeamBtMgr>.instance.mbossType)
+			switch (TSingleton<TeamBtMgr>.instance.mbossTypePrev)
 			{
 			case TeamBtMgr.BOSS_TYPE.NORMAL:
 				bossType = TeamBtMgr.BOSS_TYPE.SPECIAL;
@@ -633,7 +633,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			// instead of leaving the screen. The rule matches InitializePage.
 			if (this.page == TeamSlSt.PAGE.LARGE_ITEM)
 			{
-				switch (TSingleton<TeamBtMgr>.instance.mbossType)
+				switch (TSingleton<TeamBtMgr>.instance.mbossTypePrev)
 				{
 				case TeamBtMgr.BOSS_TYPE.KEY:
 				case TeamBtMgr.BOSS_TYPE.SCHEDULE:
@@ -645,7 +645,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 					this.SetType(TeamBtMgr.BOSS_TYPE.SPECIAL);
 					break;
 				default:
-					this.SetType(TSingleton<TeamBtMgr>.instance.mbossType);
+					this.SetType(TSingleton<TeamBtMgr>.instance.mbossTypePrev);
 					break;
 				}
 			}
@@ -872,12 +872,12 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	public void SetLockInfoWindow(proto.StoryTeamBattleInfo i_data)
 	{
-		TSingleton<DialogMgr>.instance.openOneBtnDialog(StrTable.getString(StrTable.MAIN_ID.STAGE_LOCK_INFO, 10, 20), this.SetText(i_data.unlock), StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 12), (UnityEngine.Object) null, (OneButton.CallBackFunc) null, (OneButton.CallBackFunc) null, (object) null, Global.LAYER.N);
+		TSingleton<DialogMgr>.instance.openOneBtnDialog(StrTable.getString(StrTable.MAIN_ID.STORY, 10, 20), this.SetText(i_data.unlock), StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 12), (System.Action) null, (System.Action) null, (System.Action) null, (System.Action) null, Global.LAYER.N);
 	}
 
 	public void SetLockInfoWindow(proto.TeamBattleBossInfo boss_info)
 	{
-		TSingleton<DialogMgr>.instance.openOneBtnDialog(StrTable.getString(StrTable.MAIN_ID.STAGE_LOCK_INFO, 10, 20), this.SetText(boss_info.unlock), StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 12), (UnityEngine.Object) null, (OneButton.CallBackFunc) null, (OneButton.CallBackFunc) null, (object) null, Global.LAYER.N);
+		TSingleton<DialogMgr>.instance.openOneBtnDialog(StrTable.getString(StrTable.MAIN_ID.STORY, 10, 20), this.SetText(boss_info.unlock), StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 12), (System.Action) null, (System.Action) null, (System.Action) null, (System.Action) null, Global.LAYER.N);
 	}
 
 	private string SetText(proto.StoryTeamBattleUnlockInfo info)
@@ -886,19 +886,19 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		// Each part is added only when its fields are non-empty, and a newline is added only when
 		// an earlier part exists. Null fields count as non-empty here.
 		if (info.name != string.Empty || info.difficulty != string.Empty)
-			x += string.Format(StrTable.getString(StrTable.MAIN_ID.TOAST, 20, 120), (object) info.name, (object) info.difficulty);
+			x += string.Format(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 120), (object) info.name, (object) info.difficulty);
 		if (info.story_tab_name != string.Empty || info.story_sectionid != 0 || info.story_title != string.Empty)
 		{
 			if (info.name != string.Empty || info.difficulty != string.Empty)
 				x += "\n";
 			// The section number shown is story_sectionid % 100. For example, 1203 shows as 3.
-			x += string.Format(StrTable.getString(StrTable.MAIN_ID.TOAST, 20, 120), (object) (info.story_tab_name + "第" + (object) (info.story_sectionid % 100) + "章"), (object) info.story_title);
+			x += string.Format(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 120), (object) (info.story_tab_name + "第" + (object) (info.story_sectionid % 100) + "章"), (object) info.story_title);
 		}
 		if (info.story_sub_title != string.Empty)
 		{
 			if (info.name != string.Empty || info.difficulty != string.Empty || (info.story_tab_name != string.Empty || info.story_sectionid != 0 || info.story_title != string.Empty))
 				x += "\n";
-			x += string.Format(StrTable.getString(StrTable.MAIN_ID.TOAST, 20, 121), (object) info.story_sub_title);
+			x += string.Format(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 121), (object) info.story_sub_title);
 		}
 		return x;
 	}
@@ -907,18 +907,18 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 	{
 		string x = string.Empty;
 		if (info.name != string.Empty || info.difficulty != string.Empty)
-			x += string.Format(StrTable.getString(StrTable.MAIN_ID.TOAST, 20, 120), (object) info.name, (object) info.difficulty);
+			x += string.Format(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 120), (object) info.name, (object) info.difficulty);
 		if (info.story_tab_name != string.Empty || info.story_sectionid != 0 || info.story_title != string.Empty)
 		{
 			if (info.name != string.Empty || info.difficulty != string.Empty)
 				x += "\n";
-			x += string.Format(StrTable.getString(StrTable.MAIN_ID.TOAST, 20, 120), (object) (info.story_tab_name + "第" + (object) (info.story_sectionid % 100) + "章"), (object) info.story_title);
+			x += string.Format(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 120), (object) (info.story_tab_name + "第" + (object) (info.story_sectionid % 100) + "章"), (object) info.story_title);
 		}
 		if (info.story_teambattle_group_name != string.Empty || info.story_teambattle_title != string.Empty)
 		{
 			if (info.name != string.Empty || info.difficulty != string.Empty || (info.story_tab_name != string.Empty || info.story_sectionid != 0 || info.story_title != string.Empty))
 				x += "\n";
-			x += string.Format(StrTable.getString(StrTable.MAIN_ID.TOAST, 20, 120), (object) info.story_teambattle_group_name, (object) info.story_teambattle_title);
+			x += string.Format(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 120), (object) info.story_teambattle_group_name, (object) info.story_teambattle_title);
 		}
 		return x;
 	}

@@ -28,8 +28,8 @@ public class TeamSlStBackground
 
     public void Open()
     {
-        // Only STORY uses the stage map; every other boss type uses the event background.
-        if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.STORY)
+        // Only NORMAL uses the stage map; every other boss type uses the event background.
+        if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.NORMAL)
         {
             m_bg_st.Open();
             return;
@@ -39,7 +39,7 @@ public class TeamSlStBackground
 
     public void Close()
     {
-        if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.STORY)
+        if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.NORMAL)
         {
             m_bg_st.Close();
             return;
@@ -49,7 +49,7 @@ public class TeamSlStBackground
 
     public void SetType()
     {
-        if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.STORY)
+        if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.NORMAL)
         {
             // 最初はページトップのみを表示する
             m_bg_st.Open();
@@ -60,8 +60,8 @@ public class TeamSlStBackground
         {
             // A SCHEDULE boss with no event areas shows neither background.
             if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.SCHEDULE 
-                && (TSingleton<TeamBtMgr>.instance.eventAreaList == null 
-                || TSingleton<TeamBtMgr>.instance.eventAreaList.Count <= 0))
+                && (TSingleton<TeamBtMgr>.instance.mbossList == null 
+                || TSingleton<TeamBtMgr>.instance.mbossList.Count <= 0))
             {
                 // イベントのエリア表示が無い場合は、なにも表示しない
                 m_bg_st.Close();

@@ -240,7 +240,7 @@ public class TeamStOne : TeamSt<TeamStOne>
 				m_page = PAGE.SlPl;
 				TSceneBaseBehaviourSingleton<TeamSlPl>.I.Open(true);
 			};
-			if (!TSingleton<TeamBtMgr>.I.is_partner_limit)
+			if (!TSingleton<TeamBtMgr>.I.is_role_selected)
 			{
 				// Partner data is refetched when none is cached or it was loaded for a different
 				// quest than the current boss id.
@@ -250,7 +250,7 @@ public class TeamStOne : TeamSt<TeamStOne>
 					{
 						if (_res.res_code == 0)
 						{
-							TSceneBaseBehaviourSingleton<TeamSlPl>.I.SetArthurPartnerInfo(ref TSingleton<TeamBtMgr>.I.msoloPlInfo.arthurs, TSingleton<TeamBtMgr>.I.is_partner_limit);
+							TSceneBaseBehaviourSingleton<TeamSlPl>.I.SetArthurPartnerInfo(ref TSingleton<TeamBtMgr>.I.msoloPlInfo.arthurs, TSingleton<TeamBtMgr>.I.is_role_selected);
 							openSelectPlayer();
 						}
 						else
@@ -288,7 +288,7 @@ public class TeamStOne : TeamSt<TeamStOne>
 						arthur_type = 4
 					}
 				};
-				TSceneBaseBehaviourSingleton<TeamSlPl>.I.SetArthurPartnerInfo(ref arthur_partner_infos, TSingleton<TeamBtMgr>.I.is_partner_limit);
+				TSceneBaseBehaviourSingleton<TeamSlPl>.I.SetArthurPartnerInfo(ref arthur_partner_infos, TSingleton<TeamBtMgr>.I.is_role_selected);
 			}
 			openSelectPlayer();
 		}

@@ -3,7 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-	public class AndroidJavaException : Exception { public AndroidJavaException(string message) : base(message) { } }
 
 	public class AndroidJavaObject : IDisposable
 	{
@@ -28,9 +27,4 @@ namespace UnityEngine
 		public AndroidJavaClass(string className) : base(className) { }
 	}
 
-	public class AndroidJavaProxy
-	{
-		public readonly string javaInterface;
-		public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
-	}
 }

@@ -246,13 +246,6 @@ namespace UnityEngine
 		public AssetBundle assetBundle { get { return m_Bundle; } }
 	}
 
-	public class AssetBundleRequest : AsyncOperation
-	{
-		internal Object m_Asset;
-		internal Object[] m_All;
-		public Object asset { get { return m_Asset; } }
-		public Object[] allAssets { get { return m_All ?? (m_Asset != null ? new[] { m_Asset } : new Object[0]); } }
-	}
 
 	// An asset bundle is a name; its assets resolve through AssetRegistry as "<bundle>/<asset>", then "<asset>".
 	public class AssetBundle : Object
@@ -307,15 +300,6 @@ namespace UnityEngine
 			if (o == null) o = AssetRegistry.Find(assetName, type);
 			if (o == null) o = AssetRegistry.Placeholder(Qualified(assetName), type);
 			return o;
-		}
-		public AssetBundleRequest LoadAsync(string assetName, Type type) { return LoadAssetAsync(assetName, type); }
-		public AssetBundleRequest LoadAssetAsync(string assetName) { return LoadAssetAsync(assetName, typeof(Object)); }
-		public AssetBundleRequest LoadAssetAsync<T>(string assetName) { return LoadAssetAsync(assetName, typeof(T)); }
-		public AssetBundleRequest LoadAssetAsync(string assetName, Type type)
-		{
-			AssetBundleRequest r = new AssetBundleRequest { m_Asset = LoadAsset(assetName, type) };
-			r.Complete();
-			return r;
 		}
 		public Object[] LoadAll() { return LoadAllAssets(typeof(Object)); }
 		public Object[] LoadAll(Type type) { return LoadAllAssets(type); }

@@ -1,10 +1,8 @@
-// Stand-in for the engine's audio (AudioSource, AudioClip, AudioListener): keeps settings and play state for the clip's length; no sound.
+// Stand-in for the engine's audio (AudioSource, AudioClip): keeps settings and play state for the clip's length; no sound.
 using System;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
-	public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
 
 	public sealed class AudioClip : Object
 	{
@@ -38,7 +36,6 @@ namespace UnityEngine
 		public float spatialBlend { get; set; }
 		public float minDistance { get; set; } = 1f;
 		public float maxDistance { get; set; } = 500f;
-		public AudioRolloffMode rolloffMode { get; set; }
 		public bool ignoreListenerPause { get; set; }
 		public bool isPlaying { get { return m_Playing && !m_Paused; } }
 
@@ -64,9 +61,4 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
-	}
 }

@@ -71,7 +71,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
 		public Component AddComponent(Type componentType) { return EngineCore.AddComponent(this, componentType); }
 		public T AddComponent<T>() where T : Component { return (T)EngineCore.AddComponent(this, typeof(T)); }

@@ -7,25 +7,14 @@ using System.Text.Json.Serialization.Metadata;
 
 namespace UnityEngine
 {
-	public class GUIContent
-	{
-		public GUIContent() { }
-		public GUIContent(string text) { this.text = text; }
-		public GUIContent(Texture image) { this.image = image; }
-		public string text { get; set; } = "";
-		public Texture image { get; set; }
-		public string tooltip { get; set; } = "";
-	}
 
 	public class GUIStyle
 	{
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { if (other != null) { fontSize = other.fontSize; lineHeight = other.lineHeight; wordWrap = other.wordWrap; alignment = other.alignment; fontStyle = other.fontStyle; } }
+		public GUIStyle(GUIStyle other) { if (other != null) { fontSize = other.fontSize; lineHeight = other.lineHeight; wordWrap = other.wordWrap; } }
 		public int fontSize { get; set; }
 		public float lineHeight { get; set; } = 16f;
 		public bool wordWrap { get; set; }
-		public TextAnchor alignment { get; set; }
-		public FontStyle fontStyle { get; set; }
 		public float fixedWidth { get; set; }
 		public float fixedHeight { get; set; }
 	}
@@ -56,14 +45,11 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static void Label(Rect position, GUIContent content) { }
 		public static void Box(Rect position, string text) { }
 		public static void Box(Rect position, string text, GUIStyle style) { }
-		public static void Box(Rect position, GUIContent content) { }
 		public static bool Button(Rect position, string text) { return false; }
 		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
 		public static bool Button(Rect position, Texture image) { return false; }
-		public static bool Button(Rect position, GUIContent content) { return false; }
 		public static bool Toggle(Rect position, bool value, string text) { return value; }
 		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return value; }
 		public static string TextField(Rect position, string text) { return text; }
@@ -73,20 +59,14 @@ namespace UnityEngine
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
 		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { return value; }
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return scrollPosition; }
 		public static void EndScrollView() { }
 		public static void BeginGroup(Rect position) { }
 		public static void EndGroup() { }
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
-		public static void DragWindow() { }
 		public static void FocusControl(string name) { }
 		public static void SetNextControlName(string name) { }
-		public delegate void WindowFunction(int id);
 	}
-	public enum ScaleMode { StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2 }
 
 	public static class JsonUtility
 	{
@@ -150,25 +130,6 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-	[Serializable]
-	public class UnityEvent
-	{
-		readonly List<UnityAction> m_Calls = new List<UnityAction>();
-		public void AddListener(UnityAction call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-		public void RemoveAllListeners() { m_Calls.Clear(); }
-		public void Invoke() { foreach (UnityAction a in m_Calls.ToArray()) a(); }
-	}
-
-	[Serializable]
-	public class UnityEvent<T0>
-	{
-		readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-		public void RemoveAllListeners() { m_Calls.Clear(); }
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in m_Calls.ToArray()) a(arg0); }
-	}
 }
 
 namespace UnityEngine.EventSystems
@@ -196,7 +157,6 @@ namespace UnityEngine.UI
 namespace UnityEngine.Rendering
 {
 	public enum CompareFunction { Disabled = 0, Never = 1, Less = 2, Equal = 3, LessEqual = 4, Greater = 5, NotEqual = 6, GreaterEqual = 7, Always = 8 }
-	public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
 }
 
 namespace UnityEngine.Assertions

@@ -3,8 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-	public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
-	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
 
 	public sealed class ParticleSystem : Component
 	{
@@ -35,25 +33,8 @@ namespace UnityEngine
 			public bool enabled { get { return m_System != null && m_System.m_RotEnabled; } set { if (m_System != null) m_System.m_RotEnabled = value; } }
 			public bool separateAxes { get { return m_System != null && m_System.m_RotSeparate; } set { if (m_System != null) m_System.m_RotSeparate = value; } }
 		}
-		public struct MainModule
-		{
-			internal ParticleSystem m_System;
-			public float duration { get { return m_System.duration; } set { m_System.duration = value; } }
-			public bool loop { get { return m_System.loop; } set { m_System.loop = value; } }
-			public float simulationSpeed { get { return m_System.playbackSpeed; } set { m_System.playbackSpeed = value; } }
-			public bool playOnAwake { get { return m_System.playOnAwake; } set { m_System.playOnAwake = value; } }
-			public int maxParticles { get { return m_System.maxParticles; } set { m_System.maxParticles = value; } }
-			public ParticleSystemSimulationSpace simulationSpace { get { return m_System.simulationSpace; } set { m_System.simulationSpace = value; } }
-		}
-		public struct EmissionModule
-		{
-			internal ParticleSystem m_System;
-			public bool enabled { get { return m_System.enableEmission; } set { m_System.enableEmission = value; } }
-		}
 
 		public RotationOverLifetimeModule rotationOverLifetime { get { return new RotationOverLifetimeModule { m_System = this }; } }
-		public MainModule main { get { return new MainModule { m_System = this }; } }
-		public EmissionModule emission { get { return new EmissionModule { m_System = this }; } }
 
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; } = true;
@@ -68,7 +49,6 @@ namespace UnityEngine
 		public float emissionRate { get; set; } = 10f;
 		public bool enableEmission { get; set; } = true;
 		public int maxParticles { get; set; } = 1000;
-		public ParticleSystemSimulationSpace simulationSpace { get; set; }
 		public float time { get; set; }
 		public uint randomSeed { get; set; }
 		public int particleCount { get { return m_Count; } }
@@ -84,7 +64,6 @@ namespace UnityEngine
 		public void Play(bool withChildren) { foreach (ParticleSystem p in Targets(withChildren)) { if (!p.m_Playing) p.time = 0f; p.m_Playing = true; p.m_Paused = false; } }
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { foreach (ParticleSystem p in Targets(withChildren)) { p.m_Playing = false; p.m_Paused = false; } }
-		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { Stop(withChildren); if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) Clear(withChildren); }
 		public void Pause() { Pause(true); }
 		public void Pause(bool withChildren) { foreach (ParticleSystem p in Targets(withChildren)) p.m_Paused = true; }
 		public void Clear() { Clear(true); }
@@ -131,8 +110,4 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class ParticleSystemRenderer : Renderer
-	{
-		public float maxParticleSize { get; set; } = 0.5f;
-	}
 }

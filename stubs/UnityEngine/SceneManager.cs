@@ -5,7 +5,6 @@ using System.Collections.Generic;
 namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode { Single = 0, Additive = 1 }
-	public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
 
 	public struct Scene : IEquatable<Scene>
 	{

@@ -181,7 +181,6 @@ namespace UnityEngine
 		public AudioClip audioClip { get { return GetAudioClip(false); } }
 		public AudioClip GetAudioClip(bool threeD) { AudioClip c = new AudioClip(); c.name = Path.GetFileName(m_Url ?? ""); return c; }
 		public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(threeD); }
-		public ThreadPriority threadPriority { get; set; }
 
 		public void Dispose() { if (!m_Done) m_Cancel.Cancel(); }
 

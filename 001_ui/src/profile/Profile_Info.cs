@@ -70,7 +70,7 @@ namespace profile
                     SetNextExp(data.next_lv_exp);
                     if (menu.Menu.Instance != null)
                     {
-                        menu.Menu.Instance.TitleView.SetParam(data);
+                        menu.Menu.Instance.getMenuStatus.SetParam(data);
                     }
                 }
             }
@@ -113,12 +113,12 @@ namespace profile
         {
             m_exp_bar.gameObject.SetActive(true);
             // The bar may not initialise at once; setValue is skipped until it has.
-            if (!m_exp_bar.isInitialized)
+            if (!m_exp_bar.initialized)
             {
                 m_exp_bar.initialize();
             }
 
-            if (m_exp_bar.isInitialized)
+            if (m_exp_bar.initialized)
             {
                 // A zero total shows a full bar instead of dividing by zero.
                 float value = p_next_exp == 0 ? 1f : (float)p_now_exp / (float)p_next_exp;

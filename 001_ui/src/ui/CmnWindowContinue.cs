@@ -434,8 +434,8 @@ namespace ui
                             // Extra line added only when the tower boss being challenged is the
                             // current boss.
                             if (p_team_bt_mgr != null &&
-                                p_team_bt_mgr.bossType == TeamBtMgr.BOSS_TYPE.TOWER &&
-                                p_team_bt_mgr.GetChallengeTowerBossID() == p_team_bt_mgr.bossData.bossid)
+                                p_team_bt_mgr.mbossType == TeamBtMgr.BOSS_TYPE.TOWER &&
+                                p_team_bt_mgr.GetChallengeTowerBossID() == p_team_bt_mgr.mbossInfo.bossid)
                                 m_text_lbl.text += StrTable.convTag(StrTable.format(StrTable.MAIN_ID.BATTLE, 10, 60));
                         }
                         break;
@@ -452,7 +452,7 @@ namespace ui
                 {
                     case global::battle.CONTINUE_MODE.FREE:
                         {
-                            int num = TSingleton<TeamBtMgr>.instance.freeContinueNum;
+                            int num = TSingleton<TeamBtMgr>.instance.mbsvFreeContinueCnt;
                             m_continue_info_lbl.text = StrTable.format(StrTable.MAIN_ID.BATTLE, 10, 20, num);
                             m_continue_info_lbl.color = Color.white;
                             m_set_crystal_obj.SetActive(false);
@@ -512,7 +512,7 @@ namespace ui
                 // リーダーカードのキャラクター画像とセリフ
 
                 var p_card_mgr = TSingleton<CardMgr>.instance;
-                var info = p_card_mgr.deckInfo;
+                var info = p_card_mgr.select_deck_info;
 
                 // Throws if leader_card_idx is outside card_uniqid.
                 proto.CardInfo cardInfo = p_card_mgr.GetCardInfoFromUniqID(info.card_uniqid[(int)info.leader_card_idx]);

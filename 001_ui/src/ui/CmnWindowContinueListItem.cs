@@ -48,12 +48,12 @@ namespace ui
                     return false;
                 }
                 // Indexes beyond the current reward list make the item report that it has no data.
-                if( m_index >= CmnWindowContinue.Instance.itemList.Count)
+                if( m_index >= CmnWindowContinue.Instance.rewardinfo_list.Count)
                 {
                     return false;
                 }
 
-                proto.RewardInfo item_info = CmnWindowContinue.Instance.itemList[m_index];
+                proto.RewardInfo item_info = CmnWindowContinue.Instance.rewardinfo_list[m_index];
 
                 if (m_item_icon == null)
                 {
@@ -99,7 +99,7 @@ namespace ui
             {
                 // Reads Instance without a null check; the window can be destroyed while the load
                 // is still in progress.
-                proto.RewardInfo item_info = CmnWindowContinue.Instance.itemList[m_index];
+                proto.RewardInfo item_info = CmnWindowContinue.Instance.rewardinfo_list[m_index];
 
                 // アイテム情報の取得
                 ItemDataContainer item_container = TSingleton<ItemDataContainer>.instance;

@@ -39,11 +39,11 @@ namespace ui
             //--------------------------------------------------
             protected override void DoOpen()
             {
-                GachaItemPlayReceiveData gachaItemPlayInfo = ItemCache.instance.gachaItemPlayReceiveData;
+                GachaItemPlayReceiveData gachaItemPlayInfo = ItemCache.instance.get_gacha_play_receive_data;
                 if(gachaItemPlayInfo == null)
                     return;
                 // 使ったチケットのアイテム数取得
-                int reuse_item_count = ItemCache.instance.useItemMax;
+                int reuse_item_count = ItemCache.instance.get_play_count;
                 // ボタンの表示切替
                 // アイテムが足りている=再使用出来る
                 bool is_reuse_enought = gachaItemPlayInfo.item.num >= reuse_item_count;
@@ -88,7 +88,7 @@ namespace ui
             {
                 // Re-uses the same count as the previous draw, read from the cache rather than
                 // from this window.
-                int reuse_count = ItemCache.instance.useItemMax;
+                int reuse_count = ItemCache.instance.get_play_count;
                 if(OnReUseItemFunc != null)
                     OnReUseItemFunc(reuse_count);
                 OnCloseButton();

@@ -49,12 +49,12 @@ namespace ui
                 base.updateDisplay();
 
                 TeamBtMgr mgr = TSingleton<TeamBtMgr>.instance;
-                TeamBattleBossInfo bi = mgr.m_boss_info;
+                TeamBattleBossInfo bi = mgr.mbossInfo;
                 m_hint_lbl.text = StrTable.BattleHintAutoColor(StrTable.convTag(bi.hint));
 
                 // ターン数　まだデバッグ表示様
                 if (m_turn_lbl)
-                    m_turn_lbl.text = TSingleton<BattleParamMgr>.instance.now_turn.ToString();
+                    m_turn_lbl.text = TSingleton<BattleParamMgr>.instance.turn.ToString();
 
                 // 次にチャレンジする権利がある？
                 if (bi.challenge != null)
@@ -87,7 +87,7 @@ namespace ui
                 m_is_timescale_guard = true;
 
                 TeamBtMgr mgr = TSingleton<TeamBtMgr>.instance;
-                TeamBattleBossInfo bi = mgr.m_boss_info;
+                TeamBattleBossInfo bi = mgr.mbossInfo;
                 // チャレンジ有無、通知前に再確認したい
                 TSingleton<TeamBtMgr>.instance.ChallengeShowSend(bi.bossid, (res) =>
                 {
@@ -97,7 +97,7 @@ namespace ui
                         TSingleton<DialogMgr>.instance.openErrorDialogDefault(ref res, DialogMgr.ERROR_DIALOG_CB.CLOSE);
                         return;
                     }
-                    TeamBattleMultiInfo challeng_info = TSingleton<TeamBtMgr>.instance.challenge_list;
+                    ChallengeShowReceiveData challeng_info = TSingleton<TeamBtMgr>.instance.mchallenge;
                     if (challeng_info == null || challeng_info.infos == null)
                         return;
 

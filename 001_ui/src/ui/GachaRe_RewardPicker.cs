@@ -28,16 +28,16 @@ public class GachaRe_RewardPicker : ui.common.DynamicPicker {
 		{
 			num = m_item_count_x - m_item_show_count_x;
 		}
-		// If the window would still pass INDEX_OUT_OF_RANGE, the start falls back to 0.
-		if (num + m_item_show_count_x > INDEX_OUT_OF_RANGE)
+		// If the window would still pass the item count, the start falls back to 0.
+		if (num + m_item_show_count_x > m_item_count)
 		{
 			num = 0;
 		}
-		if (num2 + m_item_show_count_y > m_item_count_y)
+		if (num2 + m_item_show_count_y > item_count_y)
 		{
-			num2 = m_item_count_y - m_item_show_count_y;
+			num2 = item_count_y - m_item_show_count_y;
 		}
-		if (num2 + m_item_show_count_y > INDEX_OUT_OF_RANGE)
+		if (num2 + m_item_show_count_y > m_item_count)
 		{
 			num2 = 0;
 		}
@@ -69,7 +69,7 @@ public class GachaRe_RewardPicker : ui.common.DynamicPicker {
 			{
 				if (dynamicPickerItem.index == current.index)
 				{
-					dynamicPickerItem.localPosition = current.pos;
+					dynamicPickerItem.pos = current.pos;
 					dynamicPickerItem.notifyScroll();
 					itemInfo = current;
 					break;
@@ -94,7 +94,7 @@ public class GachaRe_RewardPicker : ui.common.DynamicPicker {
 			}
 			ItemInfo itemInfo2 = list[0];
 			current2.index = itemInfo2.index;
-			current2.localPosition = itemInfo2.pos;
+			current2.pos = itemInfo2.pos;
 			current2.notifyScroll();
 			list.Remove(itemInfo2);
 		}

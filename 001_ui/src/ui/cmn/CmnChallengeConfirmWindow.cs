@@ -68,7 +68,7 @@ namespace ui.cmn
 		protected override void DoOpen()
 		{
 			// Without challenge data the window closes at once rather than showing an empty list.
-			if (TSingleton<TeamBtMgr>.instance.imd == null || TSingleton<TeamBtMgr>.instance.imd.infos == null)
+			if (TSingleton<TeamBtMgr>.instance.mchallenge == null || TSingleton<TeamBtMgr>.instance.mchallenge.infos == null)
 			{
 				Close();
 				return;
@@ -80,9 +80,9 @@ namespace ui.cmn
 				localPosition.z = BATTLE_CONF_WINDOW_POS_Z;
 			}
 			windowObject.transform.localPosition = localPosition;
-			proto.ChallengeInfo[] infos = TSingleton<TeamBtMgr>.instance.imd.infos;
+			proto.ChallengeInfo[] infos = TSingleton<TeamBtMgr>.instance.mchallenge.infos;
 			challengeList.setItemCount(infos.Length);
-			challengeList.setItemIndex();
+			challengeList.setItemIndex(0);
 			challengeList.updateItems();
 		}
 

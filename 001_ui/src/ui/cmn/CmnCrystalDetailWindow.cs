@@ -47,7 +47,7 @@ namespace ui.cmn
 		{
 			Close();
 			// Closing during a shortage-driven flow returns to the purchase window.
-			if (TSingleton<ShortageCrystalExecutor>.instance.isOpenCrystalSales)
+			if (TSingleton<ShortageCrystalExecutor>.instance.IsDetailed)
 			{
 				TSingleton<ShortageCrystalExecutor>.instance.OpenBuyCrystalWindow();
 			}
@@ -55,7 +55,7 @@ namespace ui.cmn
 
 		protected override void DoNotifyBack()
 		{
-			if (TSingleton<ShortageCrystalExecutor>.instance.isOpenCrystalSales)
+			if (TSingleton<ShortageCrystalExecutor>.instance.IsDetailed)
 			{
 				TSingleton<ShortageCrystalExecutor>.instance.OpenBuyCrystalWindow();
 			}

@@ -23,7 +23,7 @@ namespace ui.cmn
 
 		protected override bool updateItem()
 		{
-			proto.GachaItemPlayReceiveData itemDataAndClear = TSingleton<ItemCache>.instance.GachaData;
+			proto.GachaItemPlayReceiveData itemDataAndClear = TSingleton<ItemCache>.instance.get_gacha_play_receive_data;
 			if (itemDataAndClear == null)
 			{
 				return false;
@@ -35,12 +35,12 @@ namespace ui.cmn
 			}
 			// The icon is rebuilt only when the row's reward changed, avoiding redraw while
 			// scrolling.
-			if (m_reward_icon.Reward != present_box_cards[base.ixt].reward)
+			if (m_reward_icon.rewardInfo != present_box_cards[base.ixt].reward)
 			{
 				m_reward_icon.SetCardIconViewMode(CardIcon20_00.ViewMode.Rarity);
-				m_reward_icon.setReward(present_box_cards[base.ixt]);
+				m_reward_icon.setReward(present_box_cards[base.ixt], true);
 				// Background is shown only for type 8 rewards.
-				bool active = m_reward_icon.Reward.type == 8;
+				bool active = m_reward_icon.rewardInfo.type == 8;
 				m_bg_obj.SetActive(active);
 			}
 			return base.updateItem();

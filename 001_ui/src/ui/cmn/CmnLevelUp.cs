@@ -57,8 +57,8 @@ namespace ui.cmn
                 break;
             case STEP.IN:
                 if (isAnimEnd()) {
-                    if (m_navi_img.navi != null) {
-                        Sound.onShotVoice(m_navi_img.navi.GetCommentVoiceID(NaviCommentCsvData.COMMENT_TYPE.LV_UP), 1.0f);
+                    if (m_navi_img.data != null) {
+                        Sound.onShotVoice(m_navi_img.data.GetCommentVoiceID(NaviCommentCsvData.COMMENT_TYPE.LV_UP), 1.0f);
                     }
 
                     m_touch_screen.show();
@@ -154,10 +154,10 @@ namespace ui.cmn
 
             // The value 80 is passed to the navi image initialize call as it stands.
             m_navi_img.initialize(80);
-            m_navi_img.setDataFromID(mgr.UserInfo.navi_type);
+            m_navi_img.setDataFromID(mgr.user_info.navi_type);
             m_comment_lbl.text = String.Empty;
-            if (m_navi_img.navi != null) {
-                m_comment_lbl.text = m_navi_img.navi.GetCommentText(NaviCommentCsvData.COMMENT_TYPE.LV_UP);
+            if (m_navi_img.data != null) {
+                m_comment_lbl.text = m_navi_img.data.GetCommentText(NaviCommentCsvData.COMMENT_TYPE.LV_UP);
             }
 
             m_lv_num_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 0, new object[] {(int)now_lv});

@@ -23,13 +23,13 @@ namespace ui.cmn
 
         public void Update() {
             // The highlight follows the window's current pick and is refreshed every frame.
-            m_select_icon.gameObject.SetActive(index_in_data == m_master.favorite_ali_idx);
+            m_select_icon.gameObject.SetActive(index == m_master.favorite_ali_idx);
         }
 
         public override void notifyClick(bool is_lpress) {
             if (is_lpress) {
                 Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1f);
-                m_master.notifySelectModel(index_in_data);
+                m_master.notifySelectModel(index);
             }
 
             base.notifyClick(is_lpress);
@@ -37,7 +37,7 @@ namespace ui.cmn
 
         protected override bool updateItem() {
             // Index 0 has no costume data, so picture id 0 is used for it.
-            var csv = m_master.geCostumeData(this.index_in_data);
+            var csv = m_master.geCostumeData(this.index);
 
             m_change_model_image.setImage(((csv != null) ? csv.pict_id : 0), m_master.at_type, 1);
 

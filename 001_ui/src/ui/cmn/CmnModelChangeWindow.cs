@@ -116,11 +116,11 @@ namespace ui.cmn
 
             m_first_select_idx = 0;
             var mgr = TSingleton<CardMgr>.instance;
-            if (mgr != null && mgr.Info.avatars != null && 0 < mgr.Info.avatars.Length) {
+            if (mgr != null && mgr.cardshow_data.avatars != null && 0 < mgr.cardshow_data.avatars.Length) {
                 // The avatars array is indexed by at_type minus 1; an equipped costume not found
                 // in the shown list falls back to index 0.
                 var idx = ((int)this.at_type - 1);
-                var data_1 = ((idx < mgr.Info.avatars.Length) ? mgr.Info.avatars[idx] : null);
+                var data_1 = ((idx < mgr.cardshow_data.avatars.Length) ? mgr.cardshow_data.avatars[idx] : null);
                 if (data_1 != null && data_1.costumeid != 0 && m_show_data != null && m_show_data.costumeids != null) {
                     for (int i = 0; i < m_show_data.costumeids.Length; ++i) {
                         if (data_1.costumeid == m_show_data.costumeids[i]) {

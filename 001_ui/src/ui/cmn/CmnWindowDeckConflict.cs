@@ -119,7 +119,7 @@ namespace ui.cmn
               proto.CardInfo cardInfo2 = cardInfoList2[compareCardIndex];
               CardCsvData _card_csv2 = cardCsvDataList2[compareCardIndex];
               // Any result other than NORMAL counts as a clash.
-              if (CardUtility.IsSameCard(cardInfo1, cardCsvData, cardInfo2, _card_csv2, false, 2) != (int)card_inve.CardCmpType.None)
+              if (CardUtility.IsSameCard(cardInfo1, cardCsvData, cardInfo2, _card_csv2, false, 2) != (int)global::card_inve.CardCmpType.None)
               {
                 // The outer deck is added once, before the first matching deck. A card that
                 // matches twice inside one later deck adds that deck's name twice.
@@ -216,7 +216,7 @@ namespace ui.cmn
             {
               proto.SphrInfo inInfo = sphrInfoList2[sphrIndex2];
               SphrCsvData inCsv = sphrCsvDataList2[sphrIndex2];
-              if (CardUtility.IsSameSphr(outInfo, outCsv, inInfo, inCsv, false) != (int)card_inve.CardCmpType.None)
+              if (CardUtility.IsSameSphr(outInfo, outCsv, inInfo, inCsv, false) != (int)global::card_inve.CardCmpType.None)
               {
                 if (!conflictFound)
                 {
@@ -311,7 +311,7 @@ namespace ui.cmn
             {
               proto.BuddyInfo inInfo = buddyInfoList2[buddyIndex2];
               BuddyCsvData inCsv = buddyCsvDataList2[buddyIndex2];
-              if (CardUtility.IsSameBuddy(outInfo, outCsv, inInfo, inCsv, false) != (int)card_inve.CardCmpType.None)
+              if (CardUtility.IsSameBuddy(outInfo, outCsv, inInfo, inCsv, false) != (int)global::card_inve.CardCmpType.None)
               {
                 if (!conflictFound)
                 {

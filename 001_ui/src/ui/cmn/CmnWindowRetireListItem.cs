@@ -43,10 +43,10 @@ public class CmnWindowRetireListItem : ui.common.DynamicListItem
 		}
 
 		// Rows past the end of the drop list report false so the list can hide or skip them.
-		if(m_index >= CmnWindowRetire.Instance.dropList.Count)
+		if(m_index >= CmnWindowRetire.Instance.rewardinfo_list.Count)
 			return false;
 
-		RewardInfo reward = CmnWindowRetire.Instance.dropList[m_index];
+		RewardInfo reward = CmnWindowRetire.Instance.rewardinfo_list[m_index];
 
 		// アイテムアイコンを作成する
 		if(null == m_item_icon)
@@ -97,7 +97,7 @@ public class CmnWindowRetireListItem : ui.common.DynamicListItem
 	// アイテムアイコンの作成を待った後
 	private void OnSetupItemIcon()
 	{
-		RewardInfo reward = CmnWindowRetire.Instance.dropList[m_index];
+		RewardInfo reward = CmnWindowRetire.Instance.rewardinfo_list[m_index];
 
 		ItemDataContainer itemDataContainer = TSingleton<ItemDataContainer>.Instance;
 

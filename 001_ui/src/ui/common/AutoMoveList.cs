@@ -48,9 +48,9 @@ namespace ui.common {
 			else{
 				if( m_auto_move == true  ){
 					switch( this.m_scroll ){
-						case SCROLL.H :		setItemIndex( m_pos_h +1, m_pos_v, true );		break;
-						case SCROLL.V :		setItemIndex( m_pos_h, m_pos_v +1, true );		break;
-						case SCROLL.HV :	setItemIndex( pos_serial +1, true );		break;
+						case SCROLL.H :		setItemIndex( m_item_index_x +1, m_item_index_y, true );		break;
+						case SCROLL.V :		setItemIndex( m_item_index_x, m_item_index_y +1, true );		break;
+						case SCROLL.HV :	setItemIndex( item_index +1, true );		break;
 					}
 				}
 				else{

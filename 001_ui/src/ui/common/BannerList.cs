@@ -59,9 +59,9 @@ namespace ui.common
 
                 for (int i = 0; i < m_banner_list.Count; i++)
                 {
-                    if (m_banner_list[i].BannerData != null)
+                    if (m_banner_list[i].banner_info != null)
                     {
-                        if (m_banner_list[i].BannerData.eventid == eventid)
+                        if (m_banner_list[i].banner_info.eventid == eventid)
                         {
                             banners.Add(m_banner_list[i]);
                         }
@@ -77,7 +77,7 @@ namespace ui.common
 
             if (carousel != null)
             {
-                carousel.CaruselUpdate(m_cur_index);
+                carousel.CaruselUpdate(item_index);
             }
         }
 
@@ -128,7 +128,7 @@ namespace ui.common
             StopTimer();
 
             // With one banner or none there is nothing to advance to, so no timer runs.
-            if (1 < m_max_value)
+            if (1 < item_count)
             {
                 // Started by name so that StopCoroutine with the same name can stop it.
                 StartCoroutine("Timer");
@@ -165,7 +165,7 @@ namespace ui.common
                     setTarget(getScrollPos() + new Vector3(-m_im_w, 0), true);
                     if (carousel != null)
                     {
-                        carousel.CaruselUpdate(m_cur_index);
+                        carousel.CaruselUpdate(item_index);
                     }
                     break;
                 case SCROLL.V:

@@ -19,13 +19,13 @@ namespace ui.common
 			float row				= TextSplit.Length;
 			
 			//アイテムのサイズを取得
-			float char_size_y		= m_items[0].m_size.y;
+			float char_size_y		= m_items[0].size.y;
 			
 			//全体の長さを取得
 			float sum_size			= row * char_size_y;
 			
 			//スクロールの移動量を計算する設定
-			m_length.y				= sum_size - m_frame_size.y;
+			m_length.y				= sum_size - m_size.y;
 			
 			//スクロールの長さが0以下だったら0にする
 			if(m_length.y < 0){
@@ -36,7 +36,7 @@ namespace ui.common
 			if((m_scrollbar != null) && m_scrollbar.isDirV())
 			{
 				m_scrollbar.setRange(0,sum_size, false);
-				m_scrollbar.setPage(m_frame_size.y, false);
+				m_scrollbar.setPage(m_size.y, false);
 			}
 		}
 	}

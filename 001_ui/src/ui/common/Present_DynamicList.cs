@@ -20,21 +20,21 @@ namespace ui.common {
 			int item_idx_x = m_item_index_x;
 			int item_idx_y = m_item_index_y;
 			// Clamps the first visible column so the window never runs past the last column.
-			if( item_idx_x + m_item_show_count_x > m_item_num_x ) {
-				item_idx_x = m_item_num_x - m_item_show_count_x;
+			if( item_idx_x + m_item_show_count_x > m_item_count_x ) {
+				item_idx_x = m_item_count_x - m_item_show_count_x;
 			}
 
 			// When there are fewer items than visible slots the clamp above would go negative, so
 			// it falls back to 0.
-			if( item_idx_x + m_item_show_count_x > m_item_num ) {
+			if( item_idx_x + m_item_show_count_x > m_item_count ) {
 				item_idx_x = 0;
 			}
 
-			if( item_idx_y + m_item_show_count_y > m_item_num_y ) {
-				item_idx_y = m_item_num_y - m_item_show_count_y;
+			if( item_idx_y + m_item_show_count_y > item_count_y ) {
+				item_idx_y = item_count_y - m_item_show_count_y;
 			}
 
-			if( item_idx_y + m_item_show_count_y > m_item_num ) {
+			if( item_idx_y + m_item_show_count_y > m_item_count ) {
 				item_idx_y = 0;
 			}
 
@@ -45,7 +45,7 @@ namespace ui.common {
                 for( int i=0; i<m_items.Length; ++i ) {
                     int x = item_idx_x + (i % m_item_show_count_x);
                     int y = item_idx_y + (i / m_item_show_count_x);
-					int idx = m_item_num_x * y + x;
+					int idx = m_item_count_x * y + x;
                     Vector2 pos = new Vector2(
 						m_im_w * x,
 						-( m_im_h * y )

@@ -101,6 +101,14 @@ namespace ui.common
             get{ return update_type == UPDATE_TYPE.Out; }
         }
 
+        // Whether show() brings up the visible touch prompt; when false only the tap is caught.
+        public bool isShowFx = true;
+        public bool isEffect { get { return isShowFx; } set { isShowFx = value; } }
+        public bool isLoopEffect { get { return isShowFx; } set { isShowFx = value; } }
+
+        // Whether the prompt object is switched off once the out animation has ended.
+        public bool is_disp_off_child_when_hidden = true;
+
         private Action m_callback = null;
         public Action Callback
         {
@@ -158,7 +166,7 @@ namespace ui.common
             if ( update_type == UPDATE_TYPE.Show ) return;
 
             m_is_touch_screen = true;
-            if ( TouchScreenUi != null )
+            if ( TouchScreenUi != null && isShowFx )
             {
                 TouchScreenUi.SetActive( true );
             }
@@ -184,7 +192,7 @@ namespace ui.common
             // that is already set when Hide is reached.
             if ( !IsTouchScreen ) return;
 
-            if ( TouchScreenUi != null )
+            if ( TouchScreenUi != null && isShowFx )
             {
                 TouchScreenUi.SetActive(true);
             }
@@ -236,7 +244,7 @@ namespace ui.common
 
             if ( !IsAutoDelete )
             {
-                if ( TouchScreenUi != null )
+                if ( TouchScreenUi != null && is_disp_off_child_when_hidden )
                 {
                     TouchScreenUi.SetActive(false);
                 }

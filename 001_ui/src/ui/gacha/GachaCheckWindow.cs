@@ -191,7 +191,7 @@ namespace ui.gacha
 				labelOnlyGroup.SetActive(false);
 				selGachaGroup.SetActive(true);
 
-				lineup_list.setItemCount(TSceneBaseBehaviourSingleton<LineupSl>.Instance.gachaSelectLineupList.Count);
+				lineup_list.setItemCount(TSceneBaseBehaviourSingleton<LineupSl>.Instance.select_info_list.Count);
 				lineup_list.updateItems();
 
 				// The select layout reuses labelOnlyDesc's labels for its title and body.
@@ -248,7 +248,7 @@ namespace ui.gacha
 				{
 					gachaMgr.InitGachaGift(list[0]);
 					// Only the first gift group's count is used.
-					int	countItem = gachaMgr.gachaGiftList[0].Count;
+					int	countItem = gachaMgr.BoxGachaGiftList[0].Count;
 					if (0 < countItem)
 					{
 						if(!isIconLoading)
@@ -343,7 +343,7 @@ namespace ui.gacha
 			string text = string.Empty;
 			if (stepup_count > 0)
 			{
-				text = StrTable.format(StrTable.MAIN_ID.GACHA_LBL, 100, (!is_last_step) ? 1 : 2, new object[]
+				text = StrTable.format(StrTable.MAIN_ID.GACHA, 100, (!is_last_step) ? 1 : 2, new object[]
 				{
 					stepup_count
 				});

@@ -375,11 +375,11 @@ namespace ui.gacha
                 // shown; because isTimeOut is now true, Update stops refreshing.
                 this.buttonOneGroup.SetActive(false);
                 this.buttonTwoGroup.SetActive(false);
-                this.infoLabel.text = StrTable.format(StrTable.Category.title_name, 40, 1 );
+                this.infoLabel.text = StrTable.format(StrTable.MAIN_ID.GACHA, 40, 1 );
             }
             else
             {
-                this.infoLabel.text = StrTable.format(StrTable.Category.title_name, 40, 0, strTime );
+                this.infoLabel.text = StrTable.format(StrTable.MAIN_ID.GACHA, 40, 0, strTime );
             }
         }
         
@@ -391,7 +391,7 @@ namespace ui.gacha
             // isTimeOut is set to false here, but Update does nothing for a gacha without a sale
             // period because IsSalesPeriod is false.
             isTimeOut = false;
-            this.infoLabel.text = StrTable.format(StrTable.Category.title_name, 40, 0, "---");
+            this.infoLabel.text = StrTable.format(StrTable.MAIN_ID.GACHA, 40, 0, "---");
         }
     }
 }

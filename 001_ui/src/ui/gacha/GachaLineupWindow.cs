@@ -174,7 +174,7 @@ namespace ui.gacha {
 
 			// Opens only once; later calls just refresh the list. Nothing opens while no lineup
 			// exists for the current ID.
-			if( !m_is_initialize && lineupData != null )
+			if( !isOpened && lineupData != null )
 			{
 				//Open中に中身を開くと挙動がおかしくなるので一時閉じる
 				m_scale_obj.SetActive( false );
@@ -317,7 +317,7 @@ namespace ui.gacha {
 				SphrInfoScene.Instance.notifyBack();
 				return true;
 			}
-			if( m_item_info_window != null && m_item_info_window.m_is_open )
+			if( m_item_info_window != null && m_item_info_window.isOpened )
 			{
 				// Back is consumed while the detail window is open but not passed on to it.
 				return true;

@@ -136,7 +136,7 @@ namespace ui.gacha {
 					if(m_card_grp.icon == null) {
 						m_card_grp.icon = ob.GetComponent<ui.common.CardIcon20_00>();
 						if(m_card_grp.icon != null) {
-							m_card_grp.icon.view_mode = ui.common.CardIcon20_00.ViewMode.None; //カードの詳細を開かない
+							m_card_grp.icon.viewMode = ui.common.CardIcon20_00.ViewMode.None; //カードの詳細を開かない
 						}
 					}
 					else {
@@ -159,7 +159,7 @@ namespace ui.gacha {
 					if(m_sphere_grp.icon == null) {
 						m_sphere_grp.icon = ob.GetComponent<ui.common.Sphere20_00>();
 						if(m_sphere_grp.icon != null) {
-							m_sphere_grp.icon.view_mode = ui.common.CardIcon20_00.ViewMode.None; //カードの詳細を開かない
+							m_sphere_grp.icon.viewMode = ui.common.CardIcon20_00.ViewMode.None; //カードの詳細を開かない
 						}
 					}
 					else {
@@ -179,7 +179,7 @@ namespace ui.gacha {
 					if(m_buddy_grp.icon == null) {
 						m_buddy_grp.icon = ob.GetComponent<ui.common.BuddyIcon20_00>();
 						if(m_buddy_grp.icon != null) {
-							m_buddy_grp.icon.view_mode = ui.common.CardIcon20_00.ViewMode.None; //カードの詳細を開かない
+							m_buddy_grp.icon.viewMode = ui.common.CardIcon20_00.ViewMode.None; //カードの詳細を開かない
 						}
 					}
 					else {
@@ -242,7 +242,7 @@ namespace ui.gacha {
 					if(m_card_grp.icon != null) {
 						m_card_grp.icon.gameObject.SetActive(true);
 						m_card_grp.icon.setDataFromID(card_id);
-						m_card_grp.icon.view_mode = ui.common.CardIcon20_00.ViewMode.None; //カードの詳細を開かない
+						m_card_grp.icon.viewMode = ui.common.CardIcon20_00.ViewMode.None; //カードの詳細を開かない
 						m_card_grp.icon.setNewIconVisible(data.is_new);
 						m_card_grp.icon.setCardNum(data.num);
 					}
@@ -304,7 +304,7 @@ namespace ui.gacha {
 					if(m_sphere_grp.icon != null) {
 						m_sphere_grp.icon.gameObject.SetActive(true);
 						m_sphere_grp.icon.setDataFromID(sphr_id);
-						m_sphere_grp.icon.view_mode = ui.common.CardIcon20_00.ViewMode.None; //カードの詳細を開かない
+						m_sphere_grp.icon.viewMode = ui.common.CardIcon20_00.ViewMode.None; //カードの詳細を開かない
 						m_sphere_grp.icon.setNewIconVisible(data.is_new);
 					}
 					SphrCsvData csv = TSingleton<SphrContainer>.Instance.getData(sphr_id);
@@ -348,7 +348,7 @@ namespace ui.gacha {
 					if(m_buddy_grp.icon != null) {
 						m_buddy_grp.icon.gameObject.SetActive(true);
 						m_buddy_grp.icon.setDataFromID(buddy_id);
-						m_buddy_grp.icon.view_mode = ui.common.CardIcon20_00.ViewMode.None; //カードの詳細を開かない
+						m_buddy_grp.icon.viewMode = ui.common.CardIcon20_00.ViewMode.None; //カードの詳細を開かない
 						m_buddy_grp.icon.setNewIconVisible(data.is_new);
 					}
 					BuddyCsvData csv = TSingleton<BuddyDataContainer>.Instance.getBuddyCsvData(buddy_id);

@@ -57,7 +57,7 @@ namespace ui.gacha
 				this.m_acquired_icon.gameObject.SetActive(is_acpared);
 				// The icon is rebuilt only when the prize changes, which avoids reloading it on
 				// every list refresh.
-				if(m_reward_icon.reward!=lineup.prize){
+				if(m_reward_icon.rewardInfo!=lineup.prize){
 					m_reward_icon.SetCardIconViewMode(ui.common.CardIcon20_00.ViewMode.Rarity);
 					m_reward_icon.setReward(lineup.prize, false , false );
 				}

@@ -62,7 +62,7 @@ namespace ui.gacha
 			
 			proto.GachaLineupInfo lineup = LineupSl.instance.select_ent.gacha_lineup_list[this.item_index];
 
-			if(m_reward_icon.reward!=lineup.prize){
+			if(m_reward_icon.rewardInfo!=lineup.prize){
 				m_reward_icon.SetCardIconViewMode(ui.common.CardIcon20_00.ViewMode.Rarity);
 				m_reward_icon.setReward(lineup.prize, false , false );
 			}

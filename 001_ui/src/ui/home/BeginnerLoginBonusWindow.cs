@@ -110,11 +110,11 @@ namespace ui.home
 		void Update()
 		{
 			// リストの指示矢印の表示
-			if( this.bonusList.getItemIndex() <= 0 )
+			if( this.bonusList.item_index <= 0 )
 			{
 				this.listLeftArrow.SetActive( false );
 			}
-			else if( !this.listLeftArrow.activeSelf && this.bonusList.getItemIndex() > 0 )
+			else if( !this.listLeftArrow.activeSelf && this.bonusList.item_index > 0 )
 			{
 				PlaySwipeAnimation( this.listLeftArrow.GetComponent<Animation>(), this.listRightArrow.GetComponent<Animation>() );
 			}
@@ -209,7 +209,7 @@ namespace ui.home
 			remainingDayLabel.text = StrTable.format( StrTable.MAIN_ID.HOME, 10, 1,
 			                                         loginBonusInfo.view_rewards[loginBonusInfo.view_rewards.Length - 1].day_num - loginBonusInfo.day_num);
 			
-			this.rewardIcon.setReward( loginBonusInfo.view_rewards[loginBonusInfo.view_rewards.Length - 1].reward, enableReceiptLabel: true );
+			this.rewardIcon.setReward( loginBonusInfo.view_rewards[loginBonusInfo.view_rewards.Length - 1].reward, enable_reward_num: true );
 		}
 
 		// 初回ログインボーナスの情報を共通ボーナスのフォーマットに変換する
