@@ -100,7 +100,7 @@ public class AttachControl : MonoBehaviour
 		ModelDraw draw = this.transform.GetComponentInChildren<ModelDraw>();
 		// Without a ModelDraw child that has a node list the attach fails, and AddAttach destroys
 		// the object.
-		var node_list = (draw) ? draw.ࡏ : null;
+		var node_list = (draw) ? draw.model_nodelist : null;
 		if (node_list == null) { return false; }
 
 		Transform node = node_list.GetNodeTransform(node_name);

@@ -102,7 +102,7 @@ public class AutoFusionResultExecutor
 					// The window is kept inactive and handed to the popup manager, which shows it.
 					// The close handler then starts the per-card effects.
 					prefab.SetActive(value: false);
-					TSingleton<PopupUIMgr>.Instance.add(m_result_window.gameObject, PopupUIMgr.KIND.NORMAL, is_modal_delete: false);
+					TSingleton<PopupUIMgr>.Instance.add(m_result_window.gameObject, PopupUIMgr.KIND.NORMAL, is_autodelete: false);
 				}
 			}, this);
 		}
@@ -112,7 +112,7 @@ public class AutoFusionResultExecutor
 			// A reused window gets the handler added again; it is removed on close so it does not
 			// fire twice.
 			m_result_window.m_on_close_func += onCloseFusionReusltWindow;
-			TSingleton<PopupUIMgr>.Instance.add(m_result_window.gameObject, PopupUIMgr.KIND.NORMAL, is_modal_delete: false);
+			TSingleton<PopupUIMgr>.Instance.add(m_result_window.gameObject, PopupUIMgr.KIND.NORMAL, is_autodelete: false);
 		}
 	}
 
@@ -162,14 +162,14 @@ public class AutoFusionResultExecutor
 						// window.
 						m_fusion_result_window.initialize(delegate
 						{
-							m_fusion_result_window.startEffect(play_type, fusionResultCardInfo, is_rare_only: false, null, onFusionEffectEnd);
+							m_fusion_result_window.startEffect(play_type, fusionResultCardInfo, is_return: false, null, onFusionEffectEnd);
 						});
 					}
 				}, this);
 			}
 			else
 			{
-				m_fusion_result_window.startEffect(play_type, fusionResultCardInfo, is_rare_only: false, null, onFusionEffectEnd);
+				m_fusion_result_window.startEffect(play_type, fusionResultCardInfo, is_return: false, null, onFusionEffectEnd);
 			}
 		}
 		else
@@ -233,7 +233,7 @@ public class AutoFusionResultExecutor
 					m_result_window.setLoveupResultInfo(m_loveup_result_info.GetCardLoveupResultInfo(is_max_only));
 					m_result_window.m_on_close_func += onCloseLoveupResultWindow;
 					prefab.SetActive(value: false);
-					TSingleton<PopupUIMgr>.Instance.add(m_result_window.gameObject, PopupUIMgr.KIND.NORMAL, is_modal_delete: false);
+					TSingleton<PopupUIMgr>.Instance.add(m_result_window.gameObject, PopupUIMgr.KIND.NORMAL, is_autodelete: false);
 				}
 			}, this);
 		}
@@ -241,7 +241,7 @@ public class AutoFusionResultExecutor
 		{
 			m_result_window.setLoveupResultInfo(m_loveup_result_info.GetCardLoveupResultInfo(is_max_only));
 			m_result_window.m_on_close_func += onCloseLoveupResultWindow;
-			TSingleton<PopupUIMgr>.Instance.add(m_result_window.gameObject, PopupUIMgr.KIND.NORMAL, is_modal_delete: false);
+			TSingleton<PopupUIMgr>.Instance.add(m_result_window.gameObject, PopupUIMgr.KIND.NORMAL, is_autodelete: false);
 		}
 	}
 
@@ -271,7 +271,7 @@ public class AutoFusionResultExecutor
 				if (!(prefab == null))
 				{
 					m_lovemax_director = prefab.GetComponent<CmnLoveMax>();
-					m_lovemax_director.ivf = true;
+					m_lovemax_director.isMovePhot = true;
 					m_lovemax_director.initialize(cardLoveupResultInfo.card);
 					m_lovemax_director.play(onLoveupEffectEnd);
 				}

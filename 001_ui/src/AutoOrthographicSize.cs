@@ -44,7 +44,7 @@ public class AutoOrthographicSize : INSMonoBehaviour {
 		Global.calcScreen();
 		
 		//カメラマネージャー生成後
-		if( App.instance != null && ( App.instance.iba & 1 ) != 0 ) {
+		if( App.instance != null && ( App.instance.device_init_flags & (int)App.DEVICE_INIT_FLAG_BITS.ALPHA_FILL ) != 0 ) {
 			//画面エフェクトの背景色問題の対応
 			if( ScreenEffectMgr.instance != null ) {
 				ScreenEffectMgr.instance.alphaFill();

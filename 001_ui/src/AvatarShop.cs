@@ -40,7 +40,7 @@ public class AvatarShop : SceneBaseBehaviour
     protected override IEnumerator PostStart()
     {
         // 通知キャッシュリセット.
-        var info = TSingleton<GameMgr>.Instance.grpc_noti_info;
+        var info = TSingleton<GameMgr>.Instance.NotificationInfo;
         // The notification info can be missing, so the flag is only reset when it is there.
         if (info != null)
         {
@@ -74,7 +74,7 @@ public class AvatarShop : SceneBaseBehaviour
 
         // AvatarMgr is kept when moving to the avatar or avatar result scene, so restoreSeriesId
         // can still reopen a series after the return.
-        var next_scene_id = (SCENE_ID)TSingleton<SimpleSceneMgr>.Instance.next_scene_id;
+        var next_scene_id = (SCENE_ID)TSingleton<SimpleSceneMgr>.Instance.nextSceneID;
         if (next_scene_id != SCENE_ID.SCENE_AVATAR && next_scene_id != SCENE_ID.SCENE_AVATAR_RESULT)
         {
             TSingleton<AvatarMgr>.delete();
@@ -100,10 +100,10 @@ public class AvatarShop : SceneBaseBehaviour
     {
         // Each element is closed only while it is out, so an element that is already hidden is not
         // closed a second time.
-        if (m_back_btn.isOut) m_back_btn.Close();
-        if (m_side_btn.isOut) m_side_btn.Close();
-        if (m_old_series_btn.isOut) m_old_series_btn.Close();
-        if (m_shop_list.isOut) m_shop_list.Close();
+        if (m_back_btn.isOpen) m_back_btn.Close();
+        if (m_side_btn.isOpen) m_side_btn.Close();
+        if (m_old_series_btn.isOpen) m_old_series_btn.Close();
+        if (m_shop_list.isOpen) m_shop_list.Close();
     }
 
     private void changeShowType(ShowType type)
@@ -124,8 +124,8 @@ public class AvatarShop : SceneBaseBehaviour
             case ShowType.OLD_SERIES:
                 m_shop_series_list.Open();
                 m_shop_list.Close();
-                if (m_side_btn.isOut) m_side_btn.Close();
-                if (m_old_series_btn.isOut) m_old_series_btn.Close();
+                if (m_side_btn.isOpen) m_side_btn.Close();
+                if (m_old_series_btn.isOpen) m_old_series_btn.Close();
                 m_shop_series_list.setItem();
                 break;
             case ShowType.OLD_PARTS:
@@ -135,7 +135,7 @@ public class AvatarShop : SceneBaseBehaviour
                 m_shop_series_list.Close();
                 m_shop_list.Open();
                 m_side_btn.Open();
-                if (m_old_series_btn.isOut) m_old_series_btn.Close();
+                if (m_old_series_btn.isOpen) m_old_series_btn.Close();
                 m_shop_list.setItem();
                 break;
         }
@@ -165,7 +165,7 @@ public class AvatarShop : SceneBaseBehaviour
                 mgr.restoreSeriesId = null;
                 // A remembered series that is no longer in the list is dropped, and the shop stays
                 // on NEW.
-                if (mgr.list.Exists(x => x.series_id == seriesId))
+                if (mgr.old_series_list.Exists(x => x.series_id == seriesId))
                 {
                     onClickSeries(seriesId);
                 }

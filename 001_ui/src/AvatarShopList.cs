@@ -46,19 +46,19 @@ public class AvatarShopList : UI_InOutObject {
 
 		List<proto.AvatarShopLineupInfo> avatarLineupInfos = null;
 		AvatarMgr instance = TSingleton<AvatarMgr>.getInstance();
-		AvatarShop scene_instance = TSingleton<scene.SimpleSceneMgr>.getInstance().current_object as AvatarShop;
+		AvatarShop scene_instance = TSingleton<scene.SimpleSceneMgr>.getInstance().nowScene as AvatarShop;
 
 		if (scene_instance == null) {
 			return;
 		}
-		if (scene_instance.current_show_type == AvatarShop.ShowType.All) {
-			avatarLineupInfos = instance.lineup_info;
+		if (scene_instance.showType == AvatarShop.ShowType.NEW) {
+			avatarLineupInfos = instance.new_lineup_list;
 		} else {
-			int seriesLineupInfoIndex = instance.series_lineup_info.FindIndex((AvatarMgr.AvatarSeriesLineupInfo a_info) => {
-				return a_info.series_id == scene_instance.target_series_shop_id;
+			int seriesLineupInfoIndex = instance.old_series_list.FindIndex((AvatarMgr.AvatarSeriesLineupInfo a_info) => {
+				return a_info.series_id == scene_instance.selectedSeriesId;
 			});
 			if (0 <= seriesLineupInfoIndex) {
-				avatarLineupInfos = instance.series_lineup_info[seriesLineupInfoIndex].lineup_list;
+				avatarLineupInfos = instance.old_series_list[seriesLineupInfoIndex].lineup_list;
 			}
 		}
 
@@ -67,7 +67,7 @@ public class AvatarShopList : UI_InOutObject {
 		}
 		// Before the sort window has ever been created, all arthur types and slots pass the
 		// filter.
-		ArthurTypeMask arthur_type_mask = (m_sort_window != null) ? m_sort_window.arthur_type_mask : ArthurTypeMask.All;
+		ArthurTypeMask arthur_type_mask = (m_sort_window != null) ? m_sort_window.sort_mask : ArthurTypeMask.All;
 		SlotMask slot_mask = (m_sort_window != null) ? m_sort_window.slot_mask : SlotMask.All;
 
 		for (int i=0; i<avatarLineupInfos.Count; ++i)
@@ -78,7 +78,7 @@ public class AvatarShopList : UI_InOutObject {
 			if (parts_csv == null) {
 				continue;
 			}
-			var series_comp_csv_data = parts_csv.relative_series_complete_csv_data;
+			var series_comp_csv_data = parts_csv.series_complete;
 
 			// An entry is kept only when it shares at least one bit with both the slot mask and
 			// the arthur-type mask.
@@ -96,7 +96,7 @@ public class AvatarShopList : UI_InOutObject {
 		m_picker.setItemIndex(0, false);
 		m_picker.updateItems();
 
-		dispEmptyList(arthur_type_mask, slot_mask, scene_instance.current_show_type);
+		dispEmptyList(arthur_type_mask, slot_mask, scene_instance.showType);
 	}
 	public void openPurchaseWindow(Data a_data, Action<bool> a_close_callback) {
 		if (m_purchase_window == null) {
@@ -136,7 +136,7 @@ public class AvatarShopList : UI_InOutObject {
 					return;
 				}
 				m_series_window.Initialize();
-				m_series_window.scene_base = this;
+				m_series_window.admin = this;
 				m_series_window.open(a_data);
 			}, this);
 		} else {
@@ -226,7 +226,7 @@ public class AvatarShopList : UI_InOutObject {
 			if (m_arthur_type_mask == ArthurTypeMask.All &&
 				 m_slot_mask == SlotMask.All)
 			{
-				if(show_type == AvatarShop.ShowType.All)
+				if(show_type == AvatarShop.ShowType.NEW)
 				{
 					// 1度に全て売り切れの場合
 					m_empty_lbl.text = StrTable.format(StrTable.MAIN_ID.AVATAR, 200, 0);
@@ -260,21 +260,21 @@ public class AvatarShopList : UI_InOutObject {
 			if (m_lineup_list[i].info.partsid == a_avatar_id) {
 				m_lineup_list.RemoveAt(i);
 
-				int index = m_picker.item_index;
+				int index = m_picker.ixys;
 				m_picker.setItemCount(m_lineup_list.Count, true);
 				if (m_lineup_list.Count <= index) {
 					m_picker.setItemIndex(m_lineup_list.Count-1, true);
 				}
 				m_picker.updateItems();
 
-				ArthurTypeMask arthur_type_mask = (m_sort_window != null) ? m_sort_window.arthur_type_mask : ArthurTypeMask.All;
+				ArthurTypeMask arthur_type_mask = (m_sort_window != null) ? m_sort_window.sort_mask : ArthurTypeMask.All;
 				SlotMask slot_mask = (m_sort_window != null) ? m_sort_window.slot_mask : SlotMask.All;
 
-				AvatarShop scene_instance = TSingleton<scene.SimpleSceneMgr>.getInstance().current_object as AvatarShop;
+				AvatarShop scene_instance = TSingleton<scene.SimpleSceneMgr>.getInstance().nowScene as AvatarShop;
 				if (scene_instance == null) {
 					return;
 				}
-				dispEmptyList(arthur_type_mask, slot_mask, scene_instance.current_show_type);
+				dispEmptyList(arthur_type_mask, slot_mask, scene_instance.showType);
 
 				return;
 			}

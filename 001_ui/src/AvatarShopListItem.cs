@@ -75,15 +75,15 @@ public class AvatarShopListItem : ui.common.DynamicPickerItem
 	{
 		// The picker can ask for more rows than the list holds; returning false leaves the row
 		// unfilled.
-		if (m_admin.item_list.Count <= itemIndex)
+		if (m_admin.lineup_list.Count <= itemIndex)
 		{
 			return false;
 		}
 
-		AvatarShopList.Data data = m_admin.item_list[itemIndex];
+		AvatarShopList.Data data = m_admin.lineup_list[itemIndex];
 
 		m_name_label.text = data.parts_csv_data.name;
-		AvatarSeriesCompleteCsvData series_comp_csv_data = data.parts_csv_data.series_comp_csv_data;
+		AvatarSeriesCompleteCsvData series_comp_csv_data = data.parts_csv_data.series_complete;
 		m_text_label.text = (series_comp_csv_data != null) ? series_comp_csv_data.name : string.Empty;
 
 		m_avatar_tex.enabled = false;
@@ -216,12 +216,12 @@ public class AvatarShopListItem : ui.common.DynamicPickerItem
 
 	private void setTimer()
 	{
-		if (m_admin.item_list.Count <= itemIndex)
+		if (m_admin.lineup_list.Count <= itemIndex)
 		{
 			return;
 		}
 
-		AvatarShopList.Data data = m_admin.item_list[itemIndex];
+		AvatarShopList.Data data = m_admin.lineup_list[itemIndex];
 
 		string str = string.Empty;
 		// Returns true once the limit has passed; it also fills the display text and the next
@@ -246,12 +246,12 @@ public class AvatarShopListItem : ui.common.DynamicPickerItem
 
 	private void onClickPurchase()
 	{
-		m_admin.openPurchaseWindow(m_admin.item_list[itemIndex], null);
+		m_admin.openPurchaseWindow(m_admin.lineup_list[itemIndex], null);
 	}
 
 	private void onClickSeries()
 	{
-		m_admin.openSeriesWindow(m_admin.item_list[itemIndex]);
+		m_admin.openSeriesWindow(m_admin.lineup_list[itemIndex]);
 	}
 }
 #endregion

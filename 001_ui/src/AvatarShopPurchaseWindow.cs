@@ -86,25 +86,25 @@ public class AvatarShopPurchaseWindow : CmnWindowBase
 		if (!isOpened) return;
 		if (m_open_data == null) return;
 
-		// Swiping changes center_index, and affordability is recalculated for the newly centred
+		// Swiping changes ixys, and affordability is recalculated for the newly centred
 		// set.
-		if (m_last_select_index != m_need_item_set_list.center_index)
+		if (m_last_select_index != m_need_item_set_list.ixys)
         {
-			m_last_select_index = m_need_item_set_list.center_index;
+			m_last_select_index = m_need_item_set_list.ixys;
 			updateDisp();
         }
 
 		// Each arrow hides at its end of the list and replays when the player moves away from that
 		// end; both animations restart together.
-		if (m_need_item_set_list.center_index <= 0)
+		if (m_need_item_set_list.ixys <= 0)
         {
 			m_left_arrow.SetActive(false);
-		} else if (!m_left_arrow.activeSelf && 0 < m_need_item_set_list.center_index)
+		} else if (!m_left_arrow.activeSelf && 0 < m_need_item_set_list.ixys)
         {
 			playSwipeAnimation(m_left_arrow.GetComponent<Animation>(), m_right_arrow.GetComponent<Animation>());
         }
 
-		if (m_need_item_set_list.center_index >= m_need_item_set_list.item_count - 1)
+		if (m_need_item_set_list.ixys >= m_need_item_set_list.item_count - 1)
         {
 			m_right_arrow.SetActive(false);
 		} else if (!m_right_arrow.activeSelf && !m_need_item_set_list.isScrollEnd())
@@ -202,13 +202,13 @@ public class AvatarShopPurchaseWindow : CmnWindowBase
 				return;
 			}
 
-			if (TSingleton<AvatarMgr>.instance.model_reward_data.result_rewards != null)
+			if (TSingleton<AvatarMgr>.instance.buy_res.result_rewards != null)
 			{
 				// With rewards, the close callback is dropped and the rewards scene opens; the
 				// caller is not told of the purchase.
 				m_close_callback = null;
 				scene.SimpleSceneMgr simpleSceneMgr = TSingleton<scene.SimpleSceneMgr>.instance;
-				simpleSceneMgr.setNextSceneID((int)scene.Scene.ID.AVATAR_REPOP, (int)scene.SimpleSceneMgr.ChangeMode.SCENE_ADD_NO_CLEAR, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0);
+				simpleSceneMgr.setNextSceneID((int)scene.SCENE_ID.SCENE_AVATAR_RESULT, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0);
 			} else
             {
 				UIMgr.create2DAsync("Cmn_Belt", Global.ANCHOR.C, Global.LAYER.N, (obj) =>
@@ -226,7 +226,7 @@ public class AvatarShopPurchaseWindow : CmnWindowBase
 					}
 
 					belt.SetText(StrTable.format(StrTable.MAIN_ID.AVATAR, 105, 20, parts_csv_data.name));
-					belt.autoClose = true;
+					belt.attr_DeletedWithAnimationEnd = true;
 					belt.onCloseFunc += () =>
 					{
                         // 報酬も無いのでメニューにも遷移しない
@@ -243,12 +243,12 @@ public class AvatarShopPurchaseWindow : CmnWindowBase
 
 	private void onLeftButton(GameObject go)
     {
-		m_need_item_set_list.setItemIndex(m_need_item_set_list.center_index - 1, true);
+		m_need_item_set_list.setItemIndex(m_need_item_set_list.ixys - 1, true);
 	}
 
 	private void onRightButton(GameObject go)
     {
-		m_need_item_set_list.setItemIndex(m_need_item_set_list.center_index + 1, true);
+		m_need_item_set_list.setItemIndex(m_need_item_set_list.ixys + 1, true);
 	}
 
 	/// <summary>

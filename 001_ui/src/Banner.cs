@@ -175,8 +175,8 @@ public class Banner {
 
                 // This handler removes itself in OnCompleteQuestProcess, so subscribing again on
                 // each click does not stack up as long as every quest run ends.
-                TSceneBaseBehaviourSingleton<Home>.Instance.ExecQuestProcess.OnEndedQuestProcessFunc += OnCompleteQuestProcess;
-                TSceneBaseBehaviourSingleton<Home>.Instance.ExecQuestProcess.ExecQuest(m_quest_info);
+                TSceneBaseBehaviourSingleton<Home>.Instance.questExecutor.OnEndedQuestProcessFunc += OnCompleteQuestProcess;
+                TSceneBaseBehaviourSingleton<Home>.Instance.questExecutor.ExecQuest(m_quest_info);
                 if ( TSceneBaseBehaviourSingleton<menu.Menu>.Instance != null )
                 {
                     TSceneBaseBehaviourSingleton<menu.Menu>.Instance.CloseMenuItems();
@@ -206,7 +206,7 @@ public class Banner {
             TSceneBaseBehaviourSingleton<Home>.Instance.QuestCheckEnd();
             // The handler is removed only when Home still exists; if Home is gone, the
             // subscription goes with the old instance.
-            TSceneBaseBehaviourSingleton<Home>.Instance.ExecQuestProcess.OnEndedQuestProcessFunc -= OnCompleteQuestProcess;
+            TSceneBaseBehaviourSingleton<Home>.Instance.questExecutor.OnEndedQuestProcessFunc -= OnCompleteQuestProcess;
         }
     }
 }

@@ -67,7 +67,7 @@ public class BaseCardUpdater : INSMonoBehaviour
                 ui.common.CardImage img = null;
                 img = a.GetComponent<ui.common.CardImage>();
                 if (img != null)
-                    img.CreateRenderer();
+                    img.CreateRenderer(null);
             }
 
             // Applies an id requested before this object loaded. Only the card callback does this,
@@ -150,7 +150,7 @@ public class BaseCardUpdater : INSMonoBehaviour
             return;
 
         // cannot update image right now and should wait for spawn
-        switch (pool.FusionBaseType)
+        switch (pool.BaseType)
         {
             // Sphere base
             case global::fusion.CardFusionDataPool.BASE_TYPE.SPHERE:

@@ -4,6 +4,10 @@ using battle;
 using ui.battle;
 
 public class BattleDirection2D : BattleDirectionBase {
+	// The start sequence has been started (set in notifyBattleStartEnd).
+	private bool m_is_started;
+	private bool m_is_start_direct;
+
 	/// <summary>
 	/// Clears the running, queued and postponed sequences so nothing from a previous battle carries
 	/// over. The battle UI stays hidden until the start sequence shows it.
@@ -427,7 +431,7 @@ public class BattleDirection2D : BattleDirectionBase {
 						var skill_tgt	= (SKILL_TARGET)rescmdgrp.result_cmd[ 4 ];
 						var idx			= rescmdgrp.result_cmd[ 5 ];
 						var ignore_cost	= (rescmdgrp.result_cmd[ 6 ] != 0) ? true : false;
-						m_skilldirection.initialize(member_type, tgt_member, deck_idx, idx, skill_tgt, ignore_cost);
+						m_skilldirection.initialize(member_type, tgt_member, deck_idx, idx, skill_tgt, ignore_cost, false, false);
 						if (!m_skilldirection.isValid()) {
 							break;
 						}
@@ -450,14 +454,14 @@ public class BattleDirection2D : BattleDirectionBase {
 							var main_enemy = enemy;
 							// A sub-entry enemy borrows the animated icon of the enemy that last
 							// roused it. A main entry uses its own.
-							if (!enemy.isMainEntry()) {
-								main_enemy = TMonoBehaviourSingleton<EnemySet>.Instance.getEnemyForMemberType(enemy.latest_arouser);
+							if (!enemy.is_main_body) {
+								main_enemy = TMonoBehaviourSingleton<EnemySet>.Instance.getEnemyForMemberType(enemy.parent_member_type);
 							}
 							scriptor.setValue(DIRECT_ENEMY_VALUE_NAME + "0",			new ScriptorVariableGameObject(enemy.gameObject, false));
 							// The root object is used as the icon when present, with model_icon as
 							// the fallback.
-							scriptor.setValue(DIRECT_ENEMY_ICON_VALUE_NAME + "0",		new ScriptorVariableGameObject(enemy.getRootObj() == null ? enemy.model_icon : enemy.getRootObj(), false));
-							scriptor.setValue(DIRECT_ENEMY_ANIMICON_VALUE_NAME + "0",	new ScriptorVariableGameObject(main_enemy.model_icon, false));
+							scriptor.setValue(DIRECT_ENEMY_ICON_VALUE_NAME + "0",		new ScriptorVariableGameObject(enemy.getRootObj() == null ? enemy.obj : enemy.getRootObj(), false));
+							scriptor.setValue(DIRECT_ENEMY_ANIMICON_VALUE_NAME + "0",	new ScriptorVariableGameObject(main_enemy.obj, false));
 							scriptor.setValue(DIRECT_ENEMY_TARGET_POS_VALUE_NAME + "0", new ScriptorVariableVector3(enemy.getTargetPos()));
 						}
 
@@ -509,7 +513,7 @@ public class BattleDirection2D : BattleDirectionBase {
 						// Skill cost is applied to the member data here, before the sequence
 						// plays, and only when the command does not ignore cost.
 						if (md != null && md.arthur != null && !ignore_cost) {
-							md.arthur.execSkill(card_type, BATTLE5_SPHR_SLOT.NONE);
+							md.arthur.execSkill(card_type, BATTLE5_SPHR_SLOT.NONE, 0);
 						}
 
 						m_skilldirection.initialize(member_type, tgt_member_type, deck_idx, idx, skill_tgt, ignore_cost, false, is_jumping_able);
@@ -672,10 +676,10 @@ public class BattleDirection2D : BattleDirectionBase {
 						var md				= TSingleton<BattleParamMgr>.Instance.getMemberData(member_type);
 
 						if (md != null && md.arthur != null && !ignore_cost) {
-							md.arthur.execSkill(BATTLE5_CARD_TYPE.NONE, slot);
+							md.arthur.execSkill(BATTLE5_CARD_TYPE.NONE, slot, 0);
 						}
 
-						m_skilldirection.initialize(member_type, tgt_member_type, deck_idx, idx, skill_tgt, ignore_cost);
+						m_skilldirection.initialize(member_type, tgt_member_type, deck_idx, idx, skill_tgt, ignore_cost, false, false);
 						if (!m_skilldirection.isValid()) {
 							break;
 						}
@@ -754,7 +758,7 @@ public class BattleDirection2D : BattleDirectionBase {
 						var skill_lv = rescmdgrp.result_cmd[ 3 ];
 						var skill_tgt = (SKILL_TARGET)rescmdgrp.result_cmd[ 4 ];
 						var skill_idx = rescmdgrp.result_cmd[ 5 ];
-						m_skilldirection.initialize(member_type, tgt_member_type, deck_idx, skill_idx, skill_tgt, false);
+						m_skilldirection.initialize(member_type, tgt_member_type, deck_idx, skill_idx, skill_tgt, false, false, false);
 						if (!m_skilldirection.isValid()) {
 							break;
 						}
@@ -807,7 +811,7 @@ public class BattleDirection2D : BattleDirectionBase {
 						// owner and self flag all come from tgt_member_type, and the skill
 						// direction's member_type is overwritten after initialize.
 						var md				= TSingleton<BattleParamMgr>.Instance.getMemberData(tgt_member_type);
-						m_skilldirection.initialize(member_type, tgt_member_type, skill_deck_idx, idx, skill_tgt, ignore_cost);
+						m_skilldirection.initialize(member_type, tgt_member_type, skill_deck_idx, idx, skill_tgt, ignore_cost, false, false);
 						m_skilldirection.member_type = tgt_member_type;
 						if (!m_skilldirection.isValid()) {
 							break;
@@ -876,7 +880,7 @@ public class BattleDirection2D : BattleDirectionBase {
 						var ignore_cost		= (rescmdgrp.result_cmd[ 10 ] != 0) ? true : false;
 						var md				= TSingleton<BattleParamMgr>.Instance.getMemberData(member_type);
 
-						m_skilldirection.initialize(member_type, tgt_member_type, deck_idx, idx, skill_tgt, ignore_cost, true);
+						m_skilldirection.initialize(member_type, tgt_member_type, deck_idx, idx, skill_tgt, ignore_cost, true, false);
 						if (!m_skilldirection.isValid()) {
 							break;
 						}

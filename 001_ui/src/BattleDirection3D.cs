@@ -12,6 +12,13 @@ using battle;
 /// </summary>
 public class BattleDirection3D : BattleDirectionBase
 {
+	// Whether each user model is acting or charging; the direction counts as acting while either user acts.
+	private bool m_is_user1_action;
+	private bool m_is_user2_action;
+	private bool m_is_user1_charge;
+	private bool m_is_user2_charge;
+	private bool m_is_action { get { return m_is_user1_action || m_is_user2_action; } }
+
 	//-------------------------------------------------------
 	/** 演出ファイル：３Ｄディレクション用格納フォルダパス */
 	protected static readonly string DIRECT_3D_HEAD_PATH	= "script/battle/3d/";
@@ -49,7 +56,7 @@ public class BattleDirection3D : BattleDirectionBase
 	public override GameObject getCameraObj()
 	{
 		return (BattleManageBase<BattleCameraManage>.instance != null)
-		     ? BattleManageBase<BattleCameraManage>.instance.m_cameraObj : null;
+		     ? BattleManageBase<BattleCameraManage>.instance.cameraObject : null;
 	}
 
 	/// <summary>
@@ -58,7 +65,7 @@ public class BattleDirection3D : BattleDirectionBase
 	public override Camera getCamera()
 	{
 		return (BattleManageBase<BattleCameraManage>.instance != null)
-		     ? BattleManageBase<BattleCameraManage>.instance.m_camera : null;
+		     ? BattleManageBase<BattleCameraManage>.instance.cameraScript : null;
 	}
 
 	/// <summary>
@@ -89,13 +96,13 @@ public class BattleDirection3D : BattleDirectionBase
 				direct.destroy(true);
 				direct.setEndFunc(null);
 			}
-			Time.timeScale = App.instance.m_directTimeScale;
+			Time.timeScale = App.instance.timescale;
 		}
 
 		if (isAction()) {
 			BattleActionMgr.instance.ForceExitAction();
 		}
-		foreach (ArthurPanelBase panel in ArthurPanelSet.instance.m_arthurPanelBase) {
+		foreach (ArthurPanelBase panel in ArthurPanelSet.instance.arthurpanels) {
 			panel.updateHP();
 			panel.updateBuffData();
 		}
@@ -158,13 +165,13 @@ public class BattleDirection3D : BattleDirectionBase
 				direct.destroy(true);
 				direct.setEndFunc(null);
 			}
-			Time.timeScale = App.instance.m_directTimeScale;
+			Time.timeScale = App.instance.timescale;
 		}
 
 		if (isAction()) {
 			BattleActionMgr.instance.ForceExitAction();
 		}
-		foreach (ArthurPanelBase panel in ArthurPanelSet.instance.m_arthurPanelBase) {
+		foreach (ArthurPanelBase panel in ArthurPanelSet.instance.arthurpanels) {
 			panel.updateHP();
 			panel.updateBuffData();
 		}
@@ -243,8 +250,8 @@ public class BattleDirection3D : BattleDirectionBase
 	private void cbBattleWinDirectStart()
 	{
 		if (m_touch_screen != null) {
-			m_touch_screen.callbackInputEnd = null;
-			if (m_touch_screen.isDisplay) {
+			m_touch_screen.Callback = null;
+			if (m_touch_screen.IsTouchScreen) {
 				m_touch_screen.close();
 			}
 		}
@@ -322,10 +329,10 @@ public class BattleDirection3D : BattleDirectionBase
 				}
 				direct.setValue(DIRECT_IS_2D_VALUE_NAME, new ScriptorVariableInt(0));
 				for (int i=0; i<Const.ENEMY_BATTLE_MAX; ++i) {
-					if (i >= EnemySet.instance.m_enemy.Count) {
+					if (i >= EnemySet.instance.enemyList.Count) {
 						break;
 					}
-					Enemy enemy = EnemySet.instance.m_enemy[i];
+					Enemy enemy = EnemySet.instance.enemyList[i];
 					direct.setValue(DIRECT_ENEMY_TARGET_POS_VALUE_NAME+i.ToString("d"), new ScriptorVariableVector3(enemy.getTargetPos()));
 				}
 				m_direct_list.Add(direct);
@@ -523,7 +530,7 @@ public class BattleDirection3D : BattleDirectionBase
 
 			switch (rescmdgrp.m_root.cmd) {
 			case BATTLE5_RESULT_CMD.TURN:
-				if (TSingleton<BattleParamMgr>.instance.battle_prog_kind == BattleParamMgr.BATTLE_PROG_KIND.NORMAL) {
+				if (TSingleton<BattleParamMgr>.instance.battle_mode == BATTLE5_MODE.NORMAL) {
 					if (loadScriptor(out direct, DIRECT_TURNCOUNT_FILE_PATH)) {
 						direct.setValue(DIRECT_TURN_NUM_VALUE_NAME, new ScriptorVariableInt(BattleParamMgr.instance.turn));
 						direct.setValue(DIRECT_TURN_LIMIT_NUM_VALUE_NAME, new ScriptorVariableInt(BattleParamMgr.instance.limit_turn));

@@ -636,9 +636,9 @@ public abstract partial class BattleDirectionBase
 				// rare gives 1, ultra rare gives 2, million and ex rare give 3. A card without a
 				// role card, or with any other rarity, stays at rank 0.
 				int rarityRank = 0;
-				if (handSlotFromDrawTarget.hand.card.m_roleCard != null)
+				if (handSlotFromDrawTarget.hand.cardDefine != null)
 				{
-					switch ((RARITY)handSlotFromDrawTarget.hand.card.m_roleCard.rarity)
+					switch ((RARITY)handSlotFromDrawTarget.hand.cardDefine.rarity)
 					{
 					case RARITY.NORMAL:
 					case RARITY.HIGHNORMAL:
@@ -756,7 +756,7 @@ public abstract partial class BattleDirectionBase
 								ui.battle.Hand hand = TMonoBehaviourSingleton<ui.battle.HandSlotSet>.Instance.getHand(cardType, sphrSlot);
 								if (null != hand)
 								{
-									battleCardIcon = hand.card;
+									battleCardIcon = hand.icon;
 								}
 							}
 						}

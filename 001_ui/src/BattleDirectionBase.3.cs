@@ -320,7 +320,7 @@ public abstract partial class BattleDirectionBase
 			{
 				if (state == USER_BURST_GAUGE_STATE.BURST)
 				{
-					costume_id = member_data.arthur.buddymodel_csvdata.ifl;
+					costume_id = member_data.arthur.buddymodel_csvdata.id;
 				}
 				else
 				{
@@ -470,11 +470,11 @@ public abstract partial class BattleDirectionBase
 		closeContinue();
 
 		// リタイア画面、ポーズボタンを非表示にする
-		if (CmnWindowRetire.instance != null && CmnWindowRetire.instance.destroyed)
+		if (CmnWindowRetire.instance != null && CmnWindowRetire.instance.IsOpened)
 		{
 			CmnWindowRetire.instance.Close();
 		}
-		if (CmnWindowPause.instance != null && CmnWindowPause.instance.destroyed)
+		if (CmnWindowPause.instance != null && CmnWindowPause.instance.IsOpened)
 		{
 			CmnWindowPause.instance.Close();
 		}
@@ -590,7 +590,7 @@ public abstract partial class BattleDirectionBase
 			{
 				// While bursting, the burst model's costume is shown instead of the user's own
 				// costume.
-				costume_id = (player_data.arthur.isBurst()) ? player_data.arthur.buddymodel_csvdata.ifl : player_data.arthur.user_data.costume_id;
+				costume_id = (player_data.arthur.isBurst()) ? player_data.arthur.buddymodel_csvdata.id : player_data.arthur.user_data.costume_id;
 			}
 
 			directScript.setValue(DIRECT_COSTUME_ID_NAME, new ScriptorVariableInt(costume_id));

@@ -78,7 +78,7 @@ public abstract partial class BattleDirectionBase
 								// costume, not the user's own costume.
 								if(md.arthur.isBurst())
 								{
-									costume_id = md.arthur.buddymodel_csvdata.costume_prefab_id;
+									costume_id = md.arthur.buddymodel_csvdata.id;
 								}
 								else
 								{
@@ -232,9 +232,9 @@ public abstract partial class BattleDirectionBase
 
 			// The enemy lookup can return null, and so can its gauge; when either is missing the
 			// trance update is dropped and nothing is queued.
-			if(ene4!=null && ene4!=null && ene4.m_gage != null)
+			if(ene4!=null && ene4.hpset != null)
 			{
-				ene4.m_gage.setTrance(gauge_state, trance_value_new, trance_value_old, trance_value_max);
+				ene4.setTrance(gauge_state, trance_value_new, trance_value_max, 0);
 			}
 			#endregion
 			//-------------------------------------------------

@@ -1160,7 +1160,7 @@ public abstract partial class BattleDirectionBase{
                     int directTypeId    = 0;
                     for( int i = 0 ; i < dropDataList.Count ; ++i ) {
                         var reward  = dropDataList[ i ].reward_info;
-                        if( reward.type != (int)TORRONEX.BIRD.Util.BIRDAPI.RESOURCE_TYPE.MATERIAL_G && reward.type != (int)TORRONEX.BIRD.Util.BIRDAPI.RESOURCE_TYPE.CARD_THX ) {
+                        if( reward.type != (int)REWARD_TYPE.CARD_STACK && reward.type != (int)REWARD_TYPE.CARD ) {
                             continue;
                         }
                         if( reward.reward_typeid > directTypeId ) {
@@ -1179,7 +1179,7 @@ public abstract partial class BattleDirectionBase{
                         continue;
                     }
                     var reward  = dropData.reward_info;
-                    if( reward.type != (int)TORRONEX.BIRD.Util.BIRDAPI.RESOURCE_TYPE.MATERIAL_G && reward.type != (int)TORRONEX.BIRD.Util.BIRDAPI.RESOURCE_TYPE.CARD_THX ) {
+                    if( reward.type != (int)REWARD_TYPE.CARD_STACK && reward.type != (int)REWARD_TYPE.CARD ) {
                         continue;
                     }
                     // The highest reward_typeid wins, and on a tie the earlier drop is kept. For

@@ -880,6 +880,11 @@ public abstract partial class BattleDirectionBase
 
 	protected BattleDirectionExtendBase m_extend_direction;
 
+	public BattleDirectionExtendBase extendDirection
+	{
+		get { return this.m_extend_direction; }
+	}
+
 	protected BattleDirectionBase.STEP m_step;
 
 	protected List<string> m_head_path_list = new List<string>();

@@ -544,7 +544,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 	protected override void registHeadPath()
 	{
 		//優先度のためInsert
-		if (BattleDirectionMgr.Instance.isWindowBattleSide())
+		if (BattleDirectionMgr.Instance.is2D)
 		{
 			// The path is inserted at index 0 so solo scripts are looked up before the paths
 			// already registered.

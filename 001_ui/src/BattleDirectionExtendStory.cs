@@ -117,7 +117,7 @@ public class BattleDirectionExtendStory : BattleDirectionExtendSolo
 					(BATTLE5_MEMBER_TYPE)(BATTLE5_MEMBER_TYPE.USER1 + ii);
 
 				ui.battle.ArthurPanelBase arthurPanel
-					= ui.battle.ArthurPanelSet.Instance.arthurPanel[ii];
+					= ui.battle.ArthurPanelSet.Instance.arthurpanels[ii];
 
 				battle.MemberData memberData =
 					battle.BattleParamMgr.Instance.getMemberData(member_type);
@@ -198,7 +198,7 @@ public class BattleDirectionExtendStory : BattleDirectionExtendSolo
 	protected override void registHeadPath()
 	{
 		//優先度のためInsert
-		if (BattleDirectionMgr.Instance.isWindowBattleSide())
+		if (BattleDirectionMgr.Instance.is2D)
 		{
 			BattleDirectionMgr.Instance.direction.headPathList.Insert(
 				0,

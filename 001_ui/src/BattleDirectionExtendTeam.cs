@@ -323,7 +323,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 		// Every end type other than ENEMY_WIN counts as cleared. Stage types 13 and 16 are treated
 		// as reward stages even on a loss.
 		bool isClear = (TSingleton<BattleParamMgr>.instance.battle_end_type != BATTLE_END_TYPE.ENEMY_WIN);
-		bool isReward = (teamBtMgr.battleData.stage_type == 13 || teamBtMgr.battleData.stage_type == 16);
+		bool isReward = (teamBtMgr.mbossGrpInfo.stage_type == 13 || teamBtMgr.mbossGrpInfo.stage_type == 16);
 		TSingleton<BattleMgr>.instance.nextBattleType = NEXTBATTLE_TYPE.NONE;
 
 		if(isClear || isReward)

@@ -35,6 +35,47 @@ public class BattleDirectionMgr : TSingleton<BattleDirectionMgr>
 		get	{ return m_is_2d; }
 	}
 
+	/// <summary>
+	/// The extension direction of the current mode, which handles the battle result.
+	/// </summary>
+	public BattleDirectionExtendBase resultDirection
+	{
+		get	{ return (m_direction != null) ? m_direction.extendDirection : null; }
+	}
+
+	/// <summary>
+	/// Which entry and charge events the direction has reached, read from its step.
+	/// </summary>
+	public struct EventNameFlag
+	{
+		public bool entry_setup;
+		public bool entry_end;
+		public bool charge_setup;
+		public bool charge_end;
+	}
+
+	public EventNameFlag battle_direction_event_name_flag
+	{
+		get
+		{
+			EventNameFlag flag = new EventNameFlag();
+			if (m_direction == null)
+			{
+				return flag;
+			}
+			BattleDirectionBase.STEP step = m_direction.step;
+			if (step == BattleDirectionBase.STEP.NONE)
+			{
+				return flag;
+			}
+			flag.entry_setup	= true;
+			flag.entry_end		= (step != BattleDirectionBase.STEP.BATTLESTART);
+			flag.charge_setup	= (step >= BattleDirectionBase.STEP.CHARGE);
+			flag.charge_end		= (step > BattleDirectionBase.STEP.CHARGE);
+			return flag;
+		}
+	}
+
 
 	/// <summary>
 	/// 初期化

@@ -12,6 +12,10 @@ using battle;
 public class BattleDirectionPvP : BattleDirectionBase
 {
 	//----- field -----
+	protected bool m_is_build;
+	protected bool m_is_init;
+	// A cut-in is being shown.
+	protected bool m_is_cutin;
 	private int m_action_num;
 
 	//----- method -----

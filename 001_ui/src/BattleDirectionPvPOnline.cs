@@ -4,6 +4,9 @@ using ui.battle;
 // バトル演出（PvP）
 public class BattleDirectionPvPOnline : BattleDirectionPvP
 {
+    private bool m_is_manual_view;
+    private bool m_is_battle_start;
+
     //=============================================================
     // パブリック関数
     //=============================================================

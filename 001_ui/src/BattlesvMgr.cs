@@ -125,7 +125,7 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 
 		public override void OnConnect()
 		{
-			if( !m_teambt_mgr.m_is_api_game_start_wait ){ return; }
+			if( !m_teambt_mgr.mbsvConnecting ){ return; }
 
 			m_teambt_mgr.onBattleSvConnect();
 		}
@@ -143,10 +143,10 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 
 			// A pending game start wait is released by reporting a connect, so the waiting side
 			// can go on and check the connection itself.
-			if( m_teambt_mgr.m_is_api_game_start_wait ){
+			if( m_teambt_mgr.mbsvConnecting ){
 				m_teambt_mgr.onBattleSvConnect();
 			}
-			if( m_teambt_mgr.m_is_tbmrenter_req_wait ){
+			if( m_teambt_mgr.mbsvRoomEntering ){
 				proto.TeamBattleMultiRoomEnterReceiveData recv_data = new proto.TeamBattleMultiRoomEnterReceiveData();
 				proto.CommonReceiveData cmn_data = new proto.CommonReceiveData();
 				// The enter request wait is failed with the same result code (-3202) on both the
@@ -155,7 +155,7 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 				cmn_data.res_code = -3202;
 				m_teambt_mgr.onTeamBattleMultiRoomEnter( ref recv_data, cmn_data );
 			}
-			if( m_teambt_mgr.m_is_btlsv_renter_req_wait ){
+			if( m_teambt_mgr.mbsvRoomEnterRequesting ){
 				m_teambt_mgr.onBattleSvRoomEnterRequest(
 					-3202,
 					String.Empty
@@ -163,7 +163,7 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 			}
 			// A pending create request gets -1 and the exception text, unlike the enter paths,
 			// which get -3202 and no text.
-			if( m_teambt_mgr.m_is_btlsv_cteate_req_wait ){
+			if( m_teambt_mgr.mbsvRoomCreating ){
 				m_teambt_mgr.onBattleSvRoomCreateRequest(
 					-1,
 					string.Format("例外が発生しました\n{0}",msg)
@@ -722,6 +722,50 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 	{
 		get;
 		set;
+	}
+
+	// Set by the battle function: from the second battle on this client only observes.
+	public bool m_observer
+	{
+		get;
+		set;
+	}
+
+	// Server flag: every member of the game is dead; cleared on comeback.
+	public bool isAllGameMemberDead
+	{
+		get;
+		set;
+	}
+
+	// No next battle was started by the server, so this game is the last one.
+	public bool isFinalGame
+	{
+		get{ return !m_game_continue; }
+	}
+
+	// The server has started a further battle of this game.
+	public bool m_is_battle
+	{
+		get{ return m_game_continue; }
+	}
+
+	// The selection time has run out.
+	public bool is_timer_end
+	{
+		get{ return m_select_limit_time <= 0f; }
+	}
+
+	// Area the battle was restored into (0 when none).
+	public int area_id
+	{
+		get{ return TSingleton<battle.BattleMgr>.Instance != null ? TSingleton<battle.BattleMgr>.Instance.area_id_default : 0; }
+	}
+
+	// The game end has already been received from the server.
+	public bool AlreadyCheckAllFinish()
+	{
+		return m_is_wait_battle_end;
 	}
 
 	public COMEBACK_STATE m_comeback_state

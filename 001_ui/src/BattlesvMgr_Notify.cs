@@ -498,7 +498,7 @@ public partial class BattlesvMgr
 		
 		if( recv_data.is_continue ){
 			TSingleton<GameMgr>.Instance.setUserInfoCoin( recv_data.coin, recv_data.coin_free );
-			TSingleton<TeamBtMgr>.Instance.m_free_continue_num = recv_data.free_continue_remain;
+			TSingleton<TeamBtMgr>.Instance.mbsvFreeContinueCnt = recv_data.free_continue_remain;
 			TSingleton<battle.BattleMgr>.Instance.battleFunction.updateContinueMode();
 		}
 	}

@@ -59,7 +59,7 @@ public class CardParamBonusDataContainer : DataContainerBase< CardParamBonusData
 				{
 					// Premium-rarity cards take the FAME_GOOD row; every other rarity takes
 					// FAME_NORMAL.
-					t_retsult = p_cardcsvdata.IsPremiumRarity()? CARD_PARAM_BONUS_TYPE.FAME_GOOD : CARD_PARAM_BONUS_TYPE.FAME_NORMAL ;
+					t_retsult = p_cardcsvdata.IsPremiumRarity()? CARD_PARAM_BONUS_TYPE.FAME_RARITY_PLUS : CARD_PARAM_BONUS_TYPE.FAME_NORMAL ;
 				}break;
 			case CARD_PARAM_BONUS_CATEGORY.SUPPORT:	// 絆Lv.
 				{

@@ -67,7 +67,7 @@ public class CPKVersionChecker
 
         // サウンドがダウンロードしているかどうかのリスト
         SoundMgr soundMgr = ServiceLocator<SoundMgr>.instance;
-        var download_cue_sheet_list = soundMgr.getDownloadCandidateNameList(soundMgr.cue_type_download_list);
+        var download_cue_sheet_list = soundMgr.getDownloadCandidateNameList(soundMgr.downloadMode);
 
         // どれか一つでも更新ファイルが見つかったら、
         // 更新あり
@@ -113,7 +113,7 @@ public class CPKVersionChecker
     {
         // サウンドの没データを削除
         SoundMgr soundMgr = ServiceLocator<SoundMgr>.instance;
-        var download_cue_sheet_list = soundMgr.getDownloadCandidateNameList(soundMgr.cue_type_download_list);
+        var download_cue_sheet_list = soundMgr.getDownloadCandidateNameList(soundMgr.downloadMode);
 
 
         // cpkフォルダからcpkが存在したら追加する

@@ -1185,6 +1185,19 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 		}
 	}// end setCtrlClip
 
+	// The profile balloon (its clip list) has stopped scrolling.
+	public bool is_balloon_scroll_finish
+	{
+		get
+		{
+			if (CardInfoProfile_Clip_List == null) {
+				return true;
+			}
+			ui.common.CardInfo_CtrlClip ctrlClip = CardInfoProfile_Clip_List.GetComponent<ui.common.CardInfo_CtrlClip>();
+			return ctrlClip == null || ctrlClip.isScrollStop();
+		}
+	}
+
 	public void resetCtrlClipPos()
 	{
 		if (CardInfoProfile_Clip_List == null) {

@@ -60,7 +60,7 @@ public class CardExchangeLineupList : UI_InOutObject
     /// </summary>
     public void SetProduct(bool is_pre, bool is_reset_list_index)
     {
-        var productInfo = TSceneBaseBehaviourSingleton<CardExchange>.Instance.ShopMgr.CurrentShopInfo;
+        var productInfo = TSceneBaseBehaviourSingleton<CardExchange>.Instance._cardExchangeInfo.trade_shop;
         // The view is reset to NEW on every call, even when the rebuild below is skipped.
         this.ShowLineup = SHOW_LINEUP.NEW;
         if (is_reset_list_index)
@@ -162,7 +162,7 @@ public class CardExchangeLineupList : UI_InOutObject
 
     public void OpenAndSetData()
     {
-        if (this.isOpening)
+        if (this.isOpen)
         {
             return;
         }

@@ -78,15 +78,15 @@ public class CardExchangeLineupListItem : DynamicListItem
         }
 
         // IsValid has already checked idx against the lineup count, so item_info is not null here.
-        var item_info = TSceneBaseBehaviourSingleton<CardExchange>.Instance.UIMgr.LineupInfos.GetLineupInfo(idx);
+        var item_info = TSceneBaseBehaviourSingleton<CardExchange>.Instance.UIMgr.LineupInfos.GetLineupInfo(this.index);
 
         if (0 < item_info.pictid)
         {
-            this.m_reward_icon.SetPictID(item_info.pictid);
+            this.m_reward_icon.SetPictID(item_info.pictid, false);
         }
         else
         {
-            this.m_reward_icon.setReward(item_info.reward[0]);
+            this.m_reward_icon.setReward(item_info.reward[0], true);
 
             this.m_reward_icon.SetCardIconViewMode(ui.common.CardIcon20_00.ViewMode.Rarity);
         }
@@ -135,7 +135,7 @@ public class CardExchangeLineupListItem : DynamicListItem
         var sprite_name = this.m_btn_sprite.spriteName.Substring(0, this.m_btn_sprite.spriteName.Length - 2);
         this.m_btn_sprite.spriteName = string.Format("{0}{1:D2}", sprite_name, this.m_is_stock ? 0 : 1);
 
-        switch ((TRADE_SHOP_TYPE)TSceneBaseBehaviourSingleton<CardExchange>.Instance.ShopMgr.CurrentShopInfo.shop_type)
+        switch ((TRADE_SHOP_TYPE)TSceneBaseBehaviourSingleton<CardExchange>.Instance._cardExchangeInfo.trade_shop.shop_type)
         {
             case TRADE_SHOP_TYPE.CARD:
                 // Card shops and other shops format the price with different string entries; multi
@@ -161,7 +161,7 @@ public class CardExchangeLineupListItem : DynamicListItem
         {
             return false;
         }
-        if (TSceneBaseBehaviourSingleton<CardExchange>.Instance.UIMgr.LineupInfos.GetLineupNum() <= this.idx)
+        if (TSceneBaseBehaviourSingleton<CardExchange>.Instance.UIMgr.LineupInfos.GetLineupNum() <= this.index)
         {
             return false;
         }
@@ -196,7 +196,7 @@ public class CardExchangeLineupListItem : DynamicListItem
             return;
         }
 
-        var lineup_info = TSceneBaseBehaviourSingleton<CardExchange>.Instance.UIMgr.LineupInfos.GetLineupInfo(this.idx);
+        var lineup_info = TSceneBaseBehaviourSingleton<CardExchange>.Instance.UIMgr.LineupInfos.GetLineupInfo(this.index);
         TSceneBaseBehaviourSingleton<CardExchange>.Instance.UIMgr.OnSelectLineup(lineup_info);
         Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00);
     }
@@ -235,7 +235,7 @@ public class CardExchangeLineupListItem : DynamicListItem
 
     private void OpenInfoAsync()
     {
-        var info = TSceneBaseBehaviourSingleton<CardExchange>.Instance.UIMgr.LineupInfos.GetLineupInfo(this.idx);
+        var info = TSceneBaseBehaviourSingleton<CardExchange>.Instance.UIMgr.LineupInfos.GetLineupInfo(this.index);
 
         // 共通処理へ
         OpenInfoAsyncInternal(info, this, (x) => this.cacheRunner = x);

@@ -21,13 +21,13 @@ public class CardExchangePossMaterial : UI_InOutObject
     /// </summary>
     public void OpenAndSetData()
     {
-        if (this.isOpening)
+        if (this.isOpen)
         {
             return;
         }
 
         // カードの場合は、表示しない
-        var shop_type = (TRADE_SHOP_TYPE)TSceneBaseBehaviourSingleton<CardExchange>.Instance.ShopMgr.CurrentShopInfo.shop_type;
+        var shop_type = (TRADE_SHOP_TYPE)TSceneBaseBehaviourSingleton<CardExchange>.Instance._cardExchangeInfo.trade_shop.shop_type;
         switch (shop_type)
         {
             case TRADE_SHOP_TYPE.CARD:
@@ -45,7 +45,7 @@ public class CardExchangePossMaterial : UI_InOutObject
         bool activeSelf = this.gameObject.activeSelf;
         this.gameObject.SetActive(true);
 
-        proto.TradeShopInfo2 shopInfo = TSceneBaseBehaviourSingleton<CardExchange>.Instance.ShopMgr.CurrentShopInfo;
+        proto.TradeShopInfo2 shopInfo = TSceneBaseBehaviourSingleton<CardExchange>.Instance._cardExchangeInfo.trade_shop;
         // One list row per owned resource; an empty owns array yields an empty list.
         this.materialList.setItemCount(shopInfo.owns.Length, true);
         this.materialList.updateItems();

@@ -22,10 +22,10 @@ public class CardExchangePossMaterialListItem : DynamicListItem
 
     protected override bool updateItem()
     {
-        proto.TradeShopInfo2 shopInfo = TSceneBaseBehaviourSingleton<CardExchange>.Instance.ShopMgr.CurrentShopInfo;
+        proto.TradeShopInfo2 shopInfo = TSceneBaseBehaviourSingleton<CardExchange>.Instance._cardExchangeInfo.trade_shop;
         // Rows beyond the owns count are hidden, because the list may hold more cells than there
         // are entries.
-        if (shopInfo == null || (shopInfo != null && this.idx >= shopInfo.owns.Length))
+        if (shopInfo == null || (shopInfo != null && this.index >= shopInfo.owns.Length))
         {
             this.gameObject.SetActive(false);
             return false;
@@ -44,7 +44,7 @@ public class CardExchangePossMaterialListItem : DynamicListItem
                 break;
 
             case TRADE_SHOP_TYPE.ITEM:
-                SetItemString(shopInfo.owns[this.idx]);
+                SetItemString(shopInfo.owns[this.index]);
                 break;
 
             case TRADE_SHOP_TYPE.SECURE_COIN:
@@ -53,7 +53,7 @@ public class CardExchangePossMaterialListItem : DynamicListItem
 
             case TRADE_SHOP_TYPE.MULTI:
                 {
-                    switch (shopInfo.owns[this.idx].type)
+                    switch (shopInfo.owns[this.index].type)
                     {
                         // For multi shops, owned types 3 and 6 are shown as coins, type 4 as an
                         // item, and other types keep the previous label text.
@@ -64,7 +64,7 @@ public class CardExchangePossMaterialListItem : DynamicListItem
                             SetCoinString();
                             break;
                         case 4:
-                            SetItemString(shopInfo.owns[this.idx]);
+                            SetItemString(shopInfo.owns[this.index]);
                             break;
                         default:
                             break;
@@ -74,7 +74,7 @@ public class CardExchangePossMaterialListItem : DynamicListItem
                 break;
         }
 
-        m_num_label.text = shopInfo.owns[this.idx].num.ToString();
+        m_num_label.text = shopInfo.owns[this.index].num.ToString();
 
         float labelw = GetLabelWidth(m_kind_label.text);
         int cnt = 0;

@@ -14,7 +14,7 @@ public class CardExchangeProductList : UI_InOutObject
 
     public void OpenAndSetData()
     {
-        if (this.isOpening)
+        if (this.isOpen)
         {
             return;
         }
@@ -29,7 +29,7 @@ public class CardExchangeProductList : UI_InOutObject
         gameObject.SetActive(true);
 
         // The shop list can be null; it is then treated as empty.
-        var product = TradeShopShow2ReceiveDataEx.GetCurrentShowInfos(TSingleton<CardExchangeMgr>.Instance.CurrentTradeData);
+        var product = TradeShopShow2ReceiveDataEx.GetCurrentShowInfos(TSingleton<CardExchangeMgr>.Instance.tradeShopShowData);
         int num = 0;
         if (product != null)
             num = product.Length;

@@ -24,7 +24,7 @@ public class CardExchangeProductListItem : ui.common.DynamicListItem
             // the first lineup, so a shop must have at least one lineup with a price.
             if (0 < info.pictid)
             {
-                this.m_reward_icon.SetPictID(info.pictid);
+                this.m_reward_icon.SetPictID(info.pictid, false);
                 this.m_bg_base.SetActive(true);
             }
             else
@@ -86,7 +86,7 @@ public class CardExchangeProductListItem : ui.common.DynamicListItem
                         break;
                 }
 
-                this.m_reward_icon.setReward(reward_info);
+                this.m_reward_icon.setReward(reward_info, false);
             }
         }
     }
@@ -200,7 +200,7 @@ public class CardExchangeProductListItem : ui.common.DynamicListItem
     {
         get
         {
-            return TradeShopShow2ReceiveDataEx.GetCurrentShowInfos(TSingleton<CardExchangeMgr>.Instance.CurrentTradeData);
+            return TradeShopShow2ReceiveDataEx.GetCurrentShowInfos(TSingleton<CardExchangeMgr>.Instance.tradeShopShowData);
         }
     }
     protected void Update()
@@ -232,7 +232,7 @@ public class CardExchangeProductListItem : ui.common.DynamicListItem
             return;
         }
 
-        proto.TradeShopInfo2 currentShopInfo = cur_list.ElementAtOrDefault(this.idx);
+        proto.TradeShopInfo2 currentShopInfo = cur_list.ElementAtOrDefault(this.index);
         if (currentShopInfo == null) return;
 
         TSceneBaseBehaviourSingleton<CardExchange>.Instance.ShopMgr.OnSelectProduct(currentShopInfo);
@@ -252,7 +252,7 @@ public class CardExchangeProductListItem : ui.common.DynamicListItem
             return false;
         }
 
-        var shop_info = cur_list.ElementAtOrDefault(this.idx);
+        var shop_info = cur_list.ElementAtOrDefault(this.index);
         if (shop_info == null)
         {
             return false;
@@ -281,13 +281,13 @@ public class CardExchangeProductListItem : ui.common.DynamicListItem
             return false;
         }
 
-        if (TSingleton<CardExchangeMgr>.Instance.CurrentTradeData == null)
+        if (TSingleton<CardExchangeMgr>.Instance.tradeShopShowData == null)
         {
             return false;
         }
 
         var cur_count = this.curList;
-        if (cur_count == null || cur_count.Length <= this.idx)
+        if (cur_count == null || cur_count.Length <= this.index)
         {
             return false;
         }

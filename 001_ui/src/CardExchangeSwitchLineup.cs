@@ -37,7 +37,7 @@ public class CardExchangeSwitchLineup : UI_InOutObject
             return;
         }
 
-        if (this.isOpening)
+        if (this.isOpen)
         {
             return;
         }

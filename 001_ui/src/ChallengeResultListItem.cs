@@ -153,13 +153,13 @@ public class ChallengeResultListItem : ui.common.DynamicListItem
 	/// </summary>
 	private void adjustSize()
 	{
-		var size = itemSize;
+		var size = this.size;
 		size.y = defaultHeight;
 
 		if (categoryItems != null && categoryItems.Length > 1)
 			size.y += (itemCount - 1) * (targetHeight + itemOffset);
 
-		itemBaseSprite.transform.localScale = itemSize = baseSize = size;
+		itemBaseSprite.transform.localScale = this.size = this.hitsize = size;
 	}
 
 	/// <summary>

@@ -42,11 +42,11 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 
 	protected override bool updateItem()
 	{
-		if (TSingleton<TeamBtMgr>.instance.imd == null)
+		if (TSingleton<TeamBtMgr>.instance.mchallenge == null)
 		{
 			return false;
 		}
-		proto.ChallengeInfo[] infos = TSingleton<TeamBtMgr>.instance.imd.infos;
+		proto.ChallengeInfo[] infos = TSingleton<TeamBtMgr>.instance.mchallenge.infos;
 		// The list may be sized before the data shrinks; an out-of-range row reports false instead
 		// of throwing.
 		if (infos.Length <= base.ixt)
@@ -80,7 +80,7 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 			rewardIcons[i].gameObject.SetActive(flag2);
 			if (flag2)
 			{
-				rewardIcons[i].setReward(info.rewards[i]);
+				rewardIcons[i].setReward(info.rewards[i], true);
 				// Card, sphere, buddy and card-stack rewards draw their own frame, so the base
 				// sprite is shown only for other types.
 				switch ((REWARD_TYPE)info.rewards[i].type)
@@ -103,7 +103,7 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 
 	private void updateLimitTimeText()
 	{
-		proto.ChallengeShowReceiveData imd = TSingleton<TeamBtMgr>.instance.imd;
+		proto.ChallengeShowReceiveData imd = TSingleton<TeamBtMgr>.instance.mchallenge;
 		if (imd == null)
 		{
 			return;

@@ -51,7 +51,7 @@ public class CmnChallengeConfirmRewardIcon : RewardIcon
 		if (!(TSceneBaseBehaviourSingleton<TeamSlSt>.manager == null) && isPress && TSingleton<InputMgr>.instance.getPressTime() >= 0.3f)
 		{
 			isPress = false;
-			TSceneBaseBehaviourSingleton<TeamSlSt>.manager.OpenRewardWindow(Reward);
+			TSceneBaseBehaviourSingleton<TeamSlSt>.manager.OpenRewardWindow(rewardInfo);
 		}
 	}
 

@@ -135,7 +135,7 @@ public class CmnRewardSetDetailWindow : CmnWindowBase
             return true;
         }
 
-        if (m_item_info_window != null && m_item_info_window.isInitialized)
+        if (m_item_info_window != null && m_item_info_window.IsInitialized)
         {
             return true;
         }

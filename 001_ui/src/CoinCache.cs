@@ -26,7 +26,7 @@ public class CoinCache : TSingleton<CoinCache>
 	///----------------------------------------------------
 	public bool CoinUseSend(COIN_USE_TYPE type)
 	{
-		proto.UserInfo info = TSingleton<GameMgr>.hasInstance().user;
+		proto.UserInfo info = TSingleton<GameMgr>.hasInstance().User;
 
         // 各項目毎に、拡張上限に達していないか
         bool reached_upper_limit = true;
@@ -69,7 +69,7 @@ public class CoinCache : TSingleton<CoinCache>
 		}
 
 		// コイン不足
-		if( TSingleton<GameMgr>.hasInstance().coin < use_coin_num )
+		if( TSingleton<GameMgr>.hasInstance().TotalCoin < use_coin_num )
 		{
 			// 各項目用のパラーメータを指定
 			int strtable_no = -1;

@@ -17,7 +17,7 @@ public class Comeback : SceneBaseBehaviour
 	{
 		// The saved load result picks which interrupted mode gets its end or result sent to the
 		// server; any other value sends nothing.
-		switch ((SaveDataMgr.LOAD_RESULT)TSingleton<SimpleSceneMgr>.instance.LOAD_RESULT)
+		switch ((SaveDataMgr.LOAD_RESULT)TSingleton<SimpleSceneMgr>.instance.nowPageData)
 		{
 		// if: fall back from explore
 		case SaveDataMgr.LOAD_RESULT.S_EXPLORE:

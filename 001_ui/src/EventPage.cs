@@ -67,7 +67,7 @@ public class EventPage : SceneBaseBehaviour
         }
 
         // もしイベントが終了していたそのままリターン.
-        if (TSingleton<EventPageMgr>.Instance.show_data == null)
+        if (TSingleton<EventPageMgr>.Instance.EventShowData == null)
         {
             yield break;
         }
@@ -89,7 +89,7 @@ public class EventPage : SceneBaseBehaviour
 
         // 背景テクスチャ読み込み.
         is_busy = true;
-        var show_data = TSingleton<EventPageMgr>.Instance.show_data;
+        var show_data = TSingleton<EventPageMgr>.Instance.EventShowData;
         // The background texture name is built from the event id and picture id in show_data.
         TextureMgr.loadAsync(TextureMgr.getEventPageBgTexName(show_data.eventid, show_data.bg_pictid), (tex) => {
             btTex.mainTexture = tex;
@@ -133,7 +133,7 @@ public class EventPage : SceneBaseBehaviour
         // if it is first time, Menu can be null.
         if (menu.Menu.Instance != null)
         {
-            menu.Menu.Instance.theme_title.SetTitle(menu.Title.EventPage);
+            menu.Menu.Instance.getMenuTitle.SetTitle(menu.Title.EventPage);
         }
 
         base.notifyBeginScene();
@@ -242,7 +242,7 @@ public class EventPage : SceneBaseBehaviour
     {
         // Does nothing when there is no event data, so there is never a null URL.
         if (TSingleton<EventPageMgr>.Instance == null) return;
-        if (TSingleton<EventPageMgr>.Instance.show_data == null) return;
-        CommandExecutor.ExecCommand(TSingleton<EventPageMgr>.Instance.show_data.info_url, true);
+        if (TSingleton<EventPageMgr>.Instance.EventShowData == null) return;
+        CommandExecutor.ExecCommand(TSingleton<EventPageMgr>.Instance.EventShowData.info_url, true);
     }
 }

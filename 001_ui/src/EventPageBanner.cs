@@ -7,7 +7,7 @@ public class EventPageBanner : UI_InOutObject
 
 	public void Initialize()
 	{
-		bannerList.SetList(BannerCache.KIND.ALL, TSingleton<EventPageMgr>.Instance.receiveData.eventid);
+		bannerList.SetList(BannerCache.KIND.ALL, TSingleton<EventPageMgr>.Instance.EventShowData.eventid);
 		bannerList.SetItemCount();
 	}
 

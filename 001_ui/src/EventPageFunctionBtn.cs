@@ -114,9 +114,9 @@ public class EventPageFunctionBtn : UI_InOutObject
 		int activeSlot = 0;
 		for (int i = 0; i < BTN_NUM; ++i)
 		{
-			if(TSingleton<EventPageMgr>.Instance.receiveData.buttons != null && i < TSingleton<EventPageMgr>.Instance.receiveData.buttons.Length)
+			if(TSingleton<EventPageMgr>.Instance.EventShowData.buttons != null && i < TSingleton<EventPageMgr>.Instance.EventShowData.buttons.Length)
 			{
-				proto.EventButtonInfo buttonInfo = TSingleton<EventPageMgr>.Instance.receiveData.buttons[i];
+				proto.EventButtonInfo buttonInfo = TSingleton<EventPageMgr>.Instance.EventShowData.buttons[i];
 				functionBtn[i].SetBtn(buttonInfo);
 				activeSlot++;
 			}

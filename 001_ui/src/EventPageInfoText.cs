@@ -7,7 +7,7 @@ public class EventPageInfoText : UI_InOutObject
 
 	public void Initialize()
 	{
-		var info = TSingleton<EventPageMgr>.Instance.receiveData;
+		var info = TSingleton<EventPageMgr>.Instance.EventShowData;
 		// A null or empty update_info clears the label instead of leaving earlier text.
 		if (info != null && info.update_info != null && 0 < info.update_info.Length)
 		{

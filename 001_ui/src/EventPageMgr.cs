@@ -104,7 +104,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 		// ijn is compared against the incoming scene and ijp against the one before it; listed
 		// pairs keep the flag set, any other move among these scenes clears it and unsubscribes.
 		int ijn = TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn;
-		int ijp = TSingleton<scene.SimpleSceneMgr>.ࠚ.ijp;
+		int ijp = TSingleton<scene.SimpleSceneMgr>.ࠚ.prevSceneID;
 		switch (ijn)
 		{
 		case 44:

@@ -79,9 +79,9 @@ public class EventPagePoint : UI_InOutObject
 	{
 		for (int i = 0; i < POINT_KIND_NUM; ++i)
 		{
-			if(TSingleton<EventPageMgr>.Instance.receiveData.itemid != null && i < TSingleton<EventPageMgr>.Instance.receiveData.itemid.Length)
+			if(TSingleton<EventPageMgr>.Instance.EventShowData.itemid != null && i < TSingleton<EventPageMgr>.Instance.EventShowData.itemid.Length)
 			{
-				if(!point[i].Initialize(TSingleton<EventPageMgr>.Instance.receiveData.itemid[i]))
+				if(!point[i].Initialize(TSingleton<EventPageMgr>.Instance.EventShowData.itemid[i]))
 				{
 					point[i].Hide();
 				}

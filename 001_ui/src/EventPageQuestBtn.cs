@@ -14,7 +14,7 @@ public class EventPageQuestBtn : UI_InOutObject
 
 		public void Initialize()
 		{
-			var info = TSingleton<EventPageMgr>.Instance.receiveData;
+			var info = TSingleton<EventPageMgr>.Instance.EventShowData;
 
 			// A missing receiveData hides both new badges.
 			bool isSolo = info != null && info.is_new_solo != 0;
@@ -67,7 +67,7 @@ public class EventPageQuestBtn : UI_InOutObject
 		if (TSingleton<GameMgr>.Instance.IsCardSizeCheck())
 		{
 			TSingleton<EventPageMgr>.instance.SetFocusFlg();
-			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SimpleSceneMgr.SCENE_ID.QUEST_SELECT_SOLO);
+			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TEAM_START_ONE);
 		}
 	}
 
@@ -84,7 +84,7 @@ public class EventPageQuestBtn : UI_InOutObject
 		if (TSingleton<GameMgr>.Instance.IsCardSizeCheck())
 		{
 			TSingleton<EventPageMgr>.instance.SetFocusFlg();
-			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SimpleSceneMgr.SCENE_ID.QUEST_SELECT_CREATE);
+			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TEAM_START_MAKE);
 		}
 	}
 
@@ -93,7 +93,7 @@ public class EventPageQuestBtn : UI_InOutObject
 		if (TSingleton<GameMgr>.Instance.IsCardSizeCheck())
 		{
 			TSingleton<EventPageMgr>.instance.SetFocusFlg();
-			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SimpleSceneMgr.SCENE_ID.QUEST_SELECT_SEARCH);
+			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH);
 		}
 	}
 

@@ -40,3 +40,12 @@ public enum FEATURE_TYPE
 	BURST_ARTHUR_THIEF,
 	BURST_ARTHUR_SINGER,
 }
+
+/// <summary>
+/// Switch bits of HomeNotificationInfo.unlock_feature_flag (GameMgr.notificationFlags) that are not
+/// features; they use the bits below 32 that FEATURE_TYPE leaves free.
+/// </summary>
+public enum HomeNotificationNo
+{
+	CUSTOMIZE_SALE_SWITCH = 30,	// set: the coin is not offered, so coin rows are hidden
+}

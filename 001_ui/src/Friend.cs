@@ -107,7 +107,7 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 	{
 		//----------------------------------------
 		// プロフィール
-		if( TSceneBaseBehaviourSingleton<profile.Profile>.Instance.GetQuickly() )
+		if( TSceneBaseBehaviourSingleton<profile.Profile>.Instance.isOpen )
 		{
 			TSceneBaseBehaviourSingleton<profile.Profile>.Instance.onClickBack();
 		}
@@ -183,8 +183,8 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 		}
 
 		//----------------------------------------
-		proto.FollowoFollowShowReceiveData  follow_data     = ServiceLocator<FriendMgr>.Resolve().FollowShowReceiveData;
-		proto.FollowFollowerShowReceiveData follower_data   = ServiceLocator<FriendMgr>.Resolve().FollowerShowReceiveReceiveData;
+		proto.FollowoFollowShowReceiveData  follow_data     = ServiceLocator<FriendMgr>.Resolve().Follow_Show_data;
+		proto.FollowFollowerShowReceiveData follower_data   = ServiceLocator<FriendMgr>.Resolve().Follower2_Show_data;
 
 		//----------------------------------------
 		//! 受信してないのでスルー
@@ -201,7 +201,7 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 		}
 
 		//----------------------------------------
-		this.m_tab_scr_idx[(int)this.m_tab_type] = this.m_friend_list.index;
+		this.m_tab_scr_idx[(int)this.m_tab_type] = this.m_friend_list.ixy;
 		this.m_tab_type = a_tab;
 
 		//----------------------------------------

@@ -59,7 +59,7 @@ public class FriendListItem : DynamicPickerItem
 		a.GetComponent<BoxCollider> ().enabled = false;
 
 		m_player_card_icon = a.GetComponent<CardIcon20_00>();
-		m_player_card_icon.view_mode = CardIcon20_00.ViewMode.Level;
+		m_player_card_icon.viewMode = CardIcon20_00.ViewMode.Level;
 
 		if (m_player_card_id != -1) {
 			OnSetPlayerCard ();
@@ -83,8 +83,8 @@ public class FriendListItem : DynamicPickerItem
 			UIMgr.create2DAsync ("Card/Card20_00", m_player_card_link.transform, OnCreate2DPlayerCard, this);
 		}
 
-		FollowoFollowShowReceiveData ffdlg_data = ServiceLocator<FriendMgr>.Instance.ffdlgr_data;
-		List<global::proto.FriendUserInfo> friend_user_list = ServiceLocator<FriendMgr>.Instance.follower_list;
+		FollowoFollowShowReceiveData ffdlg_data = ServiceLocator<FriendMgr>.Instance.Follow_Show_data;
+		List<global::proto.FriendUserInfo> friend_user_list = ServiceLocator<FriendMgr>.Instance.FollowerList;
 		if (ffdlg_data == null) {
 			return false;
 		}
@@ -94,7 +94,7 @@ public class FriendListItem : DynamicPickerItem
 		}
 
 		global::proto.FriendUserInfo a = null;
-		switch (TSceneBaseBehaviourSingleton<Friend>.Instance.now_tab)
+		switch (TSceneBaseBehaviourSingleton<Friend>.Instance.tab)
 		{
 			case Friend.TAB.Follow:
 
@@ -251,7 +251,7 @@ public class FriendListItem : DynamicPickerItem
 		if (TSceneBaseBehaviourSingleton<Profile>.Instance != null)
 		{
 			Profile.USER user_type = Profile.USER.Others_SearchFriend;
-			switch (TSceneBaseBehaviourSingleton<Friend>.Instance.now_tab) {
+			switch (TSceneBaseBehaviourSingleton<Friend>.Instance.tab) {
 				case Friend.TAB.Follow:
 					user_type = Profile.USER.Follow;
 					break;

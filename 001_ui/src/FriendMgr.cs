@@ -86,7 +86,7 @@ public class FriendMgr : INSMonoBehaviour
 					return;
 				}
 				uiEvoltuionNotice.SetText(msg);
-				uiEvoltuionNotice.AutoClose = true;
+				uiEvoltuionNotice.attr_DeletedWithAnimationEnd = true;
 				// Banners are chained: closing one drops the head of beltStackList and starts the
 				// next, so queued messages show one after another.
 				uiEvoltuionNotice.onCloseFunc += delegate(){

@@ -88,7 +88,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 	{
 		//=============================================================
 		// ガチャ情報取得待ち
-		while(ServiceLocator<GachaMgr>.i.isSend)
+		while(ServiceLocator<GachaMgr>.i.IsBusy)
 		{
 			yield return null;
 		}
@@ -100,7 +100,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		}
 
 		TSingleton<CardMgr>.i.CardCategoryGetSend();
-		while (TSingleton<CardMgr>.i.isSend)
+		while (TSingleton<CardMgr>.i.is_busy)
 		{
 			yield return true;
 		}
@@ -125,7 +125,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		};
 		//=============================================================
 
-		GachaSelector.Initialize(ServiceLocator<GachaMgr>.i.gachaShowData);
+		GachaSelector.Initialize(ServiceLocator<GachaMgr>.i.m_GachaShow);
 		GachaExecutor.Initialize();
 		// On a draw result the menu hooks are cleared before changing to scene 19, so the money
 		// animation is not played while leaving; the change waits until no file load is running,
@@ -141,7 +141,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 					if (loader == null) {
 						return false;
 					}
-					return !loader.isLoading;
+					return !loader.isLoading();
 				});
 		};
 		GachaExecutor.onCancelGachaFunc += OnCancelGacha;
@@ -149,12 +149,12 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		GachaExecutor.onCancelBuyCrystalFunc += OnCancelGacha;
 		
 		// 絆ガチャ実行回数情報設定
-		SetBondsGachaExecutionNum(TSingleton<GameMgr>.i.player_data.friend_gacha_num);
+		SetBondsGachaExecutionNum(TSingleton<GameMgr>.i.NotificationInfo.friend_gacha_num);
 		
 		kindList.Initialize();
 		lineupList.Initialize();
 		
-		MoveGachaID(TSingleton<scene.SimpleSceneMgr>.i.nextGachaId);
+		MoveGachaID(TSingleton<scene.SimpleSceneMgr>.i.nowPageID);
 		
 		moneyUpdater.UpdateDisp();
 		
@@ -166,7 +166,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 	
 	/// <summary>
 	/// The draw with this ID decides the category and group shown. When it is not found, the group
-	/// comes from InvalidGachaInfo, if there is one; otherwise the group stays 0 and the first
+	/// comes from ReceivedGachaInfo, if there is one; otherwise the group stays 0 and the first
 	/// category is shown.
 	/// </summary>
 	public void MoveGachaID(int gachaid)
@@ -182,14 +182,14 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		else
 		{
 			// 表示指定のガチャは終了している。
-			if (mgr.InvalidGachaInfo != null)
+			if (mgr.ReceivedGachaInfo != null)
 			{
-				gaGroupID = mgr.InvalidGachaInfo.groupid;
+				gaGroupID = mgr.ReceivedGachaInfo.groupid;
 			}
 		}
 		
 		// ガチャラインナップ画面を消す
-		if (m_lineup_window != null && m_lineup_window.is_opened)
+		if (m_lineup_window != null && m_lineup_window.isOpened)
 		{
 			m_lineup_window.Close();
 		}
@@ -202,7 +202,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		
 		if (mgr != null)
 		{
-			if (mgr.InvalidGachaInfo != null
+			if (mgr.ReceivedGachaInfo != null
 			||  gaGroupID            != 0)
 			{
 				int	category_idx = 0;
@@ -215,8 +215,8 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 				else
 				{
 					// The how-to-get error is shown only when a real group ID was asked for, it is
-					// missing from the selector, and no InvalidGachaInfo is set.
-					if (mgr.InvalidGachaInfo == null && gaGroupID != 0)
+					// missing from the selector, and no ReceivedGachaInfo is set.
+					if (mgr.ReceivedGachaInfo == null && gaGroupID != 0)
 					{
 						// 該当IDがなかった場合のみ、どこからも誘導できないとするので、
 						// 表示する。
@@ -409,7 +409,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		
 		// GachaMgr is kept when the next scene is 19, the scene entered after a draw, so its data
 		// is still there; any other exit deletes it.
-		if(TSingleton<scene.SimpleSceneMgr>.i.mainNextSceneID != 19)
+		if(TSingleton<scene.SimpleSceneMgr>.i.nextSceneID != 19)
 		{
 			ServiceLocator<GachaMgr>.delete();
 		}

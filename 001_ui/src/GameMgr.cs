@@ -71,6 +71,8 @@ public class GameMgr : TSingleton<GameMgr>
 		get { return m_teamsl_stb_rm_data; }
 		set { m_teamsl_stb_rm_data = value; }
 	}
+	public TeamSlStBattleSetup.RoomData ihj { get { return TeamSlStBattleRmData; } set { TeamSlStBattleRmData = value; } }
+
 
 	// チームレース
 	public TeamRaceBattleSetup.RoomData TeamRaceRmData {
@@ -676,6 +678,21 @@ public class GameMgr : TSingleton<GameMgr>
 		// One bit per FEATURE_TYPE value. While no home notification has arrived, every feature
 		// reads as locked.
 		return ((m_notification_info.unlock_feature_flag & (1L << (int)type)) != 0);
+	}
+
+	// ホーム通知のフラグ(unlock_feature_flag、ビット番号は HomeNotificationNo)。通知未着なら 0
+	public long notificationFlags {
+		get { return (m_notification_info != null) ? m_notification_info.unlock_feature_flag : 0L; }
+	}
+
+	// 協力イベント開催中か: ホームのイベントが有効でマルチ(協力)バトルが解放されている
+	// (Menu_ItemMgr.SetEventObj がイベントボタンを出すのと同じ条件)
+	public bool IsEventCoop() {
+		EventPageMgr event_mgr = TSingleton<EventPageMgr>.instanceNoCreate;
+		if (event_mgr == null) {
+			return false;
+		}
+		return event_mgr.CurrentEventInfo.StillValid() && isUnlockFeature(FEATURE_TYPE.TEAMBATTLE_MULTI);
 	}
 
 	public bool isUnlockScene(SCENE_ID scene_id) {

@@ -183,6 +183,12 @@ public sealed class Global
 	public static float UISCREEN_H { get { _calcScreen(); return m_uiscreen_h; } }
 	public static float UISCREEN_WH { get { _calcScreen(); return m_uiscreen_wh; } }
 	public static float UISCREEN_HH { get { _calcScreen(); return m_uiscreen_hh; } }
+	// Distance from the left screen edge to the centre in UI units, to turn a left-anchored x into a centred one.
+	public static float screenOffsetX { get { return UISCREEN_WH; } }
+
+	// The card-info view covers the whole fixed 1136 x 640 layout (see Aspect).
+	public const float VALUE_CARDINFO_WIDTH = 1136.0f;
+	public const float VALUE_CARDINFO_HEIGHT = 640.0f;
 
 	// スクリーンサイズのキャッシュクリア
 	public static void calcScreen()

@@ -26,7 +26,7 @@ public class Intro : SceneBaseBehaviour
 		dispDownloadFirst();
 
 		// ダウンロードモード設定
-		ServiceLocator<IntroMgr>.Instance.setDownloadSoundMode(ServiceLocator<SoundMgr>.instance.DownLoadMode);
+		ServiceLocator<IntroMgr>.Instance.setDownloadSoundMode(ServiceLocator<SoundMgr>.instance.downloadMode);
 
 		yield return null;
 	}
@@ -57,7 +57,7 @@ public class Intro : SceneBaseBehaviour
 		// shown afresh.
 		if(pauseStatus == false)
 		{
-			TSingleton<SimpleSceneMgr>.SafeInstance.pushNowAndChange((int)SCENE_INDEX.INTRO);
+			TSingleton<SimpleSceneMgr>.SafeInstance.pushNowAndChange((int)scene.SCENE_ID.SCENE_INTRO);
 		}
 	}
 }

@@ -120,7 +120,7 @@ public static class ItemChecker
             case REWARD_TYPE.COIN:
                 if (GameMgr.instance != null)
                 {
-                    return GameMgr.instance.userCoin;
+                    return GameMgr.instance.TotalCoin;
                 }
                 break;
 

@@ -59,9 +59,9 @@ public class ItemUseListItem : DynamicPickerItem
 		if(m_item_icon != null)
 		{
 			// アイテム情報が保存されている場合
-			if(master.ivm.Count > 0)
+			if(master.itemInfoList.Count > 0)
 			{
-				proto.ItemInfo	i_item	= master.ivm[index];
+				proto.ItemInfo	i_item	= master.itemInfoList[index];
 
 				ItemCsvData	i_csv_data	= TSingleton<ItemDataContainer>.Instance.getItemCsvData(i_item.itemid);
 
@@ -77,10 +77,11 @@ public class ItemUseListItem : DynamicPickerItem
 			// アイテム情報が保存されていない場合
 			else
 			{
-				m_item_icon.setImageFromPictID((int)ui.common.ItemIconImage.TYPE.RANDOM_BOX);
+				// 代わりにコイン(クリスタル)を表示
+				m_item_icon.setImageFromPictID(TextureMgr.getRewardPictID(REWARD_TYPE.COIN, 0));
 
-				SetLabelItemName(StrTable.getString(StrTable.MAIN_ID.SYSTEM, STR_GROUP.SYSTEM_ORB, STR_INDEX.SYSTEM_ORB_GACHA_2));
-				SetLabelHaveNum(TSingleton<GameMgr>.Instance.item_have_num.ToString());
+				SetLabelItemName(StrTable.getString(StrTable.MAIN_ID.COMMON, 20, 0));
+				SetLabelHaveNum(TSingleton<GameMgr>.Instance.TotalCoin.ToString());
 			}
 		}
 

@@ -6,7 +6,7 @@ public class LAppInputForNGUI : INSMonoBehaviour {
 	{
 		// A collider that is not a BoxCollider makes this null, and the next line then throws.
 		BoxCollider collider = GetComponent<Collider>() as BoxCollider;
-		collider.size = new Vector3(Global.ims, Global.imt, collider.size.z);
+		collider.size = new Vector3(Global.UISCREEN_W, Global.UISCREEN_H, collider.size.z);
 	}
 
 	public event System.Action<Vector3> OnPressTouch;

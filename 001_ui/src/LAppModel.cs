@@ -424,7 +424,7 @@ public class LAppModel : BaseModelUnity
         // Stamps, once, the time the message finished showing. isMsgWindowDispEnd waits
         // MSG_WINDOW_DISP_END_WAIT from this time.
         if (m_message_window != null
-            && m_message_window.IsOpened
+            && m_message_window.isOpen
             && m_message_window.isMsgDispEnd()
             && m_msg_disp_end_time <= 0)
         {
@@ -1268,7 +1268,7 @@ public class LAppModel : BaseModelUnity
         }
 
         // If the scene is not ready, the request is dropped rather than queued.
-        if (!TSingleton<scene.SimpleSceneMgr>.Instance.IsReady)
+        if (!TSingleton<scene.SimpleSceneMgr>.Instance.isRetainsEndRenditionOfThisFrame)
         {
             return;
         }
@@ -1309,7 +1309,7 @@ public class LAppModel : BaseModelUnity
             return;
         }
 
-        if (!TSingleton<scene.SimpleSceneMgr>.Instance.IsReady)
+        if (!TSingleton<scene.SimpleSceneMgr>.Instance.isRetainsEndRenditionOfThisFrame)
         {
             return;
         }
@@ -1449,7 +1449,7 @@ public class LAppModel : BaseModelUnity
             return;
         }
 
-        if (!TSingleton<scene.SimpleSceneMgr>.Instance.IsReady)
+        if (!TSingleton<scene.SimpleSceneMgr>.Instance.isRetainsEndRenditionOfThisFrame)
         {
             return;
         }
@@ -1944,7 +1944,7 @@ public class LAppModel : BaseModelUnity
             return true;
         }
 
-        if (!m_message_window.IsOpened)
+        if (!m_message_window.isOpen)
         {
             return true;
         }

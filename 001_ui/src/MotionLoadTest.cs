@@ -52,7 +52,7 @@ public class MotionLoadTest : MonoBehaviour {
 			index_++;
 			// Wraps using the animation's clip count, which may differ from list_.Count;
 			// GetAnimationName then returns null.
-			if( index_ >= motionAnimation.m_animation.GetClipCount() )
+			if( index_ >= motionAnimation.model_animation.GetClipCount() )
 			{
 				index_ = 0;
 			}
@@ -63,7 +63,7 @@ public class MotionLoadTest : MonoBehaviour {
 		if( gui_ != null )
 		{
 			// If several states are enabled, the last one enumerated is shown.
-			foreach (AnimationState state in motionAnimation.m_animation)
+			foreach (AnimationState state in motionAnimation.model_animation)
 			{
 				if (state.enabled)
 				{

@@ -67,7 +67,7 @@ public class NPCEventScriptor : Scriptor
 				// ブーストが完了するかを調べる
 				ArthurPanelBase	arthur_panel = TMonoBehaviourSingleton<ArthurPanelSet>.jcv.getSelfArthurPanel();
 
-				if(arthur_panel.ࠂ){
+				if(arthur_panel.isCardPlayed){
 					m_wait_battledecideact = false;
 				}
 			}
@@ -229,7 +229,7 @@ public class NPCEventScriptor : Scriptor
 			BuddySlotSet	slot_set = TMonoBehaviourSingleton<BuddySlotSet>.jcv;
 			// The handler is added on every command, and onCloseBurstSkillConfirmDlg removes
 			// itself, so each press of the left button releases one subscription.
-			slot_set.ite.onLeftButtonFunc += onCloseBurstSkillConfirmDlg;
+			slot_set.burstSkillConfirmDialog.onLeftButtonFunc += onCloseBurstSkillConfirmDlg;
 
 			return 2;
 		}
@@ -240,7 +240,7 @@ public class NPCEventScriptor : Scriptor
 	protected bool	isBattleStart()
 	{
 		if(TSingleton<BattleMgr>.ࠚ != null){
-			return TSingleton<BattleMgr>.ࠚ.icc;
+			return TSingleton<BattleMgr>.ࠚ.isBattle;
 		}
 		return false;
 	}
@@ -253,6 +253,6 @@ public class NPCEventScriptor : Scriptor
 		BuddySlotSet	slot_set = TMonoBehaviourSingleton<BuddySlotSet>.jcv;
 		// Unsubscribing here keeps later presses of the same button from calling back into this
 		// scriptor.
-		slot_set.ite.onLeftButtonFunc -= onCloseBurstSkillConfirmDlg;
+		slot_set.burstSkillConfirmDialog.onLeftButtonFunc -= onCloseBurstSkillConfirmDlg;
 	}
 }

@@ -14,7 +14,7 @@ public class NaviCommentDataContainer : DataContainerBase<NaviCommentDataContain
 	//======================================================================
 	public override bool initialize(Action<bool> onInitialize = null)
 	{
-		ifp = true;
+		m_need_download = true;
 		return base.initialize(onInitialize);
 	}
 

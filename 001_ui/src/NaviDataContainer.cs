@@ -13,7 +13,7 @@ public class NaviDataContainer : DataContainerBase<NaviDataContainer, int, NaviC
 	//======================================================================
 	public override bool initialize(Action<bool> onInitialize = null)
 	{
-		ifp = true;
+		m_need_download = true;
 		return base.initialize(onInitialize);
 	}
 

@@ -35,7 +35,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
 
   protected override bool _initialize()
   {
-    ResultMgr.ResultData resultData = TSingleton<ResultMgr>.getInstance().getResultData();
+    ResultMgr.ResultData resultData = TSingleton<ResultMgr>.getInstance().res_data;
     if(resultData == null)
     {
       return false;
@@ -67,7 +67,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
     this.m_bonus_wnd.gameObject.SetActive(false);
     if (TSceneBaseBehaviourSingleton<menu.Menu>.instance != null)
     {
-      TSceneBaseBehaviourSingleton<menu.Menu>.instance.SetTitle(menu.Title.RaidResult, true);
+      TSceneBaseBehaviourSingleton<menu.Menu>.instance.getMenuTitle.SetTitle(menu.Title.RaidResult, true);
     }
     return true;
   }
@@ -274,7 +274,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
         // instead of skipping the team members.
         if (this.m_member_wnd != null)
         {
-          if (this.m_member_wnd.isEmpty())
+          if (this.m_member_wnd.isAllSelf)
           {
             this.setSubStep(2);
             break;
@@ -285,7 +285,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
         }
         break;
       case 1:
-        if (!this.m_member_wnd.isOpen())
+        if (!this.m_member_wnd.isOpen)
         {
           this.setSubStep(2);
         }
@@ -347,7 +347,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
         }
         break;
       case 2:
-        if (!this.m_unlock_wnd.isOpen())
+        if (!this.m_unlock_wnd.isOpen)
         {
           this.m_unlock_index++;
           this.setSubStep(0);
@@ -360,9 +360,9 @@ public class PetitRaidResultFunction : ResultFunctionBase
   {
     // Queued popups open one at a time, each after the previous window has closed; the flow moves
     // on only when the queue is empty.
-    if (ServiceLocator<PopupMgr>.instance.getPopupCount() > 0)
+    if (ServiceLocator<PopupMgr>.instance.popupnum > 0)
     {
-      if (ServiceLocator<PopupMgr>.instance.isPopupWindow())
+      if (ServiceLocator<PopupMgr>.instance.covering)
       {
         return;
       }

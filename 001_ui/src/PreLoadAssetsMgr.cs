@@ -46,6 +46,12 @@ public class PreloadAssetsMgr : TSingleton<PreloadAssetsMgr>
         get { return m_load_cnt > 0; }
     }
 
+    // The preload tables are loaded and idle, so scene assets can be cached now.
+    public bool isSceneAssetsCache
+    {
+        get { return isLoaded && !isLoading; }
+    }
+
     /// <summary>
     /// 初期化
     /// </summary>

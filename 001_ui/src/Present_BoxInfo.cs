@@ -188,7 +188,7 @@ public class Present_BoxInfo : Present_ListItem
 
 		// Skipped while the manager is still downloading, which keeps a second tap from sending a
 		// duplicate claim before the first reply arrives.
-		if( ServiceLocator<PresentMgr>.Instance != null && !ServiceLocator<PresentMgr>.Instance.isDownloadData ) {
+		if( ServiceLocator<PresentMgr>.Instance != null && !ServiceLocator<PresentMgr>.Instance.is_busy ) {
 			ServiceLocator<PresentMgr>.Instance.PresentBoxRecvSend( present_info.presentid, getPresentCallback );
 		}
 	}

@@ -64,10 +64,10 @@ public class Profile_DetailWindow : CmnWindowBase
 
     public bool IsNewHonor(int honorID)
     {
-        if (TSingleton<HonorMgr>.instance.PlayerHonorInfo == null)
+        if (TSingleton<HonorMgr>.instance.honorCollect == null)
             return false;
 
-        foreach (var id in TSingleton<HonorMgr>.instance.PlayerHonorInfo.new_ids)
+        foreach (var id in TSingleton<HonorMgr>.instance.honorCollect.new_ids)
         {
             if (id == honorID)
                 return true;
@@ -82,7 +82,7 @@ public class Profile_DetailWindow : CmnWindowBase
     {
         // Any missing reference makes the whole refresh a no-op, leaving the previous labels in
         // place.
-        if (TSingleton<HonorMgr>.instance.SelfHonorDeckInfo == null)
+        if (TSingleton<HonorMgr>.instance.honorDeck == null)
             return;
 
         foreach (var label in labels)
@@ -102,7 +102,7 @@ public class Profile_DetailWindow : CmnWindowBase
 
         // An SP deck opens in special mode on slot S; any other deck opens in normal mode on slot
         // A.
-        if (TSingleton<HonorMgr>.instance.SelfHonorDeckInfo.GetHonorDeckType() == honor.HONOR_DECK_TYPE.SP)
+        if (TSingleton<HonorMgr>.instance.honorDeck.GetHonorDeckType() == honor.HONOR_DECK_TYPE.SP)
         {
             currentType = HONOR_SLOT_TYPE.S;
             type = false;
@@ -117,7 +117,7 @@ public class Profile_DetailWindow : CmnWindowBase
         // feed the sprite choice.
         ChangeType();
 
-        var ids = TSingleton<HonorMgr>.instance.SelfHonorDeckInfo.ids;
+        var ids = TSingleton<HonorMgr>.instance.honorDeck.ids;
 
         // An empty slot (id 0) falls back to the first title of the current list; this throws if
         // that list is empty.
@@ -175,7 +175,7 @@ public class Profile_DetailWindow : CmnWindowBase
 
     private void GetHonorIdTypeList()
     {
-        if (TSingleton<HonorMgr>.instance.PlayerHonorInfo == null)
+        if (TSingleton<HonorMgr>.instance.honorCollect == null)
             return;
         if (TSingleton<HonorDataContainer>.instance == null)
             return;
@@ -183,16 +183,16 @@ public class Profile_DetailWindow : CmnWindowBase
         {
             honorLists[j] = new List<honorData>();
         }
-        for (int i = 0; i < TSingleton<HonorMgr>.instance.PlayerHonorInfo.ids.Length; i++)
+        for (int i = 0; i < TSingleton<HonorMgr>.instance.honorCollect.ids.Length; i++)
         {
-            HonorData data = TSingleton<HonorDataContainer>.instance.getHonorData(TSingleton<HonorMgr>.instance.PlayerHonorInfo.ids[i]);
+            HonorData data = TSingleton<HonorDataContainer>.instance.getHonorData(TSingleton<HonorMgr>.instance.honorCollect.ids[i]);
             // A title missing from the master data stops the build, leaving later titles out of
             // every list.
             if (data == null)
                 return;
             honorData set;
-            set.id = TSingleton<HonorMgr>.instance.PlayerHonorInfo.ids[i];
-            set.isNew = IsNewHonor(TSingleton<HonorMgr>.instance.PlayerHonorInfo.ids[i]);
+            set.id = TSingleton<HonorMgr>.instance.honorCollect.ids[i];
+            set.isNew = IsNewHonor(TSingleton<HonorMgr>.instance.honorCollect.ids[i]);
             // A title with several flag bits appears in several slot lists.
             if ((data.slot_flag & 1) != 0)
             {
@@ -238,14 +238,14 @@ public class Profile_DetailWindow : CmnWindowBase
     }
     public void OpenWindow()
     {
-        if (TSingleton<HonorMgr>.instance.PlayerHonorInfo == null)
+        if (TSingleton<HonorMgr>.instance.honorCollect == null)
             return;
 
         // The rebuild happens before SetHonor, which reads the lists.
-        if (num != TSingleton<HonorMgr>.instance.PlayerHonorInfo.ids.Length)
+        if (num != TSingleton<HonorMgr>.instance.honorCollect.ids.Length)
         {
             GetHonorIdTypeList();
-            num = TSingleton<HonorMgr>.instance.PlayerHonorInfo.ids.Length;
+            num = TSingleton<HonorMgr>.instance.honorCollect.ids.Length;
         }
         // Resets to the first tab without raising the change event, before the handler is
         // attached.
@@ -407,14 +407,14 @@ public class Profile_DetailWindow : CmnWindowBase
 
     public void OnHonorDeckSet(proto.HonorDeckSetReceiveData data)
     {
-        if (TSingleton<HonorMgr>.instance.SelfHonorDeckInfo == null)
+        if (TSingleton<HonorMgr>.instance.honorDeck == null)
             return;
         if (profile.Profile.Instance == null)
             return;
 
         // The local deck copy is updated only on the server reply; the four slots are copied as
         // sent.
-        System.Array.Copy(deckHonorids, TSingleton<HonorMgr>.instance.SelfHonorDeckInfo.ids, 4);
+        System.Array.Copy(deckHonorids, TSingleton<HonorMgr>.instance.honorDeck.ids, 4);
 
         profile.Profile.Instance.updateHonor();
         NewReset();

@@ -43,6 +43,11 @@ public class PvPMgr :TSingleton<PvPMgr>
 		get { return m_select_arthur_type; }
 		private set { m_select_arthur_type = value; }
 	}
+	// The player's own party slot: the party holds one arthur per type, in type order, and the
+	// player plays the selected type.
+	public int vs_user_party {
+		get { return m_select_arthur_type; }
+	}
 	public int pvpParam
 	{
 		get { return m_pvp_param; }
@@ -74,6 +79,8 @@ public class PvPMgr :TSingleton<PvPMgr>
 	public bool replay { get; set; }
 	// Set by the result screen when it leaves for a retry; the next result screen reads it.
 	public bool beforeRetryPlayBack { get; set; }
+	// NPC matching state; the PvP side buttons reset it to NONE when the schedule has not changed.
+	public PvPStNPC.STATE_NUM npcState { get; set; }
 
 	public PvPInitLogData pvpInitLogData = null;
 	// pvpStart
@@ -197,7 +204,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		PvpOnlineEntrySendData sendProtocol = new PvpOnlineEntrySendData();
 		sendProtocol.type = (sbyte)type;
 		sendProtocol.arthur_type = selectArthurType;
-		if (type == PVP_BATTLE_TYPE.ONLINE_ROOM)
+		if (type == PVP_BATTLE_TYPE.FREE)
 			sendProtocol.pass = (roomData.is_password != 0) ? roomData.password : String.Empty;
 		else
 			sendProtocol.pass = String.Empty;
@@ -245,7 +252,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		PvpOnlineEntrySendData sendProtocol = new PvpOnlineEntrySendData();
 		sendProtocol.type = (sbyte)battleType;
 		sendProtocol.arthur_type = selectArthurType;
-		if (battleType == PVP_BATTLE_TYPE.ONLINE_ROOM)
+		if (battleType == PVP_BATTLE_TYPE.FREE)
 			sendProtocol.pass = (roomData.is_password != 0) ? roomData.password : String.Empty;
 		else
 			sendProtocol.pass = String.Empty;

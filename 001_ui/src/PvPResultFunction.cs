@@ -46,7 +46,7 @@ public class PvPResultFunction : ResultFunctionBase
 
   protected override bool _initialize()
   {
-    ResultMgr.ResultData resultData = TSingleton<ResultMgr>.getInstance().getResultData();
+    ResultMgr.ResultData resultData = TSingleton<ResultMgr>.getInstance().res_data;
     if(resultData == null)
     {
       return false;
@@ -62,11 +62,11 @@ public class PvPResultFunction : ResultFunctionBase
     this.m_unlock_wnd.gameObject.SetActive(false);
     if (TSceneBaseBehaviourSingleton<menu.Menu>.instance != null)
     {
-      TSceneBaseBehaviourSingleton<menu.Menu>.instance.SetTitle(menu.Title.PvPResult, true);
+      TSceneBaseBehaviourSingleton<menu.Menu>.instance.titleBar.SetTitle(menu.Title.PvPResult, true);
     }
     // Retry and replay flags are cleared on every result so a later battle does not inherit them;
     // stepPvPRank sets them again.
-    TSingleton<ResultMgr>.getInstance().recodeInfo.is_retry = false;
+    TSingleton<ResultMgr>.getInstance().temp_info.is_retry = false;
     TSingleton<PvPMgr>.getInstance().beforeRetryPlayBack = false;
     TSingleton<PvPMgr>.getInstance().replay = false;
     return true;
@@ -142,7 +142,7 @@ public class PvPResultFunction : ResultFunctionBase
         if (TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().isDirectionEnd())
         {
           TMonoBehaviourSingleton<ui.result.ExploreNextBtn>.getInstance().uiInOut(true);
-          TMonoBehaviourSingleton<ui.result.RetryBtn>.getInstance().m_btnType = ui.result.RetryBtn.BtnType.PvP;
+          TMonoBehaviourSingleton<ui.result.RetryBtn>.getInstance().ButtonType = ui.result.RetryBtn.BtnType.PvP;
           TMonoBehaviourSingleton<ui.result.RetryBtn>.getInstance().uiInOut(true);
           TSingleton<ScreenEffectMgr>.getInstance().clearWall();
           this.setSubStep(2);
@@ -195,7 +195,7 @@ public class PvPResultFunction : ResultFunctionBase
         }
         break;
       case 15:
-        TSingleton<ResultMgr>.getInstance().recodeInfo.is_retry = true;
+        TSingleton<ResultMgr>.getInstance().temp_info.is_retry = true;
         TSingleton<PvPMgr>.getInstance().beforeRetryPlayBack = true;
         if (TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().isAnimEnd())
         {

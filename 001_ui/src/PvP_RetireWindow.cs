@@ -99,7 +99,7 @@ public class PvP_RetireWindow : INSMonoBehaviour
 			}
 			// Close is only called after the open animation has ended, so an open that is still
 			// animating is not cut short.
-			if (m_cmn_window.isOpenState() && m_windowOpenEnd)
+			if (m_cmn_window.IsOpened && m_windowOpenEnd)
 			{
 				m_cmn_window.Close();
 			}
@@ -117,14 +117,14 @@ public class PvP_RetireWindow : INSMonoBehaviour
 
 	private void openPvP()
 	{
-		string text = string.Format(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 21), TSingleton<PvPMgr>.getInstance().getMatchInfo().enemy_info.name);
+		string text = string.Format(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 21), TSingleton<PvPMgr>.getInstance().pvpStartData.enemy_info.name);
 		text += ((TSingleton<PvPMgr>.getInstance().battleType != PVP_BATTLE_TYPE.RANK) ? StrTable.getString(StrTable.MAIN_ID.PVP, 30, 2) : StrTable.getString(StrTable.MAIN_ID.PVP, 30, 22));
 		m_cmn_window.SetTitleText(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 20));
 		m_cmn_window.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 23));
 		// Saves the time scales now, so onPvPCloseEvent can put them back after onPvPOpenEvent
 		// freezes the game.
 		m_timescale_system = Time.timeScale;
-		m_timescale_game = TMonoBehaviourSingleton<App>.getInstance().getTimeScale();
+		m_timescale_game = TMonoBehaviourSingleton<App>.getInstance().timescale_game;
 		m_cmn_window.SetBodyText(text);
 		m_cmn_window.onLeftButtonFunc += new Action(onPvPLeftBtnEvent);
 		m_cmn_window.onRightButtonFunc += new Action(onPvPCloseEvent);
@@ -160,7 +160,7 @@ public class PvP_RetireWindow : INSMonoBehaviour
 	private void onPvPLeftBtnEvent()
 	{
 		Time.timeScale = 1f;
-		TMonoBehaviourSingleton<App>.getInstance().setTimeScale(1f);
+		TMonoBehaviourSingleton<App>.getInstance().timescale = 1f;
 		TSingleton<ScriptorMgr>.getInstance().pause(false);
 		TSingleton<BattleMgr>.getInstance().skipPvP();
 	}
@@ -169,14 +169,14 @@ public class PvP_RetireWindow : INSMonoBehaviour
 	{
 		// Refuses the close, flagging the back action as not closing, while the window is shut,
 		// still animating, or the script is not paused, unless close() forced it.
-		if (!m_cmn_window.isOpenState() || (m_cmn_window.GetComponent<Animation>().isPlaying && !m_pvp_close) || (!TSingleton<ScriptorMgr>.getInstance().isPause() && !m_pvp_close))
+		if (!m_cmn_window.IsOpened || (m_cmn_window.GetComponent<Animation>().isPlaying && !m_pvp_close) || (!TSingleton<ScriptorMgr>.getInstance().isPause() && !m_pvp_close))
 		{
 			m_cmn_window.NotifyBackCloseFlgChange(false);
 			return;
 		}
 		m_cmn_window.NotifyBackCloseFlgChange(true);
 		Time.timeScale = m_timescale_system;
-		TMonoBehaviourSingleton<App>.getInstance().setTimeScale(m_timescale_game);
+		TMonoBehaviourSingleton<App>.getInstance().timescale = m_timescale_game;
 		TSingleton<ScriptorMgr>.getInstance().pause(false);
 	}
 
@@ -184,7 +184,7 @@ public class PvP_RetireWindow : INSMonoBehaviour
 	{
 		// Freezes Unity time, but the game's own scale is set to 1.
 		Time.timeScale = 0f;
-		TMonoBehaviourSingleton<App>.getInstance().setTimeScale(1f);
+		TMonoBehaviourSingleton<App>.getInstance().timescale = 1f;
 		TSingleton<ScriptorMgr>.getInstance().pause(true);
 	}
 

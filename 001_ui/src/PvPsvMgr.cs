@@ -121,6 +121,19 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		get { return m_limit_time; }
 	}
 
+	// The opponent is a CPU (an NPC room).
+	public bool isCPU()
+	{
+		PvPRoomMemberInfo info = getEnemyRoomMemberInfo();
+		return (info != null && info.is_cpu != 0);
+	}
+
+	// It is the user side's turn, so this player may act.
+	public bool enable_turn
+	{
+		get { return TSingleton<BattleParamMgr>.ࠚ != null && TSingleton<BattleParamMgr>.ࠚ.turn_side == BATTLE_SIDE.USER; }
+	}
+
 	// 初期化
 	public void Initialize()
 	{
@@ -484,7 +497,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		if(!TSingleton<BattleMgr>.ࠚ.isBattle) return;
 		// A command is still pending, which means this is a resume. The server already tracks the
 		// resume count, so no loading-finish is sent.
-		if(TSingleton<BattleMgr>.ࠚ.ࡤ != BattleMgr.BATTLE_RESULT_CMD.NONE){
+		if(IsComeback()){
 			// 続きから再開の数え上げはサーバーが管理しているのでコールしない
 		} else {
 			// Synchronized request
@@ -523,7 +536,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 			Dbg.LogBattle("SendComeback: error! room_info null", true);
 			return false;
 		}
-		m_pvpsv_client.SendComeback(userInfo.userid, m_room_info.roomid, m_room_info.comeback_token, TSingleton<BattleMgr>.ࠚ.icf);
+		m_pvpsv_client.SendComeback(userInfo.userid, m_room_info.roomid, m_room_info.comeback_token, TSingleton<BattleMgr>.ࠚ.battle_result_push_index);
 		return true;
 	}
 
@@ -755,7 +768,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	// バトル開始受信
 	public void RecvApiGameStart(int value)
 	{
-		TSingleton<TeamBtMgr>.ࠚ.ࢌ = value;
+		TSingleton<TeamBtMgr>.ࠚ.m_game_direction = value;
 		m_is_gameend = false;
 	}
 

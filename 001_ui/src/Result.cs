@@ -159,8 +159,8 @@ public class Result : TSceneBaseBehaviourSingleton<Result>
 			TSingleton<ResultMgr>.Instance.release();
 		}
 
-		// The PvP data is kept while a challenge or rank-in result still needs it.
-		if(TSingleton<PvPMgr>.Instance != null && !PvPMgr.Instance.is_challenge_result && !PvPMgr.Instance.is_rankin_result)
+		// The PvP data is kept while a replay or a retry still needs it.
+		if(TSingleton<PvPMgr>.Instance != null && !PvPMgr.Instance.replay && !PvPMgr.Instance.beforeRetryPlayBack)
 		{
 			TSingleton<PvPMgr>.Instance.release();
 		}

@@ -174,7 +174,7 @@ public sealed class Reward
                     SkillCsvData skillCsvData = (data != null) ? TSingleton<SkillDataContainer>.Instance.getPlayerSkillCsvData(data.skill_id) : null;
                     if (skillCsvData != null && TSingleton<battle.BattlePluginMgr>.Instance != null)
                     {
-                        return TSingleton<battle.BattlePluginMgr>.Instance.GetSkillInfo2Explan((int)skillCsvData.skill_type, skillCsvData, 1);
+                        return TSingleton<battle.BattlePluginMgr>.Instance.GetSkillInfo2Explan(skillCsvData.explan, skillCsvData, 1);
                     }
                 }
                 break;

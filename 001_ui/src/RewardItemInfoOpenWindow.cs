@@ -22,7 +22,7 @@ public class RewardItemInfoOpenWindow : INSMonoBehaviour
 
     public void OpenInfoAsync()
     {
-        proto.RewardInfo rewardInfo = rewardIcons.reward;
+        proto.RewardInfo rewardInfo = rewardIcons.rewardInfo;
         OnOpenInfoWindow(rewardInfo);
     }
 

@@ -45,11 +45,11 @@ public class RewardMgr : TSingleton<RewardMgr>
         reward_list.AddRange( m_rewardinfo_list );
         if( (ServiceLocator<ExploreMgr>.instanceNoCreate != null) )
         {
-            reward_list.AddRange( ServiceLocator<ExploreMgr>.Instance.battle_win_result.reward_list );
+            reward_list.AddRange( ServiceLocator<ExploreMgr>.Instance.ExecData.reward_list );
         }
 
         if( TSingleton<battle.BattleMgr>.Instance != null &&
-            TSingleton<battle.BattleMgr>.Instance.isLoaded() )
+            TSingleton<battle.BattleMgr>.Instance.isBattle )
         {
             // Drops are read only while a loaded battle exists, so results outside battle leave
             // them out.

@@ -46,8 +46,8 @@ public class RookieInfoWindow : ui.cmn.CmnWindowBase
     //----------------------------------------------------    
     protected void Update()
     {
-        // Nothing is refreshed until ShouldUpdate allows it.
-        if (ShouldUpdate == false)
+        // Nothing is refreshed while the window is closed.
+        if (IsOpened == false)
         {
             return;
         }
@@ -68,7 +68,7 @@ public class RookieInfoWindow : ui.cmn.CmnWindowBase
     // 表示を更新.
     private void updateDisp()
     {
-        proto.RookieBonusInfo info = TSingleton<GameMgr>.Instance.rookieBonusInfo;
+        proto.RookieBonusInfo info = TSingleton<GameMgr>.Instance.RookieInfo;
 
         m_quest_count_label.text = StrTable.format(StrTable.MAIN_ID.HOME, 30, 102, new object[] { info.multi_clear_num });
 
@@ -89,7 +89,7 @@ public class RookieInfoWindow : ui.cmn.CmnWindowBase
     // 残り時間表示を更新.
     private void updateDispTimeLeft()
     {
-        proto.RookieBonusInfo info = TSingleton<GameMgr>.Instance.rookieBonusInfo;
+        proto.RookieBonusInfo info = TSingleton<GameMgr>.Instance.RookieInfo;
 
         string end_data = string.Empty;
         m_is_timeout = TSingleton<SVTime>.Instance.GetTimeLeft(info.end_time, ref m_update_time, ref end_data);

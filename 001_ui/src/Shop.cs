@@ -125,13 +125,13 @@ public class Shop : SceneBaseBehaviour
 
 	void initialize()
 	{
-		m_side_btn.Parent = this;
-		m_home_btn.Parent = this;
+		m_side_btn.shop = this;
+		m_home_btn.instance = this;
 		onUserInfoCoinReceiveCallback(TSingleton<GameMgr>.Instance.userInfo);
 
 		//ダミーを入れておかないと動くとき初期化するので
 		//先に空のリストを入れておく
-		m_item_list.m_picker.setItemCount(0);
+		m_item_list.list.setItemCount(0);
 
 		//アイテム個数変更確認ウィンドウ読み込み
 		if (m_set_detail_window == null)
@@ -174,7 +174,7 @@ public class Shop : SceneBaseBehaviour
 		// 商品一覧取得、表示
 		ShopMgr shopMgr = ServiceLocator<ShopMgr>.Instance;
 		//前回の開いていた表示タブ表示
-		shopMgr.CurrentTabType = (ITEM_SHOP_TAB_TYPE)TSingleton<scene.SimpleSceneMgr>.Instance.openingTabIndex;
+		shopMgr.CurrentTabType = (ITEM_SHOP_TAB_TYPE)TSingleton<scene.SimpleSceneMgr>.Instance.nowPageData;
 		// The last opened tab index is restored; the tab value and the toggle index are assumed to
 		// share the same numbering. The false argument presumably avoids firing onTabChange while
 		// restoring.
@@ -196,12 +196,12 @@ public class Shop : SceneBaseBehaviour
 			// An empty tab shows a message from the shop string table and also sets the picker to
 			// zero, so no old rows remain.
 			m_empty_lbl.text = StrTable.format(StrTable.MAIN_ID.SHOP, 0, 10);
-			m_item_list.m_picker.setItemCount(0);
+			m_item_list.list.setItemCount(0);
 		}
 		else
 		{
 			m_empty_obj.SetActive(false);
-			m_item_list.m_picker.setItemCount(cnt);
+			m_item_list.list.setItemCount(cnt);
 			m_lineup_list.updateItems();
 		}
 	}

@@ -50,10 +50,10 @@ public class ShopCrystalListItem : DynamicPickerItem
 		// stays empty.
 		if(store_mgr == null) return false;
 
-		if(store_mgr.itemDataList.Count <= indexToEntryNum)  return false;
-		if(store_mgr.itemDataList[indexToEntryNum] == null) return false;
+		if(store_mgr.item_list.Count <= index)  return false;
+		if(store_mgr.item_list[index] == null) return false;
 
-		StoreMgr.ItemData item_data = store_mgr.itemDataList[indexToEntryNum];
+		StoreMgr.ItemData item_data = store_mgr.item_list[index];
 
 		// 名前
 		SetName( item_data.title );
@@ -116,13 +116,13 @@ public class ShopCrystalListItem : DynamicPickerItem
 		ShopMgr shop_mgr = ServiceLocator<ShopMgr>.instanceNoCreate;
 		if(shop_mgr != null)
 		{
-			shop_mgr.PurchaseCrystal( indexToEntryNum );
+			shop_mgr.PurchaseCrystal( index );
 		}
 	}
 
 	private void onMonthryPurchase()
 	{
 		// The button is enabled according to the store's monthly purchase state for this entry.
-		this.SetBtn( ServiceLocator<StoreMgr>.Instance.IsMonthryPurchaseItem(indexToEntryNum) );
+		this.SetBtn( ServiceLocator<StoreMgr>.Instance.IsMonthryPurchaseItem(index) );
 	}
 }

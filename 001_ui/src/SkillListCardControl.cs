@@ -106,11 +106,11 @@ public class SkillListCardControl : INSMonoBehaviour
             }
 
             //CardDetailクリア時にスクロール位置更新
-            TSceneBaseBehaviourSingleton<CardDetail>.Instance.ReturnCallback = () =>
+            TSceneBaseBehaviourSingleton<CardDetail>.Instance.OnSwitchCallback = () =>
             {
                 m_list.updateItems();
             };
-            TSceneBaseBehaviourSingleton<CardDetail>.Instance.setParam(icon.Info, false, TSceneBaseBehaviourSingleton<DeckSl>.Instance.Arthur_type, TSceneBaseBehaviourSingleton<DeckSl>.Instance.Job_type);
+            TSceneBaseBehaviourSingleton<CardDetail>.Instance.setParam(icon.Info, false, TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectedJobType);
             TSceneBaseBehaviourSingleton<CardDetail>.Instance.openWindow(CardDetail.DecisionButtonType.None, true, 0, CardDetail.BackButtonType.Return);
             // The press state is cleared so the details window opens only once per hold.
             releaseCard();

@@ -40,7 +40,7 @@ public class StageSlInfo : UI_InOutObject
         bool show = gameObject.activeSelf;
         gameObject.SetActive(true);
         
-        m_info_label.text = StageMgr.Instance.quest_info_text;
+        m_info_label.text = StageMgr.Instance.product_time;
 
         gameObject.SetActive(show);
     }

@@ -323,6 +323,27 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		set;
 	}
 
+	// Battle server room id from the last successful create/enter request.
+	public long m_btsv_room_id
+	{
+		get;
+		set;
+	}
+
+	// Direction value given by the server at game start.
+	public int m_game_direction
+	{
+		get;
+		set;
+	}
+
+	// Pass tickets held; with one a rookie continue is always possible.
+	public int pass
+	{
+		get;
+		set;
+	}
+
 	public bool mbsvConnecting
 	{
 		get;

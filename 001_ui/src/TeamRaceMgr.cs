@@ -47,6 +47,12 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 		}
 	}
 
+	// The battle server connect request is still waiting for its answer.
+	public bool m_is_api_game_start_wait
+	{
+		get { return (m_is_busy & (int)TRANSMISSION.BTL_SV_CONNECT) != 0; }
+	}
+
 	// スケジュール再取得の失敗回数 (画面をまたいで保持する)
 	public int m_retry_count { get; set; }
 

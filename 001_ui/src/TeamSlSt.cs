@@ -185,8 +185,8 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		}
 		else
 		{
-			// KEY and SCHEDULE are overlay types. Falling back uses internal_boss_type, and when
-			// that is itself KEY or SCHEDULE, is_editable_boss_group_time chooses NORMAL over
+			// KEY and SCHEDULE are overlay types. Falling back uses mbossTypePrev, and when
+			// that is itself KEY or SCHEDULE, mbossTypeConfigComp chooses NORMAL over
 			// SPECIAL.
 			switch (TSingleton<TeamBtMgr>.instance.mbossType)
 			{
@@ -227,7 +227,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	/// <summary>
 	/// Swaps between NORMAL and SPECIAL. EVENT goes to SPECIAL. From KEY or SCHEDULE the swap is
-	/// based on internal_boss_type.
+	/// based on mbossTypePrev.
 	/// </summary>
 	public void ChangeType()
 	{
@@ -334,10 +334,10 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		TeamBtMgr instance2 = TSingleton<TeamBtMgr>.instance;
 		if (instance2.mbossList == null || instance2.mbossList.Count <= 0)
 			return;
-		// Reads the row at search_group_index, not the current selection; an index past the end of
-		// the chain throws here, while an empty or null chain has already returned.
+		// Reads the row at mbossGrpSelect; an index past the end of
+		// the list throws here, while an empty or null list has already returned.
 		int num = instance2.mbossList[instance2.mbossGrpSelect].IsPush ? 1 : 0;
-		// Either a non-zero is_disp_dialog on the group or a non-zero enable_flag sends the
+		// Either IsPush on the group or a non-zero enable_flag sends the
 		// schedule update at once. Only when both are zero does the player first see the window
 		// that asks to turn notifications on.
 		if (num != 0 || instance1.PushOptionInfo.enable_flag != 0)

@@ -58,7 +58,7 @@ public class TeamSlStBackground
         }
         else
         {
-            // A SCHEDULE boss with no event areas shows neither background.
+            // A SCHEDULE list with no entries shows neither background.
             if (TSingleton<TeamBtMgr>.instance.mbossType == TeamBtMgr.BOSS_TYPE.SCHEDULE 
                 && (TSingleton<TeamBtMgr>.instance.mbossList == null 
                 || TSingleton<TeamBtMgr>.instance.mbossList.Count <= 0))

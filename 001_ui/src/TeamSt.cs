@@ -257,7 +257,7 @@ public class TeamStMake : TeamSt<TeamStMake>
             case PAGE.SlSt:
                 // DeckSl can still be in its confirm step while m_page already reads SlSt, so that
                 // case goes back out of the deck view first.
-                if (TSceneBaseBehaviourSingleton<DeckSl>.getInstance().is_page_confirm)
+                if (TSceneBaseBehaviourSingleton<DeckSl>.getInstance().IsOpen)
                 {
                     OnDeckBack();
                 }
@@ -324,11 +324,12 @@ public class TeamStMake : TeamSt<TeamStMake>
         {
             select_floor_id = TSingleton<SimpleSceneMgr>.getInstance().nowPageID;
         }
-        // A nonzero stage from GameMgr takes priority over the stored scene stage, even during the
+        // A nonzero how-to-get id from GameMgr takes priority over the stored scene stage, even during the
         // tutorial.
-        if (TSingleton<GameMgr>.getInstance().select_btstg_id != 0)
+        if (TSingleton<GameMgr>.getInstance().how_to_get_content_id != 0)
         {
-            select_floor_id = TSingleton<GameMgr>.getInstance().select_btstg_id;
+            select_floor_id = TSingleton<GameMgr>.getInstance().how_to_get_content_id;
+            TSingleton<GameMgr>.getInstance().how_to_get_content_id = 0;
         }
         long unLimitID = TSingleton<SimpleSceneMgr>.getInstance().nowPageData;
         TSceneBaseBehaviourSingleton<TeamSlSt>.getInstance().InitializePage(select_floor_id, unLimitID);

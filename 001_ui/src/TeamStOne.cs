@@ -133,10 +133,11 @@ public class TeamStOne : TeamSt<TeamStOne>
 		{
 			num = TSingleton<scene.SimpleSceneMgr>.I.nowPageID;
 		}
-		// A nonzero tutorial stage value overrides the limit type chosen above.
-		if (TSingleton<GameMgr>.I.tutotial_stage_no_talent != 0)
+		// A nonzero how-to-get team battle id overrides the value chosen above, and is used once.
+		if (TSingleton<GameMgr>.I.how_to_get_content_id != 0)
 		{
-			num = TSingleton<GameMgr>.I.tutotial_stage_no_talent;
+			num = TSingleton<GameMgr>.I.how_to_get_content_id;
+			TSingleton<GameMgr>.I.how_to_get_content_id = 0;
 		}
 		long num2 = TSingleton<scene.SimpleSceneMgr>.I.nowPageData;
 		TSceneBaseBehaviourSingleton<TeamSlSt>.I.InitializePage(num, num2);

@@ -164,7 +164,7 @@ public class TestBattle
 				sd.skill_base.type = SKILL_TYPE.NORMAL;
 				sd.skill_base.kind = SKILL_KIND.ATTACK;
 				sd.skill_base.attr = ATTR.FIRE;
-				sd.skill_base.priority = 1;
+				sd.skill_base.priority_pve = 1;
 				sd.skill_base.target = target;
 				// Sets bits 0 to 5, mask 63.
 				sd.skill_base.extend0.role0.target_rule.attr_bit = 1 << 0 | 1 << 1 | 1 << 2 | 1 << 3 | 1 << 4 | 1 << 5;
@@ -186,7 +186,7 @@ public class TestBattle
 				sd.skill_base.attr = ATTR.FIRE;
 				sd.skill_base.job_type = JOB_TYPE.NULL;
 				sd.skill_base.physics_type = SKILL_PHYSICS_TYPE.PHYSICS;
-				sd.skill_base.priority = 71;
+				sd.skill_base.priority_pve = 71;
 
 				sd.skill_base.hate_rate = 0;
 				sd.skill_base.target = target;

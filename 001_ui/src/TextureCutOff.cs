@@ -26,11 +26,11 @@ public class TextureCutOff : MonoBehaviour
     {
         // Returns the material and texture through UITexture's own members, so this component
         // keeps no copy.
-        get { return UiTexture.jfd; }
+        get { return UiTexture.material; }
     }
     public Texture MainTexture
     {
-        get { return UiTexture.jfe; }
+        get { return UiTexture.mainTexture; }
     }
     public Texture Mask
     {
@@ -57,7 +57,7 @@ public class TextureCutOff : MonoBehaviour
 
         // Clearing before assigning makes UITexture see a change even when the same material
         // object is set again.
-        UiTexture.jfd = null;
-        UiTexture.jfd = _material;
+        UiTexture.material = null;
+        UiTexture.material = _material;
     }
 }

@@ -18,6 +18,15 @@ public class TextureMgr
 	static readonly string IMAGE_ASSETS_PATH = "05_Image_Assets/";
 
 	/// <summary>
+	/// Pose numbers of a character picture (the fourth part of its name, see _getCharIconName);
+	/// 0 is the plain pose.
+	/// </summary>
+	public static class TEXTURE_TYPE
+	{
+		public const int HENSHIN01 = 1;	// 変身ポーズ1
+	}
+
+	/// <summary>
 	/// カードIcon名
 	/// </summary>
 	public static string getCardIconName(int cardId, int charaId, bool is_max_image = false)
@@ -115,9 +124,9 @@ public class TextureMgr
 	/// </summary>
 	public static string getCardRarityIconName(RARITY rarity, RARITYPLUS rarity_plus, int charaId, bool is_max = false)
 	{
-		// Only rarity_plus picks the icon: NORMAL gives 08 and anything else gives 09. The rarity
+		// Only rarity_plus picks the icon: NONE gives 08 and anything else gives 09. The rarity
 		// and is_max arguments do not change the name.
-		if(rarity_plus == RARITYPLUS.NORMAL)
+		if(rarity_plus == RARITYPLUS.NONE)
 		{
 			return string.Format("Card{0:d2}_Rarity_{1:d2}", charaId, 8);
 		}
@@ -225,6 +234,14 @@ public class TextureMgr
 	}
 
 	/// <summary>
+	/// アーサーランク画像名
+	/// </summary>
+	public static string getArthurRankIconName(int rank, int charaId)
+	{
+		return string.Format("Card{0:d2}_ArthurRank_{1:d2}", charaId, rank);
+	}
+
+	/// <summary>
 	/// バディのIcon名
 	/// </summary>
 	public static string getBuddyIconName(int buddyId, int charaId)
@@ -252,7 +269,7 @@ public class TextureMgr
 	public static string getBurstSkillIconName(BURST_SKILL_GENRE genre)
 	{
 		// _NONE has no icon, so an empty string is returned rather than a path.
-		if(genre == BURST_SKILL_GENRE._NONE) { return string.Empty; }
+		if(genre == BURST_SKILL_GENRE.NONE) { return string.Empty; }
 		return _getBurstSkillIconName(genre);
 	}
 

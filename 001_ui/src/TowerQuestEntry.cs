@@ -81,7 +81,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 	// パートナーレンタルで来た
 	private void OnPartnerRentalDeckOK()
 	{
-		if( DeckSl.Inst.isDecision() ){		// 確定したときのみリストへ情報書き戻し
+		if( DeckSl.Inst.IsMyDeckView ){		// 確定したときのみリストへ情報書き戻し
 			TeamSlPl.Inst.onMyDeckMembersDecision( DeckSl.Inst.SelectedArthurType, DeckSl.Inst.SelectedDeckIndex );
 		}
 		OpenPage(TowerQuestStatus.SelectPartner);

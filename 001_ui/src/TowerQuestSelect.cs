@@ -108,6 +108,15 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
     public bool IsEnterWindow { get; protected set; }
 
     public bool IsAlwaysPlayStartEffect { get; set; }
+
+    /// <summary>
+    /// True while the quest page is closed (IsEnd is false), so it cannot be seen and has to be
+    /// opened again even when it is already the current page.
+    /// </summary>
+    public bool isOpenEquipCannotView()
+    {
+        return !IsEnd;
+    }
     private bool isAllClear;
 
     protected override void OnDestroy()

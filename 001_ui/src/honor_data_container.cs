@@ -40,7 +40,7 @@ public class HonorDataContainer : DataContainerBase<HonorDataContainer, int, Hon
 	/// <summary>
 	/// Per-slot cache filled lazily by getHonorDataListFromType. Nothing in this class resets it.
 	/// </summary>
-	private	List<HonorData>[]	m_honor_data_type_lists = new List<HonorData>[(int)HONOR_SLOT_TYPE.MAX];
+	private	List<HonorData>[]	m_honor_data_type_lists = new List<HonorData>[(int)HONOR_SLOT_TYPE.sizeof_HONOR_SLOT_TYPE];
 
 	//======================================================================
 	// Constants
@@ -52,7 +52,7 @@ public class HonorDataContainer : DataContainerBase<HonorDataContainer, int, Hon
 	//======================================================================
 	public override bool initialize(Action<bool> onInitialize = null)
 	{
-		ifp = true;
+		m_need_download = true;
 		return base.initialize(onInitialize);
 	}
 
@@ -112,7 +112,7 @@ public class HonorDataContainer : DataContainerBase<HonorDataContainer, int, Hon
 
 		// Builds a new array on every call and does not touch the cached m_honor_data_type_lists.
 		// A title with several bits set goes into several lists.
-		List<HonorData>[] honor_data_type_lists  = new List<HonorData>[(int)HONOR_SLOT_TYPE.MAX];
+		List<HonorData>[] honor_data_type_lists  = new List<HonorData>[(int)HONOR_SLOT_TYPE.sizeof_HONOR_SLOT_TYPE];
 		// リストスロットの初期化
 		for (int slot = 0; slot < honor_data_type_lists.Length; slot++)
 		{
@@ -128,31 +128,31 @@ public class HonorDataContainer : DataContainerBase<HonorDataContainer, int, Hon
 			// スロット種類によるデータの振り分け
 			//======================================================================
 			// 装着スロット種類フラグ先頭フラグが1なら表
-			if ((honor_data.slot_flag & (1 << ((int)HONOR_SLOT_TYPE.OMOTE)))>0)
+			if ((honor_data.slot_flag & (1 << ((int)HONOR_SLOT_TYPE.A)))>0)
 			{
 				// スロットリストに加える
-				honor_data_type_lists[(int)HONOR_SLOT_TYPE.OMOTE].Add(honor_data);
+				honor_data_type_lists[(int)HONOR_SLOT_TYPE.A].Add(honor_data);
 			}
 
 			// 装着スロット種類フラグ２番目フラグが1なら裏
-			if ((honor_data.slot_flag & (1 << ((int)HONOR_SLOT_TYPE.URA))) > 0)
+			if ((honor_data.slot_flag & (1 << ((int)HONOR_SLOT_TYPE.B))) > 0)
 			{
 				// スロットリストに加える
-				honor_data_type_lists[(int)HONOR_SLOT_TYPE.URA].Add(honor_data);
+				honor_data_type_lists[(int)HONOR_SLOT_TYPE.B].Add(honor_data);
 			}
 
 			// 装着スロット種類フラグ3番目フラグが1なら武器
-			if ((honor_data.slot_flag & (1 << ((int)HONOR_SLOT_TYPE.WEAPON))) > 0)
+			if ((honor_data.slot_flag & (1 << ((int)HONOR_SLOT_TYPE.C))) > 0)
 			{
 				// スロットリストに加える
-				honor_data_type_lists[(int)HONOR_SLOT_TYPE.WEAPON].Add(honor_data);
+				honor_data_type_lists[(int)HONOR_SLOT_TYPE.C].Add(honor_data);
 			}
 
 			// 装着スロット種類フラグ4番目フラグが1ならアイコン
-			if ((honor_data.slot_flag & (1 << ((int)HONOR_SLOT_TYPE.ICON))) > 0)
+			if ((honor_data.slot_flag & (1 << ((int)HONOR_SLOT_TYPE.S))) > 0)
 			{
 				// スロットリストに加える
-				honor_data_type_lists[(int)HONOR_SLOT_TYPE.ICON].Add(honor_data);
+				honor_data_type_lists[(int)HONOR_SLOT_TYPE.S].Add(honor_data);
 			}
 		
 		}
@@ -282,8 +282,8 @@ public class HonorDataContainer : DataContainerBase<HonorDataContainer, int, Hon
 				data.name    = csv.popString();
 
 				// Reads one column per slot type, in enum order. Any positive value sets the bit
-				// for that slot, so the file needs exactly HONOR_SLOT_TYPE.MAX flag columns here.
-				for (int index = 0; index < (int)HONOR_SLOT_TYPE.MAX; index++)
+				// for that slot, so the file needs exactly HONOR_SLOT_TYPE.sizeof_HONOR_SLOT_TYPE flag columns here.
+				for (int index = 0; index < (int)HONOR_SLOT_TYPE.sizeof_HONOR_SLOT_TYPE; index++)
 				{
 					int trans_flag = csv.popInt();
 					if (trans_flag > 0)

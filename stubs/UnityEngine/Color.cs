@@ -1,4 +1,4 @@
-// Stand-in for the engine's colour value types (UnityEngine.Color, UnityEngine.Color32).
+// Stand-in for the engine's colour value types (UnityEngine.Color, UnityEngine.Color32) and html colour parsing (ColorUtility).
 using System;
 using System.Globalization;
 
@@ -106,5 +106,22 @@ namespace UnityEngine
 			return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
 		}
 		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
+	}
+
+	public static class ColorUtility
+	{
+		// Reads "#RRGGBB" or "#RRGGBBAA"; on failure color is left white and false is returned.
+		public static bool TryParseHtmlString(string htmlString, out Color color)
+		{
+			color = Color.white;
+			if (htmlString == null || htmlString.Length < 1 || htmlString[0] != '#') return false;
+			string hex = htmlString.Substring(1);
+			if (hex.Length != 6 && hex.Length != 8) return false;
+			uint v;
+			if (!uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out v)) return false;
+			if (hex.Length == 6) v = (v << 8) | 0xFFu;
+			color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
+			return true;
+		}
 	}
 }

@@ -89,7 +89,7 @@ namespace Detail {
 							UI_InOut.ANIMATION.In : UI_InOut.ANIMATION.Out;
 
 					// 現在のアニメーション状態を取得して、同じだったら飛ばす
-					if( inout.state == state ) { continue; }
+					if( inout.animation_state == state ) { continue; }
 
 					// アニメーション状態をセット
 					inout.ChangeInOut(state);

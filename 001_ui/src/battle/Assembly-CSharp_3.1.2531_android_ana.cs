@@ -502,8 +502,30 @@ namespace battle
 			_createBattleObject(end_callback);
 		}
 
+		private int m_comeback_battle_idx = -1;
+
+		private int m_comeback_progress = -1;
+
+		public int ComebackBattleIdx
+		{
+			get
+			{
+				return m_comeback_battle_idx;
+			}
+		}
+
+		public int ComebackProgress
+		{
+			get
+			{
+				return m_comeback_progress;
+			}
+		}
+
 		public void comeback(int battle_idx, int progress_count, global::System.Action end_callback)
 		{
+			m_comeback_battle_idx = battle_idx;
+			m_comeback_progress = progress_count;
 			_comeback(battle_idx, progress_count, end_callback);
 		}
 
@@ -516,9 +538,9 @@ namespace battle
 				TSingleton<BattlePluginMgr>._instance?.ContinueSet(is_enable: false);
 				return;
 			}
-			if (team_bt.teamDataBtStart != null && team_bt.teamDataBtStart.is_continue != 0)
+			if (team_bt.mbossInfo != null && team_bt.mbossInfo.is_continue != 0)
 			{
-				bool is_first = team_bt.is_first;
+				bool is_first = team_bt.mbsvFreeContinuable;
 				m_continue_mode = CONTINUE_MODE.COIN;
 				if (is_first)
 				{
@@ -941,9 +963,9 @@ namespace battle
 				}
 				else
 				{
-					if (model.mapEffect != null)
+					if (model.AnimRateControl != null)
 					{
-						model.mapEffect.ChangeRate();
+						model.AnimRateControl.ChangeRate(BattleDefs.getBattleGameSpeed(), 0f, null);
 					}
 					GameObject gameObject = GameObject.FindGameObjectWithTag("MainCamera");
 					if ((UnityEngine.Object)gameObject != (UnityEngine.Object)null)
@@ -963,7 +985,7 @@ namespace battle
 						int num = memberData.arthur.user_data.costume_id;
 						if (memberData.arthur.isBurst() && memberData.arthur.isBurstChangeModel())
 						{
-							num = memberData.arthur.buddymodel_csvdata.costume_id;
+							num = memberData.arthur.buddymodel_csvdata.id;
 						}
 						ui.battle.ArthurPanelBase arthurPanel = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.getArthurPanel(btype);
 						if ((UnityEngine.Object)arthurPanel != (UnityEngine.Object)null)
@@ -997,7 +1019,7 @@ namespace battle
 					// when it reaches zero. With 4 players and one enemy it starts at 5 and ends
 					// at 6 before any callback can finish.
 					int load_model_count = Const.BATTLE5_USER_MAX + 1;
-					fieldSetter.SettingCamera();
+					fieldSetter.SettingCamera(BattleCameraManage.CAMERA_TYPE.All);
 					fieldSetter.SettingMap(getMapID(), delegate
 					{
 						if (--load_model_count <= 0)
@@ -1043,7 +1065,7 @@ namespace battle
 						}
 						if (memberData2.arthur.isBurst() && memberData2.arthur.isBurstChangeModel())
 						{
-							costume_id = memberData2.arthur.buddymodel_csvdata.costume_id;
+							costume_id = memberData2.arthur.buddymodel_csvdata.id;
 						}
 						fieldSetter.SettingPlayer(0, memberType, memberData2.arthur.user_data.arthur_type, costume_id, array, false, delegate
 						{

@@ -427,6 +427,20 @@ public class BattleActionMgr : TSingleton<BattleActionMgr>
 		set { m_is_call_omit = value; }
 		get { return m_is_call_omit; }
 	}
+	public bool bOmit {
+		get { return m_is_call_omit; }
+	}
+	// Number of OmitAction calls in the current play list; the omit end events act once it
+	// passes omit_skill_req_max.
+	int									m_omit_no;
+	public int OmitNo {
+		get { return m_omit_no; }
+	}
+	int									m_omit_skill_req_max = 0;
+	public int omit_skill_req_max {
+		set { m_omit_skill_req_max = value; }
+		get { return m_omit_skill_req_max; }
+	}
 	//--------------------------------------------------------------------------
 	/// <summary>
 	/// True once a step was skipped during the current play list, so later skippable steps end at
@@ -636,6 +650,7 @@ public class BattleActionMgr : TSingleton<BattleActionMgr>
 	public void OmitAction()
 	{
 		m_is_call_omit = true;
+		++m_omit_no;
 		if(m_actions != null && this.IsAction() == true && m_actions[(int)m_action_type] != null) {
 			m_actions[(int)m_action_type].Omit();
 		}
@@ -1199,6 +1214,7 @@ public class BattleActionMgr : TSingleton<BattleActionMgr>
 		}
 		m_played_playlist = false;
 		m_is_call_omit = false;
+		m_omit_no = 0;
 		m_event_skip_mode = false;
 		HideSkipUI();
 	}

@@ -456,13 +456,13 @@ namespace battle
 			}
 
 			// A stage_func of null is treated as not a raid instead of throwing.
-			if (mgr.stage_func == null)
+			if (mgr.mbossGrpInfo == null)
 			{
 				return false;
 			}
 
 			// Both the SCORE and MAIN_SCORE stage types count as raid battles.
-			switch ((STAGE_TYPE)mgr.stage_func.stage_type)
+			switch ((STAGE_TYPE)mgr.mbossGrpInfo.stage_type)
 			{
 				case STAGE_TYPE.SCORE:
 				case STAGE_TYPE.MAIN_SCORE:

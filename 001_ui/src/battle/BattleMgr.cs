@@ -251,6 +251,140 @@ namespace battle
 			set{ m_is_movie_skip = value; }
 		}
 
+		// Flags that the direction and the plugin set during a fight.
+		private bool m_is_resurrect_timing = false;
+		private bool m_setup_player = false;
+		private bool m_is_force_chg_model = false;
+		private bool m_is_debug_guest_on = false;
+		private bool m_is_story_deck_shuffle_off = false;
+		private bool m_is_skip_story_sv_idx = false;
+		private int m_area_id_default = 0;
+		private int m_battle_kill_cnt = 0;
+
+		public bool isResurrectTiming{ get{ return m_is_resurrect_timing; } set{ m_is_resurrect_timing = value; } }
+		public bool setupPlayer{ get{ return m_setup_player; } set{ m_setup_player = value; } }
+		public bool isForceChgModel{ get{ return m_is_force_chg_model; } set{ m_is_force_chg_model = value; } }
+		public bool isDebugGuestOn{ get{ return m_is_debug_guest_on; } set{ m_is_debug_guest_on = value; } }
+		public bool is_story_deck_shuffle_off{ get{ return m_is_story_deck_shuffle_off; } set{ m_is_story_deck_shuffle_off = value; } }
+		public int area_id_default{ get{ return m_area_id_default; } set{ m_area_id_default = value; } }
+		public int battle_kill_cnt{ get{ return m_battle_kill_cnt; } set{ m_battle_kill_cnt = value; } }
+
+		public bool isSkipStorySvIdx(){
+			return m_is_skip_story_sv_idx;
+		}
+
+		/// <summary>
+		/// Arena battles are the PvP modes.
+		/// </summary>
+		public bool is_arena{
+			get{ return battleMode == BATTLE5_MODE.PVP || battleMode == BATTLE5_MODE.PVP_ONLINE; }
+		}
+
+		/// <summary>
+		/// The fight is set up and running, so the server may be waited on and results played.
+		/// </summary>
+		public bool m_is_ready_wait{ get{ return isBattle; } }
+		public bool m_is_sequence_finish_battle{ get{ return isBattle; } }
+		public bool isRun(){
+			return isBattle;
+		}
+
+		/// <summary>
+		/// The fight the results are pushed for (the current battle index).
+		/// </summary>
+		public int battle_result_push_index{ get{ return waveNo; } }
+
+		/// <summary>
+		/// The battle is decided once the end type leaves STAY.
+		/// </summary>
+		public bool battle_done{
+			get{
+				if( TSingleton< BattleParamMgr >.instance == null ){
+					return false;
+				}
+				return TSingleton< BattleParamMgr >.instance.battle_end_type != BATTLE_END_TYPE.STAY;
+			}
+		}
+
+		/// <summary>
+		/// Fights won so far and the fights needed to win the game.
+		/// </summary>
+		public int now_member_win_num{
+			get{
+				if( battleFunction == null ){
+					return 0;
+				}
+				return battleFunction.BattleCount;
+			}
+		}
+		public int max_member_win_num{
+			get{
+				if( battleFunction == null ){
+					return 0;
+				}
+				return battleFunction.BattleMax;
+			}
+		}
+
+		public int comebackBattleIdx{
+			get{
+				if( battleFunction == null ){
+					return -1;
+				}
+				return battleFunction.ComebackBattleIdx;
+			}
+		}
+		public int comebackBattleProgress{
+			get{
+				if( battleFunction == null ){
+					return -1;
+				}
+				return battleFunction.ComebackProgress;
+			}
+		}
+
+		/// <summary>
+		/// Burst can be used when a user member has a buddy set.
+		/// </summary>
+		public bool isBurstEnable{
+			get{
+				if( TSingleton< BattleParamMgr >.instance == null ){
+					return false;
+				}
+				for( int i = 0; i < Const.BATTLE5_USER_MAX; i++ ){
+					MemberData member = TSingleton< BattleParamMgr >.instance.getMemberData( BattleDefs.cnvIndex2UserMemberType( i ) );
+					if( member != null && member.arthur != null && member.arthur.isSetBuddy() ){
+						return true;
+					}
+				}
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// A PvP fight in which at least half of the user members are dead.
+		/// </summary>
+		public bool isHalfDeadPvP{
+			get{
+				if( !is_arena || TSingleton< BattleParamMgr >.instance == null ){
+					return false;
+				}
+				int member_num = 0;
+				int dead_num = 0;
+				for( int i = 0; i < Const.BATTLE5_USER_MAX; i++ ){
+					MemberData member = TSingleton< BattleParamMgr >.instance.getMemberData( BattleDefs.cnvIndex2UserMemberType( i ) );
+					if( member == null ){
+						continue;
+					}
+					member_num++;
+					if( member.isDead() ){
+						dead_num++;
+					}
+				}
+				return member_num > 0 && dead_num * 2 >= member_num;
+			}
+		}
+
 		/// <summary>
 		/// 初期化.
 		/// </summary>

@@ -104,6 +104,107 @@ namespace battle{
 			set { m_battle_end_type = value; }
 		}
 
+		public
+		BATTLE5_MODE battle_mode
+		{
+			get { return m_battle_mode; }
+		}
+
+		// The first turn has passed: set at the end of a turn, cleared again for a comeback.
+		private bool m_game_start;
+		public
+		bool gameStart
+		{
+			get { return m_game_start; }
+			set { m_game_start = value; }
+		}
+
+		// Set while the direction sets the battle up, cleared when the first turn phase begins.
+		private bool m_battle_init;
+		public
+		bool battle_init
+		{
+			get { return m_battle_init; }
+			set { m_battle_init = value; }
+		}
+
+		// Cost is taken from a turn group only when steps are in use.
+		private bool m_enabled_use_step = true;
+		public
+		bool enabled_use_step
+		{
+			get { return m_enabled_use_step; }
+			set { m_enabled_use_step = value; }
+		}
+
+		// BP charge is skipped while it is forbidden.
+		private bool m_is_bp_forbidden;
+		public
+		bool is_bp_forbidden
+		{
+			get { return m_is_bp_forbidden; }
+			set { m_is_bp_forbidden = value; }
+		}
+
+		private BATTLE5_VER m_ver = BATTLE5_VER.NONE;
+		public
+		BATTLE5_VER ver
+		{
+			get { return m_ver; }
+			set { m_ver = value; }
+		}
+
+		/// <summary>
+		/// The turn handed to the event lookup (events are keyed by turn).
+		/// </summary>
+		public
+		int battle_result_param
+		{
+			get { return m_turn; }
+		}
+
+		public
+		int directParam
+		{
+			get { return m_turn; }
+		}
+
+		/// <summary>
+		/// The battle is decided, so the direction ends it at once.
+		/// </summary>
+		public
+		bool force_battle_end
+		{
+			get { return m_battle_end_type != BATTLE_END_TYPE.STAY; }
+		}
+
+		public
+		bool one_more
+		{
+			get { return m_battle_end_type != BATTLE_END_TYPE.STAY; }
+		}
+
+		public
+		bool is_retire
+		{
+			get { return m_battle_end_type == BATTLE_END_TYPE.ESCAPE; }
+		}
+
+		/// <summary>
+		/// The direction is in a chalice sphere execution phase.
+		/// </summary>
+		public
+		bool isChaliceSphrExecuting
+		{
+			get
+			{
+				if( TSingleton<BattleDirectionMgr>.instance == null || TSingleton<BattleDirectionMgr>.instance.direction == null ) return false;
+				BattleDirectionBase.STEP step = TSingleton<BattleDirectionMgr>.instance.direction.step;
+				return ( step >= BattleDirectionBase.STEP.CHALICE_SPHR_EXEC_USER_PHASE_START && step <= BattleDirectionBase.STEP.CHALICE_SPHR_EXEC_USER_PHASE_END )
+					|| ( step >= BattleDirectionBase.STEP.CHALICE_SPHR_EXEC_ENEMY_PHASE_START && step <= BattleDirectionBase.STEP.CHALICE_SPHR_EXEC_ENEMY_PHASE_END );
+			}
+		}
+
 
 
 		public
@@ -900,6 +1001,7 @@ namespace battle{
 		public
 		void notifyTurnEnd()
 		{
+			m_game_start = true;
 			for( int member_index=0; member_index < m_member_datas.Length; ++member_index )
 			{
 				MemberData member_data = m_member_datas[member_index];

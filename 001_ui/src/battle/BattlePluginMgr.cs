@@ -634,13 +634,13 @@ namespace battle
 					StoryMgr.MODE mode = TSingleton<StoryMgr>.instance.CurrentMode;
 					switch (mode) {
 					case StoryMgr.MODE.MAIN_STORY:
-						num = TSingleton<StoryMgr>.instance.chapterDataCurrent.burstGaugeInitial;
+						num = TSingleton<StoryMgr>.instance.BattleCsvData.burstGaugeInitial;
 						break;
 					case StoryMgr.MODE.SUB_STORY:
-						num = TSingleton<StoryMgr>.instance.chapterDataCurrent.burstGaugeInitial;
+						num = TSingleton<StoryMgr>.instance.BattleCsvData.burstGaugeInitial;
 						break;
 					case StoryMgr.MODE.TEAMBATTLE_STORY:
-						num = TSingleton<StoryMgr>.instance.chapterDataCurrent.burstGaugeInitial;
+						num = TSingleton<StoryMgr>.instance.BattleCsvData.burstGaugeInitial;
 						break;
 					}
 				}

@@ -55,7 +55,7 @@ namespace battle
 				{
 					// SPHR選択状態の場合は終了しない
 					if (TMonoBehaviourSingleton<ui.battle.SphrSelectWindow>.I != null &&
-						TMonoBehaviourSingleton<ui.battle.SphrSelectWindow>.I.isSphrSelectStatus() &&
+						TMonoBehaviourSingleton<ui.battle.SphrSelectWindow>.I.isOpen &&
 						false == TSingleton<BattleParamMgr>.I.is_sequence_end) {
 						return;
 					}

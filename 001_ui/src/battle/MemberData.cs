@@ -332,7 +332,7 @@ namespace battle
 				// Without buddy model CSV data there is no burst model to switch to. Otherwise a
 				// custom model flag, or a costume id of 0 or -1, selects the switch.
 				if( buddymodel_csvdata == null ){ return false; }
-				return ( buddymodel_csvdata.use_custom_model ||
+				return ( buddymodel_csvdata.enable ||
 								user_data.costume_id == 0 || user_data.costume_id == -1 );
 			}
 			public bool isBurst()

@@ -181,7 +181,7 @@ namespace battle
                                         if( callback != null ) { callback(null); }
                                         return;
                                     }
-                                    model.model_animation_.race_param_.param_.player_type = player_type;
+                                    model.motion_data.arthur_type = player_type;
                                     if( callback != null ) { callback(model); }
                                 } );
 

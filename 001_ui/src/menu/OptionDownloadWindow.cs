@@ -170,7 +170,7 @@ namespace menu
 				return;
 			}
 			// 表示してるか
-			if(m_confirm_window.IsOpen()) {
+			if(m_confirm_window.IsOpen) {
 				return;
 			}
 
@@ -181,9 +181,9 @@ namespace menu
 			m_confirm_window.onLeftButtonFunc += () => {
 				ServiceLocator<SoundMgr>.instance.download4ChangeMode(SoundMgr.DOWNLOAD_SOUND_MODE.ALL);
 
-				// The option scene is expected to report -1; any other state means the player has
-				// left, so this window is not refreshed.
-				if(TSingleton<scene.SimpleSceneMgr>.instance.getState() != -1) {
+				// A pending scene change (next scene id other than -1) means the player has left,
+				// so this window is not refreshed.
+				if(TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != -1) {
 					// オプションを抜けていたら何もしない.
 					return;
 				}
@@ -202,7 +202,7 @@ namespace menu
 				return;
 			}
 			// 表示してるか
-			if(m_confirm_window.IsOpen()) {
+			if(m_confirm_window.IsOpen) {
 				return;
 			}
 
@@ -212,7 +212,7 @@ namespace menu
 				// Deleting is done by switching to the EASY mode, not by a separate delete call.
 				ServiceLocator<SoundMgr>.instance.download4ChangeMode(SoundMgr.DOWNLOAD_SOUND_MODE.EASY);
 
-				if(TSingleton<scene.SimpleSceneMgr>.instance.getState() != -1) {
+				if(TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != -1) {
 					// オプションを抜けていたら何もしない.
 					return;
 				}
@@ -228,7 +228,7 @@ namespace menu
 				return;
 			}
 			// 表示してるか
-			if(m_confirm_window.IsOpen()) {
+			if(m_confirm_window.IsOpen) {
 				return;
 			}
 
@@ -237,7 +237,7 @@ namespace menu
 			m_confirm_window.onLeftButtonFunc += () => {
 				TSingleton<MovieMgr>.instance.download4ChangeMode(MovieMgr.DOWNLOAD_MOVIE_MODE.ALL);
 
-				if(TSingleton<scene.SimpleSceneMgr>.instance.getState() != -1) {
+				if(TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != -1) {
 					// オプションを抜けていたら何もしない.
 					return;
 				}
@@ -256,7 +256,7 @@ namespace menu
 				return;
 			}
 			// 表示してるか
-			if(m_confirm_window.IsOpen()) {
+			if(m_confirm_window.IsOpen) {
 				return;
 			}
 
@@ -265,7 +265,7 @@ namespace menu
 			m_confirm_window.onLeftButtonFunc += () => {
 				TSingleton<MovieMgr>.instance.download4ChangeMode(MovieMgr.DOWNLOAD_MOVIE_MODE.EASY);
 
-				if(TSingleton<scene.SimpleSceneMgr>.instance.getState() != -1) {
+				if(TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != -1) {
 					// オプションを抜けていたら何もしない.
 					return;
 				}

@@ -6,6 +6,15 @@ using UnityEngine;
 #region ProfileBG
 namespace profile
 {
+    /// <summary>
+    /// Page id the profile scene is opened with: NONE is the player's own profile, any other value is
+    /// a searched player's user id.
+    /// </summary>
+    public enum SEARCH_MODE
+    {
+        NONE = 0,
+    }
+
     public class ProfileBG : SceneBaseBehaviour
     {
         protected override void registAddScenes()
@@ -29,7 +38,7 @@ namespace profile
             proto.UserInfo iUserInfo_ = TSingleton<GameMgr>.Instance.User;
             // StackID NONE means the player's own profile; any other value is read as the searched
             // player's user id.
-            switch ((SEARCH_MODE)TSingleton<scene.SimpleSceneMgr>.Instance.StackID)
+            switch ((SEARCH_MODE)TSingleton<scene.SimpleSceneMgr>.Instance.nowPageID)
             {
                 case SEARCH_MODE.NONE:
                     {
@@ -38,7 +47,7 @@ namespace profile
                     break;
                 default:
                     {
-                        int search_id = TSingleton<scene.SimpleSceneMgr>.Instance.StackID;
+                        int search_id = TSingleton<scene.SimpleSceneMgr>.Instance.nowPageID;
                         TSceneBaseBehaviourSingleton<Profile>.Instance.Open(Profile.USER.Others_SearchMenu, search_id);
                     }
                     break;
@@ -77,14 +86,14 @@ public class PvPSt : SceneBaseBehaviour
         // カード情報取得
         TSingleton<CardMgr>.Instance.CardShowSend();
         // Each request waits for the previous one, since CardMgr handles one request at a time.
-        while (TSingleton<CardMgr>.Instance.IsBusy)
+        while (TSingleton<CardMgr>.Instance.is_busy)
         {
             yield return true;
         }
 
         // カテゴリ取得
         TSingleton<CardMgr>.Instance.CardCategoryGetSend();
-        while (TSingleton<CardMgr>.Instance.IsBusy)
+        while (TSingleton<CardMgr>.Instance.is_busy)
         {
             yield return true;
         }
@@ -102,7 +111,7 @@ public class PvPSt : SceneBaseBehaviour
         {
             // PvP state is kept when moving on to battle or result, which still need it; any other
             // next scene releases it.
-            switch ((scene.SCENE_ID)sceneManager.NextSceneID)
+            switch ((scene.SCENE_ID)sceneManager.nextSceneID)
             {
                 case scene.SCENE_ID.SCENE_BATTLE:
                 case scene.SCENE_ID.SCENE_RESULT:
@@ -118,9 +127,9 @@ public class PvPSt : SceneBaseBehaviour
 
     protected void release()
     {
-        // IsKeep lets PvPMgr survive a release called here.
+        // beforeRetryPlayBack lets PvPMgr survive a release called here.
         if (TSingleton<PvPMgr>.Instance != null
-            && (TSingleton<PvPMgr>.Instance.IsKeep == false))
+            && (TSingleton<PvPMgr>.Instance.beforeRetryPlayBack == false))
         {
             Debug.Log(string.Empty);
 
@@ -165,14 +174,14 @@ public class PvPSt : SceneBaseBehaviour
     {
         TSceneBaseBehaviourSingleton<DeckSl>.Instance.Open(decksl.OpenType.DeckSelect);
 
-        TSceneBaseBehaviourSingleton<menu.Menu>.Instance.FooterMenu.Close(null);
-        TSceneBaseBehaviourSingleton<menu.Menu>.Instance.HeaderTitle.SetTitle(menu.Title.BattleSelectDeck);
+        TSceneBaseBehaviourSingleton<menu.Menu>.Instance.CloseMenuBtn();
+        TSceneBaseBehaviourSingleton<menu.Menu>.Instance.title.SetTitle(menu.Title.BattleSelectDeck);
     }
 
     protected void closeDeck()
     {
         TSceneBaseBehaviourSingleton<DeckSl>.Instance.Close();
-        TSceneBaseBehaviourSingleton<menu.Menu>.Instance.FooterMenu.Open();
+        TSceneBaseBehaviourSingleton<menu.Menu>.Instance.OpenMenuBtn();
     }
 
 	protected void closeErrDialog(GameObject obj)
@@ -251,8 +260,8 @@ public class PvPSt : SceneBaseBehaviour
                 case SV_ERR.MYDECK_SUPPORT_CARDID_DUPLICATE:
                     {
                         var decks = new List<proto.DeckInfo>();
-                        decks.AddRange(TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.SelectedPartnerDecks);
-                        decks.Add(TSingleton<CardMgr>.Instance.SelectedDeck);
+                        decks.AddRange(TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_participate_deck_infos);
+                        decks.Add(TSingleton<CardMgr>.Instance.select_deck_info);
                         DeckUtility.OpenDeckConfrictError(decks.ToArray());
                     }
                     break;
@@ -298,6 +307,14 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 	{
 		DeckSl,
 		SlPl
+	}
+
+	/// <summary>
+	/// State of the NPC matching that PvPMgr.npcState keeps; the schedule update resets it to NONE.
+	/// </summary>
+	public enum STATE_NUM
+	{
+		NONE
 	}
 
 	private bool m_is_busy;
@@ -411,7 +428,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 	{
 		// Only fires when the entry is a ranked battle and a rank schedule exists but the current
 		// time is outside it; free battles and a missing schedule never trigger the timeout.
-		if ((type == PVP_BATTLE_TYPE.RANK) && TSingleton<PvPMgr>.Instance.HasRankSchedule && ((!TSingleton<PvPMgr>.Instance.HasRankSchedule) || (!TSingleton<PvPMgr>.Instance.IsInRankSchedule)))
+		if ((type == PVP_BATTLE_TYPE.RANK) && TSingleton<PvPMgr>.Instance.pvpSubFlag && ((!TSingleton<PvPMgr>.Instance.pvpSubFlag) || (!TSingleton<PvPMgr>.Instance.pvpFlag)))
 		{
 			// Set before the wait so onEntry does not start a second schedule check while this one
 			// is pending.
@@ -443,7 +460,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 		yield return new WaitForSeconds(1f);
 		// The count lives on PvPMgr, so it is not reset when this scene reloads; after 30
 		// one-second retries the player is sent home with an error.
-		if (++TSingleton<PvPMgr>.Instance.ScheduleUpdateCount >= 30)
+		if (++TSingleton<PvPMgr>.Instance.pvpParam >= 30)
 		{
 			TSingleton<DialogMgr>.Instance.openErrorDialog("スケジュールの更新に失敗しました。", delegate
 			{
@@ -494,7 +511,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 		m_is_busy = true;
 		// A room id of zero means no room was assigned, so a new room is created; otherwise the
 		// existing room is joined.
-		if (TSingleton<PvPMgr>.Instance.EntryResult.roomid == 0)
+		if (TSingleton<PvPMgr>.Instance.pvpOnlineEntryData.roomid == 0)
 		{
 			TSingleton<PvPsvMgr>.Instance.RoomCreateSend();
 		}
@@ -527,7 +544,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
         {
             if (!m_schedule_out)
 			{
-				startScheduleCoroutine(TSingleton<PvPMgr>.Instance.EntryBattleType, go_home: false);
+				startScheduleCoroutine(TSingleton<PvPMgr>.Instance.battleType, go_home: false);
 			}
 			if ((!(TSceneBaseBehaviourSingleton<TeamSlPl>.Instance == null)))
 			{
@@ -587,7 +604,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 				{
 					entrySendRetry();
 				}
-			}, null, null, null, bClickClose: true, Global.LAYER.N);
+			}, null, null, null, pc: true, Global.LAYER.N);
 		}
 	}
 
@@ -621,7 +638,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 		TSceneBaseBehaviourSingleton<DeckSl>.Instance.partnerOkBtn.click_callback += OnPartnerRentalDeckOK;
 		TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.next_callback += onPartnerOK;
 		TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.return_callback += onPartnerBack;
-		TSceneBaseBehaviourSingleton<DeckSl>.Instance.back_btn.ChangeSprite(ui.decksl.DeckSlBackBtn.SPRITE.Home);
+		TSceneBaseBehaviourSingleton<DeckSl>.Instance.back_btn.ChangeSprite(DeckSlBackBtn.SPRITE.Home);
 		
 		TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.SetArthurPartnerInfoMyDeckOnly();
 		showSend();
@@ -658,11 +675,11 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 			}
 			else
 			{
-				if (TSingleton<PvPMgr>.EnsureInstance.ShowResult.result != 0)
+				if (TSingleton<PvPMgr>.EnsureInstance.pvpShowData.result != 0)
 				{
 					// Negative and positive result codes map to the same message, for example -3
 					// and 3 both read entry 3 of table 10.
-					int errorMsgID = Math.Abs(TSingleton<PvPMgr>.EnsureInstance.ShowResult.result);
+					int errorMsgID = Math.Abs(TSingleton<PvPMgr>.EnsureInstance.pvpShowData.result);
 					string message = StrTable.getString(StrTable.MAIN_ID.PVP, 10, errorMsgID);
 					TSingleton<DialogMgr>.Instance.openErrorDialogDefault(message, DialogMgr.ERROR_DIALOG_CB.CLOSE);
 				}
@@ -671,17 +688,17 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 				// StackID 1 returns straight to partner selection and restores the partner decks
 				// from the last entry; StackID is then cleared so a later load starts at deck
 				// selection.
-				if (TSingleton<scene.SimpleSceneMgr>.Instance.StackID == 1)
+				if (TSingleton<scene.SimpleSceneMgr>.Instance.nowPageID == 1)
 				{
 					m_page = PAGE.SlPl;
-					TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.Open(bFirstOpen: true);
+					TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.Open(true);
 					TSingleton<scene.SimpleSceneMgr>.Instance.clearStack();
-					foreach (proto.DeckInfo item in TSingleton<PvPMgr>.Instance.EntryDecks)
+					foreach (proto.DeckInfo item in TSingleton<PvPMgr>.Instance.selectDeckList)
 					{
 						proto.DeckInfo deck = item;
 						// arthur_type is 1-based while ArthurInfos is 0-based, so arthur_type 1
 						// reads index 0; decks no longer present give -1 and are skipped.
-						int decIdx = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.ArthurInfos[deck.arthur_type - 1].my_decks.FindIndex((TeamSlPl.PartnerData val) => val.deck.idx == deck.idx);
+						int decIdx = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_partners_list[deck.arthur_type - 1].my_decks.FindIndex((TeamSlPl.PartnerData val) => val.deck.idx == deck.idx);
 						if (decIdx >= 0)
 						{
 							TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.onMyDeckMembersDecision((ARTHUR_TYPE)deck.arthur_type, decIdx);
@@ -744,16 +761,16 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 		m_is_busy = false;
 		if (!checkProtoStartError(ret))
 		{
-			if (TSingleton<PvPMgr>.EnsureInstance.EntryResult.result == 0)
+			if (TSingleton<PvPMgr>.EnsureInstance.pvpOnlineEntryData.result == 0)
 			{
 				// Stays busy through the connection until onConnect clears the flag.
 				m_is_busy = true;
-				TSingleton<PvPsvMgr>.Instance.SetSvInfo(TSingleton<PvPMgr>.Instance.EntryResult.pvpsv);
+				TSingleton<PvPsvMgr>.Instance.SetSvInfo(TSingleton<PvPMgr>.Instance.pvpOnlineEntryData.pvpsv);
 				TSingleton<PvPsvMgr>.Instance.Connect();
 			}
 			else
 			{
-				int errorMsgID = Math.Abs(TSingleton<PvPMgr>.EnsureInstance.EntryResult.result);
+				int errorMsgID = Math.Abs(TSingleton<PvPMgr>.EnsureInstance.pvpOnlineEntryData.result);
 				// Entry errors read table 20, while show errors read table 10.
 				string message = StrTable.getString(StrTable.MAIN_ID.PVP, 20, errorMsgID);
 				TSingleton<DialogMgr>.Instance.openErrorDialogDefault(message, DialogMgr.ERROR_DIALOG_CB.CLOSE);
@@ -765,7 +782,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 	{
 		closeDeck();
 		m_page = PAGE.SlPl;
-		TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.Open(bFirstOpen: true);
+		TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.Open(true);
 	}
 
 	private void onDeckBack()
@@ -778,7 +795,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 			break;
 		case PAGE.SlPl:
 			closeDeck();
-			TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.Open(bFirstOpen: false);
+			TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.Open(false);
 			break;
 		}
 	}
@@ -786,12 +803,12 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 	private void OnPartnerRentalDeckOK()
 	{
 		// The chosen rental deck is applied to the partner slot before the deck screen closes.
-		if (TSceneBaseBehaviourSingleton<DeckSl>.Instance.IsPartnerRentalDeck)
+		if (TSceneBaseBehaviourSingleton<DeckSl>.Instance.IsMyDeckView)
 		{
-			TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.onMyDeckMembersDecision(TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectArthurType, TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectDeckIndex);
+			TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.onMyDeckMembersDecision(TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.Instance.SelectedDeckIndex);
 		}
 		closeDeck();
-		TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.Open(bFirstOpen: true);
+		TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.Open(true);
 	}
 
 	private void onPartnerOK(TeamSlPl.PartnerData[] partners, TeamSlPl.NEXT next_type)
@@ -807,8 +824,8 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 					component.SetBodyText(StrTable.format(StrTable.MAIN_ID.PVP, 60, 1));
 					component.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.PVP, 60, 2));
 					component.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.PVP, 60, 3));
-					component.SetAutoClose(flag: true);
-					component.EnableBackKey = true;
+					component.SetAutoClose(true);
+					component.notifyBackFlg = true;
 					component.onLeftButtonFunc += delegate
 					{
 						startPvP(partners, next_type, is_skip: true);
@@ -836,17 +853,17 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 		}
 		TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.Close();
 		m_page = PAGE.DeckSl;
-		TSceneBaseBehaviourSingleton<DeckSl>.Instance.back_btn.ChangeSprite(ui.decksl.DeckSlBackBtn.SPRITE.Home);
+		TSceneBaseBehaviourSingleton<DeckSl>.Instance.back_btn.ChangeSprite(DeckSlBackBtn.SPRITE.Home);
 		openDeck();
 	}
 
 	public void OpenDeckMyDeckView(int class_idx, int deck_idx)
 	{
-		TSceneBaseBehaviourSingleton<DeckSl>.Instance.back_btn.ChangeSprite(ui.decksl.DeckSlBackBtn.SPRITE.Back);
+		TSceneBaseBehaviourSingleton<DeckSl>.Instance.back_btn.ChangeSprite(DeckSlBackBtn.SPRITE.Back);
 		TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.Close();
 		TSceneBaseBehaviourSingleton<DeckSl>.Instance.OpenMyDeckView(class_idx, deck_idx);
-		TSceneBaseBehaviourSingleton<menu.Menu>.Instance.FooterMenu.Close(null);
-		TSceneBaseBehaviourSingleton<menu.Menu>.Instance.HeaderTitle.SetTitle(menu.Title.BattleSelectPartnerDeckView);
+		TSceneBaseBehaviourSingleton<menu.Menu>.Instance.CloseMenuBtn();
+		TSceneBaseBehaviourSingleton<menu.Menu>.Instance.title.SetTitle(menu.Title.BattleSelectPartnerDeckView);
 	}
 
 	private void startPvP(TeamSlPl.PartnerData[] partners, TeamSlPl.NEXT next_type, bool is_skip)

@@ -155,7 +155,7 @@ namespace profile {
 
 			// Start waits for title data to finish downloading so the title display is filled
 			// before the screen is used.
-			while( TSingleton<HonorMgr>.Instance.isDownloadData == true ) {
+			while( TSingleton<HonorMgr>.Instance.isApiSending == true ) {
 				yield return null;
 			}
 			yield return null;
@@ -226,7 +226,7 @@ namespace profile {
 		*/
 		private void onOpen() {
 			InOut(ANIMATION.In);
-			if( !TSceneBaseBehaviourSingleton<menu.Menu>.Instance.isOpen ) {
+			if( !TSceneBaseBehaviourSingleton<menu.Menu>.Instance.isOpening ) {
 				TSceneBaseBehaviourSingleton<menu.Menu>.Instance.title.SetTitle( menu.Title.Profile, true );
 			}
 		}
@@ -276,7 +276,7 @@ namespace profile {
 						return;
 					}
 					m_msg_window.SetText(msg);
-					m_msg_window.isOpen = true;
+					m_msg_window.attr_DeletedWithAnimationEnd = true;
 				},
 				this );
 		}
@@ -479,8 +479,8 @@ namespace profile {
 				TSingleton<DialogMgr>.Instance.openErrorDialogDefault( ref common, DialogMgr.ERROR_DIALOG_CB.CLOSE );
 				return;
 			}
-			if( ( TSingleton<GameMgr>.Instance != null ) && ( TSingleton<GameMgr>.Instance.userStatus != null ) ) {
-				TSingleton<GameMgr>.Instance.userStatus.name = m_send_string;
+			if( ( TSingleton<GameMgr>.Instance != null ) && ( TSingleton<GameMgr>.Instance.User != null ) ) {
+				TSingleton<GameMgr>.Instance.User.name = m_send_string;
 			}
 
 			UserProfileInfo profile = m_show_data.profile;
@@ -529,13 +529,13 @@ namespace profile {
 				// ボタンを無効化する
 				SetSideBtnActive( false );
 
-				CommonReceiveData recv	= ServiceLocator<FriendMgr>.Instance.recvData;
+				CommonReceiveData recv	= ServiceLocator<FriendMgr>.Instance.CommonReceiveData_data;
 				if( recv.res_code != 0 ) {
-					switch( (Header.RESPONSE_CODE)recv.res_code ) {
-					case Header.RESPONSE_CODE.FRIEND_REQUEST_ALREADY_RECEIVED:
-					case Header.RESPONSE_CODE.FRIEND_REQUEST_NUMBER_UPPER_LIMIT:
-					case Header.RESPONSE_CODE.FRIEND_APPLIED:
-					case Header.RESPONSE_CODE.FRIENDING:
+					switch( (SV_ERR)recv.res_code ) {
+					case SV_ERR.FRIEND_REQUEST_RECEIVE_MAX:
+					case SV_ERR.FOLLOW_ALREADY_FOLLOW_MAX:
+					case SV_ERR.FOLLOW_ALREADY_FOLLOW:
+					case SV_ERR.FRIEND_ALREADY_FRIEND:
 						// フレンドリクエスト拒否.フレンド数上限超え.済み.フレンド中.
 						SetSideBtnActive( true );
 						break;

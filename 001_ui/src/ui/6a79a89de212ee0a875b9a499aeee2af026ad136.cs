@@ -40,7 +40,7 @@ namespace ui
 					BATTLE5_MEMBER_TYPE playertype = BattleDefs.getPlayerMemberType();
 					for( int i=0 ; i<m_arthurpanels.Length ; i++ )
 					{
-						if( m_arthurpanels[i].playertype == playertype ){ continue; }	// プレイヤーは除く
+						if( m_arthurpanels[i].memberType == playertype ){ continue; }	// プレイヤーは除く
 						if( !m_arthurpanels[i].isAnimEnd() ){ return false; }
 					}
 					return true;
@@ -53,6 +53,27 @@ namespace ui
 				set{ m_issphreffect = value; }
 			}
 
+			// Pass-in-progress flag; the panels clear it when a pass is made or the arthur changes.
+			public bool isPassing
+			{
+				get{ return m_ispassing; }
+				set{ m_ispassing = value; }
+			}
+
+			// Skill info can be viewed while the skill info panel exists.
+			public bool m_is_use_skill_info
+			{
+				get{ return TSingleton<SkillInfoPanelMgr>.Instance != null; }
+			}
+
+			// The arthur select ended with the shared card play skipped.
+			public bool is_share_selected
+			{
+				get{ return m_is_share_selected; }
+				set{ m_is_share_selected = value; }
+			}
+			bool m_is_share_selected = false;
+
 			//------------------------------------------------------------------------
 			// メンバ変数.
 			//------------------------------------------------------------------------
@@ -64,6 +85,7 @@ namespace ui
 			TARGET_STATE			m_target_state   = TARGET_STATE.OFF;
 			Action					m_anim_end_cb    = null;
 			bool					m_issphreffect   = false;
+			bool					m_ispassing      = false;
 
 			/// <summary>
 			/// The end callback fires once, on the first frame all non-player panels report their
@@ -159,7 +181,7 @@ namespace ui
 				for( int i=0 ; i<m_arthurpanels.Length ; i++ )
 				{
 					ArthurPanelBase arthurpanel = m_arthurpanels[i];
-					if( type == arthurpanel.playertype )
+					if( type == arthurpanel.memberType )
 					{
 						return arthurpanel;
 					}
@@ -173,7 +195,7 @@ namespace ui
 				for( int i=0 ; i<m_arthurpanels.Length ; i++ )
 				{
 					ArthurPanelBase arthurpanel = m_arthurpanels[i];
-					if( arthurtype == arthurpanel.arthurtype )
+					if( arthurtype == arthurpanel.iARTHUR_TYPE )
 					{
 						return arthurpanel;
 					}
@@ -284,7 +306,7 @@ namespace ui
 				for( int i=0 ; i<arthurpanels.Length ; i++ )
 				{
 					ArthurPanelBase arthurpanel = m_arthurpanels[i];
-					if( !arthurpanel.m_isinitialized ){ return false; }
+					if( !arthurpanel.isInitialized ){ return false; }
 				}
 				return true;
 			}
@@ -297,8 +319,8 @@ namespace ui
 					ArthurPanelBase arthurpanel = m_arthurpanels[i];
 					// Panels without player data are ignored, so an empty party counts as all
 					// played.
-					if( !arthurpanel.m_isplayerdata ){ continue; }
-					if( !arthurpanel.m_iscardplay )
+					if( arthurpanel.memberType == BATTLE5_MEMBER_TYPE.NONE ){ continue; }
+					if( !arthurpanel.isCardPlayed )
 					{
 						return false;
 					}
@@ -363,13 +385,13 @@ namespace ui
 				for( int i=1 ; i<arthurpanels.Length ; i++ )
 				{
 					ArthurPanelBase arthurpanel = m_arthurpanels[i];
-					if( arthurpanel.playertype == type )
+					if( arthurpanel.memberType == type )
 					{
 						membertypes[i] = defaulttype;
 					}
 					else
 					{
-						membertypes[i] = arthurpanel.playertype;
+						membertypes[i] = arthurpanel.memberType;
 					}
 				}
 				// The new layout is built in full before any panel changes, so no panel reads a
@@ -388,7 +410,7 @@ namespace ui
 				// selection, and switches to it; returns 0 when none is left.
 				for( int i=0,max=arthurpanels.Length ; i<max ; i++ )
 				{
-					BATTLE5_MEMBER_TYPE membertype = arthurpanels[i].playertype;
+					BATTLE5_MEMBER_TYPE membertype = arthurpanels[i].memberType;
 					if( BattleDefs.isPlayerMemberType( membertype ) ){ continue; }
 					MemberData memberdata = BattleParamMgr.instance.getMemberData( membertype );
 					if( memberdata == null ){ continue; }
@@ -413,7 +435,7 @@ namespace ui
 
 				for( int i=0,max=arthurpanels.Length ; i<max ; i++ )
 				{
-					BATTLE5_MEMBER_TYPE membertype = arthurpanels[i].playertype;
+					BATTLE5_MEMBER_TYPE membertype = arthurpanels[i].memberType;
 					if( BattleDefs.isPlayerMemberType( membertype ) ){ continue; }
 					MemberData memberdata2 = BattleParamMgr.instance.getMemberData( membertype );
 					if( memberdata2 == null ){ continue; }
@@ -516,7 +538,7 @@ namespace ui
 				// one panel is told the selection timer ended.
 				for( int i=1,max=arthurpanels.Length ; i<max ; i++ )
 				{
-					BATTLE5_MEMBER_TYPE membertype = arthurpanels[i].playertype;
+					BATTLE5_MEMBER_TYPE membertype = arthurpanels[i].memberType;
 					if( BattleDefs.isPlayerMemberType( membertype ) ){ continue; }
 					MemberData memberdata = BattleParamMgr.instance.getMemberData( membertype );
 					if( memberdata == null ){ continue; }
@@ -683,7 +705,7 @@ namespace ui
 				for( int i=0 ; i<arthurpanels.Length ; i++ )
 				{
 					ArthurPanelBase arthurpanel = arthurpanels[i];
-					MemberData memberdata = BattleParamMgr.instance.getMemberData( arthurpanel.playertype );
+					MemberData memberdata = BattleParamMgr.instance.getMemberData( arthurpanel.memberType );
 					if( memberdata == null ){ continue; }
 					// Reloads parameters for every panel with member data, so debug commands show
 					// up at once.
@@ -785,9 +807,9 @@ namespace ui
 
 			protected void Update()
 			{
-				// Skill info only appears once the press turns into a drag, and only after the
-				// panel is ready; the flag makes it show a single time per press.
-				if( m_panel == null || !m_panel.m_isready ){ return; }
+				// Skill info only appears once the press turns into a drag, and only while the
+				// panel's cards are open; the flag makes it show a single time per press.
+				if( m_panel == null || !m_panel.isCardOpen ){ return; }
 				if( !m_is_press ){ return; }
 				// スライド状態になったら表示
 				if( m_update_skillinfo && InputMgr.instance.isDrag() )
@@ -1035,8 +1057,8 @@ namespace ui
 			public void onMouseOver()
 			{
 				if( m_panel == null ){ return; }
-				// While the panel is not ready, hovering is treated as a click.
-				if( !m_panel.m_isready ){
+				// While the panel's cards are closed, hovering is treated as a click, which opens them.
+				if( !m_panel.isCardOpen ){
 					onClick();
 				}
 				// Darkened cards never show skill info.

@@ -12,6 +12,13 @@ namespace ui
 		/// </summary>
 		public class ArthurMemberPanel : ArthurPanelBase
 		{
+			// The panel is shown.
+			private bool m_is_view { get { return gameObject.activeInHierarchy; } }
+			// The member passed this turn (pass sets the play count to -1).
+			private bool m_is_passed { get { return m_cardplay_num < 0; } }
+			// Skill info viewing is on (copied from the panel set when input starts).
+			private bool m_is_use_skill_info;
+
 			public enum PLAYER_TYPE {
 				SELF,
 				NPC,

@@ -66,8 +66,8 @@ namespace ui
 
 				m_deck_obj.SetActive( true );
 
-				sbyte deck_category = TSingleton<CardMgr>.instance.m_deck_index_data.deck_category;
-				sbyte deck_index = TSingleton<CardMgr>.instance.m_deck_index_data.deck_index;
+				sbyte deck_category = TSingleton<CardMgr>.instance.select_deck_arthur_type;
+				sbyte deck_index = TSingleton<CardMgr>.instance.select_deck_arthur_type_idx;
 				// The deck shown is the one at the stored category/index pair.
 				proto.DeckInfo deck_info = TSingleton<CardMgr>.instance.GetDeckInfo( deck_category, deck_index );
 				m_deck_name.text = deck_info.name;

@@ -223,6 +223,15 @@ public class ArthurPanelBase : ui.common.GroupClone
     set { _is_card_playing = value; }
   }
 
+  // The panel waits for its card play direction to end.
+  public bool m_is_waiting
+  {
+    get { return _is_card_playing; }
+  }
+
+  // A passive member is not played for by the CPU.
+  public bool m_is_passive;
+
   /// <summary>
   /// カードがオープンされているか（回答済み）
   /// </summary>
@@ -437,7 +446,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 		// its own.
 		if (md.arthur.isBurst() == true) {
 			if (md.arthur.isBurstChangeModel() == true) {
-				costume_id = md.arthur.buddymodel_csvdata.battle_costume_no;
+				costume_id = md.arthur.buddymodel_csvdata.id;
 			}
 		}
 		
@@ -1098,7 +1107,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 				// A chain count is passed as one more than stored, so 2 becomes 3. Zero or below
 				// is passed as 0.
 				s.setValue(DIRECT_CHAIN_NUM_VALUE_NAME, new ScriptorVariableInt((select_card.icon.chain_num > 0) ? (select_card.icon.chain_num + 1) : (0)));
-				s.setValue(DIRECT_ATTR_VALUE_NAME, new ScriptorVariableInt((int)select_card.icon.attribute_param.attr));
+				s.setValue(DIRECT_ATTR_VALUE_NAME, new ScriptorVariableInt((int)select_card.icon.skill_data.attr));
 				s.start(false, onCardPlayScriptorEnd);
 			} else {
 				// When the script is missing, the end handler runs at once so isCardPlaying is

@@ -268,8 +268,8 @@ public class CmnWindowBonus : CmnWindowBase	{
 						{
 							m_belt_wnd.SetText(StrTable.format(StrTable.MAIN_ID.COMMON, 11, 0));
 
-							// バトル結果中の送り状表示orゼロ登録通知でInputBlockを制御
-							m_belt_wnd.is_input_block = false;
+							// 帯はこのウィンドウ側で削除する(STEP.MSG)
+							m_belt_wnd.attr_DeletedWithAnimationEnd = false;
 						}				  
 						m_step = STEP.MSG;
 					}, this/* belt はこのウィンドウの子要素で生成する */);					

@@ -488,10 +488,10 @@ namespace ui
                             TeamBtMgr team_bt_mgr = TSingleton<TeamBtMgr>.instance;
                             // With no TeamBtMgr the bonus text shows 1 free continue and the
                             // button keeps its default label.
-                            int rookie_free_num = ((team_bt_mgr != null) ? team_bt_mgr.rookieContinueMax : 1);        //(NULLチェック漏れけどとりあえず修正)
+                            int rookie_free_num = ((team_bt_mgr != null) ? team_bt_mgr.mbsvFreeContinueLimit : 1);        //(NULLチェック漏れけどとりあえず修正)
                             // Remaining rookie continues, counting this one; for example a max of
                             // 3 with 1 used gives 3 - 1 + 1 = 3.
-                            int continue_num = ((team_bt_mgr != null) ? team_bt_mgr.rookieContinueMax - team_bt_mgr.continueCount + 1 : 0);
+                            int continue_num = ((team_bt_mgr != null) ? team_bt_mgr.mbsvFreeContinueLimit - team_bt_mgr.mbsvFreeContinueCnt + 1 : 0);
                             m_continue_info_lbl.text = StrTable.format(StrTable.MAIN_ID.BATTLE, 10, m_is_die_self ? 30 : 31);
                             m_continue_info_lbl.color = Color.gray;                    
                             m_rookie_bonus_lbl.text = StrTable.getString(StrTable.MAIN_ID.BATTLE, 10, 33);

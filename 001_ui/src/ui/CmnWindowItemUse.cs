@@ -84,7 +84,7 @@ namespace ui
                 // The navi image needs this container, so the window opens only after its
                 // initialisation; if that fails the window is never shown.
                 if (TSingleton<NaviDataContainer>.instance == null
-                    || !TSingleton<NaviDataContainer>.instance.m_isInitialized)
+                    || !TSingleton<NaviDataContainer>.instance.initialized)
                 {
                     TSingleton<NaviDataContainer>.instance.initialize((isSuccess) =>
                     {
@@ -157,8 +157,8 @@ namespace ui
                         m_item_picker.setItemIndex(Math.Max(0, m_iteminfo_list.FindIndex(a => a.limit_time != 0)), false);
 
                         m_comment_lbl.text = string.Empty;
-                        if (m_navi_img.navi_csv_data != null)
-                            m_comment_lbl.text = m_navi_img.navi_csv_data.GetCommentText(m_item_type == ITEM_TYPE.AP_HEAL ? NaviCommentCsvData.COMMENT_TYPE.AP_ITEM_USE : NaviCommentCsvData.COMMENT_TYPE.BP_ITEM_USE);
+                        if (m_navi_img.data != null)
+                            m_comment_lbl.text = m_navi_img.data.GetCommentText(m_item_type == ITEM_TYPE.AP_HEAL ? NaviCommentCsvData.COMMENT_TYPE.AP_ITEM_USE : NaviCommentCsvData.COMMENT_TYPE.BP_ITEM_USE);
                         m_btn_lbl.text = StrTable.getString(100, 0, 20);
                     }
                 }
@@ -178,22 +178,22 @@ namespace ui
                         {
                             m_timer_lbl.text = StrTable.convTag(
                                 string.Format(StrTable.getString(StrTable.MAIN_ID.SHOP, 500, 4)
-                                , timer.waitsec / 60
-                                , timer.offset.Month, timer.offset.Day, timer.offset.Hour, timer.offset.Minute, timer.offset.Second));
+                                , timer.heal_sec / 60
+                                , timer.max_time.Month, timer.max_time.Day, timer.max_time.Hour, timer.max_time.Minute, timer.max_time.Second));
                             m_comment_lbl.text = string.Empty;
-                            if (m_navi_img.navi_csv_data != null)
-                                m_comment_lbl.text = m_navi_img.navi_csv_data.GetCommentText(NaviCommentCsvData.COMMENT_TYPE.AP_WAIT);
+                            if (m_navi_img.data != null)
+                                m_comment_lbl.text = m_navi_img.data.GetCommentText(NaviCommentCsvData.COMMENT_TYPE.AP_WAIT);
                         }
                     }
                     else
                     {
-                        if (0 < TSingleton<GameMgr>.instance.Coin)
+                        if (0 < TSingleton<GameMgr>.instance.TotalCoin)
                         {
                             m_item_picker.setItemCount(1, 1, true);
 
                             m_comment_lbl.text = string.Empty;
-                            if (m_navi_img.navi_csv_data != null)
-                                m_comment_lbl.text = m_navi_img.navi_csv_data.GetCommentText(NaviCommentCsvData.COMMENT_TYPE.BP_CRYSTAL_USE);
+                            if (m_navi_img.data != null)
+                                m_comment_lbl.text = m_navi_img.data.GetCommentText(NaviCommentCsvData.COMMENT_TYPE.BP_CRYSTAL_USE);
                             m_btn_lbl.text = StrTable.getString(100, 0, 20);
 
                             m_state = State.CRYSTAL;
@@ -202,8 +202,8 @@ namespace ui
                         {
                             m_item_picker.setItemCount(1, true);
                             m_comment_lbl.text = string.Empty;
-                            if (m_navi_img.navi_csv_data != null)
-                                m_comment_lbl.text = m_navi_img.navi_csv_data.GetCommentText(NaviCommentCsvData.COMMENT_TYPE.BP_CRYSTAL_BUY);
+                            if (m_navi_img.data != null)
+                                m_comment_lbl.text = m_navi_img.data.GetCommentText(NaviCommentCsvData.COMMENT_TYPE.BP_CRYSTAL_BUY);
                             m_btn_lbl.text = StrTable.getString(100, 0, 21);
                             // freestone
                             m_state = State.NONE;
@@ -223,7 +223,7 @@ namespace ui
                     case State.ITEM:
                         // Uses the picker index into the sorted list, so the list and the picker
                         // count have to stay in step.
-                        ItemCache.instance.UseItemSend(m_iteminfo_list[m_item_picker.itemIndex].itemid);
+                        ItemCache.instance.UseItemSend(m_iteminfo_list[m_item_picker.ixys].itemid);
                         break;
                     case State.CRYSTAL:
                         CoinCache.instance.CoinUseSend(m_item_type == ITEM_TYPE.AP_HEAL ? COIN_USE_TYPE.AP_HEAL_FULL : COIN_USE_TYPE.BP_HEAL_FULL);

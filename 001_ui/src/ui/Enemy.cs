@@ -224,6 +224,30 @@ namespace ui
 
 			public bool is_alive { get { return status.isState(STATUS_STATE.BREAK) == false; } }	// 生存しているか.
 
+			// Set by the direction to force every enemy visible again.
+			public static bool m_globalVisible = true;
+
+			// Shown in battle: alive, and for a part also its parent alive (as on comeback).
+			public bool is_active {
+				get {
+					if(m_member_data == null || m_member_data.isDead()){ return false; }
+					if(is_main_body){ return true; }
+					global::battle.MemberData parent_member_data = TSingleton<global::battle.BattleParamMgr>.Instance.getMemberData(parent_member_type);
+					return (parent_member_data == null) || (parent_member_data.isDead() == false);
+				}
+			}
+
+			// A main body that has parts of its own shows the large HP gauge.
+			public bool dualMode {
+				get {
+					if(!is_main_body || EnemySet.Instance == null){ return false; }
+					foreach(Enemy e in EnemySet.Instance.enemyList){
+						if(e != null && e != this && !e.is_main_body && e.parent_member_type == member_type){ return true; }
+					}
+					return false;
+				}
+			}
+
 			// 敵データを取得.
 			public EnemyCsvData enemy_csv_data { get { return (m_member_data == null)?(null):(TSingleton<EnemyDataContainer>.Instance.getEnemyCsvData(m_member_data.enemy.battle_data.data.enemyid)); } }
 

@@ -212,14 +212,14 @@ namespace ui
 						}
 					}
 				}
-				// Offline and non-ics battles send the reservation locally once the phase ends;
+				// Offline battles with no grail sphere already executing send the reservation locally once the phase ends;
 				// online reservations go out at click time instead.
 				if( isReady())
 				{
 					m_is_ready = false;
 
 					// 聖杯スフィアの使用予約.
-					if( !BattleParamMgr.Instance.ics && !BattleDefs.isOnlineBattle() )
+					if( !BattleParamMgr.Instance.isChaliceSphrExecuting && !BattleDefs.isOnlineBattle() )
 					{
 						MemberData data = BattleParamMgr.Instance.getMemberData( m_arthur_type );
 						if( data != null )

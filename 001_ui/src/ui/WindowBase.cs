@@ -38,6 +38,8 @@ public class WindowBase : INSMonoBehaviour
   public bool isOpen{ get { return isOpened; } }
   public bool IsOpen{ get { return isOpened; } }
   public bool IsOpened{ get { return isOpened; } }
+  public bool IsInitialized{ get { return isInitialized; } }
+
   public bool is_open{ get { return isOpened; } }
 
   // アニメーション名取得

@@ -32,6 +32,9 @@ namespace ui.battle
         /// </summary>
         public bool isConstantTimeDisplay { get { return isOpened; } }
 
+        // The close animation is still playing.
+        public bool isClose { get { return !isOpened && GetComponent<Animation>() != null && GetComponent<Animation>().IsPlaying(OutAnimationName()); } }
+
         protected override void OnDestroy()
         {
             if (m_char_icon != null)

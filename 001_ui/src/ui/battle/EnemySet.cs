@@ -7,6 +7,9 @@ namespace ui.battle
 {
     public class EnemySet : TMonoBehaviourSingleton<EnemySet>
     {
+        // Set by the direction to force the enemy set visible again.
+        public static bool m_globalVisible = true;
+
         /// <summary>
         /// Highlight and action effects are indexed by enemy size. Entries 0, 1 and 3 share one
         /// effect and entry 2 uses its own. Index 3 is the one the PvP modes pick.
@@ -149,7 +152,7 @@ namespace ui.battle
                                 // the list in completion order, not slot order.
                                 o.initialize(member_type, member_data.enemy.parent_member_type, member_data.enemy.battle_data.data.enemyid, delegate {
                                     // 親を設定
-                                    if (!o.hasBodyParent) {
+                                    if (o.is_main_body) {
                                         o.setRootObj(this.gameObject);
                                     }
                                     obj.SetActive(false);
@@ -359,10 +362,10 @@ namespace ui.battle
                 if (e == null) {
                     continue;
                 }
-                if (e.enemyCollider == null) {
+                if (e.target_fx == null) {
                     continue;
                 }
-                Collider collider = e.enemyCollider.GetComponent<Collider>();
+                Collider collider = e.target_fx.GetComponent<Collider>();
                 if (collider != null) {
                     collider.enabled = m_target_state == TARGET_STATE.OFF;
                 }
@@ -454,7 +457,7 @@ namespace ui.battle
                 if (!enemy.is_alive) {
                     continue;
                 }
-                if (!enemy.isDirect) {
+                if (!enemy.IsCardPlayed) {
                     return false;
                 }
             }

@@ -17,6 +17,9 @@ namespace ui.battle
 		}
 
 		//---------------------------------------------------
+		// The drawn card is kept hidden until the draw direction shows it.
+		public		bool				drawHide;
+
 		private		int					m_index = -1;
 		public		int					index
 		{	get{	return m_index;	}	}

@@ -244,7 +244,7 @@ namespace ui.battle
         {
             for (int i = 0; i < m_handslots.Length; ++i)
             {
-                if (m_handslots[i].isDrawTarget)
+                if (m_handslots[i].is_draw_turn)
                 {
                     return m_handslots[i];
                 }
@@ -698,7 +698,7 @@ namespace ui.battle
             }
 
             // コスト判定
-            if (!member.arthur.hands_data.isCostOver(i_hand.cardData.cost))
+            if (!member.arthur.hands_data.isCostOver(i_hand.icon.cost))
             {
                 // コスト問題なければ アクティブスフィア 常にどれか一つだけを選択状態に.
                 if (i_hand.isSphr())
@@ -727,7 +727,7 @@ namespace ui.battle
                 }
 
                 // The target is read before decide() so it can go to the enemy and panel sets.
-                var target = i_hand.cardData.skillCsvData.target;
+                var target = i_hand.icon.skill_data.target;
                 i_hand.decide();
                 EnemySet.ins.notifySelectDecide(target);
                 ArthurPanelSet.ins.notifySelectDecide(target);

@@ -198,7 +198,7 @@ namespace ui.battle {
 		private bool isCanOpenPause()
 		{
 			//	コンティニューウィンドウの終了待ち中なら開かない
-			if ( cmn.CmnWindowContinue.Instance != null && cmn.CmnWindowContinue.Instance.isWaitingFinish == true ) { return false; }
+			if ( cmn.CmnWindowContinue.Instance != null && cmn.CmnWindowContinue.Instance.IsOpened == true ) { return false; }
 			
 			return true;
 		}

@@ -42,6 +42,8 @@ namespace ui.battle
         public Boolean IsIn { get { return (m_is_in) ? true : false; } }
         //	lockフラグ
         public Boolean IsLock { get { return (m_is_lock) ? true : false; } }
+        //	バディモード（SetBuddyで切り替えたボタン表示）
+        public Boolean m_is_buddy { get { return m_btn_buddy_img != null && m_btn_buddy_img.enabled; } }
 
         //	破棄前処理
         protected override void OnDestroy()

@@ -78,7 +78,7 @@ namespace ui.cmn
 			buttonArthurMillionaire.SetActive(true);
 			buttonArthurThief.SetActive(true);
 			buttonArthurSinger.SetActive(true);
-			var gachInfos = TSceneBaseBehaviourSingleton<Gacha>.Instance.gachaList.FindGachaInfoFromGroupID(groupID);
+			var gachInfos = TSceneBaseBehaviourSingleton<Gacha>.Instance.GachaSelector.FindGachaInfoFromGroupID(groupID);
 			// The mix button is shown only when the group has a type 5 entry. When the group
 			// lookup returns null, the mix button keeps its previous state.
 			if(gachInfos != null) buttonArthurMix.SetActive(gachInfos.Any(_ => _.arthur_type == 5));
@@ -158,17 +158,17 @@ namespace ui.cmn
 			}
 			else if (gachaPickupType == ArthurPickupType.Arther)
 			{
-				// Without a draw scene, the draw runs through the executor of the previous window,
+				// Without a draw scene, the draw runs through the executor of the current scene,
 				// taken as a GachaResult. The type's first entry may be null when no entry
 				// matches.
 				if (TSceneBaseBehaviourSingleton<Gacha>.Instance == null)
 				{
-					GachaResult result = TSingleton<scene.SimpleSceneMgr>.Instance.bfWin as GachaResult;
+					GachaResult result = TSingleton<scene.SimpleSceneMgr>.Instance.nowScene as GachaResult;
 					result.gachaExecutor.ExecGacha(null, gachaArthurList.FirstOrDefault(_=>_.arthur_type == (int)type), gachaExecutionType);
 				}
 				else
 				{
-					TSceneBaseBehaviourSingleton<Gacha>.Instance.execeutor.ExecGacha(null, gachaArthurList.FirstOrDefault(_=>_.arthur_type == (int)type), gachaExecutionType);
+					TSceneBaseBehaviourSingleton<Gacha>.Instance.GachaExecutor.ExecGacha(null, gachaArthurList.FirstOrDefault(_=>_.arthur_type == (int)type), gachaExecutionType);
 				}
 			}
 			else

@@ -217,7 +217,7 @@ namespace ui.cmn
                 sw.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON,
                     0, 10));
                 sw.SetAutoClose(true);
-                sw.isGlayBack = true;
+                sw.notifyBackFlg = true;
                 // The count is parsed again when the confirmation fires, so it uses the field's
                 // value at that moment.
                 sw.onLeftButtonFunc += delegate

@@ -51,6 +51,9 @@ namespace ui.common {
 		public UITexture image { get { return this.m_img; } }
 
 		public int costume_pict_id { get { return this.m_costume_pict_id; } }
+		// The costume last set (0 when none).
+		protected int		m_costume_id = 0;
+		public int costume_id { get { return this.m_costume_id; } }
 
 		//-----------------------------------------------------
 
@@ -122,6 +125,7 @@ namespace ui.common {
 				return;
 			}
 			CostumeCsvData costume_data = TSingleton<CostumeContainer>.instance.getData(costume_id);
+			this.m_costume_id = costume_data != null ? costume_id : 0;
 			this.m_costume_pict_id = costume_data != null ? costume_data.pict_id : 0;
 			if(costume_data != null) {
 				this.m_costume_pict_id = costume_data.pict_id;

@@ -27,6 +27,8 @@ namespace ui.common
 
     [SerializeField]
     protected UISprite m_scroll_base;	// スクロールベース.
+    [SerializeField]
+    protected UI_InOutObject m_popup;	// スクロールバーに付くポップアップ (無ければ null).
 
     // ここから制御用
 
@@ -45,6 +47,10 @@ namespace ui.common
     public Thumb thumb
     {
       get { return m_thumb; }
+    }
+    public UI_InOutObject popup
+    {
+      get { return m_popup; }
     }
     public float min
     {

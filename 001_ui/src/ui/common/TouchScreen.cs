@@ -52,6 +52,13 @@ namespace ui.common
             get{ return m_is_touch_screen; }
         }
 
+        // Whether a tap is taken; show() turns it on and close() off.
+        public bool isTouchEnable
+        {
+            get{ return m_is_touch_screen; }
+            set{ m_is_touch_screen = value; }
+        }
+
         private Animation m_touch_screen_anim;
         public Animation TouchScreenAnimation
         {

@@ -205,7 +205,7 @@ namespace ui.home
                     case REWARD_TYPE.CARD_STACK:
                     {
                         cardObject.SetActive(true);
-                        comment.AppendLine(cardIcon.masterdata.name);
+                        comment.AppendLine(cardIcon.Data.name);
                         reward_label = cardRewardLabel;
                     }
                         break;
@@ -215,7 +215,7 @@ namespace ui.home
                         // Sphere and buddy rewards reuse the card panel but write to the item
                         // label. This is the assignment the code makes.
                         cardObject.SetActive(true);
-                        comment.Append(sphrIcon.sphere_data.name);
+                        comment.Append(sphrIcon.data.name);
                         reward_label = itemRewardLabel;
                     }
                         break;
@@ -223,7 +223,7 @@ namespace ui.home
                     case REWARD_TYPE.BUDDY:
                     {
                         cardObject.SetActive(true);
-                        comment.Append(buddyIcon.buddy_data.name);
+                        comment.Append(buddyIcon.buddyCsvData.name);
                         reward_label = itemRewardLabel;
                     }
                         break;
@@ -231,7 +231,7 @@ namespace ui.home
                     case REWARD_TYPE.ITEM:
                     {
                         itemObject.SetActive(true);
-                        comment.Append(itemIcon.item_data.name);
+                        comment.Append(itemIcon.data.name);
                         // The item text is its name, then the count, then a common suffix string.
                         // For example, name "Potion" with num 3 gives "Potion3" plus the suffix.
                         comment.Append(reward_info.num);
@@ -275,9 +275,9 @@ namespace ui.home
             // The feature text is appended after any reward text. A reward label picked above is
             // kept, so the feature panel opens only when there was no reward.
             var tp = QuestUtility.GetFeatureType(tutorial_id);
-            if (tp.result)
+            if (tp.item1)
             {
-                switch (tp.type)
+                switch (tp.item2)
                 {
                     case FEATURE_TYPE.ARTHUR_MERCENARY:
                     case FEATURE_TYPE.ARTHUR_MILLIONAIRE:
@@ -289,8 +289,8 @@ namespace ui.home
                             arthurObject.SetActive(true);
                             reward_label = arthurRewardLabel;
                         }
-                        SetArthurTexture(tp.type);
-                        comment.AppendLine(StrTable.getString(StrTable.MAIN_ID.TUTORIAL, 1, (int)tp.type));
+                        SetArthurTexture(tp.item2);
+                        comment.AppendLine(StrTable.getString(StrTable.MAIN_ID.TUTORIAL, 1, (int)tp.item2));
                     }
                         break;
 
@@ -328,7 +328,7 @@ namespace ui.home
                             menuObject.SetActive(true);
                             reward_label = menuRewardLabel;
                         }
-                        comment.AppendLine(StrTable.getString(StrTable.MAIN_ID.TUTORIAL, 1, (int)tp.type));
+                        comment.AppendLine(StrTable.getString(StrTable.MAIN_ID.TUTORIAL, 1, (int)tp.item2));
                     }
                         break;
                     // Tutorials with no feature unlock fall through here and add nothing.

@@ -666,7 +666,7 @@ namespace ui.result {
 		private bool isOpenDropItemInfo() {
 			// true while either info view is still up; despite the name, this is "not yet closed".
 			return (TMonoBehaviourSingleton< ui.cardinfo.CardInfoWindow >.Instance.isCloseEnd() == false ||
-                TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.isViewing);
+                TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.isActive);
 		}
 	}
 }
