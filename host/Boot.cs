@@ -12,6 +12,14 @@ namespace Host
 	public static class Boot
 	{
 		public const string BootScene = "Boot";
+		// Scenes whose root component has another name than the scene.
+		static readonly Dictionary<string, string> Roots = new Dictionary<string, string>
+		{
+			{ "SphereInfo", "SphrInfoScene" }, { "BuddyInfo", "BuddyInfoScene" }, { "CardInfo", "CardDetail" },
+			{ "CardInve", "CardInventory" }, { "Fusion", "ExpFusion" }, { "FusionEv", "EvoFusion" },
+			{ "FusionRe", "FusionResult" }, { "GachaRe", "GachaResult" }, { "ItemInve", "ItemInventory" },
+			{ "TeamRm", "TeamRoom" }, { "Explore", "Explore_StageAction" },
+		};
 		static Assembly s_Game;
 		static bool s_Registered;
 
@@ -22,15 +30,24 @@ namespace Host
 			if (!s_Registered)
 			{
 				s_Registered = true;
-				AssetRegistry.RegisterScene(BootScene, () => Build(BootScene, Find("AppInit")));
+				AssetRegistry.RegisterScene(BootScene, () => Fill(new GameObject(BootScene).AddComponent(Find("AppInit")), 0));
 				foreach (string name in SceneNames())
 				{
-					Type root = Find(name);
+					Type root = Find(Roots.ContainsKey(name) ? Roots[name] : name);
 					AssetRegistry.RegisterScene(name, () => Build(name, root));
 				}
 				string last = "(start)";
 				if (log) SceneManager.activeSceneChanged += (from, to) => { Console.WriteLine("[host] scene: " + last + " -> " + to.name); last = to.name; };
 			}
+			// The game's own data files (001_ui/Resources, copied beside the host) answer Resources loads.
+			AssetRegistry.ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+			// A prefab nobody registered holds the game's component of its name (Cmn_Window01 -> CmnWindow01).
+			AssetRegistry.PlaceholderPrefab = (path, root) =>
+			{
+				string name = path.Substring(path.LastIndexOf('/') + 1).Replace("_", "");
+				Type t = s_Game.GetTypes().FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
+				if (t != null) Fill(root.AddComponent(t), 0, true);
+			};
 			// settings/settings.cfg points the login at the server stand-in on this machine.
 			AssetRegistry.RegisterText("settings/settings.cfg", clientSettings);
 			SceneManager.LoadScene(BootScene);
@@ -54,17 +71,43 @@ namespace Host
 			return s_Game.GetTypes().FirstOrDefault(t => t.Name == name && !t.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(t));
 		}
 
-		// A scene: one object holding the scene's root component, its references filled.
+		// A scene: the UI root with its camera and anchors that every scene holds (kept across scenes once made),
+		// the main camera, and one object holding the scene's root component, its references filled. A scene
+		// loaded beside the running one brings its own UI root, its root object under that UI camera.
 		static void Build(string name, Type root)
 		{
+			bool overlay = SceneManager.GetActiveScene().name != name;
+			GameObject uiCamera = null;
+			if (overlay || GameObject.Find("UI Root (2D)") == null)
+			{
+				GameObject uiRoot = new GameObject("UI Root (2D)");
+				uiRoot.AddComponent<UIRoot>();
+				uiCamera = new GameObject("Camera");
+				uiCamera.transform.SetParent(uiRoot.transform, false);
+				uiCamera.AddComponent<Camera>();
+				uiCamera.AddComponent<UICamera>();
+				foreach (FieldInfo f in s_Game.GetType("Global").GetFields().Where(f => f.Name.StartsWith("UI_ANCHOR_")))
+				{
+					GameObject anchor = new GameObject((string)f.GetValue(null));
+					anchor.transform.SetParent(uiCamera.transform, false);
+					anchor.AddComponent<UIAnchor>();
+				}
+			}
+			if (GameObject.Find("Main Camera") == null)
+			{
+				GameObject main = new GameObject("Main Camera");
+				main.tag = "MainCamera";
+				main.AddComponent<Camera>();
+			}
 			if (root == null) return;
 			GameObject go = new GameObject(name);
+			if (overlay) go.transform.SetParent(uiCamera.transform, false);
 			Fill(go.AddComponent(root), 0);
 		}
 
 		// Serialized references ([SerializeField] and public fields) that no asset fills get blank placeholders,
 		// each a root object of the scene being built, as a reference to another object of the scene would be.
-		public static void Fill(object owner, int depth)
+		public static void Fill(object owner, int depth, bool children = false)
 		{
 			if (owner == null || depth > 2) return;
 			GameObject host = (owner as Component)?.gameObject;
@@ -74,25 +117,34 @@ namespace Host
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
 					object cur = f.GetValue(owner);
-					if (cur != null && !(cur is UnityEngine.Object o && o == null)) continue;
-					object made = Placeholder(f.FieldType, f.Name, host, depth);
+					if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array a && a.Length == 0)) continue;
+					object made = Placeholder(f.FieldType, f.Name, children ? host : null, host, depth);
 					if (made != null) f.SetValue(owner, made);
 				}
 			}
 		}
 
-		static object Placeholder(Type type, string name, GameObject host, int depth)
+		// parent: where a made object goes (null: a root object named after its owner).
+		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth)
 		{
-			if (type == typeof(GameObject)) return Child(host, name);
-			if (type == typeof(Transform)) return Child(host, name).transform;
+			if (type == typeof(GameObject)) return Child(parent, owner, name);
+			if (type == typeof(Transform)) return Child(parent, owner, name).transform;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
-				Component c = Child(host, name).AddComponent(type);
-				if (type.Assembly == s_Game) Fill(c, depth + 1);
+				Component c = Child(parent, owner, name).AddComponent(type);
+				if (type.Assembly == s_Game) Fill(c, depth + 1, parent != null);
 				return c;
 			}
-			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+			if (type.IsArray)
+			{
+				// An array of objects holds one blank element, as a serialized list in a scene rarely is empty.
+				Type e = type.GetElementType();
+				object one = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e) ? Placeholder(e, name + "[0]", parent, owner, depth) : null;
+				Array a = Array.CreateInstance(e, one != null ? 1 : 0);
+				if (one != null) a.SetValue(one, 0);
+				return a;
+			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
 			if (typeof(UnityEngine.Object).IsAssignableFrom(type))
 			{
@@ -108,9 +160,12 @@ namespace Host
 			return null;
 		}
 
-		static GameObject Child(GameObject host, string name)
+		static GameObject Child(GameObject parent, GameObject owner, string name)
 		{
-			return new GameObject(host != null ? host.name + "." + name : name);
+			GameObject go = new GameObject(parent == null && owner != null ? owner.name + "." + name : name);
+			if (parent != null) go.transform.SetParent(parent.transform, false);
+			AssetRegistry.MarkPlaceholder(go);
+			return go;
 		}
 	}
 }

@@ -21,7 +21,13 @@ namespace Host
 			try
 			{
 				Boot.Start(server.ClientSettingsText(), true);
-				int run = UnityEngine.EngineLoop.Run(frames);
+				// A development build: the game's log stays on (AppInit turns it off for release players).
+				int run = 0;
+				while (!UnityEngine.EngineLoop.QuitRequested && (frames <= 0 || run < frames))
+				{
+					UnityEngine.Debug.logger.logEnabled = true;
+					run += UnityEngine.EngineLoop.Run(1);
+				}
 				Console.WriteLine("[host] stopped after " + run + " frames, in scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			}
 			finally { server.Stop(); }

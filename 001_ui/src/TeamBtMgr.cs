@@ -394,6 +394,16 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
 	public event Action me_boss_data_update_callback;
 
+	// Every category slot holds a list from the start: App updates this manager every frame,
+	// before any Initialize.
+	public TeamBtMgr()
+	{
+		for (int i = 0; i < this.m_boss_list.Length; i++)
+		{
+			this.m_boss_list[i] = new List<TeamBtBossData>();
+		}
+	}
+
 	public bool Initialize(TeamBtMgr.PLAY_MODE a_playMode)
 	{
 		this.mplayMode = a_playMode;
@@ -409,8 +419,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		this.mstartTime = 0;
 		this.mdeckLimit = null;
 		this.mbossIdSelect = 0;
-		// Every category slot needs a list before mbossList, Update or any search runs. Until
-		// Initialize is called the array holds nulls.
+		// Every category slot gets a fresh list.
 		for (TeamBtMgr.BOSS_TYPE bossType = TeamBtMgr.BOSS_TYPE.NORMAL; bossType < TeamBtMgr.BOSS_TYPE.sizeof_BOSS_TYPE; bossType++)
 		{
 			this.m_boss_list[(int)bossType] = new List<TeamBtBossData>();

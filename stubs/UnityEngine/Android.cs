@@ -1,4 +1,5 @@
-// Stand-in for the engine's Java bridge (AndroidJavaObject/AndroidJavaClass): no Java here; calls do nothing, return defaults.
+// Stand-in for the engine's Java bridge (AndroidJavaObject/AndroidJavaClass): no Java here; calls do nothing, return defaults
+// (an inert Java object where one is asked for, so chained calls reach their default).
 using System;
 
 namespace UnityEngine
@@ -9,16 +10,17 @@ namespace UnityEngine
 		readonly string m_ClassName;
 		public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
 		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) { return default(T); }
+		public T Call<T>(string methodName, params object[] args) { return Inert<T>(); }
 		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-		public T Get<T>(string fieldName) { return default(T); }
+		public T CallStatic<T>(string methodName, params object[] args) { return Inert<T>(); }
+		public T Get<T>(string fieldName) { return Inert<T>(); }
 		public void Set<T>(string fieldName, T val) { }
-		public T GetStatic<T>(string fieldName) { return default(T); }
+		public T GetStatic<T>(string fieldName) { return Inert<T>(); }
 		public void SetStatic<T>(string fieldName, T val) { }
 		public IntPtr GetRawObject() { return IntPtr.Zero; }
 		public IntPtr GetRawClass() { return IntPtr.Zero; }
 		public override string ToString() { return m_ClassName; }
+		static T Inert<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("inert") : default(T); }
 		public void Dispose() { }
 	}
 

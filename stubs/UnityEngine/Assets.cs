@@ -15,6 +15,11 @@ namespace UnityEngine
 		static readonly List<string> s_SceneNames = new List<string>();
 		static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
 
+		// Set by the host: fills the blank prefab made for a path nobody registered (its root given).
+		public static Action<string, GameObject> PlaceholderPrefab { get; set; }
+		// Marks an object made by the host for a reference nothing fills: it grows the components asked of it.
+		public static void MarkPlaceholder(GameObject go) { go.m_IsPlaceholder = true; }
+
 		// Folder searched for files named like the resource path (text, bytes, png/jpg); default <dataPath>/Resources.
 		public static string ResourcesFolder { get; set; }
 
@@ -147,7 +152,7 @@ namespace UnityEngine
 			Object o;
 			if (s_Placeholders.TryGetValue(key, out o) && o != null) return o;
 			string name = LastName(path);
-			if (type == typeof(GameObject)) o = new GameObject(name, false);
+			if (type == typeof(GameObject)) o = RegisterPrefab(path, root => { root.m_IsPlaceholder = true; if (PlaceholderPrefab != null) PlaceholderPrefab(path, root); });
 			else if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract) return null;

@@ -562,6 +562,7 @@ namespace UnityEngine
 			g.m_IsAsset = false;
 			g.m_Building = true;
 			g.m_ActiveSelf = src.m_ActiveSelf;
+			g.m_IsPlaceholder = src.m_IsPlaceholder;
 			g.layer = src.layer; g.tag = src.tag; g.isStatic = src.isStatic; g.hideFlags = src.hideFlags;
 			map[src] = g;
 			map[src.m_Transform] = g.m_Transform;

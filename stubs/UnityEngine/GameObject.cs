@@ -15,6 +15,7 @@ namespace UnityEngine
 		internal bool m_IsAsset;        // prefab/asset held by the registry: not in any scene, no life cycle
 		internal int m_SceneHandle;
 		internal bool m_Building;       // being cloned: life cycle waits until the copy is complete
+		internal bool m_IsPlaceholder;  // blank stand-in for an object no asset gives: it grows the components asked of it
 		string m_Tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
@@ -86,7 +87,12 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in m_Components) if (Fits(c, type)) return c;
-			return null;
+			return Grown(type);
+		}
+		Component Grown(Type type)
+		{
+			if (!m_IsPlaceholder || m_Destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters) return null;
+			return AddComponent(type);
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(string type)
@@ -134,7 +140,7 @@ namespace UnityEngine
 		{
 			List<Component> r = new List<Component>();
 			CollectChildren(type, includeInactive, r, true);
-			return r.Count > 0 ? r[0] : null;
+			return r.Count > 0 ? r[0] : Grown(type);
 		}
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }

@@ -64,7 +64,14 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type type) { Object[] all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type) { return EngineCore.FindObjectsOfType(type).ToArray(); }
+		// The array is of the asked type, as the engine's is, so callers may cast it (`as UIRoot[]`).
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> l = EngineCore.FindObjectsOfType(type);
+			Object[] r = typeof(Object).IsAssignableFrom(type) ? (Object[])Array.CreateInstance(type, l.Count) : new Object[l.Count];
+			for (int i = 0; i < l.Count; i++) r[i] = l[i];
+			return r;
+		}
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			List<Object> l = EngineCore.FindObjectsOfType(typeof(T));

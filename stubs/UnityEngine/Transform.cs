@@ -70,6 +70,14 @@ namespace UnityEngine
 				if (part == "..") { cur = cur.m_Parent; if (cur == null) return null; continue; }
 				Transform next = null;
 				foreach (Transform c in cur.m_Children) if (!c.m_Destroyed && c.name == part) { next = c; break; }
+				if (next == null && cur.m_GameObject.m_IsPlaceholder && part.Length > 0)
+				{
+					// A blank placeholder grows the child asked of it.
+					GameObject g = new GameObject(part);
+					g.m_IsPlaceholder = true;
+					g.m_Transform.SetParent(cur, false);
+					next = g.m_Transform;
+				}
 				if (next == null) return null;
 				cur = next;
 			}
