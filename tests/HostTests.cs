@@ -18,7 +18,12 @@ namespace Tests
 				EngineLoop.Run(10);
 				Assert.Equal("Title", SceneManager.GetActiveScene().name);
 			}
-			finally { server.Stop(); }
+			finally
+			{
+				server.Stop();
+				// The engine keeps its objects in static state: the next test starts from none.
+				foreach (GameObject go in Object.FindObjectsOfType<GameObject>()) Object.DestroyImmediate(go);
+			}
 		}
 	}
 }
