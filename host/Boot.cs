@@ -26,7 +26,7 @@ namespace Host
 		// Registers the scenes and the client settings, then loads the boot scene. log: print scene changes.
 		public static void Start(string clientSettings, bool log)
 		{
-			s_Game = Assembly.Load("Game");
+			Load();
 			if (!s_Registered)
 			{
 				s_Registered = true;
@@ -53,6 +53,25 @@ namespace Host
 			SceneManager.LoadScene(BootScene);
 		}
 
+		// The player's part at the title: once the title is up, press its start button (it sends OnStartLogin).
+		// True when pressed.
+		public static bool PressStart()
+		{
+			Type title = Find("Title");
+			var t = title == null ? null : UnityEngine.Object.FindObjectOfType(title) as MonoBehaviour;
+			if (t == null || !(bool)title.GetProperty("IsInitialized").GetValue(t)) return false;
+			t.SendMessage("OnStartLogin");
+			return true;
+		}
+
+		// A returning player's device: its first download was done on an earlier run, as its saved flag says.
+		public static void FirstDownloadDone()
+		{
+			Load();
+			string key = (string)s_Game.GetType("AES2").GetMethod("EncryptRJ256").Invoke(null, new object[] { "init_dl_complete" });
+			PlayerPrefs.SetInt(key, 1);
+		}
+
 		// The names the game loads: SimpleSceneMgr's table, and every scene root class.
 		static IEnumerable<string> SceneNames()
 		{
@@ -65,6 +84,8 @@ namespace Host
 			if (!names.Contains("Title")) names.Add("Title");
 			return names.Distinct();
 		}
+
+		static void Load() { if (s_Game == null) s_Game = Assembly.Load("Game"); }
 
 		static Type Find(string name)
 		{
@@ -101,6 +122,7 @@ namespace Host
 			}
 			if (root == null) return;
 			GameObject go = new GameObject(name);
+			AssetRegistry.MarkPlaceholder(go);
 			if (overlay) go.transform.SetParent(uiCamera.transform, false);
 			Fill(go.AddComponent(root), 0);
 		}

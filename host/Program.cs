@@ -1,6 +1,8 @@
 // The start: plays the engine's part. It starts the game-server stand-in on this machine, registers each scene that
 // the game loads with the game's own root component of that name, creates the boot scene (AppInit) as the engine
-// would, and runs frames until the game quits (or --frames N have run).
+// would, and runs frames until the game quits (or --frames N have run). With --press-start it also plays the
+// player's part at the title (presses start once the title is up); with --first-download-done the device is a
+// returning player's, whose first download is done.
 using System;
 
 namespace Host
@@ -12,6 +14,8 @@ namespace Host
 			int frames = 0;
 			for (int i = 0; i + 1 < args.Length; i++)
 				if (args[i] == "--frames") frames = int.Parse(args[i + 1]);
+			bool press = Array.IndexOf(args, "--press-start") >= 0;
+			if (Array.IndexOf(args, "--first-download-done") >= 0) Boot.FirstDownloadDone();
 			string env = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
 			int port = string.IsNullOrEmpty(env) ? 18880 : int.Parse(env);
 
@@ -27,6 +31,7 @@ namespace Host
 				{
 					UnityEngine.Debug.logger.logEnabled = true;
 					run += UnityEngine.EngineLoop.Run(1);
+					if (press && run % 30 == 0 && Boot.PressStart()) press = false;
 				}
 				Console.WriteLine("[host] stopped after " + run + " frames, in scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			}

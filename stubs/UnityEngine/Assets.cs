@@ -147,7 +147,8 @@ namespace UnityEngine
 		// Blank stand-in for an asset nobody registered: an empty prefab, a blank texture, an empty text...
 		internal static Object Placeholder(string path, Type type)
 		{
-			if (type == null || type == typeof(Object)) type = typeof(GameObject);
+			// A path that names a text file stands for a text asset; any other untyped load for a prefab.
+			if (type == null || type == typeof(Object)) { string ext = Path.GetExtension(Key(path)).ToLowerInvariant(); type = ext.Length > 0 && Array.IndexOf(s_TextExt, ext) >= 0 ? typeof(TextAsset) : typeof(GameObject); }
 			string key = Key(path) + "|" + type.FullName;
 			Object o;
 			if (s_Placeholders.TryGetValue(key, out o) && o != null) return o;

@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+	[Collection("Engine")]
+	public class LoginToHomeTests
+	{
+		// A returning player presses start at the title: the game logs in and connects to the server
+		// stand-in through LoginMgr, HttpMgr and ProtoGen, and goes on to Home with the server's user.
+		[Fact]
+		public void PressingStartLogsInAndReachesHome()
+		{
+			var server = new GameServer.GameServerHost();
+			server.Start(GameServer.GameServerHost.FindFreePort());
+			try
+			{
+				Host.Boot.FirstDownloadDone();
+				Host.Boot.Start(server.ClientSettingsText(), false);
+				bool pressed = false;
+				for (int i = 0; i < 3000 && !(SceneManager.GetActiveScene().name == "Home" && GameMgr.instance.userInfo != null); i++)
+				{
+					EngineLoop.Step();
+					if (!pressed && i % 30 == 29) pressed = Host.Boot.PressStart();
+					System.Threading.Thread.Sleep(1);
+				}
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Equal(server.State.User.name, GameMgr.instance.userInfo.name);
+			}
+			finally
+			{
+				server.Stop();
+				foreach (GameObject go in Object.FindObjectsOfType<GameObject>()) Object.DestroyImmediate(go);
+			}
+		}
+	}
+}
