@@ -147,8 +147,14 @@ namespace UnityEngine
 		// Blank stand-in for an asset nobody registered: an empty prefab, a blank texture, an empty text...
 		internal static Object Placeholder(string path, Type type)
 		{
-			// A path that names a text file stands for a text asset; any other untyped load for a prefab.
-			if (type == null || type == typeof(Object)) { string ext = Path.GetExtension(Key(path)).ToLowerInvariant(); type = ext.Length > 0 && Array.IndexOf(s_TextExt, ext) >= 0 ? typeof(TextAsset) : typeof(GameObject); }
+			// A missing text file (a path with a text extension, loaded untyped) is null, as the engine gives: the
+			// game reports it as a failed load. Any other untyped load stands for a prefab.
+			if (type == null || type == typeof(Object))
+			{
+				string ext = Path.GetExtension(Key(path)).ToLowerInvariant();
+				if (ext.Length > 0 && Array.IndexOf(s_TextExt, ext) >= 0) return null;
+				type = typeof(GameObject);
+			}
 			string key = Key(path) + "|" + type.FullName;
 			Object o;
 			if (s_Placeholders.TryGetValue(key, out o) && o != null) return o;
