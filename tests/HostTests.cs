@@ -22,7 +22,7 @@ namespace Tests
 			{
 				server.Stop();
 				// The engine keeps its objects in static state: the next test starts from none.
-				foreach (GameObject go in Object.FindObjectsOfType<GameObject>()) Object.DestroyImmediate(go);
+				EngineScenes.Clear();
 			}
 		}
 	}

@@ -31,7 +31,7 @@ namespace Tests
 			finally
 			{
 				server.Stop();
-				foreach (GameObject go in Object.FindObjectsOfType<GameObject>()) Object.DestroyImmediate(go);
+				EngineScenes.Clear();
 			}
 		}
 	}

@@ -76,7 +76,7 @@ namespace Tests
 				listener.Stop();
 				game.Stop();
 				// The engine keeps its objects in static state: the next test starts from none.
-				foreach (UnityEngine.GameObject go in UnityEngine.Object.FindObjectsOfType<UnityEngine.GameObject>()) UnityEngine.Object.DestroyImmediate(go);
+				EngineScenes.Clear();
 			}
 		}
 	}
