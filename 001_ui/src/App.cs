@@ -150,11 +150,9 @@ public class App : TMonoBehaviourSingleton<App>
                 if (TSingleton<HttpMgr>.instance != null)
                         TSingleton<HttpMgr>.instance.OnApplicationPause (pauseStatus);
 
-#if UNITY_ANDROID
                 if (TMonoBehaviourSingleton<GALBELIAMgr>.instance != null) {
                         TMonoBehaviourSingleton<GALBELIAMgr>.instance.OnApplicationPause (pauseStatus);
                 }
-#endif
 
                 if (TSingleton<WebMgr>.instance != null)
                         TSingleton<WebMgr>.instance.OnApplicationPause (pauseStatus);

@@ -251,7 +251,7 @@ public class GALBELIAMgr : TMonoBehaviourSingleton<GALBELIAMgr>
 					m_selected_info.product_base.price.ToString() + "P"),
 				((bool __is_buy) => {
 					if (__is_buy) {
-						m_is_prev_bonus = TSingleton<GameMgr>.Instance._is_purchase_bonus;
+						m_is_prev_bonus = TSingleton<GameMgr>.Instance.IsBonusPeriod;
 						proto.PurchaseCheckSendData send_data = new proto.PurchaseCheckSendData();
 						proto_cl.ProtoMgr.inb.PurchaseCheckSend(send_data);
 					}
@@ -447,8 +447,8 @@ public class GALBELIAMgr : TMonoBehaviourSingleton<GALBELIAMgr>
 	string GetSesstionKey()
 	{
 		GameMgr game_mgr = TSingleton<GameMgr>.Instance;
-		if (null != game_mgr && null != game_mgr.GameUserInfo) {
-			string original_hash = game_mgr.GameUserInfo.userid.ToString() + GetLv1Sesstion ();
+		if (null != game_mgr && null != game_mgr.userInfo) {
+			string original_hash = game_mgr.userInfo.userid.ToString() + GetLv1Sesstion ();
 
 			byte[] original_buffer = System.Text.Encoding.UTF8.GetBytes (original_hash);
 

@@ -114,13 +114,13 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         // PurchaseCrystal and onClosePurchaseCrystalWindow all branch on it in the same way.
         if (TSingleton<SettingsMgr>.jcu.settings.galbelia)
         {
-            #if UNITY_ANDROID	// << GALBELIA
+            // << GALBELIA
 
             // GALBELIA 購入完了時コールバック登録
             GALBELIAMgr inst = TMonoBehaviourSingleton<GALBELIAMgr>.jcv;
             inst.me_purchase_callback += this.onPurchaseGALBELIA;
 
-            #endif	// >> GALBELIA
+            // >> GALBELIA
         }
         else
         {
@@ -197,7 +197,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
     {
         if (TSingleton<SettingsMgr>.jcu.settings.galbelia)
         {
-            #if UNITY_ANDROID	// << GALBELIA
+            // << GALBELIA
             
             // 初期化通信
             GALBELIAMgr inst = TMonoBehaviourSingleton<GALBELIAMgr>.jcv;
@@ -209,7 +209,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
                 }
             });
 
-            #endif	// >> GALBELIA
+            // >> GALBELIA
         }
         else
         {
@@ -570,14 +570,14 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
 
         if (TSingleton<SettingsMgr>.jcu.settings.galbelia)
         {
-            #if UNITY_ANDROID	// << GALBELIA
+            // << GALBELIA
 
             if (TMonoBehaviourSingleton<GALBELIAMgr>.jcv.Purchase(_index))
             {
                 return true;
             }
 
-            #endif	// >> GALBELIA
+            // >> GALBELIA
         }
         else
         {

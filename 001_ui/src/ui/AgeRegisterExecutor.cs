@@ -115,11 +115,9 @@ namespace ui
 				};
 				// The reply handler is attached before sending, so a fast reply is not missed; it
 				// must go to the same store that OnReceiveAgeRegister detaches from.
-#if UNITY_ANDROID
 				if(TSingleton<SettingsMgr>.I.settings.galbelia)
 					TMonoBehaviourSingleton<GALBELIAMgr>.I.me_monthry_purchase_callback += OnReceiveAgeRegister;
 				else
-#endif
 					ServiceLocator<StoreMgr>.I.monthry_purchase_callback += OnReceiveAgeRegister;
 				proto_cl.ProtoMgr.instance.PurchaseLimitSetBirthDateSend(data);
 			}
@@ -135,11 +133,9 @@ namespace ui
 				if(confirmWindow != null)
 					confirmWindow.Close();
 				// Detaches from the same store chosen when sending, so later purchase replies do
-#if UNITY_ANDROID
 				// not run this handler again.
 				if(TSingleton<SettingsMgr>.I.settings.galbelia)
 					TMonoBehaviourSingleton<GALBELIAMgr>.I.me_monthry_purchase_callback -= OnReceiveAgeRegister;
-#endif
 				else
 					ServiceLocator<StoreMgr>.I.monthry_purchase_callback -= OnReceiveAgeRegister;
 

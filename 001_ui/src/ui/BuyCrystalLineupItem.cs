@@ -30,13 +30,11 @@ namespace ui
 				// see the same values or the handler is left registered on the singleton.
 				if( buyCrystalWindow.currentMode == CmnBuyCrystalWindow.Mode.DEVICE )
 				{
-#if UNITY_ANDROID
 					if( TSingleton<SettingsMgr>.instance.settings.galbelia )
 					{
 						TMonoBehaviourSingleton<GALBELIAMgr>.instance.me_monthry_purchase_callback += this.OnMonthryPurchase;
 					}
 					else
-#endif
 					{
 						ServiceLocator<StoreMgr>.instance.monthry_purchase_callback += this.OnMonthryPurchase;
 					}
@@ -48,13 +46,11 @@ namespace ui
 			{
 				if( buyCrystalWindow.currentMode == CmnBuyCrystalWindow.Mode.DEVICE )
 				{
-#if UNITY_ANDROID
 					if( TSingleton<SettingsMgr>.instance.settings.galbelia )
 					{
 						TMonoBehaviourSingleton<GALBELIAMgr>.instance.me_monthry_purchase_callback -= this.OnMonthryPurchase;
 					}
 					else
-#endif
 					{
 						ServiceLocator<StoreMgr>.instance.monthry_purchase_callback -= this.OnMonthryPurchase;
 					}
@@ -140,13 +136,11 @@ namespace ui
 				var buyData = buyCrystalWindow.GetTestCrystalInfo( itemIndex );
 				if( buyData != null )
 				{
-#if UNITY_ANDROID
 					if( TSingleton<SettingsMgr>.instance.settings.galbelia )
 					{
 						visible = TMonoBehaviourSingleton<GALBELIAMgr>.instance.IsMonthryPurchase( buyData.price );
 					}
 					else
-#endif
 					{
 						visible = ServiceLocator<StoreMgr>.instance.IsMonthryPurchase( buyData.price );
 					}

@@ -94,7 +94,6 @@ namespace ui.cmn
 				{
 					shopMgr.store_list_callback -= OnReady;
 				}
-#if UNITY_ANDROID
 				if (TSingleton<SettingsMgr>.Instance.settings.galbelia)
 				{
 					GALBELIAMgr sqkmMgr = TMonoBehaviourSingleton<GALBELIAMgr>.Instance;
@@ -105,7 +104,6 @@ namespace ui.cmn
 					}
 				}
 				else
-#endif
 				{
 					StoreMgr storeMgr = ServiceLocator<StoreMgr>.Instance;
 					if (storeMgr != null)
@@ -150,14 +148,12 @@ namespace ui.cmn
 		{
 			m_current_disp_element.m_lineup_list.setItemCount(0) ;
 			ServiceLocator<ShopMgr>.Instance.store_list_callback += OnReady;
-#if UNITY_ANDROID
 			if (TSingleton<SettingsMgr>.Instance.settings.galbelia)
 			{
 				TMonoBehaviourSingleton<GALBELIAMgr>.Instance.me_purchase_callback += OnPurchaseGALBELIA;
 				TMonoBehaviourSingleton<GALBELIAMgr>.Instance.me_reload_callback += OnReload;
 			}
 			else
-#endif
 			{
 				ServiceLocator<StoreMgr>.Instance.purchase_callback += OnPurchase;
 			}
@@ -206,15 +202,13 @@ namespace ui.cmn
 			}
 			m_bonus_info_button.SetActive(( gameMgr.BonusInfo != null ) && !string.IsNullOrEmpty( gameMgr.BonusInfo.info_url )) ;
 			int product_num = 0 ;
-#if UNITY_ANDROID
 			if(TSingleton<SettingsMgr>.Instance.settings.galbelia)
 			{
 				// A missing product list counts as zero products, which gives an empty list.
-				product_num = TMonoBehaviourSingleton<GALBELIAMgr>.Instance.PurchaseProductList != null ? TMonoBehaviourSingleton<GALBELIAMgr>.Instance.PurchaseProductList.Length : 0;
-				m_galbelia_point_num_text.text = TMonoBehaviourSingleton<GALBELIAMgr>.Instance.PaidCoinNum.ToString();
+				product_num = TMonoBehaviourSingleton<GALBELIAMgr>.Instance._products != null ? TMonoBehaviourSingleton<GALBELIAMgr>.Instance._products.Length : 0;
+				m_galbelia_point_num_text.text = TMonoBehaviourSingleton<GALBELIAMgr>.Instance._point.ToString();
 			}
 			else
-#endif
 			{
 				StoreMgr storeMgr = ServiceLocator<StoreMgr>.Instance;
 				product_num = storeMgr.item_list != null ? storeMgr.item_list.Count : 0 ;
@@ -224,11 +218,10 @@ namespace ui.cmn
 			m_buy_crystal_info = new ShortageCrystalExecutor.CrystalInfo[ product_num ];
 			UnityEngine.Debug.Log("m_buy_crystal_info:Length [" + m_buy_crystal_info.Length + "]");
 
-#if UNITY_ANDROID
 			if(TSingleton<SettingsMgr>.Instance.settings.galbelia)
 			{
 				for( int i = 0 ; i < product_num ; i ++ ) {
-					PurchaseProductGalbeliaInfo product_info = TMonoBehaviourSingleton<GALBELIAMgr>.Instance.PurchaseProductList[i];
+					PurchaseProductGalbeliaInfo product_info = TMonoBehaviourSingleton<GALBELIAMgr>.Instance._products[i];
 					if( product_info != null ) {
 						ShortageCrystalExecutor.CrystalInfo info = new ShortageCrystalExecutor.CrystalInfo();
 						info.name = product_info.product_name;
@@ -244,7 +237,6 @@ namespace ui.cmn
 				UnityEngine.Debug.Log("m_buy_crystal_info:End");
 			}
 			else
-#endif
 			{
 				StoreMgr storeMgr = ServiceLocator<StoreMgr>.Instance;
 				for( int i = 0 ; i < product_num ; i ++ ) {
@@ -369,18 +361,16 @@ namespace ui.cmn
 			}
 		}
 
-#if UNITY_ANDROID
 		private void OnPurchaseGALBELIA(proto.GalbeliaPurchaseProductCompleteReceiveData data )
 		{
 			if( data == null ) {
 				return;
 			}
-			m_galbelia_point_num_text.text = TMonoBehaviourSingleton<GALBELIAMgr>.Instance.PaidCoinNum.ToString();
+			m_galbelia_point_num_text.text = TMonoBehaviourSingleton<GALBELIAMgr>.Instance._point.ToString();
 			if( this.onBuyButtonFunc != null ) {
 				this.onBuyButtonFunc() ;
 			}
 		}
-#endif
 			
 		private void OnCancelButton(GameObject go)
 		{

@@ -66,14 +66,12 @@ namespace ui.cmn
 		{
 			if (init) { return true; }
 			// SQMK連携Modが有効になっているなら、SQMKのほうを有効にしてもらう.
-#if UNITY_ANDROID
 			if (TSingleton<SettingsMgr>.Current.settings.galbelia && TMonoBehaviourSingleton<GALBELIAMgr>.Instance == null)
 			{
 				// Creates the GALBELIA manager only when the setting is on and no instance exists yet,
 				// so ExecShortageProcess can call Show on it.
 				TMonoBehaviourSingleton<GALBELIAMgr>.instance.Initialize();
 			}
-#endif
 			// 購入ウインドウを作成.
 			SetupBuyCrystalWindow();
 			// 購入確認ウインドウを作成.
@@ -264,7 +262,6 @@ namespace ui.cmn
 			if (!init) { Initialize(); }
 
 			// SQMK連携Modが有効になっているなら、SQMKのほうを表示.
-#if UNITY_ANDROID
 			if (TSingleton<SettingsMgr>.Current.settings.galbelia)
 			{
 				// Success reaches the purchase window; failure leaves it closed with no cancel
@@ -272,7 +269,6 @@ namespace ui.cmn
 				TMonoBehaviourSingleton<GALBELIAMgr>.Instance.Show((success) => { if (success) OpenBuyCrystalWindow(); });
 			}
 			else
-#endif
 			{
 				// 年齢取得処理.
 				StoreMgr store = ServiceLocator<StoreMgr>.Instance;
