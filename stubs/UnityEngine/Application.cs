@@ -160,13 +160,6 @@ namespace UnityEngine
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
 		static int s_Level;
 	}
-
-	public static class Handheld
-	{
-		public static void Vibrate() { }
-		public static void StartActivityIndicator() { }
-		public static void StopActivityIndicator() { }
-	}
 }
 
 namespace UnityEngine

@@ -132,71 +132,29 @@ namespace UnityEngine.Events
 
 }
 
+// The namespaces below are imported by project files that call nothing of them: each holds one type so that it exists.
 namespace UnityEngine.EventSystems
 {
-	// No pointer input here: there is never a current event system.
-	public class EventSystem : MonoBehaviour
-	{
-		public static EventSystem current { get; set; }
-		public GameObject currentSelectedGameObject { get; private set; }
-		public bool IsPointerOverGameObject() { return false; }
-		public bool IsPointerOverGameObject(int pointerId) { return false; }
-		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-	}
+	public class EventSystem : MonoBehaviour { }
 }
 
 namespace UnityEngine.UI
 {
-	public static class LayoutRebuilder
-	{
-		public static void MarkLayoutForRebuild(Transform rect) { }
-		public static void ForceRebuildLayoutImmediate(Transform layoutRoot) { }
-	}
+	public static class LayoutRebuilder { }
 }
 
 namespace UnityEngine.Rendering
 {
-	public enum CompareFunction { Disabled = 0, Never = 1, Less = 2, Equal = 3, LessEqual = 4, Greater = 5, NotEqual = 6, GreaterEqual = 7, Always = 8 }
+	public enum CompareFunction { Disabled = 0 }
 }
 
 namespace UnityEngine.Assertions
 {
-	public class AssertionException : Exception
-	{
-		public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + "\n" + userMessage) { }
-	}
-
-	// Failed assertions are logged, as in a player build with assertions enabled.
-	public static class Assert
-	{
-		public static bool raiseExceptions { get; set; }
-		static void Fail(string message, string user)
-		{
-			if (raiseExceptions) throw new AssertionException(message, user);
-			Debug.LogAssertion(user == null ? message : message + "\n" + user);
-		}
-		public static void IsTrue(bool condition) { IsTrue(condition, null); }
-		public static void IsTrue(bool condition, string message) { if (!condition) Fail("Value was False", message); }
-		public static void IsFalse(bool condition) { IsFalse(condition, null); }
-		public static void IsFalse(bool condition, string message) { if (condition) Fail("Value was True", message); }
-		public static void IsNull<T>(T value) where T : class { IsNull(value, null); }
-		public static void IsNull<T>(T value, string message) where T : class { if (!IsNullLike(value)) Fail("Value was not Null", message); }
-		public static void IsNotNull<T>(T value) where T : class { IsNotNull(value, null); }
-		public static void IsNotNull<T>(T value, string message) where T : class { if (IsNullLike(value)) Fail("Value was Null", message); }
-		public static void AreEqual<T>(T expected, T actual) { AreEqual(expected, actual, null); }
-		public static void AreEqual<T>(T expected, T actual, string message) { if (!EqualityComparer<T>.Default.Equals(expected, actual)) Fail("Values are not equal. Expected: " + expected + " == " + actual, message); }
-		public static void AreNotEqual<T>(T expected, T actual) { AreNotEqual(expected, actual, null); }
-		public static void AreNotEqual<T>(T expected, T actual, string message) { if (EqualityComparer<T>.Default.Equals(expected, actual)) Fail("Values are equal. Expected: " + expected + " != " + actual, message); }
-		static bool IsNullLike(object o) { Object uo = o as Object; return o == null || (!ReferenceEquals(uo, null) && uo == null); }
-	}
+	public static class Assert { }
 }
 
 namespace UnityEngine.SocialPlatforms.Impl
 {
-	public class UserProfile
-	{
-		public string userName { get; set; } = "";
-		public string id { get; set; } = "";
-		public bool isFriend { get; set; }
-	}
+	public class UserProfile { }
 }
+
