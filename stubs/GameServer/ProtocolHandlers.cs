@@ -16,7 +16,7 @@ namespace GameServer
 		public static ProtocolReply Error(int code, string str) { return new ProtocolReply { ResCode = code, ResStr = str }; }
 	}
 
-	public class ProtocolHandlers
+	public partial class ProtocolHandlers
 	{
 		// SV_ERR values the replies use (001_ui/src/SV_ERR.cs).
 		const int ERR_GENERIC = -1;
@@ -104,7 +104,16 @@ namespace GameServer
 				["LibbattleTeamBattle"] = m_battle.Command,
 				["LibbattlePvp"] = m_battle.Command,
 			};
+			AddAccount(); AddHome(); AddStory(); AddTeam(); AddCards(); AddShop();
 		}
+
+		// Each area's methods are added by its own file (ProtocolHandlers.<Area>.cs).
+		partial void AddAccount();
+		partial void AddHome();
+		partial void AddStory();
+		partial void AddTeam();
+		partial void AddCards();
+		partial void AddShop();
 
 		public IEnumerable<string> Methods { get { return m_methods.Keys; } }
 
