@@ -175,7 +175,7 @@ namespace GameServer
 	}
 
 	/// <summary>The state of the one user and the master data, with the changes the requests make.</summary>
-	public class GameState
+	public partial class GameState
 	{
 		static readonly JsonSerializerOptions Opt = new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true };
 
