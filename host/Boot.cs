@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -18,35 +19,39 @@ namespace Host
 			{ "SphereInfo", "SphrInfoScene" }, { "BuddyInfo", "BuddyInfoScene" }, { "CardInfo", "CardDetail" },
 			{ "CardInve", "CardInventory" }, { "Fusion", "ExpFusion" }, { "FusionEv", "EvoFusion" },
 			{ "FusionRe", "FusionResult" }, { "GachaRe", "GachaResult" }, { "ItemInve", "ItemInventory" },
-			{ "TeamRm", "TeamRoom" }, { "Explore", "Explore_StageAction" },
+			{ "TeamRm", "TeamRoom" }, { "Explore", "Explore_StageAction" }, { "Download", "Download_Wait" },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
+		static bool s_Log;
 
 		// Registers the scenes and the client settings, then loads the boot scene. log: print scene changes.
 		public static void Start(string clientSettings, bool log)
 		{
 			Load();
+			s_Log = log;
 			if (!s_Registered)
 			{
 				s_Registered = true;
-				AssetRegistry.RegisterScene(BootScene, () => Fill(new GameObject(BootScene).AddComponent(Find("AppInit")), 0));
+				AssetRegistry.RegisterScene(BootScene, () => Fill(Add(new GameObject(BootScene), Find("AppInit")), 0));
 				foreach (string name in SceneNames())
 				{
 					Type root = Find(Roots.ContainsKey(name) ? Roots[name] : name);
 					AssetRegistry.RegisterScene(name, () => Build(name, root));
 				}
 				string last = "(start)";
-				if (log) SceneManager.activeSceneChanged += (from, to) => { Console.WriteLine("[host] scene: " + last + " -> " + to.name); last = to.name; };
+				SceneManager.activeSceneChanged += (from, to) => { if (s_Log) Console.WriteLine("[host] scene: " + last + " -> " + to.name); last = to.name; };
 			}
 			// The game's own data files (001_ui/Resources, copied beside the host) answer Resources loads.
 			AssetRegistry.ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+			AssetRegistry.BlankComponent = OnBlankComponent;
 			// A prefab nobody registered holds the game's component of its name (Cmn_Window01 -> CmnWindow01).
 			AssetRegistry.PlaceholderPrefab = (path, root) =>
 			{
+				if (path.StartsWith("scenes/")) { AddScene(path.Substring(7), root); return; }
 				string name = path.Substring(path.LastIndexOf('/') + 1).Replace("_", "");
 				Type t = s_Game.GetTypes().FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
-				if (t != null) Fill(root.AddComponent(t), 0, true);
+				if (t != null) Fill(Add(root, t), 0, true);
 			};
 			// settings/settings.cfg points the login at the server stand-in on this machine.
 			AssetRegistry.RegisterText("settings/settings.cfg", clientSettings);
@@ -92,6 +97,14 @@ namespace Host
 			return s_Game.GetTypes().FirstOrDefault(t => t.Name == name && !t.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(t));
 		}
 
+		// A component class of the game by its full name (menu.Menu_HomeItem) or its short name.
+		public static Type GameType(string name)
+		{
+			Load();
+			Type t = s_Game.GetType(name);
+			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name);
+		}
+
 		// A scene: the UI root with its camera and anchors that every scene holds (kept across scenes once made),
 		// the main camera, and one object holding the scene's root component, its references filled. A scene
 		// loaded beside the running one brings its own UI root, its root object under that UI camera.
@@ -121,50 +134,129 @@ namespace Host
 				main.AddComponent<Camera>();
 			}
 			if (root == null) return;
-			GameObject go = new GameObject(name);
+			GameObject go = new GameObject(FoundName(root) ?? name);
 			AssetRegistry.MarkPlaceholder(go);
 			if (overlay) go.transform.SetParent(uiCamera.transform, false);
-			Fill(go.AddComponent(root), 0);
+			Fill(Add(go, root), 0);
+		}
+
+		// An add-scene's prefab: its UI root holding the UI camera, and under that the object holding the scene's root
+		// component, its references filled (as children, so that they are copied with the prefab).
+		static void AddScene(string name, GameObject uiRoot)
+		{
+			uiRoot.AddComponent<UIRoot>();
+			GameObject camera = new GameObject("Camera");
+			camera.transform.SetParent(uiRoot.transform, false);
+			camera.AddComponent<Camera>();
+			camera.AddComponent<UICamera>();
+			Type root = Find(Roots.ContainsKey(name) ? Roots[name] : name);
+			if (root == null) return;
+			GameObject go = new GameObject(FoundName(root) ?? name);
+			AssetRegistry.MarkPlaceholder(go);
+			go.transform.SetParent(camera.transform, false);
+			Fill(Add(go, root), 0, true);
+		}
+
+		// Adds the component that the caller fills itself.
+		static Component Add(GameObject go, Type t)
+		{
+			bool was = s_Filling;
+			s_Filling = true;
+			try { return go.AddComponent(t); }
+			finally { s_Filling = was; }
 		}
 
 		// Serialized references ([SerializeField] and public fields) that no asset fills get blank placeholders,
-		// each a root object of the scene being built, as a reference to another object of the scene would be.
-		public static void Fill(object owner, int depth, bool children = false)
+		// each a root object of the scene being built, as a reference to another object of the scene would be
+		// (children: objects under the owner's, as in a prefab). Serializable plain classes inside are filled the
+		// same way, and arrays that the code made with empty slots get their elements.
+		public static void Fill(object owner, int depth, bool children = false, GameObject host = null)
 		{
-			if (owner == null || depth > 2) return;
-			GameObject host = (owner as Component)?.gameObject;
-			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+			if (owner == null || depth > MaxDepth) return;
+			bool was = s_Filling;
+			s_Filling = true;
+			try
 			{
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
-					object cur = f.GetValue(owner);
-					if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array a && a.Length == 0)) continue;
-					object made = Placeholder(f.FieldType, f.Name, children ? host : null, host, depth);
-					if (made != null) f.SetValue(owner, made);
-				}
+				if (owner is Component self) host = self.gameObject;
+				for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+						object cur = f.GetValue(owner);
+						GameObject parent = children ? host : null;
+						if (cur is Array a && a.Length > 0)
+						{
+							for (int i = 0; i < a.Length; i++)
+								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + i.ToString("D2"), parent, host, depth), i);
+						}
+						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
+						{
+							if (Plain(cur.GetType())) Fill(cur, depth + 1, children, host);
+						}
+						else
+						{
+							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray ? Length(f) : 0);
+							if (made != null) f.SetValue(owner, made);
+						}
+					}
+			}
+			finally { s_Filling = was; }
+		}
+		static bool s_Filling;
+		// How deep references are followed: a scene's parts, their parts, and so on.
+		const int MaxDepth = 4;
+
+		static bool Plain(Type type)
+		{
+			return type.IsClass && type.Assembly == s_Game && type.IsSerializable && !type.IsAbstract && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
+		}
+
+		// A component made or grown blank: the game's get their references filled, a sprite gets a blank atlas and
+		// a sprite name of the form the game's code cuts (a two-digit state suffix).
+		static void Blank(Component c, int depth, bool children)
+		{
+			if (c.GetType().Assembly == s_Game) Fill(c, depth, children);
+			if (c is UISprite sprite && sprite.atlas == null)
+			{
+				GameObject atlas = new GameObject(c.name + ".atlas");
+				atlas.transform.SetParent(c.transform, false);
+				AssetRegistry.MarkPlaceholder(atlas);
+				sprite.atlas = atlas.AddComponent<UIAtlas>();
+				if (sprite.spriteName == "") sprite.spriteName = "x_00";
 			}
 		}
 
+		// What a placeholder grows, or a singleton makes on its own object, is filled as a placeholder is.
+		static void OnBlankComponent(Component c)
+		{
+			if (s_Filling) return;
+			bool singleton = false;
+			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition().Name == "TMonoBehaviourSingleton`1";
+			if (AssetRegistry.IsPlaceholder(c.gameObject) || singleton) Blank(c, 0, true);
+		}
+
 		// parent: where a made object goes (null: a root object named after its owner).
-		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth)
+		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth, int length = 3)
 		{
 			if (type == typeof(GameObject)) return Child(parent, owner, name);
 			if (type == typeof(Transform)) return Child(parent, owner, name).transform;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
-				Component c = Child(parent, owner, name).AddComponent(type);
-				if (type.Assembly == s_Game) Fill(c, depth + 1, parent != null);
+				Component c = Child(parent, owner, name, FoundName(type)).AddComponent(type);
+				Blank(c, depth + 1, parent != null);
 				return c;
 			}
 			if (type.IsArray)
 			{
-				// An array of objects holds one blank element, as a serialized list in a scene rarely is empty.
+				// An array of objects holds blank elements, enough for the few indexes the code writes; an array of
+				// one of the game's component classes that others derive from holds one of each (a prefab's list of
+				// parts: the menu's items).
 				Type e = type.GetElementType();
-				object one = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e) ? Placeholder(e, name + "[0]", parent, owner, depth) : null;
-				Array a = Array.CreateInstance(e, one != null ? 1 : 0);
-				if (one != null) a.SetValue(one, 0);
+				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
+				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
+				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : objects && !e.IsAbstract ? length : 0);
+				for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + i.ToString("D2"), parent, owner, depth), i);
 				return a;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
@@ -173,21 +265,91 @@ namespace Host
 				if (type == typeof(Texture2D)) return new Texture2D(1, 1);
 				return type.GetConstructor(Type.EmptyTypes) != null && !type.IsAbstract ? Activator.CreateInstance(type) : null;
 			}
-			if (type.IsClass && type.Assembly == s_Game && type.IsSerializable && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+			if (Plain(type))
 			{
 				object v = Activator.CreateInstance(type);
-				Fill(v, depth + 1);
+				Fill(v, depth + 1, parent != null, owner);
 				return v;
 			}
 			return null;
 		}
 
-		static GameObject Child(GameObject parent, GameObject owner, string name)
+		static GameObject Child(GameObject parent, GameObject owner, string name, string found = null)
 		{
-			GameObject go = new GameObject(parent == null && owner != null ? owner.name + "." + name : name);
+			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts), unless the code
+			// finds it by its name.
+			if (found != null) name = found;
+			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_00";
+			GameObject go = new GameObject(parent == null && owner != null && found == null ? owner.name + "." + name : name);
 			if (parent != null) go.transform.SetParent(parent.transform, false);
 			AssetRegistry.MarkPlaceholder(go);
 			return go;
+		}
+
+		// What the game's compiled code asks of the objects it reads: GameObject.Find("X") followed by
+		// GetComponent<T>() names T's object "X"; field[N] with a constant N needs the array to hold N + 1.
+		static Dictionary<Type, string> s_Found;
+		static Dictionary<FieldInfo, int> s_Indexes;
+		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
+		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(3, n + 1) : 3; }
+		static void Scan()
+		{
+			if (s_Found != null) return;
+			s_Found = new Dictionary<Type, string>();
+			s_Indexes = new Dictionary<FieldInfo, int>();
+			MethodInfo find = typeof(GameObject).GetMethod("Find", new[] { typeof(string) });
+			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			foreach (Type t in s_Game.GetTypes())
+				foreach (MethodBase m in t.GetMethods(all).Cast<MethodBase>().Concat(t.GetConstructors(all)))
+				{
+					byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+					if (il == null) continue;
+					Type[] ta = t.IsGenericType ? t.GetGenericArguments() : null, ma = m.IsGenericMethod ? m.GetGenericArguments() : null;
+					string str = null, found = null;
+					int field = 0;
+					for (int i = 0; i < il.Length;)
+					{
+						short code = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
+						i += il[i] == 0xFE ? 2 : 1;
+						if (!s_Ops.TryGetValue(code, out OpCode op)) break;
+						int token = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+						int constant = code >= 0x16 && code <= 0x1E ? code - 0x16 : op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? token : -1;
+						i += Operand(op.OperandType, il, i);
+						if (field != 0 && constant >= 0)
+						{
+							FieldInfo f = null;
+							try { f = m.Module.ResolveField(field, ta, ma); }
+							catch (Exception) { }
+							if (f != null && f.FieldType.IsArray) s_Indexes[f] = Math.Max(constant, s_Indexes.TryGetValue(f, out int n) ? n : 0);
+						}
+						field = op == OpCodes.Ldfld || op == OpCodes.Ldsfld ? token : 0;
+						string lit = null, name = found;
+						found = null;
+						if (op == OpCodes.Ldstr) lit = m.Module.ResolveString(token);
+						else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && (str != null || name != null))
+						{
+							MethodBase called = null;
+							try { called = m.Module.ResolveMethod(token, ta, ma); }
+							catch (Exception) { }
+							if (str != null && called == find) found = str;
+							else if (name != null && called is MethodInfo mi && mi.IsGenericMethod && mi.Name == "GetComponent") s_Found[mi.GetGenericArguments()[0]] = name;
+						}
+						str = lit;
+					}
+				}
+		}
+		static readonly Dictionary<short, OpCode> s_Ops = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => (OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
+		static int Operand(OperandType t, byte[] il, int at)
+		{
+			switch (t)
+			{
+				case OperandType.InlineNone: return 0;
+				case OperandType.ShortInlineBrTarget: case OperandType.ShortInlineI: case OperandType.ShortInlineVar: return 1;
+				case OperandType.InlineVar: return 2;
+				case OperandType.InlineI8: case OperandType.InlineR: return 8;
+				case OperandType.InlineSwitch: return 4 + 4 * BitConverter.ToInt32(il, at);
+				default: return 4;
+			}
 		}
 	}
 }

@@ -7,22 +7,19 @@ namespace Tests
 	[Collection("Engine")]
 	public class HostTests
 	{
+		// The start command with a tap on Home's menu: the game logs in, Home's menu (an add-scene) survives its
+		// add step under its connect object, the tap finds its entry, and the screen is printed once it settles.
 		[Fact]
-		public void TheBootSceneHandsOverToTitle()
+		public void HomesMenuSurvivesAndTakesATap()
 		{
-			var server = new GameServer.GameServerHost();
-			server.Start(GameServer.GameServerHost.FindFreePort());
-			try
+			using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "menu.Menu_HomeItem.onClickPresent" }))
 			{
-				Host.Boot.Start(server.ClientSettingsText(), false);
-				EngineLoop.Run(10);
-				Assert.Equal("Title", SceneManager.GetActiveScene().name);
-			}
-			finally
-			{
-				server.Stop();
-				// The engine keeps its objects in static state: the next test starts from none.
-				EngineScenes.Clear();
+				run.RunToEnd(5000);
+				Assert.Contains("api/HomeShow -> 200", run.Server.Served);
+				// The menu's own UI root is gone, the menu lives on under the scene's UI camera.
+				Assert.Single(Object.FindObjectsOfType<UIRoot>());
+				Assert.Equal("Menu", Object.FindObjectOfType<menu.Menu_HomeItem>().transform.root.Find("Camera/Menu").name);
+				Assert.StartsWith("[host] screen: " + SceneManager.GetActiveScene().name, run.Screen);
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 // Stand-in for the game's server (login and protocol API): an HTTP server on 127.0.0.1 that frames its replies the way HttpMgr and ProtoGen read them.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -30,6 +31,8 @@ namespace GameServer
 		readonly string m_dataDir;
 
 		public GameState State { get; private set; }
+		/// <summary>Each request served, as printed: "api/HomeShow -> 200".</summary>
+		public readonly List<string> Served = new List<string>();
 		public ProtocolHandlers Protocol { get; private set; }
 		public int Port { get; private set; }
 		public string SessionKey { get; private set; }
@@ -125,6 +128,7 @@ namespace GameServer
 				}
 			}
 			Console.WriteLine("GameServer: " + path + " -> " + status);
+			lock (Served) Served.Add(path + " -> " + status);
 			var bytes = Encoding.UTF8.GetBytes(reply);
 			ctx.Response.StatusCode = status;
 			ctx.Response.ContentType = "text/plain; charset=utf-8";

@@ -64,7 +64,11 @@ public class UIAtlas : MonoBehaviour
 			Sprite s = sprites[i];
 			if (!string.IsNullOrEmpty(s.name) && s.name == name) return s;
 		}
-		return null;
+		if (!gameObject.m_IsPlaceholder) return null;
+		// A blank atlas (no asset gives it) lists each name asked of it.
+		Sprite made = new Sprite { name = name };
+		sprites.Add(made);
+		return made;
 	}
 
 	public BetterList<string> GetListOfSprites()

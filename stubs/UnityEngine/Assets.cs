@@ -17,8 +17,12 @@ namespace UnityEngine
 
 		// Set by the host: fills the blank prefab made for a path nobody registered (its root given).
 		public static Action<string, GameObject> PlaceholderPrefab { get; set; }
+		// Set by the host: fills a component before it wakes, when a placeholder grows it or when it is the first
+		// of a new root object named after its class (as a singleton makes its own object).
+		public static Action<Component> BlankComponent { get; set; }
 		// Marks an object made by the host for a reference nothing fills: it grows the components asked of it.
 		public static void MarkPlaceholder(GameObject go) { go.m_IsPlaceholder = true; }
+		public static bool IsPlaceholder(GameObject go) { return go.m_IsPlaceholder; }
 
 		// Folder searched for files named like the resource path (text, bytes, png/jpg); default <dataPath>/Resources.
 		public static string ResourcesFolder { get; set; }

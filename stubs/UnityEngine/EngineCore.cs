@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-	// The host's frame loop: the only member no project file calls.
+	// The host's frame loop: the only members no project file calls.
 	public static class EngineLoop
 	{
 		// Runs frames until Application.Quit or maxFrames (<= 0: no limit); paced at Application.targetFrameRate
@@ -40,6 +40,9 @@ namespace UnityEngine
 		public static void Step(float deltaTime) { EngineCore.Frame(deltaTime); }
 
 		public static bool QuitRequested { get { return Application.s_QuitRequested; } }
+
+		// A scene load is queued or a request is waiting for its answer.
+		public static bool Busy { get { return SceneManager.IsLoading || WWW.s_Open > 0; } }
 	}
 
 	internal static class EngineCore
@@ -145,7 +148,9 @@ namespace UnityEngine
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
 					if (req != null && go.GetComponent(req) == null && !req.IsAbstract) AddComponent(go, req);
+			bool blank = go.m_IsPlaceholder || (go.m_Components.Count == 1 && go.m_Transform.m_Parent == null && go.name == type.Name);
 			Component c = CreateComponent(go, type);
+			if (blank && AssetRegistry.BlankComponent != null) AssetRegistry.BlankComponent(c);
 			Attach(c);
 			return c;
 		}

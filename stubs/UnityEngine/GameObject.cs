@@ -89,8 +89,11 @@ namespace UnityEngine
 			foreach (Component c in m_Components) if (Fits(c, type)) return c;
 			return Grown(type);
 		}
+		// The engine's base types that are never added themselves: a placeholder grows the usual concrete one.
+		static readonly Dictionary<Type, Type> s_Concrete = new Dictionary<Type, Type> { { typeof(Collider), typeof(BoxCollider) }, { typeof(Renderer), typeof(MeshRenderer) } };
 		Component Grown(Type type)
 		{
+			if (s_Concrete.ContainsKey(type)) type = s_Concrete[type];
 			if (!m_IsPlaceholder || m_Destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters) return null;
 			return AddComponent(type);
 		}

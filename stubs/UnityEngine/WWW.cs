@@ -79,6 +79,7 @@ namespace UnityEngine
 	{
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(100) };
 
+		internal static int s_Open;     // requests sent and not yet answered
 		readonly string m_Url;
 		volatile bool m_Done;
 		byte[] m_Bytes = new byte[0];
@@ -109,6 +110,7 @@ namespace UnityEngine
 				m_Done = true;
 				return;
 			}
+			System.Threading.Interlocked.Increment(ref s_Open);
 			Task.Run(() => Send(post, headers));
 		}
 
@@ -141,7 +143,7 @@ namespace UnityEngine
 			}
 			catch (OperationCanceledException) { m_Error = m_Cancel.IsCancellationRequested ? "Aborted" : "Request timeout"; }
 			catch (Exception e) { m_Error = e.InnerException != null ? e.InnerException.Message : e.Message; }
-			finally { m_Done = true; }
+			finally { m_Done = true; System.Threading.Interlocked.Decrement(ref s_Open); }
 		}
 
 		public override bool keepWaiting { get { return !m_Done; } }
