@@ -150,11 +150,10 @@ namespace Host
 			camera.AddComponent<Camera>();
 			camera.AddComponent<UICamera>();
 			Type root = Find(Roots.ContainsKey(name) ? Roots[name] : name);
-			if (root == null) return;
-			GameObject go = new GameObject(FoundName(root) ?? name);
+			GameObject go = new GameObject(root != null ? FoundName(root) ?? name : name);
 			AssetRegistry.MarkPlaceholder(go);
 			go.transform.SetParent(camera.transform, false);
-			Fill(Add(go, root), 0, true);
+			if (root != null) Fill(Add(go, root), 0, true);
 		}
 
 		// Adds the component that the caller fills itself.
@@ -191,7 +190,10 @@ namespace Host
 						}
 						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
 						{
-							if (Plain(cur.GetType())) Fill(cur, depth + 1, children, host);
+							// A serializable class or struct of the game's holds fields of its own (a struct boxed).
+							if (!Plain(cur.GetType()) && !(cur.GetType().IsValueType && cur.GetType().Assembly == s_Game && cur.GetType().IsSerializable && !cur.GetType().IsEnum)) continue;
+							Fill(cur, depth + 1, children, host);
+							if (cur.GetType().IsValueType) f.SetValue(owner, cur);
 						}
 						else
 						{
@@ -204,7 +206,7 @@ namespace Host
 		}
 		static bool s_Filling;
 		// How deep references are followed: a scene's parts, their parts, and so on.
-		const int MaxDepth = 4;
+		const int MaxDepth = 6;
 
 		static bool Plain(Type type)
 		{
@@ -215,20 +217,42 @@ namespace Host
 		// a sprite name of the form the game's code cuts (a two-digit state suffix).
 		static void Blank(Component c, int depth, bool children)
 		{
-			if (c.GetType().Assembly == s_Game) Fill(c, depth, children);
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
-				GameObject atlas = new GameObject(c.name + ".atlas");
-				atlas.transform.SetParent(c.transform, false);
-				AssetRegistry.MarkPlaceholder(atlas);
-				sprite.atlas = atlas.AddComponent<UIAtlas>();
-				if (sprite.spriteName == "") sprite.spriteName = "x_00";
+				sprite.atlas = Shared<UIAtlas>("blank/atlas");
+				// Digits where the code reads a number, a two-digit state at the end.
+				if (sprite.spriteName == "") sprite.spriteName = "img_0000_00";
+			}
+			if (c is UILabel label && label.font == null) label.font = Shared<UIFont>("blank/font");
+			// A part of the same class as one it is part of is left blank (references that go round).
+			if (c is MonoBehaviour && s_Chain.Add(c.GetType()))
+			{
+				try { Fill(c, depth, children); }
+				finally { s_Chain.Remove(c.GetType()); }
 			}
 		}
+		static readonly HashSet<Type> s_Chain = new HashSet<Type>();
+		static Tuple<Type, int, bool> s_Pending;
+
+		// One blank asset of a kind, shared by every blank part that needs one (an atlas lists the names asked of it).
+		static T Shared<T>(string path) where T : Component
+		{
+			if (!s_Shared.TryGetValue(path, out Component c) || c == null)
+				s_Shared[path] = c = AssetRegistry.RegisterPrefab(path, root => { AssetRegistry.MarkPlaceholder(root); root.AddComponent<T>(); }).GetComponent<T>();
+			return (T)c;
+		}
+		static readonly Dictionary<string, Component> s_Shared = new Dictionary<string, Component>();
 
 		// What a placeholder grows, or a singleton makes on its own object, is filled as a placeholder is.
 		static void OnBlankComponent(Component c)
 		{
+			Tuple<Type, int, bool> p = s_Pending;
+			if (p != null && p.Item1 == c.GetType())
+			{
+				s_Pending = null;
+				Blank(c, p.Item2, p.Item3);
+				return;
+			}
 			if (s_Filling) return;
 			bool singleton = false;
 			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition().Name == "TMonoBehaviourSingleton`1";
@@ -243,9 +267,10 @@ namespace Host
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
-				Component c = Child(parent, owner, name, FoundName(type)).AddComponent(type);
-				Blank(c, depth + 1, parent != null);
-				return c;
+				// Filled as it is added (OnBlankComponent), before it wakes.
+				s_Pending = Tuple.Create(type, depth + 1, parent != null);
+				try { return Child(parent, owner, name, FoundName(type)).AddComponent(type); }
+				finally { s_Pending = null; }
 			}
 			if (type.IsArray)
 			{
@@ -280,8 +305,14 @@ namespace Host
 			// finds it by its name.
 			if (found != null) name = found;
 			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_00";
-			GameObject go = new GameObject(parent == null && owner != null && found == null ? owner.name + "." + name : name);
-			if (parent != null) go.transform.SetParent(parent.transform, false);
+			// A part outside its owner's object still has a parent of its own (the code reaches parts' parents).
+			if (parent == null)
+			{
+				parent = new GameObject(owner != null ? owner.name + "." + name : name);
+				AssetRegistry.MarkPlaceholder(parent);
+			}
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
 			AssetRegistry.MarkPlaceholder(go);
 			return go;
 		}

@@ -250,8 +250,9 @@ namespace UnityEngine
 				}
 			return r.ToArray();
 		}
-		public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindObjectsOfType(type); }
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
+		// Inactive objects too, as the engine gives.
+		public static Object[] FindObjectsOfTypeAll(Type type) { return EngineCore.FindObjectsOfType(type, true).ToArray(); }
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return EngineCore.FindObjectsOfType(typeof(T), true).ConvertAll(o => (T)o).ToArray(); }
 		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }
 	}

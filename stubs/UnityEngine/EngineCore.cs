@@ -100,12 +100,12 @@ namespace UnityEngine
 			}
 			return -1;
 		}
-		internal static List<Object> FindObjectsOfType(Type type)
+		internal static List<Object> FindObjectsOfType(Type type, bool inactive = false)
 		{
 			List<Object> r = new List<Object>();
 			foreach (GameObject g in LiveObjects())
 			{
-				if (!g.activeInHierarchy) continue;
+				if (!inactive && !g.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(g)) { r.Add(g); continue; }
 				foreach (Component c in g.m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
 			}
