@@ -31,6 +31,16 @@ namespace GameServer
 		public int create_time;
 	}
 
+	public class Buddy
+	{
+		public long uniqid;
+		public int buddyid;
+		public int lv = 1;
+		public int exp;
+		public int is_lock;
+		public int create_time;
+	}
+
 	public class Deck
 	{
 		public int arthur_type;
@@ -87,6 +97,8 @@ namespace GameServer
 		public int sphr_max;
 		public int friend_max;
 		public int card_container_max;
+		public int buddy_max;
+		public long unlock_feature_flag;
 		public int gold;
 		public int fp;
 		public int coin;
@@ -100,6 +112,7 @@ namespace GameServer
 		public long next_presentid;
 		public List<Card> cards = new List<Card>();
 		public List<Sphr> sphrs = new List<Sphr>();
+		public List<Buddy> buddies = new List<Buddy>();
 		public List<Deck> decks = new List<Deck>();
 		public List<Item> items = new List<Item>();
 		public List<Present> presents = new List<Present>();
@@ -212,6 +225,7 @@ namespace GameServer
 				if (!User.collected_cardids.Contains(c.cardid)) User.collected_cardids.Add(c.cardid);
 			}
 			foreach (var s in User.sphrs) if (s.create_time == 0) s.create_time = now;
+			foreach (var b in User.buddies) if (b.create_time == 0) b.create_time = now;
 			foreach (var p in User.presents) if (p.add_time == 0) p.add_time = now;
 		}
 
@@ -314,7 +328,7 @@ namespace GameServer
 				["enter_state"] = 0, ["navi_type"] = u.navi_type, ["inviteid"] = "",
 				["jobs"] = new JsonArray(),
 				["deck_max_per_arthur"] = 5, ["tag_name"] = "", ["support_deck_set_card_num"] = 0, ["bridgeid"] = "",
-				["buddy_num"] = 0, ["buddy_max"] = 0,
+				["buddy_num"] = u.buddies.Count, ["buddy_max"] = u.buddy_max,
 			};
 		}
 
@@ -464,7 +478,7 @@ namespace GameServer
 			{
 				["is_story_main"] = 0, ["is_story_sub"] = 0, ["is_story_event"] = 0, ["is_boss_solo"] = 0, ["is_boss_multi"] = 0,
 				["present_num"] = User.presents.Count, ["is_present_limit"] = 0, ["friend_request_num"] = 0, ["friend_gacha_num"] = 0,
-				["events"] = new JsonArray(), ["unlock_feature_flag"] = 0, ["is_invitecode_input"] = 0, ["mission_new_receive"] = 0,
+				["events"] = new JsonArray(), ["unlock_feature_flag"] = User.unlock_feature_flag, ["is_invitecode_input"] = 0, ["mission_new_receive"] = 0,
 				["mission_clear_receive"] = 0, ["is_avatar_shop_new"] = 0, ["is_gacha_new"] = 0, ["race_groupid"] = 0,
 				["is_trade_shop_new"] = 0, ["quest_progress"] = new JsonArray(), ["is_tower_new"] = 0, ["challenge"] = 0,
 				["pvp_reset"] = new JsonObject { ["start_time"] = 0, ["end_time"] = 0 },
