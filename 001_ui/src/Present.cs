@@ -345,12 +345,12 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 	}
 
 	/// <summary>
-	/// Calls initScene on every frame while the manager is missing or not yet initialised. Once it
-	/// is initialised, nothing happens and the state stays init.
+	/// Waits while the manager is missing or not yet initialised; once it is, calls initScene, which
+	/// moves the state on to show_box.
 	/// </summary>
 	private void UpdateInit()
 	{
-		if (!(ServiceLocator<PresentMgr>.Instance != null) || !ServiceLocator<PresentMgr>.Instance.isInit)
+		if (ServiceLocator<PresentMgr>.Instance != null && ServiceLocator<PresentMgr>.Instance.isInit)
 		{
 			initScene();
 		}

@@ -34,7 +34,7 @@ public class PresentMgr : INSMonoBehaviour
         All   = 0xFF,
     }
 
-    List<proto.PresentBoxInfo>  present_list = new List<PresentBoxInfo>();
+    List<proto.PresentBoxInfo>  present_list;
     List<proto.PresentBoxInfo>  history_list = new List<PresentBoxInfo>();
 
     ProtoMgr  protoMgr { get { return ProtoMgr.inb; } }
@@ -155,7 +155,7 @@ public class PresentMgr : INSMonoBehaviour
         m_is_busy = false;
 
         // プレゼント箱データを記録
-        present_list.Clear();
+        present_list = new List<PresentBoxInfo>();
         if (rcv_data.presents != null)
         {
             foreach (PresentBoxInfo info in rcv_data.presents)
@@ -249,6 +249,7 @@ public class PresentMgr : INSMonoBehaviour
             DialogMgr.inb.openErrorDialogDefault(ref src, DialogMgr.ERROR_DIALOG_CB.CLOSE);
             return;
         }
+        TSingleton<GameMgr>.I.setUserInfo(ref recv.user);
 
         // ナビキャラ受取時は解放する
         if (recv.result_rewards != null && recv.result_rewards.Length >= 1)
@@ -382,6 +383,7 @@ public class PresentMgr : INSMonoBehaviour
             DialogMgr.inb.openErrorDialogDefault(ref src, DialogMgr.ERROR_DIALOG_CB.CLOSE);
             return;
         }
+        TSingleton<GameMgr>.I.setUserInfo(ref recv.user);
 
         // ナビキャラ受取時は解放する
         if (recv.result_rewards != null && recv.result_rewards.Length >= 1)

@@ -311,7 +311,7 @@ namespace GameServer
 				["sphr_num"] = u.sphrs.Count, ["sphr_max"] = u.sphr_max,
 				["friend_max"] = u.friend_max, ["friend_max_extend"] = 0, ["friend_extend_limit"] = 0,
 				["gold"] = u.gold, ["fp"] = u.fp, ["coin"] = u.coin, ["coin_free"] = u.coin_free,
-				["enter_state"] = 0, ["navi_type"] = u.navi_type, ["inviteid"] = "",
+				["enter_state"] = 0, ["navi_type"] = u.navi_type, ["inviteid"] = InviteId(u.userid),
 				["jobs"] = new JsonArray(),
 				["deck_max_per_arthur"] = 5, ["tag_name"] = "", ["support_deck_set_card_num"] = 0, ["bridgeid"] = "",
 				["buddy_num"] = 0, ["buddy_max"] = 0,

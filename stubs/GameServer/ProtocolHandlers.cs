@@ -77,13 +77,7 @@ namespace GameServer
 				["StoryStart"] = StoryStart,
 				["StorySubShow"] = r => ProtocolReply.Ok(new JsonObject { ["characters"] = new JsonArray() }),
 				["StoryEventShow"] = r => ProtocolReply.Ok(new JsonObject { ["events"] = new JsonArray() }),
-				["MissionShow"] = r => ProtocolReply.Ok(new JsonObject { ["missions"] = new JsonArray() }),
-				// The one user has no friends, honors, stamps or challenges: these lists are empty and codes are not found.
-				["FriendSearch"] = r => ProtocolReply.Ok(new JsonObject { ["user"] = new JsonArray() }),
-				["FollowoFollowShow"] = r => ProtocolReply.Ok(new JsonObject { ["follow_max"] = S.User.friend_max, ["friends"] = new JsonArray() }),
-				["FollowFollowerShow"] = r => ProtocolReply.Ok(new JsonObject { ["friends"] = new JsonArray(), ["follower_num"] = 0, ["page_max"] = 0 }),
-				["HonorShow"] = r => ProtocolReply.Ok(new JsonObject { ["deck_honorids"] = new JsonArray(), ["honorids"] = new JsonArray(), ["new_honorids"] = new JsonArray() }),
-				["HonorDeckShow"] = r => ProtocolReply.Ok(new JsonObject { ["deck_honorids"] = new JsonArray() }),
+				// The one user has no stamps or challenges: these lists are empty and codes are not found.
 				["StampShow"] = r => ProtocolReply.Ok(new JsonObject { ["stampids"] = new JsonArray(), ["deck"] = new JsonObject { ["stampids"] = new JsonArray() } }),
 				["ChallengeShow"] = r => ProtocolReply.Ok(new JsonObject { ["infos"] = new JsonArray() }),
 				["InviteCodeEnter"] = r => ProtocolReply.Error(-601, "invite code not found"),
@@ -176,12 +170,13 @@ namespace GameServer
 
 		ProtocolReply HomeShow(JsonObject r)
 		{
-			return ProtocolReply.Ok(new JsonObject
+			var o = new JsonObject
 			{
-				["user"] = S.UserJson(),
 				["server_time"] = GameState.Now, ["background"] = 0,
 				["purchase_bonus_end_time"] = 0, ["purchase_present_end_time"] = 0, ["appear_towerid"] = 0, ["challenge"] = 0,
-			});
+			};
+			HomeShowParts(o);
+			return ProtocolReply.Ok(o);
 		}
 
 		// ---- cards ----
@@ -516,9 +511,11 @@ namespace GameServer
 		ProtocolReply PresentBoxMultiRecv2(JsonObject r)
 		{
 			bool coin = Int(r, "is_coin_recv") != 0;
+			var types = Longs(r, "receive_types");
 			var take = new List<Present>();
 			var skip = new List<Present>();
-			foreach (var p in S.User.presents)
+			// receive_types (PRESENT_BOX_RECV_TYPE): CARD 0, ITEM_TODAY 1 (items limited to the day), OTHER 2; none sent is all.
+			foreach (var p in S.User.presents.Where(p => types.Count == 0 || types.Contains(p.reward.type == "CARD" ? 0 : S.IsDayItem(p.reward) ? 1 : 2)))
 			{
 				if (!coin && p.reward.type == "COIN") skip.Add(p);
 				else take.Add(p);

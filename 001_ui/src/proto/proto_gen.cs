@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;	
     public class PresentBoxMultiRecv2ReceiveData
     {
-        public UserInfo user;
+        public UserInfo user = new UserInfo();
         public ResultRewardInfo[] result_rewards;
         public CardInfo[] new_cards;
         public CardStackInfo[] new_stack_cards;

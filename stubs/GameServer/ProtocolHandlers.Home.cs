@@ -1,0 +1,208 @@
+// Stand-in for the game server's home-area protocol methods: Home's login bonus, banners and event, missions, the event page, profile and honors, follows and friend search.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class ProtocolHandlers
+	{
+		const int ERR_FOLLOW_ALREADY_FOLLOW_MAX = -3410;
+		const int ERR_FOLLOW_ALREADY_FOLLOW = -3411;
+
+		partial void AddHome()
+		{
+			m_methods["MissionShow"] = MissionShow;
+			m_methods["MissionReward"] = MissionReward;
+			m_methods["MissionURLOpen"] = r => ProtocolReply.Ok(new JsonObject { ["open_url"] = Str(r, "open_url"), ["upd_missions"] = new JsonArray() });
+			m_methods["EventShow"] = EventShow;
+			m_methods["UserProfileShow"] = UserProfileShow;
+			m_methods["HonorShow"] = r => ProtocolReply.Ok(new JsonObject { ["deck_honorids"] = Ints(S.Home.deck_honorids), ["honorids"] = Ints(S.Home.honorids), ["new_honorids"] = new JsonArray() });
+			m_methods["HonorDeckShow"] = r => ProtocolReply.Ok(new JsonObject { ["deck_honorids"] = Ints(S.Home.deck_honorids) });
+			m_methods["HonorDeckSet"] = HonorDeckSet;
+			m_methods["FriendSearch"] = FriendSearch;
+			m_methods["FollowoFollowShow"] = r => ProtocolReply.Ok(new JsonObject { ["follow_max"] = S.User.friend_max, ["friends"] = FriendsJson(u => S.Home.follow_userids.Contains(u.userid)) });
+			m_methods["FollowFollowerShow"] = r =>
+			{
+				var f = FriendsJson(u => u.follows_you);
+				return ProtocolReply.Ok(new JsonObject { ["friends"] = f, ["follower_num"] = f.Count, ["page_max"] = 1 });
+			};
+			m_methods["FollowAdd"] = FollowAdd;
+			m_methods["FollowUnFollow"] = FollowUnFollow;
+		}
+
+		static JsonArray Ints(IEnumerable<int> v) { var a = new JsonArray(); foreach (var x in v) a.Add(x); return a; }
+
+		/// <summary>HomeShow's home part: the day's first login bonus (given here), banners, the running event; no quests, rookie bonus or friend points.</summary>
+		void HomeShowParts(JsonObject o)
+		{
+			var daily = new JsonArray();
+			var day = S.TakeLoginBonus();
+			if (day != null)
+				daily.Add(new JsonObject { ["reward"] = S.ResultRewardJson(day.reward, new long[0], false), ["day_num"] = day.day_num, ["comment"] = day.comment, ["is_result_reward_in_present_box"] = 0 });
+			o["user"] = S.UserJson();
+			o["login_bonus_daily"] = daily;
+			o["login_bonus_beginner"] = new JsonArray(); o["login_bonus_total"] = new JsonArray(); o["login_bonus_event"] = new JsonArray();
+			o["quests"] = new JsonArray(); o["rookie_bonus"] = new JsonArray(); o["fp_reward"] = new JsonArray();
+			o["banners"] = new JsonArray(S.HomeMaster.banners.Select(b => (JsonNode)b.DeepClone()).ToArray());
+			var ev = S.HomeMaster.@event;
+			o["home_event"] = ev == null ? new JsonArray() : new JsonArray(new JsonObject
+			{
+				["eventid"] = (int)ev["eventid"], ["button_pictid"] = (int)ev["button_pictid"], ["end_time"] = GameState.Now + (int)ev["days_left"] * 86400,
+			});
+		}
+
+		// ---- missions ----
+		JsonObject MissionJson(MissionMaster m)
+		{
+			var rw = new JsonArray();
+			foreach (var x in m.rewards) rw.Add(S.RewardJson(x));
+			return new JsonObject
+			{
+				["missionid"] = m.missionid, ["tab_type"] = m.tab_type, ["view_prio"] = m.view_prio, ["title"] = m.title, ["description"] = m.description,
+				["rewards"] = rw, ["state"] = S.MissionState(m), ["progress_show_type"] = 1, ["progress_now"] = Math.Min(S.MissionProgress(m), m.progress_max),
+				["progress_max"] = m.progress_max, ["clear_limit_time"] = -1, ["open_url"] = "",
+			};
+		}
+
+		JsonArray MissionsJson(Func<MissionMaster, bool> which)
+		{
+			var a = new JsonArray();
+			foreach (var m in S.HomeMaster.missions.Where(which)) a.Add(MissionJson(m));
+			return a;
+		}
+
+		/// <summary>is_reward 0: the missions not yet claimed; 1: every mission, the claimed ones too.</summary>
+		ProtocolReply MissionShow(JsonObject r)
+		{
+			bool all = Int(r, "is_reward") != 0;
+			return ProtocolReply.Ok(new JsonObject { ["is_reward"] = all ? 1 : 0, ["missions"] = MissionsJson(m => all || S.MissionState(m) != 2) });
+		}
+
+		/// <summary>Claims cleared missions: their rewards are given; the reply lists them and the missions still unclaimed.</summary>
+		ProtocolReply MissionReward(JsonObject r)
+		{
+			var ids = Longs(r, "missionids").Select(x => (int)x).ToList();
+			var ms = S.HomeMaster.missions.Where(m => ids.Contains(m.missionid)).ToList();
+			if (ms.Count == 0 || ms.Count != ids.Distinct().Count()) return ProtocolReply.Error(ERR_GENERIC, "mission not found");
+			if (ms.Any(m => S.MissionState(m) != 1)) return ProtocolReply.Error(ERR_GENERIC, "mission not cleared or already claimed");
+			foreach (var m in ms)
+			{
+				foreach (var x in m.rewards) S.Give(x, new List<Card>(), new List<Sphr>(), new List<Item>());
+				S.Home.claimed_missionids.Add(m.missionid);
+			}
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["missionids"] = Ints(ids), ["reward_missions"] = MissionsJson(m => ids.Contains(m.missionid)),
+				["receive_missions"] = MissionsJson(m => S.MissionState(m) != 2),
+			});
+		}
+
+		// ---- event page ----
+		ProtocolReply EventShow(JsonObject r)
+		{
+			var ev = S.HomeMaster.@event;
+			if (ev == null) return ProtocolReply.Error(ERR_GENERIC, "no event running");
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["eventid"] = (int)ev["eventid"], ["bg_pictid"] = (int)ev["bg_pictid"], ["info_url"] = (string)ev["info_url"], ["update_info"] = (string)ev["update_info"],
+				["itemid"] = ev["itemid"].DeepClone(), ["buttons"] = ev["buttons"].DeepClone(), ["is_new_solo"] = 0, ["is_new_multi"] = 0,
+			});
+		}
+
+		// ---- profile and honors ----
+		/// <summary>FRIEND_STATE: FOLLOW 1, FOLLOWER 2, FRIEND 3 (both), OTHER 0.</summary>
+		int FriendState(OtherUser u)
+		{
+			bool follow = S.Home.follow_userids.Contains(u.userid);
+			return follow && u.follows_you ? 3 : follow ? 1 : u.follows_you ? 2 : 0;
+		}
+
+		ProtocolReply UserProfileShow(JsonObject r)
+		{
+			int id = Int(r, "userid");
+			JsonObject p;
+			if (id == 0 || id == S.User.userid)
+			{
+				var leader = S.LeaderCard();
+				var lc = leader != null ? S.CardJson(leader) : new JsonObject();
+				var deck = S.User.decks.FirstOrDefault(d => d.is_active != 0) ?? S.User.decks.FirstOrDefault() ?? new Deck();
+				p = new JsonObject
+				{
+					["name"] = S.User.name, ["lv"] = S.User.lv, ["hp"] = (int?)lc["hp"] ?? 0, ["atkp"] = (int?)lc["atkp"] ?? 0, ["intp"] = (int?)lc["intp"] ?? 0, ["mndp"] = (int?)lc["mndp"] ?? 0,
+					["deck"] = new JsonObject
+					{
+						["arthur_type"] = S.User.active_arthur_type, ["is_burst"] = 0, ["job_type"] = deck.job_type, ["deck_rank"] = deck.deck_rank,
+						["leader_cardid"] = leader != null ? leader.cardid : 0, ["leader_card_lv"] = leader != null ? leader.lv : 0, ["leader_card_fame"] = leader != null ? leader.fame : 0,
+					},
+					["comment"] = S.User.comment, ["last_login_time"] = GameState.Now, ["friend_state"] = 7, ["pvp_point"] = 0, ["deck_honorids"] = Ints(S.Home.deck_honorids),
+				};
+			}
+			else
+			{
+				var u = S.HomeMaster.users.FirstOrDefault(x => x.userid == id);
+				if (u == null) return ProtocolReply.Error(ERR_GENERIC, "user not found");
+				p = new JsonObject
+				{
+					["name"] = u.name, ["lv"] = u.lv, ["hp"] = 0, ["atkp"] = 0, ["intp"] = 0, ["mndp"] = 0,
+					["deck"] = new JsonObject { ["arthur_type"] = u.arthur_type, ["is_burst"] = 0, ["job_type"] = 0, ["deck_rank"] = 0, ["leader_cardid"] = u.leader_cardid, ["leader_card_lv"] = u.leader_card_lv, ["leader_card_fame"] = 0 },
+					["comment"] = u.comment, ["last_login_time"] = GameState.Now, ["friend_state"] = FriendState(u), ["pvp_point"] = 0, ["deck_honorids"] = Ints(u.deck_honorids),
+				};
+			}
+			return ProtocolReply.Ok(new JsonObject { ["userid"] = id == 0 ? S.User.userid : id, ["profile"] = p });
+		}
+
+		/// <summary>Sets the honor deck (4 slots) from honors the user owns; 0 is an empty slot.</summary>
+		ProtocolReply HonorDeckSet(JsonObject r)
+		{
+			var ids = Longs(r, "deck_honorids").Select(x => (int)x).ToList();
+			if (ids.Count > S.Home.deck_honorids.Length || ids.Any(x => x != 0 && !S.Home.honorids.Contains(x))) return ProtocolReply.Error(ERR_GENERIC, "honor not owned");
+			for (int i = 0; i < S.Home.deck_honorids.Length; i++) S.Home.deck_honorids[i] = i < ids.Count ? ids[i] : 0;
+			return ProtocolReply.Ok(new JsonObject { ["deck_honorids"] = Ints(S.Home.deck_honorids) });
+		}
+
+		// ---- friends ----
+		JsonObject FriendJson(OtherUser u)
+		{
+			return new JsonObject
+			{
+				["userid"] = u.userid, ["name"] = u.name, ["arthur_type"] = u.arthur_type, ["is_burst"] = 0, ["lv"] = u.lv, ["deck_rank"] = 0, ["state"] = FriendState(u),
+				["leader_cardid"] = u.leader_cardid, ["leader_card_lv"] = u.leader_card_lv, ["leader_card_fame"] = 0, ["last_login_time"] = GameState.Now,
+				["comment"] = u.comment, ["pvp_point"] = 0, ["is_first_matching"] = 0, ["is_rookie_bonus"] = 0, ["deck_honorids"] = Ints(u.deck_honorids),
+			};
+		}
+
+		JsonArray FriendsJson(Func<OtherUser, bool> which)
+		{
+			var a = new JsonArray();
+			foreach (var u in S.HomeMaster.users.Where(which)) a.Add(FriendJson(u));
+			return a;
+		}
+
+		/// <summary>Finds the other user whose invite id (GameState.InviteId) is the one given; none for an unknown id.</summary>
+		ProtocolReply FriendSearch(JsonObject r)
+		{
+			string id = Str(r, "inviteid");
+			return ProtocolReply.Ok(new JsonObject { ["inviteid"] = id, ["user"] = FriendsJson(u => GameState.InviteId(u.userid) == id) });
+		}
+
+		/// <summary>Follows the users given (0 slots are unused); refused when one is followed already or the follow list is full.</summary>
+		ProtocolReply FollowAdd(JsonObject r)
+		{
+			var ids = Longs(r, "userids").Select(x => (int)x).Where(x => x != 0).Distinct().ToList();
+			if (ids.Count == 0 || ids.Any(x => !S.HomeMaster.users.Any(u => u.userid == x))) return ProtocolReply.Error(ERR_GENERIC, "user not found");
+			if (ids.Any(S.Home.follow_userids.Contains)) return ProtocolReply.Error(ERR_FOLLOW_ALREADY_FOLLOW, "already followed");
+			if (S.Home.follow_userids.Count + ids.Count > S.User.friend_max) return ProtocolReply.Error(ERR_FOLLOW_ALREADY_FOLLOW_MAX, "follow list full");
+			S.Home.follow_userids.AddRange(ids);
+			return ProtocolReply.Ok(new JsonObject { ["userids"] = Ints(ids), ["request_userids"] = Ints(ids), ["is_friend_full"] = S.Home.follow_userids.Count >= S.User.friend_max ? 1 : 0 });
+		}
+
+		ProtocolReply FollowUnFollow(JsonObject r)
+		{
+			int id = Int(r, "userid");
+			if (!S.Home.follow_userids.Remove(id)) return ProtocolReply.Error(ERR_GENERIC, "user not followed");
+			return ProtocolReply.Ok(new JsonObject { ["userid"] = id });
+		}
+	}
+}
