@@ -286,6 +286,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		}
 
 		m_scriptor.pause(true);
+		m_state = STATE.NONE;
 
 		switch(CurrentMode) {
 		case MODE.MAIN_STORY:

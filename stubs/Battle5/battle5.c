@@ -1,57 +1,189 @@
 /* Stand-in for the native battle library (battle5-android): a plain stand-in with the functions BattleDllImport
-   imports; it computes no battle: results are empty, parameters are left as given. */
+   imports. It keeps the HP of the members and enemies the game sets and answers each command with result lines
+   "cmd,arg,...\n" (BATTLE5_RESULT_CMD TURN 1, END 2, HP 3, as the server stand-in's battle writes them): the user's
+   attack takes the first standing enemy down, each enemy phase takes the user members down, until one side falls
+   (END USER_WIN 1 / ENEMY_WIN 2). Skills, cards, spheres and buddies are not computed. */
+#include <stdio.h>
+#include <string.h>
 
-void battle5_api_init(int p1, int p2, int p3) { }
+enum { CMD_TURN = 1, CMD_END = 2, CMD_HP = 3 };
+enum { END_USER_WIN = 1, END_ENEMY_WIN = 2 };
+enum { USER1 = 1, USER_MAX = 4, ENEMY1 = 5, ENEMY_MAX = 4 };
+#define DEFAULT_HP 1000
+
+/* The leading fields of the game's structs (battle/UserData.cs, battle/EnemyData.cs), in their sequential layout. */
+typedef struct { int userid, hp, hp_max, atkp; } user_head;
+typedef struct { int enemyid, tribalid; long long hp, hp_max; int hp_rate; long long atkp; } enemy_head;
+
+typedef struct { int set; long long hp, hp_max, atkp; } member;
+
+static member users[USER_MAX], enemies[ENEMY_MAX];
+static int turn, over;
+static char out[8192];
+static size_t len;
+
+static void reset(void) { len = 0; out[0] = 0; }
+static void line(int cmd, int n, long long a, long long b, long long c)
+{
+	long long v[3] = { a, b, c };
+	len += snprintf(out + len, sizeof out - len, "%d", cmd);
+	for (int i = 0; i < n; i++) len += snprintf(out + len, sizeof out - len, ",%lld", v[i]);
+	len += snprintf(out + len, sizeof out - len, "\n");
+}
+static void hp_line(int type, member *m) { line(CMD_HP, 3, type, m->hp_max, m->hp); }
+static void hp_all(void)
+{
+	for (int i = 0; i < USER_MAX; i++) if (users[i].set) hp_line(USER1 + i, &users[i]);
+	for (int i = 0; i < ENEMY_MAX; i++) if (enemies[i].set) hp_line(ENEMY1 + i, &enemies[i]);
+}
+static int standing(member *ms, int n) { int c = 0; for (int i = 0; i < n; i++) if (ms[i].set && ms[i].hp > 0) c++; return c; }
+static void set_member(member *m, long long hp, long long hp_max, long long atkp)
+{
+	m->set = 1;
+	m->hp_max = hp_max > 0 ? hp_max : (hp > 0 ? hp : DEFAULT_HP);
+	m->hp = hp > 0 ? hp : m->hp_max;
+	m->atkp = atkp;
+}
+static member *user_of(int type) { return type >= USER1 && type < USER1 + USER_MAX ? &users[type - USER1] : NULL; }
+static member *enemy_of(int type) { return type >= ENEMY1 && type < ENEMY1 + ENEMY_MAX ? &enemies[type - ENEMY1] : NULL; }
+static void end_if_fallen(void)
+{
+	if (over) return;
+	if (standing(enemies, ENEMY_MAX) == 0) { over = 1; line(CMD_END, 1, END_USER_WIN, 0, 0); }
+	else if (standing(users, USER_MAX) == 0) { over = 1; line(CMD_END, 1, END_ENEMY_WIN, 0, 0); }
+}
+
+/* The user members' attack: the first standing enemy loses the members' attack, at least a third of its maximum. */
+static const char *attack(void)
+{
+	reset();
+	if (over) return out;
+	long long atk = 0;
+	for (int i = 0; i < USER_MAX; i++) if (users[i].set && users[i].hp > 0) atk += users[i].atkp;
+	for (int i = 0; i < ENEMY_MAX; i++) {
+		member *e = &enemies[i];
+		if (!e->set || e->hp <= 0) continue;
+		long long dmg = atk > (e->hp_max + 2) / 3 ? atk : (e->hp_max + 2) / 3;
+		e->hp = e->hp > dmg ? e->hp - dmg : 0;
+		hp_line(ENEMY1 + i, e);
+		break;
+	}
+	end_if_fallen();
+	return out;
+}
+
+/* The enemies' phase: each standing user member loses the standing enemies' attack (at least 1). */
+static const char *enemy_attack(void)
+{
+	reset();
+	if (over) return out;
+	long long atk = 0;
+	for (int i = 0; i < ENEMY_MAX; i++) if (enemies[i].set && enemies[i].hp > 0) atk += enemies[i].atkp;
+	if (atk < 1) atk = 1;
+	for (int i = 0; i < USER_MAX; i++) {
+		member *u = &users[i];
+		if (!u->set || u->hp <= 0) continue;
+		u->hp = u->hp > atk ? u->hp - atk : 0;
+		hp_line(USER1 + i, u);
+	}
+	end_if_fallen();
+	return out;
+}
+
+static const char *next_turn(void)
+{
+	reset();
+	if (!over) { turn++; line(CMD_TURN, 2, turn, 0, 0); }
+	return out;
+}
+
+static const char *none(void) { reset(); return out; }
+static const char *hp_now(void) { reset(); hp_all(); return out; }
+
+void battle5_api_init(int p1, int p2, int p3)
+{
+	memset(users, 0, sizeof users);
+	memset(enemies, 0, sizeof enemies);
+	turn = 0; over = 0;
+	reset();
+}
 void battle5_api_final(void) { }
-const char * battle5_api_user_set(int p1, void *p2) { return ""; }
-const char * battle5_api_user_card_set(int p1, int p2, void *p3) { return ""; }
-const char * battle5_api_user_card_extra_skill_set(int p1, int p2, int p3, void *p4) { return ""; }
-const char * battle5_api_sphr_set(int p1, void *p2) { return ""; }
-const char * battle5_api_buddy_set(int p1, int p2, void *p3) { return ""; }
-const char * battle5_api_enemy_set(int p1, void *p2) { return ""; }
-void battle5_api_enemy_clear_all(void) { }
-const char * battle5_api_enemy_skill_set(int p1, int p2, void *p3) { return ""; }
-const char * battle5_api_enemy_call_skill_set(int p1, int p2, void *p3) { return ""; }
+const char * battle5_api_user_set(int p1, void *p2)
+{
+	const user_head *u = p2;
+	member *m = user_of(p1);
+	reset();
+	if (m && u) { set_member(m, u->hp, u->hp_max, u->atkp); hp_line(p1, m); }
+	return out;
+}
+const char * battle5_api_user_card_set(int p1, int p2, void *p3) { return none(); }
+const char * battle5_api_user_card_extra_skill_set(int p1, int p2, int p3, void *p4) { return none(); }
+const char * battle5_api_sphr_set(int p1, void *p2) { return none(); }
+const char * battle5_api_buddy_set(int p1, int p2, void *p3) { return none(); }
+const char * battle5_api_enemy_set(int p1, void *p2)
+{
+	const enemy_head *e = p2;
+	member *m = enemy_of(p1);
+	reset();
+	if (m && e) { set_member(m, e->hp, e->hp_max, e->atkp); hp_line(p1, m); }
+	return out;
+}
+void battle5_api_enemy_clear_all(void) { memset(enemies, 0, sizeof enemies); over = 0; }
+const char * battle5_api_enemy_skill_set(int p1, int p2, void *p3) { return none(); }
+const char * battle5_api_enemy_call_skill_set(int p1, int p2, void *p3) { return none(); }
 void battle5_api_awake_take_over_set(void *p1) { }
 void battle5_api_trance_gauge_set(void *p1) { }
-const char * battle5_api_npc_ai_add(void *p1) { return ""; }
-const char * battle5_api_start(int p1) { return ""; }
-const char * battle5_api_user_card_play(int p1, void *p2) { return ""; }
-const char * battle5_api_cpu_card_play(int p1) { return ""; }
-const char * battle5_api_user_attack(void) { return ""; }
-const char * battle5_api_user_phase(void) { return ""; }
-const char * battle5_api_chalice_sphr_exec_user_phase(void) { return ""; }
-const char * battle5_api_enemy_phase(void) { return ""; }
-const char * battle5_api_chalice_sphr_exec_enemy_phase(void) { return ""; }
-const char * battle5_api_turn_phase(void) { return ""; }
-const char * battle5_api_continue(int p1) { return ""; }
-const char * battle5_api_gameover(int p1) { return ""; }
-const char * battle5_api_continue_set(int p1) { return ""; }
-const char * battle5_api_input_cmd_get(void) { return ""; }
+const char * battle5_api_npc_ai_add(void *p1) { return none(); }
+const char * battle5_api_start(int p1) { over = 0; return hp_now(); }
+const char * battle5_api_user_card_play(int p1, void *p2) { return none(); }
+const char * battle5_api_cpu_card_play(int p1) { return none(); }
+const char * battle5_api_user_attack(void) { return attack(); }
+const char * battle5_api_user_phase(void) { return none(); }
+const char * battle5_api_chalice_sphr_exec_user_phase(void) { return none(); }
+const char * battle5_api_enemy_phase(void) { return enemy_attack(); }
+const char * battle5_api_chalice_sphr_exec_enemy_phase(void) { return none(); }
+const char * battle5_api_turn_phase(void) { return next_turn(); }
+const char * battle5_api_continue(int p1)
+{
+	member *m = user_of(p1);
+	if (m && m->set) m->hp = m->hp_max;
+	over = 0;
+	return hp_now();
+}
+const char * battle5_api_gameover(int p1)
+{
+	member *m = user_of(p1);
+	reset();
+	if (m) m->hp = 0;
+	end_if_fallen();
+	return out;
+}
+const char * battle5_api_continue_set(int p1) { return none(); }
+const char * battle5_api_input_cmd_get(void) { return none(); }
 void battle5_api_input_cmd_reset(void) { }
-const char * battle5_api_passive_skill_set(int p1, void *p2) { return ""; }
-const char * battle5_api_field_skill_set(void *p1) { return ""; }
-const char * battle5_api_field_skill_clear_all(void) { return ""; }
-const char * battle5_api_continue_data_get(void) { return ""; }
-const char * battle5_api_play_log_set(const char *p1, int p2) { return ""; }
-const char * battle5_api_chalice_sphr_reserve(int p1, int p2) { return ""; }
+const char * battle5_api_passive_skill_set(int p1, void *p2) { return none(); }
+const char * battle5_api_field_skill_set(void *p1) { return none(); }
+const char * battle5_api_field_skill_clear_all(void) { return none(); }
+const char * battle5_api_continue_data_get(void) { return hp_now(); }
+const char * battle5_api_play_log_set(const char *p1, int p2) { return none(); }
+const char * battle5_api_chalice_sphr_reserve(int p1, int p2) { return none(); }
 void battle5_api_limit_turn_set(int p1) { }
-const char * battle5_api_burst_skill_exec(int p1, int p2, void *p3, int p4) { return ""; }
+const char * battle5_api_burst_skill_exec(int p1, int p2, void *p3, int p4) { return none(); }
 void battle5_api_burst_gauge_set(void *p1) { }
-const char * battle5_api_burst_gauge_value_set(int p1, int p2) { return ""; }
-const char * battle5_api_story_battle_end_order(void *p1) { return ""; }
-const char * battle5_api_story_help_card_set(void *p1, int p2) { return ""; }
-const char * battle5_api_story_deck_shuffle_off(void) { return ""; }
-const char * battle5_api_pvp_start(void) { return ""; }
-const char * battle5_api_pvp_user_attack(void) { return ""; }
-const char * battle5_api_pvp_user_phase(void) { return ""; }
-const char * battle5_api_pvp_turn_phase(void) { return ""; }
-const char * battle5_api_pvp_user_card_play(int p1, void *p2) { return ""; }
-const char * battle5_api_pvp_cpu_card_play(int p1) { return ""; }
-const char * battle5_api_pvp_max_turn_set(int p1) { return ""; }
-const char * battle5_api_pvp_member_gameover(int p1) { return ""; }
-const char * battle5_api_admin_cmd(const char *p1) { return ""; }
-const char * battle5_api_get_skill_info_param(void *p1) { return ""; }
+const char * battle5_api_burst_gauge_value_set(int p1, int p2) { return none(); }
+const char * battle5_api_story_battle_end_order(void *p1) { return none(); }
+const char * battle5_api_story_help_card_set(void *p1, int p2) { return none(); }
+const char * battle5_api_story_deck_shuffle_off(void) { return none(); }
+const char * battle5_api_pvp_start(void) { over = 0; return hp_now(); }
+const char * battle5_api_pvp_user_attack(void) { return attack(); }
+const char * battle5_api_pvp_user_phase(void) { return none(); }
+const char * battle5_api_pvp_turn_phase(void) { return next_turn(); }
+const char * battle5_api_pvp_user_card_play(int p1, void *p2) { return none(); }
+const char * battle5_api_pvp_cpu_card_play(int p1) { return enemy_of(p1) ? enemy_attack() : none(); }
+const char * battle5_api_pvp_max_turn_set(int p1) { return none(); }
+const char * battle5_api_pvp_member_gameover(int p1) { return battle5_api_gameover(p1); }
+const char * battle5_api_admin_cmd(const char *p1) { return none(); }
+const char * battle5_api_get_skill_info_param(void *p1) { return none(); }
 int battle5_api_get_skill_extend_index(int p1, void *p2) { return 0; }
 int battle5_api_support_skill_index_get(void *p1, int p2) { return 0; }
 void battle5_api_card_param_calc(int p1, int p2, void *p3, int p4, void *p5, void *p6) { }

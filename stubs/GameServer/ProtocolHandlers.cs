@@ -21,6 +21,8 @@ namespace GameServer
 		// SV_ERR values the replies use (001_ui/src/SV_ERR.cs).
 		const int ERR_GENERIC = -1;
 		const int ERR_PRESENT_INVALID = -500;
+		const int ERR_NOTENOUGH_GOLD = -1030;
+		const int ERR_NOTENOUGH_AP = -1040;
 		const int ERR_NOTENOUGH_COIN = -1060;
 		const int ERR_CARD_SIZE_OVER = -2900;
 		const int ERR_PURCHASE_INVALID_PAYMENTID = -4002;
@@ -75,8 +77,6 @@ namespace GameServer
 				["StoryMainStart"] = StoryMainStart,
 				["StoryMainEnd"] = StoryMainEnd,
 				["StoryStart"] = StoryStart,
-				["StorySubShow"] = r => ProtocolReply.Ok(new JsonObject { ["characters"] = new JsonArray() }),
-				["StoryEventShow"] = r => ProtocolReply.Ok(new JsonObject { ["events"] = new JsonArray() }),
 				["MissionShow"] = r => ProtocolReply.Ok(new JsonObject { ["missions"] = new JsonArray() }),
 				// The one user has no friends, honors, stamps or challenges: these lists are empty and codes are not found.
 				["FriendSearch"] = r => ProtocolReply.Ok(new JsonObject { ["user"] = new JsonArray() }),
@@ -192,7 +192,9 @@ namespace GameServer
 		{
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["cards"] = CardsJson(), ["stack_cards"] = new JsonArray(), ["decks"] = S.DecksJson(), ["avatars"] = new JsonArray(),
+				["cards"] = CardsJson(), ["stack_cards"] = new JsonArray(), ["decks"] = S.DecksJson(),
+				// one avatar per arthur type (ARTHUR_TYPE 1..4), read as avatars[arthur_type - 1] (ResultMgr setArthur)
+				["avatars"] = new JsonArray(Enumerable.Range(1, 4).Select(t => (JsonNode)new JsonObject { ["costumeid"] = 0, ["avatar_partsids"] = new JsonArray() }).ToArray()),
 				["support_slots"] = new JsonArray(), ["card_collection_num"] = S.User.collected_cardids.Count,
 			});
 		}
@@ -612,17 +614,10 @@ namespace GameServer
 			int id = Int(r, "story_mainid");
 			var st = AllStories().FirstOrDefault(x => (int)x["story_mainid"] == id);
 			if (st == null || StoryState(id) == 0) return ProtocolReply.Error(ERR_GENERIC, "story not open");
-			int ap = (int?)st["ap"] ?? 0;
-			if (S.User.ap < ap) return ProtocolReply.Error(ERR_GENERIC, "not enough AP");
-			S.User.ap -= ap;
+			var err = SpendAp((int?)st["ap"] ?? 0);
+			if (err != null) return err;
 			S.User.playing_story_mainid = id;
-			var b = S.Stories["battle"];
-			m_battle.Begin();
-			return ProtocolReply.Ok(new JsonObject
-			{
-				["seed"] = S.Pick(1 << 30), ["hp"] = (int)b["hp"], ["hp_max"] = (int)b["hp_max"], ["cost_initial"] = (int)b["cost_initial"],
-				["burst_gauge_initial"] = (int)b["burst_gauge_initial"], ["hold_max"] = (int)b["hold_max"],
-			});
+			return ProtocolReply.Ok(StoryBattleStartJson());
 		}
 
 		/// <summary>StoryStart: the story's battle begins (the battle stand-in starts over).</summary>
@@ -640,29 +635,16 @@ namespace GameServer
 			var st = AllStories().FirstOrDefault(x => (int)x["story_mainid"] == id);
 			if (st == null) return ProtocolReply.Error(ERR_GENERIC, "no story playing");
 			S.User.playing_story_mainid = 0;
-			var rewards = new JsonArray();
+			JsonArray rewards = null;
 			var unlocked = new JsonArray();
 			if (Int(r, "is_clear") != 0 && !S.User.cleared_story_mainids.Contains(id))
 			{
 				S.User.cleared_story_mainids.Add(id);
-				var gold = new Reward { type = "GOLD", num = (int?)st["reward_gold"] ?? 0 };
-				var exp = new Reward { type = "EXP", num = (int?)st["reward_exp"] ?? 0 };
-				foreach (var rw in new[] { gold, exp })
-				{
-					S.Give(rw, new List<Card>(), new List<Sphr>(), new List<Item>());
-					rewards.Add(S.ResultRewardJson(rw, new long[0], false));
-				}
-				while (S.User.exp >= S.LvExp(S.User.lv + 1)) S.User.lv++;
+				rewards = ClearRewards(st);
 				foreach (var next in AllStories().Where(x => !S.User.cleared_story_mainids.Contains((int)x["story_mainid"]) && StoryState((int)x["story_mainid"]) == 1))
 					unlocked.Add(new JsonObject { ["story_mainid"] = (int)next["story_mainid"], ["title"] = (string)next["title"] });
 			}
-			return ProtocolReply.Ok(new JsonObject
-			{
-				["user"] = S.UserJson(), ["clear_rewards"] = rewards, ["new_cards"] = new JsonArray(), ["new_stack_cards"] = new JsonArray(),
-				["new_items"] = new JsonArray(), ["new_sphrs"] = new JsonArray(), ["new_buddys"] = new JsonArray(),
-				["is_clear_reward_in_present_box"] = 0,
-				["unlock_notice"] = new JsonArray(new JsonObject { ["story"] = unlocked, ["battle"] = new JsonArray(), ["teambattle_story"] = new JsonArray() }),
-			});
+			return ProtocolReply.Ok(StoryEndJson(rewards ?? new JsonArray(), unlocked));
 		}
 
 		// ---- coins and purchases ----

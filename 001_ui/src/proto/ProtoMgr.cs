@@ -867,6 +867,13 @@ namespace proto_cl
 			return 0;
 		}
 
+		protected override int onStoryStart(StoryStartReceiveData d)
+		{
+			var h = global::StoryMgr.instance;
+			if (h != null) h.OnSendBattleId();
+			return 0;
+		}
+
 		protected override int onStorySubEnd(StorySubEndReceiveData d)
 		{
 			var h = global::StoryMgr.instance;
