@@ -600,6 +600,8 @@ namespace GameServer
 					foreach (var st in sec["stories"].AsArray())
 					{
 						int id = (int)st["story_mainid"];
+						// a locked story is not listed: StMainSl takes the last story listed as the newest one to play
+						if (StoryState(id) == 0) continue;
 						sts.Add(new JsonObject { ["story_mainid"] = id, ["state_flag"] = StoryFlag(id, st.AsObject()), ["title"] = (string)st["title"], ["unlock_text"] = (string)st["unlock_text"], ["reward_type_flag"] = 0 });
 					}
 					secs.Add(new JsonObject { ["story_main_sectionid"] = (int)sec["story_main_sectionid"], ["section_title"] = (string)sec["section_title"], ["stories"] = sts });
