@@ -513,7 +513,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
 	public void SetStageBossSelect()
 	{
-		if (null == TSingleton<StageMgr>.instance)
+		if (null == TSingleton<StageMgr>.instanceNoCreate)
 		{
 			return;
 		}

@@ -60,6 +60,21 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject { ["result_cmd"] = "" });
 		}
 
+		/// <summary>The battle's end is reached; the user won it.</summary>
+		public bool Over { get { return m_over; } }
+		public bool UserWon { get { return m_over && m_enemyHp == 0; } }
+
+		/// <summary>The number of a battle command (BATTLE_PROTO_API) by its name.</summary>
+		public int Api(string name) { return m_api.First(kv => kv.Value == name).Key; }
+
+		/// <summary>Runs one command by name and answers its result lines (a battle played out on the server, as PvpStart2 carries it).</summary>
+		public string Play(string api)
+		{
+			var sb = new StringBuilder();
+			Run(api, sb);
+			return sb.ToString();
+		}
+
 		void Line(StringBuilder sb, string cmd, params int[] args)
 		{
 			sb.Append(Cmd(cmd));

@@ -81,6 +81,7 @@ namespace GameServer
 				try { l.Stop(); l.Close(); } catch (ObjectDisposedException) { }
 			}
 			if (m_thread != null) { m_thread.Join(2000); m_thread = null; }
+			if (Protocol != null) Protocol.BattleServer.Stop();
 		}
 
 		void Loop()

@@ -180,7 +180,7 @@ namespace GameServer
 			{
 				["user"] = S.UserJson(),
 				["server_time"] = GameState.Now, ["background"] = 0,
-				["purchase_bonus_end_time"] = 0, ["purchase_present_end_time"] = 0, ["appear_towerid"] = 0, ["challenge"] = 0,
+				["purchase_bonus_end_time"] = 0, ["purchase_present_end_time"] = 0, ["appear_towerid"] = (int)S.TeamMaster["tower"]["towerid"], ["challenge"] = 0,
 			});
 		}
 

@@ -491,7 +491,23 @@ public class Menu_BattleItem : Menu_Item {
 	}
 
 	private void onClickTeamRace() {
+		if( !m_mgr.enable_input ) {
+			return;
+		}
+		if( isPlaying() ) {
+			return;
+		}
 
+		if( m_pop_lock.IsShowSub( (int)LOCK.TEAMRACE ) ) {
+			var lock_str = StrTable.getString( StrTable.MAIN_ID.MENU, 10 );
+			TSingleton<DialogMgr>.instance.openErrorDialogDefault( lock_str, DialogMgr.ERROR_DIALOG_CB.CLOSE );
+			
+			onClickPlayLockSE();	// ロック失敗時のSE
+		}
+		else {
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 37 );
+			onClickPlaySE();
+		}
 	}
 
 

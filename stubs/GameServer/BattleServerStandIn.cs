@@ -1,0 +1,203 @@
+// Stand-in for the game's battle server (rooms of team battles, online PvP and the team race, spoken to by BattlesvClient/PvPsvClient through TbpClient): a TCP server on 127.0.0.1 that fills the one user's room with the partners, counts down and plays its battle.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Frames are text: a line "Method{", the csv lines, a line "}". A room is made or entered with the pass that the
+	/// game server handed out (RoomCreateRequest/RoomEnterRequest); the partners of data/team.json fill it as CPU
+	/// members; a countdown request (or a race/PvP entry) counts down and starts the battle, which the battle stand-in
+	/// plays on each of the client's steps until one side falls; then GameClose.
+	/// </summary>
+	public class BattleServerStandIn
+	{
+		const int MEMBER_USER1 = 1;
+		readonly GameState S;
+		readonly BattleStandIn m_battle;
+		readonly Dictionary<long, bool> m_won = new Dictionary<long, bool>();
+		readonly object m_lock = new object();
+		TcpListener m_listener;
+		Thread m_thread;
+		long m_roomid;
+		bool m_autoStart;
+
+		public BattleServerStandIn(GameState state)
+		{
+			S = state;
+			m_battle = new BattleStandIn(state);
+		}
+
+		public int Port { get; private set; }
+
+		public void Start()
+		{
+			m_listener = new TcpListener(IPAddress.Loopback, 0);
+			m_listener.Start();
+			Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
+			m_thread = new Thread(Loop) { IsBackground = true, Name = "BattleServer" };
+			m_thread.Start();
+		}
+
+		public void Stop()
+		{
+			var l = m_listener;
+			m_listener = null;
+			if (l != null) l.Stop();
+			if (m_thread != null) { m_thread.Join(2000); m_thread = null; }
+		}
+
+		/// <summary>
+		/// The battle server's address and a pass for this room (BattleSvInfo of the room, PvP and race replies).
+		/// A matched room (PvP, race) counts down as soon as it is full; a team room when its owner asks.
+		/// </summary>
+		public JsonObject Pass(long roomid, int userid, bool matched)
+		{
+			lock (m_lock) { m_roomid = roomid; m_autoStart = matched; }
+			return new JsonObject
+			{
+				["host"] = GameServerHost.Host, ["port"] = Port, ["nginx_host"] = GameServerHost.Host, ["nginx_port"] = Port,
+				["auth_token"] = roomid + "-" + userid, ["signature"] = "room" + roomid,
+			};
+		}
+
+		/// <summary>Whether the user's side won the battle of this room (false while it is not over).</summary>
+		public bool Won(long roomid)
+		{
+			lock (m_lock) { bool w; return m_won.TryGetValue(roomid, out w) && w; }
+		}
+
+		void Loop()
+		{
+			var l = m_listener;
+			while (l != null)
+			{
+				TcpClient c;
+				try { c = l.AcceptTcpClient(); }
+				catch (SocketException) { break; }
+				catch (ObjectDisposedException) { break; }
+				catch (InvalidOperationException) { break; }
+				var t = new Thread(() => Serve(c)) { IsBackground = true, Name = "BattleServerClient" };
+				t.Start();
+			}
+		}
+
+		void Serve(TcpClient c)
+		{
+			using (c)
+			using (var stream = c.GetStream())
+			using (var reader = new StreamReader(stream, new UTF8Encoding(false)))
+			using (var writer = new StreamWriter(stream, new UTF8Encoding(false)) { NewLine = "\n" })
+			{
+				try
+				{
+					string line;
+					while ((line = reader.ReadLine()) != null)
+					{
+						if (!line.EndsWith("{", StringComparison.Ordinal)) continue;
+						string method = line.Substring(0, line.Length - 1);
+						var csv = new List<string>();
+						while ((line = reader.ReadLine()) != null && line != "}") csv.Add(line);
+						Console.WriteLine("BattleServer: " + method);
+						foreach (var reply in Answer(method, string.Join(",", csv).Split(',')))
+						{
+							writer.Write(reply.Key + "{\n" + (reply.Value.Length > 0 ? reply.Value + "\n" : "") + "}\n");
+						}
+						writer.Flush();
+						if (m_closed) return;
+					}
+				}
+				catch (IOException) { }
+				catch (ObjectDisposedException) { }
+			}
+		}
+
+		bool m_closed;
+
+		static KeyValuePair<string, string> Frame(string method, params object[] fields)
+		{
+			return new KeyValuePair<string, string>(method, fields.Length == 0 ? "" : string.Join(",", fields) + ",");
+		}
+
+		/// <summary>The frames that answer one of the client's frames.</summary>
+		List<KeyValuePair<string, string>> Answer(string method, string[] f)
+		{
+			var o = new List<KeyValuePair<string, string>>();
+			long roomid;
+			bool autoStart;
+			lock (m_lock) { roomid = m_roomid; autoStart = m_autoStart; }
+			var boss = S.Team.playing_bossid;
+			switch (method)
+			{
+				case "Ping":
+					o.Add(Frame("Pong"));
+					break;
+				case "RoomCreateRequest":
+				case "RoomEnterRequest":
+					m_closed = false;
+					// The auth token handed out for the room must be among the request's fields.
+					if (!f.Contains(roomid + "-" + S.User.userid))
+					{
+						o.Add(Frame(method + "Result", -1, "auth token not valid"));
+						break;
+					}
+					o.Add(Frame(method + "Result", 0, "", roomid, boss, MEMBER_USER1, 1, "cb" + roomid, 4));
+					o.Add(Member(MEMBER_USER1, S.User.userid, S.User.lv, S.User.active_arthur_type, 0, S.User.name, S.LeaderCard() != null ? S.LeaderCard().cardid : 0));
+					int m = MEMBER_USER1;
+					foreach (var p in S.TeamMaster["partners"].AsArray())
+						o.Add(Member(++m, (int)p["userid"], (int)p["lv"], (int)p["arthur_type"], 1, (string)p["name"], (int)p["deck"][0]));
+					if (autoStart) goto case "RoomCountdownStartRequest";
+					break;
+				case "RoomCountdownStartRequest":
+					if (!autoStart) o.Add(Frame("RoomCountdownStartRequestRes", 1));
+					o.Add(Frame("RoomCountdownStart", 3));
+					o.Add(Frame("RoomCountdownFinish", 1, boss, 0, 0, "", 0, ""));
+					break;
+				case "Chat":
+					o.Add(Frame("MemberChat", MEMBER_USER1, f.Length > 0 ? f[0] : "0"));
+					break;
+				case "LoadingFinish":
+				case "RoomLoadingFinish":
+					m_battle.Begin();
+					o.Add(Frame("ApiGameStart", 0, (m_battle.Play("SOLO_INIT") + m_battle.Play("START")).TrimEnd('\n')));
+					break;
+				case "GameStartFinish":
+				case "GameNextFinish":
+				case "UserAttackFinish":
+				case "CardPlay":
+				case "CardPlayTimeup":
+				case "TurnPhaseFinish":
+				case "CardPlayFinish":
+					if (m_battle.Over) break;
+					o.Add(Frame("ApiUserAttack", m_battle.Play("USER_ATTACK").TrimEnd('\n')));
+					if (!m_battle.Over) o.Add(Frame("ApiEnemyPhase", m_battle.Play("ENEMY_PHASE").TrimEnd('\n')));
+					if (!m_battle.Over) o.Add(Frame("ApiTurnPhase", m_battle.Play("TURN_PHASE").TrimEnd('\n')));
+					if (m_battle.Over)
+					{
+						lock (m_lock) m_won[roomid] = m_battle.UserWon;
+						o.Add(Frame("ApiGameEnd", m_battle.UserWon ? 1 : 2));
+						o.Add(Frame("GameClose"));
+						m_closed = true;
+					}
+					break;
+				case "RoomLeaveRequest":
+					o.Add(Frame("RoomDelete", roomid));
+					break;
+			}
+			return o;
+		}
+
+		/// <summary>RoomMember: member type, userid, lv, arthur type, job, hp, atk, int, mnd, is_cpu, name, leader card, fame, lv, deck rank, loading, first matching, costume, parts.</summary>
+		static KeyValuePair<string, string> Member(int type, int userid, int lv, int arthur, int cpu, string name, int leader)
+		{
+			return Frame("RoomMember", type, userid, lv, arthur, 1, 1000, 100, 100, 100, cpu, name, leader, 0, 1, 1, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+		}
+	}
+}

@@ -1,0 +1,74 @@
+// Stand-in for the game server's store of team battles, the tower, PvP and the team race: the one user's progress there and the master data of data/team.json.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	/// <summary>The user's progress in team battles, the tower, PvP and the race.</summary>
+	public class TeamProgress
+	{
+		public int playing_bossid;
+		public List<int> cleared_bossids = new List<int>();
+		public int tower_floor = 1;
+		public int tower_last_battle_floor;
+		public int tower_lose_count;
+		public List<int> tower_history = new List<int>();
+		public int pvp_point;
+		public int pvp_playing_type = -1;
+		public int race_rating;
+		public long roomid;
+		public long next_roomid = 5000;
+	}
+
+	public partial class GameState
+	{
+		JsonObject m_team;
+		TeamProgress m_teamProgress;
+
+		/// <summary>data/team.json: boss groups, partners, the tower, PvP and the race.</summary>
+		public JsonObject TeamMaster
+		{
+			get { return m_team ?? (m_team = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "team.json")))); }
+		}
+
+		public TeamProgress Team
+		{
+			get
+			{
+				if (m_teamProgress == null)
+					m_teamProgress = new TeamProgress { pvp_point = (int)TeamMaster["pvp"]["pvp_point"], race_rating = (int)TeamMaster["race"]["rating"] };
+				return m_teamProgress;
+			}
+		}
+
+		/// <summary>The boss of a team battle group or a tower floor with this id, or null.</summary>
+		public JsonObject TeamBoss(int bossid)
+		{
+			var bosses = TeamMaster["groups"].AsArray().SelectMany(g => g["bosses"].AsArray()).Concat(TeamMaster["tower"]["floors"].AsArray());
+			return (JsonObject)bosses.FirstOrDefault(b => (int)b["bossid"] == bossid);
+		}
+
+		public static Reward RewardOf(JsonNode n)
+		{
+			return new Reward { type = (string)n["type"], num = (int?)n["num"] ?? 0, reward_typeid = (int?)n["reward_typeid"] ?? 0, card_lv = (int?)n["card_lv"] ?? 0 };
+		}
+
+		/// <summary>Gives the rewards listed and answers them as ResultRewardInfo, with the new cards/spheres/items in the lists given.</summary>
+		public JsonArray GiveAll(JsonNode rewards, List<Card> cards, List<Sphr> sphrs, List<Item> items)
+		{
+			var a = new JsonArray();
+			foreach (var n in rewards.AsArray())
+			{
+				var r = RewardOf(n);
+				int c = cards.Count, s = sphrs.Count;
+				bool isNew = r.type == "CARD" && !User.cards.Any(x => x.cardid == r.reward_typeid);
+				Give(r, cards, sphrs, items);
+				a.Add(ResultRewardJson(r, cards.Skip(c).Select(x => x.uniqid).Concat(sphrs.Skip(s).Select(x => x.uniqid)), isNew));
+			}
+			while (User.exp >= LvExp(User.lv + 1)) User.lv++;
+			return a;
+		}
+	}
+}

@@ -1,0 +1,426 @@
+// Stand-in for the game server's team battle, tower, PvP and team race methods: each answers from GameState (data/team.json and the user's progress) and changes it as the request asks.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class ProtocolHandlers
+	{
+		const int ERR_NOTENOUGH_BP = -1041;
+		/// <summary>The battle server stand-in whose address the room, PvP and race replies hand out; it runs while the game server runs.</summary>
+		public BattleServerStandIn BattleServer { get; private set; }
+
+		partial void AddTeam()
+		{
+			BattleServer = new BattleServerStandIn(S);
+			BattleServer.Start();
+			m_methods["TeamBattleSoloShow"] = r => ProtocolReply.Ok(GroupsJson(new JsonObject()));
+			m_methods["TeamBattleMultiShow"] = r => ProtocolReply.Ok(GroupsJson(new JsonObject()));
+			m_methods["DeckLimitShow"] = r => ProtocolReply.Ok(new JsonObject { ["infos"] = new JsonArray() });
+			m_methods["DeckLimitCardShow"] = r => ProtocolReply.Ok(new JsonObject { ["cards"] = new JsonArray() });
+			m_methods["TeamBattleScoreRewardLineup"] = r => ProtocolReply.Ok(new JsonObject { ["high_score"] = 0, ["rewards"] = new JsonArray() });
+			m_methods["TeamBattleScheduleShow"] = r => ProtocolReply.Ok(new JsonObject { ["schedules"] = Schedules() });
+			m_methods["TeamBattleScheduleUpdate"] = r => ProtocolReply.Ok(new JsonObject { ["upd_info"] = Schedules() });
+			m_methods["UserBuffExec"] = r => ProtocolReply.Error(ERR_GENERIC, "no user buff to run");
+			m_methods["TeamBattleSoloPartnerShow"] = TeamBattleSoloPartnerShow;
+			m_methods["TeamBattleSoloStart"] = TeamBattleSoloStart;
+			m_methods["TeamBattleSoloEnd"] = r => TeamBattleEnd(Int(r, "bossid"), Int(r, "is_clear") != 0);
+			m_methods["TeamBattleSoloContinue"] = TeamBattleSoloContinue;
+			m_methods["TeamBattleMultiRoomCreate"] = r => RoomJoin(r, true);
+			m_methods["TeamBattleMultiRoomSearch"] = TeamBattleMultiRoomSearch;
+			m_methods["TeamBattleMultiRoomReserve"] = r => ProtocolReply.Ok(new JsonObject { ["reserve_limit_time"] = GameState.Now + 60 });
+			m_methods["TeamBattleMultiRoomReserveCancel"] = r => ProtocolReply.Ok(null);
+			m_methods["TeamBattleMultiRoomEnter"] = r => RoomJoin(r, false);
+			m_methods["TeamBattleResult"] = r => Long(r, "roomid") != S.Team.roomid ? ProtocolReply.Error(ERR_GENERIC, "room not played")
+				: TeamBattleEnd(S.Team.playing_bossid, BattleServer.Won(S.Team.roomid));
+			m_methods["TowerQuestShow"] = TowerQuestShow;
+			m_methods["TowerRankingShow"] = TowerRankingShow;
+			m_methods["PvpShow"] = r => ProtocolReply.Ok(new JsonObject { ["result"] = 0, ["pvp_point"] = S.Team.pvp_point, ["challenge"] = 0, ["pvp_reset"] = new JsonObject { ["start_time"] = 0, ["end_time"] = 0 } });
+			m_methods["PvpStart2"] = PvpStart2;
+			m_methods["PvpOnlineEntry"] = PvpOnlineEntry;
+			m_methods["PvpOnlineResult"] = r => Long(r, "roomid") != S.Team.roomid ? ProtocolReply.Error(ERR_GENERIC, "room not played") : PvpResult(BattleServer.Won(S.Team.roomid));
+			m_methods["TeamRaceShow"] = TeamRaceShow;
+			m_methods["TeamRaceEntry"] = TeamRaceEntry;
+			m_methods["TeamRaceResult"] = TeamRaceResult;
+		}
+
+		JsonObject TeamMaster { get { return S.TeamMaster; } }
+
+		// ---- shapes ----
+		static JsonArray Empty() { return new JsonArray(); }
+
+		/// <summary>TeamBattleBossInfo. state: 0 not yet cleared, 1 cleared.</summary>
+		JsonObject BossJson(JsonNode b)
+		{
+			int id = (int)b["bossid"];
+			var cards = new JsonArray();
+			foreach (var rw in b["rewards"].AsArray().Where(x => (string)x["type"] == "CARD"))
+				cards.Add(new JsonObject { ["cardid"] = (int)rw["reward_typeid"], ["is_new"] = S.User.cards.Any(c => c.cardid == (int)rw["reward_typeid"]) ? 0 : 1 });
+			return new JsonObject
+			{
+				["bossid"] = id, ["is_only_my_deck"] = 0, ["arthur_limit"] = (int?)b["arthur_limit"] ?? 0, ["end_turn"] = (int?)b["end_turn"] ?? 20,
+				["difficulty"] = (string)b["difficulty"], ["bp_use"] = (int?)b["bp_use"] ?? 0, ["bp_use_half"] = 0, ["is_continue"] = 1, ["bg_num"] = 1,
+				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 1 : 0, ["hint"] = "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
+				["is_model"] = (int?)b["is_model"] ?? 0, ["user_buff_id"] = Empty(), ["unlock_expire_time"] = 0, ["is_daily_ranking"] = 0,
+				["awake"] = new JsonObject { ["is_turn"] = 0, ["is_cost"] = 0, ["is_buff"] = 0, ["is_sphr_count"] = 0, ["is_deck_trash"] = 0, ["is_deal"] = 0 },
+				["challenge"] = Empty(), ["is_lock"] = 0,
+				["unlock"] = new JsonObject
+				{
+					["name"] = "", ["difficulty"] = "", ["story_tab_name"] = "", ["story_sectionid"] = 0, ["story_section_title"] = "", ["story_title"] = "",
+					["story_teambattle_group_name"] = "", ["story_teambattle_title"] = "",
+				},
+			};
+		}
+
+		JsonObject GroupJson(JsonNode g)
+		{
+			var bosses = new JsonArray();
+			foreach (var b in g["bosses"].AsArray()) bosses.Add(BossJson(b));
+			return new JsonObject
+			{
+				["boss_groupid"] = (int)g["boss_groupid"], ["stage_type"] = (int)g["stage_type"], ["searchid"] = (int)g["searchid"], ["name"] = (string)g["name"],
+				["appear_end"] = 0, ["pictid"] = (int)g["pictid"], ["recommended_arthur"] = 0, ["stage_quest_areaid"] = 0, ["bosses"] = bosses,
+				["stories"] = Empty(), ["button_str1"] = Empty(), ["button_str2"] = Empty(), ["bonus_flag"] = 0, ["bonus_end_time"] = 0,
+			};
+		}
+
+		/// <summary>The boss groups as the show and search replies list them: all are normal groups.</summary>
+		JsonObject GroupsJson(JsonObject o)
+		{
+			var normal = new JsonArray();
+			foreach (var g in TeamMaster["groups"].AsArray()) normal.Add(GroupJson(g));
+			o["normal_groups"] = normal; o["special_groups"] = Empty(); o["key_groups"] = Empty(); o["event_groups"] = Empty(); o["event_bg_pictid"] = 0;
+			return o;
+		}
+
+		JsonArray Schedules()
+		{
+			var a = new JsonArray();
+			foreach (var g in TeamMaster["groups"].AsArray()) a.Add(new JsonObject { ["info"] = GroupJson(g), ["appear_schedule"] = 0, ["valid_push"] = 0 });
+			return a;
+		}
+
+		static JsonObject PartnerCardJson(JsonNode p, int cardid)
+		{
+			return new JsonObject
+			{
+				["cardid"] = cardid, ["lv"] = 1, ["skill_lv"] = new JsonArray(1), ["love"] = 0,
+				["hp"] = (int)p["hp"], ["atkp"] = (int)p["atkp"], ["intp"] = (int)p["intp"], ["mndp"] = (int)p["mndp"], ["fame"] = 0,
+			};
+		}
+
+		/// <summary>PartnerInfo: a partner as the partner list and the room search show it.</summary>
+		static JsonObject PartnerJson(JsonNode p)
+		{
+			return new JsonObject
+			{
+				["userid"] = (int)p["userid"], ["name"] = (string)p["name"], ["lv"] = (int)p["lv"], ["arthur_type"] = (int)p["arthur_type"], ["is_burst"] = 0,
+				["job_type"] = (int)p["job_type"], ["hp"] = (int)p["hp"], ["atkp"] = (int)p["atkp"], ["intp"] = (int)p["intp"], ["mndp"] = (int)p["mndp"],
+				["deck_rank"] = (int)p["deck_rank"], ["leader_card"] = PartnerCardJson(p, (int)p["deck"][0]), ["get_fp"] = 10, ["comment"] = "",
+				["friend_state"] = 0, ["is_rookie_bonus"] = 0, ["deck_name"] = "", ["rental_idx"] = 0, ["play_log_turn"] = 0,
+				["attr_nums"] = Empty(), ["kind_nums"] = Empty(), ["deck_honorids"] = Empty(),
+			};
+		}
+
+		/// <summary>PartnerDeckInfo: a partner's deck for the battle.</summary>
+		static JsonObject PartnerDeckJson(JsonNode p)
+		{
+			var deck = new JsonArray();
+			foreach (var c in p["deck"].AsArray()) deck.Add(PartnerCardJson(p, (int)c));
+			return new JsonObject
+			{
+				["userid"] = (int)p["userid"], ["arthur_type"] = (int)p["arthur_type"], ["job_type"] = (int)p["job_type"], ["is_burst"] = 0,
+				["hp"] = (int)p["hp"], ["atkp"] = (int)p["atkp"], ["intp"] = (int)p["intp"], ["mndp"] = (int)p["mndp"], ["deck"] = deck, ["support_deck"] = Empty(),
+				["support_card_unlock_slot_num"] = 0, ["sphrs"] = Empty(), ["buddys"] = Empty(), ["avatar"] = AvatarJson(), ["deck_rank"] = (int)p["deck_rank"],
+				["leader_card_idx"] = 0, ["name"] = (string)p["name"], ["rental_idx"] = 0, ["play_log_turn"] = 0,
+			};
+		}
+
+		static JsonObject AvatarJson() { return new JsonObject { ["costumeid"] = 0, ["avatar_partsids"] = Empty() }; }
+
+		JsonObject BattleStartJson(JsonObject o, int bossid)
+		{
+			var b = TeamMaster["battle"];
+			o["seed"] = (int)b["seed"]; o["cost_initial"] = (int)b["cost_initial"]; o["burst_gauge_initial"] = (int)b["burst_gauge_initial"];
+			o["hold_max"] = (int)b["hold_max"]; o["is_unlimited_free_continue"] = 0; o["unlimited_free_continue_lv"] = 0;
+			o["free_continue_remain"] = (int)b["free_continue_remain"]; o["is_active_only_burst_gauge_initial"] = 0;
+			o["end_turn"] = (int?)S.TeamBoss(bossid)["end_turn"] ?? 20; o["is_solo_online"] = 0; o["start_time"] = GameState.Now;
+			o["battles"] = new JsonArray(new JsonObject { ["enemy_partyid"] = bossid, ["enemy_type"] = 0, ["drop"] = Empty(), ["event_special_reward"] = Empty(), ["talk_infos"] = Empty(), ["play_logs"] = Empty() });
+			o["container"] = Empty(); o["avatar"] = AvatarJson();
+			return o;
+		}
+
+		// ---- team battle ----
+		/// <summary>One list of partners per arthur type; each lists the partners of that type.</summary>
+		ProtocolReply TeamBattleSoloPartnerShow(JsonObject r)
+		{
+			if (S.TeamBoss(Int(r, "bossid")) == null) return ProtocolReply.Error(ERR_GENERIC, "boss not found");
+			var arthurs = new JsonArray();
+			for (int t = 1; t <= 4; t++)
+			{
+				var ps = new JsonArray();
+				foreach (var p in TeamMaster["partners"].AsArray().Where(x => (int)x["arthur_type"] == t)) ps.Add(PartnerJson(p));
+				arthurs.Add(new JsonObject { ["arthur_type"] = t, ["partners"] = ps });
+			}
+			return ProtocolReply.Ok(new JsonObject { ["arthurs"] = arthurs });
+		}
+
+		/// <summary>A boss battle begins: the boss's BP is spent. Answers the refusal, or null.</summary>
+		ProtocolReply BossStart(int bossid)
+		{
+			var boss = S.TeamBoss(bossid);
+			if (boss == null) return ProtocolReply.Error(ERR_GENERIC, "boss not found");
+			int bp = (int?)boss["bp_use"] ?? 0;
+			if (S.User.bp < bp) return ProtocolReply.Error(ERR_NOTENOUGH_BP, "not enough BP");
+			S.User.bp -= bp;
+			S.Team.playing_bossid = bossid;
+			return null;
+		}
+
+		/// <summary>Starts a boss (or tower floor) battle: spends the boss's BP; the partners chosen come back as decks.</summary>
+		ProtocolReply TeamBattleSoloStart(JsonObject r)
+		{
+			int bossid = Int(r, "bossid");
+			var refused = BossStart(bossid);
+			if (refused != null) return refused;
+			S.Team.roomid = 0;
+			m_battle.Begin();
+			var picks = (r["partner_deck_selects"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Select(x => Int(x, "userid")).ToList();
+			var decks = new JsonArray();
+			foreach (var p in TeamMaster["partners"].AsArray().Where(x => picks.Count == 0 || picks.Contains((int)x["userid"]))) decks.Add(PartnerDeckJson(p));
+			if (decks.Count == 0) foreach (var p in TeamMaster["partners"].AsArray()) decks.Add(PartnerDeckJson(p));
+			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["partner_deck"] = decks, ["how_to_list"] = Empty(), ["friend_state_list"] = Empty() }, bossid));
+		}
+
+		/// <summary>The end of a boss battle (solo or room): a clear gives the boss's rewards; a tower floor cleared opens the next floor, a loss adds a lose mark.</summary>
+		ProtocolReply TeamBattleEnd(int bossid, bool clear)
+		{
+			if (bossid == 0 || bossid != S.Team.playing_bossid) return ProtocolReply.Error(ERR_GENERIC, "boss not playing");
+			var boss = S.TeamBoss(bossid);
+			S.Team.playing_bossid = 0;
+			var cards = new List<Card>(); var sphrs = new List<Sphr>(); var items = new List<Item>();
+			var rewards = new JsonArray();
+			var floor = TeamMaster["tower"]["floors"].AsArray().FirstOrDefault(f => (int)f["bossid"] == bossid);
+			if (clear)
+			{
+				rewards = S.GiveAll(boss["rewards"], cards, sphrs, items);
+				if (!S.Team.cleared_bossids.Contains(bossid)) S.Team.cleared_bossids.Add(bossid);
+			}
+			if (floor != null)
+			{
+				S.Team.tower_last_battle_floor = (int)floor["floor"];
+				S.Team.tower_history.Add(clear ? 1 : 0);
+				if (clear && (int)floor["floor"] == S.Team.tower_floor) S.Team.tower_floor++;
+				if (!clear) S.Team.tower_lose_count++;
+			}
+			var deck = S.User.decks.FirstOrDefault(d => d.is_active != 0) ?? S.User.decks.FirstOrDefault();
+			var deckCards = new JsonArray();
+			if (deck != null) foreach (var c in S.User.cards.Where(c => deck.card_uniqid.Contains(c.uniqid))) deckCards.Add(S.CardJson(c));
+			var newCards = new JsonArray(); foreach (var c in cards) newCards.Add(S.CardJson(c));
+			var newSphrs = new JsonArray(); foreach (var s in sphrs) newSphrs.Add(S.SphrJson(s));
+			var newItems = new JsonArray(); foreach (var it in items.Distinct()) newItems.Add(S.ItemJson(it));
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["is_clear"] = clear ? 1 : 0, ["user"] = S.UserJson(), ["result_rewards"] = rewards, ["clear_rewards"] = Empty(), ["fame_rewards"] = Empty(),
+				["host_rewards"] = Empty(), ["score_rewards"] = Empty(), ["challenge_rewards"] = Empty(), ["deck_cards"] = deckCards, ["new_cards"] = newCards,
+				["new_stack_cards"] = Empty(), ["new_items"] = newItems, ["new_sphrs"] = newSphrs, ["new_buddys"] = Empty(), ["members"] = Empty(),
+				["members_is_online"] = Empty(), ["is_rookie_bonus"] = 0, ["unlock_notice"] = Empty(), ["bonus_fame_add"] = 0, ["stage_quest"] = Empty(),
+				["scene_transition"] = Empty(), ["auto_fusion_result"] = Empty(), ["auto_loveup_result"] = Empty(), ["challenge_results"] = Empty(),
+			});
+		}
+
+		/// <summary>A paid continue: spends coins (free ones first).</summary>
+		ProtocolReply TeamBattleSoloContinue(JsonObject r)
+		{
+			if (S.Team.playing_bossid == 0) return ProtocolReply.Error(ERR_GENERIC, "no battle playing");
+			int price = (int)TeamMaster["battle"]["continue_coin"];
+			if (S.User.coin + S.User.coin_free < price) return ProtocolReply.Error(ERR_NOTENOUGH_COIN, "not enough coins");
+			int free = Math.Min(S.User.coin_free, price);
+			S.User.coin_free -= free; S.User.coin -= price - free;
+			m_battle.Begin();
+			return ProtocolReply.Ok(new JsonObject { ["coin"] = S.User.coin, ["coin_free"] = S.User.coin_free, ["free_continue_remain"] = 0 });
+		}
+
+		/// <summary>Creating a room (create) or entering the one found (enter): BP spent; the reply hands out the battle server and its pass.</summary>
+		ProtocolReply RoomJoin(JsonObject r, bool create)
+		{
+			int bossid = create ? Int(r, "bossid") : (int)TeamMaster["groups"][0]["bosses"][0]["bossid"];
+			if (!create && Long(r, "roomid") != S.Team.next_roomid) return ProtocolReply.Error(ERR_GENERIC, "room not found");
+			var refused = BossStart(bossid);
+			if (refused != null) return refused;
+			S.Team.roomid = create ? ++S.Team.next_roomid : Long(r, "roomid");
+			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["roomid"] = S.Team.roomid, ["battlesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, false) }, bossid));
+		}
+
+		/// <summary>One room waits on the first boss, made by the first partner.</summary>
+		ProtocolReply TeamBattleMultiRoomSearch(JsonObject r)
+		{
+			var g = TeamMaster["groups"][0];
+			var owner = TeamMaster["partners"][0];
+			var room = new JsonObject
+			{
+				["roomid"] = S.Team.next_roomid, ["bossid"] = (int)g["bosses"][0]["bossid"], ["owner"] = PartnerJson(owner), ["owner_leader_card_fame"] = 0,
+				["need_deck_rank"] = 0, ["need_hp"] = 0, ["need_fame"] = 0, ["comment"] = "", ["boss_group"] = GroupJson(g),
+				["entry_users"] = new JsonArray(new JsonObject { ["userid"] = (int)owner["userid"], ["is_burst"] = 0 }),
+			};
+			var search = new JsonArray();
+			foreach (var s in TeamMaster["search_datas"].AsArray()) search.Add(s.DeepClone());
+			return ProtocolReply.Ok(GroupsJson(new JsonObject { ["rooms"] = new JsonArray(room), ["search_datas"] = search }));
+		}
+
+		// ---- tower ----
+		/// <summary>The tower's floors with their bosses; the floor to challenge, the last one fought and the lose marks.</summary>
+		ProtocolReply TowerQuestShow(JsonObject r)
+		{
+			var t = TeamMaster["tower"];
+			if (Int(r, "towerid") != (int)t["towerid"]) return ProtocolReply.Error(ERR_GENERIC, "tower not open");
+			var floors = new JsonArray();
+			foreach (var f in t["floors"].AsArray())
+			{
+				var clear = new JsonArray();
+				foreach (var rw in f["rewards"].AsArray()) clear.Add(S.RewardJson(GameState.RewardOf(rw)));
+				floors.Add(new JsonObject { ["rank"] = (int)f["rank"], ["floor"] = (int)f["floor"], ["boss"] = BossJson(f), ["clear_rewards"] = clear, ["itemid"] = (int)f["itemid"], ["item_use"] = (int)f["item_use"] });
+			}
+			var ranks = new JsonArray();
+			foreach (var k in t["ranks"].AsArray()) ranks.Add(k.DeepClone());
+			var win = new JsonArray(); var lose = new JsonArray();
+			int loses = 0;
+			foreach (var h in S.Team.tower_history)
+			{
+				if (h == 1) win.Add(new JsonObject { ["is_rank_up"] = 0, ["lose_count"] = loses });
+				else lose.Add(new JsonObject { ["lose_count"] = ++loses });
+			}
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["win"] = win, ["lose"] = lose, ["floor"] = S.Team.tower_floor, ["last_battle_floor"] = S.Team.tower_last_battle_floor,
+				["lose_count_now"] = S.Team.tower_lose_count, ["lose_count_max"] = (int)t["lose_count_max"], ["ranks"] = ranks, ["floors"] = floors,
+				["all_clear_text"] = (string)t["all_clear_text"],
+			});
+		}
+
+		ProtocolReply TowerRankingShow(JsonObject r)
+		{
+			var t = TeamMaster["tower"];
+			if (Int(r, "towerid") != (int)t["towerid"]) return ProtocolReply.Error(ERR_GENERIC, "tower not open");
+			var a = new JsonArray();
+			int n = 0;
+			foreach (var k in t["ranking"].AsArray())
+			{
+				var rank = t["ranks"].AsArray().FirstOrDefault(x => (int)x["rank"] == (int)k["rank"]);
+				a.Add(new JsonObject
+				{
+					["rank_number"] = ++n, ["userid"] = (int)k["userid"], ["lv"] = (int)k["lv"], ["name"] = (string)k["name"], ["rank"] = (int)k["rank"],
+					["floor"] = (int)k["floor"], ["score"] = (int)k["score"], ["rank_name"] = rank != null ? (string)rank["rank_name"] : "",
+					["leader_cardid"] = (int)k["leader_cardid"], ["leader_card_lv"] = 1, ["leader_card_love"] = 0, ["leader_card_fame"] = 0,
+				});
+			}
+			return ProtocolReply.Ok(new JsonObject { ["ranking"] = a });
+		}
+
+		// ---- PvP ----
+		/// <summary>A battle against the NPC rival, played out here: the reply carries its result commands, turn by turn, and the points before and after.</summary>
+		ProtocolReply PvpStart2(JsonObject r)
+		{
+			var pvp = TeamMaster["pvp"];
+			var cmds = new JsonArray();
+			string[] turn = { "PVP_TURN_PHASE", "PVP_USER_PHASE", "CPU_CARD_PLAY", "PVP_USER_ATTACK" };
+			string end = m_battle.Play("PVP_INIT");
+			cmds.Add(new JsonObject { ["input_api"] = m_battle.Api("PVP_INIT"), ["result_cmd"] = end });
+			for (int i = 0; i < (int)pvp["turn_max"] && !m_battle.Over; i++)
+				foreach (var api in turn)
+					cmds.Add(new JsonObject { ["input_api"] = m_battle.Api(api), ["result_cmd"] = m_battle.Play(api) });
+			bool win = m_battle.UserWon;
+			var reply = PvpResult(win);
+			var o = (JsonObject)reply.Body;
+			var e = pvp["enemy"];
+			var cards = new JsonArray();
+			foreach (var c in e["deck"].AsArray()) cards.Add(new JsonObject { ["cardid"] = (int)c, ["lv"] = 1, ["fame"] = 0, ["love"] = 0 });
+			o["btluid"] = 1; o["fieldid"] = (int)pvp["fieldid"]; o["gimmickid"] = 0; o["cost_initial"] = (int)TeamMaster["battle"]["cost_initial"];
+			o["turn_max"] = (int)pvp["turn_max"]; o["seed"] = (int)TeamMaster["battle"]["seed"]; o["hold_max"] = (int)TeamMaster["battle"]["hold_max"];
+			o["enemy_info"] = new JsonObject { ["userid"] = (int)e["userid"], ["name"] = (string)e["name"], ["pvp_point"] = (int)pvp["pvp_point"], ["state"] = 0, ["last_login_time"] = 0, ["comment"] = "" };
+			o["pvp_enemy_deck"] = new JsonArray(new JsonObject
+			{
+				["arthur_type"] = (int)e["arthur_type"], ["job_type"] = (int)e["job_type"], ["is_burst"] = 0, ["lv"] = (int)e["lv"], ["hp"] = (int)e["hp"],
+				["atkp"] = (int)e["atkp"], ["intp"] = (int)e["intp"], ["mndp"] = (int)e["mndp"], ["leader_card_idx"] = 0, ["cards"] = cards,
+				["support_cards"] = Empty(), ["sphrs"] = Empty(), ["avatars"] = AvatarJson(), ["buddys"] = Empty(),
+			});
+			o["pvp_my_costumeid"] = new JsonArray(0, 0, 0, 0); o["result_cmds"] = cmds; o["deck_honorids"] = Empty(); o["enemy_deck_honorids"] = Empty();
+			return reply;
+		}
+
+		/// <summary>Points move by the win or lose amount; a win gives the PvP rewards.</summary>
+		ProtocolReply PvpResult(bool win)
+		{
+			var pvp = TeamMaster["pvp"];
+			int before = S.Team.pvp_point;
+			S.Team.pvp_point = Math.Max(0, before + (win ? (int)pvp["win_point"] : -(int)pvp["lose_point"]));
+			if (win) S.GiveAll(pvp["rewards"], new List<Card>(), new List<Sphr>(), new List<Item>());
+			S.Team.roomid = 0;
+			return ProtocolReply.Ok(new JsonObject { ["result"] = win ? 1 : 0, ["bf_pvp_point"] = before, ["af_pvp_point"] = S.Team.pvp_point, ["challenge"] = 0 });
+		}
+
+		/// <summary>Online PvP: a room on the battle server, where the rival is the NPC.</summary>
+		ProtocolReply PvpOnlineEntry(JsonObject r)
+		{
+			S.Team.roomid = ++S.Team.next_roomid;
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["result"] = 0, ["fieldid"] = (int)TeamMaster["pvp"]["fieldid"], ["turn_max"] = (int)TeamMaster["pvp"]["turn_max"],
+				["pvpsv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, true), ["roomid"] = S.Team.roomid,
+			});
+		}
+
+		// ---- team race ----
+		ProtocolReply TeamRaceShow(JsonObject r)
+		{
+			var race = TeamMaster["race"];
+			var rewards = new JsonArray();
+			foreach (var rw in race["rewards"].AsArray()) rewards.Add(new JsonObject { ["type"] = 0, ["reward"] = S.RewardJson(GameState.RewardOf(rw)) });
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["rating"] = S.Team.race_rating,
+				["race"] = new JsonObject
+				{
+					["race_groupid"] = (int)race["race_groupid"], ["name"] = (string)race["name"], ["rating"] = S.Team.race_rating, ["rating_name"] = (string)race["rating_name"],
+					["pictid"] = (int)race["pictid"], ["open_url"] = "", ["rewards"] = rewards, ["start_time"] = GameState.Now - 3600, ["end_time"] = GameState.Now + 86400,
+				},
+			});
+		}
+
+		/// <summary>Entering the race: a room is made on the battle server (is_create 1) for the floor.</summary>
+		ProtocolReply TeamRaceEntry(JsonObject r)
+		{
+			S.Team.roomid = ++S.Team.next_roomid;
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["is_create"] = 1, ["floorid"] = (int)TeamMaster["race"]["floorid"], ["roomid"] = S.Team.roomid,
+				["racesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, true),
+			});
+		}
+
+		/// <summary>The race's end: the rating moves by the win or lose amount; a win gives the race rewards.</summary>
+		ProtocolReply TeamRaceResult(JsonObject r)
+		{
+			var race = TeamMaster["race"];
+			if (Long(r, "floorid") != (int)race["floorid"] || S.Team.roomid == 0) return ProtocolReply.Error(ERR_GENERIC, "race not played");
+			bool win = BattleServer.Won(S.Team.roomid);
+			long room = S.Team.roomid;
+			int before = S.Team.race_rating;
+			S.Team.race_rating = Math.Max(0, before + (win ? (int)race["win_rating"] : -(int)race["lose_rating"]));
+			var rewards = new JsonArray();
+			if (win)
+			{
+				S.GiveAll(race["rewards"], new List<Card>(), new List<Sphr>(), new List<Item>());
+				foreach (var rw in race["rewards"].AsArray()) rewards.Add(new JsonObject { ["type"] = 0, ["reward"] = S.RewardJson(GameState.RewardOf(rw)) });
+			}
+			S.Team.roomid = 0;
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["my_roomid"] = room, ["old_rating"] = before, ["new_rating"] = S.Team.race_rating, ["user"] = S.UserJson(), ["members"] = Empty(), ["rewards"] = rewards,
+			});
+		}
+	}
+}
