@@ -123,7 +123,7 @@ namespace GameServer
 
 		static KeyValuePair<string, string> Frame(string method, params object[] fields)
 		{
-			return new KeyValuePair<string, string>(method, fields.Length == 0 ? "" : string.Join(",", fields) + ",");
+			return new KeyValuePair<string, string>(method, fields.Length == 0 ? "" : string.Join(",", fields));
 		}
 
 		/// <summary>The frames that answer one of the client's frames.</summary>
