@@ -36,7 +36,7 @@ namespace Tests
 			});
 		}
 
-		// A tower floor lost adds a lose mark and keeps the floor; won, it gives the floor's rewards and opens the next floor.
+		// Each floor start spends its item; a floor lost adds a lose mark and keeps the floor; won, it gives the floor's rewards and opens the next floor.
 		[Fact]
 		public void TowerFloorLostMarksWonOpensNext()
 		{
@@ -52,6 +52,7 @@ namespace Tests
 				Call(s, "TeamBattleSoloEnd", "{\"bossid\":201,\"is_clear\":1}");
 				Assert.Equal(2, (int)Call(s, "TowerQuestShow", "{\"towerid\":1}").Body["floor"]);
 				Assert.Equal(gold + 300, s.State.User.gold);
+				Assert.Equal(1, s.State.User.items.Find(x => x.itemid == 3003).num);
 				return 0;
 			});
 		}

@@ -168,13 +168,18 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject { ["arthurs"] = arthurs });
 		}
 
-		/// <summary>A boss battle begins: the boss's BP is spent. Answers the refusal, or null.</summary>
+		/// <summary>A boss battle begins: the boss's BP (and a tower floor's item) is spent. Answers the refusal, or null.</summary>
 		ProtocolReply BossStart(int bossid)
 		{
 			var boss = S.TeamBoss(bossid);
 			if (boss == null) return ProtocolReply.Error(ERR_GENERIC, "boss not found");
 			int bp = (int?)boss["bp_use"] ?? 0;
 			if (S.User.bp < bp) return ProtocolReply.Error(ERR_NOTENOUGH_BP, "not enough BP");
+			// A tower floor is entered with its item (item_use of itemid).
+			int use = (int?)boss["item_use"] ?? 0;
+			var key = S.User.items.FirstOrDefault(x => x.itemid == ((int?)boss["itemid"] ?? 0));
+			if (use > 0 && (key == null || key.num < use)) return ProtocolReply.Error(ERR_GENERIC, "not enough items to enter the floor");
+			if (use > 0) key.num -= use;
 			S.User.bp -= bp;
 			S.Team.playing_bossid = bossid;
 			return null;
