@@ -120,6 +120,14 @@ namespace GameServer
 		}
 
 		bool m_closed;
+		bool m_counted;
+
+		void Countdown(List<KeyValuePair<string, string>> o, int boss)
+		{
+			m_counted = true;
+			o.Add(Frame("RoomCountdownStart", 3));
+			o.Add(Frame("RoomCountdownFinish", 1, boss, 0, 0, "", 0, ""));
+		}
 
 		static KeyValuePair<string, string> Frame(string method, params object[] fields)
 		{
@@ -153,18 +161,20 @@ namespace GameServer
 					int m = MEMBER_USER1;
 					foreach (var p in S.TeamMaster["partners"].AsArray())
 						o.Add(Member(++m, (int)p["userid"], (int)p["lv"], (int)p["arthur_type"], 1, (string)p["name"], (int)p["deck"][0]));
-					if (autoStart) goto case "RoomCountdownStartRequest";
+					m_counted = false;
+					break;
+				case "RoomLoadingFinish":
+					// The room's screen is ready: a matched room (PvP, race) is full, so it counts down once.
+					if (autoStart && !m_counted) Countdown(o, boss);
 					break;
 				case "RoomCountdownStartRequest":
-					if (!autoStart) o.Add(Frame("RoomCountdownStartRequestRes", 1));
-					o.Add(Frame("RoomCountdownStart", 3));
-					o.Add(Frame("RoomCountdownFinish", 1, boss, 0, 0, "", 0, ""));
+					o.Add(Frame("RoomCountdownStartRequestRes", 1));
+					Countdown(o, boss);
 					break;
 				case "Chat":
 					o.Add(Frame("MemberChat", MEMBER_USER1, f.Length > 0 ? f[0] : "0"));
 					break;
 				case "LoadingFinish":
-				case "RoomLoadingFinish":
 					m_battle.Begin();
 					o.Add(Frame("ApiGameStart", 0, (m_battle.Play("SOLO_INIT") + m_battle.Play("START")).TrimEnd('\n')));
 					break;
