@@ -17,6 +17,9 @@ namespace GameServer
 	/// members; a countdown request (or a race/PvP entry) counts down and starts the battle, which the battle stand-in
 	/// plays on each of the client's steps until one side falls; then GameClose.
 	/// </summary>
+	/// <summary>The kind of room a pass was handed out for: its frames' layouts differ (PvPsvProtocol, TeamRaceMsgParsers).</summary>
+	public enum RoomKind { Team, PvP, Race }
+
 	public class BattleServerStandIn
 	{
 		const int MEMBER_USER1 = 1;
@@ -27,7 +30,7 @@ namespace GameServer
 		TcpListener m_listener;
 		Thread m_thread;
 		long m_roomid;
-		bool m_autoStart;
+		RoomKind m_kind;
 
 		public BattleServerStandIn(GameState state)
 		{
@@ -56,11 +59,11 @@ namespace GameServer
 
 		/// <summary>
 		/// The battle server's address and a pass for this room (BattleSvInfo of the room, PvP and race replies).
-		/// A matched room (PvP, race) counts down as soon as it is full; a team room when its owner asks.
+		/// A matched room (PvP, race) counts down as soon as its screen is ready; a team room when its owner asks.
 		/// </summary>
-		public JsonObject Pass(long roomid, int userid, bool matched)
+		public JsonObject Pass(long roomid, int userid, RoomKind kind)
 		{
-			lock (m_lock) { m_roomid = roomid; m_autoStart = matched; }
+			lock (m_lock) { m_roomid = roomid; m_kind = kind; }
 			return new JsonObject
 			{
 				["host"] = GameServerHost.Host, ["port"] = Port, ["nginx_host"] = GameServerHost.Host, ["nginx_port"] = Port,
@@ -122,11 +125,13 @@ namespace GameServer
 		bool m_closed;
 		bool m_counted;
 
-		void Countdown(List<KeyValuePair<string, string>> o, int boss)
+		/// <summary>RoomCountdownFinish: one battle (a race's has its gimmick and clear points first).</summary>
+		void Countdown(List<KeyValuePair<string, string>> o, RoomKind kind, int boss)
 		{
 			m_counted = true;
 			o.Add(Frame("RoomCountdownStart", 3));
-			o.Add(Frame("RoomCountdownFinish", 1, boss, 0, 0, "", 0, ""));
+			if (kind == RoomKind.Race) o.Add(Frame("RoomCountdownFinish", 1, 0, 0, boss, 0, 0));
+			else o.Add(Frame("RoomCountdownFinish", 1, boss, 0, 0, "", 0, ""));
 		}
 
 		static KeyValuePair<string, string> Frame(string method, params object[] fields)
@@ -139,8 +144,8 @@ namespace GameServer
 		{
 			var o = new List<KeyValuePair<string, string>>();
 			long roomid;
-			bool autoStart;
-			lock (m_lock) { roomid = m_roomid; autoStart = m_autoStart; }
+			RoomKind kind;
+			lock (m_lock) { roomid = m_roomid; kind = m_kind; }
 			var boss = S.Team.playing_bossid;
 			switch (method)
 			{
@@ -156,23 +161,22 @@ namespace GameServer
 						o.Add(Frame(method + "Result", -1, "auth token not valid"));
 						break;
 					}
-					o.Add(Frame(method + "Result", 0, "", roomid, boss, MEMBER_USER1, 1, "cb" + roomid, 4));
-					o.Add(Member(MEMBER_USER1, S.User.userid, S.User.lv, S.User.active_arthur_type, 0, S.User.name, S.LeaderCard() != null ? S.LeaderCard().cardid : 0));
-					int m = MEMBER_USER1;
-					foreach (var p in S.TeamMaster["partners"].AsArray())
-						o.Add(Member(++m, (int)p["userid"], (int)p["lv"], (int)p["arthur_type"], 1, (string)p["name"], (int)p["deck"][0]));
+					if (kind == RoomKind.PvP) o.Add(Frame(method + "Result", 0, "", roomid, MEMBER_USER1, 1, "cb" + roomid));
+					else o.Add(Frame(method + "Result", 0, "", roomid, boss, MEMBER_USER1, 1, "cb" + roomid, 4));
+					Members(o, kind, roomid);
 					m_counted = false;
 					break;
 				case "RoomLoadingFinish":
 					// The room's screen is ready: a matched room (PvP, race) is full, so it counts down once.
-					if (autoStart && !m_counted) Countdown(o, boss);
+					if (kind != RoomKind.Team && !m_counted) Countdown(o, kind, boss);
 					break;
 				case "RoomCountdownStartRequest":
 					o.Add(Frame("RoomCountdownStartRequestRes", 1));
-					Countdown(o, boss);
+					Countdown(o, kind, boss);
 					break;
 				case "Chat":
-					o.Add(Frame("MemberChat", MEMBER_USER1, f.Length > 0 ? f[0] : "0"));
+					if (kind == RoomKind.Race) o.Add(Frame("MemberChat", roomid, MEMBER_USER1, f.Length > 0 ? f[0] : "0"));
+					else o.Add(Frame("MemberChat", MEMBER_USER1, f.Length > 0 ? f[0] : "0"));
 					break;
 				case "LoadingFinish":
 					m_battle.Begin();
@@ -193,7 +197,7 @@ namespace GameServer
 					{
 						lock (m_lock) m_won[roomid] = m_battle.UserWon;
 						o.Add(Frame("ApiGameEnd", m_battle.UserWon ? 1 : 2));
-						o.Add(Frame("GameClose"));
+						o.Add(Frame("GameClose", m_battle.UserWon ? 1 : 2));
 						m_closed = true;
 					}
 					break;
@@ -204,10 +208,35 @@ namespace GameServer
 			return o;
 		}
 
-		/// <summary>RoomMember: member type, userid, lv, arthur type, job, hp, atk, int, mnd, is_cpu, name, leader card, fame, lv, deck rank, loading, first matching, costume, parts.</summary>
-		static KeyValuePair<string, string> Member(int type, int userid, int lv, int arthur, int cpu, string name, int leader)
+		/// <summary>
+		/// A RoomMember per member: in a team or race room the user and the partners (CPU members); in a PvP room the
+		/// user's four arthurs against the rival's. A race member has its room first; a PvP member ends with its first
+		/// arthur type and PvP rank.
+		/// </summary>
+		void Members(List<KeyValuePair<string, string>> o, RoomKind kind, long roomid)
 		{
-			return Frame("RoomMember", type, userid, lv, arthur, 1, 1000, 100, 100, 100, cpu, name, leader, 0, 1, 1, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+			var leader = S.LeaderCard();
+			if (kind == RoomKind.PvP)
+			{
+				var e = S.TeamMaster["pvp"]["enemy"];
+				for (int t = 1; t <= 4; t++)
+				{
+					o.Add(Frame("RoomMember", Fields(t, S.User.userid, S.User.lv, t, 0, S.User.name, leader != null ? leader.cardid : 0).Concat(new object[] { t, 1 }).ToArray()));
+					o.Add(Frame("RoomMember", Fields(t + 4, (int)e["userid"], (int)e["lv"], t, 1, (string)e["name"], (int)e["deck"][0]).Concat(new object[] { t, 1 }).ToArray()));
+				}
+				return;
+			}
+			var prefix = kind == RoomKind.Race ? new object[] { roomid } : new object[0];
+			o.Add(Frame("RoomMember", prefix.Concat(Fields(MEMBER_USER1, S.User.userid, S.User.lv, S.User.active_arthur_type, 0, S.User.name, leader != null ? leader.cardid : 0)).ToArray()));
+			int m = MEMBER_USER1;
+			foreach (var p in S.TeamMaster["partners"].AsArray())
+				o.Add(Frame("RoomMember", prefix.Concat(Fields(++m, (int)p["userid"], (int)p["lv"], (int)p["arthur_type"], 1, (string)p["name"], (int)p["deck"][0])).ToArray()));
+		}
+
+		/// <summary>A member's fields: type, userid, lv, arthur type, job, hp, atk, int, mnd, is_cpu, name, leader card, its fame and lv, deck rank, loading, first matching, costume, seven parts.</summary>
+		static object[] Fields(int type, int userid, int lv, int arthur, int cpu, string name, int leader)
+		{
+			return new object[] { type, userid, lv, arthur, 1, 1000, 100, 100, 100, cpu, name, leader, 0, 1, 1, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 };
 		}
 	}
 }

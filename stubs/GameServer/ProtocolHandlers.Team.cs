@@ -257,7 +257,7 @@ namespace GameServer
 			var refused = BossStart(bossid);
 			if (refused != null) return refused;
 			S.Team.roomid = create ? ++S.Team.next_roomid : Long(r, "roomid");
-			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["roomid"] = S.Team.roomid, ["battlesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, false) }, bossid));
+			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["roomid"] = S.Team.roomid, ["battlesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.Team) }, bossid));
 		}
 
 		/// <summary>One room waits on the first boss, made by the first partner.</summary>
@@ -374,7 +374,7 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["result"] = 0, ["fieldid"] = (int)TeamMaster["pvp"]["fieldid"], ["turn_max"] = (int)TeamMaster["pvp"]["turn_max"],
-				["pvpsv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, true), ["roomid"] = S.Team.roomid,
+				["pvpsv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.PvP), ["roomid"] = S.Team.roomid,
 			});
 		}
 
@@ -402,7 +402,7 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["is_create"] = 1, ["floorid"] = (int)TeamMaster["race"]["floorid"], ["roomid"] = S.Team.roomid,
-				["racesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, true),
+				["racesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.Race),
 			});
 		}
 
