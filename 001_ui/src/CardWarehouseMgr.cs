@@ -167,7 +167,7 @@ public class CardWarehouseMgr : TSingleton<CardWarehouseMgr>
 		}
 		else
 		{
-			TSingleton<GameMgr>.ࠚ.ihc.card_container_num += m_move_uids.Length;
+			TSingleton<GameMgr>.ࠚ.ihc.card_container_num += m_to_slot ? m_move_uids.Length : -m_move_uids.Length;
 		}
 
 		// 自動スライドしたデッキの情報を反映

@@ -347,7 +347,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			var pool = CardFusionDataPool.Instance;
 			pool.EvoIndex = 0;
 			pool.EvoBaseUniqueIDArray = new long[1] { SimpleSceneMgr.Instance.nowPageData };
-			switch ((CardInventorySettings.SerialIDType)SimpleSceneMgr.Instance.nowPageID)
+			switch ((CardInventorySettings.SerialIDType)SimpleSceneMgr.Instance.nowPageData2)
 			{
 			case CardInventorySettings.SerialIDType.Card:
 				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.CARD;

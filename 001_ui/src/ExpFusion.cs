@@ -52,7 +52,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
             fusionDataPool.ClearExpBaseArray();
             fusionDataPool.ExpBaseUniqueIDArray = new long[1] { SimpleSceneMgr.Instance.nowPageData };
             
-            switch ((CardInventorySettings.SerialIDType)SimpleSceneMgr.Instance.nowPageID)
+            switch ((CardInventorySettings.SerialIDType)SimpleSceneMgr.Instance.nowPageData2)
             {
                 case CardInventorySettings.SerialIDType.Card:
                     fusionDataPool.BaseType = CardFusionDataPool.BASE_TYPE.CARD;

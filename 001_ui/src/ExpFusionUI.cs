@@ -242,6 +242,30 @@ class ExpFusionUI : FusionBaseUI
 
 
     #region 合成送信
+    /// <summary>合成送信: the base's kind picks the request; each reply handler is subscribed for this one send.</summary>
+    public override void SendFusionInfo()
+    {
+        var pool = CardFusionDataPool.ins;
+        var list = pool.ExpMaterialList;
+        CardFusionSender.ClearEvent();
+        switch (pool.BaseType) {
+        case CardFusionDataPool.BASE_TYPE.SPHERE:
+            CardFusionSender.sphereExpFusionReceiveFunc += OnSphereExpFusionReceive;
+            CardFusionSender.SphereExpFusionSend(pool.ExpBaseUniqueID, list.Select(d => new SphrFusionInput { input_type = (int)(d.isSphere ? SPHR_FUSION_INPUT_TYPE.SPHR : SPHR_FUSION_INPUT_TYPE.CARD_STACK), id = d.isSphere ? d.uniqid : d.cardId, num = 1 }).ToArray());
+            break;
+        case CardFusionDataPool.BASE_TYPE.BUDDY:
+            CardFusionSender.buddyExpFusionReceiveFunc += OnBuddyExpFusionReceive;
+            CardFusionSender.BuddyExpFusionSend(pool.ExpBaseUniqueID, list.Select(d => new BuddyFusionInput { input_type = (int)(d.isBuddy ? BUDDY_FUSION_INPUT_TYPE.BUDDY : d.uniqid != 0 ? BUDDY_FUSION_INPUT_TYPE.CARD : BUDDY_FUSION_INPUT_TYPE.CARD_STACK), id = d.uniqid != 0 ? d.uniqid : d.cardId, num = 1 }).ToArray());
+            break;
+        default:
+            CardFusionSender.expFusionReceiveFunc += OnExpFusionReceive;
+            var warehouse = CardWarehouseMgr.inst;
+            CardFusionSender.ExpFusionSend(pool.ExpBaseUniqueID, list.Where(d => d.uniqid != 0 && warehouse.GetCardInfoFromUniqID(d.uniqid) == null).Select(d => d.uniqid).ToArray(),
+                list.Where(d => d.uniqid != 0 && warehouse.GetCardInfoFromUniqID(d.uniqid) != null).Select(d => d.uniqid).ToArray(), list.Where(d => d.uniqid == 0).Select(d => d.cardId).ToArray());
+            break;
+        }
+    }
+
     void OnSphereExpFusionReceive(SphrFusion2ReceiveData receiveData, proto.CommonReceiveData commonData)
     {
         var receive_data = receiveData;
