@@ -1964,6 +1964,8 @@ public class CardMgr : TSingleton<CardMgr>
     /// </summary>
     public void AutoFusionShowSend()
     {
+        m_is_busy = true;
+        ProtoMgr.inb.AutoFusionShowSend(new AutoFusionShowSendData());
     }
 
     /// <summary>
@@ -2047,6 +2049,8 @@ public class CardMgr : TSingleton<CardMgr>
     /// </summary>
     public void AutoLoveupShowSend()
     {
+        m_is_busy = true;
+        ProtoMgr.inb.AutoLoveupShowSend(new AutoLoveupShowSendData());
     }
 
     /// <summary>

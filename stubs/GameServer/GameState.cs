@@ -307,14 +307,14 @@ namespace GameServer
 				["ap"] = u.ap, ["ap_max"] = u.ap_max, ["ap_next_sec"] = 0, ["ap_heal_sec"] = 0,
 				["bp"] = u.bp, ["bp_max"] = u.bp_max, ["bp_next_sec"] = 0, ["bp_heal_sec"] = 0,
 				["card_max_extend"] = 0, ["card_num"] = u.cards.Count, ["card_max"] = u.card_max, ["card_extend_limit"] = 0,
-				["card_container_num"] = 0, ["card_container_max_extend"] = 0, ["card_container_max"] = u.card_container_max, ["card_container_extend_limit"] = 0,
+				["card_container_num"] = Box.container.Count, ["card_container_max_extend"] = 0, ["card_container_max"] = u.card_container_max, ["card_container_extend_limit"] = 0,
 				["sphr_num"] = u.sphrs.Count, ["sphr_max"] = u.sphr_max,
 				["friend_max"] = u.friend_max, ["friend_max_extend"] = 0, ["friend_extend_limit"] = 0,
 				["gold"] = u.gold, ["fp"] = u.fp, ["coin"] = u.coin, ["coin_free"] = u.coin_free,
 				["enter_state"] = 0, ["navi_type"] = u.navi_type, ["inviteid"] = "",
 				["jobs"] = new JsonArray(),
 				["deck_max_per_arthur"] = 5, ["tag_name"] = "", ["support_deck_set_card_num"] = 0, ["bridgeid"] = "",
-				["buddy_num"] = 0, ["buddy_max"] = 0,
+				["buddy_num"] = Box.buddys.Count, ["buddy_max"] = Box.buddy_max,
 			};
 		}
 

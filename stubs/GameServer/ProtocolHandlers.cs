@@ -237,7 +237,7 @@ namespace GameServer
 			var sold = S.User.cards.Where(c => ids.Contains(c.uniqid)).ToList();
 			if (sold.Count != ids.Count) return ProtocolReply.Error(ERR_GENERIC, "card not found");
 			if (sold.Any(c => c.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "card locked");
-			int gold = sold.Sum(c => S.CardOf(c.cardid).sell_price * c.lv);
+			int gold = sold.Sum(S.CardPrice);
 			S.RemoveCards(ids);
 			S.User.gold += gold;
 			return ProtocolReply.Ok(new JsonObject { ["card_num"] = S.User.cards.Count, ["get_gold"] = gold, ["gold"] = S.User.gold, ["decks"] = S.DecksJson() });
@@ -291,7 +291,7 @@ namespace GameServer
 			bool isNew = !S.User.cards.Any(c => c.cardid == to);
 			card.cardid = to; card.lv = 1; card.exp = 0;
 			var rw = new Reward { type = "CARD", num = 1, reward_typeid = to, card_lv = 1 };
-			return ProtocolReply.Ok(new JsonObject { ["base_card"] = S.CardJson(card), ["decks"] = S.DecksJson(), ["reward"] = S.ResultRewardJson(rw, new[] { card.uniqid }, isNew) });
+			return ProtocolReply.Ok(new JsonObject { ["base_card"] = S.CardJson(card), ["gold"] = S.User.gold, ["card_num"] = S.User.cards.Count, ["decks"] = S.DecksJson(), ["reward"] = S.ResultRewardJson(rw, new[] { card.uniqid }, isNew) });
 		}
 
 		ProtocolReply CardLock(JsonObject r, int lockFlag)

@@ -2278,12 +2278,45 @@ namespace card_inve
 			TSingleton<ui.cmn.ExtendedPurchaseExecutor>.safeInstance.Open(ui.cmn.ExtendedPurchaseExecutor.Extension.Warehouse);
 		}
 
+		/// <summary>
+		/// Enters the picker of the cards that auto fusion (or auto love-up) uses: the kept settings are copied, their cards
+		/// are selected, and the decision opens the material settings, whose decision sends the selection (from a decision).
+		/// </summary>
 		public void ChangeAutoFusionState(ui.card_inve.AutoSelectWindow.AutoSelectMode _new_mode)
 		{
+			CardMgr cardMgr = TSingleton<CardMgr>.instance;
+			bool is_fusion = _new_mode == ui.card_inve.AutoSelectWindow.AutoSelectMode.FUSION;
+			m_auto_fusion_settings = Clone(cardMgr.auto_fusion_settings);
+			m_auto_loveup_settings = Clone(cardMgr.auto_loveup_settings);
+			m_inventory_settings.SaveSettingsData();
+			m_inventory_settings.selectedList.Clear();
+			foreach (long uniqid in (is_fusion ? cardMgr.auto_fusion_settings.uniqids : cardMgr.auto_loveup_settings.uniqids) ?? new long[0])
+			{
+				m_inventory_settings.selectedList.Add(new CardInventorySettings.SelectedData { uniqid = uniqid, cardId = cardMgr.GetCardInfoFromUniqID(uniqid).cardid });
+			}
+			inventoryState.CloseInventoryMenu(m_inventory_settings.currentViewMode);
+			inventoryState = is_fusion ? (InventoryStateBase)new AutoFusionSelectState() : new AutoLoveUpSelectState();
+			inventoryState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, true);
+			inventoryState.OpenInventoryMenu(m_inventory_settings.currentViewMode);
+			m_is_from_decision = true;
+			this.OnInventoryDecisionFunc = onOpenMaterialSettingWindow;
+			UpdateInventory();
 		}
 
+		/// <summary>Opens the material settings with the kept ones; love-up has no window of its own, so its settings go as kept.</summary>
 		private void onOpenMaterialSettingWindow()
 		{
+			if (inventoryState is AutoLoveUpSelectState)
+			{
+				onDecisionLoveupMaterialSetting(new ui.card.AutoLoveupMaterialSettingWindow.SelectionDesc { notify_type = (AUTO_FUSION_NOTIFY_TYPE)m_auto_loveup_settings.notify_type });
+				return;
+			}
+			m_auto_fusion_mat_select_window.Open(new ui.card.AutoFusionMaterialSettingWindow.SelectionDesc
+			{
+				rarity_less_equal = (RARITY)m_auto_fusion_settings.rarity_less_equal, is_lowest_only = m_auto_fusion_settings.is_lv1only != 0,
+				is_except_mat = m_auto_fusion_settings.is_ignore_evolution_material != 0, is_same_card_prio = m_auto_fusion_settings.is_prefer_same_card != 0,
+				is_fusion_mat_only = m_auto_fusion_settings.is_fusion_material_only != 0, notify_type = (AUTO_FUSION_NOTIFY_TYPE)m_auto_fusion_settings.notify_type
+			});
 		}
 
 		/// <summary>
