@@ -247,9 +247,10 @@ namespace GameServer
 		{
 			long baseId = Long(r, "base_uniqid");
 			var adds = Longs(r, "add_uniqids");
+			var fromWarehouse = Longs(r, "add_container_uniqids");
 			var card = S.User.cards.FirstOrDefault(c => c.uniqid == baseId);
-			var mats = S.User.cards.Where(c => adds.Contains(c.uniqid) && c.uniqid != baseId).ToList();
-			if (card == null || mats.Count == 0 || mats.Count != adds.Count) return ProtocolReply.Error(ERR_GENERIC, "fusion cards not found");
+			var mats = S.User.cards.Where(c => adds.Contains(c.uniqid) && c.uniqid != baseId).Concat(S.Box.container.Where(c => fromWarehouse.Contains(c.uniqid))).ToList();
+			if (card == null || mats.Count == 0 || mats.Count != adds.Count + fromWarehouse.Count) return ProtocolReply.Error(ERR_GENERIC, "fusion cards not found");
 			if (mats.Any(c => c.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "material locked");
 			int cost = S.CardMaster.fusion_gold_per_material * mats.Count;
 			if (S.User.gold < cost) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
@@ -260,6 +261,7 @@ namespace GameServer
 			card.lv = S.LvFromExp(card.exp, lvMax);
 			S.User.gold -= cost;
 			S.RemoveCards(adds);
+			S.Box.container.RemoveAll(mats.Contains);
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["result_card"] = new JsonObject
