@@ -17,7 +17,6 @@ namespace GameServer
 			m_methods["StorySubEnd"] = StorySubEnd;
 			m_methods["StoryTeamBattleStart"] = StoryTeamBattleStart;
 			m_methods["StoryTeamBattleEnd"] = StoryTeamBattleEnd;
-			m_methods["BuddyShow"] = r => ProtocolReply.Ok(new JsonObject { ["buddys"] = new JsonArray() });
 			m_methods["ExploreStart"] = ExploreStart;
 			m_methods["ExploreEnd"] = ExploreEnd;
 			m_methods["StageQuestShow"] = StageQuestShow;

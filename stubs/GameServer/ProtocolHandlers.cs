@@ -234,7 +234,7 @@ namespace GameServer
 			var sold = S.User.cards.Where(c => ids.Contains(c.uniqid)).ToList();
 			if (sold.Count != ids.Count) return ProtocolReply.Error(ERR_GENERIC, "card not found");
 			if (sold.Any(c => c.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "card locked");
-			int gold = sold.Sum(c => S.CardOf(c.cardid).sell_price * c.lv);
+			int gold = sold.Sum(S.CardPrice);
 			S.RemoveCards(ids);
 			S.User.gold += gold;
 			return ProtocolReply.Ok(new JsonObject { ["card_num"] = S.User.cards.Count, ["get_gold"] = gold, ["gold"] = S.User.gold, ["decks"] = S.DecksJson() });
@@ -244,9 +244,10 @@ namespace GameServer
 		{
 			long baseId = Long(r, "base_uniqid");
 			var adds = Longs(r, "add_uniqids");
+			var fromWarehouse = Longs(r, "add_container_uniqids");
 			var card = S.User.cards.FirstOrDefault(c => c.uniqid == baseId);
-			var mats = S.User.cards.Where(c => adds.Contains(c.uniqid) && c.uniqid != baseId).ToList();
-			if (card == null || mats.Count == 0 || mats.Count != adds.Count) return ProtocolReply.Error(ERR_GENERIC, "fusion cards not found");
+			var mats = S.User.cards.Where(c => adds.Contains(c.uniqid) && c.uniqid != baseId).Concat(S.Box.container.Where(c => fromWarehouse.Contains(c.uniqid))).ToList();
+			if (card == null || mats.Count == 0 || mats.Count != adds.Count + fromWarehouse.Count) return ProtocolReply.Error(ERR_GENERIC, "fusion cards not found");
 			if (mats.Any(c => c.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "material locked");
 			int cost = S.CardMaster.fusion_gold_per_material * mats.Count;
 			if (S.User.gold < cost) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
@@ -257,6 +258,7 @@ namespace GameServer
 			card.lv = S.LvFromExp(card.exp, lvMax);
 			S.User.gold -= cost;
 			S.RemoveCards(adds);
+			S.Box.container.RemoveAll(mats.Contains);
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["result_card"] = new JsonObject
@@ -288,7 +290,7 @@ namespace GameServer
 			bool isNew = !S.User.cards.Any(c => c.cardid == to);
 			card.cardid = to; card.lv = 1; card.exp = 0;
 			var rw = new Reward { type = "CARD", num = 1, reward_typeid = to, card_lv = 1 };
-			return ProtocolReply.Ok(new JsonObject { ["base_card"] = S.CardJson(card), ["decks"] = S.DecksJson(), ["reward"] = S.ResultRewardJson(rw, new[] { card.uniqid }, isNew) });
+			return ProtocolReply.Ok(new JsonObject { ["base_card"] = S.CardJson(card), ["gold"] = S.User.gold, ["card_num"] = S.User.cards.Count, ["decks"] = S.DecksJson(), ["reward"] = S.ResultRewardJson(rw, new[] { card.uniqid }, isNew) });
 		}
 
 		ProtocolReply CardLock(JsonObject r, int lockFlag)
