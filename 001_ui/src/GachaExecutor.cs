@@ -21,6 +21,7 @@ public class GachaExecutor
 
 	private const string CHECK_WINDOW_NAME			= "Gacha_WindowCheck";
 	private const string ARTHUR_SELECT_WINDOW_NAME	= "Gacha_ArthurSelectWindow";
+	private const string UNIT_RATIO_WINDOW_NAME		= "Gacha_WindowPercentage02";
 
 	public event Action<proto.GachaPlay2ReceiveData> onGachaReceiveFunc;	// ガチャ結果受信.
 	public event Action onCancelGachaFunc;			// 確認ウィンドウを閉じた.
@@ -178,6 +179,7 @@ public class GachaExecutor
 		m_check_window.ClearEvents();
 		m_check_window.OnExecGachaFunc += OnExecGacha;
 		m_check_window.OnCloseButtonFunc += OnCloseCheckWindow;
+		m_check_window.OnOpenUnitRatioFunc += OnOpenUnitRatio;
 		m_check_window.SetGachaInfos(list);
 		m_check_window.Open();
 		return true;
@@ -239,13 +241,15 @@ public class GachaExecutor
 			}
 		}
 
+		gacha_mgr.SelectedGachaInfo = gacha_info;
+		gacha_mgr.PlayType = gacha_info.card_num_max > 1 ? gacha.GACHA_PLAY_TYPE.MULTI : gacha.GACHA_PLAY_TYPE.SINGLE;
 		gacha_mgr.onGachaPlayFunc += OnGachaPlay;
 		gacha_mgr.GachaPlaySend(send, (GACHA_TYPE)gacha_info.gacha_type);
 	}
 
 	private void OnGachaPlay(proto.GachaPlay2ReceiveData data, proto.CommonReceiveData common)
 	{
-		if (data == null)
+		if (data == null || common.res_code != 0)
 		{
 			FailureExecGacha();
 			return;
@@ -254,6 +258,26 @@ public class GachaExecutor
 		{
 			onGachaReceiveFunc(data);
 		}
+	}
+
+	// The odds of the gacha: its lineup odds are fetched, then the odds window opens on them.
+	private void OnOpenUnitRatio(proto.GachaInfo gacha_info)
+	{
+		GachaMgr gacha_mgr = ServiceLocator<GachaMgr>.instance;
+		if (gacha_mgr == null) { return; }
+		gacha_mgr.SelectedGachaInfo = gacha_info;
+		gacha_mgr.GachaOddsShowSend(gacha_info.gachaid, m_popupid, () =>
+		{
+			UIMgr.create2DAsync(UNIT_RATIO_WINDOW_NAME, Global.ANCHOR.C, Global.LAYER.N, (obj) =>
+			{
+				if (obj == null) { return; }
+				var window = obj.GetComponent<GachaUnitRatioWindow02>();
+				if (window == null) { GameObject.Destroy(obj); return; }
+				window.close_callback += () => { GameObject.Destroy(obj); };
+				window.Open();
+				window.setMessage();
+			}, null);
+		});
 	}
 
 	private void FailureExecGacha()

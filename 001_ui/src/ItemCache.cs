@@ -331,6 +331,8 @@ public class ItemCache : TSingleton<ItemCache>
 				item_info_list[number] = receive_data.item;
 			}
 		}
+		TSingleton<GameMgr>.I.setUserInfoAp(receive_data.ap, receive_data.ap_max, receive_data.ap_next_sec);
+		TSingleton<GameMgr>.I.setUserInfoBp(receive_data.bp, receive_data.bp_max, receive_data.bp_next_sec);
 
 		if (OnUseItemFunc != null) {
 			OnUseItemFunc(receive_data);

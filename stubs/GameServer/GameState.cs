@@ -150,6 +150,7 @@ namespace GameServer
 		public string submsg;
 		public int category_num;
 		public int order_num;
+		public int groupid;
 		public string pay_type;
 		public int price;
 		public int card_num;
@@ -373,7 +374,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["itemid"] = it.itemid, ["num"] = it.num, ["limit_time"] = 0,
-				["exchange"] = new JsonObject { ["is_appear_event"] = 0, ["eventid"] = 0, ["need_num"] = 0, ["reward"] = RewardJson(null) },
+				["exchange"] = ItemExchangeJson(it.itemid),
 			};
 		}
 
@@ -440,12 +441,12 @@ namespace GameServer
 			return new JsonObject
 			{
 				["gachaid"] = g.gachaid, ["gacha_name"] = g.gacha_name, ["buymsg"] = g.buymsg, ["submsg"] = g.submsg,
-				["category_num"] = g.category_num, ["order_num"] = g.order_num, ["groupid"] = 0, ["gacha_type"] = 0, ["arthur_type"] = 0,
+				["category_num"] = g.category_num, ["order_num"] = g.order_num, ["groupid"] = g.groupid, ["gacha_type"] = 0, ["arthur_type"] = 0,
 				["pay_type"] = PayCode(g.pay_type), ["pay_typeid"] = 0, ["price"] = g.price,
-				["card_num"] = User.cards.Count, ["card_num_max"] = User.card_max,
+				["card_num"] = g.card_num, ["card_num_max"] = g.card_num,
 				["play_count"] = g.card_num, ["play_count_priority_price"] = 0, ["play_count_1day"] = 0, ["play_count_max"] = 0,
 				["play_count_1day_max"] = 0, ["user_select_max"] = 0, ["is_stepup_price"] = 0, ["is_daily_first"] = 0,
-				["image_l_url"] = "", ["image_s_url"] = "", ["info_url"] = "", ["end_time"] = 0,
+				["image_l_url"] = "", ["image_s_url"] = "", ["info_url"] = "", ["end_time"] = -1,
 				["gifts"] = new JsonArray(new JsonObject { ["is_random"] = 1, ["rewards"] = rewards }),
 				["is_odds_view"] = 0, ["stepup_count"] = 0, ["is_last_step"] = 0,
 			};

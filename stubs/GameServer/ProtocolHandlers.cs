@@ -84,7 +84,6 @@ namespace GameServer
 				["FollowFollowerShow"] = r => ProtocolReply.Ok(new JsonObject { ["friends"] = new JsonArray(), ["follower_num"] = 0, ["page_max"] = 0 }),
 				["HonorShow"] = r => ProtocolReply.Ok(new JsonObject { ["deck_honorids"] = new JsonArray(), ["honorids"] = new JsonArray(), ["new_honorids"] = new JsonArray() }),
 				["HonorDeckShow"] = r => ProtocolReply.Ok(new JsonObject { ["deck_honorids"] = new JsonArray() }),
-				["StampShow"] = r => ProtocolReply.Ok(new JsonObject { ["stampids"] = new JsonArray(), ["deck"] = new JsonObject { ["stampids"] = new JsonArray() } }),
 				["ChallengeShow"] = r => ProtocolReply.Ok(new JsonObject { ["infos"] = new JsonArray() }),
 				["InviteCodeEnter"] = r => ProtocolReply.Error(-601, "invite code not found"),
 				["SerialCodeEnter"] = r => ProtocolReply.Error(ERR_GENERIC, "serial code not found"),
@@ -218,15 +217,25 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>One page with every card of the master; state_bit has the ON bit for cards the user has owned.</summary>
+		/// <summary>Every card of the master in pages of 10 (Const.CARD_COLLECTION_MAX_PER_PAGE, the last padded with cardid 0);
+		/// state_bit has the ON bit for cards the user has owned.</summary>
 		ProtocolReply CardCollectionShow(JsonObject r)
 		{
-			var cards = new JsonArray();
-			foreach (var m in S.CardMaster.cards)
-				cards.Add(new JsonObject { ["cardid"] = m.cardid, ["state_bit"] = S.User.collected_cardids.Contains(m.cardid) ? 1 << S.CardMaster.collection_on_bit : 0 });
+			var pages = new JsonArray();
+			var ids = S.CardMaster.cards.Select(m => m.cardid).ToList();
+			for (int p = 0; p == 0 || p < ids.Count; p += 10)
+			{
+				var cards = new JsonArray();
+				for (int i = p; i < p + 10; i++)
+				{
+					int id = i < ids.Count ? ids[i] : 0;
+					cards.Add(new JsonObject { ["cardid"] = id, ["state_bit"] = S.User.collected_cardids.Contains(id) ? 1 << S.CardMaster.collection_on_bit : 0 });
+				}
+				pages.Add(new JsonObject { ["cards"] = cards });
+			}
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["pages"] = new JsonArray(new JsonObject { ["cards"] = cards }),
+				["pages"] = pages,
 				["find_card_num"] = S.CardMaster.cards.Count(m => S.User.collected_cardids.Contains(m.cardid)), ["find_card_max"] = S.CardMaster.cards.Count,
 			});
 		}
@@ -395,7 +404,7 @@ namespace GameServer
 					{
 						["item_shop_lineupid"] = (int)l["item_shop_lineupid"], ["pictid"] = (int)l["pictid"], ["lineup_name"] = (string)l["lineup_name"],
 						["pay_type"] = S.PayCode((string)l["pay_type"]), ["pay_typeid"] = (int)l["pay_typeid"], ["price"] = (int)l["price"],
-						["stock_num"] = (int)l["stock_num"], ["stock_remain_num"] = (int)l["stock_num"], ["stock_type"] = 0, ["appear_end"] = 0,
+						["stock_num"] = (int)l["stock_num"], ["stock_remain_num"] = (int)l["stock_num"], ["stock_type"] = 0, ["appear_end"] = -1,
 						["note"] = (string)l["note"], ["buy_num_max"] = (int)l["buy_num_max"], ["interiors"] = interiors,
 					});
 				}
@@ -410,18 +419,8 @@ namespace GameServer
 			int id = Int(r, "item_shop_lineupid"), n = Math.Max(1, Int(r, "buy_num"));
 			var l = S.Items["shop"].AsArray().SelectMany(t => t["lineup"].AsArray()).FirstOrDefault(x => (int)x["item_shop_lineupid"] == id);
 			if (l == null || n > (int)l["buy_num_max"]) return ProtocolReply.Error(ERR_GENERIC, "lineup not found");
-			int price = (int)l["price"] * n;
-			switch ((string)l["pay_type"])
-			{
-				case "GOLD":
-					if (S.User.gold < price) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
-					S.User.gold -= price; break;
-				case "COIN":
-					if (S.User.coin + S.User.coin_free < price) return ProtocolReply.Error(ERR_NOTENOUGH_COIN, "not enough coins");
-					int free = Math.Min(S.User.coin_free, price);
-					S.User.coin_free -= free; S.User.coin -= price - free; break;
-				default: return ProtocolReply.Error(ERR_GENERIC, "pay type not served");
-			}
+			string pay = (string)l["pay_type"];
+			if (!S.Pay(pay, (int)l["pay_typeid"], (int)l["price"] * n)) return ProtocolReply.Error(pay == "COIN" ? ERR_NOTENOUGH_COIN : ERR_GENERIC, "not enough to pay");
 			var items = new List<Item>();
 			foreach (var i in l["interiors"].AsArray())
 				S.Give(new Reward { type = (string)i["type"], num = (int)i["num"] * n, reward_typeid = (int)i["reward_typeid"] }, new List<Card>(), new List<Sphr>(), items);
@@ -465,16 +464,8 @@ namespace GameServer
 			var g = S.Gacha.gachas.FirstOrDefault(x => x.gachaid == Int(r, "gachaid"));
 			if (g == null) return ProtocolReply.Error(-3100, "gacha not open");
 			if (S.User.cards.Count + g.card_num > S.User.card_max) return ProtocolReply.Error(ERR_CARD_SIZE_OVER, "card box full");
-			switch (g.pay_type)
-			{
-				case "GOLD":
-					if (S.User.gold < g.price) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
-					S.User.gold -= g.price; break;
-				case "COIN":
-					if (S.User.coin + S.User.coin_free < g.price) return ProtocolReply.Error(ERR_NOTENOUGH_COIN, "not enough coins");
-					int free = Math.Min(S.User.coin_free, g.price);
-					S.User.coin_free -= free; S.User.coin -= g.price - free; break;
-			}
+			// price is per draw (the check window shows price times the draws).
+			if (!S.Pay(g.pay_type, 0, g.price * g.card_num)) return ProtocolReply.Error(g.pay_type == "COIN" ? ERR_NOTENOUGH_COIN : ERR_GENERIC, "not enough to pay");
 			var newCards = new List<Card>();
 			var rewards = new JsonArray();
 			for (int i = 0; i < g.card_num; i++)

@@ -155,7 +155,7 @@ public class Menu_ShopItem : Menu_Item
 		}
 		else
 		{
-			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_CARD_EXCHANGE, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
+			SimpleSceneMgr.GetIns().setNextSceneID(SCENE_ID.SCENE_SHOP, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT, false, null);
 			onClickPlaySE();
 		}
 	}
