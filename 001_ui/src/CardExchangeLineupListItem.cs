@@ -185,7 +185,7 @@ public class CardExchangeLineupListItem : DynamicListItem
             return;
         }
 
-        if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.IsTutorialTrigger)
+        if (TSceneBaseBehaviourSingleton<CardExchange>.Instance.IsTutorialTrigger)
         {
             return;
         }

@@ -161,6 +161,19 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 		ProtoMgr.inb.TradeShopLineupShowSend(trade_shop_lineup);
 	}
 
+	/// <summary>
+	/// The lineups of the shop asked for are current again: the shops are fetched and the scene opens that shop.
+	/// </summary>
+	public void onTradeShopLineupShow(CommonReceiveData common)
+	{
+		if (common.res_code < 0)
+		{
+			TSingleton<DialogMgr>.Instance.openErrorDialogDefault(ref common, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+			return;
+		}
+		TradeShopShow2Send(TSceneBaseBehaviourSingleton<CardExchange>.Instance.OpenHowToGetShop);
+	}
+
 	public void TradeShopBuy2Send(int _lineupid, List<long> _uniqids, int _num, Action<bool> ret_callback)
 	{
 		iej = true;

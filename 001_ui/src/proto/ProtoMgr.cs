@@ -1085,6 +1085,13 @@ namespace proto_cl
 			return 0;
 		}
 
+		protected override int onTradeShopLineupShow(TradeShopLineupShowReceiveData d)
+		{
+			var h = global::CardExchangeMgr.instance;
+			if (h != null) h.onTradeShopLineupShow(m_common);
+			return 0;
+		}
+
 		protected override int onUpdGameOption(UpdGameOptionReceiveData d)
 		{
 			var h = global::GameMgr.instance;
