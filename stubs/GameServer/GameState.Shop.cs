@@ -65,7 +65,7 @@ namespace GameServer
 			var x = Shop["item_exchanges"].AsArray().FirstOrDefault(e => (int)e["itemid"] == itemid);
 			return new JsonObject
 			{
-				["is_appear_event"] = 0, ["eventid"] = 0, ["need_num"] = x != null ? (int)x["need_num"] : 0,
+				["is_appear_event"] = 0, ["eventid"] = x != null ? (int)x["eventid"] : 0, ["need_num"] = x != null ? (int)x["need_num"] : 0,
 				["reward"] = RewardJson(x != null ? RewardOf(x["reward"]) : null),
 			};
 		}
