@@ -482,7 +482,7 @@ namespace GameServer
 			{
 				["cards"] = cards, ["stack_cards"] = new JsonArray(), ["sphrs"] = new JsonArray(), ["new_items"] = new JsonArray(), ["buddys"] = new JsonArray(),
 				["user"] = S.UserJson(), ["item"] = S.ItemJson(new Item()), ["gacha_list"] = S.GachaListJson(),
-				["gift_direct"] = new JsonArray(), ["gift_present"] = new JsonArray(), ["rewards"] = rewards, ["reward_adds"] = new JsonArray(),
+				["gift_direct"] = new JsonArray(), ["gift_present"] = new JsonArray(), ["rewards"] = rewards, ["reward_adds"] = new JsonArray(rewards.Select(x => (JsonNode)0).ToArray()), // 0: GACHA_RESULT_ADD_TYPE.DIRECT
 				["cutin"] = new JsonArray(), ["auto_fusion_result"] = new JsonArray(), ["auto_loveup_result"] = new JsonArray(),
 			});
 		}
