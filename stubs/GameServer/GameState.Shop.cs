@@ -54,11 +54,6 @@ namespace GameServer
 			return it != null ? it.num : 0;
 		}
 
-		public static Reward RewardOf(JsonNode n)
-		{
-			return new Reward { type = (string)n["type"], num = (int)n["num"], reward_typeid = (int)n["reward_typeid"], card_lv = (int?)n["card_lv"] ?? 0 };
-		}
-
 		/// <summary>The exchange an item offers (data/shop.json item_exchanges), or none.</summary>
 		public JsonObject ItemExchangeJson(int itemid)
 		{

@@ -50,11 +50,6 @@ namespace GameServer
 			return (JsonObject)bosses.FirstOrDefault(b => (int)b["bossid"] == bossid);
 		}
 
-		public static Reward RewardOf(JsonNode n)
-		{
-			return new Reward { type = (string)n["type"], num = (int?)n["num"] ?? 0, reward_typeid = (int?)n["reward_typeid"] ?? 0, card_lv = (int?)n["card_lv"] ?? 0 };
-		}
-
 		/// <summary>Gives the rewards listed and answers them as ResultRewardInfo, with the new cards/spheres/items in the lists given.</summary>
 		public JsonArray GiveAll(JsonNode rewards, List<Card> cards, List<Sphr> sphrs, List<Item> items)
 		{

@@ -392,6 +392,12 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>A reward as the data files write it: type, num, reward_typeid and card_lv (missing ones 0).</summary>
+		public static Reward RewardOf(JsonNode n)
+		{
+			return new Reward { type = (string)n["type"], num = (int?)n["num"] ?? 0, reward_typeid = (int?)n["reward_typeid"] ?? 0, card_lv = (int?)n["card_lv"] ?? 0 };
+		}
+
 		public JsonObject RewardJson(Reward r)
 		{
 			return new JsonObject

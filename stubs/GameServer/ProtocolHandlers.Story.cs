@@ -218,11 +218,6 @@ namespace GameServer
 		}
 
 		// ---- explore ----
-		static Reward RewardOf(JsonNode n)
-		{
-			return new Reward { type = (string)n["type"], num = (int)n["num"], reward_typeid = (int?)n["reward_typeid"] ?? 0 };
-		}
-
 		/// <summary>ExploreStart: AP is spent and the run's events (treasure boxes, symbols) are drawn from the data.</summary>
 		ProtocolReply ExploreStart(JsonObject r)
 		{
@@ -244,7 +239,7 @@ namespace GameServer
 					foreach (var box in ev[kind].AsArray())
 					{
 						var rw = new JsonArray();
-						foreach (var x in box["reward"].AsArray()) rw.Add(S.RewardJson(RewardOf(x)));
+						foreach (var x in box["reward"].AsArray()) rw.Add(S.RewardJson(GameState.RewardOf(x)));
 						var b = new JsonObject { ["reward"] = rw, ["bonus"] = new JsonArray() };
 						if (kind == "treasureboxes") { b["talk_cardid"] = (int)box["talk_cardid"]; b["is_rare"] = (int)box["is_rare"]; }
 						list.Add(b);
@@ -274,7 +269,7 @@ namespace GameServer
 					foreach (var box in (ev[kind] ?? new JsonArray()).AsArray())
 						foreach (var x in box["reward"].AsArray())
 						{
-							var rw = RewardOf(x);
+							var rw = GameState.RewardOf(x);
 							int before = newCards.Count;
 							S.Give(rw, newCards, newSphrs, newItems);
 							results.Add(S.ResultRewardJson(rw, newCards.Skip(before).Select(c => c.uniqid), false));
