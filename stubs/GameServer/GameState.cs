@@ -31,6 +31,16 @@ namespace GameServer
 		public int create_time;
 	}
 
+	public class Buddy
+	{
+		public long uniqid;
+		public int buddyid;
+		public int lv = 1;
+		public int exp;
+		public int is_lock;
+		public int create_time;
+	}
+
 	public class Deck
 	{
 		public int arthur_type;
@@ -87,6 +97,8 @@ namespace GameServer
 		public int sphr_max;
 		public int friend_max;
 		public int card_container_max;
+		public int buddy_max;
+		public long unlock_feature_flag;
 		public int gold;
 		public int fp;
 		public int coin;
@@ -100,6 +112,7 @@ namespace GameServer
 		public long next_presentid;
 		public List<Card> cards = new List<Card>();
 		public List<Sphr> sphrs = new List<Sphr>();
+		public List<Buddy> buddies = new List<Buddy>();
 		public List<Deck> decks = new List<Deck>();
 		public List<Item> items = new List<Item>();
 		public List<Present> presents = new List<Present>();
@@ -150,6 +163,7 @@ namespace GameServer
 		public string submsg;
 		public int category_num;
 		public int order_num;
+		public int groupid;
 		public string pay_type;
 		public int price;
 		public int card_num;
@@ -212,6 +226,7 @@ namespace GameServer
 				if (!User.collected_cardids.Contains(c.cardid)) User.collected_cardids.Add(c.cardid);
 			}
 			foreach (var s in User.sphrs) if (s.create_time == 0) s.create_time = now;
+			foreach (var b in User.buddies) if (b.create_time == 0) b.create_time = now;
 			foreach (var p in User.presents) if (p.add_time == 0) p.add_time = now;
 		}
 
@@ -307,14 +322,14 @@ namespace GameServer
 				["ap"] = u.ap, ["ap_max"] = u.ap_max, ["ap_next_sec"] = 0, ["ap_heal_sec"] = 0,
 				["bp"] = u.bp, ["bp_max"] = u.bp_max, ["bp_next_sec"] = 0, ["bp_heal_sec"] = 0,
 				["card_max_extend"] = 0, ["card_num"] = u.cards.Count, ["card_max"] = u.card_max, ["card_extend_limit"] = 0,
-				["card_container_num"] = 0, ["card_container_max_extend"] = 0, ["card_container_max"] = u.card_container_max, ["card_container_extend_limit"] = 0,
+				["card_container_num"] = Box.container.Count, ["card_container_max_extend"] = 0, ["card_container_max"] = u.card_container_max, ["card_container_extend_limit"] = 0,
 				["sphr_num"] = u.sphrs.Count, ["sphr_max"] = u.sphr_max,
 				["friend_max"] = u.friend_max, ["friend_max_extend"] = 0, ["friend_extend_limit"] = 0,
 				["gold"] = u.gold, ["fp"] = u.fp, ["coin"] = u.coin, ["coin_free"] = u.coin_free,
-				["enter_state"] = 0, ["navi_type"] = u.navi_type, ["inviteid"] = "",
+				["enter_state"] = 0, ["navi_type"] = u.navi_type, ["inviteid"] = InviteId(u.userid),
 				["jobs"] = new JsonArray(),
 				["deck_max_per_arthur"] = 5, ["tag_name"] = "", ["support_deck_set_card_num"] = 0, ["bridgeid"] = "",
-				["buddy_num"] = 0, ["buddy_max"] = 0,
+				["buddy_num"] = u.buddies.Count, ["buddy_max"] = u.buddy_max,
 			};
 		}
 
@@ -373,8 +388,14 @@ namespace GameServer
 			return new JsonObject
 			{
 				["itemid"] = it.itemid, ["num"] = it.num, ["limit_time"] = 0,
-				["exchange"] = new JsonObject { ["is_appear_event"] = 0, ["eventid"] = 0, ["need_num"] = 0, ["reward"] = RewardJson(null) },
+				["exchange"] = ItemExchangeJson(it.itemid),
 			};
+		}
+
+		/// <summary>A reward as the data files write it: type, num, reward_typeid and card_lv (missing ones 0).</summary>
+		public static Reward RewardOf(JsonNode n)
+		{
+			return new Reward { type = (string)n["type"], num = (int?)n["num"] ?? 0, reward_typeid = (int?)n["reward_typeid"] ?? 0, card_lv = (int?)n["card_lv"] ?? 0 };
 		}
 
 		public JsonObject RewardJson(Reward r)
@@ -440,12 +461,12 @@ namespace GameServer
 			return new JsonObject
 			{
 				["gachaid"] = g.gachaid, ["gacha_name"] = g.gacha_name, ["buymsg"] = g.buymsg, ["submsg"] = g.submsg,
-				["category_num"] = g.category_num, ["order_num"] = g.order_num, ["groupid"] = 0, ["gacha_type"] = 0, ["arthur_type"] = 0,
+				["category_num"] = g.category_num, ["order_num"] = g.order_num, ["groupid"] = g.groupid, ["gacha_type"] = 0, ["arthur_type"] = 0,
 				["pay_type"] = PayCode(g.pay_type), ["pay_typeid"] = 0, ["price"] = g.price,
-				["card_num"] = User.cards.Count, ["card_num_max"] = User.card_max,
+				["card_num"] = g.card_num, ["card_num_max"] = g.card_num,
 				["play_count"] = g.card_num, ["play_count_priority_price"] = 0, ["play_count_1day"] = 0, ["play_count_max"] = 0,
 				["play_count_1day_max"] = 0, ["user_select_max"] = 0, ["is_stepup_price"] = 0, ["is_daily_first"] = 0,
-				["image_l_url"] = "", ["image_s_url"] = "", ["info_url"] = "", ["end_time"] = 0,
+				["image_l_url"] = "", ["image_s_url"] = "", ["info_url"] = "", ["end_time"] = -1,
 				["gifts"] = new JsonArray(new JsonObject { ["is_random"] = 1, ["rewards"] = rewards }),
 				["is_odds_view"] = 0, ["stepup_count"] = 0, ["is_last_step"] = 0,
 			};
@@ -464,7 +485,7 @@ namespace GameServer
 			{
 				["is_story_main"] = 0, ["is_story_sub"] = 0, ["is_story_event"] = 0, ["is_boss_solo"] = 0, ["is_boss_multi"] = 0,
 				["present_num"] = User.presents.Count, ["is_present_limit"] = 0, ["friend_request_num"] = 0, ["friend_gacha_num"] = 0,
-				["events"] = new JsonArray(), ["unlock_feature_flag"] = 0, ["is_invitecode_input"] = 0, ["mission_new_receive"] = 0,
+				["events"] = new JsonArray(), ["unlock_feature_flag"] = User.unlock_feature_flag, ["is_invitecode_input"] = 0, ["mission_new_receive"] = 0,
 				["mission_clear_receive"] = 0, ["is_avatar_shop_new"] = 0, ["is_gacha_new"] = 0, ["race_groupid"] = 0,
 				["is_trade_shop_new"] = 0, ["quest_progress"] = new JsonArray(), ["is_tower_new"] = 0, ["challenge"] = 0,
 				["pvp_reset"] = new JsonObject { ["start_time"] = 0, ["end_time"] = 0 },
