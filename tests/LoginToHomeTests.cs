@@ -16,15 +16,7 @@ namespace Tests
 			server.Start(GameServer.GameServerHost.FindFreePort());
 			try
 			{
-				Host.Boot.FirstDownloadDone();
-				Host.Boot.Start(server.ClientSettingsText(), false);
-				bool pressed = false;
-				for (int i = 0; i < 3000 && !(SceneManager.GetActiveScene().name == "Home" && GameMgr.instance.userInfo != null); i++)
-				{
-					EngineLoop.Step();
-					if (!pressed && i % 30 == 29) pressed = Host.Boot.PressStart();
-					System.Threading.Thread.Sleep(1);
-				}
+				EngineScenes.LogIn(server, () => SceneManager.GetActiveScene().name == "Home" && GameMgr.instance.userInfo != null);
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Equal(server.State.User.name, GameMgr.instance.userInfo.name);
 			}

@@ -1,12 +1,15 @@
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 namespace Tests
 {
 	/// <summary>
 	/// A card.csv of the test's own goes through CardDataContainer's load step (the one run when the
-	/// file has arrived), which parses each row into a CardCsvData; a row is then read back.
+	/// file has arrived), which parses each row into a CardCsvData; a row is then read back. The master
+	/// data shipped in 001_ui/Resources loads through DataContainer after the login.
 	/// </summary>
+	[Collection("Engine")]
 	public class MasterDataTests
 	{
 		// The container itself, with its protected load step opened to the test.
@@ -64,6 +67,36 @@ namespace Tests
 			Assert.Equal(1001, card.GetVoiceID(CardCsvData.VOICE_TYPE.LEVEL_UP));
 			Assert.True(card.is_downloading_view);
 			Assert.Equal(50f, card.getLovePer(50));
+		}
+
+		// After the login, DataContainer has loaded the master data shipped in 001_ui/Resources: every container
+		// reports success, a card row reads back, and each deck of the server stand-in's user holds
+		// Const.DECK_CARD_MAX cards of as many characters (same_cardid), so the ids of both sides agree.
+		[Fact]
+		public void ShippedMasterDataLoadsAndAgreesWithTheServersUser()
+		{
+			var server = new GameServer.GameServerHost();
+			server.Start(GameServer.GameServerHost.FindFreePort());
+			try
+			{
+				EngineScenes.LogIn(server, () => DataContainer.initialized);
+				Assert.True(DataContainer.initialized);
+				var failed = DataContainer.container_list.Values.Where(c => !(bool)c.GetType().GetProperty("initialized").GetValue(c));
+				Assert.Empty(failed.Select(c => c.GetType().Name));
+				CardDataContainer cards = TSingleton<CardDataContainer>.instance;
+				Assert.Equal("Aldo", cards.getCardCsvData(1001).name);
+				var user = server.State.User;
+				foreach (var deck in user.decks)
+				{
+					var chars = deck.card_uniqid.Select(u => cards.getCardCsvData(user.cards.First(c => c.uniqid == u).cardid).same_cardid);
+					Assert.Equal(Const.DECK_CARD_MAX, chars.Distinct().Count());
+				}
+			}
+			finally
+			{
+				server.Stop();
+				EngineScenes.Clear();
+			}
 		}
 	}
 }
