@@ -113,6 +113,7 @@ namespace Tests
 			var results = new List<bool>();
 			try
 			{
+				TSingleton<NpcAISituationParamRuleContainer>.Instance.clear(); TSingleton<NpcAIDataContainer>.Instance.clear();	// a login may have loaded the shipped files
 				Assert.True(TSingleton<NpcAISituationParamRuleContainer>.Instance.initialize());
 				NpcAIDataContainer ai = TSingleton<NpcAIDataContainer>.Instance;
 				ai.initialize(results.Add);

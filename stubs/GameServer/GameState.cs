@@ -41,6 +41,14 @@ namespace GameServer
 		public int create_time;
 	}
 
+	public class Job
+	{
+		public int hp;
+		public int atkp;
+		public int intp;
+		public int mndp;
+	}
+
 	public class Deck
 	{
 		public int arthur_type;
@@ -113,6 +121,7 @@ namespace GameServer
 		public List<Card> cards = new List<Card>();
 		public List<Sphr> sphrs = new List<Sphr>();
 		public List<Buddy> buddies = new List<Buddy>();
+		public List<Job> jobs = new List<Job>();
 		public List<Deck> decks = new List<Deck>();
 		public List<Item> items = new List<Item>();
 		public List<Present> presents = new List<Present>();
@@ -326,7 +335,7 @@ namespace GameServer
 				["friend_max"] = u.friend_max, ["friend_max_extend"] = 0, ["friend_extend_limit"] = 0,
 				["gold"] = u.gold, ["fp"] = u.fp, ["coin"] = u.coin, ["coin_free"] = u.coin_free,
 				["enter_state"] = 0, ["navi_type"] = u.navi_type, ["inviteid"] = "",
-				["jobs"] = new JsonArray(),
+				["jobs"] = new JsonArray(u.jobs.Select(j => (JsonNode)new JsonObject { ["hp"] = j.hp, ["atkp"] = j.atkp, ["intp"] = j.intp, ["mndp"] = j.mndp }).ToArray()),
 				["deck_max_per_arthur"] = 5, ["tag_name"] = "", ["support_deck_set_card_num"] = 0, ["bridgeid"] = "",
 				["buddy_num"] = u.buddies.Count, ["buddy_max"] = u.buddy_max,
 			};
