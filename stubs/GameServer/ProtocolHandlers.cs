@@ -21,6 +21,8 @@ namespace GameServer
 		// SV_ERR values the replies use (001_ui/src/SV_ERR.cs).
 		const int ERR_GENERIC = -1;
 		const int ERR_PRESENT_INVALID = -500;
+		const int ERR_NOTENOUGH_GOLD = -1030;
+		const int ERR_NOTENOUGH_AP = -1040;
 		const int ERR_NOTENOUGH_COIN = -1060;
 		const int ERR_CARD_SIZE_OVER = -2900;
 		const int ERR_PURCHASE_INVALID_PAYMENTID = -4002;
@@ -75,16 +77,7 @@ namespace GameServer
 				["StoryMainStart"] = StoryMainStart,
 				["StoryMainEnd"] = StoryMainEnd,
 				["StoryStart"] = StoryStart,
-				["StorySubShow"] = r => ProtocolReply.Ok(new JsonObject { ["characters"] = new JsonArray() }),
-				["StoryEventShow"] = r => ProtocolReply.Ok(new JsonObject { ["events"] = new JsonArray() }),
-				["MissionShow"] = r => ProtocolReply.Ok(new JsonObject { ["missions"] = new JsonArray() }),
-				// The one user has no friends, honors, stamps or challenges: these lists are empty and codes are not found.
-				["FriendSearch"] = r => ProtocolReply.Ok(new JsonObject { ["user"] = new JsonArray() }),
-				["FollowoFollowShow"] = r => ProtocolReply.Ok(new JsonObject { ["follow_max"] = S.User.friend_max, ["friends"] = new JsonArray() }),
-				["FollowFollowerShow"] = r => ProtocolReply.Ok(new JsonObject { ["friends"] = new JsonArray(), ["follower_num"] = 0, ["page_max"] = 0 }),
-				["HonorShow"] = r => ProtocolReply.Ok(new JsonObject { ["deck_honorids"] = new JsonArray(), ["honorids"] = new JsonArray(), ["new_honorids"] = new JsonArray() }),
-				["HonorDeckShow"] = r => ProtocolReply.Ok(new JsonObject { ["deck_honorids"] = new JsonArray() }),
-				["StampShow"] = r => ProtocolReply.Ok(new JsonObject { ["stampids"] = new JsonArray(), ["deck"] = new JsonObject { ["stampids"] = new JsonArray() } }),
+				// The one user has no challenges: this list is empty and codes are not found.
 				["ChallengeShow"] = r => ProtocolReply.Ok(new JsonObject { ["infos"] = new JsonArray() }),
 				["InviteCodeEnter"] = r => ProtocolReply.Error(-601, "invite code not found"),
 				["SerialCodeEnter"] = r => ProtocolReply.Error(ERR_GENERIC, "serial code not found"),
@@ -176,12 +169,13 @@ namespace GameServer
 
 		ProtocolReply HomeShow(JsonObject r)
 		{
-			return ProtocolReply.Ok(new JsonObject
+			var o = new JsonObject
 			{
-				["user"] = S.UserJson(),
 				["server_time"] = GameState.Now, ["background"] = 0,
-				["purchase_bonus_end_time"] = 0, ["purchase_present_end_time"] = 0, ["appear_towerid"] = 0, ["challenge"] = 0,
-			});
+				["purchase_bonus_end_time"] = 0, ["purchase_present_end_time"] = 0, ["appear_towerid"] = (int)S.TeamMaster["tower"]["towerid"], ["challenge"] = 0,
+			};
+			HomeShowParts(o);
+			return ProtocolReply.Ok(o);
 		}
 
 		// ---- cards ----
@@ -192,7 +186,9 @@ namespace GameServer
 		{
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["cards"] = CardsJson(), ["stack_cards"] = new JsonArray(), ["decks"] = S.DecksJson(), ["avatars"] = new JsonArray(),
+				["cards"] = CardsJson(), ["stack_cards"] = new JsonArray(), ["decks"] = S.DecksJson(),
+				// one avatar per arthur type (ARTHUR_TYPE 1..4), read as avatars[arthur_type - 1] (ResultMgr setArthur)
+				["avatars"] = new JsonArray(Enumerable.Range(1, 4).Select(t => (JsonNode)new JsonObject { ["costumeid"] = 0, ["avatar_partsids"] = new JsonArray() }).ToArray()),
 				["support_slots"] = new JsonArray(), ["card_collection_num"] = S.User.collected_cardids.Count,
 			});
 		}
@@ -218,15 +214,25 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>One page with every card of the master; state_bit has the ON bit for cards the user has owned.</summary>
+		/// <summary>Every card of the master in pages of 10 (Const.CARD_COLLECTION_MAX_PER_PAGE, the last padded with cardid 0);
+		/// state_bit has the ON bit for cards the user has owned.</summary>
 		ProtocolReply CardCollectionShow(JsonObject r)
 		{
-			var cards = new JsonArray();
-			foreach (var m in S.CardMaster.cards)
-				cards.Add(new JsonObject { ["cardid"] = m.cardid, ["state_bit"] = S.User.collected_cardids.Contains(m.cardid) ? 1 << S.CardMaster.collection_on_bit : 0 });
+			var pages = new JsonArray();
+			var ids = S.CardMaster.cards.Select(m => m.cardid).ToList();
+			for (int p = 0; p == 0 || p < ids.Count; p += 10)
+			{
+				var cards = new JsonArray();
+				for (int i = p; i < p + 10; i++)
+				{
+					int id = i < ids.Count ? ids[i] : 0;
+					cards.Add(new JsonObject { ["cardid"] = id, ["state_bit"] = S.User.collected_cardids.Contains(id) ? 1 << S.CardMaster.collection_on_bit : 0 });
+				}
+				pages.Add(new JsonObject { ["cards"] = cards });
+			}
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["pages"] = new JsonArray(new JsonObject { ["cards"] = cards }),
+				["pages"] = pages,
 				["find_card_num"] = S.CardMaster.cards.Count(m => S.User.collected_cardids.Contains(m.cardid)), ["find_card_max"] = S.CardMaster.cards.Count,
 			});
 		}
@@ -237,7 +243,7 @@ namespace GameServer
 			var sold = S.User.cards.Where(c => ids.Contains(c.uniqid)).ToList();
 			if (sold.Count != ids.Count) return ProtocolReply.Error(ERR_GENERIC, "card not found");
 			if (sold.Any(c => c.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "card locked");
-			int gold = sold.Sum(c => S.CardOf(c.cardid).sell_price * c.lv);
+			int gold = sold.Sum(S.CardPrice);
 			S.RemoveCards(ids);
 			S.User.gold += gold;
 			return ProtocolReply.Ok(new JsonObject { ["card_num"] = S.User.cards.Count, ["get_gold"] = gold, ["gold"] = S.User.gold, ["decks"] = S.DecksJson() });
@@ -247,9 +253,10 @@ namespace GameServer
 		{
 			long baseId = Long(r, "base_uniqid");
 			var adds = Longs(r, "add_uniqids");
+			var fromWarehouse = Longs(r, "add_container_uniqids");
 			var card = S.User.cards.FirstOrDefault(c => c.uniqid == baseId);
-			var mats = S.User.cards.Where(c => adds.Contains(c.uniqid) && c.uniqid != baseId).ToList();
-			if (card == null || mats.Count == 0 || mats.Count != adds.Count) return ProtocolReply.Error(ERR_GENERIC, "fusion cards not found");
+			var mats = S.User.cards.Where(c => adds.Contains(c.uniqid) && c.uniqid != baseId).Concat(S.Box.container.Where(c => fromWarehouse.Contains(c.uniqid))).ToList();
+			if (card == null || mats.Count == 0 || mats.Count != adds.Count + fromWarehouse.Count) return ProtocolReply.Error(ERR_GENERIC, "fusion cards not found");
 			if (mats.Any(c => c.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "material locked");
 			int cost = S.CardMaster.fusion_gold_per_material * mats.Count;
 			if (S.User.gold < cost) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
@@ -260,6 +267,7 @@ namespace GameServer
 			card.lv = S.LvFromExp(card.exp, lvMax);
 			S.User.gold -= cost;
 			S.RemoveCards(adds);
+			S.Box.container.RemoveAll(mats.Contains);
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["result_card"] = new JsonObject
@@ -291,7 +299,7 @@ namespace GameServer
 			bool isNew = !S.User.cards.Any(c => c.cardid == to);
 			card.cardid = to; card.lv = 1; card.exp = 0;
 			var rw = new Reward { type = "CARD", num = 1, reward_typeid = to, card_lv = 1 };
-			return ProtocolReply.Ok(new JsonObject { ["base_card"] = S.CardJson(card), ["decks"] = S.DecksJson(), ["reward"] = S.ResultRewardJson(rw, new[] { card.uniqid }, isNew) });
+			return ProtocolReply.Ok(new JsonObject { ["base_card"] = S.CardJson(card), ["gold"] = S.User.gold, ["card_num"] = S.User.cards.Count, ["decks"] = S.DecksJson(), ["reward"] = S.ResultRewardJson(rw, new[] { card.uniqid }, isNew) });
 		}
 
 		ProtocolReply CardLock(JsonObject r, int lockFlag)
@@ -395,7 +403,7 @@ namespace GameServer
 					{
 						["item_shop_lineupid"] = (int)l["item_shop_lineupid"], ["pictid"] = (int)l["pictid"], ["lineup_name"] = (string)l["lineup_name"],
 						["pay_type"] = S.PayCode((string)l["pay_type"]), ["pay_typeid"] = (int)l["pay_typeid"], ["price"] = (int)l["price"],
-						["stock_num"] = (int)l["stock_num"], ["stock_remain_num"] = (int)l["stock_num"], ["stock_type"] = 0, ["appear_end"] = 0,
+						["stock_num"] = (int)l["stock_num"], ["stock_remain_num"] = (int)l["stock_num"], ["stock_type"] = 0, ["appear_end"] = -1,
 						["note"] = (string)l["note"], ["buy_num_max"] = (int)l["buy_num_max"], ["interiors"] = interiors,
 					});
 				}
@@ -410,18 +418,8 @@ namespace GameServer
 			int id = Int(r, "item_shop_lineupid"), n = Math.Max(1, Int(r, "buy_num"));
 			var l = S.Items["shop"].AsArray().SelectMany(t => t["lineup"].AsArray()).FirstOrDefault(x => (int)x["item_shop_lineupid"] == id);
 			if (l == null || n > (int)l["buy_num_max"]) return ProtocolReply.Error(ERR_GENERIC, "lineup not found");
-			int price = (int)l["price"] * n;
-			switch ((string)l["pay_type"])
-			{
-				case "GOLD":
-					if (S.User.gold < price) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
-					S.User.gold -= price; break;
-				case "COIN":
-					if (S.User.coin + S.User.coin_free < price) return ProtocolReply.Error(ERR_NOTENOUGH_COIN, "not enough coins");
-					int free = Math.Min(S.User.coin_free, price);
-					S.User.coin_free -= free; S.User.coin -= price - free; break;
-				default: return ProtocolReply.Error(ERR_GENERIC, "pay type not served");
-			}
+			string pay = (string)l["pay_type"];
+			if (!S.Pay(pay, (int)l["pay_typeid"], (int)l["price"] * n)) return ProtocolReply.Error(pay == "COIN" ? ERR_NOTENOUGH_COIN : ERR_GENERIC, "not enough to pay");
 			var items = new List<Item>();
 			foreach (var i in l["interiors"].AsArray())
 				S.Give(new Reward { type = (string)i["type"], num = (int)i["num"] * n, reward_typeid = (int)i["reward_typeid"] }, new List<Card>(), new List<Sphr>(), items);
@@ -465,16 +463,8 @@ namespace GameServer
 			var g = S.Gacha.gachas.FirstOrDefault(x => x.gachaid == Int(r, "gachaid"));
 			if (g == null) return ProtocolReply.Error(-3100, "gacha not open");
 			if (S.User.cards.Count + g.card_num > S.User.card_max) return ProtocolReply.Error(ERR_CARD_SIZE_OVER, "card box full");
-			switch (g.pay_type)
-			{
-				case "GOLD":
-					if (S.User.gold < g.price) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
-					S.User.gold -= g.price; break;
-				case "COIN":
-					if (S.User.coin + S.User.coin_free < g.price) return ProtocolReply.Error(ERR_NOTENOUGH_COIN, "not enough coins");
-					int free = Math.Min(S.User.coin_free, g.price);
-					S.User.coin_free -= free; S.User.coin -= g.price - free; break;
-			}
+			// price is per draw (the check window shows price times the draws).
+			if (!S.Pay(g.pay_type, 0, g.price * g.card_num)) return ProtocolReply.Error(g.pay_type == "COIN" ? ERR_NOTENOUGH_COIN : ERR_GENERIC, "not enough to pay");
 			var newCards = new List<Card>();
 			var rewards = new JsonArray();
 			for (int i = 0; i < g.card_num; i++)
@@ -491,7 +481,7 @@ namespace GameServer
 			{
 				["cards"] = cards, ["stack_cards"] = new JsonArray(), ["sphrs"] = new JsonArray(), ["new_items"] = new JsonArray(), ["buddys"] = new JsonArray(),
 				["user"] = S.UserJson(), ["item"] = S.ItemJson(new Item()), ["gacha_list"] = S.GachaListJson(),
-				["gift_direct"] = new JsonArray(), ["gift_present"] = new JsonArray(), ["rewards"] = rewards, ["reward_adds"] = new JsonArray(),
+				["gift_direct"] = new JsonArray(), ["gift_present"] = new JsonArray(), ["rewards"] = rewards, ["reward_adds"] = new JsonArray(rewards.Select(x => (JsonNode)0).ToArray()), // 0: GACHA_RESULT_ADD_TYPE.DIRECT
 				["cutin"] = new JsonArray(), ["auto_fusion_result"] = new JsonArray(), ["auto_loveup_result"] = new JsonArray(),
 			});
 		}
@@ -516,9 +506,11 @@ namespace GameServer
 		ProtocolReply PresentBoxMultiRecv2(JsonObject r)
 		{
 			bool coin = Int(r, "is_coin_recv") != 0;
+			var types = Longs(r, "receive_types");
 			var take = new List<Present>();
 			var skip = new List<Present>();
-			foreach (var p in S.User.presents)
+			// receive_types (PRESENT_BOX_RECV_TYPE): CARD 0, ITEM_TODAY 1 (items limited to the day), OTHER 2; none sent is all.
+			foreach (var p in S.User.presents.Where(p => types.Count == 0 || types.Contains(p.reward.type == "CARD" ? 0 : S.IsDayItem(p.reward) ? 1 : 2)))
 			{
 				if (!coin && p.reward.type == "COIN") skip.Add(p);
 				else take.Add(p);
@@ -598,6 +590,8 @@ namespace GameServer
 					foreach (var st in sec["stories"].AsArray())
 					{
 						int id = (int)st["story_mainid"];
+						// a locked story is not listed: StMainSl takes the last story listed as the newest one to play
+						if (StoryState(id) == 0) continue;
 						sts.Add(new JsonObject { ["story_mainid"] = id, ["state_flag"] = StoryFlag(id, st.AsObject()), ["title"] = (string)st["title"], ["unlock_text"] = (string)st["unlock_text"], ["reward_type_flag"] = 0 });
 					}
 					secs.Add(new JsonObject { ["story_main_sectionid"] = (int)sec["story_main_sectionid"], ["section_title"] = (string)sec["section_title"], ["stories"] = sts });
@@ -612,17 +606,10 @@ namespace GameServer
 			int id = Int(r, "story_mainid");
 			var st = AllStories().FirstOrDefault(x => (int)x["story_mainid"] == id);
 			if (st == null || StoryState(id) == 0) return ProtocolReply.Error(ERR_GENERIC, "story not open");
-			int ap = (int?)st["ap"] ?? 0;
-			if (S.User.ap < ap) return ProtocolReply.Error(ERR_GENERIC, "not enough AP");
-			S.User.ap -= ap;
+			var err = SpendAp((int?)st["ap"] ?? 0);
+			if (err != null) return err;
 			S.User.playing_story_mainid = id;
-			var b = S.Stories["battle"];
-			m_battle.Begin();
-			return ProtocolReply.Ok(new JsonObject
-			{
-				["seed"] = S.Pick(1 << 30), ["hp"] = (int)b["hp"], ["hp_max"] = (int)b["hp_max"], ["cost_initial"] = (int)b["cost_initial"],
-				["burst_gauge_initial"] = (int)b["burst_gauge_initial"], ["hold_max"] = (int)b["hold_max"],
-			});
+			return ProtocolReply.Ok(StoryBattleStartJson());
 		}
 
 		/// <summary>StoryStart: the story's battle begins (the battle stand-in starts over).</summary>
@@ -640,29 +627,16 @@ namespace GameServer
 			var st = AllStories().FirstOrDefault(x => (int)x["story_mainid"] == id);
 			if (st == null) return ProtocolReply.Error(ERR_GENERIC, "no story playing");
 			S.User.playing_story_mainid = 0;
-			var rewards = new JsonArray();
+			JsonArray rewards = null;
 			var unlocked = new JsonArray();
 			if (Int(r, "is_clear") != 0 && !S.User.cleared_story_mainids.Contains(id))
 			{
 				S.User.cleared_story_mainids.Add(id);
-				var gold = new Reward { type = "GOLD", num = (int?)st["reward_gold"] ?? 0 };
-				var exp = new Reward { type = "EXP", num = (int?)st["reward_exp"] ?? 0 };
-				foreach (var rw in new[] { gold, exp })
-				{
-					S.Give(rw, new List<Card>(), new List<Sphr>(), new List<Item>());
-					rewards.Add(S.ResultRewardJson(rw, new long[0], false));
-				}
-				while (S.User.exp >= S.LvExp(S.User.lv + 1)) S.User.lv++;
+				rewards = ClearRewards(st);
 				foreach (var next in AllStories().Where(x => !S.User.cleared_story_mainids.Contains((int)x["story_mainid"]) && StoryState((int)x["story_mainid"]) == 1))
 					unlocked.Add(new JsonObject { ["story_mainid"] = (int)next["story_mainid"], ["title"] = (string)next["title"] });
 			}
-			return ProtocolReply.Ok(new JsonObject
-			{
-				["user"] = S.UserJson(), ["clear_rewards"] = rewards, ["new_cards"] = new JsonArray(), ["new_stack_cards"] = new JsonArray(),
-				["new_items"] = new JsonArray(), ["new_sphrs"] = new JsonArray(), ["new_buddys"] = new JsonArray(),
-				["is_clear_reward_in_present_box"] = 0,
-				["unlock_notice"] = new JsonArray(new JsonObject { ["story"] = unlocked, ["battle"] = new JsonArray(), ["teambattle_story"] = new JsonArray() }),
-			});
+			return ProtocolReply.Ok(StoryEndJson(rewards ?? new JsonArray(), unlocked));
 		}
 
 		// ---- coins and purchases ----
