@@ -97,14 +97,14 @@ namespace GameServer
 		public void RemoveBuddys(ICollection<long> uniqids)
 		{
 			User.buddies.RemoveAll(b => uniqids.Contains(b.uniqid));
-			foreach (var d in User.decks) d.buddy_uniqid.RemoveAll(uniqids.Contains);
+			foreach (var d in User.decks) EmptySlots(d.buddy_uniqid, uniqids);
 		}
 
 		/// <summary>Takes spheres away, and out of every deck.</summary>
 		public void RemoveSphrs(ICollection<long> uniqids)
 		{
 			User.sphrs.RemoveAll(s => uniqids.Contains(s.uniqid));
-			foreach (var d in User.decks) d.sphr_uniqid.RemoveAll(uniqids.Contains);
+			foreach (var d in User.decks) EmptySlots(d.sphr_uniqid, uniqids);
 		}
 	}
 }

@@ -295,9 +295,15 @@ namespace GameServer
 			User.cards.RemoveAll(c => set.Contains(c.uniqid));
 			foreach (var d in User.decks)
 			{
-				d.card_uniqid.RemoveAll(set.Contains);
-				d.support_card_uniqid.RemoveAll(set.Contains);
+				EmptySlots(d.card_uniqid, set);
+				EmptySlots(d.support_card_uniqid, set);
 			}
+		}
+
+		// A deck keeps its number of slots; 0 marks an empty one (DeckInfo).
+		public static void EmptySlots(List<long> slots, ICollection<long> uniqids)
+		{
+			for (int i = 0; i < slots.Count; i++) if (uniqids.Contains(slots[i])) slots[i] = 0;
 		}
 
 		public int Pick(int count) { return m_rand.Next(count); }

@@ -356,7 +356,7 @@ namespace GameServer
 			if (sold.Count != ids.Count || sold.Any(s => s.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "sphere not found or locked");
 			int gold = sold.Sum(s => S.SphrPrice(s.sphrid) * s.lv);
 			S.User.sphrs.RemoveAll(s => ids.Contains(s.uniqid));
-			foreach (var d in S.User.decks) d.sphr_uniqid.RemoveAll(ids.Contains);
+			foreach (var d in S.User.decks) GameState.EmptySlots(d.sphr_uniqid, ids);
 			S.User.gold += gold;
 			return ProtocolReply.Ok(new JsonObject { ["sphr_num"] = S.User.sphrs.Count, ["get_gold"] = gold, ["gold"] = S.User.gold, ["decks"] = S.DecksJson() });
 		}
