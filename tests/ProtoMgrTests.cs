@@ -11,7 +11,8 @@ namespace Tests
 {
 	/// <summary>
 	/// One real request through proto_cl.ProtoMgr and HttpMgr to an HTTP endpoint of the test's own
-	/// on 127.0.0.1; the reply is parsed by ProtoGen and handed to HonorMgr's handler.
+	/// on 127.0.0.1; the reply is parsed by ProtoGen and handed to HonorMgr's handler, and its common
+	/// part's notification to GameMgr.
 	/// </summary>
 	[Collection("Engine")]
 	public class ProtoMgrTests
@@ -38,7 +39,7 @@ namespace Tests
 				path = ctx.Request.Url.AbsolutePath;
 				using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
 				// session key, then the common part, the result and an empty popup line
-				byte[] reply = Encoding.UTF8.GetBytes("SESS2{\"res_code\":0,\"res_str\":\"\"}\n{\"deck_honorids\":[11,0,23,5]}\n");
+				byte[] reply = Encoding.UTF8.GetBytes("SESS2{\"res_code\":0,\"res_str\":\"\",\"notification\":[{\"present_num\":3,\"unlock_feature_flag\":64,\"pvp_reset\":{}}]}\n{\"deck_honorids\":[11,0,23,5]}\n");
 				ctx.Response.StatusCode = 200;
 				ctx.Response.OutputStream.Write(reply, 0, reply.Length);
 				ctx.Response.Close();
@@ -72,6 +73,9 @@ namespace Tests
 				Assert.Equal(new[] { 11, 0, 23, 5 }, honor.honorDeck.ids);
 				Assert.Equal("SESS2", http.sessKey);
 				Assert.Equal(0, proto_cl.ProtoMgr.instance.common.res_code);
+				// the common part's notification reaches GameMgr (menu locks and badges)
+				Assert.Equal(64L, TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag);
+				Assert.Equal(3, TSingleton<GameMgr>.instance.NotificationInfo.present_num);
 			} finally {
 				listener.Stop();
 				game.Stop();

@@ -26,7 +26,7 @@ public class AvatarResult : SceneBaseBehaviour
 		m_back_btn.initialize(this);
 		m_pbox_btn.initialize(this);
 		// The plugin is created only if absent; OnDestroy releases it whatever created it.
-		if (BattlePluginMgr.instance == null) {
+		if (BattlePluginMgr.instanceNoCreate == null) {
 			BattlePluginMgr.getInstance().initialize (BATTLE5_MODE.TEAMBATTLE, true);
 		}
 		m_result_list.setItem ();

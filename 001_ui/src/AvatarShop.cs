@@ -52,7 +52,7 @@ public class AvatarShop : SceneBaseBehaviour
 
         // The battle plugin manager is only created when none exists. OnDestroy releases it
         // whenever one exists, so that includes one created before this scene.
-        if (TSingleton<BattlePluginMgr>.Instance == null)
+        if (TSingleton<BattlePluginMgr>.instanceNoCreate == null)
         {
             TSingleton<BattlePluginMgr>.InstanceOrCreate.initialize(BATTLE5_MODE.TEAMBATTLE, true);
         }

@@ -20,12 +20,12 @@ public class Battle : SceneBaseBehaviour
         m_cam_2d.gameObject.SetActive(is_swap_battle_3d);
         m_cam_3d.gameObject.SetActive(!is_swap_battle_3d);
 
-        if (TSingleton<RewardMgr>.Instance == null)
+        if (TSingleton<RewardMgr>.instanceNoCreate == null)
         {
             TSingleton<RewardMgr>.InstanceOrCreate.initialize();
         }
 
-        if (TSingleton<ResultMgr>.Instance == null)
+        if (TSingleton<ResultMgr>.instanceNoCreate == null)
         {
             TSingleton<ResultMgr>.InstanceOrCreate.initialize();
         }

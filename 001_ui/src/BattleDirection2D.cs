@@ -22,7 +22,7 @@ public class BattleDirection2D : BattleDirectionBase {
 		m_postpone_rescmdgrp_list.Clear();
 		m_skilldirection.clear();
 		// The skill info panel manager is created only when no instance exists yet.
-		if (TSingleton<SkillInfoPanelMgr>.Instance == null) {
+		if (TSingleton<SkillInfoPanelMgr>.instanceNoCreate == null) {
 			TSingleton<SkillInfoPanelMgr>.instance.initialize();
 		}
 		m_battle_ui.SetActive(false);

@@ -493,7 +493,7 @@ public class BattleDirection3D : BattleDirectionBase
 		m_action_num = 0;
 
 		//スキル詳細情報パネルの初期化.
-		if(TSingleton<SkillInfoPanelMgr>.instance == null){
+		if(TSingleton<SkillInfoPanelMgr>.instanceNoCreate == null){
 			TSingleton<SkillInfoPanelMgr>.instance.initialize();
 		}
 

@@ -144,11 +144,11 @@ public abstract partial class BattleDirectionBase
 		this.waitCallbacks = ((!BattlePlugin.IsEnableWeb(battleMode)) ? new DisableWaitCallbacks() : new WaitCallbacks());
 		// An existing instance is reused as is. Only a freshly created container is initialized,
 		// and a failure there aborts initialization.
-		if (TSingleton<BuffIconDataContainer>.Instance == null && !TSingleton<BuffIconDataContainer>.instance.initialize(null))
+		if (TSingleton<BuffIconDataContainer>.instanceNoCreate == null && !TSingleton<BuffIconDataContainer>.instance.initialize(null))
 		{
 			return false;
 		}
-		if (TSingleton<EnemyTargetDataContainer>.Instance == null && !TSingleton<EnemyTargetDataContainer>.instance.initialize(null))
+		if (TSingleton<EnemyTargetDataContainer>.instanceNoCreate == null && !TSingleton<EnemyTargetDataContainer>.instance.initialize(null))
 		{
 			return false;
 		}

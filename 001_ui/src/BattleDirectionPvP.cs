@@ -469,7 +469,7 @@ public class BattleDirectionPvP : BattleDirectionBase
 		m_action_num	= 0;
 
 		//スキルInfo
-		if( TSingleton<ui.battle.SkillInfoPanelMgr>.instance == null ){
+		if( TSingleton<ui.battle.SkillInfoPanelMgr>.instanceNoCreate == null ){
 			// The skill info manager is created only once and then reused.
 			TSingleton<ui.battle.SkillInfoPanelMgr>.newInstance.initialize();
 		}

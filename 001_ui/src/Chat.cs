@@ -28,7 +28,7 @@ public class Chat : TSceneBaseBehaviourSingleton<Chat>
 		ChatCategoryListItem.click_callback = onClickCategory;
 
 		// チャットスタンプ一覧未取得ならだす
-		if (TSingleton<ChatStampMgr>.instance == null)
+		if (TSingleton<ChatStampMgr>.instanceNoCreate == null)
 		{
 			// The history load runs only after the stamp list arrives, because the history refers
 			// to stamps in that list.

@@ -401,7 +401,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     /// </summary>
     protected override IEnumerator PostStart()
     {
-        if (TSingleton<BattlePluginMgr>.Instance == null)
+        if (TSingleton<BattlePluginMgr>.instanceNoCreate == null)
         {
             TSingleton<BattlePluginMgr>.InstanceOrCreate.initialize(BATTLE5_MODE.TEAMBATTLE, true);
             isBattlepluginInit = true;

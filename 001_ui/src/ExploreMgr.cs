@@ -231,7 +231,7 @@ public class ExploreMgr : INSMonoBehaviour {
 		// A new run object replaces any previous one, so rewards and event_count start from zero.
 		this.m_exec_data = new ExploreMgr.ExploreExecuteData();
 		this.ExecData.enter_data = startData;
-		if (TSingleton<ResultMgr>.ࠚ == null)
+		if (TSingleton<ResultMgr>.instanceNoCreate == null)
 		{
 			TSingleton<ResultMgr>.jcu.initialize();
 		}
@@ -253,7 +253,7 @@ public class ExploreMgr : INSMonoBehaviour {
 		// Save data is dropped before results are stored, and the result code is not checked on
 		// this path.
 		TSingleton<SaveDataMgr>.ࠚ.deleteSaveData();
-		if (TSingleton<ResultMgr>.ࠚ == null)
+		if (TSingleton<ResultMgr>.instanceNoCreate == null)
 		{
 			TSingleton<ResultMgr>.jcu.initialize();
 		}

@@ -197,7 +197,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 		TSingleton<SimpleSceneMgr>.Instance.clearStack();
 
 		// ホームにバトルが残っていることはありえない
-		if(TSingleton<battle.BattlePluginMgr>.Instance == null)
+		if(TSingleton<battle.BattlePluginMgr>.instanceNoCreate == null)
 		{
 			TSingleton<battle.BattlePluginMgr>.SafeInstance.initialize(BATTLE5_MODE.EXPLORE, true);
 		}
@@ -277,7 +277,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 		// ナビ読み込み
 		m_live2d_model.Initialize(m_home_receive_data.user.navi_type, OnInitializedNavi);
 
-		if (TSingleton<BannerCache>.Instance == null) {
+		if (TSingleton<BannerCache>.instanceNoCreate == null) {
 			TSingleton<BannerCache>.SafeInstance.Initialize();
 		}
 		//バナー設定

@@ -1069,7 +1069,7 @@ public class IntroMgr : INSMonoBehaviour
 	//========================================================
 	private void playStoryC0()
 	{
-		if( TSingleton<StoryMgr>.ࠚ == null ) { TSingleton<StoryMgr>.jcu.initialize(); }
+		if( TSingleton<StoryMgr>.instanceNoCreate == null ) { TSingleton<StoryMgr>.jcu.initialize(); }
 		StoryMgr story 	= TSingleton<StoryMgr>.ࠚ;
 		story.StoryId		= m_capterscript.script_id;
 		story.StoryMainStartSend();

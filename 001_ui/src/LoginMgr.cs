@@ -246,7 +246,7 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
 
     private void setTutorialFlag(long flag)
     {
-        if (TSingleton<TutorialMgr>.instance == null)
+        if (TSingleton<TutorialMgr>.instanceNoCreate == null)
         {
             TSingleton<TutorialMgr>.Instance.initialize();
         }

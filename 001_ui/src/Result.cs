@@ -98,7 +98,7 @@ public class Result : TSceneBaseBehaviourSingleton<Result>
 		TextureMgr.loadAsyncSceneBg("05_Image_Assets/bg/Bg_Result00", m_bg_img[0], this);
 
         //戦闘プラグイン処理
-        if (TSingleton<battle.BattlePluginMgr>.Instance == null) 
+        if (TSingleton<battle.BattlePluginMgr>.instanceNoCreate == null) 
 		{
 			// Creates the battle plugin only if none exists, and records that this scene owns it,
 			// so only that instance is released.

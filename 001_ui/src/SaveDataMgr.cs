@@ -879,7 +879,7 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
 
         // ResultMgr is created here if needed, because the explore costume id is restored into its
         // solo battle data.
-        if ( ResultMgr.instance == null )
+        if ( ResultMgr.instanceNoCreate == null )
             ResultMgr.newInstance.initialize();
 
         System.Collections.IDictionary exploreDictionary = MiniJSON.Json.Deserialize(exploreJson) as System.Collections.IDictionary;
@@ -958,7 +958,7 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         if ( soloBattleJson == null )
             return false;
 
-        if ( ResultMgr.instance == null )
+        if ( ResultMgr.instanceNoCreate == null )
             ResultMgr.newInstance.initialize();
 
         System.Collections.IDictionary soloBattleDictionary = MiniJSON.Json.Deserialize(soloBattleJson) as System.Collections.IDictionary;
@@ -1025,7 +1025,7 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         if ( teamBattleJson == null )
             return false;
 
-        if ( ResultMgr.instance == null )
+        if ( ResultMgr.instanceNoCreate == null )
             ResultMgr.newInstance.initialize();
 
         System.Collections.IDictionary teamBattleDictionary = MiniJSON.Json.Deserialize(teamBattleJson) as System.Collections.IDictionary;
@@ -1074,7 +1074,7 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         if ( pvpJson == null )
             return false;
 
-        if ( ResultMgr.instance == null )
+        if ( ResultMgr.instanceNoCreate == null )
             ResultMgr.newInstance.initialize();
 
         System.Collections.IDictionary pvpDictionary = MiniJSON.Json.Deserialize(pvpJson) as System.Collections.IDictionary;
@@ -1144,7 +1144,7 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         if ( pvponlineJson == null )
             return false;
 
-        if ( ResultMgr.instance == null )
+        if ( ResultMgr.instanceNoCreate == null )
             ResultMgr.newInstance.initialize();
 
         System.Collections.IDictionary pvponlineDictionary = MiniJSON.Json.Deserialize(pvponlineJson) as System.Collections.IDictionary;
@@ -1194,7 +1194,7 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         if ( teamRaceJson == null )
             return false;
 
-        if ( ResultMgr.instance == null )
+        if ( ResultMgr.instanceNoCreate == null )
             ResultMgr.newInstance.initialize();
 
         System.Collections.IDictionary teamRaceDictionary = MiniJSON.Json.Deserialize(teamRaceJson) as System.Collections.IDictionary;

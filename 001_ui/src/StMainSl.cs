@@ -62,7 +62,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 	protected override IEnumerator PreStart()
 	{
         // initialize
-        if (StoryMgr.Instance == null)
+        if (StoryMgr.instanceNoCreate == null)
             StoryMgr.instance.initialize();
 
         yield return null;
@@ -116,7 +116,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 	protected override void OnDestroy()
 	{
 		// 次がストーリーでない場合のみ初期化する
-		if (SimpleSceneMgr.Instance.nowSceneID != (int)scene.SCENE_ID.SCENE_STORY && StoryMgr.Instance != null) StoryMgr.Instance.release();
+		if (SimpleSceneMgr.Instance.nextSceneID != (int)scene.SCENE_ID.SCENE_STORY && StoryMgr.Instance != null) StoryMgr.Instance.release();
 		base.OnDestroy();
 	}
 

@@ -94,7 +94,7 @@ public class StSubSl : SceneBaseBehaviour
 	{
 		// The manager may already exist when this scene is entered from elsewhere, so it is only
 		// created when missing.
-		if (StoryMgr.Instance == null )
+		if (StoryMgr.instanceNoCreate == null )
 		{
 			StoryMgr.instance.initialize();
 		}
@@ -122,7 +122,7 @@ public class StSubSl : SceneBaseBehaviour
 		SimpleSceneMgr inst = scene.SimpleSceneMgr.Instance;
 		// The story data is kept alive when the next scene is STORYTRANS, since that scene goes on
 		// to use it. Any other exit releases it.
-		if (inst.nowSceneID != (int)SCENE_ID.SCENE_STORY && StoryMgr.Instance != null) {
+		if (inst.nextSceneID != (int)SCENE_ID.SCENE_STORY && StoryMgr.Instance != null) {
 			StoryMgr.Instance.release();
 		}
 

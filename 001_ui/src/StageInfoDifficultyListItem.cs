@@ -305,7 +305,7 @@ public class StageInfoDifficultyListItem : DynamicPickerItem {
 			StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 0),
 			StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10),
 			new System.Action(()=>{
-				if( TSingleton<StoryMgr>.Instance == null )
+				if( TSingleton<StoryMgr>.instanceNoCreate == null )
 				{
 					// Creates and initializes StoryMgr on first use, before the story data is set.
 					TSingleton<StoryMgr>.instance.initialize();

@@ -105,7 +105,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 
 		// The stage and team battle managers are kept only when moving on to battle or the team
 		// room, because those scenes go on using the selected stage. Any other exit deletes them.
-		var scene_id = (SCENE_ID)TSingleton<SimpleSceneMgr>.Instance.nowSceneID;
+		var scene_id = (SCENE_ID)TSingleton<SimpleSceneMgr>.Instance.nextSceneID;
 		switch (scene_id)
 		{
 		case SCENE_ID.SCENE_BATTLE:
@@ -117,7 +117,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 			break;
 		}
 
-		if (TSingleton<SimpleSceneMgr>.Instance.nowSceneID != 11 &&
+		if (TSingleton<SimpleSceneMgr>.Instance.nextSceneID != 11 &&
 				TSingleton<StoryMgr>.Instance != null) {
 			TSingleton<StoryMgr>.Instance.release();
 		}

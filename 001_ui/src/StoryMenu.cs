@@ -121,7 +121,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
     protected override IEnumerator PreStart()
     {
-        if (TSingleton<StoryMgr>.Instance == null)
+        if (TSingleton<StoryMgr>.instanceNoCreate == null)
         {
             TSingleton<StoryMgr>.Instance.initialize();
         }
@@ -1089,7 +1089,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
         // Story data is released unless the next scene is ID 11, so it stays loaded for that
         // scene.
-        if (TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID != 11 &&
+        if (TSingleton<scene.SimpleSceneMgr>.Instance.nextSceneID != 11 &&
             TSingleton<StoryMgr>.Instance != null)
         {
             TSingleton<StoryMgr>.Instance.release();

@@ -756,7 +756,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			// 初クリアの場合は報酬リザルトへ
 			if(mainstory_info.IsClear() == false) {
 				// 通常処理
-				if(ResultMgr.instance == null) {
+				if(ResultMgr.instanceNoCreate == null) {
 					// リザルト情報初期化
 					TSingleton<ResultMgr>.instance.initialize();
 				}
@@ -992,7 +992,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		// story was cleared.
 		if(receiveData.hasReward()) {		//リザルトが必要な場合
 			// 通常処理
-			if(ResultMgr.instance == null) {
+			if(ResultMgr.instanceNoCreate == null) {
 				// リザルト情報初期化
 				TSingleton<ResultMgr>.instance.initialize();
 			}
@@ -1065,7 +1065,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		// リザルトが必要な場合
 		if(receiveData != null && !IsEmptyReward(receiveData)) {
 			// 通常処理
-			if(ResultMgr.instance == null) {
+			if(ResultMgr.instanceNoCreate == null) {
 				// リザルト情報初期化
 				TSingleton<ResultMgr>.instance.initialize();
 			}

@@ -343,7 +343,7 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 
 		m_connect_cb = cb;
 
-		if (TSingleton<BattlesvMgr>.Instance == null)
+		if (TSingleton<BattlesvMgr>.instanceNoCreate == null)
 		{
 			TSingleton<BattlesvMgr>.instance.Initialize(BattlesvMgr.PLAY_MODE.TEAMRACE, isNeedSimulation);
 		}

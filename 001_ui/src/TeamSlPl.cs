@@ -444,7 +444,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
             TextureMgr.loadAsyncSceneBg("05_Image_Assets/bg/Bg_Cmn01", "Bg_TeamSlPl00/Bg_TeamSlPl00", this);
         }
 
-        if (TSingleton<PvPRankContainer>.Instance == null) {
+        if (TSingleton<PvPRankContainer>.instanceNoCreate == null) {
             TSingleton<PvPRankContainer>.instance.initialize(null);
         }
         this.m_deck_change_toggle.OnGroupStateChangeFunc += this.OnChangeDeckDispState;

@@ -282,7 +282,7 @@ public class TeamSlStMItemPickerItem : DynamicPickerItem
             delegate () {
                 // The story manager is created lazily, because the transition info is stored on it
                 // before sending.
-                if (StoryMgr.GetInstance() == null) StoryMgr.instance.initialize();
+                if (StoryMgr.instanceNoCreate == null) StoryMgr.instance.initialize();
                 
                 //チームバトルの成功通信に送る情報を作成
                 TeamBattleBossGroupInfo _groupInfo = TeamBtMgr.GetInstance().mbossGrpInfo;

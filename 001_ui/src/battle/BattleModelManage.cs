@@ -143,7 +143,7 @@ namespace battle
 		protected override void Awake()
 		{
 			base.Awake();
-			if (TSingleton<DefaultPartsContainer>.instance == null)
+			if (TSingleton<DefaultPartsContainer>.instanceNoCreate == null)
 			{
 				TSingleton<DefaultPartsContainer>.ensuredInstance.initialize( null );
 			}

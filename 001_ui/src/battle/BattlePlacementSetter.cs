@@ -651,7 +651,7 @@ namespace battle
         protected bool SettingActionManage()
         {
             // Creates the action manager only when none exists, so an existing one is reused.
-            if( TSingleton<BattleActionMgr>.instance == null )
+            if( TSingleton<BattleActionMgr>.instanceNoCreate == null )
             {
                 TSingleton<BattleActionMgr>.instance.initialize();
             }

@@ -353,12 +353,12 @@ public class BattlePvPFunction : BattleFunctionBase
 
 	protected override bool createMgrInstance()
 	{
-		if (TSingleton<BattleParamMgr>.instance == null)
+		if (TSingleton<BattleParamMgr>.instanceNoCreate == null)
 		{
 			TSingleton<BattleParamMgr>.createInstance().initialize(BattleMode);
 		}
 
-		if (TSingleton<BattleResultCmdMgr>.instance == null)
+		if (TSingleton<BattleResultCmdMgr>.instanceNoCreate == null)
 		{
 			TSingleton<BattleResultCmdMgr>.createInstance().initialize(BattleMode, Is2D);
 		}
@@ -366,28 +366,28 @@ public class BattlePvPFunction : BattleFunctionBase
 		// In 2D mode no damage or action managers are created.
 		if (!Is2D)
 		{
-			if (TSingleton<BattleDamageMgr>.instance == null)
+			if (TSingleton<BattleDamageMgr>.instanceNoCreate == null)
 			{
 				TSingleton<BattleDamageMgr>.createInstance().initialize();
 			}
 
-			if (TSingleton<BattleActionMgr>.instance == null)
+			if (TSingleton<BattleActionMgr>.instanceNoCreate == null)
 			{
 				TSingleton<BattleActionMgr>.createInstance().initialize();
 			}
 		}
 
-		if (TSingleton<BattleDirectionMgr>.instance == null)
+		if (TSingleton<BattleDirectionMgr>.instanceNoCreate == null)
 		{
 			TSingleton<BattleDirectionMgr>.createInstance().initialize(BattleMode, Is2D);
 		}
 
-		if (TSingleton<PvPModelMgr>.instance == null)
+		if (TSingleton<PvPModelMgr>.instanceNoCreate == null)
 		{
 			TSingleton<PvPModelMgr>.createInstance().initialize();
 		}
 
-		if (TSingleton<CameraMgr>.instance == null)
+		if (TSingleton<CameraMgr>.instanceNoCreate == null)
 		{
 			TSingleton<CameraMgr>.createInstance().initialize();
 			// Registers and selects the PvP camera only when CameraMgr is created here, so an
@@ -396,17 +396,17 @@ public class BattlePvPFunction : BattleFunctionBase
 			TSingleton<CameraMgr>.instance.setCameraControl("PvPCamera");
 		}
 
-		if (TSingleton<PvPFieldContainer>.instance == null)
+		if (TSingleton<PvPFieldContainer>.instanceNoCreate == null)
 		{
 			TSingleton<PvPFieldContainer>.createInstance().initialize(null);
 		}
 
-		if (TSingleton<PvPRankContainer>.instance == null)
+		if (TSingleton<PvPRankContainer>.instanceNoCreate == null)
 		{
 			TSingleton<PvPRankContainer>.createInstance().initialize(null);
 		}
 
-		if (TSingleton<FieldGimmickContainer>.instance == null)
+		if (TSingleton<FieldGimmickContainer>.instanceNoCreate == null)
 		{
 			TSingleton<FieldGimmickContainer>.createInstance().initialize(null);
 		}

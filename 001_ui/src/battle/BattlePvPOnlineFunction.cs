@@ -111,44 +111,44 @@ namespace battle
     
     	protected override bool createMgrInstance()
     	{
-    		if (TSingleton<BattleParamMgr>.instance == null)
+    		if (TSingleton<BattleParamMgr>.instanceNoCreate == null)
     		{
     			TSingleton<BattleParamMgr>.createInstance().initialize(BattleMode);
     		}
     
-    		if (TSingleton<BattleResultCmdMgr>.instance == null)
+    		if (TSingleton<BattleResultCmdMgr>.instanceNoCreate == null)
     		{
     			TSingleton<BattleResultCmdMgr>.createInstance().initialize(BattleMode, Is2D);
     		}
     
     		if (!Is2D)
     		{
-    			if (TSingleton<BattleDamageMgr>.instance == null)
+    			if (TSingleton<BattleDamageMgr>.instanceNoCreate == null)
     			{
     				TSingleton<BattleDamageMgr>.createInstance().initialize();
     			}
     		}
     
-    		if (TSingleton<BattleDirectionMgr>.instance == null)
+    		if (TSingleton<BattleDirectionMgr>.instanceNoCreate == null)
     		{
     			TSingleton<BattleDirectionMgr>.createInstance().initialize(BattleMode, Is2D);
     		}
     
-    		if (TSingleton<PvPModelMgr>.instance == null) {
+    		if (TSingleton<PvPModelMgr>.instanceNoCreate == null) {
     			TSingleton<PvPModelMgr>.createInstance().initialize();
     		}
     
-    		if (TSingleton<CameraMgr>.instance == null) {
+    		if (TSingleton<CameraMgr>.instanceNoCreate == null) {
     			TSingleton<CameraMgr>.createInstance().initialize();
     			TSingleton<CameraMgr>.instance.addCameraControl( "PvPCamera", new PvPCameraControl() );
     			TSingleton<CameraMgr>.instance.setCameraControl(  "PvPCamera" );
     		}
     
-    		if (TSingleton<PvPFieldContainer>.instance == null) {
+    		if (TSingleton<PvPFieldContainer>.instanceNoCreate == null) {
     			TSingleton<PvPFieldContainer>.createInstance().initialize(null);
     		}
     
-    		if (TSingleton<PvPRankContainer>.instance == null) {
+    		if (TSingleton<PvPRankContainer>.instanceNoCreate == null) {
     			TSingleton<PvPRankContainer>.createInstance().initialize(null);
     		}
     

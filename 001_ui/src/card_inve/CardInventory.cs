@@ -271,7 +271,7 @@ namespace card_inve
 		/// </summary>
 		public void Initialize()
 		{
-			if (TSingleton<BattlePluginMgr>.instance == null)
+			if (TSingleton<BattlePluginMgr>.instanceNoCreate == null)
 			{
 				TSingleton<BattlePluginMgr>.safeInstance.initialize(BATTLE5_MODE.TEAMBATTLE, true);
 			}

@@ -10,7 +10,7 @@ namespace card_inve
 		public static bool isInventoryViewMode(InventoryViewMode viewMode)
 		{
 			// Without settings, every check returns false.
-			if (TSingleton<CardInventorySettings>.Instance == null)
+			if (TSingleton<CardInventorySettings>.instanceNoCreate == null)
 			{
 				return false;
 			}
@@ -23,7 +23,7 @@ namespace card_inve
 
 		public static bool isInventoryStateKind(InventoryStateKind state)
 		{
-			if (TSingleton<CardInventorySettings>.Instance == null)
+			if (TSingleton<CardInventorySettings>.instanceNoCreate == null)
 			{
 				return false;
 			}

@@ -214,7 +214,7 @@ namespace fusion
 
             // Only initialises the battle plugin when nobody else has; the flag makes OnDestroy
             // release only what this screen created.
-            if (TSingleton<battle.BattlePluginMgr>.instance == null)
+            if (TSingleton<battle.BattlePluginMgr>.instanceNoCreate == null)
             {
                 TSingleton<battle.BattlePluginMgr>.safeInstance.initialize(BATTLE5_MODE.TEAMBATTLE, true);
                 isBattlePluginInit = true;

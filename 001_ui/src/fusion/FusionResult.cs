@@ -32,7 +32,7 @@ namespace fusion
 
 			// Creates the battle plugin only when none exists, and remembers that, so OnDestroy
 			// releases only an instance this scene made.
-			if (TSingleton<battle.BattlePluginMgr>.instance == null)
+			if (TSingleton<battle.BattlePluginMgr>.instanceNoCreate == null)
 			{
 				TSingleton<battle.BattlePluginMgr>.instance.initialize(BATTLE5_MODE.TEAMBATTLE, true);
 				is_battleplugin_init = true;

@@ -135,7 +135,7 @@ namespace fusion
 		{
 			base.Awake();
 
-			if (TSingleton<battle.BattlePluginMgr>.instance == null)
+			if (TSingleton<battle.BattlePluginMgr>.instanceNoCreate == null)
 			{
 				TSingleton<battle.BattlePluginMgr>.instance.initialize(BATTLE5_MODE.TEAMBATTLE, true);
 				m_is_battleplugin_init = true;

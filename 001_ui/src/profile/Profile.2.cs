@@ -725,7 +725,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 				{
 					// Skipping goes straight to the result, so ResultMgr has to exist before
 					// PvPSkip runs.
-					if (TSingleton<ResultMgr>.Instance == null)
+					if (TSingleton<ResultMgr>.instanceNoCreate == null)
 					{
 						TSingleton<ResultMgr>.EnsureInstance.initialize();
 					}

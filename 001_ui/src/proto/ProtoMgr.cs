@@ -64,6 +64,7 @@ namespace proto_cl
 		protected override int onCommon(CommonReceiveData d)
 		{
 			m_common = d;
+			if (d.notification != null) TSingleton<GameMgr>.instance.setNotificationInfo(d.notification[0]);
 			return d.res_code;
 		}
 

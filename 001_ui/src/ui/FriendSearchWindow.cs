@@ -50,7 +50,7 @@ namespace ui
 					OnCreate2DWindow, this);
 
 				// データプール作成
-				if (TSingleton<PvPRankContainer>.Instance == null)
+				if (TSingleton<PvPRankContainer>.instanceNoCreate == null)
 				{
 					TSingleton<PvPRankContainer>.instance.initialize (null);
 				}

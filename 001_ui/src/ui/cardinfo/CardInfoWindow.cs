@@ -137,7 +137,7 @@ public class CardInfoWindow
 
 		// The battle plugin is initialized only if it does not exist yet, and it is released in
 		// OnDestroy.
-		if (BattlePluginMgr.inst == null)
+		if (BattlePluginMgr.instanceNoCreate == null)
 		{
 
 			BattlePluginMgr.instance.initialize(BATTLE5_MODE.TEAMBATTLE, true);

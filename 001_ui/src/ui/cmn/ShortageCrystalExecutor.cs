@@ -66,7 +66,7 @@ namespace ui.cmn
 		{
 			if (init) { return true; }
 			// SQMK連携Modが有効になっているなら、SQMKのほうを有効にしてもらう.
-			if (TSingleton<SettingsMgr>.Current.settings.galbelia && TMonoBehaviourSingleton<GALBELIAMgr>.Instance == null)
+			if (TSingleton<SettingsMgr>.Current.settings.galbelia && TMonoBehaviourSingleton<GALBELIAMgr>.instanceNoCreate == null)
 			{
 				// Creates the GALBELIA manager only when the setting is on and no instance exists yet,
 				// so ExecShortageProcess can call Show on it.

@@ -29,7 +29,7 @@ namespace ui.story
 		 */
 		public bool initialize()
 		{
-			if( TSingleton<NaviDataContainer>.Instance == null ||
+			if( TSingleton<NaviDataContainer>.instanceNoCreate == null ||
 				!TSingleton<NaviDataContainer>.Instance.initialized )
 			{
 				// OnOpen runs only after the navi data has loaded; on failure the screen stays
