@@ -868,6 +868,13 @@ namespace proto_cl
 			return 0;
 		}
 
+		protected override int onStoryStart(StoryStartReceiveData d)
+		{
+			var h = global::StoryMgr.instance;
+			if (h != null) h.OnSendBattleId();
+			return 0;
+		}
+
 		protected override int onStorySubEnd(StorySubEndReceiveData d)
 		{
 			var h = global::StoryMgr.instance;
@@ -1083,6 +1090,13 @@ namespace proto_cl
 		{
 			var h = global::CardExchangeMgr.instance;
 			if (h != null) h.onTradeShopShow2(ref d, m_common);
+			return 0;
+		}
+
+		protected override int onTradeShopLineupShow(TradeShopLineupShowReceiveData d)
+		{
+			var h = global::CardExchangeMgr.instance;
+			if (h != null) h.onTradeShopLineupShow(m_common);
 			return 0;
 		}
 
