@@ -163,6 +163,7 @@ namespace GameServer
 		public string submsg;
 		public int category_num;
 		public int order_num;
+		public int groupid;
 		public string pay_type;
 		public int price;
 		public int card_num;
@@ -321,7 +322,7 @@ namespace GameServer
 				["ap"] = u.ap, ["ap_max"] = u.ap_max, ["ap_next_sec"] = 0, ["ap_heal_sec"] = 0,
 				["bp"] = u.bp, ["bp_max"] = u.bp_max, ["bp_next_sec"] = 0, ["bp_heal_sec"] = 0,
 				["card_max_extend"] = 0, ["card_num"] = u.cards.Count, ["card_max"] = u.card_max, ["card_extend_limit"] = 0,
-				["card_container_num"] = 0, ["card_container_max_extend"] = 0, ["card_container_max"] = u.card_container_max, ["card_container_extend_limit"] = 0,
+				["card_container_num"] = Box.container.Count, ["card_container_max_extend"] = 0, ["card_container_max"] = u.card_container_max, ["card_container_extend_limit"] = 0,
 				["sphr_num"] = u.sphrs.Count, ["sphr_max"] = u.sphr_max,
 				["friend_max"] = u.friend_max, ["friend_max_extend"] = 0, ["friend_extend_limit"] = 0,
 				["gold"] = u.gold, ["fp"] = u.fp, ["coin"] = u.coin, ["coin_free"] = u.coin_free,
@@ -387,8 +388,14 @@ namespace GameServer
 			return new JsonObject
 			{
 				["itemid"] = it.itemid, ["num"] = it.num, ["limit_time"] = 0,
-				["exchange"] = new JsonObject { ["is_appear_event"] = 0, ["eventid"] = 0, ["need_num"] = 0, ["reward"] = RewardJson(null) },
+				["exchange"] = ItemExchangeJson(it.itemid),
 			};
+		}
+
+		/// <summary>A reward as the data files write it: type, num, reward_typeid and card_lv (missing ones 0).</summary>
+		public static Reward RewardOf(JsonNode n)
+		{
+			return new Reward { type = (string)n["type"], num = (int?)n["num"] ?? 0, reward_typeid = (int?)n["reward_typeid"] ?? 0, card_lv = (int?)n["card_lv"] ?? 0 };
 		}
 
 		public JsonObject RewardJson(Reward r)
@@ -454,12 +461,12 @@ namespace GameServer
 			return new JsonObject
 			{
 				["gachaid"] = g.gachaid, ["gacha_name"] = g.gacha_name, ["buymsg"] = g.buymsg, ["submsg"] = g.submsg,
-				["category_num"] = g.category_num, ["order_num"] = g.order_num, ["groupid"] = 0, ["gacha_type"] = 0, ["arthur_type"] = 0,
+				["category_num"] = g.category_num, ["order_num"] = g.order_num, ["groupid"] = g.groupid, ["gacha_type"] = 0, ["arthur_type"] = 0,
 				["pay_type"] = PayCode(g.pay_type), ["pay_typeid"] = 0, ["price"] = g.price,
-				["card_num"] = User.cards.Count, ["card_num_max"] = User.card_max,
+				["card_num"] = g.card_num, ["card_num_max"] = g.card_num,
 				["play_count"] = g.card_num, ["play_count_priority_price"] = 0, ["play_count_1day"] = 0, ["play_count_max"] = 0,
 				["play_count_1day_max"] = 0, ["user_select_max"] = 0, ["is_stepup_price"] = 0, ["is_daily_first"] = 0,
-				["image_l_url"] = "", ["image_s_url"] = "", ["info_url"] = "", ["end_time"] = 0,
+				["image_l_url"] = "", ["image_s_url"] = "", ["info_url"] = "", ["end_time"] = -1,
 				["gifts"] = new JsonArray(new JsonObject { ["is_random"] = 1, ["rewards"] = rewards }),
 				["is_odds_view"] = 0, ["stepup_count"] = 0, ["is_last_step"] = 0,
 			};
