@@ -18,7 +18,6 @@ namespace GameServer
 		public readonly List<int> ClearedSubIds = new List<int>();
 		public readonly List<int> UnlockedEventSubIds = new List<int>();
 		public readonly List<int> ClearedTeamBattleStoryIds = new List<int>();
-		public readonly List<int> ClearedStageIds = new List<int>();
 		/// <summary>The sub or event story playing (0 none), the team-battle story playing (0 none).</summary>
 		public int PlayingSubId, PlayingTeamBattleStoryId;
 		/// <summary>The explore run under way: its events' rewards are given at its end (null: none).</summary>

@@ -292,26 +292,20 @@ namespace GameServer
 		}
 
 		// ---- stage quests ----
-		/// <summary>StageQuestRaidBoss of a stage: its boss group (stage type 11, a stage quest) with the stage's bosses.</summary>
-		static JsonObject RaidBossJson(JsonObject st, int areaid)
+		/// <summary>StageQuestRaidBoss of a stage: its boss group of team.json, as a stage quest's (stage type 11).</summary>
+		JsonObject RaidBossJson(JsonObject st, int areaid)
 		{
-			var bosses = new JsonArray();
-			foreach (var b in st["bosses"].AsArray())
-				bosses.Add(new JsonObject
-				{
-					["bossid"] = (int)b["bossid"], ["is_only_my_deck"] = 0, ["arthur_limit"] = 0, ["end_turn"] = (int)b["end_turn"], ["difficulty"] = (string)b["difficulty"],
-					["bp_use"] = (int)b["bp_use"], ["bp_use_half"] = 0, ["is_continue"] = 1, ["bg_num"] = 0, ["pictid"] = (int)b["pictid"], ["state"] = 0, ["hint"] = "",
-					["is_model"] = 0, ["unlock_expire_time"] = 0, ["is_daily_ranking"] = 0, ["is_lock"] = 0,
-				});
-			return new JsonObject
-			{
-				["hp_rate"] = 100, ["point"] = 0, ["clear_reward"] = new JsonArray(), ["attack_reward"] = new JsonArray(),
-				["boss_group"] = new JsonObject
-				{
-					["boss_groupid"] = (int)st["stageid"], ["stage_type"] = 11, ["searchid"] = 0, ["name"] = (string)st["name"], ["appear_end"] = 0, ["pictid"] = 1,
-					["recommended_arthur"] = 0, ["stage_quest_areaid"] = areaid, ["bosses"] = bosses, ["bonus_flag"] = 0, ["bonus_end_time"] = 0,
-				},
-			};
+			var g = GroupJson(TeamMaster["groups"].AsArray().First(x => (int)x["boss_groupid"] == (int)st["boss_groupid"]));
+			g["stage_type"] = 11;
+			g["stage_quest_areaid"] = areaid;
+			return new JsonObject { ["hp_rate"] = 100, ["point"] = 0, ["clear_reward"] = new JsonArray(), ["attack_reward"] = new JsonArray(), ["boss_group"] = g };
+		}
+
+		/// <summary>A stage is cleared once a boss of its group is (TeamBattleSoloEnd).</summary>
+		bool StageCleared(JsonNode st)
+		{
+			var g = TeamMaster["groups"].AsArray().First(x => (int)x["boss_groupid"] == (int)st["boss_groupid"]);
+			return g["bosses"].AsArray().Any(b => S.Team.cleared_bossids.Contains((int)b["bossid"]));
 		}
 
 		/// <summary>StageQuestShow: the area's stages; a stage is open when the stages it requires are cleared.</summary>
@@ -323,11 +317,12 @@ namespace GameServer
 			{
 				int id = (int)st["stageid"];
 				var req = st["require_stageid"].AsArray().Select(x => (int)x).ToArray();
+				var stages = q["stages"].AsArray();
 				objs.Add(new JsonObject
 				{
 					["stageid"] = id, ["require_stageid"] = new JsonArray(req.Select(x => (JsonNode)x).ToArray()), ["stage_type"] = (int)st["stage_type"],
-					["posX"] = (int)st["posX"], ["posY"] = (int)st["posY"], ["is_release_now"] = req.All(S.ClearedStageIds.Contains) ? 1 : 0,
-					["is_clear_done"] = S.ClearedStageIds.Contains(id) ? 1 : 0, ["is_chance_time"] = -1,
+					["posX"] = (int)st["posX"], ["posY"] = (int)st["posY"], ["is_release_now"] = req.All(x => StageCleared(stages.First(y => (int)y["stageid"] == x))) ? 1 : 0,
+					["is_clear_done"] = StageCleared(st) ? 1 : 0, ["is_chance_time"] = -1,
 					["raid_boss"] = new JsonArray(RaidBossJson(st.AsObject(), (int)q["areaid"])),
 				});
 			}
