@@ -62,20 +62,21 @@ namespace Tests
 			Assert.DoesNotContain(s.User.buddies, x => x.uniqid == mat);
 		}
 
-		// A sphere evolves only at its top level; then the material card goes and the sphere becomes the one its master names.
+		// A sphere evolves only at its top level (the master data has no sphere evolution, so the test gives one); then the material card goes and the sphere becomes the one its master names.
 		[Fact]
 		public void SphereEvolvesOnlyAtTopLevel()
 		{
 			var p = Server(out var s);
 			var sphr = s.User.sphrs[0];
+			var m = s.SphrOf(sphr.sphrid);
+			m.evolve_to = 2002;
 			int cardid = s.User.cards.Last().cardid;
 			string req = "{\"base_uniqid\":" + sphr.uniqid + ",\"add_cardid\":" + cardid + "}";
 			Assert.NotEqual(0, p.Handle("SphrEvolution", Req(req)).ResCode);
-			sphr.lv = s.SphrOf(sphr.sphrid).lv_max;
-			int to = s.SphrOf(sphr.sphrid).evolve_to;
+			sphr.lv = m.lv_max;
 			int cards = s.User.cards.Count;
 			Assert.Equal(0, p.Handle("SphrEvolution", Req(req)).ResCode);
-			Assert.Equal(to, sphr.sphrid);
+			Assert.Equal(2002, sphr.sphrid);
 			Assert.Equal(cards - 1, s.User.cards.Count);
 		}
 	}
