@@ -186,7 +186,7 @@ namespace Host
 						if (cur is Array a && a.Length > 0)
 						{
 							for (int i = 0; i < a.Length; i++)
-								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + i.ToString("D2"), parent, host, depth), i);
+								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth), i);
 						}
 						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
 						{
@@ -281,7 +281,7 @@ namespace Host
 				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
 				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
 				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : objects && !e.IsAbstract ? length : 0);
-				for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + i.ToString("D2"), parent, owner, depth), i);
+				for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
 				return a;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
@@ -301,10 +301,10 @@ namespace Host
 
 		static GameObject Child(GameObject parent, GameObject owner, string name, string found = null)
 		{
-			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts), unless the code
-			// finds it by its name.
+			// Named as a prefab's parts are, numbered from 01 in two digits (the form the code cuts and reads), unless
+			// the code finds it by its name.
 			if (found != null) name = found;
-			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_00";
+			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_01";
 			// A part outside its owner's object still has a parent of its own (the code reaches parts' parents).
 			if (parent == null)
 			{
