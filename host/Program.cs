@@ -10,8 +10,10 @@ namespace Host
 	{
 		public static int Main(string[] args)
 		{
-			using (var session = new Session(args, GameServer.GameServerHost.DefaultPort))
-				session.RunToEnd(int.MaxValue);
+			Session session;
+			try { session = new Session(args, GameServer.GameServerHost.DefaultPort); }
+			catch (System.ArgumentException e) { System.Console.WriteLine("[host] " + e.Message); return 2; }
+			using (session) session.RunToEnd(int.MaxValue);
 			return 0;
 		}
 	}
