@@ -224,8 +224,10 @@ namespace Host
 				if (sprite.spriteName == "") sprite.spriteName = "img_0000_00";
 			}
 			if (c is UILabel label && label.font == null) label.font = Shared<UIFont>("blank/font");
+			if (c is UIInput input && input.label == null && (input.label = input.GetComponentInChildren<UILabel>()) != null) Blank(input.label, depth, children);
 			// A part of the same class as one it is part of is left blank (references that go round).
-			if (c is MonoBehaviour && s_Chain.Add(c.GetType()))
+			// (The UI kit's own references stay empty: there an empty one means the part's own object.)
+			if (c.GetType().Assembly == s_Game && s_Chain.Add(c.GetType()))
 			{
 				try { Fill(c, depth, children); }
 				finally { s_Chain.Remove(c.GetType()); }

@@ -56,6 +56,9 @@ public class UIInput : MonoBehaviour
 		set { selected = value; }
 	}
 
+	// Without a label set, the input shows its text on the label among its children.
+	void Awake() { if (label == null) label = GetComponentInChildren<UILabel>(); }
+
 	void OnClick()
 	{
 		if (enabled) selected = true;
