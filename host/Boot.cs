@@ -64,12 +64,14 @@ namespace Host
 			return true;
 		}
 
-		// A returning player's device: its first download was done on an earlier run, as its saved flag says.
+		// A returning player's device: its first download was done on an earlier run, as its saved flag says, and it
+		// saved the uuid that holds the server stand-in's user (data/user.json).
 		public static void FirstDownloadDone()
 		{
 			Load();
-			string key = (string)s_Game.GetType("AES2").GetMethod("EncryptRJ256").Invoke(null, new object[] { "init_dl_complete" });
-			PlayerPrefs.SetInt(key, 1);
+			MethodInfo enc = s_Game.GetType("AES2").GetMethod("EncryptRJ256");
+			PlayerPrefs.SetInt((string)enc.Invoke(null, new object[] { "init_dl_complete" }), 1);
+			PlayerPrefs.SetString((string)enc.Invoke(null, new object[] { "uuid" }), (string)enc.Invoke(null, new object[] { GameServer.GameState.ReturningDevice }));
 		}
 
 		// The names the game loads: SimpleSceneMgr's table, and every scene root class.

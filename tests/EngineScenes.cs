@@ -12,6 +12,8 @@ namespace Tests
 			foreach (GameObject go in Object.FindObjectsOfType<GameObject>()) Object.DestroyImmediate(go);
 			DropDead<ServiceLocatorRoot>();
 			DropDead<FileLoader>();
+			// The settings read the device's saved uuid when first made: the next boot is a fresh start's.
+			TSingleton<SettingsMgr>.delete();
 		}
 
 		static void DropDead<T>() where T : MonoBehaviour

@@ -118,8 +118,8 @@ namespace GameServer
 					switch (path)
 					{
 						case "login": reply = Login(body); break;
-						case "auth_check": reply = AuthCheck(); break;
-						case "share_code_verify":
+						case "auth_check": reply = AuthCheck(body); break;
+						case "share_code_verify": reply = ShareCodeVerify(body); break;
 						case "auth_select": reply = Write(new JsonObject { ["res_code"] = 0, ["res_str"] = "" }); break;
 						default: status = 404; reply = "not found"; break;
 					}
@@ -154,6 +154,7 @@ namespace GameServer
 			JsonObject req = ParseObject(body);
 			if (req == null || string.IsNullOrEmpty((string)req["uuid"]))
 				return Write(new JsonObject { ["res_code"] = -1, ["res_str"] = "uuid missing" });
+			State.LogIn((string)req["uuid"]);
 			SessionKey = Guid.NewGuid().ToString("N");
 			return Write(new JsonObject
 			{
@@ -163,14 +164,27 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>LoginMgr.AuthCheckRecv: an existing account, so Title goes on to the login (check_result other than NONE/SELECT_PLATFORM/REFUND).</summary>
-		string AuthCheck()
+		/// <summary>LoginMgr.AuthCheckRecv: a device holding an account goes on to the login (check_result other than
+		/// NONE/SELECT_PLATFORM/REFUND); one with none gets NONE, so Title asks for a new game or a share code.</summary>
+		string AuthCheck(string body)
 		{
+			JsonObject req = ParseObject(body);
+			bool known = req != null && State.HasAccount((string)req["uuid"]);
 			return Write(new JsonObject
 			{
-				["res_code"] = 0, ["res_str"] = "", ["check_result"] = 3, ["user_name"] = State.User.name, ["lv"] = State.User.lv,
-				["coin"] = State.User.coin + State.User.coin_free, ["refund_url"] = "", ["web_url"] = BaseUrl + "web/", ["platforms"] = new JsonArray(),
+				["res_code"] = 0, ["res_str"] = "", ["check_result"] = known ? 3 : 0, ["user_name"] = "", ["lv"] = 0,
+				["coin"] = 0, ["refund_url"] = "", ["web_url"] = BaseUrl + "web/", ["platforms"] = new JsonArray(),
 			});
+		}
+
+		/// <summary>LoginMgr.VerifyShareCode: a code published with ShareCodePublish moves its account to the device;
+		/// any other is refused (SV_ERR.INVITECODE_NOT_FOUND, Title.OnError shows res_str).</summary>
+		string ShareCodeVerify(string body)
+		{
+			JsonObject req = ParseObject(body) ?? new JsonObject();
+			if (State.MoveAccount((string)req["uuid"], (string)req["inviteid"], (string)req["share_code"]))
+				return Write(new JsonObject { ["res_code"] = 0, ["res_str"] = "" });
+			return Write(new JsonObject { ["res_code"] = -601, ["res_str"] = "share code not found" });
 		}
 
 		string Api(string method, string body)

@@ -219,15 +219,21 @@ namespace GameServer
 			Stories = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "stories.json")));
 			CoinUses = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "coin_use.json")));
 			Items = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "items.json")));
+			Prepare(User);
+		}
+
+		/// <summary>A user read from the data files: its things dated now, its cards in its collection.</summary>
+		static void Prepare(UserState u)
+		{
 			int now = Now;
-			foreach (var c in User.cards)
+			foreach (var c in u.cards)
 			{
 				if (c.create_time == 0) c.create_time = now;
-				if (!User.collected_cardids.Contains(c.cardid)) User.collected_cardids.Add(c.cardid);
+				if (!u.collected_cardids.Contains(c.cardid)) u.collected_cardids.Add(c.cardid);
 			}
-			foreach (var s in User.sphrs) if (s.create_time == 0) s.create_time = now;
-			foreach (var b in User.buddies) if (b.create_time == 0) b.create_time = now;
-			foreach (var p in User.presents) if (p.add_time == 0) p.add_time = now;
+			foreach (var s in u.sphrs) if (s.create_time == 0) s.create_time = now;
+			foreach (var b in u.buddies) if (b.create_time == 0) b.create_time = now;
+			foreach (var p in u.presents) if (p.add_time == 0) p.add_time = now;
 		}
 
 		static T Load<T>(string dir, string file)

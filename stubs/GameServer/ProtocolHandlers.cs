@@ -46,7 +46,7 @@ namespace GameServer
 				["SetTutorialFlag"] = r => { S.User.tutorial_flag = Long(r, "flag"); return ProtocolReply.Ok(null); },
 				["TutorialProgress"] = r => ProtocolReply.Ok(null),
 				["UpdGameOption"] = r => { S.User.game_option = Int(Obj(r, "game_option"), "enable_flag"); return ProtocolReply.Ok(null); },
-				["UpdPushOption"] = r => { S.User.push_option = Int(Obj(r, "push_option"), "enable_flag"); return ProtocolReply.Ok(null); },
+				["UpdPushOption"] = r => { S.User.push_option = Int(Obj(r, "option"), "enable_flag"); return ProtocolReply.Ok(null); },
 				["UserCreate"] = UserCreate,
 				["CardShow"] = CardShow,
 				["CardShow2"] = CardShow2,
