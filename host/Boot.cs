@@ -260,7 +260,7 @@ namespace Host
 		}
 
 		// parent: where a made object goes (null: a root object named after its owner).
-		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth, int length = 3)
+		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth, int length = 4)
 		{
 			if (type == typeof(GameObject)) return Child(parent, owner, name);
 			if (type == typeof(Transform)) return Child(parent, owner, name).transform;
@@ -302,9 +302,10 @@ namespace Host
 		static GameObject Child(GameObject parent, GameObject owner, string name, string found = null)
 		{
 			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts), unless the code
-			// finds it by its name.
+			// finds it by its name. The number is 01: the code's enums read 00 as none (Menu_Pop.TYPE), a part no
+			// prefab has.
 			if (found != null) name = found;
-			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_00";
+			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_01";
 			// A part outside its owner's object still has a parent of its own (the code reaches parts' parents).
 			if (parent == null)
 			{
@@ -318,11 +319,12 @@ namespace Host
 		}
 
 		// What the game's compiled code asks of the objects it reads: GameObject.Find("X") followed by
-		// GetComponent<T>() names T's object "X"; field[N] with a constant N needs the array to hold N + 1.
+		// GetComponent<T>() names T's object "X"; field[N] with a constant N needs the array to hold N + 1. Other
+		// arrays hold 4, as loops over a prefab's slots read (Profile_DetailWindow's 4 honor labels).
 		static Dictionary<Type, string> s_Found;
 		static Dictionary<FieldInfo, int> s_Indexes;
 		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
-		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(3, n + 1) : 3; }
+		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4; }
 		static void Scan()
 		{
 			if (s_Found != null) return;
