@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.Json.Nodes;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -76,6 +77,113 @@ namespace Tests
 				Assert.Equal(0, Call(s, "PresentBoxMultiRecv2", "{\"is_coin_recv\":1,\"receive_types\":[0]}").ResCode);
 				Assert.Equal(before - cards, s.State.User.presents.Count);
 				Assert.DoesNotContain(s.State.User.presents, p => p.reward.type == "CARD");
+			});
+		}
+	}
+
+	/// <summary>The home-area jobs from the start command, through the host, the game's handlers and the server stand-in.</summary>
+	[Collection("Engine")]
+	public class HomeJobsFromStartTests
+	{
+		const string CloseBonus = "ui.home.LoginBonusWindow.OnCloseButton";
+
+		static void Run(string[] taps, System.Action<Host.Session> check)
+		{
+			var args = new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
+			try
+			{
+				using (var run = new Host.Session(args))
+				{
+					// The taps all happen (each waits for its screen), well before the frame limit.
+					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+					check(run);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
+		// Home: the day's first login shows one login-bonus window, whose reward the server gave; closing it leaves Home with the menu.
+		[Fact]
+		public void HomeShowsTheDaysLoginBonus()
+		{
+			Run(new[] { CloseBonus }, run =>
+			{
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Equal(1, run.Server.State.Home.login_days);
+				Assert.Equal(run.Server.State.User.gold, GameMgr.instance.User.gold);
+				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<ui.home.LoginBonusWindow>(), w => w.isActiveAndEnabled);
+			});
+		}
+
+		// Present box: receive all moves every present from the box to the log, on the server and on the screen; the log tab opens.
+		[Fact]
+		public void PresentBoxReceiveAllMovesToLog()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present.getAll", "Present.closePresentBox" }, run =>
+			{
+				Assert.Equal("Present", SceneManager.GetActiveScene().name);
+				Assert.Empty(run.Server.State.User.presents);
+				Assert.Null(ServiceLocator<PresentMgr>.Instance.GetPresentList());
+				Assert.Equal(3, ServiceLocator<PresentMgr>.Instance.GetHistoryList().Length);
+				Assert.Equal(run.Server.State.User.gold, GameMgr.instance.User.gold);
+			});
+		}
+
+		// Missions: claim all claims the cleared mission (login), its reward added, and it leaves the unclaimed list.
+		[Fact]
+		public void MissionsClaimAll()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "Mission.OnMissionRewardAllReceiveSend" }, run =>
+			{
+				Assert.Equal("Mission", SceneManager.GetActiveScene().name);
+				Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
+				var left = TSingleton<MissionMgr>.instanceNoCreate.MissionData_NO_recive;
+				Assert.DoesNotContain(left, m => m.missionid == 1);
+				Assert.Equal(3, left.Length);
+			});
+		}
+
+		// Event page: the running event's page with its text and buttons.
+		[Fact]
+		public void EventPageShowsTheEvent()
+		{
+			Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner" }, run =>
+			{
+				Assert.Equal("EventPage", SceneManager.GetActiveScene().name);
+				Assert.Contains("Event now on", run.Screen);
+				Assert.Equal(2, TSingleton<EventPageMgr>.instanceNoCreate.EventShowData.buttons.Length);
+			});
+		}
+
+		// Profile: a name and comment edit and an honor deck set change the server and the screen.
+		[Fact]
+		public void ProfileEditsAndHonorDeck()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onSubmitEdit=Arthur", "profile.Profile.onSubmitComment=Hello",
+				"profile.Profile.openHonorEditWindow", "Profile_DetailWindow.SelectedHonor=2", "Profile_DetailWindow.onSendButton" }, run =>
+			{
+				Assert.Equal("ProfileBG", SceneManager.GetActiveScene().name);
+				Assert.Equal("Arthur", run.Server.State.User.name);
+				Assert.Equal("Hello", run.Server.State.User.comment);
+				Assert.Equal(2, run.Server.State.Home.deck_honorids[0]);
+				Assert.Equal("Arthur", GameMgr.instance.User.name);
+				Assert.Contains("Hello", run.Screen);
+			});
+		}
+
+		// Friends: a search by invite id finds another user; following adds it to the follow list (1/20), unfollowing removes it.
+		[Fact]
+		public void FriendSearchFollowUnfollow()
+		{
+			string[] find = { "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100002", "ui.friend.FriendSearchResultWindow.onClickDetail", "profile.Profile.onClickSide" };
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend" }.Concat(find).Concat(new[] { "profile.Profile.onClickBack" }).Concat(find)
+				.Concat(new[] { "ui.cmn.CmnWindow02.OnLeftButton", "profile.Profile.onClickBack" }).ToArray(), run =>
+			{
+				Assert.Equal("Friend", SceneManager.GetActiveScene().name);
+				Assert.Contains("api/FollowAdd -> 200", run.Server.Served);
+				Assert.Contains("api/FollowUnFollow -> 200", run.Server.Served);
+				Assert.Empty(run.Server.State.Home.follow_userids);
+				Assert.Contains("0/20", run.Screen);
 			});
 		}
 	}
