@@ -32,6 +32,9 @@ namespace GameServer
 			m_methods["FollowUnFollow"] = FollowUnFollow;
 		}
 
+		/// <summary>What a request changed, printed as it is served (before its "GameServer: api/X" line).</summary>
+		static void Note(string what) { Console.WriteLine("GameServer:   " + what); }
+
 		static JsonArray Ints(IEnumerable<int> v) { var a = new JsonArray(); foreach (var x in v) a.Add(x); return a; }
 
 		/// <summary>HomeShow's home part: the day's first login bonus (given here), banners, the running event; no quests, rookie bonus or friend points.</summary>
@@ -40,7 +43,10 @@ namespace GameServer
 			var daily = new JsonArray();
 			var day = S.TakeLoginBonus();
 			if (day != null)
+			{
+				Note("login bonus day " + day.day_num + ": " + day.reward.type + " " + day.reward.num + " (gold " + S.User.gold + ", coins " + (S.User.coin + S.User.coin_free) + ")");
 				daily.Add(new JsonObject { ["reward"] = S.ResultRewardJson(day.reward, new long[0], false), ["day_num"] = day.day_num, ["comment"] = day.comment, ["is_result_reward_in_present_box"] = 0 });
+			}
 			o["user"] = S.UserJson();
 			o["login_bonus_daily"] = daily;
 			o["login_bonus_beginner"] = new JsonArray(); o["login_bonus_total"] = new JsonArray(); o["login_bonus_event"] = new JsonArray();
@@ -92,6 +98,7 @@ namespace GameServer
 				foreach (var x in m.rewards) S.Give(x, new List<Card>(), new List<Sphr>(), new List<Item>());
 				S.Home.claimed_missionids.Add(m.missionid);
 			}
+			Note("missions claimed: " + string.Join(",", ids) + " (gold " + S.User.gold + ")");
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["missionids"] = Ints(ids), ["reward_missions"] = MissionsJson(m => ids.Contains(m.missionid)),
@@ -159,6 +166,7 @@ namespace GameServer
 			var ids = Longs(r, "deck_honorids").Select(x => (int)x).ToList();
 			if (ids.Count > S.Home.deck_honorids.Length || ids.Any(x => x != 0 && !S.Home.honorids.Contains(x))) return ProtocolReply.Error(ERR_GENERIC, "honor not owned");
 			for (int i = 0; i < S.Home.deck_honorids.Length; i++) S.Home.deck_honorids[i] = i < ids.Count ? ids[i] : 0;
+			Note("honor deck: " + string.Join(",", S.Home.deck_honorids));
 			return ProtocolReply.Ok(new JsonObject { ["deck_honorids"] = Ints(S.Home.deck_honorids) });
 		}
 
@@ -195,6 +203,7 @@ namespace GameServer
 			if (ids.Any(S.Home.follow_userids.Contains)) return ProtocolReply.Error(ERR_FOLLOW_ALREADY_FOLLOW, "already followed");
 			if (S.Home.follow_userids.Count + ids.Count > S.User.friend_max) return ProtocolReply.Error(ERR_FOLLOW_ALREADY_FOLLOW_MAX, "follow list full");
 			S.Home.follow_userids.AddRange(ids);
+			Note("follows: " + string.Join(",", S.Home.follow_userids));
 			return ProtocolReply.Ok(new JsonObject { ["userids"] = Ints(ids), ["request_userids"] = Ints(ids), ["is_friend_full"] = S.Home.follow_userids.Count >= S.User.friend_max ? 1 : 0 });
 		}
 
@@ -202,6 +211,7 @@ namespace GameServer
 		{
 			int id = Int(r, "userid");
 			if (!S.Home.follow_userids.Remove(id)) return ProtocolReply.Error(ERR_GENERIC, "user not followed");
+			Note("follows: " + (S.Home.follow_userids.Count == 0 ? "none" : string.Join(",", S.Home.follow_userids)));
 			return ProtocolReply.Ok(new JsonObject { ["userid"] = id });
 		}
 	}

@@ -535,6 +535,7 @@ namespace GameServer
 				S.User.present_history.Add(p);
 				got.Add(p.presentid);
 			}
+			Note("presents received: " + string.Join(",", got) + "; left in the box: " + S.User.presents.Count + " (gold " + S.User.gold + ")");
 			var cards = new JsonArray(); foreach (var c in newCards) cards.Add(S.CardJson(c));
 			var sphrs = new JsonArray(); foreach (var s in newSphrs) sphrs.Add(S.SphrJson(s));
 			var items = new JsonArray(); foreach (var it in newItems.Distinct()) items.Add(S.ItemJson(it));
