@@ -301,10 +301,10 @@ namespace Host
 
 		static GameObject Child(GameObject parent, GameObject owner, string name, string found = null)
 		{
-			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts), unless the code
-			// finds it by its name.
+			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts; a badge's link reads
+			// it as its kind, where 00 is none: Menu_Pop), unless the code finds it by its name.
 			if (found != null) name = found;
-			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_00";
+			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_01";
 			// A part outside its owner's object still has a parent of its own (the code reaches parts' parents).
 			if (parent == null)
 			{
