@@ -168,9 +168,9 @@ namespace Host
 		}
 
 		// Serialized references ([SerializeField] and public fields) that no asset fills get blank placeholders,
-		// each a root object of the scene being built, as a reference to another object of the scene would be
-		// (children: objects under the owner's, as in a prefab). Serializable plain classes inside are filled the
-		// same way, and arrays that the code made with empty slots get their elements.
+		// each under a root object of the scene being built, as a reference to another object of the scene would be
+		// (children: objects under the owner's, as in a prefab). Serializable classes and structs inside are filled
+		// the same way, and arrays that the code made with empty slots get their elements.
 		public static void Fill(object owner, int depth, bool children = false, GameObject host = null)
 		{
 			if (owner == null || depth > MaxDepth) return;
@@ -259,11 +259,11 @@ namespace Host
 			}
 			if (s_Filling) return;
 			bool singleton = false;
-			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition().Name == "TMonoBehaviourSingleton`1";
+			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(TMonoBehaviourSingleton<>);
 			if (AssetRegistry.IsPlaceholder(c.gameObject) || singleton) Blank(c, 0, true);
 		}
 
-		// parent: where a made object goes (null: a root object named after its owner).
+		// parent: where a made object goes (null: under a root object named after its owner and the field).
 		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth, int length = 4)
 		{
 			if (type == typeof(GameObject)) return Child(parent, owner, name);
