@@ -216,7 +216,7 @@ namespace Host
 		}
 
 		// A component made or grown blank: the game's get their references filled, a sprite gets a blank atlas and
-		// a sprite name of the form the game's code cuts (a two-digit state suffix).
+		// a sprite name of the form the game's code cuts (a two-digit state suffix), a renderer a blank material.
 		static void Blank(Component c, int depth, bool children)
 		{
 			if (c is UISprite sprite && sprite.atlas == null)
@@ -226,6 +226,7 @@ namespace Host
 				if (sprite.spriteName == "") sprite.spriteName = "img_0000_00";
 			}
 			if (c is UILabel label && label.font == null) label.font = Shared<UIFont>("blank/font");
+			if (c is Renderer renderer && renderer.sharedMaterial == null) renderer.sharedMaterial = new Material((Shader)null) { name = "blank" };
 			if (c is UIInput input && input.label == null && (input.label = input.GetComponentInChildren<UILabel>()) != null) Blank(input.label, depth, children);
 			// A part of the same class as one it is part of is left blank (references that go round).
 			// (The UI kit's own references stay empty: there an empty one means the part's own object.)
