@@ -171,6 +171,38 @@ namespace Tests
 			});
 		}
 
+		// Comeback: an explore left unfinished (the app closed in it, its save data kept) is settled at the next login,
+		// the server still holding it, and its result shown.
+		[Fact]
+		public void ComebackSettlesAnUnfinishedExplore()
+		{
+			JsonArray events = null;
+			TSingleton<SaveDataMgr>.instance.deleteSaveData();
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickExplore" }, run =>
+			{
+				Assert.Equal("Explore", SceneManager.GetActiveScene().name);
+				events = run.Server.State.ExploreEvents;
+			});
+			Assert.NotNull(events);
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--frames", "2500" }))
+				{
+					run.Server.State.ExploreEvents = events;
+					run.RunToEnd(2500);
+					Assert.Contains("api/ExploreEnd -> 200", run.Server.Served);
+					Assert.Null(run.Server.State.ExploreEvents);
+					Assert.Equal("Result", SceneManager.GetActiveScene().name);
+					Assert.False(TSingleton<SaveDataMgr>.instance.isExistSaveData());
+				}
+			}
+			finally
+			{
+				TSingleton<SaveDataMgr>.instance.deleteSaveData();
+				EngineScenes.Clear();
+			}
+		}
+
 		// Friends: a search by invite id finds another user; following adds it to the follow list (1/20), unfollowing removes it.
 		[Fact]
 		public void FriendSearchFollowUnfollow()

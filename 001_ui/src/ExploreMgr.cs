@@ -250,9 +250,13 @@ public class ExploreMgr : INSMonoBehaviour {
 	public void onExploreEnd(ref ExploreEndReceiveData endData, CommonReceiveData commonData)
 	{
 		this.m_is_busy = false;
-		// Save data is dropped before results are stored, and the result code is not checked on
-		// this path.
+		// Save data is dropped before the result code is checked, as the other end handlers do.
 		TSingleton<SaveDataMgr>.ࠚ.deleteSaveData();
+		if (commonData.res_code < 0)
+		{
+			TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(ref commonData, DialogMgr.ERROR_DIALOG_CB.GOTO_HOME);
+			return;
+		}
 		if (TSingleton<ResultMgr>.instanceNoCreate == null)
 		{
 			TSingleton<ResultMgr>.jcu.initialize();

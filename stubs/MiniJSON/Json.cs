@@ -56,8 +56,8 @@ namespace MiniJSON
 			}
 		}
 
-		// Writes dictionaries (keys as strings), lists, strings, chars, bools, numbers and enums (as
-		// their number); anything else is written as the string of its ToString().
+		// Writes dictionaries (keys as strings), lists, strings, chars, bools and numbers; anything else,
+		// enums too, is written as the string of its ToString() (an enum's name: SaveDataMgr's header kind).
 		public static string Serialize(object obj)
 		{
 			using (MemoryStream ms = new MemoryStream())
@@ -118,7 +118,6 @@ namespace MiniJSON
 				w.WriteNumberValue(Convert.ToInt64(value, CultureInfo.InvariantCulture));
 				return;
 			}
-			if (value is Enum) { w.WriteNumberValue(Convert.ToInt64(value, CultureInfo.InvariantCulture)); return; }
 			w.WriteStringValue(value.ToString());
 		}
 	}

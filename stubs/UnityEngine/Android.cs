@@ -13,7 +13,8 @@ namespace UnityEngine
 		public T Call<T>(string methodName, params object[] args) { return Inert<T>(); }
 		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) { return Inert<T>(); }
-		public T Get<T>(string fieldName) { return Inert<T>(); }
+		// A package's versionName (PackageInfo) is the app's version, as the Android player builds both from one setting.
+		public T Get<T>(string fieldName) { return fieldName == "versionName" && typeof(T) == typeof(string) ? (T)(object)Application.version : Inert<T>(); }
 		public void Set<T>(string fieldName, T val) { }
 		public T GetStatic<T>(string fieldName) { return Inert<T>(); }
 		public void SetStatic<T>(string fieldName, T val) { }
