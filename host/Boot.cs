@@ -69,12 +69,14 @@ namespace Host
 			return true;
 		}
 
-		// A returning player's device: its first download was done on an earlier run, as its saved flag says.
+		// A returning player's device: its first download was done on an earlier run, as its saved flag says, and it
+		// saved the uuid that holds the server stand-in's user (data/user.json).
 		public static void FirstDownloadDone()
 		{
 			Load();
-			string key = (string)s_Game.GetType("AES2").GetMethod("EncryptRJ256").Invoke(null, new object[] { "init_dl_complete" });
-			PlayerPrefs.SetInt(key, 1);
+			MethodInfo enc = s_Game.GetType("AES2").GetMethod("EncryptRJ256");
+			PlayerPrefs.SetInt((string)enc.Invoke(null, new object[] { "init_dl_complete" }), 1);
+			PlayerPrefs.SetString((string)enc.Invoke(null, new object[] { "uuid" }), (string)enc.Invoke(null, new object[] { GameServer.GameState.ReturningDevice }));
 		}
 
 		// The names the game loads: SimpleSceneMgr's table, and every scene root class.
@@ -186,7 +188,7 @@ namespace Host
 						if (cur is Array a && a.Length > 0)
 						{
 							for (int i = 0; i < a.Length; i++)
-								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + i.ToString("D2"), parent, host, depth), i);
+								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth), i);
 						}
 						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
 						{
@@ -281,7 +283,7 @@ namespace Host
 				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
 				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
 				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : objects && !e.IsAbstract ? length : 0);
-				for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + i.ToString("D2"), parent, owner, depth), i);
+				for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
 				return a;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
