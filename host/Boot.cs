@@ -201,8 +201,24 @@ namespace Host
 							if (made != null) f.SetValue(owner, made);
 						}
 					}
+				// A list of parts that the class picks by a word in their names (obj.name.Contains("Hand")) holds a part of
+				// each word: objects named so, or part data whose name makes them so.
+				if (owner is Component && Contained(owner.GetType()) is List<string> words) NameParts(owner, words);
 			}
 			finally { s_Filling = was; }
+		}
+		static void NameParts(object owner, List<string> words)
+		{
+			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (f.GetValue(owner) is Array a && a.GetType().GetElementType() != typeof(string))
+						for (int i = 0; i < a.Length; i++)
+						{
+							string name = words[i % words.Count] + "_" + i.ToString("D2");
+							object e = a.GetValue(i);
+							if (e is GameObject go && go != null && AssetRegistry.IsPlaceholder(go)) go.name = name;
+							else if (e != null && Plain(e.GetType()) && e.GetType().GetField("name") is FieldInfo n && n.FieldType == typeof(string) && string.IsNullOrEmpty((string)n.GetValue(e))) n.SetValue(e, name);
+						}
 		}
 		static bool s_Filling;
 		// How deep references are followed: a scene's parts, their parts, and so on.
@@ -253,9 +269,12 @@ namespace Host
 				Blank(c, p.Item2, p.Item3);
 				return;
 			}
-			if (s_Filling) return;
+			// While parts are being filled only what grows on a placeholder (a part asked of it as it wakes) is filled too.
+			if (s_Filling && !AssetRegistry.IsPlaceholder(c.gameObject)) return;
 			bool singleton = false;
 			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition().Name == "TMonoBehaviourSingleton`1";
+			// A singleton made on its own object is a prefab's part no asset gives: its object grows what is asked of it too.
+			if (singleton) AssetRegistry.MarkPlaceholder(c.gameObject);
 			if (AssetRegistry.IsPlaceholder(c.gameObject) || singleton) Blank(c, 0, true);
 		}
 
@@ -267,6 +286,8 @@ namespace Host
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
+				// A singleton part (TMonoBehaviourSingleton) is one part: a reference to it is the one already there.
+				if (SingletonOf(type) is Component one) return one;
 				// Filled as it is added (OnBlankComponent), before it wakes.
 				s_Pending = Tuple.Create(type, depth + 1, parent != null);
 				try { return Child(parent, owner, name, FoundName(type)).AddComponent(type); }
@@ -280,7 +301,8 @@ namespace Host
 				Type e = type.GetElementType();
 				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
 				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
-				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : objects && !e.IsAbstract ? length : 0);
+				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too.
+				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : (objects && !e.IsAbstract) || Plain(e) ? length : 0);
 				for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + i.ToString("D2"), parent, owner, depth), i);
 				return a;
 			}
@@ -299,12 +321,23 @@ namespace Host
 			return null;
 		}
 
+		static Component SingletonOf(Type type)
+		{
+			for (Type t = type.BaseType; t != null; t = t.BaseType)
+				if (t.IsGenericType && t.GetGenericTypeDefinition().Name == "TMonoBehaviourSingleton`1")
+				{
+					var c = t.GetProperty("instanceNoCreate", BindingFlags.Public | BindingFlags.Static)?.GetValue(null) as Component;
+					return c != null && type.IsInstanceOfType(c) ? c : null;
+				}
+			return null;
+		}
+
 		static GameObject Child(GameObject parent, GameObject owner, string name, string found = null)
 		{
-			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts), unless the code
-			// finds it by its name.
+			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts; 01, a kind the code
+			// knows: Menu_Pop reads its link's as its badge type, 00 being none), unless the code finds it by its name.
 			if (found != null) name = found;
-			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_00";
+			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_01";
 			// A part outside its owner's object still has a parent of its own (the code reaches parts' parents).
 			if (parent == null)
 			{
@@ -323,11 +356,22 @@ namespace Host
 		static Dictionary<FieldInfo, int> s_Indexes;
 		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
 		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(3, n + 1) : 3; }
+		static List<string> Contained(Type type)
+		{
+			Scan();
+			var words = new List<string>();
+			for (Type t = type; t != null; t = t.BaseType) if (s_Contains.TryGetValue(t, out List<string> w)) words.AddRange(w);
+			return words.Count > 0 ? words : null;
+		}
+		// The words a class looks for in names: "X" in name.Contains("X").
+		static Dictionary<Type, List<string>> s_Contains;
 		static void Scan()
 		{
 			if (s_Found != null) return;
 			s_Found = new Dictionary<Type, string>();
 			s_Indexes = new Dictionary<FieldInfo, int>();
+			s_Contains = new Dictionary<Type, List<string>>();
+			MethodInfo contains = typeof(string).GetMethod("Contains", new[] { typeof(string) });
 			MethodInfo find = typeof(GameObject).GetMethod("Find", new[] { typeof(string) });
 			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			foreach (Type t in s_Game.GetTypes())
@@ -337,7 +381,7 @@ namespace Host
 					if (il == null) continue;
 					Type[] ta = t.IsGenericType ? t.GetGenericArguments() : null, ma = m.IsGenericMethod ? m.GetGenericArguments() : null;
 					string str = null, found = null;
-					int field = 0;
+					int field = 0, strField = 0;
 					for (int i = 0; i < il.Length;)
 					{
 						short code = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
@@ -357,17 +401,35 @@ namespace Host
 						string lit = null, name = found;
 						found = null;
 						if (op == OpCodes.Ldstr) lit = m.Module.ResolveString(token);
-						else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && (str != null || name != null))
+						else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && (str != null || name != null || strField != 0))
 						{
 							MethodBase called = null;
 							try { called = m.Module.ResolveMethod(token, ta, ma); }
 							catch (Exception) { }
 							if (str != null && called == find) found = str;
+							else if (called == contains && (str ?? StaticString(m, strField, ta, ma)) is string word && word.Length > 0)
+							{
+								str = word;
+								if (!s_Contains.TryGetValue(t, out List<string> words)) s_Contains[t] = words = new List<string>();
+								if (!words.Contains(str)) words.Add(str);
+							}
 							else if (name != null && called is MethodInfo mi && mi.IsGenericMethod && mi.Name == "GetComponent") s_Found[mi.GetGenericArguments()[0]] = name;
 						}
 						str = lit;
+						strField = op == OpCodes.Ldsfld ? token : 0;
 					}
 				}
+		}
+		// The text of a static readonly string field (a name constant read where it is used).
+		static string StaticString(MethodBase m, int token, Type[] ta, Type[] ma)
+		{
+			if (token == 0) return null;
+			try
+			{
+				FieldInfo f = m.Module.ResolveField(token, ta, ma);
+				return f.IsStatic && f.IsInitOnly && f.FieldType == typeof(string) ? (string)f.GetValue(null) : null;
+			}
+			catch (Exception) { return null; }
 		}
 		static readonly Dictionary<short, OpCode> s_Ops = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => (OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
 		static int Operand(OperandType t, byte[] il, int at)

@@ -113,7 +113,8 @@ const char * battle5_api_user_set(int p1, void *p2)
 	const user_head *u = p2;
 	member *m = user_of(p1);
 	reset();
-	if (m && u) { set_member(m, u->hp, u->hp_max, u->atkp); hp_line(p1, m); }
+	/* an empty member slot (no HP at all) takes no part */
+	if (m && u && (u->hp > 0 || u->hp_max > 0)) { set_member(m, u->hp, u->hp_max, u->atkp); hp_line(p1, m); }
 	return out;
 }
 const char * battle5_api_user_card_set(int p1, int p2, void *p3) { return none(); }
@@ -125,7 +126,7 @@ const char * battle5_api_enemy_set(int p1, void *p2)
 	const enemy_head *e = p2;
 	member *m = enemy_of(p1);
 	reset();
-	if (m && e) { set_member(m, e->hp, e->hp_max, e->atkp); hp_line(p1, m); }
+	if (m && e && e->enemyid > 0) { set_member(m, e->hp, e->hp_max, e->atkp); hp_line(p1, m); }
 	return out;
 }
 void battle5_api_enemy_clear_all(void) { memset(enemies, 0, sizeof enemies); over = 0; }
@@ -134,7 +135,7 @@ const char * battle5_api_enemy_call_skill_set(int p1, int p2, void *p3) { return
 void battle5_api_awake_take_over_set(void *p1) { }
 void battle5_api_trance_gauge_set(void *p1) { }
 const char * battle5_api_npc_ai_add(void *p1) { return none(); }
-const char * battle5_api_start(int p1) { over = 0; return hp_now(); }
+const char * battle5_api_start(int p1) { over = 0; return none(); }
 const char * battle5_api_user_card_play(int p1, void *p2) { return none(); }
 const char * battle5_api_cpu_card_play(int p1) { return none(); }
 const char * battle5_api_user_attack(void) { return attack(); }
@@ -174,7 +175,7 @@ const char * battle5_api_burst_gauge_value_set(int p1, int p2) { return none(); 
 const char * battle5_api_story_battle_end_order(void *p1) { return none(); }
 const char * battle5_api_story_help_card_set(void *p1, int p2) { return none(); }
 const char * battle5_api_story_deck_shuffle_off(void) { return none(); }
-const char * battle5_api_pvp_start(void) { over = 0; return hp_now(); }
+const char * battle5_api_pvp_start(void) { over = 0; return none(); }
 const char * battle5_api_pvp_user_attack(void) { return attack(); }
 const char * battle5_api_pvp_user_phase(void) { return none(); }
 const char * battle5_api_pvp_turn_phase(void) { return next_turn(); }
