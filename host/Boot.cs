@@ -69,12 +69,14 @@ namespace Host
 			return true;
 		}
 
-		// A returning player's device: its first download was done on an earlier run, as its saved flag says.
+		// A returning player's device: its first download was done on an earlier run, as its saved flag says, and it
+		// saved the uuid that holds the server stand-in's user (data/user.json).
 		public static void FirstDownloadDone()
 		{
 			Load();
-			string key = (string)s_Game.GetType("AES2").GetMethod("EncryptRJ256").Invoke(null, new object[] { "init_dl_complete" });
-			PlayerPrefs.SetInt(key, 1);
+			MethodInfo enc = s_Game.GetType("AES2").GetMethod("EncryptRJ256");
+			PlayerPrefs.SetInt((string)enc.Invoke(null, new object[] { "init_dl_complete" }), 1);
+			PlayerPrefs.SetString((string)enc.Invoke(null, new object[] { "uuid" }), (string)enc.Invoke(null, new object[] { GameServer.GameState.ReturningDevice }));
 		}
 
 		// The names the game loads: SimpleSceneMgr's table, and every scene root class.
@@ -186,7 +188,7 @@ namespace Host
 						if (cur is Array a && a.Length > 0)
 						{
 							for (int i = 0; i < a.Length; i++)
-								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + i.ToString("D2"), parent, host, depth), i);
+								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth), i);
 						}
 						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
 						{
@@ -260,7 +262,7 @@ namespace Host
 		}
 
 		// parent: where a made object goes (null: a root object named after its owner).
-		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth, int length = 3)
+		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth, int length = 4)
 		{
 			if (type == typeof(GameObject)) return Child(parent, owner, name);
 			if (type == typeof(Transform)) return Child(parent, owner, name).transform;
@@ -281,7 +283,7 @@ namespace Host
 				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
 				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
 				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : objects && !e.IsAbstract ? length : 0);
-				for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + i.ToString("D2"), parent, owner, depth), i);
+				for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
 				return a;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
@@ -302,9 +304,10 @@ namespace Host
 		static GameObject Child(GameObject parent, GameObject owner, string name, string found = null)
 		{
 			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts), unless the code
-			// finds it by its name.
+			// finds it by its name. The number is 01: the code's enums read 00 as none (Menu_Pop.TYPE), a part no
+			// prefab has.
 			if (found != null) name = found;
-			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_00";
+			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_01";
 			// A part outside its owner's object still has a parent of its own (the code reaches parts' parents).
 			if (parent == null)
 			{
@@ -318,11 +321,12 @@ namespace Host
 		}
 
 		// What the game's compiled code asks of the objects it reads: GameObject.Find("X") followed by
-		// GetComponent<T>() names T's object "X"; field[N] with a constant N needs the array to hold N + 1.
+		// GetComponent<T>() names T's object "X"; field[N] with a constant N needs the array to hold N + 1. Other
+		// arrays hold 4, as loops over a prefab's slots read (Profile_DetailWindow's 4 honor labels).
 		static Dictionary<Type, string> s_Found;
 		static Dictionary<FieldInfo, int> s_Indexes;
 		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
-		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(3, n + 1) : 3; }
+		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4; }
 		static void Scan()
 		{
 			if (s_Found != null) return;

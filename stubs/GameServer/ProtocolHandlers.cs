@@ -46,7 +46,7 @@ namespace GameServer
 				["SetTutorialFlag"] = r => { S.User.tutorial_flag = Long(r, "flag"); return ProtocolReply.Ok(null); },
 				["TutorialProgress"] = r => ProtocolReply.Ok(null),
 				["UpdGameOption"] = r => { S.User.game_option = Int(Obj(r, "game_option"), "enable_flag"); return ProtocolReply.Ok(null); },
-				["UpdPushOption"] = r => { S.User.push_option = Int(Obj(r, "push_option"), "enable_flag"); return ProtocolReply.Ok(null); },
+				["UpdPushOption"] = r => { S.User.push_option = Int(Obj(r, "option"), "enable_flag"); return ProtocolReply.Ok(null); },
 				["UserCreate"] = UserCreate,
 				["CardShow"] = CardShow,
 				["CardShow2"] = CardShow2,
@@ -535,6 +535,7 @@ namespace GameServer
 				S.User.present_history.Add(p);
 				got.Add(p.presentid);
 			}
+			Note("presents received: " + string.Join(",", got) + "; left in the box: " + S.User.presents.Count + " (gold " + S.User.gold + ")");
 			var cards = new JsonArray(); foreach (var c in newCards) cards.Add(S.CardJson(c));
 			var sphrs = new JsonArray(); foreach (var s in newSphrs) sphrs.Add(S.SphrJson(s));
 			var items = new JsonArray(); foreach (var it in newItems.Distinct()) items.Add(S.ItemJson(it));
