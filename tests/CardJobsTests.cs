@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -78,6 +79,51 @@ namespace Tests
 			Assert.Equal(0, p.Handle("SphrEvolution", Req(req)).ResCode);
 			Assert.Equal(2002, sphr.sphrid);
 			Assert.Equal(cards - 1, s.User.cards.Count);
+		}
+	}
+
+	/// <summary>The card jobs from the start command, through the host, the game's handlers and the server stand-in.</summary>
+	[Collection("Engine")]
+	public class CardJobsFromStartTests
+	{
+		static void Run(string menuTap, System.Action<Host.Session> check)
+		{
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton",
+					"--tap", "menu.Menu_KnightItem.onClickMain", "--tap", "menu.Menu_KnightItem." + menuTap }))
+				{
+					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+					check(run);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
+		// Fusion from Home's menu: the card screens' chain (CardShow2, SphrShow, BuddyShow) ends in the fusion scene with the
+		// user's buddies, not back at the title; the auto-fusion settings are fetched (AutoFusionShow) and kept.
+		[Fact]
+		public void FusionScreenGetsBuddiesAndAutoFusionSettings()
+		{
+			Run("onClickExp", run =>
+			{
+				Assert.Equal("Fusion", SceneManager.GetActiveScene().name);
+				Assert.Contains("api/BuddyShow -> 200", run.Server.Served);
+				Assert.Equal(run.Server.State.User.buddies.Select(b => b.uniqid), CardMgr.instance.cardshow_data.buddy_list.Select(b => b.uniqid));
+				Assert.Equal(run.Server.State.Box.auto_fusion.rarity_less_equal, CardMgr.instance.auto_fusion_settings.rarity_less_equal);
+			});
+		}
+
+		// Evolution from Home's menu: the screen fetches the warehouse (CardContainerShow); its cards and count reach the game.
+		[Fact]
+		public void EvolutionScreenGetsTheWarehouse()
+		{
+			Run("onClickEvo", run =>
+			{
+				Assert.Equal("FusionEv", SceneManager.GetActiveScene().name);
+				Assert.Equal(run.Server.State.Box.container.Select(c => c.uniqid), CardWarehouseMgr.instance.cards.Select(c => c.uniqid));
+				Assert.Equal(run.Server.State.Box.container.Count, GameMgr.instance.User.card_container_num);
+			});
 		}
 	}
 }

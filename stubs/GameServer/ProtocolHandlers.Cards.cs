@@ -11,8 +11,8 @@ namespace GameServer
 		partial void AddCards()
 		{
 			m_methods["BuddyShow"] = r => ProtocolReply.Ok(new JsonObject { ["buddys"] = S.BuddysJson() });
-			m_methods["BuddyLock"] = r => SetLock(S.User.buddies.FirstOrDefault(b => b.uniqid == Long(r, "uniqid")), b => b.is_lock = 1);
-			m_methods["BuddyUnlock"] = r => SetLock(S.User.buddies.FirstOrDefault(b => b.uniqid == Long(r, "uniqid")), b => b.is_lock = 0);
+			m_methods["BuddyLock"] = r => SetLock(Long(r, "uniqid"), S.User.buddies.FirstOrDefault(b => b.uniqid == Long(r, "uniqid")), (x, v) => x.is_lock = v, 1);
+			m_methods["BuddyUnlock"] = r => SetLock(Long(r, "uniqid"), S.User.buddies.FirstOrDefault(b => b.uniqid == Long(r, "uniqid")), (x, v) => x.is_lock = v, 0);
 			m_methods["BuddySell"] = BuddySell;
 			m_methods["BuddyFusion"] = BuddyFusion;
 			m_methods["BuddyEvolution"] = BuddyEvolution;
@@ -20,8 +20,8 @@ namespace GameServer
 			m_methods["SphrEvolution"] = SphrEvolution;
 			m_methods["CardLoveUp"] = CardLoveUp;
 			m_methods["CardContainerShow"] = r => ProtocolReply.Ok(new JsonObject { ["0"] = new JsonArray(S.Box.container.Select(c => (JsonNode)S.CardJsonNumbered(c)).ToArray()) });
-			m_methods["CardContainerLock"] = r => SetLock(S.Box.container.FirstOrDefault(c => c.uniqid == Long(r, "uniqid")), c => c.is_lock = 1);
-			m_methods["CardContainerUnlock"] = r => SetLock(S.Box.container.FirstOrDefault(c => c.uniqid == Long(r, "uniqid")), c => c.is_lock = 0);
+			m_methods["CardContainerLock"] = r => SetLock(Long(r, "uniqid"), S.Box.container.FirstOrDefault(c => c.uniqid == Long(r, "uniqid")), (x, v) => x.is_lock = v, 1);
+			m_methods["CardContainerUnlock"] = r => SetLock(Long(r, "uniqid"), S.Box.container.FirstOrDefault(c => c.uniqid == Long(r, "uniqid")), (x, v) => x.is_lock = v, 0);
 			m_methods["CardContainerSell"] = CardContainerSell;
 			m_methods["CardMove"] = CardMove;
 			m_methods["AutoFusionShow"] = r => ProtocolReply.Ok(AutoJson(S.Box.auto_fusion, true));
@@ -32,10 +32,11 @@ namespace GameServer
 			m_methods["DeckLimitCardFilter"] = DeckLimitCardFilter;
 		}
 
-		static ProtocolReply SetLock<T>(T owned, Action<T> set) where T : class
+		static ProtocolReply SetLock<T>(long id, T owned, Action<T, int> set, int locked) where T : class
 		{
 			if (owned == null) return ProtocolReply.Error(ERR_GENERIC, "not found");
-			set(owned);
+			set(owned, locked);
+			Note(typeof(T).Name.ToLowerInvariant() + " " + id + (locked != 0 ? " locked" : " unlocked"));
 			return ProtocolReply.Ok(null);
 		}
 
@@ -72,6 +73,7 @@ namespace GameServer
 			int gold = sold.Sum(b => S.BuddyOf(b.buddyid).sell_price * b.lv);
 			S.RemoveBuddys(ids);
 			S.User.gold += gold;
+			Note("buddies sold: " + string.Join(",", ids) + " (+" + gold + " gold, gold " + S.User.gold + ")");
 			return ProtocolReply.Ok(new JsonObject { ["buddy_num"] = S.User.buddies.Count, ["get_gold"] = gold, ["gold"] = S.User.gold, ["decks"] = S.DecksJson() });
 		}
 
@@ -90,6 +92,7 @@ namespace GameServer
 			b.lv = Grow(ref b.exp, cards.Sum(c => S.CardOf(c.cardid).fusion_exp * c.lv) + buddys.Sum(x => S.BuddyOf(x.buddyid).fusion_exp * x.lv), m.lv_max);
 			S.RemoveCards(cardIds);
 			S.RemoveBuddys(buddyIds);
+			Note("buddy " + b.uniqid + " fused: lv " + b.lv + ", exp " + b.exp + " (gold " + S.User.gold + ")");
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["success_type"] = 0, ["base_buddy"] = S.BuddyJson(b), ["gold"] = S.User.gold, ["buddy_num"] = S.User.buddies.Count, ["decks"] = S.DecksJson(),
@@ -108,6 +111,7 @@ namespace GameServer
 			if (!Spend(S.SphrPrice(s.sphrid) * inputs.Count)) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
 			s.lv = Grow(ref s.exp, mats.Sum(x => S.SphrOf(x.sphrid).fusion_exp * x.lv), S.SphrOf(s.sphrid).lv_max);
 			S.RemoveSphrs(ids);
+			Note("sphere " + s.uniqid + " fused: lv " + s.lv + ", exp " + s.exp + " (gold " + S.User.gold + ")");
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["success_type"] = 0, ["base_sphr"] = S.SphrJson(s), ["gold"] = S.User.gold, ["sphr_num"] = S.User.sphrs.Count, ["decks"] = S.DecksJson(),
@@ -129,6 +133,7 @@ namespace GameServer
 			if (addId == 0) S.RemoveCards(new[] { card.uniqid });
 			else parts.Remove(part);
 			var body = evolve(m.evolve_to);
+			Note(key + " " + baseId + " evolved into " + m.evolve_to + " (gold " + S.User.gold + ")");
 			body["gold"] = S.User.gold;
 			body["decks"] = S.DecksJson();
 			body["reward"] = S.ResultRewardJson(new Reward { type = key, num = 1, reward_typeid = m.evolve_to }, new[] { baseId }, true);
@@ -162,6 +167,7 @@ namespace GameServer
 			card.love = Math.Min(card.love + uses.Sum(u => u.def.love * u.num), S.Box.love_max);
 			var items = new JsonArray();
 			foreach (var u in uses) { u.own.num -= u.num; items.Add(S.ItemJson(u.own)); }
+			Note("card " + card.uniqid + " love " + oldLove + " -> " + card.love + " (gold " + S.User.gold + ")");
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["base_card"] = S.CardJson(card), ["item"] = items, ["gold"] = S.User.gold,
@@ -181,6 +187,7 @@ namespace GameServer
 			int gold = sold.Sum(S.CardPrice);
 			S.Box.container.RemoveAll(sold.Contains);
 			S.User.gold += gold;
+			Note("warehouse cards sold: " + string.Join(",", ids) + " (+" + gold + " gold, gold " + S.User.gold + ")");
 			return ProtocolReply.Ok(new JsonObject { ["card_container_num"] = S.Box.container.Count, ["get_gold"] = gold, ["gold"] = S.User.gold });
 		}
 
@@ -197,6 +204,7 @@ namespace GameServer
 			if (toWarehouse) S.RemoveCards(ids);
 			else S.Box.container.RemoveAll(moving.Contains);
 			to.AddRange(moving);
+			Note("cards moved " + (toWarehouse ? "to the warehouse" : "to the card box") + ": " + string.Join(",", ids) + " (warehouse " + S.Box.container.Count + ", box " + S.User.cards.Count + ")");
 			return ProtocolReply.Ok(new JsonObject { ["upd_cards"] = new JsonArray(moving.Select(c => (JsonNode)S.CardJson(c)).ToArray()), ["upd_decks"] = S.DecksJson() });
 		}
 
@@ -223,6 +231,7 @@ namespace GameServer
 				a.rarity_less_equal = Int(r, "rarity_less_equal"); a.is_prefer_same_card = Int(r, "is_prefer_same_card"); a.is_lv1only = Int(r, "is_lv1only");
 				a.is_ignore_evolution_material = Int(r, "is_ignore_evolution_material"); a.is_fusion_material_only = Int(r, "is_fusion_material_only");
 			}
+			Note((fusion ? "auto fusion" : "auto love-up") + " cards: " + string.Join(",", ids) + ", notify " + a.notify_type);
 			return ProtocolReply.Ok(null);
 		}
 

@@ -246,6 +246,7 @@ namespace GameServer
 			int gold = sold.Sum(S.CardPrice);
 			S.RemoveCards(ids);
 			S.User.gold += gold;
+			Note("cards sold: " + string.Join(",", ids) + " (+" + gold + " gold, gold " + S.User.gold + ")");
 			return ProtocolReply.Ok(new JsonObject { ["card_num"] = S.User.cards.Count, ["get_gold"] = gold, ["gold"] = S.User.gold, ["decks"] = S.DecksJson() });
 		}
 
@@ -268,6 +269,7 @@ namespace GameServer
 			S.User.gold -= cost;
 			S.RemoveCards(adds);
 			S.Box.container.RemoveAll(mats.Contains);
+			Note("card " + card.uniqid + " fused: lv " + oldLv + " -> " + card.lv + ", exp " + oldExp + " -> " + card.exp + "; materials " + string.Join(",", mats.Select(x => x.uniqid)) + " gone (gold " + S.User.gold + ")");
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["result_card"] = new JsonObject
@@ -298,6 +300,7 @@ namespace GameServer
 			S.RemoveCards(adds);
 			bool isNew = !S.User.cards.Any(c => c.cardid == to);
 			card.cardid = to; card.lv = 1; card.exp = 0;
+			Note("card " + card.uniqid + " evolved into " + to + " (gold " + S.User.gold + ")");
 			var rw = new Reward { type = "CARD", num = 1, reward_typeid = to, card_lv = 1 };
 			return ProtocolReply.Ok(new JsonObject { ["base_card"] = S.CardJson(card), ["gold"] = S.User.gold, ["card_num"] = S.User.cards.Count, ["decks"] = S.DecksJson(), ["reward"] = S.ResultRewardJson(rw, new[] { card.uniqid }, isNew) });
 		}
@@ -307,6 +310,7 @@ namespace GameServer
 			var card = S.User.cards.FirstOrDefault(c => c.uniqid == Long(r, "uniqid"));
 			if (card == null) return ProtocolReply.Error(ERR_GENERIC, "card not found");
 			card.is_lock = lockFlag;
+			Note("card " + card.uniqid + (lockFlag != 0 ? " locked" : " unlocked"));
 			return ProtocolReply.Ok(null);
 		}
 
@@ -330,6 +334,7 @@ namespace GameServer
 				if (nd.is_active != 0) foreach (var x in S.User.decks.Where(x => x.arthur_type == nd.arthur_type)) x.is_active = 0;
 				S.User.decks.Add(nd);
 			}
+			foreach (JsonObject d in decks.OfType<JsonObject>()) Note("deck " + Int(d, "arthur_type") + "-" + Int(d, "idx") + " saved: " + string.Join(",", Longs(d, "card_uniqid")));
 			return ProtocolReply.Ok(new JsonObject { ["cards"] = CardsJson(), ["decks"] = S.DecksJson() });
 		}
 
@@ -338,6 +343,7 @@ namespace GameServer
 			var d = S.User.decks.FirstOrDefault(x => x.arthur_type == Int(r, "deck_arthur_type") && x.idx == Int(r, "deck_idx"));
 			if (d == null) return ProtocolReply.Error(ERR_GENERIC, "deck not found");
 			d.name = Str(r, "deck_name");
+			Note("deck " + d.arthur_type + "-" + d.idx + " named " + d.name);
 			return ProtocolReply.Ok(null);
 		}
 
