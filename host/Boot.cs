@@ -282,8 +282,9 @@ namespace Host
 				Type e = type.GetElementType();
 				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
 				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
-				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : objects && !e.IsAbstract ? length : 0);
-				for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
+				// An array of names (a button's sprite names for its states) holds a name for each.
+				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : (objects || e == typeof(string)) && !e.IsAbstract ? length : 0);
+				for (int i = 0; i < a.Length; i++) a.SetValue(e == typeof(string) ? name + "_" + (i + 1).ToString("D2") : Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
 				return a;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);

@@ -86,12 +86,13 @@ namespace Tests
 	[Collection("Engine")]
 	public class CardJobsFromStartTests
 	{
-		static void Run(string menuTap, System.Action<Host.Session> check)
+		static void Run(string menuTap, System.Action<Host.Session> check, params string[] taps)
 		{
+			var args = new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
+				"--tap", "menu.Menu_KnightItem." + menuTap }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
 			try
 			{
-				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton",
-					"--tap", "menu.Menu_KnightItem.onClickMain", "--tap", "menu.Menu_KnightItem." + menuTap }))
+				using (var run = new Host.Session(args))
 				{
 					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
 					check(run);
@@ -124,6 +125,22 @@ namespace Tests
 				Assert.Equal(run.Server.State.Box.container.Select(c => c.uniqid), CardWarehouseMgr.instance.cards.Select(c => c.uniqid));
 				Assert.Equal(run.Server.State.Box.container.Count, GameMgr.instance.User.card_container_num);
 			});
+		}
+
+		// Card sell: the sell mode, a batch selection (R and below, the cards beyond one of each character), the sale
+		// confirmed: the server removes the cards and adds their price to the gold, the game shows the new gold.
+		[Fact]
+		public void SellingABatchOfCards()
+		{
+			Run("onClickSell", run =>
+			{
+				var u = run.Server.State.User;
+				Assert.Contains("api/CardSell -> 200", run.Server.Served);
+				Assert.Equal(11, u.cards.Count);
+				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+				Assert.True(u.gold > 5500);
+				Assert.Equal(u.cards.Count, CardMgr.instance.GetAllCardNum());
+			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton", "CardSell.OnSellButton", "CardSell.OnSellConfirmOkButton");
 		}
 	}
 }
