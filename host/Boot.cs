@@ -158,14 +158,14 @@ namespace Host
 			if (root != null) Fill(Add(go, root), 0, true);
 		}
 
-		// Adds the component that the caller fills itself.
+		// Adds the component that the caller fills itself (as a scene's root, its parts beside it, not under it).
 		static Component Add(GameObject go, Type t)
 		{
-			bool was = s_Filling;
-			s_Filling = true;
+			s_Adding = true;
 			try { return go.AddComponent(t); }
-			finally { s_Filling = was; }
+			finally { s_Adding = false; }
 		}
+		static bool s_Adding;
 
 		// Serialized references ([SerializeField] and public fields) that no asset fills get blank placeholders,
 		// each under a root object of the scene being built, as a reference to another object of the scene would be
@@ -267,6 +267,7 @@ namespace Host
 		// What a placeholder grows, or a singleton makes on its own object, is filled as a placeholder is.
 		static void OnBlankComponent(Component c)
 		{
+			if (s_Adding) return;
 			Tuple<Type, int, bool> p = s_Pending;
 			if (p != null && p.Item1 == c.GetType())
 			{
