@@ -113,6 +113,8 @@ namespace Tests
 			var results = new List<bool>();
 			try
 			{
+				// a booted game (Home's battle plug-in) may have loaded both: start from none
+				TSingleton<NpcAISituationParamRuleContainer>.delete(); TSingleton<NpcAIDataContainer>.delete();
 				Assert.True(TSingleton<NpcAISituationParamRuleContainer>.Instance.initialize());
 				NpcAIDataContainer ai = TSingleton<NpcAIDataContainer>.Instance;
 				ai.initialize(results.Add);

@@ -772,7 +772,7 @@ public class IntroMgr : INSMonoBehaviour
 			if( TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn != 3 ) { TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID( 3, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT ); }
 			break;
 		case SUB_STEP.USERCREATE_DL_WAIT: 
-			PatchSystem patch_sys = ServiceLocator<PatchSystem>.jct;
+			PatchSystem patch_sys = ServiceLocator<PatchSystem>.instanceNoCreate;
 			if( patch_sys == null )
 			{
 				// Without a patch system there is nothing to wait for, so creation finishes right
@@ -973,7 +973,7 @@ public class IntroMgr : INSMonoBehaviour
 	{
 		if( resStep >= RES_STEP.ASSETS_C0 ) { return; }
 
-		PatchSystem patch_sys = ServiceLocator<PatchSystem>.jct;
+		PatchSystem patch_sys = ServiceLocator<PatchSystem>.instanceNoCreate;
 		if( patch_sys != null )
 		{
 			patch_sys.requestPatchData( 1, ( bool ret ) =>
@@ -1001,7 +1001,7 @@ public class IntroMgr : INSMonoBehaviour
 		if( resStep >= RES_STEP.ASSETS ) { return; }
 		
 		TSingleton<MovieMgr>.ࠚ.download();
-		PatchSystem patch_sys = ServiceLocator<PatchSystem>.jct;
+		PatchSystem patch_sys = ServiceLocator<PatchSystem>.instanceNoCreate;
 		if( patch_sys != null )
 		{
 			patch_sys.requestPatchData( ( bool ret ) =>

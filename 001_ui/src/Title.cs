@@ -115,7 +115,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 			}
 		}
 
-		var patch_system = ServiceLocator<PatchSystem>.Instance;
+		var patch_system = ServiceLocator<PatchSystem>.instanceNoCreate;
 		if (patch_system != null) {
 			patch_system.reset();
 		}
@@ -214,7 +214,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 		var dl_mgr = DownloadMgr.Instance;
 		if (dl_mgr != null && !dl_mgr.is_downloading)
 		{
-			var patch_system = ServiceLocator<PatchSystem>.Instance;
+			var patch_system = ServiceLocator<PatchSystem>.instanceNoCreate;
 			if (patch_system != null && patch_system.isUpdating())
 			{
 				if (ServiceLocator<IntroMgr>.Instance != null)

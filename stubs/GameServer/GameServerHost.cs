@@ -110,9 +110,11 @@ namespace GameServer
 			string path = ctx.Request.Url.AbsolutePath.Trim('/');
 			int status = 200;
 			string reply;
+			byte[] bytes = null;
 			lock (m_lock)
 			{
 				if (path.StartsWith("api/", StringComparison.Ordinal)) reply = Api(path.Substring(4), body);
+				else if (path.StartsWith("res/", StringComparison.Ordinal)) { bytes = Resource(path); if (bytes == null) status = 404; reply = null; }
 				else
 				{
 					switch (path)
@@ -126,12 +128,20 @@ namespace GameServer
 				}
 			}
 			Console.WriteLine("GameServer: " + path + " -> " + status);
-			var bytes = Encoding.UTF8.GetBytes(reply);
+			if (reply != null || bytes == null) bytes = Encoding.UTF8.GetBytes(reply ?? "not found");
 			ctx.Response.StatusCode = status;
 			ctx.Response.ContentType = "text/plain; charset=utf-8";
 			ctx.Response.ContentLength64 = bytes.Length;
 			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			ctx.Response.Close();
+		}
+
+		/// <summary>The download files (res_cpk_url, res_patch_url, res_img_url lead here): the files of data/res, as they are.</summary>
+		byte[] Resource(string path)
+		{
+			string file = Path.GetFullPath(Path.Combine(m_dataDir, path));
+			if (!file.StartsWith(Path.GetFullPath(Path.Combine(m_dataDir, "res")), StringComparison.Ordinal) || !File.Exists(file)) return null;
+			return File.ReadAllBytes(file);
 		}
 
 		/// <summary>

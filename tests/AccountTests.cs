@@ -1,0 +1,121 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Title and accounts: the device's saved uuid decides the account; a new device chooses a new game or
+	/// moves an account with a share code published through ShareCodePublish.</summary>
+	[Collection("Engine")]
+	public class AccountTests
+	{
+		// Runs frames until done() holds (at most max), pressing start at the title and doing each tap in turn once
+		// its component is up ("Type.method", or "UIInput.value=text" typed into the input that is up).
+		static void Run(Func<bool> done, int max, params string[] taps)
+		{
+			bool pressed = false;
+			int next = 0;
+			for (int i = 0; i < max && (i % 10 != 0 || !done()); i++)
+			{
+				EngineLoop.Step();
+				System.Threading.Thread.Sleep(1);
+				if (!pressed && i % 30 == 29) pressed = Host.Boot.PressStart();
+				if (next < taps.Length && i % 30 == 15 && Tap(taps[next])) next++;
+			}
+		}
+
+		static bool Tap(string tap)
+		{
+			int dot = tap.LastIndexOf('.'), eq = tap.IndexOf('=');
+			string name = tap.Substring(0, dot);
+			Type t = typeof(GameMgr).Assembly.GetTypes().FirstOrDefault(x => x.Name == name) ?? typeof(UIInput);
+			var c = UnityEngine.Object.FindObjectsOfType(t).Cast<MonoBehaviour>().FirstOrDefault(b => b.isActiveAndEnabled);
+			if (c == null) return false;
+			if (eq > 0) ((UIInput)c).value = tap.Substring(eq + 1);
+			else c.SendMessage(tap.Substring(dot + 1), c.gameObject);
+			return true;
+		}
+
+		// A device boots the game against the server: a returning one holds the stand-in user's uuid.
+		static void Boot(GameServer.GameServerHost server, bool returning)
+		{
+			PlayerPrefs.DeleteAll();
+			TSingleton<SettingsMgr>.delete();
+			TSingleton<GameMgr>.delete();
+			LoginMgr.instance.clear();
+			if (returning) Host.Boot.FirstDownloadDone();
+			Host.Boot.Start(server.ClientSettingsText(), false);
+		}
+
+		static GameServer.GameServerHost Server()
+		{
+			var server = new GameServer.GameServerHost();
+			server.Start(GameServer.GameServerHost.FindFreePort());
+			return server;
+		}
+
+		[Fact]
+		public void NewDeviceStartsANewGameWithANewUser()
+		{
+			var server = Server();
+			try
+			{
+				Boot(server, false);
+				Run(() => TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID == 2, 3000, "CmnWindowTransfer02.OnLeftButton", "CmnWindow02.OnLeftButton");
+				// the intro (scene 2) runs for a user of its own that has no name yet
+				Assert.Equal(2, TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID);
+				Assert.NotEqual(100001, server.State.User.userid);
+				Assert.Equal("", server.State.User.name);
+				Assert.Equal(server.State.User.userid, GameMgr.instance.UserId);
+			}
+			finally
+			{
+				server.Stop();
+				EngineScenes.Clear();
+			}
+		}
+
+		[Fact]
+		public void MadeUpShareCodeIsRefusedAndAPublishedOneMovesTheAccount()
+		{
+			var server = Server();
+			try
+			{
+				// the returning device publishes a code through the game's own sender (OptionWindow's)
+				Boot(server, true);
+				Run(() => LoginMgr.instance.is_connect, 3000);
+				proto.ShareCodePublishReceiveData published = null;
+				GameMgr.instance.onShareCodePublishCallback += d => published = d;
+				GameMgr.instance.ShareCodePublish();
+				Run(() => published != null, 600);
+				Assert.Equal(9, published.inviteid.Length);
+				EngineScenes.Clear();
+
+				// another device: a made-up code is refused, the published one moves the account there
+				Boot(server, false);
+				Run(() => UnityEngine.Object.FindObjectOfType<ui.cmn.CmnWindowTransfer02>() != null, 3000);
+				string device = TSingleton<SettingsMgr>.instance.settings.login_uuid;
+				int refused = 0, moved = -1;
+				LoginMgr.instance.VerifyShareCode("ABCD2345", published.inviteid, r => refused = 1, (code, msg) => refused = code);
+				Run(() => refused != 0, 600);
+				Assert.Equal(-601, refused);
+				Assert.False(server.State.HasAccount(device));
+				LoginMgr.instance.VerifyShareCode(published.code, published.inviteid, r => moved = r.res_code, (code, msg) => moved = code);
+				Run(() => moved != -1, 600);
+				Assert.Equal(0, moved);
+				Assert.False(server.State.HasAccount(GameServer.GameState.ReturningDevice));
+
+				// pressing start logs the device in to the moved user
+				Run(() => GameMgr.instance.UserId == 100001, 1500);
+				Assert.Equal(100001, server.State.User.userid);
+				Assert.Equal(100001, GameMgr.instance.UserId);
+			}
+			finally
+			{
+				server.Stop();
+				EngineScenes.Clear();
+			}
+		}
+	}
+}
