@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -18,35 +19,39 @@ namespace Host
 			{ "SphereInfo", "SphrInfoScene" }, { "BuddyInfo", "BuddyInfoScene" }, { "CardInfo", "CardDetail" },
 			{ "CardInve", "CardInventory" }, { "Fusion", "ExpFusion" }, { "FusionEv", "EvoFusion" },
 			{ "FusionRe", "FusionResult" }, { "GachaRe", "GachaResult" }, { "ItemInve", "ItemInventory" },
-			{ "TeamRm", "TeamRoom" }, { "Explore", "Explore_StageAction" },
+			{ "TeamRm", "TeamRoom" }, { "Explore", "Explore_StageAction" }, { "Download", "Download_Wait" },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
+		static bool s_Log;
 
 		// Registers the scenes and the client settings, then loads the boot scene. log: print scene changes.
 		public static void Start(string clientSettings, bool log)
 		{
 			Load();
+			s_Log = log;
 			if (!s_Registered)
 			{
 				s_Registered = true;
-				AssetRegistry.RegisterScene(BootScene, () => Fill(new GameObject(BootScene).AddComponent(Find("AppInit")), 0));
+				AssetRegistry.RegisterScene(BootScene, () => Fill(Add(new GameObject(BootScene), Find("AppInit")), 0));
 				foreach (string name in SceneNames())
 				{
 					Type root = Find(Roots.ContainsKey(name) ? Roots[name] : name);
 					AssetRegistry.RegisterScene(name, () => Build(name, root));
 				}
 				string last = "(start)";
-				if (log) SceneManager.activeSceneChanged += (from, to) => { Console.WriteLine("[host] scene: " + last + " -> " + to.name); last = to.name; };
+				SceneManager.activeSceneChanged += (from, to) => { if (s_Log) Console.WriteLine("[host] scene: " + last + " -> " + to.name); last = to.name; };
 			}
 			// The game's own data files (001_ui/Resources, copied beside the host) answer Resources loads.
 			AssetRegistry.ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+			AssetRegistry.BlankComponent = OnBlankComponent;
 			// A prefab nobody registered holds the game's component of its name (Cmn_Window01 -> CmnWindow01).
 			AssetRegistry.PlaceholderPrefab = (path, root) =>
 			{
+				if (path.StartsWith("scenes/")) { AddScene(path.Substring(7), root); return; }
 				string name = path.Substring(path.LastIndexOf('/') + 1).Replace("_", "");
 				Type t = s_Game.GetTypes().FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
-				if (t != null) Fill(root.AddComponent(t), 0, true);
+				if (t != null) Fill(Add(root, t), 0, true);
 			};
 			// settings/settings.cfg points the login at the server stand-in on this machine.
 			AssetRegistry.RegisterText("settings/settings.cfg", clientSettings);
@@ -94,6 +99,14 @@ namespace Host
 			return s_Game.GetTypes().FirstOrDefault(t => t.Name == name && !t.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(t));
 		}
 
+		// A component class of the game by its full name (menu.Menu_HomeItem) or its short name.
+		public static Type GameType(string name)
+		{
+			Load();
+			Type t = s_Game.GetType(name);
+			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name);
+		}
+
 		// A scene: the UI root with its camera and anchors that every scene holds (kept across scenes once made),
 		// the main camera, and one object holding the scene's root component, its references filled. A scene
 		// loaded beside the running one brings its own UI root, its root object under that UI camera.
@@ -123,50 +136,179 @@ namespace Host
 				main.AddComponent<Camera>();
 			}
 			if (root == null) return;
-			GameObject go = new GameObject(name);
+			GameObject go = new GameObject(FoundName(root) ?? name);
 			AssetRegistry.MarkPlaceholder(go);
 			if (overlay) go.transform.SetParent(uiCamera.transform, false);
-			Fill(go.AddComponent(root), 0);
+			Fill(Add(go, root), 0);
+		}
+
+		// An add-scene's prefab: its UI root holding the UI camera, and under that the object holding the scene's root
+		// component, its references filled (as children, so that they are copied with the prefab).
+		static void AddScene(string name, GameObject uiRoot)
+		{
+			uiRoot.AddComponent<UIRoot>();
+			GameObject camera = new GameObject("Camera");
+			camera.transform.SetParent(uiRoot.transform, false);
+			camera.AddComponent<Camera>();
+			camera.AddComponent<UICamera>();
+			Type root = Find(Roots.ContainsKey(name) ? Roots[name] : name);
+			GameObject go = new GameObject(root != null ? FoundName(root) ?? name : name);
+			AssetRegistry.MarkPlaceholder(go);
+			go.transform.SetParent(camera.transform, false);
+			if (root != null) Fill(Add(go, root), 0, true);
+		}
+
+		// Adds the component that the caller fills itself.
+		static Component Add(GameObject go, Type t)
+		{
+			bool was = s_Filling;
+			s_Filling = true;
+			try { return go.AddComponent(t); }
+			finally { s_Filling = was; }
 		}
 
 		// Serialized references ([SerializeField] and public fields) that no asset fills get blank placeholders,
-		// each a root object of the scene being built, as a reference to another object of the scene would be.
-		public static void Fill(object owner, int depth, bool children = false)
+		// each under a root object of the scene being built, as a reference to another object of the scene would be
+		// (children: objects under the owner's, as in a prefab). Serializable classes and structs inside are filled
+		// the same way, and arrays that the code made with empty slots get their elements.
+		public static void Fill(object owner, int depth, bool children = false, GameObject host = null)
 		{
-			if (owner == null || depth > 2) return;
-			GameObject host = (owner as Component)?.gameObject;
-			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+			if (owner == null || depth > MaxDepth) return;
+			bool was = s_Filling;
+			s_Filling = true;
+			try
 			{
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
-					object cur = f.GetValue(owner);
-					if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array a && a.Length == 0)) continue;
-					object made = Placeholder(f.FieldType, f.Name, children ? host : null, host, depth);
-					if (made != null) f.SetValue(owner, made);
-				}
+				if (owner is Component self) host = self.gameObject;
+				for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+						object cur = f.GetValue(owner);
+						GameObject parent = children ? host : null;
+						if (cur is Array a && a.Length > 0)
+						{
+							for (int i = 0; i < a.Length; i++)
+								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth), i);
+						}
+						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
+						{
+							// A serializable class or struct of the game's holds fields of its own (a struct boxed).
+							if (!Plain(cur.GetType()) && !(cur.GetType().IsValueType && cur.GetType().Assembly == s_Game && cur.GetType().IsSerializable && !cur.GetType().IsEnum)) continue;
+							Fill(cur, depth + 1, children, host);
+							if (cur.GetType().IsValueType) f.SetValue(owner, cur);
+						}
+						else
+						{
+							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray ? Length(f) : 0);
+							if (made != null) f.SetValue(owner, made);
+						}
+					}
+				// A list of parts that the class picks by a word in their names (obj.name.Contains("Hand")) holds a part of
+				// each word: objects named so, or part data whose name makes them so.
+				if (owner is Component && Contained(owner.GetType()) is List<string> words) NameParts(owner, words);
 			}
+			finally { s_Filling = was; }
+		}
+		static void NameParts(object owner, List<string> words)
+		{
+			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (f.GetValue(owner) is Array a && a.GetType().GetElementType() != typeof(string))
+						for (int i = 0; i < a.Length; i++)
+						{
+							string name = words[i % words.Count] + "_" + i.ToString("D2");
+							object e = a.GetValue(i);
+							if (e is GameObject go && go != null && AssetRegistry.IsPlaceholder(go)) go.name = name;
+							else if (e != null && Plain(e.GetType()) && e.GetType().GetField("name") is FieldInfo n && n.FieldType == typeof(string) && string.IsNullOrEmpty((string)n.GetValue(e))) n.SetValue(e, name);
+						}
+		}
+		static bool s_Filling;
+		// How deep references are followed: a scene's parts, their parts, and so on.
+		const int MaxDepth = 6;
+
+		static bool Plain(Type type)
+		{
+			return type.IsClass && type.Assembly == s_Game && type.IsSerializable && !type.IsAbstract && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
 		}
 
-		// parent: where a made object goes (null: a root object named after its owner).
-		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth)
+		// A component made or grown blank: the game's get their references filled, a sprite gets a blank atlas and
+		// a sprite name of the form the game's code cuts (a two-digit state suffix).
+		static void Blank(Component c, int depth, bool children)
+		{
+			if (c is UISprite sprite && sprite.atlas == null)
+			{
+				sprite.atlas = Shared<UIAtlas>("blank/atlas");
+				// Digits where the code reads a number, a two-digit state at the end.
+				if (sprite.spriteName == "") sprite.spriteName = "img_0000_00";
+			}
+			if (c is UILabel label && label.font == null) label.font = Shared<UIFont>("blank/font");
+			if (c is UIInput input && input.label == null && (input.label = input.GetComponentInChildren<UILabel>()) != null) Blank(input.label, depth, children);
+			// A part of the same class as one it is part of is left blank (references that go round).
+			// (The UI kit's own references stay empty: there an empty one means the part's own object.)
+			if (c.GetType().Assembly == s_Game && s_Chain.Add(c.GetType()))
+			{
+				try { Fill(c, depth, children); }
+				finally { s_Chain.Remove(c.GetType()); }
+			}
+		}
+		static readonly HashSet<Type> s_Chain = new HashSet<Type>();
+		static Tuple<Type, int, bool> s_Pending;
+
+		// One blank asset of a kind, shared by every blank part that needs one (an atlas lists the names asked of it).
+		static T Shared<T>(string path) where T : Component
+		{
+			if (!s_Shared.TryGetValue(path, out Component c) || c == null)
+				s_Shared[path] = c = AssetRegistry.RegisterPrefab(path, root => { AssetRegistry.MarkPlaceholder(root); root.AddComponent<T>(); }).GetComponent<T>();
+			return (T)c;
+		}
+		static readonly Dictionary<string, Component> s_Shared = new Dictionary<string, Component>();
+
+		// What a placeholder grows, or a singleton makes on its own object, is filled as a placeholder is.
+		static void OnBlankComponent(Component c)
+		{
+			Tuple<Type, int, bool> p = s_Pending;
+			if (p != null && p.Item1 == c.GetType())
+			{
+				s_Pending = null;
+				Blank(c, p.Item2, p.Item3);
+				return;
+			}
+			// While parts are being filled only what grows on a placeholder (a part asked of it as it wakes) is filled too.
+			if (s_Filling && !AssetRegistry.IsPlaceholder(c.gameObject)) return;
+			bool singleton = false;
+			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(TMonoBehaviourSingleton<>);
+			// A singleton made on its own object is a prefab's part no asset gives: its object grows what is asked of it too.
+			if (singleton) AssetRegistry.MarkPlaceholder(c.gameObject);
+			if (AssetRegistry.IsPlaceholder(c.gameObject) || singleton) Blank(c, 0, true);
+		}
+
+		// parent: where a made object goes (null: under a root object named after its owner and the field).
+		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth, int length = 4)
 		{
 			if (type == typeof(GameObject)) return Child(parent, owner, name);
 			if (type == typeof(Transform)) return Child(parent, owner, name).transform;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
-				Component c = Child(parent, owner, name).AddComponent(type);
-				if (type.Assembly == s_Game) Fill(c, depth + 1, parent != null);
-				return c;
+				// A singleton part (TMonoBehaviourSingleton) is one part: a reference to it is the one already there.
+				if (SingletonOf(type) is Component one) return one;
+				// Filled as it is added (OnBlankComponent), before it wakes.
+				s_Pending = Tuple.Create(type, depth + 1, parent != null);
+				try { return Child(parent, owner, name, FoundName(type)).AddComponent(type); }
+				finally { s_Pending = null; }
 			}
 			if (type.IsArray)
 			{
-				// An array of objects holds one blank element, as a serialized list in a scene rarely is empty.
+				// An array of objects holds blank elements, enough for the few indexes the code writes; an array of
+				// one of the game's component classes that others derive from holds one of each (a prefab's list of
+				// parts: the menu's items).
 				Type e = type.GetElementType();
-				object one = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e) ? Placeholder(e, name + "[0]", parent, owner, depth) : null;
-				Array a = Array.CreateInstance(e, one != null ? 1 : 0);
-				if (one != null) a.SetValue(one, 0);
+				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
+				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
+				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too, and an
+				// array of names (a button's sprite names for its states) a name for each.
+				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : ((objects || e == typeof(string)) && !e.IsAbstract) || Plain(e) ? length : 0);
+				for (int i = 0; i < a.Length; i++) a.SetValue(e == typeof(string) ? name + "_" + (i + 1).ToString("D2") : Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
 				return a;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
@@ -175,21 +317,139 @@ namespace Host
 				if (type == typeof(Texture2D)) return new Texture2D(1, 1);
 				return type.GetConstructor(Type.EmptyTypes) != null && !type.IsAbstract ? Activator.CreateInstance(type) : null;
 			}
-			if (type.IsClass && type.Assembly == s_Game && type.IsSerializable && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+			if (Plain(type))
 			{
 				object v = Activator.CreateInstance(type);
-				Fill(v, depth + 1);
+				Fill(v, depth + 1, parent != null, owner);
 				return v;
 			}
 			return null;
 		}
 
-		static GameObject Child(GameObject parent, GameObject owner, string name)
+		static Component SingletonOf(Type type)
 		{
-			GameObject go = new GameObject(parent == null && owner != null ? owner.name + "." + name : name);
-			if (parent != null) go.transform.SetParent(parent.transform, false);
+			for (Type t = type.BaseType; t != null; t = t.BaseType)
+				if (t.IsGenericType && t.GetGenericTypeDefinition().Name == "TMonoBehaviourSingleton`1")
+				{
+					var c = t.GetProperty("instanceNoCreate", BindingFlags.Public | BindingFlags.Static)?.GetValue(null) as Component;
+					return c != null && type.IsInstanceOfType(c) ? c : null;
+				}
+			return null;
+		}
+
+		static GameObject Child(GameObject parent, GameObject owner, string name, string found = null)
+		{
+			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts), unless the code
+			// finds it by its name. The number is 01: the code's enums read 00 as none (Menu_Pop.TYPE), a part no
+			// prefab has.
+			if (found != null) name = found;
+			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_01";
+			// A part outside its owner's object still has a parent of its own (the code reaches parts' parents).
+			if (parent == null)
+			{
+				parent = new GameObject(owner != null ? owner.name + "." + name : name);
+				AssetRegistry.MarkPlaceholder(parent);
+			}
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
 			AssetRegistry.MarkPlaceholder(go);
 			return go;
+		}
+
+		// What the game's compiled code asks of the objects it reads: GameObject.Find("X") followed by
+		// GetComponent<T>() names T's object "X"; field[N] with a constant N needs the array to hold N + 1. Other
+		// arrays hold 4, as loops over a prefab's slots read (Profile_DetailWindow's 4 honor labels).
+		static Dictionary<Type, string> s_Found;
+		static Dictionary<FieldInfo, int> s_Indexes;
+		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
+		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4; }
+		static List<string> Contained(Type type)
+		{
+			Scan();
+			var words = new List<string>();
+			for (Type t = type; t != null; t = t.BaseType) if (s_Contains.TryGetValue(t, out List<string> w)) words.AddRange(w);
+			return words.Count > 0 ? words : null;
+		}
+		// The words a class looks for in names: "X" in name.Contains("X").
+		static Dictionary<Type, List<string>> s_Contains;
+		static void Scan()
+		{
+			if (s_Found != null) return;
+			s_Found = new Dictionary<Type, string>();
+			s_Indexes = new Dictionary<FieldInfo, int>();
+			s_Contains = new Dictionary<Type, List<string>>();
+			MethodInfo contains = typeof(string).GetMethod("Contains", new[] { typeof(string) });
+			MethodInfo find = typeof(GameObject).GetMethod("Find", new[] { typeof(string) });
+			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			foreach (Type t in s_Game.GetTypes())
+				foreach (MethodBase m in t.GetMethods(all).Cast<MethodBase>().Concat(t.GetConstructors(all)))
+				{
+					byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+					if (il == null) continue;
+					Type[] ta = t.IsGenericType ? t.GetGenericArguments() : null, ma = m.IsGenericMethod ? m.GetGenericArguments() : null;
+					string str = null, found = null;
+					int field = 0, strField = 0;
+					for (int i = 0; i < il.Length;)
+					{
+						short code = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
+						i += il[i] == 0xFE ? 2 : 1;
+						if (!s_Ops.TryGetValue(code, out OpCode op)) break;
+						int token = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+						int constant = code >= 0x16 && code <= 0x1E ? code - 0x16 : op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? token : -1;
+						i += Operand(op.OperandType, il, i);
+						if (field != 0 && constant >= 0)
+						{
+							FieldInfo f = null;
+							try { f = m.Module.ResolveField(field, ta, ma); }
+							catch (Exception) { }
+							if (f != null && f.FieldType.IsArray) s_Indexes[f] = Math.Max(constant, s_Indexes.TryGetValue(f, out int n) ? n : 0);
+						}
+						field = op == OpCodes.Ldfld || op == OpCodes.Ldsfld ? token : 0;
+						string lit = null, name = found;
+						found = null;
+						if (op == OpCodes.Ldstr) lit = m.Module.ResolveString(token);
+						else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && (str != null || name != null || strField != 0))
+						{
+							MethodBase called = null;
+							try { called = m.Module.ResolveMethod(token, ta, ma); }
+							catch (Exception) { }
+							if (str != null && called == find) found = str;
+							else if (called == contains && (str ?? StaticString(m, strField, ta, ma)) is string word && word.Length > 0)
+							{
+								str = word;
+								if (!s_Contains.TryGetValue(t, out List<string> words)) s_Contains[t] = words = new List<string>();
+								if (!words.Contains(str)) words.Add(str);
+							}
+							else if (name != null && called is MethodInfo mi && mi.IsGenericMethod && mi.Name == "GetComponent") s_Found[mi.GetGenericArguments()[0]] = name;
+						}
+						str = lit;
+						strField = op == OpCodes.Ldsfld ? token : 0;
+					}
+				}
+		}
+		// The text of a static readonly string field (a name constant read where it is used).
+		static string StaticString(MethodBase m, int token, Type[] ta, Type[] ma)
+		{
+			if (token == 0) return null;
+			try
+			{
+				FieldInfo f = m.Module.ResolveField(token, ta, ma);
+				return f.IsStatic && f.IsInitOnly && f.FieldType == typeof(string) ? (string)f.GetValue(null) : null;
+			}
+			catch (Exception) { return null; }
+		}
+		static readonly Dictionary<short, OpCode> s_Ops = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => (OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
+		static int Operand(OperandType t, byte[] il, int at)
+		{
+			switch (t)
+			{
+				case OperandType.InlineNone: return 0;
+				case OperandType.ShortInlineBrTarget: case OperandType.ShortInlineI: case OperandType.ShortInlineVar: return 1;
+				case OperandType.InlineVar: return 2;
+				case OperandType.InlineI8: case OperandType.InlineR: return 8;
+				case OperandType.InlineSwitch: return 4 + 4 * BitConverter.ToInt32(il, at);
+				default: return 4;
+			}
 		}
 	}
 }

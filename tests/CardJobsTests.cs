@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -62,21 +63,84 @@ namespace Tests
 			Assert.DoesNotContain(s.User.buddies, x => x.uniqid == mat);
 		}
 
-		// A sphere evolves only at its top level; then the material card goes and the sphere becomes the one its master names.
+		// A sphere evolves only at its top level (the master data has no sphere evolution, so the test gives one); then the material card goes and the sphere becomes the one its master names.
 		[Fact]
 		public void SphereEvolvesOnlyAtTopLevel()
 		{
 			var p = Server(out var s);
 			var sphr = s.User.sphrs[0];
+			var m = s.SphrOf(sphr.sphrid);
+			m.evolve_to = 2002;
 			int cardid = s.User.cards.Last().cardid;
 			string req = "{\"base_uniqid\":" + sphr.uniqid + ",\"add_cardid\":" + cardid + "}";
 			Assert.NotEqual(0, p.Handle("SphrEvolution", Req(req)).ResCode);
-			sphr.lv = s.SphrOf(sphr.sphrid).lv_max;
-			int to = s.SphrOf(sphr.sphrid).evolve_to;
+			sphr.lv = m.lv_max;
 			int cards = s.User.cards.Count;
 			Assert.Equal(0, p.Handle("SphrEvolution", Req(req)).ResCode);
-			Assert.Equal(to, sphr.sphrid);
+			Assert.Equal(2002, sphr.sphrid);
 			Assert.Equal(cards - 1, s.User.cards.Count);
+		}
+	}
+
+	/// <summary>The card jobs from the start command, through the host, the game's handlers and the server stand-in.</summary>
+	[Collection("Engine")]
+	public class CardJobsFromStartTests
+	{
+		static void Run(string menuTap, System.Action<Host.Session> check, params string[] taps)
+		{
+			var args = new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
+				"--tap", "menu.Menu_KnightItem." + menuTap }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
+			try
+			{
+				using (var run = new Host.Session(args))
+				{
+					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+					check(run);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
+		// Fusion from Home's menu: the card screens' chain (CardShow2, SphrShow, BuddyShow) ends in the fusion scene with the
+		// user's buddies, not back at the title; the auto-fusion settings are fetched (AutoFusionShow) and kept.
+		[Fact]
+		public void FusionScreenGetsBuddiesAndAutoFusionSettings()
+		{
+			Run("onClickExp", run =>
+			{
+				Assert.Equal("Fusion", SceneManager.GetActiveScene().name);
+				Assert.Contains("api/BuddyShow -> 200", run.Server.Served);
+				Assert.Equal(run.Server.State.User.buddies.Select(b => b.uniqid), CardMgr.instance.cardshow_data.buddy_list.Select(b => b.uniqid));
+				Assert.Equal(run.Server.State.Box.auto_fusion.rarity_less_equal, CardMgr.instance.auto_fusion_settings.rarity_less_equal);
+			});
+		}
+
+		// Evolution from Home's menu: the screen fetches the warehouse (CardContainerShow); its cards and count reach the game.
+		[Fact]
+		public void EvolutionScreenGetsTheWarehouse()
+		{
+			Run("onClickEvo", run =>
+			{
+				Assert.Equal("FusionEv", SceneManager.GetActiveScene().name);
+				Assert.Equal(run.Server.State.Box.container.Select(c => c.uniqid), CardWarehouseMgr.instance.cards.Select(c => c.uniqid));
+				Assert.Equal(run.Server.State.Box.container.Count, GameMgr.instance.User.card_container_num);
+			});
+		}
+
+		// Card sell: the sell mode, a batch selection (R and below, the cards beyond one of each character), the sale
+		// confirmed: the server removes the cards and adds their price to the gold, the game shows the new gold.
+		[Fact]
+		public void SellingABatchOfCards()
+		{
+			Run("onClickSell", run =>
+			{
+				var u = run.Server.State.User;
+				Assert.Contains("api/CardSell -> 200", run.Server.Served);
+				Assert.Equal(11, u.cards.Count);
+				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+				Assert.True(u.gold > 5500);
+				Assert.Equal(u.cards.Count, CardMgr.instance.GetAllCardNum());
+			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton", "CardSell.OnSellButton", "CardSell.OnSellConfirmOkButton");
 		}
 	}
 }

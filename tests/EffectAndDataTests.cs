@@ -113,8 +113,7 @@ namespace Tests
 			var results = new List<bool>();
 			try
 			{
-				// a booted game (Home's battle plug-in) may have loaded both: start from none
-				TSingleton<NpcAISituationParamRuleContainer>.delete(); TSingleton<NpcAIDataContainer>.delete();
+				TSingleton<NpcAISituationParamRuleContainer>.Instance.clear(); TSingleton<NpcAIDataContainer>.Instance.clear();	// a login may have loaded the shipped files
 				Assert.True(TSingleton<NpcAISituationParamRuleContainer>.Instance.initialize());
 				NpcAIDataContainer ai = TSingleton<NpcAIDataContainer>.Instance;
 				ai.initialize(results.Add);

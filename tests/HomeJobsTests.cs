@@ -1,0 +1,222 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Home, the present box, missions, the event page, profile and honors, friends: the server stand-in's rules.</summary>
+	public class HomeJobsTests
+	{
+		static GameServer.ProtocolReply Call(GameServer.GameServerHost s, string method, string req)
+		{
+			return s.Protocol.Handle(method, (JsonObject)JsonNode.Parse(req));
+		}
+
+		static void WithServer(System.Action<GameServer.GameServerHost> f)
+		{
+			var s = new GameServer.GameServerHost();
+			s.Start(GameServer.GameServerHost.FindFreePort());
+			try { f(s); }
+			finally { s.Stop(); }
+		}
+
+		// The day's first HomeShow gives the login bonus and carries its window's entry; a later one that day gives none.
+		[Fact]
+		public void LoginBonusOncePerDay()
+		{
+			WithServer(s =>
+			{
+				int gold = s.State.User.gold;
+				var first = Call(s, "HomeShow", "{}").Body;
+				Assert.Single(first["login_bonus_daily"].AsArray());
+				Assert.Equal(gold + 500, s.State.User.gold);
+				Assert.Empty(Call(s, "HomeShow", "{}").Body["login_bonus_daily"].AsArray());
+				Assert.Equal(gold + 500, s.State.User.gold);
+			});
+		}
+
+		// A mission not yet cleared can't be claimed; a cleared one gives its reward once and leaves the unclaimed list.
+		[Fact]
+		public void MissionClaimNeedsClearAndHappensOnce()
+		{
+			WithServer(s =>
+			{
+				Call(s, "HomeShow", "{}");
+				Assert.Equal(-1, Call(s, "MissionReward", "{\"missionids\":[3]}").ResCode);
+				int gold = s.State.User.gold;
+				var got = Call(s, "MissionReward", "{\"missionids\":[1]}").Body;
+				Assert.Equal(gold + 300, s.State.User.gold);
+				Assert.DoesNotContain(got["receive_missions"].AsArray(), m => (int)m["missionid"] == 1);
+				Assert.Equal(-1, Call(s, "MissionReward", "{\"missionids\":[1]}").ResCode);
+				Assert.Equal(2, (int)Call(s, "MissionShow", "{\"is_reward\":1}").Body["missions"].AsArray().First(m => (int)m["missionid"] == 1)["state"]);
+			});
+		}
+
+		// Following a user twice is refused (FOLLOW_ALREADY_FOLLOW); unfollowing one not followed is refused.
+		[Fact]
+		public void FollowTwiceOrUnfollowStrangerRefused()
+		{
+			WithServer(s =>
+			{
+				Assert.Equal(0, Call(s, "FollowAdd", "{\"userids\":[100002,0,0]}").ResCode);
+				Assert.Equal((int)SV_ERR.FOLLOW_ALREADY_FOLLOW, Call(s, "FollowAdd", "{\"userids\":[100002]}").ResCode);
+				Assert.Equal(0, Call(s, "FollowUnFollow", "{\"userid\":100002}").ResCode);
+				Assert.NotEqual(0, Call(s, "FollowUnFollow", "{\"userid\":100002}").ResCode);
+			});
+		}
+
+		// A multi claim takes only the receive types asked for: cards alone leave the gold and item presents in the box.
+		[Fact]
+		public void MultiClaimKeepsToReceiveTypes()
+		{
+			WithServer(s =>
+			{
+				int before = s.State.User.presents.Count;
+				var cards = s.State.User.presents.Count(p => p.reward.type == "CARD");
+				Assert.Equal(0, Call(s, "PresentBoxMultiRecv2", "{\"is_coin_recv\":1,\"receive_types\":[0]}").ResCode);
+				Assert.Equal(before - cards, s.State.User.presents.Count);
+				Assert.DoesNotContain(s.State.User.presents, p => p.reward.type == "CARD");
+			});
+		}
+	}
+
+	/// <summary>The home-area jobs from the start command, through the host, the game's handlers and the server stand-in.</summary>
+	[Collection("Engine")]
+	public class HomeJobsFromStartTests
+	{
+		const string CloseBonus = "ui.home.LoginBonusWindow.OnCloseButton";
+
+		static void Run(string[] taps, System.Action<Host.Session> check)
+		{
+			var args = new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
+			try
+			{
+				using (var run = new Host.Session(args))
+				{
+					// The taps all happen (each waits for its screen), well before the frame limit.
+					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+					check(run);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
+		// Home: the day's first login shows one login-bonus window, whose reward the server gave; closing it leaves Home with the menu.
+		[Fact]
+		public void HomeShowsTheDaysLoginBonus()
+		{
+			Run(new[] { CloseBonus }, run =>
+			{
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Equal(1, run.Server.State.Home.login_days);
+				Assert.Equal(run.Server.State.User.gold, GameMgr.instance.User.gold);
+				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<ui.home.LoginBonusWindow>(), w => w.isActiveAndEnabled);
+			});
+		}
+
+		// Present box: receive all moves every present from the box to the log, on the server and on the screen; the log tab opens.
+		[Fact]
+		public void PresentBoxReceiveAllMovesToLog()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present.getAll", "Present.closePresentBox" }, run =>
+			{
+				Assert.Equal("Present", SceneManager.GetActiveScene().name);
+				Assert.Empty(run.Server.State.User.presents);
+				Assert.Null(ServiceLocator<PresentMgr>.Instance.GetPresentList());
+				Assert.Equal(3, ServiceLocator<PresentMgr>.Instance.GetHistoryList().Length);
+				Assert.Equal(run.Server.State.User.gold, GameMgr.instance.User.gold);
+			});
+		}
+
+		// Missions: claim all claims the cleared mission (login), its reward added, and it leaves the unclaimed list.
+		[Fact]
+		public void MissionsClaimAll()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "Mission.OnMissionRewardAllReceiveSend" }, run =>
+			{
+				Assert.Equal("Mission", SceneManager.GetActiveScene().name);
+				Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
+				var left = TSingleton<MissionMgr>.instanceNoCreate.MissionData_NO_recive;
+				Assert.DoesNotContain(left, m => m.missionid == 1);
+				Assert.Equal(3, left.Length);
+			});
+		}
+
+		// Event page: the running event's page with its text and buttons.
+		[Fact]
+		public void EventPageShowsTheEvent()
+		{
+			Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner" }, run =>
+			{
+				Assert.Equal("EventPage", SceneManager.GetActiveScene().name);
+				Assert.Contains("Event now on", run.Screen);
+				Assert.Equal(2, TSingleton<EventPageMgr>.instanceNoCreate.EventShowData.buttons.Length);
+			});
+		}
+
+		// Profile: a name and comment edit and an honor deck set change the server and the screen.
+		[Fact]
+		public void ProfileEditsAndHonorDeck()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onSubmitEdit=Arthur", "profile.Profile.onSubmitComment=Hello",
+				"profile.Profile.openHonorEditWindow", "Profile_DetailWindow.SelectedHonor=2", "Profile_DetailWindow.onSendButton" }, run =>
+			{
+				Assert.Equal("ProfileBG", SceneManager.GetActiveScene().name);
+				Assert.Equal("Arthur", run.Server.State.User.name);
+				Assert.Equal("Hello", run.Server.State.User.comment);
+				Assert.Equal(2, run.Server.State.Home.deck_honorids[0]);
+				Assert.Equal("Arthur", GameMgr.instance.User.name);
+				Assert.Contains("Hello", run.Screen);
+			});
+		}
+
+		// Comeback: an explore left unfinished (the app closed in it, its save data kept) is settled at the next login,
+		// the server still holding it, and its result shown.
+		[Fact]
+		public void ComebackSettlesAnUnfinishedExplore()
+		{
+			JsonArray events = null;
+			TSingleton<SaveDataMgr>.instance.deleteSaveData();
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickExplore" }, run =>
+			{
+				Assert.Equal("Explore", SceneManager.GetActiveScene().name);
+				events = run.Server.State.ExploreEvents;
+			});
+			Assert.NotNull(events);
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--frames", "2500" }))
+				{
+					run.Server.State.ExploreEvents = events;
+					run.RunToEnd(2500);
+					Assert.Contains("api/ExploreEnd -> 200", run.Server.Served);
+					Assert.Null(run.Server.State.ExploreEvents);
+					Assert.Equal("Result", SceneManager.GetActiveScene().name);
+					Assert.False(TSingleton<SaveDataMgr>.instance.isExistSaveData());
+				}
+			}
+			finally
+			{
+				TSingleton<SaveDataMgr>.instance.deleteSaveData();
+				EngineScenes.Clear();
+			}
+		}
+
+		// Friends: a search by invite id finds another user; following adds it to the follow list (1/20), unfollowing removes it.
+		[Fact]
+		public void FriendSearchFollowUnfollow()
+		{
+			string[] find = { "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100002", "ui.friend.FriendSearchResultWindow.onClickDetail", "profile.Profile.onClickSide" };
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend" }.Concat(find).Concat(new[] { "profile.Profile.onClickBack" }).Concat(find)
+				.Concat(new[] { "ui.cmn.CmnWindow02.OnLeftButton", "profile.Profile.onClickBack" }).ToArray(), run =>
+			{
+				Assert.Equal("Friend", SceneManager.GetActiveScene().name);
+				Assert.Contains("api/FollowAdd -> 200", run.Server.Served);
+				Assert.Contains("api/FollowUnFollow -> 200", run.Server.Served);
+				Assert.Empty(run.Server.State.Home.follow_userids);
+				Assert.Contains("0/20", run.Screen);
+			});
+		}
+	}
+}
