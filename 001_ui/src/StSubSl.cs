@@ -210,7 +210,7 @@ public class StSubSl : SceneBaseBehaviour
 		TextureMgr.loadAsyncSceneBg("05_Image_Assets/bg/Bg_Cmn00", "Bg_StSubSl00/Bg_StSubSl00", this);
 
 		// サブストーリー情報取得
-		StoryMgr.Instance.StorySubShowSend(null);
+		StoryMgr.Instance.StoryMainShowSend(() => StoryMgr.Instance.StorySubShowSend(null));
 
 		// カード所持情報を取得していない場合は取得
 		CardMgr.Instance.CardShowSend(null /* 絞込み */, true /*未配布カードは除く*/, true);

@@ -187,10 +187,23 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["cards"] = CardsJson(), ["stack_cards"] = new JsonArray(), ["decks"] = S.DecksJson(),
-				// one avatar per arthur type (ARTHUR_TYPE 1..4), read as avatars[arthur_type - 1] (ResultMgr setArthur)
-				["avatars"] = new JsonArray(Enumerable.Range(1, 4).Select(t => (JsonNode)new JsonObject { ["costumeid"] = 0, ["avatar_partsids"] = new JsonArray() }).ToArray()),
+				["avatars"] = CardShowAvatars("costumeid", "avatar_partsids"),
 				["support_slots"] = new JsonArray(), ["card_collection_num"] = S.User.collected_cardids.Count,
 			});
+		}
+
+		/// <summary>One avatar per arthur type (ARTHUR_TYPE 1..4, read as avatars[arthur_type - 1]): its costume and its first avatar deck's parts.</summary>
+		JsonArray CardShowAvatars(string costumeKey, string partsKey)
+		{
+			var u = S.ShopUser;
+			var a = new JsonArray();
+			for (int t = 1; t <= 4; t++)
+			{
+				var c = u.costumes.FirstOrDefault(x => x.arthur_type == t);
+				var d = u.avatar_decks.FirstOrDefault(x => x.arthur_type == t);
+				a.Add(new JsonObject { [costumeKey] = c != null ? c.costumeid : 0, [partsKey] = d != null ? IntArray(d.avatar_partsids) : new JsonArray() });
+			}
+			return a;
 		}
 
 		/// <summary>CardShow2 reads the same lists under numbered keys.</summary>
@@ -209,7 +222,7 @@ namespace GameServer
 			}
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["0"] = cards, ["1"] = new JsonArray(), ["2"] = decks, ["3"] = new JsonArray(), ["4"] = new JsonArray(),
+				["0"] = cards, ["1"] = new JsonArray(), ["2"] = decks, ["3"] = CardShowAvatars("0", "1"), ["4"] = new JsonArray(),
 				["5"] = S.User.collected_cardids.Count,
 			});
 		}
