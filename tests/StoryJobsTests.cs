@@ -1,11 +1,58 @@
 using System.Text.Json.Nodes;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
 {
-	/// <summary>Stories, explore runs and stage quests: the server stand-in's rules.</summary>
+	/// <summary>Stories, explore runs and stage quests: the jobs from Home, and the server stand-in's rules.</summary>
+	[Collection("Engine")]
 	public class StoryJobsTests
 	{
+		// The start command with the player's taps from Home (the login bonus window closed first).
+		static Host.Session Run(params string[] taps)
+		{
+			var args = new System.Collections.Generic.List<string> { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton" };
+			foreach (var t in taps) { args.Add("--tap"); args.Add(t); }
+			return new Host.Session(args.ToArray());
+		}
+
+		// Explore from Home's menu: its events run to the Result, whose Next goes back Home; the run's rewards are given.
+		[Fact]
+		public void ExploreRunsToResultAndBackHome()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_ExploreItem.onClickExplore", "Result.onNext"))
+				{
+					int potions = run.Server.State.User.items.Find(x => x.itemid == 3001).num, ap = run.Server.State.User.ap;
+					run.RunToEnd(40000);
+					Assert.Contains("api/ExploreEnd -> 200", run.Server.Served);
+					Assert.Equal("Home", SceneManager.GetActiveScene().name);
+					// the symbol's item (the treasure boxes give gold and exp), and the run's AP spent
+					Assert.Equal(potions + 1, run.Server.State.User.items.Find(x => x.itemid == 3001).num);
+					Assert.Equal(ap - 5, run.Server.State.User.ap);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
+		// A sub story from StSubSl: its script plays to its end, the first clear's Result, then StoryMenu.
+		[Fact]
+		public void SubStoryPlaysToResultAndStoryMenu()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "Result.onNext"))
+				{
+					run.RunToEnd(40000);
+					Assert.Contains("api/StorySubEnd -> 200", run.Server.Served);
+					Assert.Contains(10010001, run.Server.State.ClearedSubIds);
+					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
 		static GameServer.ProtocolReply Call(GameServer.GameServerHost s, string method, string req)
 		{
 			return s.Protocol.Handle(method, (JsonObject)JsonNode.Parse(req));
