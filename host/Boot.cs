@@ -215,8 +215,9 @@ namespace Host
 
 		// A component made or grown blank: the game's get their references filled, a sprite gets a blank atlas and
 		// a sprite name of the form the game's code cuts (a two-digit state suffix).
-		static void Blank(Component c, int depth, bool children)
+		static void Blank(Component c, int depth, bool children, GameObject owner = null)
 		{
+			PickerTemplate(c, owner, depth);
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
 				sprite.atlas = Shared<UIAtlas>("blank/atlas");
@@ -232,7 +233,40 @@ namespace Host
 			}
 		}
 		static readonly HashSet<Type> s_Chain = new HashSet<Type>();
-		static Tuple<Type, int, bool> s_Pending;
+		static Tuple<Type, int, bool, GameObject> s_Pending;
+
+		// An in/out part's prefab plays its In and Out clips (UI_InOut names its states by them), so it shows and hides.
+		static void InOutClips(Component c)
+		{
+			Type inout = s_Game.GetType("UI_InOut");
+			if (inout == null || !inout.IsAssignableFrom(c.GetType())) return;
+			Animation a = c.GetComponents<Animation>().FirstOrDefault() ?? c.gameObject.AddComponent<Animation>();
+			if (a.GetClipCount() > 0) return;
+			foreach (string n in Enum.GetNames(inout.GetNestedType("ANIMATION")).Where(n => n != "None"))
+				a.AddClip(new AnimationClip { name = c.gameObject.name + "_" + n }, c.gameObject.name + "_" + n);
+		}
+
+		// A picker's prefab holds its item template (the picker clones it for each shown item): the game's picker
+		// item class that refers back to a part of the picker's owner, that part filled in.
+		static void PickerTemplate(Component picker, GameObject owner, int depth)
+		{
+			Type itemBase = s_Game.GetType("ui.common.DynamicPickerItem");
+			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker")) return;
+			foreach (Component part in owner.GetComponents<Component>().Where(x => x.GetType().Assembly == s_Game))
+			{
+				FieldInfo back = null;
+				Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
+					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
+				if (item == null) continue;
+				GameObject go = new GameObject(item.Name);
+				AssetRegistry.MarkPlaceholder(go);
+				go.transform.SetParent(picker.transform, false);
+				Component template = Add(go, item);
+				back.SetValue(template, part);
+				Blank(template, depth, true);
+				return;
+			}
+		}
 
 		// One blank asset of a kind, shared by every blank part that needs one (an atlas lists the names asked of it).
 		static T Shared<T>(string path) where T : Component
@@ -246,11 +280,12 @@ namespace Host
 		// What a placeholder grows, or a singleton makes on its own object, is filled as a placeholder is.
 		static void OnBlankComponent(Component c)
 		{
-			Tuple<Type, int, bool> p = s_Pending;
+			if (AssetRegistry.IsPlaceholder(c.gameObject)) InOutClips(c);
+			Tuple<Type, int, bool, GameObject> p = s_Pending;
 			if (p != null && p.Item1 == c.GetType())
 			{
 				s_Pending = null;
-				Blank(c, p.Item2, p.Item3);
+				Blank(c, p.Item2, p.Item3, p.Item4);
 				return;
 			}
 			if (s_Filling) return;
@@ -268,7 +303,7 @@ namespace Host
 			{
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
 				// Filled as it is added (OnBlankComponent), before it wakes.
-				s_Pending = Tuple.Create(type, depth + 1, parent != null);
+				s_Pending = Tuple.Create(type, depth + 1, parent != null, owner);
 				try { return Child(parent, owner, name, FoundName(type)).AddComponent(type); }
 				finally { s_Pending = null; }
 			}

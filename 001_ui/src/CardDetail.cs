@@ -612,7 +612,7 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 	{
 		base.Awake ();
 		//
-		if(null == TSingleton<battle.BattlePluginMgr>.instance) {
+		if(null == TSingleton<battle.BattlePluginMgr>.instanceNoCreate) {
 			// The battle plugin manager is created here only when it is missing. OnDestroy
 			// releases whatever instance exists at that point.
 			TSingleton<battle.BattlePluginMgr>.instance.initialize(BATTLE5_MODE.TEAMBATTLE);

@@ -62,7 +62,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["bossid"] = id, ["is_only_my_deck"] = 0, ["arthur_limit"] = (int?)b["arthur_limit"] ?? 0, ["end_turn"] = (int?)b["end_turn"] ?? 20,
-				["difficulty"] = (string)b["difficulty"], ["bp_use"] = (int?)b["bp_use"] ?? 0, ["bp_use_half"] = 0, ["is_continue"] = 1, ["bg_num"] = 1,
+				["difficulty"] = (string)b["difficulty"], ["bp_use"] = (int?)b["bp_use"] ?? 0, ["bp_use_half"] = (int?)b["bp_use_half"] ?? 0, ["is_continue"] = 1, ["bg_num"] = 1,
 				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 1 : 0, ["hint"] = "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
 				["is_model"] = (int?)b["is_model"] ?? 0, ["user_buff_id"] = Empty(), ["unlock_expire_time"] = 0, ["is_daily_ranking"] = 0,
 				["awake"] = new JsonObject { ["is_turn"] = 0, ["is_cost"] = 0, ["is_buff"] = 0, ["is_sphr_count"] = 0, ["is_deck_trash"] = 0, ["is_deal"] = 0 },
@@ -168,12 +168,12 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject { ["arthurs"] = arthurs });
 		}
 
-		/// <summary>A boss battle begins: the boss's BP (and a tower floor's item) is spent. Answers the refusal, or null.</summary>
-		ProtocolReply BossStart(int bossid)
+		/// <summary>A boss battle begins: the boss's BP (half of it in a room) and a tower floor's item are spent. Answers the refusal, or null.</summary>
+		ProtocolReply BossStart(int bossid, bool room)
 		{
 			var boss = S.TeamBoss(bossid);
 			if (boss == null) return ProtocolReply.Error(ERR_GENERIC, "boss not found");
-			int bp = (int?)boss["bp_use"] ?? 0;
+			int bp = (int?)boss[room ? "bp_use_half" : "bp_use"] ?? 0;
 			if (S.User.bp < bp) return ProtocolReply.Error(ERR_NOTENOUGH_BP, "not enough BP");
 			// A tower floor is entered with its item (item_use of itemid).
 			int use = (int?)boss["item_use"] ?? 0;
@@ -189,7 +189,7 @@ namespace GameServer
 		ProtocolReply TeamBattleSoloStart(JsonObject r)
 		{
 			int bossid = Int(r, "bossid");
-			var refused = BossStart(bossid);
+			var refused = BossStart(bossid, false);
 			if (refused != null) return refused;
 			S.Team.roomid = 0;
 			m_battle.Begin();
@@ -249,12 +249,12 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject { ["coin"] = S.User.coin, ["coin_free"] = S.User.coin_free, ["free_continue_remain"] = 0 });
 		}
 
-		/// <summary>Creating a room (create) or entering the one found (enter): BP spent; the reply hands out the battle server and its pass.</summary>
+		/// <summary>Creating a room (create) or entering the one found (enter): half the BP spent; the reply hands out the battle server and its pass.</summary>
 		ProtocolReply RoomJoin(JsonObject r, bool create)
 		{
 			int bossid = create ? Int(r, "bossid") : (int)TeamMaster["groups"][0]["bosses"][0]["bossid"];
 			if (!create && Long(r, "roomid") != S.Team.next_roomid) return ProtocolReply.Error(ERR_GENERIC, "room not found");
-			var refused = BossStart(bossid);
+			var refused = BossStart(bossid, true);
 			if (refused != null) return refused;
 			S.Team.roomid = create ? ++S.Team.next_roomid : Long(r, "roomid");
 			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["roomid"] = S.Team.roomid, ["battlesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.Team) }, bossid));
