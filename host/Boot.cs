@@ -69,12 +69,14 @@ namespace Host
 			return true;
 		}
 
-		// A returning player's device: its first download was done on an earlier run, as its saved flag says.
+		// A returning player's device: its first download was done on an earlier run, as its saved flag says, and it
+		// saved the uuid that holds the server stand-in's user (data/user.json).
 		public static void FirstDownloadDone()
 		{
 			Load();
-			string key = (string)s_Game.GetType("AES2").GetMethod("EncryptRJ256").Invoke(null, new object[] { "init_dl_complete" });
-			PlayerPrefs.SetInt(key, 1);
+			MethodInfo enc = s_Game.GetType("AES2").GetMethod("EncryptRJ256");
+			PlayerPrefs.SetInt((string)enc.Invoke(null, new object[] { "init_dl_complete" }), 1);
+			PlayerPrefs.SetString((string)enc.Invoke(null, new object[] { "uuid" }), (string)enc.Invoke(null, new object[] { GameServer.GameState.ReturningDevice }));
 		}
 
 		// The names the game loads: SimpleSceneMgr's table, and every scene root class.
@@ -166,9 +168,9 @@ namespace Host
 		}
 
 		// Serialized references ([SerializeField] and public fields) that no asset fills get blank placeholders,
-		// each a root object of the scene being built, as a reference to another object of the scene would be
-		// (children: objects under the owner's, as in a prefab). Serializable plain classes inside are filled the
-		// same way, and arrays that the code made with empty slots get their elements.
+		// each under a root object of the scene being built, as a reference to another object of the scene would be
+		// (children: objects under the owner's, as in a prefab). Serializable classes and structs inside are filled
+		// the same way, and arrays that the code made with empty slots get their elements.
 		public static void Fill(object owner, int depth, bool children = false, GameObject host = null)
 		{
 			if (owner == null || depth > MaxDepth) return;
@@ -186,7 +188,7 @@ namespace Host
 						if (cur is Array a && a.Length > 0)
 						{
 							for (int i = 0; i < a.Length; i++)
-								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + i.ToString("D2"), parent, host, depth), i);
+								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth), i);
 						}
 						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
 						{
@@ -201,8 +203,24 @@ namespace Host
 							if (made != null) f.SetValue(owner, made);
 						}
 					}
+				// A list of parts that the class picks by a word in their names (obj.name.Contains("Hand")) holds a part of
+				// each word: objects named so, or part data whose name makes them so.
+				if (owner is Component && Contained(owner.GetType()) is List<string> words) NameParts(owner, words);
 			}
 			finally { s_Filling = was; }
+		}
+		static void NameParts(object owner, List<string> words)
+		{
+			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (f.GetValue(owner) is Array a && a.GetType().GetElementType() != typeof(string))
+						for (int i = 0; i < a.Length; i++)
+						{
+							string name = words[i % words.Count] + "_" + i.ToString("D2");
+							object e = a.GetValue(i);
+							if (e is GameObject go && go != null && AssetRegistry.IsPlaceholder(go)) go.name = name;
+							else if (e != null && Plain(e.GetType()) && e.GetType().GetField("name") is FieldInfo n && n.FieldType == typeof(string) && string.IsNullOrEmpty((string)n.GetValue(e))) n.SetValue(e, name);
+						}
 		}
 		static bool s_Filling;
 		// How deep references are followed: a scene's parts, their parts, and so on.
@@ -225,8 +243,10 @@ namespace Host
 				if (sprite.spriteName == "") sprite.spriteName = "img_0000_00";
 			}
 			if (c is UILabel label && label.font == null) label.font = Shared<UIFont>("blank/font");
+			if (c is UIInput input && input.label == null && (input.label = input.GetComponentInChildren<UILabel>()) != null) Blank(input.label, depth, children);
 			// A part of the same class as one it is part of is left blank (references that go round).
-			if (c is MonoBehaviour && s_Chain.Add(c.GetType()))
+			// (The UI kit's own references stay empty: there an empty one means the part's own object.)
+			if (c.GetType().Assembly == s_Game && s_Chain.Add(c.GetType()))
 			{
 				try { Fill(c, depth, children); }
 				finally { s_Chain.Remove(c.GetType()); }
@@ -288,20 +308,25 @@ namespace Host
 				Blank(c, p.Item2, p.Item3, p.Item4);
 				return;
 			}
-			if (s_Filling) return;
+			// While parts are being filled only what grows on a placeholder (a part asked of it as it wakes) is filled too.
+			if (s_Filling && !AssetRegistry.IsPlaceholder(c.gameObject)) return;
 			bool singleton = false;
-			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition().Name == "TMonoBehaviourSingleton`1";
+			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(TMonoBehaviourSingleton<>);
+			// A singleton made on its own object is a prefab's part no asset gives: its object grows what is asked of it too.
+			if (singleton) AssetRegistry.MarkPlaceholder(c.gameObject);
 			if (AssetRegistry.IsPlaceholder(c.gameObject) || singleton) Blank(c, 0, true);
 		}
 
-		// parent: where a made object goes (null: a root object named after its owner).
-		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth, int length = 3)
+		// parent: where a made object goes (null: under a root object named after its owner and the field).
+		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth, int length = 4)
 		{
 			if (type == typeof(GameObject)) return Child(parent, owner, name);
 			if (type == typeof(Transform)) return Child(parent, owner, name).transform;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
+				// A singleton part (TMonoBehaviourSingleton) is one part: a reference to it is the one already there.
+				if (SingletonOf(type) is Component one) return one;
 				// Filled as it is added (OnBlankComponent), before it wakes.
 				s_Pending = Tuple.Create(type, depth + 1, parent != null, owner);
 				try { return Child(parent, owner, name, FoundName(type)).AddComponent(type); }
@@ -315,8 +340,10 @@ namespace Host
 				Type e = type.GetElementType();
 				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
 				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
-				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : objects && !e.IsAbstract ? length : 0);
-				for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + i.ToString("D2"), parent, owner, depth), i);
+				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too, and an
+				// array of names (a button's sprite names for its states) a name for each.
+				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : ((objects || e == typeof(string)) && !e.IsAbstract) || Plain(e) ? length : 0);
+				for (int i = 0; i < a.Length; i++) a.SetValue(e == typeof(string) ? name + "_" + (i + 1).ToString("D2") : Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
 				return a;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
@@ -334,10 +361,22 @@ namespace Host
 			return null;
 		}
 
+		static Component SingletonOf(Type type)
+		{
+			for (Type t = type.BaseType; t != null; t = t.BaseType)
+				if (t.IsGenericType && t.GetGenericTypeDefinition().Name == "TMonoBehaviourSingleton`1")
+				{
+					var c = t.GetProperty("instanceNoCreate", BindingFlags.Public | BindingFlags.Static)?.GetValue(null) as Component;
+					return c != null && type.IsInstanceOfType(c) ? c : null;
+				}
+			return null;
+		}
+
 		static GameObject Child(GameObject parent, GameObject owner, string name, string found = null)
 		{
-			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts; a badge's link reads
-			// it as its kind, where 00 is none: Menu_Pop), unless the code finds it by its name.
+			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts), unless the code
+			// finds it by its name. The number is 01: the code's enums read 00 as none (Menu_Pop.TYPE), a part no
+			// prefab has.
 			if (found != null) name = found;
 			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_01";
 			// A part outside its owner's object still has a parent of its own (the code reaches parts' parents).
@@ -353,16 +392,28 @@ namespace Host
 		}
 
 		// What the game's compiled code asks of the objects it reads: GameObject.Find("X") followed by
-		// GetComponent<T>() names T's object "X"; field[N] with a constant N needs the array to hold N + 1.
+		// GetComponent<T>() names T's object "X"; field[N] with a constant N needs the array to hold N + 1. Other
+		// arrays hold 4, as loops over a prefab's slots read (Profile_DetailWindow's 4 honor labels).
 		static Dictionary<Type, string> s_Found;
 		static Dictionary<FieldInfo, int> s_Indexes;
 		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
-		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(3, n + 1) : 3; }
+		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4; }
+		static List<string> Contained(Type type)
+		{
+			Scan();
+			var words = new List<string>();
+			for (Type t = type; t != null; t = t.BaseType) if (s_Contains.TryGetValue(t, out List<string> w)) words.AddRange(w);
+			return words.Count > 0 ? words : null;
+		}
+		// The words a class looks for in names: "X" in name.Contains("X").
+		static Dictionary<Type, List<string>> s_Contains;
 		static void Scan()
 		{
 			if (s_Found != null) return;
 			s_Found = new Dictionary<Type, string>();
 			s_Indexes = new Dictionary<FieldInfo, int>();
+			s_Contains = new Dictionary<Type, List<string>>();
+			MethodInfo contains = typeof(string).GetMethod("Contains", new[] { typeof(string) });
 			MethodInfo find = typeof(GameObject).GetMethod("Find", new[] { typeof(string) });
 			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			foreach (Type t in s_Game.GetTypes())
@@ -372,7 +423,7 @@ namespace Host
 					if (il == null) continue;
 					Type[] ta = t.IsGenericType ? t.GetGenericArguments() : null, ma = m.IsGenericMethod ? m.GetGenericArguments() : null;
 					string str = null, found = null;
-					int field = 0;
+					int field = 0, strField = 0;
 					for (int i = 0; i < il.Length;)
 					{
 						short code = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
@@ -392,17 +443,35 @@ namespace Host
 						string lit = null, name = found;
 						found = null;
 						if (op == OpCodes.Ldstr) lit = m.Module.ResolveString(token);
-						else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && (str != null || name != null))
+						else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && (str != null || name != null || strField != 0))
 						{
 							MethodBase called = null;
 							try { called = m.Module.ResolveMethod(token, ta, ma); }
 							catch (Exception) { }
 							if (str != null && called == find) found = str;
+							else if (called == contains && (str ?? StaticString(m, strField, ta, ma)) is string word && word.Length > 0)
+							{
+								str = word;
+								if (!s_Contains.TryGetValue(t, out List<string> words)) s_Contains[t] = words = new List<string>();
+								if (!words.Contains(str)) words.Add(str);
+							}
 							else if (name != null && called is MethodInfo mi && mi.IsGenericMethod && mi.Name == "GetComponent") s_Found[mi.GetGenericArguments()[0]] = name;
 						}
 						str = lit;
+						strField = op == OpCodes.Ldsfld ? token : 0;
 					}
 				}
+		}
+		// The text of a static readonly string field (a name constant read where it is used).
+		static string StaticString(MethodBase m, int token, Type[] ta, Type[] ma)
+		{
+			if (token == 0) return null;
+			try
+			{
+				FieldInfo f = m.Module.ResolveField(token, ta, ma);
+				return f.IsStatic && f.IsInitOnly && f.FieldType == typeof(string) ? (string)f.GetValue(null) : null;
+			}
+			catch (Exception) { return null; }
 		}
 		static readonly Dictionary<short, OpCode> s_Ops = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => (OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
 		static int Operand(OperandType t, byte[] il, int at)
