@@ -397,7 +397,14 @@ namespace Host
 		static Dictionary<Type, string> s_Found;
 		static Dictionary<FieldInfo, int> s_Indexes;
 		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
-		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4; }
+		static int Length(FieldInfo f)
+		{
+			Scan();
+			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4;
+		}
+		// Lists of parts whose prefab holds as many as one of the game's constants says: the team's other members.
+		static readonly Dictionary<string, string> Counts = new Dictionary<string, string> { { "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" } };
 		static List<string> Contained(Type type)
 		{
 			Scan();

@@ -209,7 +209,9 @@ namespace GameServer
 			}
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["0"] = cards, ["1"] = new JsonArray(), ["2"] = decks, ["3"] = new JsonArray(), ["4"] = new JsonArray(),
+				// "3": one avatar per arthur type in the numbered form (costumeid "0", parts "1"), read as avatars[arthur_type - 1] (TeamSlPl)
+				["0"] = cards, ["1"] = new JsonArray(), ["2"] = decks, ["4"] = new JsonArray(),
+				["3"] = new JsonArray(Enumerable.Range(1, 4).Select(t => (JsonNode)new JsonObject { ["0"] = 0, ["1"] = new JsonArray() }).ToArray()),
 				["5"] = S.User.collected_cardids.Count,
 			});
 		}

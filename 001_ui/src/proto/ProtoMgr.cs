@@ -1044,6 +1044,13 @@ namespace proto_cl
 			return 0;
 		}
 
+		protected override int onTeamBattleSoloStart(TeamBattleSoloStartReceiveData d)
+		{
+			var h = global::TeamBtMgr.instance;
+			if (h != null) h.onTeamBattleSoloStart(ref d, m_common);
+			return 0;
+		}
+
 		protected override int onTeamRaceEntry(TeamRaceEntryReceiveData d)
 		{
 			var h = global::TeamRaceMgr.instance;
