@@ -142,5 +142,21 @@ namespace Tests
 				Assert.Equal(u.cards.Count, CardMgr.instance.GetAllCardNum());
 			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton", "CardSell.OnSellButton", "CardSell.OnSellConfirmOkButton");
 		}
+
+		// Card box to warehouse: the move mode, a batch selection, the move confirmed: the server holds the cards in the
+		// warehouse, and the game's counts follow (the count of the warehouse before it was fetched rises by the cards moved).
+		[Fact]
+		public void MovingABatchOfCardsToTheWarehouse()
+		{
+			Run("onClickSell", run =>
+			{
+				var s = run.Server.State;
+				Assert.Contains("api/CardMove -> 200", run.Server.Served);
+				Assert.Equal(3, s.Box.container.Count);
+				Assert.Equal(s.User.cards.Count, CardMgr.instance.GetAllCardNum());
+				Assert.Equal(s.Box.container.Count, GameMgr.instance.User.card_container_num);
+			}, "card_inve.CardInventory.OnCardMoveChange", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton",
+				"card_inve.CardInventory.OnDecisionButton", "card_inve.CardInventory.OnMoveConfirmOkButton");
+		}
 	}
 }
