@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine.SceneManagement;
@@ -157,6 +158,31 @@ namespace Tests
 				Assert.Equal(s.Box.container.Count, GameMgr.instance.User.card_container_num);
 			}, "card_inve.CardInventory.OnCardMoveChange", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton",
 				"card_inve.CardInventory.OnDecisionButton", "card_inve.CardInventory.OnMoveConfirmOkButton");
+		}
+
+		// Exp fusion (the card picked one by one in the card box has no list item in the build, so the test puts the base and
+		// the material in the pool as the pick does): the screen sends CardFusion2 and goes on to the result; the server
+		// removes the material, raises the base's exp and takes the gold.
+		[Fact]
+		public void ExpFusionSendsBaseAndMaterial()
+		{
+			Run("onClickExp", run =>
+			{
+				var s = run.Server.State;
+				var pool = fusion.CardFusionDataPool.instance;
+				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.CARD;
+				pool.ExpBaseUniqueIDArray = new long[] { 1 };
+				pool.ExpMaterialList = new System.Collections.Generic.List<CardInventorySettings.SelectedData> { new CardInventorySettings.SelectedData { uniqid = 7, cardId = 1002 } };
+				int gold = s.User.gold;
+				object ui = typeof(ExpFusion).GetField("fusionUI", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UnityEngine.Object.FindObjectOfType<ExpFusion>());
+				ui.GetType().GetMethod("SendFusionInfo").Invoke(ui, null);
+				for (int i = 0; i < 1000 && SceneManager.GetActiveScene().name != "FusionRe"; i++) { UnityEngine.EngineLoop.Step(); System.Threading.Thread.Sleep(1); }
+				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
+				Assert.DoesNotContain(s.User.cards, c => c.uniqid == 7);
+				Assert.True(s.User.cards.First(c => c.uniqid == 1).exp > 0);
+				Assert.Equal(s.User.gold, GameMgr.instance.User.gold);
+				Assert.True(s.User.gold < gold);
+			});
 		}
 	}
 }
