@@ -726,7 +726,7 @@ public sealed class InputMgr : TSingleton<InputMgr>
 		}
 		
 		// アセットバンドル更新中の場合は実行しない
-		PatchSystem patchSystem = ServiceLocator<PatchSystem>.Instance;
+		PatchSystem patchSystem = ServiceLocator<PatchSystem>.instanceNoCreate;
 		if(patchSystem != null && patchSystem.isUpdating())
 		{
 			return;
