@@ -55,24 +55,38 @@ namespace Tests
 			return server;
 		}
 
+		// A new device: the title asks new game or share code; a new game makes a user with no name, whose intro (first
+		// download, story, arthur pick, name) creates it and reaches Home.
 		[Fact]
-		public void NewDeviceStartsANewGameWithANewUser()
+		public void NewDeviceRunsTheIntroToHome()
 		{
-			var server = Server();
-			try
+			PlayerPrefs.DeleteAll();
+			TSingleton<SettingsMgr>.delete();
+			TSingleton<GameMgr>.delete();
+			LoginMgr.instance.clear();
+			string[] taps = { "ui.cmn.CmnWindowTransfer02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton", "IntroSlPl.OnSelect=THIEF", "IntroSlPlSideBtn.OnClickOK", "IntroSlPl.OnNameInput=Percival" };
+			using (var run = new Host.Session(new[] { "--press-start", "--frames", "4000" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
 			{
-				Boot(server, false);
-				Run(() => TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID == 2, 3000, "CmnWindowTransfer02.OnLeftButton", "CmnWindow02.OnLeftButton");
-				// the intro (scene 2) runs for a user of its own that has no name yet
-				Assert.Equal(2, TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID);
-				Assert.NotEqual(100001, server.State.User.userid);
-				Assert.Equal("", server.State.User.name);
-				Assert.Equal(server.State.User.userid, GameMgr.instance.UserId);
+				run.RunToEnd(4000);
+				Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+				Assert.NotEqual(100001, run.Server.State.User.userid);
+				Assert.Equal("Percival", run.Server.State.User.name);
+				Assert.Equal((int)ARTHUR_TYPE.THIEF, run.Server.State.User.active_arthur_type);
+				Assert.Equal(1, PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), 0));
 			}
-			finally
+		}
+
+		// Options from Home's menu: another navi picked and a share code published reach the server.
+		[Fact]
+		public void OptionsChangeTheNaviAndPublishAShareCode()
+		{
+			string[] taps = { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDecisionNaviSelect=1",
+				"menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow02.OnLeftButton", "menu.OptionWindow.OnCloseButton" };
+			using (var run = new Host.Session(new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
 			{
-				server.Stop();
-				EngineScenes.Clear();
+				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+				Assert.Equal(2, run.Server.State.User.navi_type);
+				Assert.True(run.Server.State.ShareCodes.ContainsKey("000100001"));
 			}
 		}
 

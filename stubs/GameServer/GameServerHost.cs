@@ -168,7 +168,9 @@ namespace GameServer
 			JsonObject req = ParseObject(body);
 			if (req == null || string.IsNullOrEmpty((string)req["uuid"]))
 				return Write(new JsonObject { ["res_code"] = -1, ["res_str"] = "uuid missing" });
+			bool known = State.HasAccount((string)req["uuid"]);
 			State.LogIn((string)req["uuid"]);
+			if (!known) Console.WriteLine("GameServer:   new account: user " + State.User.userid);
 			SessionKey = Guid.NewGuid().ToString("N");
 			return Write(new JsonObject
 			{
@@ -197,7 +199,10 @@ namespace GameServer
 		{
 			JsonObject req = ParseObject(body) ?? new JsonObject();
 			if (State.MoveAccount((string)req["uuid"], (string)req["inviteid"], (string)req["share_code"]))
+			{
+				Console.WriteLine("GameServer:   account of invite id " + (string)req["inviteid"] + " moved to this device");
 				return Write(new JsonObject { ["res_code"] = 0, ["res_str"] = "" });
+			}
 			return Write(new JsonObject { ["res_code"] = -601, ["res_str"] = "share code not found" });
 		}
 

@@ -8,13 +8,14 @@ namespace GameServer
 		partial void AddAccount()
 		{
 			m_methods["ShareCodePublish"] = ShareCodePublish;
-			m_methods["ShareCodeQuit"] = r => { S.QuitShareCode(); return ProtocolReply.Ok(null); };
+			m_methods["ShareCodeQuit"] = r => { S.QuitShareCode(); Note("share code withdrawn"); return ProtocolReply.Ok(null); };
 		}
 
 		/// <summary>The passcode window reads inviteid (9 digits), code (8), expire_time and now_time.</summary>
 		ProtocolReply ShareCodePublish(JsonObject r)
 		{
 			var p = S.PublishShareCode();
+			Note("share code " + p.Value.code + " published for invite id " + p.Key);
 			return ProtocolReply.Ok(new JsonObject { ["inviteid"] = p.Key, ["code"] = p.Value.code, ["expire_time"] = p.Value.expire_time, ["now_time"] = GameState.Now });
 		}
 	}

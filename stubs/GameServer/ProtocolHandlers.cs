@@ -42,11 +42,11 @@ namespace GameServer
 				["HomeShow"] = HomeShow,
 				["UserSetName"] = r => { S.User.name = Str(r, "name"); return ProtocolReply.Ok(null); },
 				["UserSetComment"] = r => { S.User.comment = Str(r, "comment"); return ProtocolReply.Ok(null); },
-				["NaviSelect"] = r => { S.User.navi_type = Int(r, "navi_type"); return ProtocolReply.Ok(null); },
+				["NaviSelect"] = r => { S.User.navi_type = Int(r, "navi_type"); Note("navi_type " + S.User.navi_type); return ProtocolReply.Ok(null); },
 				["SetTutorialFlag"] = r => { S.User.tutorial_flag = Long(r, "flag"); return ProtocolReply.Ok(null); },
 				["TutorialProgress"] = r => ProtocolReply.Ok(null),
-				["UpdGameOption"] = r => { S.User.game_option = Int(Obj(r, "game_option"), "enable_flag"); return ProtocolReply.Ok(null); },
-				["UpdPushOption"] = r => { S.User.push_option = Int(Obj(r, "option"), "enable_flag"); return ProtocolReply.Ok(null); },
+				["UpdGameOption"] = r => { S.User.game_option = Int(Obj(r, "game_option"), "enable_flag"); Note("game_option " + S.User.game_option); return ProtocolReply.Ok(null); },
+				["UpdPushOption"] = r => { S.User.push_option = Int(Obj(r, "option"), "enable_flag"); Note("push_option " + S.User.push_option); return ProtocolReply.Ok(null); },
 				["UserCreate"] = UserCreate,
 				["CardShow"] = CardShow,
 				["CardShow2"] = CardShow2,
@@ -164,6 +164,7 @@ namespace GameServer
 			if (string.IsNullOrEmpty(name)) return ProtocolReply.Error(ERR_GENERIC, "name missing");
 			S.User.name = name;
 			S.User.active_arthur_type = Int(r, "arthur_type");
+			Note("user " + S.User.userid + " created: name " + name + ", active_arthur_type " + S.User.active_arthur_type);
 			return ProtocolReply.Ok(new JsonObject { ["user"] = S.UserJson(), ["push_option"] = new JsonObject { ["enable_flag"] = S.User.push_option } });
 		}
 
