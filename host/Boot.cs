@@ -226,6 +226,12 @@ namespace Host
 		// How deep references are followed: a scene's parts, their parts, and so on.
 		const int MaxDepth = 6;
 
+		// A serializable struct of the game's (a prefab's part data: the tower's lose marks) is filled the same way.
+		static bool PlainStruct(Type type)
+		{
+			return type.IsValueType && !type.IsEnum && !type.IsPrimitive && type.Assembly == s_Game && type.IsSerializable;
+		}
+
 		static bool Plain(Type type)
 		{
 			return type.IsClass && type.Assembly == s_Game && type.IsSerializable && !type.IsAbstract && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
@@ -344,7 +350,7 @@ namespace Host
 				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
 				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too, and an
 				// array of names (a button's sprite names for its states) a name for each.
-				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : ((objects || e == typeof(string)) && !e.IsAbstract) || Plain(e) ? length : 0);
+				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : ((objects || e == typeof(string)) && !e.IsAbstract) || Plain(e) || PlainStruct(e) ? length : 0);
 				for (int i = 0; i < a.Length; i++) a.SetValue(e == typeof(string) ? name + "_" + (i + 1).ToString("D2") : Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
 				return a;
 			}
@@ -354,7 +360,7 @@ namespace Host
 				if (type == typeof(Texture2D)) return new Texture2D(1, 1);
 				return type.GetConstructor(Type.EmptyTypes) != null && !type.IsAbstract ? Activator.CreateInstance(type) : null;
 			}
-			if (Plain(type))
+			if (Plain(type) || PlainStruct(type))
 			{
 				object v = Activator.CreateInstance(type);
 				Fill(v, depth + 1, parent != null, owner);

@@ -134,12 +134,16 @@ namespace GameServer
 			{
 				["userid"] = (int)p["userid"], ["arthur_type"] = (int)p["arthur_type"], ["job_type"] = (int)p["job_type"], ["is_burst"] = 0,
 				["hp"] = (int)p["hp"], ["atkp"] = (int)p["atkp"], ["intp"] = (int)p["intp"], ["mndp"] = (int)p["mndp"], ["deck"] = deck, ["support_deck"] = Empty(),
-				["support_card_unlock_slot_num"] = 0, ["sphrs"] = Empty(), ["buddys"] = Empty(), ["avatar"] = AvatarJson(), ["deck_rank"] = (int)p["deck_rank"],
+				["support_card_unlock_slot_num"] = 0, ["sphrs"] = Empty(), ["buddys"] = NoBuddies(), ["avatar"] = AvatarJson(), ["deck_rank"] = (int)p["deck_rank"],
 				["leader_card_idx"] = 0, ["name"] = (string)p["name"], ["rental_idx"] = 0, ["play_log_turn"] = 0,
 			};
 		}
 
-		static JsonObject AvatarJson() { return new JsonObject { ["costumeid"] = 0, ["avatar_partsids"] = Empty() }; }
+		/// <summary>A deck's buddy slots (Const.DECK_BUDDY_MAX), empty: a battle reads each.</summary>
+		static JsonArray NoBuddies() { return new JsonArray(Enumerable.Range(0, 5).Select(i => (JsonNode)new JsonObject { ["buddyid"] = 0, ["lv"] = 0 }).ToArray()); }
+
+		/// <summary>An avatar in its seven parts (head, upper, lower, weapon, three accessories: the master's default parts), as a battle reads it.</summary>
+		static JsonObject AvatarJson() { return new JsonObject { ["costumeid"] = 0, ["avatar_partsids"] = new JsonArray(7001, 7002, 7003, 7004, 0, 0, 0) }; }
 
 		JsonObject BattleStartJson(JsonObject o, int bossid)
 		{
@@ -350,7 +354,7 @@ namespace GameServer
 			{
 				["arthur_type"] = (int)e["arthur_type"], ["job_type"] = (int)e["job_type"], ["is_burst"] = 0, ["lv"] = (int)e["lv"], ["hp"] = (int)e["hp"],
 				["atkp"] = (int)e["atkp"], ["intp"] = (int)e["intp"], ["mndp"] = (int)e["mndp"], ["leader_card_idx"] = 0, ["cards"] = cards,
-				["support_cards"] = Empty(), ["sphrs"] = Empty(), ["avatars"] = AvatarJson(), ["buddys"] = Empty(),
+				["support_cards"] = Empty(), ["sphrs"] = Empty(), ["avatars"] = AvatarJson(), ["buddys"] = NoBuddies(),
 			});
 			o["pvp_my_costumeid"] = new JsonArray(0, 0, 0, 0); o["result_cmds"] = cmds; o["deck_honorids"] = Empty(); o["enemy_deck_honorids"] = Empty();
 			return reply;
