@@ -1,6 +1,9 @@
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text.Json.Nodes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -77,6 +80,64 @@ namespace Tests
 			result.CsvParse(reply.Substring(reply.IndexOf('{') + 1) + "\n");
 			Assert.StartsWith("RoomEnterRequestResult{", reply);
 			Assert.Equal(-1, result.res_code);
+		}
+	}
+
+	/// <summary>The team jobs from the start command, with the player's taps, through the host and the server stand-in.</summary>
+	[Collection("Engine")]
+	public class TeamJobsFromTheStartTests
+	{
+		static Host.Session Run(params string[] taps)
+		{
+			var args = new[] { "--press-start", "--first-download-done", "LoginBonusWindow.OnCloseButton", "menu.Menu_BattleItem.onClickMain" }.Concat(taps);
+			return new Host.Session(args.SelectMany(a => a.StartsWith("--") ? new[] { a } : new[] { "--tap", a }).ToArray());
+		}
+
+		static readonly string[] Partners = { "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickRecommended" };
+
+		// One player's quest: a boss group, its boss, the stage info's entry (a boss not yet seen), the deck, the
+		// recommended partners, battle: the server spends the boss's BP and the team battle begins.
+		[Fact]
+		public void SoloTeamBattleSpendsBpAndBegins()
+		{
+			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
+				"TeamSlStMItemPickerItem.notifyClick=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle" }).ToArray()))
+			{
+				run.RunToEnd(12000);
+				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+				int bossid = run.Server.State.Team.playing_bossid;
+				Assert.Equal(3 - (int)run.Server.State.TeamBoss(bossid)["bp_use"], run.Server.State.User.bp);
+			}
+		}
+
+		// The tower (its entry shows because HomeShow names a tower): the floor to challenge, the deck, the partners,
+		// battle, the item-use confirm: the floor's key is spent and the floor's battle begins.
+		[Fact]
+		public void TowerFloorSpendsItsKeyAndBegins()
+		{
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }
+				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
+			{
+				run.RunToEnd(12000);
+				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+				Assert.Equal(201, run.Server.State.Team.playing_bossid);
+				Assert.Equal(2, run.Server.State.User.items.Find(x => x.itemid == 3003).num);
+			}
+		}
+
+		// PvP against the NPC, skipped to its result: the server plays the battle out (the user wins) and moves the
+		// PvP points; the game shows Result.
+		[Fact]
+		public void PvpAgainstTheNpcEndsOnResultWithPoints()
+		{
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }
+				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
+			{
+				run.RunToEnd(12000);
+				Assert.Equal("Result", SceneManager.GetActiveScene().name);
+				Assert.Equal(1030, run.Server.State.Team.pvp_point);
+			}
 		}
 	}
 }
