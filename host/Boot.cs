@@ -197,28 +197,51 @@ namespace Host
 						}
 						else
 						{
-							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray ? Length(f) : 0);
+							// Part data (serializable entries) is made only for a class that picks its parts by name (below).
+							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null;
+							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							if (made != null) f.SetValue(owner, made);
 						}
 					}
 				// A list of parts that the class picks by a word in their names (obj.name.Contains("Hand")) holds a part of
 				// each word: objects named so, or part data whose name makes them so.
-				if (owner is Component && Contained(owner.GetType()) is List<string> words) NameParts(owner, words);
+				if (owner is Component && Contained(owner.GetType()) is List<string> words) NameParts(owner, words, depth, host);
 			}
 			finally { s_Filling = was; }
 		}
-		static void NameParts(object owner, List<string> words)
+		// A word that names the slot of a list the class sizes itself (SelectCard -> m_selectcards = new T[5]) has a
+		// part for each slot, numbered (SelectCard0..SelectCard4); any other word has one part.
+		static void NameParts(object owner, List<string> words, int depth, GameObject host)
 		{
+			var names = new List<string>();
+			foreach (string w in words)
+			{
+				int slots = 0;
+				for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && slots == 0; t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (f.GetValue(owner) is Array own && typeof(Component).IsAssignableFrom(own.GetType().GetElementType()) && f.Name.IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0)
+							slots = own.Length;
+				if (slots == 0) names.Add(w + "_00");
+				for (int k = 0; k < slots; k++) names.Add(w + k);
+			}
 			for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (f.GetValue(owner) is Array a && a.GetType().GetElementType() != typeof(string))
-						for (int i = 0; i < a.Length; i++)
-						{
-							string name = words[i % words.Count] + "_" + i.ToString("D2");
-							object e = a.GetValue(i);
-							if (e is GameObject go && go != null && AssetRegistry.IsPlaceholder(go)) go.name = name;
-							else if (e != null && Plain(e.GetType()) && e.GetType().GetField("name") is FieldInfo n && n.FieldType == typeof(string) && string.IsNullOrEmpty((string)n.GetValue(e))) n.SetValue(e, name);
-						}
+				{
+					if (!(f.GetValue(owner) is Array a) || a.Length == 0) continue;
+					Type e = a.GetType().GetElementType();
+					FieldInfo named = Plain(e) ? e.GetField("name") : null;
+					if (e != typeof(GameObject) && (named == null || named.FieldType != typeof(string))) continue;
+					if (!(a.GetValue(0) is object first) || (first is GameObject g0 && !AssetRegistry.IsPlaceholder(g0))) continue;
+					Array parts = Array.CreateInstance(e, names.Count);
+					for (int i = 0; i < names.Count; i++)
+					{
+						object part = i < a.Length ? a.GetValue(i) : Placeholder(e, names[i], host, host, depth);
+						if (part is GameObject go) go.name = names[i];
+						else if (part != null) named.SetValue(part, names[i]);
+						parts.SetValue(part, i);
+					}
+					f.SetValue(owner, parts);
+				}
 		}
 		static bool s_Filling;
 		// How deep references are followed: a scene's parts, their parts, and so on.
@@ -295,13 +318,13 @@ namespace Host
 			}
 			if (type.IsArray)
 			{
-				// An array of objects holds blank elements, enough for the few indexes the code writes; an array of
+				// An array of objects holds blank elements, enough for the few indexes the code writes (four: a party's members); an array of
 				// one of the game's component classes that others derive from holds one of each (a prefab's list of
 				// parts: the menu's items).
 				Type e = type.GetElementType();
 				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
 				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
-				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too.
+				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too, when asked.
 				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : (objects && !e.IsAbstract) || Plain(e) ? length : 0);
 				for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + i.ToString("D2"), parent, owner, depth), i);
 				return a;
@@ -355,7 +378,7 @@ namespace Host
 		static Dictionary<Type, string> s_Found;
 		static Dictionary<FieldInfo, int> s_Indexes;
 		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
-		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(3, n + 1) : 3; }
+		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4; }
 		static List<string> Contained(Type type)
 		{
 			Scan();

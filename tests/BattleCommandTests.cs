@@ -71,11 +71,11 @@ namespace Tests
 
 				Assert.True(done);
 				Assert.Equal(8, results.Count);
-				// SOLO_INIT: both sides at full HP (member, max, now)
-				Assert.Equal(new[] { (int)BATTLE5_RESULT_CMD.HP, (int)BATTLE5_MEMBER_TYPE.USER1, 1000, 1000 }, Fields(results[0][0]));
-				Assert.Equal(new[] { (int)BATTLE5_RESULT_CMD.HP, (int)BATTLE5_MEMBER_TYPE.ENEMY1, 1000, 1000 }, Fields(results[0][1]));
+				// SOLO_INIT: both sides at full HP (member, max, now, reason)
+				Assert.Equal(new[] { (int)BATTLE5_RESULT_CMD.HP, (int)BATTLE5_MEMBER_TYPE.USER1, 1000, 1000, 0 }, Fields(results[0][0]));
+				Assert.Equal(new[] { (int)BATTLE5_RESULT_CMD.HP, (int)BATTLE5_MEMBER_TYPE.ENEMY1, 1000, 1000, 0 }, Fields(results[0][1]));
 				// each attack takes the enemy down; TURN_PHASE counts the turns
-				Assert.Equal(new[] { (int)BATTLE5_RESULT_CMD.HP, (int)BATTLE5_MEMBER_TYPE.ENEMY1, 1000, 600 }, Fields(results[2][1]));
+				Assert.Equal(new[] { (int)BATTLE5_RESULT_CMD.HP, (int)BATTLE5_MEMBER_TYPE.ENEMY1, 1000, 600, 0 }, Fields(results[2][1]));
 				Assert.Equal(new[] { (int)BATTLE5_RESULT_CMD.TURN, 2, 0 }, Fields(results[3][0]));
 				// the third attack ends the battle with the user's win; the turn no longer moves
 				Assert.Equal(new[] { (int)BATTLE5_RESULT_CMD.END, (int)BATTLE_END.USER_WIN }, Fields(results[6].Last()));

@@ -12,8 +12,27 @@ namespace Tests
 		static Host.Session Run(params string[] taps)
 		{
 			var args = new System.Collections.Generic.List<string> { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton" };
-			foreach (var t in taps) { args.Add("--tap"); args.Add(t); }
+			for (int i = 0; i < taps.Length; i++)
+				if (taps[i] == "--frames") { args.Add("--frames"); args.Add(taps[++i]); }
+				else { args.Add("--tap"); args.Add(taps[i]); }
 			return new Host.Session(args.ToArray());
+		}
+
+		// Leaving the story scenes releases StoryMgr and with it the story battle master data (StoryMgr.release), as
+		// the game does; the engine is cleared and the master data loaded again for what runs after in this process.
+		static void EndStory()
+		{
+			EngineScenes.Clear();
+			// the object DataContainer lists for it (the first made) is the one loaded again
+			object c = DataContainer.container_list[typeof(StoryBattleDataContainer)];
+			System.Func<bool> loaded = () => (bool)c.GetType().GetProperty("initialized").GetValue(c);
+			if (!loaded())
+			{
+				ServiceLocator<FileLoader>.instance.initialize();
+				c.GetType().GetMethod("initialize", new[] { typeof(System.Action<bool>) }).Invoke(c, new object[] { null });
+			}
+			for (int i = 0; i < 300 && !loaded(); i++) UnityEngine.EngineLoop.Step();
+			EngineScenes.Clear();
 		}
 
 		// Explore from Home's menu: its events run to the Result, whose Next goes back Home; the run's rewards are given.
@@ -36,6 +55,26 @@ namespace Tests
 			finally { EngineScenes.Clear(); }
 		}
 
+		// Main story 101 from StMainSl: its script plays up to its story battle, and the battle (the native battle
+		// stand-in) starts and answers its first turn.
+		[Fact]
+		public void MainStoryPlaysIntoItsBattle()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "--frames", "9000"))
+				{
+					int ap = run.Server.State.User.ap;
+					run.RunToEnd(9000);
+					Assert.Contains("api/StoryMainStart -> 200", run.Server.Served);
+					Assert.Equal(ap - 5, run.Server.State.User.ap);
+					Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+					Assert.Equal(1, TSingleton<battle.BattleParamMgr>.instance.turn);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		// A sub story from StSubSl: its script plays to its end, the first clear's Result, then StoryMenu.
 		[Fact]
 		public void SubStoryPlaysToResultAndStoryMenu()
@@ -50,7 +89,7 @@ namespace Tests
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
 				}
 			}
-			finally { EngineScenes.Clear(); }
+			finally { EndStory(); }
 		}
 
 		static GameServer.ProtocolReply Call(GameServer.GameServerHost s, string method, string req)

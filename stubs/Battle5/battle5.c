@@ -1,6 +1,7 @@
 /* Stand-in for the native battle library (battle5-android): a plain stand-in with the functions BattleDllImport
    imports. It keeps the HP of the members and enemies the game sets and answers each command with result lines
-   "cmd,arg,...\n" (BATTLE5_RESULT_CMD TURN 1, END 2, HP 3, as the server stand-in's battle writes them): the user's
+   "cmd,arg,...\n" (BATTLE5_RESULT_CMD TURN 1 turn,side; END 2 end; HP 3 member,max,now,reason, as the server
+   stand-in's battle writes them): the user's
    attack takes the first standing enemy down, each enemy phase takes the user members down, until one side falls
    (END USER_WIN 1 / ENEMY_WIN 2). Skills, cards, spheres and buddies are not computed. */
 #include <stdio.h>
@@ -23,14 +24,14 @@ static char out[8192];
 static size_t len;
 
 static void reset(void) { len = 0; out[0] = 0; }
-static void line(int cmd, int n, long long a, long long b, long long c)
+static void line(int cmd, int n, long long a, long long b, long long c, long long d)
 {
-	long long v[3] = { a, b, c };
+	long long v[4] = { a, b, c, d };
 	len += snprintf(out + len, sizeof out - len, "%d", cmd);
 	for (int i = 0; i < n; i++) len += snprintf(out + len, sizeof out - len, ",%lld", v[i]);
 	len += snprintf(out + len, sizeof out - len, "\n");
 }
-static void hp_line(int type, member *m) { line(CMD_HP, 3, type, m->hp_max, m->hp); }
+static void hp_line(int type, member *m) { line(CMD_HP, 4, type, m->hp_max, m->hp, 0); }
 static void hp_all(void)
 {
 	for (int i = 0; i < USER_MAX; i++) if (users[i].set) hp_line(USER1 + i, &users[i]);
@@ -49,8 +50,8 @@ static member *enemy_of(int type) { return type >= ENEMY1 && type < ENEMY1 + ENE
 static void end_if_fallen(void)
 {
 	if (over) return;
-	if (standing(enemies, ENEMY_MAX) == 0) { over = 1; line(CMD_END, 1, END_USER_WIN, 0, 0); }
-	else if (standing(users, USER_MAX) == 0) { over = 1; line(CMD_END, 1, END_ENEMY_WIN, 0, 0); }
+	if (standing(enemies, ENEMY_MAX) == 0) { over = 1; line(CMD_END, 1, END_USER_WIN, 0, 0, 0); }
+	else if (standing(users, USER_MAX) == 0) { over = 1; line(CMD_END, 1, END_ENEMY_WIN, 0, 0, 0); }
 }
 
 /* The user members' attack: the first standing enemy loses the members' attack, at least a third of its maximum. */
@@ -93,7 +94,7 @@ static const char *enemy_attack(void)
 static const char *next_turn(void)
 {
 	reset();
-	if (!over) { turn++; line(CMD_TURN, 2, turn, 0, 0); }
+	if (!over) { turn++; line(CMD_TURN, 2, turn, 0, 0, 0); }
 	return out;
 }
 
@@ -136,8 +137,16 @@ void battle5_api_awake_take_over_set(void *p1) { }
 void battle5_api_trance_gauge_set(void *p1) { }
 const char * battle5_api_npc_ai_add(void *p1) { return none(); }
 const char * battle5_api_start(int p1) { over = 0; return none(); }
-const char * battle5_api_user_card_play(int p1, void *p2) { return none(); }
-const char * battle5_api_cpu_card_play(int p1) { return none(); }
+/* A member's play: its HP as it stands (the cards' skills are not computed); the attack follows. */
+static const char *member_hp(int type)
+{
+	member *m = user_of(type);
+	reset();
+	if (m && m->set) hp_line(type, m);
+	return out;
+}
+const char * battle5_api_user_card_play(int p1, void *p2) { return member_hp(p1); }
+const char * battle5_api_cpu_card_play(int p1) { return member_hp(p1); }
 const char * battle5_api_user_attack(void) { return attack(); }
 const char * battle5_api_user_phase(void) { return none(); }
 const char * battle5_api_chalice_sphr_exec_user_phase(void) { return none(); }
@@ -179,8 +188,8 @@ const char * battle5_api_pvp_start(void) { over = 0; return none(); }
 const char * battle5_api_pvp_user_attack(void) { return attack(); }
 const char * battle5_api_pvp_user_phase(void) { return none(); }
 const char * battle5_api_pvp_turn_phase(void) { return next_turn(); }
-const char * battle5_api_pvp_user_card_play(int p1, void *p2) { return none(); }
-const char * battle5_api_pvp_cpu_card_play(int p1) { return enemy_of(p1) ? enemy_attack() : none(); }
+const char * battle5_api_pvp_user_card_play(int p1, void *p2) { return member_hp(p1); }
+const char * battle5_api_pvp_cpu_card_play(int p1) { return enemy_of(p1) ? enemy_attack() : member_hp(p1); }
 const char * battle5_api_pvp_max_turn_set(int p1) { return none(); }
 const char * battle5_api_pvp_member_gameover(int p1) { return battle5_api_gameover(p1); }
 const char * battle5_api_admin_cmd(const char *p1) { return none(); }

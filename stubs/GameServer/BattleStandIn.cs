@@ -84,8 +84,8 @@ namespace GameServer
 
 		void Hp(StringBuilder sb)
 		{
-			Line(sb, "HP", Def("user_member"), Def("user_hp"), m_userHp);
-			Line(sb, "HP", Def("enemy_member"), Def("enemy_hp"), m_enemyHp);
+			Line(sb, "HP", Def("user_member"), Def("user_hp"), m_userHp, 0);
+			Line(sb, "HP", Def("enemy_member"), Def("enemy_hp"), m_enemyHp, 0);
 		}
 
 		void Run(string api, StringBuilder sb)
