@@ -47,6 +47,7 @@ namespace GameServer
 			rw.num *= sets;
 			var cards = new List<Card>(); var sphrs = new List<Sphr>(); var items = new List<Item>();
 			S.Give(rw, cards, sphrs, items);
+			Note("item " + itemid + " exchanged x" + sets + ": " + use.num + " left, got " + rw.type + " " + rw.reward_typeid + " x" + rw.num);
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["result_rewards"] = new JsonArray(S.ResultRewardJson(rw, cards.Select(c => c.uniqid), false)),
@@ -76,6 +77,7 @@ namespace GameServer
 				cards.Add(S.CardJson(c));
 				rewards.Add(S.ResultRewardJson(new Reward { type = "CARD", num = 1, reward_typeid = cardid, card_lv = 1 }, new[] { c.uniqid }, isNew));
 			}
+			Note("gacha item " + itemid + " played x" + n + ": " + item.num + " left, cards " + string.Join(",", cards.Select(c => (int)c["cardid"])));
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["cards"] = cards, ["stack_cards"] = new JsonArray(), ["sphrs"] = new JsonArray(), ["new_items"] = new JsonArray(), ["buddys"] = new JsonArray(),
@@ -155,6 +157,7 @@ namespace GameServer
 			S.ShopUser.bought[key] = S.ShopUser.bought.GetValueOrDefault(key) + 1;
 			S.Give(GameState.RewardOf(l["reward"]), new List<Card>(), new List<Sphr>(), new List<Item>());
 			var use = S.User.items.First(x => x.itemid == point);
+			Note("event shop: bought " + (string)l["lineup_name"] + " (item " + point + ": " + use.num + " left)");
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["res_code"] = 0, ["res_str"] = "", ["use_item"] = S.ItemJson(use), ["buy_lineup_name"] = (string)l["lineup_name"], ["buy_price"] = (int)l["price"],
@@ -247,6 +250,7 @@ namespace GameServer
 			for (int i = 0; i < n; i++)
 				foreach (var rw in l["reward"].AsArray()) S.Give(GameState.RewardOf(rw), new List<Card>(), new List<Sphr>(), new List<Item>());
 			S.ShopUser.bought[key] = S.ShopUser.bought.GetValueOrDefault(key) + n;
+			Note("trade: " + (string)l["lineup_name"] + " x" + n + " for cards " + string.Join(",", spend) + " (stock left " + (stock > 0 ? Remain(key, stock).ToString() : "-") + ")");
 			return ProtocolReply.Ok(new JsonObject { ["buy_lineup_name"] = (string)l["lineup_name"], ["shops"] = TradeShopsJson(), ["decks"] = S.DecksJson(), ["user"] = S.UserJson() });
 		}
 
@@ -275,6 +279,7 @@ namespace GameServer
 			{
 				S.ShopUser.avatar_decks.RemoveAll(x => x.arthur_type == d.arthur_type && x.idx == d.idx);
 				S.ShopUser.avatar_decks.Add(d);
+				Note("avatar parts deck of arthur " + d.arthur_type + ": " + string.Join(",", d.avatar_partsids));
 			}
 			return ProtocolReply.Ok(null);
 		}
@@ -304,6 +309,7 @@ namespace GameServer
 			string pay = (string)s["pay_type"];
 			if (!S.Pay(pay, (int)s["pay_typeid"], (int)s["price"])) return ProtocolReply.Error(pay == "COIN" ? ERR_NOTENOUGH_COIN : ERR_GENERIC, "not enough to pay");
 			S.ShopUser.avatar_partsids.Add(partsid);
+			Note("avatar part " + partsid + " bought for " + pay + " " + (int)s["price"] + " (parts " + string.Join(",", S.ShopUser.avatar_partsids) + ")");
 			var items = new JsonArray();
 			if (pay == "ITEM") items.Add(S.ItemJson(S.User.items.First(x => x.itemid == (int)s["pay_typeid"])));
 			return ProtocolReply.Ok(new JsonObject { ["user"] = S.UserJson(), ["items"] = items, ["result_rewards"] = new JsonArray() });
@@ -316,6 +322,7 @@ namespace GameServer
 			if (id != 0 && !S.ShopUser.costumeids.Contains(id)) return ProtocolReply.Error(ERR_GENERIC, "costume not owned");
 			S.ShopUser.costumes.RemoveAll(x => x.arthur_type == arthur);
 			S.ShopUser.costumes.Add(new CostumeSetting { arthur_type = arthur, costumeid = id });
+			Note("costume of arthur " + arthur + ": " + id);
 			return ProtocolReply.Ok(new JsonObject { ["arthur_type"] = arthur, ["costumeid"] = id });
 		}
 
@@ -326,6 +333,7 @@ namespace GameServer
 			var ids = Longs(Obj(r, "deck"), "stampids").Select(x => (int)x).ToList();
 			if (ids.Count != S.ShopUser.stamp_deck.Count || ids.Any(x => x > 0 && !S.ShopUser.stampids.Contains(x))) return ProtocolReply.Error(ERR_GENERIC, "stamp not owned");
 			S.ShopUser.stamp_deck = ids;
+			Note("stamp deck: " + string.Join(",", ids));
 			return ProtocolReply.Ok(null);
 		}
 	}

@@ -388,6 +388,7 @@ namespace GameServer
 				default: return ProtocolReply.Error(ERR_GENERIC, "item cannot be used");
 			}
 			it.num--;
+			Note("item " + itemid + " used: " + it.num + " left (AP " + S.User.ap + "/" + S.User.ap_max + ", BP " + S.User.bp + "/" + S.User.bp_max + ")");
 			return ProtocolReply.Ok(new JsonObject { ["item"] = S.ItemJson(it), ["ap"] = S.User.ap, ["ap_max"] = S.User.ap_max, ["bp"] = S.User.bp, ["bp_max"] = S.User.bp_max });
 		}
 
@@ -431,6 +432,7 @@ namespace GameServer
 				S.Give(new Reward { type = (string)i["type"], num = (int)i["num"] * n, reward_typeid = (int)i["reward_typeid"] }, new List<Card>(), new List<Sphr>(), items);
 			var itemsJson = new JsonArray();
 			foreach (var it in items.Distinct()) itemsJson.Add(S.ItemJson(it));
+			Note("shop: bought " + (string)l["lineup_name"] + " x" + n + " (" + string.Join(", ", items.Distinct().Select(it => "item " + it.itemid + ": " + it.num)) + "; gold " + S.User.gold + ", coins " + (S.User.coin + S.User.coin_free) + ")");
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["items"] = itemsJson, ["new_stampids"] = new JsonArray(), ["pay_item"] = new JsonArray(), ["is_item_in_present_box"] = 0,
