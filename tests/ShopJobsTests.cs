@@ -1,0 +1,137 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameServer;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The shop area's jobs from the start command (shop, items, gacha, card exchange), through the host, the game's handlers and the server stand-in.</summary>
+	[Collection("Engine")]
+	public class ShopJobsFromStartTests
+	{
+		static void Run(System.Action<Host.Session> check, params string[] taps)
+		{
+			var args = new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton" }
+				.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
+			try
+			{
+				using (var run = new Host.Session(args))
+				{
+					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+					check(run);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
+		// The item-shop entry opens the shop (not the card exchange); the BP potion (500 gold) is bought through the confirm window.
+		[Fact]
+		public void ShopBuySpendsGoldAndAddsTheItem()
+		{
+			Run(run =>
+			{
+				Assert.Equal("Shop", SceneManager.GetActiveScene().name);
+				Assert.Equal(5000, run.Server.State.User.gold);
+				Assert.Equal(4, run.Server.State.ItemNum(3002));
+				Assert.Equal(5000, GameMgr.instance.userInfo.gold);
+			}, "menu.Menu_ShopItem.onClickItemShop", "ShopMgr.ItemShopBuy=1", "ui.cmn.CmnBuyCheckWindow.OnBuyButton");
+		}
+
+		// An AP potion used from the item list: one fewer on the server, and the AP it gives reaches the game's user.
+		[Fact]
+		public void ItemUseRestoresApInTheGame()
+		{
+			Run(run =>
+			{
+				Assert.Equal(4, run.Server.State.ItemNum(3001));
+				Assert.Equal(run.Server.State.User.ap_max, GameMgr.instance.userInfo.ap);
+			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnUseButton=4", "ui.cmn.CmnWindow02.OnLeftButton");
+		}
+
+		// The gacha screen gets its lineups: no end (-1), a group each for the gold gacha and the coin single/ten draws.
+		[Fact]
+		public void GachaScreenGetsItsLineups()
+		{
+			Run(run =>
+			{
+				Assert.Equal("Gacha", SceneManager.GetActiveScene().name);
+				var list = ServiceLocator<GachaMgr>.instance.m_GachaShow.gacha_list;
+				Assert.All(list, g => Assert.Equal(-1, g.end_time));
+				Assert.Equal(new[] { 1, 10 }, list.Where(g => g.groupid == 2).Select(g => (int)g.card_num_max));
+			}, "menu.Menu_GachaItem.onClickMain");
+		}
+
+		// The card exchange entry opens the exchange scene, which fetches the trade shops of its tab.
+		[Fact]
+		public void CardExchangeListsTheTradeShops()
+		{
+			Run(run =>
+			{
+				Assert.Equal("CardExchange", SceneManager.GetActiveScene().name);
+				Assert.Equal(2, CardExchangeMgr.instance.tradeShopShowData.shops.Length);
+			}, "menu.Menu_ShopItem.onClickCardExchange");
+		}
+	}
+
+	/// <summary>The shop area's server rules: trades, exchanges, avatar buys and stamp decks.</summary>
+	public class ShopJobsTests
+	{
+		static ProtocolReply Call(ProtocolHandlers p, string method, string json) { return p.Handle(method, (JsonObject)JsonNode.Parse(json)); }
+
+		// A card trade takes the given material card (not one in a deck) and adds the lineup's card; without it, nothing changes.
+		[Fact]
+		public void TradeSpendsTheMaterialCardAndAddsTheCard()
+		{
+			var s = new GameState(GameState.DefaultDataDir);
+			var p = new ProtocolHandlers(s);
+			long inDeck = s.User.decks[0].card_uniqid.First(id => s.User.cards.First(c => c.uniqid == id).cardid == 1001);
+			Assert.NotEqual(0, Call(p, "TradeShopBuy2", "{\"lineupid\":1,\"uniqids\":[" + inDeck + "],\"num\":1}").ResCode);
+			long free = s.User.cards.First(c => c.cardid == 1001 && c.uniqid != inDeck).uniqid;
+			var r = Call(p, "TradeShopBuy2", "{\"lineupid\":1,\"uniqids\":[" + free + "],\"num\":1}");
+			Assert.Equal(0, r.ResCode);
+			Assert.DoesNotContain(s.User.cards, c => c.uniqid == free);
+			Assert.Contains(s.User.cards, c => c.cardid == 1006);
+			Assert.Equal(4, (int)r.Body["shops"][0]["lineups"][0]["stock_remain_num"]);
+		}
+
+		// Item exchange takes need_num per set (three medals make an AP potion); more sets than the medals cover are refused.
+		[Fact]
+		public void ItemExchangeTakesNeedNumPerSet()
+		{
+			var s = new GameState(GameState.DefaultDataDir);
+			var p = new ProtocolHandlers(s);
+			int medals = s.ItemNum(3005), potions = s.ItemNum(3001);
+			Assert.NotEqual(0, Call(p, "ItemExchange", "{\"itemid\":3005,\"change_sets\":" + (medals / 3 + 1) + "}").ResCode);
+			Assert.Equal(0, Call(p, "ItemExchange", "{\"itemid\":3005,\"change_sets\":2}").ResCode);
+			Assert.Equal(medals - 6, s.ItemNum(3005));
+			Assert.Equal(potions + 2, s.ItemNum(3001));
+		}
+
+		// An avatar part bought with an orb is owned and leaves the shop; a second buy is refused; a deck may hold owned parts only.
+		[Fact]
+		public void AvatarBuyOwnsThePartAndDecksHoldOwnedParts()
+		{
+			var s = new GameState(GameState.DefaultDataDir);
+			var p = new ProtocolHandlers(s);
+			Assert.NotEqual(0, Call(p, "AvatarPartsDeckSet", "{\"avatar_parts_decks\":[{\"arthur_type\":1,\"idx\":0,\"avatar_partsids\":[102,0,0,0,0,0,0]}]}").ResCode);
+			Assert.Equal(0, Call(p, "AvatarShopBuy", "{\"avatar_shop_lineupid\":102,\"sales_index\":0}").ResCode);
+			Assert.Equal(0, s.ItemNum(3006));
+			Assert.NotEqual(0, Call(p, "AvatarShopBuy", "{\"avatar_shop_lineupid\":102,\"sales_index\":0}").ResCode);
+			Assert.Equal(0, Call(p, "AvatarPartsDeckSet", "{\"avatar_parts_decks\":[{\"arthur_type\":1,\"idx\":0,\"avatar_partsids\":[102,0,0,0,0,0,0]}]}").ResCode);
+			Assert.Equal(102, (int)Call(p, "AvatarPartsShow", "{}").Body["1"][0]["2"][0]);
+		}
+
+		// The stamp deck has StampShow's 12 slots; a deck with a stamp not owned is refused, an owned one is saved.
+		[Fact]
+		public void StampDeckHoldsOwnedStamps()
+		{
+			var s = new GameState(GameState.DefaultDataDir);
+			var p = new ProtocolHandlers(s);
+			Assert.Equal(12, Call(p, "StampShow", "{}").Body["deck"]["stampids"].AsArray().Count);
+			Assert.NotEqual(0, Call(p, "StampDeckSet", "{\"deck\":{\"stampids\":[99,0,0,0,0,0,0,0,0,0,0,0]}}").ResCode);
+			Assert.Equal(0, Call(p, "StampDeckSet", "{\"deck\":{\"stampids\":[3,0,0,0,0,0,0,0,0,0,0,0]}}").ResCode);
+			Assert.Equal(3, (int)Call(p, "StampShow", "{}").Body["deck"]["stampids"][0]);
+		}
+	}
+}
