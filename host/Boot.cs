@@ -69,12 +69,14 @@ namespace Host
 			return true;
 		}
 
-		// A returning player's device: its first download was done on an earlier run, as its saved flag says.
+		// A returning player's device: its first download was done on an earlier run, as its saved flag says, and it
+		// saved the uuid that holds the server stand-in's user (data/user.json).
 		public static void FirstDownloadDone()
 		{
 			Load();
-			string key = (string)s_Game.GetType("AES2").GetMethod("EncryptRJ256").Invoke(null, new object[] { "init_dl_complete" });
-			PlayerPrefs.SetInt(key, 1);
+			MethodInfo enc = s_Game.GetType("AES2").GetMethod("EncryptRJ256");
+			PlayerPrefs.SetInt((string)enc.Invoke(null, new object[] { "init_dl_complete" }), 1);
+			PlayerPrefs.SetString((string)enc.Invoke(null, new object[] { "uuid" }), (string)enc.Invoke(null, new object[] { GameServer.GameState.ReturningDevice }));
 		}
 
 		// The names the game loads: SimpleSceneMgr's table, and every scene root class.
@@ -156,19 +158,19 @@ namespace Host
 			if (root != null) Fill(Add(go, root), 0, true);
 		}
 
-		// Adds the component that the caller fills itself.
+		// Adds the component that the caller fills itself (as a scene's root, its parts beside it, not under it).
 		static Component Add(GameObject go, Type t)
 		{
-			bool was = s_Filling;
-			s_Filling = true;
+			s_Adding = true;
 			try { return go.AddComponent(t); }
-			finally { s_Filling = was; }
+			finally { s_Adding = false; }
 		}
+		static bool s_Adding;
 
 		// Serialized references ([SerializeField] and public fields) that no asset fills get blank placeholders,
-		// each a root object of the scene being built, as a reference to another object of the scene would be
-		// (children: objects under the owner's, as in a prefab). Serializable plain classes inside are filled the
-		// same way, and arrays that the code made with empty slots get their elements.
+		// each under a root object of the scene being built, as a reference to another object of the scene would be
+		// (children: objects under the owner's, as in a prefab). Serializable classes and structs inside are filled
+		// the same way, and arrays that the code made with empty slots get their elements.
 		public static void Fill(object owner, int depth, bool children = false, GameObject host = null)
 		{
 			if (owner == null || depth > MaxDepth) return;
@@ -186,7 +188,7 @@ namespace Host
 						if (cur is Array a && a.Length > 0)
 						{
 							for (int i = 0; i < a.Length; i++)
-								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + i.ToString("D2"), parent, host, depth), i);
+								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth), i);
 						}
 						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
 						{
@@ -247,15 +249,22 @@ namespace Host
 		// How deep references are followed: a scene's parts, their parts, and so on.
 		const int MaxDepth = 6;
 
+		// A serializable struct of the game's (a prefab's part data: the tower's lose marks) is filled the same way.
+		static bool PlainStruct(Type type)
+		{
+			return type.IsValueType && !type.IsEnum && !type.IsPrimitive && type.Assembly == s_Game && type.IsSerializable;
+		}
+
 		static bool Plain(Type type)
 		{
 			return type.IsClass && type.Assembly == s_Game && type.IsSerializable && !type.IsAbstract && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
 		}
 
 		// A component made or grown blank: the game's get their references filled, a sprite gets a blank atlas and
-		// a sprite name of the form the game's code cuts (a two-digit state suffix).
-		static void Blank(Component c, int depth, bool children)
+		// a sprite name of the form the game's code cuts (a two-digit state suffix), a renderer a blank material.
+		static void Blank(Component c, int depth, bool children, GameObject owner = null)
 		{
+			PickerTemplate(c, owner, depth);
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
 				sprite.atlas = Shared<UIAtlas>("blank/atlas");
@@ -263,15 +272,51 @@ namespace Host
 				if (sprite.spriteName == "") sprite.spriteName = "img_0000_00";
 			}
 			if (c is UILabel label && label.font == null) label.font = Shared<UIFont>("blank/font");
+			if (c is Renderer renderer && renderer.sharedMaterial == null) renderer.sharedMaterial = new Material((Shader)null) { name = "blank" };
+			if (c is UIInput input && input.label == null && (input.label = input.GetComponentInChildren<UILabel>()) != null) Blank(input.label, depth, children);
 			// A part of the same class as one it is part of is left blank (references that go round).
-			if (c is MonoBehaviour && s_Chain.Add(c.GetType()))
+			// (The UI kit's own references stay empty: there an empty one means the part's own object.)
+			if (c.GetType().Assembly == s_Game && s_Chain.Add(c.GetType()))
 			{
 				try { Fill(c, depth, children); }
 				finally { s_Chain.Remove(c.GetType()); }
 			}
 		}
 		static readonly HashSet<Type> s_Chain = new HashSet<Type>();
-		static Tuple<Type, int, bool> s_Pending;
+		static Tuple<Type, int, bool, GameObject> s_Pending;
+
+		// An in/out part's prefab plays its In and Out clips (UI_InOut names its states by them), so it shows and hides.
+		static void InOutClips(Component c)
+		{
+			Type inout = s_Game.GetType("UI_InOut");
+			if (inout == null || !inout.IsAssignableFrom(c.GetType())) return;
+			Animation a = c.GetComponents<Animation>().FirstOrDefault() ?? c.gameObject.AddComponent<Animation>();
+			if (a.GetClipCount() > 0) return;
+			foreach (string n in Enum.GetNames(inout.GetNestedType("ANIMATION")).Where(n => n != "None"))
+				a.AddClip(new AnimationClip { name = c.gameObject.name + "_" + n }, c.gameObject.name + "_" + n);
+		}
+
+		// A picker's prefab holds its item template (the picker clones it for each shown item): the game's picker
+		// item class that refers back to a part of the picker's owner, that part filled in.
+		static void PickerTemplate(Component picker, GameObject owner, int depth)
+		{
+			Type itemBase = s_Game.GetType("ui.common.DynamicPickerItem");
+			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker")) return;
+			foreach (Component part in owner.GetComponents<Component>().Where(x => x.GetType().Assembly == s_Game))
+			{
+				FieldInfo back = null;
+				Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
+					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
+				if (item == null) continue;
+				GameObject go = new GameObject(item.Name);
+				AssetRegistry.MarkPlaceholder(go);
+				go.transform.SetParent(picker.transform, false);
+				Component template = Add(go, item);
+				back.SetValue(template, part);
+				Blank(template, depth, true);
+				return;
+			}
+		}
 
 		// One blank asset of a kind, shared by every blank part that needs one (an atlas lists the names asked of it).
 		static T Shared<T>(string path) where T : Component
@@ -285,24 +330,26 @@ namespace Host
 		// What a placeholder grows, or a singleton makes on its own object, is filled as a placeholder is.
 		static void OnBlankComponent(Component c)
 		{
-			Tuple<Type, int, bool> p = s_Pending;
+			if (s_Adding) return;
+			if (AssetRegistry.IsPlaceholder(c.gameObject)) InOutClips(c);
+			Tuple<Type, int, bool, GameObject> p = s_Pending;
 			if (p != null && p.Item1 == c.GetType())
 			{
 				s_Pending = null;
-				Blank(c, p.Item2, p.Item3);
+				Blank(c, p.Item2, p.Item3, p.Item4);
 				return;
 			}
 			// While parts are being filled only what grows on a placeholder (a part asked of it as it wakes) is filled too.
 			if (s_Filling && !AssetRegistry.IsPlaceholder(c.gameObject)) return;
 			bool singleton = false;
-			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition().Name == "TMonoBehaviourSingleton`1";
+			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(TMonoBehaviourSingleton<>);
 			// A singleton made on its own object is a prefab's part no asset gives: its object grows what is asked of it too.
 			if (singleton) AssetRegistry.MarkPlaceholder(c.gameObject);
 			if (AssetRegistry.IsPlaceholder(c.gameObject) || singleton) Blank(c, 0, true);
 		}
 
-		// parent: where a made object goes (null: a root object named after its owner).
-		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth, int length = 3)
+		// parent: where a made object goes (null: under a root object named after its owner and the field).
+		static object Placeholder(Type type, string name, GameObject parent, GameObject owner, int depth, int length = 4)
 		{
 			if (type == typeof(GameObject)) return Child(parent, owner, name);
 			if (type == typeof(Transform)) return Child(parent, owner, name).transform;
@@ -312,7 +359,7 @@ namespace Host
 				// A singleton part (TMonoBehaviourSingleton) is one part: a reference to it is the one already there.
 				if (SingletonOf(type) is Component one) return one;
 				// Filled as it is added (OnBlankComponent), before it wakes.
-				s_Pending = Tuple.Create(type, depth + 1, parent != null);
+				s_Pending = Tuple.Create(type, depth + 1, parent != null, owner);
 				try { return Child(parent, owner, name, FoundName(type)).AddComponent(type); }
 				finally { s_Pending = null; }
 			}
@@ -324,9 +371,10 @@ namespace Host
 				Type e = type.GetElementType();
 				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
 				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
-				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too, when asked.
-				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : (objects && !e.IsAbstract) || Plain(e) ? length : 0);
-				for (int i = 0; i < a.Length; i++) a.SetValue(Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + i.ToString("D2"), parent, owner, depth), i);
+				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too, and an
+				// array of names (a button's sprite names for its states) a name for each.
+				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : ((objects || e == typeof(string)) && !e.IsAbstract) || Plain(e) || PlainStruct(e) ? length : 0);
+				for (int i = 0; i < a.Length; i++) a.SetValue(e == typeof(string) ? name + "_" + (i + 1).ToString("D2") : Placeholder(kinds.Length > 0 ? kinds[i % kinds.Length] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
 				return a;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
@@ -335,7 +383,7 @@ namespace Host
 				if (type == typeof(Texture2D)) return new Texture2D(1, 1);
 				return type.GetConstructor(Type.EmptyTypes) != null && !type.IsAbstract ? Activator.CreateInstance(type) : null;
 			}
-			if (Plain(type))
+			if (Plain(type) || PlainStruct(type))
 			{
 				object v = Activator.CreateInstance(type);
 				Fill(v, depth + 1, parent != null, owner);
@@ -357,8 +405,9 @@ namespace Host
 
 		static GameObject Child(GameObject parent, GameObject owner, string name, string found = null)
 		{
-			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts; 01, a kind the code
-			// knows: Menu_Pop reads its link's as its badge type, 00 being none), unless the code finds it by its name.
+			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts), unless the code
+			// finds it by its name. The number is 01: the code's enums read 00 as none (Menu_Pop.TYPE), a part no
+			// prefab has.
 			if (found != null) name = found;
 			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_01";
 			// A part outside its owner's object still has a parent of its own (the code reaches parts' parents).
@@ -374,11 +423,19 @@ namespace Host
 		}
 
 		// What the game's compiled code asks of the objects it reads: GameObject.Find("X") followed by
-		// GetComponent<T>() names T's object "X"; field[N] with a constant N needs the array to hold N + 1.
+		// GetComponent<T>() names T's object "X"; field[N] with a constant N needs the array to hold N + 1. Other
+		// arrays hold 4, as loops over a prefab's slots read (Profile_DetailWindow's 4 honor labels).
 		static Dictionary<Type, string> s_Found;
 		static Dictionary<FieldInfo, int> s_Indexes;
 		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
-		static int Length(FieldInfo f) { Scan(); return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4; }
+		static int Length(FieldInfo f)
+		{
+			Scan();
+			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4;
+		}
+		// Lists of parts whose prefab holds as many as one of the game's constants says: the team's other members.
+		static readonly Dictionary<string, string> Counts = new Dictionary<string, string> { { "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" } };
 		static List<string> Contained(Type type)
 		{
 			Scan();

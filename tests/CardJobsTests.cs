@@ -1,6 +1,8 @@
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using GameServer;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -78,6 +80,109 @@ namespace Tests
 			Assert.Equal(0, p.Handle("SphrEvolution", Req(req)).ResCode);
 			Assert.Equal(2002, sphr.sphrid);
 			Assert.Equal(cards - 1, s.User.cards.Count);
+		}
+	}
+
+	/// <summary>The card jobs from the start command, through the host, the game's handlers and the server stand-in.</summary>
+	[Collection("Engine")]
+	public class CardJobsFromStartTests
+	{
+		static void Run(string menuTap, System.Action<Host.Session> check, params string[] taps)
+		{
+			var args = new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
+				"--tap", "menu.Menu_KnightItem." + menuTap }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
+			try
+			{
+				using (var run = new Host.Session(args))
+				{
+					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+					check(run);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
+		// Fusion from Home's menu: the card screens' chain (CardShow2, SphrShow, BuddyShow) ends in the fusion scene with the
+		// user's buddies, not back at the title; the auto-fusion settings are fetched (AutoFusionShow) and kept.
+		[Fact]
+		public void FusionScreenGetsBuddiesAndAutoFusionSettings()
+		{
+			Run("onClickExp", run =>
+			{
+				Assert.Equal("Fusion", SceneManager.GetActiveScene().name);
+				Assert.Contains("api/BuddyShow -> 200", run.Server.Served);
+				Assert.Equal(run.Server.State.User.buddies.Select(b => b.uniqid), CardMgr.instance.cardshow_data.buddy_list.Select(b => b.uniqid));
+				Assert.Equal(run.Server.State.Box.auto_fusion.rarity_less_equal, CardMgr.instance.auto_fusion_settings.rarity_less_equal);
+			});
+		}
+
+		// Evolution from Home's menu: the screen fetches the warehouse (CardContainerShow); its cards and count reach the game.
+		[Fact]
+		public void EvolutionScreenGetsTheWarehouse()
+		{
+			Run("onClickEvo", run =>
+			{
+				Assert.Equal("FusionEv", SceneManager.GetActiveScene().name);
+				Assert.Equal(run.Server.State.Box.container.Select(c => c.uniqid), CardWarehouseMgr.instance.cards.Select(c => c.uniqid));
+				Assert.Equal(run.Server.State.Box.container.Count, GameMgr.instance.User.card_container_num);
+			});
+		}
+
+		// Card sell: the sell mode, a batch selection (R and below, the cards beyond one of each character), the sale
+		// confirmed: the server removes the cards and adds their price to the gold, the game shows the new gold.
+		[Fact]
+		public void SellingABatchOfCards()
+		{
+			Run("onClickSell", run =>
+			{
+				var u = run.Server.State.User;
+				Assert.Contains("api/CardSell -> 200", run.Server.Served);
+				Assert.Equal(11, u.cards.Count);
+				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+				Assert.True(u.gold > 5500);
+				Assert.Equal(u.cards.Count, CardMgr.instance.GetAllCardNum());
+			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton", "CardSell.OnSellButton", "CardSell.OnSellConfirmOkButton");
+		}
+
+		// Card box to warehouse: the move mode, a batch selection, the move confirmed: the server holds the cards in the
+		// warehouse, and the game's counts follow (the count of the warehouse before it was fetched rises by the cards moved).
+		[Fact]
+		public void MovingABatchOfCardsToTheWarehouse()
+		{
+			Run("onClickSell", run =>
+			{
+				var s = run.Server.State;
+				Assert.Contains("api/CardMove -> 200", run.Server.Served);
+				Assert.Equal(3, s.Box.container.Count);
+				Assert.Equal(s.User.cards.Count, CardMgr.instance.GetAllCardNum());
+				Assert.Equal(s.Box.container.Count, GameMgr.instance.User.card_container_num);
+			}, "card_inve.CardInventory.OnCardMoveChange", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton",
+				"card_inve.CardInventory.OnDecisionButton", "card_inve.CardInventory.OnMoveConfirmOkButton");
+		}
+
+		// Exp fusion (the card picked one by one in the card box has no list item in the build, so the test puts the base and
+		// the material in the pool as the pick does): the screen sends CardFusion2 and goes on to the result; the server
+		// removes the material, raises the base's exp and takes the gold.
+		[Fact]
+		public void ExpFusionSendsBaseAndMaterial()
+		{
+			Run("onClickExp", run =>
+			{
+				var s = run.Server.State;
+				var pool = fusion.CardFusionDataPool.instance;
+				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.CARD;
+				pool.ExpBaseUniqueIDArray = new long[] { 1 };
+				pool.ExpMaterialList = new System.Collections.Generic.List<CardInventorySettings.SelectedData> { new CardInventorySettings.SelectedData { uniqid = 7, cardId = 1002 } };
+				int gold = s.User.gold;
+				object ui = typeof(ExpFusion).GetField("fusionUI", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UnityEngine.Object.FindObjectOfType<ExpFusion>());
+				ui.GetType().GetMethod("SendFusionInfo").Invoke(ui, null);
+				for (int i = 0; i < 1000 && SceneManager.GetActiveScene().name != "FusionRe"; i++) { UnityEngine.EngineLoop.Step(); System.Threading.Thread.Sleep(1); }
+				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
+				Assert.DoesNotContain(s.User.cards, c => c.uniqid == 7);
+				Assert.True(s.User.cards.First(c => c.uniqid == 1).exp > 0);
+				Assert.Equal(s.User.gold, GameMgr.instance.User.gold);
+				Assert.True(s.User.gold < gold);
+			});
 		}
 	}
 }

@@ -115,7 +115,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 			}
 		}
 
-		var patch_system = ServiceLocator<PatchSystem>.Instance;
+		var patch_system = ServiceLocator<PatchSystem>.instanceNoCreate;
 		if (patch_system != null) {
 			patch_system.reset();
 		}
@@ -214,7 +214,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 		var dl_mgr = DownloadMgr.Instance;
 		if (dl_mgr != null && !dl_mgr.is_downloading)
 		{
-			var patch_system = ServiceLocator<PatchSystem>.Instance;
+			var patch_system = ServiceLocator<PatchSystem>.instanceNoCreate;
 			if (patch_system != null && patch_system.isUpdating())
 			{
 				if (ServiceLocator<IntroMgr>.Instance != null)
@@ -691,7 +691,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 			// shows the server message.
 			case -5:
 				// メンテナンス
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(21);
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(21, 0, 0, (long)Download_Wait.MODE.MAINTENANCE);
 				break;
 			case -8:
 				// 新バージョン
@@ -907,7 +907,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 				case -5:
 					{
 						// メンテ中はマルチダウンロードしてもメンテの間はアプリ本編に入れないのでおすすめメニューの表示はしない
-						TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(21);
+						TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(21, 0, 0, (long)Download_Wait.MODE.MAINTENANCE);
 					}break;
 					
 				case -6:

@@ -113,16 +113,18 @@ namespace GameServer
 			string path = ctx.Request.Url.AbsolutePath.Trim('/');
 			int status = 200;
 			string reply;
+			byte[] bytes = null;
 			lock (m_lock)
 			{
 				if (path.StartsWith("api/", StringComparison.Ordinal)) reply = Api(path.Substring(4), body);
+				else if (path.StartsWith("res/", StringComparison.Ordinal)) { bytes = Resource(path); if (bytes == null) status = 404; reply = null; }
 				else
 				{
 					switch (path)
 					{
 						case "login": reply = Login(body); break;
-						case "auth_check": reply = AuthCheck(); break;
-						case "share_code_verify":
+						case "auth_check": reply = AuthCheck(body); break;
+						case "share_code_verify": reply = ShareCodeVerify(body); break;
 						case "auth_select": reply = Write(new JsonObject { ["res_code"] = 0, ["res_str"] = "" }); break;
 						default: status = 404; reply = "not found"; break;
 					}
@@ -130,12 +132,20 @@ namespace GameServer
 			}
 			Console.WriteLine("GameServer: " + path + " -> " + status);
 			lock (Served) Served.Add(path + " -> " + status);
-			var bytes = Encoding.UTF8.GetBytes(reply);
+			if (reply != null || bytes == null) bytes = Encoding.UTF8.GetBytes(reply ?? "not found");
 			ctx.Response.StatusCode = status;
 			ctx.Response.ContentType = "text/plain; charset=utf-8";
 			ctx.Response.ContentLength64 = bytes.Length;
 			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			ctx.Response.Close();
+		}
+
+		/// <summary>The download files (res_cpk_url, res_patch_url, res_img_url lead here): the files of data/res, as they are.</summary>
+		byte[] Resource(string path)
+		{
+			string file = Path.GetFullPath(Path.Combine(m_dataDir, path));
+			if (!file.StartsWith(Path.GetFullPath(Path.Combine(m_dataDir, "res")), StringComparison.Ordinal) || !File.Exists(file)) return null;
+			return File.ReadAllBytes(file);
 		}
 
 		/// <summary>
@@ -158,6 +168,7 @@ namespace GameServer
 			JsonObject req = ParseObject(body);
 			if (req == null || string.IsNullOrEmpty((string)req["uuid"]))
 				return Write(new JsonObject { ["res_code"] = -1, ["res_str"] = "uuid missing" });
+			State.LogIn((string)req["uuid"]);
 			SessionKey = Guid.NewGuid().ToString("N");
 			return Write(new JsonObject
 			{
@@ -167,14 +178,27 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>LoginMgr.AuthCheckRecv: an existing account, so Title goes on to the login (check_result other than NONE/SELECT_PLATFORM/REFUND).</summary>
-		string AuthCheck()
+		/// <summary>LoginMgr.AuthCheckRecv: a device holding an account goes on to the login (check_result other than
+		/// NONE/SELECT_PLATFORM/REFUND); one with none gets NONE, so Title asks for a new game or a share code.</summary>
+		string AuthCheck(string body)
 		{
+			JsonObject req = ParseObject(body);
+			bool known = req != null && State.HasAccount((string)req["uuid"]);
 			return Write(new JsonObject
 			{
-				["res_code"] = 0, ["res_str"] = "", ["check_result"] = 3, ["user_name"] = State.User.name, ["lv"] = State.User.lv,
-				["coin"] = State.User.coin + State.User.coin_free, ["refund_url"] = "", ["web_url"] = BaseUrl + "web/", ["platforms"] = new JsonArray(),
+				["res_code"] = 0, ["res_str"] = "", ["check_result"] = known ? 3 : 0, ["user_name"] = "", ["lv"] = 0,
+				["coin"] = 0, ["refund_url"] = "", ["web_url"] = BaseUrl + "web/", ["platforms"] = new JsonArray(),
 			});
+		}
+
+		/// <summary>LoginMgr.VerifyShareCode: a code published with ShareCodePublish moves its account to the device;
+		/// any other is refused (SV_ERR.INVITECODE_NOT_FOUND, Title.OnError shows res_str).</summary>
+		string ShareCodeVerify(string body)
+		{
+			JsonObject req = ParseObject(body) ?? new JsonObject();
+			if (State.MoveAccount((string)req["uuid"], (string)req["inviteid"], (string)req["share_code"]))
+				return Write(new JsonObject { ["res_code"] = 0, ["res_str"] = "" });
+			return Write(new JsonObject { ["res_code"] = -601, ["res_str"] = "share code not found" });
 		}
 
 		string Api(string method, string body)
