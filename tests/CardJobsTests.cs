@@ -89,17 +89,7 @@ namespace Tests
 	{
 		static void Run(string menuTap, System.Action<Host.Session> check, params string[] taps)
 		{
-			var args = new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
-				"--tap", "menu.Menu_KnightItem." + menuTap }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
-			try
-			{
-				using (var run = new Host.Session(args))
-				{
-					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
-					check(run);
-				}
-			}
-			finally { EngineScenes.Clear(); }
+			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem." + menuTap }.Concat(taps).ToArray(), check);
 		}
 
 		// Fusion from Home's menu: the card screens' chain (CardShow2, SphrShow, BuddyShow) ends in the fusion scene with the

@@ -1,9 +1,43 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+
 namespace Tests
 {
 	// The engine keeps its objects in static state: a test that booted the game ends by clearing them (Host.Session).
 	static class EngineScenes
 	{
 		public static void Clear() { Host.Session.ClearEngine(); }
+
+		// The start command with these taps: they all happen (each waits for its screen) well before the frame limit;
+		// then check sees the run.
+		public static void RunTaps(string[] taps, System.Action<Host.Session> check)
+		{
+			var args = new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
+			try
+			{
+				using (var run = new Host.Session(args))
+				{
+					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+					check(run);
+				}
+			}
+			finally { Clear(); }
+		}
+
+		// A protocol method called on the server stand-in, as the client's request would.
+		public static GameServer.ProtocolReply Call(GameServer.GameServerHost s, string method, string req)
+		{
+			return s.Protocol.Handle(method, (JsonObject)JsonNode.Parse(req));
+		}
+
+		public static void WithServer(System.Action<GameServer.GameServerHost> f)
+		{
+			var s = new GameServer.GameServerHost();
+			s.Start(GameServer.GameServerHost.FindFreePort());
+			try { f(s); }
+			finally { s.Stop(); }
+		}
 
 		// A returning player's device boots, presses start at the title once it is up, and runs frames until done().
 		public static void LogIn(GameServer.GameServerHost server, System.Func<bool> done)

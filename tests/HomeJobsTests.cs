@@ -8,18 +8,8 @@ namespace Tests
 	/// <summary>Home, the present box, missions, the event page, profile and honors, friends: the server stand-in's rules.</summary>
 	public class HomeJobsTests
 	{
-		static GameServer.ProtocolReply Call(GameServer.GameServerHost s, string method, string req)
-		{
-			return s.Protocol.Handle(method, (JsonObject)JsonNode.Parse(req));
-		}
-
-		static void WithServer(System.Action<GameServer.GameServerHost> f)
-		{
-			var s = new GameServer.GameServerHost();
-			s.Start(GameServer.GameServerHost.FindFreePort());
-			try { f(s); }
-			finally { s.Stop(); }
-		}
+		static GameServer.ProtocolReply Call(GameServer.GameServerHost s, string method, string req) { return EngineScenes.Call(s, method, req); }
+		static void WithServer(System.Action<GameServer.GameServerHost> f) { EngineScenes.WithServer(f); }
 
 		// The day's first HomeShow gives the login bonus and carries its window's entry; a later one that day gives none.
 		[Fact]
@@ -87,20 +77,7 @@ namespace Tests
 	{
 		const string CloseBonus = "ui.home.LoginBonusWindow.OnCloseButton";
 
-		static void Run(string[] taps, System.Action<Host.Session> check)
-		{
-			var args = new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
-			try
-			{
-				using (var run = new Host.Session(args))
-				{
-					// The taps all happen (each waits for its screen), well before the frame limit.
-					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
-					check(run);
-				}
-			}
-			finally { EngineScenes.Clear(); }
-		}
+		static void Run(string[] taps, System.Action<Host.Session> check) { EngineScenes.RunTaps(taps, check); }
 
 		// Home: the day's first login shows one login-bonus window, whose reward the server gave; closing it leaves Home with the menu.
 		[Fact]

@@ -12,17 +12,7 @@ namespace Tests
 	{
 		static void Run(System.Action<Host.Session> check, params string[] taps)
 		{
-			var args = new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton" }
-				.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
-			try
-			{
-				using (var run = new Host.Session(args))
-				{
-					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
-					check(run);
-				}
-			}
-			finally { EngineScenes.Clear(); }
+			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton" }.Concat(taps).ToArray(), check);
 		}
 
 		// The item-shop entry opens the shop (not the card exchange); the BP potion (500 gold) is bought through the confirm window.
