@@ -11,6 +11,9 @@ namespace Tests
 		// The start command with the player's taps from Home (the login bonus window closed first).
 		static Host.Session Run(params string[] taps)
 		{
+			// a device with no interrupted run saved (an explore run saves itself until its end)
+			string save = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "save");
+			if (System.IO.Directory.Exists(save)) System.IO.Directory.Delete(save, true);
 			var args = new System.Collections.Generic.List<string> { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton" };
 			for (int i = 0; i < taps.Length; i++)
 				if (taps[i] == "--frames") { args.Add("--frames"); args.Add(taps[++i]); }
@@ -24,7 +27,8 @@ namespace Tests
 		{
 			EngineScenes.Clear();
 			// the object DataContainer lists for it (the first made) is the one loaded again
-			object c = DataContainer.container_list[typeof(StoryBattleDataContainer)];
+			DataContainer.container_list.TryGetValue(typeof(StoryBattleDataContainer), out IDataContainerBase listed);
+			object c = (object)listed ?? TSingleton<StoryBattleDataContainer>.instance;
 			System.Func<bool> loaded = () => (bool)c.GetType().GetProperty("initialized").GetValue(c);
 			if (!loaded())
 			{
