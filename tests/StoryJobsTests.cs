@@ -96,18 +96,8 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
-		static GameServer.ProtocolReply Call(GameServer.GameServerHost s, string method, string req)
-		{
-			return s.Protocol.Handle(method, (JsonObject)JsonNode.Parse(req));
-		}
-
-		static void WithServer(System.Action<GameServer.GameServerHost> f)
-		{
-			var s = new GameServer.GameServerHost();
-			s.Start(GameServer.GameServerHost.FindFreePort());
-			try { f(s); }
-			finally { s.Stop(); }
-		}
+		static GameServer.ProtocolReply Call(GameServer.GameServerHost s, string method, string req) { return EngineScenes.Call(s, method, req); }
+		static void WithServer(System.Action<GameServer.GameServerHost> f) { EngineScenes.WithServer(f); }
 
 		// An event story opens only once its materials are paid: refused (USER_NOTENOUGH_GOLD) with nothing spent when
 		// the gold is short, then paid and started; its first clear gives its rewards, a second clear none.

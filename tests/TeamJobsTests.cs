@@ -11,10 +11,7 @@ namespace Tests
 	/// <summary>Team battles, the tower, PvP and the team race: the server stand-in's rules and the battle-server stand-in.</summary>
 	public class TeamJobsTests
 	{
-		static GameServer.ProtocolReply Call(GameServer.GameServerHost s, string method, string req)
-		{
-			return s.Protocol.Handle(method, (JsonObject)JsonNode.Parse(req));
-		}
+		static GameServer.ProtocolReply Call(GameServer.GameServerHost s, string method, string req) { return EngineScenes.Call(s, method, req); }
 
 		static T WithServer<T>(System.Func<GameServer.GameServerHost, T> f)
 		{
