@@ -432,6 +432,9 @@ namespace Host
 		{
 			Scan();
 			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			// Names are a sprite's (a button's per state) only in a part showing a sprite; other lists of names (a
+			// model's motions) stay empty, as a blank model has no clips to play.
+			if (f.FieldType == typeof(string[]) && !f.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => typeof(UISprite).IsAssignableFrom(x.FieldType))) return 0;
 			return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4;
 		}
 		// Lists of parts whose prefab holds as many as one of the game's constants says: the team's other members.
