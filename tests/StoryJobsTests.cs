@@ -60,13 +60,13 @@ namespace Tests
 		}
 
 		// Main story 101 from StMainSl: its script plays up to its story battle, and the battle (the native battle
-		// stand-in) starts and answers its first turn.
+		// stand-in) starts and answers its first turn; the player's end-turn tap plays the dealt card (the panel counts it).
 		[Fact]
 		public void MainStoryPlaysIntoItsBattle()
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "--frames", "9000"))
+				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "ui.battle.EndBtn.onClick", "--frames", "9000"))
 				{
 					int ap = run.Server.State.User.ap;
 					run.RunToEnd(9000);
@@ -74,6 +74,7 @@ namespace Tests
 					Assert.Equal(ap - 5, run.Server.State.User.ap);
 					Assert.Equal("Battle", SceneManager.GetActiveScene().name);
 					Assert.Equal(1, TSingleton<battle.BattleParamMgr>.instance.turn);
+					Assert.True(ui.battle.ArthurPanelSet.Instance.getArthurPanel(BATTLE5_MEMBER_TYPE.USER1).isCardPlayed);
 				}
 			}
 			finally { EndStory(); }

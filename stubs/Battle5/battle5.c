@@ -1,13 +1,15 @@
 /* Stand-in for the native battle library (battle5-android): a plain stand-in with the functions BattleDllImport
    imports. It keeps the HP of the members and enemies the game sets and answers each command with result lines
-   "cmd,arg,...\n" (BATTLE5_RESULT_CMD TURN 1 turn,side; END 2 end; HP 3 member,max,now,reason, as the server
+   "cmd,arg,...\n" (BATTLE5_RESULT_CMD TURN 1 turn,side; END 2 end; HP 3 member,max,now,reason; CARD_DEAL 13;
+   CARD_PLAY 14 member,card,target,skill,dependency, as the server
    stand-in's battle writes them): the user's
    attack takes the first standing enemy down, each enemy phase takes the user members down, until one side falls
    (END USER_WIN 1 / ENEMY_WIN 2). Skills, cards, spheres and buddies are not computed. */
 #include <stdio.h>
 #include <string.h>
 
-enum { CMD_TURN = 1, CMD_END = 2, CMD_HP = 3 };
+enum { CMD_TURN = 1, CMD_END = 2, CMD_HP = 3, CMD_CARD_DEAL = 13, CMD_CARD_PLAY = 14 };
+enum { HAND1 = 1, HAND_DEAL = 5 };
 enum { END_USER_WIN = 1, END_ENEMY_WIN = 2 };
 enum { USER1 = 1, USER_MAX = 4, ENEMY1 = 5, ENEMY_MAX = 4 };
 #define DEFAULT_HP 1000
@@ -24,14 +26,14 @@ static char out[8192];
 static size_t len;
 
 static void reset(void) { len = 0; out[0] = 0; }
-static void line(int cmd, int n, long long a, long long b, long long c, long long d)
+static void line(int cmd, int n, long long a, long long b, long long c, long long d, long long e)
 {
-	long long v[4] = { a, b, c, d };
+	long long v[5] = { a, b, c, d, e };
 	len += snprintf(out + len, sizeof out - len, "%d", cmd);
 	for (int i = 0; i < n; i++) len += snprintf(out + len, sizeof out - len, ",%lld", v[i]);
 	len += snprintf(out + len, sizeof out - len, "\n");
 }
-static void hp_line(int type, member *m) { line(CMD_HP, 4, type, m->hp_max, m->hp, 0); }
+static void hp_line(int type, member *m) { line(CMD_HP, 4, type, m->hp_max, m->hp, 0, 0); }
 static void hp_all(void)
 {
 	for (int i = 0; i < USER_MAX; i++) if (users[i].set) hp_line(USER1 + i, &users[i]);
@@ -50,8 +52,8 @@ static member *enemy_of(int type) { return type >= ENEMY1 && type < ENEMY1 + ENE
 static void end_if_fallen(void)
 {
 	if (over) return;
-	if (standing(enemies, ENEMY_MAX) == 0) { over = 1; line(CMD_END, 1, END_USER_WIN, 0, 0, 0); }
-	else if (standing(users, USER_MAX) == 0) { over = 1; line(CMD_END, 1, END_ENEMY_WIN, 0, 0, 0); }
+	if (standing(enemies, ENEMY_MAX) == 0) { over = 1; line(CMD_END, 1, END_USER_WIN, 0, 0, 0, 0); }
+	else if (standing(users, USER_MAX) == 0) { over = 1; line(CMD_END, 1, END_ENEMY_WIN, 0, 0, 0, 0); }
 }
 
 /* The user members' attack: the first standing enemy loses the members' attack, at least a third of its maximum. */
@@ -94,7 +96,7 @@ static const char *enemy_attack(void)
 static const char *next_turn(void)
 {
 	reset();
-	if (!over) { turn++; line(CMD_TURN, 2, turn, 0, 0, 0); }
+	if (!over) { turn++; line(CMD_TURN, 2, turn, 0, 0, 0, 0); }
 	return out;
 }
 
@@ -137,18 +139,33 @@ void battle5_api_awake_take_over_set(void *p1) { }
 void battle5_api_trance_gauge_set(void *p1) { }
 const char * battle5_api_npc_ai_add(void *p1) { return none(); }
 const char * battle5_api_start(int p1) { over = 0; return none(); }
-/* A member's play: its HP as it stands (the cards' skills are not computed); the attack follows. */
-static const char *member_hp(int type)
+/* A member's play: CARD_PLAY member,card,target,skill,dependency of its first card (HAND1 for a CPU play) at the first
+   standing enemy, and its HP as it stands (the cards' skills are not computed); the attack follows. */
+static const char *member_play(int type, int card)
 {
 	member *m = user_of(type);
+	int target = ENEMY1;
 	reset();
-	if (m && m->set) hp_line(type, m);
+	if (!m || !m->set) return out;
+	while (target < ENEMY1 + ENEMY_MAX - 1 && !(enemies[target - ENEMY1].set && enemies[target - ENEMY1].hp > 0)) target++;
+	line(CMD_CARD_PLAY, 5, type, card > 0 ? card : HAND1, target, 0, 0);
+	hp_line(type, m);
 	return out;
 }
-const char * battle5_api_user_card_play(int p1, void *p2) { return member_hp(p1); }
+static const char *member_hp(int type) { return member_play(type, HAND1); }
+/* The user phase deals each standing user member its hand: CARD_DEAL member,card for HAND1..HAND5. */
+static const char *deal(void)
+{
+	reset();
+	for (int i = 0; i < USER_MAX; i++)
+		if (users[i].set && users[i].hp > 0)
+			for (int c = HAND1; c < HAND1 + HAND_DEAL; c++) line(CMD_CARD_DEAL, 2, USER1 + i, c, 0, 0, 0);
+	return out;
+}
+const char * battle5_api_user_card_play(int p1, void *p2) { return member_play(p1, p2 ? *(const int *)p2 : HAND1); }
 const char * battle5_api_cpu_card_play(int p1) { return member_hp(p1); }
 const char * battle5_api_user_attack(void) { return attack(); }
-const char * battle5_api_user_phase(void) { return none(); }
+const char * battle5_api_user_phase(void) { return deal(); }
 const char * battle5_api_chalice_sphr_exec_user_phase(void) { return none(); }
 const char * battle5_api_enemy_phase(void) { return enemy_attack(); }
 const char * battle5_api_chalice_sphr_exec_enemy_phase(void) { return none(); }

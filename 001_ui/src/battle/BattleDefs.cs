@@ -1503,7 +1503,7 @@ namespace battle
         {
             // Without a PvP server manager, the member type is returned unchanged. Otherwise that
             // manager's mapping decides the result.
-            if (TSingleton<PvPsvMgr>.getInstance() == null) return member_type;
+            if (TSingleton<PvPsvMgr>.getInstance() == null || !isPvPMode()) return member_type;
             return TSingleton<PvPsvMgr>.getInstance().convMemberType(member_type);
         }
 
