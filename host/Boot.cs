@@ -297,25 +297,68 @@ namespace Host
 		}
 
 		// A picker's prefab holds its item template (the picker clones it for each shown item): the game's picker
-		// item class that refers back to a part of the picker's owner, that part filled in.
+		// item class that refers back to a part of the picker's owner (a field of its class, or its code naming the
+		// class: the row reading its screen), that part filled in. A picker grown on a placeholder has the owner that
+		// placeholder was made for. A row class that only names its screen is the row of one of the screen's lists.
 		static void PickerTemplate(Component picker, GameObject owner, int depth)
 		{
 			Type itemBase = s_Game.GetType("ui.common.DynamicPickerItem");
+			for (Transform t = picker.transform; owner == null && t != null; t = t.parent) s_Owners.TryGetValue(t.gameObject, out owner);
 			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker")) return;
+			HashSet<Type> used = s_Rows.GetOrCreateValue(owner);
 			foreach (Component part in owner.GetComponents<Component>().Where(x => x.GetType().Assembly == s_Game))
 			{
 				FieldInfo back = null;
 				Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
-				if (item == null) continue;
-				GameObject go = new GameObject(item.Name);
+				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(t, part.GetType()));
+				if (item == null && named == null) continue;
+				GameObject go = new GameObject((item ?? named).Name);
 				AssetRegistry.MarkPlaceholder(go);
 				go.transform.SetParent(picker.transform, false);
+				if (named != null)
+				{
+					// Filled as it is added (OnBlankComponent), before it wakes.
+					used.Add(named);
+					s_Pending = Tuple.Create(named, depth + 1, true, (GameObject)null);
+					try { go.AddComponent(named); }
+					finally { s_Pending = null; }
+					return;
+				}
 				Component template = Add(go, item);
 				back.SetValue(template, part);
 				Blank(template, depth, true);
 				return;
 			}
+		}
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>> s_Rows = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>>();
+
+		// Whether a class's own code names another class (a cast to it, a member of it, a generic made with it).
+		static bool Names(Type t, Type other)
+		{
+			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			foreach (MethodBase m in t.GetMethods(all).Cast<MethodBase>().Concat(t.GetConstructors(all)))
+			{
+				byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+				for (int i = 0; il != null && i < il.Length;)
+				{
+					short code = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
+					i += il[i] == 0xFE ? 2 : 1;
+					if (!s_Ops.TryGetValue(code, out OpCode op)) break;
+					int token = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+					i += Operand(op.OperandType, il, i);
+					if (op.OperandType != OperandType.InlineType && op.OperandType != OperandType.InlineMethod && op.OperandType != OperandType.InlineField) continue;
+					try
+					{
+						MemberInfo member = m.Module.ResolveMember(token, t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null);
+						Type owner = member as Type ?? member.DeclaringType;
+						if (owner == other || owner.IsGenericType && owner.GetGenericArguments().Contains(other)) return true;
+					}
+					catch (Exception) { }
+				}
+			}
+			return false;
 		}
 
 		// One blank asset of a kind, shared by every blank part that needs one (an atlas lists the names asked of it).
@@ -419,6 +462,7 @@ namespace Host
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);
 			AssetRegistry.MarkPlaceholder(go);
+			if (owner != null) s_Owners.AddOrUpdate(go, owner);
 			return go;
 		}
 

@@ -120,6 +120,29 @@ namespace Tests
 			});
 		}
 
+		// Present box: a row's receive button takes that one present; the box lists the rest.
+		[Fact]
+		public void PresentBoxReceiveOneFromItsRow()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present_BoxInfo.getPresent" }, run =>
+			{
+				Assert.Equal(2, run.Server.State.User.presents.Count);
+				Assert.Equal(2, ServiceLocator<PresentMgr>.Instance.GetPresentList().Length);
+				Assert.Contains("You received the presents.", run.Screen);
+			});
+		}
+
+		// Missions: a row's action button claims that mission (the cleared login one, the list's first row).
+		[Fact]
+		public void MissionClaimOneFromItsRow()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "MissionListItem.OnMissionActionButton" }, run =>
+			{
+				Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
+				Assert.DoesNotContain(TSingleton<MissionMgr>.instanceNoCreate.MissionData_NO_recive, m => m.missionid == 1);
+			});
+		}
+
 		// Event page: the running event's page with its text and buttons.
 		[Fact]
 		public void EventPageShowsTheEvent()
