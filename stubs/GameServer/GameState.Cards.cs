@@ -86,13 +86,6 @@ namespace GameServer
 			return a;
 		}
 
-		public Buddy AddBuddy(int buddyid)
-		{
-			var b = new Buddy { uniqid = User.next_uniqid++, buddyid = buddyid, create_time = Now };
-			User.buddies.Add(b);
-			return b;
-		}
-
 		/// <summary>Takes buddies away, and out of every deck.</summary>
 		public void RemoveBuddys(ICollection<long> uniqids)
 		{
