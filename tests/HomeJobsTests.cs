@@ -79,7 +79,8 @@ namespace Tests
 
 		static void Run(string[] taps, System.Action<Host.Session> check) { EngineScenes.RunTaps(taps, check); }
 
-		// Home: the day's first login shows one login-bonus window, whose reward the server gave; closing it leaves Home with the menu.
+		// Home: the day's first login shows one login-bonus window, whose reward the server gave; closing it leaves Home with the
+		// menu and the navi's login comment.
 		[Fact]
 		public void HomeShowsTheDaysLoginBonus()
 		{
@@ -89,6 +90,7 @@ namespace Tests
 				Assert.Equal(1, run.Server.State.Home.login_days);
 				Assert.Equal(run.Server.State.User.gold, GameMgr.instance.User.gold);
 				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<ui.home.LoginBonusWindow>(), w => w.isActiveAndEnabled);
+				Assert.Contains("Welcome back! Your presents are waiting.", run.Screen);
 			});
 		}
 
