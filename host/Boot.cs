@@ -184,7 +184,7 @@ namespace Host
 					{
 						if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
 						object cur = f.GetValue(owner);
-						GameObject parent = children ? host : null;
+						GameObject parent = children ? (Beside.Contains(owner.GetType().FullName) && host.transform.parent != null ? host.transform.parent.gameObject : host) : null;
 						if (cur is Array a && a.Length > 0)
 						{
 							for (int i = 0; i < a.Length; i++)
@@ -245,6 +245,9 @@ namespace Host
 					f.SetValue(owner, parts);
 				}
 		}
+		// Parts whose linked objects are beside them in the prefab, not under them: a menu badge (its own object hidden,
+		// its icons on the buttons it marks).
+		static readonly string[] Beside = { "menu.Menu_Pop" };
 		static bool s_Filling;
 		// How deep references are followed: a scene's parts, their parts, and so on.
 		const int MaxDepth = 6;
@@ -311,7 +314,9 @@ namespace Host
 				FieldInfo back = null;
 				Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
-				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(t, part.GetType()));
+				// (or, for another list of the screen, a sibling of a row class already used: the box's rows, then the log's)
+				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
+					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())));
 				if (item == null && named == null) continue;
 				GameObject go = new GameObject((item ?? named).Name);
 				AssetRegistry.MarkPlaceholder(go);

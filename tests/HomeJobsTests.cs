@@ -78,6 +78,8 @@ namespace Tests
 		const string CloseBonus = "ui.home.LoginBonusWindow.OnCloseButton";
 
 		static void Run(string[] taps, System.Action<Host.Session> check) { EngineScenes.RunTaps(taps, check); }
+		// The counts shown on the menu's badges (the notification's: presents, missions...).
+		static string[] Badges() { return UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.name == "Label_Num" && l.isActiveAndEnabled).Select(l => l.text).ToArray(); }
 
 		// Home: the day's first login shows one login-bonus window, whose reward the server gave; closing it leaves Home with the
 		// menu and the navi's login comment.
@@ -90,7 +92,8 @@ namespace Tests
 				Assert.Equal(1, run.Server.State.Home.login_days);
 				Assert.Equal(run.Server.State.User.gold, GameMgr.instance.User.gold);
 				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<ui.home.LoginBonusWindow>(), w => w.isActiveAndEnabled);
-				Assert.Contains("Welcome back! Your presents are waiting.", run.Screen);
+				Assert.Contains("Welcome back! Good to see you.", run.Screen);
+				Assert.Equal(new[] { "3" }, Badges());
 			});
 		}
 
@@ -122,15 +125,41 @@ namespace Tests
 			});
 		}
 
-		// Present box: a row's receive button takes that one present; the box lists the rest.
+		// Present box: a row's receive button takes that one present; the box lists the rest, the log tab the received one.
 		[Fact]
 		public void PresentBoxReceiveOneFromItsRow()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present_BoxInfo.getPresent" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present_BoxInfo.getPresent", "Present.closePresentBox" }, run =>
 			{
 				Assert.Equal(2, run.Server.State.User.presents.Count);
 				Assert.Equal(2, ServiceLocator<PresentMgr>.Instance.GetPresentList().Length);
 				Assert.Contains("You received the presents.", run.Screen);
+				Assert.Contains("Welcome gift", run.Screen);
+			});
+		}
+
+		// Present box: the filter set to cards lists the card alone, and receive all takes only it.
+		[Fact]
+		public void PresentBoxFilterReceivesCardsOnly()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present.OpenFilter", "ui.cmn.PresentFilterPopup.OnLimitClick",
+				"ui.cmn.PresentFilterPopup.OnOtherClick", "ui.cmn.PresentFilterPopup.OnConfirm", "Present.getAll" }, run =>
+			{
+				Assert.Equal(2, run.Server.State.User.presents.Count);
+				Assert.DoesNotContain(run.Server.State.User.presents, p => p.reward.type == "CARD");
+				Assert.Null(ServiceLocator<PresentMgr>.Instance.GetPresentList());
+			});
+		}
+
+		// Present box: receive all, back Home: the present badge is gone (the notification's count 0).
+		[Fact]
+		public void PresentBadgeClearsAfterReceiveAll()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present.getAll", "Present.returnHome" }, run =>
+			{
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Equal(0, GameMgr.instance.NotificationInfo.present_num);
+				Assert.Empty(Badges());
 			});
 		}
 
