@@ -21,12 +21,18 @@ namespace Host
 			{ "FusionRe", "FusionResult" }, { "GachaRe", "GachaResult" }, { "ItemInve", "ItemInventory" },
 			{ "TeamRm", "TeamRoom" }, { "Explore", "Explore_StageAction" }, { "Download", "Download_Wait" },
 		};
+		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
+		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
+		{
+			{ "BattleSimulatorRoot", new[] { "BattleSimulatorParameter", "Instance=BattleSimulatorCommand" } },
+		};
 		static Assembly s_Game;
 		static bool s_Registered;
 		static bool s_Log;
 
-		// Registers the scenes and the client settings, then loads the boot scene. log: print scene changes.
-		public static void Start(string clientSettings, bool log)
+		// Registers the scenes and the client settings, then loads the boot scene (or another scene first, as the engine's
+		// build settings may start: a scene of the game's component of that name). log: print scene changes.
+		public static void Start(string clientSettings, bool log, string first = null)
 		{
 			Load();
 			s_Log = log;
@@ -55,7 +61,8 @@ namespace Host
 			};
 			// settings/settings.cfg points the login at the server stand-in on this machine.
 			AssetRegistry.RegisterText("settings/settings.cfg", clientSettings);
-			SceneManager.LoadScene(BootScene);
+			if (first != null && !SceneNames().Contains(first) && Find(first) is Type t) AssetRegistry.RegisterScene(first, () => Build(first, t));
+			SceneManager.LoadScene(first ?? BootScene);
 		}
 
 		// The player's part at the title: once the title is up, press its start button (it sends OnStartLogin).
@@ -136,6 +143,13 @@ namespace Host
 				main.AddComponent<Camera>();
 			}
 			if (root == null) return;
+			// Objects the scene holds beside its root ("Name=Class": named as the code finds them).
+			foreach (string part in Parts.TryGetValue(name, out string[] parts) ? parts : new string[0])
+			{
+				GameObject o = new GameObject(part.Split('=')[0]);
+				AssetRegistry.MarkPlaceholder(o);
+				Fill(Add(o, Find(part.Split('=').Last())), 0);
+			}
 			GameObject go = new GameObject(FoundName(root) ?? name);
 			AssetRegistry.MarkPlaceholder(go);
 			if (overlay) go.transform.SetParent(uiCamera.transform, false);

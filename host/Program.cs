@@ -3,7 +3,7 @@
 // would, and runs frames until the game quits (or --frames N have run). With --press-start it also plays the
 // player's part at the title (presses start once the title is up); with --first-download-done the device is a
 // returning player's, whose first download is done. Each --tap Type.method[=arg] is a tap of the player, done in
-// order (see Session).
+// order (see Session). --scene NAME starts with that scene instead of the boot scene (the debug scenes).
 namespace Host
 {
 	public static class Program

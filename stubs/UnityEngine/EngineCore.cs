@@ -200,7 +200,7 @@ namespace UnityEngine
 		}
 
 		// ---------- life cycle ----------
-		class TypeMethods { public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit; }
+		class TypeMethods { public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnGUI; }
 		static readonly Dictionary<Type, TypeMethods> s_Methods = new Dictionary<Type, TypeMethods>();
 		const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -233,6 +233,7 @@ namespace UnityEngine
 				OnDisable = FindMethod(t, "OnDisable", Type.EmptyTypes),
 				OnDestroy = FindMethod(t, "OnDestroy", Type.EmptyTypes),
 				OnApplicationQuit = FindMethod(t, "OnApplicationQuit", Type.EmptyTypes),
+				OnGUI = FindMethod(t, "OnGUI", Type.EmptyTypes),
 			};
 			s_Methods[t] = tm;
 			return tm;
@@ -725,6 +726,9 @@ namespace UnityEngine
 					if (!c.m_Destroyed && c.m_GameObject != null && c.m_GameObject.activeInHierarchy) c.EngineTick(Time.deltaTime);
 				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 					if (mb.m_Started && mb.m_EnableCalled && !mb.m_Destroyed) Call(mb, MethodsOf(mb.GetType()).LateUpdate, null);
+				// The immediate-mode GUI (drawn after the frame's updates; it draws nothing here).
+				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+					if (mb.m_Started && mb.m_EnableCalled && !mb.m_Destroyed) Call(mb, MethodsOf(mb.GetType()).OnGUI, null);
 				RunCoroutines(true);
 				RunDestroys(false);
 				PlayerPrefs.SaveIfDirty();
