@@ -90,6 +90,33 @@ namespace Tests
 			}
 		}
 
+		// The debug scenes, each started as the engine's first scene: BootBeginScene moves on to DebugLogin, which stays;
+		// TestBattleRun plays TestBattle's battle through the native library to its end (a win); BattleSimulatorRoot
+		// starts its battle from its parameter object.
+		[Fact]
+		public void DebugScenesRunFromTheirOwnStart()
+		{
+			var log = new System.Collections.Generic.List<string>();
+			Application.LogCallback keep = (text, trace, type) => log.Add(text);
+			Application.logMessageReceived += keep;
+			try
+			{
+				foreach (string scene in new[] { "BootBeginScene", "TestBattleRun", "BattleSimulatorRoot" })
+					using (var run = new Host.Session(new[] { "--scene", scene, "--frames", "600" }))
+					{
+						run.RunToEnd(600);
+						Assert.Equal(scene == "BootBeginScene" ? "DebugLogin" : scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+					}
+				Assert.Contains("END 1", log);
+				Assert.Contains(log, l => l.StartsWith("battle seed="));
+			}
+			finally
+			{
+				Application.logMessageReceived -= keep;
+				EngineScenes.Clear();
+			}
+		}
+
 		[Fact]
 		public void MadeUpShareCodeIsRefusedAndAPublishedOneMovesTheAccount()
 		{

@@ -247,10 +247,42 @@ public class TestBattle
 
 	public int ExecBattle()
 	{
-		return 0;
+		// One user member against one enemy with the enemy skill above, turn by turn until END.
+		BattleDllImport dll = new BattleDllImport();
+		dll.ApiInit(Const.TEAMBATTLE_ROOM_MEMBER_MAX, 0, BATTLE5_MODE.EXPLORE);
+		UserSetData user = new UserSetData();
+		user.user.userid = 1;
+		user.user.hp = user.user.hp_max = 1000;
+		user.user.atkp = 300;
+		parse_result_cmd("UserSet", dll.UserSet(BATTLE5_MEMBER_TYPE.USER1, ref user));
+		EnemyData enemy = new EnemyData();
+		enemy.enemyid = 1;
+		enemy.hp = enemy.hp_max = 1500;
+		enemy.atkp = 100;
+		parse_result_cmd("EnemySet", dll.EnemySet(BATTLE5_MEMBER_TYPE.ENEMY1, ref enemy));
+		EnemySkillData enemy_skill = GetEnemySkillData(GetSkillData(1, 1, SKILL_TARGET.ENEMY_ONE));
+		parse_result_cmd("EnemySkillSet", dll.EnemySkillSet(BATTLE5_MEMBER_TYPE.ENEMY1, (BATTLE5_ENEMY_SKILL_TYPE)0, ref enemy_skill));
+		dmgMap[BATTLE5_MEMBER_TYPE.USER1] = 0;
+		dmgMap[BATTLE5_MEMBER_TYPE.ENEMY1] = 0;
+		int ret = parse_result_cmd("Start", dll.Start(ENEMY_TYPE.MOB));
+		for (int turn = 0; ret >= 0 && battle_end_ == 0 && turn < 100; turn++)
+		{
+			ret = parse_result_cmd("UserPhase", dll.UserPhase());
+			CardPlayData play = new CardPlayData();
+			play.card_type0 = member_hand_[0].hand_card0;
+			play.target0 = BATTLE5_MEMBER_TYPE.ENEMY1;
+			parse_result_cmd("UserCardPlay", dll.UserCardPlay(BATTLE5_MEMBER_TYPE.USER1, ref play));
+			parse_result_cmd("UserAttack", dll.UserAttack());
+			if (battle_end_ != 0) { break; }
+			parse_result_cmd("EnemyPhase", dll.EnemyPhase());
+			parse_result_cmd("TurnPhase", dll.TurnPhase());
+		}
+		dll.ApiFinal();
+		return ret < 0 ? ret : battle_end_;
 	}
 
 	public static void Main()
 	{
+		new TestBattle().ExecBattle();
 	}
 }
