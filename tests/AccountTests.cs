@@ -76,19 +76,23 @@ namespace Tests
 			}
 		}
 
-		// Options from Home's menu: another navi picked and a share code published reach the server; the cache clear,
+		// Options from Home's menu: another navi, push notices on and the arthur display off, and a share code published
+		// reach the server; the cache clear,
 		// confirmed, deletes the downloaded data (its marker pref reset on success).
 		[Fact]
 		public void OptionsChangeTheNaviAndPublishAShareCode()
 		{
 			string[] taps = { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDecisionNaviSelect=1",
 				"menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow02.OnLeftButton",
-				"menu.OptionWindow.OnClearCache", "ui.cmn.CmnWindow02.OnLeftButton", "menu.OptionWindow.OnCloseButton" };
+				"menu.OptionWindow.OnClearCache", "ui.cmn.CmnWindow02.OnLeftButton", "menu.OptionWindow.OnChangePushNotice=0", "menu.OptionWindow.OnChangeArthur=1",
+				"menu.OptionWindow.OnCloseButton" };
 			PlayerPrefs.DeleteKey("Option_iscacheclear");
 			using (var run = new Host.Session(new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
 			{
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
 				Assert.Equal(2, run.Server.State.User.navi_type);
+				Assert.Equal(-1, run.Server.State.User.push_option);
+				Assert.Equal(2, run.Server.State.User.game_option);
 				Assert.True(run.Server.State.ShareCodes.ContainsKey("000100001"));
 				Assert.Equal(0, PlayerPrefs.GetInt("Option_iscacheclear", -1));
 			}
