@@ -78,8 +78,12 @@ namespace Tests
 		const string CloseBonus = "ui.home.LoginBonusWindow.OnCloseButton";
 
 		static void Run(string[] taps, System.Action<Host.Session> check) { EngineScenes.RunTaps(taps, check); }
-		// The counts shown on the menu's badges (the notification's: presents, missions...).
-		static string[] Badges() { return UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.name == "Label_Num" && l.isActiveAndEnabled).Select(l => l.text).ToArray(); }
+		// The counts shown on Home's menu badges (the notification's), by their button: 01 presents, 02 missions.
+		static string[] Badges()
+		{
+			return UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.name == "Label_Num" && l.isActiveAndEnabled && l.GetComponentInParent<menu.Menu_HomeItem>() != null)
+				.Select(l => l.transform.parent.parent.name + " " + l.text).OrderBy(b => b).ToArray();
+		}
 
 		// Home: the day's first login shows one login-bonus window, whose reward the server gave; closing it leaves Home with the
 		// menu and the navi's login comment.
@@ -93,7 +97,7 @@ namespace Tests
 				Assert.Equal(run.Server.State.User.gold, GameMgr.instance.User.gold);
 				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<ui.home.LoginBonusWindow>(), w => w.isActiveAndEnabled);
 				Assert.Contains("Welcome back! Good to see you.", run.Screen);
-				Assert.Equal(new[] { "3" }, Badges());
+				Assert.Equal(new[] { "m_sub_link_01 3", "m_sub_link_02 1" }, Badges());
 			});
 		}
 
@@ -151,7 +155,8 @@ namespace Tests
 			});
 		}
 
-		// Present box: receive all, back Home: the present badge is gone (the notification's count 0).
+		// Present box: receive all, back Home: the present badge is gone (the notification's count 0); the missions' badge
+		// counts the present mission cleared too.
 		[Fact]
 		public void PresentBadgeClearsAfterReceiveAll()
 		{
@@ -159,7 +164,7 @@ namespace Tests
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Equal(0, GameMgr.instance.NotificationInfo.present_num);
-				Assert.Empty(Badges());
+				Assert.Equal(new[] { "m_sub_link_02 2" }, Badges());
 			});
 		}
 
