@@ -1,14 +1,14 @@
 /* Stand-in for the native battle library (battle5-android): a plain stand-in with the functions BattleDllImport
    imports. It keeps the HP of the members and enemies the game sets and answers each command with result lines
    "cmd,arg,...\n" (BATTLE5_RESULT_CMD TURN 1 turn,side; END 2 end; HP 3 member,max,now,reason; CARD_DEAL 13;
-   CARD_PLAY 14 member,card,target,skill,dependency, as the server
+   CARD_PLAY 14 member,card,target,skill,dependency; CARD_PASS 108 member, as the server
    stand-in's battle writes them): the user's
    attack takes the first standing enemy down, each enemy phase takes the user members down, until one side falls
    (END USER_WIN 1 / ENEMY_WIN 2). Skills, cards, spheres and buddies are not computed. */
 #include <stdio.h>
 #include <string.h>
 
-enum { CMD_TURN = 1, CMD_END = 2, CMD_HP = 3, CMD_CARD_DEAL = 13, CMD_CARD_PLAY = 14 };
+enum { CMD_TURN = 1, CMD_END = 2, CMD_HP = 3, CMD_CARD_DEAL = 13, CMD_CARD_PLAY = 14, CMD_CARD_PASS = 108 };
 enum { HAND1 = 1, HAND_DEAL = 5 };
 enum { END_USER_WIN = 1, END_ENEMY_WIN = 2 };
 enum { USER1 = 1, USER_MAX = 4, ENEMY1 = 5, ENEMY_MAX = 4 };
@@ -146,7 +146,9 @@ static const char *member_play(int type, int card)
 	member *m = user_of(type);
 	int target = ENEMY1;
 	reset();
-	if (!m || !m->set) return out;
+	if (!m) return out;
+	/* a member slot that takes no part passes (CARD_PASS member), so the attack follows the others' plays */
+	if (!m->set) { line(CMD_CARD_PASS, 1, type, 0, 0, 0, 0); return out; }
 	while (target < ENEMY1 + ENEMY_MAX - 1 && !(enemies[target - ENEMY1].set && enemies[target - ENEMY1].hp > 0)) target++;
 	line(CMD_CARD_PLAY, 5, type, card > 0 ? card : HAND1, target, 0, 0);
 	hp_line(type, m);
