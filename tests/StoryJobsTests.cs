@@ -59,22 +59,23 @@ namespace Tests
 			finally { EngineScenes.Clear(); }
 		}
 
-		// Main story 101 from StMainSl: its script plays up to its story battle, and the battle (the native battle
-		// stand-in) starts and answers its first turn; the player's end-turn tap plays the dealt card (the panel counts it).
+		// Main story 101 from StMainSl: its script plays up to its story battle; the battle (the native battle stand-in)
+		// plays a turn for each end-turn tap to the win, then StoryMainEnd, Result, the unlock window and StoryMenu.
 		[Fact]
-		public void MainStoryPlaysIntoItsBattle()
+		public void MainStoryBattlePlaysToResultAndStoryMenu()
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "ui.battle.EndBtn.onClick", "--frames", "9000"))
+				string end = "ui.battle.EndBtn.onClick";
+				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", end, end, end, end, end, end, "Result.onNext", "ui.cmn.CmnInputWindow.OnCenterButton"))
 				{
-					int ap = run.Server.State.User.ap;
-					run.RunToEnd(9000);
-					Assert.Contains("api/StoryMainStart -> 200", run.Server.Served);
+					int ap = run.Server.State.User.ap, exp = run.Server.State.User.exp;
+					run.RunToEnd(40000);
+					Assert.Contains("api/StoryMainEnd -> 200", run.Server.Served);
 					Assert.Equal(ap - 5, run.Server.State.User.ap);
-					Assert.Equal("Battle", SceneManager.GetActiveScene().name);
-					Assert.Equal(1, TSingleton<battle.BattleParamMgr>.instance.turn);
-					Assert.True(ui.battle.ArthurPanelSet.Instance.getArthurPanel(BATTLE5_MEMBER_TYPE.USER1).isCardPlayed);
+					Assert.Contains(101, run.Server.State.User.cleared_story_mainids);
+					Assert.Equal(exp + 50, run.Server.State.User.exp);
+					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
 				}
 			}
 			finally { EndStory(); }
