@@ -103,6 +103,7 @@ public class BattleSimulatorRoot : SceneBaseBehaviour {
 		
 		battle.BattleMgr battle_mgr = TSingleton<battle.BattleMgr>.Instance;
 		battle_mgr.battleStart();
+		battle_mgr.notifyPreLoadEnd();
 	}
 
 	protected override void registAddScenes()
