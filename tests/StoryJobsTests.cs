@@ -81,6 +81,27 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
+		// A lost story battle (the player's member falls: the game's GameOver call, as when a continue is declined) goes
+		// back to StoryMenu with the story not cleared and nothing given.
+		[Fact]
+		public void LostStoryBattleGoesBackToStoryMenuUncleared()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "ui.battle.EndBtn.onClick"))
+				{
+					run.RunToEnd(40000);
+					Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+					battle.BattlePluginMgr.Instance.GameOver(BATTLE5_MEMBER_TYPE.USER1);
+					for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != "StoryMenu"; i++) run.RunToEnd(1000);
+					Assert.DoesNotContain("api/StoryMainEnd -> 200", run.Server.Served);
+					Assert.DoesNotContain(101, run.Server.State.User.cleared_story_mainids);
+					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		// A sub story from StSubSl: its script plays to its end, the first clear's Result, then StoryMenu.
 		[Fact]
 		public void SubStoryPlaysToResultAndStoryMenu()
