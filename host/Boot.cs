@@ -20,6 +20,8 @@ namespace Host
 			{ "CardInve", "CardInventory" }, { "Fusion", "ExpFusion" }, { "FusionEv", "EvoFusion" },
 			{ "FusionRe", "FusionResult" }, { "GachaRe", "GachaResult" }, { "ItemInve", "ItemInventory" },
 			{ "TeamRm", "TeamRoom" }, { "Explore", "Explore_StageAction" }, { "Download", "Download_Wait" },
+			// TeamBtUI has no class: it holds the input timer that the team and online PvP battles find by name.
+			{ "TeamBtUI", "InputTimeCounter" },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
@@ -311,7 +313,8 @@ namespace Host
 				FieldInfo back = null;
 				Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
-				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(t, part.GetType()));
+				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(t, part.GetType()))
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()));
 				if (item == null && named == null) continue;
 				GameObject go = new GameObject((item ?? named).Name);
 				AssetRegistry.MarkPlaceholder(go);
@@ -333,6 +336,14 @@ namespace Host
 		}
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>> s_Rows = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>>();
+
+		// A row of a screen's folder (its namespace) that names no other screen: the row reads the screen's data (a ranking).
+		static bool OwnRow(Type row, Type screen)
+		{
+			Type sceneBase = s_Game.GetType("SceneBaseBehaviour");
+			return row.Namespace != null && row.Namespace == screen.Namespace && row.Namespace != row.BaseType.Namespace && sceneBase.IsAssignableFrom(screen)
+				&& !s_Game.GetTypes().Any(o => o != screen && !o.IsAbstract && sceneBase.IsAssignableFrom(o) && Names(row, o));
+		}
 
 		// Whether a class's own code names another class (a cast to it, a member of it, a generic made with it).
 		static bool Names(Type t, Type other)

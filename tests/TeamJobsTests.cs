@@ -108,6 +108,33 @@ namespace Tests
 			}
 		}
 
+		// A stage quest: the special groups, the stage area (StageSt), its first stage, a boss of it (the list's first
+		// row: Hard), the stage info's entry, the deck, the partners, battle: the boss's BP is spent and its battle begins.
+		[Fact]
+		public void StageBossSpendsBpAndBegins()
+		{
+			PlayerPrefs.DeleteKey("1021");
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.ChangeType", "TeamSlStLItemPickerItem.notifyClick=true",
+				"ui.common.StageIcon.onClickIcon", "StageInfoDifficultyListItem.notifyClick=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle" }).ToArray()))
+			{
+				run.RunToEnd(12000);
+				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+				Assert.Equal(1021, run.Server.State.Team.playing_bossid);
+				Assert.Equal(1, run.Server.State.User.bp);
+			}
+		}
+
+		// The tower's ranking, from its button: TowerRankingShow's rankers fill the ranking's rows.
+		[Fact]
+		public void TowerRankingListsItsRankers()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestEntry.onClickRanking"))
+			{
+				run.RunToEnd(8000);
+				Assert.Contains("  Partner A", run.Screen);
+			}
+		}
+
 		// The tower (its entry shows because HomeShow names a tower): the floor to challenge, the deck, the partners,
 		// battle, the item-use confirm: the floor's key is spent and the floor's battle begins.
 		[Fact]
@@ -124,15 +151,15 @@ namespace Tests
 		}
 
 		// PvP against the NPC, skipped to its result: the server plays the battle out (the user wins) and moves the
-		// PvP points; the game shows Result.
+		// PvP points; the game shows Result, whose Next goes back Home.
 		[Fact]
 		public void PvpAgainstTheNpcEndsOnResultWithPoints()
 		{
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }
-				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
+				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnLeftButton", "ui.result.ExploreNextBtn.onClick" }).ToArray()))
 			{
 				run.RunToEnd(12000);
-				Assert.Equal("Result", SceneManager.GetActiveScene().name);
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Equal(1030, run.Server.State.Team.pvp_point);
 			}
 		}

@@ -479,8 +479,8 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		// difficulty page.
 		if (TeamBattleBossGroupInfoEx.IsStageQuest(TSingleton<TeamBtMgr>.instance.mbossGrpInfo))
 		{
-			TSingleton<StageMgr>.instanceNoCreate.SetReturnParam(TSingleton<TeamBtMgr>.instance.mbossGrpInfo);
-			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_STAGE, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+			TSingleton<StageMgr>.instance.SetReturnParam(TSingleton<TeamBtMgr>.instance.mbossGrpInfo);
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_STAGE_START, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 		}
 		else
 			this.SetPage(TeamSlSt.PAGE.MIDDLE_ITEM, true);

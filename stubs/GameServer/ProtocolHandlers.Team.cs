@@ -82,17 +82,16 @@ namespace GameServer
 			return new JsonObject
 			{
 				["boss_groupid"] = (int)g["boss_groupid"], ["stage_type"] = (int)g["stage_type"], ["searchid"] = (int)g["searchid"], ["name"] = (string)g["name"],
-				["appear_end"] = 0, ["pictid"] = (int)g["pictid"], ["recommended_arthur"] = 0, ["stage_quest_areaid"] = 0, ["bosses"] = bosses,
+				["appear_end"] = 0, ["pictid"] = (int)g["pictid"], ["recommended_arthur"] = 0, ["stage_quest_areaid"] = (int?)g["stage_quest_areaid"] ?? 0, ["bosses"] = bosses,
 				["stories"] = Empty(), ["button_str1"] = Empty(), ["button_str2"] = Empty(), ["bonus_flag"] = 0, ["bonus_end_time"] = 0,
 			};
 		}
 
-		/// <summary>The boss groups as the show and search replies list them: all are normal groups.</summary>
+		/// <summary>The boss groups as the show and search replies list them: each in normal_groups or the list it names.</summary>
 		JsonObject GroupsJson(JsonObject o)
 		{
-			var normal = new JsonArray();
-			foreach (var g in TeamMaster["groups"].AsArray()) normal.Add(GroupJson(g));
-			o["normal_groups"] = normal; o["special_groups"] = Empty(); o["key_groups"] = Empty(); o["event_groups"] = Empty(); o["event_bg_pictid"] = 0;
+			o["normal_groups"] = Empty(); o["special_groups"] = Empty(); o["key_groups"] = Empty(); o["event_groups"] = Empty(); o["event_bg_pictid"] = 0;
+			foreach (var g in TeamMaster["groups"].AsArray()) o[(string)g["list"] ?? "normal_groups"].AsArray().Add(GroupJson(g));
 			return o;
 		}
 
