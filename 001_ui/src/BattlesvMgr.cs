@@ -939,7 +939,7 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 	{
 		// On a live connection the callback and the delete request wait for OnClosed. Without a
 		// connection both run at once.
-		if( m_btlsv_client.IsConnected() ){
+		if( IsConnected() ){
 			m_disconnect_callback = disconnect_callback;
 			m_disconnect_delete = is_deleteOn;
 			m_btlsv_client.Close();
