@@ -57,6 +57,20 @@ namespace Tests
 			});
 		}
 
+		// A stage boss won leads back to its stage (Result's Next goes there); a team boss won to no scene (Home).
+		[Fact]
+		public void StageBossWonLeadsBackToItsStage()
+		{
+			WithServer(s =>
+			{
+				Call(s, "TeamBattleSoloStart", "{\"bossid\":1011}");
+				Assert.Equal(101, (int)Call(s, "TeamBattleSoloEnd", "{\"bossid\":1011,\"is_clear\":1}").Body["scene_transition"][0]["stageid"]);
+				Call(s, "TeamBattleSoloStart", "{\"bossid\":101}");
+				Assert.Empty(Call(s, "TeamBattleSoloEnd", "{\"bossid\":101,\"is_clear\":1}").Body["scene_transition"].AsArray());
+				return 0;
+			});
+		}
+
 		// The battle server lets into a room only with the token the game server handed out for it.
 		[Fact]
 		public void BattleServerRefusesAWrongToken()

@@ -236,8 +236,18 @@ namespace GameServer
 				["host_rewards"] = Empty(), ["score_rewards"] = Empty(), ["challenge_rewards"] = Empty(), ["deck_cards"] = deckCards, ["new_cards"] = newCards,
 				["new_stack_cards"] = Empty(), ["new_items"] = newItems, ["new_sphrs"] = newSphrs, ["new_buddys"] = Empty(), ["members"] = Empty(),
 				["members_is_online"] = Empty(), ["is_rookie_bonus"] = 0, ["unlock_notice"] = Empty(), ["bonus_fame_add"] = 0, ["stage_quest"] = Empty(),
-				["scene_transition"] = Empty(), ["auto_fusion_result"] = Empty(), ["auto_loveup_result"] = Empty(), ["challenge_results"] = Empty(),
+				["scene_transition"] = clear ? StageTransition(bossid) : Empty(), ["auto_fusion_result"] = Empty(), ["auto_loveup_result"] = Empty(), ["challenge_results"] = Empty(),
 			});
+		}
+
+		/// <summary>A stage boss won leads back to its stage (the stage quest whose stage-quest group holds the boss); others to no scene.</summary>
+		JsonArray StageTransition(int bossid)
+		{
+			var q = More["stage_quest"];
+			var st = q["stages"].AsArray().FirstOrDefault(x => TeamMaster["groups"].AsArray().Any(g => (int)g["boss_groupid"] == (int)x["boss_groupid"]
+				&& (int)g["stage_type"] == 11 && g["bosses"].AsArray().Any(b => (int)b["bossid"] == bossid)));
+			if (st == null) return Empty();
+			return new JsonArray(new JsonObject { ["stageid"] = (int)st["stageid"], ["stage_areaid"] = (int)q["areaid"], ["bossid"] = bossid, ["is_owner"] = 1, ["is_solo"] = 1, ["towerid"] = 0, ["tower_floor"] = 0 });
 		}
 
 		/// <summary>A paid continue: spends coins (free ones first).</summary>
