@@ -160,8 +160,8 @@ namespace Tests
 			{
 				JsonArray Stages() => Call(s, "StageQuestShow", "{\"areaid\":1,\"is_solo\":1}").Body["stage_quest"]["stage_object"].AsArray();
 				Assert.Equal(0, (int)Stages()[1]["is_release_now"]);
-				Call(s, "TeamBattleSoloStart", "{\"bossid\":101}");
-				Call(s, "TeamBattleSoloEnd", "{\"bossid\":101,\"is_clear\":1}");
+				Call(s, "TeamBattleSoloStart", "{\"bossid\":1011}");
+				Call(s, "TeamBattleSoloEnd", "{\"bossid\":1011,\"is_clear\":1}");
 				Assert.Equal(1, (int)Stages()[0]["is_clear_done"]);
 				Assert.Equal(1, (int)Stages()[1]["is_release_now"]);
 			});
