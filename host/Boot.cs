@@ -520,12 +520,15 @@ namespace Host
 					Type[] ta = t.IsGenericType ? t.GetGenericArguments() : null, ma = m.IsGenericMethod ? m.GetGenericArguments() : null;
 					string str = null, found = null;
 					int field = 0, strField = 0;
+					var kept = new Dictionary<int, string>();
 					for (int i = 0; i < il.Length;)
 					{
 						short code = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
 						i += il[i] == 0xFE ? 2 : 1;
 						if (!s_Ops.TryGetValue(code, out OpCode op)) break;
 						int token = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+						// A found object kept in a local (stloc) and read back (ldloc) before GetComponent.
+						int st = code >= 0x0A && code <= 0x0D ? code - 0x0A : op == OpCodes.Stloc_S ? il[i] : -1, ld = code >= 0x06 && code <= 0x09 ? code - 0x06 : op == OpCodes.Ldloc_S ? il[i] : -1;
 						int constant = code >= 0x16 && code <= 0x1E ? code - 0x16 : op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? token : -1;
 						i += Operand(op.OperandType, il, i);
 						if (field != 0 && constant >= 0)
@@ -553,6 +556,8 @@ namespace Host
 							}
 							else if (name != null && called is MethodInfo mi && mi.IsGenericMethod && mi.Name == "GetComponent") s_Found[mi.GetGenericArguments()[0]] = name;
 						}
+						if (st >= 0) kept[st] = name;
+						else if (ld >= 0 && kept.TryGetValue(ld, out string k) && k != null) found = k;
 						str = lit;
 						strField = op == OpCodes.Ldsfld ? token : 0;
 					}
