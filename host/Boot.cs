@@ -20,6 +20,8 @@ namespace Host
 			{ "CardInve", "CardInventory" }, { "Fusion", "ExpFusion" }, { "FusionEv", "EvoFusion" },
 			{ "FusionRe", "FusionResult" }, { "GachaRe", "GachaResult" }, { "ItemInve", "ItemInventory" },
 			{ "TeamRm", "TeamRoom" }, { "Explore", "Explore_StageAction" }, { "Download", "Download_Wait" },
+			// TeamBtUI has no class: it holds the input timer that the team and online PvP battles find by name.
+			{ "TeamBtUI", "InputTimeCounter" },
 		};
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
 		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
@@ -330,7 +332,8 @@ namespace Host
 					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
 				// (or, for another list of the screen, a sibling of a row class already used: the box's rows, then the log's)
 				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
-					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())));
+					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())))
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()));
 				if (item == null && named == null) continue;
 				GameObject go = new GameObject((item ?? named).Name);
 				AssetRegistry.MarkPlaceholder(go);
@@ -352,6 +355,14 @@ namespace Host
 		}
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>> s_Rows = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>>();
+
+		// A row of a screen's folder (its namespace) that names no other screen: the row reads the screen's data (a ranking).
+		static bool OwnRow(Type row, Type screen)
+		{
+			Type sceneBase = s_Game.GetType("SceneBaseBehaviour");
+			return row.Namespace != null && row.Namespace == screen.Namespace && row.Namespace != row.BaseType.Namespace && sceneBase.IsAssignableFrom(screen)
+				&& !s_Game.GetTypes().Any(o => o != screen && !o.IsAbstract && sceneBase.IsAssignableFrom(o) && Names(row, o));
+		}
 
 		// Whether a class's own code names another class (a cast to it, a member of it, a generic made with it).
 		static bool Names(Type t, Type other)
@@ -528,12 +539,15 @@ namespace Host
 					Type[] ta = t.IsGenericType ? t.GetGenericArguments() : null, ma = m.IsGenericMethod ? m.GetGenericArguments() : null;
 					string str = null, found = null;
 					int field = 0, strField = 0;
+					var kept = new Dictionary<int, string>();
 					for (int i = 0; i < il.Length;)
 					{
 						short code = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
 						i += il[i] == 0xFE ? 2 : 1;
 						if (!s_Ops.TryGetValue(code, out OpCode op)) break;
 						int token = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+						// A found object kept in a local (stloc) and read back (ldloc) before GetComponent.
+						int st = code >= 0x0A && code <= 0x0D ? code - 0x0A : op == OpCodes.Stloc_S ? il[i] : -1, ld = code >= 0x06 && code <= 0x09 ? code - 0x06 : op == OpCodes.Ldloc_S ? il[i] : -1;
 						int constant = code >= 0x16 && code <= 0x1E ? code - 0x16 : op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? token : -1;
 						i += Operand(op.OperandType, il, i);
 						if (field != 0 && constant >= 0)
@@ -561,6 +575,8 @@ namespace Host
 							}
 							else if (name != null && called is MethodInfo mi && mi.IsGenericMethod && mi.Name == "GetComponent") s_Found[mi.GetGenericArguments()[0]] = name;
 						}
+						if (st >= 0) kept[st] = name;
+						else if (ld >= 0 && kept.TryGetValue(ld, out string k) && k != null) found = k;
 						str = lit;
 						strField = op == OpCodes.Ldsfld ? token : 0;
 					}
