@@ -162,7 +162,8 @@ namespace GameServer
 						break;
 					}
 					if (kind == RoomKind.PvP) o.Add(Frame(method + "Result", 0, "", roomid, MEMBER_USER1, 1, "cb" + roomid));
-					else o.Add(Frame(method + "Result", 0, "", roomid, boss, MEMBER_USER1, 1, "cb" + roomid, 4));
+					// The one user starts the room: the partners are CPU members, so one player is enough to count down.
+					else o.Add(Frame(method + "Result", 0, "", roomid, boss, MEMBER_USER1, 1, "cb" + roomid, 1));
 					Members(o, kind, roomid);
 					m_counted = false;
 					break;

@@ -127,7 +127,7 @@ namespace ui
 			public void setDisplay( DISPLAY t )
 			{
 				if( t == m_display ){ return; }
-				if( BuddyBtn.instance != null )
+				if( BuddyBtn.instanceNoCreate != null )
 				{
 					BuddyBtn.instance.notifyChangeDisplay();
 				}
@@ -987,7 +987,7 @@ namespace ui
 			public void updatePlaylog()
 			{
 				MemberData memberdata = null;
-				if( BattleParamMgr.instance != null )
+				if( BattleParamMgr.instanceNoCreate != null )
 				{
 					memberdata = BattleParamMgr.instance.getMemberData( member_type );
 				}

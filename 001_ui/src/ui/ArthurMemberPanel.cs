@@ -102,7 +102,7 @@ namespace ui
 
 				// do/while(false) lets the null check break out without nested ifs.
 				do {
-					if(TSingleton<BattleDirectionMgr>.instance == null)break;
+					if(TSingleton<BattleDirectionMgr>.instance.direction == null)break;
 					switch(TSingleton<BattleDirectionMgr>.instance.direction.step) {
 						case BattleDirectionBase.STEP.USER_PHASE_INPUTSTART:
 						case BattleDirectionBase.STEP.USER_PHASE_INPUT:
@@ -514,7 +514,7 @@ namespace ui
 			private void setCardSelectObj( bool is_enable )
 			{
 				// With no battle data or after game over, the marker is always hidden.
-				global::battle.MemberData member_data = (TSingleton<BattleParamMgr>.instance != null) ? TSingleton<BattleParamMgr>.instance.getMemberData( m_member_type ) : null;
+				global::battle.MemberData member_data = (TSingleton<BattleParamMgr>.instanceNoCreate != null) ? TSingleton<BattleParamMgr>.instance.getMemberData( m_member_type ) : null;
 				if( member_data == null ||
 					member_data.is_gameover ) {
 					is_enable = false;
@@ -542,7 +542,7 @@ namespace ui
 
 			private void setCardSelectAnimCtrl( bool is_enable, bool is_select )
 			{
-				global::battle.MemberData member_data = (TSingleton<BattleParamMgr>.instance != null) ? TSingleton<BattleParamMgr>.instance.getMemberData( m_member_type ) : null;
+				global::battle.MemberData member_data = (TSingleton<BattleParamMgr>.instanceNoCreate != null) ? TSingleton<BattleParamMgr>.instance.getMemberData( m_member_type ) : null;
 				if( member_data == null ||
 					member_data.is_gameover ) {
 					is_enable = false;

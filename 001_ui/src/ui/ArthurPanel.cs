@@ -86,7 +86,7 @@ namespace ui
 				base.setDisplay( display );
 
 				do {
-					if(TSingleton<BattleDirectionMgr>.instance == null)break;
+					if(TSingleton<BattleDirectionMgr>.instance.direction == null)break;
 					switch(TSingleton<BattleDirectionMgr>.instance.direction.step) {
 						case BattleDirectionBase.STEP.USER_PHASE_INPUTSTART:
 						case BattleDirectionBase.STEP.USER_PHASE_INPUT: {
@@ -288,7 +288,7 @@ namespace ui
 				if( TMonoBehaviourSingleton<AutoBtn>.instance != null ) {
 					TMonoBehaviourSingleton<AutoBtn>.instance.SetBuddy( is_after_config );
 				}
-				if( TMonoBehaviourSingleton<BuddyBtn>.instance != null ) {
+				if( TMonoBehaviourSingleton<BuddyBtn>.instanceNoCreate != null ) {
 					TMonoBehaviourSingleton<BuddyBtn>.instance.SetBuddy( is_after_config );
 				}
 				if( TMonoBehaviourSingleton<EndBtn>.instance != null ) {

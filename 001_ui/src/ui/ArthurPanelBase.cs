@@ -845,7 +845,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 	// プレイログの状態で振る舞いを変える
 	public void updatePlaylog()
 	{
-		if (TSingleton<global::battle.BattleParamMgr>.Instance == null) {
+		if (TSingleton<global::battle.BattleParamMgr>.instanceNoCreate == null) {
 			m_playlog_grp.obj.SetActive(false);
 			return;
 		}

@@ -313,7 +313,7 @@ namespace ui.battle {
 			// and the gauge state update is skipped.
 			Type type = Type.Normal;
 
-			global::battle.MemberData data = TSingleton<global::battle.BattleParamMgr>.getInstance() != null
+			global::battle.MemberData data = TSingleton<global::battle.BattleParamMgr>.instanceNoCreate != null
 												? TSingleton<global::battle.BattleParamMgr>.getInstance().getMemberData(getSetMemberType) : null;
 			if (data!=null && data.arthur!=null) {
 				// Any burst state other than NORMAL, BREAK or BURST also leaves the layout at
