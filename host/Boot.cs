@@ -265,6 +265,7 @@ namespace Host
 		static void Blank(Component c, int depth, bool children, GameObject owner = null)
 		{
 			PickerTemplate(c, owner, depth);
+			ListTemplate(c, depth);
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
 				sprite.atlas = Shared<UIAtlas>("blank/atlas");
@@ -330,6 +331,26 @@ namespace Host
 				Blank(template, depth, true);
 				return;
 			}
+		}
+		// A list's prefab holds its row template (the list clones its first row child): the game's row class that
+		// refers back to a list of that very class (the chat's stamp pages).
+		static void ListTemplate(Component list, int depth)
+		{
+			Type itemBase = s_Game.GetType("ui.common.DynamicListItem");
+			if (itemBase == null || !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
+			FieldInfo back = null;
+			Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
+				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).FirstOrDefault(f => f.FieldType == list.GetType())) != null);
+			if (item == null) return;
+			GameObject go = new GameObject(item.Name);
+			AssetRegistry.MarkPlaceholder(go);
+			go.transform.SetParent(list.transform, false);
+			Component template = Add(go, item);
+			back.SetValue(template, list);
+			Blank(template, depth, true);
+			// Its anchors (lists of transforms) are plain objects, as the row loads its icons under them.
+			foreach (FieldInfo f in item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(f => f.FieldType == typeof(Transform[])))
+				f.SetValue(template, Enumerable.Range(1, 4).Select(i => { var a = new GameObject(f.Name + "_" + i.ToString("D2")); a.transform.SetParent(go.transform, false); return a.transform; }).ToArray());
 		}
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>> s_Rows = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>>();
