@@ -639,7 +639,7 @@ public class App : TMonoBehaviourSingleton<App>
                 TeamBtMgr team_bt_mgr = TSingleton<TeamBtMgr>.instance;
                 BattlesvMgr battlesv_mgr = TSingleton<BattlesvMgr>.instance;
                 PvPsvMgr pvpsv_mgr = TSingleton<PvPsvMgr>.instance;
-                CameraMgr camera_mgr = TSingleton<CameraMgr>.instance;
+                CameraMgr camera_mgr = TSingleton<CameraMgr>.instanceNoCreate;
                 QuestGuideMgr quest_guide_mgr = TSingleton<QuestGuideMgr>.instance;
                 HonorMgr honor_mgr = TSingleton<HonorMgr>.instance;
 
