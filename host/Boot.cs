@@ -190,6 +190,11 @@ namespace Host
 							for (int i = 0; i < a.Length; i++)
 								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth), i);
 						}
+						else if (cur is System.Collections.IList l && l.Count == 0 && f.FieldType.IsGenericType && f.FieldType.GetGenericArguments()[0] is Type e && typeof(Component).IsAssignableFrom(e) && e.Assembly == s_Game)
+						{
+							// A list of the game's parts (the race's panels of the other room, a panel per member) holds them as an array of parts does.
+							for (int i = 0; i < Length(f); i++) l.Add(Placeholder(e, f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth));
+						}
 						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
 						{
 							// A serializable class or struct of the game's holds fields of its own (a struct boxed).

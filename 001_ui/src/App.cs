@@ -637,7 +637,7 @@ public class App : TMonoBehaviourSingleton<App>
                 MovieMgr movie_mgr = TSingleton<MovieMgr>.instance;
                 battle.BattleMgr battle_mgr = TSingleton<battle.BattleMgr>.instance;
                 TeamBtMgr team_bt_mgr = TSingleton<TeamBtMgr>.instance;
-                BattlesvMgr battlesv_mgr = TSingleton<BattlesvMgr>.instance;
+                BattlesvMgr battlesv_mgr = TSingleton<BattlesvMgr>.instanceNoCreate;
                 PvPsvMgr pvpsv_mgr = TSingleton<PvPsvMgr>.instance;
                 CameraMgr camera_mgr = TSingleton<CameraMgr>.instanceNoCreate;
                 QuestGuideMgr quest_guide_mgr = TSingleton<QuestGuideMgr>.instance;

@@ -53,7 +53,7 @@ public class TeamRaceEntry : TPvPStSingleton<TeamRaceEntry>
 			TSingleton<TeamRaceMgr>.instance.initialize();
 			TSingleton<TeamRaceMgr>.instance.teamraceShowSend(onTeamRaceShowReceive);
 		});
-		yield return null;
+		yield return StartCoroutine(base.PostStart());
 	}
 
 	protected override void OnDestroy()

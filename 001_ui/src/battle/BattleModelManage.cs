@@ -220,7 +220,7 @@ namespace battle
 						arthur_type,
 						delegate() {
 							// 被弾ターゲットノードの設定.
-							if( ( model_info.modelAnimation != null ) && ( TSingleton< BattleParamMgr >.instance != null ) ) {
+							if( ( model_info.modelAnimation != null ) && ( TSingleton< BattleParamMgr >.instanceNoCreate != null ) ) {
 								MemberData member_data = TSingleton<BattleParamMgr>.instance.getMemberData( member_type );
 								// Player hit target is the chr_Spine1 node, assigned once setup
 								// completes and before the callback.

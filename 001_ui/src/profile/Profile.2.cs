@@ -115,6 +115,7 @@ public class PvPSt : SceneBaseBehaviour
             {
                 case scene.SCENE_ID.SCENE_BATTLE:
                 case scene.SCENE_ID.SCENE_RESULT:
+                case scene.SCENE_ID.SCENE_TEAMRACE_MATCHING:
                 break;
                 default:
                 release();
