@@ -76,17 +76,52 @@ namespace Tests
 			}
 		}
 
-		// Options from Home's menu: another navi picked and a share code published reach the server.
+		// Options from Home's menu: another navi, push notices on and the arthur display off, and a share code published
+		// reach the server; the cache clear,
+		// confirmed, deletes the downloaded data (its marker pref reset on success).
 		[Fact]
 		public void OptionsChangeTheNaviAndPublishAShareCode()
 		{
 			string[] taps = { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDecisionNaviSelect=1",
-				"menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow02.OnLeftButton", "menu.OptionWindow.OnCloseButton" };
+				"menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow02.OnLeftButton",
+				"menu.OptionWindow.OnClearCache", "ui.cmn.CmnWindow02.OnLeftButton", "menu.OptionWindow.OnChangePushNotice=0", "menu.OptionWindow.OnChangeArthur=1",
+				"menu.OptionWindow.OnCloseButton" };
+			PlayerPrefs.DeleteKey("Option_iscacheclear");
 			using (var run = new Host.Session(new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
 			{
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
 				Assert.Equal(2, run.Server.State.User.navi_type);
+				Assert.Equal(-1, run.Server.State.User.push_option);
+				Assert.Equal(2, run.Server.State.User.game_option);
 				Assert.True(run.Server.State.ShareCodes.ContainsKey("000100001"));
+				Assert.Equal(0, PlayerPrefs.GetInt("Option_iscacheclear", -1));
+			}
+		}
+
+		// The debug scenes, each started as the engine's first scene: BootBeginScene moves on to DebugLogin, which stays;
+		// TestBattleRun plays TestBattle's battle through the native library to its end (a win); BattleSimulatorRoot
+		// starts its battle from its parameter object.
+		[Fact]
+		public void DebugScenesRunFromTheirOwnStart()
+		{
+			var log = new System.Collections.Generic.List<string>();
+			Application.LogCallback keep = (text, trace, type) => log.Add(text);
+			Application.logMessageReceived += keep;
+			try
+			{
+				foreach (string scene in new[] { "BootBeginScene", "TestBattleRun", "BattleSimulatorRoot" })
+					using (var run = new Host.Session(new[] { "--scene", scene, "--frames", "600" }))
+					{
+						run.RunToEnd(600);
+						Assert.Equal(scene == "BootBeginScene" ? "DebugLogin" : scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+					}
+				Assert.Contains("END 1", log);
+				Assert.Contains(log, l => l.StartsWith("battle seed="));
+			}
+			finally
+			{
+				Application.logMessageReceived -= keep;
+				EngineScenes.Clear();
 			}
 		}
 
