@@ -104,7 +104,7 @@ namespace Host
 		{
 			Load();
 			Type t = s_Game.GetType(name);
-			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name);
+			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name) ?? typeof(Boot).Assembly.GetType("Host." + name);
 		}
 
 		// A scene: the UI root with its camera and anchors that every scene holds (kept across scenes once made),
@@ -265,6 +265,8 @@ namespace Host
 		static void Blank(Component c, int depth, bool children, GameObject owner = null)
 		{
 			PickerTemplate(c, owner, depth);
+			ListTemplate(c, depth);
+			if (c is CardInventoryUpdater && c.GetComponents<CardBoxRow>().Length == 0) c.gameObject.AddComponent<CardBoxRow>();
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
 				sprite.atlas = Shared<UIAtlas>("blank/atlas");
@@ -330,6 +332,23 @@ namespace Host
 				Blank(template, depth, true);
 				return;
 			}
+		}
+		// A list's prefab holds its item template too (the list clones its first item child): the game's list item
+		// class that refers back to that list's own class (DeckListItem.m_parentList), that reference filled in.
+		static void ListTemplate(Component list, int depth)
+		{
+			Type itemBase = s_Game.GetType("ui.common.DynamicListItem");
+			if (itemBase == null || !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
+			FieldInfo back = null;
+			Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
+				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == list.GetType())) != null);
+			if (item == null) return;
+			GameObject go = new GameObject(item.Name);
+			AssetRegistry.MarkPlaceholder(go);
+			go.transform.SetParent(list.transform, false);
+			Component template = Add(go, item);
+			back.SetValue(template, list);
+			Blank(template, depth, true);
 		}
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>> s_Rows = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>>();
@@ -398,6 +417,8 @@ namespace Host
 			if (type == typeof(Transform)) return Child(parent, owner, name).transform;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
+				// An abstract part of the game's (a row's ToggleBase) is one of the kinds derived from it, the first.
+				if (type.IsAbstract && type.Assembly == s_Game) type = s_Game.GetTypes().FirstOrDefault(t => t.BaseType == type && !t.IsAbstract && !t.ContainsGenericParameters) ?? type;
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
 				// A singleton part (TMonoBehaviourSingleton) is one part: a reference to it is the one already there.
 				if (SingletonOf(type) is Component one) return one;
