@@ -142,7 +142,8 @@ namespace UnityEngine
 			return ns;
 		}
 
-		public AnimationState this[string name] { get { return Find(name); } }
+		// A blank part (placeholder) holds a blank clip of each name asked of it, as its prefab's animation would.
+		public AnimationState this[string name] { get { return Find(name) ?? (gameObject.m_IsPlaceholder ? StateFor(new AnimationClip { name = name }) : null); } }
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
 		public int GetClipCount() { return m_States.Count; }
 		public AnimationClip GetClip(string name) { AnimationState s = Find(name); return s != null ? s.clip : null; }
