@@ -87,9 +87,11 @@ namespace Tests
 	[Collection("Engine")]
 	public class CardJobsFromStartTests
 	{
-		static void Run(string menuTap, System.Action<Host.Session> check, params string[] taps)
+		static void Run(string menuTap, System.Action<Host.Session> check, params string[] taps) { Run(menuTap, null, check, taps); }
+
+		static void Run(string menuTap, System.Action<GameState> setup, System.Action<Host.Session> check, params string[] taps)
 		{
-			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem." + menuTap }.Concat(taps).ToArray(), check);
+			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem." + menuTap }.Concat(taps).ToArray(), check, setup);
 		}
 
 		// Fusion from Home's menu: the card screens' chain (CardShow2, SphrShow, BuddyShow) ends in the fusion scene with the
@@ -150,29 +152,63 @@ namespace Tests
 				"card_inve.CardInventory.OnDecisionButton", "card_inve.CardInventory.OnMoveConfirmOkButton");
 		}
 
-		// Exp fusion (the card picked one by one in the card box has no list item in the build, so the test puts the base and
-		// the material in the pool as the pick does): the screen sends CardFusion2 and goes on to the result; the server
-		// removes the material, raises the base's exp and takes the gold.
+		// Exp fusion: a base and a material picked one by one in the card box (rows 0 and 4: cards 5 and 6), fused: the
+		// server removes the material, raises the base's exp and takes the gold; the result scene comes.
 		[Fact]
-		public void ExpFusionSendsBaseAndMaterial()
+		public void ExpFusionFromTheCardBox()
 		{
 			Run("onClickExp", run =>
 			{
-				var s = run.Server.State;
-				var pool = fusion.CardFusionDataPool.instance;
-				pool.BaseType = fusion.CardFusionDataPool.BASE_TYPE.CARD;
-				pool.ExpBaseUniqueIDArray = new long[] { 1 };
-				pool.ExpMaterialList = new System.Collections.Generic.List<CardInventorySettings.SelectedData> { new CardInventorySettings.SelectedData { uniqid = 7, cardId = 1002 } };
-				int gold = s.User.gold;
-				object ui = typeof(ExpFusion).GetField("fusionUI", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UnityEngine.Object.FindObjectOfType<ExpFusion>());
-				ui.GetType().GetMethod("SendFusionInfo").Invoke(ui, null);
-				for (int i = 0; i < 1000 && SceneManager.GetActiveScene().name != "FusionRe"; i++) { UnityEngine.EngineLoop.Step(); System.Threading.Thread.Sleep(1); }
+				var u = run.Server.State.User;
 				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
-				Assert.DoesNotContain(s.User.cards, c => c.uniqid == 7);
-				Assert.True(s.User.cards.First(c => c.uniqid == 1).exp > 0);
-				Assert.Equal(s.User.gold, GameMgr.instance.User.gold);
-				Assert.True(s.User.gold < gold);
-			});
+				Assert.DoesNotContain(u.cards, c => c.uniqid == 6);
+				Assert.Equal(400, u.cards.First(c => c.uniqid == 5).exp);
+				Assert.Equal(5400, u.gold);
+				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+			}, "ExpFusion.OnBaseSelectButton", "CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton",
+				"ExpFusion.OnMaterialSelectButton", "CardBoxRow.notifyClick=4", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
+		}
+
+		// Evolution of a card at its top level (the start data has none: card 1 is raised to it): the base picked in the
+		// card box, the evolution sent; the server turns it into the card its master names and takes the other copy.
+		[Fact]
+		public void EvolutionFromTheCardBox()
+		{
+			Run("onClickEvo", s => s.User.cards[0].lv = 40, run =>
+			{
+				var u = run.Server.State.User;
+				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
+				Assert.Equal(1006, u.cards.First(c => c.uniqid == 1).cardid);
+				Assert.DoesNotContain(u.cards, c => c.uniqid == 6);
+				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+			}, "EvoFusion.OnBaseSelectButton", "CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton", "EvoFusion.OnFusionButton");
+		}
+
+		// Deck: a card slot opens the editor, one card of the deck picked off and another on in the card box, decided; the
+		// deck renamed (typed into the row's name input); leaving saves the deck (CardDeckSet) and goes back to Home.
+		[Fact]
+		public void DeckEditedRenamedAndSavedWhenLeaving()
+		{
+			Run("onClickDeck", run =>
+			{
+				var d = run.Server.State.User.decks.First(x => x.arthur_type == 1 && x.idx == 0);
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Equal(new long[] { 1, 2, 3, 4, 13, 8, 9, 10, 11, 12 }, d.card_uniqid);
+				Assert.Equal("Knights", d.name);
+			}, "ui.decksl.DeckListCardSlot.onClickIcon", "CardBoxRow.notifyClick=0", "CardBoxRow.notifyClick=12", "card_inve.CardInventory.OnDecisionButton",
+				"ui.decksl.DeckListItem.OnEditBtnClik", "ui.decksl.DeckListItem.notifyScroll=Knights", "ui.decksl.DeckListItem.OnSubmitName=Knights", "ui.deck.DeckBackBtn.onClick");
+		}
+
+		// Deck auto edit: from a saved deck holding card 13 in place of 5, the auto edit (the recommended ten of the master
+		// data's balanced allotment) puts 5 back; leaving saves it.
+		[Fact]
+		public void DeckAutoEditSavedWhenLeaving()
+		{
+			Run("onClickDeck", s => s.User.decks[0].card_uniqid[4] = 13, run =>
+			{
+				Assert.Contains("api/CardDeckSet -> 200", run.Server.Served);
+				Assert.Equal(new long[] { 1, 2, 3, 4, 5, 8, 9, 10, 11, 12 }, run.Server.State.User.decks.First(x => x.arthur_type == 1 && x.idx == 0).card_uniqid);
+			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain", "ui.deck.DeckAutoEditSelectWindow.onDecisionButton", "ui.deck.DeckBackBtn.onClick");
 		}
 	}
 }
