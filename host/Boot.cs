@@ -21,6 +21,8 @@ namespace Host
 			{ "FusionRe", "FusionResult" }, { "GachaRe", "GachaResult" }, { "ItemInve", "ItemInventory" },
 			{ "TeamRm", "TeamRoom" }, { "Explore", "Explore_StageAction" }, { "Download", "Download_Wait" },
 		};
+		// Prefabs whose component has another name than the prefab.
+		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" } };
 		static Assembly s_Game;
 		static bool s_Registered;
 		static bool s_Log;
@@ -50,6 +52,7 @@ namespace Host
 			{
 				if (path.StartsWith("scenes/")) { AddScene(path.Substring(7), root); return; }
 				string name = path.Substring(path.LastIndexOf('/') + 1).Replace("_", "");
+				if (Prefabs.ContainsKey(name)) name = Prefabs[name];
 				Type t = s_Game.GetTypes().FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
 				if (t != null) Fill(Add(root, t), 0, true);
 			};
@@ -342,12 +345,19 @@ namespace Host
 			FieldInfo back = null;
 			Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == list.GetType())) != null);
+			// Else the one item class whose code names the list's owner (CardLoveUpListItem reads CardLoveUpWindow).
+			GameObject owner = null;
+			if (item == null && s_Owners.TryGetValue(list.gameObject, out owner))
+			{
+				Type[] named = s_Game.GetTypes().Where(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && owner.GetComponents<Component>().Any(c => c.GetType().Assembly == s_Game && Names(t, c.GetType()))).ToArray();
+				if (named.Length == 1) item = named[0];
+			}
 			if (item == null) return;
 			GameObject go = new GameObject(item.Name);
 			AssetRegistry.MarkPlaceholder(go);
 			go.transform.SetParent(list.transform, false);
 			Component template = Add(go, item);
-			back.SetValue(template, list);
+			back?.SetValue(template, list);
 			Blank(template, depth, true);
 		}
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();

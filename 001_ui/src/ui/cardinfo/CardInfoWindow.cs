@@ -363,6 +363,7 @@ public class CardInfoWindow
 		}
 
 		// 状態切り替え.
+		gameObject.SetActive( true );
 		m_state	= STATE.IN;
 		for( int i = 0; i < m_inouts.Length; i++ )
 		{
