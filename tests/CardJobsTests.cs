@@ -210,5 +210,49 @@ namespace Tests
 				Assert.Equal(new long[] { 1, 2, 3, 4, 5, 8, 9, 10, 11, 12 }, run.Server.State.User.decks.First(x => x.arthur_type == 1 && x.idx == 0).card_uniqid);
 			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain", "ui.deck.DeckAutoEditSelectWindow.onDecisionButton", "ui.deck.DeckBackBtn.onClick");
 		}
+
+		// Card info from the sell screen's card box (the row held: card 6), locked there (CardLock); picked for sale, the sale
+		// is refused (the lock window), nothing sent: the server keeps the card locked.
+		[Fact]
+		public void LockedCardIsNotSold()
+		{
+			Run("onClickSell", run =>
+			{
+				Assert.Equal(1, run.Server.State.User.cards.First(c => c.uniqid == 6).is_lock);
+				Assert.DoesNotContain("api/CardSell -> 200", run.Server.Served);
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<ui.cmn.CmnWindow06>());
+			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OpenCardInfo=4", "ui.cardinfo.ProtectBtn.onClick", "ui.cardinfo.BackBtn.onClick",
+				"CardBoxRow.notifyClick=4", "CardSell.OnSellButton");
+		}
+
+		// Love-up from card info: one love-up item picked in its window, confirmed: the server raises the card's love and
+		// takes the item and the gold.
+		[Fact]
+		public void LoveUpFromCardInfo()
+		{
+			Run("onClickSell", run =>
+			{
+				var u = run.Server.State.User;
+				Assert.Equal(10, u.cards.First(c => c.uniqid == 5).love);
+				Assert.Equal(5400, u.gold);
+				Assert.Equal(4, u.items.First(i => i.itemid == 3101).num);
+			}, "card_inve.CardInventory.OpenCardInfo=0", "ui.cardinfo.CardInfoStatus.onClickLove", "ui.cardinfo.CardLoveUpListItem.notifyClick=true",
+				"ui.cardinfo.CardLoveUpWindow.onDecide", "ui.cmn.CmnWindow02.OnLeftButton");
+		}
+
+		// Sphere and buddy info from the deck's slots (held), each locked from its info screen (SphrLock, BuddyLock), closed;
+		// back at Home.
+		[Fact]
+		public void SphereAndBuddyInfoLock()
+		{
+			Run("onClickDeck", run =>
+			{
+				var u = run.Server.State.User;
+				Assert.Equal(1, u.sphrs.First(x => x.uniqid == 501).is_lock);
+				Assert.Equal(1, u.buddies.First(x => x.uniqid == 601).is_lock);
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+			}, "Deck.OnOpenSphereInfo=0", "ui.sphrinfo.SphrInfoProtectBtn.onClick", "ui.sphrinfo.SphrInfoBackBtn.onClick",
+				"Deck.OnOpenBuddyInfo=0", "ui.buddyinfo.BuddyInfoProtectBtn.onClick", "ui.buddyinfo.BuddyInfoBackBtn.onClick", "ui.deck.DeckBackBtn.onClick");
+		}
 	}
 }
