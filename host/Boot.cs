@@ -23,12 +23,18 @@ namespace Host
 		};
 		// Prefabs whose component has another name than the prefab.
 		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" } };
+		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
+		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
+		{
+			{ "BattleSimulatorRoot", new[] { "BattleSimulatorParameter", "Instance=BattleSimulatorCommand" } },
+		};
 		static Assembly s_Game;
 		static bool s_Registered;
 		static bool s_Log;
 
-		// Registers the scenes and the client settings, then loads the boot scene. log: print scene changes.
-		public static void Start(string clientSettings, bool log)
+		// Registers the scenes and the client settings, then loads the boot scene (or another scene first, as the engine's
+		// build settings may start: a scene of the game's component of that name). log: print scene changes.
+		public static void Start(string clientSettings, bool log, string first = null)
 		{
 			Load();
 			s_Log = log;
@@ -58,7 +64,8 @@ namespace Host
 			};
 			// settings/settings.cfg points the login at the server stand-in on this machine.
 			AssetRegistry.RegisterText("settings/settings.cfg", clientSettings);
-			SceneManager.LoadScene(BootScene);
+			if (first != null && !SceneNames().Contains(first) && Find(first) is Type t) AssetRegistry.RegisterScene(first, () => Build(first, t));
+			SceneManager.LoadScene(first ?? BootScene);
 		}
 
 		// The player's part at the title: once the title is up, press its start button (it sends OnStartLogin).
@@ -139,6 +146,13 @@ namespace Host
 				main.AddComponent<Camera>();
 			}
 			if (root == null) return;
+			// Objects the scene holds beside its root ("Name=Class": named as the code finds them).
+			foreach (string part in Parts.TryGetValue(name, out string[] parts) ? parts : new string[0])
+			{
+				GameObject o = new GameObject(part.Split('=')[0]);
+				AssetRegistry.MarkPlaceholder(o);
+				Fill(Add(o, Find(part.Split('=').Last())), 0);
+			}
 			GameObject go = new GameObject(FoundName(root) ?? name);
 			AssetRegistry.MarkPlaceholder(go);
 			if (overlay) go.transform.SetParent(uiCamera.transform, false);
@@ -187,7 +201,7 @@ namespace Host
 					{
 						if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
 						object cur = f.GetValue(owner);
-						GameObject parent = children ? host : null;
+						GameObject parent = children ? (Beside.Contains(owner.GetType().FullName) && host.transform.parent != null ? host.transform.parent.gameObject : host) : null;
 						if (cur is Array a && a.Length > 0)
 						{
 							for (int i = 0; i < a.Length; i++)
@@ -248,6 +262,9 @@ namespace Host
 					f.SetValue(owner, parts);
 				}
 		}
+		// Parts whose linked objects are beside them in the prefab, not under them: a menu badge (its own object hidden,
+		// its icons on the buttons it marks).
+		static readonly string[] Beside = { "menu.Menu_Pop" };
 		static bool s_Filling;
 		// How deep references are followed: a scene's parts, their parts, and so on.
 		const int MaxDepth = 6;
@@ -316,7 +333,9 @@ namespace Host
 				FieldInfo back = null;
 				Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
-				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(t, part.GetType()));
+				// (or, for another list of the screen, a sibling of a row class already used: the box's rows, then the log's)
+				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
+					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())));
 				if (item == null && named == null) continue;
 				GameObject go = new GameObject((item ?? named).Name);
 				AssetRegistry.MarkPlaceholder(go);
