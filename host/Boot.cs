@@ -23,6 +23,8 @@ namespace Host
 			// TeamBtUI has no class: it holds the input timer that the team and online PvP battles find by name.
 			{ "TeamBtUI", "InputTimeCounter" },
 		};
+		// Prefabs whose component has another name than the prefab.
+		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" } };
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
 		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
 		{
@@ -58,6 +60,7 @@ namespace Host
 			{
 				if (path.StartsWith("scenes/")) { AddScene(path.Substring(7), root); return; }
 				string name = path.Substring(path.LastIndexOf('/') + 1).Replace("_", "");
+				if (Prefabs.ContainsKey(name)) name = Prefabs[name];
 				Type t = s_Game.GetTypes().FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
 				if (t != null) Fill(Add(root, t), 0, true);
 			};
@@ -113,7 +116,7 @@ namespace Host
 		{
 			Load();
 			Type t = s_Game.GetType(name);
-			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name);
+			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name) ?? typeof(Boot).Assembly.GetType("Host." + name);
 		}
 
 		// A scene: the UI root with its camera and anchors that every scene holds (kept across scenes once made),
@@ -290,6 +293,7 @@ namespace Host
 		{
 			PickerTemplate(c, owner, depth);
 			ListTemplate(c, depth);
+			if (c is CardInventoryUpdater && c.GetComponents<CardBoxRow>().Length == 0) c.gameObject.AddComponent<CardBoxRow>();
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
 				sprite.atlas = Shared<UIAtlas>("blank/atlas");
@@ -359,21 +363,29 @@ namespace Host
 				return;
 			}
 		}
-		// A list's prefab holds its row template (the list clones its first row child): the game's row class that
-		// refers back to a list of that very class (the chat's stamp pages).
+		// A list's prefab holds its item template too (the list clones its first item child): the game's list item
+		// class that refers back to that list's own class (DeckListItem.m_parentList, the chat's stamp pages), that
+		// reference filled in.
 		static void ListTemplate(Component list, int depth)
 		{
 			Type itemBase = s_Game.GetType("ui.common.DynamicListItem");
 			if (itemBase == null || !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
 			FieldInfo back = null;
 			Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
-				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).FirstOrDefault(f => f.FieldType == list.GetType())) != null);
+				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == list.GetType())) != null);
+			// Else the one item class whose code names the list's owner (CardLoveUpListItem reads CardLoveUpWindow).
+			GameObject owner = null;
+			if (item == null && s_Owners.TryGetValue(list.gameObject, out owner))
+			{
+				Type[] named = s_Game.GetTypes().Where(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && owner.GetComponents<Component>().Any(c => c.GetType().Assembly == s_Game && Names(t, c.GetType()))).ToArray();
+				if (named.Length == 1) item = named[0];
+			}
 			if (item == null) return;
 			GameObject go = new GameObject(item.Name);
 			AssetRegistry.MarkPlaceholder(go);
 			go.transform.SetParent(list.transform, false);
 			Component template = Add(go, item);
-			back.SetValue(template, list);
+			back?.SetValue(template, list);
 			Blank(template, depth, true);
 			// Its anchors (lists of transforms) are plain objects, as the row loads its icons under them.
 			foreach (FieldInfo f in item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(f => f.FieldType == typeof(Transform[])))
@@ -454,6 +466,8 @@ namespace Host
 			if (type == typeof(Transform)) return Child(parent, owner, name).transform;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
+				// An abstract part of the game's (a row's ToggleBase) is one of the kinds derived from it, the first.
+				if (type.IsAbstract && type.Assembly == s_Game) type = s_Game.GetTypes().FirstOrDefault(t => t.BaseType == type && !t.IsAbstract && !t.ContainsGenericParameters) ?? type;
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
 				// A singleton part (TMonoBehaviourSingleton) is one part: a reference to it is the one already there.
 				if (SingletonOf(type) is Component one) return one;
