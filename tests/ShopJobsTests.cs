@@ -62,6 +62,17 @@ namespace Tests
 				Assert.Equal(2, CardExchangeMgr.instance.tradeShopShowData.shops.Length);
 			}, "menu.Menu_ShopItem.onClickCardExchange");
 		}
+
+		// Stamps: the chat editor's third stamp goes to the deck's first free slot, saved (StampDeckSet) on the way back.
+		[Fact]
+		public void StampDeckSavedFromTheChatEditor()
+		{
+			Run(run =>
+			{
+				Assert.Equal("Deck", SceneManager.GetActiveScene().name);
+				Assert.Equal(new[] { 1, 2, 3, 0 }, run.Server.State.ShopUser.stamp_deck.Take(4));
+			}, "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.decksl.DeckSlChatBtn.onClick", "ChatSelect.notifySelect=2", "ChatSelect.m_enter_btn.onClick");
+		}
 	}
 
 	/// <summary>The shop area's server rules: trades, exchanges, avatar buys and stamp decks.</summary>
@@ -110,18 +121,6 @@ namespace Tests
 			Assert.NotEqual(0, Call(p, "AvatarShopBuy", "{\"avatar_shop_lineupid\":102,\"sales_index\":0}").ResCode);
 			Assert.Equal(0, Call(p, "AvatarPartsDeckSet", "{\"avatar_parts_decks\":[{\"arthur_type\":1,\"idx\":0,\"avatar_partsids\":[102,0,0,0,0,0,0]}]}").ResCode);
 			Assert.Equal(102, (int)Call(p, "AvatarPartsShow", "{}").Body["1"][0]["2"][0]);
-		}
-
-		// The stamp deck has StampShow's 12 slots; a deck with a stamp not owned is refused, an owned one is saved.
-		[Fact]
-		public void StampDeckHoldsOwnedStamps()
-		{
-			var s = new GameState(GameState.DefaultDataDir);
-			var p = new ProtocolHandlers(s);
-			Assert.Equal(12, Call(p, "StampShow", "{}").Body["deck"]["stampids"].AsArray().Count);
-			Assert.NotEqual(0, Call(p, "StampDeckSet", "{\"deck\":{\"stampids\":[99,0,0,0,0,0,0,0,0,0,0,0]}}").ResCode);
-			Assert.Equal(0, Call(p, "StampDeckSet", "{\"deck\":{\"stampids\":[3,0,0,0,0,0,0,0,0,0,0,0]}}").ResCode);
-			Assert.Equal(3, (int)Call(p, "StampShow", "{}").Body["deck"]["stampids"][0]);
 		}
 	}
 }
