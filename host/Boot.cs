@@ -274,15 +274,15 @@ namespace Host
 			if (c is UILabel label && label.font == null) label.font = Shared<UIFont>("blank/font");
 			if (c is Renderer renderer && renderer.sharedMaterial == null) renderer.sharedMaterial = new Material((Shader)null) { name = "blank" };
 			if (c is UIInput input && input.label == null && (input.label = input.GetComponentInChildren<UILabel>()) != null) Blank(input.label, depth, children);
-			// A part of the same class as one it is part of is left blank (references that go round).
+			// A part is filled once: a reference inside it to its own class is the part itself (references that go round).
 			// (The UI kit's own references stay empty: there an empty one means the part's own object.)
-			if (c.GetType().Assembly == s_Game && s_Chain.Add(c.GetType()))
+			if (c.GetType().Assembly == s_Game && s_Chain.TryAdd(c.GetType(), c))
 			{
 				try { Fill(c, depth, children); }
 				finally { s_Chain.Remove(c.GetType()); }
 			}
 		}
-		static readonly HashSet<Type> s_Chain = new HashSet<Type>();
+		static readonly Dictionary<Type, Component> s_Chain = new Dictionary<Type, Component>();
 		static Tuple<Type, int, bool, GameObject> s_Pending;
 
 		// An in/out part's prefab plays its In and Out clips (UI_InOut names its states by them), so it shows and hides.
@@ -302,16 +302,19 @@ namespace Host
 		// placeholder was made for. A row class that only names its screen is the row of one of the screen's lists.
 		static void PickerTemplate(Component picker, GameObject owner, int depth)
 		{
-			Type itemBase = s_Game.GetType("ui.common.DynamicPickerItem");
+			// A list (DynamicList) clones its DynamicListItem the same way.
+			Type itemBase = s_Game.GetType(picker.GetType().FullName + "Item");
 			for (Transform t = picker.transform; owner == null && t != null; t = t.parent) s_Owners.TryGetValue(t.gameObject, out owner);
-			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker")) return;
+			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker") && picker.GetType() != s_Game.GetType("ui.common.DynamicList")) return;
 			HashSet<Type> used = s_Rows.GetOrCreateValue(owner);
 			foreach (Component part in owner.GetComponents<Component>().Where(x => x.GetType().Assembly == s_Game))
 			{
 				FieldInfo back = null;
 				Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
-				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(t, part.GetType()));
+				// A row class named after its list (GachaLineupList: GachaLineupListItem) is that list's row.
+				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && (t.Name == part.GetType().Name + "Item" || t.Name == part.GetType().Name + "ListItem"))
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(t, part.GetType()));
 				if (item == null && named == null) continue;
 				GameObject go = new GameObject((item ?? named).Name);
 				AssetRegistry.MarkPlaceholder(go);
@@ -401,6 +404,8 @@ namespace Host
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
 				// A singleton part (TMonoBehaviourSingleton) is one part: a reference to it is the one already there.
 				if (SingletonOf(type) is Component one) return one;
+				// A part's reference back to the part being filled that holds it (a list's button's list) is that part.
+				if (s_Chain.TryGetValue(type, out Component up) && up != null) return up;
 				// Filled as it is added (OnBlankComponent), before it wakes.
 				s_Pending = Tuple.Create(type, depth + 1, parent != null, owner);
 				try { return Child(parent, owner, name, FoundName(type)).AddComponent(type); }

@@ -39,17 +39,17 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnUseButton=4", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
-		// The gacha screen gets its lineups: no end (-1), a group each for the gold gacha and the coin single/ten draws.
+		// Gacha: the coin group's row (its ten-draw button) opens the check window with the single draw's price the coins
+		// cover; its odds button opens the odds window (GachaOddsShow). The draw itself stops at GachaMgr's hidden hash.
 		[Fact]
-		public void GachaScreenGetsItsLineups()
+		public void GachaCheckWindowShowsThePriceAndTheOdds()
 		{
 			Run(run =>
 			{
 				Assert.Equal("Gacha", SceneManager.GetActiveScene().name);
-				var list = ServiceLocator<GachaMgr>.instance.m_GachaShow.gacha_list;
-				Assert.All(list, g => Assert.Equal(-1, g.end_time));
-				Assert.Equal(new[] { 1, 10 }, list.Where(g => g.groupid == 2).Select(g => (int)g.card_num_max));
-			}, "menu.Menu_GachaItem.onClickMain");
+				Assert.Contains("1 draw(s)\n  50 coins", run.Screen);
+				Assert.Contains("Odds of Coin Gacha", run.Screen);
+			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow");
 		}
 
 		// The card exchange entry opens the exchange scene, which fetches the trade shops of its tab.
