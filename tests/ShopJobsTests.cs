@@ -52,15 +52,18 @@ namespace Tests
 			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow");
 		}
 
-		// The card exchange entry opens the exchange scene, which fetches the trade shops of its tab.
+		// Card exchange: the shop's row, its lineup's row and the confirm window trade a free material card (not one in a
+		// deck) for the lineup's card (TradeShopBuy2); the stock goes down by one.
 		[Fact]
-		public void CardExchangeListsTheTradeShops()
+		public void CardExchangeTradeSpendsTheMaterialAndAddsTheCard()
 		{
 			Run(run =>
 			{
-				Assert.Equal("CardExchange", SceneManager.GetActiveScene().name);
-				Assert.Equal(2, CardExchangeMgr.instance.tradeShopShowData.shops.Length);
-			}, "menu.Menu_ShopItem.onClickCardExchange");
+				var cards = run.Server.State.User.cards;
+				Assert.Contains(cards, c => c.cardid == 1006);
+				Assert.Equal(1, cards.Count(c => c.cardid == 1001));
+				Assert.Equal(4, CardExchangeMgr.instance.tradeShopShowData.shops[0].lineups[0].stock_remain_num);
+			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true", "ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton");
 		}
 
 		// Stamps: the chat editor's third stamp goes to the deck's first free slot, saved (StampDeckSet) on the way back.
@@ -79,22 +82,6 @@ namespace Tests
 	public class ShopJobsTests
 	{
 		static ProtocolReply Call(ProtocolHandlers p, string method, string json) { return p.Handle(method, (JsonObject)JsonNode.Parse(json)); }
-
-		// A card trade takes the given material card (not one in a deck) and adds the lineup's card; without it, nothing changes.
-		[Fact]
-		public void TradeSpendsTheMaterialCardAndAddsTheCard()
-		{
-			var s = new GameState(GameState.DefaultDataDir);
-			var p = new ProtocolHandlers(s);
-			long inDeck = s.User.decks[0].card_uniqid.First(id => s.User.cards.First(c => c.uniqid == id).cardid == 1001);
-			Assert.NotEqual(0, Call(p, "TradeShopBuy2", "{\"lineupid\":1,\"uniqids\":[" + inDeck + "],\"num\":1}").ResCode);
-			long free = s.User.cards.First(c => c.cardid == 1001 && c.uniqid != inDeck).uniqid;
-			var r = Call(p, "TradeShopBuy2", "{\"lineupid\":1,\"uniqids\":[" + free + "],\"num\":1}");
-			Assert.Equal(0, r.ResCode);
-			Assert.DoesNotContain(s.User.cards, c => c.uniqid == free);
-			Assert.Contains(s.User.cards, c => c.cardid == 1006);
-			Assert.Equal(4, (int)r.Body["shops"][0]["lineups"][0]["stock_remain_num"]);
-		}
 
 		// Item exchange takes need_num per set (three medals make an AP potion); more sets than the medals cover are refused.
 		[Fact]

@@ -146,7 +146,7 @@ public class CardExchange : TSceneBaseBehaviourSingleton<CardExchange>
 				m_scene._cardExchangeInfo.trade_shop = TSingleton<CardExchangeMgr>.Instance.IsShop(m_scene._cardExchangeInfo.trade_shop.trade_shopid);
 				LineupInfos.SetProduct(true, false);
 				LineupInfos.SetData();
-				m_scene.m_poss_material.SetData();
+				if (m_scene.m_poss_material.isOpen) m_scene.m_poss_material.SetData();
 				TSingleton<DialogMgr>.Instance.openBeltDialog(TSingleton<CardExchangeMgr>.Instance.tradeShopBuyData.buy_lineup_name);
 			});
 		}
@@ -188,11 +188,12 @@ public class CardExchange : TSceneBaseBehaviourSingleton<CardExchange>
 	/// </summary>
 	protected override IEnumerator PostStart()
 	{
-		TSingleton<CardExchangeMgr>.Instance.TradeShopShow2Send(() =>
+		// The owned cards first: a trade pays card prices with them.
+		TSingleton<CardMgr>.Instance.CardShowSend(() => TSingleton<CardExchangeMgr>.Instance.TradeShopShow2Send(() =>
 		{
 			m_product_list.OpenAndSetData();
 			OpenHowToGetShop();
-		});
+		}));
 		yield return null;
 	}
 
