@@ -200,7 +200,7 @@ namespace Host
 						else
 						{
 							// Part data (serializable entries) is made only for a class that picks its parts by name (below).
-							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null;
+							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null && !Counts.ContainsKey(f.DeclaringType.Name + "." + f.Name);
 							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							if (made != null) f.SetValue(owner, made);
 						}
@@ -480,14 +480,19 @@ namespace Host
 		static int Length(FieldInfo f)
 		{
 			Scan();
-			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return int.TryParse(c, out int k) ? k : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
 			// Names are a sprite's (a button's per state) only in a part showing a sprite; other lists of names (a
 			// model's motions) stay empty, as a blank model has no clips to play.
 			if (f.FieldType == typeof(string[]) && !f.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => typeof(UISprite).IsAssignableFrom(x.FieldType))) return 0;
 			return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4;
 		}
-		// Lists of parts whose prefab holds as many as one of the game's constants says: the team's other members.
-		static readonly Dictionary<string, string> Counts = new Dictionary<string, string> { { "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" } };
+		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
+		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots.
+		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
+		{
+			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },
+			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" },
+		};
 		static List<string> Contained(Type type)
 		{
 			Scan();

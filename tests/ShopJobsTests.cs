@@ -66,6 +66,21 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true", "ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton");
 		}
 
+		// Avatar: the shop's row and purchase window buy the short sword (an orb), then the red cape (1000 gold), which
+		// completes the Traveler set: its reward goes to the present box and AvatarResult shows it.
+		[Fact]
+		public void AvatarBuysCompleteASetAndShowAvatarResult()
+		{
+			Run(run =>
+			{
+				Assert.Equal("AvatarResult", SceneManager.GetActiveScene().name);
+				Assert.Equal(new[] { 101, 102, 103 }, run.Server.State.ShopUser.avatar_partsids);
+				Assert.Contains(run.Server.State.User.presents, p => p.comment == "Traveler set");
+				Assert.Contains("AP potion", run.Screen);
+			}, "menu.Menu_ExploreItem.onClickAvatar", "Avatar.notifyShop", "AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase",
+				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
+		}
+
 		// Stamps: the chat editor's third stamp goes to the deck's first free slot, saved (StampDeckSet) on the way back.
 		[Fact]
 		public void StampDeckSavedFromTheChatEditor()

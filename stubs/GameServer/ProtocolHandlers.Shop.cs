@@ -312,7 +312,16 @@ namespace GameServer
 			Note("avatar part " + partsid + " bought for " + pay + " " + (int)s["price"] + " (parts " + string.Join(",", S.ShopUser.avatar_partsids) + ")");
 			var items = new JsonArray();
 			if (pay == "ITEM") items.Add(S.ItemJson(S.User.items.First(x => x.itemid == (int)s["pay_typeid"])));
-			return ProtocolReply.Ok(new JsonObject { ["user"] = S.UserJson(), ["items"] = items, ["result_rewards"] = new JsonArray() });
+			// A buy that completes a series (avatar_series) sends its reward to the present box: the buy's result rewards.
+			var rewards = new JsonArray();
+			foreach (var set in S.Shop["avatar_series"].AsArray().Where(x => x["partsids"].AsArray().Any(p => (int)p == partsid) && x["partsids"].AsArray().All(p => S.ShopUser.avatar_partsids.Contains((int)p))))
+			{
+				var rw = GameState.RewardOf(set["reward"]);
+				S.User.presents.Add(new Present { presentid = S.User.presents.Select(p => p.presentid).DefaultIfEmpty(0).Max() + 1, comment = (string)set["name"], reward = rw, add_time = GameState.Now });
+				rewards.Add(S.ResultRewardJson(rw, new long[0], false));
+				Note("avatar series " + (int)set["series_id"] + " complete: " + rw.type + " " + rw.reward_typeid + " x" + rw.num + " to the present box");
+			}
+			return ProtocolReply.Ok(new JsonObject { ["user"] = S.UserJson(), ["items"] = items, ["result_rewards"] = rewards });
 		}
 
 		/// <summary>CostumeSet: an owned costume is set on the arthur.</summary>
