@@ -224,7 +224,7 @@ namespace Host
 						else
 						{
 							// Part data (serializable entries) is made only for a class that picks its parts by name (below).
-							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null;
+							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null && !Counts.ContainsKey(f.DeclaringType.Name + "." + f.Name);
 							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							if (made != null) f.SetValue(owner, made);
 						}
@@ -303,15 +303,15 @@ namespace Host
 			if (c is UILabel label && label.font == null) label.font = Shared<UIFont>("blank/font");
 			if (c is Renderer renderer && renderer.sharedMaterial == null) renderer.sharedMaterial = new Material((Shader)null) { name = "blank" };
 			if (c is UIInput input && input.label == null && (input.label = input.GetComponentInChildren<UILabel>()) != null) Blank(input.label, depth, children);
-			// A part of the same class as one it is part of is left blank (references that go round).
+			// A part is filled once: a reference inside it to its own class is the part itself (references that go round).
 			// (The UI kit's own references stay empty: there an empty one means the part's own object.)
-			if (c.GetType().Assembly == s_Game && s_Chain.Add(c.GetType()))
+			if (c.GetType().Assembly == s_Game && s_Chain.TryAdd(c.GetType(), c))
 			{
 				try { Fill(c, depth, children); }
 				finally { s_Chain.Remove(c.GetType()); }
 			}
 		}
-		static readonly HashSet<Type> s_Chain = new HashSet<Type>();
+		static readonly Dictionary<Type, Component> s_Chain = new Dictionary<Type, Component>();
 		static Tuple<Type, int, bool, GameObject> s_Pending;
 
 		// An in/out part's prefab plays its In and Out clips (UI_InOut names its states by them), so it shows and hides.
@@ -331,17 +331,20 @@ namespace Host
 		// placeholder was made for. A row class that only names its screen is the row of one of the screen's lists.
 		static void PickerTemplate(Component picker, GameObject owner, int depth)
 		{
-			Type itemBase = s_Game.GetType("ui.common.DynamicPickerItem");
+			// A list (DynamicList) clones its DynamicListItem the same way.
+			Type itemBase = s_Game.GetType(picker.GetType().FullName + "Item");
 			for (Transform t = picker.transform; owner == null && t != null; t = t.parent) s_Owners.TryGetValue(t.gameObject, out owner);
-			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker")) return;
+			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker") && picker.GetType() != s_Game.GetType("ui.common.DynamicList")) return;
 			HashSet<Type> used = s_Rows.GetOrCreateValue(owner);
 			foreach (Component part in owner.GetComponents<Component>().Where(x => x.GetType().Assembly == s_Game))
 			{
 				FieldInfo back = null;
 				Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
-				// (or, for another list of the screen, a sibling of a row class already used: the box's rows, then the log's)
-				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
+				// A row class named after its list (GachaLineupList: GachaLineupListItem) is that list's row; or, for another
+				// list of the screen, a sibling of a row class already used (the box's rows, then the log's).
+				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && (t.Name == part.GetType().Name + "Item" || t.Name == part.GetType().Name + "ListItem"))
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
 					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())))
 					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()));
 				if (item == null && named == null) continue;
@@ -471,6 +474,8 @@ namespace Host
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
 				// A singleton part (TMonoBehaviourSingleton) is one part: a reference to it is the one already there.
 				if (SingletonOf(type) is Component one) return one;
+				// A part's reference back to the part being filled that holds it (a list's button's list) is that part.
+				if (s_Chain.TryGetValue(type, out Component up) && up != null) return up;
 				// Filled as it is added (OnBlankComponent), before it wakes.
 				s_Pending = Tuple.Create(type, depth + 1, parent != null, owner);
 				try { return Child(parent, owner, name, FoundName(type)).AddComponent(type); }
@@ -545,14 +550,19 @@ namespace Host
 		static int Length(FieldInfo f)
 		{
 			Scan();
-			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return int.TryParse(c, out int k) ? k : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
 			// Names are a sprite's (a button's per state) only in a part showing a sprite; other lists of names (a
 			// model's motions) stay empty, as a blank model has no clips to play.
 			if (f.FieldType == typeof(string[]) && !f.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => typeof(UISprite).IsAssignableFrom(x.FieldType))) return 0;
 			return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4;
 		}
-		// Lists of parts whose prefab holds as many as one of the game's constants says: the team's other members.
-		static readonly Dictionary<string, string> Counts = new Dictionary<string, string> { { "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" } };
+		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
+		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots.
+		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
+		{
+			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },
+			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" },
+		};
 		static List<string> Contained(Type type)
 		{
 			Scan();
