@@ -75,6 +75,7 @@ namespace UnityEngine
 		}
 
 		internal static List<string> Keys() { List<string> r = new List<string>(s_Assets.Keys); foreach (string k in s_Factories.Keys) if (!s_Assets.ContainsKey(k)) r.Add(k); return r; }
+		public static void DropPlaceholders() { s_Placeholders.Clear(); }
 		internal static bool HasScene(string name) { return s_Scenes.ContainsKey(name); }
 		internal static Action SceneBuilder(string name) { Action a; return s_Scenes.TryGetValue(name, out a) ? a : null; }
 		internal static int SceneIndex(string name) { return s_SceneNames.IndexOf(name); }
