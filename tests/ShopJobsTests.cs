@@ -81,6 +81,19 @@ namespace Tests
 				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 
+		// Crystal shop: the buy-crystal window opens with no packs (the billing stand-in offers none) and its possession
+		// button shows the paid and free crystals; nothing is bought.
+		[Fact]
+		public void CrystalShopShowsTheCrystalsAndBuysNothing()
+		{
+			Run(run =>
+			{
+				Assert.Contains("0 crystals\n  50 crystals", run.Screen);
+				Assert.Equal(0, run.Server.State.User.coin);
+				Assert.Equal(50, run.Server.State.User.coin_free);
+			}, "menu.Menu_ShopItem.onClickCrystalShop", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton");
+		}
+
 		// Stamps: the chat editor's third stamp goes to the deck's first free slot, saved (StampDeckSet) on the way back.
 		[Fact]
 		public void StampDeckSavedFromTheChatEditor()
