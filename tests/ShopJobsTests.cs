@@ -81,6 +81,19 @@ namespace Tests
 				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 
+		// Costume: the deck screen's model button opens the costume window (CostumeShow); the owned costume picked is set on
+		// the arthur (CostumeSet) as the window closes.
+		[Fact]
+		public void CostumeSetFromTheDeckScreen()
+		{
+			Run(run =>
+			{
+				var c = Assert.Single(run.Server.State.ShopUser.costumes);
+				Assert.Equal((1, 1), (c.arthur_type, c.costumeid));
+			}, "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.decksl.DeckSlModelChangeBtn.onClick",
+				"ui.cmn.CmnModelChangeWindow.notifySelectModel=1", "ui.cmn.CmnModelChangeWindow.onCloseButton");
+		}
+
 		// Crystal shop: the buy-crystal window opens with no packs (the billing stand-in offers none) and its possession
 		// button shows the paid and free crystals; nothing is bought.
 		[Fact]
