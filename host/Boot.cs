@@ -20,13 +20,23 @@ namespace Host
 			{ "CardInve", "CardInventory" }, { "Fusion", "ExpFusion" }, { "FusionEv", "EvoFusion" },
 			{ "FusionRe", "FusionResult" }, { "GachaRe", "GachaResult" }, { "ItemInve", "ItemInventory" },
 			{ "TeamRm", "TeamRoom" }, { "Explore", "Explore_StageAction" }, { "Download", "Download_Wait" },
+			// TeamBtUI has no class: it holds the input timer that the team and online PvP battles find by name.
+			{ "TeamBtUI", "InputTimeCounter" },
+		};
+		// Prefabs whose component has another name than the prefab.
+		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" } };
+		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
+		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
+		{
+			{ "BattleSimulatorRoot", new[] { "BattleSimulatorParameter", "Instance=BattleSimulatorCommand" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
 		static bool s_Log;
 
-		// Registers the scenes and the client settings, then loads the boot scene. log: print scene changes.
-		public static void Start(string clientSettings, bool log)
+		// Registers the scenes and the client settings, then loads the boot scene (or another scene first, as the engine's
+		// build settings may start: a scene of the game's component of that name). log: print scene changes.
+		public static void Start(string clientSettings, bool log, string first = null)
 		{
 			Load();
 			s_Log = log;
@@ -50,12 +60,14 @@ namespace Host
 			{
 				if (path.StartsWith("scenes/")) { AddScene(path.Substring(7), root); return; }
 				string name = path.Substring(path.LastIndexOf('/') + 1).Replace("_", "");
+				if (Prefabs.ContainsKey(name)) name = Prefabs[name];
 				Type t = s_Game.GetTypes().FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
 				if (t != null) Fill(Add(root, t), 0, true);
 			};
 			// settings/settings.cfg points the login at the server stand-in on this machine.
 			AssetRegistry.RegisterText("settings/settings.cfg", clientSettings);
-			SceneManager.LoadScene(BootScene);
+			if (first != null && !SceneNames().Contains(first) && Find(first) is Type t) AssetRegistry.RegisterScene(first, () => Build(first, t));
+			SceneManager.LoadScene(first ?? BootScene);
 		}
 
 		// The player's part at the title: once the title is up, press its start button (it sends OnStartLogin).
@@ -104,7 +116,7 @@ namespace Host
 		{
 			Load();
 			Type t = s_Game.GetType(name);
-			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name);
+			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name) ?? typeof(Boot).Assembly.GetType("Host." + name);
 		}
 
 		// A scene: the UI root with its camera and anchors that every scene holds (kept across scenes once made),
@@ -136,6 +148,13 @@ namespace Host
 				main.AddComponent<Camera>();
 			}
 			if (root == null) return;
+			// Objects the scene holds beside its root ("Name=Class": named as the code finds them).
+			foreach (string part in Parts.TryGetValue(name, out string[] parts) ? parts : new string[0])
+			{
+				GameObject o = new GameObject(part.Split('=')[0]);
+				AssetRegistry.MarkPlaceholder(o);
+				Fill(Add(o, Find(part.Split('=').Last())), 0);
+			}
 			GameObject go = new GameObject(FoundName(root) ?? name);
 			AssetRegistry.MarkPlaceholder(go);
 			if (overlay) go.transform.SetParent(uiCamera.transform, false);
@@ -184,11 +203,16 @@ namespace Host
 					{
 						if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
 						object cur = f.GetValue(owner);
-						GameObject parent = children ? host : null;
+						GameObject parent = children ? (Beside.Contains(owner.GetType().FullName) && host.transform.parent != null ? host.transform.parent.gameObject : host) : null;
 						if (cur is Array a && a.Length > 0)
 						{
 							for (int i = 0; i < a.Length; i++)
 								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth), i);
+						}
+						else if (cur is System.Collections.IList l && l.Count == 0 && f.FieldType.IsGenericType && f.FieldType.GetGenericArguments()[0] is Type e && typeof(Component).IsAssignableFrom(e) && e.Assembly == s_Game)
+						{
+							// A list of the game's parts (the race's panels of the other room, a panel per member) holds them as an array of parts does.
+							for (int i = 0; i < Length(f); i++) l.Add(Placeholder(e, f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth));
 						}
 						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
 						{
@@ -245,6 +269,9 @@ namespace Host
 					f.SetValue(owner, parts);
 				}
 		}
+		// Parts whose linked objects are beside them in the prefab, not under them: a menu badge (its own object hidden,
+		// its icons on the buttons it marks).
+		static readonly string[] Beside = { "menu.Menu_Pop" };
 		static bool s_Filling;
 		// How deep references are followed: a scene's parts, their parts, and so on.
 		const int MaxDepth = 6;
@@ -265,6 +292,8 @@ namespace Host
 		static void Blank(Component c, int depth, bool children, GameObject owner = null)
 		{
 			PickerTemplate(c, owner, depth);
+			ListTemplate(c, depth);
+			if (c is CardInventoryUpdater && c.GetComponents<CardBoxRow>().Length == 0) c.gameObject.AddComponent<CardBoxRow>();
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
 				sprite.atlas = Shared<UIAtlas>("blank/atlas");
@@ -312,9 +341,12 @@ namespace Host
 				FieldInfo back = null;
 				Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
-				// A row class named after its list (GachaLineupList: GachaLineupListItem) is that list's row.
+				// A row class named after its list (GachaLineupList: GachaLineupListItem) is that list's row; or, for another
+				// list of the screen, a sibling of a row class already used (the box's rows, then the log's).
 				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && (t.Name == part.GetType().Name + "Item" || t.Name == part.GetType().Name + "ListItem"))
-					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(t, part.GetType()));
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
+					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())))
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()));
 				if (item == null && named == null) continue;
 				GameObject go = new GameObject((item ?? named).Name);
 				AssetRegistry.MarkPlaceholder(go);
@@ -334,8 +366,44 @@ namespace Host
 				return;
 			}
 		}
+		// A list's prefab holds its item template too (the list clones its first item child): the game's list item
+		// class that refers back to that list's own class (DeckListItem.m_parentList, the chat's stamp pages), that
+		// reference filled in.
+		static void ListTemplate(Component list, int depth)
+		{
+			Type itemBase = s_Game.GetType("ui.common.DynamicListItem");
+			if (itemBase == null || !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
+			FieldInfo back = null;
+			Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
+				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == list.GetType())) != null);
+			// Else the one item class whose code names the list's owner (CardLoveUpListItem reads CardLoveUpWindow).
+			GameObject owner = null;
+			if (item == null && s_Owners.TryGetValue(list.gameObject, out owner))
+			{
+				Type[] named = s_Game.GetTypes().Where(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && owner.GetComponents<Component>().Any(c => c.GetType().Assembly == s_Game && Names(t, c.GetType()))).ToArray();
+				if (named.Length == 1) item = named[0];
+			}
+			if (item == null) return;
+			GameObject go = new GameObject(item.Name);
+			AssetRegistry.MarkPlaceholder(go);
+			go.transform.SetParent(list.transform, false);
+			Component template = Add(go, item);
+			back?.SetValue(template, list);
+			Blank(template, depth, true);
+			// Its anchors (lists of transforms) are plain objects, as the row loads its icons under them.
+			foreach (FieldInfo f in item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(f => f.FieldType == typeof(Transform[])))
+				f.SetValue(template, Enumerable.Range(1, 4).Select(i => { var a = new GameObject(f.Name + "_" + i.ToString("D2")); a.transform.SetParent(go.transform, false); return a.transform; }).ToArray());
+		}
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>> s_Rows = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>>();
+
+		// A row of a screen's folder (its namespace) that names no other screen: the row reads the screen's data (a ranking).
+		static bool OwnRow(Type row, Type screen)
+		{
+			Type sceneBase = s_Game.GetType("SceneBaseBehaviour");
+			return row.Namespace != null && row.Namespace == screen.Namespace && row.Namespace != row.BaseType.Namespace && sceneBase.IsAssignableFrom(screen)
+				&& !s_Game.GetTypes().Any(o => o != screen && !o.IsAbstract && sceneBase.IsAssignableFrom(o) && Names(row, o));
+		}
 
 		// Whether a class's own code names another class (a cast to it, a member of it, a generic made with it).
 		static bool Names(Type t, Type other)
@@ -401,6 +469,8 @@ namespace Host
 			if (type == typeof(Transform)) return Child(parent, owner, name).transform;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
+				// An abstract part of the game's (a row's ToggleBase) is one of the kinds derived from it, the first.
+				if (type.IsAbstract && type.Assembly == s_Game) type = s_Game.GetTypes().FirstOrDefault(t => t.BaseType == type && !t.IsAbstract && !t.ContainsGenericParameters) ?? type;
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
 				// A singleton part (TMonoBehaviourSingleton) is one part: a reference to it is the one already there.
 				if (SingletonOf(type) is Component one) return one;
@@ -519,12 +589,15 @@ namespace Host
 					Type[] ta = t.IsGenericType ? t.GetGenericArguments() : null, ma = m.IsGenericMethod ? m.GetGenericArguments() : null;
 					string str = null, found = null;
 					int field = 0, strField = 0;
+					var kept = new Dictionary<int, string>();
 					for (int i = 0; i < il.Length;)
 					{
 						short code = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
 						i += il[i] == 0xFE ? 2 : 1;
 						if (!s_Ops.TryGetValue(code, out OpCode op)) break;
 						int token = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+						// A found object kept in a local (stloc) and read back (ldloc) before GetComponent.
+						int st = code >= 0x0A && code <= 0x0D ? code - 0x0A : op == OpCodes.Stloc_S ? il[i] : -1, ld = code >= 0x06 && code <= 0x09 ? code - 0x06 : op == OpCodes.Ldloc_S ? il[i] : -1;
 						int constant = code >= 0x16 && code <= 0x1E ? code - 0x16 : op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? token : -1;
 						i += Operand(op.OperandType, il, i);
 						if (field != 0 && constant >= 0)
@@ -552,6 +625,8 @@ namespace Host
 							}
 							else if (name != null && called is MethodInfo mi && mi.IsGenericMethod && mi.Name == "GetComponent") s_Found[mi.GetGenericArguments()[0]] = name;
 						}
+						if (st >= 0) kept[st] = name;
+						else if (ld >= 0 && kept.TryGetValue(ld, out string k) && k != null) found = k;
 						str = lit;
 						strField = op == OpCodes.Ldsfld ? token : 0;
 					}

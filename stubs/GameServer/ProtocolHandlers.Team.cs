@@ -82,17 +82,16 @@ namespace GameServer
 			return new JsonObject
 			{
 				["boss_groupid"] = (int)g["boss_groupid"], ["stage_type"] = (int)g["stage_type"], ["searchid"] = (int)g["searchid"], ["name"] = (string)g["name"],
-				["appear_end"] = 0, ["pictid"] = (int)g["pictid"], ["recommended_arthur"] = 0, ["stage_quest_areaid"] = 0, ["bosses"] = bosses,
+				["appear_end"] = 0, ["pictid"] = (int)g["pictid"], ["recommended_arthur"] = 0, ["stage_quest_areaid"] = (int?)g["stage_quest_areaid"] ?? 0, ["bosses"] = bosses,
 				["stories"] = Empty(), ["button_str1"] = Empty(), ["button_str2"] = Empty(), ["bonus_flag"] = 0, ["bonus_end_time"] = 0,
 			};
 		}
 
-		/// <summary>The boss groups as the show and search replies list them: all are normal groups.</summary>
+		/// <summary>The boss groups as the show and search replies list them: each in normal_groups or the list it names.</summary>
 		JsonObject GroupsJson(JsonObject o)
 		{
-			var normal = new JsonArray();
-			foreach (var g in TeamMaster["groups"].AsArray()) normal.Add(GroupJson(g));
-			o["normal_groups"] = normal; o["special_groups"] = Empty(); o["key_groups"] = Empty(); o["event_groups"] = Empty(); o["event_bg_pictid"] = 0;
+			o["normal_groups"] = Empty(); o["special_groups"] = Empty(); o["key_groups"] = Empty(); o["event_groups"] = Empty(); o["event_bg_pictid"] = 0;
+			foreach (var g in TeamMaster["groups"].AsArray()) o[(string)g["list"] ?? "normal_groups"].AsArray().Add(GroupJson(g));
 			return o;
 		}
 
@@ -237,8 +236,18 @@ namespace GameServer
 				["host_rewards"] = Empty(), ["score_rewards"] = Empty(), ["challenge_rewards"] = Empty(), ["deck_cards"] = deckCards, ["new_cards"] = newCards,
 				["new_stack_cards"] = Empty(), ["new_items"] = newItems, ["new_sphrs"] = newSphrs, ["new_buddys"] = Empty(), ["members"] = Empty(),
 				["members_is_online"] = Empty(), ["is_rookie_bonus"] = 0, ["unlock_notice"] = Empty(), ["bonus_fame_add"] = 0, ["stage_quest"] = Empty(),
-				["scene_transition"] = Empty(), ["auto_fusion_result"] = Empty(), ["auto_loveup_result"] = Empty(), ["challenge_results"] = Empty(),
+				["scene_transition"] = clear ? StageTransition(bossid) : Empty(), ["auto_fusion_result"] = Empty(), ["auto_loveup_result"] = Empty(), ["challenge_results"] = Empty(),
 			});
+		}
+
+		/// <summary>A stage boss won leads back to its stage (the stage quest whose stage-quest group holds the boss); others to no scene.</summary>
+		JsonArray StageTransition(int bossid)
+		{
+			var q = More["stage_quest"];
+			var st = q["stages"].AsArray().FirstOrDefault(x => TeamMaster["groups"].AsArray().Any(g => (int)g["boss_groupid"] == (int)x["boss_groupid"]
+				&& (int)g["stage_type"] == 11 && g["bosses"].AsArray().Any(b => (int)b["bossid"] == bossid)));
+			if (st == null) return Empty();
+			return new JsonArray(new JsonObject { ["stageid"] = (int)st["stageid"], ["stage_areaid"] = (int)q["areaid"], ["bossid"] = bossid, ["is_owner"] = 1, ["is_solo"] = 1, ["towerid"] = 0, ["tower_floor"] = 0 });
 		}
 
 		/// <summary>A paid continue: spends coins (free ones first).</summary>
