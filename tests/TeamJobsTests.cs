@@ -107,33 +107,42 @@ namespace Tests
 		static readonly string[] Partners = { "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickRecommended" };
 
 		// One player's quest: a boss group, its boss, the stage info's entry (a boss not yet seen), the deck, the
-		// recommended partners, battle: the server spends the boss's BP and the team battle begins.
+		// recommended partners, battle: the server spends the boss's BP; two turns win it, TeamBattleSoloEnd gives its
+		// rewards, Result shows them and Next goes back Home.
 		[Fact]
-		public void SoloTeamBattleSpendsBpAndBegins()
+		public void SoloTeamBattleEndsOnResultThenHome()
 		{
 			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
-				"TeamSlStMItemPickerItem.notifyClick=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle" }).ToArray()))
+				"TeamSlStMItemPickerItem.notifyClick=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(Battle(2)).ToArray()))
 			{
-				run.RunToEnd(12000);
-				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
-				int bossid = run.Server.State.Team.playing_bossid;
+				run.RunToEnd(20000);
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				int bossid = Assert.Single(run.Server.State.Team.cleared_bossids);
 				Assert.Equal(3 - (int)run.Server.State.TeamBoss(bossid)["bp_use"], run.Server.State.User.bp);
+				Assert.Equal(5500 + (int)run.Server.State.TeamBoss(bossid)["rewards"][0]["num"], run.Server.State.User.gold);
 			}
 		}
 
+		// Battle, the player's end-turn taps, and Result's Next.
+		static string[] Battle(int turns, params string[] confirm)
+		{
+			return new[] { "TeamSlPlSideBtn.onClickBattle" }.Concat(confirm).Concat(Enumerable.Repeat("ui.battle.EndBtn.onClick", turns)).Concat(new[] { "ui.result.NextBtn.onClick" }).ToArray();
+		}
+
 		// A stage quest: the special groups, the stage area (StageSt), its first stage, a boss of it (the list's first
-		// row: Hard), the stage info's entry, the deck, the partners, battle: the boss's BP is spent and its battle begins.
+		// row: Hard), the stage info's entry, the deck, the partners, battle: the boss's BP is spent; won, Result's Next
+		// goes back to the stage area (the end's scene_transition).
 		[Fact]
-		public void StageBossSpendsBpAndBegins()
+		public void StageBattleEndsOnResultThenTheStage()
 		{
 			PlayerPrefs.DeleteKey("1021");
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.ChangeType", "TeamSlStLItemPickerItem.notifyClick=true",
-				"ui.common.StageIcon.onClickIcon", "StageInfoDifficultyListItem.notifyClick=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle" }).ToArray()))
+				"ui.common.StageIcon.onClickIcon", "StageInfoDifficultyListItem.notifyClick=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(Battle(2)).ToArray()))
 			{
-				run.RunToEnd(12000);
-				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
-				Assert.Equal(1021, run.Server.State.Team.playing_bossid);
+				run.RunToEnd(20000);
+				Assert.Equal("StageSt", SceneManager.GetActiveScene().name);
+				Assert.Equal(1021, Assert.Single(run.Server.State.Team.cleared_bossids));
 				Assert.Equal(1, run.Server.State.User.bp);
 			}
 		}
@@ -150,16 +159,17 @@ namespace Tests
 		}
 
 		// The tower (its entry shows because HomeShow names a tower): the floor to challenge, the deck, the partners,
-		// battle, the item-use confirm: the floor's key is spent and the floor's battle begins.
+		// battle, the item-use confirm: the floor's key is spent; a turn wins it, the next floor opens, Result's Next
+		// goes Home.
 		[Fact]
-		public void TowerFloorSpendsItsKeyAndBegins()
+		public void TowerFloorWonEndsOnResultThenHome()
 		{
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }
-				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
+				.Concat(Partners).Concat(Battle(1, "ui.cmn.CmnWindow02.OnLeftButton")).ToArray()))
 			{
-				run.RunToEnd(12000);
-				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
-				Assert.Equal(201, run.Server.State.Team.playing_bossid);
+				run.RunToEnd(20000);
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Equal(2, run.Server.State.Team.tower_floor);
 				Assert.Equal(2, run.Server.State.User.items.Find(x => x.itemid == 3003).num);
 			}
 		}
