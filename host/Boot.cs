@@ -42,7 +42,7 @@ namespace Host
 					AssetRegistry.RegisterScene(name, () => Build(name, root));
 				}
 				string last = "(start)";
-				SceneManager.activeSceneChanged += (from, to) => { if (s_Log) Console.WriteLine("[host] scene: " + last + " -> " + to.name); last = to.name; };
+				SceneManager.activeSceneChanged += (from, to) => { if (s_Log) Console.WriteLine("[host] scene: " + last + " -> " + to.name); last = to.name; LeaveScene(); };
 			}
 			// The game's own data files (001_ui/Resources, copied beside the host) answer Resources loads.
 			AssetRegistry.ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -399,7 +399,17 @@ namespace Host
 			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(TMonoBehaviourSingleton<>);
 			// A singleton made on its own object is a prefab's part no asset gives: its object grows what is asked of it too.
 			if (singleton) AssetRegistry.MarkPlaceholder(c.gameObject);
+			// A part of the game's UI (ui.*) is a part of the scene it is made in, and goes with it.
+			if (singleton && (c.GetType().Namespace ?? "").Split('.')[0] == "ui") s_SceneParts.Add(c.gameObject);
 			if (AssetRegistry.IsPlaceholder(c.gameObject) || singleton) Blank(c, 0, true);
+		}
+
+		static readonly List<GameObject> s_SceneParts = new List<GameObject>();
+		static void LeaveScene()
+		{
+			// Gone at once, as a scene's objects are when it is left (no update after the scene's end).
+			foreach (GameObject go in s_SceneParts) if (go != null) { go.SetActive(false); UnityEngine.Object.Destroy(go); }
+			s_SceneParts.Clear();
 		}
 
 		// parent: where a made object goes (null: under a root object named after its owner and the field).
