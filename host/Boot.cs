@@ -23,12 +23,20 @@ namespace Host
 			// TeamBtUI has no class: it holds the input timer that the team and online PvP battles find by name.
 			{ "TeamBtUI", "InputTimeCounter" },
 		};
+		// Prefabs whose component has another name than the prefab.
+		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" } };
+		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
+		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
+		{
+			{ "BattleSimulatorRoot", new[] { "BattleSimulatorParameter", "Instance=BattleSimulatorCommand" } },
+		};
 		static Assembly s_Game;
 		static bool s_Registered;
 		static bool s_Log;
 
-		// Registers the scenes and the client settings, then loads the boot scene. log: print scene changes.
-		public static void Start(string clientSettings, bool log)
+		// Registers the scenes and the client settings, then loads the boot scene (or another scene first, as the engine's
+		// build settings may start: a scene of the game's component of that name). log: print scene changes.
+		public static void Start(string clientSettings, bool log, string first = null)
 		{
 			Load();
 			s_Log = log;
@@ -52,12 +60,14 @@ namespace Host
 			{
 				if (path.StartsWith("scenes/")) { AddScene(path.Substring(7), root); return; }
 				string name = path.Substring(path.LastIndexOf('/') + 1).Replace("_", "");
+				if (Prefabs.ContainsKey(name)) name = Prefabs[name];
 				Type t = s_Game.GetTypes().FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
 				if (t != null) Fill(Add(root, t), 0, true);
 			};
 			// settings/settings.cfg points the login at the server stand-in on this machine.
 			AssetRegistry.RegisterText("settings/settings.cfg", clientSettings);
-			SceneManager.LoadScene(BootScene);
+			if (first != null && !SceneNames().Contains(first) && Find(first) is Type t) AssetRegistry.RegisterScene(first, () => Build(first, t));
+			SceneManager.LoadScene(first ?? BootScene);
 		}
 
 		// The player's part at the title: once the title is up, press its start button (it sends OnStartLogin).
@@ -106,7 +116,7 @@ namespace Host
 		{
 			Load();
 			Type t = s_Game.GetType(name);
-			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name);
+			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name) ?? typeof(Boot).Assembly.GetType("Host." + name);
 		}
 
 		// A scene: the UI root with its camera and anchors that every scene holds (kept across scenes once made),
@@ -138,6 +148,13 @@ namespace Host
 				main.AddComponent<Camera>();
 			}
 			if (root == null) return;
+			// Objects the scene holds beside its root ("Name=Class": named as the code finds them).
+			foreach (string part in Parts.TryGetValue(name, out string[] parts) ? parts : new string[0])
+			{
+				GameObject o = new GameObject(part.Split('=')[0]);
+				AssetRegistry.MarkPlaceholder(o);
+				Fill(Add(o, Find(part.Split('=').Last())), 0);
+			}
 			GameObject go = new GameObject(FoundName(root) ?? name);
 			AssetRegistry.MarkPlaceholder(go);
 			if (overlay) go.transform.SetParent(uiCamera.transform, false);
@@ -186,11 +203,16 @@ namespace Host
 					{
 						if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
 						object cur = f.GetValue(owner);
-						GameObject parent = children ? host : null;
+						GameObject parent = children ? (Beside.Contains(owner.GetType().FullName) && host.transform.parent != null ? host.transform.parent.gameObject : host) : null;
 						if (cur is Array a && a.Length > 0)
 						{
 							for (int i = 0; i < a.Length; i++)
 								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth), i);
+						}
+						else if (cur is System.Collections.IList l && l.Count == 0 && f.FieldType.IsGenericType && f.FieldType.GetGenericArguments()[0] is Type e && typeof(Component).IsAssignableFrom(e) && e.Assembly == s_Game)
+						{
+							// A list of the game's parts (the race's panels of the other room, a panel per member) holds them as an array of parts does.
+							for (int i = 0; i < Length(f); i++) l.Add(Placeholder(e, f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth));
 						}
 						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
 						{
@@ -202,7 +224,7 @@ namespace Host
 						else
 						{
 							// Part data (serializable entries) is made only for a class that picks its parts by name (below).
-							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null;
+							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null && !Counts.ContainsKey(f.DeclaringType.Name + "." + f.Name);
 							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							if (made != null) f.SetValue(owner, made);
 						}
@@ -247,6 +269,9 @@ namespace Host
 					f.SetValue(owner, parts);
 				}
 		}
+		// Parts whose linked objects are beside them in the prefab, not under them: a menu badge (its own object hidden,
+		// its icons on the buttons it marks).
+		static readonly string[] Beside = { "menu.Menu_Pop" };
 		static bool s_Filling;
 		// How deep references are followed: a scene's parts, their parts, and so on.
 		const int MaxDepth = 6;
@@ -267,6 +292,8 @@ namespace Host
 		static void Blank(Component c, int depth, bool children, GameObject owner = null)
 		{
 			PickerTemplate(c, owner, depth);
+			ListTemplate(c, depth);
+			if (c is CardInventoryUpdater && c.GetComponents<CardBoxRow>().Length == 0) c.gameObject.AddComponent<CardBoxRow>();
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
 				sprite.atlas = Shared<UIAtlas>("blank/atlas");
@@ -276,15 +303,15 @@ namespace Host
 			if (c is UILabel label && label.font == null) label.font = Shared<UIFont>("blank/font");
 			if (c is Renderer renderer && renderer.sharedMaterial == null) renderer.sharedMaterial = new Material((Shader)null) { name = "blank" };
 			if (c is UIInput input && input.label == null && (input.label = input.GetComponentInChildren<UILabel>()) != null) Blank(input.label, depth, children);
-			// A part of the same class as one it is part of is left blank (references that go round).
+			// A part is filled once: a reference inside it to its own class is the part itself (references that go round).
 			// (The UI kit's own references stay empty: there an empty one means the part's own object.)
-			if (c.GetType().Assembly == s_Game && s_Chain.Add(c.GetType()))
+			if (c.GetType().Assembly == s_Game && s_Chain.TryAdd(c.GetType(), c))
 			{
 				try { Fill(c, depth, children); }
 				finally { s_Chain.Remove(c.GetType()); }
 			}
 		}
-		static readonly HashSet<Type> s_Chain = new HashSet<Type>();
+		static readonly Dictionary<Type, Component> s_Chain = new Dictionary<Type, Component>();
 		static Tuple<Type, int, bool, GameObject> s_Pending;
 
 		// An in/out part's prefab plays its In and Out clips (UI_InOut names its states by them), so it shows and hides.
@@ -304,16 +331,21 @@ namespace Host
 		// placeholder was made for. A row class that only names its screen is the row of one of the screen's lists.
 		static void PickerTemplate(Component picker, GameObject owner, int depth)
 		{
-			Type itemBase = s_Game.GetType("ui.common.DynamicPickerItem");
+			// A list (DynamicList) clones its DynamicListItem the same way.
+			Type itemBase = s_Game.GetType(picker.GetType().FullName + "Item");
 			for (Transform t = picker.transform; owner == null && t != null; t = t.parent) s_Owners.TryGetValue(t.gameObject, out owner);
-			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker")) return;
+			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker") && picker.GetType() != s_Game.GetType("ui.common.DynamicList")) return;
 			HashSet<Type> used = s_Rows.GetOrCreateValue(owner);
 			foreach (Component part in owner.GetComponents<Component>().Where(x => x.GetType().Assembly == s_Game))
 			{
 				FieldInfo back = null;
 				Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
-				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(t, part.GetType()))
+				// A row class named after its list (GachaLineupList: GachaLineupListItem) is that list's row; or, for another
+				// list of the screen, a sibling of a row class already used (the box's rows, then the log's).
+				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && (t.Name == part.GetType().Name + "Item" || t.Name == part.GetType().Name + "ListItem"))
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
+					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())))
 					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()));
 				if (item == null && named == null) continue;
 				GameObject go = new GameObject((item ?? named).Name);
@@ -333,6 +365,34 @@ namespace Host
 				Blank(template, depth, true);
 				return;
 			}
+		}
+		// A list's prefab holds its item template too (the list clones its first item child): the game's list item
+		// class that refers back to that list's own class (DeckListItem.m_parentList, the chat's stamp pages), that
+		// reference filled in.
+		static void ListTemplate(Component list, int depth)
+		{
+			Type itemBase = s_Game.GetType("ui.common.DynamicListItem");
+			if (itemBase == null || !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
+			FieldInfo back = null;
+			Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
+				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == list.GetType())) != null);
+			// Else the one item class whose code names the list's owner (CardLoveUpListItem reads CardLoveUpWindow).
+			GameObject owner = null;
+			if (item == null && s_Owners.TryGetValue(list.gameObject, out owner))
+			{
+				Type[] named = s_Game.GetTypes().Where(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && owner.GetComponents<Component>().Any(c => c.GetType().Assembly == s_Game && Names(t, c.GetType()))).ToArray();
+				if (named.Length == 1) item = named[0];
+			}
+			if (item == null) return;
+			GameObject go = new GameObject(item.Name);
+			AssetRegistry.MarkPlaceholder(go);
+			go.transform.SetParent(list.transform, false);
+			Component template = Add(go, item);
+			back?.SetValue(template, list);
+			Blank(template, depth, true);
+			// Its anchors (lists of transforms) are plain objects, as the row loads its icons under them.
+			foreach (FieldInfo f in item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(f => f.FieldType == typeof(Transform[])))
+				f.SetValue(template, Enumerable.Range(1, 4).Select(i => { var a = new GameObject(f.Name + "_" + i.ToString("D2")); a.transform.SetParent(go.transform, false); return a.transform; }).ToArray());
 		}
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>> s_Rows = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>>();
@@ -419,9 +479,13 @@ namespace Host
 			if (type == typeof(Transform)) return Child(parent, owner, name).transform;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
+				// An abstract part of the game's (a row's ToggleBase) is one of the kinds derived from it, the first.
+				if (type.IsAbstract && type.Assembly == s_Game) type = s_Game.GetTypes().FirstOrDefault(t => t.BaseType == type && !t.IsAbstract && !t.ContainsGenericParameters) ?? type;
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
 				// A singleton part (TMonoBehaviourSingleton) is one part: a reference to it is the one already there.
 				if (SingletonOf(type) is Component one) return one;
+				// A part's reference back to the part being filled that holds it (a list's button's list) is that part.
+				if (s_Chain.TryGetValue(type, out Component up) && up != null) return up;
 				// Filled as it is added (OnBlankComponent), before it wakes.
 				s_Pending = Tuple.Create(type, depth + 1, parent != null, owner);
 				try { return Child(parent, owner, name, FoundName(type)).AddComponent(type); }
@@ -496,14 +560,19 @@ namespace Host
 		static int Length(FieldInfo f)
 		{
 			Scan();
-			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return int.TryParse(c, out int k) ? k : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
 			// Names are a sprite's (a button's per state) only in a part showing a sprite; other lists of names (a
 			// model's motions) stay empty, as a blank model has no clips to play.
 			if (f.FieldType == typeof(string[]) && !f.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => typeof(UISprite).IsAssignableFrom(x.FieldType))) return 0;
 			return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4;
 		}
-		// Lists of parts whose prefab holds as many as one of the game's constants says: the team's other members.
-		static readonly Dictionary<string, string> Counts = new Dictionary<string, string> { { "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" } };
+		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
+		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots.
+		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
+		{
+			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },
+			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" },
+		};
 		static List<string> Contained(Type type)
 		{
 			Scan();

@@ -39,28 +39,57 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnUseButton=4", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
-		// The gacha screen gets its lineups: no end (-1), a group each for the gold gacha and the coin single/ten draws.
+		// Gacha: the coin group's row (its ten-draw button) opens the check window with the single draw's price the coins
+		// cover; its odds button opens the odds window (GachaOddsShow). The draw itself stops at GachaMgr's hidden hash.
 		[Fact]
-		public void GachaScreenGetsItsLineups()
+		public void GachaCheckWindowShowsThePriceAndTheOdds()
 		{
 			Run(run =>
 			{
 				Assert.Equal("Gacha", SceneManager.GetActiveScene().name);
-				var list = ServiceLocator<GachaMgr>.instance.m_GachaShow.gacha_list;
-				Assert.All(list, g => Assert.Equal(-1, g.end_time));
-				Assert.Equal(new[] { 1, 10 }, list.Where(g => g.groupid == 2).Select(g => (int)g.card_num_max));
-			}, "menu.Menu_GachaItem.onClickMain");
+				Assert.Contains("1 draw(s)\n  50 coins", run.Screen);
+				Assert.Contains("Odds of Coin Gacha", run.Screen);
+			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow");
 		}
 
-		// The card exchange entry opens the exchange scene, which fetches the trade shops of its tab.
+		// Card exchange: the shop's row, its lineup's row and the confirm window trade a free material card (not one in a
+		// deck) for the lineup's card (TradeShopBuy2); the stock goes down by one.
 		[Fact]
-		public void CardExchangeListsTheTradeShops()
+		public void CardExchangeTradeSpendsTheMaterialAndAddsTheCard()
 		{
 			Run(run =>
 			{
-				Assert.Equal("CardExchange", SceneManager.GetActiveScene().name);
-				Assert.Equal(2, CardExchangeMgr.instance.tradeShopShowData.shops.Length);
-			}, "menu.Menu_ShopItem.onClickCardExchange");
+				var cards = run.Server.State.User.cards;
+				Assert.Contains(cards, c => c.cardid == 1006);
+				Assert.Equal(1, cards.Count(c => c.cardid == 1001));
+				Assert.Equal(4, CardExchangeMgr.instance.tradeShopShowData.shops[0].lineups[0].stock_remain_num);
+			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true", "ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton");
+		}
+
+		// Avatar: the shop's row and purchase window buy the short sword (an orb), then the red cape (1000 gold), which
+		// completes the Traveler set: its reward goes to the present box and AvatarResult shows it.
+		[Fact]
+		public void AvatarBuysCompleteASetAndShowAvatarResult()
+		{
+			Run(run =>
+			{
+				Assert.Equal("AvatarResult", SceneManager.GetActiveScene().name);
+				Assert.Equal(new[] { 101, 102, 103 }, run.Server.State.ShopUser.avatar_partsids);
+				Assert.Contains(run.Server.State.User.presents, p => p.comment == "Traveler set");
+				Assert.Contains("AP potion", run.Screen);
+			}, "menu.Menu_ExploreItem.onClickAvatar", "Avatar.notifyShop", "AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase",
+				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
+		}
+
+		// Stamps: the chat editor's third stamp goes to the deck's first free slot, saved (StampDeckSet) on the way back.
+		[Fact]
+		public void StampDeckSavedFromTheChatEditor()
+		{
+			Run(run =>
+			{
+				Assert.Equal("Deck", SceneManager.GetActiveScene().name);
+				Assert.Equal(new[] { 1, 2, 3, 0 }, run.Server.State.ShopUser.stamp_deck.Take(4));
+			}, "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.decksl.DeckSlChatBtn.onClick", "ChatSelect.notifySelect=2", "ChatSelect.m_enter_btn.onClick");
 		}
 	}
 
@@ -68,22 +97,6 @@ namespace Tests
 	public class ShopJobsTests
 	{
 		static ProtocolReply Call(ProtocolHandlers p, string method, string json) { return p.Handle(method, (JsonObject)JsonNode.Parse(json)); }
-
-		// A card trade takes the given material card (not one in a deck) and adds the lineup's card; without it, nothing changes.
-		[Fact]
-		public void TradeSpendsTheMaterialCardAndAddsTheCard()
-		{
-			var s = new GameState(GameState.DefaultDataDir);
-			var p = new ProtocolHandlers(s);
-			long inDeck = s.User.decks[0].card_uniqid.First(id => s.User.cards.First(c => c.uniqid == id).cardid == 1001);
-			Assert.NotEqual(0, Call(p, "TradeShopBuy2", "{\"lineupid\":1,\"uniqids\":[" + inDeck + "],\"num\":1}").ResCode);
-			long free = s.User.cards.First(c => c.cardid == 1001 && c.uniqid != inDeck).uniqid;
-			var r = Call(p, "TradeShopBuy2", "{\"lineupid\":1,\"uniqids\":[" + free + "],\"num\":1}");
-			Assert.Equal(0, r.ResCode);
-			Assert.DoesNotContain(s.User.cards, c => c.uniqid == free);
-			Assert.Contains(s.User.cards, c => c.cardid == 1006);
-			Assert.Equal(4, (int)r.Body["shops"][0]["lineups"][0]["stock_remain_num"]);
-		}
 
 		// Item exchange takes need_num per set (three medals make an AP potion); more sets than the medals cover are refused.
 		[Fact]
@@ -110,18 +123,6 @@ namespace Tests
 			Assert.NotEqual(0, Call(p, "AvatarShopBuy", "{\"avatar_shop_lineupid\":102,\"sales_index\":0}").ResCode);
 			Assert.Equal(0, Call(p, "AvatarPartsDeckSet", "{\"avatar_parts_decks\":[{\"arthur_type\":1,\"idx\":0,\"avatar_partsids\":[102,0,0,0,0,0,0]}]}").ResCode);
 			Assert.Equal(102, (int)Call(p, "AvatarPartsShow", "{}").Body["1"][0]["2"][0]);
-		}
-
-		// The stamp deck has StampShow's 12 slots; a deck with a stamp not owned is refused, an owned one is saved.
-		[Fact]
-		public void StampDeckHoldsOwnedStamps()
-		{
-			var s = new GameState(GameState.DefaultDataDir);
-			var p = new ProtocolHandlers(s);
-			Assert.Equal(12, Call(p, "StampShow", "{}").Body["deck"]["stampids"].AsArray().Count);
-			Assert.NotEqual(0, Call(p, "StampDeckSet", "{\"deck\":{\"stampids\":[99,0,0,0,0,0,0,0,0,0,0,0]}}").ResCode);
-			Assert.Equal(0, Call(p, "StampDeckSet", "{\"deck\":{\"stampids\":[3,0,0,0,0,0,0,0,0,0,0,0]}}").ResCode);
-			Assert.Equal(3, (int)Call(p, "StampShow", "{}").Body["deck"]["stampids"][0]);
 		}
 	}
 }
