@@ -25,6 +25,8 @@ namespace Host
 		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
 		{
 			{ "BattleSimulatorRoot", new[] { "BattleSimulatorParameter", "Instance=BattleSimulatorCommand" } },
+			// The team UI that the online battles load (no class of its own): the input and arthur-select timers they find by name.
+			{ "TeamBtUI", new[] { "TeamBt_Time=InputTimeCounter", "Cmn_Time=TimeCounter" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
@@ -143,13 +145,7 @@ namespace Host
 				main.AddComponent<Camera>();
 			}
 			if (root == null) return;
-			// Objects the scene holds beside its root ("Name=Class": named as the code finds them).
-			foreach (string part in Parts.TryGetValue(name, out string[] parts) ? parts : new string[0])
-			{
-				GameObject o = new GameObject(part.Split('=')[0]);
-				AssetRegistry.MarkPlaceholder(o);
-				Fill(Add(o, Find(part.Split('=').Last())), 0);
-			}
+			ScenePartsOf(name, null);
 			GameObject go = new GameObject(FoundName(root) ?? name);
 			AssetRegistry.MarkPlaceholder(go);
 			if (overlay) go.transform.SetParent(uiCamera.transform, false);
@@ -170,6 +166,20 @@ namespace Host
 			AssetRegistry.MarkPlaceholder(go);
 			go.transform.SetParent(camera.transform, false);
 			if (root != null) Fill(Add(go, root), 0, true);
+			ScenePartsOf(name, camera.transform);
+		}
+
+		// Objects the scene holds beside its root ("Name=Class": named as the code finds them); in an add-scene's
+		// prefab under its UI camera.
+		static void ScenePartsOf(string name, Transform parent)
+		{
+			foreach (string part in Parts.TryGetValue(name, out string[] parts) ? parts : new string[0])
+			{
+				GameObject o = new GameObject(part.Split('=')[0]);
+				AssetRegistry.MarkPlaceholder(o);
+				if (parent != null) o.transform.SetParent(parent, false);
+				Fill(Add(o, Find(part.Split('=').Last())), 0, parent != null);
+			}
 		}
 
 		// Adds the component that the caller fills itself (as a scene's root, its parts beside it, not under it).

@@ -161,7 +161,8 @@ namespace GameServer
 						o.Add(Frame(method + "Result", -1, "auth token not valid"));
 						break;
 					}
-					if (kind == RoomKind.PvP) o.Add(Frame(method + "Result", 0, "", roomid, MEMBER_USER1, 1, "cb" + roomid));
+					// A PvP room is matched at once: the matching window is told the rival is found.
+					if (kind == RoomKind.PvP) o.AddRange(new[] { Frame(method + "Result", 0, "", roomid, MEMBER_USER1, 1, "cb" + roomid), Frame("MatchingProgress", 100, "matched") });
 					// The one user starts the room: the partners are CPU members, so one player is enough to count down.
 					else o.Add(Frame(method + "Result", 0, "", roomid, boss, MEMBER_USER1, 1, "cb" + roomid, 1));
 					Members(o, kind, roomid);
@@ -201,6 +202,12 @@ namespace GameServer
 						o.Add(Frame("GameClose", m_battle.UserWon ? 1 : 2));
 						m_closed = true;
 					}
+					break;
+				case "Retire":
+					// A PvP battle given up is lost; its result is then sent to the game server.
+					if (kind != RoomKind.PvP) break;
+					lock (m_lock) m_won[roomid] = false;
+					o.Add(Frame("RetireResult", 0));
 					break;
 				case "RoomLeaveRequest":
 					o.Add(Frame("RoomDelete", roomid));

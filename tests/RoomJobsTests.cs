@@ -1,0 +1,94 @@
+using System.IO;
+using System.Linq;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The jobs that go through the battle server, from the start command with the player's taps: a room battle, a stamp in the room, online PvP, the team race.</summary>
+	[Collection("Engine")]
+	public class RoomJobsTests
+	{
+		static readonly string[] Battle = { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_BattleItem.onClickMain" };
+		static readonly string[] Room = Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomMake",
+			"TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick=true", "DeckSlOkBtn.onClick" }).ToArray();
+
+		static void Run(string[] taps, System.Action<Host.Session> check) { EngineScenes.RunTaps(taps, check); }
+
+		// The taps, then frames up to the limit (the online battle plays on, so its screen does not settle).
+		static void RunFrames(string[] taps, int frames, System.Action<Host.Session> check)
+		{
+			var args = new[] { "--press-start", "--first-download-done", "--frames", frames.ToString() }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
+			try
+			{
+				using (var run = new Host.Session(args))
+				{
+					run.RunToEnd(frames);
+					check(run);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
+		static BATTLE5_MODE Mode() { return TSingleton<battle.BattleMgr>.instance.battleMode; }
+
+		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and the CPU
+		// partners; the owner's start counts down and the team battle begins.
+		[Fact]
+		public void RoomFillsCountsDownAndItsBattleBegins()
+		{
+			Run(Room.Concat(new[] { "TeamRmStartBtn.OnClick" }).ToArray(), run =>
+			{
+				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+				Assert.Equal(BATTLE5_MODE.TEAMBATTLE, Mode());
+				int bossid = run.Server.State.Team.playing_bossid;
+				Assert.Equal(3 - (int)run.Server.State.TeamBoss(bossid)["bp_use_half"], run.Server.State.User.bp);
+			});
+		}
+
+		// A stamp of the first arthur's page tapped in the room goes out to the battle server, and its MemberChat
+		// comes back to the room's chat.
+		[Fact]
+		public void StampSentInTheRoomComesBack()
+		{
+			var was = System.Console.Out;
+			var seen = new StringWriter();
+			System.Console.SetOut(seen);
+			try
+			{
+				Run(Room.Concat(new[] { "Chat.SwitchInOut", "Chat.onClickCategory=2", "ChatWindowListItem.OnClickItem=0" }).ToArray(), run =>
+					Assert.Equal("TeamRm", SceneManager.GetActiveScene().name));
+			}
+			finally { System.Console.SetOut(was); }
+			Assert.Contains("RecvMemberChat: 1,1", seen.ToString());
+		}
+
+		// Online PvP: the matching settings' start enters a room on the battle server against the rival, the room
+		// counts down and the online battle begins.
+		[Fact]
+		public void OnlinePvpMatchesAndItsBattleBegins()
+		{
+			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickRecommended",
+				"TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 5000, run =>
+			{
+				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+				Assert.Equal(BATTLE5_MODE.PVP_ONLINE, Mode());
+				Assert.NotEqual(0, run.Server.State.Team.roomid);
+			});
+		}
+
+		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
+		// server counts down and the race battle begins.
+		[Fact]
+		public void TeamRaceEntersAndItsBattleBegins()
+		{
+			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.onDecisionBtn", "DeckSlOkBtn.onClick",
+				"TeamRaceBattleSetup.OnClickMatching" }).ToArray(), run =>
+			{
+				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+				Assert.Equal(BATTLE5_MODE.TEAMRACE, Mode());
+				Assert.NotEqual(0, run.Server.State.Team.roomid);
+			});
+		}
+	}
+}
