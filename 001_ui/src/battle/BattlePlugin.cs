@@ -95,7 +95,7 @@ namespace battle
 		/// </summary>
 		void AddResultCommand(string str_cmd, string strResult, bool isUpdate, bool streaming, bool force_async, bool skill_hit)
 		{
-			if (null == TSingleton<BattleResultCmdMgr>.Instance) return;
+			if (null == TSingleton<BattleResultCmdMgr>.instanceNoCreate) return;
 			TSingleton<BattleResultCmdMgr>.Instance.add(str_cmd, ConvertString2ResultList(strResult), streaming, force_async, skill_hit);
 			if (isUpdate) {
 				TSingleton<BattleResultCmdMgr>.Instance.update();

@@ -102,7 +102,7 @@ namespace ui
 
 				// do/while(false) lets the null check break out without nested ifs.
 				do {
-					if(TSingleton<BattleDirectionMgr>.instance.direction == null)break;
+					if(TSingleton<BattleDirectionMgr>.instanceNoCreate?.direction == null)break;
 					switch(TSingleton<BattleDirectionMgr>.instance.direction.step) {
 						case BattleDirectionBase.STEP.USER_PHASE_INPUTSTART:
 						case BattleDirectionBase.STEP.USER_PHASE_INPUT:

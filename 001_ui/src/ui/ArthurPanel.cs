@@ -86,7 +86,7 @@ namespace ui
 				base.setDisplay( display );
 
 				do {
-					if(TSingleton<BattleDirectionMgr>.instance.direction == null)break;
+					if(TSingleton<BattleDirectionMgr>.instanceNoCreate?.direction == null)break;
 					switch(TSingleton<BattleDirectionMgr>.instance.direction.step) {
 						case BattleDirectionBase.STEP.USER_PHASE_INPUTSTART:
 						case BattleDirectionBase.STEP.USER_PHASE_INPUT: {
