@@ -73,7 +73,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 
 		// The stage and team managers are kept when moving to these scenes, which go on using
 		// them. Any other destination deletes them.
-		switch ( (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID ) {
+		switch ( (scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.Instance.nextSceneID ) {
 		case scene.SCENE_ID.SCENE_TEAM_START_MAKE:
 		case scene.SCENE_ID.SCENE_TEAM_START_SEARCH:
 		case scene.SCENE_ID.SCENE_BATTLE:

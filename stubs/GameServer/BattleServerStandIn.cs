@@ -198,7 +198,8 @@ namespace GameServer
 					if (m_battle.Over)
 					{
 						lock (m_lock) m_won[roomid] = m_battle.UserWon;
-						o.Add(Frame("ApiGameEnd", m_battle.UserWon ? 1 : 2));
+						// ApiGameEnd carries result commands: the END command (2) with the end type.
+						o.Add(Frame("ApiGameEnd", 2, m_battle.UserWon ? 1 : 2));
 						o.Add(Frame("GameClose", m_battle.UserWon ? 1 : 2));
 						m_closed = true;
 					}

@@ -34,7 +34,8 @@ namespace GameServer
 			m_methods["TeamBattleMultiRoomReserve"] = r => ProtocolReply.Ok(new JsonObject { ["reserve_limit_time"] = GameState.Now + 60 });
 			m_methods["TeamBattleMultiRoomReserveCancel"] = r => ProtocolReply.Ok(null);
 			m_methods["TeamBattleMultiRoomEnter"] = r => RoomJoin(r, false);
-			m_methods["TeamBattleResult"] = r => Long(r, "roomid") != S.Team.roomid ? ProtocolReply.Error(ERR_GENERIC, "room not played")
+			// The maker of a room knows no room info (its result names room -1): the result is then the user's room's.
+			m_methods["TeamBattleResult"] = r => Long(r, "roomid") != S.Team.roomid && Long(r, "roomid") != -1 ? ProtocolReply.Error(ERR_GENERIC, "room not played")
 				: TeamBattleEnd(S.Team.playing_bossid, BattleServer.Won(S.Team.roomid));
 			m_methods["TowerQuestShow"] = TowerQuestShow;
 			m_methods["TowerRankingShow"] = TowerRankingShow;
