@@ -29,8 +29,8 @@ namespace Host
 		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
 		{
 			{ "BattleSimulatorRoot", new[] { "BattleSimulatorParameter", "Instance=BattleSimulatorCommand" } },
-			// The team UI that the online battles load (no class of its own): the input and arthur-select timers they find by name.
-			{ "TeamBtUI", new[] { "TeamBt_Time=InputTimeCounter", "Cmn_Time=TimeCounter" } },
+			// The team UI that online PvP loads also holds the arthur-select timer it finds by name.
+			{ "TeamBtUI", new[] { "Cmn_Time=TimeCounter" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
@@ -357,6 +357,8 @@ namespace Host
 					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
 					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())))
 					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()));
+				// (not a row that refers back to a list of another class: the chat's stamp pages are its MultiItemList's)
+				if (named != null && named.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType != picker.GetType() && f.FieldType.IsSubclassOf(picker.GetType()))) named = null;
 				if (item == null && named == null) continue;
 				GameObject go = new GameObject((item ?? named).Name);
 				AssetRegistry.MarkPlaceholder(go);
@@ -399,10 +401,10 @@ namespace Host
 			go.transform.SetParent(list.transform, false);
 			Component template = Add(go, item);
 			back?.SetValue(template, list);
-			Blank(template, depth, true);
 			// Its anchors (lists of transforms) are plain objects, as the row loads its icons under them.
 			foreach (FieldInfo f in item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(f => f.FieldType == typeof(Transform[])))
 				f.SetValue(template, Enumerable.Range(1, 4).Select(i => { var a = new GameObject(f.Name + "_" + i.ToString("D2")); a.transform.SetParent(go.transform, false); return a.transform; }).ToArray());
+			Blank(template, depth, true);
 		}
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>> s_Rows = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>>();

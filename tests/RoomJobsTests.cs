@@ -15,7 +15,8 @@ namespace Tests
 
 		static void Run(string[] taps, System.Action<Host.Session> check) { EngineScenes.RunTaps(taps, check); }
 
-		// The taps, then frames up to the limit (the online battle plays on, so its screen does not settle).
+		// The taps, then frames up to the limit (a battle on the battle server waits for its replies: its screen may
+		// seem settled before the battle is over).
 		static void RunFrames(string[] taps, int frames, System.Action<Host.Session> check)
 		{
 			var args = new[] { "--press-start", "--first-download-done", "--frames", frames.ToString() }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
@@ -33,16 +34,17 @@ namespace Tests
 		static BATTLE5_MODE Mode() { return TSingleton<battle.BattleMgr>.instance.battleMode; }
 
 		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and the CPU
-		// partners; the owner's start counts down and the team battle begins.
+		// partners; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
+		// boss's rewards: Result shows the boss group.
 		[Fact]
-		public void RoomFillsCountsDownAndItsBattleBegins()
+		public void RoomBattlePlaysToResultWithTheBossRewards()
 		{
-			Run(Room.Concat(new[] { "TeamRmStartBtn.OnClick" }).ToArray(), run =>
+			RunFrames(Room.Concat(new[] { "TeamRmStartBtn.OnClick" }).ToArray(), 6000, run =>
 			{
-				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
-				Assert.Equal(BATTLE5_MODE.TEAMBATTLE, Mode());
-				int bossid = run.Server.State.Team.playing_bossid;
-				Assert.Equal(3 - (int)run.Server.State.TeamBoss(bossid)["bp_use_half"], run.Server.State.User.bp);
+				Assert.Equal("Result", SceneManager.GetActiveScene().name);
+				Assert.Contains("Forest Golem", run.Screen);
+				Assert.Contains(102, run.Server.State.Team.cleared_bossids);
+				Assert.Equal(3 - (int)run.Server.State.TeamBoss(102)["bp_use_half"], run.Server.State.User.bp);
 			});
 		}
 
@@ -77,17 +79,31 @@ namespace Tests
 			});
 		}
 
-		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
-		// server counts down and the race battle begins.
+		// A race result with no race entered is refused; a race entered whose battle was not won lowers the rating.
 		[Fact]
-		public void TeamRaceEntersAndItsBattleBegins()
+		public void RaceResultNeedsAnEntryAndALostRaceLowersTheRating()
 		{
-			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.onDecisionBtn", "DeckSlOkBtn.onClick",
-				"TeamRaceBattleSetup.OnClickMatching" }).ToArray(), run =>
+			EngineScenes.WithServer(s =>
 			{
-				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
-				Assert.Equal(BATTLE5_MODE.TEAMRACE, Mode());
-				Assert.NotEqual(0, run.Server.State.Team.roomid);
+				Assert.NotEqual(0, EngineScenes.Call(s, "TeamRaceResult", "{\"floorid\":1}").ResCode);
+				EngineScenes.Call(s, "TeamRaceEntry", "{}");
+				var result = EngineScenes.Call(s, "TeamRaceResult", "{\"floorid\":1}").Body;
+				Assert.Equal(3, (int)result["old_rating"]);
+				Assert.Equal(2, (int)result["new_rating"]);
+			});
+		}
+
+		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
+		// server counts down, the race battle plays to its win and TeamRaceResult moves the rating up (old 3, new 4).
+		[Fact]
+		public void TeamRacePlaysToResultAndRaisesTheRating()
+		{
+			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.onDecisionBtn", "DeckSlOkBtn.onClick",
+				"TeamRaceBattleSetup.OnClickMatching" }).ToArray(), 6000, run =>
+			{
+				Assert.Equal("Result", SceneManager.GetActiveScene().name);
+				Assert.Equal(4, run.Server.State.Team.race_rating);
+				Assert.Equal(0, run.Server.State.Team.roomid);
 			});
 		}
 	}

@@ -376,6 +376,7 @@ namespace GameServer
 			var pvp = TeamMaster["pvp"];
 			int before = S.Team.pvp_point;
 			S.Team.pvp_point = Math.Max(0, before + (win ? (int)pvp["win_point"] : -(int)pvp["lose_point"]));
+			Note("pvp " + (win ? "won" : "lost") + ": points " + before + " -> " + S.Team.pvp_point);
 			if (win) S.GiveAll(pvp["rewards"], new List<Card>(), new List<Sphr>(), new List<Item>());
 			S.Team.roomid = 0;
 			return ProtocolReply.Ok(new JsonObject { ["result"] = win ? 1 : 0, ["bf_pvp_point"] = before, ["af_pvp_point"] = S.Team.pvp_point, ["challenge"] = 0 });
@@ -429,6 +430,7 @@ namespace GameServer
 			long room = S.Team.roomid;
 			int before = S.Team.race_rating;
 			S.Team.race_rating = Math.Max(0, before + (win ? (int)race["win_rating"] : -(int)race["lose_rating"]));
+			Note("race " + (win ? "won" : "lost") + ": rating " + before + " -> " + S.Team.race_rating);
 			var rewards = new JsonArray();
 			if (win)
 			{
