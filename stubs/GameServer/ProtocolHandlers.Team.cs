@@ -34,7 +34,8 @@ namespace GameServer
 			m_methods["TeamBattleMultiRoomReserve"] = r => ProtocolReply.Ok(new JsonObject { ["reserve_limit_time"] = GameState.Now + 60 });
 			m_methods["TeamBattleMultiRoomReserveCancel"] = r => ProtocolReply.Ok(null);
 			m_methods["TeamBattleMultiRoomEnter"] = r => RoomJoin(r, false);
-			m_methods["TeamBattleResult"] = r => Long(r, "roomid") != S.Team.roomid ? ProtocolReply.Error(ERR_GENERIC, "room not played")
+			// The maker of a room knows no room info (its result names room -1): the result is then the user's room's.
+			m_methods["TeamBattleResult"] = r => Long(r, "roomid") != S.Team.roomid && Long(r, "roomid") != -1 ? ProtocolReply.Error(ERR_GENERIC, "room not played")
 				: TeamBattleEnd(S.Team.playing_bossid, BattleServer.Won(S.Team.roomid));
 			m_methods["TowerQuestShow"] = TowerQuestShow;
 			m_methods["TowerRankingShow"] = TowerRankingShow;
@@ -375,6 +376,7 @@ namespace GameServer
 			var pvp = TeamMaster["pvp"];
 			int before = S.Team.pvp_point;
 			S.Team.pvp_point = Math.Max(0, before + (win ? (int)pvp["win_point"] : -(int)pvp["lose_point"]));
+			Note("pvp " + (win ? "won" : "lost") + ": points " + before + " -> " + S.Team.pvp_point);
 			if (win) S.GiveAll(pvp["rewards"], new List<Card>(), new List<Sphr>(), new List<Item>());
 			S.Team.roomid = 0;
 			return ProtocolReply.Ok(new JsonObject { ["result"] = win ? 1 : 0, ["bf_pvp_point"] = before, ["af_pvp_point"] = S.Team.pvp_point, ["challenge"] = 0 });
@@ -428,6 +430,7 @@ namespace GameServer
 			long room = S.Team.roomid;
 			int before = S.Team.race_rating;
 			S.Team.race_rating = Math.Max(0, before + (win ? (int)race["win_rating"] : -(int)race["lose_rating"]));
+			Note("race " + (win ? "won" : "lost") + ": rating " + before + " -> " + S.Team.race_rating);
 			var rewards = new JsonArray();
 			if (win)
 			{
