@@ -153,7 +153,7 @@ namespace Tests
 		}
 
 		// Exp fusion: a base and a material picked one by one in the card box (rows 0 and 4: cards 5 and 6), fused: the
-		// server removes the material, raises the base's exp and takes the gold; the result scene comes.
+		// server removes the material, raises the base's exp and takes the gold; the result scene's exp bar grows by a third.
 		[Fact]
 		public void ExpFusionFromTheCardBox()
 		{
@@ -163,6 +163,9 @@ namespace Tests
 				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
 				Assert.DoesNotContain(u.cards, c => c.uniqid == 6);
 				Assert.Equal(400, u.cards.First(c => c.uniqid == 5).exp);
+				// The result's exp bar runs from the old exp in the level (0 of 300) to the new (100 of 300).
+				var result = UnityEngine.Object.FindObjectOfType<fusion.ExpFusionResultUIController>();
+				Assert.Equal(33f, (float)result.GetType().GetField("maxGrowthRate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(result));
 				Assert.Equal(5400, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 			}, "ExpFusion.OnBaseSelectButton", "CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton",

@@ -73,8 +73,8 @@ namespace GameServer
 			var m = BuddyOf(b.buddyid);
 			return new JsonObject
 			{
-				["uniqid"] = b.uniqid, ["buddyid"] = b.buddyid, ["lv"] = b.lv, ["exp"] = b.exp, ["next_lv_exp"] = LvExp(b.lv + 1),
-				["now_lv_exp"] = LvExp(b.lv), ["add_exp"] = m.fusion_exp * b.lv, ["base_add_price"] = m.sell_price, ["is_lock"] = b.is_lock,
+				["uniqid"] = b.uniqid, ["buddyid"] = b.buddyid, ["lv"] = b.lv, ["exp"] = b.exp, ["next_lv_exp"] = LvExp(b.lv + 1) - b.exp,
+				["now_lv_exp"] = b.exp - LvExp(b.lv), ["add_exp"] = m.fusion_exp * b.lv, ["base_add_price"] = m.sell_price, ["is_lock"] = b.is_lock,
 				["create_time"] = b.create_time,
 			};
 		}
