@@ -20,6 +20,8 @@ namespace Host
 			{ "CardInve", "CardInventory" }, { "Fusion", "ExpFusion" }, { "FusionEv", "EvoFusion" },
 			{ "FusionRe", "FusionResult" }, { "GachaRe", "GachaResult" }, { "ItemInve", "ItemInventory" },
 			{ "TeamRm", "TeamRoom" }, { "Explore", "Explore_StageAction" }, { "Download", "Download_Wait" },
+			// TeamBtUI has no class: it holds the input timer that the team and online PvP battles find by name.
+			{ "TeamBtUI", "InputTimeCounter" },
 		};
 		// Prefabs whose component has another name than the prefab.
 		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" } };
@@ -207,6 +209,11 @@ namespace Host
 							for (int i = 0; i < a.Length; i++)
 								if (a.GetValue(i) == null || a.GetValue(i) is UnityEngine.Object o && o == null) a.SetValue(Placeholder(a.GetType().GetElementType(), f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth), i);
 						}
+						else if (cur is System.Collections.IList l && l.Count == 0 && f.FieldType.IsGenericType && f.FieldType.GetGenericArguments()[0] is Type e && typeof(Component).IsAssignableFrom(e) && e.Assembly == s_Game)
+						{
+							// A list of the game's parts (the race's panels of the other room, a panel per member) holds them as an array of parts does.
+							for (int i = 0; i < Length(f); i++) l.Add(Placeholder(e, f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth));
+						}
 						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
 						{
 							// A serializable class or struct of the game's holds fields of its own (a struct boxed).
@@ -217,7 +224,7 @@ namespace Host
 						else
 						{
 							// Part data (serializable entries) is made only for a class that picks its parts by name (below).
-							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null;
+							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null && !Counts.ContainsKey(f.DeclaringType.Name + "." + f.Name);
 							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							if (made != null) f.SetValue(owner, made);
 						}
@@ -296,15 +303,15 @@ namespace Host
 			if (c is UILabel label && label.font == null) label.font = Shared<UIFont>("blank/font");
 			if (c is Renderer renderer && renderer.sharedMaterial == null) renderer.sharedMaterial = new Material((Shader)null) { name = "blank" };
 			if (c is UIInput input && input.label == null && (input.label = input.GetComponentInChildren<UILabel>()) != null) Blank(input.label, depth, children);
-			// A part of the same class as one it is part of is left blank (references that go round).
+			// A part is filled once: a reference inside it to its own class is the part itself (references that go round).
 			// (The UI kit's own references stay empty: there an empty one means the part's own object.)
-			if (c.GetType().Assembly == s_Game && s_Chain.Add(c.GetType()))
+			if (c.GetType().Assembly == s_Game && s_Chain.TryAdd(c.GetType(), c))
 			{
 				try { Fill(c, depth, children); }
 				finally { s_Chain.Remove(c.GetType()); }
 			}
 		}
-		static readonly HashSet<Type> s_Chain = new HashSet<Type>();
+		static readonly Dictionary<Type, Component> s_Chain = new Dictionary<Type, Component>();
 		static Tuple<Type, int, bool, GameObject> s_Pending;
 
 		// An in/out part's prefab plays its In and Out clips (UI_InOut names its states by them), so it shows and hides.
@@ -324,18 +331,22 @@ namespace Host
 		// placeholder was made for. A row class that only names its screen is the row of one of the screen's lists.
 		static void PickerTemplate(Component picker, GameObject owner, int depth)
 		{
-			Type itemBase = s_Game.GetType("ui.common.DynamicPickerItem");
+			// A list (DynamicList) clones its DynamicListItem the same way.
+			Type itemBase = s_Game.GetType(picker.GetType().FullName + "Item");
 			for (Transform t = picker.transform; owner == null && t != null; t = t.parent) s_Owners.TryGetValue(t.gameObject, out owner);
-			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker")) return;
+			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker") && picker.GetType() != s_Game.GetType("ui.common.DynamicList")) return;
 			HashSet<Type> used = s_Rows.GetOrCreateValue(owner);
 			foreach (Component part in owner.GetComponents<Component>().Where(x => x.GetType().Assembly == s_Game))
 			{
 				FieldInfo back = null;
 				Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
-				// (or, for another list of the screen, a sibling of a row class already used: the box's rows, then the log's)
-				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
-					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())));
+				// A row class named after its list (GachaLineupList: GachaLineupListItem) is that list's row; or, for another
+				// list of the screen, a sibling of a row class already used (the box's rows, then the log's).
+				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && (t.Name == part.GetType().Name + "Item" || t.Name == part.GetType().Name + "ListItem"))
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
+					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())))
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()));
 				if (item == null && named == null) continue;
 				GameObject go = new GameObject((item ?? named).Name);
 				AssetRegistry.MarkPlaceholder(go);
@@ -356,7 +367,8 @@ namespace Host
 			}
 		}
 		// A list's prefab holds its item template too (the list clones its first item child): the game's list item
-		// class that refers back to that list's own class (DeckListItem.m_parentList), that reference filled in.
+		// class that refers back to that list's own class (DeckListItem.m_parentList, the chat's stamp pages), that
+		// reference filled in.
 		static void ListTemplate(Component list, int depth)
 		{
 			Type itemBase = s_Game.GetType("ui.common.DynamicListItem");
@@ -378,9 +390,20 @@ namespace Host
 			Component template = Add(go, item);
 			back?.SetValue(template, list);
 			Blank(template, depth, true);
+			// Its anchors (lists of transforms) are plain objects, as the row loads its icons under them.
+			foreach (FieldInfo f in item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(f => f.FieldType == typeof(Transform[])))
+				f.SetValue(template, Enumerable.Range(1, 4).Select(i => { var a = new GameObject(f.Name + "_" + i.ToString("D2")); a.transform.SetParent(go.transform, false); return a.transform; }).ToArray());
 		}
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>> s_Rows = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>>();
+
+		// A row of a screen's folder (its namespace) that names no other screen: the row reads the screen's data (a ranking).
+		static bool OwnRow(Type row, Type screen)
+		{
+			Type sceneBase = s_Game.GetType("SceneBaseBehaviour");
+			return row.Namespace != null && row.Namespace == screen.Namespace && row.Namespace != row.BaseType.Namespace && sceneBase.IsAssignableFrom(screen)
+				&& !s_Game.GetTypes().Any(o => o != screen && !o.IsAbstract && sceneBase.IsAssignableFrom(o) && Names(row, o));
+		}
 
 		// Whether a class's own code names another class (a cast to it, a member of it, a generic made with it).
 		static bool Names(Type t, Type other)
@@ -451,6 +474,8 @@ namespace Host
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
 				// A singleton part (TMonoBehaviourSingleton) is one part: a reference to it is the one already there.
 				if (SingletonOf(type) is Component one) return one;
+				// A part's reference back to the part being filled that holds it (a list's button's list) is that part.
+				if (s_Chain.TryGetValue(type, out Component up) && up != null) return up;
 				// Filled as it is added (OnBlankComponent), before it wakes.
 				s_Pending = Tuple.Create(type, depth + 1, parent != null, owner);
 				try { return Child(parent, owner, name, FoundName(type)).AddComponent(type); }
@@ -525,14 +550,19 @@ namespace Host
 		static int Length(FieldInfo f)
 		{
 			Scan();
-			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return int.TryParse(c, out int k) ? k : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
 			// Names are a sprite's (a button's per state) only in a part showing a sprite; other lists of names (a
 			// model's motions) stay empty, as a blank model has no clips to play.
 			if (f.FieldType == typeof(string[]) && !f.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => typeof(UISprite).IsAssignableFrom(x.FieldType))) return 0;
 			return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4;
 		}
-		// Lists of parts whose prefab holds as many as one of the game's constants says: the team's other members.
-		static readonly Dictionary<string, string> Counts = new Dictionary<string, string> { { "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" } };
+		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
+		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots.
+		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
+		{
+			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },
+			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" },
+		};
 		static List<string> Contained(Type type)
 		{
 			Scan();
@@ -559,12 +589,15 @@ namespace Host
 					Type[] ta = t.IsGenericType ? t.GetGenericArguments() : null, ma = m.IsGenericMethod ? m.GetGenericArguments() : null;
 					string str = null, found = null;
 					int field = 0, strField = 0;
+					var kept = new Dictionary<int, string>();
 					for (int i = 0; i < il.Length;)
 					{
 						short code = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
 						i += il[i] == 0xFE ? 2 : 1;
 						if (!s_Ops.TryGetValue(code, out OpCode op)) break;
 						int token = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+						// A found object kept in a local (stloc) and read back (ldloc) before GetComponent.
+						int st = code >= 0x0A && code <= 0x0D ? code - 0x0A : op == OpCodes.Stloc_S ? il[i] : -1, ld = code >= 0x06 && code <= 0x09 ? code - 0x06 : op == OpCodes.Ldloc_S ? il[i] : -1;
 						int constant = code >= 0x16 && code <= 0x1E ? code - 0x16 : op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? token : -1;
 						i += Operand(op.OperandType, il, i);
 						if (field != 0 && constant >= 0)
@@ -592,6 +625,8 @@ namespace Host
 							}
 							else if (name != null && called is MethodInfo mi && mi.IsGenericMethod && mi.Name == "GetComponent") s_Found[mi.GetGenericArguments()[0]] = name;
 						}
+						if (st >= 0) kept[st] = name;
+						else if (ld >= 0 && kept.TryGetValue(ld, out string k) && k != null) found = k;
 						str = lit;
 						strField = op == OpCodes.Ldsfld ? token : 0;
 					}
