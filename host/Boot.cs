@@ -376,19 +376,12 @@ namespace Host
 			FieldInfo back = null;
 			Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == list.GetType())) != null);
-			// Else the one item class whose code names the list's owner (CardLoveUpListItem reads CardLoveUpWindow).
-			GameObject owner = null;
-			if (item == null && s_Owners.TryGetValue(list.gameObject, out owner))
-			{
-				Type[] named = s_Game.GetTypes().Where(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && owner.GetComponents<Component>().Any(c => c.GetType().Assembly == s_Game && Names(t, c.GetType()))).ToArray();
-				if (named.Length == 1) item = named[0];
-			}
 			if (item == null) return;
 			GameObject go = new GameObject(item.Name);
 			AssetRegistry.MarkPlaceholder(go);
 			go.transform.SetParent(list.transform, false);
 			Component template = Add(go, item);
-			back?.SetValue(template, list);
+			back.SetValue(template, list);
 			Blank(template, depth, true);
 			// Its anchors (lists of transforms) are plain objects, as the row loads its icons under them.
 			foreach (FieldInfo f in item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(f => f.FieldType == typeof(Transform[])))
