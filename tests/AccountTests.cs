@@ -100,7 +100,7 @@ namespace Tests
 
 		// The debug scenes, each started as the engine's first scene: BootBeginScene moves on to DebugLogin, which stays;
 		// TestBattleRun plays TestBattle's battle through the native library to its end (a win); BattleSimulatorRoot
-		// starts its battle from its parameter object.
+		// plays its battle (its parameter's user, cards and enemy party) through the end-turn tap to a win.
 		[Fact]
 		public void DebugScenesRunFromTheirOwnStart()
 		{
@@ -110,10 +110,11 @@ namespace Tests
 			try
 			{
 				foreach (string scene in new[] { "BootBeginScene", "TestBattleRun", "BattleSimulatorRoot" })
-					using (var run = new Host.Session(new[] { "--scene", scene, "--frames", "600" }))
+					using (var run = new Host.Session(new[] { "--scene", scene, "--frames", "600", "--tap", "ui.battle.EndBtn.onClick" }))
 					{
 						run.RunToEnd(600);
 						Assert.Equal(scene == "BootBeginScene" ? "DebugLogin" : scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+						if (scene == "BattleSimulatorRoot") Assert.Equal(battle.BATTLE_END_TYPE.USER_WIN, battle.BattleParamMgr.Instance.battle_end_type);
 					}
 				Assert.Contains("END 1", log);
 				Assert.Contains(log, l => l.StartsWith("battle seed="));

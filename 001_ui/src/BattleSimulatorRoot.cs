@@ -36,6 +36,7 @@ public class BattleSimulatorRoot : SceneBaseBehaviour {
 		TSingleton<EnemyUIPosDataContainer>.Instance.initialize();
 		// バトル演出
 		TSingleton<BattleFxDataContainer>.Instance.initialize();
+		TSingleton<NPCEventMgr>.Instance.initialize();
 	}
 
 	protected override void Start ()

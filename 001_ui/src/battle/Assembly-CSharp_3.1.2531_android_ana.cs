@@ -615,6 +615,10 @@ namespace battle
 				{
 					return story_battleData2.enemyparty_id;
 				}
+				if (BattleSimulatorParameter.Instance != null)
+				{
+					return BattleSimulatorParameter.Instance.enemy_partyid;
+				}
 				break;
 			}
 			case BATTLE5_MODE.TEAMBATTLE:

@@ -174,6 +174,9 @@ namespace battle
 			{
 				deck.card_uniqid[i] = sim_deck.cards[i].uniqid;
 			}
+			deck.support_card_uniqid = new long[Const.SUPPORT_DECK_CARD_MAX];
+			deck.sphr_uniqid = new long[Const.DECK_SPHR_MAX];
+			deck.buddy_uniqid = new long[Const.DECK_BUDDY_MAX];
 		}
 		
 		public int arthur_hp
@@ -189,6 +192,8 @@ namespace battle
 				
 				info.userid = 1;
 				info.name = "Simulator";
+				info.active_arthur_type = (sbyte)m_user.arthur_type;
+				info.deck_max_per_arthur = 1;
 				info.jobs = new proto.JobInfo[5];
 				for(int i=0; i<5; i++)
 				{
