@@ -77,13 +77,17 @@ namespace Host
 		}
 
 		// A returning player's device: its first download was done on an earlier run, as its saved flag says, and it
-		// saved the uuid that holds the server stand-in's user (data/user.json).
+		// saved the uuid that holds the server stand-in's user (data/user.json) and the file list that download fetched
+		// (the stand-in's cpk_file.csv, where CPKMgr reads it).
 		public static void FirstDownloadDone()
 		{
 			Load();
 			MethodInfo enc = s_Game.GetType("AES2").GetMethod("EncryptRJ256");
 			PlayerPrefs.SetInt((string)enc.Invoke(null, new object[] { "init_dl_complete" }), 1);
 			PlayerPrefs.SetString((string)enc.Invoke(null, new object[] { "uuid" }), (string)enc.Invoke(null, new object[] { GameServer.GameState.ReturningDevice }));
+			string cpk = (string)s_Game.GetType("CPKAssetbundle.CPKAssetbundleConst").GetField("cpk_install_directory").GetValue(null);
+			System.IO.Directory.CreateDirectory(cpk);
+			System.IO.File.Copy(System.IO.Path.Combine(GameServer.GameState.DefaultDataDir, "res", "cpk", "CPK", "cpk_file.csv"), System.IO.Path.Combine(cpk, "cpk_file.csv"), true);
 		}
 
 		// The names the game loads: SimpleSceneMgr's table, and every scene root class.

@@ -78,23 +78,38 @@ namespace Tests
 
 		// Options from Home's menu: another navi, push notices on and the arthur display off, and a share code published
 		// reach the server; the cache clear,
-		// confirmed, deletes the downloaded data (its marker pref reset on success).
+		// confirmed, deletes the downloaded data (its marker pref reset on success); the download of the other sound
+		// mode (the file list names a file of it) goes through the download scene and back to Home.
 		[Fact]
 		public void OptionsChangeTheNaviAndPublishAShareCode()
 		{
 			string[] taps = { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDecisionNaviSelect=1",
 				"menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow02.OnLeftButton",
 				"menu.OptionWindow.OnClearCache", "ui.cmn.CmnWindow02.OnLeftButton", "menu.OptionWindow.OnChangePushNotice=0", "menu.OptionWindow.OnChangeArthur=1",
-				"menu.OptionWindow.OnCloseButton" };
+				"menu.OptionWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDownload", "ui.cmn.CmnWindow02.OnLeftButton",
+				"Download_Wait.onCloseButton" };
 			PlayerPrefs.DeleteKey("Option_iscacheclear");
-			using (var run = new Host.Session(new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
+			var scenes = new System.Collections.Generic.List<string>();
+			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.Scene> seen = (from, to) => scenes.Add(to.name);
+			UnityEngine.SceneManagement.SceneManager.activeSceneChanged += seen;
+			try
 			{
-				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
-				Assert.Equal(2, run.Server.State.User.navi_type);
-				Assert.Equal(-1, run.Server.State.User.push_option);
-				Assert.Equal(2, run.Server.State.User.game_option);
-				Assert.True(run.Server.State.ShareCodes.ContainsKey("000100001"));
-				Assert.Equal(0, PlayerPrefs.GetInt("Option_iscacheclear", -1));
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
+				{
+					Assert.True(run.RunToEnd(12000) < 12000, run.Screen);
+					Assert.Equal(2, run.Server.State.User.navi_type);
+					Assert.Equal(-1, run.Server.State.User.push_option);
+					Assert.Equal(2, run.Server.State.User.game_option);
+					Assert.True(run.Server.State.ShareCodes.ContainsKey("000100001"));
+					Assert.Equal(0, PlayerPrefs.GetInt("Option_iscacheclear", -1));
+					Assert.Equal(new[] { "Download", "Empty", "Home" }, scenes.SkipWhile(n => n != "Download"));
+					Assert.Equal((int)SoundMgr.DOWNLOAD_SOUND_MODE.ALL, PlayerPrefs.GetInt("DOWNLOAD_SOUND_MODE", -1));
+				}
+			}
+			finally
+			{
+				UnityEngine.SceneManagement.SceneManager.activeSceneChanged -= seen;
+				PlayerPrefs.DeleteKey("DOWNLOAD_SOUND_MODE");
 			}
 		}
 
@@ -109,10 +124,13 @@ namespace Tests
 			Application.logMessageReceived += keep;
 			try
 			{
+				// as on a fresh start: no story battle, no deck picked by an earlier run's user
+				TSingleton<StoryMgr>.delete();
+				TSingleton<CardMgr>.delete();
 				foreach (string scene in new[] { "BootBeginScene", "TestBattleRun", "BattleSimulatorRoot" })
-					using (var run = new Host.Session(new[] { "--scene", scene, "--frames", "600", "--tap", "ui.battle.EndBtn.onClick" }))
+					using (var run = new Host.Session(new[] { "--scene", scene, "--frames", "900", "--tap", "ui.battle.EndBtn.onClick", "--tap", "ui.battle.EndBtn.onClick", "--tap", "ui.battle.EndBtn.onClick" }))
 					{
-						run.RunToEnd(600);
+						run.RunToEnd(900);
 						Assert.Equal(scene == "BootBeginScene" ? "DebugLogin" : scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 						if (scene == "BattleSimulatorRoot") Assert.Equal(battle.BATTLE_END_TYPE.USER_WIN, battle.BattleParamMgr.Instance.battle_end_type);
 					}
