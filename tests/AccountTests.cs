@@ -124,9 +124,13 @@ namespace Tests
 			Application.logMessageReceived += keep;
 			try
 			{
-				// as on a fresh start: no story battle, no deck picked by an earlier run's user
+				// as on a fresh start: no story battle, no deck picked by an earlier run's user, no battle managers left
 				TSingleton<StoryMgr>.delete();
 				TSingleton<CardMgr>.delete();
+				TSingleton<BattleDirectionMgr>.delete();
+				TSingleton<battle.BattleParamMgr>.delete();
+				TSingleton<battle.BattleResultCmdMgr>.delete();
+				TSingleton<battle.BattleHintMgr>.delete();
 				foreach (string scene in new[] { "BootBeginScene", "TestBattleRun", "BattleSimulatorRoot" })
 					using (var run = new Host.Session(new[] { "--scene", scene, "--frames", "900", "--tap", "ui.battle.EndBtn.onClick", "--tap", "ui.battle.EndBtn.onClick", "--tap", "ui.battle.EndBtn.onClick" }))
 					{
