@@ -14,6 +14,9 @@ namespace Tests
 			// a device with no interrupted run saved (an explore run saves itself until its end)
 			string save = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "save");
 			if (System.IO.Directory.Exists(save)) System.IO.Directory.Delete(save, true);
+			// an earlier battle in this process left a result-command manager its battle had released (the host keeps the
+			// battle's UI singletons, whose Update makes it anew): the next battle makes its own, as on a fresh start
+			TSingleton<battle.BattleResultCmdMgr>.delete();
 			var args = new System.Collections.Generic.List<string> { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton" };
 			for (int i = 0; i < taps.Length; i++)
 				if (taps[i] == "--frames") { args.Add("--frames"); args.Add(taps[++i]); }
@@ -75,6 +78,27 @@ namespace Tests
 					Assert.Equal(ap - 5, run.Server.State.User.ap);
 					Assert.Contains(101, run.Server.State.User.cleared_story_mainids);
 					Assert.Equal(exp + 50, run.Server.State.User.exp);
+					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+				}
+			}
+			finally { EndStory(); }
+		}
+
+		// A lost story battle (the player's member falls: the game's GameOver call, as when a continue is declined) goes
+		// back to StoryMenu with the story not cleared and nothing given.
+		[Fact]
+		public void LostStoryBattleGoesBackToStoryMenuUncleared()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "ui.battle.EndBtn.onClick"))
+				{
+					run.RunToEnd(40000);
+					Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+					battle.BattlePluginMgr.Instance.GameOver(BATTLE5_MEMBER_TYPE.USER1);
+					for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != "StoryMenu"; i++) run.RunToEnd(1000);
+					Assert.DoesNotContain("api/StoryMainEnd -> 200", run.Server.Served);
+					Assert.DoesNotContain(101, run.Server.State.User.cleared_story_mainids);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
 				}
 			}
@@ -161,8 +185,8 @@ namespace Tests
 			{
 				JsonArray Stages() => Call(s, "StageQuestShow", "{\"areaid\":1,\"is_solo\":1}").Body["stage_quest"]["stage_object"].AsArray();
 				Assert.Equal(0, (int)Stages()[1]["is_release_now"]);
-				Call(s, "TeamBattleSoloStart", "{\"bossid\":101}");
-				Call(s, "TeamBattleSoloEnd", "{\"bossid\":101,\"is_clear\":1}");
+				Call(s, "TeamBattleSoloStart", "{\"bossid\":1011}");
+				Call(s, "TeamBattleSoloEnd", "{\"bossid\":1011,\"is_clear\":1}");
 				Assert.Equal(1, (int)Stages()[0]["is_clear_done"]);
 				Assert.Equal(1, (int)Stages()[1]["is_release_now"]);
 			});
