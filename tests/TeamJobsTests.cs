@@ -174,6 +174,22 @@ namespace Tests
 			}
 		}
 
+		// Floor 2's guardian takes the members down before they win: one end-turn tap loses the floor, TeamBattleSoloEnd
+		// adds a lose mark and keeps the floor, and the game goes back to the tower without Result.
+		[Fact]
+		public void TowerFloorLostGoesBackToTheTowerWithALoseMark()
+		{
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }
+				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.EndBtn.onClick" }).ToArray()))
+			{
+				run.Server.State.Team.tower_floor = 2;
+				run.RunToEnd(20000);
+				Assert.Equal("TowerQuestEntry", SceneManager.GetActiveScene().name);
+				Assert.Equal(1, run.Server.State.Team.tower_lose_count);
+				Assert.Equal(2, run.Server.State.Team.tower_floor);
+			}
+		}
+
 		// PvP against the NPC, skipped to its result: the server plays the battle out (the user wins) and moves the
 		// PvP points; the game shows Result, whose Next goes back Home.
 		[Fact]
