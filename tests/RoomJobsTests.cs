@@ -31,8 +31,6 @@ namespace Tests
 			finally { EngineScenes.Clear(); }
 		}
 
-		static BATTLE5_MODE Mode() { return TSingleton<battle.BattleMgr>.instance.battleMode; }
-
 		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and the CPU
 		// partners; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
 		// boss's rewards: Result shows the boss group.
@@ -65,17 +63,17 @@ namespace Tests
 			Assert.Contains("RecvMemberChat: 1,1", seen.ToString());
 		}
 
-		// Online PvP: the matching settings' start enters a room on the battle server against the rival, the room
-		// counts down and the online battle begins.
+		// Online PvP: the matching settings' start makes a room on the battle server against the rival, the room
+		// counts down and the online battle plays to its end; PvpOnlineResult moves the points (a free match goes Home).
 		[Fact]
-		public void OnlinePvpMatchesAndItsBattleBegins()
+		public void OnlinePvpPlaysToItsEndAndMovesThePoints()
 		{
 			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickRecommended",
 				"TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 5000, run =>
 			{
-				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
-				Assert.Equal(BATTLE5_MODE.PVP_ONLINE, Mode());
-				Assert.NotEqual(0, run.Server.State.Team.roomid);
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Equal(1030, run.Server.State.Team.pvp_point);
+				Assert.Equal(0, run.Server.State.Team.roomid);
 			});
 		}
 

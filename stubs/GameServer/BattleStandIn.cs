@@ -103,7 +103,8 @@ namespace GameServer
 					if (api.EndsWith("ATTACK", StringComparison.Ordinal) || api.EndsWith("CARD_PLAY", StringComparison.Ordinal))
 						m_enemyHp = Math.Max(0, m_enemyHp - Def("user_attack"));
 					Hp(sb);
-					if (m_enemyHp == 0) { m_over = true; Line(sb, "END", (int)m_def["end"]["USER_WIN"]); }
+					// The fallen rival is over (GAME_OVER) before the end, as an online PvP battle waits for it.
+					if (m_enemyHp == 0) { m_over = true; Line(sb, "GAME_OVER", Def("enemy_member")); Line(sb, "END", (int)m_def["end"]["USER_WIN"]); }
 					break;
 				case "CPU_CARD_PLAY": case "PVP_CPU_CARD_PLAY": case "ENEMY_PHASE":
 					if (m_over) break;

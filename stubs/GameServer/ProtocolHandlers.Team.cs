@@ -382,14 +382,14 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject { ["result"] = win ? 1 : 0, ["bf_pvp_point"] = before, ["af_pvp_point"] = S.Team.pvp_point, ["challenge"] = 0 });
 		}
 
-		/// <summary>Online PvP: a room on the battle server, where the rival is the NPC.</summary>
+		/// <summary>Online PvP: a room on the battle server, where the rival is the NPC; roomid 0 has the game make it (its host, the side the battle server plays).</summary>
 		ProtocolReply PvpOnlineEntry(JsonObject r)
 		{
 			S.Team.roomid = ++S.Team.next_roomid;
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["result"] = 0, ["fieldid"] = (int)TeamMaster["pvp"]["fieldid"], ["turn_max"] = (int)TeamMaster["pvp"]["turn_max"],
-				["pvpsv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.PvP), ["roomid"] = S.Team.roomid,
+				["pvpsv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.PvP), ["roomid"] = 0,
 			});
 		}
 
