@@ -79,6 +79,8 @@ namespace Tests
 			server.Start(GameServer.GameServerHost.FindFreePort());
 			try
 			{
+				// as on a fresh start (an earlier battle in this process may have released its own containers)
+				typeof(DataContainer).GetMethod("ClearContainer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
 				EngineScenes.LogIn(server, () => DataContainer.initialized);
 				Assert.True(DataContainer.initialized);
 				var failed = DataContainer.container_list.Values.Where(c => !(bool)c.GetType().GetProperty("initialized").GetValue(c));
