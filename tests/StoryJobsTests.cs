@@ -14,9 +14,6 @@ namespace Tests
 			// a device with no interrupted run saved (an explore run saves itself until its end)
 			string save = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "save");
 			if (System.IO.Directory.Exists(save)) System.IO.Directory.Delete(save, true);
-			// an earlier battle in this process left a result-command manager its battle had released (the host keeps the
-			// battle's UI singletons, whose Update makes it anew): the next battle makes its own, as on a fresh start
-			TSingleton<battle.BattleResultCmdMgr>.delete();
 			var args = new System.Collections.Generic.List<string> { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton" };
 			for (int i = 0; i < taps.Length; i++)
 				if (taps[i] == "--frames") { args.Add("--frames"); args.Add(taps[++i]); }
