@@ -31,6 +31,8 @@ namespace Host
 			{ "BattleSimulatorRoot", new[] { "BattleSimulatorParameter", "Instance=BattleSimulatorCommand" } },
 			// The team UI that online PvP loads also holds the arthur-select timer it finds by name.
 			{ "TeamBtUI", new[] { "Cmn_Time=TimeCounter" } },
+			// The card box holds its auto-select button (its choice goes on in the sell screen).
+			{ "CardInve", new[] { "AutoFusionSelectButton" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;

@@ -161,6 +161,12 @@ public class CardSell : SceneBaseBehaviour
 			yield return true;
 		}
 
+		// The card box's auto-select starts from the kept auto-fusion and auto-love-up settings (ChangeAutoFusionState).
+		TSingleton<CardMgr>.getInstance().AutoFusionShowSend();
+		while (TSingleton<CardMgr>.getInstance().is_busy) yield return true;
+		TSingleton<CardMgr>.getInstance().AutoLoveupShowSend();
+		while (TSingleton<CardMgr>.getInstance().is_busy) yield return true;
+
         cardInventory.Initialize();
 
         // Runs the skill-parameter cache one step per frame so it does not stall a single frame.
