@@ -64,6 +64,18 @@ namespace Tests
 			Assert.DoesNotContain(s.User.buddies, x => x.uniqid == mat);
 		}
 
+		// Auto fusion takes only the cards its settings allow: a received card above rarity_less_equal stays a card.
+		[Fact]
+		public void AutoFusionLeavesCardsAboveTheRarity()
+		{
+			var p = Server(out var s);
+			s.Box.auto_fusion.uniqids = new System.Collections.Generic.List<long> { 5 };
+			var r = p.Handle("PresentBoxRecv", Req("{\"presentid\":2}"));
+			Assert.Empty(r.Body["auto_fusion_result"].AsArray());
+			Assert.Equal(300, s.User.cards.First(c => c.uniqid == 5).exp);
+			Assert.Equal(14, s.User.cards.Count);
+		}
+
 		// A sphere evolves only at its top level (the master data has no sphere evolution, so the test gives one); then the material card goes and the sphere becomes the one its master names.
 		[Fact]
 		public void SphereEvolvesOnlyAtTopLevel()
@@ -172,12 +184,12 @@ namespace Tests
 				"ExpFusion.OnMaterialSelectButton", "CardBoxRow.notifyClick=4", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
 		}
 
-		// Evolution of a card at its top level (the start data has none: card 1 is raised to it): the base picked in the
-		// card box, the evolution sent; the server turns it into the card its master names and takes the other copy.
+		// Evolution of a card at its top level (card 1 starts at lv 40): the base picked in the card box, the evolution sent;
+		// the server turns it into the card its master names and takes the other copy.
 		[Fact]
 		public void EvolutionFromTheCardBox()
 		{
-			Run("onClickEvo", s => s.User.cards[0].lv = 40, run =>
+			Run("onClickEvo", run =>
 			{
 				var u = run.Server.State.User;
 				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
@@ -185,6 +197,23 @@ namespace Tests
 				Assert.DoesNotContain(u.cards, c => c.uniqid == 6);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 			}, "EvoFusion.OnBaseSelectButton", "CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton", "EvoFusion.OnFusionButton");
+		}
+
+		// Auto fusion: the sell screen's auto-select, card 5 picked as the base, the settings' rarity raised to SR and below,
+		// saved (AutoFusionSet); the presents received then: the SR card among them goes into card 5 (as a fusion does).
+		[Fact]
+		public void AutoFusionSettingsSavedAndApplied()
+		{
+			Run("onClickSell", run =>
+			{
+				var s = run.Server.State;
+				Assert.Equal(new long[] { 5 }, s.Box.auto_fusion.uniqids);
+				Assert.Equal((int)RARITY.SUPERRARE, s.Box.auto_fusion.rarity_less_equal);
+				Assert.Equal(450, s.User.cards.First(c => c.uniqid == 5).exp);
+				Assert.Equal(13, s.User.cards.Count);
+			}, "ui.common.ToggleSprite.OnClick", "ui.card_inve.AutoFusionSelectButton.OnOpenAutoSelectWindow", "ui.card_inve.AutoSelectWindow.onAutoFusionButton",
+				"CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton", "ui.card.AutoFusionMaterialSettingWindow.OnDecisionPicker=2",
+				"ui.card.AutoFusionMaterialSettingWindow.onDecisionButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_HomeItem.onClickPresent", "Present.getAll");
 		}
 
 		// Deck: a card slot opens the editor, one card of the deck picked off and another on in the card box, decided; the

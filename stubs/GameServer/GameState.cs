@@ -135,6 +135,7 @@ namespace GameServer
 	{
 		public int cardid;
 		public int lv_max;
+		public int rarity;	// RARITY: NORMAL 1, HIGHNORMAL 2, RARE 3, SUPERRARE 4, ULTRARARE 5 (card.csv)
 		public int hp;
 		public int atkp;
 		public int intp;

@@ -231,8 +231,29 @@ namespace GameServer
 				a.rarity_less_equal = Int(r, "rarity_less_equal"); a.is_prefer_same_card = Int(r, "is_prefer_same_card"); a.is_lv1only = Int(r, "is_lv1only");
 				a.is_ignore_evolution_material = Int(r, "is_ignore_evolution_material"); a.is_fusion_material_only = Int(r, "is_fusion_material_only");
 			}
-			Note((fusion ? "auto fusion" : "auto love-up") + " cards: " + string.Join(",", ids) + ", notify " + a.notify_type);
+			Note((fusion ? "auto fusion" : "auto love-up") + " cards: " + string.Join(",", ids) + ", notify " + a.notify_type + (fusion ? ", rarity up to " + a.rarity_less_equal : ""));
 			return ProtocolReply.Ok(null);
+		}
+
+		/// <summary>Auto fusion of the cards received: those the kept settings take (rarity at most rarity_less_equal, level 1 when
+		/// is_lv1only) go into the first of its cards the user holds, as a fusion does; they leave got. The AutoFusionResultInfo list.</summary>
+		JsonArray AutoFuse(List<Card> got)
+		{
+			var a = S.Box.auto_fusion;
+			var card = S.User.cards.FirstOrDefault(c => a.uniqids.Contains(c.uniqid));
+			var mats = got.Where(c => c != card && S.CardOf(c.cardid).rarity <= a.rarity_less_equal && (a.is_lv1only == 0 || c.lv == 1)).ToList();
+			int cost = S.CardMaster.fusion_gold_per_material * mats.Count;
+			if (card == null || mats.Count == 0) return new JsonArray();
+			if (!Spend(cost)) return new JsonArray(new JsonObject { ["notify_type"] = a.notify_type, ["gold"] = S.User.gold, ["is_gold_not_enough"] = 1, ["card"] = new JsonArray() });
+			var old = S.CardJson(card);
+			int oldLv = card.lv, oldExp = card.exp, lvMax = S.CardOf(card.cardid).lv_max;
+			card.lv = Grow(ref card.exp, mats.Sum(m => S.CardOf(m.cardid).fusion_exp * m.lv), lvMax);
+			S.RemoveCards(mats.Select(m => m.uniqid));
+			got.RemoveAll(mats.Contains);
+			Note("auto fusion: card " + card.uniqid + " lv " + oldLv + " -> " + card.lv + ", exp " + oldExp + " -> " + card.exp + "; materials " + string.Join(",", mats.Select(m => m.uniqid)) + " (gold " + S.User.gold + ")");
+			var exp = new JsonObject { ["old_exp"] = oldExp, ["new_exp"] = card.exp, ["old_lv"] = oldLv, ["new_lv"] = card.lv, ["is_lv_max"] = card.lv >= lvMax ? 1 : 0 };
+			var result = new JsonObject { ["card"] = S.CardJson(card), ["old_card"] = old, ["success_type"] = 0, ["exp_up"] = new JsonArray(exp), ["fame_up"] = new JsonArray(), ["rewards"] = new JsonArray() };
+			return new JsonArray(new JsonObject { ["notify_type"] = a.notify_type, ["gold"] = S.User.gold, ["is_gold_not_enough"] = 0, ["card"] = new JsonArray(result) });
 		}
 
 		/// <summary>The stand-in knows no boss's deck limit: every card the user holds passes each boss asked about.</summary>

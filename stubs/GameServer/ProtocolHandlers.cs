@@ -557,6 +557,10 @@ namespace GameServer
 				S.User.present_history.Add(p);
 				got.Add(p.presentid);
 			}
+			var given = newCards.ToList();
+			var fused = AutoFuse(newCards);
+			var gone = given.Except(newCards).Select(c => c.uniqid).ToList();
+			foreach (JsonObject res in results) res["auto_fusion_used"] = res["uniqid"].AsArray().Count(id => gone.Contains((long)id));
 			Note("presents received: " + string.Join(",", got) + "; left in the box: " + S.User.presents.Count + " (gold " + S.User.gold + ")");
 			var cards = new JsonArray(); foreach (var c in newCards) cards.Add(S.CardJson(c));
 			var sphrs = new JsonArray(); foreach (var s in newSphrs) sphrs.Add(S.SphrJson(s));
@@ -566,7 +570,7 @@ namespace GameServer
 				["user"] = S.UserJson(), ["result_rewards"] = results, ["new_cards"] = cards, ["new_stack_cards"] = new JsonArray(),
 				["new_items"] = items, ["new_sphrs"] = sphrs, ["new_buddys"] = new JsonArray(), ["new_stampids"] = new JsonArray(),
 				["presentid"] = GameState.LongArray(got), ["failed_presentid"] = GameState.LongArray(failed.Select(p => p.presentid)),
-				["auto_fusion_result"] = new JsonArray(), ["auto_loveup_result"] = new JsonArray(),
+				["auto_fusion_result"] = fused, ["auto_loveup_result"] = new JsonArray(),
 			});
 		}
 
