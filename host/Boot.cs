@@ -384,13 +384,16 @@ namespace Host
 		}
 		// A list's prefab holds its item template too (the list clones its first item child): the game's list item
 		// class that refers back to that list's own class (DeckListItem.m_parentList, the chat's stamp pages), that
-		// reference filled in.
+		// reference filled in; a screen's own clip list (not one of ui.common's) holds the row class named after it
+		// (CardGroupList: CardGroupListItem).
 		static void ListTemplate(Component list, int depth)
 		{
-			Type itemBase = s_Game.GetType("ui.common.DynamicListItem");
-			if (itemBase == null || !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
+			Type itemBase = s_Game.GetType("ui.common.DynamicListItem"), own = s_Game.GetType(list.GetType().FullName + "Item");
+			bool ownClip = own != null && list.GetType().BaseType == s_Game.GetType("ui.common.CtrlClip") && list.GetType().Namespace != "ui.common";
+			if (ownClip) itemBase = own;
+			if (itemBase == null || !ownClip && !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
 			FieldInfo back = null;
-			Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
+			Type item = ownClip ? own : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == list.GetType())) != null);
 			if (item == null) return;
 			GameObject go = new GameObject(item.Name);

@@ -52,6 +52,18 @@ namespace Tests
 			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow");
 		}
 
+		// Card collection: the group filter (groups from CardCategoryGet) keeps Aldo's two cards (1001, 1006), then the
+		// owned-only view keeps the one the user has found.
+		[Fact]
+		public void CardCollectionGroupFilterThenOwnedOnly()
+		{
+			Run(run =>
+			{
+				Assert.Equal(new[] { 1001 }, CardCl.instance.cardinfo_list.Select(c => c.cardid));
+				Assert.Contains("[host] screen: CardCl\n  1\n  0:00", run.Screen);
+			}, "menu.Menu_HomeItem.onClickCardCl", "CardCl.OnGroupFilter", "CardGroupListItem.notifyClick=true", "CardGroupFilterWindow.onDecide", "CardCl.OnGetOnly");
+		}
+
 		// Card exchange: the shop's row, its lineup's row and the confirm window trade a free material card (not one in a
 		// deck) for the lineup's card (TradeShopBuy2); the stock goes down by one.
 		[Fact]

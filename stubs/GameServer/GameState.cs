@@ -162,6 +162,8 @@ namespace GameServer
 		public int mndp_per_lv;
 		public int fusion_gold_per_material;
 		public int collection_on_bit;
+		public JsonArray categories = new JsonArray();
+		public JsonArray groups = new JsonArray();
 	}
 
 	public class GachaMaster

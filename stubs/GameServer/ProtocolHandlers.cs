@@ -58,7 +58,7 @@ namespace GameServer
 				["CardDeckSet"] = CardDeckSet,
 				["CardDeckNameSet"] = CardDeckNameSet,
 				["CardCollectionShow"] = CardCollectionShow,
-				["CardCategoryGet"] = r => ProtocolReply.Ok(new JsonObject { ["categories"] = new JsonArray(), ["groups"] = new JsonArray() }),
+				["CardCategoryGet"] = r => ProtocolReply.Ok(new JsonObject { ["categories"] = S.CardMaster.categories.DeepClone(), ["groups"] = S.CardMaster.groups.DeepClone() }),
 				["SphrShow"] = r => ProtocolReply.Ok(new JsonObject { ["sphrs"] = SphrsJson() }),
 				["SphrSell"] = SphrSell,
 				["SphrLock"] = r => SphrLock(r, 1),
