@@ -246,6 +246,11 @@ namespace Host
 				// A list of parts that the class picks by a word in their names (obj.name.Contains("Hand")) holds a part of
 				// each word: objects named so, or part data whose name makes them so.
 				if (owner is Component && Contained(owner.GetType()) is List<string> words) NameParts(owner, words, depth, host);
+				// A text's width limit (textMaxWidht, that a label shrinks to fit) is its label's width, as a prefab sets it.
+				FieldInfo[] fs = owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (owner is Component && fs.Select(x => x.GetValue(owner)).OfType<UILabel>().FirstOrDefault(x => x != null) is UILabel text)
+					foreach (FieldInfo f in fs.Where(x => x.FieldType == typeof(float) && x.Name.IndexOf("MaxWid", StringComparison.OrdinalIgnoreCase) >= 0 && (float)x.GetValue(owner) == 0f))
+						f.SetValue(owner, (float)text.width);
 			}
 			finally { s_Filling = was; }
 		}

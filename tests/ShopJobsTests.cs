@@ -78,6 +78,18 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true", "ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton");
 		}
 
+		// Card exchange, the item shop (its row put first): its lineup and its material row, the medal (the row's label
+		// fits its width, no shrink loop).
+		[Fact]
+		public void CardExchangeItemShopShowsItsMaterial()
+		{
+			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true" }, run =>
+			{
+				Assert.Equal(2, CardExchange.instance._cardExchangeInfo.trade_shop.trade_shopid);
+				Assert.Contains("BP potion x1\n  Event medal", run.Screen);
+			}, s => { var shops = s.Shop["trade_shops"].AsArray(); var card = shops[0]; shops.RemoveAt(0); shops.Add(card); });
+		}
+
 		// Avatar: the shop's row and purchase window buy the short sword (an orb), then the red cape (1000 gold), which
 		// completes the Traveler set: its reward goes to the present box and AvatarResult shows it.
 		[Fact]
