@@ -241,6 +241,9 @@ namespace Host
 							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null && !Counts.ContainsKey(f.DeclaringType.Name + "." + f.Name);
 							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							if (made != null) f.SetValue(owner, made);
+							// The prefab's value of each element's field, in order (Counts: "field=A,B,..."): the arthur buttons' types.
+							if (made is Array pa && Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string v) && v.Contains('='))
+								for (int i = 0; i < pa.Length; i++) { FieldInfo pf = pa.GetType().GetElementType().GetField(v.Split('=')[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); pf.SetValue(pa.GetValue(i), Enum.Parse(pf.FieldType, v.Split('=')[1].Split(',')[i])); }
 						}
 					}
 				// A list of parts that the class picks by a word in their names (obj.name.Contains("Hand")) holds a part of
@@ -569,18 +572,21 @@ namespace Host
 		static int Length(FieldInfo f)
 		{
 			Scan();
-			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return int.TryParse(c, out int k) ? k : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return c.Contains('=') ? c.Split(',').Length : int.TryParse(c, out int k) ? k : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
 			// Names are a sprite's (a button's per state) only in a part showing a sprite; other lists of names (a
 			// model's motions) stay empty, as a blank model has no clips to play.
 			if (f.FieldType == typeof(string[]) && !f.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => typeof(UISprite).IsAssignableFrom(x.FieldType))) return 0;
 			return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4;
 		}
 		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
-		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots.
+		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots; or as
+		// many as the values it sets on them ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
 			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },
-			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" },
+			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" }, { "AvatarEquipListItem.m_slot_icon_sprite", "7" },
+			{ "AvatarSelectArthur.m_btns", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
+			{ "Equip.slots", "slot_type=HEAD,UPPERBODY,LOWERBODY,WEAPON" }, { "Accessory.slots", "slot_type=ACCHEAD,ACCBACK,ACCHIP" },
 		};
 		static List<string> Contained(Type type)
 		{

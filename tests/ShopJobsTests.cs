@@ -81,6 +81,19 @@ namespace Tests
 				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 
+		// Avatar parts deck: the arthur's model loads, the head slot's list equips the owned cap, and the way back home saves
+		// the deck (AvatarPartsDeckSet); opened again, the screen's model wears the cap of the saved deck.
+		[Fact]
+		public void AvatarPartsDeckSavedAndWornAgain()
+		{
+			Run(run =>
+			{
+				Assert.Equal(new[] { 101, 0, 0, 0, 0, 0, 0 }, run.Server.State.ShopUser.avatar_decks.Single(d => d.arthur_type == 1).avatar_partsids);
+				Assert.Equal("Leather cap", UnityEngine.Object.FindObjectOfType<Avatar>().ArthurModel.ChrEquip.GetEquipItem(chr.Slot.Head).name);
+			}, "menu.Menu_ExploreItem.onClickAvatar", "AvatarEquipSlot.onClickEquip01", "AvatarEquipListItem.onClickEquip", "AvatarBackBtn.onClick",
+				"menu.Menu_ExploreItem.onClickAvatar");
+		}
+
 		// Costume: the deck screen's model button opens the costume window (CostumeShow); the owned costume picked is set on
 		// the arthur (CostumeSet) as the window closes.
 		[Fact]
@@ -147,8 +160,6 @@ namespace Tests
 			Assert.Equal(0, Call(p, "AvatarShopBuy", "{\"avatar_shop_lineupid\":102,\"sales_index\":0}").ResCode);
 			Assert.Equal(0, s.ItemNum(3006));
 			Assert.NotEqual(0, Call(p, "AvatarShopBuy", "{\"avatar_shop_lineupid\":102,\"sales_index\":0}").ResCode);
-			Assert.Equal(0, Call(p, "AvatarPartsDeckSet", "{\"avatar_parts_decks\":[{\"arthur_type\":1,\"idx\":0,\"avatar_partsids\":[102,0,0,0,0,0,0]}]}").ResCode);
-			Assert.Equal(102, (int)Call(p, "AvatarPartsShow", "{}").Body["1"][0]["2"][0]);
 		}
 	}
 }
