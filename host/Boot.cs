@@ -251,9 +251,8 @@ namespace Host
 				if (owner is Component && Contained(owner.GetType()) is List<string> words) NameParts(owner, words, depth, host);
 				// A text's width limit (textMaxWidht, that a label shrinks to fit) is its label's width, as a prefab sets it.
 				FieldInfo[] fs = owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (owner is Component && fs.Select(x => x.GetValue(owner)).OfType<UILabel>().FirstOrDefault(x => x != null) is UILabel text)
-					foreach (FieldInfo f in fs.Where(x => x.FieldType == typeof(float) && x.Name.IndexOf("MaxWid", StringComparison.OrdinalIgnoreCase) >= 0 && (float)x.GetValue(owner) == 0f))
-						f.SetValue(owner, (float)text.width);
+				foreach (FieldInfo f in fs.Where(x => x.FieldType == typeof(float) && x.Name.IndexOf("MaxWid", StringComparison.OrdinalIgnoreCase) >= 0 && (float)x.GetValue(owner) == 0f))
+					if (owner is Component && fs.Select(x => x.GetValue(owner)).OfType<UILabel>().FirstOrDefault(x => x != null) is UILabel text) f.SetValue(owner, (float)text.width);
 			}
 			finally { s_Filling = was; }
 		}
