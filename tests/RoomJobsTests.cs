@@ -17,13 +17,14 @@ namespace Tests
 
 		// The taps, then frames up to the limit (a battle on the battle server waits for its replies: its screen may
 		// seem settled before the battle is over).
-		static void RunFrames(string[] taps, int frames, System.Action<Host.Session> check)
+		static void RunFrames(string[] taps, int frames, System.Action<Host.Session> check, System.Action<GameServer.GameState> setup = null)
 		{
 			var args = new[] { "--press-start", "--first-download-done", "--frames", frames.ToString() }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
 			try
 			{
 				using (var run = new Host.Session(args))
 				{
+					if (setup != null) setup(run.Server.State);
 					run.RunToEnd(frames);
 					check(run);
 				}
@@ -63,18 +64,33 @@ namespace Tests
 			Assert.Contains("RecvMemberChat: 1,1", seen.ToString());
 		}
 
+		static readonly string[] OnlinePvp = Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick",
+			"TeamSlPlSideBtn.onClickRecommended", "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickMatching" }).ToArray();
+
 		// Online PvP: the matching settings' start makes a room on the battle server against the rival, the room
 		// counts down and the online battle plays to its end; PvpOnlineResult moves the points (a free match goes Home).
 		[Fact]
 		public void OnlinePvpPlaysToItsEndAndMovesThePoints()
 		{
-			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickRecommended",
-				"TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 5000, run =>
+			RunFrames(OnlinePvp, 5000, run =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Equal(1030, run.Server.State.Team.pvp_point);
 				Assert.Equal(0, run.Server.State.Team.roomid);
 			});
+		}
+
+		// Online PvP lost: a rival whose attack takes the user's member down in the second turn; the fallen member is
+		// over, the battle ends as lost and PvpOnlineResult lowers the points (a free match goes Home).
+		[Fact]
+		public void OnlinePvpLostLowersThePoints()
+		{
+			RunFrames(OnlinePvp, 5000, run =>
+			{
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Equal(980, run.Server.State.Team.pvp_point);
+				Assert.Equal(0, run.Server.State.Team.roomid);
+			}, s => s.TeamMaster["pvp"]["enemy"]["atkp"] = 600);
 		}
 
 		// A race result with no race entered is refused; a race entered whose battle was not won lowers the rating.

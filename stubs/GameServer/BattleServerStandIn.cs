@@ -182,7 +182,10 @@ namespace GameServer
 					break;
 				case "LoadingFinish":
 					m_battle.Begin();
-					o.Add(Frame("ApiGameStart", 0, (m_battle.Play("SOLO_INIT") + m_battle.Play("START")).TrimEnd('\n')));
+					string start = m_battle.Play("SOLO_INIT") + m_battle.Play("START");
+					// The online PvP rival hits with its own attack (team.json's pvp enemy atkp).
+					if (kind == RoomKind.PvP) m_battle.EnemyAttack = (int)S.TeamMaster["pvp"]["enemy"]["atkp"];
+					o.Add(Frame("ApiGameStart", 0, start.TrimEnd('\n')));
 					break;
 				case "GameStartFinish":
 				case "GameNextFinish":

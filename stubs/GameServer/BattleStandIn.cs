@@ -27,9 +27,13 @@ namespace GameServer
 		int Def(string k) { return (int)m_def[k]; }
 		int Cmd(string name) { return (int)m_def["result_cmd"][name]; }
 
+		/// <summary>The enemy side's attack in this battle: battle.json's, or the online PvP rival's.</summary>
+		public int EnemyAttack { get; set; }
+
 		/// <summary>A new battle: both sides at full HP.</summary>
 		public void Begin()
 		{
+			EnemyAttack = Def("enemy_attack");
 			m_userHp = Def("user_hp");
 			m_enemyHp = Def("enemy_hp");
 			m_turn = 1;
@@ -108,9 +112,9 @@ namespace GameServer
 					break;
 				case "CPU_CARD_PLAY": case "PVP_CPU_CARD_PLAY": case "ENEMY_PHASE":
 					if (m_over) break;
-					m_userHp = Math.Max(0, m_userHp - Def("enemy_attack"));
+					m_userHp = Math.Max(0, m_userHp - EnemyAttack);
 					Hp(sb);
-					if (m_userHp == 0) { m_over = true; Line(sb, "END", (int)m_def["end"]["ENEMY_WIN"]); }
+					if (m_userHp == 0) { m_over = true; Line(sb, "GAME_OVER", Def("user_member")); Line(sb, "END", (int)m_def["end"]["ENEMY_WIN"]); }
 					break;
 				case "TURN_PHASE": case "PVP_TURN_PHASE":
 					if (!m_over) { m_turn++; Line(sb, "TURN", m_turn, 0); }

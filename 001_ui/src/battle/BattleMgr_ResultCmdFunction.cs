@@ -320,12 +320,12 @@ namespace battle
             if (string.IsNullOrEmpty(m_res_cmd_grp_name))
             {
                 var member_typelist = BattleParamMgr.inb.getGameOverWaitList();
-                if ((BattleParamMgr.inb.battle_end_type == BATTLE_END_TYPE.USER_WIN) && member_typelist.Length <= 0)
+                if (BattleParamMgr.inb.is_sequence_end && member_typelist.Length <= 0)
                 {
                     BattleDirectionMgr.inb.notifyBattleEnd();
                 }
 
-                if (!(BattleParamMgr.inb.battle_end_type == BATTLE_END_TYPE.USER_WIN))
+                if (!BattleParamMgr.inb.is_sequence_end)
                 {
                     ui.battle.ArthurPanelSet pnl_api = ui.battle.ArthurPanelSet.instance;
                     pnl_api.changePlayerDead();
