@@ -239,6 +239,47 @@ namespace Tests
 			}
 		}
 
+		// Comeback of a PvP battle: the app closed in the NPC battle (watched, not skipped), its save data kept (written
+		// by SaveDataMgr.savePvP, which no screen calls: PvpStart2 settles the battle); the next login sends PvpEnd, and
+		// Result shows its points.
+		[Fact]
+		public void ComebackSettlesAnUnfinishedPvp()
+		{
+			JsonObject played = null;
+			string[] taps = { CloseBonus, "menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick",
+				"TeamSlPlSideBtn.onClickRecommended", "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnRightButton" };
+			TSingleton<SaveDataMgr>.instance.deleteSaveData();
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--frames", "4000" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
+				{
+					run.RunToEnd(4000);
+					Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+					var info = TSingleton<ResultMgr>.instance.temp_info;
+					info.battle_id = 1; info.is_pvp_retire = false; info.input_cmds = new string[0];
+					TSingleton<SaveDataMgr>.instance.savePvP();
+					played = run.Server.State.Team.pvp_played;
+				}
+				EngineScenes.Clear();
+				Assert.NotNull(played);
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--frames", "2500" }))
+				{
+					run.Server.State.Team.pvp_played = played;
+					run.RunToEnd(2500);
+					Assert.Contains("api/PvpEnd -> 200", run.Server.Served);
+					Assert.Null(run.Server.State.Team.pvp_played);
+					Assert.Equal("Result", SceneManager.GetActiveScene().name);
+					Assert.Equal(1030, ((ResultMgr.PvPResultData)TSingleton<ResultMgr>.instance.res_data).pvp.af_pvp_point);
+					Assert.False(TSingleton<SaveDataMgr>.instance.isExistSaveData());
+				}
+			}
+			finally
+			{
+				TSingleton<SaveDataMgr>.instance.deleteSaveData();
+				EngineScenes.Clear();
+			}
+		}
+
 		// Friends: a search by invite id finds another user; following adds it to the follow list (1/20), unfollowing removes it.
 		[Fact]
 		public void FriendSearchFollowUnfollow()

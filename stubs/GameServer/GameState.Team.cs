@@ -17,6 +17,8 @@ namespace GameServer
 		public List<int> tower_history = new List<int>();
 		public int pvp_point;
 		public int pvp_playing_type = -1;
+		/// <summary>The NPC battle last started (PvpStart2 settles it): its result and points, for its PvpEnd.</summary>
+		public JsonObject pvp_played;
 		public int race_rating;
 		public long roomid;
 		public long next_roomid = 5000;

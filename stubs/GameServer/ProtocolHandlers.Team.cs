@@ -41,6 +41,13 @@ namespace GameServer
 			m_methods["TowerRankingShow"] = TowerRankingShow;
 			m_methods["PvpShow"] = r => ProtocolReply.Ok(new JsonObject { ["result"] = 0, ["pvp_point"] = S.Team.pvp_point, ["challenge"] = 0, ["pvp_reset"] = new JsonObject { ["start_time"] = 0, ["end_time"] = 0 } });
 			m_methods["PvpStart2"] = PvpStart2;
+			// A battle's end sent again (Comeback after the app closed in it): PvpStart2 has settled it, so its result is answered once.
+			m_methods["PvpEnd"] = r =>
+			{
+				var played = S.Team.pvp_played;
+				S.Team.pvp_played = null;
+				return played == null ? ProtocolReply.Error(ERR_GENERIC, "no pvp battle under way") : ProtocolReply.Ok(played);
+			};
 			m_methods["PvpOnlineEntry"] = PvpOnlineEntry;
 			m_methods["PvpOnlineResult"] = r => Long(r, "roomid") != S.Team.roomid ? ProtocolReply.Error(ERR_GENERIC, "room not played") : PvpResult(BattleServer.Won(S.Team.roomid));
 			m_methods["TeamRaceShow"] = TeamRaceShow;
@@ -354,6 +361,7 @@ namespace GameServer
 			bool win = m_battle.UserWon;
 			var reply = PvpResult(win);
 			var o = (JsonObject)reply.Body;
+			S.Team.pvp_played = (JsonObject)o.DeepClone();
 			var e = pvp["enemy"];
 			var cards = new JsonArray();
 			foreach (var c in e["deck"].AsArray()) cards.Add(new JsonObject { ["cardid"] = (int)c, ["lv"] = 1, ["fame"] = 0, ["love"] = 0 });
