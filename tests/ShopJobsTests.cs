@@ -52,6 +52,18 @@ namespace Tests
 			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow");
 		}
 
+		// Card collection: the group filter (groups from CardCategoryGet) keeps Aldo's two cards (1001, 1006), then the
+		// owned-only view keeps the one the user has found.
+		[Fact]
+		public void CardCollectionGroupFilterThenOwnedOnly()
+		{
+			Run(run =>
+			{
+				Assert.Equal(new[] { 1001 }, CardCl.instance.cardinfo_list.Select(c => c.cardid));
+				Assert.Contains("[host] screen: CardCl\n  1\n  0:00", run.Screen);
+			}, "menu.Menu_HomeItem.onClickCardCl", "CardCl.OnGroupFilter", "CardGroupListItem.notifyClick=true", "CardGroupFilterWindow.onDecide", "CardCl.OnGetOnly");
+		}
+
 		// Card exchange: the shop's row, its lineup's row and the confirm window trade a free material card (not one in a
 		// deck) for the lineup's card (TradeShopBuy2); the stock goes down by one.
 		[Fact]
@@ -64,6 +76,18 @@ namespace Tests
 				Assert.Equal(1, cards.Count(c => c.cardid == 1001));
 				Assert.Equal(4, CardExchangeMgr.instance.tradeShopShowData.shops[0].lineups[0].stock_remain_num);
 			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true", "ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton");
+		}
+
+		// Card exchange, the item shop (its row put first): its lineup and its material row, the medal (the row's label
+		// fits its width, no shrink loop).
+		[Fact]
+		public void CardExchangeItemShopShowsItsMaterial()
+		{
+			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true" }, run =>
+			{
+				Assert.Equal(2, CardExchange.instance._cardExchangeInfo.trade_shop.trade_shopid);
+				Assert.Contains("BP potion x1\n  Event medal", run.Screen);
+			}, s => { var shops = s.Shop["trade_shops"].AsArray(); var card = shops[0]; shops.RemoveAt(0); shops.Add(card); });
 		}
 
 		// Avatar: the shop's row and purchase window buy the short sword (an orb), then the red cape (1000 gold), which
@@ -79,6 +103,19 @@ namespace Tests
 				Assert.Contains("AP potion", run.Screen);
 			}, "menu.Menu_ExploreItem.onClickAvatar", "Avatar.notifyShop", "AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase",
 				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
+		}
+
+		// Avatar parts deck: the arthur's model loads, the head slot's list equips the owned cap, and the way back home saves
+		// the deck (AvatarPartsDeckSet); opened again, the screen's model wears the cap of the saved deck.
+		[Fact]
+		public void AvatarPartsDeckSavedAndWornAgain()
+		{
+			Run(run =>
+			{
+				Assert.Equal(new[] { 101, 0, 0, 0, 0, 0, 0 }, run.Server.State.ShopUser.avatar_decks.Single(d => d.arthur_type == 1).avatar_partsids);
+				Assert.Equal("Leather cap", UnityEngine.Object.FindObjectOfType<Avatar>().ArthurModel.ChrEquip.GetEquipItem(chr.Slot.Head).name);
+			}, "menu.Menu_ExploreItem.onClickAvatar", "AvatarEquipSlot.onClickEquip01", "AvatarEquipListItem.onClickEquip", "AvatarBackBtn.onClick",
+				"menu.Menu_ExploreItem.onClickAvatar");
 		}
 
 		// Costume: the deck screen's model button opens the costume window (CostumeShow); the owned costume picked is set on
@@ -147,8 +184,6 @@ namespace Tests
 			Assert.Equal(0, Call(p, "AvatarShopBuy", "{\"avatar_shop_lineupid\":102,\"sales_index\":0}").ResCode);
 			Assert.Equal(0, s.ItemNum(3006));
 			Assert.NotEqual(0, Call(p, "AvatarShopBuy", "{\"avatar_shop_lineupid\":102,\"sales_index\":0}").ResCode);
-			Assert.Equal(0, Call(p, "AvatarPartsDeckSet", "{\"avatar_parts_decks\":[{\"arthur_type\":1,\"idx\":0,\"avatar_partsids\":[102,0,0,0,0,0,0]}]}").ResCode);
-			Assert.Equal(102, (int)Call(p, "AvatarPartsShow", "{}").Body["1"][0]["2"][0]);
 		}
 	}
 }
