@@ -576,11 +576,13 @@ namespace Host
 			return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4;
 		}
 		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
-		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots.
+		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, the card
+		// filter's toggles (FilterSortMenuWindow.cs:438), a buddy fusion result's skill rows (one per burst skill).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
 			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },
-			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" },
+			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" }, { "FilterSortMenuWindow.filterToggles", "18" },
+			{ "ExpFusionResultBuddySkillDisp.skillNameLabel", "BURST_SKILL_MAX" },
 		};
 		static List<string> Contained(Type type)
 		{

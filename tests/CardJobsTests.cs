@@ -172,6 +172,42 @@ namespace Tests
 				"ExpFusion.OnMaterialSelectButton", "CardBoxRow.notifyClick=4", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
 		}
 
+		// Sphere fusion: the card box switched to spheres, sphere 501 the base (row 0) and 502 the material (row 1), fused; both
+		// are in the deck, so the deck warning and the caution are confirmed: the server removes 502, raises 501 and takes the
+		// gold, and the sphere result plays.
+		[Fact]
+		public void SphereFusionFromTheCardBox()
+		{
+			Run("onClickExp", run =>
+			{
+				var u = run.Server.State.User;
+				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<fusion.SphereFusionResult>());
+				Assert.DoesNotContain(u.sphrs, x => x.uniqid == 502);
+				Assert.Equal(100, u.sphrs.First(x => x.uniqid == 501).exp);
+				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+			}, "ExpFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=3", "CardBoxRow.notifyClick=0", "ExpFusion.OnMaterialSelectButton",
+				"CardBoxRow.notifyClick=1", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton",
+				"ui.card.DeckCardUseCheckWindow.OnLeftButton", "ui.cmn.CmnWindow03.OnLeftButton");
+		}
+
+		// Buddy fusion: the card box switched to buddies, buddy 602 the base (row 0) and 603 the material (row 2), fused: the
+		// server removes 603, raises 602 and takes the gold, and the buddy result plays.
+		[Fact]
+		public void BuddyFusionFromTheCardBox()
+		{
+			Run("onClickExp", run =>
+			{
+				var u = run.Server.State.User;
+				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<fusion.BuddyFusionResult>());
+				Assert.DoesNotContain(u.buddies, x => x.uniqid == 603);
+				Assert.Equal(100, u.buddies.First(x => x.uniqid == 602).exp);
+				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+			}, "ExpFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=0", "ExpFusion.OnMaterialSelectButton",
+				"CardBoxRow.notifyClick=2", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
+		}
+
 		// Evolution of a card at its top level (the start data has none: card 1 is raised to it): the base picked in the
 		// card box, the evolution sent; the server turns it into the card its master names and takes the other copy.
 		[Fact]
