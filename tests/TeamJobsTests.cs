@@ -190,6 +190,22 @@ namespace Tests
 			}
 		}
 
+		// Retiring from a tower floor's battle (the pause, its retire, confirmed) ends it as that floor lost: the end names
+		// the boss played and no clear, so the server adds a lose mark; the game goes back to the tower, as for a loss.
+		[Fact]
+		public void TowerFloorRetiredIsALoss()
+		{
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }
+				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.RetireBtn.onClick",
+					"ui.cmn.CmnWindowPause.onRetireClick", "ui.cmn.CmnWindowRetire.onRetireClick" }).ToArray()))
+			{
+				run.RunToEnd(20000);
+				Assert.Equal("TowerQuestEntry", SceneManager.GetActiveScene().name);
+				Assert.Equal(1, run.Server.State.Team.tower_lose_count);
+				Assert.Equal(1, run.Server.State.Team.tower_floor);
+			}
+		}
+
 		// PvP against the NPC, skipped to its result: the server plays the battle out (the user wins) and moves the
 		// PvP points; the game shows Result, whose Next goes back Home.
 		[Fact]

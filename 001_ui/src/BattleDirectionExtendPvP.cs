@@ -36,7 +36,7 @@ public class BattleDirectionExtendPvP : BattleDirectionExtendBase
 		}
 
 		// バディボタン
-		if (TMonoBehaviourSingleton<ui.battle.BuddyBtn>.instance != null)
+		if (TMonoBehaviourSingleton<ui.battle.BuddyBtn>.instanceNoCreate != null)
 		{
 			// The buddy button is hidden in PvP.
 			TMonoBehaviourSingleton<ui.battle.BuddyBtn>.instance.gameObject.SetActive(false);

@@ -501,6 +501,7 @@ namespace battle
 						}
 					} else {
 						// ロード画面を挟まないようにしたのでここでハイスコア送信.
+						TSingleton< ResultMgr >.instance.setTempInfoBattle( false );
 						TSingleton< ResultMgr >.instance.TeamBattleSoloEndSend( false );
 					}
 					
