@@ -223,6 +223,25 @@ namespace Tests
 			}, "EvoFusion.OnBaseSelectButton", "CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton", "EvoFusion.OnFusionButton");
 		}
 
+		// Buddy evolution: the card box switched to buddies, the Pup 603 the base (row 2; the stand-in evolves a buddy at its
+		// top level, so the test raises it there), the other Pup (601, in the deck) its material, the deck warning confirmed:
+		// the server turns 603 into the Hawk, takes 601 and the price, and the buddy evolution's result plays.
+		[Fact]
+		public void BuddyEvolutionFromTheCardBox()
+		{
+			Run("onClickEvo", s => s.User.buddies.First(x => x.uniqid == 603).lv = 20, run =>
+			{
+				var u = run.Server.State.User;
+				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<fusion.EvoFusionBuddyResultUIController>());
+				Assert.Equal(4002, u.buddies.First(x => x.uniqid == 603).buddyid);
+				Assert.DoesNotContain(u.buddies, x => x.uniqid == 601);
+				Assert.Equal(5000, u.gold);
+				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=2", "card_inve.CardInventory.OnDecisionButton",
+				"EvoFusion.OnFusionButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton");
+		}
+
 		// Deck: a card slot opens the editor, one card of the deck picked off and another on in the card box, decided; the
 		// deck renamed (typed into the row's name input); leaving saves the deck (CardDeckSet) and goes back to Home.
 		[Fact]
