@@ -588,7 +588,8 @@ namespace Host
 			return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4;
 		}
 		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
-		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots; or as
+		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, the card
+		// filter's toggles (FilterSortMenuWindow.cs:438), a buddy fusion result's skill rows (one per burst skill); or as
 		// many as the values it sets on them ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
@@ -596,6 +597,7 @@ namespace Host
 			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" }, { "AvatarEquipListItem.m_slot_icon_sprite", "7" },
 			{ "AvatarSelectArthur.m_btns", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
 			{ "Equip.slots", "slot_type=HEAD,UPPERBODY,LOWERBODY,WEAPON" }, { "Accessory.slots", "slot_type=ACCHEAD,ACCBACK,ACCHIP" },
+			{ "FilterSortMenuWindow.filterToggles", "18" }, { "ExpFusionResultBuddySkillDisp.skillNameLabel", "BURST_SKILL_MAX" },
 		};
 		static List<string> Contained(Type type)
 		{

@@ -184,6 +184,42 @@ namespace Tests
 				"ExpFusion.OnMaterialSelectButton", "CardBoxRow.notifyClick=4", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
 		}
 
+		// Sphere fusion: the card box switched to spheres, sphere 501 the base (row 0) and 502 the material (row 1), fused; both
+		// are in the deck, so the deck warning and the caution are confirmed: the server removes 502, raises 501 and takes the
+		// gold, and the sphere result plays.
+		[Fact]
+		public void SphereFusionFromTheCardBox()
+		{
+			Run("onClickExp", run =>
+			{
+				var u = run.Server.State.User;
+				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<fusion.SphereFusionResult>());
+				Assert.DoesNotContain(u.sphrs, x => x.uniqid == 502);
+				Assert.Equal(100, u.sphrs.First(x => x.uniqid == 501).exp);
+				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+			}, "ExpFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=3", "CardBoxRow.notifyClick=0", "ExpFusion.OnMaterialSelectButton",
+				"CardBoxRow.notifyClick=1", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton",
+				"ui.card.DeckCardUseCheckWindow.OnLeftButton", "ui.cmn.CmnWindow03.OnLeftButton");
+		}
+
+		// Buddy fusion: the card box switched to buddies, buddy 602 the base (row 0) and 603 the material (row 2), fused: the
+		// server removes 603, raises 602 and takes the gold, and the buddy result plays.
+		[Fact]
+		public void BuddyFusionFromTheCardBox()
+		{
+			Run("onClickExp", run =>
+			{
+				var u = run.Server.State.User;
+				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<fusion.BuddyFusionResult>());
+				Assert.DoesNotContain(u.buddies, x => x.uniqid == 603);
+				Assert.Equal(100, u.buddies.First(x => x.uniqid == 602).exp);
+				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+			}, "ExpFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=0", "ExpFusion.OnMaterialSelectButton",
+				"CardBoxRow.notifyClick=2", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
+		}
+
 		// Evolution of a card at its top level (card 1 starts at lv 40): the base picked in the card box, the evolution sent;
 		// the server turns it into the card its master names and takes the other copy.
 		[Fact]
@@ -214,6 +250,25 @@ namespace Tests
 			}, "ui.common.ToggleSprite.OnClick", "ui.card_inve.AutoFusionSelectButton.OnOpenAutoSelectWindow", "ui.card_inve.AutoSelectWindow.onAutoFusionButton",
 				"CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton", "ui.card.AutoFusionMaterialSettingWindow.OnDecisionPicker=2",
 				"ui.card.AutoFusionMaterialSettingWindow.onDecisionButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_HomeItem.onClickPresent", "Present.getAll");
+		}
+
+		// Buddy evolution: the card box switched to buddies, the Pup 603 the base (row 2; the stand-in evolves a buddy at its
+		// top level, so the test raises it there), the other Pup (601, in the deck) its material, the deck warning confirmed:
+		// the server turns 603 into the Hawk, takes 601 and the price, and the buddy evolution's result plays.
+		[Fact]
+		public void BuddyEvolutionFromTheCardBox()
+		{
+			Run("onClickEvo", s => s.User.buddies.First(x => x.uniqid == 603).lv = 20, run =>
+			{
+				var u = run.Server.State.User;
+				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<fusion.EvoFusionBuddyResultUIController>());
+				Assert.Equal(4002, u.buddies.First(x => x.uniqid == 603).buddyid);
+				Assert.DoesNotContain(u.buddies, x => x.uniqid == 601);
+				Assert.Equal(5000, u.gold);
+				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=2", "card_inve.CardInventory.OnDecisionButton",
+				"EvoFusion.OnFusionButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton");
 		}
 
 		// Deck: a card slot opens the editor, one card of the deck picked off and another on in the card box, decided; the
