@@ -193,14 +193,15 @@ namespace Host
 			}
 		}
 
-		// Adds the component that the caller fills itself (as a scene's root, its parts beside it, not under it).
+		// Adds the component that the caller fills itself (as a scene's root, its parts beside it, not under it); what
+		// grows as it wakes (a row's icon it loads) is filled as any placeholder's part.
 		static Component Add(GameObject go, Type t)
 		{
-			s_Adding = true;
+			s_Adding = t;
 			try { return go.AddComponent(t); }
-			finally { s_Adding = false; }
+			finally { s_Adding = null; }
 		}
-		static bool s_Adding;
+		static Type s_Adding;
 
 		// Serialized references ([SerializeField] and public fields) that no asset fills get blank placeholders,
 		// each under a root object of the scene being built, as a reference to another object of the scene would be
@@ -465,7 +466,7 @@ namespace Host
 		// What a placeholder grows, or a singleton makes on its own object, is filled as a placeholder is.
 		static void OnBlankComponent(Component c)
 		{
-			if (s_Adding) return;
+			if (s_Adding != null) { if (s_Adding == c.GetType()) s_Adding = null; return; }
 			if (AssetRegistry.IsPlaceholder(c.gameObject)) InOutClips(c);
 			Tuple<Type, int, bool, GameObject> p = s_Pending;
 			if (p != null && p.Item1 == c.GetType())
@@ -589,7 +590,8 @@ namespace Host
 		}
 		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
 		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, the card
-		// filter's toggles (FilterSortMenuWindow.cs:438), a buddy fusion result's skill rows (one per burst skill); or as
+		// filter's toggles (FilterSortMenuWindow.cs:438), a buddy fusion result's skill rows (one per burst skill), a boss
+		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos); or as
 		// many as the values it sets on them ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
@@ -598,6 +600,7 @@ namespace Host
 			{ "AvatarSelectArthur.m_btns", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
 			{ "Equip.slots", "slot_type=HEAD,UPPERBODY,LOWERBODY,WEAPON" }, { "Accessory.slots", "slot_type=ACCHEAD,ACCBACK,ACCHIP" },
 			{ "FilterSortMenuWindow.filterToggles", "18" }, { "ExpFusionResultBuddySkillDisp.skillNameLabel", "BURST_SKILL_MAX" },
+			{ "TeamSlStMItemPickerItem.rouleObj", "3" }, { "StageInfoDifficultyListItem.rouleObj", "3" },
 		};
 		static List<string> Contained(Type type)
 		{
