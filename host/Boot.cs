@@ -360,7 +360,9 @@ namespace Host
 				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && (t.Name == part.GetType().Name + "Item" || t.Name == part.GetType().Name + "ListItem"))
 					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
 					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())))
-					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()));
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()))
+					// or the row class its holder names (the room's deck window hears its rows' taps)
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(part.GetType(), t));
 				// (not a row that refers back to a list of another class: the chat's stamp pages are its MultiItemList's)
 				if (named != null && named.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType != picker.GetType() && f.FieldType.IsSubclassOf(picker.GetType()))) named = null;
 				if (item == null && named == null) continue;
@@ -381,6 +383,8 @@ namespace Host
 				Blank(template, depth, true);
 				return;
 			}
+			// A list part of a screen (TeamLo's room list) whose own class has no row: the screen's row (it reads the screen).
+			if (s_Owners.TryGetValue(owner, out GameObject screen) && screen != owner) PickerTemplate(picker, screen, depth);
 		}
 		// A list's prefab holds its item template too (the list clones its first item child): the game's list item
 		// class that refers back to that list's own class (DeckListItem.m_parentList, the chat's stamp pages), that
@@ -576,11 +580,11 @@ namespace Host
 			return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4;
 		}
 		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
-		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots.
+		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, a room row's two rules.
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
 			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },
-			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" },
+			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" }, { "TeamLoListItem.rouleObj", "2" },
 		};
 		static List<string> Contained(Type type)
 		{

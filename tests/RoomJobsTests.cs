@@ -46,6 +46,22 @@ namespace Tests
 			});
 		}
 
+		// A room found by the search (the first partner's, on the first boss): the deck, the room's row, the deck window's
+		// deck; half the boss's BP spent on entering, the room on the battle server counts down at its owner's start, the
+		// battle plays to its win and TeamBattleResult gives the boss's rewards.
+		[Fact]
+		public void RoomFoundBySearchPlaysToResultWithTheBossRewards()
+		{
+			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch",
+				"DeckSlOkBtn.onClick", "TeamLoListItem.OnClick", "TeamSlStDeckInfoListItem.OnClickButton" }).ToArray(), 6000, run =>
+			{
+				Assert.Equal("Result", SceneManager.GetActiveScene().name);
+				Assert.Contains("+500", run.Screen);
+				Assert.Contains(101, run.Server.State.Team.cleared_bossids);
+				Assert.Equal(3 - (int)run.Server.State.TeamBoss(101)["bp_use_half"], run.Server.State.User.bp);
+			});
+		}
+
 		// A stamp of the first arthur's page tapped in the room goes out to the battle server, and its MemberChat
 		// comes back to the room's chat.
 		[Fact]

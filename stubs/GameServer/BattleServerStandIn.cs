@@ -14,8 +14,8 @@ namespace GameServer
 	/// <summary>
 	/// Frames are text: a line "Method{", the csv lines, a line "}". A room is made or entered with the pass that the
 	/// game server handed out (RoomCreateRequest/RoomEnterRequest); the partners of data/team.json fill it as CPU
-	/// members; a countdown request (or a race/PvP entry) counts down and starts the battle, which the battle stand-in
-	/// plays on each of the client's steps until one side falls; then GameClose.
+	/// members; a countdown request (or a race/PvP entry, or an entered room's owner) counts down and starts the battle,
+	/// which the battle stand-in plays on each of the client's steps until one side falls; then GameClose.
 	/// </summary>
 	/// <summary>The kind of room a pass was handed out for: its frames' layouts differ (PvPsvProtocol, TeamRaceMsgParsers).</summary>
 	public enum RoomKind { Team, PvP, Race }
@@ -124,6 +124,7 @@ namespace GameServer
 
 		bool m_closed;
 		bool m_counted;
+		bool m_entered;
 
 		/// <summary>RoomCountdownFinish: one battle (a race's has its gimmick and clear points first).</summary>
 		void Countdown(List<KeyValuePair<string, string>> o, RoomKind kind, int boss)
@@ -155,6 +156,7 @@ namespace GameServer
 				case "RoomCreateRequest":
 				case "RoomEnterRequest":
 					m_closed = false;
+					m_entered = method == "RoomEnterRequest";
 					// The auth token handed out for the room must be among the request's fields.
 					if (!f.Contains(roomid + "-" + S.User.userid))
 					{
@@ -163,14 +165,15 @@ namespace GameServer
 					}
 					// A PvP room is matched at once: the matching window is told the rival is found.
 					if (kind == RoomKind.PvP) o.AddRange(new[] { Frame(method + "Result", 0, "", roomid, MEMBER_USER1, 1, "cb" + roomid), Frame("MatchingProgress", 100, "matched") });
-					// The one user starts the room: the partners are CPU members, so one player is enough to count down.
-					else o.Add(Frame(method + "Result", 0, "", roomid, boss, MEMBER_USER1, 1, "cb" + roomid, 1));
+					// The one user starts the room he made: the partners are CPU members, so one player is enough to count down.
+					// A room entered (found by the search) is the first partner's (member 2), who starts it once the user is in.
+					else o.Add(Frame(method + "Result", 0, "", roomid, boss, m_entered ? MEMBER_USER1 + 1 : MEMBER_USER1, 1, "cb" + roomid, 1));
 					Members(o, kind, roomid);
 					m_counted = false;
 					break;
 				case "RoomLoadingFinish":
-					// The room's screen is ready: a matched room (PvP, race) is full, so it counts down once.
-					if (kind != RoomKind.Team && !m_counted) Countdown(o, kind, boss);
+					// The room's screen is ready: a matched room (PvP, race) is full, so it counts down once; so does an entered room's owner.
+					if ((kind != RoomKind.Team || m_entered) && !m_counted) Countdown(o, kind, boss);
 					break;
 				case "RoomCountdownStartRequest":
 					o.Add(Frame("RoomCountdownStartRequestRes", 1));

@@ -274,7 +274,7 @@ namespace GameServer
 			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["roomid"] = S.Team.roomid, ["battlesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.Team) }, bossid));
 		}
 
-		/// <summary>One room waits on the first boss, made by the first partner.</summary>
+		/// <summary>One room waits on the first boss, made by the first partner (in his arthur type's slot of the four).</summary>
 		ProtocolReply TeamBattleMultiRoomSearch(JsonObject r)
 		{
 			var g = TeamMaster["groups"][0];
@@ -283,7 +283,7 @@ namespace GameServer
 			{
 				["roomid"] = S.Team.next_roomid, ["bossid"] = (int)g["bosses"][0]["bossid"], ["owner"] = PartnerJson(owner), ["owner_leader_card_fame"] = 0,
 				["need_deck_rank"] = 0, ["need_hp"] = 0, ["need_fame"] = 0, ["comment"] = "", ["boss_group"] = GroupJson(g),
-				["entry_users"] = new JsonArray(new JsonObject { ["userid"] = (int)owner["userid"], ["is_burst"] = 0 }),
+				["entry_users"] = new JsonArray(Enumerable.Range(1, 4).Select(t => (JsonNode)new JsonObject { ["userid"] = t == (int)owner["arthur_type"] ? (int)owner["userid"] : 0, ["is_burst"] = 0 }).ToArray()),
 			};
 			var search = new JsonArray();
 			foreach (var s in TeamMaster["search_datas"].AsArray()) search.Add(s.DeepClone());
