@@ -31,6 +31,8 @@ namespace Host
 			{ "BattleSimulatorRoot", new[] { "BattleSimulatorParameter", "Instance=BattleSimulatorCommand" } },
 			// The team UI that online PvP loads also holds the arthur-select timer it finds by name.
 			{ "TeamBtUI", new[] { "Cmn_Time=TimeCounter" } },
+			// The card box holds its auto-select button (its choice goes on in the sell screen).
+			{ "CardInve", new[] { "AutoFusionSelectButton" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
@@ -241,11 +243,18 @@ namespace Host
 							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null && !Counts.ContainsKey(f.DeclaringType.Name + "." + f.Name);
 							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							if (made != null) f.SetValue(owner, made);
+							// The prefab's value of each element's field, in order (Counts: "field=A,B,..."): the arthur buttons' types.
+							if (made is Array pa && Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string v) && v.Contains('='))
+								for (int i = 0; i < pa.Length; i++) { FieldInfo pf = pa.GetType().GetElementType().GetField(v.Split('=')[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); pf.SetValue(pa.GetValue(i), Enum.Parse(pf.FieldType, v.Split('=')[1].Split(',')[i])); }
 						}
 					}
 				// A list of parts that the class picks by a word in their names (obj.name.Contains("Hand")) holds a part of
 				// each word: objects named so, or part data whose name makes them so.
 				if (owner is Component && Contained(owner.GetType()) is List<string> words) NameParts(owner, words, depth, host);
+				// A text's width limit (textMaxWidht, that a label shrinks to fit) is its label's width, as a prefab sets it.
+				FieldInfo[] fs = owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				foreach (FieldInfo f in fs.Where(x => x.FieldType == typeof(float) && x.Name.IndexOf("MaxWid", StringComparison.OrdinalIgnoreCase) >= 0 && (float)x.GetValue(owner) == 0f))
+					if (owner is Component && fs.Select(x => x.GetValue(owner)).OfType<UILabel>().FirstOrDefault(x => x != null) is UILabel text) f.SetValue(owner, (float)text.width);
 			}
 			finally { s_Filling = was; }
 		}
@@ -388,13 +397,16 @@ namespace Host
 		}
 		// A list's prefab holds its item template too (the list clones its first item child): the game's list item
 		// class that refers back to that list's own class (DeckListItem.m_parentList, the chat's stamp pages), that
-		// reference filled in.
+		// reference filled in; a screen's own clip list (not one of ui.common's) holds the row class named after it
+		// (CardGroupList: CardGroupListItem).
 		static void ListTemplate(Component list, int depth)
 		{
-			Type itemBase = s_Game.GetType("ui.common.DynamicListItem");
-			if (itemBase == null || !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
+			Type itemBase = s_Game.GetType("ui.common.DynamicListItem"), own = s_Game.GetType(list.GetType().FullName + "Item");
+			bool ownClip = own != null && list.GetType().BaseType == s_Game.GetType("ui.common.CtrlClip") && list.GetType().Namespace != "ui.common";
+			if (ownClip) itemBase = own;
+			if (itemBase == null || !ownClip && !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
 			FieldInfo back = null;
-			Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
+			Type item = ownClip ? own : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == list.GetType())) != null);
 			if (item == null) return;
 			GameObject go = new GameObject(item.Name);
@@ -573,18 +585,22 @@ namespace Host
 		static int Length(FieldInfo f)
 		{
 			Scan();
-			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return int.TryParse(c, out int k) ? k : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return c.Contains('=') ? c.Split(',').Length : int.TryParse(c, out int k) ? k : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
 			// Names are a sprite's (a button's per state) only in a part showing a sprite; other lists of names (a
 			// model's motions) stay empty, as a blank model has no clips to play.
 			if (f.FieldType == typeof(string[]) && !f.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => typeof(UISprite).IsAssignableFrom(x.FieldType))) return 0;
 			return s_Indexes.TryGetValue(f, out int n) ? Math.Max(4, n + 1) : 4;
 		}
 		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
-		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, a room row's two rules.
+		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, a room row's two
+		// rules; or as many as the values it sets on them ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
 			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },
-			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" }, { "TeamLoListItem.rouleObj", "2" },
+			{ "AvatarShopPurchaseListItem.m_need_items", "AVATAR_SHOP_SALES_MAX" }, { "AvatarEquipListItem.m_slot_icon_sprite", "7" },
+			{ "AvatarSelectArthur.m_btns", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
+			{ "Equip.slots", "slot_type=HEAD,UPPERBODY,LOWERBODY,WEAPON" }, { "Accessory.slots", "slot_type=ACCHEAD,ACCBACK,ACCHIP" },
+			{ "TeamLoListItem.rouleObj", "2" },
 		};
 		static List<string> Contained(Type type)
 		{

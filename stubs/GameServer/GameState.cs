@@ -135,6 +135,7 @@ namespace GameServer
 	{
 		public int cardid;
 		public int lv_max;
+		public int rarity;	// RARITY: NORMAL 1, HIGHNORMAL 2, RARE 3, SUPERRARE 4, ULTRARARE 5 (card.csv)
 		public int hp;
 		public int atkp;
 		public int intp;
@@ -162,6 +163,8 @@ namespace GameServer
 		public int mndp_per_lv;
 		public int fusion_gold_per_material;
 		public int collection_on_bit;
+		public JsonArray categories = new JsonArray();
+		public JsonArray groups = new JsonArray();
 	}
 
 	public class GachaMaster
