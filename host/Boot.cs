@@ -392,8 +392,9 @@ namespace Host
 				Blank(template, depth, true);
 				return;
 			}
-			// A list part of a screen (TeamLo's room list) whose own class has no row: the screen's row (it reads the screen).
-			if (s_Owners.TryGetValue(owner, out GameObject screen) && screen != owner) PickerTemplate(picker, screen, depth);
+			// A list part of a screen whose own class has no row: the row named after the screen (TeamLo's room list: TeamLoListItem).
+			if (s_Owners.TryGetValue(owner, out GameObject screen) && screen != owner
+				&& screen.GetComponents<Component>().Any(p => s_Game.GetType(p.GetType().Name + "ListItem") is Type r && itemBase.IsAssignableFrom(r))) PickerTemplate(picker, screen, depth);
 		}
 		// A list's prefab holds its item template too (the list clones its first item child): the game's list item
 		// class that refers back to that list's own class (DeckListItem.m_parentList, the chat's stamp pages), that
