@@ -370,7 +370,9 @@ namespace Host
 				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && (t.Name == part.GetType().Name + "Item" || t.Name == part.GetType().Name + "ListItem"))
 					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
 					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())))
-					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()));
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()))
+					// or the row class its holder names (the room's deck window hears its rows' taps)
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(part.GetType(), t));
 				// (not a row that refers back to a list of another class: the chat's stamp pages are its MultiItemList's)
 				if (named != null && named.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType != picker.GetType() && f.FieldType.IsSubclassOf(picker.GetType()))) named = null;
 				if (item == null && named == null) continue;
@@ -391,6 +393,9 @@ namespace Host
 				Blank(template, depth, true);
 				return;
 			}
+			// A list part of a screen whose own class has no row: the row named after the screen (TeamLo's room list: TeamLoListItem).
+			if (s_Owners.TryGetValue(owner, out GameObject screen) && screen != owner
+				&& screen.GetComponents<Component>().Any(p => s_Game.GetType(p.GetType().Name + "ListItem") is Type r && itemBase.IsAssignableFrom(r))) PickerTemplate(picker, screen, depth);
 		}
 		// A list's prefab holds its item template too (the list clones its first item child): the game's list item
 		// class that refers back to that list's own class (DeckListItem.m_parentList, the chat's stamp pages), that
@@ -591,7 +596,7 @@ namespace Host
 		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
 		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, the card
 		// filter's toggles (FilterSortMenuWindow.cs:438), a buddy fusion result's skill rows (one per burst skill), a boss
-		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos); or as
+		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos), a room row's two rules; or as
 		// many as the values it sets on them ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
@@ -601,6 +606,7 @@ namespace Host
 			{ "Equip.slots", "slot_type=HEAD,UPPERBODY,LOWERBODY,WEAPON" }, { "Accessory.slots", "slot_type=ACCHEAD,ACCBACK,ACCHIP" },
 			{ "FilterSortMenuWindow.filterToggles", "18" }, { "ExpFusionResultBuddySkillDisp.skillNameLabel", "BURST_SKILL_MAX" },
 			{ "TeamSlStMItemPickerItem.rouleObj", "3" }, { "StageInfoDifficultyListItem.rouleObj", "3" },
+			{ "TeamLoListItem.rouleObj", "2" },
 		};
 		static List<string> Contained(Type type)
 		{
