@@ -203,5 +203,21 @@ namespace Tests
 				Assert.Equal(1030, run.Server.State.Team.pvp_point);
 			}
 		}
+
+		// PvP against an NPC rival whose attack (atkp 600) takes the user's member down in the second turn, skipped to
+		// its result: the server plays it out as lost and lowers the points; Result shows them with "lose".
+		[Fact]
+		public void PvpLostAgainstTheNpcLowersThePoints()
+		{
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }
+				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
+			{
+				run.Server.State.TeamMaster["pvp"]["enemy"]["atkp"] = 600;
+				run.RunToEnd(3000);
+				Assert.Equal("Result", SceneManager.GetActiveScene().name);
+				Assert.Equal(980, run.Server.State.Team.pvp_point);
+				Assert.Contains(UnityEngine.Object.FindObjectsOfType<UISprite>(), s => s.name.StartsWith("winLoseSprite") && s.spriteName == "Result_PvpFont09");
+			}
+		}
 	}
 }

@@ -347,7 +347,7 @@ namespace GameServer
 		}
 
 		// ---- PvP ----
-		/// <summary>A battle against the NPC rival, played out here: the reply carries its result commands, turn by turn, and the points before and after.</summary>
+		/// <summary>A battle against the NPC rival (its attack is its atkp), played out here: the reply carries its result commands, turn by turn, and the points before and after.</summary>
 		ProtocolReply PvpStart2(JsonObject r)
 		{
 			var pvp = TeamMaster["pvp"];
@@ -355,6 +355,7 @@ namespace GameServer
 			string[] turn = { "PVP_TURN_PHASE", "PVP_USER_PHASE", "CPU_CARD_PLAY", "PVP_USER_ATTACK" };
 			string end = m_battle.Play("PVP_INIT");
 			cmds.Add(new JsonObject { ["input_api"] = m_battle.Api("PVP_INIT"), ["result_cmd"] = end });
+			m_battle.EnemyAttack = (int)pvp["enemy"]["atkp"];
 			for (int i = 0; i < (int)pvp["turn_max"] && !m_battle.Over; i++)
 				foreach (var api in turn)
 					cmds.Add(new JsonObject { ["input_api"] = m_battle.Api(api), ["result_cmd"] = m_battle.Play(api) });
