@@ -514,14 +514,15 @@ namespace Host
 			{
 				// An array of objects holds blank elements, enough for the few indexes the code writes (four: a party's members); an array of
 				// one of the game's component classes that others derive from holds one of each (a prefab's list of
-				// parts: the menu's items), the rest of the first kind (the battle's panels: the player's own one, the members' alike).
+				// parts: the menu's items), the others first and the rest of the first kind (the battle's panels: the player's own one first,
+				// then the members' alike).
 				Type e = type.GetElementType();
 				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
 				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
 				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too when asked, and an
 				// array of names (a button's sprite names for its states) a name for each.
 				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : ((objects || e == typeof(string)) && !e.IsAbstract) || Plain(e) || PlainStruct(e) ? length : 0);
-				for (int i = 0; i < a.Length; i++) a.SetValue(e == typeof(string) ? name + "_" + (i + 1).ToString("D2") : Placeholder(kinds.Length > 0 ? kinds[i < kinds.Length ? i : 0] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
+				for (int i = 0; i < a.Length; i++) a.SetValue(e == typeof(string) ? name + "_" + (i + 1).ToString("D2") : Placeholder(kinds.Length > 0 ? kinds[a.Length <= kinds.Length ? i : i < kinds.Length - 1 ? i + 1 : 0] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
 				return a;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);

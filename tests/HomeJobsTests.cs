@@ -253,7 +253,8 @@ namespace Tests
 			{
 				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--frames", "4000" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
 				{
-					run.RunToEnd(4000);
+					// (the watched battle plays to its end: the app closes as soon as it is in it)
+					for (int f = 0; f < 4000 && SceneManager.GetActiveScene().name != "Battle"; f += 50) run.RunToEnd(50);
 					Assert.Equal("Battle", SceneManager.GetActiveScene().name);
 					var info = TSingleton<ResultMgr>.instance.temp_info;
 					info.battle_id = 1; info.is_pvp_retire = false; info.input_cmds = new string[0];

@@ -101,7 +101,7 @@ namespace Tests
 		static Host.Session Run(params string[] taps)
 		{
 			var args = new[] { "--press-start", "--first-download-done", "LoginBonusWindow.OnCloseButton", "menu.Menu_BattleItem.onClickMain" }.Concat(taps);
-			return new Host.Session(args.SelectMany(a => a.StartsWith("--") ? new[] { a } : new[] { "--tap", a }).ToArray());
+			return new Host.Session(args.SelectMany(a => a.StartsWith("--") || char.IsDigit(a[0]) ? new[] { a } : new[] { "--tap", a }).ToArray());
 		}
 
 		static readonly string[] Partners = { "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickRecommended" };
@@ -204,16 +204,17 @@ namespace Tests
 			}
 		}
 
-		// PvP against an NPC rival whose attack (atkp 600) takes the user's member down in the second turn, skipped to
-		// its result: the server plays it out as lost and lowers the points; Result shows them with "lose".
+		// PvP against an NPC rival whose attack (atkp 600) takes the user's member down in the second turn, played (the
+		// confirm's right button): the battle's log plays to its lost end (not only a win ends it), the points go down
+		// and Result shows them with the lose mark.
 		[Fact]
-		public void PvpLostAgainstTheNpcLowersThePoints()
+		public void PvpLostAgainstTheNpcPlaysToResultAndLowersThePoints()
 		{
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }
-				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
+				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnRightButton", "--frames", "4000" }).ToArray()))
 			{
 				run.Server.State.TeamMaster["pvp"]["enemy"]["atkp"] = 600;
-				run.RunToEnd(3000);
+				run.RunToEnd(8000);
 				Assert.Equal("Result", SceneManager.GetActiveScene().name);
 				Assert.Equal(980, run.Server.State.Team.pvp_point);
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType<UISprite>(), s => s.name.StartsWith("winLoseSprite") && s.spriteName == "Result_PvpFont09");

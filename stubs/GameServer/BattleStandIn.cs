@@ -79,6 +79,14 @@ namespace GameServer
 			return sb.ToString();
 		}
 
+		/// <summary>A member's card play passed (CARD_PASS), as a battle played out on the server carries it.</summary>
+		public string Pass(int member)
+		{
+			var sb = new StringBuilder();
+			Line(sb, "CARD_PASS", member, 0);
+			return sb.ToString();
+		}
+
 		void Line(StringBuilder sb, string cmd, params int[] args)
 		{
 			sb.Append(Cmd(cmd));

@@ -358,7 +358,9 @@ namespace GameServer
 			m_battle.EnemyAttack = (int)pvp["enemy"]["atkp"];
 			for (int i = 0; i < (int)pvp["turn_max"] && !m_battle.Over; i++)
 				foreach (var api in turn)
-					cmds.Add(new JsonObject { ["input_api"] = m_battle.Api(api), ["result_cmd"] = m_battle.Play(api) });
+					if (api != "CPU_CARD_PLAY") cmds.Add(new JsonObject { ["input_api"] = m_battle.Api(api), ["result_cmd"] = m_battle.Play(api) });
+					// Each member's card play (the game's replay waits for one of each): a pass; the rival's first member hits.
+					else for (int m = 1; m <= 8; m++) cmds.Add(new JsonObject { ["input_api"] = m_battle.Api(api), ["result_cmd"] = m_battle.Pass(m) + (m == 5 ? m_battle.Play(api) : "") });
 			bool win = m_battle.UserWon;
 			var reply = PvpResult(win);
 			var o = (JsonObject)reply.Body;
@@ -369,12 +371,16 @@ namespace GameServer
 			o["btluid"] = 1; o["fieldid"] = (int)pvp["fieldid"]; o["gimmickid"] = 0; o["cost_initial"] = (int)TeamMaster["battle"]["cost_initial"];
 			o["turn_max"] = (int)pvp["turn_max"]; o["seed"] = (int)TeamMaster["battle"]["seed"]; o["hold_max"] = (int)TeamMaster["battle"]["hold_max"];
 			o["enemy_info"] = new JsonObject { ["userid"] = (int)e["userid"], ["name"] = (string)e["name"], ["pvp_point"] = (int)pvp["pvp_point"], ["state"] = 0, ["last_login_time"] = 0, ["comment"] = "" };
-			o["pvp_enemy_deck"] = new JsonArray(new JsonObject
-			{
-				["arthur_type"] = (int)e["arthur_type"], ["job_type"] = (int)e["job_type"], ["is_burst"] = 0, ["lv"] = (int)e["lv"], ["hp"] = (int)e["hp"],
-				["atkp"] = (int)e["atkp"], ["intp"] = (int)e["intp"], ["mndp"] = (int)e["mndp"], ["leader_card_idx"] = 0, ["cards"] = cards,
-				["support_cards"] = Empty(), ["sphrs"] = Empty(), ["avatars"] = AvatarJson(), ["buddys"] = NoBuddies(),
-			});
+			// The rival's four arthurs (one deck each, ENEMY1..4), as the battle server's rival has.
+			var decks = new JsonArray();
+			for (int t = 1; t <= 4; t++)
+				decks.Add(new JsonObject
+				{
+					["arthur_type"] = t, ["job_type"] = (int)e["job_type"], ["is_burst"] = 0, ["lv"] = (int)e["lv"], ["hp"] = (int)e["hp"],
+					["atkp"] = (int)e["atkp"], ["intp"] = (int)e["intp"], ["mndp"] = (int)e["mndp"], ["leader_card_idx"] = 0, ["cards"] = cards.DeepClone(),
+					["support_cards"] = Empty(), ["sphrs"] = Empty(), ["avatars"] = AvatarJson(), ["buddys"] = NoBuddies(),
+				});
+			o["pvp_enemy_deck"] = decks;
 			o["pvp_my_costumeid"] = new JsonArray(0, 0, 0, 0); o["result_cmds"] = cmds; o["deck_honorids"] = Empty(); o["enemy_deck_honorids"] = Empty();
 			return reply;
 		}

@@ -129,7 +129,7 @@ namespace battle
             {
                 var gameover_members = BattleParamMgr.inb.getGameOverWaitList();
 
-                if ((BattleParamMgr.inb.battle_end_type == BATTLE_END_TYPE.USER_WIN) && gameover_members.Length <= 0)
+                if (BattleParamMgr.inb.is_sequence_end && gameover_members.Length <= 0)
                 {
                     BattleDirectionMgr.inb.notifyBattleEnd();
                 } else if(gameover_members.Length > 0){
@@ -142,7 +142,7 @@ namespace battle
                     m_precontinue_res_cmd_grp_name = m_last_res_cmd_grp_name;
                 } else {
                     // 敗北ルートがある時、gameover2種が発生するため、絞り込む
-                    if (!(BattleParamMgr.inb.battle_end_type == BATTLE_END_TYPE.USER_WIN) && !BattleParamMgr.inb.is_retire)
+                    if (!BattleParamMgr.inb.is_sequence_end && !BattleParamMgr.inb.is_retire)
                     {
                         switch (m_last_res_cmd_grp_name)
                         {
