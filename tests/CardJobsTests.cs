@@ -203,8 +203,8 @@ namespace Tests
 				"ui.card.DeckCardUseCheckWindow.OnLeftButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 
-		// Buddy fusion: the card box switched to buddies, buddy 602 the base (row 0) and 603 the material (row 2), fused: the
-		// server removes 603, raises 602 and takes the gold, and the buddy result plays.
+		// Buddy fusion: the card box switched to buddies, buddy 602 the base (row 0) and 603 the material (row 1, lv 20), fused
+		// and the raised material's warning confirmed: the server removes 603, raises 602 and takes the gold, and the buddy result plays.
 		[Fact]
 		public void BuddyFusionFromTheCardBox()
 		{
@@ -214,10 +214,10 @@ namespace Tests
 				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<fusion.BuddyFusionResult>());
 				Assert.DoesNotContain(u.buddies, x => x.uniqid == 603);
-				Assert.Equal(100, u.buddies.First(x => x.uniqid == 602).exp);
+				Assert.Equal(2000, u.buddies.First(x => x.uniqid == 602).exp);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 			}, "ExpFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=0", "ExpFusion.OnMaterialSelectButton",
-				"CardBoxRow.notifyClick=2", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
+				"CardBoxRow.notifyClick=1", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 
 		// Evolution of a card at its top level (card 1 starts at lv 40): the base picked in the card box, the evolution sent;
@@ -252,13 +252,13 @@ namespace Tests
 				"ui.card.AutoFusionMaterialSettingWindow.onDecisionButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_HomeItem.onClickPresent", "Present.getAll");
 		}
 
-		// Buddy evolution: the card box switched to buddies, the Pup 603 the base (row 2; the stand-in evolves a buddy at its
-		// top level, so the test raises it there), the other Pup (601, in the deck) its material, the deck warning confirmed:
+		// Buddy evolution: the card box switched to buddies, the Pup 603 the base (row 1; it starts at its top level, lv 20,
+		// where a buddy evolves), the other Pup (601, in the deck) its material, the deck warning confirmed:
 		// the server turns 603 into the Hawk, takes 601 and the price, and the buddy evolution's result plays.
 		[Fact]
 		public void BuddyEvolutionFromTheCardBox()
 		{
-			Run("onClickEvo", s => s.User.buddies.First(x => x.uniqid == 603).lv = 20, run =>
+			Run("onClickEvo", run =>
 			{
 				var u = run.Server.State.User;
 				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
@@ -267,7 +267,7 @@ namespace Tests
 				Assert.DoesNotContain(u.buddies, x => x.uniqid == 601);
 				Assert.Equal(5000, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=2", "card_inve.CardInventory.OnDecisionButton",
+			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=1", "card_inve.CardInventory.OnDecisionButton",
 				"EvoFusion.OnFusionButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton");
 		}
 
