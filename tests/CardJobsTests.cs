@@ -148,6 +148,19 @@ namespace Tests
 			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton", "CardSell.OnSellButton", "CardSell.OnSellConfirmOkButton");
 		}
 
+		// Card sell of a levelled card (card 1, lv 40, row 3, in the deck): the deck warning, then the caution window (its
+		// text from the string table) confirmed, the sale confirmed: the server removes card 1.
+		[Fact]
+		public void SellingALevelledCardPassesTheCaution()
+		{
+			Run("onClickSell", run =>
+			{
+				Assert.Contains("api/CardSell -> 200", run.Server.Served);
+				Assert.DoesNotContain(run.Server.State.User.cards, c => c.uniqid == 1);
+			}, "ui.common.ToggleSprite.OnClick", "CardBoxRow.notifyClick=3", "CardSell.OnSellButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton",
+				"ui.cmn.CmnWindow03.OnLeftButton", "CardSell.OnSellConfirmOkButton");
+		}
+
 		// Card box to warehouse: the move mode, a batch selection, the move confirmed: the server holds the cards in the
 		// warehouse, and the game's counts follow (the count of the warehouse before it was fetched rises by the cards moved).
 		[Fact]
