@@ -142,7 +142,7 @@ namespace battle
                     m_precontinue_res_cmd_grp_name = m_last_res_cmd_grp_name;
                 } else {
                     // 敗北ルートがある時、gameover2種が発生するため、絞り込む
-                    if (!BattleParamMgr.inb.is_sequence_end && !BattleParamMgr.inb.is_retire)
+                    if (!(BattleParamMgr.inb.battle_end_type == BATTLE_END_TYPE.USER_WIN) && !BattleParamMgr.inb.is_retire)
                     {
                         switch (m_last_res_cmd_grp_name)
                         {
@@ -325,7 +325,7 @@ namespace battle
                     BattleDirectionMgr.inb.notifyBattleEnd();
                 }
 
-                if (!BattleParamMgr.inb.is_sequence_end)
+                if (!(BattleParamMgr.inb.battle_end_type == BATTLE_END_TYPE.USER_WIN))
                 {
                     ui.battle.ArthurPanelSet pnl_api = ui.battle.ArthurPanelSet.instance;
                     pnl_api.changePlayerDead();
