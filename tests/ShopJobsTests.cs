@@ -118,6 +118,19 @@ namespace Tests
 				"menu.Menu_ExploreItem.onClickAvatar");
 		}
 
+		// The second arthur's button (the tap's @1) switches the screen to its model and deck: the owned cap equipped there is
+		// saved under arthur 2, arthur 1's deck stays empty.
+		[Fact]
+		public void AvatarPartsDeckOfTheSecondArthur()
+		{
+			Run(run =>
+			{
+				Assert.Equal(new[] { 101, 0, 0, 0, 0, 0, 0 }, run.Server.State.ShopUser.avatar_decks.Single(d => d.arthur_type == 2).avatar_partsids);
+				Assert.All(run.Server.State.ShopUser.avatar_decks.Single(d => d.arthur_type == 1).avatar_partsids, p => Assert.Equal(0, p));
+			}, "menu.Menu_ExploreItem.onClickAvatar", "AvatarSelectArthurBtn.onClick@1", "AvatarEquipSlot.onClickEquip01", "AvatarEquipListItem.onClickEquip",
+				"AvatarBackBtn.onClick");
+		}
+
 		// Costume: the deck screen's model button opens the costume window (CostumeShow); the owned costume picked is set on
 		// the arthur (CostumeSet) as the window closes.
 		[Fact]
