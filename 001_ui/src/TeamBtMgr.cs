@@ -1291,7 +1291,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
 	public void GoToBattleScene()
 	{
-		BATTLE5_MODE battleMode = (this.mplayMode == TeamBtMgr.PLAY_MODE.SOLO) ? BATTLE5_MODE.NORMAL : BATTLE5_MODE.TEAMBATTLE;
+		BATTLE5_MODE battleMode = (this.mplayMode == TeamBtMgr.PLAY_MODE.SOLO) ? BATTLE5_MODE.NORMAL : BATTLE5_MODE.TEAMBATTLE_MULTI;
 		// Hall type 1 is used when the boss has no model or system memory is low. Otherwise it is
 		// 0.
 		int a_batHallType = (this.mbossInfo.is_model == 0 || Global.isSystemMemoryLow()) ? 1 : 0;

@@ -3,7 +3,8 @@
 /// the code's own numbers: the switches over the mode list EXPLORE, STORY, TEAMBATTLE, PVP, PVP_ONLINE, TEAMRACE in
 /// that order and the team race passes 5 (TeamRaceMgr.goToBattleScene). A solo quest battle (TeamBattleSoloStart) is
 /// the EXPLORE battle (BattleSoloFunction reads msoloStart, BattleDirectionExtendSolo sends TeamBattleSoloEnd) and the
-/// NORMAL battle that the web plug-in computes when it is solo-online. NONE is the unset mode.
+/// NORMAL battle that the web plug-in computes when it is solo-online. A room's battle (TEAMBATTLE_MULTI) is the
+/// TEAMBATTLE battle of the switches, played through the battle server. NONE is the unset mode.
 /// </summary>
 public enum BATTLE5_MODE
 {
@@ -12,6 +13,7 @@ public enum BATTLE5_MODE
 	NORMAL = EXPLORE,
 	STORY = 1,
 	TEAMBATTLE = 2,
+	TEAMBATTLE_MULTI = TEAMBATTLE,
 	PVP = 3,
 	PVP_ONLINE = 4,
 	TEAMRACE = 5,
