@@ -318,6 +318,8 @@ namespace Host
 			PickerTemplate(c, owner, depth);
 			ListTemplate(c, depth);
 			if (c is CardInventoryUpdater && c.GetComponents<CardBoxRow>().Length == 0) c.gameObject.AddComponent<CardBoxRow>();
+			// A blank list row has a size, as a prefab's row has (the UI kit's default widget size), so its list steps a row at a time (a page jump).
+			if (c is ui.common.CtrlClipItem row && row.size == Vector3.zero) row.size = new Vector3(100, 100);
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
 				sprite.atlas = Shared<UIAtlas>("blank/atlas");
@@ -368,6 +370,8 @@ namespace Host
 				// A row class named after its list (GachaLineupList: GachaLineupListItem) is that list's row; or, for another
 				// list of the screen, a sibling of a row class already used (the box's rows, then the log's).
 				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && (t.Name == part.GetType().Name + "Item" || t.Name == part.GetType().Name + "ListItem"))
+					// or one named after the screen that reads it (CardCl's pages: CardClPageListItem, not the card window's group rows)
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && t != part.GetType() && t.Name.StartsWith(part.GetType().Name) && Names(t, part.GetType()))
 					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)
 					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())))
 					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()))
@@ -597,7 +601,7 @@ namespace Host
 		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
 		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, the card
 		// filter's toggles (FilterSortMenuWindow.cs:438), a buddy fusion result's skill rows (one per burst skill), a boss
-		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos), a room row's two rules; or as
+		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos), a room row's two rules, a collection page's cards; or as
 		// many as the values it sets on them ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
@@ -607,7 +611,7 @@ namespace Host
 			{ "Equip.slots", "slot_type=HEAD,UPPERBODY,LOWERBODY,WEAPON" }, { "Accessory.slots", "slot_type=ACCHEAD,ACCBACK,ACCHIP" },
 			{ "FilterSortMenuWindow.filterToggles", "18" }, { "ExpFusionResultBuddySkillDisp.skillNameLabel", "BURST_SKILL_MAX" },
 			{ "TeamSlStMItemPickerItem.rouleObj", "3" }, { "StageInfoDifficultyListItem.rouleObj", "3" },
-			{ "TeamLoListItem.rouleObj", "2" },
+			{ "TeamLoListItem.rouleObj", "2" }, { "CardClPageListItem.m_cardctrls", "CARD_COLLECTION_MAX_PER_PAGE" },
 		};
 		static List<string> Contained(Type type)
 		{

@@ -64,6 +64,17 @@ namespace Tests
 			}, "menu.Menu_HomeItem.onClickCardCl", "CardCl.OnGroupFilter", "CardGroupListItem.notifyClick=true", "CardGroupFilterWindow.onDecide", "CardCl.OnGetOnly");
 		}
 
+		// Card collection: the page jump to page 2 (typed in the jump window, OK) shows the second page, its label and its row.
+		[Fact]
+		public void CardCollectionPageJumpShowsPageTwo()
+		{
+			Run(run =>
+			{
+				Assert.Equal(new[] { 1 }, UnityEngine.Object.FindObjectsOfType<ui.cardcl.CardClPageListItem>().Select(r => r.index));
+				Assert.Contains("[host] screen: CardCl\n  11\n  20\n  2\n  0:00", run.Screen);
+			}, "menu.Menu_HomeItem.onClickCardCl", "CardCl.OnPageJump", "InputLabel.onSubmit=2", "CardClJumpWindow.OnOKButton");
+		}
+
 		// Card exchange: the shop's row, its lineup's row and the confirm window trade a free material card (not one in a
 		// deck) for the lineup's card (TradeShopBuy2); the stock goes down by one.
 		[Fact]
