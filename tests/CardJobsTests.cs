@@ -76,21 +76,20 @@ namespace Tests
 			Assert.Equal(14, s.User.cards.Count);
 		}
 
-		// A sphere evolves only at its top level (the master data has no sphere evolution, so the test gives one); then the material card goes and the sphere becomes the one its master names.
+		// A sphere evolves only at its top level (the Silver Chalice 505 starts at lv 1); then the material card goes and the sphere becomes the one its master names.
 		[Fact]
 		public void SphereEvolvesOnlyAtTopLevel()
 		{
 			var p = Server(out var s);
-			var sphr = s.User.sphrs[0];
+			var sphr = s.User.sphrs.First(x => x.uniqid == 505);
 			var m = s.SphrOf(sphr.sphrid);
-			m.evolve_to = 2002;
 			int cardid = s.User.cards.Last().cardid;
 			string req = "{\"base_uniqid\":" + sphr.uniqid + ",\"add_cardid\":" + cardid + "}";
 			Assert.NotEqual(0, p.Handle("SphrEvolution", Req(req)).ResCode);
 			sphr.lv = m.lv_max;
 			int cards = s.User.cards.Count;
 			Assert.Equal(0, p.Handle("SphrEvolution", Req(req)).ResCode);
-			Assert.Equal(2002, sphr.sphrid);
+			Assert.Equal(2005, sphr.sphrid);
 			Assert.Equal(cards - 1, s.User.cards.Count);
 		}
 	}
@@ -282,6 +281,22 @@ namespace Tests
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=1", "card_inve.CardInventory.OnDecisionButton",
 				"EvoFusion.OnFusionButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton");
+		}
+
+		// Sphere evolution: the card box switched to spheres (the evolution lists chalices only), the Silver Chalice 504
+		// the base (row 0; it starts at its top level, lv 10), the game picks the other (505) as its material: the server
+		// turns 504 into the Gold Chalice, takes 505 and the price, and the sphere evolution's result plays.
+		[Fact]
+		public void SphereEvolutionFromTheCardBox()
+		{
+			Run("onClickEvo", run =>
+			{
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<fusion.EvoFusionSphereResultUIController>());
+				var chalice = Assert.Single(run.Server.State.User.sphrs, x => x.sphrid >= 2004);
+				Assert.Equal((504L, 2005, 5200), (chalice.uniqid, chalice.sphrid, GameMgr.instance.User.gold));
+				Assert.Equal(5200, run.Server.State.User.gold);
+			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=3", "CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton",
+				"EvoFusion.OnFusionButton");
 		}
 
 		// Deck: a card slot opens the editor, one card of the deck picked off and another on in the card box, decided; the
