@@ -256,6 +256,8 @@ namespace Host
 				FieldInfo[] fs = owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				foreach (FieldInfo f in fs.Where(x => x.FieldType == typeof(float) && x.Name.IndexOf("MaxWid", StringComparison.OrdinalIgnoreCase) >= 0 && (float)x.GetValue(owner) == 0f))
 					if (owner is Component && fs.Select(x => x.GetValue(owner)).OfType<UILabel>().FirstOrDefault(x => x != null) is UILabel text) f.SetValue(owner, (float)text.width);
+				// An input in a part of a class with a label shows its text on that label (the share code window's fields), as the prefab links them.
+				if (!(owner is Component) && fs.Select(x => x.GetValue(owner)).OfType<UIInput>().FirstOrDefault(x => x != null) is UIInput shown) shown.label = fs.Select(x => x.GetValue(owner)).OfType<UILabel>().FirstOrDefault(x => x != null) ?? shown.label;
 			}
 			finally { s_Filling = was; }
 		}

@@ -10,51 +10,6 @@ namespace Tests
 	[Collection("Engine")]
 	public class AccountTests
 	{
-		// Runs frames until done() holds (at most max), pressing start at the title and doing each tap in turn once
-		// its component is up ("Type.method", or "UIInput.value=text" typed into the input that is up).
-		static void Run(Func<bool> done, int max, params string[] taps)
-		{
-			bool pressed = false;
-			int next = 0;
-			for (int i = 0; i < max && (i % 10 != 0 || !done()); i++)
-			{
-				EngineLoop.Step();
-				System.Threading.Thread.Sleep(1);
-				if (!pressed && i % 30 == 29) pressed = Host.Boot.PressStart();
-				if (next < taps.Length && i % 30 == 15 && Tap(taps[next])) next++;
-			}
-		}
-
-		static bool Tap(string tap)
-		{
-			int dot = tap.LastIndexOf('.'), eq = tap.IndexOf('=');
-			string name = tap.Substring(0, dot);
-			Type t = typeof(GameMgr).Assembly.GetTypes().FirstOrDefault(x => x.Name == name) ?? typeof(UIInput);
-			var c = UnityEngine.Object.FindObjectsOfType(t).Cast<MonoBehaviour>().FirstOrDefault(b => b.isActiveAndEnabled);
-			if (c == null) return false;
-			if (eq > 0) ((UIInput)c).value = tap.Substring(eq + 1);
-			else c.SendMessage(tap.Substring(dot + 1), c.gameObject);
-			return true;
-		}
-
-		// A device boots the game against the server: a returning one holds the stand-in user's uuid.
-		static void Boot(GameServer.GameServerHost server, bool returning)
-		{
-			PlayerPrefs.DeleteAll();
-			TSingleton<SettingsMgr>.delete();
-			TSingleton<GameMgr>.delete();
-			LoginMgr.instance.clear();
-			if (returning) Host.Boot.FirstDownloadDone();
-			Host.Boot.Start(server.ClientSettingsText(), false);
-		}
-
-		static GameServer.GameServerHost Server()
-		{
-			var server = new GameServer.GameServerHost();
-			server.Start(GameServer.GameServerHost.FindFreePort());
-			return server;
-		}
-
 		// A new device: the title asks new game or share code; a new game makes a user with no name, whose intro (first
 		// download, story, arthur pick, name) creates it and reaches Home.
 		[Fact]
@@ -148,44 +103,42 @@ namespace Tests
 			}
 		}
 
+		// A new device at the title: a made-up share code typed into the code window is refused with the title's error
+		// dialog; the code that the returning device published from its options (the stand-in keeping its state between
+		// the two starts) moves the account there, and the device logs in to it.
 		[Fact]
 		public void MadeUpShareCodeIsRefusedAndAPublishedOneMovesTheAccount()
 		{
-			var server = Server();
+			Environment.SetEnvironmentVariable(GameServer.GameServerHost.StateVariable, System.IO.Directory.CreateTempSubdirectory().FullName);
 			try
 			{
-				// the returning device publishes a code through the game's own sender (OptionWindow's)
-				Boot(server, true);
-				Run(() => LoginMgr.instance.is_connect, 3000);
-				proto.ShareCodePublishReceiveData published = null;
-				GameMgr.instance.onShareCodePublishCallback += d => published = d;
-				GameMgr.instance.ShareCodePublish();
-				Run(() => published != null, 600);
-				Assert.Equal(9, published.inviteid.Length);
+				string code;
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_HomeItem.onClickOption",
+					"--tap", "menu.OptionWindow.OnOpenBridgeWeb", "--tap", "ui.cmn.CmnWindowTransfer02.OnRightButton", "--tap", "ui.cmn.CmnWindow02.OnLeftButton" }))
+				{
+					run.RunToEnd(4000);
+					code = run.Server.State.ShareCodes["000100001"].code;
+				}
 				EngineScenes.Clear();
-
-				// another device: a made-up code is refused, the published one moves the account there
-				Boot(server, false);
-				Run(() => UnityEngine.Object.FindObjectOfType<ui.cmn.CmnWindowTransfer02>() != null, 3000);
-				string device = TSingleton<SettingsMgr>.instance.settings.login_uuid;
-				int refused = 0, moved = -1;
-				LoginMgr.instance.VerifyShareCode("ABCD2345", published.inviteid, r => refused = 1, (code, msg) => refused = code);
-				Run(() => refused != 0, 600);
-				Assert.Equal(-601, refused);
-				Assert.False(server.State.HasAccount(device));
-				LoginMgr.instance.VerifyShareCode(published.code, published.inviteid, r => moved = r.res_code, (code, msg) => moved = code);
-				Run(() => moved != -1, 600);
-				Assert.Equal(0, moved);
-				Assert.False(server.State.HasAccount(GameServer.GameState.ReturningDevice));
-
-				// pressing start logs the device in to the moved user
-				Run(() => GameMgr.instance.UserId == 100001, 1500);
-				Assert.Equal(100001, server.State.User.userid);
-				Assert.Equal(100001, GameMgr.instance.UserId);
+				PlayerPrefs.DeleteAll();
+				TSingleton<SettingsMgr>.delete();
+				TSingleton<GameMgr>.delete();
+				LoginMgr.instance.clear();
+				string[] taps = { "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow03.OnLeftButton", "ui.cmn.CmnWindowTransfer02.OnRightButton",
+					"ui.cmn.CmnWindowTransfer04.OnLeftButton=000100001,ABCD2345", "ui.common.EventCallBack.onEventCallBack", "ui.cmn.CmnWindowTransfer04.OnLeftButton=000100001," + code };
+				using (var run = new Host.Session(new[] { "--press-start", "--frames", "3000" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
+				{
+					bool refused = false;
+					for (int f = 0; f < 3000 && !run.Server.Served.Contains("api/Connect -> 200"); f += 30) { run.RunToEnd(30); refused |= run.Screen.Contains("share code not found"); }
+					Assert.True(refused);
+					Assert.True(run.Server.State.HasAccount(TSingleton<SettingsMgr>.instance.settings.login_uuid));
+					Assert.False(run.Server.State.HasAccount(GameServer.GameState.ReturningDevice));
+					Assert.Equal(100001, run.Server.State.User.userid);
+				}
 			}
 			finally
 			{
-				server.Stop();
+				Environment.SetEnvironmentVariable(GameServer.GameServerHost.StateVariable, null);
 				EngineScenes.Clear();
 			}
 		}

@@ -22,6 +22,9 @@ namespace GameServer
 		public const string PortVariable = "GAME_SERVER_PORT";
 		public const int DefaultPort = 18880;
 		public const string Host = "127.0.0.1";
+		/// <summary>The setting naming a folder where the stand-in keeps its state between starts, as a server does: each
+		/// request served is written there and played again at the next start. Unset: each start is fresh.</summary>
+		public const string StateVariable = "GAME_SERVER_STATE";
 
 		static readonly JsonSerializerOptions WriteOpt = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
@@ -29,6 +32,7 @@ namespace GameServer
 		Thread m_thread;
 		readonly object m_lock = new object();
 		readonly string m_dataDir;
+		string m_journal;
 
 		public GameState State { get; private set; }
 		/// <summary>Each request served, as printed: "api/HomeShow -> 200".</summary>
@@ -67,6 +71,8 @@ namespace GameServer
 			State = new GameState(m_dataDir);
 			Protocol = new ProtocolHandlers(State);
 			Port = port;
+			string dir = Environment.GetEnvironmentVariable(StateVariable);
+			if (!string.IsNullOrEmpty(dir)) Replay(Path.Combine(Directory.CreateDirectory(dir).FullName, "requests.txt"));
 			SessionKey = string.Empty;
 			m_listener = new HttpListener();
 			m_listener.Prefixes.Add(BaseUrl);
@@ -116,19 +122,9 @@ namespace GameServer
 			byte[] bytes = null;
 			lock (m_lock)
 			{
-				if (path.StartsWith("api/", StringComparison.Ordinal)) reply = Api(path.Substring(4), body);
-				else if (path.StartsWith("res/", StringComparison.Ordinal)) { bytes = Resource(path); if (bytes == null) status = 404; reply = null; }
-				else
-				{
-					switch (path)
-					{
-						case "login": reply = Login(body); break;
-						case "auth_check": reply = AuthCheck(body); break;
-						case "share_code_verify": reply = ShareCodeVerify(body); break;
-						case "auth_select": reply = Write(new JsonObject { ["res_code"] = 0, ["res_str"] = "" }); break;
-						default: status = 404; reply = "not found"; break;
-					}
-				}
+				if (path.StartsWith("res/", StringComparison.Ordinal)) { bytes = Resource(path); if (bytes == null) status = 404; reply = null; }
+				else if ((reply = Reply(path, body)) == null) status = 404;
+				else if (m_journal != null) File.AppendAllText(m_journal, path + "\t" + JsonValue.Create(body).ToJsonString() + "\n");
 			}
 			Console.WriteLine("GameServer: " + path + " -> " + status);
 			lock (Served) Served.Add(path + " -> " + status);
@@ -138,6 +134,39 @@ namespace GameServer
 			ctx.Response.ContentLength64 = bytes.Length;
 			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			ctx.Response.Close();
+		}
+
+		/// <summary>The reply to a login or protocol request; null for a path the server doesn't serve.</summary>
+		string Reply(string path, string body)
+		{
+			if (path.StartsWith("api/", StringComparison.Ordinal)) return Api(path.Substring(4), body);
+			switch (path)
+			{
+				case "login": return Login(body);
+				case "auth_check": return AuthCheck(body);
+				case "share_code_verify": return ShareCodeVerify(body);
+				case "auth_select": return Write(new JsonObject { ["res_code"] = 0, ["res_str"] = "" });
+			}
+			return null;
+		}
+
+		/// <summary>The requests that earlier starts served, played again in order (quietly, each with its session), so the
+		/// state is what they left; the requests served from now on are written after them.</summary>
+		void Replay(string journal)
+		{
+			var output = Console.Out;
+			Console.SetOut(TextWriter.Null);
+			try
+			{
+				foreach (string line in File.Exists(journal) ? File.ReadAllLines(journal) : new string[0])
+				{
+					string path = line.Substring(0, line.IndexOf('\t')), body = (string)JsonNode.Parse(line.Substring(path.Length + 1));
+					SessionKey = body.Split('{')[0];
+					Reply(path, body);
+				}
+			}
+			finally { Console.SetOut(output); }
+			m_journal = journal;
 		}
 
 		/// <summary>The download files (res_cpk_url, res_patch_url, res_img_url lead here): the files of data/res, as they are.</summary>
