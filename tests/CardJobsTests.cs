@@ -177,6 +177,42 @@ namespace Tests
 				"card_inve.CardInventory.OnDecisionButton", "card_inve.CardInventory.OnMoveConfirmOkButton");
 		}
 
+		// Cards back from the warehouse: the card box switched to its warehouse view (CardContainerShow), the move mode, the
+		// warehouse's card picked, the move confirmed: the server holds it in the card box again, and the game's counts follow.
+		[Fact]
+		public void CardsMovedBackFromTheWarehouse()
+		{
+			Run("onClickSell", run =>
+			{
+				var s = run.Server.State;
+				Assert.Empty(s.Box.container);
+				Assert.Contains(s.User.cards, c => c.uniqid == 901);
+				Assert.Equal(s.User.cards.Count, CardMgr.instance.GetAllCardNum());
+				Assert.Equal(0, GameMgr.instance.User.card_container_num);
+			}, "card_inve.CardInventory.OnChangeViewMode=2", "card_inve.CardInventory.OnCardMoveChange", "CardBoxRow.notifyClick=0",
+				"card_inve.CardInventory.OnDecisionButton", "card_inve.CardInventory.OnMoveConfirmOkButton");
+		}
+
+		// Filter and sort in the card box: the filter window, its sort window with level picked (high first), the top-level
+		// filter turned off, changed: card 5 (lv 3) leads the lv-1 cards (by card id) and card 1 (lv 40, its top) is gone.
+		// The device keeps the choice (the other tests read the default order): dropped before and after.
+		[Fact]
+		public void CardBoxSortedAndFiltered()
+		{
+			string[] kept = { "InventoryNormalFilter", "InventoryNormalSort" };
+			foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k);
+			try
+			{
+				Run("onClickSell", run =>
+				{
+					var info = CardUtility.GetCardListInfo(card_inve.InventoryViewMode.Normal);
+					Assert.Equal(new long[] { 5, 6, 2, 7, 3, 4, 8, 9, 10, 11, 12, 13 }, info.sortedCardIndexAry.Select(i => info.cardInfoAry[i].uniqid));
+				}, "card_inve.CardInventory.OnOpenFilterSortWindow", "ui.card.FilterSortMenuWindow.OnClickSort", "ui.card.CardInveSortSelectWindow.m_sort_toggle.toggles[0].OnClick",
+					"ui.card.CardInveSortSelectWindow.OnCloseButton", "ui.card.FilterSortMenuWindow.filterSpecialToggles[0].OnClick", "ui.card.FilterSortMenuWindow.OnClickChange");
+			}
+			finally { foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k); UnityEngine.PlayerPrefs.Save(); }
+		}
+
 		// Exp fusion: a base and a material picked one by one in the card box (rows 0 and 4: cards 5 and 6), fused: the
 		// server removes the material, raises the base's exp and takes the gold; the result scene's exp bar grows by a third.
 		[Fact]
