@@ -597,7 +597,8 @@ namespace Host
 		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
 		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, the card
 		// filter's toggles (FilterSortMenuWindow.cs:438), a buddy fusion result's skill rows (one per burst skill), a boss
-		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos), a room row's two rules; or as
+		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos), a room row's two rules, the gacha
+		// lineup window's type buttons (one per arthur type and the mix, GachaLineupWindow.cs:429); or as
 		// many as the values it sets on them ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
@@ -607,7 +608,7 @@ namespace Host
 			{ "Equip.slots", "slot_type=HEAD,UPPERBODY,LOWERBODY,WEAPON" }, { "Accessory.slots", "slot_type=ACCHEAD,ACCBACK,ACCHIP" },
 			{ "FilterSortMenuWindow.filterToggles", "18" }, { "ExpFusionResultBuddySkillDisp.skillNameLabel", "BURST_SKILL_MAX" },
 			{ "TeamSlStMItemPickerItem.rouleObj", "3" }, { "StageInfoDifficultyListItem.rouleObj", "3" },
-			{ "TeamLoListItem.rouleObj", "2" },
+			{ "TeamLoListItem.rouleObj", "2" }, { "GachaLineupWindow.typeButtonObj", "5" }, { "GachaLineupWindow.typeButtonSprite", "5" },
 		};
 		static List<string> Contained(Type type)
 		{

@@ -52,6 +52,33 @@ namespace Tests
 			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow");
 		}
 
+		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,
+		// its rows the gacha's cards.
+		[Fact]
+		public void GachaLineupWindowShowsTheGroupsCards()
+		{
+			Run(run =>
+			{
+				var w = UnityEngine.Object.FindObjectOfType<ui.gacha.GachaLineupWindow>();
+				Assert.True(w.isOpened);
+				Assert.Equal(new[] { 1003, 1004, 1005 }, w.GetGachaLinenupInfoArray().Select(i => i.prize.reward_typeid));
+				Assert.Contains("Cards of this gacha:\n  10 draw(s)", run.Screen);
+			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLineup");
+		}
+
+		// Gacha shortage: with 40 coins the check window's button (a draw of 50) goes to the buy-crystal window, and
+		// nothing is drawn or paid.
+		[Fact]
+		public void GachaCoinShortageOpensTheBuyCrystalWindow()
+		{
+			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight",
+				"ui.gacha.GachaCheckWindowBtn.onClick", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton" }, run =>
+			{
+				Assert.Contains("0 crystals\n  40 crystals", run.Screen);
+				Assert.Equal(40, run.Server.State.User.coin_free);
+			}, s => s.User.coin_free = 40);
+		}
+
 		// Card collection: the group filter (groups from CardCategoryGet) keeps Aldo's two cards (1001, 1006), then the
 		// owned-only view keeps the one the user has found.
 		[Fact]
@@ -155,6 +182,28 @@ namespace Tests
 				Assert.Equal(0, run.Server.State.User.coin);
 				Assert.Equal(50, run.Server.State.User.coin_free);
 			}, "menu.Menu_ShopItem.onClickCrystalShop", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton");
+		}
+
+		// The shop's second tab (of the five the stand-in sends) holds nothing: its empty view shows.
+		[Fact]
+		public void ShopSecondTabIsEmpty()
+		{
+			Run(run =>
+			{
+				Assert.Equal(ITEM_SHOP_TAB_TYPE.BOSS_KEY, ServiceLocator<ShopMgr>.Instance.CurrentTabType);
+				Assert.Contains("Nothing on sale in this tab.", run.Screen);
+			}, "menu.Menu_ShopItem.onClickItemShop", "Shop.onTabChange=1");
+		}
+
+		// Item exchange from the item list: two sets of three medals become two AP potions, on the server and in the game's items.
+		[Fact]
+		public void ItemExchangeFromTheItemList()
+		{
+			Run(run =>
+			{
+				Assert.Equal((4, 7), (run.Server.State.ItemNum(3005), run.Server.State.ItemNum(3001)));
+				Assert.Equal(4, TSingleton<ItemCache>.Instance.item_info_list.Single(i => i.itemid == 3005).num);
+			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnExchangeButton=1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=2", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
 		// Stamps: the chat editor's third stamp goes to the deck's first free slot, saved (StampDeckSet) on the way back.
