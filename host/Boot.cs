@@ -399,18 +399,19 @@ namespace Host
 		}
 		// A list's prefab holds its item template too (the list clones its first item child): the game's list item
 		// class that refers back to that list's own class (DeckListItem.m_parentList, the chat's stamp pages), that
-		// reference filled in; a screen's own clip list (not one of ui.common's) holds the row class named after it
-		// (CardGroupList: CardGroupListItem).
+		// reference filled in; a screen's own clip list (not one of ui.common's) or a picker of its own (TeamRaceResultList)
+		// holds the row class named after it (CardGroupList: CardGroupListItem), its reference back to the list filled in.
 		static void ListTemplate(Component list, int depth)
 		{
 			Type itemBase = s_Game.GetType("ui.common.DynamicListItem"), own = s_Game.GetType(list.GetType().FullName + "Item");
-			bool ownClip = own != null && list.GetType().BaseType == s_Game.GetType("ui.common.CtrlClip") && list.GetType().Namespace != "ui.common";
+			bool ownClip = own != null && (list.GetType().BaseType == s_Game.GetType("ui.common.CtrlClip") && list.GetType().Namespace != "ui.common" || list.GetType().BaseType == s_Game.GetType("ui.common.DynamicPicker"));
 			if (ownClip) itemBase = own;
 			if (itemBase == null || !ownClip && !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
 			FieldInfo back = null;
 			Type item = ownClip ? own : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == list.GetType())) != null);
 			if (item == null) return;
+			back = back ?? item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).FirstOrDefault(f => f.FieldType == list.GetType());
 			GameObject go = new GameObject(item.Name);
 			AssetRegistry.MarkPlaceholder(go);
 			go.transform.SetParent(list.transform, false);

@@ -16,32 +16,43 @@ namespace Tests
 		static void Run(string[] taps, System.Action<Host.Session> check) { EngineScenes.RunTaps(taps, check); }
 
 		// The taps, then frames up to the limit (a battle on the battle server waits for its replies: its screen may
-		// seem settled before the battle is over).
-		static void RunFrames(string[] taps, int frames, System.Action<Host.Session> check, System.Action<GameServer.GameState> setup = null)
+		// seem settled before the battle is over). check sees the run and the screens it printed.
+		static void RunFrames(string[] taps, int frames, System.Action<Host.Session, string> check, System.Action<GameServer.GameState> setup = null)
 		{
 			var args = new[] { "--press-start", "--first-download-done", "--frames", frames.ToString() }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
+			var was = System.Console.Out;
+			var seen = new StringWriter();
+			System.Console.SetOut(seen);
 			try
 			{
 				using (var run = new Host.Session(args))
 				{
 					if (setup != null) setup(run.Server.State);
 					run.RunToEnd(frames);
-					check(run);
+					System.Console.SetOut(was);
+					check(run, seen.ToString());
 				}
 			}
-			finally { EngineScenes.Clear(); }
+			finally { System.Console.SetOut(was); EngineScenes.Clear(); }
+		}
+
+		// The labels of the last Result screen printed.
+		static string ResultScreen(string seen)
+		{
+			string result = seen.Substring(seen.LastIndexOf("[host] screen: Result"));
+			return result.Substring(0, result.IndexOf("[host]", 1));
 		}
 
 		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and the CPU
 		// partners; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
-		// boss's rewards: Result shows the boss group.
+		// boss's rewards: Result shows the boss group and its gold, and its Next goes back Home.
 		[Fact]
-		public void RoomBattlePlaysToResultWithTheBossRewards()
+		public void RoomBattlePlaysToResultWithTheBossRewardsThenHome()
 		{
-			RunFrames(Room.Concat(new[] { "TeamRmStartBtn.OnClick" }).ToArray(), 6000, run =>
+			RunFrames(Room.Concat(new[] { "TeamRmStartBtn.OnClick", "ui.result.NextBtn.onClick" }).ToArray(), 8000, (run, seen) =>
 			{
-				Assert.Equal("Result", SceneManager.GetActiveScene().name);
-				Assert.Contains("Forest Golem", run.Screen);
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Contains("  Forest Golem\n  +1000\n", ResultScreen(seen));
 				Assert.Contains(102, run.Server.State.Team.cleared_bossids);
 				Assert.Equal(3 - (int)run.Server.State.TeamBoss(102)["bp_use_half"], run.Server.State.User.bp);
 			});
@@ -54,7 +65,7 @@ namespace Tests
 		public void RoomFoundBySearchPlaysToResultWithTheBossRewards()
 		{
 			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch",
-				"DeckSlOkBtn.onClick", "TeamLoListItem.OnClick", "TeamSlStDeckInfoListItem.OnClickButton" }).ToArray(), 6000, run =>
+				"DeckSlOkBtn.onClick", "TeamLoListItem.OnClick", "TeamSlStDeckInfoListItem.OnClickButton" }).ToArray(), 6000, (run, seen) =>
 			{
 				Assert.Equal("Result", SceneManager.GetActiveScene().name);
 				Assert.Contains("+500", run.Screen);
@@ -88,7 +99,7 @@ namespace Tests
 		[Fact]
 		public void OnlinePvpPlaysToItsEndAndMovesThePoints()
 		{
-			RunFrames(OnlinePvp, 5000, run =>
+			RunFrames(OnlinePvp, 5000, (run, seen) =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Equal(1030, run.Server.State.Team.pvp_point);
@@ -101,7 +112,7 @@ namespace Tests
 		[Fact]
 		public void OnlinePvpLostLowersThePoints()
 		{
-			RunFrames(OnlinePvp, 5000, run =>
+			RunFrames(OnlinePvp, 5000, (run, seen) =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Equal(980, run.Server.State.Team.pvp_point);
@@ -124,14 +135,16 @@ namespace Tests
 		}
 
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
-		// server counts down, the race battle plays to its win and TeamRaceResult moves the rating up (old 3, new 4).
+		// server counts down, the race battle plays to its win and TeamRaceResult moves the rating up (old 3, new 4):
+		// Result shows the win, the old and new rating and the reward, and its Next goes back Home.
 		[Fact]
-		public void TeamRacePlaysToResultAndRaisesTheRating()
+		public void TeamRacePlaysToResultAndRaisesTheRatingThenHome()
 		{
 			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.onDecisionBtn", "DeckSlOkBtn.onClick",
-				"TeamRaceBattleSetup.OnClickMatching" }).ToArray(), 6000, run =>
+				"TeamRaceBattleSetup.OnClickMatching", "ui.result.NextBtn.onClick" }).ToArray(), 8000, (run, seen) =>
 			{
-				Assert.Equal("Result", SceneManager.GetActiveScene().name);
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Contains("  Win\n  Rating B -> A\n  Finish reward\n", ResultScreen(seen));
 				Assert.Equal(4, run.Server.State.Team.race_rating);
 				Assert.Equal(0, run.Server.State.Team.roomid);
 			});

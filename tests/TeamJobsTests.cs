@@ -207,22 +207,29 @@ namespace Tests
 		}
 
 		// PvP against the NPC, skipped to its result: the server plays the battle out (the user wins) and moves the
-		// PvP points; the game shows Result, whose Next goes back Home.
+		// PvP points; the game shows Result, its rank counted from the points before (1000: rank 14 of pvp_rank.csv),
+		// whose Next goes back Home.
 		[Fact]
 		public void PvpAgainstTheNpcEndsOnResultWithPoints()
 		{
+			var was = System.Console.Out;
+			var seen = new StringWriter();
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }
 				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnLeftButton", "ui.result.ExploreNextBtn.onClick" }).ToArray()))
 			{
-				run.RunToEnd(12000);
+				System.Console.SetOut(seen);
+				try { run.RunToEnd(12000); }
+				finally { System.Console.SetOut(was); }
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Equal(1030, run.Server.State.Team.pvp_point);
 			}
+			string result = seen.ToString().Substring(seen.ToString().IndexOf("[host] screen: Result"));
+			Assert.Contains("\n  14\n", result.Substring(0, result.IndexOf("[host] tap")));
 		}
 
 		// PvP against an NPC rival whose attack (atkp 600) takes the user's member down in the second turn, played (the
 		// confirm's right button): the battle's log plays to its lost end (not only a win ends it), the points go down
-		// and Result shows them with the lose mark.
+		// and Result shows them (980: rank 13, from 14) with the lose mark.
 		[Fact]
 		public void PvpLostAgainstTheNpcPlaysToResultAndLowersThePoints()
 		{
@@ -233,6 +240,7 @@ namespace Tests
 				run.RunToEnd(8000);
 				Assert.Equal("Result", SceneManager.GetActiveScene().name);
 				Assert.Equal(980, run.Server.State.Team.pvp_point);
+				Assert.EndsWith("\n  13", run.Screen);
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType<UISprite>(), s => s.name.StartsWith("winLoseSprite") && s.spriteName == "Result_PvpFont09");
 			}
 		}
