@@ -105,7 +105,8 @@ namespace Tests
 
 		// A new device at the title: a made-up share code typed into the code window is refused with the title's error
 		// dialog; the code that the returning device published from its options (the stand-in keeping its state between
-		// the two starts) moves the account there, and the device logs in to it.
+		// the two starts) moves the account there, and the device logs in to it and reaches Home through the intro's
+		// download (the bridge login, waiting on the patch system).
 		[Fact]
 		public void MadeUpShareCodeIsRefusedAndAPublishedOneMovesTheAccount()
 		{
@@ -134,6 +135,8 @@ namespace Tests
 					Assert.True(run.Server.State.HasAccount(TSingleton<SettingsMgr>.instance.settings.login_uuid));
 					Assert.False(run.Server.State.HasAccount(GameServer.GameState.ReturningDevice));
 					Assert.Equal(100001, run.Server.State.User.userid);
+					run.RunToEnd(1500);
+					Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 				}
 			}
 			finally

@@ -1086,7 +1086,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 		{
 			// パッチデータ確認開始
 			var file_loader = ServiceLocator<FileLoader>.Instance;
-			var patch_system = ServiceLocator<PatchSystem>.Instance;
+			var patch_system = ServiceLocator<PatchSystem>.instanceNoCreate;
 			// An existing patch system keeps its catalog and only gets a new source URL. Otherwise
 			// a new one is built from the loader's catalog.
 			if (patch_system != null)

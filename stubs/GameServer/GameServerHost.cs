@@ -178,12 +178,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The client's settings/settings.cfg lines (SettingsMgr.loadSettings, "key,value") that point its login at this server.
+		/// The client's settings/settings.cfg lines (SettingsMgr.loadSettings, "key,value") that point its login at this server
+		/// and turn its patch download on (Title.onLogin fetches the patch list from the login's res_patch_url).
 		/// </summary>
 		public string ClientSettingsText()
 		{
 			return "login_php_host," + Host + "\n" + "login_php_port," + Port + "\n" + "login_php_root,login\n" + "login_php_https,0\n"
-				+ "auth_check,auth_check\n" + "share_code_verify,share_code_verify\n" + "auth_select,auth_select\n";
+				+ "auth_check,auth_check\n" + "share_code_verify,share_code_verify\n" + "auth_select,auth_select\n" + "download_patch,1\n";
 		}
 
 		public static string Write(JsonNode n)
