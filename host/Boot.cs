@@ -24,7 +24,7 @@ namespace Host
 			{ "TeamBtUI", "InputTimeCounter" },
 		};
 		// Prefabs whose component has another name than the prefab.
-		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" } };
+		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" } };
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
 		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
 		{
@@ -338,7 +338,8 @@ namespace Host
 		static readonly Dictionary<Type, Component> s_Chain = new Dictionary<Type, Component>();
 		static Tuple<Type, int, bool, GameObject> s_Pending;
 
-		// An in/out part's prefab plays its In and Out clips (UI_InOut names its states by them), so it shows and hides.
+		// An in/out part's prefab plays its In and Out clips (UI_InOut names its states by them), so it shows and hides; they
+		// take a quarter second, as a prefab's do (the tower's result effect runs once its home button's In has played).
 		static void InOutClips(Component c)
 		{
 			Type inout = s_Game.GetType("UI_InOut");
@@ -346,7 +347,7 @@ namespace Host
 			Animation a = c.GetComponents<Animation>().FirstOrDefault() ?? c.gameObject.AddComponent<Animation>();
 			if (a.GetClipCount() > 0) return;
 			foreach (string n in Enum.GetNames(inout.GetNestedType("ANIMATION")).Where(n => n != "None"))
-				a.AddClip(new AnimationClip { name = c.gameObject.name + "_" + n }, c.gameObject.name + "_" + n);
+				a.AddClip(new AnimationClip { name = c.gameObject.name + "_" + n, length = 0.25f }, c.gameObject.name + "_" + n);
 		}
 
 		// A picker's prefab holds its item template (the picker clones it for each shown item): the game's picker

@@ -59,26 +59,36 @@ namespace Tests
 			finally { EngineScenes.Clear(); }
 		}
 
-		// Main story 101 from StMainSl: its script plays up to its story battle; the battle (the native battle stand-in)
-		// plays a turn for each end-turn tap to the win, then StoryMainEnd, Result, the unlock window and StoryMenu.
+		// Main story 101 from StMainSl: its script's talk shows, up to its story battle; the battle (the native battle stand-in)
+		// plays a turn for each end-turn tap to the win, then StoryMainEnd, Result with the bonus window (the friend points),
+		// the gold and exp, the unlock window, and StoryMenu.
 		[Fact]
 		public void MainStoryBattlePlaysToResultAndStoryMenu()
 		{
+			var was = System.Console.Out;
+			var seen = new System.IO.StringWriter();
 			try
 			{
+				System.Console.SetOut(seen);
 				string end = "ui.battle.EndBtn.onClick";
-				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", end, end, end, end, end, end, "Result.onNext", "ui.cmn.CmnInputWindow.OnCenterButton"))
+				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", end, end, end, end, end, end, "ui.cmn.CmnWindowBonus.onClick", "Result.onNext", "ui.cmn.CmnInputWindow.OnCenterButton"))
 				{
-					int ap = run.Server.State.User.ap, exp = run.Server.State.User.exp;
+					int ap = run.Server.State.User.ap, exp = run.Server.State.User.exp, fp = run.Server.State.User.fp;
 					run.RunToEnd(40000);
 					Assert.Contains("api/StoryMainEnd -> 200", run.Server.Served);
 					Assert.Equal(ap - 5, run.Server.State.User.ap);
 					Assert.Contains(101, run.Server.State.User.cleared_story_mainids);
 					Assert.Equal(exp + 50, run.Server.State.User.exp);
+					Assert.Equal(fp + 10, run.Server.State.User.fp);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
 				}
 			}
-			finally { EndStory(); }
+			finally { System.Console.SetOut(was); EndStory(); }
+			string shown = seen.ToString().Replace("\r", "");
+			Assert.Contains("[host] screen: Story\n  Aldo\n  The road ahead is dark. Stay close.", shown);
+			Assert.Contains("[host] tap ui.cmn.CmnWindowBonus.onClick", shown);
+			Assert.Contains("  New story\n  Chapter 1 section 2: Story 2 is open.\n  OK", shown);
+			Assert.Contains("  +100\n  +0\n  3/3\n  +50\n  Next level: 1500", shown);
 		}
 
 		// A lost story battle (the player's member falls: the game's GameOver call, as when a continue is declined) goes

@@ -175,18 +175,27 @@ namespace Tests
 		}
 
 		// Floor 2's guardian takes the members down before they win: one end-turn tap loses the floor, TeamBattleSoloEnd
-		// adds a lose mark and keeps the floor, and the game goes back to the tower without Result.
+		// adds a lose mark and keeps the floor, and the game goes back to the tower without Result; the tower shows the
+		// floor's rank and floor (digit sprites) and, once its lose effect has played, the first of its three lose marks.
 		[Fact]
 		public void TowerFloorLostGoesBackToTheTowerWithALoseMark()
 		{
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }
-				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.EndBtn.onClick" }).ToArray()))
+				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.EndBtn.onClick", "--frames", "8000" }).ToArray()))
 			{
 				run.Server.State.Team.tower_floor = 2;
 				run.RunToEnd(20000);
 				Assert.Equal("TowerQuestEntry", SceneManager.GetActiveScene().name);
 				Assert.Equal(1, run.Server.State.Team.tower_lose_count);
 				Assert.Equal(2, run.Server.State.Team.tower_floor);
+				Assert.Contains("  Floor 2", run.Screen);
+				object Part(object o, string name) => o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+				var tower = Object.FindObjectOfType<TowerQuestSelect>();
+				Assert.Equal(1, ((ui.common.NumberTipSpriteLong)Part(tower, "numRank")).num);
+				Assert.Equal(2, ((ui.common.NumberTipSpriteLong)Part(tower, "numFloor")).num);
+				// the slots shown (one a loss allowed), each marked or not
+				var slots = ((System.Array)Part(tower, "objLose")).Cast<object>().Where(l => ((GameObject)Part(l, "objBody")).activeSelf);
+				Assert.Equal(new[] { true, false, false }, slots.Select(l => (GameObject)Part(l, "effectObject") != null).ToArray());
 			}
 		}
 

@@ -192,11 +192,11 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>A first clear's gold and exp (levels follow the exp); null rewards means none.</summary>
+		/// <summary>A first clear's gold and exp, and friend points where the story gives them (levels follow the exp); null rewards means none.</summary>
 		JsonArray ClearRewards(JsonObject st)
 		{
 			var rewards = new JsonArray();
-			foreach (var rw in new[] { new Reward { type = "GOLD", num = (int?)st["reward_gold"] ?? 0 }, new Reward { type = "EXP", num = (int?)st["reward_exp"] ?? 0 } })
+			foreach (var rw in new[] { new Reward { type = "GOLD", num = (int?)st["reward_gold"] ?? 0 }, new Reward { type = "EXP", num = (int?)st["reward_exp"] ?? 0 }, new Reward { type = "FP", num = (int?)st["reward_fp"] ?? 0 } }.Where(x => x.num > 0))
 			{
 				S.Give(rw, new List<Card>(), new List<Sphr>(), new List<Item>());
 				rewards.Add(S.ResultRewardJson(rw, new long[0], false));

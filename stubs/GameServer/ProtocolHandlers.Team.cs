@@ -313,12 +313,11 @@ namespace GameServer
 			var ranks = new JsonArray();
 			foreach (var k in t["ranks"].AsArray()) ranks.Add(k.DeepClone());
 			var win = new JsonArray(); var lose = new JsonArray();
-			int loses = 0;
-			foreach (var h in S.Team.tower_history)
-			{
-				if (h == 1) win.Add(new JsonObject { ["is_rank_up"] = 0, ["lose_count"] = loses });
-				else lose.Add(new JsonObject { ["lose_count"] = ++loses });
-			}
+			// the last battle's outcome (the tower plays a win's or a loss's effect for it); a loss's count is the losses
+			// before it (the tower draws those, then the cross of the mark it adds)
+			int n = S.Team.tower_history.Count;
+			if (n > 0 && S.Team.tower_history[n - 1] == 1) win.Add(new JsonObject { ["is_rank_up"] = 0, ["lose_count"] = S.Team.tower_lose_count });
+			else if (n > 0) lose.Add(new JsonObject { ["lose_count"] = S.Team.tower_lose_count - 1 });
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["win"] = win, ["lose"] = lose, ["floor"] = S.Team.tower_floor, ["last_battle_floor"] = S.Team.tower_last_battle_floor,
