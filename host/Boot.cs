@@ -24,7 +24,7 @@ namespace Host
 			{ "TeamBtUI", "InputTimeCounter" },
 		};
 		// Prefabs whose component has another name than the prefab.
-		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" } };
+		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" } };
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
 		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
 		{

@@ -11,7 +11,7 @@ namespace Tests
 	public class AccountTests
 	{
 		// A new device: the title asks new game or share code; a new game makes a user with no name, whose intro (first
-		// download, story, arthur pick, name) creates it and reaches Home.
+		// download, its tutorial story, arthur pick, name) creates it and reaches Home's first-login greeting.
 		[Fact]
 		public void NewDeviceRunsTheIntroToHome()
 		{
@@ -20,9 +20,15 @@ namespace Tests
 			TSingleton<GameMgr>.delete();
 			LoginMgr.instance.clear();
 			string[] taps = { "ui.cmn.CmnWindowTransfer02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton", "IntroSlPl.OnSelect=THIEF", "IntroSlPlSideBtn.OnClickOK", "IntroSlPl.OnNameInput=Percival" };
+			var was = Console.Out;
+			var seen = new System.IO.StringWriter();
+			Console.SetOut(seen);
 			using (var run = new Host.Session(new[] { "--press-start", "--frames", "4000" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
 			{
-				run.RunToEnd(4000);
+				try { run.RunToEnd(4000); } finally { Console.SetOut(was); }
+				// the intro's tutorial chapter (story 10001, in intro mode) with its talk, then Home's first-login greeting
+				Assert.Contains("[host] screen: Story\n  Aldo\n  So you are the one who answered the call.", seen.ToString().Replace("\r", ""));
+				Assert.Contains("Welcome! I am your guide here.", run.Screen);
 				Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 				Assert.NotEqual(100001, run.Server.State.User.userid);
 				Assert.Equal("Percival", run.Server.State.User.name);

@@ -160,6 +160,21 @@ namespace Tests
 				"ui.cmn.CmnWindow03.OnLeftButton", "CardSell.OnSellConfirmOkButton");
 		}
 
+		// Buddy sell: the sell mode, the card box switched to buddies, the Hawk 602 (row 0) picked, the sale confirmed: the
+		// server removes it and adds buddy.csv's price (120), the game drops it and shows the new gold.
+		[Fact]
+		public void BuddySoldFromTheSellScreen()
+		{
+			Run("onClickSell", run =>
+			{
+				var u = run.Server.State.User;
+				Assert.DoesNotContain(u.buddies, b => b.uniqid == 602);
+				Assert.Equal(5620, u.gold);
+				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+				Assert.DoesNotContain(CardMgr.instance.cardshow_data.buddy_list, b => b.uniqid == 602);
+			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=0", "CardSell.OnSellButton", "CardSell.OnSellConfirmOkButton");
+		}
+
 		// Card box to warehouse: the move mode, a batch selection, the move confirmed: the server holds the cards in the
 		// warehouse, and the game's counts follow (the count of the warehouse before it was fetched rises by the cards moved).
 		[Fact]

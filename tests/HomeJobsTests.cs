@@ -191,7 +191,7 @@ namespace Tests
 			});
 		}
 
-		// Profile: a name and comment edit and an honor deck set change the server and the screen.
+		// Profile: a name and comment edit and an honor deck set change the server and the screen (the deck's honors).
 		[Fact]
 		public void ProfileEditsAndHonorDeck()
 		{
@@ -204,6 +204,7 @@ namespace Tests
 				Assert.Equal(2, run.Server.State.Home.deck_honorids[0]);
 				Assert.Equal("Arthur", GameMgr.instance.User.name);
 				Assert.Contains("Hello", run.Screen);
+				Assert.Contains("AdventurerNewcomerNewcomer", run.Screen);
 			});
 		}
 
