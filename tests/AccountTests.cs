@@ -50,6 +50,7 @@ namespace Tests
 				"menu.OptionWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDownload", "ui.cmn.CmnWindow02.OnLeftButton",
 				"Download_Wait.onCloseButton" };
 			PlayerPrefs.DeleteKey("Option_iscacheclear");
+			PlayerPrefs.DeleteKey(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME);
 			var scenes = new System.Collections.Generic.List<string>();
 			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.Scene> seen = (from, to) => scenes.Add(to.name);
 			UnityEngine.SceneManagement.SceneManager.activeSceneChanged += seen;
@@ -63,6 +64,7 @@ namespace Tests
 					Assert.Equal(2, run.Server.State.User.game_option);
 					Assert.True(run.Server.State.ShareCodes.ContainsKey("000100001"));
 					Assert.Equal(0, PlayerPrefs.GetInt("Option_iscacheclear", -1));
+					Assert.Equal(1, PlayerPrefs.GetInt(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME, -1));
 					Assert.Equal(new[] { "Download", "Empty", "Home" }, scenes.SkipWhile(n => n != "Download"));
 					Assert.Equal((int)SoundMgr.DOWNLOAD_SOUND_MODE.ALL, PlayerPrefs.GetInt("DOWNLOAD_SOUND_MODE", -1));
 				}

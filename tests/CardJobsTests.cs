@@ -132,7 +132,7 @@ namespace Tests
 		}
 
 		// Card sell: the sell mode, a batch selection (R and below, the cards beyond one of each character), the sale
-		// confirmed: the server removes the cards and adds their price to the gold, the game shows the new gold.
+		// confirmed: the server removes the cards and adds their price to the gold, the game shows the new gold and its belt.
 		[Fact]
 		public void SellingABatchOfCards()
 		{
@@ -143,6 +143,7 @@ namespace Tests
 				Assert.Equal(11, u.cards.Count);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.True(u.gold > 5500);
+				Assert.Contains("  +" + (u.gold - 5500) + " gold", run.Screen);
 				Assert.Equal(u.cards.Count, CardMgr.instance.GetAllCardNum());
 			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton", "CardSell.OnSellButton", "CardSell.OnSellConfirmOkButton");
 		}
@@ -378,13 +379,14 @@ namespace Tests
 		}
 
 		// Card info from the sell screen's card box (the row held: card 6), locked there (CardLock); picked for sale, the sale
-		// is refused (the lock window), nothing sent: the server keeps the card locked.
+		// is refused (the lock window), nothing sent: the game and the server keep the card locked.
 		[Fact]
 		public void LockedCardIsNotSold()
 		{
 			Run("onClickSell", run =>
 			{
 				Assert.Equal(1, run.Server.State.User.cards.First(c => c.uniqid == 6).is_lock);
+				Assert.Equal(1, CardMgr.instance.cardshow_data.card_list.First(c => c.uniqid == 6).is_lock);
 				Assert.DoesNotContain("api/CardSell -> 200", run.Server.Served);
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<ui.cmn.CmnWindow06>());
 			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OpenCardInfo=4", "ui.cardinfo.ProtectBtn.onClick", "ui.cardinfo.BackBtn.onClick",

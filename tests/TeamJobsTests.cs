@@ -106,6 +106,26 @@ namespace Tests
 
 		static readonly string[] Partners = { "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickRecommended" };
 
+		// The run to its end; the labels of the last Result screen it printed.
+		static string ResultShown(Host.Session run, int frames)
+		{
+			var was = System.Console.Out;
+			var seen = new StringWriter();
+			System.Console.SetOut(seen);
+			try { run.RunToEnd(frames); }
+			finally { System.Console.SetOut(was); }
+			string result = seen.ToString().Substring(seen.ToString().LastIndexOf("[host] screen: Result"));
+			return result.Substring(0, result.IndexOf("[host] tap"));
+		}
+
+		// The tower's lose slots shown (one a loss allowed), each marked (its lose effect played) or not.
+		static object Part(object o, string name) => o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+		static bool[] LoseMarks()
+		{
+			var slots = ((System.Array)Part(Object.FindObjectOfType<TowerQuestSelect>(), "objLose")).Cast<object>().Where(l => ((GameObject)Part(l, "objBody")).activeSelf);
+			return slots.Select(l => (GameObject)Part(l, "effectObject") != null).ToArray();
+		}
+
 		// One player's quest: a boss group, its boss, the stage info's entry (a boss not yet seen), the deck, the
 		// recommended partners, battle: the server spends the boss's BP; two turns win it, TeamBattleSoloEnd gives its
 		// rewards, Result shows them and Next goes back Home.
@@ -116,7 +136,7 @@ namespace Tests
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
 				"TeamSlStMItemPickerItem.notifyClick=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(Battle(2)).ToArray()))
 			{
-				run.RunToEnd(20000);
+				Assert.Contains("  Forest Golem\n  +1000\n  +0\n  1/3\n  +200\n", ResultShown(run, 20000));
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				int bossid = Assert.Single(run.Server.State.Team.cleared_bossids);
 				Assert.Equal(3 - (int)run.Server.State.TeamBoss(bossid)["bp_use"], run.Server.State.User.bp);
@@ -189,29 +209,27 @@ namespace Tests
 				Assert.Equal(1, run.Server.State.Team.tower_lose_count);
 				Assert.Equal(2, run.Server.State.Team.tower_floor);
 				Assert.Contains("  Floor 2", run.Screen);
-				object Part(object o, string name) => o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
 				var tower = Object.FindObjectOfType<TowerQuestSelect>();
 				Assert.Equal(1, ((ui.common.NumberTipSpriteLong)Part(tower, "numRank")).num);
 				Assert.Equal(2, ((ui.common.NumberTipSpriteLong)Part(tower, "numFloor")).num);
-				// the slots shown (one a loss allowed), each marked or not
-				var slots = ((System.Array)Part(tower, "objLose")).Cast<object>().Where(l => ((GameObject)Part(l, "objBody")).activeSelf);
-				Assert.Equal(new[] { true, false, false }, slots.Select(l => (GameObject)Part(l, "effectObject") != null).ToArray());
+				Assert.Equal(new[] { true, false, false }, LoseMarks());
 			}
 		}
 
 		// Retiring from a tower floor's battle (the pause, its retire, confirmed) ends it as that floor lost: the end names
-		// the boss played and no clear, so the server adds a lose mark; the game goes back to the tower, as for a loss.
+		// the boss played and no clear, so the server adds a lose mark; the game goes back to the tower and marks it, as for a loss.
 		[Fact]
 		public void TowerFloorRetiredIsALoss()
 		{
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }
 				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.RetireBtn.onClick",
-					"ui.cmn.CmnWindowPause.onRetireClick", "ui.cmn.CmnWindowRetire.onRetireClick" }).ToArray()))
+					"ui.cmn.CmnWindowPause.onRetireClick", "ui.cmn.CmnWindowRetire.onRetireClick", "--frames", "8000" }).ToArray()))
 			{
 				run.RunToEnd(20000);
 				Assert.Equal("TowerQuestEntry", SceneManager.GetActiveScene().name);
 				Assert.Equal(1, run.Server.State.Team.tower_lose_count);
 				Assert.Equal(1, run.Server.State.Team.tower_floor);
+				Assert.Equal(new[] { true, false, false }, LoseMarks());
 			}
 		}
 
@@ -221,19 +239,13 @@ namespace Tests
 		[Fact]
 		public void PvpAgainstTheNpcEndsOnResultWithPoints()
 		{
-			var was = System.Console.Out;
-			var seen = new StringWriter();
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }
 				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnLeftButton", "ui.result.ExploreNextBtn.onClick" }).ToArray()))
 			{
-				System.Console.SetOut(seen);
-				try { run.RunToEnd(12000); }
-				finally { System.Console.SetOut(was); }
+				Assert.Contains("\n  14\n", ResultShown(run, 12000));
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Equal(1030, run.Server.State.Team.pvp_point);
 			}
-			string result = seen.ToString().Substring(seen.ToString().IndexOf("[host] screen: Result"));
-			Assert.Contains("\n  14\n", result.Substring(0, result.IndexOf("[host] tap")));
 		}
 
 		// PvP against an NPC rival whose attack (atkp 600) takes the user's member down in the second turn, played (the
