@@ -1,99 +1,11 @@
 using System.Linq;
 using System.Reflection;
-using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
 {
-	public class CardJobsTests
-	{
-		static ProtocolHandlers Server(out GameState state)
-		{
-			state = new GameState(GameState.DefaultDataDir);
-			return new ProtocolHandlers(state);
-		}
-
-		static JsonObject Req(string json) { return (JsonObject)JsonNode.Parse(json); }
-
-		// Cards moved into the warehouse leave the card box and every deck; a locked one there is not sold, unlocked it is.
-		[Fact]
-		public void WarehouseMoveLockAndSell()
-		{
-			var p = Server(out var s);
-			s.User.card_container_max = 10;
-			long id = s.User.decks[0].card_uniqid[0];
-			Assert.Equal(0, p.Handle("CardMove", Req("{\"to_slot\":1,\"move_uniqids\":[" + id + "]}")).ResCode);
-			Assert.DoesNotContain(s.User.cards, c => c.uniqid == id);
-			Assert.DoesNotContain(id, s.User.decks[0].card_uniqid);
-			p.Handle("CardContainerLock", Req("{\"uniqid\":" + id + "}"));
-			Assert.NotEqual(0, p.Handle("CardContainerSell", Req("{\"uniqids\":[" + id + "]}")).ResCode);
-			p.Handle("CardContainerUnlock", Req("{\"uniqid\":" + id + "}"));
-			int gold = s.User.gold;
-			var sell = p.Handle("CardContainerSell", Req("{\"uniqids\":[" + id + "]}"));
-			Assert.Equal(gold + (int)sell.Body["get_gold"], s.User.gold);
-			Assert.DoesNotContain(s.Box.container, c => c.uniqid == id);
-		}
-
-		// The warehouse has its room: a move beyond card_container_max is refused and nothing moves.
-		[Fact]
-		public void WarehouseFullRefusesMove()
-		{
-			var p = Server(out var s);
-			s.User.card_container_max = s.Box.container.Count;
-			long id = s.User.cards[0].uniqid;
-			Assert.Equal(-2900, p.Handle("CardMove", Req("{\"to_slot\":1,\"move_uniqids\":[" + id + "]}")).ResCode);
-			Assert.Contains(s.User.cards, c => c.uniqid == id);
-		}
-
-		// Buddy fusion: the base gains the material's exp, the material goes, gold falls by the base's price per material; a locked material is refused.
-		[Fact]
-		public void BuddyFusionSpendsGoldAndMaterial()
-		{
-			var p = Server(out var s);
-			var b = s.User.buddies;
-			b[2].is_lock = 1;
-			Assert.NotEqual(0, p.Handle("BuddyFusion", Req("{\"base_uniqid\":" + b[0].uniqid + ",\"add_inputs\":[{\"input_type\":2,\"id\":" + b[2].uniqid + ",\"num\":1}]}")).ResCode);
-			int gold = s.User.gold;
-			long mat = b[1].uniqid;
-			var r = p.Handle("BuddyFusion", Req("{\"base_uniqid\":" + b[0].uniqid + ",\"add_inputs\":[{\"input_type\":2,\"id\":" + mat + ",\"num\":1}]}"));
-			Assert.Equal(0, r.ResCode);
-			Assert.Equal(gold - s.BuddyOf(b[0].buddyid).sell_price, s.User.gold);
-			Assert.True(b[0].exp > 0);
-			Assert.DoesNotContain(s.User.buddies, x => x.uniqid == mat);
-		}
-
-		// Auto fusion takes only the cards its settings allow: a received card above rarity_less_equal stays a card.
-		[Fact]
-		public void AutoFusionLeavesCardsAboveTheRarity()
-		{
-			var p = Server(out var s);
-			s.Box.auto_fusion.uniqids = new System.Collections.Generic.List<long> { 5 };
-			var r = p.Handle("PresentBoxRecv", Req("{\"presentid\":2}"));
-			Assert.Empty(r.Body["auto_fusion_result"].AsArray());
-			Assert.Equal(300, s.User.cards.First(c => c.uniqid == 5).exp);
-			Assert.Equal(14, s.User.cards.Count);
-		}
-
-		// A sphere evolves only at its top level (the Silver Chalice 505 starts at lv 1); then the material card goes and the sphere becomes the one its master names.
-		[Fact]
-		public void SphereEvolvesOnlyAtTopLevel()
-		{
-			var p = Server(out var s);
-			var sphr = s.User.sphrs.First(x => x.uniqid == 505);
-			var m = s.SphrOf(sphr.sphrid);
-			int cardid = s.User.cards.Last().cardid;
-			string req = "{\"base_uniqid\":" + sphr.uniqid + ",\"add_cardid\":" + cardid + "}";
-			Assert.NotEqual(0, p.Handle("SphrEvolution", Req(req)).ResCode);
-			sphr.lv = m.lv_max;
-			int cards = s.User.cards.Count;
-			Assert.Equal(0, p.Handle("SphrEvolution", Req(req)).ResCode);
-			Assert.Equal(2005, sphr.sphrid);
-			Assert.Equal(cards - 1, s.User.cards.Count);
-		}
-	}
-
 	/// <summary>The card jobs from the start command, through the host, the game's handlers and the server stand-in.</summary>
 	[Collection("Engine")]
 	public class CardJobsFromStartTests

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Tests
@@ -24,20 +23,6 @@ namespace Tests
 				}
 			}
 			finally { Clear(); }
-		}
-
-		// A protocol method called on the server stand-in, as the client's request would.
-		public static GameServer.ProtocolReply Call(GameServer.GameServerHost s, string method, string req)
-		{
-			return s.Protocol.Handle(method, (JsonObject)JsonNode.Parse(req));
-		}
-
-		public static void WithServer(System.Action<GameServer.GameServerHost> f)
-		{
-			var s = new GameServer.GameServerHost();
-			s.Start(GameServer.GameServerHost.FindFreePort());
-			try { f(s); }
-			finally { s.Stop(); }
 		}
 
 		// A returning player's device boots, presses start at the title once it is up, and runs frames until done().

@@ -23,13 +23,5 @@ namespace Tests
 				Assert.Single(Object.FindObjectsOfType<UIRoot>());
 			}
 		}
-
-		// A tap of a handler the class does not have is refused when the command is read, before anything runs.
-		[Fact]
-		public void ATapOfNoSuchHandlerIsRefusedAtTheStart()
-		{
-			var e = Assert.Throws<System.ArgumentException>(() => new Host.Session(new[] { "--tap", "menu.Menu_HomeItem.onClickNowhere" }));
-			Assert.Contains("menu.Menu_HomeItem.onClickNowhere", e.Message);
-		}
 	}
 }

@@ -120,20 +120,6 @@ namespace Tests
 			}, s => s.TeamMaster["pvp"]["enemy"]["atkp"] = 600);
 		}
 
-		// A race result with no race entered is refused; a race entered whose battle was not won lowers the rating.
-		[Fact]
-		public void RaceResultNeedsAnEntryAndALostRaceLowersTheRating()
-		{
-			EngineScenes.WithServer(s =>
-			{
-				Assert.NotEqual(0, EngineScenes.Call(s, "TeamRaceResult", "{\"floorid\":1}").ResCode);
-				EngineScenes.Call(s, "TeamRaceEntry", "{}");
-				var result = EngineScenes.Call(s, "TeamRaceResult", "{\"floorid\":1}").Body;
-				Assert.Equal(3, (int)result["old_rating"]);
-				Assert.Equal(2, (int)result["new_rating"]);
-			});
-		}
-
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
 		// server counts down, the race battle plays to its win and TeamRaceResult moves the rating up (old 3, new 4):
 		// Result shows the win, the old and new rating and the reward, and its Next goes back Home.

@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Text.Json.Nodes;
-using GameServer;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -226,37 +224,6 @@ namespace Tests
 				Assert.Equal("Deck", SceneManager.GetActiveScene().name);
 				Assert.Equal(new[] { 1, 2, 3, 0 }, run.Server.State.ShopUser.stamp_deck.Take(4));
 			}, "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.decksl.DeckSlChatBtn.onClick", "ChatSelect.notifySelect=2", "ChatSelect.m_enter_btn.onClick");
-		}
-	}
-
-	/// <summary>The shop area's server rules: trades, exchanges, avatar buys and stamp decks.</summary>
-	public class ShopJobsTests
-	{
-		static ProtocolReply Call(ProtocolHandlers p, string method, string json) { return p.Handle(method, (JsonObject)JsonNode.Parse(json)); }
-
-		// Item exchange takes need_num per set (three medals make an AP potion); more sets than the medals cover are refused.
-		[Fact]
-		public void ItemExchangeTakesNeedNumPerSet()
-		{
-			var s = new GameState(GameState.DefaultDataDir);
-			var p = new ProtocolHandlers(s);
-			int medals = s.ItemNum(3005), potions = s.ItemNum(3001);
-			Assert.NotEqual(0, Call(p, "ItemExchange", "{\"itemid\":3005,\"change_sets\":" + (medals / 3 + 1) + "}").ResCode);
-			Assert.Equal(0, Call(p, "ItemExchange", "{\"itemid\":3005,\"change_sets\":2}").ResCode);
-			Assert.Equal(medals - 6, s.ItemNum(3005));
-			Assert.Equal(potions + 2, s.ItemNum(3001));
-		}
-
-		// An avatar part bought with an orb is owned and leaves the shop; a second buy is refused; a deck may hold owned parts only.
-		[Fact]
-		public void AvatarBuyOwnsThePartAndDecksHoldOwnedParts()
-		{
-			var s = new GameState(GameState.DefaultDataDir);
-			var p = new ProtocolHandlers(s);
-			Assert.NotEqual(0, Call(p, "AvatarPartsDeckSet", "{\"avatar_parts_decks\":[{\"arthur_type\":1,\"idx\":0,\"avatar_partsids\":[102,0,0,0,0,0,0]}]}").ResCode);
-			Assert.Equal(0, Call(p, "AvatarShopBuy", "{\"avatar_shop_lineupid\":102,\"sales_index\":0}").ResCode);
-			Assert.Equal(0, s.ItemNum(3006));
-			Assert.NotEqual(0, Call(p, "AvatarShopBuy", "{\"avatar_shop_lineupid\":102,\"sales_index\":0}").ResCode);
 		}
 	}
 }

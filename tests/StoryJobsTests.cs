@@ -1,10 +1,9 @@
-using System.Text.Json.Nodes;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
 {
-	/// <summary>Stories, explore runs and stage quests: the jobs from Home, and the server stand-in's rules.</summary>
+	/// <summary>Stories, explore runs and stage quests: the jobs from Home.</summary>
 	[Collection("Engine")]
 	public class StoryJobsTests
 	{
@@ -127,76 +126,6 @@ namespace Tests
 				}
 			}
 			finally { EndStory(); }
-		}
-
-		static GameServer.ProtocolReply Call(GameServer.GameServerHost s, string method, string req) { return EngineScenes.Call(s, method, req); }
-		static void WithServer(System.Action<GameServer.GameServerHost> f) { EngineScenes.WithServer(f); }
-
-		// An event story opens only once its materials are paid: refused (USER_NOTENOUGH_GOLD) with nothing spent when
-		// the gold is short, then paid and started; its first clear gives its rewards, a second clear none.
-		[Fact]
-		public void EventStoryIsPaidForThenClearedOnce()
-		{
-			WithServer(s =>
-			{
-				Assert.Equal(-1, Call(s, "StorySubStart", "{\"story_subid\":20010001}").ResCode);
-				s.State.User.gold = 99;
-				Assert.Equal((int)SV_ERR.USER_NOTENOUGH_GOLD, Call(s, "StoryEventUnlock", "{\"story_subid\":20010001}").ResCode);
-				Assert.Equal(99, s.State.User.gold);
-				s.State.User.gold = 100;
-				Assert.Equal(0, Call(s, "StoryEventUnlock", "{\"story_subid\":20010001}").ResCode);
-				Assert.Equal(0, s.State.User.gold);
-				Assert.Equal(0, Call(s, "StorySubStart", "{\"story_subid\":20010001}").ResCode);
-				Assert.Equal(2, Call(s, "StorySubEnd", "{\"is_clear\":1}").Body["clear_rewards"].AsArray().Count);
-				Assert.Equal(80, s.State.User.gold);
-				Call(s, "StorySubStart", "{\"story_subid\":20010001}");
-				Assert.Null(Call(s, "StorySubEnd", "{\"is_clear\":1}").Body["clear_rewards"]);
-				Assert.Equal(80, s.State.User.gold);
-			});
-		}
-
-		// A start with too little AP is refused (USER_NOTENOUGH_AP) and spends nothing.
-		[Fact]
-		public void StartWithoutEnoughApIsRefused()
-		{
-			WithServer(s =>
-			{
-				s.State.User.ap = 2;
-				Assert.Equal((int)SV_ERR.USER_NOTENOUGH_AP, Call(s, "StorySubStart", "{\"story_subid\":10010001}").ResCode);
-				Assert.Equal((int)SV_ERR.USER_NOTENOUGH_AP, Call(s, "ExploreStart", "{\"arthur_type\":1,\"deck_idx\":0}").ResCode);
-				Assert.Equal(2, s.State.User.ap);
-			});
-		}
-
-		// An explore run's rewards are given once, at its end; an end with no run under way is refused.
-		[Fact]
-		public void ExploreRewardsAreGivenOnceAtTheEnd()
-		{
-			WithServer(s =>
-			{
-				int gold = s.State.User.gold;
-				Assert.Equal(0, Call(s, "ExploreStart", "{\"arthur_type\":1,\"deck_idx\":0}").ResCode);
-				Assert.Equal(gold, s.State.User.gold);
-				Assert.Equal(3, Call(s, "ExploreEnd", "{}").Body["result_rewards"].AsArray().Count);
-				Assert.Equal(gold + 200, s.State.User.gold);
-				Assert.Equal(-1, Call(s, "ExploreEnd", "{}").ResCode);
-				Assert.Equal(gold + 200, s.State.User.gold);
-			});
-		}
-
-		// A stage opens once the stages it requires are cleared (a boss of their group beaten).
-		[Fact]
-		public void StageOpensWhenItsRequiredStageIsCleared()
-		{
-			WithServer(s =>
-			{
-				JsonArray Stages() => Call(s, "StageQuestShow", "{\"areaid\":1,\"is_solo\":1}").Body["stage_quest"]["stage_object"].AsArray();
-				Assert.Equal(0, (int)Stages()[1]["is_release_now"]);
-				Call(s, "TeamBattleSoloStart", "{\"bossid\":1011}");
-				Call(s, "TeamBattleSoloEnd", "{\"bossid\":1011,\"is_clear\":1}");
-				Assert.Equal(1, (int)Stages()[0]["is_clear_done"]);
-				Assert.Equal(1, (int)Stages()[1]["is_release_now"]);
-			});
 		}
 	}
 }

@@ -16,7 +16,6 @@ namespace GameServer
 		public int tower_lose_count;
 		public List<int> tower_history = new List<int>();
 		public int pvp_point;
-		public int pvp_playing_type = -1;
 		/// <summary>The NPC battle last started (PvpStart2 settles it): its result and points, for its PvpEnd.</summary>
 		public JsonObject pvp_played;
 		public int race_rating;

@@ -28,23 +28,14 @@ namespace UnityEngine
 		readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
 		public AnimationClip() { }
 		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
 		public bool legacy { get; set; } = true;
-		public bool isLooping { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
 		public Bounds localBounds { get; set; }
 		public AnimationEvent[] events
 		{
 			get { return m_Events.ToArray(); }
 			set { m_Events.Clear(); if (value != null) m_Events.AddRange(value); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
 		}
-		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
-		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
-		{
-			if (curve != null && curve.length > 0) length = Math.Max(length, curve[curve.length - 1].time);
-		}
-		public void ClearCurves() { }
-		public void EnsureQuaternionContinuity() { }
 		internal List<AnimationEvent> EventList { get { return m_Events; } }
 		internal override Object CloneAsset()
 		{
@@ -79,11 +70,8 @@ namespace UnityEngine
 		}
 		public float time { get { return m_Time; } set { m_Time = value; } }
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		public float normalizedTime { get { float l = length; return l > 0f ? m_Time / l : 0f; } set { m_Time = value * length; } }
-		public float normalizedSpeed { get { float l = length; return l > 0f ? speed / l : 0f; } set { speed = value * length; } }
 		public void AddMixingTransform(Transform mix) { }
 		public void AddMixingTransform(Transform mix, bool recursive) { }
-		public void RemoveMixingTransform(Transform mix) { }
 
 		// Advances the time; returns false when a non-looping state has run out.
 		internal bool Advance(float dt, GameObject go)
@@ -129,7 +117,6 @@ namespace UnityEngine
 		public AnimationClip clip { get; set; }
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
 		public AnimationCullingType cullingType { get; set; }
 		public Bounds localBounds { get; set; }
 
@@ -216,7 +203,6 @@ namespace UnityEngine
 		public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
 		public void Rewind(string name) { AnimationState s = Find(name); if (s != null) s.time = 0f; }
 		public void Sample() { }
-		public void SyncLayer(int layer) { }
 
 		internal override bool EngineTicks { get { return true; } }
 		internal override void EngineAttach()
@@ -270,9 +256,6 @@ namespace UnityEngine
 			m_Keys.Add(key); Sort();
 			return m_Keys.IndexOf(key);
 		}
-		public int MoveKey(int index, Keyframe key) { m_Keys.RemoveAt(index); m_Keys.Add(key); Sort(); return m_Keys.IndexOf(key); }
-		public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
-		public void SmoothTangents(int index, float weight) { }
 
 		public float Evaluate(float time)
 		{

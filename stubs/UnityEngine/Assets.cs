@@ -42,7 +42,6 @@ namespace UnityEngine
 		}
 		public static void Register(string path, Func<Object> factory) { s_Factories[Key(path)] = factory; }
 		public static void RegisterText(string path, string text) { Register(path, new TextAsset(text) { name = LastName(path) }); }
-		public static void RegisterBytes(string path, byte[] bytes) { Register(path, new TextAsset(bytes) { name = LastName(path) }); }
 
 		// Builds a prefab: objects made inside build() are kept as an asset (no scene, no life cycle) until instantiated.
 		public static GameObject RegisterPrefab(string path, Action<GameObject> build)
@@ -80,7 +79,6 @@ namespace UnityEngine
 		internal static Action SceneBuilder(string name) { Action a; return s_Scenes.TryGetValue(name, out a) ? a : null; }
 		internal static int SceneIndex(string name) { return s_SceneNames.IndexOf(name); }
 		internal static string SceneName(int index) { return index >= 0 && index < s_SceneNames.Count ? s_SceneNames[index] : null; }
-		internal static int SceneCount { get { return s_SceneNames.Count; } }
 
 		internal static string LastName(string path)
 		{
@@ -264,7 +262,6 @@ namespace UnityEngine
 		public AssetBundle assetBundle { get { return m_Bundle; } }
 	}
 
-
 	// An asset bundle is a name; its assets resolve through AssetRegistry as "<bundle>/<asset>", then "<asset>".
 	public class AssetBundle : Object
 	{
@@ -283,14 +280,12 @@ namespace UnityEngine
 		}
 		public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
 		public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return LoadFromFile(path); }
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return Req(LoadFromFile(path)); }
 		public static AssetBundle LoadFromMemory(byte[] binary) { return binary == null ? null : new AssetBundle(Named(binary), binary); }
 		public static AssetBundle LoadFromMemory(byte[] binary, uint crc) { return LoadFromMemory(binary); }
 		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return Req(LoadFromMemory(binary)); }
 		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary, uint crc) { return Req(LoadFromMemory(binary)); }
 		public static AssetBundle CreateFromFile(string path) { return LoadFromFile(path); }
 		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return LoadFromMemoryAsync(binary); }
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return LoadFromMemory(binary); }
 		static AssetBundleCreateRequest Req(AssetBundle b) { AssetBundleCreateRequest r = new AssetBundleCreateRequest { m_Bundle = b }; r.Complete(); return r; }
 		// A bundle made from bytes is named by a registered name when its text starts with "bundle:<name>".
 		static string Named(byte[] data)
@@ -305,7 +300,6 @@ namespace UnityEngine
 
 		string Qualified(string asset) { return string.IsNullOrEmpty(name) ? asset : name + "/" + asset; }
 		public Object mainAsset { get { return LoadAsset(name, typeof(Object)); } }
-		public bool isStreamedSceneAssetBundle { get { return false; } }
 		public bool Contains(string assetName) { return AssetRegistry.Find(Qualified(assetName), null) != null; }
 		public Object Load(string assetName) { return LoadAsset(assetName, typeof(Object)); }
 		public Object Load(string assetName, Type type) { return LoadAsset(assetName, type); }
@@ -330,12 +324,6 @@ namespace UnityEngine
 			return r;
 		}
 		public Object[] LoadAllAssets(Type type) { return string.IsNullOrEmpty(name) ? new Object[0] : Resources.LoadAll(name, type); }
-		public string[] GetAllAssetNames()
-		{
-			List<string> r = new List<string>();
-			if (!string.IsNullOrEmpty(name)) foreach (string k in AssetRegistry.Keys()) if (k.StartsWith(name + "/", StringComparison.OrdinalIgnoreCase)) r.Add(k.Substring(name.Length + 1));
-			return r.ToArray();
-		}
 		public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
 	}
 }

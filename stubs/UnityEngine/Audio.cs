@@ -11,9 +11,6 @@ namespace UnityEngine
 		public int samples { get; set; }
 		public int channels { get; set; } = 2;
 		public int frequency { get; set; } = 44100;
-		public bool isReadyToPlay { get { return true; } }
-		public bool LoadAudioData() { return true; }
-		public bool UnloadAudioData() { return true; }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
 			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
@@ -32,21 +29,16 @@ namespace UnityEngine
 		public bool playOnAwake { get; set; } = true;
 		public float time { get; set; }
 		public int priority { get; set; } = 128;
-		public float panStereo { get; set; }
 		public float spatialBlend { get; set; }
-		public float minDistance { get; set; } = 1f;
 		public float maxDistance { get; set; } = 500f;
-		public bool ignoreListenerPause { get; set; }
 		public bool isPlaying { get { return m_Playing && !m_Paused; } }
 
 		public void Play() { m_Playing = true; m_Paused = false; time = 0f; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); time = -delay; }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { m_Playing = false; m_Paused = false; time = 0f; }
 		public void Pause() { m_Paused = true; }
-		public void UnPause() { m_Paused = false; }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 

@@ -34,9 +34,7 @@ namespace UnityEngine
 	{
 		static readonly Logger s_Logger = new Logger();
 		public static ILogger logger { get { return s_Logger; } }
-		public static ILogger unityLogger { get { return s_Logger; } }
 		public static bool isDebugBuild { get { return true; } }
-		public static bool developerConsoleVisible { get; set; }
 
 		internal static void Write(LogType type, object message, Object context)
 		{
@@ -66,10 +64,7 @@ namespace UnityEngine
 		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message, null); }
 		public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message, null); }
 		public static void Assert(bool condition, object message, Object context) { if (!condition) Write(LogType.Assert, message, context); }
-		public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) Write(LogType.Assert, string.Format(format, args), null); }
-		public static void LogAssertion(object message) { Write(LogType.Assert, message, null); }
 		public static void Break() { }
-		public static void ClearDeveloperConsole() { }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }

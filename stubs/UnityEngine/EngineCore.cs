@@ -89,17 +89,6 @@ namespace UnityEngine
 			foreach (GameObject g in s_Objects) if (!g.m_Destroyed && !g.m_IsAsset) r.Add(g);
 			return r;
 		}
-		internal static int RootIndex(Transform t)
-		{
-			int i = 0;
-			foreach (GameObject g in s_Objects)
-			{
-				if (g.m_Destroyed || g.m_Transform.m_Parent != null) continue;
-				if (ReferenceEquals(g.m_Transform, t)) return i;
-				i++;
-			}
-			return -1;
-		}
 		internal static List<Object> FindObjectsOfType(Type type, bool inactive = false)
 		{
 			List<Object> r = new List<Object>();

@@ -250,17 +250,10 @@ namespace UnityEngine
 				if (go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject go in EngineCore.LiveObjects()) if (go.m_Tag == tag && go.activeInHierarchy) return go;
 			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> r = new List<GameObject>();
-			foreach (GameObject go in EngineCore.LiveObjects()) if (go.m_Tag == tag && go.activeInHierarchy) r.Add(go);
-			return r.ToArray();
 		}
 
 		public static GameObject CreatePrimitive(PrimitiveType type)

@@ -15,8 +15,6 @@ namespace UnityEngine
 		public int fontSize { get; set; }
 		public float lineHeight { get; set; } = 16f;
 		public bool wordWrap { get; set; }
-		public float fixedWidth { get; set; }
-		public float fixedHeight { get; set; }
 	}
 
 	public sealed class GUISkin : Object
@@ -25,8 +23,6 @@ namespace UnityEngine
 		public GUIStyle button { get; set; } = new GUIStyle();
 		public GUIStyle toggle { get; set; } = new GUIStyle();
 		public GUIStyle label { get; set; } = new GUIStyle();
-		public GUIStyle textField { get; set; } = new GUIStyle();
-		public GUIStyle textArea { get; set; } = new GUIStyle();
 		public GUIStyle scrollView { get; set; } = new GUIStyle();
 		public Font font { get; set; }
 	}
@@ -37,7 +33,6 @@ namespace UnityEngine
 		public static GUISkin skin { get { if (s_Skin == null) s_Skin = new GUISkin(); return s_Skin; } set { s_Skin = value; } }
 		public static Color color { get; set; } = Color.white;
 		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
 		public static bool enabled { get; set; } = true;
 		public static int depth { get; set; }
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
@@ -56,16 +51,10 @@ namespace UnityEngine
 		public static string TextField(Rect position, string text, int maxLength) { return text; }
 		public static string TextArea(Rect position, string text) { return text; }
 		public static string TextArea(Rect position, string text, GUIStyle style) { return text; }
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
-		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { return value; }
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return scrollPosition; }
 		public static void EndScrollView() { }
-		public static void BeginGroup(Rect position) { }
-		public static void EndGroup() { }
-		public static void FocusControl(string name) { }
-		public static void SetNextControlName(string name) { }
 	}
 
 	public static class JsonUtility
@@ -110,16 +99,6 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(json)) return null;
 			try { return JsonSerializer.Deserialize(json, type, s_Options); }
 			catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
-		}
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-			object src = FromJson(json, objectToOverwrite.GetType());
-			if (src == null) return;
-			using (JsonDocument doc = JsonDocument.Parse(json))
-				for (Type t = objectToOverwrite.GetType(); t != null && t != typeof(object); t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (doc.RootElement.TryGetProperty(f.Name, out _)) f.SetValue(objectToOverwrite, f.GetValue(src));
 		}
 	}
 }

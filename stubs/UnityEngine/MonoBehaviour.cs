@@ -10,8 +10,6 @@ namespace UnityEngine
 		internal bool m_Started;
 		internal bool m_EnableCalled;   // OnEnable has run and OnDisable has not since
 
-		public bool useGUILayout { get; set; }
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineCore.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -20,7 +18,6 @@ namespace UnityEngine
 			if (e == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			return EngineCore.StartCoroutine(this, e, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(IEnumerator routine) { EngineCore.StopCoroutine(this, routine); }
 		public void StopCoroutine(Coroutine routine) { EngineCore.StopCoroutine(this, routine); }
 		public void StopCoroutine(string methodName) { EngineCore.StopCoroutine(this, methodName); }
@@ -66,9 +63,6 @@ namespace UnityEngine
 		public virtual void Reset() { }
 	}
 
-
-
-
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_IsDone;
@@ -77,7 +71,6 @@ namespace UnityEngine
 		public bool isDone { get { return m_IsDone; } }
 		public float progress { get { return m_IsDone ? 1f : m_Progress; } }
 		public int priority { get; set; }
-		public bool allowSceneActivation { get { return m_AllowSceneActivation; } set { m_AllowSceneActivation = value; } }
 		public event Action<AsyncOperation> completed
 		{
 			add { if (m_IsDone) value(this); else m_Completed += value; }

@@ -23,8 +23,6 @@ namespace UnityEngine
 		internal virtual string GetObjectName() { return m_Name; }
 		internal virtual void SetObjectName(string value) { m_Name = value ?? ""; }
 
-		public int GetInstanceID() { return m_InstanceId; }
-
 		// A destroyed object compares equal to null, as in the engine.
 		static bool IsNullLike(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 		public static bool operator ==(Object x, Object y)

@@ -40,22 +40,13 @@ namespace UnityEngine
 		public bool loop { get; set; } = true;
 		public bool playOnAwake { get; set; } = true;
 		public float playbackSpeed { get; set; } = 1f;
-		public float startDelay { get; set; }
 		public float startLifetime { get; set; } = 5f;
-		public float startSpeed { get; set; } = 5f;
 		public float startSize { get; set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
-		public float startRotation { get; set; }
-		public float emissionRate { get; set; } = 10f;
-		public bool enableEmission { get; set; } = true;
-		public int maxParticles { get; set; } = 1000;
 		public float time { get; set; }
 		public uint randomSeed { get; set; }
 		public int particleCount { get { return m_Count; } }
 		public bool isPlaying { get { return m_Playing && !m_Paused; } }
-		public bool isPaused { get { return m_Paused; } }
-		public bool isStopped { get { return !m_Playing; } }
-		public bool isEmitting { get { return isPlaying && enableEmission; } }
 		public bool IsAlive() { return IsAlive(true); }
 		public bool IsAlive(bool withChildren) { return m_Playing || m_Count > 0; }
 

@@ -16,10 +16,6 @@ namespace UnityEngine
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
-		public Vector2 texelSize { get { return new Vector2(m_Width > 0 ? 1f / m_Width : 0f, m_Height > 0 ? 1f / m_Height : 0f); } }
-		public IntPtr GetNativeTexturePtr() { return IntPtr.Zero; }
 	}
 
 	// Keeps its pixels; LoadImage reads the size of PNG/JPEG data and keeps the encoded bytes.
@@ -28,15 +24,10 @@ namespace UnityEngine
 		Color32[] m_Pixels;
 		byte[] m_Encoded;
 		public TextureFormat format { get; private set; }
-		public int mipmapCount { get { return 1; } }
-		public bool alphaIsTransparency { get; set; }
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); this.format = format; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
-
-		public static Texture2D whiteTexture { get { Texture2D t = new Texture2D(4, 4); t.Fill(new Color32(255, 255, 255, 255)); return t; } }
-		public static Texture2D blackTexture { get { Texture2D t = new Texture2D(4, 4); t.Fill(new Color32(0, 0, 0, 255)); return t; } }
 
 		void Fill(Color32 c) { for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = c; }
 		public bool Resize(int width, int height)
@@ -53,7 +44,6 @@ namespace UnityEngine
 			x = Mathf.Clamp(x, 0, m_Width - 1); y = Mathf.Clamp(y, 0, m_Height - 1);
 			return m_Pixels[y * m_Width + x];
 		}
-		public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * m_Width), (int)(v * m_Height)); }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
 		public Color[] GetPixels() { Color[] r = new Color[m_Pixels.Length]; for (int i = 0; i < r.Length; i++) r[i] = m_Pixels[i]; return r; }
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
@@ -67,16 +57,11 @@ namespace UnityEngine
 		{
 			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
 		}
-		public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
-		public void SetPixels32(Color32[] colors) { for (int i = 0; i < Math.Min(colors.Length, m_Pixels.Length); i++) m_Pixels[i] = colors[i]; }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public void Compress(bool highQuality) { }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-		public byte[] GetRawTextureData() { byte[] b = new byte[m_Pixels.Length * 4]; for (int i = 0; i < m_Pixels.Length; i++) { b[i * 4] = m_Pixels[i].r; b[i * 4 + 1] = m_Pixels[i].g; b[i * 4 + 2] = m_Pixels[i].b; b[i * 4 + 3] = m_Pixels[i].a; } return b; }
-		public void LoadRawTextureData(byte[] data) { for (int i = 0; i < m_Pixels.Length && i * 4 + 3 < data.Length; i++) m_Pixels[i] = new Color32(data[i * 4], data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3]); }
 
 		public bool LoadImage(byte[] data) { return LoadImage(data, false); }
 		public bool LoadImage(byte[] data, bool markNonReadable)
@@ -121,7 +106,6 @@ namespace UnityEngine
 			}
 			return r;
 		}
-		public byte[] EncodeToPNG() { return m_Encoded ?? new byte[0]; }
 		public byte[] EncodeToJPG() { return m_Encoded ?? new byte[0]; }
 		public byte[] EncodeToJPG(int quality) { return EncodeToJPG(); }
 
@@ -175,21 +159,15 @@ namespace UnityEngine
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
 		public int antiAliasing { get; set; } = 1;
-		public bool useMipMap { get; set; }
-		public bool isPowerOfTwo { get; set; }
 		public bool IsCreated() { return m_Created; }
 		bool m_Created;
 		public bool Create() { m_Created = true; return true; }
 		public void Release() { m_Created = false; }
-		public void DiscardContents() { }
-		public void MarkRestoreExpected() { }
 		public static RenderTexture active { get; set; }
 		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
-		public static void ReleaseTemporary(RenderTexture temp) { }
 	}
-
 
 	public sealed class Shader : Object
 	{
@@ -198,9 +176,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, object> s_Globals = new Dictionary<string, object>();
 		Shader() { }
 		public bool isSupported { get { return true; } }
-		public int maximumLOD { get; set; }
 		public int renderQueue { get { return 2000; } }
-		public static int globalMaximumLOD { get; set; }
 		public static Shader Find(string name)
 		{
 			if (name == null) return null;
@@ -208,21 +184,10 @@ namespace UnityEngine
 			if (!s_Shaders.TryGetValue(name, out s)) { s = new Shader(); s.name = name; s_Shaders[name] = s; }
 			return s;
 		}
-		public static int PropertyToID(string name)
-		{
-			lock (s_Ids) { int id; if (!s_Ids.TryGetValue(name, out id)) { id = s_Ids.Count + 1; s_Ids[name] = id; } return id; }
-		}
 		internal static string IdName(int id) { lock (s_Ids) foreach (var kv in s_Ids) if (kv.Value == id) return kv.Key; return "#" + id; }
-		public static void SetGlobalColor(string name, Color value) { s_Globals[name] = value; }
-		public static void SetGlobalFloat(string name, float value) { s_Globals[name] = value; }
-		public static void SetGlobalVector(string name, Vector4 value) { s_Globals[name] = value; }
-		public static void SetGlobalTexture(string name, Texture value) { s_Globals[name] = value; }
-		public static void SetGlobalMatrix(string name, Matrix4x4 value) { s_Globals[name] = value; }
-		public static void SetGlobalInt(string name, int value) { s_Globals[name] = (float)value; }
 		public static void EnableKeyword(string keyword) { s_Globals["kw:" + keyword] = true; }
 		public static void DisableKeyword(string keyword) { s_Globals.Remove("kw:" + keyword); }
 		public static bool IsKeywordEnabled(string keyword) { return s_Globals.ContainsKey("kw:" + keyword); }
-		public static void WarmupAllShaders() { }
 	}
 
 	// Named shader properties kept in a dictionary.
@@ -237,12 +202,8 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; } = -1;
-		public int passCount { get { return 1; } }
-		public string[] shaderKeywords { get { return new List<string>(m_Keywords).ToArray(); } set { m_Keywords = new HashSet<string>(value ?? new string[0]); } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		T Get<T>(string n, T def) { object v; return m_Props.TryGetValue(n, out v) && v is T ? (T)v : def; }
 		public bool HasProperty(string name) { return m_Props.ContainsKey(name) || name == "_Color" || name == "_MainTex"; }
@@ -263,15 +224,12 @@ namespace UnityEngine
 		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public Vector4 GetVector(int nameID) { return GetVector(Shader.IdName(nameID)); }
 		public void SetMatrix(string name, Matrix4x4 value) { m_Props[name] = value; }
-		public Matrix4x4 GetMatrix(string name) { return Get(name, Matrix4x4.identity); }
 		public void SetTexture(string name, Texture value) { m_Props[name] = value; }
 		public void SetTexture(int nameID, Texture value) { SetTexture(Shader.IdName(nameID), value); }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 		public Texture GetTexture(int nameID) { return GetTexture(Shader.IdName(nameID)); }
 		public void SetTextureOffset(string name, Vector2 offset) { m_Props[name + "_ST.offset"] = offset; }
-		public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
 		public void SetTextureScale(string name, Vector2 scale) { m_Props[name + "_ST.scale"] = scale; }
-		public Vector2 GetTextureScale(string name) { return Get(name + "_ST.scale", Vector2.one); }
 		public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
 		public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
 		public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
@@ -331,16 +289,11 @@ namespace UnityEngine
 		public Mesh() { }
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
-		public Vector4[] tangents { get; set; } = new Vector4[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Vector2[] uv2 { get; set; } = new Vector2[0];
 		public Color[] colors { get; set; } = new Color[0];
-		public Color32[] colors32 { get; set; } = new Color32[0];
 		public int[] triangles { get; set; } = new int[0];
-		public int subMeshCount { get; set; } = 1;
 		public int vertexCount { get { return vertices.Length; } }
 		public Bounds bounds { get; set; }
-		public bool isReadable { get { return true; } }
 		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
 		public void Clear(bool keepVertexLayout) { Clear(); }
 		public void RecalculateBounds()
@@ -351,12 +304,8 @@ namespace UnityEngine
 			Bounds b = new Bounds(); b.SetMinMax(mn, mx); bounds = b;
 		}
 		public void RecalculateNormals() { }
-		public void RecalculateTangents() { }
-		public void MarkDynamic() { }
 		public void Optimize() { }
-		public void UploadMeshData(bool markNoLongerReadable) { }
 		public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
-		public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
 		public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
 		// Joins the meshes into this one: vertices moved by each instance's matrix, triangle indices offset.
@@ -381,20 +330,11 @@ namespace UnityEngine
 			triangles = t.ToArray();
 			RecalculateBounds();
 		}
-		public int[] GetTriangles(int submesh) { return triangles; }
 		public void SetTriangles(int[] tris, int submesh) { triangles = tris; }
-		public int[] GetIndices(int submesh) { return triangles; }
-		public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
-		public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else uv2 = uvs.ToArray(); }
-		public void SetColors(List<Color> inColors) { colors = inColors.ToArray(); }
 		public void SetTriangles(List<int> tris, int submesh) { triangles = tris.ToArray(); }
 	}
 	public struct BoneWeight
 	{
-		public float weight0 { get; set; }
-		public float weight1 { get; set; }
-		public float weight2 { get; set; }
-		public float weight3 { get; set; }
 		public int boneIndex0 { get; set; }
 		public int boneIndex1 { get; set; }
 		public int boneIndex2 { get; set; }
@@ -403,7 +343,6 @@ namespace UnityEngine
 	public struct CombineInstance
 	{
 		public Mesh mesh { get; set; }
-		public int subMeshIndex { get; set; }
 		public Matrix4x4 transform { get; set; }
 	}
 	public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
@@ -424,13 +363,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isVisible { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public int lightmapIndex { get; set; } = -1;
-		public bool useLightProbes { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, Vector3.one)); } }
 
 		public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; } }
@@ -459,11 +391,6 @@ namespace UnityEngine
 			m_Block = new MaterialPropertyBlock();
 			foreach (var kv in properties.Props) m_Block.Props[kv.Key] = kv.Value;
 		}
-		public void GetPropertyBlock(MaterialPropertyBlock dest)
-		{
-			dest.Clear();
-			if (m_Block != null) foreach (var kv in m_Block.Props) dest.Props[kv.Key] = kv.Value;
-		}
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer
@@ -471,12 +398,9 @@ namespace UnityEngine
 		public Mesh sharedMesh { get; set; }
 		public Transform[] bones { get; set; } = new Transform[0];
 		public Transform rootBone { get; set; }
-		public bool updateWhenOffscreen { get; set; }
 		public SkinQuality quality { get; set; }
 		public Bounds localBounds { get; set; }
-		public void BakeMesh(Mesh mesh) { if (mesh != null && sharedMesh != null) { mesh.vertices = sharedMesh.vertices; mesh.triangles = sharedMesh.triangles; } }
 	}
-
 
 	// Keeps the projection settings; screen/world conversions are computed from them.
 	public sealed class Camera : Behaviour
@@ -489,16 +413,11 @@ namespace UnityEngine
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public int eventMask { get; set; } = -1;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture { get; set; }
-		public bool useOcclusionCulling { get; set; } = true;
-		public bool allowHDR { get; set; }
 		public bool hdr { get; set; }
 		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix; } }
-		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 		Matrix4x4? m_Projection;
 		public Matrix4x4 projectionMatrix
 		{
@@ -510,7 +429,6 @@ namespace UnityEngine
 			}
 			set { m_Projection = value; }
 		}
-		public void ResetProjectionMatrix() { m_Projection = null; }
 		public Rect pixelRect
 		{
 			get { Rect r = rect; float W = targetTexture != null ? targetTexture.width : Screen.width, H = targetTexture != null ? targetTexture.height : Screen.height; return new Rect(r.x * W, r.y * H, r.width * W, r.height * H); }
@@ -520,7 +438,6 @@ namespace UnityEngine
 		public int pixelHeight { get { return (int)pixelRect.height; } }
 		float m_Aspect = -1f;
 		public float aspect { get { if (m_Aspect > 0f) return m_Aspect; Rect p = pixelRect; return p.height > 0f ? p.width / p.height : 1f; } set { m_Aspect = value; } }
-		public void ResetAspect() { m_Aspect = -1f; }
 
 		public static Camera main
 		{
@@ -532,11 +449,6 @@ namespace UnityEngine
 		}
 		public static Camera current { get { return s_Current; } }
 		static Camera s_Current;
-		public static Camera[] allCameras
-		{
-			get { List<Camera> r = new List<Camera>(); foreach (Camera c in s_All) if (!c.m_Destroyed && c.m_Enabled && c.m_GameObject.activeInHierarchy) r.Add(c); return r.ToArray(); }
-		}
-		public static int allCamerasCount { get { return allCameras.Length; } }
 		internal override void EngineAttach() { s_All.Add(this); }
 		internal override void EngineDetach() { s_All.Remove(this); }
 
@@ -569,16 +481,6 @@ namespace UnityEngine
 		}
 		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
 		public void Render() { s_Current = this; s_Current = null; }
-		public void RenderWithShader(Shader shader, string replacementTag) { }
-		public void SetReplacementShader(Shader shader, string replacementTag) { }
-		public void ResetReplacementShader() { }
-		public void CopyFrom(Camera other)
-		{
-			if (other == null) return;
-			fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane;
-			orthographic = other.orthographic; orthographicSize = other.orthographicSize; depth = other.depth; cullingMask = other.cullingMask;
-			backgroundColor = other.backgroundColor; rect = other.rect; targetTexture = other.targetTexture;
-		}
 	}
 
 	public static class Graphics
@@ -589,34 +491,21 @@ namespace UnityEngine
 		public static void Blit(Texture source, Material mat) { }
 		public static void DrawTexture(Rect screenRect, Texture texture) { }
 		public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { }
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
-		public static void SetRenderTarget(RenderTexture rt) { RenderTexture.active = rt; }
 	}
 
 	public static class GL
 	{
-		public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1, LINE_STRIP = 2;
+		public const int LINES = 1;
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
-		public static void LoadOrtho() { }
-		public static void LoadIdentity() { }
-		public static void LoadPixelMatrix() { }
 		public static void MultMatrix(Matrix4x4 m) { }
 		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void Vertex(Vector3 v) { }
-		public static void Vertex3(float x, float y, float z) { }
-		public static void TexCoord(Vector3 v) { }
-		public static void TexCoord2(float x, float y) { }
 		public static void Color(Color c) { }
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
 		public static void Flush() { }
-		public static void IssuePluginEvent(int eventID) { }
-		public static bool sRGBWrite { get; set; }
-		public static bool invertCulling { get; set; }
-		public static Matrix4x4 modelview { get; set; } = Matrix4x4.identity;
 	}
 
 	public sealed class Font : Object
@@ -624,14 +513,11 @@ namespace UnityEngine
 		public Font() { }
 		public Font(string name) { this.name = name; }
 		public Material material { get; set; }
-		public string[] fontNames { get; set; } = new string[0];
 		public bool dynamic { get { return true; } }
 		public int fontSize { get { return 16; } }
 		public int lineHeight { get { return 16; } }
-		public bool HasCharacter(char c) { return true; }
 		public void RequestCharactersInTexture(string characters) { }
 		public void RequestCharactersInTexture(string characters, int size) { }
-		public static event Action<Font> textureRebuilt { add { } remove { } }
 	}
 
 	public sealed class GUIText : Behaviour
@@ -641,6 +527,5 @@ namespace UnityEngine
 		public Font font { get; set; }
 		public int fontSize { get; set; }
 		public Color color { get; set; } = Color.white;
-		public Vector2 pixelOffset { get; set; }
 	}
 }

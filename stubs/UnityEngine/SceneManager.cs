@@ -16,8 +16,6 @@ namespace UnityEngine.SceneManagement
 		public string path { get { SceneManager.SceneData d = SceneManager.Data(m_Handle); return d != null ? "Assets/Scenes/" + d.name + ".unity" : ""; } }
 		public int buildIndex { get { SceneManager.SceneData d = SceneManager.Data(m_Handle); return d != null ? d.buildIndex : -1; } }
 		public bool isLoaded { get { SceneManager.SceneData d = SceneManager.Data(m_Handle); return d != null && d.loaded; } }
-		public bool isDirty { get { return false; } }
-		public int rootCount { get { return GetRootGameObjects().Length; } }
 		public bool IsValid() { return SceneManager.Data(m_Handle) != null; }
 		public GameObject[] GetRootGameObjects()
 		{
@@ -74,19 +72,7 @@ namespace UnityEngine.SceneManagement
 		internal static Scene SceneOf(GameObject go) { return new Scene(go.m_Transform.root.m_GameObject.m_SceneHandle); }
 		internal static bool IsLoading { get { return s_Pending.Count > 0; } }
 
-		public static int sceneCount { get { Active.ToString(); return s_Scenes.Count; } }
-		public static int sceneCountInBuildSettings { get { return AssetRegistry.SceneCount; } }
 		public static Scene GetActiveScene() { return new Scene(Active.handle); }
-		public static bool SetActiveScene(Scene scene)
-		{
-			SceneData d = Data(scene.m_Handle);
-			if (d == null || !d.loaded || d == s_DontDestroy) return false;
-			Scene old = GetActiveScene();
-			s_Active = d;
-			if (activeSceneChanged != null) activeSceneChanged(old, scene);
-			return true;
-		}
-		public static Scene GetSceneAt(int index) { Active.ToString(); return new Scene(s_Scenes[index].handle); }
 		public static Scene GetSceneByName(string name)
 		{
 			foreach (SceneData d in s_Scenes) if (d.name == name) return new Scene(d.handle);
@@ -119,10 +105,6 @@ namespace UnityEngine.SceneManagement
 		public static bool UnloadScene(string sceneName) { Scene s = GetSceneByName(sceneName); if (!s.IsValid()) return false; Unload(Data(s.m_Handle)); return true; }
 		public static bool UnloadScene(int sceneBuildIndex) { Scene s = GetSceneByBuildIndex(sceneBuildIndex); if (!s.IsValid()) return false; Unload(Data(s.m_Handle)); return true; }
 		public static bool UnloadScene(Scene scene) { if (!scene.IsValid()) return false; Unload(Data(scene.m_Handle)); return true; }
-		public static void MoveGameObjectToScene(GameObject go, Scene scene)
-		{
-			if (go != null && go.m_Transform.m_Parent == null && scene.IsValid()) go.m_SceneHandle = scene.m_Handle;
-		}
 
 		static Pending Queue(string name, LoadSceneMode mode)
 		{

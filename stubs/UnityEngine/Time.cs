@@ -14,18 +14,12 @@ namespace UnityEngine
 		static bool s_InFixed;
 		static float s_FixedTime;
 		public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_DeltaTime; } private set { s_DeltaTime = value; } }
-		public static bool inFixedTimeStep { get { return s_InFixed; } }
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float smoothDeltaTime { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
 		public static int frameCount { get; private set; }
-		public static int renderedFrameCount { get { return frameCount; } }
-		public static float fixedTime { get { return s_FixedTime; } }
-		public static float fixedUnscaledTime { get { return s_FixedTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
-		public static int captureFramerate { get; set; }
 		public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
 		public static float timeScale
 		{

@@ -150,8 +150,6 @@ namespace UnityEngine
 		public bool isDone { get { return m_Done; } }
 		public string url { get { return m_Url; } }
 		public float progress { get { return m_Done ? 1f : 0f; } }
-		public float uploadProgress { get { return m_Done ? 1f : 0f; } }
-		public int bytesDownloaded { get { return m_Done ? m_Bytes.Length : 0; } }
 		public string error { get { return m_Done ? m_Error : null; } }
 		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 		public int size { get { return bytes.Length; } }
@@ -177,10 +175,7 @@ namespace UnityEngine
 				return m_Texture;
 			}
 		}
-		public Texture2D textureNonReadable { get { return texture; } }
-		public void LoadImageIntoTexture(Texture2D tex) { if (tex != null && m_Done) tex.LoadImage(m_Bytes); }
 		public AssetBundle assetBundle { get { return m_Done && m_Error == null ? new AssetBundle(Path.GetFileName(new Uri(m_Url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(m_Url).AbsolutePath : m_Url), m_Bytes) : null; } }
-		public AudioClip audioClip { get { return GetAudioClip(false); } }
 		public AudioClip GetAudioClip(bool threeD) { AudioClip c = new AudioClip(); c.name = Path.GetFileName(m_Url ?? ""); return c; }
 		public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(threeD); }
 
