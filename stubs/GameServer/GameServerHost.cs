@@ -56,14 +56,18 @@ namespace GameServer
 			return (!string.IsNullOrEmpty(v) && int.TryParse(v, out port)) ? port : DefaultPort;
 		}
 
-		/// <summary>A port on 127.0.0.1 that nothing listens on now (for tests that run the server in-process).</summary>
+		/// <summary>A port on 127.0.0.1 that nothing listens on now (for tests that run the server in-process), below the
+		/// system's ephemeral range, from which client connections take theirs, so that none takes it before the server listens.</summary>
 		public static int FindFreePort()
 		{
-			var l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-			l.Start();
-			int port = ((IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop();
-			return port;
+			var random = new Random();
+			for (;;)
+			{
+				int port = random.Next(20000, 32000);
+				var l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, port);
+				try { l.Start(); l.Stop(); return port; }
+				catch (System.Net.Sockets.SocketException) { }
+			}
 		}
 
 		public void Start(int port)
