@@ -108,8 +108,6 @@ namespace GameServer
 		partial void AddCards();
 		partial void AddShop();
 
-		public IEnumerable<string> Methods { get { return m_methods.Keys; } }
-
 		public ProtocolReply Handle(string method, JsonObject req)
 		{
 			Func<JsonObject, ProtocolReply> f;

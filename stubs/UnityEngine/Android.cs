@@ -11,13 +11,10 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return Inert<T>(); }
-		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return Inert<T>(); }
 		// A package's versionName (PackageInfo) is the app's version, as the Android player builds both from one setting.
 		public T Get<T>(string fieldName) { return fieldName == "versionName" && typeof(T) == typeof(string) ? (T)(object)Application.version : Inert<T>(); }
 		public void Set<T>(string fieldName, T val) { }
 		public T GetStatic<T>(string fieldName) { return Inert<T>(); }
-		public void SetStatic<T>(string fieldName, T val) { }
 		public override string ToString() { return m_ClassName; }
 		static T Inert<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("inert") : default(T); }
 		public void Dispose() { }

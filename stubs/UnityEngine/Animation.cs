@@ -29,8 +29,6 @@ namespace UnityEngine
 		public AnimationClip() { }
 		public float length { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; } = true;
-		public Bounds localBounds { get; set; }
 		public AnimationEvent[] events
 		{
 			get { return m_Events.ToArray(); }
@@ -70,8 +68,6 @@ namespace UnityEngine
 		}
 		public float time { get { return m_Time; } set { m_Time = value; } }
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		public void AddMixingTransform(Transform mix) { }
-		public void AddMixingTransform(Transform mix, bool recursive) { }
 
 		// Advances the time; returns false when a non-looping state has run out.
 		internal bool Advance(float dt, GameObject go)
@@ -118,7 +114,6 @@ namespace UnityEngine
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public AnimationCullingType cullingType { get; set; }
-		public Bounds localBounds { get; set; }
 
 		AnimationState Find(string n) { foreach (AnimationState s in m_States) if (s.name == n) return s; return null; }
 		AnimationState StateFor(AnimationClip c)
@@ -141,9 +136,6 @@ namespace UnityEngine
 			if (s != null) m_States.Remove(s);
 			m_States.Add(new AnimationState(this, clip, newName));
 		}
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) { AddClip(clip, newName); }
-		public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => ReferenceEquals(s.clip, clip)); }
 		public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.name == clipName); }
 
 		public bool isPlaying { get { foreach (AnimationState s in m_States) if (s.m_Enabled) return true; return false; } }
@@ -173,7 +165,6 @@ namespace UnityEngine
 		}
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
 		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
 		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
 		public void Blend(string animation, float targetWeight, float fadeLength)
@@ -184,7 +175,6 @@ namespace UnityEngine
 			s.m_Enabled = true; s.weight = targetWeight;
 		}
 		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
 		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
 		{
 			AnimationState s = Find(animation);
@@ -193,16 +183,9 @@ namespace UnityEngine
 			else m_Queue.Add(animation);
 			return s;
 		}
-		public AnimationState CrossFadeQueued(string animation) { return PlayQueued(animation); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return PlayQueued(animation); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return PlayQueued(animation, queue); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return PlayQueued(animation, queue, mode); }
 
 		public void Stop() { m_Queue.Clear(); foreach (AnimationState s in m_States) { s.m_Enabled = false; s.time = 0f; } }
 		public void Stop(string name) { AnimationState s = Find(name); if (s != null) { s.m_Enabled = false; s.time = 0f; } }
-		public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = Find(name); if (s != null) s.time = 0f; }
-		public void Sample() { }
 
 		internal override bool EngineTicks { get { return true; } }
 		internal override void EngineAttach()
@@ -225,13 +208,10 @@ namespace UnityEngine
 	[Serializable]
 	public struct Keyframe
 	{
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; tangentMode = 0; }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; tangentMode = 0; }
 		public float time { get; set; }
 		public float value { get; set; }
 		public float inTangent { get; set; }
 		public float outTangent { get; set; }
-		public int tangentMode { get; set; }
 	}
 
 	// Cubic Hermite curve over keyframes, with clamp/loop/ping-pong outside the keys.
@@ -240,22 +220,12 @@ namespace UnityEngine
 	{
 		List<Keyframe> m_Keys = new List<Keyframe>();
 		public AnimationCurve() { }
-		public AnimationCurve(params Keyframe[] keys) { if (keys != null) m_Keys.AddRange(keys); Sort(); }
 
 		public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
 		public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
 		public Keyframe[] keys { get { return m_Keys.ToArray(); } set { m_Keys = new List<Keyframe>(value ?? new Keyframe[0]); Sort(); } }
 		public int length { get { return m_Keys.Count; } }
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
 		void Sort() { m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-		public int AddKey(Keyframe key)
-		{
-			foreach (Keyframe k in m_Keys) if (k.time == key.time) return -1;
-			m_Keys.Add(key); Sort();
-			return m_Keys.IndexOf(key);
-		}
 
 		public float Evaluate(float time)
 		{
@@ -284,20 +254,6 @@ namespace UnityEngine
 			if (mode == WrapMode.Loop) return start + Mathf.Repeat(time - start, len);
 			if (mode == WrapMode.PingPong) return start + Mathf.PingPong(time - start, len);
 			return time;
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float s = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, s), new Keyframe(timeEnd, valueEnd, s, 0f));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-		}
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
 		}
 	}
 }

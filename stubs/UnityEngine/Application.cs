@@ -57,26 +57,13 @@ namespace UnityEngine
 				return RuntimePlatform.LinuxPlayer;
 			}
 		}
-		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string version { get { return Environment.GetEnvironmentVariable("GAME_VERSION") ?? "1.0.0"; } }
-		public static string identifier { get { return Environment.GetEnvironmentVariable("GAME_IDENTIFIER") ?? "local.game.client"; } }
 
 		public static void Quit() { s_QuitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("[Application] OpenURL " + url); }
 		public static void ExternalEval(string script) { }
 		public static bool CanStreamedLevelBeLoaded(string levelName) { return AssetRegistry.HasScene(levelName); }
-		public static bool CanStreamedLevelBeLoaded(int levelIndex) { return AssetRegistry.SceneName(levelIndex) != null; }
-
-		// Old scene API, kept on the scene manager.
-		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
-		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
-	}
-
-	public struct Resolution
-	{
-		public int width { get; set; }
-		public int height { get; set; }
 	}
 
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
@@ -86,10 +73,7 @@ namespace UnityEngine
 		static int s_Width = 1136, s_Height = 640;
 		public static int width { get { return s_Width; } }
 		public static int height { get { return s_Height; } }
-		public static bool fullScreen { get; set; }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static void SetResolution(int width, int height, bool fullscreen) { s_Width = width; s_Height = height; fullScreen = fullscreen; }
-		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
 	}
 
 	public static class SystemInfo
@@ -103,10 +87,6 @@ namespace UnityEngine
 	public static class QualitySettings
 	{
 		public static int vSyncCount { get; set; }
-		public static int antiAliasing { get; set; }
-		public static void SetQualityLevel(int index) { s_Level = index; }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
-		static int s_Level;
 	}
 }
 
@@ -114,7 +94,6 @@ namespace UnityEngine
 {
 	public static class Profiler
 	{
-		public static bool enabled { get; set; }
 		public static uint GetTotalAllocatedMemory() { return (uint)Math.Min(uint.MaxValue, GC.GetTotalMemory(false)); }
 		public static uint GetMonoUsedSize() { return (uint)Math.Min(uint.MaxValue, GC.GetTotalMemory(false)); }
 		// Size the object would take: the byte size of textures, 0 for the rest.

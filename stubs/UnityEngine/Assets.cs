@@ -40,7 +40,6 @@ namespace UnityEngine
 			if (go != null && !go.m_IsAsset) MakeAsset(go);
 			s_Assets[Key(path)] = asset;
 		}
-		public static void Register(string path, Func<Object> factory) { s_Factories[Key(path)] = factory; }
 		public static void RegisterText(string path, string text) { Register(path, new TextAsset(text) { name = LastName(path) }); }
 
 		// Builds a prefab: objects made inside build() are kept as an asset (no scene, no life cycle) until instantiated.
@@ -78,7 +77,6 @@ namespace UnityEngine
 		internal static bool HasScene(string name) { return s_Scenes.ContainsKey(name); }
 		internal static Action SceneBuilder(string name) { Action a; return s_Scenes.TryGetValue(name, out a) ? a : null; }
 		internal static int SceneIndex(string name) { return s_SceneNames.IndexOf(name); }
-		internal static string SceneName(int index) { return index >= 0 && index < s_SceneNames.Count ? s_SceneNames[index] : null; }
 
 		internal static string LastName(string path)
 		{
@@ -227,7 +225,6 @@ namespace UnityEngine
 			r.Complete();
 			return r;
 		}
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static T[] LoadAll<T>(string path) where T : Object
 		{
 			Object[] all = LoadAll(path, typeof(T));
@@ -250,7 +247,6 @@ namespace UnityEngine
 			return r.ToArray();
 		}
 		// Inactive objects too, as the engine gives.
-		public static Object[] FindObjectsOfTypeAll(Type type) { return EngineCore.FindObjectsOfType(type, true).ToArray(); }
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return EngineCore.FindObjectsOfType(typeof(T), true).ConvertAll(o => (T)o).ToArray(); }
 		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }
@@ -278,12 +274,8 @@ namespace UnityEngine
 			if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
 			return new AssetBundle(BundleName(path), File.ReadAllBytes(path));
 		}
-		public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
-		public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return LoadFromFile(path); }
 		public static AssetBundle LoadFromMemory(byte[] binary) { return binary == null ? null : new AssetBundle(Named(binary), binary); }
-		public static AssetBundle LoadFromMemory(byte[] binary, uint crc) { return LoadFromMemory(binary); }
 		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return Req(LoadFromMemory(binary)); }
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary, uint crc) { return Req(LoadFromMemory(binary)); }
 		public static AssetBundle CreateFromFile(string path) { return LoadFromFile(path); }
 		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return LoadFromMemoryAsync(binary); }
 		static AssetBundleCreateRequest Req(AssetBundle b) { AssetBundleCreateRequest r = new AssetBundleCreateRequest { m_Bundle = b }; r.Complete(); return r; }
@@ -313,17 +305,6 @@ namespace UnityEngine
 			if (o == null) o = AssetRegistry.Placeholder(Qualified(assetName), type);
 			return o;
 		}
-		public Object[] LoadAll() { return LoadAllAssets(typeof(Object)); }
-		public Object[] LoadAll(Type type) { return LoadAllAssets(type); }
-		public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
-		public T[] LoadAllAssets<T>() where T : Object
-		{
-			Object[] a = LoadAllAssets(typeof(T));
-			T[] r = new T[a.Length];
-			for (int i = 0; i < r.Length; i++) r[i] = (T)a[i];
-			return r;
-		}
-		public Object[] LoadAllAssets(Type type) { return string.IsNullOrEmpty(name) ? new Object[0] : Resources.LoadAll(name, type); }
 		public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
 	}
 }

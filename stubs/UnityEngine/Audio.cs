@@ -30,17 +30,11 @@ namespace UnityEngine
 		public float time { get; set; }
 		public int priority { get; set; } = 128;
 		public float spatialBlend { get; set; }
-		public float maxDistance { get; set; } = 500f;
-		public bool isPlaying { get { return m_Playing && !m_Paused; } }
 
 		public void Play() { m_Playing = true; m_Paused = false; time = 0f; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { m_Playing = false; m_Paused = false; time = 0f; }
 		public void Pause() { m_Paused = true; }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 
 		internal override bool EngineTicks { get { return true; } }
 		internal override void EngineAttach() { if (playOnAwake && clip != null && m_Enabled) Play(); }

@@ -411,11 +411,6 @@ namespace UnityEngine
 		{
 			foreach (InvokeEntry e in s_Invokes) if (ReferenceEquals(e.owner, owner) && (method == null || e.method == method)) e.dead = true;
 		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			foreach (InvokeEntry e in s_Invokes) if (!e.dead && ReferenceEquals(e.owner, owner) && (method == null || e.method == method)) return true;
-			return false;
-		}
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry e in s_Invokes.ToArray())

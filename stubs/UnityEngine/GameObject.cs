@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-	public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
 
 	public sealed class GameObject : Object
 	{
@@ -20,10 +19,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			if (components != null) foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool inScene)
 		{
 			this.name = name;
@@ -58,20 +53,11 @@ namespace UnityEngine
 			m_ActiveSelf = value;
 			EngineCore.RefreshHierarchy(this);
 		}
-		public void SetActiveRecursively(bool state)
-		{
-			m_ActiveSelf = state;
-			foreach (Transform c in m_Transform.m_Children.ToArray()) c.m_GameObject.SetActiveRecursively(state);
-			EngineCore.RefreshHierarchy(this);
-		}
 
 		// Legacy shortcuts to components.
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public Component AddComponent(Type componentType) { return EngineCore.AddComponent(this, componentType); }
 		public T AddComponent<T>() where T : Component { return (T)EngineCore.AddComponent(this, typeof(T)); }
@@ -103,18 +89,6 @@ namespace UnityEngine
 			foreach (Component c in m_Components) if (!c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
 			return null;
 		}
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> r = new List<Component>();
-			GetComponents(type, r);
-			return r.ToArray();
-		}
-		public void GetComponents(Type type, List<Component> results)
-		{
-			results.Clear();
-			foreach (Component c in m_Components) if (Fits(c, type)) results.Add(c);
-		}
 		public T[] GetComponents<T>() { List<T> r = new List<T>(); GetComponents(r); return r.ToArray(); }
 		public void GetComponents<T>(List<T> results)
 		{
@@ -138,7 +112,6 @@ namespace UnityEngine
 			foreach (Component c in m_Components) if (Fits(c, type)) into.Add(c);
 			foreach (Transform ch in m_Transform.m_Children.ToArray()) ch.m_GameObject.CollectChildrenAll(type, includeInactive, into);
 		}
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			List<Component> r = new List<Component>();
@@ -146,8 +119,6 @@ namespace UnityEngine
 			return r.Count > 0 ? r[0] : Grown(type);
 		}
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> r = new List<Component>();
@@ -156,7 +127,6 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> r = new List<T>(); GetComponentsInChildren(includeInactive, r); return r.ToArray(); }
-		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
 		{
 			results.Clear();
@@ -173,25 +143,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public Component[] GetComponentsInParent(Type type) { return GetComponentsInParent(type, false); }
-		public Component[] GetComponentsInParent(Type type, bool includeInactive)
-		{
-			List<Component> r = new List<Component>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-				foreach (Component c in t.m_GameObject.m_Components) if (Fits(c, type)) r.Add(c);
-			}
-			return r.ToArray();
-		}
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			Component[] cs = GetComponentsInParent(typeof(T), includeInactive);
-			T[] r = new T[cs.Length];
-			for (int i = 0; i < cs.Length; i++) r[i] = (T)(object)cs[i];
-			return r;
-		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -200,15 +151,6 @@ namespace UnityEngine
 		{
 			if (!EngineCore.SendMessageTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent) any |= EngineCore.SendMessageTo(t.m_GameObject, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
@@ -254,19 +196,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in EngineCore.LiveObjects()) if (go.m_Tag == tag && go.activeInHierarchy) return go;
 			return null;
-		}
-
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			GameObject go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
-			go.AddComponent<MeshRenderer>();
-			switch (type)
-			{
-				case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
-				default: go.AddComponent<BoxCollider>(); break;
-			}
-			return go;
 		}
 	}
 }

@@ -21,16 +21,10 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) { EngineCore.StopCoroutine(this, routine); }
 		public void StopCoroutine(Coroutine routine) { EngineCore.StopCoroutine(this, routine); }
 		public void StopCoroutine(string methodName) { EngineCore.StopCoroutine(this, methodName); }
-		public void StopAllCoroutines() { EngineCore.StopAllCoroutines(this); }
 
 		public void Invoke(string methodName, float time) { EngineCore.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineCore.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { EngineCore.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { EngineCore.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return EngineCore.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return EngineCore.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }

@@ -13,18 +13,12 @@ namespace UnityEngine
 
 		public struct Particle
 		{
-			public Vector3 position { get; set; }
 			public Vector3 velocity { get; set; }
 			public float lifetime { get { return remainingLifetime; } set { remainingLifetime = value; } }
 			public float remainingLifetime { get; set; }
-			public float startLifetime { get; set; }
-			public float rotation { get { return rotation3D.z; } set { rotation3D = new Vector3(0f, 0f, value); } }
 			public Vector3 rotation3D { get; set; }
 			public float angularVelocity { get { return angularVelocity3D.z; } set { angularVelocity3D = new Vector3(0f, 0f, value); } }
 			public Vector3 angularVelocity3D { get; set; }
-			public float startSize { get; set; }
-			public Color32 startColor { get; set; }
-			public uint randomSeed { get; set; }
 		}
 
 		public struct RotationOverLifetimeModule
@@ -40,13 +34,8 @@ namespace UnityEngine
 		public bool loop { get; set; } = true;
 		public bool playOnAwake { get; set; } = true;
 		public float playbackSpeed { get; set; } = 1f;
-		public float startLifetime { get; set; } = 5f;
-		public float startSize { get; set; } = 1f;
-		public Color startColor { get; set; } = Color.white;
 		public float time { get; set; }
-		public uint randomSeed { get; set; }
 		public int particleCount { get { return m_Count; } }
-		public bool isPlaying { get { return m_Playing && !m_Paused; } }
 		public bool IsAlive() { return IsAlive(true); }
 		public bool IsAlive(bool withChildren) { return m_Playing || m_Count > 0; }
 
@@ -59,9 +48,7 @@ namespace UnityEngine
 		public void Pause(bool withChildren) { foreach (ParticleSystem p in Targets(withChildren)) p.m_Paused = true; }
 		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) { foreach (ParticleSystem p in Targets(withChildren)) p.m_Count = 0; }
-		public void Emit(int count) { }
 		public void Simulate(float t) { Simulate(t, true, true); }
-		public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
 		public void Simulate(float t, bool withChildren, bool restart)
 		{
 			foreach (ParticleSystem p in Targets(withChildren))

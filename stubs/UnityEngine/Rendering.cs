@@ -36,7 +36,6 @@ namespace UnityEngine
 			m_Pixels = new Color32[m_Width * m_Height];
 			return true;
 		}
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; return Resize(width, height); }
 
 		public Color GetPixel(int x, int y)
 		{
@@ -45,23 +44,7 @@ namespace UnityEngine
 			return m_Pixels[y * m_Width + x];
 		}
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
-		public Color[] GetPixels() { Color[] r = new Color[m_Pixels.Length]; for (int i = 0; i < r.Length; i++) r[i] = m_Pixels[i]; return r; }
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			Color[] r = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = GetPixel(x + i, y + j);
-			return r;
-		}
-		public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, m_Pixels.Length); i++) m_Pixels[i] = colors[i]; }
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-		{
-			for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public void ReadPixels(Rect source, int destX, int destY) { }
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 
 		public bool LoadImage(byte[] data) { return LoadImage(data, false); }
 		public bool LoadImage(byte[] data, bool markNonReadable)
@@ -75,7 +58,6 @@ namespace UnityEngine
 		// Packs the textures in rows (shelves) into this texture, growing it to a power of two up to maxAtlasSize;
 		// returns each texture's rect in 0..1 UV space, in input order.
 		public Rect[] PackTextures(Texture2D[] textures, int padding) { return PackTextures(textures, padding, 2048, false); }
-		public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize) { return PackTextures(textures, padding, maximumAtlasSize, false); }
 		public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize, bool makeNoLongerReadable)
 		{
 			int n = textures.Length;
@@ -106,8 +88,6 @@ namespace UnityEngine
 			}
 			return r;
 		}
-		public byte[] EncodeToJPG() { return m_Encoded ?? new byte[0]; }
-		public byte[] EncodeToJPG(int quality) { return EncodeToJPG(); }
 
 		static bool ImageSize(byte[] d, out int w, out int h)
 		{
@@ -148,8 +128,6 @@ namespace UnityEngine
 
 	public sealed class Texture3D : Texture
 	{
-		public Texture3D(int width, int height, int depth, TextureFormat format, bool mipmap) { m_Width = width; m_Height = height; this.depth = depth; }
-		public int depth { get; private set; }
 	}
 
 	public class RenderTexture : Texture
@@ -158,22 +136,16 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-		public int antiAliasing { get; set; } = 1;
 		public bool IsCreated() { return m_Created; }
 		bool m_Created;
 		public bool Create() { m_Created = true; return true; }
 		public void Release() { m_Created = false; }
 		public static RenderTexture active { get; set; }
-		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
 	}
 
 	public sealed class Shader : Object
 	{
-		static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
 		static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
-		static readonly Dictionary<string, object> s_Globals = new Dictionary<string, object>();
 		Shader() { }
 		public bool isSupported { get { return true; } }
 		public int renderQueue { get { return 2000; } }
@@ -184,10 +156,6 @@ namespace UnityEngine
 			if (!s_Shaders.TryGetValue(name, out s)) { s = new Shader(); s.name = name; s_Shaders[name] = s; }
 			return s;
 		}
-		internal static string IdName(int id) { lock (s_Ids) foreach (var kv in s_Ids) if (kv.Value == id) return kv.Key; return "#" + id; }
-		public static void EnableKeyword(string keyword) { s_Globals["kw:" + keyword] = true; }
-		public static void DisableKeyword(string keyword) { s_Globals.Remove("kw:" + keyword); }
-		public static bool IsKeywordEnabled(string keyword) { return s_Globals.ContainsKey("kw:" + keyword); }
 	}
 
 	// Named shader properties kept in a dictionary.
@@ -207,48 +175,21 @@ namespace UnityEngine
 
 		T Get<T>(string n, T def) { object v; return m_Props.TryGetValue(n, out v) && v is T ? (T)v : def; }
 		public bool HasProperty(string name) { return m_Props.ContainsKey(name) || name == "_Color" || name == "_MainTex"; }
-		public bool HasProperty(int nameID) { return HasProperty(Shader.IdName(nameID)); }
 		public void SetColor(string name, Color value) { m_Props[name] = value; }
-		public void SetColor(int nameID, Color value) { SetColor(Shader.IdName(nameID), value); }
 		public Color GetColor(string name) { return Get(name, name == "_Color" ? Color.white : Color.clear); }
-		public Color GetColor(int nameID) { return GetColor(Shader.IdName(nameID)); }
 		public void SetFloat(string name, float value) { m_Props[name] = value; }
-		public void SetFloat(int nameID, float value) { SetFloat(Shader.IdName(nameID), value); }
-		public float GetFloat(string name) { return Get(name, 0f); }
-		public float GetFloat(int nameID) { return GetFloat(Shader.IdName(nameID)); }
-		public void SetInt(string name, int value) { m_Props[name] = (float)value; }
-		public void SetInt(int nameID, int value) { SetInt(Shader.IdName(nameID), value); }
-		public int GetInt(string name) { return (int)GetFloat(name); }
 		public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
-		public void SetVector(int nameID, Vector4 value) { SetVector(Shader.IdName(nameID), value); }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
-		public Vector4 GetVector(int nameID) { return GetVector(Shader.IdName(nameID)); }
 		public void SetMatrix(string name, Matrix4x4 value) { m_Props[name] = value; }
 		public void SetTexture(string name, Texture value) { m_Props[name] = value; }
-		public void SetTexture(int nameID, Texture value) { SetTexture(Shader.IdName(nameID), value); }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-		public Texture GetTexture(int nameID) { return GetTexture(Shader.IdName(nameID)); }
 		public void SetTextureOffset(string name, Vector2 offset) { m_Props[name + "_ST.offset"] = offset; }
 		public void SetTextureScale(string name, Vector2 scale) { m_Props[name + "_ST.scale"] = scale; }
-		public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
-		public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
-		public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
 		public bool SetPass(int pass) { return true; }
 		public void CopyPropertiesFromMaterial(Material mat)
 		{
 			if (mat == null) return;
 			m_Props = new Dictionary<string, object>(mat.m_Props);
 			m_Keywords = new HashSet<string>(mat.m_Keywords);
-		}
-		public void Lerp(Material start, Material end, float t)
-		{
-			foreach (var kv in start.m_Props)
-			{
-				object e;
-				if (!end.m_Props.TryGetValue(kv.Key, out e)) continue;
-				if (kv.Value is float && e is float) m_Props[kv.Key] = Mathf.Lerp((float)kv.Value, (float)e, t);
-				else if (kv.Value is Color && e is Color) m_Props[kv.Key] = Color.Lerp((Color)kv.Value, (Color)e, t);
-			}
 		}
 		internal override Object CloneAsset()
 		{
@@ -264,24 +205,9 @@ namespace UnityEngine
 		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
 		internal Dictionary<string, object> Props { get { return m_Props; } }
 		T Get<T>(string n, T def) { object v; return m_Props.TryGetValue(n, out v) && v is T ? (T)v : def; }
-		public bool isEmpty { get { return m_Props.Count == 0; } }
 		public void Clear() { m_Props.Clear(); }
 		public void SetColor(string name, Color value) { m_Props[name] = value; }
-		public void SetColor(int nameID, Color value) { SetColor(Shader.IdName(nameID), value); }
-		public Color GetColor(string name) { return Get(name, Color.clear); }
-		public Color GetColor(int nameID) { return GetColor(Shader.IdName(nameID)); }
 		public void SetFloat(string name, float value) { m_Props[name] = value; }
-		public void SetFloat(int nameID, float value) { SetFloat(Shader.IdName(nameID), value); }
-		public float GetFloat(string name) { return Get(name, 0f); }
-		public float GetFloat(int nameID) { return GetFloat(Shader.IdName(nameID)); }
-		public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
-		public void SetVector(int nameID, Vector4 value) { SetVector(Shader.IdName(nameID), value); }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
-		public Vector4 GetVector(int nameID) { return GetVector(Shader.IdName(nameID)); }
-		public void SetTexture(string name, Texture value) { m_Props[name] = value; }
-		public void SetTexture(int nameID, Texture value) { SetTexture(Shader.IdName(nameID), value); }
-		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-		public void SetMatrix(string name, Matrix4x4 value) { m_Props[name] = value; }
 	}
 
 	public sealed class Mesh : Object
@@ -307,7 +233,6 @@ namespace UnityEngine
 		public void Optimize() { }
 		public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
 		public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
-		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
 		// Joins the meshes into this one: vertices moved by each instance's matrix, triangle indices offset.
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
 		{
@@ -330,8 +255,6 @@ namespace UnityEngine
 			triangles = t.ToArray();
 			RecalculateBounds();
 		}
-		public void SetTriangles(int[] tris, int submesh) { triangles = tris; }
-		public void SetTriangles(List<int> tris, int submesh) { triangles = tris.ToArray(); }
 	}
 	public struct BoneWeight
 	{
@@ -350,7 +273,6 @@ namespace UnityEngine
 	public sealed class MeshFilter : Component
 	{
 		Mesh m_Mesh;
-		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 		public Mesh mesh { get { if (m_Mesh == null) m_Mesh = new Mesh(); return m_Mesh; } set { m_Mesh = value; } }
 	}
 
@@ -362,7 +284,6 @@ namespace UnityEngine
 		bool m_Instanced;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool isVisible { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, Vector3.one)); } }
 
 		public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; } }
@@ -412,11 +333,9 @@ namespace UnityEngine
 		public float farClipPlane { get; set; } = 1000f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
-		public float depth { get; set; }
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture { get; set; }
-		public bool hdr { get; set; }
 		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix; } }
 		Matrix4x4? m_Projection;
 		public Matrix4x4 projectionMatrix
@@ -480,17 +399,11 @@ namespace UnityEngine
 			return new Ray(a, b - a);
 		}
 		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
-		public void Render() { s_Current = this; s_Current = null; }
 	}
 
 	public static class Graphics
 	{
-		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
-		public static void Blit(Texture source, Material mat) { }
-		public static void DrawTexture(Rect screenRect, Texture texture) { }
-		public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { }
 	}
 
 	public static class GL
@@ -505,19 +418,12 @@ namespace UnityEngine
 		public static void Color(Color c) { }
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
-		public static void Flush() { }
 	}
 
 	public sealed class Font : Object
 	{
 		public Font() { }
-		public Font(string name) { this.name = name; }
 		public Material material { get; set; }
-		public bool dynamic { get { return true; } }
-		public int fontSize { get { return 16; } }
-		public int lineHeight { get { return 16; } }
-		public void RequestCharactersInTexture(string characters) { }
-		public void RequestCharactersInTexture(string characters, int size) { }
 	}
 
 	public sealed class GUIText : Behaviour
@@ -525,7 +431,6 @@ namespace UnityEngine
 		public string text { get; set; } = "";
 		public Material material { get; set; }
 		public Font font { get; set; }
-		public int fontSize { get; set; }
 		public Color color { get; set; } = Color.white;
 	}
 }

@@ -10,12 +10,8 @@ namespace UnityEngine.SceneManagement
 	{
 		internal int m_Handle;
 		internal Scene(int handle) { m_Handle = handle; }
-
-		public int handle { get { return m_Handle; } }
 		public string name { get { SceneManager.SceneData d = SceneManager.Data(m_Handle); return d != null ? d.name : null; } }
 		public string path { get { SceneManager.SceneData d = SceneManager.Data(m_Handle); return d != null ? "Assets/Scenes/" + d.name + ".unity" : ""; } }
-		public int buildIndex { get { SceneManager.SceneData d = SceneManager.Data(m_Handle); return d != null ? d.buildIndex : -1; } }
-		public bool isLoaded { get { SceneManager.SceneData d = SceneManager.Data(m_Handle); return d != null && d.loaded; } }
 		public bool IsValid() { return SceneManager.Data(m_Handle) != null; }
 		public GameObject[] GetRootGameObjects()
 		{
@@ -24,10 +20,6 @@ namespace UnityEngine.SceneManagement
 				if (g.m_Transform.m_Parent == null && g.m_SceneHandle == m_Handle) r.Add(g);
 			return r.ToArray();
 		}
-		public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
-
-		public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
-		public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
 		public override bool Equals(object other) { return other is Scene && ((Scene)other).m_Handle == m_Handle; }
 		public bool Equals(Scene other) { return other.m_Handle == m_Handle; }
 		public override int GetHashCode() { return m_Handle; }
@@ -78,33 +70,11 @@ namespace UnityEngine.SceneManagement
 			foreach (SceneData d in s_Scenes) if (d.name == name) return new Scene(d.handle);
 			return new Scene(0);
 		}
-		public static Scene GetSceneByBuildIndex(int buildIndex)
-		{
-			foreach (SceneData d in s_Scenes) if (d.buildIndex == buildIndex) return new Scene(d.handle);
-			return new Scene(0);
-		}
 
 		// The load happens at the start of the next frame, as in the engine.
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, mode); }
-		public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(AssetRegistry.SceneName(sceneBuildIndex) ?? ("#" + sceneBuildIndex), mode); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(sceneName, mode).op; }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(AssetRegistry.SceneName(sceneBuildIndex) ?? ("#" + sceneBuildIndex), mode); }
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-		public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
-		public static AsyncOperation UnloadSceneAsync(Scene scene)
-		{
-			if (!scene.IsValid()) return null;
-			Pending p = new Pending { unload = true, handle = scene.m_Handle, op = new AsyncOperation() };
-			s_Pending.Add(p);
-			return p.op;
-		}
-		public static bool UnloadScene(string sceneName) { Scene s = GetSceneByName(sceneName); if (!s.IsValid()) return false; Unload(Data(s.m_Handle)); return true; }
-		public static bool UnloadScene(int sceneBuildIndex) { Scene s = GetSceneByBuildIndex(sceneBuildIndex); if (!s.IsValid()) return false; Unload(Data(s.m_Handle)); return true; }
-		public static bool UnloadScene(Scene scene) { if (!scene.IsValid()) return false; Unload(Data(scene.m_Handle)); return true; }
 
 		static Pending Queue(string name, LoadSceneMode mode)
 		{

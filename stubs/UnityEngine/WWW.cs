@@ -16,28 +16,7 @@ namespace UnityEngine
 		readonly List<byte[]> m_FileData = new List<byte[]>();
 		readonly string m_Boundary = "----form" + Guid.NewGuid().ToString("N");
 
-		public void AddField(string fieldName, string value) { AddField(fieldName, value, Encoding.UTF8); }
-		public void AddField(string fieldName, string value, Encoding e) { m_Fields.Add(new KeyValuePair<string, byte[]>(fieldName, e.GetBytes(value ?? ""))); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, "file.dat", "application/octet-stream"); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, "application/octet-stream"); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-		{
-			m_Files.Add(new[] { fieldName, fileName ?? "file.dat", mimeType ?? "application/octet-stream" });
-			m_FileData.Add(contents ?? new byte[0]);
-		}
-
 		bool Multipart { get { return m_Files.Count > 0; } }
-
-		public Dictionary<string, string> headers
-		{
-			get
-			{
-				var h = new Dictionary<string, string>();
-				h["Content-Type"] = Multipart ? "multipart/form-data; boundary=\"" + m_Boundary + "\"" : "application/x-www-form-urlencoded";
-				return h;
-			}
-		}
 
 		public byte[] data
 		{
@@ -90,16 +69,7 @@ namespace UnityEngine
 		readonly System.Threading.CancellationTokenSource m_Cancel = new System.Threading.CancellationTokenSource();
 
 		public WWW(string url) { m_Url = url; Begin(null, null); }
-		public WWW(string url, WWWForm form) { m_Url = url; Begin(form.data, form.headers); }
 		public WWW(string url, byte[] postData) { m_Url = url; Begin(postData ?? new byte[0], null); }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers) { m_Url = url; Begin(postData, headers); }
-		public WWW(string url, byte[] postData, Hashtable headers)
-		{
-			m_Url = url;
-			Dictionary<string, string> h = new Dictionary<string, string>();
-			if (headers != null) foreach (DictionaryEntry e in headers) h[e.Key.ToString()] = e.Value == null ? "" : e.Value.ToString();
-			Begin(postData, h);
-		}
 
 		void Begin(byte[] post, Dictionary<string, string> headers)
 		{
@@ -176,25 +146,8 @@ namespace UnityEngine
 			}
 		}
 		public AssetBundle assetBundle { get { return m_Done && m_Error == null ? new AssetBundle(Path.GetFileName(new Uri(m_Url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(m_Url).AbsolutePath : m_Url), m_Bytes) : null; } }
-		public AudioClip GetAudioClip(bool threeD) { AudioClip c = new AudioClip(); c.name = Path.GetFileName(m_Url ?? ""); return c; }
-		public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(threeD); }
 
 		public void Dispose() { if (!m_Done) m_Cancel.Cancel(); }
-
-		public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
-		public static string EscapeURL(string s, Encoding e)
-		{
-			if (s == null) return null;
-			StringBuilder sb = new StringBuilder();
-			foreach (byte b in e.GetBytes(s))
-			{
-				char c = (char)b;
-				if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || c == '-' || c == '_' || c == '.' || c == '*') sb.Append(c);
-				else if (c == ' ') sb.Append('+');
-				else sb.Append('%').Append(((int)b).ToString("x2"));
-			}
-			return sb.ToString();
-		}
 		public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
 		public static string UnEscapeURL(string s, Encoding e)
 		{
@@ -210,7 +163,5 @@ namespace UnityEngine
 			}
 			return e.GetString(bytes.ToArray());
 		}
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
 	}
 }
