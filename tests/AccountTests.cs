@@ -11,7 +11,8 @@ namespace Tests
 	public class AccountTests
 	{
 		// A new device: the title asks new game or share code; a new game makes a user with no name, whose intro (first
-		// download, its tutorial story, arthur pick, name) creates it and reaches Home's first-login greeting.
+		// download, its tutorial story, arthur pick, name) creates it and reaches Home's first-login greeting; the device keeps
+		// the account's uuid.
 		[Fact]
 		public void NewDeviceRunsTheIntroToHome()
 		{
@@ -34,11 +35,12 @@ namespace Tests
 				Assert.Equal("Percival", run.Server.State.User.name);
 				Assert.Equal((int)ARTHUR_TYPE.THIEF, run.Server.State.User.active_arthur_type);
 				Assert.Equal(1, PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), 0));
+				Assert.True(run.Server.State.HasAccount(AES2.DecryptRJ256(PlayerPrefs.GetString(AES2.EncryptRJ256(Global.key_uuid)))));
 			}
 		}
 
 		// Options from Home's menu: another navi, push notices on and the arthur display off, and a share code published
-		// reach the server; the cache clear,
+		// reach the server; the sound turned off is kept on the device; the cache clear,
 		// confirmed, deletes the downloaded data (its marker pref reset on success); the download of the other sound
 		// mode (the file list names a file of it) goes through the download scene and back to Home.
 		[Fact]
@@ -46,11 +48,12 @@ namespace Tests
 		{
 			string[] taps = { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDecisionNaviSelect=1",
 				"menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow02.OnLeftButton",
-				"menu.OptionWindow.OnClearCache", "ui.cmn.CmnWindow02.OnLeftButton", "menu.OptionWindow.OnChangePushNotice=0", "menu.OptionWindow.OnChangeArthur=1",
+				"menu.OptionWindow.OnClearCache", "ui.cmn.CmnWindow02.OnLeftButton", "menu.OptionWindow.OnChangePushNotice=0", "menu.OptionWindow.OnChangeArthur=1", "menu.OptionWindow.OnChangeVolume=1",
 				"menu.OptionWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDownload", "ui.cmn.CmnWindow02.OnLeftButton",
 				"Download_Wait.onCloseButton" };
 			PlayerPrefs.DeleteKey("Option_iscacheclear");
 			PlayerPrefs.DeleteKey(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME);
+			PlayerPrefs.DeleteKey("Volume");
 			var scenes = new System.Collections.Generic.List<string>();
 			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.Scene> seen = (from, to) => scenes.Add(to.name);
 			UnityEngine.SceneManagement.SceneManager.activeSceneChanged += seen;
@@ -65,6 +68,7 @@ namespace Tests
 					Assert.True(run.Server.State.ShareCodes.ContainsKey("000100001"));
 					Assert.Equal(0, PlayerPrefs.GetInt("Option_iscacheclear", -1));
 					Assert.Equal(1, PlayerPrefs.GetInt(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME, -1));
+					Assert.Equal(1, PlayerPrefs.GetInt("Volume", -1));
 					Assert.Equal(new[] { "Download", "Empty", "Home" }, scenes.SkipWhile(n => n != "Download"));
 					Assert.Equal((int)SoundMgr.DOWNLOAD_SOUND_MODE.ALL, PlayerPrefs.GetInt("DOWNLOAD_SOUND_MODE", -1));
 				}
@@ -73,6 +77,7 @@ namespace Tests
 			{
 				UnityEngine.SceneManagement.SceneManager.activeSceneChanged -= seen;
 				PlayerPrefs.DeleteKey("DOWNLOAD_SOUND_MODE");
+				PlayerPrefs.DeleteKey("Volume");
 			}
 		}
 

@@ -35,7 +35,8 @@ namespace Tests
 			});
 		}
 
-		// Present box: receive all moves every present from the box to the log, on the server and on the screen; the log tab opens.
+		// Present box: receive all moves every present from the box to the log, on the server and on the screen (the gold and
+		// the item presents added); the log tab opens.
 		[Fact]
 		public void PresentBoxReceiveAllMovesToLog()
 		{
@@ -46,6 +47,7 @@ namespace Tests
 				Assert.Null(ServiceLocator<PresentMgr>.Instance.GetPresentList());
 				Assert.Equal(3, ServiceLocator<PresentMgr>.Instance.GetHistoryList().Length);
 				Assert.Equal(run.Server.State.User.gold, GameMgr.instance.User.gold);
+				Assert.Equal(5 + 2, run.Server.State.ItemNum(3001));
 			});
 		}
 

@@ -8,7 +8,8 @@ namespace Tests
 	public class LoginToHomeTests
 	{
 		// A returning player presses start at the title: the game logs in and connects to the server
-		// stand-in through LoginMgr, HttpMgr and ProtoGen, and goes on to Home with the server's user.
+		// stand-in through LoginMgr, HttpMgr and ProtoGen (auth_check, login, Connect, then HomeShow), and goes on to Home
+		// with the server's user.
 		[Fact]
 		public void PressingStartLogsInAndReachesHome()
 		{
@@ -19,6 +20,8 @@ namespace Tests
 				EngineScenes.LogIn(server, () => SceneManager.GetActiveScene().name == "Home" && GameMgr.instance.userInfo != null);
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Equal(server.State.User.name, GameMgr.instance.userInfo.name);
+				var order = new[] { "auth_check -> 200", "login -> 200", "api/Connect -> 200", "api/HomeShow -> 200" };
+				Assert.Equal(order, server.Served.FindAll(p => System.Array.IndexOf(order, p) >= 0));
 			}
 			finally
 			{
