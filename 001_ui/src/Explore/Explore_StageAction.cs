@@ -57,11 +57,6 @@ namespace Explore
 			get { return m_walk_anim_ctrl; }
 		}
 
-		public Explore_GetItemSet get_item_set
-		{
-			get { return m_get_item_set; }
-		}
-
 		// Other names callers use for the same objects.
 		public Explore_NPCMsgWindow ࢎ { get { return m_NPCMsgWindow; } }
 		public Explore_GetItemSet ipf { get { return m_get_item_set; } }
