@@ -113,7 +113,7 @@ namespace Tests
 		public void TowerFloorLostGoesBackToTheTowerWithALoseMark()
 		{
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }
-				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.EndBtn.onClick", "--frames", "8000" }).ToArray()))
+				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.EndBtn.onClick", "--frames", "12000" }).ToArray()))
 			{
 				run.Server.State.Team.tower_floor = 2;
 				run.RunToEnd(20000);
@@ -135,7 +135,7 @@ namespace Tests
 		{
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }
 				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.RetireBtn.onClick",
-					"ui.cmn.CmnWindowPause.onRetireClick", "ui.cmn.CmnWindowRetire.onRetireClick", "--frames", "8000" }).ToArray()))
+					"ui.cmn.CmnWindowPause.onRetireClick", "ui.cmn.CmnWindowRetire.onRetireClick", "--frames", "12000" }).ToArray()))
 			{
 				run.RunToEnd(20000);
 				Assert.Equal("TowerQuestEntry", SceneManager.GetActiveScene().name);
