@@ -43,6 +43,14 @@ namespace UnityEngine
 
 		// A scene load is queued or a request is waiting for its answer.
 		public static bool Busy { get { return SceneManager.IsLoading || WWW.s_Open > 0; } }
+
+		// Waits up to the given milliseconds for the requests sent to be answered, so that a reply from this machine comes
+		// within a frame or two however busy the machine is.
+		public static void AwaitReplies(int milliseconds)
+		{
+			var sw = System.Diagnostics.Stopwatch.StartNew();
+			while (WWW.s_Open > 0 && sw.ElapsedMilliseconds < milliseconds) System.Threading.Thread.Sleep(1);
+		}
 	}
 
 	internal static class EngineCore
