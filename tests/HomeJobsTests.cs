@@ -104,13 +104,14 @@ namespace Tests
 			});
 		}
 
-		// Missions: a row's action button claims that mission (the cleared login one, the list's first row).
+		// Missions: a row's action button claims that mission (the cleared login one, the list's first row), and its reward (300 gold) is given.
 		[Fact]
 		public void MissionClaimOneFromItsRow()
 		{
 			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "MissionListItem.OnMissionActionButton" }, run =>
 			{
 				Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
+				Assert.Equal(5800, run.Server.State.User.gold);
 				Assert.DoesNotContain(TSingleton<MissionMgr>.instanceNoCreate.MissionData_NO_recive, m => m.missionid == 1);
 			});
 		}

@@ -122,7 +122,7 @@ namespace Tests
 
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
 		// server counts down, the race battle plays to its win and TeamRaceResult moves the rating up (old 3, new 4):
-		// Result shows the win, the old and new rating and the reward, and its Next goes back Home.
+		// Result shows the win, the old and new rating and the reward (800 gold, given), and its Next goes back Home.
 		[Fact]
 		public void TeamRacePlaysToResultAndRaisesTheRatingThenHome()
 		{
@@ -132,6 +132,7 @@ namespace Tests
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Contains("  Win\n  Rating B -> A\n  Finish reward\n", ResultScreen(seen));
 				Assert.Equal(4, run.Server.State.Team.race_rating);
+				Assert.Equal(5500 + 800, run.Server.State.User.gold);
 				Assert.Equal(0, run.Server.State.Team.roomid);
 			});
 		}

@@ -126,7 +126,7 @@ namespace Tests
 			}, s => { var shops = s.Shop["trade_shops"].AsArray(); var card = shops[0]; shops.RemoveAt(0); shops.Add(card); });
 		}
 
-		// Avatar: the shop's row and purchase window buy the short sword (an orb), then the red cape (1000 gold), which
+		// Avatar: the shop's row and purchase window buy the short sword (the orb spent), then the red cape (1000 gold spent), which
 		// completes the Traveler set: its reward goes to the present box and AvatarResult shows it.
 		[Fact]
 		public void AvatarBuysCompleteASetAndShowAvatarResult()
@@ -135,6 +135,8 @@ namespace Tests
 			{
 				Assert.Equal("AvatarResult", SceneManager.GetActiveScene().name);
 				Assert.Equal(new[] { 101, 102, 103 }, run.Server.State.ShopUser.avatar_partsids);
+				Assert.Equal(0, run.Server.State.ItemNum(3006));
+				Assert.Equal(4500, GameMgr.instance.userInfo.gold);
 				Assert.Contains(run.Server.State.User.presents, p => p.comment == "Traveler set");
 				Assert.Contains("AP potion", run.Screen);
 			}, "menu.Menu_ExploreItem.onClickAvatar", "Avatar.notifyShop", "AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase",

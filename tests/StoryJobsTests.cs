@@ -78,6 +78,7 @@ namespace Tests
 					Assert.Equal(ap - 5, run.Server.State.User.ap);
 					Assert.Contains(101, run.Server.State.User.cleared_story_mainids);
 					Assert.Equal(exp + 50, run.Server.State.User.exp);
+					Assert.Equal(5500 + 100, run.Server.State.User.gold);
 					Assert.Equal(fp + 10, run.Server.State.User.fp);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
 				}
