@@ -354,6 +354,12 @@ namespace Host
 				a.AddClip(new AnimationClip { name = c.gameObject.name + "_" + n, length = 0.25f }, c.gameObject.name + "_" + n);
 		}
 
+		// A screen's pickers whose rows PickerTemplate's guesses would take from its other lists: the story menu's chapters
+		// and their stories (StoryMenu.cs:712-739), by the picker's field.
+		static readonly Dictionary<string, string> PickerRows = new Dictionary<string, string>
+		{
+			{ "StoryMenu.mainChapterListPicker_", "ui.story.MainStoryListItem" }, { "StoryMenu.mainEpisodeListPicker_", "ui.story.MainStorySubListItem" },
+		};
 		// A picker's prefab holds its item template (the picker clones it for each shown item): the game's picker
 		// item class that refers back to a part of the picker's owner (a field of its class, or its code naming the
 		// class: the row reading its screen), that part filled in. A picker grown on a placeholder has the owner that
@@ -372,7 +378,8 @@ namespace Host
 					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);
 				// A row class named after its list (GachaLineupList: GachaLineupListItem) is that list's row; or, for another
 				// list of the screen, a sibling of a row class already used (the box's rows, then the log's).
-				Type named = item != null ? null : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && (t.Name == part.GetType().Name + "Item" || t.Name == part.GetType().Name + "ListItem"))
+				Type named = item != null ? null : (PickerRows.TryGetValue(part.GetType().Name + "." + picker.name.Substring(0, picker.name.LastIndexOf('_') + 1), out string row) ? s_Game.GetType(row) : null)
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && (t.Name == part.GetType().Name + "Item" || t.Name == part.GetType().Name + "ListItem"))
 					// or one named after the screen that reads it (CardCl's pages: CardClPageListItem, not the card window's group rows)
 					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && t != part.GetType() && t.Name.StartsWith(part.GetType().Name) && Names(t, part.GetType()))
 					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t)

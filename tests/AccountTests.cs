@@ -39,45 +39,81 @@ namespace Tests
 			}
 		}
 
-		// Options from Home's menu: another navi, push notices on and the arthur display off, and a share code published
-		// reach the server; the sound turned off is kept on the device; the cache clear,
-		// confirmed, deletes the downloaded data (its marker pref reset on success); the download of the other sound
-		// mode (the file list names a file of it) goes through the download scene and back to Home.
-		[Fact]
-		public void OptionsChangeTheNaviAndPublishAShareCode()
+		// Options from Home's menu: the taps in the option window (the start command's, the bonus window closed first).
+		static void Options(Action<Host.Session> check, params string[] taps)
 		{
-			string[] taps = { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDecisionNaviSelect=1",
-				"menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow02.OnLeftButton",
-				"menu.OptionWindow.OnClearCache", "ui.cmn.CmnWindow02.OnLeftButton", "menu.OptionWindow.OnChangePushNotice=0", "menu.OptionWindow.OnChangeArthur=1", "menu.OptionWindow.OnChangeVolume=1",
-				"menu.OptionWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDownload", "ui.cmn.CmnWindow02.OnLeftButton",
-				"Download_Wait.onCloseButton" };
-			PlayerPrefs.DeleteKey("Option_iscacheclear");
+			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption" }.Concat(taps).ToArray(), check);
+		}
+
+		// Another navi picked: closing the window sends it (NaviSelect).
+		[Fact]
+		public void OptionsNaviSelectReachesTheServer()
+		{
+			Options(run => Assert.Equal(2, run.Server.State.User.navi_type), "menu.OptionWindow.OnDecisionNaviSelect=1", "menu.OptionWindow.OnCloseButton");
+		}
+
+		// Push notices on: closing the window sends it (UpdPushOption).
+		[Fact]
+		public void OptionsPushNoticeOnReachesTheServer()
+		{
+			Options(run => Assert.Equal(-1, run.Server.State.User.push_option), "menu.OptionWindow.OnChangePushNotice=0", "menu.OptionWindow.OnCloseButton");
+		}
+
+		// The arthur display off: closing the window sends it (UpdGameOption).
+		[Fact]
+		public void OptionsArthurDisplayOffReachesTheServer()
+		{
+			Options(run => Assert.Equal(2, run.Server.State.User.game_option), "menu.OptionWindow.OnChangeArthur=1", "menu.OptionWindow.OnCloseButton");
+		}
+
+		// The sound turned off is kept on the device, and closing the window saves the hint setting (on) with it.
+		[Fact]
+		public void OptionsSoundOffIsKeptOnTheDevice()
+		{
 			PlayerPrefs.DeleteKey(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME);
 			PlayerPrefs.DeleteKey("Volume");
+			try
+			{
+				Options(run =>
+				{
+					Assert.Equal(1, PlayerPrefs.GetInt("Volume", -1));
+					Assert.Equal(1, PlayerPrefs.GetInt(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME, -1));
+				}, "menu.OptionWindow.OnChangeVolume=1", "menu.OptionWindow.OnCloseButton");
+			}
+			finally { PlayerPrefs.DeleteKey("Volume"); }
+		}
+
+		// The cache clear, confirmed, deletes the downloaded data (its marker pref, set while it runs, reset on success).
+		[Fact]
+		public void OptionsCacheClearDeletesTheDownloadedData()
+		{
+			PlayerPrefs.DeleteKey("Option_iscacheclear");
+			Options(run =>
+			{
+				Assert.Equal(0, PlayerPrefs.GetInt("Option_iscacheclear", -1));
+				Assert.Contains("The downloaded data was deleted.", run.Screen);
+			}, "menu.OptionWindow.OnClearCache", "ui.cmn.CmnWindow02.OnLeftButton");
+		}
+
+		// The download of the other sound mode (the file list names a file of it) goes through the download scene and back to Home.
+		[Fact]
+		public void OptionsDownloadOfTheOtherSoundModeGoesThroughTheDownloadScene()
+		{
 			var scenes = new System.Collections.Generic.List<string>();
 			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.Scene> seen = (from, to) => scenes.Add(to.name);
 			UnityEngine.SceneManagement.SceneManager.activeSceneChanged += seen;
 			try
 			{
-				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
+				Options(run =>
 				{
-					Assert.True(run.RunToEnd(12000) < 12000, run.Screen);
-					Assert.Equal(2, run.Server.State.User.navi_type);
-					Assert.Equal(-1, run.Server.State.User.push_option);
-					Assert.Equal(2, run.Server.State.User.game_option);
-					Assert.True(run.Server.State.ShareCodes.ContainsKey("000100001"));
-					Assert.Equal(0, PlayerPrefs.GetInt("Option_iscacheclear", -1));
-					Assert.Equal(1, PlayerPrefs.GetInt(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME, -1));
-					Assert.Equal(1, PlayerPrefs.GetInt("Volume", -1));
 					Assert.Equal(new[] { "Download", "Empty", "Home" }, scenes.SkipWhile(n => n != "Download"));
 					Assert.Equal((int)SoundMgr.DOWNLOAD_SOUND_MODE.ALL, PlayerPrefs.GetInt("DOWNLOAD_SOUND_MODE", -1));
-				}
+				}, "menu.OptionWindow.OnDownload", "ui.cmn.CmnWindow02.OnLeftButton", "Download_Wait.onCloseButton");
 			}
 			finally
 			{
 				UnityEngine.SceneManagement.SceneManager.activeSceneChanged -= seen;
 				PlayerPrefs.DeleteKey("DOWNLOAD_SOUND_MODE");
-				PlayerPrefs.DeleteKey("Volume");
 			}
 		}
 

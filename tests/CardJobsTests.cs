@@ -17,32 +17,6 @@ namespace Tests
 			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem." + menuTap }.Concat(taps).ToArray(), check, setup);
 		}
 
-		// Fusion from Home's menu: the card screens' chain (CardShow2, SphrShow, BuddyShow) ends in the fusion scene with the
-		// user's buddies, not back at the title; the auto-fusion settings are fetched (AutoFusionShow) and kept.
-		[Fact]
-		public void FusionScreenGetsBuddiesAndAutoFusionSettings()
-		{
-			Run("onClickExp", run =>
-			{
-				Assert.Equal("Fusion", SceneManager.GetActiveScene().name);
-				Assert.Contains("api/BuddyShow -> 200", run.Server.Served);
-				Assert.Equal(run.Server.State.User.buddies.Select(b => b.uniqid), CardMgr.instance.cardshow_data.buddy_list.Select(b => b.uniqid));
-				Assert.Equal(run.Server.State.Box.auto_fusion.rarity_less_equal, CardMgr.instance.auto_fusion_settings.rarity_less_equal);
-			});
-		}
-
-		// Evolution from Home's menu: the screen fetches the warehouse (CardContainerShow); its cards and count reach the game.
-		[Fact]
-		public void EvolutionScreenGetsTheWarehouse()
-		{
-			Run("onClickEvo", run =>
-			{
-				Assert.Equal("FusionEv", SceneManager.GetActiveScene().name);
-				Assert.Equal(run.Server.State.Box.container.Select(c => c.uniqid), CardWarehouseMgr.instance.cards.Select(c => c.uniqid));
-				Assert.Equal(run.Server.State.Box.container.Count, GameMgr.instance.User.card_container_num);
-			});
-		}
-
 		// Card sell: the sell mode, a batch selection (R and below, the cards beyond one of each character), the sale
 		// confirmed: the server removes the cards and adds their price to the gold, the game shows the new gold and its belt.
 		[Fact]
@@ -140,8 +114,9 @@ namespace Tests
 			finally { foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k); UnityEngine.PlayerPrefs.Save(); }
 		}
 
-		// Exp fusion: a base and a material picked one by one in the card box (rows 0 and 4: cards 5 and 6), fused: the
-		// server removes the material, raises the base's exp and takes the gold; the result scene's exp bar grows by a third.
+		// Exp fusion: the fusion screen (its auto-fusion settings fetched), a base and a material picked one by one in the card
+		// box (rows 0 and 4: cards 5 and 6), fused: the server removes the material, raises the base's exp and takes the gold;
+		// the result scene's exp bar grows by a third.
 		[Fact]
 		public void ExpFusionFromTheCardBox()
 		{
@@ -156,6 +131,7 @@ namespace Tests
 				Assert.Equal(33f, (float)result.GetType().GetField("maxGrowthRate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(result));
 				Assert.Equal(5400, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+				Assert.Equal(run.Server.State.Box.auto_fusion.rarity_less_equal, CardMgr.instance.auto_fusion_settings.rarity_less_equal);
 			}, "ExpFusion.OnBaseSelectButton", "CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton",
 				"ExpFusion.OnMaterialSelectButton", "CardBoxRow.notifyClick=4", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
 		}
@@ -196,8 +172,8 @@ namespace Tests
 				"CardBoxRow.notifyClick=1", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 
-		// Evolution of a card at its top level (card 1 starts at lv 40): the base picked in the card box, the evolution sent;
-		// the server turns it into the card its master names and takes the other copy.
+		// Evolution of a card at its top level (card 1 starts at lv 40): the screen fetches the warehouse, the base picked in
+		// the card box, the evolution sent; the server turns it into the card its master names and takes the other copy.
 		[Fact]
 		public void EvolutionFromTheCardBox()
 		{
@@ -208,6 +184,7 @@ namespace Tests
 				Assert.Equal(1006, u.cards.First(c => c.uniqid == 1).cardid);
 				Assert.DoesNotContain(u.cards, c => c.uniqid == 6);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
+				Assert.Equal(run.Server.State.Box.container.Select(c => c.uniqid), CardWarehouseMgr.instance.cards.Select(c => c.uniqid));
 			}, "EvoFusion.OnBaseSelectButton", "CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton", "EvoFusion.OnFusionButton");
 		}
 

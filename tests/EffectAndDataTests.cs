@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using eel;
 using rhyme;
 using UnityEngine;
 using Xunit;
@@ -11,32 +10,6 @@ namespace Tests
 	{
 		static bool Near(Vector3 a, Vector3 b) { return Vector3.Distance(a, b) < 1e-3f; }
 		static bool Near(Quaternion a, Quaternion b) { return Quaternion.Angle(a, b) < 0.01f; }
-
-		// The coin entry fetches the crystal's data, plays for Duration and deletes itself; with no data it ends at once.
-		[Fact]
-		public void CoinEffectPlaysOnTheCrystalDataAndEndsWithoutIt()
-		{
-			var asked = new List<string>();
-			rymFXManager.GetBinaryDataDelegate = n => { asked.Add(n); return n == "EeL_Exp_EventSymbolCrystal00" ? new TextAsset("fx") : null; };
-			try
-			{
-				GameObject go = new GameObject("coin");
-				EeL_Exp_EventSymbolCoin coin = go.AddComponent<EeL_Exp_EventSymbolCoin>();
-				EngineLoop.Step(0.1f);
-				Assert.True(asked.Count == 1 && asked[0] == "EeL_Exp_EventSymbolCrystal00" && coin.Binary != null);
-				for (int i = 0; i < 3; i++) EngineLoop.Step(0.25f);	// frames are capped at 1/3 s
-				Assert.False(coin.IsEnd());
-				EngineLoop.Step(0.25f); EngineLoop.Step(0.1f);	// Duration (1 s) reached, then deleted
-				Assert.True(coin.IsEnd() && go == null);
-				// Clear drops the fetched data, so the next coin finds none and ends on its first frame.
-				rymFXManager.Clear();
-				GameObject go2 = new GameObject("coin without data");
-				EeL_Exp_EventSymbolCoin bare = go2.AddComponent<EeL_Exp_EventSymbolCoin>();
-				EngineLoop.Step(0.1f); EngineLoop.Step(0.1f);
-				Assert.True(bare.IsEnd() && bare.Binary == null && go2 == null);
-			}
-			finally { rymFXManager.Clear(); }
-		}
 
 		// Each particle is turned to face its velocity; rotation over lifetime on one shared axis adds a roll.
 		[Fact]

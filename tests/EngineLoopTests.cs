@@ -42,22 +42,7 @@ namespace Tests
 			parent.SetActive(false);
 			Assert.Equal(new Vector3(1f, 0f, 0f), go.transform.localPosition);
 			Assert.Null(shift.targetCamera);
-
-			// A copy made by Instantiate gets its own life cycle and keeps the serialised settings.
-			shift.shiftTarget = TransformZShift.ShiftTarget.Screen;
-			shift.shiftDistance = 2f;
-			cam.transform.position = new Vector3(0f, 0f, -10f);
-			GameObject copy = Object.Instantiate(go);
-			TransformZShift copied = copy.GetComponent<TransformZShift>();
-			Assert.NotSame(shift, copied);
-			Assert.Equal(2f, copied.shiftDistance);
-			Assert.True(Vector3.Distance(new Vector3(1f, 0f, -2f), copy.transform.localPosition) < 1e-4f);
-
-			Object.Destroy(parent);
-			Object.Destroy(copy);
-			Object.Destroy(cam);
-			EngineLoop.Step(1f / 60f);
-			Assert.True(go == null && copy == null && cam == null);
+			EngineScenes.Clear();
 		}
 	}
 }

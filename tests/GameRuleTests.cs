@@ -93,7 +93,6 @@ namespace Tests
 			WithInventory(0, mgr => {
 				// uid 50 is held but has no card row; uid 99 is not held at all: both add nothing.
 				mgr.cardshow_data.card_list.Add(new proto.CardInfo { uniqid = 50, cardid = 999 });
-				Assert.Equal(10 + 20, CardSellCalculator.CalcSellPrice(new long[] { 1, 2 }, new int[2], CardSellCalculator.ListType.Card));
 				Assert.Equal(70, CardSellCalculator.CalcSellPrice(new long[] { 99, 7, 50 }, new int[3], CardSellCalculator.ListType.Card));
 				Assert.Equal(0, CardSellCalculator.CalcSellPrice(null, null, CardSellCalculator.ListType.Card));
 

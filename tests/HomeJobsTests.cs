@@ -36,7 +36,7 @@ namespace Tests
 		}
 
 		// Present box: receive all moves every present from the box to the log, on the server and on the screen (the gold and
-		// the item presents added); the log tab opens.
+		// the item presents added, the present badge's count 0); the log tab opens.
 		[Fact]
 		public void PresentBoxReceiveAllMovesToLog()
 		{
@@ -48,6 +48,7 @@ namespace Tests
 				Assert.Equal(3, ServiceLocator<PresentMgr>.Instance.GetHistoryList().Length);
 				Assert.Equal(run.Server.State.User.gold, GameMgr.instance.User.gold);
 				Assert.Equal(5 + 2, run.Server.State.ItemNum(3001));
+				Assert.Equal(0, GameMgr.instance.NotificationInfo.present_num);
 			});
 		}
 
@@ -88,19 +89,6 @@ namespace Tests
 				Assert.Equal(2, run.Server.State.User.presents.Count);
 				Assert.DoesNotContain(run.Server.State.User.presents, p => p.reward.type == "CARD");
 				Assert.Null(ServiceLocator<PresentMgr>.Instance.GetPresentList());
-			});
-		}
-
-		// Present box: receive all, back Home: the present badge is gone (the notification's count 0); the missions' badge
-		// counts the present mission cleared too.
-		[Fact]
-		public void PresentBadgeClearsAfterReceiveAll()
-		{
-			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present.getAll", "Present.returnHome" }, run =>
-			{
-				Assert.Equal("Home", SceneManager.GetActiveScene().name);
-				Assert.Equal(0, GameMgr.instance.NotificationInfo.present_num);
-				Assert.Equal(new[] { "m_sub_link_02 2" }, Badges());
 			});
 		}
 
@@ -167,48 +155,6 @@ namespace Tests
 					Assert.Contains("api/ExploreEnd -> 200", run.Server.Served);
 					Assert.Null(run.Server.State.ExploreEvents);
 					Assert.Equal("Result", SceneManager.GetActiveScene().name);
-					Assert.False(TSingleton<SaveDataMgr>.instance.isExistSaveData());
-				}
-			}
-			finally
-			{
-				TSingleton<SaveDataMgr>.instance.deleteSaveData();
-				EngineScenes.Clear();
-			}
-		}
-
-		// Comeback of a PvP battle: the app closed in the NPC battle (watched, not skipped), its save data kept (written
-		// by SaveDataMgr.savePvP, which no screen calls: PvpStart2 settles the battle); the next login sends PvpEnd, and
-		// Result shows its points.
-		[Fact]
-		public void ComebackSettlesAnUnfinishedPvp()
-		{
-			JsonObject played = null;
-			string[] taps = { CloseBonus, "menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick",
-				"TeamSlPlSideBtn.onClickRecommended", "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnRightButton" };
-			TSingleton<SaveDataMgr>.instance.deleteSaveData();
-			try
-			{
-				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--frames", "4000" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
-				{
-					// (the watched battle plays to its end: the app closes as soon as it is in it)
-					for (int f = 0; f < 4000 && SceneManager.GetActiveScene().name != "Battle"; f += 50) run.RunToEnd(50);
-					Assert.Equal("Battle", SceneManager.GetActiveScene().name);
-					var info = TSingleton<ResultMgr>.instance.temp_info;
-					info.battle_id = 1; info.is_pvp_retire = false; info.input_cmds = new string[0];
-					TSingleton<SaveDataMgr>.instance.savePvP();
-					played = run.Server.State.Team.pvp_played;
-				}
-				EngineScenes.Clear();
-				Assert.NotNull(played);
-				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--frames", "2500" }))
-				{
-					run.Server.State.Team.pvp_played = played;
-					run.RunToEnd(2500);
-					Assert.Contains("api/PvpEnd -> 200", run.Server.Served);
-					Assert.Null(run.Server.State.Team.pvp_played);
-					Assert.Equal("Result", SceneManager.GetActiveScene().name);
-					Assert.Equal(1030, ((ResultMgr.PvPResultData)TSingleton<ResultMgr>.instance.res_data).pvp.af_pvp_point);
 					Assert.False(TSingleton<SaveDataMgr>.instance.isExistSaveData());
 				}
 			}

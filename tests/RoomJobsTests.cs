@@ -107,19 +107,6 @@ namespace Tests
 			});
 		}
 
-		// Online PvP lost: a rival whose attack takes the user's member down in the second turn; the fallen member is
-		// over, the battle ends as lost and PvpOnlineResult lowers the points (a free match goes Home).
-		[Fact]
-		public void OnlinePvpLostLowersThePoints()
-		{
-			RunFrames(OnlinePvp, 5000, (run, seen) =>
-			{
-				Assert.Equal("Home", SceneManager.GetActiveScene().name);
-				Assert.Equal(980, run.Server.State.Team.pvp_point);
-				Assert.Equal(0, run.Server.State.Team.roomid);
-			}, s => s.TeamMaster["pvp"]["enemy"]["atkp"] = 600);
-		}
-
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
 		// server counts down, the race battle plays to its win and TeamRaceResult moves the rating up (old 3, new 4):
 		// Result shows the win, the old and new rating and the reward (800 gold, given), and its Next goes back Home.

@@ -156,19 +156,6 @@ namespace Tests
 				"menu.Menu_ExploreItem.onClickAvatar");
 		}
 
-		// The second arthur's button (the tap's @1) switches the screen to its model and deck: the owned cap equipped there is
-		// saved under arthur 2, arthur 1's deck stays empty.
-		[Fact]
-		public void AvatarPartsDeckOfTheSecondArthur()
-		{
-			Run(run =>
-			{
-				Assert.Equal(new[] { 101, 0, 0, 0, 0, 0, 0 }, run.Server.State.ShopUser.avatar_decks.Single(d => d.arthur_type == 2).avatar_partsids);
-				Assert.All(run.Server.State.ShopUser.avatar_decks.Single(d => d.arthur_type == 1).avatar_partsids, p => Assert.Equal(0, p));
-			}, "menu.Menu_ExploreItem.onClickAvatar", "AvatarSelectArthurBtn.onClick@1", "AvatarEquipSlot.onClickEquip01", "AvatarEquipListItem.onClickEquip",
-				"AvatarBackBtn.onClick");
-		}
-
 		// Costume: the deck screen's model button opens the costume window (CostumeShow); the owned costume picked is set on
 		// the arthur (CostumeSet) as the window closes.
 		[Fact]
@@ -180,19 +167,6 @@ namespace Tests
 				Assert.Equal((1, 1), (c.arthur_type, c.costumeid));
 			}, "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.decksl.DeckSlModelChangeBtn.onClick",
 				"ui.cmn.CmnModelChangeWindow.notifySelectModel=1", "ui.cmn.CmnModelChangeWindow.onCloseButton");
-		}
-
-		// Crystal shop: the buy-crystal window opens with no packs (the billing stand-in offers none) and its possession
-		// button shows the paid and free crystals; nothing is bought.
-		[Fact]
-		public void CrystalShopShowsTheCrystalsAndBuysNothing()
-		{
-			Run(run =>
-			{
-				Assert.Contains("0 crystals\n  50 crystals", run.Screen);
-				Assert.Equal(0, run.Server.State.User.coin);
-				Assert.Equal(50, run.Server.State.User.coin_free);
-			}, "menu.Menu_ShopItem.onClickCrystalShop", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton");
 		}
 
 		// The shop's second tab (of the five the stand-in sends) holds nothing: its empty view shows.

@@ -91,8 +91,9 @@ namespace Tests
 			Assert.Contains("  +100\n  +0\n  3/3\n  +50\n  Next level: 1500", shown);
 		}
 
-		// A lost story battle (the player's member falls: the game's GameOver call, as when a continue is declined) goes
-		// back to StoryMenu with the story not cleared and nothing given.
+		// A lost story battle: story 102 (open once 101 is cleared) fights enemy party 2, whose Tower Guardian takes the
+		// player's member down in the first enemy phase; the battle ends lost and goes back to StoryMenu's list of the
+		// section's stories, the story not cleared and nothing given.
 		[Fact]
 		public void LostStoryBattleGoesBackToStoryMenuUncleared()
 		{
@@ -100,13 +101,12 @@ namespace Tests
 			{
 				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "ui.battle.EndBtn.onClick"))
 				{
+					run.Server.State.User.cleared_story_mainids.Add(101);
 					run.RunToEnd(40000);
-					Assert.Equal("Battle", SceneManager.GetActiveScene().name);
-					battle.BattlePluginMgr.Instance.GameOver(BATTLE5_MEMBER_TYPE.USER1);
-					for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != "StoryMenu"; i++) run.RunToEnd(1000);
 					Assert.DoesNotContain("api/StoryMainEnd -> 200", run.Server.Served);
-					Assert.DoesNotContain(101, run.Server.State.User.cleared_story_mainids);
+					Assert.DoesNotContain(102, run.Server.State.User.cleared_story_mainids);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+					Assert.Contains("Section 1\n  Story 2", run.Screen);
 				}
 			}
 			finally { EndStory(); }
