@@ -198,7 +198,7 @@ namespace Host
 		static Component Add(GameObject go, Type t)
 		{
 			s_Adding = t;
-			try { return go.AddComponent(t); }
+			try { Component c = go.AddComponent(t); InOutClips(c); return c; }
 			finally { s_Adding = null; }
 		}
 		static Type s_Adding;
@@ -342,16 +342,19 @@ namespace Host
 		static readonly Dictionary<Type, Component> s_Chain = new Dictionary<Type, Component>();
 		static Tuple<Type, int, bool, GameObject> s_Pending;
 
-		// An in/out part's prefab plays its In and Out clips (UI_InOut names its states by them), so it shows and hides; they
-		// take a quarter second, as a prefab's do (the tower's result effect runs once its home button's In has played).
+		// An in/out part's prefab plays its In and Out clips (UI_InOut names its states by them), a window's prefab the open
+		// and close clips the window names, so it shows and hides; they take a quarter second, as a prefab's do (the tower's
+		// result effect runs once its home button's In has played; the sale's belt waits for its confirm window's close).
 		static void InOutClips(Component c)
 		{
 			Type inout = s_Game.GetType("UI_InOut");
-			if (inout == null || !inout.IsAssignableFrom(c.GetType())) return;
+			ui.WindowBase w = c as ui.WindowBase;
+			if (w == null && (inout == null || !inout.IsAssignableFrom(c.GetType()))) return;
 			Animation a = c.GetComponents<Animation>().FirstOrDefault() ?? c.gameObject.AddComponent<Animation>();
 			if (a.GetClipCount() > 0) return;
-			foreach (string n in Enum.GetNames(inout.GetNestedType("ANIMATION")).Where(n => n != "None"))
-				a.AddClip(new AnimationClip { name = c.gameObject.name + "_" + n, length = 0.25f }, c.gameObject.name + "_" + n);
+			foreach (string n in w != null ? new[] { w.InAnimationName(), w.OutAnimationName() }.Where(n => !string.IsNullOrEmpty(n))
+				: Enum.GetNames(inout.GetNestedType("ANIMATION")).Where(n => n != "None").Select(n => c.gameObject.name + "_" + n))
+				a.AddClip(new AnimationClip { name = n, length = 0.25f }, n);
 		}
 
 		// A picker's prefab holds its item template (the picker clones it for each shown item): the game's picker
