@@ -43,8 +43,9 @@ namespace Tests
 			});
 		}
 
-		// Card sell: the sell mode, a batch selection (R and below, the cards beyond one of each character), the sale
-		// confirmed: the server removes the cards and adds their price to the gold, the game shows the new gold and its belt.
+		// Card sell: the sell mode, a batch selection (R and below, in no deck and no evolution's material), the sale confirmed
+		// with the window's OK: the server removes the cards and adds their price, the game shows the new gold and, once the
+		// window has closed, its belt.
 		[Fact]
 		public void SellingABatchOfCards()
 		{
@@ -57,7 +58,7 @@ namespace Tests
 				Assert.True(u.gold > 5500);
 				Assert.Contains("  +" + (u.gold - 5500) + " gold", run.Screen);
 				Assert.Equal(u.cards.Count, CardMgr.instance.GetAllCardNum());
-			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton", "CardSell.OnSellButton", "CardSell.OnSellConfirmOkButton");
+			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton", "CardSell.OnSellButton", "ui.card.CardCheckWindow.OnLeftButton");
 		}
 
 		// Card sell of a levelled card (card 1, lv 40, row 3, in the deck): the deck warning, then the caution window (its
@@ -70,22 +71,33 @@ namespace Tests
 				Assert.Contains("api/CardSell -> 200", run.Server.Served);
 				Assert.DoesNotContain(run.Server.State.User.cards, c => c.uniqid == 1);
 			}, "ui.common.ToggleSprite.OnClick", "CardBoxRow.notifyClick=3", "CardSell.OnSellButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton",
-				"ui.cmn.CmnWindow03.OnLeftButton", "CardSell.OnSellConfirmOkButton");
+				"ui.cmn.CmnWindow03.OnLeftButton", "ui.card.CardCheckWindow.OnLeftButton");
 		}
 
-		// Buddy sell: the sell mode, the card box switched to buddies, the Hawk 602 (row 0) picked, the sale confirmed: the
-		// server removes it and adds buddy.csv's price (120), the game drops it and shows the new gold.
+		// Buddy sell: the sell mode, the card box switched to buddies, the second Fox 606 (row 5) picked, the sale confirmed:
+		// the server removes it and adds buddy.csv's price (80), the game drops it and shows the new gold.
 		[Fact]
 		public void BuddySoldFromTheSellScreen()
 		{
 			Run("onClickSell", run =>
 			{
 				var u = run.Server.State.User;
-				Assert.DoesNotContain(u.buddies, b => b.uniqid == 602);
-				Assert.Equal(5620, u.gold);
+				Assert.DoesNotContain(u.buddies, b => b.uniqid == 606);
+				Assert.Equal(5580, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-				Assert.DoesNotContain(CardMgr.instance.cardshow_data.buddy_list, b => b.uniqid == 602);
-			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=0", "CardSell.OnSellButton", "CardSell.OnSellConfirmOkButton");
+				Assert.DoesNotContain(CardMgr.instance.cardshow_data.buddy_list, b => b.uniqid == 606);
+			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=5", "CardSell.OnSellButton", "ui.card.CardCheckWindow.OnLeftButton");
+		}
+
+		// The game keeps a buddy of each kind per unlocked arthur: the Hawk 602 (row 0), the only one of its kind, is refused.
+		[Fact]
+		public void TheOnlyBuddyOfAKindIsNotSold()
+		{
+			Run("onClickSell", run =>
+			{
+				Assert.Contains("Keep a buddy of each kind for each of your 4 arthurs.", run.Screen);
+				Assert.Single(UnityEngine.Object.FindObjectsOfType<ui.WindowBase>(), w => w.isOpened);
+			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=0", "CardSell.OnSellButton");
 		}
 
 		// Card box to warehouse: the move mode, a batch selection, the move confirmed: the server holds the cards in the
@@ -101,7 +113,7 @@ namespace Tests
 				Assert.Equal(s.User.cards.Count, CardMgr.instance.GetAllCardNum());
 				Assert.Equal(s.Box.container.Count, GameMgr.instance.User.card_container_num);
 			}, "card_inve.CardInventory.OnCardMoveChange", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton",
-				"card_inve.CardInventory.OnDecisionButton", "card_inve.CardInventory.OnMoveConfirmOkButton");
+				"ui.card.CardCheckWindow.OnLeftButton");
 		}
 
 		// Cards back from the warehouse: the card box switched to its warehouse view (CardContainerShow), the move mode, the
@@ -117,7 +129,7 @@ namespace Tests
 				Assert.Equal(s.User.cards.Count, CardMgr.instance.GetAllCardNum());
 				Assert.Equal(0, GameMgr.instance.User.card_container_num);
 			}, "card_inve.CardInventory.OnChangeViewMode=2", "card_inve.CardInventory.OnCardMoveChange", "CardBoxRow.notifyClick=0",
-				"card_inve.CardInventory.OnDecisionButton", "card_inve.CardInventory.OnMoveConfirmOkButton");
+				"card_inve.CardInventory.OnDecisionButton", "ui.card.CardCheckWindow.OnLeftButton");
 		}
 
 		// Filter and sort in the card box: the filter window, its sort window with level picked (high first), the top-level

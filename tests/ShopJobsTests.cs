@@ -13,17 +13,18 @@ namespace Tests
 			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton" }.Concat(taps).ToArray(), check);
 		}
 
-		// The item-shop entry opens the shop (not the card exchange); the BP potion (500 gold) is bought through the confirm window.
+		// The item-shop entry opens the shop (not the card exchange); its first row, the AP potion (10 coins), is bought
+		// through the confirm window.
 		[Fact]
-		public void ShopBuySpendsGoldAndAddsTheItem()
+		public void ShopBuySpendsCoinsAndAddsTheItem()
 		{
 			Run(run =>
 			{
 				Assert.Equal("Shop", SceneManager.GetActiveScene().name);
-				Assert.Equal(5000, run.Server.State.User.gold);
-				Assert.Equal(4, run.Server.State.ItemNum(3002));
-				Assert.Equal(5000, GameMgr.instance.userInfo.gold);
-			}, "menu.Menu_ShopItem.onClickItemShop", "ShopMgr.ItemShopBuy=1", "ui.cmn.CmnBuyCheckWindow.OnBuyButton");
+				Assert.Equal(40, run.Server.State.User.coin_free);
+				Assert.Equal(6, run.Server.State.ItemNum(3001));
+				Assert.Equal(40, GameMgr.instance.TotalCoin);
+			}, "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.onClick", "ui.cmn.CmnBuyCheckWindow.OnBuyButton");
 		}
 
 		// An AP potion used from the item list: one fewer on the server, and the AP it gives reaches the game's user.
