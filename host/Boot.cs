@@ -40,10 +40,11 @@ namespace Host
 
 		// Registers the scenes and the client settings, then loads the boot scene (or another scene first, as the engine's
 		// build settings may start: a scene of the game's component of that name). log: print scene changes.
-		public static void Start(string clientSettings, bool log, string first = null)
+		public static void Start(string clientSettings, bool log, string first = null, IEnumerable<string> values = null)
 		{
 			Load();
 			s_Log = log;
+			s_Values = values ?? new string[0];
 			if (!s_Registered)
 			{
 				s_Registered = true;
@@ -189,8 +190,26 @@ namespace Host
 				GameObject o = new GameObject(part.Split('=')[0]);
 				AssetRegistry.MarkPlaceholder(o);
 				if (parent != null) o.transform.SetParent(parent, false);
-				Fill(Add(o, Find(part.Split('=').Last())), 0, parent != null);
+				Fill(Set(Add(o, Find(part.Split('=').Last()))), 0, parent != null);
 			}
+		}
+
+		// A scene object's serialized values as the scene file gives them (--set Class.field[.field]=value: the
+		// simulator's parameter inputs).
+		static IEnumerable<string> s_Values = new string[0];
+		static Component Set(Component c)
+		{
+			foreach (string v in s_Values.Where(v => v.StartsWith(c.GetType().Name + ".")))
+			{
+				string[] path = v.Substring(0, v.IndexOf('=')).Split('.');
+				object on = c;
+				const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+				for (int i = 1; i < path.Length - 1; i++) on = on.GetType().GetField(path[i], all).GetValue(on);
+				FieldInfo f = on.GetType().GetField(path[path.Length - 1], all);
+				string value = v.Substring(v.IndexOf('=') + 1);
+				f.SetValue(on, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+			}
+			return c;
 		}
 
 		// Adds the component that the caller fills itself (as a scene's root, its parts beside it, not under it); what

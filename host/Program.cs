@@ -3,7 +3,8 @@
 // would, and runs frames until the game quits (or --frames N have run). With --press-start it also plays the
 // player's part at the title (presses start once the title is up); with --first-download-done the device is a
 // returning player's, whose first download is done. Each --tap Type.method[=arg] is a tap of the player, done in
-// order (see Session). --scene NAME starts with that scene instead of the boot scene (the debug scenes).
+// order (see Session). --scene NAME starts with that scene instead of the boot scene (the debug scenes); each
+// --set Class.field[.field]=value gives a serialized value of that scene's object (the simulator's parameters).
 namespace Host
 {
 	public static class Program

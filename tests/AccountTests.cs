@@ -83,7 +83,9 @@ namespace Tests
 
 		// The debug scenes, each started as the engine's first scene: BootBeginScene moves on to DebugLogin, which stays;
 		// TestBattleRun plays TestBattle's battle through the native library to its end (a win); BattleSimulatorRoot
-		// plays its battle (its parameter's user, cards and enemy party) through the end-turn tap to a win.
+		// plays its battle (its parameter's user, cards and enemy party) through the end-turn taps to a win, its enemies
+		// taking their turns (with HP and attack 1 they win). None throws or opens the system error dialog (the scene
+		// manager's display ends).
 		[Fact]
 		public void DebugScenesRunFromTheirOwnStart()
 		{
@@ -92,20 +94,26 @@ namespace Tests
 			Application.logMessageReceived += keep;
 			try
 			{
-				// as on a fresh start: no story battle, no deck picked by an earlier run's user, no battle managers left
+				// as on a fresh start: no story battle, no deck picked by an earlier run's user, no battle managers or NPC AI data left
 				TSingleton<StoryMgr>.delete();
+				TSingleton<NpcAIDataContainer>.delete();
+				TSingleton<NpcAISituationParamRuleContainer>.delete();
 				TSingleton<CardMgr>.delete();
 				TSingleton<BattleDirectionMgr>.delete();
 				TSingleton<battle.BattleParamMgr>.delete();
 				TSingleton<battle.BattleResultCmdMgr>.delete();
 				TSingleton<battle.BattleHintMgr>.delete();
-				foreach (string scene in new[] { "BootBeginScene", "TestBattleRun", "BattleSimulatorRoot" })
-					using (var run = new Host.Session(new[] { "--scene", scene, "--frames", "900", "--tap", "ui.battle.EndBtn.onClick", "--tap", "ui.battle.EndBtn.onClick", "--tap", "ui.battle.EndBtn.onClick" }))
+				string weak = "--set BattleSimulatorParameter.m_user.hp=1 --set BattleSimulatorParameter.m_user.atkp=1";
+				foreach (string start in new[] { "BootBeginScene", "TestBattleRun", "BattleSimulatorRoot " + weak, "BattleSimulatorRoot" })
+					using (var run = new Host.Session(("--scene " + start + " --frames 900 --tap ui.battle.EndBtn.onClick --tap ui.battle.EndBtn.onClick --tap ui.battle.EndBtn.onClick").Split(' ')))
 					{
 						run.RunToEnd(900);
-						Assert.Equal(scene == "BootBeginScene" ? "DebugLogin" : scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-						if (scene == "BattleSimulatorRoot") Assert.Equal(battle.BATTLE_END_TYPE.USER_WIN, battle.BattleParamMgr.Instance.battle_end_type);
+						string name = start.Split(' ')[0];
+						Assert.Equal(name == "BootBeginScene" ? "DebugLogin" : name, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+						Assert.True(TSingleton<scene.SimpleSceneMgr>.instance.isChanging);
+						if (name == "BattleSimulatorRoot") Assert.Equal(start.Contains(weak) ? battle.BATTLE_END_TYPE.ENEMY_WIN : battle.BATTLE_END_TYPE.USER_WIN, battle.BattleParamMgr.Instance.battle_end_type);
 					}
+				Assert.DoesNotContain(log, l => l.Contains("Exception"));
 				Assert.Contains("END 1", log);
 				Assert.Contains(log, l => l.StartsWith("battle seed="));
 			}

@@ -127,8 +127,8 @@ namespace Tests
 			{
 				TSingleton<NpcAIDataContainer>.Instance.release();
 				TSingleton<NpcAISituationParamRuleContainer>.Instance.release();
-				// Files nobody registered read as blank: leave these so for the tests after.
-				AssetRegistry.RegisterText(Rules, ""); AssetRegistry.RegisterText(Rows, "");
+				// The shipped files again for the tests after (the host's Resources, where the simulator's battle reads its NPC AI).
+				foreach (string f in new[] { Rules, Rows }) AssetRegistry.RegisterText(f, System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", f)));
 				ServiceLocator<FileLoader>.delete(); ServiceLocator<ServiceLocatorRoot>.delete(); EngineLoop.Step();
 			}
 		}

@@ -31,8 +31,8 @@ public class BattleSimulatorRoot : SceneBaseBehaviour {
 		TSingleton<EnemyPartyDataContainer>.Instance.initialize();
 		// エネミーのAI用
 		TSingleton<EnemyAIOrderDataContainer>.Instance.initialize();
-		TSingleton<NpcAIDataContainer>.Instance.initialize();
 		TSingleton<NpcAISituationParamRuleContainer>.Instance.initialize();
+		TSingleton<NpcAIDataContainer>.Instance.initialize();
 		TSingleton<EnemyUIPosDataContainer>.Instance.initialize();
 		// バトル演出
 		TSingleton<BattleFxDataContainer>.Instance.initialize();

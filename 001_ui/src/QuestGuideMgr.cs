@@ -202,8 +202,8 @@ public class QuestGuideMgr : TSingleton<QuestGuideMgr>
 		
 		ClearGuide();
 		
-		var sceneName = scene.SimpleSceneMgr.SCENE_NAME[
-			TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID];
+		var sceneName = scene.SimpleSceneMgr.SCENE_NAME.ElementAtOrDefault(
+			TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID);
 		TSingleton<QuestGuideContainer>.Instance.EachQuestGuide(QuestID, Progress, page, sceneName,
 		(QuestGuide data) =>
 		{

@@ -509,7 +509,8 @@ public class StoryMgr : TSingleton<StoryMgr> {
 				KPIMgr.instance.TutorialProgressSend(TUTORIAL_PROGRESS.BATTLE_END);
 			}
 		}
-		if(isWin) {
+		// A battle without story data (the simulator's: BattleCsvData is set only by StartBattle) has no next part.
+		if(isWin && BattleCsvData != null) {
 			// 勝利した場合は次の部分に行く
 			ScriptPartId = BattleCsvData.next_part_id;
 			m_state = STATE.INIT;

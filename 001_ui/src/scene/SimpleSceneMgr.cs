@@ -630,7 +630,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
 
           if( TSingleton<QuestGuideMgr>.instance != null )
           {
-            TSingleton<QuestGuideMgr>.instance.SetupGuide( 0 );
+            TSingleton<QuestGuideMgr>.instance.SetupGuide( (int)GuideManager.GUIDE_TYPE.NONE );
           }
 
           if( this.rendition_end_callback != null )
