@@ -124,7 +124,8 @@ namespace Host
 		{
 			Load();
 			Type t = s_Game.GetType(name);
-			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name) ?? typeof(Boot).Assembly.GetType("Host." + name);
+			// The web view's page is tapped on the plug-in's object (WebViewObject: its messages and links).
+			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name) ?? typeof(Boot).Assembly.GetType("Host." + name) ?? (name == nameof(WebViewObject) ? typeof(WebViewObject) : null);
 		}
 
 		// A scene: the UI root with its camera and anchors that every scene holds (kept across scenes once made),

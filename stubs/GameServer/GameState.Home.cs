@@ -39,6 +39,14 @@ namespace GameServer
 		public bool follows_you;
 	}
 
+	/// <summary>A serial code the web page's code box takes, and what it gives.</summary>
+	public class SerialCode
+	{
+		public string code = "";
+		public string lineup_name = "";
+		public List<Reward> rewards = new List<Reward>();
+	}
+
 	public class HomeFile
 	{
 		public List<LoginBonusDay> login_bonus_daily = new List<LoginBonusDay>();
@@ -48,6 +56,7 @@ namespace GameServer
 		public List<int> honorids = new List<int>();
 		public List<int> deck_honorids = new List<int>();
 		public List<OtherUser> users = new List<OtherUser>();
+		public List<SerialCode> serial_codes = new List<SerialCode>();
 	}
 
 	/// <summary>The one user's home state: login days, claimed missions, honors and follows.</summary>
@@ -60,6 +69,9 @@ namespace GameServer
 		public List<int> honorids = new List<int>();
 		public int[] deck_honorids = new int[4];
 		public List<int> follow_userids = new List<int>();
+		public List<string> used_serialcodes = new List<string>();
+		/// <summary>The user whose invite id was entered; 0 none yet.</summary>
+		public int invited_by;
 	}
 
 	public partial class GameState

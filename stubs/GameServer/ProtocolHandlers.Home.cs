@@ -30,6 +30,8 @@ namespace GameServer
 			};
 			m_methods["FollowAdd"] = FollowAdd;
 			m_methods["FollowUnFollow"] = FollowUnFollow;
+			m_methods["SerialCodeEnter"] = SerialCodeEnter;
+			m_methods["InviteCodeEnter"] = InviteCodeEnter;
 		}
 
 		/// <summary>What a request changed, printed as it is served (before its "GameServer: api/X" line).</summary>
@@ -205,6 +207,33 @@ namespace GameServer
 			S.Home.follow_userids.AddRange(ids);
 			Note("follows: " + string.Join(",", S.Home.follow_userids));
 			return ProtocolReply.Ok(new JsonObject { ["userids"] = Ints(ids), ["request_userids"] = Ints(ids), ["is_friend_full"] = S.Home.follow_userids.Count >= S.User.friend_max ? 1 : 0 });
+		}
+
+		// ---- the web page's codes ----
+		/// <summary>A serial code of data/home.json gives its rewards once (SV_ERR SERIALCODE_NOT_EXIST_CODE, SERIALCODE_USED_SELF).</summary>
+		ProtocolReply SerialCodeEnter(JsonObject r)
+		{
+			string code = Str(r, "serialcode");
+			var c = S.HomeMaster.serial_codes.FirstOrDefault(x => x.code == code);
+			if (c == null) return ProtocolReply.Error(-1601, "serial code not found");
+			if (S.Home.used_serialcodes.Contains(code)) return ProtocolReply.Error(-1605, "serial code already used");
+			S.Home.used_serialcodes.Add(code);
+			foreach (var rw in c.rewards) S.Give(rw, new List<Card>(), new List<Sphr>(), new List<Item>());
+			Note("serial code " + code + ": " + c.lineup_name + " given (gold " + S.User.gold + ")");
+			return ProtocolReply.Ok(new JsonObject { ["gift_received"] = 1, ["next_gift_count"] = 0, ["lineup_name"] = c.lineup_name });
+		}
+
+		/// <summary>Another user's invite id is taken once (SV_ERR INVITECODE_INPUT_SELF, INVITECODE_NOT_FOUND, INVITECODE_ALREADY_INPUTED).</summary>
+		ProtocolReply InviteCodeEnter(JsonObject r)
+		{
+			string id = Str(r, "inviteid");
+			if (id == GameState.InviteId(S.User.userid)) return ProtocolReply.Error(-600, "own invite id");
+			var u = S.HomeMaster.users.FirstOrDefault(x => GameState.InviteId(x.userid) == id);
+			if (u == null) return ProtocolReply.Error(-601, "invite code not found");
+			if (S.Home.invited_by != 0) return ProtocolReply.Error(-602, "an invite code was entered already");
+			S.Home.invited_by = u.userid;
+			Note("invited by " + u.name + " (invite id " + id + ")");
+			return ProtocolReply.Ok(null);
 		}
 
 		ProtocolReply FollowUnFollow(JsonObject r)

@@ -77,10 +77,6 @@ namespace GameServer
 				["StoryMainStart"] = StoryMainStart,
 				["StoryMainEnd"] = StoryMainEnd,
 				["StoryStart"] = StoryStart,
-				// The one user has no challenges: this list is empty and codes are not found.
-				["ChallengeShow"] = r => ProtocolReply.Ok(new JsonObject { ["infos"] = new JsonArray() }),
-				["InviteCodeEnter"] = r => ProtocolReply.Error(-601, "invite code not found"),
-				["SerialCodeEnter"] = r => ProtocolReply.Error(ERR_GENERIC, "serial code not found"),
 				["CoinUse"] = CoinUse,
 				["PurchaseCheck"] = r => ProtocolReply.Ok(PurchaseInfo(null)),
 				["AppStorePurchaseProductShow"] = r => ProtocolReply.Ok(PurchaseInfo(new JsonArray())),

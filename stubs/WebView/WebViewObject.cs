@@ -1,4 +1,5 @@
-// Stand-in for the in-app web view plugin (WebViewObject); shows and fetches nothing.
+// Stand-in for the in-app web view plugin (WebViewObject); fetches no page: the page's messages (CallFromJS) and links
+// (LoadURL, relative to the page) come from taps, and what the game runs in the page is logged.
 using System;
 
 public class WebViewObject : UnityEngine.MonoBehaviour
@@ -31,17 +32,24 @@ public class WebViewObject : UnityEngine.MonoBehaviour
 		m_visible = v;
 	}
 
-	// The page is not fetched; the load is reported as started and finished.
+	// The page is not fetched; the load is reported as started and finished. A link of the page is taken relative to it.
 	public void LoadURL(string url)
 	{
-		m_url = url;
-		Call(1, url);
-		Call(2, url);
+		m_url = m_url == null ? url : new Uri(new Uri(m_url), url).AbsoluteUri;
+		Call(1, m_url);
+		Call(2, m_url);
 	}
 
-	// There is no page to run script in.
+	// There is no page to run script in: what it would run (the results it shows) is logged.
 	public void EvaluateJS(string js)
 	{
+		UnityEngine.Debug.Log("[webview] " + js);
+	}
+
+	// A message of the page's script ("unity:code:..."), handed to the callback the game registered for it.
+	public void CallFromJS(string message)
+	{
+		Call(0, message);
 	}
 
 	private void Call(int index, string arg)
