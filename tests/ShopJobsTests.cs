@@ -26,6 +26,20 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickItemShop", "ShopMgr.ItemShopBuy=1", "ui.cmn.CmnBuyCheckWindow.OnBuyButton");
 		}
 
+		// A lineup with stock (the AP potion: 3): each buy lowers it; once none is left the game refuses the next buy (its
+		// error window) and sends none.
+		[Fact]
+		public void ShopStockFallsAndRunsOut()
+		{
+			string[] buy = { "ShopMgr.ItemShopBuy=0", "ui.cmn.CmnBuyCheckWindow.OnBuyButton" };
+			Run(run =>
+			{
+				Assert.Equal(3, run.Server.State.ShopUser.bought["item:1"]);
+				Assert.Equal(5 + 3, run.Server.State.ItemNum(3001));
+				Assert.Contains(UnityEngine.Object.FindObjectsOfType<ui.cmn.CmnWindow01>(), w => w.isActiveAndEnabled);
+			}, new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy).Concat(buy).Concat(new[] { "ShopMgr.ItemShopBuy=0" }).ToArray());
+		}
+
 		// An AP potion used from the item list: one fewer on the server, and the AP it gives reaches the game's user.
 		[Fact]
 		public void ItemUseRestoresApInTheGame()

@@ -79,6 +79,36 @@ namespace Tests
 			}
 		}
 
+		// A key boss (the key groups' tab): its row, locked, opens the key's window; using the key spends its item (a tower
+		// key) and UserBuffExec opens the boss for the buff's time, in the game's boss list too.
+		[Fact]
+		public void KeyBossOpensWithItsKey()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeKeyQuest", "TeamSlStLItemPickerItem.notifyClick=true",
+				"TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton"))
+			{
+				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+				Assert.Equal(3 - 1, run.Server.State.ItemNum(3003));
+				Assert.True(run.Server.State.Team.unlock_expire_time[103] > GameServer.GameState.Now);
+				Assert.False(TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses[0].IsLock());
+			}
+		}
+
+		// The boss groups' schedules (the schedule tab): a group's push notice, the push option turned on from its window, is
+		// set on the server (TeamBattleScheduleUpdate) and in the game's schedule list.
+		[Fact]
+		public void TeamBattleScheduleSetsAGroupsPushNotice()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeSchedule", "TeamSlStLItemPickerItem.notifyClick=true",
+				"TeamSlSt.OnChangePushState", "ui.cmn.CmnWindow02.OnLeftButton"))
+			{
+				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+				Assert.Equal(new[] { 1 }, run.Server.State.Team.push_groupids);
+				var mgr = TSingleton<TeamBtMgr>.instance;
+				Assert.True(mgr.mbossList[mgr.mbossGrpSelect].IsPush);
+			}
+		}
+
 		// The tower's ranking, from its button: TowerRankingShow's rankers fill the ranking's rows.
 		[Fact]
 		public void TowerRankingListsItsRankers()

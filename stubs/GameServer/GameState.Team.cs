@@ -21,6 +21,12 @@ namespace GameServer
 		public int race_rating;
 		public long roomid;
 		public long next_roomid = 5000;
+		/// <summary>The boss of the room the last search found; the room the user holds (reserve) while it decides.</summary>
+		public int search_bossid;
+		public long reserved_roomid;
+		/// <summary>The boss groups whose schedule sends a push notice; the time a key opened a boss until.</summary>
+		public List<int> push_groupids = new List<int>();
+		public Dictionary<int, int> unlock_expire_time = new Dictionary<int, int>();
 	}
 
 	public partial class GameState

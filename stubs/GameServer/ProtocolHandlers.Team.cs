@@ -19,20 +19,21 @@ namespace GameServer
 			BattleServer.Start();
 			m_methods["TeamBattleSoloShow"] = r => ProtocolReply.Ok(GroupsJson(new JsonObject()));
 			m_methods["TeamBattleMultiShow"] = r => ProtocolReply.Ok(GroupsJson(new JsonObject()));
-			m_methods["DeckLimitShow"] = r => ProtocolReply.Ok(new JsonObject { ["infos"] = new JsonArray() });
-			m_methods["DeckLimitCardShow"] = r => ProtocolReply.Ok(new JsonObject { ["cards"] = new JsonArray() });
-			m_methods["TeamBattleScoreRewardLineup"] = r => ProtocolReply.Ok(new JsonObject { ["high_score"] = 0, ["rewards"] = new JsonArray() });
-			m_methods["TeamBattleScheduleShow"] = r => ProtocolReply.Ok(new JsonObject { ["schedules"] = Schedules() });
-			m_methods["TeamBattleScheduleUpdate"] = r => ProtocolReply.Ok(new JsonObject { ["upd_info"] = Schedules() });
-			m_methods["UserBuffExec"] = r => ProtocolReply.Error(ERR_GENERIC, "no user buff to run");
+			m_methods["DeckLimitShow"] = DeckLimitShow;
+			m_methods["DeckLimitCardShow"] = DeckLimitCardShow;
+			m_methods["TeamBattleScoreRewardLineup"] = TeamBattleScoreRewardLineup;
+			m_methods["ChallengeShow"] = ChallengeShow;
+			m_methods["TeamBattleScheduleShow"] = r => ProtocolReply.Ok(new JsonObject { ["schedules"] = Schedules(0) });
+			m_methods["TeamBattleScheduleUpdate"] = TeamBattleScheduleUpdate;
+			m_methods["UserBuffExec"] = UserBuffExec;
 			m_methods["TeamBattleSoloPartnerShow"] = TeamBattleSoloPartnerShow;
 			m_methods["TeamBattleSoloStart"] = TeamBattleSoloStart;
 			m_methods["TeamBattleSoloEnd"] = r => TeamBattleEnd(Int(r, "bossid"), Int(r, "is_clear") != 0);
 			m_methods["TeamBattleSoloContinue"] = TeamBattleSoloContinue;
 			m_methods["TeamBattleMultiRoomCreate"] = r => RoomJoin(r, true);
 			m_methods["TeamBattleMultiRoomSearch"] = TeamBattleMultiRoomSearch;
-			m_methods["TeamBattleMultiRoomReserve"] = r => ProtocolReply.Ok(new JsonObject { ["reserve_limit_time"] = GameState.Now + 60 });
-			m_methods["TeamBattleMultiRoomReserveCancel"] = r => ProtocolReply.Ok(null);
+			m_methods["TeamBattleMultiRoomReserve"] = r => RoomReserve(r, true);
+			m_methods["TeamBattleMultiRoomReserveCancel"] = r => RoomReserve(r, false);
 			m_methods["TeamBattleMultiRoomEnter"] = r => RoomJoin(r, false);
 			// The maker of a room knows no room info (its result names room -1): the result is then the user's room's.
 			m_methods["TeamBattleResult"] = r => Long(r, "roomid") != S.Team.roomid && Long(r, "roomid") != -1 ? ProtocolReply.Error(ERR_GENERIC, "room not played")
@@ -72,7 +73,7 @@ namespace GameServer
 				["bossid"] = id, ["is_only_my_deck"] = 0, ["arthur_limit"] = (int?)b["arthur_limit"] ?? 0, ["end_turn"] = (int?)b["end_turn"] ?? 20,
 				["difficulty"] = (string)b["difficulty"], ["bp_use"] = (int?)b["bp_use"] ?? 0, ["bp_use_half"] = (int?)b["bp_use_half"] ?? 0, ["is_continue"] = 1, ["bg_num"] = 1,
 				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 1 : 0, ["hint"] = "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
-				["is_model"] = (int?)b["is_model"] ?? 0, ["user_buff_id"] = Empty(), ["unlock_expire_time"] = 0, ["is_daily_ranking"] = 0,
+				["is_model"] = (int?)b["is_model"] ?? 0, ["user_buff_id"] = (b["user_buff_id"] ?? Empty()).DeepClone(), ["unlock_expire_time"] = S.Team.unlock_expire_time.GetValueOrDefault(id), ["is_daily_ranking"] = 0,
 				["awake"] = new JsonObject { ["is_turn"] = 0, ["is_cost"] = 0, ["is_buff"] = 0, ["is_sphr_count"] = 0, ["is_deck_trash"] = 0, ["is_deal"] = 0 },
 				["challenge"] = Empty(), ["is_lock"] = 0,
 				["unlock"] = new JsonObject
@@ -103,11 +104,100 @@ namespace GameServer
 			return o;
 		}
 
-		JsonArray Schedules()
+		/// <summary>The groups' schedules (or the one group's): each with the push notice the user set for it.</summary>
+		JsonArray Schedules(int groupid)
 		{
 			var a = new JsonArray();
-			foreach (var g in TeamMaster["groups"].AsArray()) a.Add(new JsonObject { ["info"] = GroupJson(g), ["appear_schedule"] = 0, ["valid_push"] = 0 });
+			foreach (var g in TeamMaster["groups"].AsArray().Where(x => groupid == 0 || (int)x["boss_groupid"] == groupid))
+				a.Add(new JsonObject { ["info"] = GroupJson(g), ["appear_schedule"] = (int?)g["appear_schedule"] ?? 0, ["valid_push"] = S.Team.push_groupids.Contains((int)g["boss_groupid"]) ? 1 : 0 });
 			return a;
+		}
+
+		/// <summary>Turns the push notice of a group's schedule on or off.</summary>
+		ProtocolReply TeamBattleScheduleUpdate(JsonObject r)
+		{
+			int id = Int(r, "boss_groupid");
+			if (!TeamMaster["groups"].AsArray().Any(g => (int)g["boss_groupid"] == id)) return ProtocolReply.Error(-3210, "no schedule of that boss group"); // TEAMBATTLE_BOSS_NOT_FOUND_SCHEDULE
+			if (!S.Team.push_groupids.Remove(id)) S.Team.push_groupids.Add(id);
+			Note("boss group " + id + " schedule push " + (S.Team.push_groupids.Contains(id) ? "on" : "off"));
+			return ProtocolReply.Ok(new JsonObject { ["upd_info"] = Schedules(id) });
+		}
+
+		/// <summary>A key: the buff's items (user_buffs of team.json) are spent and the bosses that name the buff open for its time.</summary>
+		ProtocolReply UserBuffExec(JsonObject r)
+		{
+			int id = Int(r, "user_buff_id");
+			var buff = TeamMaster["user_buffs"].AsArray().FirstOrDefault(x => (int)x["id"] == id);
+			var bosses = TeamMaster["groups"].AsArray().SelectMany(g => g["bosses"].AsArray()).Where(b => (b["user_buff_id"] ?? Empty()).AsArray().Any(x => (int)x == id)).ToList();
+			if (buff == null || bosses.Count == 0) return ProtocolReply.Error(-3209, "no boss opens with that key"); // TEAMBATTLE_BOSS_NOT_FOUND_UNLOCK_KEY
+			var key = S.User.items.FirstOrDefault(x => x.itemid == (int)buff["itemid"]);
+			if (key == null || key.num < (int)buff["require_num"]) return ProtocolReply.Error(-3212, "not enough keys"); // TEAMBATTLE_USER_NOTENOUGH_ITEM
+			key.num -= (int)buff["require_num"];
+			foreach (var b in bosses) S.Team.unlock_expire_time[(int)b["bossid"]] = GameState.Now + (int)buff["buff_time_sec"];
+			Note("key " + id + " used: bosses " + string.Join(",", bosses.Select(b => (int)b["bossid"])) + " open (item " + key.itemid + ": " + key.num + " left)");
+			return ProtocolReply.Ok(new JsonObject { ["unlock_bosses"] = new JsonArray(bosses.Select(b => (JsonNode)BossJson(b)).ToArray()), ["update_items"] = new JsonArray(S.ItemJson(key)) });
+		}
+
+		/// <summary>The bosses' deck limits (deck_limit of team.json): for each, whether each of the user's decks holds only the cards it allows.</summary>
+		ProtocolReply DeckLimitShow(JsonObject r)
+		{
+			var infos = new JsonArray();
+			foreach (var b in TeamMaster["groups"].AsArray().SelectMany(g => g["bosses"].AsArray()).Where(b => b["deck_limit"] != null))
+			{
+				var allowed = b["deck_limit"]["cardids"].AsArray().Select(x => (int)x).ToList();
+				var decks = new JsonArray();
+				foreach (var d in S.User.decks)
+				{
+					bool ok = S.User.cards.Where(c => d.card_uniqid.Contains(c.uniqid)).All(c => allowed.Contains(c.cardid));
+					decks.Add(new JsonObject { ["arthur_type"] = d.arthur_type, ["idx"] = d.idx, ["is_deck_ok"] = ok ? 1 : 0, ["is_avatar_ok"] = 1 });
+				}
+				infos.Add(new JsonObject { ["bossid"] = (int)b["bossid"], ["decks"] = decks, ["text"] = (string)b["deck_limit"]["text"] });
+			}
+			return ProtocolReply.Ok(new JsonObject { ["infos"] = infos });
+		}
+
+		/// <summary>The cards a boss's deck limit allows.</summary>
+		ProtocolReply DeckLimitCardShow(JsonObject r)
+		{
+			var limit = S.TeamBoss(Int(r, "bossid"))?["deck_limit"];
+			if (limit == null) return ProtocolReply.Error(ERR_GENERIC, "the boss has no deck limit");
+			var cards = new JsonArray();
+			foreach (int id in limit["cardids"].AsArray().Select(x => (int)x))
+				cards.Add(new JsonObject { ["reward"] = S.RewardJson(new Reward { type = "CARD", num = 1, reward_typeid = id, card_lv = 1 }), ["is_new"] = S.User.cards.Any(c => c.cardid == id) ? 0 : 1 });
+			return ProtocolReply.Ok(new JsonObject { ["cards"] = cards });
+		}
+
+		/// <summary>A boss's score rewards (score_rewards of team.json) by grade; a card the user has none of is new.</summary>
+		ProtocolReply TeamBattleScoreRewardLineup(JsonObject r)
+		{
+			var boss = S.TeamBoss(Int(r, "bossid"));
+			if (boss == null) return ProtocolReply.Error(ERR_GENERIC, "boss not found");
+			var a = new JsonArray();
+			foreach (var g in (boss["score_rewards"] ?? Empty()).AsArray())
+				a.Add(new JsonObject
+				{
+					["grade"] = (int)g["grade"], ["score"] = (long)g["score"],
+					["reward"] = new JsonArray(g["rewards"].AsArray().Select(x => GameState.RewardOf(x)).Select(rw => (JsonNode)new JsonObject
+					{
+						["is_fixed"] = 0, ["is_new"] = rw.type == "CARD" && !S.User.cards.Any(c => c.cardid == rw.reward_typeid) ? 1 : 0, ["reward"] = S.RewardJson(rw),
+					}).ToArray()),
+				});
+			return ProtocolReply.Ok(new JsonObject { ["high_score"] = 0, ["rewards"] = a });
+		}
+
+		/// <summary>A boss's challenges (challenges of team.json): each cleared once the boss is.</summary>
+		ProtocolReply ChallengeShow(JsonObject r)
+		{
+			var boss = S.TeamBoss(Int(r, "bossid"));
+			if (boss == null) return ProtocolReply.Error(ERR_GENERIC, "boss not found");
+			var a = new JsonArray();
+			foreach (var c in (boss["challenges"] ?? Empty()).AsArray())
+			{
+				var rewards = new JsonArray();
+				foreach (var rw in c["rewards"].AsArray()) rewards.Add(S.RewardJson(GameState.RewardOf(rw)));
+				a.Add(new JsonObject { ["limit_time"] = 0, ["is_clear"] = S.Team.cleared_bossids.Contains((int)boss["bossid"]) ? 1 : 0, ["message"] = (string)c["message"], ["rewards"] = rewards });
+			}
+			return ProtocolReply.Ok(new JsonObject { ["infos"] = a });
 		}
 
 		static JsonObject PartnerCardJson(JsonNode p, int cardid)
@@ -152,7 +242,20 @@ namespace GameServer
 		/// <summary>An avatar in its seven parts (head, upper, lower, weapon, three accessories: the master's default parts), as a battle reads it.</summary>
 		static JsonObject AvatarJson() { return new JsonObject { ["costumeid"] = 0, ["avatar_partsids"] = new JsonArray(7001, 7002, 7003, 7004, 0, 0, 0) }; }
 
-		JsonObject BattleStartJson(JsonObject o, int bossid)
+		/// <summary>The user's avatar in a battle of the arthur type (the user's active one for 0): its avatar deck's parts (the default part in
+		/// an empty slot) and its costume.</summary>
+		JsonObject UserAvatarJson(int arthurType)
+		{
+			if (arthurType == 0) arthurType = S.User.active_arthur_type;
+			var o = AvatarJson();
+			var parts = o["avatar_partsids"].AsArray();
+			var d = S.ShopUser.avatar_decks.FirstOrDefault(x => x.arthur_type == arthurType);
+			for (int i = 0; d != null && i < parts.Count && i < d.avatar_partsids.Count; i++) if (d.avatar_partsids[i] != 0) parts[i] = d.avatar_partsids[i];
+			o["costumeid"] = S.ShopUser.costumes.FirstOrDefault(x => x.arthur_type == arthurType)?.costumeid ?? 0;
+			return o;
+		}
+
+		JsonObject BattleStartJson(JsonObject o, int bossid, int arthurType)
 		{
 			var b = TeamMaster["battle"];
 			o["seed"] = (int)b["seed"]; o["cost_initial"] = (int)b["cost_initial"]; o["burst_gauge_initial"] = (int)b["burst_gauge_initial"];
@@ -160,7 +263,7 @@ namespace GameServer
 			o["free_continue_remain"] = (int)b["free_continue_remain"]; o["is_active_only_burst_gauge_initial"] = 0;
 			o["end_turn"] = (int?)S.TeamBoss(bossid)["end_turn"] ?? 20; o["is_solo_online"] = 0; o["start_time"] = GameState.Now;
 			o["battles"] = new JsonArray(new JsonObject { ["enemy_partyid"] = bossid, ["enemy_type"] = 0, ["drop"] = Empty(), ["event_special_reward"] = Empty(), ["talk_infos"] = Empty(), ["play_logs"] = Empty() });
-			o["container"] = Empty(); o["avatar"] = AvatarJson();
+			o["container"] = Empty(); o["avatar"] = UserAvatarJson(arthurType);
 			return o;
 		}
 
@@ -208,7 +311,7 @@ namespace GameServer
 			var decks = new JsonArray();
 			foreach (var p in TeamMaster["partners"].AsArray().Where(x => picks.Count == 0 || picks.Contains((int)x["userid"]))) decks.Add(PartnerDeckJson(p));
 			if (decks.Count == 0) foreach (var p in TeamMaster["partners"].AsArray()) decks.Add(PartnerDeckJson(p));
-			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["partner_deck"] = decks, ["how_to_list"] = Empty(), ["friend_state_list"] = Empty() }, bossid));
+			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["partner_deck"] = decks, ["how_to_list"] = Empty(), ["friend_state_list"] = Empty() }, bossid, Int(r, "deck_arthur_type")));
 		}
 
 		/// <summary>The end of a boss battle (solo or room): a clear gives the boss's rewards; a tower floor cleared opens the next floor, a loss adds a lose mark.</summary>
@@ -273,28 +376,42 @@ namespace GameServer
 		/// <summary>Creating a room (create) or entering the one found (enter): half the BP spent; the reply hands out the battle server and its pass.</summary>
 		ProtocolReply RoomJoin(JsonObject r, bool create)
 		{
-			int bossid = create ? Int(r, "bossid") : (int)TeamMaster["groups"][0]["bosses"][0]["bossid"];
+			int bossid = create ? Int(r, "bossid") : S.Team.search_bossid;
 			if (!create && Long(r, "roomid") != S.Team.next_roomid) return ProtocolReply.Error(ERR_GENERIC, "room not found");
 			var refused = BossStart(bossid, true);
 			if (refused != null) return refused;
 			S.Team.roomid = create ? ++S.Team.next_roomid : Long(r, "roomid");
-			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["roomid"] = S.Team.roomid, ["battlesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.Team) }, bossid));
+			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["roomid"] = S.Team.roomid, ["battlesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.Team) }, bossid, Int(r, "deck_arthur_type")));
 		}
 
-		/// <summary>One room waits on the first boss, made by the first partner (in his arthur type's slot of the four).</summary>
+		/// <summary>One room waits, made by the first partner (in his arthur type's slot of the four), on the boss asked for (or the first boss of
+		/// the group asked for, or of the first group of the search asked for, or of the first group).</summary>
 		ProtocolReply TeamBattleMultiRoomSearch(JsonObject r)
 		{
-			var g = TeamMaster["groups"][0];
+			var groups = TeamMaster["groups"].AsArray();
+			var g = groups.FirstOrDefault(x => x["bosses"].AsArray().Any(b => (int)b["bossid"] == Int(r, "bossid"))) ?? groups.FirstOrDefault(x => (int)x["boss_groupid"] == Int(r, "boss_groupid"))
+				?? groups.FirstOrDefault(x => (int)x["searchid"] == Int(r, "searchid")) ?? groups[0];
+			var boss = g["bosses"].AsArray().FirstOrDefault(b => (int)b["bossid"] == Int(r, "bossid")) ?? g["bosses"][0];
+			S.Team.search_bossid = (int)boss["bossid"];
 			var owner = TeamMaster["partners"][0];
 			var room = new JsonObject
 			{
-				["roomid"] = S.Team.next_roomid, ["bossid"] = (int)g["bosses"][0]["bossid"], ["owner"] = PartnerJson(owner), ["owner_leader_card_fame"] = 0,
+				["roomid"] = S.Team.next_roomid, ["bossid"] = S.Team.search_bossid, ["owner"] = PartnerJson(owner), ["owner_leader_card_fame"] = 0,
 				["need_deck_rank"] = 0, ["need_hp"] = 0, ["need_fame"] = 0, ["comment"] = "", ["boss_group"] = GroupJson(g),
 				["entry_users"] = new JsonArray(Enumerable.Range(1, 4).Select(t => (JsonNode)new JsonObject { ["userid"] = t == (int)owner["arthur_type"] ? (int)owner["userid"] : 0, ["is_burst"] = 0 }).ToArray()),
 			};
 			var search = new JsonArray();
 			foreach (var s in TeamMaster["search_datas"].AsArray()) search.Add(s.DeepClone());
 			return ProtocolReply.Ok(GroupsJson(new JsonObject { ["rooms"] = new JsonArray(room), ["search_datas"] = search }));
+		}
+
+		/// <summary>The room found is held for the user while it decides (reserve), or let go (cancel).</summary>
+		ProtocolReply RoomReserve(JsonObject r, bool reserve)
+		{
+			long id = Long(r, "roomid");
+			if (id != (reserve ? S.Team.next_roomid : S.Team.reserved_roomid) || id == 0) return ProtocolReply.Error(-3208, "room not found"); // TEAMBATTLE_ROOM_NOT_FOUND
+			S.Team.reserved_roomid = reserve ? id : 0;
+			return ProtocolReply.Ok(reserve ? new JsonObject { ["reserve_limit_time"] = GameState.Now + 60 } : null);
 		}
 
 		// ---- tower ----
@@ -349,6 +466,10 @@ namespace GameServer
 		/// <summary>A battle against the NPC rival (its attack is its atkp), played out here: the reply carries its result commands, turn by turn, and the points before and after.</summary>
 		ProtocolReply PvpStart2(JsonObject r)
 		{
+			// The decks sent (one an arthur type) hold the user's cards only, and one is the selected arthur's (PVP_VERIFY).
+			var mine = (r["pvp_my_deck"] as JsonArray ?? Empty()).OfType<JsonObject>().ToList();
+			if (!mine.Any(d => Int(d, "arthur_type") == Int(r, "select_arthur_type")) || mine.SelectMany(d => Longs(d, "card_uniqid")).Any(id => id != 0 && !S.User.cards.Any(c => c.uniqid == id)))
+				return ProtocolReply.Error(-3800, "pvp decks not the user's");
 			var pvp = TeamMaster["pvp"];
 			var cmds = new JsonArray();
 			string[] turn = { "PVP_TURN_PHASE", "PVP_USER_PHASE", "CPU_CARD_PLAY", "PVP_USER_ATTACK" };
@@ -380,7 +501,7 @@ namespace GameServer
 					["support_cards"] = Empty(), ["sphrs"] = Empty(), ["avatars"] = AvatarJson(), ["buddys"] = NoBuddies(),
 				});
 			o["pvp_enemy_deck"] = decks;
-			o["pvp_my_costumeid"] = new JsonArray(0, 0, 0, 0); o["result_cmds"] = cmds; o["deck_honorids"] = Empty(); o["enemy_deck_honorids"] = Empty();
+			o["pvp_my_costumeid"] = new JsonArray(Enumerable.Range(1, 4).Select(t => (JsonNode)((int?)UserAvatarJson(t)["costumeid"])).ToArray()); o["result_cmds"] = cmds; o["deck_honorids"] = Empty(); o["enemy_deck_honorids"] = Empty();
 			return reply;
 		}
 
@@ -399,6 +520,9 @@ namespace GameServer
 		/// <summary>Online PvP: a room on the battle server, where the rival is the NPC; roomid 0 has the game make it (its host, the side the battle server plays).</summary>
 		ProtocolReply PvpOnlineEntry(JsonObject r)
 		{
+			int t = Int(r, "arthur_type");
+			var idx = Longs(r, "deck_idx");
+			if (t < 1 || t > idx.Count || !S.User.decks.Any(d => d.arthur_type == t && d.idx == idx[t - 1])) return ProtocolReply.Error(-3800, "no such deck"); // PVP_VERIFY
 			S.Team.roomid = ++S.Team.next_roomid;
 			return ProtocolReply.Ok(new JsonObject
 			{
@@ -427,6 +551,7 @@ namespace GameServer
 		/// <summary>Entering the race: a room is made on the battle server (is_create 1) for the floor.</summary>
 		ProtocolReply TeamRaceEntry(JsonObject r)
 		{
+			if (!S.User.decks.Any(d => d.arthur_type == Int(r, "deck_arthur_type") && d.idx == Int(r, "deck_arthur_type_idx"))) return ProtocolReply.Error(ERR_GENERIC, "no such deck");
 			S.Team.roomid = ++S.Team.next_roomid;
 			return ProtocolReply.Ok(new JsonObject
 			{

@@ -418,7 +418,7 @@ namespace GameServer
 					{
 						["item_shop_lineupid"] = (int)l["item_shop_lineupid"], ["pictid"] = (int)l["pictid"], ["lineup_name"] = (string)l["lineup_name"],
 						["pay_type"] = S.PayCode((string)l["pay_type"]), ["pay_typeid"] = (int)l["pay_typeid"], ["price"] = (int)l["price"],
-						["stock_num"] = (int)l["stock_num"], ["stock_remain_num"] = (int)l["stock_num"], ["stock_type"] = 0, ["appear_end"] = -1,
+						["stock_num"] = (int)l["stock_num"], ["stock_remain_num"] = Remain("item:" + l["item_shop_lineupid"], (int)l["stock_num"]), ["stock_type"] = (int)l["stock_num"] > 0 ? 1 : 0, ["appear_end"] = -1,
 						["note"] = (string)l["note"], ["buy_num_max"] = (int)l["buy_num_max"], ["interiors"] = interiors,
 					});
 				}
@@ -433,9 +433,12 @@ namespace GameServer
 			int id = Int(r, "item_shop_lineupid"), n = Math.Max(1, Int(r, "buy_num"));
 			var l = S.Items["shop"].AsArray().SelectMany(t => t["lineup"].AsArray()).FirstOrDefault(x => (int)x["item_shop_lineupid"] == id);
 			if (l == null || n > (int)l["buy_num_max"]) return ProtocolReply.Error(ERR_GENERIC, "lineup not found");
+			// A lineup with stock (stock_num, 0 none kept) sells while it lasts (ITEM_SHOP_LINEUP_BUY_LIMIT_OVER_FOR_TERM).
+			if ((int)l["stock_num"] > 0 && Remain("item:" + id, (int)l["stock_num"]) < n) return ProtocolReply.Error(-3602, "sold out");
 			string pay = (string)l["pay_type"];
 			if (!S.Pay(pay, (int)l["pay_typeid"], (int)l["price"] * n)) return ProtocolReply.Error(pay == "COIN" ? ERR_NOTENOUGH_COIN : ERR_GENERIC, "not enough to pay");
 			var items = new List<Item>();
+			if ((int)l["stock_num"] > 0) S.ShopUser.bought["item:" + id] = S.ShopUser.bought.GetValueOrDefault("item:" + id) + n;
 			foreach (var i in l["interiors"].AsArray())
 				S.Give(new Reward { type = (string)i["type"], num = (int)i["num"] * n, reward_typeid = (int)i["reward_typeid"] }, new List<Card>(), new List<Sphr>(), items);
 			var itemsJson = new JsonArray();
