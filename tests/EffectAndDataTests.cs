@@ -23,7 +23,7 @@ namespace Tests
 				GameObject go = new GameObject("coin");
 				EeL_Exp_EventSymbolCoin coin = go.AddComponent<EeL_Exp_EventSymbolCoin>();
 				EngineLoop.Step(0.1f);
-				Assert.True(asked.Count == 1 && asked[0] == "EeL_Exp_EventSymbolCrystal00" && coin.Binary != null);
+				Assert.True(asked.Count == 1 && asked[0] == "EeL_Exp_EventSymbolCrystal00");
 				for (int i = 0; i < 3; i++) EngineLoop.Step(0.25f);	// frames are capped at 1/3 s
 				Assert.False(coin.IsEnd());
 				EngineLoop.Step(0.25f); EngineLoop.Step(0.1f);	// Duration (1 s) reached, then deleted
@@ -33,7 +33,7 @@ namespace Tests
 				GameObject go2 = new GameObject("coin without data");
 				EeL_Exp_EventSymbolCoin bare = go2.AddComponent<EeL_Exp_EventSymbolCoin>();
 				EngineLoop.Step(0.1f); EngineLoop.Step(0.1f);
-				Assert.True(bare.IsEnd() && bare.Binary == null && go2 == null);
+				Assert.True(bare.IsEnd() && go2 == null);
 			}
 			finally { rymFXManager.Clear(); }
 		}

@@ -208,7 +208,7 @@ public class AvatarShopPurchaseWindow : CmnWindowBase
 				// caller is not told of the purchase.
 				m_close_callback = null;
 				scene.SimpleSceneMgr simpleSceneMgr = TSingleton<scene.SimpleSceneMgr>.instance;
-				simpleSceneMgr.setNextSceneID((int)scene.SCENE_ID.SCENE_AVATAR_RESULT, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0);
+				simpleSceneMgr.setNextSceneID((int)scene.SCENE_ID.SCENE_AVATAR_RESULT, (int)scene.SimpleSceneMgr.ChangeMode.SCENE_ADD_NO_CLEAR, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0);
 			} else
             {
 				UIMgr.create2DAsync("Cmn_Belt", Global.ANCHOR.C, Global.LAYER.N, (obj) =>

@@ -35,8 +35,6 @@ public static class BuddySellSender
 		if (uniqidList.Length == 0)
 			return;
 
-		isBusy = true;
-
 		proto.BuddySellSendData sendData = new proto.BuddySellSendData();
 		sendData.uniqids = uniqidList;
 
@@ -49,8 +47,6 @@ public static class BuddySellSender
 	/// </summary>
 	public static void onBuddySell(proto.BuddySellReceiveData recvData, proto.CommonReceiveData common_recv)
 	{
-		isBusy = false;
-
 		if (buddySellReceiveFunc != null)
 		{
 			BuddySellResult result = new BuddySellResult

@@ -183,8 +183,8 @@ public class CardSell : SceneBaseBehaviour
 
         // The main menu opening or closing also hides or shows the inventory menu. These hooks are
         // set to null in ResetMainMenuEvents.
-        mainMenu.onMenuOpenCallback = cardInventory.CloseInventoryMenu;
-        mainMenu.onMenuCloseCallback = cardInventory.OpenInventoryMenu;
+        mainMenu.StartedOpenAnimationFunc = cardInventory.CloseInventoryMenu;
+        mainMenu.StartedCloseAnimationFunc = cardInventory.OpenInventoryMenu;
         mainMenu.onMenuChanegSceneCallback = SceneChangeProcess;
 
         // The three windows load asynchronously and start hidden. Until a callback runs, its field
@@ -275,12 +275,12 @@ public class CardSell : SceneBaseBehaviour
 
     private void OpenSellUI()
     {
-        modeChangeButtonAnimation.Play("Cmn_Std_In02_00");
+        modeChangeButtonAnimation.Play(ANIMATION_NAME.Cmn_Std_In02_00);
     }
 
     private void CloseSellUI()
     {
-        modeChangeButtonAnimation.Play("Cmn_Std_Out02_00");
+        modeChangeButtonAnimation.Play(ANIMATION_NAME.Cmn_Std_Out02_00);
     }
 
     /// <summary>
@@ -305,7 +305,7 @@ public class CardSell : SceneBaseBehaviour
         {
             OpenSellUI();
         }
-        homeBackButton.GetComponent<Animation>().Play("Cmn_Std_In02_00");
+        homeBackButton.GetComponent<Animation>().Play(ANIMATION_NAME.Cmn_Std_In02_00);
     }
 
     private void PlayOutAnimation()
@@ -313,7 +313,7 @@ public class CardSell : SceneBaseBehaviour
         cardInventory.Close();
 
         CloseSellUI();
-        homeBackButton.GetComponent<Animation>().Play("Cmn_Std_Out02_00");
+        homeBackButton.GetComponent<Animation>().Play(ANIMATION_NAME.Cmn_Std_Out02_00);
     }
 
 
@@ -900,8 +900,8 @@ public class CardSell : SceneBaseBehaviour
             return;
         }
 
-        mainMenu.onMenuOpenCallback = null;
-        mainMenu.onMenuCloseCallback = null;
+        mainMenu.StartedOpenAnimationFunc = null;
+        mainMenu.StartedCloseAnimationFunc = null;
         mainMenu.onMenuChanegSceneCallback = null;
     }
 

@@ -159,8 +159,8 @@ public class CardWarehouseMgr : TSingleton<CardWarehouseMgr>
 
 		// 通知を更新
 		TSingleton<GameMgr>.ࠚ.ihc.card_num = m.GetAllCardNum();
-		// With the list loaded, its real count is used. Without it, the count is only estimated by
-		// adding the moved ids, and this is done in both directions.
+		// With the list loaded, its real count is used. Without it, the count is only estimated from
+		// the moved ids: added on a move to the warehouse, taken off on a move back.
 		if (m_is_received)
 		{
 			TSingleton<GameMgr>.ࠚ.ihc.card_container_num = m_cards.Count();

@@ -89,7 +89,6 @@ public class ExploreMgr : INSMonoBehaviour {
 	public System.Action level_up_callback;
 
 	public bool IsBusy
-
 	{
 		get
 		{
@@ -250,13 +249,9 @@ public class ExploreMgr : INSMonoBehaviour {
 	public void onExploreEnd(ref ExploreEndReceiveData endData, CommonReceiveData commonData)
 	{
 		this.m_is_busy = false;
-		// Save data is dropped before the result code is checked, as the other end handlers do.
+		// Save data is dropped before results are stored, and the result code is not checked on
+		// this path.
 		TSingleton<SaveDataMgr>.ࠚ.deleteSaveData();
-		if (commonData.res_code < 0)
-		{
-			TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(ref commonData, DialogMgr.ERROR_DIALOG_CB.GOTO_HOME);
-			return;
-		}
 		if (TSingleton<ResultMgr>.instanceNoCreate == null)
 		{
 			TSingleton<ResultMgr>.jcu.initialize();

@@ -33,7 +33,7 @@ public class GachaGiftListItem : ui.common.DynamicListItem
 		public void SetGiftInfo(proto.RewardInfo reward)
 		{
 			// A random gift choice reward has no fixed quantity, so its count is hidden.
-			bool isRandom = ( reward.type == (int)REWARD_TYPE.BUDDY && reward.reward_typeid == GachaMgr.GachaRandomGiftListIconID);
+			bool isRandom = ( reward.type == (int)REWARD_TYPE.UNI_CONVERT && reward.reward_typeid == (int)USECON_SPECIAL.RANDOM_GIFT_CHOICE);
 
 			// ランダムチョイス　特別表示処理（数量はランダム不明につき非表示に固定）
 			this.iconGift.setReward( reward, !isRandom, false );
@@ -143,7 +143,7 @@ public class GachaGiftListItem : ui.common.DynamicListItem
 				// The gacha check window is closed while the details window is shown and reopened
 				// from its finish callback.
 				windowParent.Close();
-				if (info.type == (int)REWARD_TYPE.BUDDY && info.reward_typeid == GachaMgr.GachaRandomGiftListIconID)
+				if (info.type == (int)REWARD_TYPE.UNI_CONVERT && info.reward_typeid == (int)USECON_SPECIAL.RANDOM_GIFT_CHOICE)
 				{
 					// ランダムな景品を選択
 					windowParent.OpenRandomGiftWindow(info, () => {

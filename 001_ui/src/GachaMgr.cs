@@ -43,7 +43,6 @@ public class GachaMgr : INSMonoBehaviour
 
 	// 受け取ったガチャ結果の設定
 	public GachaInfo ReceivedGachaInfo {
-
 		get { return m_ReceivedGachaInfo; }
 		set { m_ReceivedGachaInfo = value; }
 	}
@@ -487,7 +486,7 @@ public class GachaMgr : INSMonoBehaviour
 				BoxGachaGiftList.Add(new List<RewardInfo>());
 				// ダミーのRewardInfoをつくる
 				RewardInfo anRewardInfo = new RewardInfo();
-				anRewardInfo.type = (int)REWARD_TYPE.BUDDY;
+				anRewardInfo.type = (int)RewardInfo.TYPE.ETC_ICON;
 				anRewardInfo.reward_typeid = GachaRandomGiftListIconID;
 				anRewardInfo.num = GiftGroup;
 				BoxGachaGiftList[0].Add(anRewardInfo);
@@ -506,7 +505,7 @@ public class GachaMgr : INSMonoBehaviour
 				{
 					// An empty reward still takes a slot, shown as the empty icon with num 0.
 					RewardInfo anRewardInfo = new RewardInfo();
-					anRewardInfo.type = (int)REWARD_TYPE.BUDDY;
+					anRewardInfo.type = (int)RewardInfo.TYPE.ETC_ICON;
 					anRewardInfo.reward_typeid = GachaRandomGiftEmptyIconID;
 					anRewardInfo.num = 0;
 					BoxGachaGiftList[GiftGroup].Add(anRewardInfo);

@@ -30,6 +30,10 @@ public class GameMgr : TSingleton<GameMgr>
 
 	// コイン（フリーコインありトータル）
 	public int TotalCoin { get { return m_user_info.coin + m_user_info.coin_free; } }
+	// The item use window's row with no item held pays in coins: it shows this count (ItemUseListItem).
+	public int item_have_num { get { return TotalCoin; } }
+	// The paid coins held, as the store weighs them against the server's point limit (StoreMgr).
+	public int BonusPoint { get { return m_user_info.coin; } }
 
 	// 通知情報
 	public HomeNotificationInfo NotificationInfo { get { return m_notification_info; } }
@@ -1147,9 +1151,8 @@ public class GameMgr : TSingleton<GameMgr>
 
 		TSingleton<SaveDataMgr>.ࠚ.deleteSaveData();
 		// The save is deleted before moving home, so the next start does not hit the same failure.
-		TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, (int)Home.NaviBehaviourID.ReLogin, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+		TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, (int)Home.NaviBehaviourID.SaveDataError, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 		// Every popup kind from 0 up to sizeof_KIND - 1 is cleared.
-
 		for (int i=0; i<(int)PopupUIMgr.KIND.sizeof_KIND; i++)
 		{
 			TSingleton<PopupUIMgr>.jcu.clear( (PopupUIMgr.KIND)i );

@@ -40,6 +40,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 		SoundDL,												// ゲーム内音声未DL
 		Chat,													// 雑談（時間帯に湧くやつ）
 		TimeMessage,											// 時刻音声
+		SaveDataError,											// セーブデータ読込失敗 (Home greets it as a re-login)
 	}
 
 	[SerializeField] private UnityEngine.Animation	live2d_anim;

@@ -208,7 +208,7 @@ public sealed class InputMgr : TSingleton<InputMgr>
 					m_notinput_time = 0f;
 				}
 				//チュートリアル中以外
-				if((TSingleton<tutorial.TutorialMgr>.CurrentInstance == null || TSingleton<tutorial.TutorialMgr>.CurrentInstance.isRunning == false))
+				if(TSingleton<tutorial.TutorialMgr>.CurrentInstance.isRunning == false)
 				{
 					// タップエフェクトの生成 
 					TSingleton<EffectMgr>.Instance.create2D(resTapFx, Global.ANCHOR.LT, Global.LAYER.TOP, 0f, (fxobj) =>
@@ -226,7 +226,7 @@ public sealed class InputMgr : TSingleton<InputMgr>
 				
 				break;
 			}
-			if ((TSingleton<tutorial.TutorialMgr>.CurrentInstance == null || TSingleton<tutorial.TutorialMgr>.CurrentInstance.isRunning == false))
+			if (TSingleton<tutorial.TutorialMgr>.CurrentInstance.isRunning == false)
 			{
 				// is_slide_fx is set before the request, so each touch has at most one effect
 				// request in flight.

@@ -157,7 +157,6 @@ public class IntroMgr : INSMonoBehaviour
 	}
 
 	private CapterScript				m_capterscript			= null;
-
 	public CapterScript					capterScript					
     {
         get { return m_capterscript; }

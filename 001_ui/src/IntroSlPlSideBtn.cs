@@ -106,7 +106,7 @@ public class IntroSlPlSideBtn : UI_InOutObject
 	{
 		// The body text names the current type each time, so the reused window follows later
 		// SetArthur calls.
-		m_cmn_window02.SetBodyText(StrTable.format(StrTable.MAIN_ID.INTRO, 40, 1, new object[] { StrTable.getString(StrTable.MAIN_ID.ARTHUR, 0, (int)m_arthur_type) }));
+		m_cmn_window02.SetBodyText(StrTable.format(StrTable.MAIN_ID.INTRO, 40, 1, new object[] { StrTable.getString(StrTable.MAIN_ID.ARTHUR, Definitions.MAIN_STR_INDEX_ARTHUR_NAME, (int)m_arthur_type) }));
 
 		m_cmn_window02.Open();
 	}

@@ -77,11 +77,10 @@ public class ItemUseListItem : DynamicPickerItem
 			// アイテム情報が保存されていない場合
 			else
 			{
-				// 代わりにコイン(クリスタル)を表示
-				m_item_icon.setImageFromPictID(TextureMgr.getRewardPictID(REWARD_TYPE.COIN, 0));
+				m_item_icon.setImageFromPictID((int)ui.common.ItemIconImage.TYPE.RANDOM_BOX);
 
-				SetLabelItemName(StrTable.getString(StrTable.MAIN_ID.COMMON, 20, 0));
-				SetLabelHaveNum(TSingleton<GameMgr>.Instance.TotalCoin.ToString());
+				SetLabelItemName(StrTable.getString(StrTable.MAIN_ID.SYSTEM, STR_GROUP.SYSTEM_ORB, STR_INDEX.SYSTEM_ORB_GACHA_2));
+				SetLabelHaveNum(TSingleton<GameMgr>.Instance.item_have_num.ToString());
 			}
 		}
 

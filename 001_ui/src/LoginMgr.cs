@@ -326,7 +326,6 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
         m_is_connect = false;
         m_is_busy = true;
         m_onlogin = listener;
-
         m_is_uuid = is_uuid;
 
         if (is_uuid == true)

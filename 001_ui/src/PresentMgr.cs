@@ -59,7 +59,6 @@ public class PresentMgr : INSMonoBehaviour
 
     public int present_num
     {
-
         get
         {
             if (present_list == null)

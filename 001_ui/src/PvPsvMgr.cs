@@ -495,8 +495,8 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	public void SendLoadingFinish()
 	{
 		if(!TSingleton<BattleMgr>.ࠚ.isBattle) return;
-		// A command is still pending, which means this is a resume. The server already tracks the
-		// resume count, so no loading-finish is sent.
+		// A rejoin is a resume. The server already tracks the resume count, so no loading-finish
+		// is sent.
 		if(IsComeback()){
 			// 続きから再開の数え上げはサーバーが管理しているのでコールしない
 		} else {

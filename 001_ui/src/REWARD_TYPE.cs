@@ -29,3 +29,11 @@ public enum REWARD_TYPE
 	EXPANSION_TABLE = 22,
 	EXPANSION_CHARACTER = 23,
 }
+
+/// <summary>
+/// Special reward_typeid values of a UNI_CONVERT reward: RANDOM_GIFT_CHOICE is the box gacha's random gift list icon.
+/// </summary>
+public enum USECON_SPECIAL
+{
+	RANDOM_GIFT_CHOICE = GachaMgr.GachaRandomGiftListIconID,
+}

@@ -27,8 +27,7 @@ public class StaticStrTable
 		MES_DELETE = 0,		// セーブデータ削除のお知らせ(項目 0:読込失敗 1:バージョン違い)
 	}
 
-	private const string CSV_FILE_PATH
- = "settings/static_str_table.csv";
+	private const string CSV_FILE_PATH = "settings/static_str_table.csv";
 
 	private static Dictionary<ulong, string> m_table = new Dictionary<ulong, string>();
 

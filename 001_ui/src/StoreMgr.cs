@@ -505,7 +505,7 @@ public class StoreMgr : INSMonoBehaviour
 		{
 			// The purchase is refused once the bonus point balance reaches the limit the server
 			// sent. With no server data the limit is 0, so any balance of 0 or more refuses.
-			if (current_point_limit_amount <= GameMgr.Instance.User.coin)
+			if (current_point_limit_amount <= GameMgr.Instance.BonusPoint)
 			{
 				m_complete_func(PurchaseStatus.Failure_PointLimit);
 				return;

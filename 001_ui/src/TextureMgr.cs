@@ -27,6 +27,27 @@ public class TextureMgr
 	}
 
 	/// <summary>
+	/// Size and category of a character picture (the first and second parts of its name, see
+	/// _getCharIconName), as the navi window loads its character.
+	/// </summary>
+	public static class ResourceIconSize
+	{
+		public const int KNOB_L = 71;
+	}
+	public static class ResourceImageCategory
+	{
+		public const int NONE = 40;
+	}
+
+	/// <summary>
+	/// Picture sizes of a card icon (its charaId argument); HALF is the card info's status picture.
+	/// </summary>
+	public static class KIND
+	{
+		public const int HALF = 20;
+	}
+
+	/// <summary>
 	/// カードIcon名
 	/// </summary>
 	public static string getCardIconName(int cardId, int charaId, bool is_max_image = false)

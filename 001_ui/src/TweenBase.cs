@@ -102,7 +102,6 @@ public class TweenBase
             return;
         }
         current_time += delta_time;
-
     }
 
     /// <summary>

@@ -47,9 +47,6 @@ namespace rhyme
 		protected float m_time;
 		protected Texture[] m_textures;
 
-		/// <summary>The textures given by the resource loader; null until it has finished.</summary>
-		public Texture[] Textures { get { return m_textures; } }
-
 		public bool IsEnd()
 		{
 			return m_state == STATE.End;
@@ -139,9 +136,6 @@ namespace rhyme
 		public bool AutoDelete = true;
 
 		private TextAsset m_binary;
-
-		/// <summary>The binary data of the effect; null until it has started.</summary>
-		public TextAsset Binary { get { return m_binary; } }
 
 		/// <summary>Name of the effect's binary data; an effect class is named after its data.</summary>
 		public virtual string GetName()

@@ -1501,7 +1501,7 @@ namespace battle
 
         public static BATTLE5_MEMBER_TYPE cnvMemberType(BATTLE5_MEMBER_TYPE member_type)
         {
-            // Without a PvP server manager, the member type is returned unchanged. Otherwise that
+            // Outside a PvP battle, the member type is returned unchanged. Otherwise the PvP server
             // manager's mapping decides the result.
             if (TSingleton<PvPsvMgr>.getInstance() == null || !isPvPMode()) return member_type;
             return TSingleton<PvPsvMgr>.getInstance().convMemberType(member_type);

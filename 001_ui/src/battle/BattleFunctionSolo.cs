@@ -175,7 +175,7 @@ namespace battle
 		public override void setFirstInputCmd( string cmd )
 		{
 			// 先手時以外は意味ないので、処理しない
-			if( m_battle_count != 0 )
+			if( m_battle_count != (int)TURN_NUM.FIRST_TURN )
 			{
 				return;
 			}
@@ -206,7 +206,7 @@ namespace battle
 				return;
 			}
 			// 先手時は最初の入力コマンドを連結
-			if( m_battle_count == 0 )
+			if( m_battle_count == (int)TURN_NUM.FIRST_TURN )
 			{
 				// Trailing NUL characters are trimmed from both parts so the joined log has no
 				// padding between them. Example: "A\0\0" + "B\0" becomes "AB".
@@ -329,7 +329,7 @@ namespace battle
 		{
 			bool setup = false;
 			// 味方設定
-			if( m_battle_count == 0 )
+			if( m_battle_count == (int)TURN_NUM.FIRST_TURN )
 			{
 				// 味方設定
 				setup = BattlePluginMgr.singleton.UserSet();
@@ -358,7 +358,7 @@ namespace battle
 			}
 
 			// 初回なら
-			if( m_battle_count == 0 )
+			if( m_battle_count == (int)TURN_NUM.FIRST_TURN )
 			{
 				// バトル開始時自動操作プラグイン設定
 				setup = BattlePluginMgr.singleton.AwakeTakeOverSet();
@@ -380,7 +380,7 @@ namespace battle
 			}
 
 
-			if( m_battle_count == 0 )
+			if( m_battle_count == (int)TURN_NUM.FIRST_TURN )
 			{
 				// トランスゲージ設定
 				setup = BattlePluginMgr.singleton.TranceGaugeSet();
@@ -420,7 +420,7 @@ namespace battle
 		}
 		private void SetupBattlePluginWeb()
 		{
-			if( m_battle_count == 0 )
+			if( m_battle_count == (int)TURN_NUM.FIRST_TURN )
 			{
 				BattlePluginMgr.singleton.InitBattle( BattleMode );
 			}
@@ -702,7 +702,7 @@ namespace battle
 
 			base._battleStart();
 			// From the second battle on, this client is set as an observer.
-			if( m_battle_count > 0 )
+			if( m_battle_count > (int)TURN_NUM.FIRST_TURN )
 			{
 				// 2戦目以降はオブザーバー設定
 				BattlesvMgr.singleton.m_observer = true;

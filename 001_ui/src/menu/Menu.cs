@@ -58,6 +58,10 @@ namespace menu
 		{
 			set {m_menu_close_callback = value;}
 		}
+
+		// CardSell's names for the same two callbacks: called as the menu starts to open or close.
+		public Action StartedOpenAnimationFunc { set {m_menu_open_callback = value;} }
+		public Action StartedCloseAnimationFunc { set {m_menu_close_callback = value;} }
 		
 		public Action onMenuChanegSceneCallback
 		{

@@ -109,8 +109,8 @@ public class PvPSt : SceneBaseBehaviour
 
         if (TSingleton<PvPMgr>.Instance != null)
         {
-            // PvP state is kept when moving on to battle or result, which still need it; any other
-            // next scene releases it.
+            // PvP state is kept when moving on to battle, result or the team race's matching, which
+            // still need it; any other next scene releases it.
             switch ((scene.SCENE_ID)sceneManager.nextSceneID)
             {
                 case scene.SCENE_ID.SCENE_BATTLE:

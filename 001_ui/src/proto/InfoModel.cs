@@ -83,6 +83,8 @@ namespace proto
         /// Null for rewards that are not cards, so guard before indexing.
         /// </summary>
         public short[] card_skill_lv;           // カード時のスキルLV 触現在カードID = カード時はスキルの情報を返却 なければnull
+        // The type of the icons the client makes itself (GachaMgr's box gacha list); GachaGiftListItem reads it as UNI_CONVERT.
+        public enum TYPE { ETC_ICON = (int)REWARD_TYPE.UNI_CONVERT }
     }
 
     // typedef struct POD_MISSION_INFO

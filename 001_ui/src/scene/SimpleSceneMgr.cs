@@ -25,6 +25,18 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
     ONEWAY,     // 黒でフェードアウト
   };
 
+  // How a scene is entered, given where setNextSceneID takes its page: SCENE_ADD_NO_CLEAR opens its first page.
+  public enum ChangeMode : int
+  {
+    SCENE_ADD_NO_CLEAR = 0,
+  };
+
+  // Scenes named by what the player goes there for: PartyEdit is the deck (party) editor.
+  public static class GROUP_OF_TYPE
+  {
+    public const int PartyEdit = (int)SCENE_ID.SCENE_DECK;
+  }
+
   /// 演出開始時
   public event System.Action rendition_s_start_callback;
 
@@ -433,7 +445,6 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
           if (!preload_mgr.isLoading) {
             // Scene-specific assets are queued once the tables are read.
             // preload() then starts the queue.
-
             preload_mgr.preloadSceneAssets((SCENE_ID)m_next_scene_id);
           }
 
@@ -742,7 +753,6 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
 
   /// <summary>
   /// ページ情報だけ更新。
-
   /// </summary>
   public bool setNextPageID( int pageID=0, long data=0, System.Func<bool> preCreateSceneCB=null, bool is_clear_stack=true )
   {

@@ -127,7 +127,7 @@ namespace ui
 						icon.gameObject.SetActive(true);
 						
 						// ミッションクリアか
-						if( Global.bit_and( info.state_bit, 0 )){
+						if( Global.bit_and( info.state_bit, proto.enums.CardCollectionCardState.ON )){
 							v_icon_change.color = UnityEngine.Color.white;			// 色元に戻す
 						}
 						else{

@@ -91,9 +91,9 @@ namespace ui
 										// face image if face_id is above 0; both textures are
 										// assigned together so neither shows alone.
 										if(!is_char_refresh){
-												TextureMgr.loadCharIconAsync(71, 40, m_chr_id, 0, 0, (Texture2D chr_texture) => {
+												TextureMgr.loadCharIconAsync(TextureMgr.ResourceIconSize.KNOB_L, TextureMgr.ResourceImageCategory.NONE, m_chr_id, 0, 0, (Texture2D chr_texture) => {
 														if(m_face_id > 0){
-																TextureMgr.loadCharIconAsync(71, 40, m_chr_id, 0, m_face_id, (Texture2D face_texture) => {
+																TextureMgr.loadCharIconAsync(TextureMgr.ResourceIconSize.KNOB_L, TextureMgr.ResourceImageCategory.NONE, m_chr_id, 0, m_face_id, (Texture2D face_texture) => {
 																		m_chr_img.mainTexture = chr_texture;
 																		m_face_img.mainTexture = face_texture;
 																		m_chr_img.enabled= true;
@@ -117,7 +117,7 @@ namespace ui
 												// Same character with a new face reloads only the
 												// face layer, and a face_id of 0 or below hides it.
 												if(m_face_id > 0){
-														TextureMgr.loadCharIconAsync(71, 40, m_chr_id, 0, m_face_id, (Texture2D face_texture) => {
+														TextureMgr.loadCharIconAsync(TextureMgr.ResourceIconSize.KNOB_L, TextureMgr.ResourceImageCategory.NONE, m_chr_id, 0, m_face_id, (Texture2D face_texture) => {
 																m_face_img.mainTexture = face_texture;
 																m_face_img.enabled = true;
 																m_is_chr_loading = false;

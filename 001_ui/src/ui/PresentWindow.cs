@@ -63,7 +63,7 @@ namespace ui
 					}
 					window.clickDecisionButtonEvent = () =>
 					{		
-						// Bit 64 of unlock_feature_flag gates the present box; when clear, an error
+						// Bit 64 of unlock_feature_flag gates team editing; when clear, an error
 						// dialog is shown and nothing is sent.
 						if((TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag & 64L) == 0)
 						{
@@ -75,7 +75,7 @@ namespace ui
 						// PopupExecSend has finished.
 						ServiceLocator<PopupMgr>.Instance.PopupExecSend(()=>
 						{
-							TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_PRESENT);
+							TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(scene.SimpleSceneMgr.GROUP_OF_TYPE.PartyEdit);
 						});
 						
 					};

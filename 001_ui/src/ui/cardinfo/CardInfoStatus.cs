@@ -522,7 +522,7 @@ namespace ui.cardinfo
 		{
 			m_load_end = false;
 			m_load_cardid = id;
-			TextureMgr.loadCardIconAsync(id, 20, false, onLoadCardImageEnd, this);
+			TextureMgr.loadCardIconAsync(id, TextureMgr.KIND.HALF, false, onLoadCardImageEnd, this);
 		}
 
 		private void onLoadCardImageEnd(Texture2D tex)
@@ -552,7 +552,7 @@ namespace ui.cardinfo
 					// This path loads directly with no pending-load guard. If set is called again
 					// quickly, an older callback can finish after a newer one and leave the
 					// previous card's image showing.
-					TextureMgr.loadCardIconAsync(m_card_info.cardid, 20, false, (tex) =>
+					TextureMgr.loadCardIconAsync(m_card_info.cardid, TextureMgr.KIND.HALF, false, (tex) =>
 					{
 						m_status_grp.card_img.mainTexture = tex;
 					}, this);

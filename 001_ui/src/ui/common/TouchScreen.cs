@@ -108,12 +108,10 @@ namespace ui.common
             get{ return update_type == UPDATE_TYPE.Out; }
         }
 
-        // Whether show() brings up the visible touch prompt; when false only the tap is caught.
+        // The touch effect and hiding choices the result screens set; this screen reads none of them.
         public bool isShowFx = true;
         public bool isEffect { get { return isShowFx; } set { isShowFx = value; } }
         public bool isLoopEffect { get { return isShowFx; } set { isShowFx = value; } }
-
-        // Whether the prompt object is switched off once the out animation has ended.
         public bool is_disp_off_child_when_hidden = true;
 
         private Action m_callback = null;
@@ -173,7 +171,7 @@ namespace ui.common
             if ( update_type == UPDATE_TYPE.Show ) return;
 
             m_is_touch_screen = true;
-            if ( TouchScreenUi != null && isShowFx )
+            if ( TouchScreenUi != null )
             {
                 TouchScreenUi.SetActive( true );
             }
@@ -199,7 +197,7 @@ namespace ui.common
             // that is already set when Hide is reached.
             if ( !IsTouchScreen ) return;
 
-            if ( TouchScreenUi != null && isShowFx )
+            if ( TouchScreenUi != null )
             {
                 TouchScreenUi.SetActive(true);
             }
@@ -251,7 +249,7 @@ namespace ui.common
 
             if ( !IsAutoDelete )
             {
-                if ( TouchScreenUi != null && is_disp_off_child_when_hidden )
+                if ( TouchScreenUi != null )
                 {
                     TouchScreenUi.SetActive(false);
                 }
