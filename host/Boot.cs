@@ -23,6 +23,8 @@ namespace Host
 			// TeamBtUI has no class: it holds the input timer that the team and online PvP battles find by name.
 			{ "TeamBtUI", "InputTimeCounter" },
 		};
+		// Scenes whose root the code finds by the name a prefab gives a scene's root (Profile.cs:111: "Instance", Friend's root or its own scene's).
+		static readonly Dictionary<string, string> RootNames = new Dictionary<string, string> { { "ProfileBG", "Instance" } };
 		// Prefabs whose component has another name than the prefab.
 		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" } };
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
@@ -59,6 +61,8 @@ namespace Host
 			// The game's own data files (001_ui/Resources, copied beside the host) answer Resources loads.
 			AssetRegistry.ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 			AssetRegistry.BlankComponent = OnBlankComponent;
+			// A scene's root holds its own scene class only: asked for another scene's (Profile's Friend, on whichever root is "Instance") it has none.
+			AssetRegistry.Grows = (go, t) => !(typeof(SceneBaseBehaviour).IsAssignableFrom(t) && go.GetComponents<SceneBaseBehaviour>().Length > 0);
 			// A prefab nobody registered holds the game's component of its name (Cmn_Window01 -> CmnWindow01).
 			AssetRegistry.PlaceholderPrefab = (path, root) =>
 			{
@@ -157,7 +161,7 @@ namespace Host
 			}
 			if (root == null) return;
 			ScenePartsOf(name, null);
-			GameObject go = new GameObject(FoundName(root) ?? name);
+			GameObject go = new GameObject(FoundName(root) ?? (RootNames.TryGetValue(name, out string n) ? n : name));
 			AssetRegistry.MarkPlaceholder(go);
 			if (overlay) go.transform.SetParent(uiCamera.transform, false);
 			Fill(Add(go, root), 0);
@@ -244,9 +248,13 @@ namespace Host
 							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null && !Counts.ContainsKey(f.DeclaringType.Name + "." + f.Name);
 							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							if (made != null) f.SetValue(owner, made);
-							// The prefab's value of each element's field, in order (Counts: "field=A,B,..."): the arthur buttons' types.
-							if (made is Array pa && Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string v) && v.Contains('='))
-								for (int i = 0; i < pa.Length; i++) { FieldInfo pf = pa.GetType().GetElementType().GetField(v.Split('=')[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); pf.SetValue(pa.GetValue(i), Enum.Parse(pf.FieldType, v.Split('=')[1].Split(',')[i])); }
+						}
+						// The prefab's value of a field of each part the field holds, in order (Counts: "field=A,B,..."): the arthur buttons' types.
+						if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string v) && v.Contains('=') && f.GetValue(owner) is object held)
+						{
+							Array pa = held as Array ?? new[] { held };
+							foreach (string[] set in v.Split(';').Select(x => x.Split('=')))
+								for (int i = 0; i < pa.Length; i++) { FieldInfo pf = pa.GetValue(i).GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); string pv = set[1].Split(',')[i]; pf.SetValue(pa.GetValue(i), pf.FieldType.IsEnum ? Enum.Parse(pf.FieldType, pv) : Convert.ChangeType(pv, pf.FieldType)); }
 						}
 					}
 				// A list of parts that the class picks by a word in their names (obj.name.Contains("Hand")) holds a part of
@@ -322,6 +330,8 @@ namespace Host
 			if (c is CardInventoryUpdater && c.GetComponents<CardBoxRow>().Length == 0) c.gameObject.AddComponent<CardBoxRow>();
 			// A blank list row has a size, as a prefab's row has (the UI kit's default widget size), so its list steps a row at a time (a page jump).
 			if (c is ui.common.CtrlClipItem row && row.size == Vector3.zero) row.size = new Vector3(100, 100);
+			// A blank list's panel is as tall as the screen's layout: it shows as many rows as fit there (a carousel, its rows side by side, one).
+			if (c is ui.common.CtrlClip clip && clip.size == Vector2.zero) typeof(ui.common.CtrlClip).GetField("m_size", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(clip, new Vector2(0, Global.VALUE_CARDINFO_HEIGHT));
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
 				sprite.atlas = Shared<UIAtlas>("blank/atlas");
@@ -416,7 +426,8 @@ namespace Host
 			if (itemBase == null || !ownClip && !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
 			FieldInfo back = null;
 			Type item = ownClip ? own : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
-				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == list.GetType())) != null);
+				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == list.GetType())) != null)
+				?? (own != null && itemBase.IsAssignableFrom(own) ? own : null);
 			if (item == null) return;
 			back = back ?? item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).FirstOrDefault(f => f.FieldType == list.GetType());
 			GameObject go = new GameObject(item.Name);
@@ -606,8 +617,11 @@ namespace Host
 		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, the card
 		// filter's toggles (FilterSortMenuWindow.cs:438), a buddy fusion result's skill rows (one per burst skill), a boss
 		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos), a room row's two rules, a collection page's cards,
-		// the gacha lineup window's type buttons (one per arthur type and the mix, GachaLineupWindow.cs:429); or as
-		// many as the values it sets on them ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15).
+		// the gacha lineup window's type buttons (one per arthur type and the mix, GachaLineupWindow.cs:429), the deck's
+		// sphere and buddy slots (a deck's sphr_uniqid, buddy_uniqid), the story release window's material slots; or as
+		// many as the values it sets on them ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15; the intro's
+		// pick buttons' types), also on a single part ("f=A;g=B": the deck's carousels, the arthurs four side by side as
+		// DeckSl.cs:502 counts them, both scrolled sideways; the missions' claimed-list toggle off, Mission.cs:309).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
 			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },
@@ -618,6 +632,11 @@ namespace Host
 			{ "TeamSlStMItemPickerItem.rouleObj", "3" }, { "StageInfoDifficultyListItem.rouleObj", "3" },
 			{ "TeamLoListItem.rouleObj", "2" }, { "CardClPageListItem.m_cardctrls", "CARD_COLLECTION_MAX_PER_PAGE" },
 			{ "GachaLineupWindow.typeButtonObj", "5" }, { "GachaLineupWindow.typeButtonSprite", "5" },
+			{ "DeckSl.arthurList", "m_item_count_x=4;m_scroll=H" }, { "DeckSl.deckList", "m_scroll=H" },
+			{ "DeckListSphereGroup.m_list", "DECK_SPHR_MAX" }, { "DeckListBuddyGroup.buddyslots", "DECK_BUDDY_MAX" },
+			{ "DeckListBuddyGroup.levelNumSprites", "DECK_BUDDY_MAX" }, { "DeckListBuddyGroup.levelBases", "DECK_BUDDY_MAX" },
+			{ "StoryReleaseWindow.needItems", "STORY_UNLOCK_MATERIAL_KIND_MAX" }, { "IntroSlPl.m_chr", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
+			{ "Mission.listStateChangeToggle", "toggleState_=Unselected" },
 		};
 		static List<string> Contained(Type type)
 		{

@@ -11,7 +11,7 @@ namespace Tests
 	public class AccountTests
 	{
 		// A new device: the title asks new game or share code; a new game makes a user with no name, whose intro (first
-		// download, its tutorial story, arthur pick, name) creates it and reaches Home's first-login greeting; the device keeps
+		// download, its tutorial story, the third pick button: the thief, confirmed, the name typed) creates it and reaches Home's first-login greeting; the device keeps
 		// the account's uuid.
 		[Fact]
 		public void NewDeviceRunsTheIntroToHome()
@@ -20,7 +20,7 @@ namespace Tests
 			TSingleton<SettingsMgr>.delete();
 			TSingleton<GameMgr>.delete();
 			LoginMgr.instance.clear();
-			string[] taps = { "ui.cmn.CmnWindowTransfer02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton", "IntroSlPl.OnSelect=THIEF", "IntroSlPlSideBtn.OnClickOK", "IntroSlPl.OnNameInput=Percival" };
+			string[] taps = { "ui.cmn.CmnWindowTransfer02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton", "IntroSlPlChr.OnClick@2", "IntroSlPlSideBtn.OnClickOK", "ui.cmn.CmnWindow02.OnLeftButton", "ui.cmn.CmnInputWindow.OnCenterButton=Percival" };
 			var was = Console.Out;
 			var seen = new System.IO.StringWriter();
 			Console.SetOut(seen);

@@ -290,6 +290,40 @@ namespace Tests
 			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain", "ui.deck.DeckAutoEditSelectWindow.onDecisionButton", "ui.deck.DeckBackBtn.onClick");
 		}
 
+		// A slot's tap: its touch control's press, release and click.
+		static string[] Slot(string control, string at = "") { return new[] { "onPressTControl", "onReleaseTControl", "onClickTControl" }.Select(m => "ui.decksl." + control + "." + m + at).ToArray(); }
+
+		// Deck: the display button to the spheres, a sphere slot, sphere 501 off and 504 on, decided; to the buddies, the fifth buddy
+		// slot, buddy 602 added, decided; leaving saves the deck's three spheres and five buddies, with no exception on the way.
+		[Fact]
+		public void DeckSpheresAndBuddiesSaved()
+		{
+			string next = "ui.decksl.DeckSlDispSwitchBtn.onClick", decide = "card_inve.CardInventory.OnDecisionButton";
+			Assert.Empty(EngineScenes.Thrown(() => Run("onClickDeck", run =>
+			{
+				var d = run.Server.State.User.decks.First(x => x.arthur_type == 1 && x.idx == 0);
+				Assert.Equal(new long[] { 504, 502, 503 }, d.sphr_uniqid);
+				Assert.Equal(new long[] { 601, 602, 0, 0, 0 }, d.buddy_uniqid);
+			}, new[] { next, next }.Concat(Slot("DeckSlSphereTouchControl")).Concat(new[] { "CardBoxRow.notifyClick=0", "CardBoxRow.notifyClick=3", decide, next })
+				.Concat(Slot("DeckSlBuddyTouchControl", "@4")).Concat(new[] { "CardBoxRow.notifyClick=1", decide, "ui.deck.DeckBackBtn.onClick" }).ToArray())));
+		}
+
+		// Deck: the arthur carousel's right button (arthur 2) and the deck list's (its second deck, empty); the auto edit fills
+		// it, a buddy leader (the boosted arthur's deck needs one), and leaving saves it under arthur 2, index 1.
+		[Fact]
+		public void DeckOfAnotherArthurAndIndexSaved()
+		{
+			string next = "ui.decksl.DeckSlDispSwitchBtn.onClick";
+			Run("onClickDeck", run =>
+			{
+				var d = run.Server.State.User.decks.Single(x => x.arthur_type == 2 && x.idx == 1);
+				Assert.Equal(10, d.card_uniqid.Count(id => id != 0));
+				Assert.Equal(602L, d.buddy_uniqid[0]);
+			}, new[] { "ui.decksl.DeckArthurList.OnRightButton", "ui.decksl.DeckList.OnRightButton", "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain",
+				"ui.deck.DeckAutoEditSelectWindow.onDecisionButton", next, next, next }.Concat(Slot("DeckSlBuddyTouchControl"))
+				.Concat(new[] { "CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton", "ui.deck.DeckBackBtn.onClick" }).ToArray());
+		}
+
 		// Card info from the sell screen's card box (the row held: card 6), locked there (CardLock); picked for sale, the sale
 		// is refused (the lock window), nothing sent: the game and the server keep the card locked.
 		[Fact]

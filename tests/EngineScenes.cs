@@ -25,6 +25,17 @@ namespace Tests
 			finally { Clear(); }
 		}
 
+		// The exceptions the game logs while run runs (a handler's, an update's), as the engine reports them.
+		public static System.Collections.Generic.List<string> Thrown(System.Action run)
+		{
+			var thrown = new System.Collections.Generic.List<string>();
+			UnityEngine.Application.LogCallback keep = (text, trace, type) => { if (type == UnityEngine.LogType.Exception) thrown.Add(text); };
+			UnityEngine.Application.logMessageReceived += keep;
+			try { run(); }
+			finally { UnityEngine.Application.logMessageReceived -= keep; }
+			return thrown;
+		}
+
 		// A returning player's device boots, presses start at the title once it is up, and runs frames until done().
 		public static void LogIn(GameServer.GameServerHost server, System.Func<bool> done)
 		{

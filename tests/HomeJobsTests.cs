@@ -65,16 +65,16 @@ namespace Tests
 			});
 		}
 
-		// Present box: a row's receive button takes that one present; the box lists the rest, the log tab the received one.
+		// Present box: the second row's receive button takes that one present (the card); the box lists the rest, the log tab the received one.
 		[Fact]
 		public void PresentBoxReceiveOneFromItsRow()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present_BoxInfo.getPresent", "Present.closePresentBox" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present_BoxInfo.getPresent@1", "Present.closePresentBox" }, run =>
 			{
 				Assert.Equal(2, run.Server.State.User.presents.Count);
+				Assert.DoesNotContain(run.Server.State.User.presents, p => p.reward.type == "CARD");
 				Assert.Equal(2, ServiceLocator<PresentMgr>.Instance.GetPresentList().Length);
-				Assert.Contains("You received the presents.", run.Screen);
-				Assert.Contains("Welcome gift", run.Screen);
+				Assert.Contains("You received the presents.\n  Cole", run.Screen);
 			});
 		}
 
@@ -104,15 +104,17 @@ namespace Tests
 			});
 		}
 
-		// Missions: a row's action button claims that mission (the cleared login one, the list's first row), and its reward (300 gold) is given.
+		// Missions: a row's action button claims that mission (the cleared login one, the list's first row), and its reward (300 gold) is
+		// given; one tap on the list toggle shows the claimed list with it.
 		[Fact]
 		public void MissionClaimOneFromItsRow()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "MissionListItem.OnMissionActionButton" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "MissionListItem.OnMissionActionButton", "Mission.listStateChangeToggle.OnClick" }, run =>
 			{
 				Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
 				Assert.Equal(5800, run.Server.State.User.gold);
 				Assert.DoesNotContain(TSingleton<MissionMgr>.instanceNoCreate.MissionData_NO_recive, m => m.missionid == 1);
+				Assert.EndsWith("\n  50\n  Log in today", run.Screen);
 			});
 		}
 
@@ -143,6 +145,18 @@ namespace Tests
 				Assert.Contains("Hello", run.Screen);
 				Assert.Contains("AdventurerNewcomerNewcomer", run.Screen);
 			});
+		}
+
+		// Back from the player's own profile: Home, with no exception (Profile finds its scene's root, "Instance") and no
+		// friend list's requests (there is none).
+		[Fact]
+		public void ProfileBackGoesHome()
+		{
+			Assert.Empty(EngineScenes.Thrown(() => Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onClickBack" }, run =>
+			{
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.DoesNotContain("api/FollowoFollowShow -> 200", run.Server.Served);
+			})));
 		}
 
 		// Comeback: an explore left unfinished (the app closed in it, its save data kept) is settled at the next login,

@@ -50,6 +50,13 @@ namespace Tests
 			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow");
 		}
 
+		// Gacha: the gold gacha's row, the list's second, opens its check window on its single draw.
+		[Fact]
+		public void GachaGoldRowOpensItsCheckWindow()
+		{
+			Run(run => Assert.Contains("Gold Gacha\n  Play with gold?\n  1 draw(s)", run.Screen), "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@1");
+		}
+
 		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,
 		// its rows the gacha's cards.
 		[Fact]
@@ -78,15 +85,16 @@ namespace Tests
 		}
 
 		// Card collection: the group filter (groups from CardCategoryGet) keeps Aldo's two cards (1001, 1006), then the
-		// owned-only view keeps the one the user has found.
+		// owned-only view keeps the one the user has found; the filter again, Aldo off and the second group (Bria) on, keeps 1002.
 		[Fact]
 		public void CardCollectionGroupFilterThenOwnedOnly()
 		{
 			Run(run =>
 			{
-				Assert.Equal(new[] { 1001 }, CardCl.instance.cardinfo_list.Select(c => c.cardid));
+				Assert.Equal(new[] { 1002 }, CardCl.instance.cardinfo_list.Select(c => c.cardid));
 				Assert.Contains("[host] screen: CardCl\n  1\n  0:00", run.Screen);
-			}, "menu.Menu_HomeItem.onClickCardCl", "CardCl.OnGroupFilter", "CardGroupListItem.notifyClick=true", "CardGroupFilterWindow.onDecide", "CardCl.OnGetOnly");
+			}, "menu.Menu_HomeItem.onClickCardCl", "CardCl.OnGroupFilter", "CardGroupListItem.notifyClick=true", "CardGroupFilterWindow.onDecide", "CardCl.OnGetOnly",
+				"CardCl.OnGroupFilter", "CardGroupListItem.notifyClick=true", "CardGroupListItem.notifyClick@1=true", "CardGroupFilterWindow.onDecide");
 		}
 
 		// Card collection: the page jump to page 2 (typed in the jump window, OK) shows the second page, its label and its row.
@@ -114,32 +122,32 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true", "ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton");
 		}
 
-		// Card exchange, the item shop (its row put first): its lineup and its material row, the medal (the row's label
+		// Card exchange, the item shop (the list's second row): its lineup and its material row, the medal (the row's label
 		// fits its width, no shrink loop).
 		[Fact]
 		public void CardExchangeItemShopShowsItsMaterial()
 		{
-			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true" }, run =>
+			Run(run =>
 			{
 				Assert.Equal(2, CardExchange.instance._cardExchangeInfo.trade_shop.trade_shopid);
 				Assert.Contains("BP potion x1\n  Event medal", run.Screen);
-			}, s => { var shops = s.Shop["trade_shops"].AsArray(); var card = shops[0]; shops.RemoveAt(0); shops.Add(card); });
+			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick@1=true");
 		}
 
-		// Avatar: the shop's row and purchase window buy the short sword (the orb spent), then the red cape (1000 gold spent), which
-		// completes the Traveler set: its reward goes to the present box and AvatarResult shows it.
+		// Avatar: the shop's second row and purchase window buy the red cape (1000 gold spent), then the first the short sword (the
+		// orb spent), which completes the Traveler set: its reward goes to the present box and AvatarResult shows it.
 		[Fact]
 		public void AvatarBuysCompleteASetAndShowAvatarResult()
 		{
 			Run(run =>
 			{
 				Assert.Equal("AvatarResult", SceneManager.GetActiveScene().name);
-				Assert.Equal(new[] { 101, 102, 103 }, run.Server.State.ShopUser.avatar_partsids);
+				Assert.Equal(new[] { 101, 103, 102 }, run.Server.State.ShopUser.avatar_partsids);
 				Assert.Equal(0, run.Server.State.ItemNum(3006));
 				Assert.Equal(4500, GameMgr.instance.userInfo.gold);
 				Assert.Contains(run.Server.State.User.presents, p => p.comment == "Traveler set");
 				Assert.Contains("AP potion", run.Screen);
-			}, "menu.Menu_ExploreItem.onClickAvatar", "Avatar.notifyShop", "AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase",
+			}, "menu.Menu_ExploreItem.onClickAvatar", "Avatar.notifyShop", "AvatarShopListItem.onClickPurchase@1", "AvatarShopPurchaseWindow.onClickPurchase",
 				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 

@@ -112,17 +112,20 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
-		// A sub story from StSubSl: its script plays to its end, the first clear's Result, then StoryMenu.
+		// A sub story from StSubSl: its script plays to its end, the first clear's Result, then StoryMenu; there the event
+		// story, locked: its release window's button unlocks it (StoryEventUnlock), entered again it plays to its Result.
 		[Fact]
 		public void SubStoryPlaysToResultAndStoryMenu()
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "Result.onNext"))
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "Result.onNext", "StoryMenu.OnEventClick", "StoryMenu.EventStoryPanelClick",
+					"StoryMenu.onEnter", "StoryReleaseWindow.OnClickRelease", "StoryMenu.onEnter", "Result.onNext"))
 				{
 					run.RunToEnd(40000);
-					Assert.Contains("api/StorySubEnd -> 200", run.Server.Served);
-					Assert.Contains(10010001, run.Server.State.ClearedSubIds);
+					Assert.Contains("api/StoryEventUnlock -> 200", run.Server.Served);
+					Assert.Equal(new[] { 10010001, 20010001 }, run.Server.State.ClearedSubIds);
+					Assert.Contains(20010001, run.Server.State.UnlockedEventSubIds);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
 				}
 			}

@@ -38,7 +38,7 @@ namespace Tests
 			return slots.Select(l => (GameObject)Part(l, "effectObject") != null).ToArray();
 		}
 
-		// One player's quest: a boss group, its boss, the stage info's entry (a boss not yet seen), the deck, the
+		// One player's quest: a boss group, its second boss (Normal, 101), the stage info's entry (a boss not yet seen), the deck, the
 		// recommended partners, battle: the server spends the boss's BP; two turns win it, TeamBattleSoloEnd gives its
 		// rewards, Result shows them and Next goes back Home.
 		[Fact]
@@ -46,11 +46,12 @@ namespace Tests
 		{
 			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
-				"TeamSlStMItemPickerItem.notifyClick=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(Battle(2)).ToArray()))
+				"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(Battle(2)).ToArray()))
 			{
-				Assert.Contains("  Forest Golem\n  +1000\n  +0\n  1/3\n  +200\n", ResultShown(run, 20000));
+				Assert.Contains("  Forest Golem\n  +500\n  +0\n  2/3\n  +100\n", ResultShown(run, 20000));
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				int bossid = Assert.Single(run.Server.State.Team.cleared_bossids);
+				Assert.Equal(101, bossid);
 				Assert.Equal(3 - (int)run.Server.State.TeamBoss(bossid)["bp_use"], run.Server.State.User.bp);
 				Assert.Equal(5500 + (int)run.Server.State.TeamBoss(bossid)["rewards"][0]["num"], run.Server.State.User.gold);
 			}
@@ -62,20 +63,20 @@ namespace Tests
 			return new[] { "TeamSlPlSideBtn.onClickBattle" }.Concat(confirm).Concat(Enumerable.Repeat("ui.battle.EndBtn.onClick", turns)).Concat(new[] { "ui.result.NextBtn.onClick" }).ToArray();
 		}
 
-		// A stage quest: the special groups, the stage area (StageSt), its first stage, a boss of it (the list's first
-		// row: Hard), the stage info's entry, the deck, the partners, battle: the boss's BP is spent; won, Result's Next
+		// A stage quest: the special groups, the stage area (StageSt), its first stage, a boss of it (the list's second
+		// row: Normal), the stage info's entry, the deck, the partners, battle: the boss's BP is spent; won, Result's Next
 		// goes back to the stage area (the end's scene_transition).
 		[Fact]
 		public void StageBattleEndsOnResultThenTheStage()
 		{
-			PlayerPrefs.DeleteKey("1021");
+			PlayerPrefs.DeleteKey("1011");
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.ChangeType", "TeamSlStLItemPickerItem.notifyClick=true",
-				"ui.common.StageIcon.onClickIcon", "StageInfoDifficultyListItem.notifyClick=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(Battle(2)).ToArray()))
+				"ui.common.StageIcon.onClickIcon", "StageInfoDifficultyListItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(Battle(2)).ToArray()))
 			{
 				run.RunToEnd(20000);
 				Assert.Equal("StageSt", SceneManager.GetActiveScene().name);
-				Assert.Equal(1021, Assert.Single(run.Server.State.Team.cleared_bossids));
-				Assert.Equal(1, run.Server.State.User.bp);
+				Assert.Equal(1011, Assert.Single(run.Server.State.Team.cleared_bossids));
+				Assert.Equal(2, run.Server.State.User.bp);
 			}
 		}
 

@@ -346,7 +346,7 @@ namespace GameServer
 				if (nd.is_active != 0) foreach (var x in S.User.decks.Where(x => x.arthur_type == nd.arthur_type)) x.is_active = 0;
 				S.User.decks.Add(nd);
 			}
-			foreach (JsonObject d in decks.OfType<JsonObject>()) Note("deck " + Int(d, "arthur_type") + "-" + Int(d, "idx") + " saved: " + string.Join(",", Longs(d, "card_uniqid")));
+			foreach (JsonObject d in decks.OfType<JsonObject>()) Note("deck " + Int(d, "arthur_type") + "-" + Int(d, "idx") + " saved: " + string.Join(",", Longs(d, "card_uniqid")) + "; spheres " + string.Join(",", Longs(d, "sphr_uniqid")) + "; buddies " + string.Join(",", Longs(d, "buddy_uniqid")));
 			return ProtocolReply.Ok(new JsonObject { ["cards"] = CardsJson(), ["decks"] = S.DecksJson() });
 		}
 

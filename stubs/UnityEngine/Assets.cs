@@ -20,6 +20,8 @@ namespace UnityEngine
 		// Set by the host: fills a component before it wakes, when a placeholder grows it or when it is the first
 		// of a new root object named after its class (as a singleton makes its own object).
 		public static Action<Component> BlankComponent { get; set; }
+		// Set by the host: whether a placeholder grows a component asked of it (none when unset: it grows any).
+		public static Func<GameObject, Type, bool> Grows { get; set; }
 		// Marks an object made by the host for a reference nothing fills: it grows the components asked of it.
 		public static void MarkPlaceholder(GameObject go) { go.m_IsPlaceholder = true; }
 		public static bool IsPlaceholder(GameObject go) { return go.m_IsPlaceholder; }

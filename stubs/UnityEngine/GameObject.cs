@@ -80,7 +80,7 @@ namespace UnityEngine
 		Component Grown(Type type)
 		{
 			if (s_Concrete.ContainsKey(type)) type = s_Concrete[type];
-			if (!m_IsPlaceholder || m_Destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters) return null;
+			if (!m_IsPlaceholder || m_Destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters || AssetRegistry.Grows?.Invoke(this, type) == false) return null;
 			return AddComponent(type);
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

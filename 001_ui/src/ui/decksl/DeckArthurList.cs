@@ -140,11 +140,11 @@ namespace ui.decksl
             {
                 if (this.item_index_x == 0)
                 {
-                    setItemIndex(this.item_index_x + this.item_count - 1);
+                    setItemIndex(this.item_index_x + this.item_count - 1, true);
                 }
                 else
                 {
-                    setItemIndex(this.item_index_x - 1);
+                    setItemIndex(this.item_index_x - 1, true);
                 }
             }
         }
@@ -157,11 +157,11 @@ namespace ui.decksl
                 {
                     // From the last item the target is -2 (for example 4 - 5 - 1); the wrap is
                     // left to setItemIndex.
-                    setItemIndex(this.item_index_x - this.item_count - 1);
+                    setItemIndex(this.item_index_x - this.item_count - 1, true);
                 }
                 else
                 {
-                    setItemIndex(this.item_index_x + 1);
+                    setItemIndex(this.item_index_x + 1, true);
                 }
             }
         }
