@@ -319,7 +319,6 @@ namespace Host
 		{
 			PickerTemplate(c, owner, depth);
 			ListTemplate(c, depth);
-			if (c is CardInventoryUpdater && c.GetComponents<CardBoxRow>().Length == 0) c.gameObject.AddComponent<CardBoxRow>();
 			// A blank list row has a size, as a prefab's row has (the UI kit's default widget size), so its list steps a row at a time (a page jump).
 			if (c is ui.common.CtrlClipItem row && row.size == Vector3.zero) row.size = new Vector3(100, 100);
 			if (c is UISprite sprite && sprite.atlas == null)
@@ -519,6 +518,9 @@ namespace Host
 				if (type.IsAbstract || type.ContainsGenericParameters) return null;
 				// A singleton part (TMonoBehaviourSingleton) is one part: a reference to it is the one already there.
 				if (SingletonOf(type) is Component one) return one;
+				// A scene's root part referred to from a part under it (the card box's rows' CardInventory) is that root, as the prefab links it.
+				for (Transform above = owner != null && typeof(SceneBaseBehaviour).IsAssignableFrom(type) ? owner.transform.parent : null; above != null; above = above.parent)
+					if (above.GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType) is Component root) return root;
 				// A part's reference back to the part being filled that holds it (a list's button's list) is that part.
 				if (s_Chain.TryGetValue(type, out Component up) && up != null) return up;
 				// Filled as it is added (OnBlankComponent), before it wakes.

@@ -69,7 +69,7 @@ namespace Tests
 			{
 				Assert.Contains("api/CardSell -> 200", run.Server.Served);
 				Assert.DoesNotContain(run.Server.State.User.cards, c => c.uniqid == 1);
-			}, "ui.common.ToggleSprite.OnClick", "CardBoxRow.notifyClick=3", "CardSell.OnSellButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton",
+			}, "ui.common.ToggleSprite.OnClick", "ui.card.CardInventoryItem.notifyClick@3=true", "CardSell.OnSellButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton",
 				"ui.cmn.CmnWindow03.OnLeftButton", "CardSell.OnSellConfirmOkButton");
 		}
 
@@ -85,7 +85,7 @@ namespace Tests
 				Assert.Equal(5620, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.DoesNotContain(CardMgr.instance.cardshow_data.buddy_list, b => b.uniqid == 602);
-			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=0", "CardSell.OnSellButton", "CardSell.OnSellConfirmOkButton");
+			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnChangeViewMode=4", "ui.card.CardInventoryItem.notifyClick@0=true", "CardSell.OnSellButton", "CardSell.OnSellConfirmOkButton");
 		}
 
 		// Card box to warehouse: the move mode, a batch selection, the move confirmed: the server holds the cards in the
@@ -116,7 +116,7 @@ namespace Tests
 				Assert.Contains(s.User.cards, c => c.uniqid == 901);
 				Assert.Equal(s.User.cards.Count, CardMgr.instance.GetAllCardNum());
 				Assert.Equal(0, GameMgr.instance.User.card_container_num);
-			}, "card_inve.CardInventory.OnChangeViewMode=2", "card_inve.CardInventory.OnCardMoveChange", "CardBoxRow.notifyClick=0",
+			}, "card_inve.CardInventory.OnChangeViewMode=2", "card_inve.CardInventory.OnCardMoveChange", "ui.card.CardInventoryItem.notifyClick@0=true",
 				"card_inve.CardInventory.OnDecisionButton", "card_inve.CardInventory.OnMoveConfirmOkButton");
 		}
 
@@ -140,8 +140,9 @@ namespace Tests
 			finally { foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k); UnityEngine.PlayerPrefs.Save(); }
 		}
 
-		// Exp fusion: a base and a material picked one by one in the card box (rows 0 and 4: cards 5 and 6), fused: the
-		// server removes the material, raises the base's exp and takes the gold; the result scene's exp bar grows by a third.
+		// Exp fusion: a base and a material picked one by one in the card box (rows 0 and 4: cards 5 and 6; the base tapped
+		// among the materials is refused by the row), fused: the server removes only the material, raises the base's exp and
+		// takes the gold; the result scene's exp bar grows by a third.
 		[Fact]
 		public void ExpFusionFromTheCardBox()
 		{
@@ -156,13 +157,14 @@ namespace Tests
 				Assert.Equal(33f, (float)result.GetType().GetField("maxGrowthRate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(result));
 				Assert.Equal(5400, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "ExpFusion.OnBaseSelectButton", "CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton",
-				"ExpFusion.OnMaterialSelectButton", "CardBoxRow.notifyClick=4", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
+			}, "ExpFusion.OnBaseSelectButton", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton",
+				"ExpFusion.OnMaterialSelectButton", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@4=true",
+				"card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
 		}
 
-		// Sphere fusion: the card box switched to spheres, sphere 501 the base (row 0) and 502 the material (row 1), fused; both
-		// are in the deck, so the deck warning and the caution are confirmed: the server removes 502, raises 501 and takes the
-		// gold, and the sphere result plays.
+		// Sphere fusion: the card box switched to spheres, the chalice 505 the base (row 3; the row takes no orb as a base) and
+		// 502 the material (row 1), fused; 502 is in the deck, so the deck warning and the caution are confirmed: the server
+		// removes 502 and raises 505, and the sphere result plays.
 		[Fact]
 		public void SphereFusionFromTheCardBox()
 		{
@@ -172,10 +174,10 @@ namespace Tests
 				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<fusion.SphereFusionResult>());
 				Assert.DoesNotContain(u.sphrs, x => x.uniqid == 502);
-				Assert.Equal(100, u.sphrs.First(x => x.uniqid == 501).exp);
+				Assert.Equal(100, u.sphrs.First(x => x.uniqid == 505).exp);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "ExpFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=3", "CardBoxRow.notifyClick=0", "ExpFusion.OnMaterialSelectButton",
-				"CardBoxRow.notifyClick=1", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton",
+			}, "ExpFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=3", "ui.card.CardInventoryItem.notifyClick@3=true", "ExpFusion.OnMaterialSelectButton",
+				"ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton",
 				"ui.card.DeckCardUseCheckWindow.OnLeftButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 
@@ -192,8 +194,8 @@ namespace Tests
 				Assert.DoesNotContain(u.buddies, x => x.uniqid == 603);
 				Assert.Equal(2000, u.buddies.First(x => x.uniqid == 602).exp);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "ExpFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=0", "ExpFusion.OnMaterialSelectButton",
-				"CardBoxRow.notifyClick=1", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
+			}, "ExpFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "ui.card.CardInventoryItem.notifyClick@0=true", "ExpFusion.OnMaterialSelectButton",
+				"ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 
 		// Evolution of a card at its top level (card 1 starts at lv 40): the base picked in the card box, the evolution sent;
@@ -208,7 +210,7 @@ namespace Tests
 				Assert.Equal(1006, u.cards.First(c => c.uniqid == 1).cardid);
 				Assert.DoesNotContain(u.cards, c => c.uniqid == 6);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "EvoFusion.OnBaseSelectButton", "CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton", "EvoFusion.OnFusionButton");
+			}, "EvoFusion.OnBaseSelectButton", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton", "EvoFusion.OnFusionButton");
 		}
 
 		// Auto fusion: the sell screen's auto-select, card 5 picked as the base, the settings' rarity raised to SR and below,
@@ -224,7 +226,7 @@ namespace Tests
 				Assert.Equal(450, s.User.cards.First(c => c.uniqid == 5).exp);
 				Assert.Equal(13, s.User.cards.Count);
 			}, "ui.common.ToggleSprite.OnClick", "ui.card_inve.AutoFusionSelectButton.OnOpenAutoSelectWindow", "ui.card_inve.AutoSelectWindow.onAutoFusionButton",
-				"CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton", "ui.card.AutoFusionMaterialSettingWindow.OnDecisionPicker=2",
+				"ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton", "ui.card.AutoFusionMaterialSettingWindow.OnDecisionPicker=2",
 				"ui.card.AutoFusionMaterialSettingWindow.onDecisionButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_HomeItem.onClickPresent", "Present.getAll");
 		}
 
@@ -243,7 +245,7 @@ namespace Tests
 				Assert.DoesNotContain(u.buddies, x => x.uniqid == 601);
 				Assert.Equal(5000, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "CardBoxRow.notifyClick=1", "card_inve.CardInventory.OnDecisionButton",
+			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton",
 				"EvoFusion.OnFusionButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton");
 		}
 
@@ -259,7 +261,7 @@ namespace Tests
 				var chalice = Assert.Single(run.Server.State.User.sphrs, x => x.sphrid >= 2004);
 				Assert.Equal((504L, 2005, 5200), (chalice.uniqid, chalice.sphrid, GameMgr.instance.User.gold));
 				Assert.Equal(5200, run.Server.State.User.gold);
-			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=3", "CardBoxRow.notifyClick=0", "card_inve.CardInventory.OnDecisionButton",
+			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=3", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton",
 				"EvoFusion.OnFusionButton");
 		}
 
@@ -274,7 +276,7 @@ namespace Tests
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Equal(new long[] { 1, 2, 3, 4, 13, 8, 9, 10, 11, 12 }, d.card_uniqid);
 				Assert.Equal("Knights", d.name);
-			}, "ui.decksl.DeckListCardSlot.onClickIcon", "CardBoxRow.notifyClick=0", "CardBoxRow.notifyClick=12", "card_inve.CardInventory.OnDecisionButton",
+			}, "ui.decksl.DeckListCardSlot.onClickIcon", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@12=true", "card_inve.CardInventory.OnDecisionButton",
 				"ui.decksl.DeckListItem.OnEditBtnClik", "ui.decksl.DeckListItem.notifyScroll=Knights", "ui.decksl.DeckListItem.OnSubmitName=Knights", "ui.deck.DeckBackBtn.onClick");
 		}
 
@@ -290,8 +292,8 @@ namespace Tests
 			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain", "ui.deck.DeckAutoEditSelectWindow.onDecisionButton", "ui.deck.DeckBackBtn.onClick");
 		}
 
-		// Card info from the sell screen's card box (the row held: card 6), locked there (CardLock); picked for sale, the sale
-		// is refused (the lock window), nothing sent: the game and the server keep the card locked.
+		// Card info from the sell screen's card box (the row held: card 6), locked there (CardLock); its row tapped for sale
+		// refuses it, so the sale finds none picked (CmnWindow06), nothing sent: the game and the server keep the card locked.
 		[Fact]
 		public void LockedCardIsNotSold()
 		{
@@ -302,7 +304,7 @@ namespace Tests
 				Assert.DoesNotContain("api/CardSell -> 200", run.Server.Served);
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<ui.cmn.CmnWindow06>());
 			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OpenCardInfo=4", "ui.cardinfo.ProtectBtn.onClick", "ui.cardinfo.BackBtn.onClick",
-				"CardBoxRow.notifyClick=4", "CardSell.OnSellButton");
+				"ui.card.CardInventoryItem.notifyClick@4=true", "CardSell.OnSellButton");
 		}
 
 		// Love-up from card info: one love-up item picked in its window, confirmed: the server raises the card's love and

@@ -110,6 +110,9 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 		}
 	}
 
+	// 強化・進化の画面へ移ると決まったら立つ (その画面を出るまで、後ろのカード一覧の行は押されても何もしない)
+	public bool IsGoingHome { get; private set; }
+
 	private bool _isProtectRequesting;
 
 	public bool isProtectRequesting
@@ -580,6 +583,7 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 
 		this.buddyInfo = buddy_info;
 		this.buddyCsvData = TSingleton<BuddyDataContainer>.instance.getBuddyCsvData(this.buddyInfo.buddyid);
+		this.IsGoingHome = false;
 		setMode(MODE.STATUS);
 
 		if (this.buddyIcon != null)
@@ -977,6 +981,7 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 				return;
 			}
 
+			this.IsGoingHome = true;
 			if (fusion.FusionChecker.IsBuddyPowerupPossible(this.buddyInfo.uniqid, this.buddyInfo.buddyid))
 			{
 				// A card that can be powered up is passed to the exp fusion scene as the base;
@@ -1163,6 +1168,7 @@ public class BuddyInfoScene : TSceneBaseBehaviourSingleton<BuddyInfoScene>
 				return;
 			}
 
+			this.IsGoingHome = true;
 			if (fusion.FusionChecker.IsExistFutureEvolutionBuddy(this.buddyInfo.uniqid))
 			{
 				TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_CARDEVOFUSION, 0, this.buddyInfo.uniqid, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 3L);

@@ -119,6 +119,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		public int sphrId { get { return sphereSerialID; } set { sphereSerialID = value; } }
 		public int buddyId { get { return buddySerialID; } set { buddySerialID = value; } }
 		public long uniqid { get { return uniqID; } set { uniqID = value; } }
+		public long UniqId { get { return uniqID; } set { uniqID = value; } }
 		public int cardid { get { return cardSerialID; } set { cardSerialID = value; } }
 		public int sphrid { get { return sphereSerialID; } set { sphereSerialID = value; } }
 		public bool isCard { get { return isCardSerialID; } }
@@ -468,6 +469,13 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		set { m_nowEditingDeckInfo = value; }
 	}
 	public proto.DeckInfo ifb { get { return m_nowEditingDeckInfo; } set { m_nowEditingDeckInfo = value; } }	// nowEditingDeckInfoの別名
+	// Other names the card box's rows read the same state under.
+	public proto.DeckInfo EditDeckInfo { get { return m_nowEditingDeckInfo; } }
+	public long KeeperUniqId { get { return m_nowSelectedDeckCardUniqueID; } }
+	public int EditSlotIndex { get { return m_currentSelectedDeckCardIndex; } }
+	public long[] GroupUniqIdAry { get { return selectUniqIDList; } }
+	public int[] ColorFilterIndexes { get { return non_active_uniqids; } }
+	public long EditTargetUniqId { get; set; }		// 一枚編集で入れ替える対象 (行のクリックが書く: キーパーか、なければ押したカード)
 	public Vector3	baseScale								// 基本スケール
 	{
 		get { return m_baseScale; }

@@ -23,6 +23,7 @@ public class CardMgr : TSingleton<CardMgr>
     private CardShowData m_cardshow_data = new CardShowData();
     public CardShowData cardshow_data { get { return m_cardshow_data; } }
     public CardShowData idw { get { return m_cardshow_data; } }
+    public CardShowData OwnData { get { return m_cardshow_data; } }
     private sbyte m_select_deck_arthur_type = 0;
     public sbyte select_deck_arthur_type {
         get
@@ -174,6 +175,8 @@ public class CardMgr : TSingleton<CardMgr>
                 return buddy_list.ToArray();
             }
         }
+        public SphrInfo[] SphrInfoAry { get { return sphr_array; } }
+        public BuddyInfo[] BuddyInfoAry { get { return buddy_array; } }
         // list --
 
         public void set( CardShowReceiveData info )

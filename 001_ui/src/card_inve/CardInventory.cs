@@ -185,6 +185,9 @@ namespace card_inve
 
 		private bool m_is_open;
 
+		// 一覧の行のアイコンが共有する画像キャッシュ
+		public Utility.ObjectCache IconCache { get; } = new Utility.ObjectCache();
+
 		/// <summary>
 		/// Setting this records the old kind in prevOpenMode. The guard only skips a write of the
 		/// same value, so prevKind always holds the last value before the current one.

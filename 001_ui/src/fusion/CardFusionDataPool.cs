@@ -152,6 +152,22 @@ namespace fusion
 		}
 
 		public int CurrentMaterialSlot { get; set; }
+		// Other names the card box's rows read the same state under.
+		public int MaterialIndex { get { return CurrentMaterialSlot; } }
+		public long[] MaterialUniqIds { get { return EvoMaterialUniqueIDArray; } }
+		public int[] MaterialIds { get { return EvoMaterialCardIDArray; } }
+		public long BaseUniqId { get { return ExpBaseUniqueID; } }
+		public long EvoBaseUniqId { get { return EvoBaseUniqueID; } }
+		public bool IsCardFusion { get { return IsCard; } }
+		// 進化:素材ごとの必要枚数 (選択中の進化先の mat_infos の num、素材一覧と同じ並び。進化データがなければ null)
+		public int[] MaterialNums
+		{
+			get
+			{
+				CardEvoCsvData evo = TSingleton<CardEvoDataContainer>.instance.getCardEvoCsvData( CardUtility.GetCardIDFromUniqID( EvoBaseUniqueID ) );
+				return ( evo == null || evo.evo_infos == null || evo.evo_infos.Length <= EvoIndex ) ? null : evo.evo_infos[ EvoIndex ].mat_infos.Select( m => m.num ).ToArray();
+			}
+		}
 		public int EvoIndex { get; set; }	// 進化:選択中の進化先 (evo_infos のインデックス)
 
 		// バトルカード強化用のProto

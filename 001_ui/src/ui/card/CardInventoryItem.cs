@@ -444,7 +444,7 @@ namespace ui.card
 		public override void notifyMouseOver()
 		{
 			// Ignoring hover while input is disabled also keeps long-press and drag from starting.
-			if (!inventoryInstance.IsInputEnabled)
+			if (!inventoryInstance.isOpen)
 			{
 				return;
 			}
@@ -542,7 +542,7 @@ namespace ui.card
 		{
 			// This uses Unity's object bool conversion, so a destroyed singleton also counts as
 			// not opened.
-			return TSceneBaseBehaviourSingleton<CardInventory>.Instance && TSceneBaseBehaviourSingleton<CardInventory>.Instance.IsOpened;
+			return TSceneBaseBehaviourSingleton<CardInventory>.Instance && TSceneBaseBehaviourSingleton<CardInventory>.Instance.isOpen;
 		}
 		///<summary>カード用アイテムの更新</summary>
 		private bool updateItemCard()
@@ -993,10 +993,10 @@ namespace ui.card
 				var baseCard = CardMgr.Instance.GetCardInfoFromUniqID(pool.BaseUniqId);
 				CardCsvData baseCardCsv = CardDataContainer.Instance.getCardCsvData(baseCard.cardid);
 				// The base card itself never shows fame-up.
-				if (this.cardIcon.CardInfo.uniqid != baseCard.uniqid)
+				if (this.cardIcon.Info.uniqid != baseCard.uniqid)
 				{
 					// 自分と基礎のカードが違う
-					visibleFameUp = FusionChecker.IsFameUpCard( baseCard.cardid, this.cardIcon.CardCsv.id );
+					visibleFameUp = FusionChecker.IsFameUpCard( baseCard.cardid, this.cardIcon.Data.id );
 					// Once the base's fame reaches fame_max, no card shows fame-up, even if it
 					// would raise fame.
 					if( baseCard.fame >= baseCardCsv.fame_max )
@@ -2060,7 +2060,7 @@ namespace ui.card
 
 
 			//既に選択されたものならOK
-			long selectCardUniqId = instance.SelectCardUniqId;
+			long selectCardUniqId = instance.nowSelectedDeckCardUniqueID;
 			// Zero means no card is being swapped. Tapping the card being swapped out is always
 			// allowed.
 			if (selectCardUniqId != 0L && selectCardUniqId == uniq_id)
@@ -2522,7 +2522,7 @@ namespace ui.card
 			{
 				// All copies of a stack card share one id, so one stack entry in the selection
 				// marks every copy as selected.
-				isNowSelected = instance.SelectedList.Exists((data) => { return (data.IsStack == true && data.Id == id); });
+				isNowSelected = instance.SelectedList.Exists((data) => { return (data.cardSerialID == id); });
 			}
 			else
 			{
