@@ -379,7 +379,9 @@ namespace Host
 					&& (used.Any(u => u.BaseType == t.BaseType && t.BaseType != itemBase) || Names(t, part.GetType())))
 					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && OwnRow(t, part.GetType()))
 					// or the row class its holder names (the room's deck window hears its rows' taps)
-					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(part.GetType(), t));
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && Names(part.GetType(), t))
+					// or the row named after its window less "Window" (the ticket result's CmnGachaResultRewardListItem)
+					?? s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract && !used.Contains(t) && part.GetType().Name.Contains("Window") && t.Name.StartsWith(part.GetType().Name.Replace("Window", "")));
 				// (not a row that refers back to a list of another class: the chat's stamp pages are its MultiItemList's)
 				if (named != null && named.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType != picker.GetType() && f.FieldType.IsSubclassOf(picker.GetType()))) named = null;
 				if (item == null && named == null) continue;

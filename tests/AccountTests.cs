@@ -10,21 +10,28 @@ namespace Tests
 	[Collection("Engine")]
 	public class AccountTests
 	{
+		// A new device (no saved account, no settings) started with these arguments: the title's new game, its confirm, the
+		// thief picked and decided, then the name taps given.
+		static Host.Session NewDevice(string[] args, params string[] nameTaps)
+		{
+			PlayerPrefs.DeleteAll();
+			TSingleton<SettingsMgr>.delete();
+			TSingleton<GameMgr>.delete();
+			LoginMgr.instance.clear();
+			var taps = new[] { "ui.cmn.CmnWindowTransfer02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton", "IntroSlPl.OnSelect=THIEF", "IntroSlPlSideBtn.OnClickOK" }.Concat(nameTaps);
+			return new Host.Session(new[] { "--press-start" }.Concat(args).Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray());
+		}
+
 		// A new device: the title asks new game or share code; a new game makes a user with no name, whose intro (first
 		// download, its tutorial story, arthur pick, name) creates it and reaches Home's first-login greeting; the device keeps
 		// the account's uuid.
 		[Fact]
 		public void NewDeviceRunsTheIntroToHome()
 		{
-			PlayerPrefs.DeleteAll();
-			TSingleton<SettingsMgr>.delete();
-			TSingleton<GameMgr>.delete();
-			LoginMgr.instance.clear();
-			string[] taps = { "ui.cmn.CmnWindowTransfer02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton", "IntroSlPl.OnSelect=THIEF", "IntroSlPlSideBtn.OnClickOK", "IntroSlPl.OnNameInput=Percival" };
 			var was = Console.Out;
 			var seen = new System.IO.StringWriter();
 			Console.SetOut(seen);
-			using (var run = new Host.Session(new[] { "--press-start", "--frames", "4000" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
+			using (var run = NewDevice(new[] { "--frames", "4000" }, "IntroSlPl.OnNameInput=Percival"))
 			{
 				try { run.RunToEnd(4000); } finally { Console.SetOut(was); }
 				// the intro's tutorial chapter (story 10001, in intro mode) with its talk, then Home's first-login greeting
@@ -36,6 +43,19 @@ namespace Tests
 				Assert.Equal((int)ARTHUR_TYPE.THIEF, run.Server.State.User.active_arthur_type);
 				Assert.Equal(1, PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), 0));
 				Assert.True(run.Server.State.HasAccount(AES2.DecryptRJ256(PlayerPrefs.GetString(AES2.EncryptRJ256(Global.key_uuid)))));
+			}
+		}
+
+		// A new device's intro with an empty name first: the server answers USER_NAME_TOOSHORT, so the error window's button
+		// opens the name window again (not the title), and the name then typed creates the user and reaches Home.
+		[Fact]
+		public void EmptyIntroNameOpensTheNameWindowAgain()
+		{
+			using (var run = NewDevice(new string[0], "IntroSlPl.OnNameInput=", "ui.common.EventCallBack.onEventCallBack", "IntroSlPl.OnNameInput=Percival"))
+			{
+				run.RunToEnd(6000);
+				Assert.Equal("Percival", run.Server.State.User.name);
+				Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			}
 		}
 

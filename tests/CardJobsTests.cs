@@ -61,7 +61,8 @@ namespace Tests
 		}
 
 		// Card sell of a levelled card (card 1, lv 40, row 3, in the deck): the deck warning, then the caution window (its
-		// text from the string table) confirmed, the sale confirmed: the server removes card 1.
+		// text from the string table) confirmed, the sale confirmed: the server removes card 1 and pays the price the sale
+		// showed (card.csv's sell, whatever the level).
 		[Fact]
 		public void SellingALevelledCardPassesTheCaution()
 		{
@@ -69,8 +70,22 @@ namespace Tests
 			{
 				Assert.Contains("api/CardSell -> 200", run.Server.Served);
 				Assert.DoesNotContain(run.Server.State.User.cards, c => c.uniqid == 1);
+				Assert.Equal((5500 + 100, 5500 + 100), (run.Server.State.User.gold, GameMgr.instance.User.gold));
 			}, "ui.common.ToggleSprite.OnClick", "CardBoxRow.notifyClick=3", "CardSell.OnSellButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton",
 				"ui.cmn.CmnWindow03.OnLeftButton", "CardSell.OnSellConfirmOkButton");
+		}
+
+		// Sphere sell: the card box switched to spheres, the chalice 505 (row 3) picked, the caution (an R sphere) and the
+		// sale confirmed: SphrSell pays sphr.csv's sell_gold, the price the sale showed.
+		[Fact]
+		public void SellingAChalicePaysItsPrice()
+		{
+			Run("onClickSell", run =>
+			{
+				Assert.DoesNotContain(run.Server.State.User.sphrs, x => x.uniqid == 505);
+				Assert.Equal((5500 + 50, 5500 + 50), (run.Server.State.User.gold, GameMgr.instance.User.gold));
+			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnChangeViewMode=3", "CardBoxRow.notifyClick=3", "CardSell.OnSellButton", "ui.cmn.CmnWindow03.OnLeftButton",
+				"CardSell.OnSellConfirmOkButton");
 		}
 
 		// Buddy sell: the sell mode, the card box switched to buddies, the Hawk 602 (row 0) picked, the sale confirmed: the
@@ -291,7 +306,7 @@ namespace Tests
 		}
 
 		// Card info from the sell screen's card box (the row held: card 6), locked there (CardLock); picked for sale, the sale
-		// is refused (the lock window), nothing sent: the game and the server keep the card locked.
+		// is refused (the lock window, its text from the string table), nothing sent: the game and the server keep the card locked.
 		[Fact]
 		public void LockedCardIsNotSold()
 		{
@@ -301,6 +316,7 @@ namespace Tests
 				Assert.Equal(1, CardMgr.instance.cardshow_data.card_list.First(c => c.uniqid == 6).is_lock);
 				Assert.DoesNotContain("api/CardSell -> 200", run.Server.Served);
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<ui.cmn.CmnWindow06>());
+				Assert.Contains("A locked card is in the sale. Unlock it first.", run.Screen);
 			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OpenCardInfo=4", "ui.cardinfo.ProtectBtn.onClick", "ui.cardinfo.BackBtn.onClick",
 				"CardBoxRow.notifyClick=4", "CardSell.OnSellButton");
 		}

@@ -234,5 +234,17 @@ namespace Tests
 				Assert.Contains("0/20", run.Screen);
 			});
 		}
+
+		// Friends: an invite id of the wrong length is refused by the game, nothing is sent, and its error window says the
+		// length to type (the string table's row).
+		[Fact]
+		public void FriendSearchRefusesAWrongLengthId()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=10002" }, run =>
+			{
+				Assert.DoesNotContain("api/FriendSearch -> 200", run.Server.Served);
+				Assert.Contains("Enter an ID of 9 digits.", run.Screen);
+			});
+		}
 	}
 }

@@ -37,6 +37,20 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnUseButton=4", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
+		// The gacha ticket from the item list (its use button, the check window's one draw): GachaItemPlay draws a card of the
+		// ticket's lineup, and the result window's row shows that card.
+		[Fact]
+		public void GachaTicketResultWindowShowsTheDrawnCard()
+		{
+			Run(run =>
+			{
+				var w = UnityEngine.Object.FindObjectOfType<ui.cmn.CmnWindowGachaResult>();
+				Assert.True(w.isOpened);
+				var icon = w.GetComponentsInChildren<ui.common.RewardIcon>().Single(i => i.rewardInfo != null);
+				Assert.Equal(run.Server.State.User.cards.Last().cardid, icon.rewardInfo.reward_typeid);
+			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnUseButton=2", "ui.cmn.CmnWindowGachaCheck.OnClickOneUseBtn");
+		}
+
 		// Gacha: the coin group's row (its ten-draw button) opens the check window with the single draw's price the coins
 		// cover; its odds button opens the odds window (GachaOddsShow). The draw itself stops at GachaMgr's hidden hash.
 		[Fact]

@@ -88,7 +88,7 @@ namespace Tests
 			Assert.Contains("[host] screen: Story\n  Aldo\n  The road ahead is dark. Stay close.", shown);
 			Assert.Contains("[host] tap ui.cmn.CmnWindowBonus.onClick", shown);
 			Assert.Contains("  New story\n  Chapter 1 section 2: Story 2 is open.\n  OK", shown);
-			Assert.Contains("  +100\n  +0\n  3/3\n  +50\n  Next level: 1500", shown);
+			Assert.Contains("  +100\n  +0\n  3/3\n  +50\n  Next level: 450", shown);
 		}
 
 		// A lost story battle (the player's member falls: the game's GameOver call, as when a continue is declined) goes
@@ -107,6 +107,28 @@ namespace Tests
 					Assert.DoesNotContain("api/StoryMainEnd -> 200", run.Server.Served);
 					Assert.DoesNotContain(101, run.Server.State.User.cleared_story_mainids);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+				}
+			}
+			finally { EndStory(); }
+		}
+
+		// A team-battle story from the team battle's event tab (its group holds the story alone): the row, the confirm
+		// window's OK; StoryTeamBattleStart, its script plays to its end, StoryTeamBattleEnd settles it (read, its gold and
+		// exp) and Result shows them, the exp to the next level fallen by the exp got.
+		[Fact]
+		public void TeamBattleStoryPlaysAndSettlesOnTheServer()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeEventQuest",
+					"TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton", "--frames", "8000"))
+				{
+					run.RunToEnd(8000);
+					Assert.Contains("api/StoryTeamBattleEnd -> 200", run.Server.Served);
+					Assert.Contains(1, run.Server.State.ClearedTeamBattleStoryIds);
+					Assert.Equal(5500 + 60, run.Server.State.User.gold);
+					Assert.Equal("Result", SceneManager.GetActiveScene().name);
+					Assert.Contains("  +60\n  +0\n  3/3\n  +20\n  Next level: 480", run.Screen);
 				}
 			}
 			finally { EndStory(); }

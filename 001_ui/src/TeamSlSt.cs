@@ -108,9 +108,9 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		}
 		if ((UnityEngine.Object) ui.cmn.CmnChallengeConfirmWindow.instance != (UnityEngine.Object) null)
 			UnityEngine.Object.Destroy((UnityEngine.Object) ui.cmn.CmnChallengeConfirmWindow.instance.gameObject);
-		// StoryMgr is kept when transit_article_id is 11. In every other case it is released with
+		// StoryMgr is kept when the scene entered is 11 (Story). In every other case it is released with
 		// this screen.
-		if (TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID != 11 && TSingleton<StoryMgr>.instance != null)
+		if (TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != 11 && TSingleton<StoryMgr>.instance != null)
 			TSingleton<StoryMgr>.instance.release();
 		base.OnDestroy();
 	}

@@ -65,8 +65,8 @@ namespace GameServer
 		public PartMaster BuddyOf(int buddyid) { return Box.buddy_master.FirstOrDefault(x => x.id == buddyid) ?? new PartMaster { id = buddyid }; }
 		public PartMaster SphrOf(int sphrid) { return Box.sphr_master.FirstOrDefault(x => x.id == sphrid) ?? new PartMaster { id = sphrid }; }
 
-		/// <summary>Gold a card fetches when sold: its master price times its level.</summary>
-		public int CardPrice(Card c) { return CardOf(c.cardid).sell_price * c.lv; }
+		/// <summary>Gold a card fetches when sold: its master price (card.csv's sell, as the sale shows it).</summary>
+		public int CardPrice(Card c) { return CardOf(c.cardid).sell_price; }
 
 		public JsonObject BuddyJson(Buddy b)
 		{

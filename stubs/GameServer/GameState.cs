@@ -340,7 +340,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["userid"] = u.userid, ["name"] = u.name, ["active_arthur_type"] = u.active_arthur_type, ["arthur_rank"] = u.arthur_rank,
-				["lv"] = u.lv, ["exp"] = u.exp, ["now_lv_exp"] = LvExp(u.lv), ["next_lv_exp"] = LvExp(u.lv + 1), ["fame"] = u.fame,
+				["lv"] = u.lv, ["exp"] = u.exp, ["now_lv_exp"] = u.exp - LvExp(u.lv), ["next_lv_exp"] = LvExp(u.lv + 1) - u.exp, ["fame"] = u.fame,
 				["leader_card_uniqid"] = leader != null ? leader.uniqid : 0, ["leader_cardid"] = leader != null ? leader.cardid : 0,
 				["comment"] = u.comment,
 				["ap"] = u.ap, ["ap_max"] = u.ap_max, ["ap_next_sec"] = 0, ["ap_heal_sec"] = 0,

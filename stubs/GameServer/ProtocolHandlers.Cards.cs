@@ -70,7 +70,7 @@ namespace GameServer
 			var ids = Longs(r, "uniqids");
 			var sold = S.User.buddies.Where(b => ids.Contains(b.uniqid)).ToList();
 			if (ids.Count == 0 || sold.Count != ids.Count || sold.Any(b => b.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "buddy not found or locked");
-			int gold = sold.Sum(b => S.BuddyOf(b.buddyid).sell_price * b.lv);
+			int gold = sold.Sum(b => S.BuddyOf(b.buddyid).sell_price);
 			S.RemoveBuddys(ids);
 			S.User.gold += gold;
 			Note("buddies sold: " + string.Join(",", ids) + " (+" + gold + " gold, gold " + S.User.gold + ")");
@@ -88,7 +88,7 @@ namespace GameServer
 			var buddys = S.User.buddies.Where(x => buddyIds.Contains(x.uniqid) && x.is_lock == 0 && x != b).ToList();
 			if (b == null || inputs.Count == 0 || cards.Count + buddys.Count != inputs.Count) return ProtocolReply.Error(ERR_GENERIC, "fusion materials not found or locked");
 			var m = S.BuddyOf(b.buddyid);
-			if (!Spend(m.sell_price * inputs.Count)) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
+			if (!Spend(m.sell_price * inputs.Count)) return ProtocolReply.Error(ERR_NOTENOUGH_GOLD, "not enough gold");
 			b.lv = Grow(ref b.exp, cards.Sum(c => S.CardOf(c.cardid).fusion_exp * c.lv) + buddys.Sum(x => S.BuddyOf(x.buddyid).fusion_exp * x.lv), m.lv_max);
 			S.RemoveCards(cardIds);
 			S.RemoveBuddys(buddyIds);
@@ -108,7 +108,7 @@ namespace GameServer
 			var ids = InputIds(inputs, 0);
 			var mats = S.User.sphrs.Where(x => ids.Contains(x.uniqid) && x.is_lock == 0 && x != s).ToList();
 			if (s == null || inputs.Count == 0 || mats.Count != inputs.Count) return ProtocolReply.Error(ERR_GENERIC, "fusion materials not found or locked");
-			if (!Spend(S.SphrPrice(s.sphrid) * inputs.Count)) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
+			if (!Spend(S.SphrPrice(s.sphrid) * inputs.Count)) return ProtocolReply.Error(ERR_NOTENOUGH_GOLD, "not enough gold");
 			s.lv = Grow(ref s.exp, mats.Sum(x => S.SphrOf(x.sphrid).fusion_exp * x.lv), S.SphrOf(s.sphrid).lv_max);
 			S.RemoveSphrs(ids);
 			Note("sphere " + s.uniqid + " fused: lv " + s.lv + ", exp " + s.exp + " (gold " + S.User.gold + ")");
@@ -129,7 +129,7 @@ namespace GameServer
 			var card = S.User.cards.FirstOrDefault(c => c.cardid == addCardid && c.is_lock == 0);
 			var part = parts.FirstOrDefault(usable);
 			if (addId == baseId || (addId != 0 ? part == null : card == null)) return ProtocolReply.Error(ERR_GENERIC, "material not found or locked");
-			if (!Spend(m.evolve_gold)) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
+			if (!Spend(m.evolve_gold)) return ProtocolReply.Error(ERR_NOTENOUGH_GOLD, "not enough gold");
 			if (addId == 0) S.RemoveCards(new[] { card.uniqid });
 			else parts.Remove(part);
 			var body = evolve(m.evolve_to);
@@ -162,7 +162,7 @@ namespace GameServer
 			var card = S.User.cards.FirstOrDefault(c => c.uniqid == Long(r, "base_uniqid"));
 			var uses = (r["use_items"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Select(u => new { def = S.Box.loveup_items.FirstOrDefault(x => x.itemid == Int(u, "itemid")), own = S.User.items.FirstOrDefault(x => x.itemid == Int(u, "itemid")), num = Int(u, "num") }).ToList();
 			if (card == null || uses.Count == 0 || uses.Any(u => u.def == null || u.own == null || u.num <= 0 || u.own.num < u.num)) return ProtocolReply.Error(ERR_GENERIC, "card or love-up items not held");
-			if (!Spend(uses.Sum(u => u.def.gold * u.num))) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
+			if (!Spend(uses.Sum(u => u.def.gold * u.num))) return ProtocolReply.Error(ERR_NOTENOUGH_GOLD, "not enough gold");
 			int oldLove = card.love;
 			card.love = Math.Min(card.love + uses.Sum(u => u.def.love * u.num), S.Box.love_max);
 			var items = new JsonArray();

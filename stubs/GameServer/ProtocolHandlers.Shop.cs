@@ -81,7 +81,7 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["cards"] = cards, ["stack_cards"] = new JsonArray(), ["sphrs"] = new JsonArray(), ["new_items"] = new JsonArray(), ["buddys"] = new JsonArray(),
-				["gacha_list"] = S.GachaListJson(), ["gift_present"] = new JsonArray(), ["rewards"] = rewards, ["present_box_cards"] = new JsonArray(),
+				["gacha_list"] = S.GachaListJson(), ["gift_present"] = new JsonArray(), ["rewards"] = rewards.DeepClone(), ["present_box_cards"] = rewards,
 				["user"] = S.UserJson(), ["item"] = S.ItemJson(item),
 			});
 		}

@@ -148,6 +148,20 @@ namespace GameServer
 			return ProtocolReply.Ok(StoryEndJson(first ? ClearRewards(st) : null, new JsonArray()));
 		}
 
+		/// <summary>StoryTeamBattleInfo of the group's team-battle stories (story_more.json names each one's group); state_flag 1 once read.</summary>
+		JsonArray TeamBattleStoriesJson(int groupid)
+		{
+			var a = new JsonArray();
+			foreach (var st in More["teambattle_stories"].AsArray().Where(x => (int?)x["boss_groupid"] == groupid))
+				a.Add(new JsonObject
+				{
+					["story_teambattleid"] = (int)st["story_teambattleid"], ["talkid"] = (int)st["talkid"], ["title"] = (string)st["title"], ["is_lock"] = 0,
+					["state_flag"] = S.ClearedTeamBattleStoryIds.Contains((int)st["story_teambattleid"]) ? 1 : 0,
+					["unlock"] = new JsonObject { ["name"] = "", ["difficulty"] = "", ["story_tab_name"] = "", ["story_sectionid"] = 0, ["story_section_title"] = "", ["story_title"] = "", ["story_sub_title"] = "" },
+				});
+			return a;
+		}
+
 		ProtocolReply StoryTeamBattleStart(JsonObject r)
 		{
 			int id = Int(r, "story_teambattleid");

@@ -21,6 +21,7 @@ namespace GameServer
 		// SV_ERR values the replies use (001_ui/src/SV_ERR.cs).
 		const int ERR_GENERIC = -1;
 		const int ERR_PRESENT_INVALID = -500;
+		const int ERR_NAME_TOOSHORT = -1010;
 		const int ERR_NOTENOUGH_GOLD = -1030;
 		const int ERR_NOTENOUGH_AP = -1040;
 		const int ERR_NOTENOUGH_COIN = -1060;
@@ -159,7 +160,7 @@ namespace GameServer
 		{
 			if (!string.IsNullOrEmpty(S.User.name)) return ProtocolReply.Error(ERR_GENERIC, "user already created");
 			string name = Str(r, "name");
-			if (string.IsNullOrEmpty(name)) return ProtocolReply.Error(ERR_GENERIC, "name missing");
+			if (string.IsNullOrEmpty(name)) return ProtocolReply.Error(ERR_NAME_TOOSHORT, "name missing");
 			S.User.name = name;
 			S.User.active_arthur_type = Int(r, "arthur_type");
 			Note("user " + S.User.userid + " created: name " + name + ", active_arthur_type " + S.User.active_arthur_type);
@@ -272,7 +273,7 @@ namespace GameServer
 			if (card == null || mats.Count == 0 || mats.Count != adds.Count + fromWarehouse.Count) return ProtocolReply.Error(ERR_GENERIC, "fusion cards not found");
 			if (mats.Any(c => c.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "material locked");
 			int cost = S.CardMaster.fusion_gold_per_material * mats.Count;
-			if (S.User.gold < cost) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
+			if (S.User.gold < cost) return ProtocolReply.Error(ERR_NOTENOUGH_GOLD, "not enough gold");
 			var old = S.CardJson(card);
 			int oldLv = card.lv, oldExp = card.exp;
 			int lvMax = S.CardOf(card.cardid).lv_max;
@@ -307,7 +308,7 @@ namespace GameServer
 			if (m.evolve_to == 0 || m.evolve_to != to) return ProtocolReply.Error(ERR_GENERIC, "card cannot evolve to that card");
 			if (card.lv < m.lv_max) return ProtocolReply.Error(ERR_GENERIC, "card not at its top level");
 			if (adds.Contains(baseId) || adds.Any(id => !S.User.cards.Any(c => c.uniqid == id && c.is_lock == 0))) return ProtocolReply.Error(ERR_GENERIC, "material not found or locked");
-			if (S.User.gold < m.evolve_gold) return ProtocolReply.Error(ERR_GENERIC, "not enough gold");
+			if (S.User.gold < m.evolve_gold) return ProtocolReply.Error(ERR_NOTENOUGH_GOLD, "not enough gold");
 			S.User.gold -= m.evolve_gold;
 			S.RemoveCards(adds);
 			bool isNew = !S.User.cards.Any(c => c.cardid == to);
@@ -372,7 +373,7 @@ namespace GameServer
 			var ids = Longs(r, "uniqids");
 			var sold = S.User.sphrs.Where(s => ids.Contains(s.uniqid)).ToList();
 			if (sold.Count != ids.Count || sold.Any(s => s.is_lock != 0)) return ProtocolReply.Error(ERR_GENERIC, "sphere not found or locked");
-			int gold = sold.Sum(s => S.SphrPrice(s.sphrid) * s.lv);
+			int gold = sold.Sum(s => S.SphrPrice(s.sphrid));
 			S.User.sphrs.RemoveAll(s => ids.Contains(s.uniqid));
 			foreach (var d in S.User.decks) GameState.EmptySlots(d.sphr_uniqid, ids);
 			S.User.gold += gold;
