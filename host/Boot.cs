@@ -387,10 +387,12 @@ namespace Host
 		}
 
 		// A screen's pickers whose rows PickerTemplate's guesses would take from its other lists: the story menu's chapters
-		// and their stories (StoryMenu.cs:712-739), by the picker's field.
+		// and their stories (StoryMenu.cs:712-739), its events and theirs, by the picker's field (its other lists' guesses
+		// take none of these).
 		static readonly Dictionary<string, string> PickerRows = new Dictionary<string, string>
 		{
 			{ "StoryMenu.mainChapterListPicker_", "ui.story.MainStoryListItem" }, { "StoryMenu.mainEpisodeListPicker_", "ui.story.MainStorySubListItem" },
+			{ "StoryMenu.eventSelectList_", "StEventSl_EventListItem" }, { "StoryMenu.eventStorySelectList_", "StEventSl_EventStoryListItem" },
 		};
 		// A picker's prefab holds its item template (the picker clones it for each shown item): the game's picker
 		// item class that refers back to a part of the picker's owner (a field of its class, or its code naming the
@@ -405,6 +407,7 @@ namespace Host
 			HashSet<Type> used = s_Rows.GetOrCreateValue(owner);
 			foreach (Component part in owner.GetComponents<Component>().Where(x => x.GetType().Assembly == s_Game))
 			{
+				used.UnionWith(PickerRows.Where(r => r.Key.StartsWith(part.GetType().Name + ".")).Select(r => s_Game.GetType(r.Value)));
 				FieldInfo back = null;
 				Type item = s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 					&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == part.GetType())) != null);

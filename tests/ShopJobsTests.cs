@@ -13,8 +13,8 @@ namespace Tests
 			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton" }.Concat(taps).ToArray(), check);
 		}
 
-		// The item-shop entry opens the shop (not the card exchange); its first row, the AP potion (10 coins), is bought
-		// through the confirm window.
+		// The item-shop entry opens the shop (not the card exchange); its first row, the AP potion (10 coins), then its
+		// second, the BP potion (500 gold), are bought through the confirm window.
 		[Fact]
 		public void ShopBuySpendsCoinsAndAddsTheItem()
 		{
@@ -24,7 +24,10 @@ namespace Tests
 				Assert.Equal(40, run.Server.State.User.coin_free);
 				Assert.Equal(6, run.Server.State.ItemNum(3001));
 				Assert.Equal(40, GameMgr.instance.TotalCoin);
-			}, "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.onClick", "ui.cmn.CmnBuyCheckWindow.OnBuyButton");
+				Assert.Equal(4, run.Server.State.ItemNum(3002));
+				Assert.Equal(5000, GameMgr.instance.User.gold);
+			}, "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.onClick", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
+				"ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnBuyButton");
 		}
 
 		// A lineup with stock (the AP potion: 3): each buy lowers it; once none is left the game refuses the next buy (its

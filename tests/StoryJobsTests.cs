@@ -119,7 +119,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "Result.onNext", "StoryMenu.OnEventClick", "StoryMenu.EventStoryPanelClick",
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "Result.onNext", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true",
 					"StoryMenu.onEnter", "StoryReleaseWindow.OnClickRelease", "StoryMenu.onEnter", "Result.onNext"))
 				{
 					run.RunToEnd(40000);
@@ -127,6 +127,7 @@ namespace Tests
 					Assert.Equal(new[] { 10010001, 20010001 }, run.Server.State.ClearedSubIds);
 					Assert.Contains(20010001, run.Server.State.UnlockedEventSubIds);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+					Assert.Contains("Event story 1", run.Screen);
 				}
 			}
 			finally { EndStory(); }
