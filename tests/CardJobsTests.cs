@@ -84,7 +84,7 @@ namespace Tests
 		{
 			Run("onClickSell", run =>
 			{
-				Assert.Contains("Keep a buddy of each kind for each of your 4 arthurs.", run.Screen);
+				Assert.Contains("Keep buddies of 4 kinds at least: this sale would leave fewer.", run.Screen);
 				Assert.Single(UnityEngine.Object.FindObjectsOfType<ui.WindowBase>(), w => w.isOpened);
 			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnChangeViewMode=4", "ui.card.CardInventoryItem.notifyClick@0=true", "CardSell.OnSellButton");
 		}
@@ -340,7 +340,7 @@ namespace Tests
 				Assert.Equal(1, CardMgr.instance.cardshow_data.card_list.First(c => c.uniqid == 6).is_lock);
 				Assert.DoesNotContain("api/CardSell -> 200", run.Server.Served);
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<ui.cmn.CmnWindow06>());
-				Assert.Contains("A locked card is in the sale. Unlock it first.", run.Screen);
+				Assert.Contains("Pick what to sell.", run.Screen);
 			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OpenCardInfo=4", "ui.cardinfo.ProtectBtn.onClick", "ui.cardinfo.BackBtn.onClick",
 				"ui.card.CardInventoryItem.notifyClick@4=true", "CardSell.OnSellButton");
 		}
