@@ -125,6 +125,14 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		public bool isCard { get { return isCardSerialID; } }
 		public bool isSphere { get { return isSphereSerialID; } }
 		public bool isBuddy { get { return isBuddySerialID; } }
+		// A card base takes no sphere or buddy (the card info's powerup clears such materials); a card entry is the card itself.
+		public bool limit_flg { get { return isSphereSerialID; } }
+		public bool synthesis_limit_flg { get { return isBuddySerialID; } }
+		public bool synthesis_sakura_flg { get { return isCardSerialID; } }
+		// A stack card's copies share one card id and have no unique id of their own; any other card is fixed to its uid.
+		public bool IsStack { get { return isCardSerialID && CardMgr.instance.isStackCard(cardSerialID); } }
+		public bool isCardStackFixed { get { return isCardSerialID && !IsStack; } }
+		public int Id { get { return cardSerialID; } }
 
 		public bool isCardSerialID
 		{

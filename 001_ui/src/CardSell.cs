@@ -712,10 +712,10 @@ public class CardSell : SceneBaseBehaviour
                     inventory_setting_temp.selectedList
                     .ForEach((d) =>
                     {
-                        // Entries with a uid are removed by uid. Then every entry removes one
-                        // stack copy by cardId. Both passes must finish before ClearSelectedIDList
+                        // Stack-fixed entries are removed by uid. Then every entry removes one
+                        // copy by cardId. Both passes must finish before ClearSelectedIDList
                         // empties the list they read.
-                        if (d.uniqID != 0)
+                        if (d.isCardStackFixed)
                         {
                             card_mgr.removeCardData(d.uniqID);
                         }

@@ -931,6 +931,12 @@ public static class DeckUtility
 		return res;
 	}
 
+	//! デッキ配置の総HP・総ATK・総INT・総MND (ジョブ分は含まない)
+	public static int GetSumHp(proto.DeckInfo deckInfo) { return _GetDeckParam(deckInfo)[0]; }
+	public static int GetSumAtk(proto.DeckInfo deckInfo) { return _GetDeckParam(deckInfo)[1]; }
+	public static int GetSumInt(proto.DeckInfo deckInfo) { return _GetDeckParam(deckInfo)[2]; }
+	public static int GetSumMnd(proto.DeckInfo deckInfo) { return _GetDeckParam(deckInfo)[3]; }
+
 	//! デッキ配置ステータスを返す
 	public static int[] GetDeckParam(proto.DeckInfo deckInfo)
 	{

@@ -356,11 +356,14 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
 
         // インベントリに送る情報を作成
         var fusionDataPool  = CardFusionDataPool.Instance;
-        // A sphere or buddy base (once one is chosen) picks its own material state; anything
-        // else uses the plain material state.
-        var _inventoryState = (fusionDataPool.IsSphere && fusionDataPool.ExpBaseUniqueID != 0)
+        // && binds tighter than ||, so this reads (sphere fusion with a base) or buddy fusion,
+        // then (fusionable with a base) or exp-over-fame; with no base chosen a sphere fusion
+        // falls through to the plain material state.
+        var _inventoryState = (fusionDataPool.IsSphere && fusionDataPool.ExpBaseUniqueID != 0
+                                || fusionDataPool.isBuddyFusion)
                                 ? InventoryStateKind.SphereExpMaterialSelect
-                                : (fusionDataPool.IsBuddy && fusionDataPool.ExpBaseUniqueID != 0)
+                                : (fusionDataPool.IsBuddy && fusionDataPool.ExpBaseUniqueID != 0
+                                || fusionDataPool.isExpOverFame)
                                 ? InventoryStateKind.BuddyExpMaterialSelect
                                 : InventoryStateKind.ExpMaterialSelect;
 

@@ -112,7 +112,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 
 					TeamBattleBossGroupInfo	bossgrp = TSingleton<TeamBtMgr>.instance.mbossGrpInfo;
 
-					temp_info.room_id = (TSingleton<TeamBtMgr>.instance.mroomInfo != null) ? TSingleton<TeamBtMgr>.instance.mroomInfo.roomid : -1L;
+					temp_info.room_id = TSingleton<TeamBtMgr>.instance.m_btsv_room_id;
 					temp_info.boss_name = bossgrp.name;
 					break;
 				}

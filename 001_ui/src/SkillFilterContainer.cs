@@ -118,6 +118,11 @@ public class SkillFilterContainer : DataContainerBase<SkillFilterContainer>
 	public List<FilterCsvData> support_skill_filter_list { get { return m_support_skill_filter_datacontainer; } }
 	public List<FilterCsvData> buddy_skill_filter_list { get { return m_buddy_skill_filter_datacontainer; } }
 	public List<FilterCsvData> buddy_passive_skill_filter_list { get { return m_buddy_passive_skill_filter_datacontainer; } }
+	// 各表の最終行 (絞り込みの判定で読み飛ばす行)
+	public int NORMAL_SKILL_LAST_INDEX { get { return skill_filter_list.Count - 1; } }
+	public int SUPPORT_SKILL_LAST_INDEX { get { return support_skill_filter_list.Count - 1; } }
+	public int BUDDY_SKILL_LAST_FILTER_INDEX { get { return buddy_skill_filter_list.Count - 1; } }
+	public int BUDDY_PASSIVE_LAST_INDEX { get { return buddy_passive_skill_filter_list.Count - 1; } }
 
 	public override void clear()
 	{

@@ -35,8 +35,7 @@ namespace GameServer
 			m_methods["TeamBattleMultiRoomReserve"] = r => RoomReserve(r, true);
 			m_methods["TeamBattleMultiRoomReserveCancel"] = r => RoomReserve(r, false);
 			m_methods["TeamBattleMultiRoomEnter"] = r => RoomJoin(r, false);
-			// The maker of a room knows no room info (its result names room -1): the result is then the user's room's.
-			m_methods["TeamBattleResult"] = r => Long(r, "roomid") != S.Team.roomid && Long(r, "roomid") != -1 ? ProtocolReply.Error(ERR_GENERIC, "room not played")
+			m_methods["TeamBattleResult"] = r => Long(r, "roomid") != S.Team.roomid ? ProtocolReply.Error(ERR_GENERIC, "room not played")
 				: TeamBattleEnd(S.Team.playing_bossid, BattleServer.Won(S.Team.roomid));
 			m_methods["TowerQuestShow"] = TowerQuestShow;
 			m_methods["TowerRankingShow"] = TowerRankingShow;

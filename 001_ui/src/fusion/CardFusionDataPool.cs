@@ -93,6 +93,9 @@ namespace fusion
 		{
 			get{ return ExpMaterialList.FindIndex( w => w.isBuddySerialID || CardMgr.instance.isBuddyMaterialCard( w.cardSerialID ) ) >= 0; }
 		}
+		// 経験値強化:素材がスフィア強化用だけか / あくまAI強化用だけか (素材選択の状態を決める。素材一覧の球体・あくまAIタブと同じ条件)
+		public bool isBuddyFusion{ get{ return ExpMaterialList.Count != 0 && hasSphereMaterial && !hasBuddyMaterial; } }
+		public bool isExpOverFame{ get{ return ExpMaterialList.Count != 0 && !hasSphereMaterial && hasBuddyMaterial; } }
 		public void RemoveExpMaterial( int num )
 		{
 			if( num < 0 )
@@ -159,6 +162,7 @@ namespace fusion
 		public long BaseUniqId { get { return ExpBaseUniqueID; } }
 		public long EvoBaseUniqId { get { return EvoBaseUniqueID; } }
 		public bool IsCardFusion { get { return IsCard; } }
+		public bool is_ready { get { return EvoBaseUniqueID != 0; } }	// 進化:ベースが選ばれている
 		// 進化:素材ごとの必要枚数 (選択中の進化先の mat_infos の num、素材一覧と同じ並び。進化データがなければ null)
 		public int[] MaterialNums
 		{

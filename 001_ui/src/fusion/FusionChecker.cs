@@ -258,7 +258,7 @@ namespace fusion
 
 			CardFusionDataPool pool = TSingleton<CardFusionDataPool>.Instance;
 
-			if (pool.EvoBaseUniqueID == 0)
+			if (!pool.is_ready)
 			{
 				return false;
 			}

@@ -21,16 +21,16 @@ namespace skill_filter
             switch( filterTarget )
             {
                 case FILTER_TARGET.NORMAL_SKILL:
-                    Last_Index = SkillFilterContainer.Instance.skill_filter_list.Count - 1;
+                    Last_Index = SkillFilterContainer.Instance.NORMAL_SKILL_LAST_INDEX;
                     break;
                 case FILTER_TARGET.SUPPORT_SKILL:
-                    Last_Index = SkillFilterContainer.Instance.support_skill_filter_list.Count - 1;
+                    Last_Index = SkillFilterContainer.Instance.SUPPORT_SKILL_LAST_INDEX;
                     break;
                 case FILTER_TARGET.BUDDY_SKILL:
-                    Last_Index = SkillFilterContainer.Instance.buddy_skill_filter_list.Count - 1;
+                    Last_Index = SkillFilterContainer.Instance.BUDDY_SKILL_LAST_FILTER_INDEX;
                     break;
                 case FILTER_TARGET.BUDDY_PASSIVE_SKILL:
-                    Last_Index = SkillFilterContainer.Instance.buddy_passive_skill_filter_list.Count - 1;
+                    Last_Index = SkillFilterContainer.Instance.BUDDY_PASSIVE_LAST_INDEX;
                     break;
             }
 

@@ -2522,7 +2522,7 @@ namespace ui.card
 			{
 				// All copies of a stack card share one id, so one stack entry in the selection
 				// marks every copy as selected.
-				isNowSelected = instance.SelectedList.Exists((data) => { return (data.cardSerialID == id); });
+				isNowSelected = instance.SelectedList.Exists((data) => { return (data.IsStack == true && data.Id == id); });
 			}
 			else
 			{

@@ -321,18 +321,18 @@ namespace ui.cardinfo
 						CardFusionDataPool data_pool = TSingleton<CardFusionDataPool>.instance;
 						// The index moves forward only when nothing was removed, because
 						// RemoveExpMaterial shifts the later entries down into slot i. If any
-						// material is a sphere, a buddy, or a sphere or buddy exp card, the whole
-						// material list is cleared and the scan stops.
+						// material is limited or is a sphere or buddy material, the whole material
+						// list is cleared and the scan stops.
 						for (int i = 0; i < data_pool.ExpMaterialList.Count; )
 						{
-							if (data_pool.ExpMaterialList[i].isSphere || data_pool.ExpMaterialList[i].isBuddy || TSingleton<CardMgr>.instance.isSphereExpMaterialCard(data_pool.ExpMaterialList[i].cardid) || TSingleton<CardMgr>.instance.isBuddyExpMaterialCard(data_pool.ExpMaterialList[i].cardid))
+							if (data_pool.ExpMaterialList[i].limit_flg || data_pool.ExpMaterialList[i].synthesis_limit_flg || TSingleton<CardMgr>.instance.isSphereExpMaterialCard(data_pool.ExpMaterialList[i].cardid) || TSingleton<CardMgr>.instance.isBuddyExpMaterialCard(data_pool.ExpMaterialList[i].cardid))
 							{
 								data_pool.ClearExpMaterialArray();
 								break;
 							}
 							// This removes the card from its own material list, so the new base
 							// card is not also consumed as fuel.
-							if (data_pool.ExpMaterialList[i].uniqid == m_card_info.uniqid && data_pool.ExpMaterialList[i].isCard)
+							if (data_pool.ExpMaterialList[i].uniqid == m_card_info.uniqid && data_pool.ExpMaterialList[i].synthesis_sakura_flg)
 							{
 								data_pool.RemoveExpMaterial(i);
 								continue;

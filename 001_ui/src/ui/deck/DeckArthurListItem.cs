@@ -124,19 +124,19 @@ namespace ui.deck
 
 					// 総HP
 					m_label_sum_hp.gameObject.SetActive(true);
-					m_label_sum_hp.text = (DeckUtility.GetMainDeckParam(deck_info)[0] + DeckUtility.GetSupportDeckParam(deck_info)[0] + job_info.hp).ToString();
+					m_label_sum_hp.text = (DeckUtility.GetSumHp(deck_info) + job_info.hp).ToString();
 
 					// 総ATK
 					m_label_sum_atk.gameObject.SetActive(true);
-					m_label_sum_atk.text = (DeckUtility.GetMainDeckParam(deck_info)[1] + DeckUtility.GetSupportDeckParam(deck_info)[1] + job_info.atkp).ToString();
+					m_label_sum_atk.text = (DeckUtility.GetSumAtk(deck_info) + job_info.atkp).ToString();
 
 					// 総INT
 					m_label_sum_int.gameObject.SetActive(true);
-					m_label_sum_int.text = (DeckUtility.GetMainDeckParam(deck_info)[2] + DeckUtility.GetSupportDeckParam(deck_info)[2] + job_info.intp).ToString();
+					m_label_sum_int.text = (DeckUtility.GetSumInt(deck_info) + job_info.intp).ToString();
 
 					// 総MND
 					m_label_sum_mnd.gameObject.SetActive(true);
-					m_label_sum_mnd.text = (DeckUtility.GetMainDeckParam(deck_info)[3] + DeckUtility.GetSupportDeckParam(deck_info)[3] + job_info.mndp).ToString();
+					m_label_sum_mnd.text = (DeckUtility.GetSumMnd(deck_info) + job_info.mndp).ToString();
 
 
 					// ランク
