@@ -60,6 +60,9 @@ public class App : TMonoBehaviourSingleton<App>
         {
                 get { return m_initassets_state; }
         }
+        // The scene manager reads the same state as a preparing step.
+        public enum PREPARING_STEP { NONE, STARTUP, COMPLETE }
+        public INITASSETS_STATE nowStep { get { return m_initassets_state; } }
 
         public bool battle_autoplay
         {

@@ -21,6 +21,9 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		Sphere = 2,     // スフィアID
 		Buddy = 3,      // バディーID
 	}
+	// The kind a sale reads from a selected entry: a sphere, a buddy, or None for any other entry.
+	public enum SelectedType { None = 0, Sphere }
+	public enum SelectedBuddyType { None = 0, Buddy }
 
 	/// <summary>
 	/// One selected item: a unique id plus one serial id whose kind is fixed by idType.
@@ -133,6 +136,9 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		public bool IsStack { get { return isCardSerialID && CardMgr.instance.isStackCard(cardSerialID); } }
 		public bool isCardStackFixed { get { return isCardSerialID && !IsStack; } }
 		public int Id { get { return cardSerialID; } }
+		public long uid { get { return uniqID; } }
+		public SelectedType type { get { return isSphereSerialID ? SelectedType.Sphere : SelectedType.None; } }
+		public SelectedBuddyType buddyType { get { return isBuddySerialID ? SelectedBuddyType.Buddy : SelectedBuddyType.None; } }
 
 		public bool isCardSerialID
 		{
@@ -262,6 +268,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 	public InventoryStateKind stateKind { get { return m_invenKind; } set { m_invenKind = value; } }
 	public List<SelectedData> SelectedList { get { return _selectedList; } }
 	public List<SelectedData> selectedDataList { get { return _selectedList; } }
+	public List<SelectedData> inventorySelectedDataList { get { return _selectedList; } }
 	public InventoryViewMode inventoryMode { get { return m_viewMode; } set { m_viewMode = value; } }
 	public InventoryStateKind StateKind { get { return m_invenKind; } set { m_invenKind = value; } }
 	public InventoryStateKind currentStateKind { get { return m_invenKind; } set { m_invenKind = value; } }

@@ -653,12 +653,12 @@ public class CardSell : SceneBaseBehaviour
 
         if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Sphere))
         {
-            // Spheres and buddies are sold by uid only. Entries that are not a sphere (or not a
-            // buddy) are left out of the request.
+            // Spheres and buddies are sold by uid only. Entries whose type or buddyType is None
+            // are left out of the request.
             SphrSellSender.sphrSellReceiveFunc += onSphrSell;
 
-            long[] uid_ary = TSingleton<CardInventorySettings>.getInstance().selectedList
-                .Where(x => x.isSphereSerialID).Select(x => x.uniqID).ToArray();
+            long[] uid_ary = TSingleton<CardInventorySettings>.getInstance().inventorySelectedDataList
+                .Where(x => x.type != CardInventorySettings.SelectedType.None).Select(x => x.uid).ToArray();
             SphrSellSender.SphrSellSend(uid_ary);
         }
         else
@@ -666,8 +666,8 @@ public class CardSell : SceneBaseBehaviour
         {
             BuddySellSender.buddySellReceiveFunc += onBuddySell;
 
-            long[] uid_ary = TSingleton<CardInventorySettings>.getInstance().selectedList
-                .Where(x => x.isBuddySerialID).Select(x => x.uniqID).ToArray();
+            long[] uid_ary = TSingleton<CardInventorySettings>.getInstance().inventorySelectedDataList
+                .Where(x => x.buddyType != CardInventorySettings.SelectedBuddyType.None).Select(x => x.uid).ToArray();
             BuddySellSender.BuddySellSend(uid_ary);
         }
         else

@@ -23,6 +23,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			this.homeEventInfo = value;
 		}
 	}
+	public bool m_isEvent { get { return this.CurrentEventInfo != null; } }	// A home event is set.
 	public EventShowReceiveData EventShowData
 	{
 		get

@@ -1281,7 +1281,7 @@ public class Loader : MonoBehaviour {
 		scene.SimpleSceneMgr ssm = TSingleton<scene.SimpleSceneMgr>.Instance;
 		if(TSingleton<scene.SimpleSceneMgr>.Instance != null)
 		{
-			if(ssm.isRetainsEndRenditionOfThisFrame == false || PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete")) != 1)
+			if(ssm.m_state == Def.STATE.LOADING || PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete")) != 1)
 			{
 				Dbg.Log("write_table from quit_save");
 				writeTableText();

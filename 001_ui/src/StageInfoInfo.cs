@@ -298,9 +298,9 @@ public class StageInfoInfo : UI_InOutObject {
 
 				for (int i = 0; i < bonusIcons.Length; i++)
 				{
-					// Icons show only on NORMAL entries. Sprite suffixes are 1-based: a bonus
+					// Icons show only while bonusState is 0. Sprite suffixes are 1-based: a bonus
 					// value of 0 gives suffix 1. Icons beyond bi.Length are hidden.
-					if (i < bi.Length && bonusTarget.DataType == TeamBtBossData.DATA_TYPE.NORMAL)
+					if (i < bi.Length && bonusTarget.bonusState == 0)
 					{
 						bonusIcons[i].enabled = true;
 						UISpriteEx.ChangeSuffix(bonusIcons[i], ((int)bi[i]) + 1);

@@ -85,6 +85,7 @@ public class TeamBtBossData
 
 	
 	public DATA_TYPE DataType { get; private set; }
+	public DATA_TYPE bonusState { get { return DataType; } }	// 0 (NORMAL): 開催中、ボーナスが付く
 	public TeamBattleBossGroupInfo BossGroupInfo { get; private set; }
 	public LimitTimer Limit { get; private set; }
 	public bool IsPlayable { get; private set; }			// 攻略可能か？

@@ -235,6 +235,8 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		get;
 		private set;
 	}
+	public TeamBattleSoloStartReceiveData team_data { get { return this.msoloStart; } }
+	public TeamBtMgr.PLAY_MODE mode { get { return this.mplayMode; } }
 
 	public TeamBattleSoloEndReceiveData msoloEnd
 	{

@@ -22,7 +22,7 @@ public class TeamLoSideBtn : UI_InOutObject
 	{
 		// イベントページからの設定
 		var instance = TSceneBaseBehaviourSingleton<TeamLo>.Instance;
-		if (instance.eventFocus || TSingleton<EventPageMgr>.Instance.CurrentEventInfo != null)
+		if (instance.eventFocus || TSingleton<EventPageMgr>.Instance.m_isEvent)
 		{
 			// Search id 4 is used when arriving from an event page or during an event.
 			this.m_senddata.searchid = 4;

@@ -39,6 +39,7 @@ public class UI_InOut : INSMonoBehaviour {
 	{
 		get { return m_animation_stat; }
 	}
+	public ANIMATION current_state { get { return m_animation_stat; } }
 
 
 	// Awake.

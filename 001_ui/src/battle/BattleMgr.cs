@@ -279,6 +279,7 @@ namespace battle
 		public bool is_arena{
 			get{ return battleMode == BATTLE5_MODE.PVP || battleMode == BATTLE5_MODE.PVP_ONLINE; }
 		}
+		public bool isOnline{ get{ return BattleDefs.isOnlineBattle(); } }
 
 		/// <summary>
 		/// The fight is set up and running, so the server may be waited on and results played.

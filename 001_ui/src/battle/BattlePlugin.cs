@@ -129,7 +129,7 @@ namespace battle
 		{
 			get
 			{
-				return TSingleton<TeamBtMgr>.Instance != null && TSingleton<TeamBtMgr>.Instance.mplayMode == TeamBtMgr.PLAY_MODE.SOLO && TSingleton<TeamBtMgr>.Instance.msoloStart.is_solo_online != 0;
+				return TSingleton<TeamBtMgr>.Instance != null && TSingleton<TeamBtMgr>.Instance.mode == 0 && TSingleton<TeamBtMgr>.Instance.team_data.is_solo_online != 0;
 			}
 		}
 

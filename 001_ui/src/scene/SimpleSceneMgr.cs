@@ -215,6 +215,8 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   public bool isChanging { get { return m_step == STEP.NONE; } }
   /// <summary> このフレームの時点でシーン切り替えの演出まで終わっているか(遷移中でなければ true) </summary>
   public bool isRetainsEndRenditionOfThisFrame { get { return m_step == STEP.NONE; } }
+  /// <summary> 遷移中なら LOADING </summary>
+  public Def.STATE m_state { get { return (m_step == STEP.NONE) ? Def.STATE.NONE : Def.STATE.LOADING; } }
 
 
 
@@ -462,7 +464,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
         {
           // Waits while the loader is busy or the app is still at its NONE preparing step,
           // printing the loading list each frame.
-          if (fl.isLoading() == true || App.instance.INITASSTES_STATE == App.INITASSETS_STATE.NONE)
+          if (fl.isLoading() == true || (App.PREPARING_STEP)App.instance.nowStep == App.PREPARING_STEP.NONE)
           {
             fl.outputLoadingList ();
             break;
@@ -592,7 +594,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
       if(fl2 != null)
       {
         //アセットバンドルのダウンロード中ならここで止まる
-        if (fl2.isLoading() == true || App.instance.INITASSTES_STATE == App.INITASSETS_STATE.NONE)
+        if (fl2.isLoading() == true || (App.PREPARING_STEP)App.instance.nowStep == App.PREPARING_STEP.NONE)
         {
           break;
         }

@@ -46,6 +46,7 @@ namespace ui
 					return true;
 				}
 			}
+			public bool isMotionUpdating(){ return !isAnimEnd; }
 
 			public bool isSphrEffect
 			{

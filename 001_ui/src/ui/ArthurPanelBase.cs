@@ -1280,7 +1280,7 @@ public class ArthurPanelBase : ui.common.GroupClone
 			s.setValue(DIRECT_DAMAGE_TYPE_VALUE_NAME, new ScriptorVariableInt((int)damage_type));
 			
 			// 同じユーザのダメージボイスは一度だけ再生する
-			if (TSingleton<global::battle.BattleMgr>.Instance != null && global::battle.BattleDefs.isOnlineBattle()) {
+			if (TSingleton<global::battle.BattleMgr>.Instance != null && TSingleton<global::battle.BattleMgr>.Instance.isOnline) {
 				int		user_index = global::battle.BattleDefs.getUserMemberTypeIndex(memberType);
 				// The index comes from the member type, so this member must be a user type or the
 				// index may fall outside the array.

@@ -203,6 +203,7 @@ namespace ui
 			/// The main body has no parent, so its parent member type is 0 (NONE).
 			/// </summary>
 			public bool is_main_body { get { return (parent_member_type == 0)?(true):(false); } }
+			public bool hasBodyParent { get { return !is_main_body; } }
 
 			public bool is_boss { get { return (m_member_data == null)?(false):(m_member_data.enemy.is_boss); } }
 			public int target_index { get { return global::battle.BattleDefs.getEnemyMemberTypeIndex(member_type); } }	// ターゲット配置インデックスを取得.

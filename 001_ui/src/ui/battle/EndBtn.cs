@@ -470,7 +470,7 @@ namespace ui.battle
 				// still records the selection without notifying.
 				md.arthur.hands_data.is_selected = true;
 				//Motionの対応
-				if (!TMonoBehaviourSingleton<ArthurPanelSet>.getInstance().isAnimEnd) {
+				if (TMonoBehaviourSingleton<ArthurPanelSet>.getInstance().isMotionUpdating()) {
 					return;
 				}
 				if (BattleParamMgr.getInstance().isHandSelectedMember()) {//ハンド選択済み

@@ -152,7 +152,7 @@ namespace ui.battle
                                 // the list in completion order, not slot order.
                                 o.initialize(member_type, member_data.enemy.parent_member_type, member_data.enemy.battle_data.data.enemyid, delegate {
                                     // 親を設定
-                                    if (o.is_main_body) {
+                                    if (!o.hasBodyParent) {
                                         o.setRootObj(this.gameObject);
                                     }
                                     obj.SetActive(false);

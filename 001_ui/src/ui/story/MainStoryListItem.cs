@@ -248,7 +248,7 @@ namespace ui.story{
 
 				//done
 				TSceneBaseBehaviourSingleton<StoryMenu>.Instance.showMessageBelt( StoryMenu.MSG_TYPE.DL_FINISH );
-				if( downloadObject.animation_state == UI_InOut.ANIMATION.In ) {
+				if( downloadObject.current_state == 0 ) {
 					Dbg.Log("downloadObject ChangeInOut Out");
 					this.downloadObject.ChangeInOut(UI_InOut.ANIMATION.Out,null);
 				}
