@@ -25,7 +25,7 @@ namespace Tests
 			var impl = new BattlePluginImplWeb();
 			try {
 				Host.Boot.Start(server.ClientSettingsText(), false);
-				UnityEngine.EngineLoop.Run(10);
+				for (int i = 0; i < 10; i++) UnityEngine.EngineLoop.Step();
 
 				// the login reply gives the session key and the API URL, as LoginMgr takes them
 				JsonObject login;

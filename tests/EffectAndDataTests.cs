@@ -9,7 +9,7 @@ namespace Tests
 	public class EffectAndDataTests
 	{
 		static bool Near(Vector3 a, Vector3 b) { return Vector3.Distance(a, b) < 1e-3f; }
-		static bool Near(Quaternion a, Quaternion b) { return Quaternion.Angle(a, b) < 0.01f; }
+		static bool Near(Quaternion a, Quaternion b) { return Mathf.Abs(Quaternion.Dot(a, b)) > 0.999999f; }
 
 		// Each particle is turned to face its velocity; rotation over lifetime on one shared axis adds a roll.
 		[Fact]
@@ -60,7 +60,7 @@ namespace Tests
 				go.transform.position = cam.transform.position; EngineLoop.Step();	// no direction: left as it was
 				Assert.True(Near(before, go.transform.rotation));
 				go.SetActive(false);
-				Assert.True(go.transform.localRotation == Quaternion.identity && bb.targetCamera == null);
+				Assert.True(Near(go.transform.localRotation, Quaternion.identity) && bb.targetCamera == null);
 				// With no camera hook nothing is driven, and disabling keeps the authored rotation.
 				TransformModifierBase.GetTargetCamera = null;
 				go.transform.localRotation = Quaternion.Euler(0f, 45f, 0f);

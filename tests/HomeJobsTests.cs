@@ -15,7 +15,7 @@ namespace Tests
 		// The counts shown on Home's menu badges (the notification's), by their button: 01 presents, 02 missions.
 		static string[] Badges()
 		{
-			return UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.name == "Label_Num" && l.isActiveAndEnabled && l.GetComponentInParent<menu.Menu_HomeItem>() != null)
+			return UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.name == "Label_Num" && l.isActiveAndEnabled && l.gameObject.GetComponentInParent<menu.Menu_HomeItem>() != null)
 				.Select(l => l.transform.parent.parent.name + " " + l.text).OrderBy(b => b).ToArray();
 		}
 

@@ -36,7 +36,7 @@ namespace Tests
 			game.Start(GameServer.GameServerHost.FindFreePort());
 			try {
 				Host.Boot.Start(game.ClientSettingsText(), false);
-				UnityEngine.EngineLoop.Run(10);
+				for (int i = 0; i < 10; i++) UnityEngine.EngineLoop.Step();
 				HttpMgr http = TSingleton<HttpMgr>.instance;
 				http.apiUrl = url + "api/";
 				http.sessKey = "SESS1";

@@ -26,7 +26,7 @@ namespace Tests
 			Assert.Equal(6, button.GetComponents<UIButtonMessage>().Length);
 
 			// What the event camera sends to the object under a released tap.
-			button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			button.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 
 			Assert.Same(button, receiver.sender);
 		}

@@ -80,9 +80,7 @@ public static class CriAtomEx
 {
 	public enum ResumeMode
 	{
-		AllPlayback,
 		PausedPlayback,
-		PreparedPlayback,
 	}
 }
 
@@ -92,7 +90,6 @@ public class CriAtomExPlayback
 {
 	public enum Status
 	{
-		Prep,
 		Playing,
 		Removed,
 	}

@@ -6,9 +6,6 @@ namespace CriMana
 		public enum Status
 		{
 			Stop,
-			Dechead,
-			WaitPrep,
-			Prep,
 			Ready,
 			Playing,
 			PlayEnd,
@@ -18,8 +15,6 @@ namespace CriMana
 		public enum SetMode
 		{
 			New,
-			Append,
-			AppendRepeatedly,
 		}
 
 		private Status m_status = Status.Stop;

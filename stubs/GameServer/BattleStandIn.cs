@@ -10,7 +10,6 @@ namespace GameServer
 {
 	public class BattleStandIn
 	{
-		readonly GameState S;
 		readonly JsonObject m_def;
 		readonly Dictionary<int, string> m_api = new Dictionary<int, string>();
 		int m_userHp, m_enemyHp, m_turn;
@@ -18,7 +17,6 @@ namespace GameServer
 
 		public BattleStandIn(GameState state)
 		{
-			S = state;
 			m_def = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(state.DataDir, "battle.json")));
 			foreach (var kv in m_def["api"].AsObject()) m_api[(int)kv.Value] = kv.Key;
 			Begin();

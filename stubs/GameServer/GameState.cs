@@ -117,7 +117,6 @@ namespace GameServer
 		public int game_option;
 		public int push_option;
 		public long next_uniqid;
-		public long next_presentid;
 		public List<Card> cards = new List<Card>();
 		public List<Sphr> sphrs = new List<Sphr>();
 		public List<Buddy> buddies = new List<Buddy>();

@@ -7,16 +7,11 @@ public class UIFont : MonoBehaviour
 	public enum SymbolStyle
 	{
 		None,
-		Uncolored,
-		Colored,
 	}
 
 	public enum FontStyle
 	{
 		Normal,
-		Bold,
-		Italic,
-		BoldAndItalic,
 	}
 
 	/// <summary>

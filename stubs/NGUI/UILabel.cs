@@ -7,25 +7,17 @@ public class UILabel : UIWidget
 	public enum Effect
 	{
 		None,
-		Shadow,
 		Outline,
 	}
 
 	public enum Overflow
 	{
 		ShrinkContent,
-		ClampContent,
-		ResizeFreely,
-		ResizeHeight,
 	}
 
 	public enum Alignment
 	{
 		Automatic,
-		Left,
-		Center,
-		Right,
-		Justified,
 	}
 
 	/// <summary>The text as set, before wrapping.</summary>

@@ -7,8 +7,6 @@ public class UISprite : UIWidget
 	{
 		Simple,
 		Sliced,
-		Tiled,
-		Filled,
 	}
 
 	[SerializeField] UIAtlas mAtlas;

@@ -9,7 +9,6 @@ namespace Prime31
 	{
 		public string productId;
 		public string orderId;
-		public string developerPayload;
 		public string originalJson;
 		public string signature;
 
@@ -31,64 +30,29 @@ namespace Prime31
 		}
 	}
 
-	// Calls into the store. There is no store on this machine: billing is reported as not supported,
-	// and a purchase never completes, unless a test sets another answer through the fields below.
+	// Calls into the store. There is no store on this machine: billing is reported as not supported, the store
+	// knows no product and owns no purchase, and a purchase never completes.
 	// Answers arrive later, from GoogleIABManager's Update, as they would from the store.
 	public static class GoogleIAB
 	{
-		// Set only by a test: whether the store offers billing, the products it knows, and the one
-		// purchase it will complete next (for the product of the same id).
-		public static bool testBillingSupported;
-		public static List<GoogleSkuInfo> testSkus = new List<GoogleSkuInfo>();
-		public static GooglePurchase testNextPurchase;
-
-		// Purchases made and not yet consumed.
-		private static readonly List<GooglePurchase> s_owned = new List<GooglePurchase>();
-
 		public static void init(string publicKey)
 		{
-			if (testBillingSupported) GoogleIABManager.post(() => GoogleIABManager.raiseBillingSupported());
-			else GoogleIABManager.post(() => GoogleIABManager.raiseBillingNotSupported("Billing service unavailable on device."));
+			GoogleIABManager.post(() => GoogleIABManager.raiseBillingNotSupported("Billing service unavailable on device."));
 		}
 
 		public static void queryInventory(string[] skus)
 		{
-			List<GooglePurchase> purchases = new List<GooglePurchase>(s_owned);
-			List<GoogleSkuInfo> infos = new List<GoogleSkuInfo>();
-			if (skus != null)
-			{
-				foreach (GoogleSkuInfo info in testSkus)
-				{
-					if (Array.IndexOf(skus, info.productId) >= 0) infos.Add(info);
-				}
-			}
-			GoogleIABManager.post(() => GoogleIABManager.raiseQueryInventorySucceeded(purchases, infos));
+			GoogleIABManager.post(() => GoogleIABManager.raiseQueryInventorySucceeded(new List<GooglePurchase>(), new List<GoogleSkuInfo>()));
 		}
 
 		public static void purchaseProduct(string sku, string developerPayload)
 		{
-			GooglePurchase purchase = testNextPurchase;
-			if (purchase != null && purchase.productId == sku)
-			{
-				testNextPurchase = null;
-				purchase.developerPayload = developerPayload;
-				s_owned.Add(purchase);
-				GoogleIABManager.post(() => GoogleIABManager.raisePurchaseSucceeded(purchase));
-				return;
-			}
 			GoogleIABManager.post(() => GoogleIABManager.raisePurchaseFailed("Unable to buy item (response: 3:Billing Unavailable)", 3));
 		}
 
 		public static void consumeProduct(string sku)
 		{
-			GooglePurchase purchase = s_owned.Find((p) => p.productId == sku);
-			if (purchase == null)
-			{
-				GoogleIABManager.post(() => GoogleIABManager.raiseConsumePurchaseFailed("Item not owned: " + sku));
-				return;
-			}
-			s_owned.Remove(purchase);
-			GoogleIABManager.post(() => GoogleIABManager.raiseConsumePurchaseSucceeded(purchase));
+			GoogleIABManager.post(() => GoogleIABManager.raiseConsumePurchaseFailed("Item not owned: " + sku));
 		}
 	}
 
@@ -123,18 +87,10 @@ namespace Prime31
 			for (int i = 0; i < count; i++) s_pending.Dequeue()();
 		}
 
-		internal static void raiseBillingSupported() { if (billingSupportedEvent != null) billingSupportedEvent(); }
 		internal static void raiseBillingNotSupported(string error) { if (billingNotSupportedEvent != null) billingNotSupportedEvent(error); }
 		internal static void raiseQueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases, skus); }
 		internal static void raisePurchaseFailed(string error, int response) { if (purchaseFailedEvent != null) purchaseFailedEvent(error, response); }
 		internal static void raiseConsumePurchaseFailed(string error) { if (consumePurchaseFailedEvent != null) consumePurchaseFailedEvent(error); }
-		internal static void raiseConsumePurchaseSucceeded(GooglePurchase purchase) { if (consumePurchaseSucceededEvent != null) consumePurchaseSucceededEvent(purchase); }
-
-		internal static void raisePurchaseSucceeded(GooglePurchase purchase)
-		{
-			if (purchaseCompleteAwaitingVerificationEvent != null) purchaseCompleteAwaitingVerificationEvent(purchase.originalJson, purchase.signature);
-			if (purchaseSucceededEvent != null) purchaseSucceededEvent(purchase);
-		}
 	}
 
 	public static class Utils

@@ -9,11 +9,9 @@ namespace UnityEngine
 	{
 		readonly string m_ClassName;
 		public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
-		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return Inert<T>(); }
 		// A package's versionName (PackageInfo) is the app's version, as the Android player builds both from one setting.
 		public T Get<T>(string fieldName) { return fieldName == "versionName" && typeof(T) == typeof(string) ? (T)(object)Application.version : Inert<T>(); }
-		public void Set<T>(string fieldName, T val) { }
 		public T GetStatic<T>(string fieldName) { return Inert<T>(); }
 		public override string ToString() { return m_ClassName; }
 		static T Inert<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("inert") : default(T); }

@@ -5,11 +5,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
+	public enum AnimationCullingType { AlwaysAnimate = 0 }
 
 	public sealed class AnimationEvent
 	{
@@ -29,11 +28,6 @@ namespace UnityEngine
 		public AnimationClip() { }
 		public float length { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public AnimationEvent[] events
-		{
-			get { return m_Events.ToArray(); }
-			set { m_Events.Clear(); if (value != null) m_Events.AddRange(value); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
-		}
 		internal List<AnimationEvent> EventList { get { return m_Events; } }
 		internal override Object CloneAsset()
 		{
@@ -58,7 +52,6 @@ namespace UnityEngine
 		public float weight { get; set; }
 		public float speed { get; set; }
 		public int layer { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 		WrapMode m_WrapMode;
 		bool m_WrapSet;
 		public WrapMode wrapMode
@@ -103,7 +96,7 @@ namespace UnityEngine
 			m_States = new List<AnimationState>();
 			foreach (AnimationState s in src.m_States)
 			{
-				AnimationState n = new AnimationState(this, s.clip, s.name) { speed = s.speed, layer = s.layer, weight = s.weight, blendMode = s.blendMode };
+				AnimationState n = new AnimationState(this, s.clip, s.name) { speed = s.speed, layer = s.layer, weight = s.weight };
 				n.m_Enabled = s.m_Enabled; n.time = s.time;
 				m_States.Add(n);
 			}
@@ -165,15 +158,6 @@ namespace UnityEngine
 		}
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-		public void Blend(string animation, float targetWeight, float fadeLength)
-		{
-			AnimationState s = Find(animation);
-			if (s == null) return;
-			if (!s.m_Enabled) s.time = 0f;
-			s.m_Enabled = true; s.weight = targetWeight;
-		}
 		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
 		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
 		{
@@ -224,7 +208,6 @@ namespace UnityEngine
 		public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
 		public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
 		public Keyframe[] keys { get { return m_Keys.ToArray(); } set { m_Keys = new List<Keyframe>(value ?? new Keyframe[0]); Sort(); } }
-		public int length { get { return m_Keys.Count; } }
 		void Sort() { m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
 
 		public float Evaluate(float time)

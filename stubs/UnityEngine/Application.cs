@@ -1,4 +1,4 @@
-// Stand-in for the engine's Application/Screen/SystemInfo/Profiler: paths under $GAME_RUN_DATA (default ./run-data); Quit ends EngineLoop.Run.
+// Stand-in for the engine's Application/Screen/SystemInfo/Profiler: paths under $GAME_RUN_DATA (default ./run-data); Quit ends the host's frame loop (EngineLoop.QuitRequested).
 using System;
 using System.IO;
 
@@ -6,8 +6,8 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
-		WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2,
+		WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17
 	}
 
 	public static class Application

@@ -219,7 +219,6 @@ namespace UnityEngine
 			return o;
 		}
 		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{
 			ResourceRequest r = new ResourceRequest();
@@ -294,12 +293,9 @@ namespace UnityEngine
 
 		string Qualified(string asset) { return string.IsNullOrEmpty(name) ? asset : name + "/" + asset; }
 		public Object mainAsset { get { return LoadAsset(name, typeof(Object)); } }
-		public bool Contains(string assetName) { return AssetRegistry.Find(Qualified(assetName), null) != null; }
 		public Object Load(string assetName) { return LoadAsset(assetName, typeof(Object)); }
 		public Object Load(string assetName, Type type) { return LoadAsset(assetName, type); }
-		public T Load<T>(string assetName) where T : Object { return (T)LoadAsset(assetName, typeof(T)); }
 		public Object LoadAsset(string assetName) { return LoadAsset(assetName, typeof(Object)); }
-		public T LoadAsset<T>(string assetName) where T : Object { return (T)LoadAsset(assetName, typeof(T)); }
 		public Object LoadAsset(string assetName, Type type)
 		{
 			Object o = AssetRegistry.Find(Qualified(assetName), type);

@@ -8,16 +8,12 @@ namespace UnityEngine
 	public interface ILogger
 	{
 		bool logEnabled { get; set; }
-		LogType filterLogType { get; set; }
-		void Log(LogType logType, object message);
 	}
 
 	public class Logger : ILogger
 	{
 		public bool logEnabled { get; set; } = true;
 		public LogType filterLogType { get; set; } = LogType.Log;
-		public void Log(LogType logType, object message) { Debug.Write(logType, message, null); }
-		public void Log(object message) { Log(LogType.Log, message); }
 		// Lower values are more severe: Error passes every filter, Log passes only the Log filter.
 		internal bool Allows(LogType t)
 		{
@@ -44,7 +40,6 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write(LogType.Log, message, null); }
-		public static void Log(object message, Object context) { Write(LogType.Log, message, context); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
 		public static void LogError(object message) { Write(LogType.Error, message, null); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception, null); }

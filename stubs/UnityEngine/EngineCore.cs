@@ -11,28 +11,6 @@ namespace UnityEngine
 	// The host's frame loop: the only members no project file calls.
 	public static class EngineLoop
 	{
-		// Runs frames until Application.Quit or maxFrames (<= 0: no limit); paced at Application.targetFrameRate
-		// (60 when unset) with the real elapsed time as deltaTime. Returns the number of frames run.
-		public static int Run(int maxFrames)
-		{
-			int n = 0;
-			var sw = System.Diagnostics.Stopwatch.StartNew();
-			double last = 0;
-			while (!Application.s_QuitRequested && (maxFrames <= 0 || n < maxFrames))
-			{
-				int fps = Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
-				double frame = 1.0 / fps;
-				double now = sw.Elapsed.TotalSeconds;
-				if (now - last < frame) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(frame - (now - last)));
-				now = sw.Elapsed.TotalSeconds;
-				float dt = n == 0 ? (float)frame : (float)(now - last);
-				last = now;
-				Step(dt);
-				n++;
-			}
-			return n;
-		}
-
 		// One frame of 1/targetFrameRate seconds (1/60 when unset).
 		public static void Step() { Step(1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60)); }
 
@@ -107,29 +85,6 @@ namespace UnityEngine
 				foreach (Component c in g.m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
 			}
 			return r;
-		}
-		static Dictionary<string, Type> s_TypeByName;
-		internal static Type FindType(string name)
-		{
-			if (s_TypeByName == null)
-			{
-				s_TypeByName = new Dictionary<string, Type>();
-				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-				{
-					Type[] ts;
-					try { ts = a.GetTypes(); } catch (ReflectionTypeLoadException e) { ts = e.Types; }
-					foreach (Type t in ts)
-					{
-						if (t == null || !typeof(Component).IsAssignableFrom(t)) continue;
-						s_TypeByName[t.FullName] = t;
-						if (!s_TypeByName.ContainsKey(t.Name)) s_TypeByName[t.Name] = t;
-					}
-				}
-			}
-			Type r;
-			if (s_TypeByName.TryGetValue(name, out r)) return r;
-			s_TypeByName = null;
-			return null;
 		}
 
 		// ---------- components ----------

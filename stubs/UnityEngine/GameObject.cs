@@ -34,7 +34,6 @@ namespace UnityEngine
 		public bool isStatic { get; set; }
 		public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
 		public bool CompareTag(string tag) { return m_Tag == tag; }
-		public Scene scene { get { return SceneManager.SceneOf(this); } }
 
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy
@@ -46,7 +45,6 @@ namespace UnityEngine
 				return p == null || p.m_GameObject.activeInHierarchy;
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value)
 		{
 			if (m_ActiveSelf == value) return;
@@ -54,19 +52,8 @@ namespace UnityEngine
 			EngineCore.RefreshHierarchy(this);
 		}
 
-		// Legacy shortcuts to components.
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-
 		public Component AddComponent(Type componentType) { return EngineCore.AddComponent(this, componentType); }
 		public T AddComponent<T>() where T : Component { return (T)EngineCore.AddComponent(this, typeof(T)); }
-		public Component AddComponent(string className)
-		{
-			Type t = EngineCore.FindType(className);
-			if (t == null) { Debug.LogError("AddComponent: no component class named '" + className + "'"); return null; }
-			return AddComponent(t);
-		}
 
 		static bool Fits(Component c, Type type) { return !c.m_Destroyed && type.IsInstanceOfType(c); }
 
@@ -84,11 +71,6 @@ namespace UnityEngine
 			return AddComponent(type);
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components) if (!c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() { List<T> r = new List<T>(); GetComponents(r); return r.ToArray(); }
 		public void GetComponents<T>(List<T> results)
 		{
@@ -144,28 +126,10 @@ namespace UnityEngine
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!EngineCore.SendMessageTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool any = Broadcast(methodName, parameter);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		bool Broadcast(string methodName, object parameter)
-		{
-			if (!activeInHierarchy) return false;
-			bool any = EngineCore.SendMessageTo(this, methodName, parameter);
-			foreach (Transform c in m_Transform.m_Children.ToArray()) any |= c.m_GameObject.Broadcast(methodName, parameter);
-			return any;
 		}
 
 		// Find by name or by a path "a/b/c" from a root; only active objects, as in the engine.

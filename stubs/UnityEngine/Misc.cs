@@ -16,30 +16,17 @@ namespace UnityEngine
 
 	public sealed class GUISkin : Object
 	{
-		public GUIStyle box { get; set; } = new GUIStyle();
-		public GUIStyle button { get; set; } = new GUIStyle();
-		public GUIStyle toggle { get; set; } = new GUIStyle();
-		public GUIStyle label { get; set; } = new GUIStyle();
 		public GUIStyle scrollView { get; set; } = new GUIStyle();
-		public Font font { get; set; }
 	}
 
 	public static class GUI
 	{
 		static GUISkin s_Skin;
 		public static GUISkin skin { get { if (s_Skin == null) s_Skin = new GUISkin(); return s_Skin; } set { s_Skin = value; } }
-		public static Color color { get; set; } = Color.white;
-		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static void Box(Rect position, string text) { }
-		public static void Box(Rect position, string text, GUIStyle style) { }
 		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-		public static bool Button(Rect position, Texture image) { return false; }
 		public static bool Toggle(Rect position, bool value, string text) { return value; }
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return value; }
 		public static string TextArea(Rect position, string text) { return text; }
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }

@@ -64,12 +64,6 @@ namespace UnityEngine
 		internal bool m_AllowSceneActivation = true;
 		public bool isDone { get { return m_IsDone; } }
 		public float progress { get { return m_IsDone ? 1f : m_Progress; } }
-		public int priority { get; set; }
-		public event Action<AsyncOperation> completed
-		{
-			add { if (m_IsDone) value(this); else m_Completed += value; }
-			remove { m_Completed -= value; }
-		}
 		Action<AsyncOperation> m_Completed;
 		internal void Complete()
 		{

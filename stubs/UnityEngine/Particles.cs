@@ -46,8 +46,6 @@ namespace UnityEngine
 		public void Stop(bool withChildren) { foreach (ParticleSystem p in Targets(withChildren)) { p.m_Playing = false; p.m_Paused = false; } }
 		public void Pause() { Pause(true); }
 		public void Pause(bool withChildren) { foreach (ParticleSystem p in Targets(withChildren)) p.m_Paused = true; }
-		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren) { foreach (ParticleSystem p in Targets(withChildren)) p.m_Count = 0; }
 		public void Simulate(float t) { Simulate(t, true, true); }
 		public void Simulate(float t, bool withChildren, bool restart)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the engine's physics types (Collider, BoxCollider, SphereCollider, Physics): they keep their values; ray casts test collider bounds.
+// Stand-in for the engine's physics types (Collider, BoxCollider, Physics): they keep their values; ray casts test collider bounds.
 using System;
 using System.Collections.Generic;
 
@@ -47,17 +47,10 @@ namespace UnityEngine
 		public Vector3 size { get; set; } = Vector3.one;
 		internal override Bounds LocalBounds { get { return new Bounds(center, size); } }
 	}
-	public class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2f); } }
-	}
 
 	public struct LayerMask
 	{
 		int m_Mask;
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 	}

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, DefaultHDR = 9, R8 = 16 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+	public enum TextureFormat { RGBA32 = 4 }
+	public enum RenderTextureFormat { ARGB32 = 0 }
+	public enum FilterMode { Point = 0, Bilinear = 1 }
+	public enum TextureWrapMode { Repeat = 0 }
 
 	public class Texture : Object
 	{
@@ -140,7 +140,6 @@ namespace UnityEngine
 		bool m_Created;
 		public bool Create() { m_Created = true; return true; }
 		public void Release() { m_Created = false; }
-		public static RenderTexture active { get; set; }
 	}
 
 	public sealed class Shader : Object
@@ -204,7 +203,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
 		internal Dictionary<string, object> Props { get { return m_Props; } }
-		T Get<T>(string n, T def) { object v; return m_Props.TryGetValue(n, out v) && v is T ? (T)v : def; }
 		public void Clear() { m_Props.Clear(); }
 		public void SetColor(string name, Color value) { m_Props[name] = value; }
 		public void SetFloat(string name, float value) { m_Props[name] = value; }
@@ -220,8 +218,6 @@ namespace UnityEngine
 		public int[] triangles { get; set; } = new int[0];
 		public int vertexCount { get { return vertices.Length; } }
 		public Bounds bounds { get; set; }
-		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
-		public void Clear(bool keepVertexLayout) { Clear(); }
 		public void RecalculateBounds()
 		{
 			if (vertices.Length == 0) { bounds = new Bounds(); return; }
@@ -268,7 +264,7 @@ namespace UnityEngine
 		public Mesh mesh { get; set; }
 		public Matrix4x4 transform { get; set; }
 	}
-	public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
+	public enum SkinQuality { Bone4 = 4 }
 
 	public sealed class MeshFilter : Component
 	{
@@ -284,7 +280,6 @@ namespace UnityEngine
 		bool m_Instanced;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, Vector3.one)); } }
 
 		public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; } }
 		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; } }
@@ -416,21 +411,10 @@ namespace UnityEngine
 		public static void End() { }
 		public static void Vertex(Vector3 v) { }
 		public static void Color(Color c) { }
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
-	}
-
-	public sealed class Font : Object
-	{
-		public Font() { }
-		public Material material { get; set; }
 	}
 
 	public sealed class GUIText : Behaviour
 	{
 		public string text { get; set; } = "";
-		public Material material { get; set; }
-		public Font font { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
 		internal int m_Handle;
 		internal Scene(int handle) { m_Handle = handle; }
 		public string name { get { SceneManager.SceneData d = SceneManager.Data(m_Handle); return d != null ? d.name : null; } }
-		public string path { get { SceneManager.SceneData d = SceneManager.Data(m_Handle); return d != null ? "Assets/Scenes/" + d.name + ".unity" : ""; } }
 		public bool IsValid() { return SceneManager.Data(m_Handle) != null; }
 		public GameObject[] GetRootGameObjects()
 		{
@@ -61,7 +60,6 @@ namespace UnityEngine.SceneManagement
 			return null;
 		}
 		internal static int CreationSceneHandle() { return s_Loading != null ? s_Loading.handle : Active.handle; }
-		internal static Scene SceneOf(GameObject go) { return new Scene(go.m_Transform.root.m_GameObject.m_SceneHandle); }
 		internal static bool IsLoading { get { return s_Pending.Count > 0; } }
 
 		public static Scene GetActiveScene() { return new Scene(Active.handle); }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's WWW/WWWForm: real HTTP requests through System.Net.Http.HttpClient (and file:// reads).
+// Stand-in for the engine's WWW: real HTTP requests through System.Net.Http.HttpClient (and file:// reads).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,51 +9,6 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWWForm
-	{
-		readonly List<KeyValuePair<string, byte[]>> m_Fields = new List<KeyValuePair<string, byte[]>>();
-		readonly List<string[]> m_Files = new List<string[]>();   // name, fileName, mimeType
-		readonly List<byte[]> m_FileData = new List<byte[]>();
-		readonly string m_Boundary = "----form" + Guid.NewGuid().ToString("N");
-
-		bool Multipart { get { return m_Files.Count > 0; } }
-
-		public byte[] data
-		{
-			get
-			{
-				MemoryStream ms = new MemoryStream();
-				if (!Multipart)
-				{
-					bool first = true;
-					foreach (var f in m_Fields)
-					{
-						string part = (first ? "" : "&") + Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(f.Value));
-						byte[] b = Encoding.ASCII.GetBytes(part);
-						ms.Write(b, 0, b.Length);
-						first = false;
-					}
-					return ms.ToArray();
-				}
-				Action<string> w = s => { byte[] b = Encoding.UTF8.GetBytes(s); ms.Write(b, 0, b.Length); };
-				foreach (var f in m_Fields)
-				{
-					w("--" + m_Boundary + "\r\nContent-Type: text/plain; charset=\"utf-8\"\r\nContent-disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n");
-					ms.Write(f.Value, 0, f.Value.Length);
-					w("\r\n");
-				}
-				for (int i = 0; i < m_Files.Count; i++)
-				{
-					w("--" + m_Boundary + "\r\nContent-Type: " + m_Files[i][2] + "\r\nContent-disposition: form-data; name=\"" + m_Files[i][0] + "\"; filename=\"" + m_Files[i][1] + "\"\r\n\r\n");
-					ms.Write(m_FileData[i], 0, m_FileData[i].Length);
-					w("\r\n");
-				}
-				w("--" + m_Boundary + "--\r\n");
-				return ms.ToArray();
-			}
-		}
-	}
-
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(100) };
@@ -119,10 +74,7 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return !m_Done; } }
 		public bool isDone { get { return m_Done; } }
 		public string url { get { return m_Url; } }
-		public float progress { get { return m_Done ? 1f : 0f; } }
 		public string error { get { return m_Done ? m_Error : null; } }
-		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-		public int size { get { return bytes.Length; } }
 		public string text
 		{
 			get
@@ -145,7 +97,6 @@ namespace UnityEngine
 				return m_Texture;
 			}
 		}
-		public AssetBundle assetBundle { get { return m_Done && m_Error == null ? new AssetBundle(Path.GetFileName(new Uri(m_Url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(m_Url).AbsolutePath : m_Url), m_Bytes) : null; } }
 
 		public void Dispose() { if (!m_Done) m_Cancel.Cancel(); }
 		public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
