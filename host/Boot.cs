@@ -35,6 +35,8 @@ namespace Host
 			{ "TeamBtUI", new[] { "Cmn_Time=TimeCounter" } },
 			// The card box holds its auto-select button (its choice goes on in the sell screen).
 			{ "CardInve", new[] { "AutoFusionSelectButton" } },
+			// The evolution screen holds its base slot (EvoFusionBaseSlot.cs: it sends EvoFusion its click).
+			{ "FusionEv", new[] { "EvoFusionBaseSlot" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
@@ -652,7 +654,8 @@ namespace Host
 		}
 		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
 		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, the card
-		// filter's toggles (FilterSortMenuWindow.cs:438), a buddy fusion result's skill rows (one per burst skill), a boss
+		// filter's toggles (FilterSortMenuWindow.cs:438), a toggle group's toggles (five for the card box's view tabs,
+		// one per InventoryViewMode, InventryStateBase.cs:35; other groups use fewer), a buddy fusion result's skill rows (one per burst skill), a boss
 		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos), a room row's two rules, a collection page's cards,
 		// the gacha lineup window's type buttons (one per arthur type and the mix, GachaLineupWindow.cs:429), the deck's
 		// sphere and buddy slots (a deck's sphr_uniqid, buddy_uniqid), the story release window's material slots; or as
@@ -666,6 +669,7 @@ namespace Host
 			{ "AvatarSelectArthur.m_btns", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
 			{ "Equip.slots", "slot_type=HEAD,UPPERBODY,LOWERBODY,WEAPON" }, { "Accessory.slots", "slot_type=ACCHEAD,ACCBACK,ACCHIP" },
 			{ "FilterSortMenuWindow.filterToggles", "18" }, { "ExpFusionResultBuddySkillDisp.skillNameLabel", "BURST_SKILL_MAX" },
+			{ "ToggleGroup.toggles", "5" },
 			{ "TeamSlStMItemPickerItem.rouleObj", "3" }, { "StageInfoDifficultyListItem.rouleObj", "3" },
 			{ "TeamLoListItem.rouleObj", "2" }, { "CardClPageListItem.m_cardctrls", "CARD_COLLECTION_MAX_PER_PAGE" },
 			{ "GachaLineupWindow.typeButtonObj", "5" }, { "GachaLineupWindow.typeButtonSprite", "5" },

@@ -65,30 +65,11 @@ namespace Tests
 			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption" }.Concat(taps).ToArray(), check);
 		}
 
-		// Another navi picked: closing the window sends it (NaviSelect).
+		// Another navi picked in its picker, push notices on, the arthur display off and the sound off, each by its button:
+		// closing the window sends the navi (NaviSelect), the push notices (UpdPushOption) and the display (UpdGameOption),
+		// and keeps the sound and the hint setting (on) on the device.
 		[Fact]
-		public void OptionsNaviSelectReachesTheServer()
-		{
-			Options(run => Assert.Equal(2, run.Server.State.User.navi_type), "menu.OptionWindow.OnDecisionNaviSelect=1", "menu.OptionWindow.OnCloseButton");
-		}
-
-		// Push notices on: closing the window sends it (UpdPushOption).
-		[Fact]
-		public void OptionsPushNoticeOnReachesTheServer()
-		{
-			Options(run => Assert.Equal(-1, run.Server.State.User.push_option), "menu.OptionWindow.OnChangePushNotice=0", "menu.OptionWindow.OnCloseButton");
-		}
-
-		// The arthur display off: closing the window sends it (UpdGameOption).
-		[Fact]
-		public void OptionsArthurDisplayOffReachesTheServer()
-		{
-			Options(run => Assert.Equal(2, run.Server.State.User.game_option), "menu.OptionWindow.OnChangeArthur=1", "menu.OptionWindow.OnCloseButton");
-		}
-
-		// The sound turned off is kept on the device, and closing the window saves the hint setting (on) with it.
-		[Fact]
-		public void OptionsSoundOffIsKeptOnTheDevice()
+		public void OptionsPressedReachTheServerAndTheDevice()
 		{
 			PlayerPrefs.DeleteKey(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME);
 			PlayerPrefs.DeleteKey("Volume");
@@ -96,9 +77,14 @@ namespace Tests
 			{
 				Options(run =>
 				{
+					Assert.Equal(2, run.Server.State.User.navi_type);
+					Assert.Equal(-1, run.Server.State.User.push_option);
+					Assert.Equal(2, run.Server.State.User.game_option);
 					Assert.Equal(1, PlayerPrefs.GetInt("Volume", -1));
 					Assert.Equal(1, PlayerPrefs.GetInt(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME, -1));
-				}, "menu.OptionWindow.OnChangeVolume=1", "menu.OptionWindow.OnCloseButton");
+				}, "menu.OptionWindow.OnOpenNaviSelect", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+					"menu.OptionWindow.pushNoticeButtonGroup.toggles[0].OnClick", "menu.OptionWindow.arthurButtonGroup.toggles[1].OnClick",
+					"menu.OptionWindow.volumeButtonGroup.toggles[1].OnClick", "menu.OptionWindow.OnCloseButton");
 			}
 			finally { PlayerPrefs.DeleteKey("Volume"); }
 		}

@@ -12,6 +12,9 @@ namespace Tests
 	{
 		static void Run(string menuTap, System.Action<Host.Session> check, params string[] taps) { Run(menuTap, null, check, taps); }
 
+		// The card box's view tab N pressed (InventoryViewMode: 2 warehouse, 3 spheres, 4 buddies).
+		static string View(int n) => "card_inve.CardInventory.inventoryUI.viewChangeToggleGroup.toggles[" + n + "].OnClick";
+
 		static void Run(string menuTap, System.Action<GameState> setup, System.Action<Host.Session> check, params string[] taps)
 		{
 			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem." + menuTap }.Concat(taps).ToArray(), check, setup);
@@ -59,7 +62,7 @@ namespace Tests
 			{
 				Assert.DoesNotContain(run.Server.State.User.sphrs, x => x.uniqid == 505);
 				Assert.Equal((5500 + 50, 5500 + 50), (run.Server.State.User.gold, GameMgr.instance.User.gold));
-			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnChangeViewMode=3", "ui.card.CardInventoryItem.notifyClick@3=true", "CardSell.OnSellButton", "ui.cmn.CmnWindow03.OnLeftButton",
+			}, "ui.common.ToggleSprite.OnClick", View(3), "ui.card.CardInventoryItem.notifyClick@3=true", "CardSell.OnSellButton", "ui.cmn.CmnWindow03.OnLeftButton",
 				"ui.card.CardCheckWindow.OnLeftButton");
 		}
 
@@ -75,7 +78,7 @@ namespace Tests
 				Assert.Equal(5580, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.DoesNotContain(CardMgr.instance.cardshow_data.buddy_list, b => b.uniqid == 606);
-			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnChangeViewMode=4", "ui.card.CardInventoryItem.notifyClick@5=true", "CardSell.OnSellButton", "ui.card.CardCheckWindow.OnLeftButton");
+			}, "ui.common.ToggleSprite.OnClick", View(4), "ui.card.CardInventoryItem.notifyClick@5=true", "CardSell.OnSellButton", "ui.card.CardCheckWindow.OnLeftButton");
 		}
 
 		// The game keeps a buddy of each kind per unlocked arthur: the Hawk 602 (row 0), the only one of its kind, is refused.
@@ -86,7 +89,7 @@ namespace Tests
 			{
 				Assert.Contains("Keep buddies of 4 kinds at least: this sale would leave fewer.", run.Screen);
 				Assert.Single(UnityEngine.Object.FindObjectsOfType<ui.WindowBase>(), w => w.isOpened);
-			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnChangeViewMode=4", "ui.card.CardInventoryItem.notifyClick@0=true", "CardSell.OnSellButton");
+			}, "ui.common.ToggleSprite.OnClick", View(4), "ui.card.CardInventoryItem.notifyClick@0=true", "CardSell.OnSellButton");
 		}
 
 		// Card box to warehouse: the move mode, a batch selection, the move confirmed: the server holds the cards in the
@@ -117,7 +120,7 @@ namespace Tests
 				Assert.Contains(s.User.cards, c => c.uniqid == 901);
 				Assert.Equal(s.User.cards.Count, CardMgr.instance.GetAllCardNum());
 				Assert.Equal(0, GameMgr.instance.User.card_container_num);
-			}, "card_inve.CardInventory.OnChangeViewMode=2", "card_inve.CardInventory.OnCardMoveChange", "ui.card.CardInventoryItem.notifyClick@0=true",
+			}, View(2), "card_inve.CardInventory.OnCardMoveChange", "ui.card.CardInventoryItem.notifyClick@0=true",
 				"card_inve.CardInventory.OnDecisionButton", "ui.card.CardCheckWindow.OnLeftButton");
 		}
 
@@ -159,7 +162,7 @@ namespace Tests
 				Assert.Equal(5400, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.Equal(run.Server.State.Box.auto_fusion.rarity_less_equal, CardMgr.instance.auto_fusion_settings.rarity_less_equal);
-			}, "ExpFusion.OnBaseSelectButton", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton",
+			}, "ExpFusionBaseSlot.OnClickSlot", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton",
 				"ExpFusion.OnMaterialSelectButton", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@4=true",
 				"card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
 		}
@@ -178,7 +181,7 @@ namespace Tests
 				Assert.DoesNotContain(u.sphrs, x => x.uniqid == 502);
 				Assert.Equal(100, u.sphrs.First(x => x.uniqid == 505).exp);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "ExpFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=3", "ui.card.CardInventoryItem.notifyClick@3=true", "ExpFusion.OnMaterialSelectButton",
+			}, "ExpFusionBaseSlot.OnClickSlot", View(3), "ui.card.CardInventoryItem.notifyClick@3=true", "ExpFusion.OnMaterialSelectButton",
 				"ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton",
 				"ui.card.DeckCardUseCheckWindow.OnLeftButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
@@ -196,7 +199,7 @@ namespace Tests
 				Assert.DoesNotContain(u.buddies, x => x.uniqid == 603);
 				Assert.Equal(2000, u.buddies.First(x => x.uniqid == 602).exp);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "ExpFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "ui.card.CardInventoryItem.notifyClick@0=true", "ExpFusion.OnMaterialSelectButton",
+			}, "ExpFusionBaseSlot.OnClickSlot", View(4), "ui.card.CardInventoryItem.notifyClick@0=true", "ExpFusion.OnMaterialSelectButton",
 				"ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 
@@ -213,7 +216,8 @@ namespace Tests
 				Assert.DoesNotContain(u.cards, c => c.uniqid == 6);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.Equal(run.Server.State.Box.container.Select(c => c.uniqid), CardWarehouseMgr.instance.cards.Select(c => c.uniqid));
-			}, "EvoFusion.OnBaseSelectButton", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton", "EvoFusion.OnFusionButton");
+			}, "EvoFusionBaseSlot.OnPressIcon", "EvoFusionBaseSlot.OnReleaseIcon", "EvoFusionBaseSlot.OnClickIcon",
+				"ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton", "EvoFusion.OnFusionButton");
 		}
 
 		// Auto fusion: the sell screen's auto-select, card 5 picked as the base, the settings' rarity raised to SR and below,
@@ -248,7 +252,8 @@ namespace Tests
 				Assert.DoesNotContain(u.buddies, x => x.uniqid == 601);
 				Assert.Equal(5000, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton",
+			}, "EvoFusionBaseSlot.OnPressIcon", "EvoFusionBaseSlot.OnReleaseIcon", "EvoFusionBaseSlot.OnClickIcon", View(4),
+				"ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton",
 				"EvoFusion.OnFusionButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton");
 		}
 
@@ -264,7 +269,8 @@ namespace Tests
 				var chalice = Assert.Single(run.Server.State.User.sphrs, x => x.sphrid >= 2004);
 				Assert.Equal((504L, 2005, 5200), (chalice.uniqid, chalice.sphrid, GameMgr.instance.User.gold));
 				Assert.Equal(5200, run.Server.State.User.gold);
-			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=3", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton",
+			}, "EvoFusionBaseSlot.OnPressIcon", "EvoFusionBaseSlot.OnReleaseIcon", "EvoFusionBaseSlot.OnClickIcon", View(3),
+				"ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton",
 				"EvoFusion.OnFusionButton");
 		}
 
@@ -280,7 +286,7 @@ namespace Tests
 				Assert.Equal(new long[] { 1, 2, 3, 4, 13, 8, 9, 10, 11, 12 }, d.card_uniqid);
 				Assert.Equal("Knights", d.name);
 			}, "ui.decksl.DeckListCardSlot.onClickIcon", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@12=true", "card_inve.CardInventory.OnDecisionButton",
-				"ui.decksl.DeckListItem.OnEditBtnClik", "ui.decksl.DeckListItem.notifyScroll=Knights", "ui.decksl.DeckListItem.OnSubmitName=Knights", "ui.deck.DeckBackBtn.onClick");
+				"ui.decksl.DeckListItem.OnEditBtnClik", "ui.decksl.DeckListItem.m_deckNameEdit.OnClick=Knights", "ui.decksl.DeckListItem.OnSubmitName=Knights", "ui.deck.DeckBackBtn.onClick");
 		}
 
 		// Deck auto edit: from a saved deck holding card 13 in place of 5, the auto edit (the recommended ten of the master

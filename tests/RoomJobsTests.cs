@@ -91,29 +91,13 @@ namespace Tests
 			Assert.Contains("RecvMemberChat: 1,1", seen.ToString());
 		}
 
-		static readonly string[] OnlinePvp = Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick",
-			"TeamSlPlSideBtn.onClickRecommended", "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickMatching" }).ToArray();
-
-		// Online PvP: the matching settings' start makes a room on the battle server against the rival, the room
-		// counts down and the online battle plays to its end; PvpOnlineResult moves the points (a free match goes Home).
-		[Fact]
-		public void OnlinePvpPlaysToItsEndAndMovesThePoints()
-		{
-			RunFrames(OnlinePvp, 5000, (run, seen) =>
-			{
-				Assert.Equal("Home", SceneManager.GetActiveScene().name);
-				Assert.Equal(1030, run.Server.State.Team.pvp_point);
-				Assert.Equal(0, run.Server.State.Team.roomid);
-			});
-		}
-
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
 		// server counts down, the race battle plays to its win and TeamRaceResult moves the rating up (old 3, new 4):
 		// Result shows the win, the old and new rating and the reward (800 gold, given), and its Next goes back Home.
 		[Fact]
 		public void TeamRacePlaysToResultAndRaisesTheRatingThenHome()
 		{
-			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.onDecisionBtn", "DeckSlOkBtn.onClick",
+			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick", "DeckSlOkBtn.onClick",
 				"TeamRaceBattleSetup.OnClickMatching", "ui.result.NextBtn.onClick" }).ToArray(), 8000, (run, seen) =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);

@@ -217,7 +217,7 @@ namespace Tests
 			{
 				Assert.Equal(ITEM_SHOP_TAB_TYPE.BOSS_KEY, ServiceLocator<ShopMgr>.Instance.CurrentTabType);
 				Assert.Contains("Nothing on sale in this tab.", run.Screen);
-			}, "menu.Menu_ShopItem.onClickItemShop", "Shop.onTabChange=1");
+			}, "menu.Menu_ShopItem.onClickItemShop", "Shop.m_tab_toggles.toggles[1].OnClick");
 		}
 
 		// Item exchange from the item list: two sets of three medals become two AP potions, on the server and in the game's items.

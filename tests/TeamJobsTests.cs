@@ -208,5 +208,20 @@ namespace Tests
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType<UISprite>(), s => s.name.StartsWith("winLoseSprite") && s.spriteName == "Result_PvpFont09");
 			}
 		}
+
+		// Ranked PvP: the side button's ranked match, the members confirm's OK (it fills the empty partner slots), skipped:
+		// the game sends the ranked start, the server plays it out and moves the points, Result shows the rank and its Next
+		// goes back Home.
+		[Fact]
+		public void RankedPvpEndsOnResultWithPoints()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickPvPRank",
+				"ui.cmn.CmnWindow02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton", "ui.result.ExploreNextBtn.onClick"))
+			{
+				Assert.Contains("\n  14\n", ResultShown(run, 12000));
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Equal(1030, run.Server.State.Team.pvp_point);
+			}
+		}
 	}
 }
