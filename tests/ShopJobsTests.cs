@@ -44,7 +44,8 @@ namespace Tests
 			}, new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy).Concat(buy).Concat(new[] { "ShopMgr.ItemShopBuy=0" }).ToArray());
 		}
 
-		// An AP potion used from the item list: one fewer on the server, and the AP it gives reaches the game's user.
+		// An AP potion used from the item list: one fewer on the server, the AP it gives reaches the game's user, and the
+		// use window has closed.
 		[Fact]
 		public void ItemUseRestoresApInTheGame()
 		{
@@ -52,6 +53,7 @@ namespace Tests
 			{
 				Assert.Equal(4, run.Server.State.ItemNum(3001));
 				Assert.Equal(run.Server.State.User.ap_max, GameMgr.instance.userInfo.ap);
+				Assert.DoesNotContain("Use AP potion?", run.Screen);
 			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnUseButton=4", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -112,6 +113,9 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
+		static readonly string[] TeamBattleStory = { "menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne",
+			"TeamSlSt.OnChangeEventQuest", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton" };
+
 		// A team-battle story from the team battle's event tab (its group holds the story alone): the row, the confirm
 		// window's OK; StoryTeamBattleStart, its script plays to its end, StoryTeamBattleEnd settles it (read, its gold and
 		// exp) and Result shows them, the exp to the next level fallen by the exp got.
@@ -120,8 +124,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeEventQuest",
-					"TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton", "--frames", "8000"))
+				using (var run = Run(TeamBattleStory.Concat(new[] { "--frames", "8000" }).ToArray()))
 				{
 					run.RunToEnd(8000);
 					Assert.Contains("api/StoryTeamBattleEnd -> 200", run.Server.Served);
@@ -129,6 +132,21 @@ namespace Tests
 					Assert.Equal(5500 + 60, run.Server.State.User.gold);
 					Assert.Equal("Result", SceneManager.GetActiveScene().name);
 					Assert.Contains("  +60\n  +0\n  3/3\n  +20\n  Next level: 480", run.Screen);
+				}
+			}
+			finally { EndStory(); }
+		}
+
+		// The team-battle story's Result: its Next leaves Result, back to the solo team battle's screen the story was picked on.
+		[Fact]
+		public void TeamBattleStoryResultNextGoesBackToTheTeamBattle()
+		{
+			try
+			{
+				using (var run = Run(TeamBattleStory.Append("ui.result.NextBtn.onClick").ToArray()))
+				{
+					run.RunToEnd(8000);
+					Assert.Equal("TeamStOne", SceneManager.GetActiveScene().name);
 				}
 			}
 			finally { EndStory(); }
@@ -150,6 +168,23 @@ namespace Tests
 					Assert.Contains(20010001, run.Server.State.UnlockedEventSubIds);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
 					Assert.Contains("Event story 1", run.Screen);
+				}
+			}
+			finally { EndStory(); }
+		}
+
+		// A sub story started with 2 AP (3 needed): the server refuses it and the AP potion window opens on the potions.
+		[Fact]
+		public void SubStoryWithTooLittleApOpensTheApPotionWindow()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick"))
+				{
+					run.Server.State.User.ap = 2;
+					run.RunToEnd(8000);
+					Assert.True(UnityEngine.Object.FindObjectOfType<ui.cmn.CmnWindowItemUse>().isActiveAndEnabled);
+					Assert.Contains("  AP potion\n  5", run.Screen);
 				}
 			}
 			finally { EndStory(); }

@@ -119,7 +119,7 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
     }
 
     //! 2ボタンダイアログ表示.
-    public void openTwoBtnDialog( string caption, string desc, string ok_name, string cancel_name, Action ok_function, Action ok_exit_function = null, Action cancel_function = null, Action cancel_exit_function = null, bool pc = false, Global.LAYER layer = Global.LAYER.N )
+    public void openTwoBtnDialog( string caption, string desc, string ok_name, string cancel_name, Action ok_function, Action ok_exit_function = null, Action cancel_function = null, Action cancel_exit_function = null, bool pc = true, Global.LAYER layer = Global.LAYER.N )
     {
         //開く予定のものをスタックする
         TSingleton<WindowMgr>.Instance.addOpenRequest( ui.cmn.CmnWindow02.create( caption, desc, ok_name, cancel_name, ok_function, ok_exit_function, cancel_function, cancel_exit_function,pc, layer ) );

@@ -655,6 +655,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 				window.endedCloseAnimationFunc += () => {
 					GameObject.Destroy(obj);
 				};
+				window.Open(ITEM_TYPE.AP_HEAL);
 			}, null);
 			break;
 		default:

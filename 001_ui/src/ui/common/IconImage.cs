@@ -23,7 +23,7 @@ namespace ui.common {
 		/// </summary>
 		protected string	m_last_load_icon_path = string.Empty;
 
-		// 読み込んだ画像を預けるキャッシュ (カード一覧の行ではインベントリと共有する)。null なら預けない
+		// カード一覧の行ではインベントリのキャッシュを持つ
 		public Utility.ObjectCache IconCache { get; set; }
 
 		// ロード開始時
@@ -186,9 +186,6 @@ namespace ui.common {
 		protected void onLoadIcon(Texture2D res_tex) {
 			// Set first so updateImage can tell a load that ended during loadAsync.
 			this.m_is_load_end = true;
-			if(this.IconCache != null && res_tex != null) {
-				this.IconCache.add(res_tex.name, res_tex);
-			}
 			this._onLoadIcon(res_tex);
 			this.postLoadIcon();
 
