@@ -140,8 +140,9 @@ namespace Tests
 				});
 			}
 			finally { UnityEngine.Application.logMessageReceived -= log; }
-			string[] shown = { "showCodeResult('success'", "showCodeResult('error'", "showInviteResult('error'", "showInviteResult('success'", "setShopPoint(10)",
-				"setShopItems(", "showTradeResult('success'", "setShopPoint(5)", "setShopItems(" };
+			string[] shown = { "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
+				"showInviteResult('success','The invite code was entered.'", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
+				"setShopPoint(5)", "setShopItems(" };
 			Assert.Equal(shown.Length, page.Count);
 			for (int i = 0; i < shown.Length; i++) Assert.StartsWith("[webview] " + shown[i], page[i]);
 		}

@@ -45,7 +45,7 @@ namespace Tests
 		}
 
 		// An AP potion used from the item list: one fewer on the server, the AP it gives reaches the game's user, and the
-		// use window has closed.
+		// use window has closed; used again at full AP, the game refuses it with its error window and sends nothing.
 		[Fact]
 		public void ItemUseRestoresApInTheGame()
 		{
@@ -54,7 +54,8 @@ namespace Tests
 				Assert.Equal(4, run.Server.State.ItemNum(3001));
 				Assert.Equal(run.Server.State.User.ap_max, GameMgr.instance.userInfo.ap);
 				Assert.DoesNotContain("Use AP potion?", run.Screen);
-			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnUseButton=4", "ui.cmn.CmnWindow02.OnLeftButton");
+				Assert.Contains("  Error\n  AP is already full.", run.Screen);
+			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnUseButton=4", "ui.cmn.CmnWindow02.OnLeftButton", "ItemInventory.OnUseButton=4");
 		}
 
 		// The gacha ticket from the item list (its use button, the check window's one draw): GachaItemPlay draws a card of the
