@@ -35,6 +35,8 @@ namespace Host
 			{ "TeamBtUI", new[] { "Cmn_Time=TimeCounter" } },
 			// The card box holds its auto-select button (its choice goes on in the sell screen).
 			{ "CardInve", new[] { "AutoFusionSelectButton" } },
+			// The card collection holds its page-jump button (no field of CardCl refers to it).
+			{ "CardCl", new[] { "CardClPageJumpBtn" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
