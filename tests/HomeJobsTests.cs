@@ -19,14 +19,26 @@ namespace Tests
 				.Select(l => l.transform.parent.parent.name + " " + l.text).OrderBy(b => b).ToArray();
 		}
 
-		// Home: the day's first login shows one login-bonus window, whose reward the server gave; closing it leaves Home with the
+		// A returning player presses start at the title: the game logs in and connects to the server stand-in through
+		// LoginMgr, HttpMgr and ProtoGen (auth_check, login, Connect, then HomeShow), DataContainer loads the master data
+		// shipped in 001_ui/Resources (every container, a card row reads back), and Home, with the server's user, shows
+		// the day's first login's one login-bonus window, whose reward the server gave; closing it leaves Home with the
 		// menu and the navi's login comment.
 		[Fact]
-		public void HomeShowsTheDaysLoginBonus()
+		public void PressingStartLogsInLoadsTheMasterDataAndShowsTheDaysLoginBonus()
 		{
+			// as on a fresh start (an earlier battle in this process may have released its own containers)
+			typeof(DataContainer).GetMethod("ClearContainer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
 			Run(new[] { CloseBonus }, run =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Equal(run.Server.State.User.name, GameMgr.instance.userInfo.name);
+				var order = new[] { "auth_check -> 200", "login -> 200", "api/Connect -> 200", "api/HomeShow -> 200" };
+				Assert.Equal(order, run.Server.Served.FindAll(p => System.Array.IndexOf(order, p) >= 0));
+				Assert.True(DataContainer.initialized);
+				var failed = DataContainer.container_list.Values.Where(c => !(bool)c.GetType().GetProperty("initialized").GetValue(c));
+				Assert.Empty(failed.Select(c => c.GetType().Name));
+				Assert.Equal("Aldo", TSingleton<CardDataContainer>.instance.getCardCsvData(1001).name);
 				Assert.Equal(1, run.Server.State.Home.login_days);
 				Assert.Equal(run.Server.State.User.gold, GameMgr.instance.User.gold);
 				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<ui.home.LoginBonusWindow>(), w => w.isActiveAndEnabled);
@@ -146,20 +158,21 @@ namespace Tests
 			for (int i = 0; i < shown.Length; i++) Assert.StartsWith("[webview] " + shown[i], page[i]);
 		}
 
-		// Profile: a name and comment edit and an honor deck set change the server and the screen (the deck's honors).
+		// Profile: a name and comment edit and an honor deck set (slot B's tab, its honor) change the server and the screen (the deck's honors).
 		[Fact]
 		public void ProfileEditsAndHonorDeck()
 		{
 			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onSubmitEdit=Arthur", "profile.Profile.onSubmitComment=Hello",
-				"profile.Profile.openHonorEditWindow", "Profile_DetailWindow.SelectedHonor=2", "Profile_DetailWindow.onSendButton" }, run =>
+				"profile.Profile.openHonorEditWindow", "Profile_DetailWindow.toggleGroup.toggles[1].OnClick", "profile.Profile_HonorLineupListItem.notifyClick@0=true",
+				"Profile_DetailWindow.onSendButton" }, run =>
 			{
 				Assert.Equal("ProfileBG", SceneManager.GetActiveScene().name);
 				Assert.Equal("Arthur", run.Server.State.User.name);
 				Assert.Equal("Hello", run.Server.State.User.comment);
-				Assert.Equal(2, run.Server.State.Home.deck_honorids[0]);
+				Assert.Equal(new[] { 1, 2, 1, 0 }, run.Server.State.Home.deck_honorids);
 				Assert.Equal("Arthur", GameMgr.instance.User.name);
 				Assert.Contains("Hello", run.Screen);
-				Assert.Contains("AdventurerNewcomerNewcomer", run.Screen);
+				Assert.Contains("NewcomerAdventurerNewcomer", run.Screen);
 			});
 		}
 

@@ -84,7 +84,8 @@ namespace Tests
 			System.Console.SetOut(seen);
 			try
 			{
-				Run(Room.Concat(new[] { "Chat.SwitchInOut", "Chat.onClickCategory=2", "ChatWindowListItem.OnClickItem=0" }).ToArray(), run =>
+				Run(Room.Concat(new[] { "ChatWindow.onClickSwitch", "Chat.onClickCategory=2", "MultiItemListTouchControl.onPressTControl",
+					"MultiItemListTouchControl.onReleaseTControl", "MultiItemListTouchControl.onClickTControl" }).ToArray(), run =>
 					Assert.Equal("TeamRm", SceneManager.GetActiveScene().name));
 			}
 			finally { System.Console.SetOut(was); }

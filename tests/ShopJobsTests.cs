@@ -14,7 +14,7 @@ namespace Tests
 		}
 
 		// The item-shop entry opens the shop (not the card exchange); its first row, the AP potion (10 coins), then its
-		// second, the BP potion (500 gold), are bought through the confirm window.
+		// second, the BP potion (500 gold), are bought through the confirm window (the purchase window closed between).
 		[Fact]
 		public void ShopBuySpendsCoinsAndAddsTheItem()
 		{
@@ -27,7 +27,7 @@ namespace Tests
 				Assert.Equal(4, run.Server.State.ItemNum(3002));
 				Assert.Equal(5000, GameMgr.instance.User.gold);
 			}, "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.onClick", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
-				"ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnBuyButton");
+				"ui.cmn.CmnWindow06.OnCenterButton", "ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnBuyButton");
 		}
 
 		// A lineup with stock (the AP potion: 3): each buy lowers it; once none is left the game refuses the next buy (its
@@ -35,13 +35,13 @@ namespace Tests
 		[Fact]
 		public void ShopStockFallsAndRunsOut()
 		{
-			string[] buy = { "ShopMgr.ItemShopBuy=0", "ui.cmn.CmnBuyCheckWindow.OnBuyButton" };
+			string[] buy = { "ShopItemListItem.onClick", "ui.cmn.CmnBuyCheckWindow.OnBuyButton", "ui.cmn.CmnWindow06.OnCenterButton" };
 			Run(run =>
 			{
 				Assert.Equal(3, run.Server.State.ShopUser.bought["item:1"]);
 				Assert.Equal(5 + 3, run.Server.State.ItemNum(3001));
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType<ui.cmn.CmnWindow01>(), w => w.isActiveAndEnabled);
-			}, new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy).Concat(buy).Concat(new[] { "ShopMgr.ItemShopBuy=0" }).ToArray());
+			}, new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy).Concat(buy).Concat(new[] { "ShopItemListItem.onClick" }).ToArray());
 		}
 
 		// An AP potion used from the item list: one fewer on the server, and the AP it gives reaches the game's user.
@@ -52,7 +52,7 @@ namespace Tests
 			{
 				Assert.Equal(4, run.Server.State.ItemNum(3001));
 				Assert.Equal(run.Server.State.User.ap_max, GameMgr.instance.userInfo.ap);
-			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnUseButton=4", "ui.cmn.CmnWindow02.OnLeftButton");
+			}, "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnUseButton@4", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
 		// The gacha ticket from the item list (its use button, the check window's one draw): GachaItemPlay draws a card of the
@@ -66,27 +66,31 @@ namespace Tests
 				Assert.True(w.isOpened);
 				var icon = w.GetComponentsInChildren<ui.common.RewardIcon>().Single(i => i.rewardInfo != null);
 				Assert.Equal(run.Server.State.User.cards.Last().cardid, icon.rewardInfo.reward_typeid);
-			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnUseButton=2", "ui.cmn.CmnWindowGachaCheck.OnClickOneUseBtn");
+			}, "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnUseButton@2", "ui.cmn.CmnWindowGachaCheck.OnClickOneUseBtn");
 		}
 
 		// Gacha: the coin group's row (its ten-draw button) opens the check window with the single draw's price the coins
-		// cover; its odds button opens the odds window (GachaOddsShow). The draw itself stops at GachaMgr's hidden hash.
+		// cover; its odds button opens the odds window (GachaOddsShow). Both closed, the gold gacha's row, the list's second,
+		// opens its check window on its single draw. The draw itself stops at GachaMgr's hidden hash.
 		[Fact]
 		public void GachaCheckWindowShowsThePriceAndTheOdds()
 		{
-			Run(run =>
+			var was = System.Console.Out;
+			var seen = new System.IO.StringWriter();
+			System.Console.SetOut(seen);
+			try
 			{
-				Assert.Equal("Gacha", SceneManager.GetActiveScene().name);
-				Assert.Contains("1 draw(s)\n  50 coins", run.Screen);
-				Assert.Contains("Odds of Coin Gacha", run.Screen);
-			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow");
-		}
-
-		// Gacha: the gold gacha's row, the list's second, opens its check window on its single draw.
-		[Fact]
-		public void GachaGoldRowOpensItsCheckWindow()
-		{
-			Run(run => Assert.Contains("Gold Gacha\n  Play with gold?\n  1 draw(s)", run.Screen), "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@1");
+				Run(run =>
+				{
+					Assert.Equal("Gacha", SceneManager.GetActiveScene().name);
+					Assert.Contains("Gold Gacha\n  Play with gold?\n  1 draw(s)", run.Screen);
+				}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow",
+					"GachaUnitRatioWindow02.OnCloseButton", "ui.gacha.GachaCheckWindow.OnCloseButton", "ui.gacha.GachaLineupListItem.OnClickLeft@1");
+			}
+			finally { System.Console.SetOut(was); }
+			string shown = seen.ToString().Replace("\r", "");
+			Assert.Contains("1 draw(s)\n  50 coins", shown);
+			Assert.Contains("Odds of Coin Gacha", shown);
 		}
 
 		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,
@@ -125,8 +129,8 @@ namespace Tests
 			{
 				Assert.Equal(new[] { 1002 }, CardCl.instance.cardinfo_list.Select(c => c.cardid));
 				Assert.Contains("[host] screen: CardCl\n  1\n  0:00", run.Screen);
-			}, "menu.Menu_HomeItem.onClickCardCl", "CardCl.OnGroupFilter", "CardGroupListItem.notifyClick=true", "CardGroupFilterWindow.onDecide", "CardCl.OnGetOnly",
-				"CardCl.OnGroupFilter", "CardGroupListItem.notifyClick=true", "CardGroupListItem.notifyClick@1=true", "CardGroupFilterWindow.onDecide");
+			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClGroupFilterBtn.onClick", "CardGroupListItem.notifyClick=true", "CardGroupFilterWindow.onDecide",
+				"ui.cardcl.CardClGetOnlyBtn.onClick", "ui.cardcl.CardClGroupFilterBtn.onClick", "CardGroupListItem.notifyClick=true", "CardGroupListItem.notifyClick@1=true", "CardGroupFilterWindow.onDecide");
 		}
 
 		// Card collection: the page jump to page 2 (typed in the jump window, OK) shows the second page, its label and its row.
@@ -137,11 +141,13 @@ namespace Tests
 			{
 				Assert.Equal(new[] { 1 }, UnityEngine.Object.FindObjectsOfType<ui.cardcl.CardClPageListItem>().Select(r => r.index));
 				Assert.Contains("[host] screen: CardCl\n  11\n  20\n  2\n  0:00", run.Screen);
-			}, "menu.Menu_HomeItem.onClickCardCl", "CardCl.OnPageJump", "InputLabel.onSubmit=2", "CardClJumpWindow.OnOKButton");
+			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClPageJumpBtn.onClick", "InputLabel.onSubmit=2", "CardClJumpWindow.OnOKButton");
 		}
 
 		// Card exchange: the shop's row, its lineup's row and the confirm window trade a free material card (not one in a
-		// deck) for the lineup's card (TradeShopBuy2); the stock goes down by one.
+		// deck) for the lineup's card (TradeShopBuy2); the stock goes down by one. Home and the card exchange again, the item
+		// shop (the list's second row) shows its lineup and its material row, the medal (the row's label fits its width, no
+		// shrink loop).
 		[Fact]
 		public void CardExchangeTradeSpendsTheMaterialAndAddsTheCard()
 		{
@@ -151,19 +157,11 @@ namespace Tests
 				Assert.Contains(cards, c => c.cardid == 1006);
 				Assert.Equal(1, cards.Count(c => c.cardid == 1001));
 				Assert.Equal(4, CardExchangeMgr.instance.tradeShopShowData.shops[0].lineups[0].stock_remain_num);
-			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true", "ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton");
-		}
-
-		// Card exchange, the item shop (the list's second row): its lineup and its material row, the medal (the row's label
-		// fits its width, no shrink loop).
-		[Fact]
-		public void CardExchangeItemShopShowsItsMaterial()
-		{
-			Run(run =>
-			{
 				Assert.Equal(2, CardExchange.instance._cardExchangeInfo.trade_shop.trade_shopid);
 				Assert.Contains("BP potion x1\n  Event medal", run.Screen);
-			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick@1=true");
+			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true",
+				"ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange",
+				"CardExchangeProductListItem.notifyClick@1=true");
 		}
 
 		// Avatar: the shop's second row and purchase window buy the red cape (1000 gold spent), then the first the short sword (the
@@ -179,7 +177,7 @@ namespace Tests
 				Assert.Equal(4500, GameMgr.instance.userInfo.gold);
 				Assert.Contains(run.Server.State.User.presents, p => p.comment == "Traveler set");
 				Assert.Contains("AP potion", run.Screen);
-			}, "menu.Menu_ExploreItem.onClickAvatar", "Avatar.notifyShop", "AvatarShopListItem.onClickPurchase@1", "AvatarShopPurchaseWindow.onClickPurchase",
+			}, "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopListItem.onClickPurchase@1", "AvatarShopPurchaseWindow.onClickPurchase",
 				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 
@@ -206,7 +204,7 @@ namespace Tests
 				var c = Assert.Single(run.Server.State.ShopUser.costumes);
 				Assert.Equal((1, 1), (c.arthur_type, c.costumeid));
 			}, "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.decksl.DeckSlModelChangeBtn.onClick",
-				"ui.cmn.CmnModelChangeWindow.notifySelectModel=1", "ui.cmn.CmnModelChangeWindow.onCloseButton");
+				"ui.cmn.CmnModelChangeItem.notifyClick@1=true", "ui.cmn.CmnModelChangeWindow.onCloseButton");
 		}
 
 		// The shop's second tab (of the five the stand-in sends) holds nothing: its empty view shows.
@@ -228,7 +226,7 @@ namespace Tests
 			{
 				Assert.Equal((4, 7), (run.Server.State.ItemNum(3005), run.Server.State.ItemNum(3001)));
 				Assert.Equal(4, TSingleton<ItemCache>.Instance.item_info_list.Single(i => i.itemid == 3005).num);
-			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnExchangeButton=1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=2", "ui.cmn.CmnWindow02.OnLeftButton");
+			}, "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnExchangeButton@1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=2", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
 		// Stamps: the chat editor's third stamp goes to the deck's first free slot, saved (StampDeckSet) on the way back.

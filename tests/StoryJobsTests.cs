@@ -44,7 +44,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_ExploreItem.onClickExplore", "Result.onNext"))
+				using (var run = Run("menu.Menu_ExploreItem.onClickExplore", "ui.result.NextBtn.onClick"))
 				{
 					int potions = run.Server.State.User.items.Find(x => x.itemid == 3001).num, ap = run.Server.State.User.ap;
 					run.RunToEnd(40000);
@@ -70,7 +70,7 @@ namespace Tests
 			{
 				System.Console.SetOut(seen);
 				string end = "ui.battle.EndBtn.onClick";
-				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", end, end, end, end, end, end, "ui.cmn.CmnWindowBonus.onClick", "Result.onNext", "ui.cmn.CmnInputWindow.OnCenterButton"))
+				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", end, end, end, end, end, end, "ui.cmn.CmnWindowBonus.onClick", "ui.result.NextBtn.onClick", "ui.cmn.CmnInputWindow.OnCenterButton"))
 				{
 					int ap = run.Server.State.User.ap, exp = run.Server.State.User.exp, fp = run.Server.State.User.fp;
 					run.RunToEnd(40000);
@@ -141,8 +141,8 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "Result.onNext", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true",
-					"StoryMenu.onEnter", "StoryReleaseWindow.OnClickRelease", "StoryMenu.onEnter", "Result.onNext"))
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true",
+					"StoryMenu.onEnter", "StoryReleaseWindow.OnClickRelease", "StoryMenu.onEnter", "ui.result.NextBtn.onClick"))
 				{
 					run.RunToEnd(40000);
 					Assert.Contains("api/StoryEventUnlock -> 200", run.Server.Served);

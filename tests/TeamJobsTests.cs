@@ -70,7 +70,7 @@ namespace Tests
 		public void StageBattleEndsOnResultThenTheStage()
 		{
 			PlayerPrefs.DeleteKey("1011");
-			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.ChangeType", "TeamSlStLItemPickerItem.notifyClick=true",
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStSwitchBtn.OnClick", "TeamSlStLItemPickerItem.notifyClick=true",
 				"ui.common.StageIcon.onClickIcon", "StageInfoDifficultyListItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(Battle(2)).ToArray()))
 			{
 				run.RunToEnd(20000);
