@@ -37,6 +37,8 @@ namespace Host
 			{ "CardInve", new[] { "AutoFusionSelectButton" } },
 			// The evolution screen holds its base slot (EvoFusionBaseSlot.cs: it sends EvoFusion its click).
 			{ "FusionEv", new[] { "EvoFusionBaseSlot" } },
+			// The card collection holds its page-jump button (no field of CardCl refers to it).
+			{ "CardCl", new[] { "CardClPageJumpBtn" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
