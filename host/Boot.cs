@@ -26,7 +26,7 @@ namespace Host
 		// Scenes whose root the code finds by the name a prefab gives a scene's root (Profile.cs:111: "Instance", Friend's root or its own scene's).
 		static readonly Dictionary<string, string> RootNames = new Dictionary<string, string> { { "ProfileBG", "Instance" } };
 		// Prefabs whose component has another name than the prefab.
-		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" } };
+		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" }, { "CmnWindowPicker", "CmnTextPickerWindow" } };
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
 		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
 		{
@@ -268,6 +268,8 @@ namespace Host
 							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null && !Counts.ContainsKey(f.DeclaringType.Name + "." + f.Name);
 							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							if (made != null) f.SetValue(owner, made);
+							// A part the prefab puts under another object of its owner (Under) sits there.
+							if (Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string above) && made is Component below && t.GetField(above, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner) is GameObject top) below.transform.SetParent(top.transform, false);
 						}
 						// The prefab's value of a field of each part the field holds, in order (Counts: "field=A,B,..."): the arthur buttons' types.
 						if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string v) && v.Contains('=') && f.GetValue(owner) is object held)
@@ -275,6 +277,16 @@ namespace Host
 							Array pa = held as Array ?? new[] { held };
 							foreach (string[] set in v.Split(';').Select(x => x.Split('=')))
 								for (int i = 0; i < pa.Length; i++) { FieldInfo pf = pa.GetValue(i).GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); string pv = set[1].Split(',')[i]; pf.SetValue(pa.GetValue(i), pf.FieldType.IsEnum ? Enum.Parse(pf.FieldType, pv) : Convert.ChangeType(pv, pf.FieldType)); }
+						}
+						// The part a prefab's object holds and the list of values it holds (Holds: "Class.field=A,B"): the present box's.
+						if (Holds.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string hv) && f.GetValue(owner) is GameObject go)
+						{
+							string[] h = hv.Split('.', '=');
+							Component part = Add(go, Find(h[0]));
+							FieldInfo list = part.GetType().GetField(h[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+							Array values = Array.CreateInstance(list.FieldType.GetElementType(), h[2].Split(',').Length);
+							Array.Copy(h[2].Split(',').Select(x => Enum.Parse(values.GetType().GetElementType(), x)).ToArray(), values, values.Length);
+							list.SetValue(part, values);
 						}
 					}
 				// A list of parts that the class picks by a word in their names (obj.name.Contains("Hand")) holds a part of
@@ -351,6 +363,8 @@ namespace Host
 			if (c is ui.common.CtrlClipItem row && row.size == Vector3.zero) row.size = new Vector3(100, 100);
 			// A blank list's panel is as tall as the screen's layout: it shows as many rows as fit there (a carousel, its rows side by side, one).
 			if (c is ui.common.CtrlClip clip && clip.size == Vector2.zero) typeof(ui.common.CtrlClip).GetField("m_size", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(clip, new Vector2(0, Global.VALUE_CARDINFO_HEIGHT));
+			// A blank picker scrolls its rows up and down, as a picker's prefab does: the row picked scrolls to its centre, where the picker selects it.
+			if (c is ui.common.DynamicPicker picker && picker.scroll == ui.common.CtrlClip.SCROLL.NONE) typeof(ui.common.CtrlClip).GetField("m_scroll", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(picker, ui.common.CtrlClip.SCROLL.V);
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
 				sprite.atlas = Shared<UIAtlas>("blank/atlas");
@@ -388,11 +402,13 @@ namespace Host
 
 		// A screen's pickers whose rows PickerTemplate's guesses would take from its other lists: the story menu's chapters
 		// and their stories (StoryMenu.cs:712-739), its events and theirs, by the picker's field (its other lists' guesses
-		// take none of these).
+		// take none of these); or lists whose rows no guess finds: the chat's categories, the chat editor's stamps, the
+		// text picker window's texts.
 		static readonly Dictionary<string, string> PickerRows = new Dictionary<string, string>
 		{
 			{ "StoryMenu.mainChapterListPicker_", "ui.story.MainStoryListItem" }, { "StoryMenu.mainEpisodeListPicker_", "ui.story.MainStorySubListItem" },
 			{ "StoryMenu.eventSelectList_", "StEventSl_EventListItem" }, { "StoryMenu.eventStorySelectList_", "StEventSl_EventStoryListItem" },
+			{ "ChatWindow.m_category_list_", "ChatCategoryListItem" }, { "ChatSelectInfo.m_list_", "ChatSelectStampItem" }, { "CmnTextPickerWindow.picker_", "ui.cmn.CmnTextPickerItem" },
 		};
 		// A picker's prefab holds its item template (the picker clones it for each shown item): the game's picker
 		// item class that refers back to a part of the picker's owner (a field of its class, or its code naming the
@@ -579,10 +595,10 @@ namespace Host
 				// An array of objects holds blank elements, enough for the few indexes the code writes (four: a party's members); an array of
 				// one of the game's component classes that others derive from holds one of each (a prefab's list of
 				// parts: the menu's items), the others first and the rest of the first kind (the battle's panels: the player's own one first,
-				// then the members' alike).
+				// then the members' alike); an array of a class the game adds as a part itself keeps that class (the menu's in/out parts).
 				Type e = type.GetElementType();
 				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
-				Type[] kinds = e.Assembly == s_Game ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
+				Type[] kinds = e.Assembly == s_Game && !Added(e) ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
 				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too when asked, and an
 				// array of names (a button's sprite names for its states) a name for each.
 				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : ((objects || e == typeof(string)) && !e.IsAbstract) || Plain(e) || PlainStruct(e) ? length : 0);
@@ -641,6 +657,7 @@ namespace Host
 		static Dictionary<Type, string> s_Found;
 		static Dictionary<FieldInfo, int> s_Indexes;
 		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
+		static bool Added(Type component) { Scan(); return s_Added.Contains(component); }
 		static int Length(FieldInfo f)
 		{
 			Scan();
@@ -658,7 +675,7 @@ namespace Host
 		// sphere and buddy slots (a deck's sphr_uniqid, buddy_uniqid), the story release window's material slots; or as
 		// many as the values it sets on them ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15; the intro's
 		// pick buttons' types), also on a single part ("f=A;g=B": the deck's carousels, the arthurs four side by side as
-		// DeckSl.cs:502 counts them, both scrolled sideways; the missions' claimed-list toggle off, Mission.cs:309).
+		// DeckSl.cs:502 counts them, both scrolled sideways).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
 			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },
@@ -673,8 +690,15 @@ namespace Host
 			{ "DeckListSphereGroup.m_list", "DECK_SPHR_MAX" }, { "DeckListBuddyGroup.buddyslots", "DECK_BUDDY_MAX" },
 			{ "DeckListBuddyGroup.levelNumSprites", "DECK_BUDDY_MAX" }, { "DeckListBuddyGroup.levelBases", "DECK_BUDDY_MAX" },
 			{ "StoryReleaseWindow.needItems", "STORY_UNLOCK_MATERIAL_KIND_MAX" }, { "IntroSlPl.m_chr", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
-			{ "Mission.listStateChangeToggle", "toggleState_=Unselected" },
 		};
+		// Objects whose prefab holds a part with a list of values: the present box's and log's in/out parts, each playing its own
+		// tab (Present.cs:36-46 finds them in the scene; its box/log switch waits for their In).
+		static readonly Dictionary<string, string> Holds = new Dictionary<string, string>
+		{
+			{ "Present.m_present_box", "Present_InOut.inout_list=box" }, { "Present.m_present_log", "Present_InOut.inout_list=log" },
+		};
+		// Parts under another object of their owner: the shop's empty-tab text under the object the game turns off (Shop.cs:195-203).
+		static readonly Dictionary<string, string> Under = new Dictionary<string, string> { { "Shop.m_empty_lbl", "m_empty_obj" } };
 		static List<string> Contained(Type type)
 		{
 			Scan();
@@ -684,9 +708,12 @@ namespace Host
 		}
 		// The words a class looks for in names: "X" in name.Contains("X").
 		static Dictionary<Type, List<string>> s_Contains;
+		// The classes the game adds as parts itself (AddComponent<UI_InOut>()).
+		static HashSet<Type> s_Added;
 		static void Scan()
 		{
 			if (s_Found != null) return;
+			s_Added = new HashSet<Type>();
 			s_Found = new Dictionary<Type, string>();
 			s_Indexes = new Dictionary<FieldInfo, int>();
 			s_Contains = new Dictionary<Type, List<string>>();
@@ -712,6 +739,9 @@ namespace Host
 						int st = code >= 0x0A && code <= 0x0D ? code - 0x0A : op == OpCodes.Stloc_S ? il[i] : -1, ld = code >= 0x06 && code <= 0x09 ? code - 0x06 : op == OpCodes.Ldloc_S ? il[i] : -1;
 						int constant = code >= 0x16 && code <= 0x1E ? code - 0x16 : op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? token : -1;
 						i += Operand(op.OperandType, il, i);
+						if ((op == OpCodes.Call || op == OpCodes.Callvirt) && token >> 24 == 0x2B)
+							try { if (m.Module.ResolveMethod(token, ta, ma) is MethodInfo add && add.Name == "AddComponent") s_Added.Add(add.GetGenericArguments()[0]); }
+							catch (Exception) { }
 						if (field != 0 && constant >= 0)
 						{
 							FieldInfo f = null;

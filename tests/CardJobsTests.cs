@@ -216,8 +216,9 @@ namespace Tests
 			}, "EvoFusion.OnBaseSelectButton", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton", "EvoFusion.OnFusionButton");
 		}
 
-		// Auto fusion: the sell screen's auto-select, card 5 picked as the base, the settings' rarity raised to SR and below,
-		// saved (AutoFusionSet); the presents received then: the SR card among them goes into card 5 (as a fusion does).
+		// Auto fusion: the sell screen's auto-select, card 5 picked as the base, the settings' rarity raised to SR and below
+		// (its picker's row), saved (AutoFusionSet); the presents received then: the SR card among them goes into card 5 (as a
+		// fusion does).
 		[Fact]
 		public void AutoFusionSettingsSavedAndApplied()
 		{
@@ -229,8 +230,9 @@ namespace Tests
 				Assert.Equal(450, s.User.cards.First(c => c.uniqid == 5).exp);
 				Assert.Equal(13, s.User.cards.Count);
 			}, "ui.common.ToggleSprite.OnClick", "ui.card_inve.AutoFusionSelectButton.OnOpenAutoSelectWindow", "ui.card_inve.AutoSelectWindow.onAutoFusionButton",
-				"ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton", "ui.card.AutoFusionMaterialSettingWindow.OnDecisionPicker=2",
-				"ui.card.AutoFusionMaterialSettingWindow.onDecisionButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_HomeItem.onClickPresent", "Present.getAll");
+				"ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton", "ui.card.AutoFusionMaterialSettingWindow.onPickerOpen",
+				"ui.cmn.CmnTextPickerItem.notifyClick@2=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton", "ui.card.AutoFusionMaterialSettingWindow.onDecisionButton",
+				"menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_HomeItem.onClickPresent", "Present.getAll");
 		}
 
 		// Buddy evolution: the card box switched to buddies, the Pup 603 the base (row 1; it starts at its top level, lv 20,

@@ -66,7 +66,8 @@ namespace Tests
 			});
 		}
 
-		// Present box: the second row's receive button takes that one present (the card); the box lists the rest, the log tab the received one.
+		// Present box: the second row's receive button takes that one present (the card); the box lists the rest, the log tab
+		// the received one alone (the box hidden), its button enabled by the game once the log is in.
 		[Fact]
 		public void PresentBoxReceiveOneFromItsRow()
 		{
@@ -76,6 +77,8 @@ namespace Tests
 				Assert.DoesNotContain(run.Server.State.User.presents, p => p.reward.type == "CARD");
 				Assert.Equal(2, ServiceLocator<PresentMgr>.Instance.GetPresentList().Length);
 				Assert.Contains("You received the presents.\n  Cole", run.Screen);
+				Assert.DoesNotContain("Welcome gift", run.Screen);
+				Assert.Contains(UnityEngine.Object.FindObjectsOfType<UIButtonMessage>(), m => m.functionName == "closePresentLog" && m.enabled);
 			});
 		}
 
@@ -93,11 +96,12 @@ namespace Tests
 		}
 
 		// Missions: a row's action button claims that mission (the cleared login one, the list's first row), and its reward (300 gold) is
-		// given; one tap on the list toggle shows the claimed list with it.
+		// given; the list toggle, tapped twice (it starts on the claimed side, the list shown the unclaimed), shows the claimed list with it.
 		[Fact]
 		public void MissionClaimOneFromItsRow()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "MissionListItem.OnMissionActionButton", "Mission.listStateChangeToggle.OnClick" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "MissionListItem.OnMissionActionButton", "Mission.listStateChangeToggle.OnClick",
+				"Mission.listStateChangeToggle.OnClick" }, run =>
 			{
 				Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
 				Assert.Equal(5800, run.Server.State.User.gold);

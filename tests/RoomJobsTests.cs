@@ -84,7 +84,7 @@ namespace Tests
 			System.Console.SetOut(seen);
 			try
 			{
-				Run(Room.Concat(new[] { "Chat.SwitchInOut", "Chat.onClickCategory=2", "ChatWindowListItem.OnClickItem=0" }).ToArray(), run =>
+				Run(Room.Concat(new[] { "Chat.SwitchInOut", "ChatCategoryListItem.notifyClick@2=true", "ChatWindowListItem.OnClickItem=0" }).ToArray(), run =>
 					Assert.Equal("TeamRm", SceneManager.GetActiveScene().name));
 			}
 			finally { System.Console.SetOut(was); }

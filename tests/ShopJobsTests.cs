@@ -220,6 +220,19 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickItemShop", "Shop.onTabChange=1");
 		}
 
+		// Back on the first tab (its toggle pressed) the rows show again and the empty tab's text goes with the object the
+		// game turns off.
+		[Fact]
+		public void ShopFirstTabAgainHidesTheEmptyText()
+		{
+			Run(run =>
+			{
+				Assert.Equal(ITEM_SHOP_TAB_TYPE.ITEM, ServiceLocator<ShopMgr>.Instance.CurrentTabType);
+				Assert.Contains("AP potion x1", run.Screen);
+				Assert.DoesNotContain("Nothing on sale in this tab.", run.Screen);
+			}, "menu.Menu_ShopItem.onClickItemShop", "Shop.m_tab_toggles.toggles[1].OnClick", "Shop.m_tab_toggles.toggles[0].OnClick");
+		}
+
 		// Item exchange from the item list: two sets of three medals become two AP potions, on the server and in the game's items.
 		[Fact]
 		public void ItemExchangeFromTheItemList()
@@ -231,7 +244,7 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnExchangeButton=1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=2", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
-		// Stamps: the chat editor's third stamp goes to the deck's first free slot, saved (StampDeckSet) on the way back.
+		// Stamps: the chat editor's third stamp (its row pressed) goes to the deck's first free slot, saved (StampDeckSet) on the way back.
 		[Fact]
 		public void StampDeckSavedFromTheChatEditor()
 		{
@@ -239,7 +252,8 @@ namespace Tests
 			{
 				Assert.Equal("Deck", SceneManager.GetActiveScene().name);
 				Assert.Equal(new[] { 1, 2, 3, 0 }, run.Server.State.ShopUser.stamp_deck.Take(4));
-			}, "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.decksl.DeckSlChatBtn.onClick", "ChatSelect.notifySelect=2", "ChatSelect.m_enter_btn.onClick");
+			}, "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.decksl.DeckSlChatBtn.onClick", "ChatSelectStampItem.notifyPress@2=true", "ChatSelectStampItem.notifyClick@2=true",
+				"ChatSelect.m_enter_btn.onClick");
 		}
 	}
 }

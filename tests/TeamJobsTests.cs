@@ -95,16 +95,16 @@ namespace Tests
 			}
 		}
 
-		// The boss groups' schedules (the schedule tab): a group's push notice, the push option turned on from its window, is
-		// set on the server (TeamBattleScheduleUpdate) and in the game's schedule list.
+		// The boss groups' schedules (the schedule tab): the third group's row picked, its push notice, the push option turned
+		// on from its window, is set on the server (TeamBattleScheduleUpdate) and in the game's schedule list.
 		[Fact]
 		public void TeamBattleScheduleSetsAGroupsPushNotice()
 		{
-			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeSchedule", "TeamSlStLItemPickerItem.notifyClick=true",
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeSchedule", "TeamSlStLItemPickerItem.notifyClick@2=true",
 				"TeamSlSt.OnChangePushState", "ui.cmn.CmnWindow02.OnLeftButton"))
 			{
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
-				Assert.Equal(new[] { 1 }, run.Server.State.Team.push_groupids);
+				Assert.Equal(new[] { 3 }, run.Server.State.Team.push_groupids);
 				var mgr = TSingleton<TeamBtMgr>.instance;
 				Assert.True(mgr.mbossList[mgr.mbossGrpSelect].IsPush);
 			}
