@@ -84,7 +84,7 @@ namespace Tests
 			System.Console.SetOut(seen);
 			try
 			{
-				Run(Room.Concat(new[] { "ChatWindow.onClickSwitch", "Chat.onClickCategory=2", "MultiItemListTouchControl.onPressTControl",
+				Run(Room.Concat(new[] { "ChatWindow.onClickSwitch", "ChatCategoryListItem.notifyClick@2=true", "MultiItemListTouchControl.onPressTControl",
 					"MultiItemListTouchControl.onReleaseTControl", "MultiItemListTouchControl.onClickTControl" }).ToArray(), run =>
 					Assert.Equal("TeamRm", SceneManager.GetActiveScene().name));
 			}
