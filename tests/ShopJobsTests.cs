@@ -220,14 +220,15 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickItemShop", "Shop.onTabChange=1");
 		}
 
-		// Item exchange from the item list: two sets of three medals become two AP potions, on the server and in the game's items.
+		// Item exchange from the item list: two sets of three medals become two AP potions, on the server and in the game's items
+		// (the reply's new items are what the exchange gave, which the game adds to what it holds).
 		[Fact]
 		public void ItemExchangeFromTheItemList()
 		{
 			Run(run =>
 			{
 				Assert.Equal((4, 7), (run.Server.State.ItemNum(3005), run.Server.State.ItemNum(3001)));
-				Assert.Equal(4, TSingleton<ItemCache>.Instance.item_info_list.Single(i => i.itemid == 3005).num);
+				Assert.Equal((4, 7), (TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(3005), TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(3001)));
 			}, "menu.Menu_ShopItem.onClickItemInventory", "ItemInventory.OnExchangeButton=1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=2", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 

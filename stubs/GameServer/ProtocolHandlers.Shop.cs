@@ -52,7 +52,7 @@ namespace GameServer
 			{
 				["result_rewards"] = new JsonArray(S.ResultRewardJson(rw, cards.Select(c => c.uniqid), false)),
 				["new_cards"] = new JsonArray(cards.Select(c => (JsonNode)S.CardJson(c)).ToArray()), ["new_stack_cards"] = new JsonArray(),
-				["new_items"] = ItemsJson(items), ["new_sphrs"] = new JsonArray(sphrs.Select(s => (JsonNode)S.SphrJson(s)).ToArray()), ["new_buddys"] = new JsonArray(),
+				["new_items"] = ItemsJson(items.Select(it => new Item { itemid = it.itemid, num = rw.num })), ["new_sphrs"] = new JsonArray(sphrs.Select(s => (JsonNode)S.SphrJson(s)).ToArray()), ["new_buddys"] = new JsonArray(),
 				["is_reward_in_present_box"] = 0, ["user"] = S.UserJson(), ["use_item"] = S.ItemJson(use),
 			});
 		}
