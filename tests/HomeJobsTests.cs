@@ -120,7 +120,8 @@ namespace Tests
 
 		// The notice's web page: its messages reach the server and come back to the page. A serial code gives its reward once
 		// (the second use is refused), an unknown invite id is refused and a known one taken; the page's shop link shows the
-		// event shop (its points), and a trade buys its lineup.
+		// event shop (its points), and a trade buys its lineup, twice; the third, with no points left, is refused (the reply's
+		// own res_code and res_str), and the page keeps its items.
 		[Fact]
 		public void WebPageCodesInviteAndEventShop()
 		{
@@ -131,17 +132,18 @@ namespace Tests
 			try
 			{
 				Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickNotice", msg + "code:WELCOME2024", msg + "code:WELCOME2024", msg + "invite:000100009",
-					msg + "invite:000100002", "WebViewObject.LoadURL=shop?shop_id=1", msg + "trade:1" }, run =>
+					msg + "invite:000100002", "WebViewObject.LoadURL=shop?shop_id=1", msg + "trade:1", msg + "trade:1", msg + "trade:1" }, run =>
 				{
 					Assert.Equal(new[] { "WELCOME2024" }, run.Server.State.Home.used_serialcodes);
-					Assert.Equal(5 + 1 + 1, run.Server.State.ItemNum(3001)); // the code's and the trade's
+					Assert.Equal(5 + 1 + 2, run.Server.State.ItemNum(3001)); // the code's and the trades'
 					Assert.Equal(100002, run.Server.State.Home.invited_by);
-					Assert.Equal(10 - 5, run.Server.State.ItemNum(3005));
+					Assert.Equal(10 - 5 - 5, run.Server.State.ItemNum(3005));
 				});
 			}
 			finally { UnityEngine.Application.logMessageReceived -= log; }
 			string[] shown = { "showCodeResult('success'", "showCodeResult('error'", "showInviteResult('error'", "showInviteResult('success'", "setShopPoint(10)",
-				"setShopItems(", "showTradeResult('success'", "setShopPoint(5)", "setShopItems(" };
+				"setShopItems(", "showTradeResult('success'", "setShopPoint(5)", "setShopItems(", "showTradeResult('success'", "setShopPoint(0)", "setShopItems(",
+				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{" };
 			Assert.Equal(shown.Length, page.Count);
 			for (int i = 0; i < shown.Length; i++) Assert.StartsWith("[webview] " + shown[i], page[i]);
 		}

@@ -148,20 +148,26 @@ namespace GameServer
 		{
 			int id = Int(r, "event_shop_lineupid");
 			var shop = S.Shop["event_shops"].AsArray().FirstOrDefault(s => s["lineups"].AsArray().Any(l => (int)l["event_shop_lineupid"] == id));
-			if (shop == null) return ProtocolReply.Error(ERR_GENERIC, "lineup not found");
+			if (shop == null) return EventShopReply(null, null, "lineup not found");
 			var l = shop["lineups"].AsArray().First(x => (int)x["event_shop_lineupid"] == id);
 			string key = "event:" + id;
-			if (Remain(key, (int)l["stock_num"]) <= 0) return ProtocolReply.Error(ERR_GENERIC, "sold out");
+			if (Remain(key, (int)l["stock_num"]) <= 0) return EventShopReply(shop, l, "sold out");
 			int point = (int)shop["point_itemid"];
-			if (!S.Pay("ITEM", point, (int)l["price"])) return ProtocolReply.Error(ERR_GENERIC, "not enough points");
+			if (!S.Pay("ITEM", point, (int)l["price"])) return EventShopReply(shop, l, "not enough points");
 			S.ShopUser.bought[key] = S.ShopUser.bought.GetValueOrDefault(key) + 1;
 			S.Give(GameState.RewardOf(l["reward"]), new List<Card>(), new List<Sphr>(), new List<Item>());
-			var use = S.User.items.First(x => x.itemid == point);
-			Note("event shop: bought " + (string)l["lineup_name"] + " (item " + point + ": " + use.num + " left)");
+			Note("event shop: bought " + (string)l["lineup_name"] + " (item " + point + ": " + S.ItemNum(point) + " left)");
+			return EventShopReply(shop, l, null);
+		}
+
+		/// <summary>EventShopBuy's reply: a refusal too is answered in its own res_code/res_str (WebMgr.onEventShopBuy reads them), beside the point item and the shops.</summary>
+		ProtocolReply EventShopReply(JsonNode shop, JsonNode l, string refusal)
+		{
+			int point = shop != null ? (int)shop["point_itemid"] : 0;
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["res_code"] = 0, ["res_str"] = "", ["use_item"] = S.ItemJson(use), ["buy_lineup_name"] = (string)l["lineup_name"], ["buy_price"] = (int)l["price"],
-				["shops"] = EventShopsJson((int)shop["eventid"]),
+				["res_code"] = refusal == null ? 0 : ERR_GENERIC, ["res_str"] = refusal ?? "", ["use_item"] = S.ItemJson(new Item { itemid = point, num = S.ItemNum(point) }),
+				["buy_lineup_name"] = l != null ? (string)l["lineup_name"] : "", ["buy_price"] = l != null ? (int)l["price"] : 0, ["shops"] = EventShopsJson(shop != null ? (int)shop["eventid"] : 0),
 			});
 		}
 
