@@ -43,14 +43,19 @@ namespace Tests
 			return result.Substring(0, result.IndexOf("[host]", 1));
 		}
 
-		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and the CPU
-		// partners; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
+		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and three CPU
+		// partners (a room holds four), the user's job and values his deck's as the game gives them, the partners' those of
+		// team.json; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
 		// boss's rewards: Result shows the boss group and its gold, and its Next goes back Home.
 		[Fact]
 		public void RoomBattlePlaysToResultWithTheBossRewardsThenHome()
 		{
 			RunFrames(Room.Concat(new[] { "TeamRmStartBtn.OnClick", "ui.result.NextBtn.onClick" }).ToArray(), 8000, (run, seen) =>
 			{
+				var deck = CardMgr.instance.GetDeckInfo(1, 0);
+				var partners = run.Server.State.TeamMaster["partners"].AsArray().Take(3).Select(p => string.Join(",", new[] { "job_type", "hp", "atkp", "intp", "mndp" }.Select(k => (int)p[k])));
+				Assert.Equal(new[] { deck.job_type + "," + string.Join(",", DeckUtility.GetDeckParam(deck)) }.Concat(partners),
+					seen.Split('\n').Where(l => l.StartsWith("RecvRoomMember: ")).Select(l => string.Join(",", l.Split(',').Skip(4).Take(5))));
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Contains("  Forest Golem\n  +1000\n", ResultScreen(seen));
 				Assert.Contains(102, run.Server.State.Team.cleared_bossids);

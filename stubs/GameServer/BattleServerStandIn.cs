@@ -23,6 +23,7 @@ namespace GameServer
 	public class BattleServerStandIn
 	{
 		const int MEMBER_USER1 = 1;
+		const int ROOM_MEMBER_MAX = 4;	// Const.TEAMBATTLE_ROOM_MEMBER_MAX
 		readonly GameState S;
 		readonly BattleStandIn m_battle;
 		readonly Dictionary<long, bool> m_won = new Dictionary<long, bool>();
@@ -31,6 +32,7 @@ namespace GameServer
 		Thread m_thread;
 		long m_roomid;
 		RoomKind m_kind;
+		Deck[] m_decks;
 
 		public BattleServerStandIn(GameState state)
 		{
@@ -60,10 +62,11 @@ namespace GameServer
 		/// <summary>
 		/// The battle server's address and a pass for this room (BattleSvInfo of the room, PvP and race replies).
 		/// A matched room (PvP, race) counts down as soon as its screen is ready; a team room when its owner asks.
+		/// The user's decks are the room's deck (a PvP room's: one an arthur type).
 		/// </summary>
-		public JsonObject Pass(long roomid, int userid, RoomKind kind)
+		public JsonObject Pass(long roomid, int userid, RoomKind kind, params Deck[] decks)
 		{
-			lock (m_lock) { m_roomid = roomid; m_kind = kind; }
+			lock (m_lock) { m_roomid = roomid; m_kind = kind; m_decks = decks; }
 			return new JsonObject
 			{
 				["host"] = GameServerHost.Host, ["port"] = Port, ["nginx_host"] = GameServerHost.Host, ["nginx_port"] = Port,
@@ -146,7 +149,8 @@ namespace GameServer
 			var o = new List<KeyValuePair<string, string>>();
 			long roomid;
 			RoomKind kind;
-			lock (m_lock) { roomid = m_roomid; kind = m_kind; }
+			Deck[] decks;
+			lock (m_lock) { roomid = m_roomid; kind = m_kind; decks = m_decks; }
 			var boss = S.Team.playing_bossid;
 			switch (method)
 			{
@@ -168,7 +172,7 @@ namespace GameServer
 					// The one user starts the room he made: the partners are CPU members, so one player is enough to count down.
 					// A room entered (found by the search) is the first partner's (member 2), who starts it once the user is in.
 					else o.Add(Frame(method + "Result", 0, "", roomid, boss, m_entered ? MEMBER_USER1 + 1 : MEMBER_USER1, 1, "cb" + roomid, 1));
-					Members(o, kind, roomid);
+					Members(o, kind, roomid, decks);
 					m_counted = false;
 					break;
 				case "RoomLoadingFinish":
@@ -224,11 +228,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A RoomMember per member: in a team or race room the user and the partners (CPU members); in a PvP room the
-		/// user's four arthurs against the rival's. A race member has its room first; a PvP member ends with its first
-		/// arthur type and PvP rank.
+		/// A RoomMember per member: in a team or race room the user and the partners who fill it (CPU members); in a PvP
+		/// room the user's four arthurs against the rival's. A race member has its room first; a PvP member ends with its
+		/// first arthur type and PvP rank. The user's values are his deck's, the others' team.json's.
 		/// </summary>
-		void Members(List<KeyValuePair<string, string>> o, RoomKind kind, long roomid)
+		void Members(List<KeyValuePair<string, string>> o, RoomKind kind, long roomid, Deck[] decks)
 		{
 			var leader = S.LeaderCard();
 			if (kind == RoomKind.PvP)
@@ -236,22 +240,25 @@ namespace GameServer
 				var e = S.TeamMaster["pvp"]["enemy"];
 				for (int t = 1; t <= 4; t++)
 				{
-					o.Add(Frame("RoomMember", Fields(t, S.User.userid, S.User.lv, t, 0, S.User.name, leader != null ? leader.cardid : 0).Concat(new object[] { t, 1 }).ToArray()));
-					o.Add(Frame("RoomMember", Fields(t + 4, (int)e["userid"], (int)e["lv"], t, 1, (string)e["name"], (int)e["deck"][0]).Concat(new object[] { t, 1 }).ToArray()));
+					o.Add(Frame("RoomMember", Fields(t, S.User.userid, S.User.lv, t, S.DeckValues(decks[t - 1]), 0, S.User.name, leader != null ? leader.cardid : 0).Concat(new object[] { t, 1 }).ToArray()));
+					o.Add(Frame("RoomMember", Fields(t + 4, (int)e["userid"], (int)e["lv"], t, Values(e), 1, (string)e["name"], (int)e["deck"][0]).Concat(new object[] { t, 1 }).ToArray()));
 				}
 				return;
 			}
 			var prefix = kind == RoomKind.Race ? new object[] { roomid } : new object[0];
-			o.Add(Frame("RoomMember", prefix.Concat(Fields(MEMBER_USER1, S.User.userid, S.User.lv, S.User.active_arthur_type, 0, S.User.name, leader != null ? leader.cardid : 0)).ToArray()));
+			o.Add(Frame("RoomMember", prefix.Concat(Fields(MEMBER_USER1, S.User.userid, S.User.lv, S.User.active_arthur_type, S.DeckValues(decks[0]), 0, S.User.name, leader != null ? leader.cardid : 0)).ToArray()));
 			int m = MEMBER_USER1;
-			foreach (var p in S.TeamMaster["partners"].AsArray())
-				o.Add(Frame("RoomMember", prefix.Concat(Fields(++m, (int)p["userid"], (int)p["lv"], (int)p["arthur_type"], 1, (string)p["name"], (int)p["deck"][0])).ToArray()));
+			foreach (var p in S.TeamMaster["partners"].AsArray().Take(ROOM_MEMBER_MAX - 1))
+				o.Add(Frame("RoomMember", prefix.Concat(Fields(++m, (int)p["userid"], (int)p["lv"], (int)p["arthur_type"], Values(p), 1, (string)p["name"], (int)p["deck"][0])).ToArray()));
 		}
 
-		/// <summary>A member's fields: type, userid, lv, arthur type, job, hp, atk, int, mnd, is_cpu, name, leader card, its fame and lv, deck rank, loading, first matching, costume, seven parts.</summary>
-		static object[] Fields(int type, int userid, int lv, int arthur, int cpu, string name, int leader)
+		/// <summary>A partner's or the rival's job, hp, atkp, intp and mndp (team.json).</summary>
+		static int[] Values(JsonNode p) { return new[] { "job_type", "hp", "atkp", "intp", "mndp" }.Select(k => (int)p[k]).ToArray(); }
+
+		/// <summary>A member's fields: type, userid, lv, arthur type, job, hp, atk, int, mnd (values), is_cpu, name, leader card, its fame and lv, deck rank, loading, first matching, costume, seven parts.</summary>
+		static object[] Fields(int type, int userid, int lv, int arthur, int[] values, int cpu, string name, int leader)
 		{
-			return new object[] { type, userid, lv, arthur, 1, 1000, 100, 100, 100, cpu, name, leader, 0, 1, 1, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 };
+			return new object[] { type, userid, lv, arthur }.Concat(values.Cast<object>()).Concat(new object[] { cpu, name, leader, 0, 1, 1, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 }).ToArray();
 		}
 	}
 }

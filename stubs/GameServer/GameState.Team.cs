@@ -57,6 +57,20 @@ namespace GameServer
 			return (JsonObject)bosses.FirstOrDefault(b => (int)b["bossid"] == bossid);
 		}
 
+		/// <summary>The user's deck of an arthur type and index, or null.</summary>
+		public Deck DeckOf(int arthurType, int idx) { return User.decks.FirstOrDefault(d => d.arthur_type == arthurType && d.idx == idx); }
+
+		/// <summary>A deck's job and its hp, atkp, intp and mndp in a battle, as the game's deck gives them (DeckUtility.GetDeckParam):
+		/// the job's and the main cards'. The leader's and the support cards' shares are the battle library's calcs, which its
+		/// stand-in (stubs/Battle5) answers with 0.</summary>
+		public int[] DeckValues(Deck d)
+		{
+			var job = User.jobs[d.job_type];
+			var cards = d.card_uniqid.Where((id, i) => i != d.leader_card_idx).Select(id => User.cards.FirstOrDefault(c => c.uniqid == id)).Where(c => c != null).Select(CardJson).ToList();
+			int Sum(string k) { return cards.Sum(c => (int)c[k]); }
+			return new[] { d.job_type, job.hp + Sum("hp"), job.atkp + Sum("atkp"), job.intp + Sum("intp"), job.mndp + Sum("mndp") };
+		}
+
 		/// <summary>Gives the rewards listed and answers them as ResultRewardInfo, with the new cards/spheres/items in the lists given.</summary>
 		public JsonArray GiveAll(JsonNode rewards, List<Card> cards, List<Sphr> sphrs, List<Item> items)
 		{

@@ -380,7 +380,7 @@ namespace GameServer
 			var refused = BossStart(bossid, true);
 			if (refused != null) return refused;
 			S.Team.roomid = create ? ++S.Team.next_roomid : Long(r, "roomid");
-			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["roomid"] = S.Team.roomid, ["battlesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.Team) }, bossid, Int(r, "deck_arthur_type")));
+			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["roomid"] = S.Team.roomid, ["battlesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.Team, S.DeckOf(Int(r, "deck_arthur_type"), Int(r, "deck_arthur_type_idx"))) }, bossid, Int(r, "deck_arthur_type")));
 		}
 
 		/// <summary>One room waits, made by the first partner (in his arthur type's slot of the four), on the boss asked for (or the first boss of
@@ -526,7 +526,7 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["result"] = 0, ["fieldid"] = (int)TeamMaster["pvp"]["fieldid"], ["turn_max"] = (int)TeamMaster["pvp"]["turn_max"],
-				["pvpsv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.PvP), ["roomid"] = 0,
+				["pvpsv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.PvP, idx.Select((x, i) => S.DeckOf(i + 1, (int)x)).ToArray()), ["roomid"] = 0,
 			});
 		}
 
@@ -555,7 +555,7 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["is_create"] = 1, ["floorid"] = (int)TeamMaster["race"]["floorid"], ["roomid"] = S.Team.roomid,
-				["racesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.Race),
+				["racesv"] = BattleServer.Pass(S.Team.roomid, S.User.userid, RoomKind.Race, S.DeckOf(Int(r, "deck_arthur_type"), Int(r, "deck_arthur_type_idx"))),
 			});
 		}
 
