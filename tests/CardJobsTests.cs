@@ -233,9 +233,9 @@ namespace Tests
 				"ui.card.AutoFusionMaterialSettingWindow.onDecisionButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_HomeItem.onClickPresent", "Present.getAll");
 		}
 
-		// Buddy evolution: the card box switched to buddies, the Pup 603 the base (row 1; it starts at its top level, lv 20,
-		// where a buddy evolves), the other Pup (601, in the deck) its material, the deck warning confirmed:
-		// the server turns 603 into the Hawk, takes 601 and the price, and the buddy evolution's result plays.
+		// Buddy evolution: the card box switched to buddies, the Pup 601 the base (row 2, lv 1: a buddy evolves at any
+		// level), the game picks the other Pup (603, lv 20) as its material, the caution confirmed: the server turns 601
+		// into the Hawk, takes 603 and the price, and the buddy evolution's result plays.
 		[Fact]
 		public void BuddyEvolutionFromTheCardBox()
 		{
@@ -244,17 +244,18 @@ namespace Tests
 				var u = run.Server.State.User;
 				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<fusion.EvoFusionBuddyResultUIController>());
-				Assert.Equal(4002, u.buddies.First(x => x.uniqid == 603).buddyid);
-				Assert.DoesNotContain(u.buddies, x => x.uniqid == 601);
+				Assert.Equal(4002, u.buddies.First(x => x.uniqid == 601).buddyid);
+				Assert.DoesNotContain(u.buddies, x => x.uniqid == 603);
 				Assert.Equal(5000, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton",
-				"EvoFusion.OnFusionButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton");
+			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=4", "ui.card.CardInventoryItem.notifyClick@2=true", "card_inve.CardInventory.OnDecisionButton",
+				"EvoFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 
-		// Sphere evolution: the card box switched to spheres (the evolution lists chalices only), the Silver Chalice 504
-		// the base (row 0; it starts at its top level, lv 10), the game picks the other (505) as its material: the server
-		// turns 504 into the Gold Chalice, takes 505 and the price, and the sphere evolution's result plays.
+		// Sphere evolution: the card box switched to spheres (the evolution lists chalices only), the Silver Chalice 505
+		// the base (row 1, lv 1: a sphere evolves at any level), the game picks the other (504, lv 10) as its material,
+		// the caution confirmed: the server turns 505 into the Gold Chalice, takes 504 and the price, and the sphere
+		// evolution's result plays.
 		[Fact]
 		public void SphereEvolutionFromTheCardBox()
 		{
@@ -262,10 +263,10 @@ namespace Tests
 			{
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<fusion.EvoFusionSphereResultUIController>());
 				var chalice = Assert.Single(run.Server.State.User.sphrs, x => x.sphrid >= 2004);
-				Assert.Equal((504L, 2005, 5200), (chalice.uniqid, chalice.sphrid, GameMgr.instance.User.gold));
+				Assert.Equal((505L, 2005, 5200), (chalice.uniqid, chalice.sphrid, GameMgr.instance.User.gold));
 				Assert.Equal(5200, run.Server.State.User.gold);
-			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=3", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton",
-				"EvoFusion.OnFusionButton");
+			}, "EvoFusion.OnBaseSelectButton", "card_inve.CardInventory.OnChangeViewMode=3", "ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton",
+				"EvoFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 
 		// Deck: a card slot opens the editor, one card of the deck picked off and another on in the card box, decided; the

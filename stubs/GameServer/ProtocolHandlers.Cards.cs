@@ -120,12 +120,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Evolution of a buddy or sphere at its top level into the part its master names; the material (a part of the same
-		/// kind by uniqid, or a card by cardid) goes. evolve turns the base into the given id and gives the reply's part fields.
+		/// Evolution of a buddy or sphere at any level (the top-level rule is the cards' alone: FusionChecker) into the part
+		/// its master names; the material (a part of the same kind by uniqid, or a card by cardid) goes. evolve turns the
+		/// base into the given id and gives the reply's part fields.
 		/// </summary>
-		ProtocolReply EvolvePart<T>(List<T> parts, Func<T, bool> usable, PartMaster m, int lv, long baseId, long addId, int addCardid, string key, Func<int, JsonObject> evolve)
+		ProtocolReply EvolvePart<T>(List<T> parts, Func<T, bool> usable, PartMaster m, long baseId, long addId, int addCardid, string key, Func<int, JsonObject> evolve)
 		{
-			if (m.evolve_to == 0 || lv < m.lv_max) return ProtocolReply.Error(ERR_GENERIC, "cannot evolve yet");
+			if (m.evolve_to == 0) return ProtocolReply.Error(ERR_GENERIC, "cannot evolve");
 			var card = S.User.cards.FirstOrDefault(c => c.cardid == addCardid && c.is_lock == 0);
 			var part = parts.FirstOrDefault(usable);
 			if (addId == baseId || (addId != 0 ? part == null : card == null)) return ProtocolReply.Error(ERR_GENERIC, "material not found or locked");
@@ -144,7 +145,7 @@ namespace GameServer
 		{
 			var b = S.User.buddies.FirstOrDefault(x => x.uniqid == Long(r, "base_uniqid"));
 			long add = Long(r, "add_buddy_uniqid");
-			return b == null ? ProtocolReply.Error(ERR_GENERIC, "buddy not found") : EvolvePart(S.User.buddies, x => x.uniqid == add && x.is_lock == 0, S.BuddyOf(b.buddyid), b.lv, b.uniqid, add, Int(r, "add_cardid"), "BUDDY",
+			return b == null ? ProtocolReply.Error(ERR_GENERIC, "buddy not found") : EvolvePart(S.User.buddies, x => x.uniqid == add && x.is_lock == 0, S.BuddyOf(b.buddyid), b.uniqid, add, Int(r, "add_cardid"), "BUDDY",
 				to => { b.buddyid = to; b.lv = 1; b.exp = 0; return new JsonObject { ["base_buddy"] = S.BuddyJson(b), ["buddy_num"] = S.User.buddies.Count }; });
 		}
 
@@ -152,7 +153,7 @@ namespace GameServer
 		{
 			var s = S.User.sphrs.FirstOrDefault(x => x.uniqid == Long(r, "base_uniqid"));
 			long add = Long(r, "add_uniqid");
-			return s == null ? ProtocolReply.Error(ERR_GENERIC, "sphere not found") : EvolvePart(S.User.sphrs, x => x.uniqid == add && x.is_lock == 0, S.SphrOf(s.sphrid), s.lv, s.uniqid, add, Int(r, "add_cardid"), "SPHR",
+			return s == null ? ProtocolReply.Error(ERR_GENERIC, "sphere not found") : EvolvePart(S.User.sphrs, x => x.uniqid == add && x.is_lock == 0, S.SphrOf(s.sphrid), s.uniqid, add, Int(r, "add_cardid"), "SPHR",
 				to => { s.sphrid = to; s.lv = 1; s.exp = 0; return new JsonObject { ["base_sphr"] = S.SphrJson(s), ["sphr_num"] = S.User.sphrs.Count }; });
 		}
 
