@@ -82,11 +82,21 @@ namespace Tests
 			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow");
 		}
 
-		// Gacha: the gold gacha's row, the list's second, opens its check window on its single draw.
+		// Gacha: the friend-point gacha's row, the list's second, opens its check window on the single draw that the player's
+		// points (100) pay for at its price (100).
 		[Fact]
-		public void GachaGoldRowOpensItsCheckWindow()
+		public void GachaFriendPointRowOpensItsCheckWindow()
 		{
-			Run(run => Assert.Contains("Gold Gacha\n  Play with gold?\n  1 draw(s)", run.Screen), "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@1");
+			Run(run => Assert.Contains("Friend Gacha\n  Play with friend points?\n  1 draw(s)", run.Screen), "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@1");
+		}
+
+		// Gacha: with fewer friend points than the friend-point row's price (50 of 100), its check window offers Close in
+		// place of the draw.
+		[Fact]
+		public void GachaFriendPointShortageOffersNoDraw()
+		{
+			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@1" },
+				run => Assert.Contains("Play with friend points?\n  1 draw(s)\n  Close", run.Screen), s => s.User.fp = 50);
 		}
 
 		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,
