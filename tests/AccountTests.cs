@@ -115,10 +115,13 @@ namespace Tests
 			}, "menu.OptionWindow.OnClearCache", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
-		// The download of the other sound mode (the file list names a file of it) goes through the download scene and back to Home.
+		// The download of the other sound mode (the file list names a file of it) goes through the download scene, where its
+		// file arrives in the device's install folder, and back to Home.
 		[Fact]
 		public void OptionsDownloadOfTheOtherSoundModeGoesThroughTheDownloadScene()
 		{
+			string cpk = System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "bgm_full.cpk");
+			System.IO.File.Delete(cpk); // an earlier run's
 			var scenes = new System.Collections.Generic.List<string>();
 			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.Scene> seen = (from, to) => scenes.Add(to.name);
 			UnityEngine.SceneManagement.SceneManager.activeSceneChanged += seen;
@@ -128,6 +131,7 @@ namespace Tests
 				{
 					Assert.Equal(new[] { "Download", "Empty", "Home" }, scenes.SkipWhile(n => n != "Download"));
 					Assert.Equal((int)SoundMgr.DOWNLOAD_SOUND_MODE.ALL, PlayerPrefs.GetInt("DOWNLOAD_SOUND_MODE", -1));
+					Assert.True(System.IO.File.Exists(cpk));
 				}, "menu.OptionWindow.OnDownload", "ui.cmn.CmnWindow02.OnLeftButton", "Download_Wait.onCloseButton");
 			}
 			finally

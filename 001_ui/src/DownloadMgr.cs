@@ -8,7 +8,8 @@ using System.Threading.Tasks;
 /// <summary>
 /// ダウンロード管理: a queue of requests fetched one at a time from source_url + request_path.
 /// A LoadOnMemoryRequest keeps the data in memory; a DownloadRequest writes it to
-/// install_target_path + install_path. The transfer runs off the main thread, and every callback
+/// install_target_path + install_path (a request that names no target: under the device's install folder,
+/// StorageUtil.installTargetPath). The transfer runs off the main thread, and every callback
 /// is called from update(), which the app calls once a frame.
 /// </summary>
 public class DownloadMgr : TSingleton<DownloadMgr>
@@ -71,7 +72,7 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 		/// <summary>Called only when the file was installed.</summary>
 		public Action<CriFsRequest> request_done_callback;
 
-		public string install_full_path { get { return install_target_path + install_path; } }
+		public string install_full_path { get { return install_target_path != null ? install_target_path + install_path : Path.Combine( StorageUtil.installTargetPath, install_path ); } }
 
 		internal override void onEnd()
 		{
