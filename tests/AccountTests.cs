@@ -116,12 +116,14 @@ namespace Tests
 		}
 
 		// The download of the other sound mode (the file list names a file of it) goes through the download scene, where its
-		// file arrives in the device's install folder, and back to Home.
+		// file arrives in the device's install folder, and back to Home. The device starts in the standard mode without the
+		// file, and is left in it (saved: a full-mode device lacking its file would download it at the next start).
 		[Fact]
 		public void OptionsDownloadOfTheOtherSoundModeGoesThroughTheDownloadScene()
 		{
 			string cpk = System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "bgm_full.cpk");
 			System.IO.File.Delete(cpk); // an earlier run's
+			PlayerPrefs.DeleteKey("DOWNLOAD_SOUND_MODE");
 			var scenes = new System.Collections.Generic.List<string>();
 			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.Scene> seen = (from, to) => scenes.Add(to.name);
 			UnityEngine.SceneManagement.SceneManager.activeSceneChanged += seen;
@@ -138,6 +140,7 @@ namespace Tests
 			{
 				UnityEngine.SceneManagement.SceneManager.activeSceneChanged -= seen;
 				PlayerPrefs.DeleteKey("DOWNLOAD_SOUND_MODE");
+				PlayerPrefs.Save();
 			}
 		}
 
