@@ -73,8 +73,8 @@ namespace Tests
 		}
 
 		// Gacha: the coin group's row (its ten-draw button) opens the check window with the single draw's price the coins
-		// cover; its odds button opens the odds window (GachaOddsShow). Both closed, the gold gacha's row, the list's second,
-		// opens its check window on its single draw. The draw itself stops at GachaMgr's hidden hash.
+		// cover; its odds button opens the odds window (GachaOddsShow). Both closed, the friend-point gacha's row, the list's second,
+		// opens its check window on the single draw the player's points (100) pay for at its price (100). The draw itself stops at GachaMgr's hidden hash.
 		[Fact]
 		public void GachaCheckWindowShowsThePriceAndTheOdds()
 		{
@@ -86,7 +86,7 @@ namespace Tests
 				Run(run =>
 				{
 					Assert.Equal("Gacha", SceneManager.GetActiveScene().name);
-					Assert.Contains("Gold Gacha\n  Play with gold?\n  1 draw(s)", run.Screen);
+					Assert.Contains("Friend Gacha\n  Play with friend points?\n  1 draw(s)", run.Screen);
 				}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow",
 					"GachaUnitRatioWindow02.OnCloseButton", "ui.gacha.GachaCheckWindow.OnCloseButton", "ui.gacha.GachaLineupListItem.OnClickLeft@1");
 			}
@@ -94,6 +94,15 @@ namespace Tests
 			string shown = seen.ToString().Replace("\r", "");
 			Assert.Contains("1 draw(s)\n  50 coins", shown);
 			Assert.Contains("Odds of Coin Gacha", shown);
+		}
+
+		// Gacha: with fewer friend points than the friend-point row's price (50 of 100), its check window offers Close in
+		// place of the draw.
+		[Fact]
+		public void GachaFriendPointShortageOffersNoDraw()
+		{
+			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@1" },
+				run => Assert.Contains("Play with friend points?\n  1 draw(s)\n  Close", run.Screen), s => s.User.fp = 50);
 		}
 
 		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,
@@ -234,14 +243,15 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickItemShop", "Shop.m_tab_toggles.toggles[1].OnClick", "Shop.m_tab_toggles.toggles[0].OnClick");
 		}
 
-		// Item exchange from the item list: two sets of three medals become two AP potions, on the server and in the game's items.
+		// Item exchange from the item list: two sets of three medals become two AP potions, on the server and in the game's items
+		// (the reply's new items are what the exchange gave, which the game adds to what it holds).
 		[Fact]
 		public void ItemExchangeFromTheItemList()
 		{
 			Run(run =>
 			{
 				Assert.Equal((4, 7), (run.Server.State.ItemNum(3005), run.Server.State.ItemNum(3001)));
-				Assert.Equal(4, TSingleton<ItemCache>.Instance.item_info_list.Single(i => i.itemid == 3005).num);
+				Assert.Equal((4, 7), (TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(3005), TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(3001)));
 			}, "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnExchangeButton@1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=2", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
