@@ -102,7 +102,7 @@ namespace Tests
 		public void GachaFriendPointShortageOffersNoDraw()
 		{
 			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@1" },
-				run => Assert.Contains("Play with friend points?\n  1 draw(s)\n  Close", run.Screen), s => s.User.fp = 50);
+				run => Assert.Contains("Play with friend points?\n  1 draw(s)\n  100 friend points\n  Close", run.Screen), s => s.User.fp = 50);
 		}
 
 		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,
