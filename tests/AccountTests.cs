@@ -19,7 +19,7 @@ namespace Tests
 			TSingleton<GameMgr>.delete();
 			LoginMgr.instance.clear();
 			var taps = new[] { "ui.cmn.CmnWindowTransfer02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton", "IntroSlPlChr.OnClick@2", "IntroSlPlSideBtn.OnClickOK", "ui.cmn.CmnWindow02.OnLeftButton" }.Concat(nameTaps);
-			return new Host.Session(new[] { "--press-start" }.Concat(args).Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray());
+			return new Host.Session(new[] { "--press-start" }.Concat(args).Concat(taps.SelectMany(t => t.StartsWith("--") ? t.Split(' ') : new[] { "--tap", t })).ToArray());
 		}
 
 		// A new device: the title asks new game or share code; a new game makes a user with no name, whose intro (first
@@ -47,11 +47,11 @@ namespace Tests
 		}
 
 		// A new device's intro with an empty name first: the server answers USER_NAME_TOOSHORT, so the error window's button
-		// opens the name window again (not the title), and the name then typed creates the user and reaches Home.
+		// (closed by a touch) opens the name window again (not the title), and the name then typed creates the user and reaches Home.
 		[Fact]
 		public void EmptyIntroNameOpensTheNameWindowAgain()
 		{
-			using (var run = NewDevice(new string[0], "ui.cmn.CmnInputWindow.OnCenterButton=", "ui.common.EventCallBack.onEventCallBack", "ui.cmn.CmnInputWindow.OnCenterButton=Percival"))
+			using (var run = NewDevice(new string[0], "ui.cmn.CmnInputWindow.OnCenterButton=", "--touch ui.cmn.CmnWindow01", "ui.cmn.CmnInputWindow.OnCenterButton=Percival"))
 			{
 				run.RunToEnd(6000);
 				Assert.Equal("Percival", run.Server.State.User.name);
@@ -203,8 +203,8 @@ namespace Tests
 				TSingleton<GameMgr>.delete();
 				LoginMgr.instance.clear();
 				string[] taps = { "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow03.OnLeftButton", "ui.cmn.CmnWindowTransfer02.OnRightButton",
-					"ui.cmn.CmnWindowTransfer04.OnLeftButton=000100001,ABCD2345", "ui.common.EventCallBack.onEventCallBack", "ui.cmn.CmnWindowTransfer04.OnLeftButton=000100001," + code };
-				using (var run = new Host.Session(new[] { "--press-start", "--frames", "3000" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
+					"ui.cmn.CmnWindowTransfer04.OnLeftButton=000100001,ABCD2345", "--touch ui.cmn.CmnWindow01", "ui.cmn.CmnWindowTransfer04.OnLeftButton=000100001," + code };
+				using (var run = new Host.Session(new[] { "--press-start", "--frames", "3000" }.Concat(taps.SelectMany(t => t.StartsWith("--") ? t.Split(' ') : new[] { "--tap", t })).ToArray()))
 				{
 					bool refused = false;
 					for (int f = 0; f < 3000 && !run.Server.Served.Contains("api/Connect -> 200"); f += 30) { run.RunToEnd(30); refused |= run.Screen.Contains("share code not found"); }

@@ -17,8 +17,8 @@ namespace Tests
 			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem." + menuTap }.Concat(taps).ToArray(), check, setup);
 		}
 
-		// Card sell: the sell mode, a batch selection (R and below, in no deck and no evolution's material), the sale confirmed
-		// with the window's OK: the server removes the cards and adds their price, the game shows the new gold and, once the
+		// Card sell: the sell mode, a batch selection (R and below, in no deck and no evolution's material) whose OK opens the
+		// sale's confirm window, the sale confirmed with its OK: the server removes the cards and adds their price, the game shows the new gold and, once the
 		// window has closed, its belt.
 		[Fact]
 		public void SellingABatchOfCards()
@@ -32,7 +32,7 @@ namespace Tests
 				Assert.True(u.gold > 5500);
 				Assert.Contains("  +" + (u.gold - 5500) + " gold", run.Screen);
 				Assert.Equal(u.cards.Count, CardMgr.instance.GetAllCardNum());
-			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton", "CardSell.OnSellButton", "ui.card.CardCheckWindow.OnLeftButton");
+			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton", "ui.card.CardCheckWindow.OnLeftButton");
 		}
 
 		// Card sell of a levelled card (card 1, lv 40, row 3, in the deck): the deck warning, then the caution window (its
@@ -341,11 +341,11 @@ namespace Tests
 				Assert.DoesNotContain("api/CardSell -> 200", run.Server.Served);
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<ui.cmn.CmnWindow06>());
 				Assert.Contains("Pick what to sell.", run.Screen);
-			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OpenCardInfo=4", "ui.cardinfo.ProtectBtn.onClick", "ui.cardinfo.BackBtn.onClick",
+			}, "ui.common.ToggleSprite.OnClick", "--hold ui.card.CardInventoryItem@4", "ui.cardinfo.ProtectBtn.onClick", "ui.cardinfo.BackBtn.onClick",
 				"ui.card.CardInventoryItem.notifyClick@4=true", "CardSell.OnSellButton");
 		}
 
-		// Love-up from card info: one love-up item picked in its window, confirmed: the server raises the card's love and
+		// Love-up from card info (card 5's row held): one love-up item picked in its window, confirmed: the server raises the card's love and
 		// takes the item and the gold.
 		[Fact]
 		public void LoveUpFromCardInfo()
@@ -356,11 +356,11 @@ namespace Tests
 				Assert.Equal(10, u.cards.First(c => c.uniqid == 5).love);
 				Assert.Equal(5400, u.gold);
 				Assert.Equal(4, u.items.First(i => i.itemid == 3101).num);
-			}, "card_inve.CardInventory.OpenCardInfo=0", "ui.cardinfo.CardInfoStatus.onClickLove", "ui.cardinfo.CardLoveUpListItem.notifyClick=true",
+			}, "--hold ui.card.CardInventoryItem@0", "ui.cardinfo.CardInfoStatus.onClickLove", "ui.cardinfo.CardLoveUpListItem.notifyClick=true",
 				"ui.cardinfo.CardLoveUpWindow.onDecide", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
-		// Sphere and buddy info from the deck's slots (held), each locked from its info screen (SphrLock, BuddyLock), closed;
+		// Sphere and buddy info from the deck's first slots (held; the display button stepped to the spheres, then the buddies), each locked from its info screen (SphrLock, BuddyLock), closed;
 		// back at Home.
 		[Fact]
 		public void SphereAndBuddyInfoLock()
@@ -371,8 +371,8 @@ namespace Tests
 				Assert.Equal(1, u.sphrs.First(x => x.uniqid == 501).is_lock);
 				Assert.Equal(1, u.buddies.First(x => x.uniqid == 601).is_lock);
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
-			}, "Deck.OnOpenSphereInfo=0", "ui.sphrinfo.SphrInfoProtectBtn.onClick", "ui.sphrinfo.SphrInfoBackBtn.onClick",
-				"Deck.OnOpenBuddyInfo=0", "ui.buddyinfo.BuddyInfoProtectBtn.onClick", "ui.buddyinfo.BuddyInfoBackBtn.onClick", "ui.deck.DeckBackBtn.onClick");
+			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlSphereTouchControl", "ui.sphrinfo.SphrInfoProtectBtn.onClick",
+				"ui.sphrinfo.SphrInfoBackBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl", "ui.buddyinfo.BuddyInfoProtectBtn.onClick", "ui.buddyinfo.BuddyInfoBackBtn.onClick", "ui.deck.DeckBackBtn.onClick");
 		}
 	}
 }

@@ -8,17 +8,18 @@ namespace Tests
 	{
 		public static void Clear() { Host.Session.ClearEngine(); }
 
-		// The start command with these taps: they all happen (each waits for its screen) well before the frame limit;
-		// then check sees the run (setup, if any, sets the server stand-in's state before the game boots).
+		// The start command with these taps ("--touch Type", "--hold Type": the finger's): they all happen (each waits for its
+		// screen) well before the frame limit; then check sees the run (setup, if any, sets the server stand-in's state before
+		// the game boots).
 		public static void RunTaps(string[] taps, System.Action<Host.Session> check, System.Action<GameServer.GameState> setup = null)
 		{
-			var args = new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
+			var args = new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => t.StartsWith("--") ? t.Split(' ') : new[] { "--tap", t })).ToArray();
 			try
 			{
 				using (var run = new Host.Session(args))
 				{
 					setup?.Invoke(run.Server.State);
-					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+					Assert.True(run.RunToEnd(8000) < 8000 && run.Unpressed == null, run.Screen);
 					check(run);
 				}
 			}

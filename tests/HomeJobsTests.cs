@@ -36,11 +36,11 @@ namespace Tests
 		}
 
 		// Present box: receive all moves every present from the box to the log, on the server and on the screen (the gold and
-		// the item presents added, the present badge's count 0); the log tab opens.
+		// the item presents added, the present badge's count 0); its dialog closed by a touch, the log tab opens.
 		[Fact]
 		public void PresentBoxReceiveAllMovesToLog()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present.getAll", "Present.closePresentBox" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present.getAll", "--touch ui.cmn.CmnWindow01", "Present.closePresentBox" }, run =>
 			{
 				Assert.Equal("Present", SceneManager.GetActiveScene().name);
 				Assert.Empty(run.Server.State.User.presents);
@@ -66,16 +66,17 @@ namespace Tests
 			});
 		}
 
-		// Present box: the second row's receive button takes that one present (the card); the box lists the rest, the log tab the received one.
+		// Present box: the second row's receive button takes that one present (the card); the box lists the rest, and (its dialog
+		// closed by a touch) the log tab the received one.
 		[Fact]
 		public void PresentBoxReceiveOneFromItsRow()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present_BoxInfo.getPresent@1", "Present.closePresentBox" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present_BoxInfo.getPresent@1", "--touch ui.cmn.CmnWindow01", "Present.closePresentBox" }, run =>
 			{
 				Assert.Equal(2, run.Server.State.User.presents.Count);
 				Assert.DoesNotContain(run.Server.State.User.presents, p => p.reward.type == "CARD");
 				Assert.Equal(2, ServiceLocator<PresentMgr>.Instance.GetPresentList().Length);
-				Assert.Contains("You received the presents.\n  Cole", run.Screen);
+				Assert.EndsWith("  Cole\n  Welcome card", run.Screen);
 			});
 		}
 
@@ -198,6 +199,31 @@ namespace Tests
 					Assert.Null(run.Server.State.ExploreEvents);
 					Assert.Equal("Result", SceneManager.GetActiveScene().name);
 					Assert.False(TSingleton<SaveDataMgr>.instance.isExistSaveData());
+				}
+			}
+			finally
+			{
+				TSingleton<SaveDataMgr>.instance.deleteSaveData();
+				EngineScenes.Clear();
+			}
+		}
+
+		// Comeback without the server's explore (a fresh stand-in): ExploreEnd is refused, the game's system error dialog tells
+		// it (its text from the static string table) and the scene manager waits on it; a touch closes it to Title.
+		[Fact]
+		public void RefusedComebackShowsTheErrorDialogAndGoesToTitle()
+		{
+			TSingleton<SaveDataMgr>.instance.deleteSaveData();
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickExplore" }, run => Assert.Equal("Explore", SceneManager.GetActiveScene().name));
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--touch", "ui.cmn.CmnWindow01" }))
+				{
+					for (int f = 0; f < 4000 && !(run.Screen ?? "").Contains("An error occurred."); f += 30) run.RunToEnd(30);
+					Assert.Contains("[host] screen: Comeback\n  An error occurred. The game goes back to the title.", run.Screen);
+					run.RunToEnd(4000);
+					Assert.Null(run.Unpressed);
+					Assert.Equal("Title", SceneManager.GetActiveScene().name);
 				}
 			}
 			finally

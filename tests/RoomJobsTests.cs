@@ -92,9 +92,9 @@ namespace Tests
 		}
 
 		static readonly string[] OnlinePvp = Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick",
-			"TeamSlPlSideBtn.onClickRecommended", "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickMatching" }).ToArray();
+			"TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnLeftButton", "ui.cmn.CmnWindow02.OnCloseButton", "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickMatching" }).ToArray();
 
-		// Online PvP: the matching settings' start makes a room on the battle server against the rival, the room
+		// Online PvP: the members filled by the free match's members confirm (its skip/play confirm closed), the matching settings' start makes a room on the battle server against the rival, the room
 		// counts down and the online battle plays to its end; PvpOnlineResult moves the points (a free match goes Home).
 		[Fact]
 		public void OnlinePvpPlaysToItsEndAndMovesThePoints()

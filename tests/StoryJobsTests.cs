@@ -16,6 +16,7 @@ namespace Tests
 			var args = new System.Collections.Generic.List<string> { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton" };
 			for (int i = 0; i < taps.Length; i++)
 				if (taps[i] == "--frames") { args.Add("--frames"); args.Add(taps[++i]); }
+				else if (taps[i].StartsWith("--")) args.AddRange(taps[i].Split(' '));
 				else { args.Add("--tap"); args.Add(taps[i]); }
 			return new Host.Session(args.ToArray());
 		}
@@ -129,6 +130,44 @@ namespace Tests
 					Assert.Equal(5500 + 60, run.Server.State.User.gold);
 					Assert.Equal("Result", SceneManager.GetActiveScene().name);
 					Assert.Contains("  +60\n  +0\n  3/3\n  +20\n  Next level: 480", run.Screen);
+				}
+			}
+			finally { EndStory(); }
+		}
+
+		// A sub story won across a level (the user's exp at 1480, the first clear's exp past the next level): Result shows
+		// the level-up window, which waits for a touch on the screen; the touch closes it and Next leaves Result for StoryMenu.
+		[Fact]
+		public void LevelUpWindowClosesOnATouchAndNextLeavesResult()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick"))
+				{
+					run.Server.State.User.exp = 1480;
+					run.RunToEnd(40000);
+					Assert.Null(run.Unpressed);
+					Assert.Equal(6, run.Server.State.User.lv);
+					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+				}
+			}
+			finally { EndStory(); }
+		}
+
+		// The event story's release window asking more gold (6000) than the user has (5550) hides its button: the tap finds
+		// nothing to press and the run ends there, nothing sent.
+		[Fact]
+		public void ReleaseButtonRefusedForTooLittleGold()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "Result.onNext", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true",
+					"StoryMenu.onEnter", "StoryReleaseWindow.OnClickRelease"))
+				{
+					run.Server.State.StoryMore["events"][0]["stories"][0]["materials"][0]["price"] = 6000;
+					run.RunToEnd(40000);
+					Assert.Equal("StoryReleaseWindow.OnClickRelease", run.Unpressed);
+					Assert.DoesNotContain("api/StoryEventUnlock -> 200", run.Server.Served);
 				}
 			}
 			finally { EndStory(); }

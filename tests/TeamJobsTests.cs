@@ -17,6 +17,8 @@ namespace Tests
 		}
 
 		static readonly string[] Partners = { "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickRecommended" };
+		// PvP's free match (the mode hides the recommended button): its members confirm's OK fills the members as recommended.
+		static readonly string[] PvpFree = { "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnLeftButton" };
 
 		// The run to its end; the labels of the last Result screen it printed.
 		static string ResultShown(Host.Session run, int frames)
@@ -176,14 +178,14 @@ namespace Tests
 			}
 		}
 
-		// PvP against the NPC, skipped to its result: the server plays the battle out (the user wins) and moves the
+		// PvP against the NPC, skipped to its result (the skip/play confirm's left button): the server plays the battle out (the user wins) and moves the
 		// PvP points; the game shows Result, its rank counted from the points before (1000: rank 14 of pvp_rank.csv),
 		// whose Next goes back Home.
 		[Fact]
 		public void PvpAgainstTheNpcEndsOnResultWithPoints()
 		{
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }
-				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnLeftButton", "ui.result.ExploreNextBtn.onClick" }).ToArray()))
+				.Concat(PvpFree).Concat(new[] { "ui.cmn.CmnWindow02.OnLeftButton", "ui.result.ExploreNextBtn.onClick" }).ToArray()))
 			{
 				Assert.Contains("\n  14\n", ResultShown(run, 12000));
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
@@ -198,7 +200,7 @@ namespace Tests
 		public void PvpLostAgainstTheNpcPlaysToResultAndLowersThePoints()
 		{
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }
-				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnRightButton", "--frames", "4000" }).ToArray()))
+				.Concat(PvpFree).Concat(new[] { "ui.cmn.CmnWindow02.OnRightButton", "--frames", "4000" }).ToArray()))
 			{
 				run.Server.State.TeamMaster["pvp"]["enemy"]["atkp"] = 600;
 				run.RunToEnd(8000);
