@@ -354,6 +354,18 @@ namespace Tests
 				"ui.card.CardInventoryItem.notifyClick@4=true", "CardSell.OnSellButton");
 		}
 
+		// Two cards whose characters have no other card (rows 0 and 12, cards 5 and 13): the sale would leave fewer than ten
+		// characters, so the game refuses it and sends nothing.
+		[Fact]
+		public void SaleLeavingFewerThanTenCharactersIsRefused()
+		{
+			Run("onClickSell", run =>
+			{
+				Assert.Contains("Keep cards of ten characters at least: this sale would leave fewer.", run.Screen);
+				Assert.DoesNotContain("api/CardSell -> 200", run.Server.Served);
+			}, "ui.common.ToggleSprite.OnClick", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@12=true", "CardSell.OnSellButton");
+		}
+
 		// Love-up from card info (card 5's row held): one love-up item picked in its window, confirmed: the server raises the card's love and
 		// takes the item and the gold.
 		[Fact]
