@@ -48,19 +48,19 @@ namespace Tests
 		}
 
 		// Present box: receive all moves every present from the box to the log, on the server and on the screen (the gold and
-		// the item presents added, the present badge's count 0); its dialog closed by a touch, the log tab opens.
+		// the item presents added); its dialog closed by a touch, back Home the present badge is gone and the missions' reads 2.
 		[Fact]
 		public void PresentBoxReceiveAllMovesToLog()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present.getAll", "--touch ui.cmn.CmnWindow01", "Present.closePresentBox" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present.getAll", "--touch ui.cmn.CmnWindow01", "Present.returnHome" }, run =>
 			{
-				Assert.Equal("Present", SceneManager.GetActiveScene().name);
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Empty(run.Server.State.User.presents);
-				Assert.Null(ServiceLocator<PresentMgr>.Instance.GetPresentList());
-				Assert.Equal(3, ServiceLocator<PresentMgr>.Instance.GetHistoryList().Length);
+				Assert.Equal(3, run.Server.State.User.present_history.Count);
 				Assert.Equal(run.Server.State.User.gold, GameMgr.instance.User.gold);
 				Assert.Equal(5 + 2, run.Server.State.ItemNum(3001));
 				Assert.Equal(0, GameMgr.instance.NotificationInfo.present_num);
+				Assert.Equal(new[] { "m_sub_link_02 2" }, Badges());
 			});
 		}
 
