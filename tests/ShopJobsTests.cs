@@ -44,6 +44,14 @@ namespace Tests
 			}, new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy).Concat(buy).Concat(new[] { "ShopItemListItem.onClick" }).ToArray());
 		}
 
+		// Crystals: the shop menu's crystal entry opens the buy-crystal window (no packs: the billing stand-in offers none); its
+		// possession button shows the paid and free crystals.
+		[Fact]
+		public void CrystalShopShowsTheCrystalsOwned()
+		{
+			Run(run => Assert.Contains("0 crystals\n  50 crystals", run.Screen), "menu.Menu_ShopItem.onClickCrystalShop", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton");
+		}
+
 		// An AP potion used from the item list: one fewer on the server, the AP it gives reaches the game's user, and the
 		// use window has closed; used again at full AP, the game refuses it with its error window and sends nothing.
 		[Fact]
@@ -193,17 +201,18 @@ namespace Tests
 				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 
-		// Avatar parts deck: the arthur's model loads, the head slot's list equips the owned cap, and the way back home saves
-		// the deck (AvatarPartsDeckSet); opened again, the screen's model wears the cap of the saved deck.
+		// Avatar parts deck: the second arthur's button, the head slot's list equips the owned cap and the way back home saves
+		// its deck; opened again (the first arthur's), the same saves the first's (AvatarPartsDeckSet); opened once more, the
+		// screen's model wears the cap of the saved deck.
 		[Fact]
 		public void AvatarPartsDeckSavedAndWornAgain()
 		{
+			string[] equip = { "menu.Menu_ExploreItem.onClickAvatar", "AvatarEquipSlot.onClickEquip01", "AvatarEquipListItem.onClickEquip", "AvatarBackBtn.onClick" };
 			Run(run =>
 			{
-				Assert.Equal(new[] { 101, 0, 0, 0, 0, 0, 0 }, run.Server.State.ShopUser.avatar_decks.Single(d => d.arthur_type == 1).avatar_partsids);
+				Assert.All(new[] { 1, 2 }, a => Assert.Equal(new[] { 101, 0, 0, 0, 0, 0, 0 }, run.Server.State.ShopUser.avatar_decks.Single(d => d.arthur_type == a).avatar_partsids));
 				Assert.Equal("Leather cap", UnityEngine.Object.FindObjectOfType<Avatar>().ArthurModel.ChrEquip.GetEquipItem(chr.Slot.Head).name);
-			}, "menu.Menu_ExploreItem.onClickAvatar", "AvatarEquipSlot.onClickEquip01", "AvatarEquipListItem.onClickEquip", "AvatarBackBtn.onClick",
-				"menu.Menu_ExploreItem.onClickAvatar");
+			}, equip.Take(1).Append("AvatarSelectArthurBtn.onClick@1").Concat(equip.Skip(1)).Concat(equip).Append("menu.Menu_ExploreItem.onClickAvatar").ToArray());
 		}
 
 		// Costume: the deck screen's model button opens the costume window (CostumeShow); the owned costume picked is set on
