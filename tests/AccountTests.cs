@@ -65,9 +65,9 @@ namespace Tests
 			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption" }.Concat(taps).ToArray(), check);
 		}
 
-		// Another navi picked in its picker, push notices on, the arthur display off and the sound off, each by its button:
-		// closing the window sends the navi (NaviSelect), the push notices (UpdPushOption) and the display (UpdGameOption),
-		// and keeps the sound and the hint setting (on) on the device.
+		// Another navi picked in its picker, a share code published and its window closed (withdrawn), push notices on, the
+		// arthur display off and the sound off, each by its button: closing the window sends the navi (NaviSelect), the push
+		// notices (UpdPushOption) and the display (UpdGameOption), and keeps the sound and the hint setting (on) on the device.
 		[Fact]
 		public void OptionsPressedReachTheServerAndTheDevice()
 		{
@@ -78,11 +78,14 @@ namespace Tests
 				Options(run =>
 				{
 					Assert.Equal(2, run.Server.State.User.navi_type);
+					Assert.Contains("api/ShareCodePublish -> 200", run.Server.Served);
+					Assert.Empty(run.Server.State.ShareCodes);
 					Assert.Equal(-1, run.Server.State.User.push_option);
 					Assert.Equal(2, run.Server.State.User.game_option);
 					Assert.Equal(1, PlayerPrefs.GetInt("Volume", -1));
 					Assert.Equal(1, PlayerPrefs.GetInt(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME, -1));
 				}, "menu.OptionWindow.OnOpenNaviSelect", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+					"menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow02.OnLeftButton", "ui.cmn.CmnWindow03.OnRightButton",
 					"menu.OptionWindow.pushNoticeButtonGroup.toggles[0].OnClick", "menu.OptionWindow.arthurButtonGroup.toggles[1].OnClick",
 					"menu.OptionWindow.volumeButtonGroup.toggles[1].OnClick", "menu.OptionWindow.OnCloseButton");
 			}
@@ -173,8 +176,8 @@ namespace Tests
 			}
 		}
 
-		// A new device at the title: a made-up share code typed into the code window is refused with the title's error
-		// dialog; the code that the returning device published from its options (the stand-in keeping its state between
+		// A new device at the title: a code of the wrong length is refused by the game before any request, a made-up share
+		// code typed into the code window by the server, each with the title's error dialog; the code that the returning device published from its options (the stand-in keeping its state between
 		// the two starts) moves the account there, and the device logs in to it and reaches Home through the intro's
 		// download (the bridge login, waiting on the patch system).
 		[Fact]
@@ -196,12 +199,18 @@ namespace Tests
 				TSingleton<GameMgr>.delete();
 				LoginMgr.instance.clear();
 				string[] taps = { "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow03.OnLeftButton", "ui.cmn.CmnWindowTransfer02.OnRightButton",
+					"ui.cmn.CmnWindowTransfer04.OnLeftButton=000100001,ABC", "--touch ui.cmn.CmnWindow01",
 					"ui.cmn.CmnWindowTransfer04.OnLeftButton=000100001,ABCD2345", "--touch ui.cmn.CmnWindow01", "ui.cmn.CmnWindowTransfer04.OnLeftButton=000100001," + code };
 				using (var run = new Host.Session(new[] { "--press-start", "--frames", "3000" }.Concat(taps.SelectMany(t => t.StartsWith("--") ? t.Split(' ') : new[] { "--tap", t })).ToArray()))
 				{
-					bool refused = false;
-					for (int f = 0; f < 3000 && !run.Server.Served.Contains("api/Connect -> 200"); f += 30) { run.RunToEnd(30); refused |= run.Screen.Contains("share code not found"); }
-					Assert.True(refused);
+					bool tooShort = false, refused = false;
+					for (int f = 0; f < 3000 && !run.Server.Served.Contains("api/Connect -> 200"); f += 30)
+					{
+						run.RunToEnd(30);
+						tooShort |= run.Screen.Contains("Share code must be 8 digits long.") && !run.Server.Served.Contains("share_code_verify -> 200");
+						refused |= run.Screen.Contains("share code not found");
+					}
+					Assert.True(tooShort && refused);
 					Assert.True(run.Server.State.HasAccount(TSingleton<SettingsMgr>.instance.settings.login_uuid));
 					Assert.False(run.Server.State.HasAccount(GameServer.GameState.ReturningDevice));
 					Assert.Equal(100001, run.Server.State.User.userid);
