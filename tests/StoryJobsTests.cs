@@ -153,17 +153,24 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
-		// A sub story won across a level (the user's exp at 1480, the first clear's exp past the next level): Result shows
-		// the level-up window, which waits for a touch on the screen; the touch closes it and Next leaves Result for StoryMenu.
+		// A sub story won across a level: twelve explores (at 0 AP the explore button's item window, an AP potion used) bring
+		// the user's exp to 1480, the first clear's exp passes the next level; Result shows the level-up window, which waits
+		// for a touch on the screen; the touch closes it and Next leaves Result for StoryMenu.
 		[Fact]
 		public void LevelUpWindowClosesOnATouchAndNextLeavesResult()
 		{
+			var taps = new System.Collections.Generic.List<string>();
+			for (int i = 0; i < 12; i++)
+			{
+				if (i == 4 || i == 10) taps.AddRange(new[] { "menu.Menu_ExploreItem.onClickExplore", "ui.cmn.CmnWindowItemUse.onYesClick" });
+				taps.AddRange(new[] { "menu.Menu_ExploreItem.onClickExplore", "ui.result.NextBtn.onClick" });
+			}
+			taps.AddRange(new[] { "menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick" });
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick"))
+				using (var run = Run(taps.ToArray()))
 				{
-					run.Server.State.User.exp = 1480;
-					run.RunToEnd(40000);
+					run.RunToEnd(100000);
 					Assert.Null(run.Unpressed);
 					Assert.Equal(6, run.Server.State.User.lv);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
@@ -172,18 +179,25 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
-		// The event story's release window asking more gold (6000) than the user has (5550) hides its button: the tap finds
-		// nothing to press and the run ends there, nothing sent.
+		// The gold spent first (the shop's BP potions, eight and three from the buy window's quantity picker): the event
+		// story's release window asking more gold (100) than the user has (50) hides its button: the tap finds nothing to
+		// press and the run ends there, nothing sent.
 		[Fact]
 		public void ReleaseButtonRefusedForTooLittleGold()
 		{
+			// the shop's second row bought in the quantity of the picker's row N (N + 1 potions)
+			System.Func<int, string[]> buy = n => new[] { "ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnOpenItemSetNumSelectWindow",
+				"ui.cmn.CmnTextPickerItem.notifyClick@" + n + "=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
+				"ui.cmn.CmnBuyCheckWarningWindow.OnBuyButton", "ui.cmn.CmnWindow06.OnCenterButton" };
+			var taps = new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy(7)).Concat(buy(2)).Concat(new[] { "Shop.ReturnHome", "menu.Menu_HomeItem.onClickSubStory",
+				"StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true", "StoryMenu.onEnter",
+				"StoryReleaseWindow.OnClickRelease" });
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true",
-					"StoryMenu.onEnter", "StoryReleaseWindow.OnClickRelease"))
+				using (var run = Run(taps.ToArray()))
 				{
-					run.Server.State.StoryMore["events"][0]["stories"][0]["materials"][0]["price"] = 6000;
 					run.RunToEnd(40000);
+					Assert.Equal(50, run.Server.State.User.gold);
 					Assert.Equal("StoryReleaseWindow.OnClickRelease", run.Unpressed);
 					Assert.DoesNotContain("api/StoryEventUnlock -> 200", run.Server.Served);
 				}
