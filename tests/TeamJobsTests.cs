@@ -116,7 +116,7 @@ namespace Tests
 		[Fact]
 		public void TowerRankingListsItsRankers()
 		{
-			using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestEntry.onClickRanking"))
+			using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickRanking"))
 			{
 				run.RunToEnd(8000);
 				Assert.Contains("  Partner A", run.Screen);
@@ -139,16 +139,17 @@ namespace Tests
 			}
 		}
 
-		// Floor 2's guardian takes the members down before they win: one end-turn tap loses the floor, TeamBattleSoloEnd
-		// adds a lose mark and keeps the floor, and the game goes back to the tower without Result; the tower shows the
-		// floor's rank and floor (digit sprites) and, once its lose effect has played, the first of its three lose marks.
+		// Floor 1 won, the tower again offers floor 2, whose guardian takes the members down before they win: one end-turn
+		// tap loses the floor, TeamBattleSoloEnd adds a lose mark and keeps the floor, and the game goes back to the tower
+		// without Result; the tower shows the floor's rank and floor (digit sprites) and, once its lose effect has played,
+		// the first of its three lose marks.
 		[Fact]
 		public void TowerFloorLostGoesBackToTheTowerWithALoseMark()
 		{
-			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }
+			string[] floor = { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" };
+			using (var run = Run(floor.Concat(Partners).Concat(Battle(1, "ui.cmn.CmnWindow02.OnLeftButton")).Concat(new[] { "menu.Menu_BattleItem.onClickMain" }).Concat(floor)
 				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.EndBtn.onClick", "--frames", "12000" }).ToArray()))
 			{
-				run.Server.State.Team.tower_floor = 2;
 				run.RunToEnd(20000);
 				Assert.Equal("TowerQuestEntry", SceneManager.GetActiveScene().name);
 				Assert.Equal(1, run.Server.State.Team.tower_lose_count);

@@ -161,6 +161,9 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
 
     public void Initialize(Action finishedCallback = null)
     {
+        // The tower's reply has opened the page before this (TowerQuestEntry.OnStartQuestSelect): closed here, the
+        // OpenPage below opens it again as set up now (its buttons, the floor shown and selected).
+        Close();
         // The starting x is recorded before AdjustLoseCount shifts the row, so the offset is
         // always taken from the layout position.
         lose_obj_pos_x = objLoseAll.transform.localPosition.x;
