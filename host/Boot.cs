@@ -243,6 +243,7 @@ namespace Host
 			try
 			{
 				if (owner is Component self) host = self.gameObject;
+				var under = new List<Tuple<Transform, FieldInfo>>();
 				for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
@@ -270,10 +271,12 @@ namespace Host
 						{
 							// Part data (serializable entries) is made only for a class that picks its parts by name (below).
 							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null && !Counts.ContainsKey(f.DeclaringType.Name + "." + f.Name);
-							object made = Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
+							object made = Same.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string same) ? SameAs(t.GetField(same.Split('.')[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner) as Component, same)
+								: Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							if (made != null) f.SetValue(owner, made);
-							// A part the prefab puts under another object of its owner (Under) sits there.
-							if (Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string above) && made is Component below && t.GetField(above, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner) is GameObject top) below.transform.SetParent(top.transform, false);
+							// A part the prefab puts under another object of its owner (Under; "Class.*": each of its parts) sits there, once that is made.
+							if ((Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string above) || Under.TryGetValue(f.DeclaringType.Name + ".*", out above) && above != f.Name) && (made is Component || made is GameObject))
+								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
 						}
 						// The prefab's value of a field of each part the field holds, in order (Counts: "field=A,B,..."): the arthur buttons' types.
 						if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string v) && v.Contains('=') && f.GetValue(owner) is object held)
@@ -293,6 +296,12 @@ namespace Host
 							list.SetValue(part, values);
 						}
 					}
+				foreach (Tuple<Transform, FieldInfo> u in under)
+				{
+					object top = u.Item2.GetValue(owner) is Array tops && tops.Length > 0 ? tops.GetValue(0) : u.Item2.GetValue(owner);
+					Transform at = top is Component tc && tc != null ? tc.transform : (top as GameObject)?.transform;
+					if (at != null) u.Item1.SetParent(at, false);
+				}
 				// A list of parts that the class picks by a word in their names (obj.name.Contains("Hand")) holds a part of
 				// each word: objects named so, or part data whose name makes them so.
 				if (owner is Component && Contained(owner.GetType()) is List<string> words) NameParts(owner, words, depth, host);
@@ -402,6 +411,15 @@ namespace Host
 			foreach (string n in w != null ? new[] { w.InAnimationName(), w.OutAnimationName() }.Where(n => !string.IsNullOrEmpty(n))
 				: Enum.GetNames(inout.GetNestedType("ANIMATION")).Where(n => n != "None").Select(n => c.gameObject.name + "_" + n))
 				a.AddClip(new AnimationClip { name = n, length = 0.25f }, n);
+			if (w == null) c.gameObject.AddComponent<Played>();
+		}
+		// The pose an in/out part's clip leaves: its Out takes it off the screen until its In plays (an info screen's panels
+		// stay active, CardInfo_InOut.cs:96). Labels under such a part do not show.
+		public sealed class Played : MonoBehaviour
+		{
+			bool m_Out;
+			void LateUpdate() { foreach (AnimationState s in GetComponents<Animation>().SelectMany(a => a.Cast<AnimationState>()).Where(s => s.enabled)) m_Out = s.name.EndsWith("_Out"); }
+			public static bool Away(Transform t) { return t != null && (t.gameObject.GetComponents<Played>().Any(p => p.m_Out) || Away(t.parent)); }
 		}
 
 		// A screen's pickers whose rows PickerTemplate's guesses would take from its other lists: the story menu's chapters
@@ -590,8 +608,10 @@ namespace Host
 				// A part's reference back to the part being filled that holds it (a list's button's list) is that part.
 				if (s_Chain.TryGetValue(type, out Component up) && up != null) return up;
 				// Filled as it is added (OnBlankComponent), before it wakes.
-				s_Pending = Tuple.Create(type, depth + 1, parent != null, owner);
-				try { return Child(parent, owner, name, FoundName(type)).AddComponent(type); }
+				// A window holds its parts and shows only once the game opens it (WindowBase.cs:118), as a prefab's does.
+				bool window = typeof(ui.WindowBase).IsAssignableFrom(type);
+				s_Pending = Tuple.Create(type, depth + 1, parent != null || window, owner);
+				try { Component made = Child(parent, owner, name, FoundName(type)).AddComponent(type); if (window) made.gameObject.SetActive(false); return made; }
 				finally { s_Pending = null; }
 			}
 			if (type.IsArray)
@@ -703,8 +723,23 @@ namespace Host
 		{
 			{ "Present.m_present_box", "Present_InOut.inout_list=box" }, { "Present.m_present_log", "Present_InOut.inout_list=log" },
 		};
-		// Parts under another object of their owner: the shop's empty-tab text under the object the game turns off (Shop.cs:195-203).
-		static readonly Dictionary<string, string> Under = new Dictionary<string, string> { { "Shop.m_empty_lbl", "m_empty_obj" } };
+		// Parts under another object of their owner (a list: its first): the shop's empty-tab text under the object the game turns
+		// off (Shop.cs:195-203); the story release window's button text and lock text under its button and lock view
+		// (StoryReleaseWindow.cs:149, 229); the card box's view tabs under the group the sell state closes (SellSelectState.cs:15);
+		// an info screen's parts under its in/out panels, which its back button closes (SphrInfoScene.cs:597).
+		static readonly Dictionary<string, string> Under = new Dictionary<string, string>
+		{
+			{ "Shop.m_empty_lbl", "m_empty_obj" }, { "StoryReleaseWindow.releaseBtnTextLabel", "btnObj" }, { "StoryReleaseWindow.lockTextLabel", "lockObj" },
+			{ "InventoryUI.viewChangeToggleGroup", "viewChangeGroup" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
+		};
+		// Parts that are a part of another of their owner's parts ("field.Class.field": the part of that class on the object
+		// the field holds): the profile's name and comment are the labels its info panel fills (Profile.cs:487, Profile_Info.cs:99).
+		static readonly Dictionary<string, string> Same = new Dictionary<string, string> { { "Profile.m_name", "m_info.Profile_Info.m_player_name" }, { "Profile.m_comment", "m_info.Profile_Info.m_comment_label" } };
+		static object SameAs(Component on, string path)
+		{
+			Component part = on.gameObject.GetComponent(Find(path.Split('.')[1]));
+			return part.GetType().GetField(path.Split('.')[2], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(part);
+		}
 		static List<string> Contained(Type type)
 		{
 			Scan();

@@ -62,11 +62,11 @@ namespace Tests
 			{
 				Assert.DoesNotContain(run.Server.State.User.sphrs, x => x.uniqid == 505);
 				Assert.Equal((5500 + 50, 5500 + 50), (run.Server.State.User.gold, GameMgr.instance.User.gold));
-			}, "ui.common.ToggleSprite.OnClick", View(3), "ui.card.CardInventoryItem.notifyClick@3=true", "CardSell.OnSellButton", "ui.cmn.CmnWindow03.OnLeftButton",
+			}, View(3), "ui.common.ToggleSprite.OnClick", "ui.card.CardInventoryItem.notifyClick@3=true", "CardSell.OnSellButton", "ui.cmn.CmnWindow03.OnLeftButton",
 				"ui.card.CardCheckWindow.OnLeftButton");
 		}
 
-		// Buddy sell: the sell mode, the card box switched to buddies, the second Fox 606 (row 5) picked, the sale confirmed:
+		// Buddy sell: the card box switched to buddies, the sell mode, the second Fox 606 (row 5) picked, the sale confirmed:
 		// the server removes it and adds buddy.csv's price (80), the game drops it and shows the new gold.
 		[Fact]
 		public void BuddySoldFromTheSellScreen()
@@ -78,7 +78,7 @@ namespace Tests
 				Assert.Equal(5580, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.DoesNotContain(CardMgr.instance.cardshow_data.buddy_list, b => b.uniqid == 606);
-			}, "ui.common.ToggleSprite.OnClick", View(4), "ui.card.CardInventoryItem.notifyClick@5=true", "CardSell.OnSellButton", "ui.card.CardCheckWindow.OnLeftButton");
+			}, View(4), "ui.common.ToggleSprite.OnClick", "ui.card.CardInventoryItem.notifyClick@5=true", "CardSell.OnSellButton", "ui.card.CardCheckWindow.OnLeftButton");
 		}
 
 		// The game keeps a buddy of each kind per unlocked arthur: the Hawk 602 (row 0), the only one of its kind, is refused.
@@ -89,7 +89,7 @@ namespace Tests
 			{
 				Assert.Contains("Keep buddies of 4 kinds at least: this sale would leave fewer.", run.Screen);
 				Assert.Single(UnityEngine.Object.FindObjectsOfType<ui.WindowBase>(), w => w.isOpened);
-			}, "ui.common.ToggleSprite.OnClick", View(4), "ui.card.CardInventoryItem.notifyClick@0=true", "CardSell.OnSellButton");
+			}, View(4), "ui.common.ToggleSprite.OnClick", "ui.card.CardInventoryItem.notifyClick@0=true", "CardSell.OnSellButton");
 		}
 
 		// Card box to warehouse: the move mode, a batch selection, the move confirmed: the server holds the cards in the
@@ -350,6 +350,7 @@ namespace Tests
 				Assert.DoesNotContain("api/CardSell -> 200", run.Server.Served);
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<ui.cmn.CmnWindow06>());
 				Assert.Contains("Pick what to sell.", run.Screen);
+				Assert.DoesNotContain("Aldo", run.Screen);
 			}, "ui.common.ToggleSprite.OnClick", "--hold ui.card.CardInventoryItem@4", "ui.cardinfo.ProtectBtn.onClick", "ui.cardinfo.BackBtn.onClick",
 				"ui.card.CardInventoryItem.notifyClick@4=true", "CardSell.OnSellButton");
 		}
@@ -392,6 +393,7 @@ namespace Tests
 				Assert.Equal(1, u.sphrs.First(x => x.uniqid == 501).is_lock);
 				Assert.Equal(1, u.buddies.First(x => x.uniqid == 601).is_lock);
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.DoesNotContain("Pup", run.Screen);
 			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlSphereTouchControl", "ui.sphrinfo.SphrInfoProtectBtn.onClick",
 				"ui.sphrinfo.SphrInfoBackBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl", "ui.buddyinfo.BuddyInfoProtectBtn.onClick", "ui.buddyinfo.BuddyInfoBackBtn.onClick", "ui.deck.DeckBackBtn.onClick");
 		}

@@ -179,6 +179,7 @@ namespace Tests
 				Assert.Equal(new[] { 1, 2, 1, 0 }, run.Server.State.Home.deck_honorids);
 				Assert.Equal("Arthur", GameMgr.instance.User.name);
 				Assert.Contains("Hello", run.Screen);
+				Assert.DoesNotContain("Tester", run.Screen);
 				Assert.Contains("NewcomerAdventurerNewcomer", run.Screen);
 			});
 		}

@@ -179,6 +179,7 @@ namespace Tests
 				Assert.Equal(4, CardExchangeMgr.instance.tradeShopShowData.shops[0].lineups[0].stock_remain_num);
 				Assert.Equal(2, CardExchange.instance._cardExchangeInfo.trade_shop.trade_shopid);
 				Assert.Contains("BP potion x1\n  Event medal", run.Screen);
+				Assert.DoesNotContain("Exchange for Card 1006?", run.Screen);
 			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true",
 				"ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange",
 				"CardExchangeProductListItem.notifyClick@1=true");

@@ -200,6 +200,7 @@ namespace Tests
 					Assert.Equal(50, run.Server.State.User.gold);
 					Assert.Equal("StoryReleaseWindow.OnClickRelease", run.Unpressed);
 					Assert.DoesNotContain("api/StoryEventUnlock -> 200", run.Server.Served);
+					Assert.DoesNotContain("This story cannot be unlocked now.", run.Screen);
 				}
 			}
 			finally { EndStory(); }

@@ -604,7 +604,8 @@ namespace UnityEngine
 			Object uo = v as Object;
 			if (!ReferenceEquals(uo, null)) { Object m; return map.TryGetValue(uo, out m) ? m : uo; }
 			Type t = v.GetType();
-			if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType) return v;
+			// (a serializable struct of the game's holds references too: copied as a class is)
+			if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType && !(t.IsSerializable && !IsStubType(t) && t.Assembly != typeof(object).Assembly)) return v;
 			Delegate del = v as Delegate;
 			if (del != null) return lenient ? RemapDelegate(del, map) : null;
 			if (depth > 7) return lenient ? v : null;
