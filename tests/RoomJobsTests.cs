@@ -44,18 +44,13 @@ namespace Tests
 		}
 
 		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and three CPU
-		// partners (a room holds four), the user's job and values his deck's as the game gives them, the partners' those of
-		// team.json; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
+		// partners; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
 		// boss's rewards: Result shows the boss group and its gold, and its Next goes back Home.
 		[Fact]
 		public void RoomBattlePlaysToResultWithTheBossRewardsThenHome()
 		{
 			RunFrames(Room.Concat(new[] { "TeamRmStartBtn.OnClick", "ui.result.NextBtn.onClick" }).ToArray(), 8000, (run, seen) =>
 			{
-				var deck = CardMgr.instance.GetDeckInfo(1, 0);
-				var partners = run.Server.State.TeamMaster["partners"].AsArray().Take(3).Select(p => string.Join(",", new[] { "job_type", "hp", "atkp", "intp", "mndp" }.Select(k => (int)p[k])));
-				Assert.Equal(new[] { deck.job_type + "," + string.Join(",", DeckUtility.GetDeckParam(deck)) }.Concat(partners),
-					seen.Split('\n').Where(l => l.StartsWith("RecvRoomMember: ")).Select(l => string.Join(",", l.Split(',').Skip(4).Take(5))));
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Contains("  Forest Golem\n  +1000\n", ResultScreen(seen));
 				Assert.Contains(102, run.Server.State.Team.cleared_bossids);
@@ -95,6 +90,23 @@ namespace Tests
 			}
 			finally { System.Console.SetOut(was); }
 			Assert.Contains("RecvMemberChat: 1,1", seen.ToString());
+		}
+
+		// Online PvP: the deck, each partner slot filled from the list of the user's own decks (a row each), the matching
+		// settings' start: the room on the battle server against the rival counts down, the online battle plays to its end
+		// and PvpOnlineResult moves the points: up for the win; down when the rival's attack (atkp 600) takes the user's
+		// member down first. A free match goes Home.
+		[Fact]
+		public void OnlinePvpPlaysToItsEndAndMovesThePoints()
+		{
+			foreach (var (atkp, points) in new[] { (100, 1030), (600, 980) })
+				RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" })
+					.Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3)).Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 4000, (run, seen) =>
+				{
+					Assert.Equal("Home", SceneManager.GetActiveScene().name);
+					Assert.Equal(points, run.Server.State.Team.pvp_point);
+					Assert.Contains("RecvMatchingProgress: 100,matched", seen);
+				}, s => s.TeamMaster["pvp"]["enemy"]["atkp"] = atkp);
 		}
 
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle

@@ -228,28 +228,26 @@ namespace Tests
 				"ui.cmn.CmnModelChangeItem.notifyClick@1=true", "ui.cmn.CmnModelChangeWindow.onCloseButton");
 		}
 
-		// The shop's second tab (of the five the stand-in sends) holds nothing: its empty view shows.
+		// The shop's second tab (of the five the stand-in sends) holds nothing: its empty view shows; back on the first tab
+		// (its toggle pressed) the rows show again and the empty tab's text goes with the object the game turns off.
 		[Fact]
 		public void ShopSecondTabIsEmpty()
 		{
-			Run(run =>
+			var was = System.Console.Out;
+			var seen = new System.IO.StringWriter();
+			System.Console.SetOut(seen);
+			try
 			{
-				Assert.Equal(ITEM_SHOP_TAB_TYPE.BOSS_KEY, ServiceLocator<ShopMgr>.Instance.CurrentTabType);
-				Assert.Contains("Nothing on sale in this tab.", run.Screen);
-			}, "menu.Menu_ShopItem.onClickItemShop", "Shop.m_tab_toggles.toggles[1].OnClick");
-		}
-
-		// Back on the first tab (its toggle pressed) the rows show again and the empty tab's text goes with the object the
-		// game turns off.
-		[Fact]
-		public void ShopFirstTabAgainHidesTheEmptyText()
-		{
-			Run(run =>
-			{
-				Assert.Equal(ITEM_SHOP_TAB_TYPE.ITEM, ServiceLocator<ShopMgr>.Instance.CurrentTabType);
-				Assert.Contains("AP potion x1", run.Screen);
-				Assert.DoesNotContain("Nothing on sale in this tab.", run.Screen);
-			}, "menu.Menu_ShopItem.onClickItemShop", "Shop.m_tab_toggles.toggles[1].OnClick", "Shop.m_tab_toggles.toggles[0].OnClick");
+				Run(run =>
+				{
+					Assert.Equal(ITEM_SHOP_TAB_TYPE.ITEM, ServiceLocator<ShopMgr>.Instance.CurrentTabType);
+					Assert.Contains("AP potion x1", run.Screen);
+					Assert.DoesNotContain("Nothing on sale in this tab.", run.Screen);
+				}, "menu.Menu_ShopItem.onClickItemShop", "Shop.m_tab_toggles.toggles[1].OnClick", "Shop.m_tab_toggles.toggles[0].OnClick");
+			}
+			finally { System.Console.SetOut(was); }
+			string second = seen.ToString().Split("[host] tap Shop.m_tab_toggles.toggles[")[1];
+			Assert.Contains("Nothing on sale in this tab.", second);
 		}
 
 		// Item exchange from the item list: two sets of three medals become two AP potions, on the server and in the game's items

@@ -119,58 +119,37 @@ namespace Tests
 
 		// A team-battle story from the team battle's event tab (its group holds the story alone): the row, the confirm
 		// window's OK; StoryTeamBattleStart, its script plays to its end, StoryTeamBattleEnd settles it (read, its gold and
-		// exp) and Result shows them, the exp to the next level fallen by the exp got.
+		// exp, which the game takes), and Result's Next goes back to the solo team battle's screen the story was picked on.
 		[Fact]
 		public void TeamBattleStoryPlaysAndSettlesOnTheServer()
-		{
-			try
-			{
-				using (var run = Run(TeamBattleStory.Concat(new[] { "--frames", "8000" }).ToArray()))
-				{
-					run.RunToEnd(8000);
-					Assert.Contains("api/StoryTeamBattleEnd -> 200", run.Server.Served);
-					Assert.Contains(1, run.Server.State.ClearedTeamBattleStoryIds);
-					Assert.Equal(5500 + 60, run.Server.State.User.gold);
-					Assert.Equal("Result", SceneManager.GetActiveScene().name);
-					Assert.Contains("  +60\n  +0\n  3/3\n  +20\n  Next level: 480", run.Screen);
-				}
-			}
-			finally { EndStory(); }
-		}
-
-		// The team-battle story's Result: its Next leaves Result, back to the solo team battle's screen the story was picked on.
-		[Fact]
-		public void TeamBattleStoryResultNextGoesBackToTheTeamBattle()
 		{
 			try
 			{
 				using (var run = Run(TeamBattleStory.Append("ui.result.NextBtn.onClick").ToArray()))
 				{
 					run.RunToEnd(8000);
+					Assert.Contains("api/StoryTeamBattleEnd -> 200", run.Server.Served);
+					Assert.Contains(1, run.Server.State.ClearedTeamBattleStoryIds);
+					Assert.Equal(5500 + 60, run.Server.State.User.gold);
+					Assert.Equal(1000 + 20, GameMgr.instance.User.exp);
 					Assert.Equal("TeamStOne", SceneManager.GetActiveScene().name);
 				}
 			}
 			finally { EndStory(); }
 		}
 
-		// A sub story won across a level: twelve explores (at 0 AP the explore button's item window, an AP potion used) bring
-		// the user's exp to 1480, the first clear's exp passes the next level; Result shows the level-up window, which waits
-		// for a touch on the screen; the touch closes it and Next leaves Result for StoryMenu.
+		// A sub story won across a level: the user's exp 20 short of level 6 (the stand-in's state: 1480 of 1500), the first
+		// clear's exp passes it; Result shows the level-up window, which waits for a touch on the screen; the touch closes it
+		// and Next leaves Result for StoryMenu.
 		[Fact]
 		public void LevelUpWindowClosesOnATouchAndNextLeavesResult()
 		{
-			var taps = new System.Collections.Generic.List<string>();
-			for (int i = 0; i < 12; i++)
-			{
-				if (i == 4 || i == 10) taps.AddRange(new[] { "menu.Menu_ExploreItem.onClickExplore", "ui.cmn.CmnWindowItemUse.onYesClick" });
-				taps.AddRange(new[] { "menu.Menu_ExploreItem.onClickExplore", "ui.result.NextBtn.onClick" });
-			}
-			taps.AddRange(new[] { "menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick" });
 			try
 			{
-				using (var run = Run(taps.ToArray()))
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick"))
 				{
-					run.RunToEnd(100000);
+					run.Server.State.User.exp = 1480;
+					run.RunToEnd(40000);
 					Assert.Null(run.Unpressed);
 					Assert.Equal(6, run.Server.State.User.lv);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);

@@ -179,18 +179,30 @@ namespace Tests
 			}
 		}
 
-		// PvP against the NPC, skipped to its result (the skip/play confirm's left button): the server plays the battle out (the user wins) and moves the
-		// PvP points; the game shows Result, its rank counted from the points before (1000: rank 14 of pvp_rank.csv),
-		// whose Next goes back Home.
+		// PvP against the NPC from each side button (free, ranked), the members confirm's OK (it fills the members), skipped to
+		// its result (the skip/play confirm's left button): the game sends the button's battle type (the stand-in's journal
+		// of the requests), the server plays the battle out (the user wins) and moves the PvP points; the game shows Result,
+		// its rank counted from the points before (1000: rank 14 of pvp_rank.csv), whose Next goes back Home.
 		[Fact]
 		public void PvpAgainstTheNpcEndsOnResultWithPoints()
 		{
-			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }
-				.Concat(PvpFree).Concat(new[] { "ui.cmn.CmnWindow02.OnLeftButton", "ui.result.ExploreNextBtn.onClick" }).ToArray()))
+			foreach (var (button, type) in new[] { ("onClickPvPFree", PVP_BATTLE_TYPE.FREE), ("onClickPvPRank", PVP_BATTLE_TYPE.RANK) })
 			{
-				Assert.Contains("\n  14\n", ResultShown(run, 12000));
-				Assert.Equal("Home", SceneManager.GetActiveScene().name);
-				Assert.Equal(1030, run.Server.State.Team.pvp_point);
+				string state = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+				System.Environment.SetEnvironmentVariable(GameServer.GameServerHost.StateVariable, state);
+				try
+				{
+					using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick", "TeamSlPlSideBtn." + button,
+						"ui.cmn.CmnWindow02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton", "ui.result.ExploreNextBtn.onClick"))
+					{
+						Assert.Contains("\n  14\n", ResultShown(run, 12000));
+						Assert.Equal("Home", SceneManager.GetActiveScene().name);
+						Assert.Equal(1030, run.Server.State.Team.pvp_point);
+					}
+				}
+				finally { System.Environment.SetEnvironmentVariable(GameServer.GameServerHost.StateVariable, null); }
+				string sent = (string)System.Text.Json.Nodes.JsonNode.Parse(File.ReadLines(Path.Combine(state, "requests.txt")).Single(l => l.StartsWith("api/PvpStart2\t")).Split('\t')[1]);
+				Assert.Equal((int)type, (int)System.Text.Json.Nodes.JsonNode.Parse(sent.Substring(sent.IndexOf('{')))["type"]);
 			}
 		}
 
@@ -209,21 +221,6 @@ namespace Tests
 				Assert.Equal(980, run.Server.State.Team.pvp_point);
 				Assert.EndsWith("\n  13", run.Screen);
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType<UISprite>(), s => s.name.StartsWith("winLoseSprite") && s.spriteName == "Result_PvpFont09");
-			}
-		}
-
-		// Ranked PvP: the side button's ranked match, the members confirm's OK (it fills the empty partner slots), skipped:
-		// the game sends the ranked start, the server plays it out and moves the points, Result shows the rank and its Next
-		// goes back Home.
-		[Fact]
-		public void RankedPvpEndsOnResultWithPoints()
-		{
-			using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickPvPRank",
-				"ui.cmn.CmnWindow02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton", "ui.result.ExploreNextBtn.onClick"))
-			{
-				Assert.Contains("\n  14\n", ResultShown(run, 12000));
-				Assert.Equal("Home", SceneManager.GetActiveScene().name);
-				Assert.Equal(1030, run.Server.State.Team.pvp_point);
 			}
 		}
 	}
