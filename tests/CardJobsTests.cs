@@ -144,27 +144,28 @@ namespace Tests
 			finally { foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k); UnityEngine.PlayerPrefs.Save(); }
 		}
 
-		// Exp fusion: the fusion screen (its auto-fusion settings fetched), a base and a material picked one by one in the card
-		// box (rows 0 and 4: cards 5 and 6; the base tapped among the materials is refused by the row), fused: the server
-		// removes only the material, raises the base's exp and takes the gold; the result scene's exp bar grows by a third.
+		// Exp fusion: the fusion screen (its auto-fusion settings fetched), a base and two materials picked one by one in the card
+		// box (rows 0, 4 and 6: cards 5, 6 and 7; the base tapped among the materials is refused by the row), fused with 500 gold
+		// (the login bonus's) at the price a material the card's reply gives: the server removes only the materials, raises the
+		// base's exp and takes the gold; the result scene's exp bar grows by two thirds.
 		[Fact]
 		public void ExpFusionFromTheCardBox()
 		{
-			Run("onClickExp", run =>
+			Run("onClickExp", s => s.User.gold = 0, run =>
 			{
 				var u = run.Server.State.User;
 				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
-				Assert.DoesNotContain(u.cards, c => c.uniqid == 6);
-				Assert.Equal(400, u.cards.First(c => c.uniqid == 5).exp);
-				// The result's exp bar runs from the old exp in the level (0 of 300) to the new (100 of 300).
+				Assert.DoesNotContain(u.cards, c => c.uniqid == 6 || c.uniqid == 7);
+				Assert.Equal(500, u.cards.First(c => c.uniqid == 5).exp);
+				// The result's exp bar runs from the old exp in the level (0 of 300) to the new (200 of 300).
 				var result = UnityEngine.Object.FindObjectOfType<fusion.ExpFusionResultUIController>();
-				Assert.Equal(33f, (float)result.GetType().GetField("maxGrowthRate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(result));
-				Assert.Equal(5400, u.gold);
+				Assert.Equal(66f, (float)result.GetType().GetField("maxGrowthRate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(result));
+				Assert.Equal(300, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.Equal(run.Server.State.Box.auto_fusion.rarity_less_equal, CardMgr.instance.auto_fusion_settings.rarity_less_equal);
 			}, "ExpFusionBaseSlot.OnClickSlot", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton",
 				"ExpFusion.OnMaterialSelectButton", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@4=true",
-				"card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
+				"ui.card.CardInventoryItem.notifyClick@6=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
 		}
 
 		// Sphere fusion: the card box switched to spheres, the chalice 505 the base (row 3; the row takes no orb as a base) and

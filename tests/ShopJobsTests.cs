@@ -160,7 +160,7 @@ namespace Tests
 			Run(run =>
 			{
 				Assert.Equal(new[] { 1 }, UnityEngine.Object.FindObjectsOfType<ui.cardcl.CardClPageListItem>().Select(r => r.index));
-				Assert.Contains("[host] screen: CardCl\n  11\n  20\n  2\n  0:00", run.Screen);
+				Assert.Contains("[host] screen: CardCl\n  11\n  12\n  2\n  0:00", run.Screen);
 			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClPageJumpBtn.onClick", "InputLabel.onSubmit=2", "CardClJumpWindow.OnOKButton");
 		}
 

@@ -375,7 +375,7 @@ namespace GameServer
 				["hp"] = m.hp + up * CardMaster.hp_per_lv, ["atkp"] = m.atkp + up * CardMaster.atkp_per_lv,
 				["intp"] = m.intp + up * CardMaster.intp_per_lv, ["mndp"] = m.mndp + up * CardMaster.mndp_per_lv,
 				["next_lv_exp"] = LvExp(c.lv + 1) - c.exp, ["now_lv_exp"] = c.exp - LvExp(c.lv), ["add_exp"] = m.fusion_exp * c.lv,
-				["base_add_price"] = m.sell_price, ["is_lock"] = c.is_lock, ["create_time"] = c.create_time, ["fame"] = c.fame,
+				["base_add_price"] = CardMaster.fusion_gold_per_material, ["is_lock"] = c.is_lock, ["create_time"] = c.create_time, ["fame"] = c.fame,
 				["slot"] = c.slot, ["passive"] = new JsonArray(),
 			};
 		}
@@ -395,7 +395,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["uniqid"] = s.uniqid, ["sphrid"] = s.sphrid, ["lv"] = s.lv, ["exp"] = s.exp, ["next_lv_exp"] = LvExp(s.lv + 1) - s.exp,
-				["now_lv_exp"] = s.exp - LvExp(s.lv), ["add_exp"] = 10 * s.lv, ["base_add_price"] = SphrPrice(s.sphrid), ["is_lock"] = s.is_lock,
+				["now_lv_exp"] = s.exp - LvExp(s.lv), ["add_exp"] = SphrOf(s.sphrid).fusion_exp * s.lv, ["base_add_price"] = SphrPrice(s.sphrid), ["is_lock"] = s.is_lock,
 				["create_time"] = s.create_time,
 			};
 		}

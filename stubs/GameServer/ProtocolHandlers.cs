@@ -223,7 +223,7 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>Every card of the master in pages of 10 (Const.CARD_COLLECTION_MAX_PER_PAGE, the last padded with cardid 0);
+		/// <summary>Every card of the master in pages of 10 (Const.CARD_COLLECTION_MAX_PER_PAGE, the last's empty slots null, as CardCl skips them);
 		/// state_bit has the ON bit for cards the user has owned.</summary>
 		ProtocolReply CardCollectionShow(JsonObject r)
 		{
@@ -235,7 +235,7 @@ namespace GameServer
 				for (int i = p; i < p + 10; i++)
 				{
 					int id = i < ids.Count ? ids[i] : 0;
-					cards.Add(new JsonObject { ["cardid"] = id, ["state_bit"] = S.User.collected_cardids.Contains(id) ? 1 << S.CardMaster.collection_on_bit : 0 });
+					cards.Add(id == 0 ? null : new JsonObject { ["cardid"] = id, ["state_bit"] = S.User.collected_cardids.Contains(id) ? 1 << S.CardMaster.collection_on_bit : 0 });
 				}
 				pages.Add(new JsonObject { ["cards"] = cards });
 			}

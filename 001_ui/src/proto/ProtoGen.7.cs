@@ -416,6 +416,7 @@ namespace proto {
 					if (recvJsonData_pages_cards != null && recvJsonData_pages_cards.Count > 0) {
 						recvData.pages[recvDataIndex].cards = new CardCollectionCardInfo[recvJsonData_pages_cards.Count];
 						for (int recvDataIndex2=0; recvDataIndex2<recvJsonData_pages_cards.Count; recvDataIndex2++) {
+							if (recvJsonData_pages_cards[recvDataIndex2] == null) continue;	// an empty slot stays null
 							recvData.pages[recvDataIndex].cards[recvDataIndex2] = new CardCollectionCardInfo();
 							IDictionary recvJsonData_cards = (IDictionary)recvJsonData_pages_cards[recvDataIndex2];
 							recvData.pages[recvDataIndex].cards[recvDataIndex2].cardid = System.Convert.ToInt32 (recvJsonData_cards["cardid"]);
