@@ -532,6 +532,43 @@ namespace Host
 			return false;
 		}
 
+		// The game's classes whose own code calls a method (Shop.ReturnHome: ShopHomeBtn, whose onClick is the button's handler).
+		public static Type[] Callers(MethodInfo method)
+		{
+			if (s_Callers == null)
+			{
+				s_Callers = new Dictionary<int, HashSet<Type>>();
+				const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+				foreach (Type t in s_Game.GetTypes())
+					foreach (MethodBase m in t.GetMethods(all).Cast<MethodBase>().Concat(t.GetConstructors(all)))
+					{
+						byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+						for (int i = 0; il != null && i < il.Length;)
+						{
+							short code = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
+							i += il[i] == 0xFE ? 2 : 1;
+							if (!s_Ops.TryGetValue(code, out OpCode op)) break;
+							int token = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+							i += Operand(op.OperandType, il, i);
+							if (op == OpCodes.Call || op == OpCodes.Callvirt)
+								try
+								{
+									if (m.Module.ResolveMethod(token, t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null) is MethodBase c && c.Module == m.Module)
+									{
+										if (!s_Callers.TryGetValue(c.MetadataToken, out HashSet<Type> by)) s_Callers[c.MetadataToken] = by = new HashSet<Type>();
+										Type o = t;
+										while (o.DeclaringType != null && o.Name.StartsWith("<")) o = o.DeclaringType;   // (a lambda's: its class's)
+										by.Add(o);
+									}
+								}
+								catch (Exception) { }
+						}
+					}
+			}
+			return method.Module == s_Game.ManifestModule && s_Callers.TryGetValue(method.MetadataToken, out HashSet<Type> callers) ? callers.ToArray() : new Type[0];
+		}
+		static Dictionary<int, HashSet<Type>> s_Callers;
+
 		// One blank asset of a kind, shared by every blank part that needs one (an atlas lists the names asked of it).
 		static T Shared<T>(string path) where T : Component
 		{

@@ -217,7 +217,7 @@ namespace Tests
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.Equal(run.Server.State.Box.container.Select(c => c.uniqid), CardWarehouseMgr.instance.cards.Select(c => c.uniqid));
 			}, "EvoFusionBaseSlot.OnPressIcon", "EvoFusionBaseSlot.OnReleaseIcon", "EvoFusionBaseSlot.OnClickIcon",
-				"ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton", "EvoFusion.OnFusionButton");
+				"ui.card.CardInventoryItem.notifyClick@0=true", "EvoFusion.OnFusionButton");
 		}
 
 		// Auto fusion: the sell screen's auto-select, card 5 picked as the base, the settings' rarity raised to SR and below
@@ -255,8 +255,7 @@ namespace Tests
 				Assert.Equal(5000, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 			}, "EvoFusionBaseSlot.OnPressIcon", "EvoFusionBaseSlot.OnReleaseIcon", "EvoFusionBaseSlot.OnClickIcon", View(4),
-				"ui.card.CardInventoryItem.notifyClick@2=true", "card_inve.CardInventory.OnDecisionButton",
-				"EvoFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
+				"ui.card.CardInventoryItem.notifyClick@2=true", "EvoFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 
 		// Sphere evolution: the card box switched to spheres (the evolution lists chalices only), the Silver Chalice 505
@@ -273,8 +272,7 @@ namespace Tests
 				Assert.Equal((505L, 2005, 5200), (chalice.uniqid, chalice.sphrid, GameMgr.instance.User.gold));
 				Assert.Equal(5200, run.Server.State.User.gold);
 			}, "EvoFusionBaseSlot.OnPressIcon", "EvoFusionBaseSlot.OnReleaseIcon", "EvoFusionBaseSlot.OnClickIcon", View(3),
-				"ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton",
-				"EvoFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
+				"ui.card.CardInventoryItem.notifyClick@1=true", "EvoFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 
 		// Deck: a card slot opens the editor, one card of the deck picked off and another on in the card box, decided; the

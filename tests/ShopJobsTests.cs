@@ -252,19 +252,20 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickItemShop", "Shop.m_tab_toggles.toggles[1].OnClick", "Shop.m_tab_toggles.toggles[0].OnClick");
 		}
 
-		// Item exchange from the item list: two sets of three medals become two AP potions, on the server and in the game's items
-		// (the reply's new items are what the exchange gave, which the game adds to what it holds).
+		// Item exchange from the item list: five sets typed, the count brought down on leaving the input to the three sets the
+		// ten medals make (three a set), which become three AP potions, on the server and in the game's items (the reply's new
+		// items are what the exchange gave, which the game adds to what it holds).
 		[Fact]
 		public void ItemExchangeFromTheItemList()
 		{
 			Run(run =>
 			{
-				Assert.Equal((4, 7), (run.Server.State.ItemNum(3005), run.Server.State.ItemNum(3001)));
-				Assert.Equal((4, 7), (TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(3005), TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(3001)));
-			}, "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnExchangeButton@1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=2", "ui.cmn.CmnWindow02.OnLeftButton");
+				Assert.Equal((1, 8), (run.Server.State.ItemNum(3005), run.Server.State.ItemNum(3001)));
+				Assert.Equal((1, 8), (TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(3005), TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(3001)));
+			}, "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnExchangeButton@1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=5", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
-		// Stamps: the chat editor's third stamp (its row pressed) goes to the deck's first free slot, saved (StampDeckSet) on the way back.
+		// Stamps: the chat editor's third stamp (its row tapped) goes to the deck's first free slot, saved (StampDeckSet) on the way back.
 		[Fact]
 		public void StampDeckSavedFromTheChatEditor()
 		{
@@ -272,8 +273,7 @@ namespace Tests
 			{
 				Assert.Equal("Deck", SceneManager.GetActiveScene().name);
 				Assert.Equal(new[] { 1, 2, 3, 0 }, run.Server.State.ShopUser.stamp_deck.Take(4));
-			}, "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.decksl.DeckSlChatBtn.onClick", "ChatSelectStampItem.notifyPress@2=true", "ChatSelectStampItem.notifyClick@2=true",
-				"ChatSelect.m_enter_btn.onClick");
+			}, "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.decksl.DeckSlChatBtn.onClick", "ChatSelectStampItem.notifyClick@2=true", "ChatSelect.m_enter_btn.onClick");
 		}
 	}
 }

@@ -189,7 +189,7 @@ namespace Tests
 			System.Func<int, string[]> buy = n => new[] { "ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnOpenItemSetNumSelectWindow",
 				"ui.cmn.CmnTextPickerItem.notifyClick@" + n + "=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
 				"ui.cmn.CmnBuyCheckWarningWindow.OnBuyButton", "ui.cmn.CmnWindow06.OnCenterButton" };
-			var taps = new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy(7)).Concat(buy(2)).Concat(new[] { "Shop.ReturnHome", "menu.Menu_HomeItem.onClickSubStory",
+			var taps = new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy(7)).Concat(buy(2)).Concat(new[] { "ShopHomeBtn.onClick", "menu.Menu_HomeItem.onClickSubStory",
 				"StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true", "StoryMenu.onEnter",
 				"StoryReleaseWindow.OnClickRelease" });
 			try
