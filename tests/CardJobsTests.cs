@@ -220,9 +220,10 @@ namespace Tests
 				"ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton", "EvoFusion.OnFusionButton");
 		}
 
-		// Auto fusion: the sell screen's auto-select, card 5 picked as the base, the settings' rarity raised to SR and below
-		// (its picker's row), saved (AutoFusionSet); the presents received then: the SR card among them goes into card 5 (as a
-		// fusion does).
+		// Auto fusion: card 2 (row 5) picked for sale, then the sell screen's auto-select: card 5 picked as the base, card 1
+		// (row 3, at its top level) refused, the settings' rarity raised to SR and below (its picker's row), saved
+		// (AutoFusionSet); the box back in the sale with its pick, the sale sells card 2 alone; the presents received then:
+		// the SR card among them goes into card 5 (as a fusion does).
 		[Fact]
 		public void AutoFusionSettingsSavedAndApplied()
 		{
@@ -232,10 +233,12 @@ namespace Tests
 				Assert.Equal(new long[] { 5 }, s.Box.auto_fusion.uniqids);
 				Assert.Equal((int)RARITY.SUPERRARE, s.Box.auto_fusion.rarity_less_equal);
 				Assert.Equal(450, s.User.cards.First(c => c.uniqid == 5).exp);
-				Assert.Equal(13, s.User.cards.Count);
-			}, "ui.common.ToggleSprite.OnClick", "ui.card_inve.AutoFusionSelectButton.OnOpenAutoSelectWindow", "ui.card_inve.AutoSelectWindow.onAutoFusionButton",
-				"ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton", "ui.card.AutoFusionMaterialSettingWindow.onPickerOpen",
+				Assert.Equal(new long[] { 1, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13 }, s.User.cards.Select(c => c.uniqid).OrderBy(u => u));
+			}, "ui.common.ToggleSprite.OnClick", "ui.card.CardInventoryItem.notifyClick@5=true", "ui.card_inve.AutoFusionSelectButton.OnOpenAutoSelectWindow",
+				"ui.card_inve.AutoSelectWindow.onAutoFusionButton", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@3=true",
+				"card_inve.CardInventory.OnDecisionButton", "ui.card.AutoFusionMaterialSettingWindow.onPickerOpen",
 				"ui.cmn.CmnTextPickerItem.notifyClick@2=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton", "ui.card.AutoFusionMaterialSettingWindow.onDecisionButton",
+				"CardSell.OnSellButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton", "ui.card.CardCheckWindow.OnLeftButton",
 				"menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_HomeItem.onClickPresent", "Present.getAll");
 		}
 

@@ -795,6 +795,8 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 				case InventoryStateKind.SellSelect :
 				case InventoryStateKind.CardMoveSelect :
 				case InventoryStateKind.Exchange :
+				case InventoryStateKind.AutoFusionSelect :
+				case InventoryStateKind.AutoLoveUpSelect :
 					if (IsSelectedMaximum()) return;
 					AddSelectedID(id_pair);
 					break ;

@@ -765,6 +765,13 @@ namespace card_inve
 				inventoryState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.IsOpenInventoryMenu);
 				return inventoryState;
 			}
+			case InventoryStateKind.AutoFusionSelect:
+			case InventoryStateKind.AutoLoveUpSelect:
+			{
+				InventoryStateBase autoSelectState = (kind == InventoryStateKind.AutoFusionSelect) ? (InventoryStateBase)new AutoFusionSelectState() : new AutoLoveUpSelectState();
+				autoSelectState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, prevState != null && prevState.IsOpenInventoryMenu);
+				return autoSelectState;
+			}
 			case InventoryStateKind.Exchange:
 			{
 				CardExchangeSelectState cardExchangeSelectState = new CardExchangeSelectState();
@@ -1398,16 +1405,17 @@ namespace card_inve
 		}
 
 		/// <summary>
-		/// Returns to the state that was current before move mode (prevOpenMode) and restores the
-		/// snapshot settings and filters.
+		/// Returns to the state that was current before move mode or the auto-select picker (prevOpenMode)
+		/// and restores the snapshot settings and filters.
 		/// </summary>
 		private void OnCardMoveCancel()
 		{
 			if (!inventoryUI.moveCancelButton.isPlaying)
 			{
 				this.OnInventoryDecisionFunc -= OnDecisionCardMoveSelect;
-				ChangeInventoryStateKind(prevOpenMode);
+				this.OnInventoryDecisionFunc -= onOpenMaterialSettingWindow;
 				m_inventory_settings.RestoreSettingsData();
+				ChangeInventoryStateKind(prevOpenMode);
 				OnDecisionFilterAndSort(m_inventory_settings.GetFilterSortConfig(m_inventory_settings.currentViewMode));
 			}
 		}
@@ -2283,7 +2291,8 @@ namespace card_inve
 
 		/// <summary>
 		/// Enters the picker of the cards that auto fusion (or auto love-up) uses: the kept settings are copied, their cards
-		/// are selected, and the decision opens the material settings, whose decision sends the selection (from a decision).
+		/// are selected under the picker's own state kind, and the decision opens the material settings, whose decision sends
+		/// the selection (from a decision) and, as the cancel button does, goes back to the state it came from (OnCardMoveCancel).
 		/// </summary>
 		public void ChangeAutoFusionState(ui.card_inve.AutoSelectWindow.AutoSelectMode _new_mode)
 		{
@@ -2297,13 +2306,9 @@ namespace card_inve
 			{
 				m_inventory_settings.selectedList.Add(new CardInventorySettings.SelectedData { uniqid = uniqid, cardId = cardMgr.GetCardInfoFromUniqID(uniqid).cardid });
 			}
-			inventoryState.CloseInventoryMenu(m_inventory_settings.currentViewMode);
-			inventoryState = is_fusion ? (InventoryStateBase)new AutoFusionSelectState() : new AutoLoveUpSelectState();
-			inventoryState.Initialize(inventoryUI, MoneyDisplayUpdater.PriceType.Sell, true);
-			inventoryState.OpenInventoryMenu(m_inventory_settings.currentViewMode);
 			m_is_from_decision = true;
 			this.OnInventoryDecisionFunc = onOpenMaterialSettingWindow;
-			UpdateInventory();
+			ChangeInventoryStateKind(is_fusion ? InventoryStateKind.AutoFusionSelect : InventoryStateKind.AutoLoveUpSelect);
 		}
 
 		/// <summary>Opens the material settings with the kept ones; love-up has no window of its own, so its settings go as kept.</summary>
@@ -2333,6 +2338,7 @@ namespace card_inve
 			{
 				TSingleton<CardMgr>.instance.OnAutoFusionSetReceiveFunc += OnAutoFusionSetReceive;
 				TSingleton<CardMgr>.instance.AutoFusionSetSend(m_inventory_settings.selectUniqIDList.ToArray(), _data.rarity_less_equal, _data.is_same_card_prio, _data.is_lowest_only, _data.is_except_mat, _data.is_fusion_mat_only, _data.notify_type);
+				OnCardMoveCancel();
 			}
 			m_auto_fusion_settings.rarity_less_equal = (int)_data.rarity_less_equal;
 			m_auto_fusion_settings.is_prefer_same_card = (sbyte)(_data.is_same_card_prio ? 1 : 0);
@@ -2354,6 +2360,7 @@ namespace card_inve
 			{
 				TSingleton<CardMgr>.instance.OnAutoLoveupSetReceiveFunc += OnAutoLoveupSetReceive;
 				TSingleton<CardMgr>.instance.AutoLoveupSetSend(m_inventory_settings.selectUniqIDList.ToArray(), _data.notify_type);
+				OnCardMoveCancel();
 			}
 			m_auto_loveup_settings.is_favorite_only = 0;
 			m_auto_loveup_settings.notify_type = (int)_data.notify_type;

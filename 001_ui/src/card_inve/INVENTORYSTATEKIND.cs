@@ -26,5 +26,7 @@ public enum InventoryStateKind : int
 	SphereDeckEdit,
 	BuddyDeckOneEdit,
 	BuddyDeckEdit,
+	AutoFusionSelect,
+	AutoLoveUpSelect,
 };
 }

@@ -923,6 +923,12 @@ namespace ui.card
 				case InventoryStateKind.Exchange:
 					this.SetExchangeIconDisplay(uniq_id, id);
 					break;
+				case InventoryStateKind.AutoFusionSelect:
+					this.SetAutoFusionSelectIconDisplay(uniq_id, id);
+					break;
+				case InventoryStateKind.AutoLoveUpSelect:
+					this.SetAutoLoveUpSelectIconDisplay(uniq_id, id);
+					break;
 			}
 		}
 
@@ -1588,6 +1594,10 @@ namespace ui.card
 
 				case InventoryStateKind.Exchange:
 					return IsSelectableForExhangeSelect(uniq_id, id);
+				case InventoryStateKind.AutoFusionSelect:
+					return IsSelectableForAutoFusionSelect(uniq_id, id);
+				case InventoryStateKind.AutoLoveUpSelect:
+					return IsSelectableForAutoLoveUpSelect(uniq_id, id);
 
 				case InventoryStateKind.Inventory:
 					return true;
