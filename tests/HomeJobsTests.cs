@@ -88,7 +88,7 @@ namespace Tests
 				Assert.Equal(2, run.Server.State.User.presents.Count);
 				Assert.DoesNotContain(run.Server.State.User.presents, p => p.reward.type == "CARD");
 				Assert.Equal(2, ServiceLocator<PresentMgr>.Instance.GetPresentList().Length);
-				Assert.EndsWith("  Cole\n  Welcome card", run.Screen);
+				Assert.EndsWith("  Cole\n  x1\n  Welcome card", run.Screen);
 				Assert.DoesNotContain("Welcome gift", run.Screen);
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType<UIButtonMessage>(), m => m.functionName == "closePresentLog" && m.enabled);
 			});
@@ -118,7 +118,7 @@ namespace Tests
 				Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
 				Assert.Equal(5800, run.Server.State.User.gold);
 				Assert.DoesNotContain(TSingleton<MissionMgr>.instanceNoCreate.MissionData_NO_recive, m => m.missionid == 1);
-				Assert.EndsWith("\n  50\n  Log in today", run.Screen);
+				Assert.EndsWith("\n  Missions\n  Log in today\n  Received\n  Details\n  x300", run.Screen);
 			});
 		}
 

@@ -104,13 +104,13 @@ namespace Tests
 			Assert.Contains("Odds of Coin Gacha", shown);
 		}
 
-		// Gacha: with fewer friend points than the friend-point row's price (50 of 100), its check window offers Close in
+		// Gacha: with fewer friend points than the friend-point row's price (50 of 100), its check window says so and offers Close in
 		// place of the draw.
 		[Fact]
 		public void GachaFriendPointShortageOffersNoDraw()
 		{
 			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@1" },
-				run => Assert.Contains("Play with friend points?\n  1 draw(s)\n  100 friend points\n  Close", run.Screen), s => s.User.fp = 50);
+				run => Assert.Contains("Play with friend points?\n  1 draw(s)\n  100 friend points\n  Not enough friend points.\n  Close", run.Screen), s => s.User.fp = 50);
 		}
 
 		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,
@@ -178,7 +178,7 @@ namespace Tests
 				Assert.Equal(1, cards.Count(c => c.cardid == 1001));
 				Assert.Equal(4, CardExchangeMgr.instance.tradeShopShowData.shops[0].lineups[0].stock_remain_num);
 				Assert.Equal(2, CardExchange.instance._cardExchangeInfo.trade_shop.trade_shopid);
-				Assert.Contains("BP potion x1\n  Event medal", run.Screen);
+				Assert.Contains("BP potion x1\n  x1\n  Event medal", run.Screen);
 			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true",
 				"ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange",
 				"CardExchangeProductListItem.notifyClick@1=true");
