@@ -526,6 +526,23 @@ namespace Host
 		// Whether a class's own code names another class (a cast to it, a member of it, a generic made with it).
 		static bool Names(Type t, Type other)
 		{
+			foreach (var (m, op, token) in Operands(t))
+			{
+				if (op.OperandType != OperandType.InlineType && op.OperandType != OperandType.InlineMethod && op.OperandType != OperandType.InlineField) continue;
+				try
+				{
+					MemberInfo member = m.Module.ResolveMember(token, t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null);
+					Type owner = member as Type ?? member.DeclaringType;
+					if (owner == other || owner.IsGenericType && owner.GetGenericArguments().Contains(other)) return true;
+				}
+				catch (Exception) { }
+			}
+			return false;
+		}
+
+		// Each instruction of a class's own methods: the method, its op code and its token operand.
+		static IEnumerable<(MethodBase, OpCode, int)> Operands(Type t)
+		{
 			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			foreach (MethodBase m in t.GetMethods(all).Cast<MethodBase>().Concat(t.GetConstructors(all)))
 			{
@@ -537,17 +554,9 @@ namespace Host
 					if (!s_Ops.TryGetValue(code, out OpCode op)) break;
 					int token = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
 					i += Operand(op.OperandType, il, i);
-					if (op.OperandType != OperandType.InlineType && op.OperandType != OperandType.InlineMethod && op.OperandType != OperandType.InlineField) continue;
-					try
-					{
-						MemberInfo member = m.Module.ResolveMember(token, t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null);
-						Type owner = member as Type ?? member.DeclaringType;
-						if (owner == other || owner.IsGenericType && owner.GetGenericArguments().Contains(other)) return true;
-					}
-					catch (Exception) { }
+					yield return (m, op, token);
 				}
 			}
-			return false;
 		}
 
 		// The game's classes whose own code calls a method (Shop.ReturnHome: ShopHomeBtn, whose onClick is the button's handler).
@@ -556,32 +565,20 @@ namespace Host
 			if (s_Callers == null)
 			{
 				s_Callers = new Dictionary<int, HashSet<Type>>();
-				const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 				foreach (Type t in s_Game.GetTypes())
-					foreach (MethodBase m in t.GetMethods(all).Cast<MethodBase>().Concat(t.GetConstructors(all)))
-					{
-						byte[] il = m.GetMethodBody()?.GetILAsByteArray();
-						for (int i = 0; il != null && i < il.Length;)
-						{
-							short code = il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i];
-							i += il[i] == 0xFE ? 2 : 1;
-							if (!s_Ops.TryGetValue(code, out OpCode op)) break;
-							int token = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
-							i += Operand(op.OperandType, il, i);
-							if (op == OpCodes.Call || op == OpCodes.Callvirt)
-								try
+					foreach (var (m, op, token) in Operands(t))
+						if (op == OpCodes.Call || op == OpCodes.Callvirt)
+							try
+							{
+								if (m.Module.ResolveMethod(token, t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null) is MethodBase c && c.Module == m.Module)
 								{
-									if (m.Module.ResolveMethod(token, t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null) is MethodBase c && c.Module == m.Module)
-									{
-										if (!s_Callers.TryGetValue(c.MetadataToken, out HashSet<Type> by)) s_Callers[c.MetadataToken] = by = new HashSet<Type>();
-										Type o = t;
-										while (o.DeclaringType != null && o.Name.StartsWith("<")) o = o.DeclaringType;   // (a lambda's: its class's)
-										by.Add(o);
-									}
+									if (!s_Callers.TryGetValue(c.MetadataToken, out HashSet<Type> by)) s_Callers[c.MetadataToken] = by = new HashSet<Type>();
+									Type o = t;
+									while (o.DeclaringType != null && o.Name.StartsWith("<")) o = o.DeclaringType;   // (a lambda's: its class's)
+									by.Add(o);
 								}
-								catch (Exception) { }
-						}
-					}
+							}
+							catch (Exception) { }
 			}
 			return method.Module == s_Game.ManifestModule && s_Callers.TryGetValue(method.MetadataToken, out HashSet<Type> callers) ? callers.ToArray() : new Type[0];
 		}
