@@ -105,8 +105,9 @@ namespace Tests
 		}
 
 		// The download of the other sound mode (the file list names a file of it) goes through the download scene, where its
-		// file arrives in the device's install folder, and back to Home. The device starts in the standard mode without the
-		// file, and is left in it (saved: a full-mode device lacking its file would download it at the next start).
+		// file arrives in the device's install folder and the scene's belt says the download is complete, and back to Home.
+		// The device starts in the standard mode without the file, and is left in it (saved: a full-mode device lacking its
+		// file would download it at the next start).
 		[Fact]
 		public void OptionsDownloadOfTheOtherSoundModeGoesThroughTheDownloadScene()
 		{
@@ -116,10 +117,15 @@ namespace Tests
 			var scenes = new System.Collections.Generic.List<string>();
 			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.Scene> seen = (from, to) => scenes.Add(to.name);
 			UnityEngine.SceneManagement.SceneManager.activeSceneChanged += seen;
+			var was = Console.Out;
+			var printed = new System.IO.StringWriter();
+			Console.SetOut(printed);
 			try
 			{
 				Options(run =>
 				{
+					Console.SetOut(was);
+					Assert.Contains("[host] screen: Download\n  The download is complete.", printed.ToString().Replace("\r", ""));
 					Assert.Equal(new[] { "Download", "Empty", "Home" }, scenes.SkipWhile(n => n != "Download"));
 					Assert.Equal((int)SoundMgr.DOWNLOAD_SOUND_MODE.ALL, PlayerPrefs.GetInt("DOWNLOAD_SOUND_MODE", -1));
 					Assert.True(System.IO.File.Exists(cpk));
@@ -127,6 +133,7 @@ namespace Tests
 			}
 			finally
 			{
+				Console.SetOut(was);
 				UnityEngine.SceneManagement.SceneManager.activeSceneChanged -= seen;
 				PlayerPrefs.DeleteKey("DOWNLOAD_SOUND_MODE");
 				PlayerPrefs.Save();

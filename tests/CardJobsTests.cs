@@ -124,6 +124,18 @@ namespace Tests
 				"card_inve.CardInventory.OnDecisionButton", "ui.card.CardCheckWindow.OnLeftButton");
 		}
 
+		// The warehouse's extension button, with the user's extensions at their limit (the stand-in's limits are 0): the game
+		// refuses it with its message and sends nothing (CoinUse).
+		[Fact]
+		public void WarehouseExtensionRefusedAtItsLimit()
+		{
+			Run("onClickSell", run =>
+			{
+				Assert.Contains("The slots cannot be extended any further.", run.Screen);
+				Assert.DoesNotContain(run.Server.Served, x => x.Contains("CoinUse"));
+			}, View(2), "card_inve.CardInventory.OnWarehouseExtend");
+		}
+
 		// Filter and sort in the card box: the filter window, its sort window with level picked (high first), the top-level
 		// filter turned off, changed: card 5 (lv 3) leads the lv-1 cards (by card id) and card 1 (lv 40, its top) is gone.
 		// The device keeps the choice (the other tests read the default order): dropped before and after.
@@ -222,9 +234,9 @@ namespace Tests
 		}
 
 		// Auto fusion: card 2 (row 5) picked for sale, then the sell screen's auto-select: card 5 picked as the base, card 1
-		// (row 3, at its top level) refused, the settings' rarity raised to SR and below (its picker's row), saved
-		// (AutoFusionSet); the box back in the sale with its pick, the sale sells card 2 alone; the presents received then:
-		// the SR card among them goes into card 5 (as a fusion does).
+		// (row 3, at its top level) refused, the settings' rarity raised to SR and below (its picker's row), each result
+		// notified, saved (AutoFusionSet); the box back in the sale with its pick, the sale sells card 2 alone; the presents
+		// received then: the SR card among them goes into card 5 (as a fusion does), and the result window shows.
 		[Fact]
 		public void AutoFusionSettingsSavedAndApplied()
 		{
@@ -233,13 +245,15 @@ namespace Tests
 				var s = run.Server.State;
 				Assert.Equal(new long[] { 5 }, s.Box.auto_fusion.uniqids);
 				Assert.Equal((int)RARITY.SUPERRARE, s.Box.auto_fusion.rarity_less_equal);
+				Assert.Equal(1, s.Box.auto_fusion.notify_type);
 				Assert.Equal(450, s.User.cards.First(c => c.uniqid == 5).exp);
+				Assert.Contains("Auto fusion result", run.Screen);
 				Assert.Equal(new long[] { 1, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13 }, s.User.cards.Select(c => c.uniqid).OrderBy(u => u));
 			}, "ui.common.ToggleSprite.OnClick", "ui.card.CardInventoryItem.notifyClick@5=true", "ui.card_inve.AutoFusionSelectButton.OnOpenAutoSelectWindow",
 				"ui.card_inve.AutoSelectWindow.onAutoFusionButton", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@3=true",
 				"card_inve.CardInventory.OnDecisionButton", "ui.card.AutoFusionMaterialSettingWindow.onPickerOpen",
-				"ui.cmn.CmnTextPickerItem.notifyClick@2=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton", "ui.card.AutoFusionMaterialSettingWindow.onDecisionButton",
-				"CardSell.OnSellButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton", "ui.card.CardCheckWindow.OnLeftButton",
+				"ui.cmn.CmnTextPickerItem.notifyClick@2=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+				"ui.card.AutoFusionMaterialSettingWindow.m_notify_setting_tgl_grp.toggles[1].OnClick", "ui.card.AutoFusionMaterialSettingWindow.onDecisionButton", "CardSell.OnSellButton", "ui.card.DeckCardUseCheckWindow.OnLeftButton", "ui.card.CardCheckWindow.OnLeftButton",
 				"menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_HomeItem.onClickPresent", "Present.getAll");
 		}
 
@@ -304,6 +318,40 @@ namespace Tests
 				Assert.Contains("api/CardDeckSet -> 200", run.Server.Served);
 				Assert.Equal(new long[] { 1, 2, 3, 4, 5, 8, 9, 10, 11, 12 }, run.Server.State.User.decks.First(x => x.arthur_type == 1 && x.idx == 0).card_uniqid);
 			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain", "ui.deck.DeckAutoEditSelectWindow.onDecisionButton", "ui.deck.DeckBackBtn.onClick");
+		}
+
+		// The easy-edit window's recommended spheres, confirmed (the confirm's text from the string table): leaving saves the
+		// deck with the spheres the recommendation picked.
+		[Fact]
+		public void DeckEasyEditOfSpheresSavedWhenLeaving()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Equal(new long[] { 504, 503, 502 }, run.Server.State.User.decks.First(x => x.arthur_type == 1 && x.idx == 0).sphr_uniqid);
+			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendSphere", "ui.cmn.CmnWindow02.OnLeftButton", "ui.deck.DeckBackBtn.onClick");
+		}
+
+		// Deck copy: the second deck (empty) shown, the easy-edit window's copy, the first deck picked as the source and
+		// confirmed: leaving saves the second deck with the first one's cards, spheres and buddies.
+		[Fact]
+		public void DeckCopiedIntoAnotherDeck()
+		{
+			Run("onClickDeck", run =>
+			{
+				var decks = run.Server.State.User.decks.Where(x => x.arthur_type == 1).OrderBy(x => x.idx).ToArray();
+				Assert.Equal(decks[0].card_uniqid, decks[1].card_uniqid);
+				Assert.Equal(decks[0].sphr_uniqid, decks[1].sphr_uniqid);
+				Assert.Equal(decks[0].buddy_uniqid, decks[1].buddy_uniqid);
+				Assert.Equal(10, decks[1].card_uniqid.Count(id => id != 0));
+			}, "ui.decksl.DeckList.OnRightButton", "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickDeckCopy", "ui.decksl.DeckList.OnLeftButton",
+				"ui.deck.DeckSideBtn.onCopyConfirm", "ui.deck.DeckBackBtn.onClick");
+		}
+
+		// The deck's lists: the skill-list button opens the choice of lists, whose first button opens the deck's skills.
+		[Fact]
+		public void DeckListsOpenFromTheSkillListButton()
+		{
+			Run("onClickDeck", run => Assert.Contains("  Deck 1\n  Deck skills\n", run.Screen), "Deck.OnOpenSkillList", "ui.decksl.DeckSlCheckWindow.onClick01");
 		}
 
 		// A slot's tap: its touch control's press, release and click.

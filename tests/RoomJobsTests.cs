@@ -109,6 +109,19 @@ namespace Tests
 				}, s => s.TeamMaster["pvp"]["enemy"]["atkp"] = atkp);
 		}
 
+		// Online PvP's matching settings with the password switched on and an empty one submitted: the game refuses it (the
+		// lengths it takes in its message) and enters no match (PvpOnlineEntry).
+		[Fact]
+		public void EmptyOnlinePvpPasswordRefused()
+		{
+			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" }).Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3))
+				.Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickPassword", "InputLabel.onSubmit=" }).ToArray(), run =>
+			{
+				Assert.Contains("The password is 1 to 8 characters long.", run.Screen);
+				Assert.DoesNotContain("api/PvpOnlineEntry -> 200", run.Server.Served);
+			});
+		}
+
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
 		// server counts down, the race battle plays to its win and TeamRaceResult moves the rating up (old 3, new 4):
 		// Result shows the win, the old and new rating and the reward (800 gold, given), and its Next goes back Home.
