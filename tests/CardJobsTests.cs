@@ -399,5 +399,31 @@ namespace Tests
 			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlSphereTouchControl", "ui.sphrinfo.SphrInfoProtectBtn.onClick",
 				"ui.sphrinfo.SphrInfoBackBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl", "ui.buddyinfo.BuddyInfoProtectBtn.onClick", "ui.buddyinfo.BuddyInfoBackBtn.onClick", "ui.deck.DeckBackBtn.onClick");
 		}
+
+		// The warehouse view's extend button opens the extension's buy window (the extension limit not reached); its button spends
+		// the coins and the warehouse takes 5 more.
+		[Fact]
+		public void WarehouseExtends()
+		{
+			Run("onClickSell", run =>
+			{
+				Assert.Equal(105, run.Server.State.User.card_container_max);
+				Assert.Equal(40, run.Server.State.User.coin_free);
+			}, View(2), "card_inve.CardInventory.OnWarehouseExtend", "CmnWindowBuy2.OnCenterButton");
+		}
+
+		// The deck's support slots (three open for the arthur): the easy edit's recommended support, confirmed, fills them with
+		// cards of no main slot, and leaving saves them.
+		[Fact]
+		public void RecommendedSupportIsSaved()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Equal(3, TSingleton<CardMgr>.Instance.cardshow_data.getSupportCardSlotInfo(ARTHUR_TYPE.MERCENARY).unlock_slot_num);
+				var deck = run.Server.State.User.decks.Single(d => d.arthur_type == 1 && d.idx == 0);
+				Assert.Contains(13L, deck.support_card_uniqid);
+				Assert.DoesNotContain(deck.support_card_uniqid.Where(x => x != 0), deck.card_uniqid.Contains);
+			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendSupport", "ui.cmn.CmnWindow02.OnLeftButton", "ui.deck.DeckBackBtn.onClick");
+		}
 	}
 }

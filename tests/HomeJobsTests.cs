@@ -269,6 +269,28 @@ namespace Tests
 			});
 		}
 
+		// Friends: an unknown invite id and one's own are refused by the server (INVITECODE_NOT_FOUND, INVITECODE_INPUT_SELF);
+		// the game shows the refusal in its dialog, and the player stays on Friend.
+		[Theory]
+		[InlineData("000100009", "invite code not found")]
+		[InlineData("000100001", "own invite id")]
+		public void FriendSearchRefusals(string id, string refusal)
+		{
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=" + id }, run =>
+			{
+				Assert.Equal("Friend", SceneManager.GetActiveScene().name);
+				Assert.EndsWith("\n  " + id + "\n  " + refusal, run.Screen);
+			});
+		}
+
+		// Friends: the found player's profile shows its job (its deck's, Millionaire) and its stats from the server's data.
+		[Fact]
+		public void FoundPlayersProfileShowsJobAndStats()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100002",
+				"ui.friend.FriendSearchResultWindow.onClickDetail" }, run => Assert.Contains("  Rival\n  12\n  Hello\n  Millionaire\n  1450\n  260\n  210\n  230\n", run.Screen));
+		}
+
 		// Friends: an invite id of the wrong length is refused by the game, nothing is sent, and its error window says the
 		// length to type (the string table's row).
 		[Fact]

@@ -81,7 +81,7 @@ namespace Tests
 		}
 
 		// Gacha: the coin group's row (its ten-draw button) opens the check window with the single draw's price the coins
-		// cover; its odds button opens the odds window (GachaOddsShow). Both closed, the friend-point gacha's row, the list's second,
+		// cover; its odds button opens the odds window (GachaOddsShow), whose lineup's button lists the cards' odds. All closed, the friend-point gacha's row, the list's second,
 		// opens its check window on the single draw the player's points (100) pay for at its price (100). The draw itself stops at GachaMgr's hidden hash.
 		[Fact]
 		public void GachaCheckWindowShowsThePriceAndTheOdds()
@@ -96,12 +96,14 @@ namespace Tests
 					Assert.Equal("Gacha", SceneManager.GetActiveScene().name);
 					Assert.Contains("Friend Gacha\n  Play with friend points?\n  1 draw(s)", run.Screen);
 				}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow",
-					"GachaUnitRatioWindow02.OnCloseButton", "ui.gacha.GachaCheckWindow.OnCloseButton", "ui.gacha.GachaLineupListItem.OnClickLeft@1");
+					"GachaUnitRatioMessageBtn.onClick", "GachaUnitRatioWindow.OnCloseButton", "GachaUnitRatioWindow02.OnCloseButton", "ui.gacha.GachaCheckWindow.OnCloseButton", "ui.gacha.GachaLineupListItem.OnClickLeft@1");
 			}
 			finally { System.Console.SetOut(was); }
 			string shown = seen.ToString().Replace("\r", "");
 			Assert.Contains("1 draw(s)\n  50 coins", shown);
 			Assert.Contains("Odds of Coin Gacha", shown);
+			// its lineup's button lists the three cards' odds, a third each
+			Assert.Contains("  Cole\n  0%\n  33.33333%\n  Dana\n  Eryk\n", shown);
 		}
 
 		// Gacha: with fewer friend points than the friend-point row's price (50 of 100), its check window says so and offers Close in
@@ -148,7 +150,7 @@ namespace Tests
 			Run(run =>
 			{
 				Assert.Equal(new[] { 1002 }, CardCl.instance.cardinfo_list.Select(c => c.cardid));
-				Assert.Contains("[host] screen: CardCl\n  1\n  0:00", run.Screen);
+				Assert.Matches("\\[host\\] screen: CardCl\n  1\n  \\d+:\\d\\d\n", run.Screen);
 			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClGroupFilterBtn.onClick", "CardGroupListItem.notifyClick=true", "CardGroupFilterWindow.onDecide",
 				"ui.cardcl.CardClGetOnlyBtn.onClick", "ui.cardcl.CardClGroupFilterBtn.onClick", "CardGroupListItem.notifyClick=true", "CardGroupListItem.notifyClick@1=true", "CardGroupFilterWindow.onDecide");
 		}
@@ -160,7 +162,7 @@ namespace Tests
 			Run(run =>
 			{
 				Assert.Equal(new[] { 1 }, UnityEngine.Object.FindObjectsOfType<ui.cardcl.CardClPageListItem>().Select(r => r.index));
-				Assert.Contains("[host] screen: CardCl\n  11\n  12\n  2\n  0:00", run.Screen);
+				Assert.Matches("\\[host\\] screen: CardCl\n  11\n  12\n  2\n  \\d+:\\d\\d\n", run.Screen);
 			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClPageJumpBtn.onClick", "InputLabel.onSubmit=2", "CardClJumpWindow.OnOKButton");
 		}
 

@@ -55,6 +55,10 @@ namespace Tests
 					// the symbol's item (the treasure boxes give gold and exp), and the run's AP spent
 					Assert.Equal(potions + 1, run.Server.State.User.items.Find(x => x.itemid == 3001).num);
 					Assert.Equal(ap - 5, run.Server.State.User.ap);
+					// Home's AP timer counts down to the next point, one each heal interval of the server's data (300 s)
+					var timer = ServiceLocator<APTimer>.instance;
+					Assert.Equal(300, timer.heal_sec);
+					Assert.InRange(timer.min * 60 + timer.sec, 1, 299);
 				}
 			}
 			finally { EngineScenes.Clear(); }
@@ -153,6 +157,25 @@ namespace Tests
 					Assert.Null(run.Unpressed);
 					Assert.Equal(6, run.Server.State.User.lv);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+				}
+			}
+			finally { EndStory(); }
+		}
+
+		// An event story without materials (the event's second, 20010002): its release window shows the lock view, with no
+		// button to unlock it, and nothing is sent.
+		[Fact]
+		public void EventStoryWithoutMaterialsStaysLocked()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick",
+					"StEventSl_EventListItem.notifyClick=true", "StEventSl_EventStoryListItem.notifyClick@1=true", "StoryMenu.onEnter"))
+				{
+					run.RunToEnd(40000);
+					Assert.Contains("This story cannot be unlocked now.", run.Screen);
+					Assert.DoesNotContain("api/StoryEventUnlock -> 200", run.Server.Served);
+					Assert.DoesNotContain(20010002, run.Server.State.UnlockedEventSubIds);
 				}
 			}
 			finally { EndStory(); }

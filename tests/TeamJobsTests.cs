@@ -66,19 +66,26 @@ namespace Tests
 		}
 
 		// A stage quest: the special groups, the stage area (StageSt), its first stage, a boss of it (the list's second
-		// row: Normal), the stage info's entry, the deck, the partners, battle: the boss's BP is spent; won, Result's Next
-		// goes back to the stage area (the end's scene_transition).
+		// row: Normal), the stage info's entry, the deck, the partners, battle: the boss's BP is spent; won, the stage's
+		// points (60) bring its attack reward (100 gold) in the stage bonus window, closed; Result's Next goes back to the
+		// stage area (the end's scene_transition), where the stage's clear notice opens.
 		[Fact]
 		public void StageBattleEndsOnResultThenTheStage()
 		{
 			PlayerPrefs.DeleteKey("1011");
+			var battle = Battle(2);
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStSwitchBtn.OnClick", "TeamSlStLItemPickerItem.notifyClick=true",
-				"ui.common.StageIcon.onClickIcon", "StageInfoDifficultyListItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(Battle(2)).ToArray()))
+				"ui.common.StageIcon.onClickIcon", "StageInfoDifficultyListItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners)
+				.Concat(battle.Take(battle.Length - 1)).Concat(new[] { "StageRewardWindow.OnClickClose", "ui.result.NextBtn.onClick" }).ToArray()))
 			{
 				run.RunToEnd(20000);
 				Assert.Equal("StageSt", SceneManager.GetActiveScene().name);
 				Assert.Equal(1011, Assert.Single(run.Server.State.Team.cleared_bossids));
 				Assert.Equal(2, run.Server.State.User.bp);
+				Assert.Equal(60, run.Server.State.Team.stage_points[101]);
+				Assert.Equal(5500 + 200 + 100, run.Server.State.User.gold);
+				Assert.Equal(new[] { 101 }, run.Server.State.Team.stage_clear_noticed);
+				Assert.Contains("  Stage reward\n  Stage 1-1 cleared. Its clear reward needs 100 pt.", run.Screen);
 			}
 		}
 
@@ -94,6 +101,42 @@ namespace Tests
 				Assert.Equal(3 - 1, run.Server.State.ItemNum(3003));
 				Assert.True(run.Server.State.Team.unlock_expire_time[103] > GameServer.GameState.Now);
 				Assert.False(TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses[0].IsLock());
+			}
+		}
+
+		// A stage's reward windows (the stage info's clear reward, then, a fresh run, its attack reward) list the stage's
+		// rewards; the area's info button opens its page in the web view.
+		[Fact]
+		public void StageRewardWindowsAndAreaInfo()
+		{
+			string[] stage = { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStSwitchBtn.OnClick", "TeamSlStLItemPickerItem.notifyClick=true" };
+			foreach (var kind in new[] { "OnClickFallReward", "OnClickOrbitingReward" })
+				using (var run = Run(stage.Concat(new[] { "ui.common.StageIcon.onClickIcon", "StageInfoInfo." + kind }).ToArray()))
+				{
+					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+					var window = Object.FindObjectOfType<StageInfoRewardWindow>();
+					Assert.Equal(kind == "OnClickFallReward" ? StageInfoRewardWindow.TYPE.CLEAR : StageInfoRewardWindow.TYPE.ATTACK, window.type);
+					var raid = StageMgr.Instance.select_stage.raid_boss;
+					Assert.Equal(kind == "OnClickFallReward" ? 5 : 100, (kind == "OnClickFallReward" ? raid.clear_reward[0].rewards : raid.attack_reward[0].rewards)[0].num);
+				}
+			using (var run = Run(stage.Concat(new[] { "StageSl.OnMapInfo" }).ToArray()))
+			{
+				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+				Assert.Equal(run.Server.BaseUrl + "stage/area1.html", (string)Part(Object.FindObjectOfType<WebViewObject>(), "m_url"));
+			}
+		}
+
+		// A boss with challenges (the first group's Hard boss, 102): its row shows their progress, and its info's confirm
+		// button lists them (ChallengeShow).
+		[Fact]
+		public void BossChallengesShow()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
+				"TeamSlStMItemPickerItem.notifyClick=true", "TeamSlStDropInfoWindow.OnConfirmButton"))
+			{
+				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+				Assert.Equal(0, TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses.Single(b => b.bossid == 102).challenge[0].num);
+				Assert.Contains("  Win within 10 turns\n  -\n  Win with no card lost", run.Screen);
 			}
 		}
 

@@ -34,6 +34,11 @@ namespace GameServer
 		public int arthur_type;
 		public int leader_cardid;
 		public int leader_card_lv;
+		public int job_type;	// its deck's job, and the stats its profile shows
+		public int hp;
+		public int atkp;
+		public int intp;
+		public int mndp;
 		public List<int> deck_honorids = new List<int>();
 		/// <summary>This user follows the stand-in's user (shows in its follower list).</summary>
 		public bool follows_you;

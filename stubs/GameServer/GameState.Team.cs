@@ -27,6 +27,9 @@ namespace GameServer
 		/// <summary>The boss groups whose schedule sends a push notice; the time a key opened a boss until.</summary>
 		public List<int> push_groupids = new List<int>();
 		public Dictionary<int, int> unlock_expire_time = new Dictionary<int, int>();
+		/// <summary>The points each stage's won battles have earned; the stages whose clear notice was sent.</summary>
+		public Dictionary<int, int> stage_points = new Dictionary<int, int>();
+		public List<int> stage_clear_noticed = new List<int>();
 	}
 
 	public partial class GameState

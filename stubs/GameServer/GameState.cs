@@ -87,6 +87,12 @@ namespace GameServer
 		public int add_time;
 	}
 
+	public class SupportSlot
+	{
+		public int arthur_type;
+		public int unlock_slot_num;
+	}
+
 	public class UserState
 	{
 		public int userid;
@@ -101,11 +107,20 @@ namespace GameServer
 		public int ap_max;
 		public int bp;
 		public int bp_max;
+		public int ap_heal_sec;	// the seconds one AP (BP) takes to come back
+		public int bp_heal_sec;
+		public int ap_time;	// when the AP (BP) point now coming back started counting
+		public int bp_time;
 		public int card_max;
 		public int sphr_max;
 		public int friend_max;
 		public int card_container_max;
 		public int buddy_max;
+		public int support_deck_set_card_num;	// the support slots a deck has
+		public List<SupportSlot> support_slots = new List<SupportSlot>();	// of those, the ones open for each arthur
+		public int card_max_extend;	// what the coin extensions (data/coin_use.json) have added
+		public int friend_max_extend;
+		public int card_container_max_extend;
 		public long unlock_feature_flag;
 		public int gold;
 		public int fp;
@@ -237,6 +252,7 @@ namespace GameServer
 		static void Prepare(UserState u)
 		{
 			int now = Now;
+			u.ap_time = u.bp_time = now;
 			foreach (var c in u.cards)
 			{
 				if (c.create_time == 0) c.create_time = now;
@@ -331,6 +347,36 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>The most the coin use of that effect may add (data/coin_use.json's limit).</summary>
+		public int ExtendLimit(string effect)
+		{
+			var use = CoinUses["types"].AsArray().FirstOrDefault(x => (string)x["effect"] == effect);
+			return use != null ? (int?)use["limit"] ?? 0 : 0;
+		}
+
+		// ---- AP and BP ----
+		/// <summary>Adds the AP and BP points that time has brought back, one each heal interval, up to the maximum; a full one starts counting now.</summary>
+		public void Heal()
+		{
+			HealPoints(ref User.ap, User.ap_max, User.ap_heal_sec, ref User.ap_time);
+			HealPoints(ref User.bp, User.bp_max, User.bp_heal_sec, ref User.bp_time);
+		}
+
+		static void HealPoints(ref int points, int max, int healSec, ref int since)
+		{
+			int now = Now;
+			if (points >= max || healSec <= 0) { since = now; return; }
+			int n = (now - since) / healSec;
+			points = Math.Min(max, points + n);
+			since = points >= max ? now : since + n * healSec;
+		}
+
+		/// <summary>The seconds to the next point coming back; 0 when full.</summary>
+		public static int NextSec(int points, int max, int healSec, int since)
+		{
+			return points < max && healSec > 0 ? Math.Max(1, healSec - (Now - since)) : 0;
+		}
+
 		// ---- JSON shapes the client's receive methods read ----
 		public JsonObject UserJson()
 		{
@@ -342,16 +388,16 @@ namespace GameServer
 				["lv"] = u.lv, ["exp"] = u.exp, ["now_lv_exp"] = u.exp - LvExp(u.lv), ["next_lv_exp"] = LvExp(u.lv + 1) - u.exp, ["fame"] = u.fame,
 				["leader_card_uniqid"] = leader != null ? leader.uniqid : 0, ["leader_cardid"] = leader != null ? leader.cardid : 0,
 				["comment"] = u.comment,
-				["ap"] = u.ap, ["ap_max"] = u.ap_max, ["ap_next_sec"] = 0, ["ap_heal_sec"] = 0,
-				["bp"] = u.bp, ["bp_max"] = u.bp_max, ["bp_next_sec"] = 0, ["bp_heal_sec"] = 0,
-				["card_max_extend"] = 0, ["card_num"] = u.cards.Count, ["card_max"] = u.card_max, ["card_extend_limit"] = 0,
-				["card_container_num"] = Box.container.Count, ["card_container_max_extend"] = 0, ["card_container_max"] = u.card_container_max, ["card_container_extend_limit"] = 0,
+				["ap"] = u.ap, ["ap_max"] = u.ap_max, ["ap_next_sec"] = NextSec(u.ap, u.ap_max, u.ap_heal_sec, u.ap_time), ["ap_heal_sec"] = u.ap_heal_sec,
+				["bp"] = u.bp, ["bp_max"] = u.bp_max, ["bp_next_sec"] = NextSec(u.bp, u.bp_max, u.bp_heal_sec, u.bp_time), ["bp_heal_sec"] = u.bp_heal_sec,
+				["card_max_extend"] = u.card_max_extend, ["card_num"] = u.cards.Count, ["card_max"] = u.card_max, ["card_extend_limit"] = ExtendLimit("CARD_MAX"),
+				["card_container_num"] = Box.container.Count, ["card_container_max_extend"] = u.card_container_max_extend, ["card_container_max"] = u.card_container_max, ["card_container_extend_limit"] = ExtendLimit("CARD_CONTAINER_MAX"),
 				["sphr_num"] = u.sphrs.Count, ["sphr_max"] = u.sphr_max,
-				["friend_max"] = u.friend_max, ["friend_max_extend"] = 0, ["friend_extend_limit"] = 0,
+				["friend_max"] = u.friend_max, ["friend_max_extend"] = u.friend_max_extend, ["friend_extend_limit"] = ExtendLimit("FRIEND_MAX"),
 				["gold"] = u.gold, ["fp"] = u.fp, ["coin"] = u.coin, ["coin_free"] = u.coin_free,
 				["enter_state"] = 0, ["navi_type"] = u.navi_type, ["inviteid"] = InviteId(u.userid),
 				["jobs"] = new JsonArray(u.jobs.Select(j => (JsonNode)new JsonObject { ["hp"] = j.hp, ["atkp"] = j.atkp, ["intp"] = j.intp, ["mndp"] = j.mndp }).ToArray()),
-				["deck_max_per_arthur"] = 5, ["tag_name"] = "", ["support_deck_set_card_num"] = 0, ["bridgeid"] = "",
+				["deck_max_per_arthur"] = 5, ["tag_name"] = "", ["support_deck_set_card_num"] = u.support_deck_set_card_num, ["bridgeid"] = "",
 				["buddy_num"] = u.buddies.Count, ["buddy_max"] = u.buddy_max,
 			};
 		}
@@ -451,6 +497,14 @@ namespace GameServer
 				["sphr_uniqid"] = LongArray(d.sphr_uniqid), ["buddy_uniqid"] = LongArray(d.buddy_uniqid),
 				["name"] = d.name, ["is_active"] = d.is_active, ["is_rental"] = d.is_rental, ["deck_rank"] = d.deck_rank,
 			};
+		}
+
+		/// <summary>The support slots open for each arthur (CardShow2 reads the keys numbered: "0", "1").</summary>
+		public JsonArray SupportSlotsJson(bool numbered)
+		{
+			var a = new JsonArray();
+			foreach (var x in User.support_slots) a.Add(new JsonObject { [numbered ? "0" : "arthur_type"] = x.arthur_type, [numbered ? "1" : "unlock_slot_num"] = x.unlock_slot_num });
+			return a;
 		}
 
 		public JsonArray DecksJson()

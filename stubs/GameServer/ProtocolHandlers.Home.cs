@@ -154,8 +154,8 @@ namespace GameServer
 				if (u == null) return ProtocolReply.Error(ERR_GENERIC, "user not found");
 				p = new JsonObject
 				{
-					["name"] = u.name, ["lv"] = u.lv, ["hp"] = 0, ["atkp"] = 0, ["intp"] = 0, ["mndp"] = 0,
-					["deck"] = new JsonObject { ["arthur_type"] = u.arthur_type, ["is_burst"] = 0, ["job_type"] = 0, ["deck_rank"] = 0, ["leader_cardid"] = u.leader_cardid, ["leader_card_lv"] = u.leader_card_lv, ["leader_card_fame"] = 0 },
+					["name"] = u.name, ["lv"] = u.lv, ["hp"] = u.hp, ["atkp"] = u.atkp, ["intp"] = u.intp, ["mndp"] = u.mndp,
+					["deck"] = new JsonObject { ["arthur_type"] = u.arthur_type, ["is_burst"] = 0, ["job_type"] = u.job_type, ["deck_rank"] = 0, ["leader_cardid"] = u.leader_cardid, ["leader_card_lv"] = u.leader_card_lv, ["leader_card_fame"] = 0 },
 					["comment"] = u.comment, ["last_login_time"] = GameState.Now, ["friend_state"] = FriendState(u), ["pvp_point"] = 0, ["deck_honorids"] = Ints(u.deck_honorids),
 				};
 			}
@@ -190,10 +190,12 @@ namespace GameServer
 			return a;
 		}
 
-		/// <summary>Finds the other user whose invite id (GameState.InviteId) is the one given; none for an unknown id.</summary>
+		/// <summary>Finds the other user whose invite id (GameState.InviteId) is the one given; one's own or an unknown id is refused (SV_ERR INVITECODE_INPUT_SELF, INVITECODE_NOT_FOUND).</summary>
 		ProtocolReply FriendSearch(JsonObject r)
 		{
 			string id = Str(r, "inviteid");
+			if (id == GameState.InviteId(S.User.userid)) return ProtocolReply.Error(-600, "own invite id");
+			if (!S.HomeMaster.users.Any(u => GameState.InviteId(u.userid) == id)) return ProtocolReply.Error(-601, "invite code not found");
 			return ProtocolReply.Ok(new JsonObject { ["inviteid"] = id, ["user"] = FriendsJson(u => GameState.InviteId(u.userid) == id) });
 		}
 

@@ -108,12 +108,12 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject { ["gachaid"] = gachaid, ["gacha_lineup_list"] = selected ? new JsonArray() : GachaPrizes(g, id => new JsonObject()) });
 		}
 
-		/// <summary>GachaOddsShow: one lineup, each card of the gacha with an equal share (odds in hundredths of a percent).</summary>
+		/// <summary>GachaOddsShow: one lineup, each card of the gacha with an equal share (odds in 100000ths of a percent, as GachaUnitRatioListItem reads them).</summary>
 		ProtocolReply GachaOddsShow(JsonObject r)
 		{
 			var g = S.Gacha.gachas.FirstOrDefault(x => x.gachaid == Int(r, "gachaid"));
 			if (g == null) return ProtocolReply.Error(-3100, "gacha not open");
-			int odds = 10000 / Math.Max(1, g.lineup.Count);
+			int odds = 10000000 / Math.Max(1, g.lineup.Count);
 			var lineup = new JsonObject { ["lineup_name"] = g.gacha_name, ["select_num"] = g.card_num, ["prize_list"] = GachaPrizes(g, id => new JsonObject { ["odds"] = odds }) };
 			return ProtocolReply.Ok(new JsonObject { ["odds_msg"] = "", ["lineup_infos"] = new JsonArray(lineup) });
 		}

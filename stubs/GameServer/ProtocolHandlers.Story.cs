@@ -97,7 +97,7 @@ namespace GameServer
 			return evs;
 		}
 
-		/// <summary>StoryEventUnlock: pays the event story's materials (gold or items) and opens it.</summary>
+		/// <summary>StoryEventUnlock: pays the event story's materials (gold or items) and opens it; one without materials is refused.</summary>
 		ProtocolReply StoryEventUnlock(JsonObject r)
 		{
 			int id = Int(r, "story_subid");
@@ -105,6 +105,7 @@ namespace GameServer
 			if (st == null) return ProtocolReply.Error(ERR_GENERIC, "no such event story");
 			if (S.UnlockedEventSubIds.Contains(id)) return ProtocolReply.Error(ERR_GENERIC, "event story already open");
 			var mats = (st["materials"] ?? new JsonArray()).AsArray();
+			if (mats.Count == 0) return ProtocolReply.Error(ERR_GENERIC, "event story without materials: it can't be unlocked");
 			foreach (var m in mats)
 			{
 				string pay = (string)m["pay_type"];
@@ -240,6 +241,7 @@ namespace GameServer
 			if (!S.User.decks.Any(d => d.arthur_type == arthur && d.idx == idx)) return ProtocolReply.Error(ERR_GENERIC, "no such deck");
 			var err = SpendAp((int)ex["ap"]);
 			if (err != null) return err;
+			Note("explore: " + (int)ex["ap"] + " AP spent (AP " + S.User.ap + "/" + S.User.ap_max + ", one back every " + S.User.ap_heal_sec + " s)");
 			S.ExploreEvents = new JsonArray();
 			var events = new JsonArray();
 			foreach (var ev in ex["events"].AsArray())
@@ -265,7 +267,7 @@ namespace GameServer
 			var leader = S.LeaderCard();
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["ap"] = S.User.ap, ["ap_max"] = S.User.ap_max, ["ap_next_sec"] = 0, ["arthur_type"] = arthur,
+				["ap"] = S.User.ap, ["ap_max"] = S.User.ap_max, ["ap_next_sec"] = GameState.NextSec(S.User.ap, S.User.ap_max, S.User.ap_heal_sec, S.User.ap_time), ["arthur_type"] = arthur,
 				["leader_cardid"] = leader != null ? leader.cardid : 0, ["floor_rarity"] = (int)ex["floor_rarity"],
 				["events"] = events, ["stage"] = ex["stage"].DeepClone(),
 				["avatar"] = new JsonObject { ["costumeid"] = 0, ["avatar_partsids"] = new JsonArray() },
@@ -312,7 +314,36 @@ namespace GameServer
 			var g = GroupJson(TeamMaster["groups"].AsArray().First(x => (int)x["boss_groupid"] == (int)st["boss_groupid"]));
 			g["stage_type"] = 11;
 			g["stage_quest_areaid"] = areaid;
-			return new JsonObject { ["hp_rate"] = 100, ["point"] = 0, ["clear_reward"] = new JsonArray(), ["attack_reward"] = new JsonArray(), ["boss_group"] = g };
+			int points = S.Team.stage_points.GetValueOrDefault((int)st["stageid"]);
+			var clears = new JsonArray();
+			foreach (var c in (st["clear_reward"] ?? new JsonArray()).AsArray())
+				clears.Add(new JsonObject { ["is_already"] = points >= (int)c["need_point"] ? 1 : 0, ["need_point"] = (int)c["need_point"], ["rewards"] = RewardsJson(c["rewards"]) });
+			var attacks = new JsonArray();
+			foreach (var a in (st["attack_reward"] ?? new JsonArray()).AsArray())
+				attacks.Add(new JsonObject { ["need_point"] = (int)a["need_point"], ["rewards"] = RewardsJson(a["rewards"]) });
+			return new JsonObject { ["hp_rate"] = 100, ["point"] = 0, ["clear_reward"] = clears, ["attack_reward"] = attacks, ["boss_group"] = g };
+		}
+
+		JsonArray RewardsJson(JsonNode rewards)
+		{
+			var a = new JsonArray();
+			foreach (var x in rewards.AsArray()) a.Add(S.RewardJson(GameState.RewardOf(x)));
+			return a;
+		}
+
+		/// <summary>A stage's boss won (TeamBattleSoloEnd's stage_quest): the stage's win_point is added to its points; its attack rewards
+		/// that the battle's points reach are given, and its clear rewards that its points reach for the first time.</summary>
+		JsonObject StageQuestResult(JsonObject st, List<Card> cards, List<Sphr> sphrs, List<Item> items)
+		{
+			int id = (int)st["stageid"], got = (int?)st["win_point"] ?? 0, before = S.Team.stage_points.GetValueOrDefault(id);
+			S.Team.stage_points[id] = before + got;
+			var attacks = new JsonArray();
+			foreach (var a in (st["attack_reward"] ?? new JsonArray()).AsArray().Where(a => (int)a["need_point"] <= got))
+				attacks.Add(new JsonObject { ["point"] = got, ["rewards"] = S.GiveAll(a["rewards"], cards, sphrs, items) });
+			foreach (var c in (st["clear_reward"] ?? new JsonArray()).AsArray().Where(c => (int)c["need_point"] > before && (int)c["need_point"] <= before + got))
+				S.GiveAll(c["rewards"], cards, sphrs, items);
+			Note("stage " + (string)st["stage_name"] + ": " + (before + got) + " points (gold " + S.User.gold + ")");
+			return new JsonObject { ["get_point"] = got, ["attack_rewards"] = attacks };
 		}
 
 		/// <summary>A stage is cleared once a boss of its group is (TeamBattleSoloEnd).</summary>
@@ -320,6 +351,20 @@ namespace GameServer
 		{
 			var g = TeamMaster["groups"].AsArray().First(x => (int)x["boss_groupid"] == (int)st["boss_groupid"]);
 			return g["bosses"].AsArray().Any(b => S.Team.cleared_bossids.Contains((int)b["bossid"]));
+		}
+
+		/// <summary>The clear notice of each stage cleared since the last StageQuestShow: its clear reward received, or the points it needs.</summary>
+		JsonArray StageClearNotices()
+		{
+			var a = new JsonArray();
+			foreach (var st in More["stage_quest"]["stages"].AsArray().Where(x => StageCleared(x) && !S.Team.stage_clear_noticed.Contains((int)x["stageid"])))
+			{
+				S.Team.stage_clear_noticed.Add((int)st["stageid"]);
+				var first = (st["clear_reward"] ?? new JsonArray()).AsArray().FirstOrDefault();
+				int need = first != null ? (int)first["need_point"] : 0;
+				a.Add(new JsonObject { ["stage_name"] = (string)st["stage_name"], ["is_break_reward_receive"] = S.Team.stage_points.GetValueOrDefault((int)st["stageid"]) >= need ? 1 : 0, ["need_point"] = need });
+			}
+			return a;
 		}
 
 		/// <summary>StageQuestShow: the area's stages; a stage is open when the stages it requires are cleared.</summary>
@@ -345,9 +390,9 @@ namespace GameServer
 				["stage_quest"] = new JsonObject
 				{
 					["areaid"] = (int)q["areaid"], ["area_name"] = (string)q["area_name"], ["area_pictid"] = (int)q["area_pictid"],
-					["reset_time"] = (int)q["reset_time"], ["is_reset"] = (int)q["is_reset"], ["info_url"] = (string)q["info_url"], ["stage_object"] = objs,
+					["reset_time"] = (int)q["reset_time"], ["is_reset"] = (int)q["is_reset"], ["info_url"] = (string)q["info_url"] == "" ? "" : BaseUrl + (string)q["info_url"], ["stage_object"] = objs,
 				},
-				["stage_clear"] = new JsonArray(), ["new_clear_stage"] = new JsonArray(),
+				["stage_clear"] = StageClearNotices(), ["new_clear_stage"] = new JsonArray(),
 			});
 		}
 	}

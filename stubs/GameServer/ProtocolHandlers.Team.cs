@@ -74,13 +74,22 @@ namespace GameServer
 				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 1 : 0, ["hint"] = "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
 				["is_model"] = (int?)b["is_model"] ?? 0, ["user_buff_id"] = (b["user_buff_id"] ?? Empty()).DeepClone(), ["unlock_expire_time"] = S.Team.unlock_expire_time.GetValueOrDefault(id), ["is_daily_ranking"] = 0,
 				["awake"] = new JsonObject { ["is_turn"] = 0, ["is_cost"] = 0, ["is_buff"] = 0, ["is_sphr_count"] = 0, ["is_deck_trash"] = 0, ["is_deal"] = 0 },
-				["challenge"] = Empty(), ["is_lock"] = 0,
+				["challenge"] = ChallengeProgressJson(b), ["is_lock"] = 0,
 				["unlock"] = new JsonObject
 				{
 					["name"] = "", ["difficulty"] = "", ["story_tab_name"] = "", ["story_sectionid"] = 0, ["story_section_title"] = "", ["story_title"] = "",
 					["story_teambattle_group_name"] = "", ["story_teambattle_title"] = "",
 				},
 			};
+		}
+
+		/// <summary>ChallengeProgress of a boss with challenges (team.json): the ones done (each once the boss is cleared) and their bits; none without.</summary>
+		JsonArray ChallengeProgressJson(JsonNode b)
+		{
+			int n = (b["challenges"] ?? Empty()).AsArray().Count;
+			if (n == 0) return Empty();
+			bool done = S.Team.cleared_bossids.Contains((int)b["bossid"]);
+			return new JsonArray(new JsonObject { ["num"] = done ? n : 0, ["state_bit"] = done ? (1 << n) - 1 : 0, ["is_new"] = done ? 0 : 1 });
 		}
 
 		JsonObject GroupJson(JsonNode g)
@@ -334,6 +343,8 @@ namespace GameServer
 				if (clear && (int)floor["floor"] == S.Team.tower_floor) S.Team.tower_floor++;
 				if (!clear) S.Team.tower_lose_count++;
 			}
+			var stage = clear ? StageOfBoss(bossid) : null;
+			var stageQuest = stage != null ? new JsonArray(StageQuestResult(stage, cards, sphrs, items)) : Empty();
 			var deck = S.User.decks.FirstOrDefault(d => d.is_active != 0) ?? S.User.decks.FirstOrDefault();
 			var deckCards = new JsonArray();
 			if (deck != null) foreach (var c in S.User.cards.Where(c => deck.card_uniqid.Contains(c.uniqid))) deckCards.Add(S.CardJson(c));
@@ -345,17 +356,24 @@ namespace GameServer
 				["is_clear"] = clear ? 1 : 0, ["user"] = S.UserJson(), ["result_rewards"] = rewards, ["clear_rewards"] = Empty(), ["fame_rewards"] = Empty(),
 				["host_rewards"] = Empty(), ["score_rewards"] = Empty(), ["challenge_rewards"] = Empty(), ["deck_cards"] = deckCards, ["new_cards"] = newCards,
 				["new_stack_cards"] = Empty(), ["new_items"] = newItems, ["new_sphrs"] = newSphrs, ["new_buddys"] = Empty(), ["members"] = Empty(),
-				["members_is_online"] = Empty(), ["is_rookie_bonus"] = 0, ["unlock_notice"] = Empty(), ["bonus_fame_add"] = 0, ["stage_quest"] = Empty(),
+				["members_is_online"] = Empty(), ["is_rookie_bonus"] = 0, ["unlock_notice"] = Empty(), ["bonus_fame_add"] = 0, ["stage_quest"] = stageQuest,
 				["scene_transition"] = clear ? StageTransition(bossid) : Empty(), ["auto_fusion_result"] = Empty(), ["auto_loveup_result"] = Empty(), ["challenge_results"] = Empty(),
 			});
+		}
+
+		/// <summary>The stage (of the stage quest) whose stage-quest group holds the boss; null for others.</summary>
+		JsonObject StageOfBoss(int bossid)
+		{
+			var st = More["stage_quest"]["stages"].AsArray().FirstOrDefault(x => TeamMaster["groups"].AsArray().Any(g => (int)g["boss_groupid"] == (int)x["boss_groupid"]
+				&& (int)g["stage_type"] == 11 && g["bosses"].AsArray().Any(b => (int)b["bossid"] == bossid)));
+			return st != null ? st.AsObject() : null;
 		}
 
 		/// <summary>A stage boss won leads back to its stage (the stage quest whose stage-quest group holds the boss); others to no scene.</summary>
 		JsonArray StageTransition(int bossid)
 		{
 			var q = More["stage_quest"];
-			var st = q["stages"].AsArray().FirstOrDefault(x => TeamMaster["groups"].AsArray().Any(g => (int)g["boss_groupid"] == (int)x["boss_groupid"]
-				&& (int)g["stage_type"] == 11 && g["bosses"].AsArray().Any(b => (int)b["bossid"] == bossid)));
+			var st = StageOfBoss(bossid);
 			if (st == null) return Empty();
 			return new JsonArray(new JsonObject { ["stageid"] = (int)st["stageid"], ["stage_areaid"] = (int)q["areaid"], ["bossid"] = bossid, ["is_owner"] = 1, ["is_solo"] = 1, ["towerid"] = 0, ["tower_floor"] = 0 });
 		}

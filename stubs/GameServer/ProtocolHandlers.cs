@@ -29,6 +29,8 @@ namespace GameServer
 		const int ERR_PURCHASE_INVALID_PAYMENTID = -4002;
 
 		readonly GameState S;
+		/// <summary>The server's address, that the pages the data names (an area's info_url) are under.</summary>
+		public string BaseUrl = "";
 		readonly Dictionary<string, Func<JsonObject, ProtocolReply>> m_methods;
 		readonly BattleStandIn m_battle;
 
@@ -110,6 +112,7 @@ namespace GameServer
 			Func<JsonObject, ProtocolReply> f;
 			if (!m_methods.TryGetValue(method, out f))
 				return ProtocolReply.Error(ERR_GENERIC, "method not served by the stand-in: " + method);
+			S.Heal();
 			return f(req);
 		}
 
@@ -184,7 +187,7 @@ namespace GameServer
 			{
 				["cards"] = CardsJson(), ["stack_cards"] = new JsonArray(), ["decks"] = S.DecksJson(),
 				["avatars"] = CardShowAvatars("costumeid", "avatar_partsids"),
-				["support_slots"] = new JsonArray(), ["card_collection_num"] = S.User.collected_cardids.Count,
+				["support_slots"] = S.SupportSlotsJson(false), ["card_collection_num"] = S.User.collected_cardids.Count,
 			});
 		}
 
@@ -218,7 +221,7 @@ namespace GameServer
 			}
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["0"] = cards, ["1"] = new JsonArray(), ["2"] = decks, ["3"] = CardShowAvatars("0", "1"), ["4"] = new JsonArray(),
+				["0"] = cards, ["1"] = new JsonArray(), ["2"] = decks, ["3"] = CardShowAvatars("0", "1"), ["4"] = S.SupportSlotsJson(true),
 				["5"] = S.User.collected_cardids.Count,
 			});
 		}
@@ -343,7 +346,11 @@ namespace GameServer
 				if (nd.is_active != 0) foreach (var x in S.User.decks.Where(x => x.arthur_type == nd.arthur_type)) x.is_active = 0;
 				S.User.decks.Add(nd);
 			}
-			foreach (JsonObject d in decks.OfType<JsonObject>()) Note("deck " + Int(d, "arthur_type") + "-" + Int(d, "idx") + " saved: " + string.Join(",", Longs(d, "card_uniqid")) + "; spheres " + string.Join(",", Longs(d, "sphr_uniqid")) + "; buddies " + string.Join(",", Longs(d, "buddy_uniqid")));
+			foreach (JsonObject d in decks.OfType<JsonObject>())
+			{
+				Note("deck " + Int(d, "arthur_type") + "-" + Int(d, "idx") + " saved: " + string.Join(",", Longs(d, "card_uniqid")) + "; spheres " + string.Join(",", Longs(d, "sphr_uniqid")) + "; buddies " + string.Join(",", Longs(d, "buddy_uniqid")));
+				if (Longs(d, "support_card_uniqid").Any(x => x != 0)) Note("deck " + Int(d, "arthur_type") + "-" + Int(d, "idx") + " support: " + string.Join(",", Longs(d, "support_card_uniqid")));
+			}
 			return ProtocolReply.Ok(new JsonObject { ["cards"] = CardsJson(), ["decks"] = S.DecksJson() });
 		}
 
@@ -673,16 +680,20 @@ namespace GameServer
 			if (use == null) return ProtocolReply.Error(ERR_GENERIC, "unknown coin use");
 			int price = (int)use["price"], amount = (int)use["amount"];
 			if (S.User.coin + S.User.coin_free < price) return ProtocolReply.Error(ERR_NOTENOUGH_COIN, "not enough coins");
+			string effect = (string)use["effect"];
+			int added = effect == "CARD_MAX" ? S.User.card_max_extend : effect == "FRIEND_MAX" ? S.User.friend_max_extend : effect == "CARD_CONTAINER_MAX" ? S.User.card_container_max_extend : 0;
+			if (use["limit"] != null && added + amount > (int)use["limit"]) return ProtocolReply.Error(ERR_GENERIC, "extension limit reached");
 			int free = Math.Min(S.User.coin_free, price);
 			S.User.coin_free -= free; S.User.coin -= price - free;
-			switch ((string)use["effect"])
+			switch (effect)
 			{
 				case "AP_FULL": S.User.ap = S.User.ap_max; break;
 				case "BP_FULL": S.User.bp = S.User.bp_max; break;
-				case "CARD_MAX": S.User.card_max += amount; break;
-				case "FRIEND_MAX": S.User.friend_max += amount; break;
-				case "CARD_CONTAINER_MAX": S.User.card_container_max += amount; break;
+				case "CARD_MAX": S.User.card_max += amount; S.User.card_max_extend += amount; break;
+				case "FRIEND_MAX": S.User.friend_max += amount; S.User.friend_max_extend += amount; break;
+				case "CARD_CONTAINER_MAX": S.User.card_container_max += amount; S.User.card_container_max_extend += amount; break;
 			}
+			Note("coins used on " + (string)use["name"] + " (coins " + (S.User.coin + S.User.coin_free) + "; card box " + S.User.card_max + ", warehouse " + S.User.card_container_max + ", friends " + S.User.friend_max + ")");
 			return ProtocolReply.Ok(new JsonObject { ["type"] = type, ["user"] = S.UserJson() });
 		}
 
