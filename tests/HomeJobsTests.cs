@@ -157,8 +157,8 @@ namespace Tests
 				});
 			}
 			finally { UnityEngine.Application.logMessageReceived -= log; }
-			string[] shown = { "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
-				"showInviteResult('success','The invite code was entered.'", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
+			string[] shown = { "load ", "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
+				"showInviteResult('success','The invite code was entered.'", "load ", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
 				"setShopPoint(5)", "setShopItems(", "showTradeResult('success'", "setShopPoint(0)", "setShopItems(",
 				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{" };
 			Assert.Equal(shown.Length, page.Count);
