@@ -124,18 +124,6 @@ namespace Tests
 				"card_inve.CardInventory.OnDecisionButton", "ui.card.CardCheckWindow.OnLeftButton");
 		}
 
-		// The warehouse's extension button, with the user's extensions at their limit (the stand-in's limits are 0): the game
-		// refuses it with its message and sends nothing (CoinUse).
-		[Fact]
-		public void WarehouseExtensionRefusedAtItsLimit()
-		{
-			Run("onClickSell", run =>
-			{
-				Assert.Contains("The slots cannot be extended any further.", run.Screen);
-				Assert.DoesNotContain(run.Server.Served, x => x.Contains("CoinUse"));
-			}, View(2), "card_inve.CardInventory.OnWarehouseExtend");
-		}
-
 		// Filter and sort in the card box: the filter window, its sort window with level picked (high first), the top-level
 		// filter turned off, changed: card 5 (lv 3) leads the lv-1 cards (by card id) and card 1 (lv 40, its top) is gone.
 		// The device keeps the choice (the other tests read the default order): dropped before and after.
@@ -446,6 +434,32 @@ namespace Tests
 				Assert.DoesNotContain("Pup", run.Screen);
 			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlSphereTouchControl", "ui.sphrinfo.SphrInfoProtectBtn.onClick",
 				"ui.sphrinfo.SphrInfoBackBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl", "ui.buddyinfo.BuddyInfoProtectBtn.onClick", "ui.buddyinfo.BuddyInfoBackBtn.onClick", "ui.deck.DeckBackBtn.onClick");
+		}
+
+		// The warehouse view's extend button opens the extension's buy window (the extension limit not reached); its button spends
+		// the coins and the warehouse takes 5 more.
+		[Fact]
+		public void WarehouseExtends()
+		{
+			Run("onClickSell", run =>
+			{
+				Assert.Equal(105, run.Server.State.User.card_container_max);
+				Assert.Equal(40, run.Server.State.User.coin_free);
+			}, View(2), "card_inve.CardInventory.OnWarehouseExtend", "CmnWindowBuy2.OnCenterButton");
+		}
+
+		// The deck's support slots (three open for the arthur): the easy edit's recommended support, confirmed, fills them with
+		// cards of no main slot, and leaving saves them.
+		[Fact]
+		public void RecommendedSupportIsSaved()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Equal(3, TSingleton<CardMgr>.Instance.cardshow_data.getSupportCardSlotInfo(ARTHUR_TYPE.MERCENARY).unlock_slot_num);
+				var deck = run.Server.State.User.decks.Single(d => d.arthur_type == 1 && d.idx == 0);
+				Assert.Contains(13L, deck.support_card_uniqid);
+				Assert.DoesNotContain(deck.support_card_uniqid.Where(x => x != 0), deck.card_uniqid.Contains);
+			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendSupport", "ui.cmn.CmnWindow02.OnLeftButton", "ui.deck.DeckBackBtn.onClick");
 		}
 	}
 }

@@ -157,8 +157,8 @@ namespace Tests
 				});
 			}
 			finally { UnityEngine.Application.logMessageReceived -= log; }
-			string[] shown = { "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
-				"showInviteResult('success','The invite code was entered.'", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
+			string[] shown = { "load ", "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
+				"showInviteResult('success','The invite code was entered.'", "load ", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
 				"setShopPoint(5)", "setShopItems(", "showTradeResult('success'", "setShopPoint(0)", "setShopItems(",
 				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{" };
 			Assert.Equal(shown.Length, page.Count);
@@ -267,6 +267,28 @@ namespace Tests
 				Assert.Empty(run.Server.State.Home.follow_userids);
 				Assert.Contains("0/20", run.Screen);
 			});
+		}
+
+		// Friends: an unknown invite id and one's own are refused by the server (INVITECODE_NOT_FOUND, INVITECODE_INPUT_SELF);
+		// the game shows the refusal in its dialog, and the player stays on Friend.
+		[Theory]
+		[InlineData("000100009", "invite code not found")]
+		[InlineData("000100001", "own invite id")]
+		public void FriendSearchRefusals(string id, string refusal)
+		{
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=" + id }, run =>
+			{
+				Assert.Equal("Friend", SceneManager.GetActiveScene().name);
+				Assert.EndsWith("\n  " + id + "\n  " + refusal, run.Screen);
+			});
+		}
+
+		// Friends: the found player's profile shows its job (its deck's, Millionaire) and its stats from the server's data.
+		[Fact]
+		public void FoundPlayersProfileShowsJobAndStats()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100002",
+				"ui.friend.FriendSearchResultWindow.onClickDetail" }, run => Assert.Contains("  Rival\n  12\n  Hello\n  Millionaire\n  1450\n  260\n  210\n  230\n", run.Screen));
 		}
 
 		// Friends: an invite id of the wrong length is refused by the game, nothing is sent, and its error window says the
