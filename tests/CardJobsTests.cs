@@ -306,6 +306,19 @@ namespace Tests
 			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain", "ui.deck.DeckAutoEditSelectWindow.onDecisionButton", "ui.deck.DeckBackBtn.onClick");
 		}
 
+		// Deck auto edit's enemies: the recommend's bosses (TeamBattleRecommendDeckShow) fill the enemy picker; the one picked
+		// is the window's enemy, its name shown.
+		[Fact]
+		public void DeckAutoEditPicksARecommendBoss()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Equal(0, UnityEngine.Object.FindObjectOfType<ui.deck.DeckAutoEditSelectWindow>().enemyIndex);
+				Assert.Equal(new[] { "Forest Golem" }, TSingleton<DeckRecommendMgr>.instance.GetBossNameList());
+				Assert.Contains("Enemies\n  Forest Golem\n", run.Screen);
+			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain", "ui.deck.DeckAutoEditSelectWindow.onClickType", "ui.cmn.CmnTextPickerWindow.OnDecisionButton");
+		}
+
 		// A slot's tap: its touch control's press, release and click.
 		static string[] Slot(string control, string at = "") { return new[] { "onPressTControl", "onReleaseTControl", "onClickTControl" }.Select(m => "ui.decksl." + control + "." + m + at).ToArray(); }
 

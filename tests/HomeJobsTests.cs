@@ -122,15 +122,16 @@ namespace Tests
 			});
 		}
 
-		// Event page: the running event's page with its text and buttons.
+		// Event page: the running event's page with its text and buttons; its second shortcut button runs its moveto
+		// ("gacha:2") through CommandExecutor and opens the gacha.
 		[Fact]
 		public void EventPageShowsTheEvent()
 		{
-			Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[1].OnClick" }, run =>
 			{
-				Assert.Equal("EventPage", SceneManager.GetActiveScene().name);
-				Assert.Contains("Event now on", run.Screen);
+				Assert.Equal("Gacha", SceneManager.GetActiveScene().name);
 				Assert.Equal(2, TSingleton<EventPageMgr>.instanceNoCreate.EventShowData.buttons.Length);
+				Assert.Equal(new[] { "api/EventShow -> 200", "api/GachaShow -> 200" }, run.Server.Served.FindAll(p => p == "api/EventShow -> 200" || p == "api/GachaShow -> 200"));
 			});
 		}
 

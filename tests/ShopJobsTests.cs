@@ -113,6 +113,23 @@ namespace Tests
 				run => Assert.Contains("Play with friend points?\n  1 draw(s)\n  100 friend points\n  Not enough friend points.\n  Close", run.Screen), s => s.User.fp = 50);
 		}
 
+		// Gacha arthur pickup: the group's row opens the Arthur select window with a button per Arthur of the group; the second's
+		// opens the check window of that Arthur's gacha, its gifts the fixed AP potion then the lineup's icon, its banner the
+		// gacha's info page in the web view.
+		[Fact]
+		public void GachaArthurPickupGiftsAndInfo()
+		{
+			Run(run =>
+			{
+				Assert.Contains("Arthur Pickup\n  Pick an Arthur, then play with coins?\n  1 draw(s)\n  50 coins", run.Screen);
+				var gifts = ServiceLocator<GachaMgr>.Instance.BoxGachaGiftList[0];
+				Assert.Equal(new[] { 3001, GachaMgr.GachaRandomGiftListIconID }, gifts.Select(g => g.reward_typeid));
+				var url = typeof(WebMgr).GetField("m_url", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TSingleton<WebMgr>.Instance);
+				Assert.StartsWith(run.Server.BaseUrl + "web/gacha_pickup?", (string)url);
+			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@2", "ui.cmn.ArthurPickupCheckWindow.OnMillionaireButton",
+				"ui.gacha.GachaCheckWindow.OnBanner");
+		}
+
 		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,
 		// its rows the gacha's cards.
 		[Fact]

@@ -75,6 +75,7 @@ namespace GameServer
 			State = new GameState(m_dataDir);
 			Protocol = new ProtocolHandlers(State);
 			Port = port;
+			State.WebUrl = BaseUrl + "web/";
 			string dir = Environment.GetEnvironmentVariable(StateVariable);
 			if (!string.IsNullOrEmpty(dir)) Replay(Path.Combine(Directory.CreateDirectory(dir).FullName, "requests.txt"));
 			SessionKey = string.Empty;

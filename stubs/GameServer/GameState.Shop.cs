@@ -43,6 +43,15 @@ namespace GameServer
 			get { return m_shop ?? (m_shop = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "shop.json")))); }
 		}
 
+		/// <summary>The server's web pages' address (the login reply's web_url), set when the server starts.</summary>
+		public string WebUrl = "";
+
+		/// <summary>The purchase bonus the replies carry: its info_url the page data/shop.json's purchase_bonus names, under WebUrl.</summary>
+		public JsonObject PurchaseBonusJson()
+		{
+			return new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = WebUrl + (string)Shop["purchase_bonus"]["info_page"] };
+		}
+
 		public ShopUserState ShopUser
 		{
 			get { return m_shop_user ?? (m_shop_user = Shop["user"].Deserialize<ShopUserState>(Opt)); }

@@ -179,6 +179,12 @@ namespace GameServer
 		public int price;
 		public int card_num;
 		public List<int> lineup = new List<int>();
+		/// <summary>Fixed gifts each play gives besides its cards.</summary>
+		public List<Reward> gifts = new List<Reward>();
+		/// <summary>Its info page under the server's web pages (info_url), or none.</summary>
+		public string info_page = "";
+		/// <summary>The Arthur an arthur pickup gacha picks (ARTHUR_TYPE), 0 for none.</summary>
+		public int arthur_type;
 	}
 
 	public class GachaCategory
@@ -481,16 +487,19 @@ namespace GameServer
 			var rewards = new JsonArray();
 			foreach (var cardid in g.lineup)
 				rewards.Add(new JsonObject { ["is_empty"] = 0, ["reward"] = RewardJson(new Reward { type = "CARD", num = 1, reward_typeid = cardid, card_lv = 1 }) });
+			var gifts = new JsonArray();
+			foreach (var gift in g.gifts) gifts.Add(new JsonObject { ["is_empty"] = 0, ["reward"] = RewardJson(gift) });
 			return new JsonObject
 			{
 				["gachaid"] = g.gachaid, ["gacha_name"] = g.gacha_name, ["buymsg"] = g.buymsg, ["submsg"] = g.submsg,
-				["category_num"] = g.category_num, ["order_num"] = g.order_num, ["groupid"] = g.groupid, ["gacha_type"] = 0, ["arthur_type"] = 0,
+				["category_num"] = g.category_num, ["order_num"] = g.order_num, ["groupid"] = g.groupid, ["gacha_type"] = 0, ["arthur_type"] = g.arthur_type,
 				["pay_type"] = PayCode(g.pay_type), ["pay_typeid"] = 0, ["price"] = g.price,
 				["card_num"] = g.card_num, ["card_num_max"] = g.card_num,
 				["play_count"] = g.card_num, ["play_count_priority_price"] = 0, ["play_count_1day"] = 0, ["play_count_max"] = 0,
 				["play_count_1day_max"] = 0, ["user_select_max"] = 0, ["is_stepup_price"] = 0, ["is_daily_first"] = 0,
-				["image_l_url"] = "", ["image_s_url"] = "", ["info_url"] = "", ["end_time"] = -1,
-				["gifts"] = new JsonArray(new JsonObject { ["is_random"] = 1, ["rewards"] = rewards }),
+				["image_l_url"] = "", ["image_s_url"] = "", ["info_url"] = g.info_page.Length > 0 ? WebUrl + g.info_page : "", ["end_time"] = -1,
+				["gifts"] = g.gifts.Count > 0 ? new JsonArray(new JsonObject { ["is_random"] = 0, ["rewards"] = gifts }, new JsonObject { ["is_random"] = 1, ["rewards"] = rewards })
+					: new JsonArray(new JsonObject { ["is_random"] = 1, ["rewards"] = rewards }),
 				["is_odds_view"] = 0, ["stepup_count"] = 0, ["is_last_step"] = 0,
 			};
 		}

@@ -22,7 +22,7 @@ namespace GameServer
 			m_methods["TradeShopBuy2"] = TradeShopBuy2;
 			m_methods["AvatarPartsShow"] = r => ProtocolReply.Ok(AvatarPartsJson());
 			m_methods["AvatarPartsDeckSet"] = AvatarPartsDeckSet;
-			m_methods["AvatarShopShow"] = r => ProtocolReply.Ok(new JsonObject { ["lineup"] = AvatarShopJson(), ["user"] = S.UserJson(), ["bonus"] = new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = "" } });
+			m_methods["AvatarShopShow"] = r => ProtocolReply.Ok(new JsonObject { ["lineup"] = AvatarShopJson(), ["user"] = S.UserJson(), ["bonus"] = S.PurchaseBonusJson() });
 			m_methods["AvatarShopBuy"] = AvatarShopBuy;
 			m_methods["CostumeShow"] = r => ProtocolReply.Ok(new JsonObject { ["costumeids"] = IntArray(S.ShopUser.costumeids) });
 			m_methods["CostumeSet"] = CostumeSet;

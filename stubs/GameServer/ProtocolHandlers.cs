@@ -66,7 +66,7 @@ namespace GameServer
 				["SphrUnlock"] = r => SphrLock(r, 0),
 				["ItemShow"] = ItemShow,
 				["ItemUse"] = ItemUse,
-				["ItemShopShow"] = r => ProtocolReply.Ok(new JsonObject { ["tabs"] = ShopTabsJson(), ["user"] = S.UserJson(), ["bonus"] = new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = "" } }),
+				["ItemShopShow"] = r => ProtocolReply.Ok(new JsonObject { ["tabs"] = ShopTabsJson(), ["user"] = S.UserJson(), ["bonus"] = S.PurchaseBonusJson() }),
 				["ItemShopBuy"] = ItemShopBuy,
 				["GachaShow"] = GachaShow,
 				["GachaLineupShow2"] = GachaLineupShow2,
@@ -147,7 +147,7 @@ namespace GameServer
 				["cl_behavior_flag"] = 0,
 				["tutorial_flag"] = S.User.tutorial_flag,
 				["is_multidevice_share"] = 0,
-				["bonus"] = new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = "" },
+				["bonus"] = S.PurchaseBonusJson(),
 			});
 		}
 
@@ -460,7 +460,7 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject
 			{
 				["gacha_category_list"] = cats, ["gacha_list"] = S.GachaListJson(), ["is_valid_lineup_cache"] = 0, ["user"] = S.UserJson(),
-				["bonus"] = new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = "" },
+				["bonus"] = S.PurchaseBonusJson(),
 			});
 		}
 
@@ -495,13 +495,19 @@ namespace GameServer
 				newCards.Add(c);
 				rewards.Add(S.ResultRewardJson(new Reward { type = "CARD", num = 1, reward_typeid = cardid, card_lv = 1 }, new[] { c.uniqid }, isNew));
 			}
+			// the fixed gifts come with the draw
+			var giftItems = new List<Item>();
+			var giftDirect = new JsonArray();
+			foreach (var gift in g.gifts) { S.Give(gift, newCards, new List<Sphr>(), giftItems); giftDirect.Add(S.RewardJson(gift)); }
 			var cards = new JsonArray();
 			foreach (var c in newCards) cards.Add(S.CardJson(c));
+			var items = new JsonArray();
+			foreach (var it in giftItems) items.Add(S.ItemJson(it));
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["cards"] = cards, ["stack_cards"] = new JsonArray(), ["sphrs"] = new JsonArray(), ["new_items"] = new JsonArray(), ["buddys"] = new JsonArray(),
+				["cards"] = cards, ["stack_cards"] = new JsonArray(), ["sphrs"] = new JsonArray(), ["new_items"] = items, ["buddys"] = new JsonArray(),
 				["user"] = S.UserJson(), ["item"] = S.ItemJson(new Item()), ["gacha_list"] = S.GachaListJson(),
-				["gift_direct"] = new JsonArray(), ["gift_present"] = new JsonArray(), ["rewards"] = rewards, ["reward_adds"] = new JsonArray(rewards.Select(x => (JsonNode)0).ToArray()), // 0: GACHA_RESULT_ADD_TYPE.DIRECT
+				["gift_direct"] = giftDirect, ["gift_present"] = new JsonArray(), ["rewards"] = rewards, ["reward_adds"] = new JsonArray(rewards.Select(x => (JsonNode)0).ToArray()), // 0: GACHA_RESULT_ADD_TYPE.DIRECT
 				["cutin"] = new JsonArray(), ["auto_fusion_result"] = new JsonArray(), ["auto_loveup_result"] = new JsonArray(),
 			});
 		}
@@ -691,7 +697,7 @@ namespace GameServer
 			var o = new JsonObject
 			{
 				["monthry_purchase"] = new JsonObject { ["now_currency"] = 0, ["max_currency"] = 0 }, ["limit_currency"] = 0, ["is_bonus"] = 0,
-				["bonus"] = new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = "" },
+				["bonus"] = S.PurchaseBonusJson(),
 			};
 			if (products != null) o["products"] = products;
 			return o;
