@@ -43,6 +43,17 @@ namespace Tests
 			return result.Substring(0, result.IndexOf("[host]", 1));
 		}
 
+		// The room's challenge button: the room boss's challenges (ChallengeShow) in the challenge window, its message and reward.
+		[Fact]
+		public void RoomShowsItsBossesChallenges()
+		{
+			Run(Room.Concat(new[] { "TeamRoom.OnClickChallengeBtn" }).ToArray(), run =>
+			{
+				Assert.True(ui.cmn.CmnChallengeConfirmWindow.Instance.gameObject.activeSelf);
+				Assert.EndsWith("\n  Win within 10 turns\n  -\n  x100", run.Screen);
+			});
+		}
+
 		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and three CPU
 		// partners; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
 		// boss's rewards: Result shows the boss group and its gold, and its Next goes back Home.

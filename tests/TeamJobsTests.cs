@@ -83,17 +83,20 @@ namespace Tests
 		}
 
 		// A key boss (the key groups' tab): its row, locked, opens the key's window; using the key spends its item (a tower
-		// key) and UserBuffExec opens the boss for the buff's time, in the game's boss list too.
+		// key) and UserBuffExec opens the boss for the buff's time, in the game's boss list too. The open boss's row then
+		// shows its info, whose points rewards button opens the points rewards window on its nine grades, the top one first.
 		[Fact]
 		public void KeyBossOpensWithItsKey()
 		{
 			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeKeyQuest", "TeamSlStLItemPickerItem.notifyClick=true",
-				"TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton"))
+				"TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton", "TeamSlStMItemPickerItem.notifyClick=true", "TeamSlStDropInfoWindow.OnRewardConfButton"))
 			{
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
 				Assert.Equal(3 - 1, run.Server.State.ItemNum(3003));
 				Assert.True(run.Server.State.Team.unlock_expire_time[103] > GameServer.GameState.Now);
 				Assert.False(TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses[0].IsLock());
+				Assert.Equal(9, TSingleton<TeamBtMgr>.instance.mscoreRewards.rewards.Length);
+				Assert.EndsWith("\n  9,000以上\n  x900", run.Screen);
 			}
 		}
 
