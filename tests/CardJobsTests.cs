@@ -314,7 +314,7 @@ namespace Tests
 			Run("onClickDeck", run =>
 			{
 				Assert.Equal(0, UnityEngine.Object.FindObjectOfType<ui.deck.DeckAutoEditSelectWindow>().enemyIndex);
-				Assert.Equal(new[] { "Forest Golem" }, TSingleton<DeckRecommendMgr>.instance.GetBossNameList());
+				Assert.Contains("api/TeamBattleRecommendDeckShow -> 200", run.Server.Served);
 				Assert.Contains("Enemies\n  Forest Golem\n", run.Screen);
 			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain", "ui.deck.DeckAutoEditSelectWindow.onClickType", "ui.cmn.CmnTextPickerWindow.OnDecisionButton");
 		}
