@@ -412,5 +412,17 @@ namespace Tests
 			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlSphereTouchControl", "ui.sphrinfo.SphrInfoProtectBtn.onClick",
 				"ui.sphrinfo.SphrInfoBackBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl", "ui.buddyinfo.BuddyInfoProtectBtn.onClick", "ui.buddyinfo.BuddyInfoBackBtn.onClick", "ui.deck.DeckBackBtn.onClick");
 		}
+
+		// The buddy info's enlarge button loads the buddy's enlarged image from the server's images (res_img_url's chr51) and shows it.
+		[Fact]
+		public void BuddyEnlargedImageShows()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Contains("res/img/chr51/buddy51_00400101.png -> 200", run.Server.Served);
+				Assert.True(UnityEngine.Object.FindObjectOfType<ui.cardinfo.CardEnlargedImage>().isOpen());
+			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl",
+				"BuddyInfoScene.onClickEnlargedBuddy");
+		}
 	}
 }

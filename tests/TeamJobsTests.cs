@@ -142,16 +142,20 @@ namespace Tests
 			}
 		}
 
+		// Floor 1 won, then floor 2 up to its first end-turn tap, whose guardian takes the party down.
+		static readonly string[] Floor2Wiped = new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }.Concat(Partners)
+			.Concat(Battle(1, "ui.cmn.CmnWindow02.OnLeftButton")).Concat(new[] { "menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower",
+				"TowerQuestSelect.OnClickNext" }).Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.EndBtn.onClick" }).ToArray();
+
 		// Floor 1 won, the tower again offers floor 2, whose guardian takes the members down before they win: one end-turn
-		// tap loses the floor, TeamBattleSoloEnd adds a lose mark and keeps the floor, and the game goes back to the tower
+		// tap brings the continue phase (the native battle's), whose window's no and the give-up confirm's OK lose the floor
+		// (each member's game over), TeamBattleSoloEnd adds a lose mark and keeps the floor, and the game goes back to the tower
 		// without Result; the tower shows the floor's rank and floor (digit sprites) and, once its lose effect has played,
 		// the first of its three lose marks.
 		[Fact]
 		public void TowerFloorLostGoesBackToTheTowerWithALoseMark()
 		{
-			string[] floor = { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" };
-			using (var run = Run(floor.Concat(Partners).Concat(Battle(1, "ui.cmn.CmnWindow02.OnLeftButton")).Concat(new[] { "menu.Menu_BattleItem.onClickMain" }).Concat(floor)
-				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.EndBtn.onClick", "--frames", "12000" }).ToArray()))
+			using (var run = Run(Floor2Wiped.Concat(new[] { "ui.cmn.CmnWindowContinue.onNoClick", "ui.cmn.CmnWindow02.OnLeftButton", "--frames", "12000" }).ToArray()))
 			{
 				run.RunToEnd(20000);
 				Assert.Equal("TowerQuestEntry", SceneManager.GetActiveScene().name);
@@ -162,6 +166,23 @@ namespace Tests
 				Assert.Equal(1, ((ui.common.NumberTipSpriteLong)Part(tower, "numRank")).num);
 				Assert.Equal(2, ((ui.common.NumberTipSpriteLong)Part(tower, "numFloor")).num);
 				Assert.Equal(new[] { true, false, false }, LoseMarks());
+			}
+		}
+
+		// The party taken down on floor 2 gets the continue window; its OK continues (TeamBattleSoloContinue takes the continue's
+		// coins), the members stand up again at full HP (the native battle's continue) and the battle goes on.
+		[Fact]
+		public void TowerFloorContinuedGoesOnWithThePartyUp()
+		{
+			using (var run = Run(Floor2Wiped.Concat(new[] { "ui.cmn.CmnWindowContinue.onYesClick", "--frames", "12000" }).ToArray()))
+			{
+				run.RunToEnd(20000);
+				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+				Assert.Contains("api/TeamBattleSoloContinue -> 200", run.Server.Served);
+				Assert.Equal(50 - (int)run.Server.State.TeamMaster["battle"]["continue_coin"], run.Server.State.User.coin + run.Server.State.User.coin_free);
+				var player = TSingleton<battle.BattleParamMgr>.instance.getPlayerMemberData();
+				Assert.Equal(player.battle_param.hp_max.param, player.battle_param.hp);
+				Assert.False(TSingleton<battle.BattleParamMgr>.instance.is_continue_phase);
 			}
 		}
 

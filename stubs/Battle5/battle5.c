@@ -4,11 +4,13 @@
    CARD_PLAY 14 member,card,target,skill,dependency; CARD_PASS 108 member, as the server
    stand-in's battle writes them): the user's
    attack takes the first standing enemy down, each enemy phase takes the user members down, until one side falls
-   (END USER_WIN 1 / ENEMY_WIN 2). Skills, cards, spheres and buddies are not computed. */
+   (END USER_WIN 1 / ENEMY_WIN 2). Where the game has set continues on (continue_set), the user members' fall is the
+   continue phase instead (CONTINUE_PHASE 7): a continue stands the members up again at full HP, a game over of a
+   member waiting for it (GAME_OVER 51 member) ends the battle lost. Skills, cards, spheres and buddies are not computed. */
 #include <stdio.h>
 #include <string.h>
 
-enum { CMD_TURN = 1, CMD_END = 2, CMD_HP = 3, CMD_CARD_DEAL = 13, CMD_CARD_PLAY = 14, CMD_CARD_PASS = 108 };
+enum { CMD_TURN = 1, CMD_END = 2, CMD_HP = 3, CMD_CONTINUE_PHASE = 7, CMD_CARD_DEAL = 13, CMD_GAME_OVER = 51, CMD_CARD_PLAY = 14, CMD_CARD_PASS = 108 };
 enum { HAND1 = 1, HAND_DEAL = 5 };
 enum { END_USER_WIN = 1, END_ENEMY_WIN = 2 };
 enum { USER1 = 1, USER_MAX = 4, ENEMY1 = 5, ENEMY_MAX = 4 };
@@ -22,6 +24,7 @@ typedef struct { int set; long long hp, hp_max, atkp; } member;
 
 static member users[USER_MAX], enemies[ENEMY_MAX];
 static int turn, over;
+static int continue_on, continue_wait;	/* continues set on by the game; the user members fallen, waiting for one */
 static char out[8192];
 static size_t len;
 
@@ -53,7 +56,8 @@ static void end_if_fallen(void)
 {
 	if (over) return;
 	if (standing(enemies, ENEMY_MAX) == 0) { over = 1; line(CMD_END, 1, END_USER_WIN, 0, 0, 0, 0); }
-	else if (standing(users, USER_MAX) == 0) { over = 1; line(CMD_END, 1, END_ENEMY_WIN, 0, 0, 0, 0); }
+	else if (standing(users, USER_MAX) == 0 && continue_on && !continue_wait) { continue_wait = 1; line(CMD_CONTINUE_PHASE, 0, 0, 0, 0, 0, 0); }
+	else if (standing(users, USER_MAX) == 0 && !continue_wait) { over = 1; line(CMD_END, 1, END_ENEMY_WIN, 0, 0, 0, 0); }
 }
 
 /* The user members' attack: the first standing enemy loses the members' attack, at least a third of its maximum. */
@@ -107,7 +111,7 @@ void battle5_api_init(int p1, int p2, int p3)
 {
 	memset(users, 0, sizeof users);
 	memset(enemies, 0, sizeof enemies);
-	turn = 0; over = 0;
+	turn = 0; over = 0; continue_on = 0; continue_wait = 0;
 	reset();
 }
 void battle5_api_final(void) { }
@@ -172,22 +176,25 @@ const char * battle5_api_chalice_sphr_exec_user_phase(void) { return none(); }
 const char * battle5_api_enemy_phase(void) { return enemy_attack(); }
 const char * battle5_api_chalice_sphr_exec_enemy_phase(void) { return none(); }
 const char * battle5_api_turn_phase(void) { return next_turn(); }
+/* A continue stands every user member up again at full HP; the battle goes on. */
 const char * battle5_api_continue(int p1)
 {
-	member *m = user_of(p1);
-	if (m && m->set) m->hp = m->hp_max;
-	over = 0;
+	for (int i = 0; i < USER_MAX; i++) if (users[i].set) users[i].hp = users[i].hp_max;
+	over = 0; continue_wait = 0;
 	return hp_now();
 }
+/* A member's game over (GAME_OVER member): down for good; while the fallen members wait for a continue, the battle
+   ends lost. */
 const char * battle5_api_gameover(int p1)
 {
 	member *m = user_of(p1);
 	reset();
-	if (m) m->hp = 0;
-	end_if_fallen();
+	if (m) { m->hp = 0; line(CMD_GAME_OVER, 1, p1, 0, 0, 0, 0); }
+	if (continue_wait) { continue_wait = 0; over = 1; line(CMD_END, 1, END_ENEMY_WIN, 0, 0, 0, 0); }
+	else end_if_fallen();
 	return out;
 }
-const char * battle5_api_continue_set(int p1) { return none(); }
+const char * battle5_api_continue_set(int p1) { continue_on = p1 != 0; return none(); }
 const char * battle5_api_input_cmd_get(void) { return none(); }
 void battle5_api_input_cmd_reset(void) { }
 const char * battle5_api_passive_skill_set(int p1, void *p2) { return none(); }

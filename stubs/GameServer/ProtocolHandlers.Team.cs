@@ -368,6 +368,7 @@ namespace GameServer
 			if (S.User.coin + S.User.coin_free < price) return ProtocolReply.Error(ERR_NOTENOUGH_COIN, "not enough coins");
 			int free = Math.Min(S.User.coin_free, price);
 			S.User.coin_free -= free; S.User.coin -= price - free;
+			Note("battle continued for " + price + " coins (coins " + (S.User.coin + S.User.coin_free) + ")");
 			m_battle.Begin();
 			return ProtocolReply.Ok(new JsonObject { ["coin"] = S.User.coin, ["coin_free"] = S.User.coin_free, ["free_continue_remain"] = 0 });
 		}
