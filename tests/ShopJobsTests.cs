@@ -219,6 +219,22 @@ namespace Tests
 				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 
+		// Avatar shop's old series: its button lists the series of the parts not on the new list (the Knight set), the series'
+		// row its parts, a part's buy its purchase window on the first of its two payment sets (500 gold; the other an orb).
+		[Fact]
+		public void AvatarShopOldSeriesAndPaymentSets()
+		{
+			Run(run =>
+			{
+				var w = UnityEngine.Object.FindObjectOfType<AvatarShopPurchaseWindow>();
+				Assert.Equal(104, w.GetSelectAvatarPartsData().info.partsid);
+				Assert.Equal(2, w.GetSelectAvatarPartsData().info.sales_list.Length);
+				Assert.Equal(new[] { 2 }, TSingleton<AvatarMgr>.instance.old_series_list.Select(x => x.series_id));
+				Assert.EndsWith("\n  Knight set\n  Iron helm\n  Exchange\n  Knight cloak\n  Buy it for these?\n  x500\n  Owned: 5500", run.Screen);
+			}, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShop.onShowOldSeriesList",
+				"AvatarShopSeriesListItem.notifyClick=true", "AvatarShopListItem.onClickPurchase");
+		}
+
 		// Avatar parts deck: the second arthur's button, the head slot's list equips the owned cap and the way back home saves
 		// its deck; opened again (the first arthur's), the same saves the first's (AvatarPartsDeckSet); opened once more, the
 		// screen's model wears the cap of the saved deck.

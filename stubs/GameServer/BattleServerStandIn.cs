@@ -23,7 +23,7 @@ namespace GameServer
 	public class BattleServerStandIn
 	{
 		const int MEMBER_USER1 = 1;
-		const int ROOM_MEMBER_MAX = 4;	// Const.TEAMBATTLE_ROOM_MEMBER_MAX
+		internal const int ROOM_MEMBER_MAX = 4;	// Const.TEAMBATTLE_ROOM_MEMBER_MAX
 		readonly GameState S;
 		readonly BattleStandIn m_battle;
 		readonly Dictionary<long, bool> m_won = new Dictionary<long, bool>();

@@ -295,10 +295,11 @@ namespace GameServer
 			var a = new JsonArray();
 			foreach (var l in S.Shop["avatar_shop"].AsArray().Where(x => !S.ShopUser.avatar_partsids.Contains((int)x["partsid"])))
 			{
-				var sales = new JsonArray();
+				// each price is a payment set of its own (sales_list; the buy's sales_index names it)
+				var sets = new JsonArray();
 				foreach (var s in l["sales"].AsArray())
-					sales.Add(new JsonObject { ["pay_type"] = S.PayCode((string)s["pay_type"]), ["pay_typeid"] = (int)s["pay_typeid"], ["price"] = (int)s["price"] });
-				a.Add(new JsonObject { ["partsid"] = (int)l["partsid"], ["appear_end"] = -1, ["new_appear_end"] = 0, ["sales_list"] = new JsonArray(new JsonObject { ["sales"] = sales }) });
+					sets.Add(new JsonObject { ["sales"] = new JsonArray(new JsonObject { ["pay_type"] = S.PayCode((string)s["pay_type"]), ["pay_typeid"] = (int)s["pay_typeid"], ["price"] = (int)s["price"] }) });
+				a.Add(new JsonObject { ["partsid"] = (int)l["partsid"], ["appear_end"] = -1, ["new_appear_end"] = 0, ["sales_list"] = sets });
 			}
 			return a;
 		}

@@ -36,7 +36,7 @@ namespace GameServer
 			m_methods["TeamBattleMultiRoomReserveCancel"] = r => RoomReserve(r, false);
 			m_methods["TeamBattleMultiRoomEnter"] = r => RoomJoin(r, false);
 			m_methods["TeamBattleResult"] = r => Long(r, "roomid") != S.Team.roomid ? ProtocolReply.Error(ERR_GENERIC, "room not played")
-				: TeamBattleEnd(S.Team.playing_bossid, BattleServer.Won(S.Team.roomid));
+				: RoomMembers(TeamBattleEnd(S.Team.playing_bossid, BattleServer.Won(S.Team.roomid)));
 			m_methods["TowerQuestShow"] = TowerQuestShow;
 			m_methods["TowerRankingShow"] = TowerRankingShow;
 			m_methods["PvpShow"] = r => ProtocolReply.Ok(new JsonObject { ["result"] = 0, ["pvp_point"] = S.Team.pvp_point, ["challenge"] = 0, ["pvp_reset"] = new JsonObject { ["start_time"] = 0, ["end_time"] = 0 } });
@@ -348,6 +348,30 @@ namespace GameServer
 				["members_is_online"] = Empty(), ["is_rookie_bonus"] = 0, ["unlock_notice"] = Empty(), ["bonus_fame_add"] = 0, ["stage_quest"] = Empty(),
 				["scene_transition"] = clear ? StageTransition(bossid) : Empty(), ["auto_fusion_result"] = Empty(), ["auto_loveup_result"] = Empty(), ["challenge_results"] = Empty(),
 			});
+		}
+
+		/// <summary>A room battle's result names the room's members (the user, MYSELF 7, and the partners who filled it, as
+		/// the battle server seated them), each with the user's follow of him (FOLLOW 1 or OTHER 0).</summary>
+		ProtocolReply RoomMembers(ProtocolReply end)
+		{
+			if (end.ResCode != 0) return end;
+			var leader = S.LeaderCard();
+			var members = new JsonArray(new JsonObject
+			{
+				["userid"] = S.User.userid, ["name"] = S.User.name, ["arthur_type"] = S.User.active_arthur_type, ["is_burst"] = 0, ["lv"] = S.User.lv, ["deck_rank"] = 0,
+				["state"] = 7, ["leader_cardid"] = leader != null ? leader.cardid : 0, ["leader_card_lv"] = leader != null ? leader.lv : 0, ["leader_card_fame"] = 0,
+				["last_login_time"] = GameState.Now, ["comment"] = S.User.comment, ["pvp_point"] = 0, ["is_first_matching"] = 0, ["is_rookie_bonus"] = 0, ["deck_honorids"] = Empty(),
+			});
+			foreach (var p in S.TeamMaster["partners"].AsArray().Take(BattleServerStandIn.ROOM_MEMBER_MAX - 1))
+				members.Add(new JsonObject
+				{
+					["userid"] = (int)p["userid"], ["name"] = (string)p["name"], ["arthur_type"] = (int)p["arthur_type"], ["is_burst"] = 0, ["lv"] = (int)p["lv"],
+					["deck_rank"] = (int)p["deck_rank"], ["state"] = S.Home.follow_userids.Contains((int)p["userid"]) ? 1 : 0, ["leader_cardid"] = (int)p["deck"][0],
+					["leader_card_lv"] = 1, ["leader_card_fame"] = 0, ["last_login_time"] = GameState.Now, ["comment"] = "", ["pvp_point"] = 0,
+					["is_first_matching"] = 0, ["is_rookie_bonus"] = 0, ["deck_honorids"] = Empty(),
+				});
+			end.Body["members"] = members;
+			return end;
 		}
 
 		/// <summary>A stage boss won leads back to its stage (the stage quest whose stage-quest group holds the boss); others to no scene.</summary>
