@@ -39,6 +39,8 @@ namespace Host
 			{ "FusionEv", new[] { "EvoFusionBaseSlot" } },
 			// The card collection holds its page-jump button (no field of CardCl refers to it).
 			{ "CardCl", new[] { "CardClPageJumpBtn" } },
+			// The result's member window holds a member panel per room member (TeamBattleMemberWindow.cs:70 finds them).
+			{ "ResultWindow01", new[] { "Member1=Member", "Member2=Member", "Member3=Member", "Member4=Member" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
@@ -76,6 +78,7 @@ namespace Host
 				if (Prefabs.ContainsKey(name)) name = Prefabs[name];
 				Type t = s_Game.GetTypes().FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
 				if (t != null) Fill(Add(root, t), 0, true);
+				ScenePartsOf(name, root.transform);
 			};
 			// settings/settings.cfg points the login at the server stand-in on this machine.
 			AssetRegistry.RegisterText("settings/settings.cfg", clientSettings);

@@ -56,14 +56,16 @@ namespace Tests
 
 		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and three CPU
 		// partners; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
-		// boss's rewards: Result shows the boss group and its gold, and its Next goes back Home.
+		// boss's rewards and the room's members: Result shows the boss group and its gold, its Next the members' window,
+		// whose first follow button follows Partner A (FollowAdd); its close goes back Home.
 		[Fact]
 		public void RoomBattlePlaysToResultWithTheBossRewardsThenHome()
 		{
-			RunFrames(Room.Concat(new[] { "TeamRmStartBtn.OnClick", "ui.result.NextBtn.onClick" }).ToArray(), 8000, (run, seen) =>
+			RunFrames(Room.Concat(new[] { "TeamRmStartBtn.OnClick", "ui.result.NextBtn.onClick", "ui.result.Member.onClickRequest", "ui.result.TeamBattleMemberWindow.onClickClose" }).ToArray(), 9000, (run, seen) =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Contains("  Forest Golem\n  +1000\n", ResultScreen(seen));
+				Assert.Equal(new[] { 200001 }, run.Server.State.Home.follow_userids);
 				Assert.Contains(102, run.Server.State.Team.cleared_bossids);
 				Assert.Equal(3 - (int)run.Server.State.TeamBoss(102)["bp_use_half"], run.Server.State.User.bp);
 			});

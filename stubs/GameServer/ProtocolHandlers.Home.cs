@@ -201,7 +201,9 @@ namespace GameServer
 		ProtocolReply FollowAdd(JsonObject r)
 		{
 			var ids = Longs(r, "userids").Select(x => (int)x).Where(x => x != 0).Distinct().ToList();
-			if (ids.Count == 0 || ids.Any(x => !S.HomeMaster.users.Any(u => u.userid == x))) return ProtocolReply.Error(ERR_GENERIC, "user not found");
+			// the other users, or the partners met in a room (team.json)
+			if (ids.Count == 0 || ids.Any(x => !S.HomeMaster.users.Any(u => u.userid == x) && !S.TeamMaster["partners"].AsArray().Any(p => (int)p["userid"] == x)))
+				return ProtocolReply.Error(ERR_GENERIC, "user not found");
 			if (ids.Any(S.Home.follow_userids.Contains)) return ProtocolReply.Error(ERR_FOLLOW_ALREADY_FOLLOW, "already followed");
 			if (S.Home.follow_userids.Count + ids.Count > S.User.friend_max) return ProtocolReply.Error(ERR_FOLLOW_ALREADY_FOLLOW_MAX, "follow list full");
 			S.Home.follow_userids.AddRange(ids);
