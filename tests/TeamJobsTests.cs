@@ -59,6 +59,25 @@ namespace Tests
 			}
 		}
 
+		// A burst skill: the player's buddy (the Pup) brings its burst skill and gauge into the battle; the first end-turn tap's
+		// attack fills the gauge (the native battle's), the player in burst; the buddy button, the skill, an enemy as its
+		// target and the confirm's OK use it, one off the gauge.
+		[Fact]
+		public void BurstSkillUsedOnceTheGaugeFills()
+		{
+			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
+				"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle",
+				"ui.battle.EndBtn.onClick", "ui.battle.BuddyBtn.onClick", "ui.battle.BurstSkill.onClick", "ui.battle.Enemy.onClickTarget", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
+			{
+				Assert.True(run.RunToEnd(20000) < 20000 && run.Unpressed == null, run.Screen);
+				var arthur = TSingleton<battle.BattleParamMgr>.instance.getPlayerMemberData().arthur;
+				Assert.True(arthur.isUseBurstSkill());
+				Assert.Equal(TSingleton<SkillDefineDataContainer>.instance.烈火ゲージの定義.burst_gauge_burst_max - 1, arthur.burst_gauge);
+				Assert.DoesNotContain("Use the burst skill?", run.Screen);
+			}
+		}
+
 		// Battle, the player's end-turn taps, and Result's Next.
 		static string[] Battle(int turns, params string[] confirm)
 		{

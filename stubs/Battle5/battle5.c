@@ -6,13 +6,20 @@
    attack takes the first standing enemy down, each enemy phase takes the user members down, until one side falls
    (END USER_WIN 1 / ENEMY_WIN 2). Where the game has set continues on (continue_set), the user members' fall is the
    continue phase instead (CONTINUE_PHASE 7): a continue stands the members up again at full HP, a game over of a
-   member waiting for it (GAME_OVER 51 member) ends the battle lost. Skills, cards, spheres and buddies are not computed. */
+   member waiting for it (GAME_OVER 51 member) ends the battle lost. A member with a buddy has its first burst skill
+   (BUDDY_SLOT 36) and a burst gauge (USER_BURST_GAUGE_STATE 55 member,state,gauge) of the game's definition
+   (burst_gauge_set): each user attack raises it by one until the normal maximum puts the member in burst with the
+   burst maximum, and each burst skill used takes one off (its effect is not computed). Skills, cards, spheres and
+   buddies are not computed otherwise. */
 #include <stdio.h>
 #include <string.h>
 
-enum { CMD_TURN = 1, CMD_END = 2, CMD_HP = 3, CMD_CONTINUE_PHASE = 7, CMD_CARD_DEAL = 13, CMD_GAME_OVER = 51, CMD_CARD_PLAY = 14, CMD_CARD_PASS = 108 };
+enum { CMD_TURN = 1, CMD_END = 2, CMD_HP = 3, CMD_CONTINUE_PHASE = 7, CMD_CARD_DEAL = 13, CMD_BUDDY_SLOT = 36, CMD_GAME_OVER = 51,
+	CMD_USER_BURST_GAUGE_STATE = 55, CMD_CARD_PLAY = 14, CMD_CARD_PASS = 108 };
 enum { HAND1 = 1, HAND_DEAL = 5 };
 enum { END_USER_WIN = 1, END_ENEMY_WIN = 2 };
+enum { BUDDY1 = 1, DECK_BUDDY_MAX = 5, BURST_SKILL_MAX = 3 };
+enum { BURST_NORMAL = 1, BURST_BURST = 2 };	/* USER_BURST_GAUGE_STATE */
 enum { USER1 = 1, USER_MAX = 4, ENEMY1 = 5, ENEMY_MAX = 4 };
 #define DEFAULT_HP 1000
 
@@ -20,11 +27,12 @@ enum { USER1 = 1, USER_MAX = 4, ENEMY1 = 5, ENEMY_MAX = 4 };
 typedef struct { int userid, hp, hp_max, atkp; } user_head;
 typedef struct { int enemyid, tribalid; long long hp, hp_max; int hp_rate; long long atkp; } enemy_head;
 
-typedef struct { int set; long long hp, hp_max, atkp; } member;
+typedef struct { int set; long long hp, hp_max, atkp; int buddy, burst, gauge; } member;
 
 static member users[USER_MAX], enemies[ENEMY_MAX];
 static int turn, over;
-static int continue_on, continue_wait;	/* continues set on by the game; the user members fallen, waiting for one */
+static int continue_on, continue_wait;
+static int gauge_normal_max, gauge_burst_max;	/* the game's burst gauge definition (BurstGaugeSetData's first fields) */	/* continues set on by the game; the user members fallen, waiting for one */
 static char out[8192];
 static size_t len;
 
@@ -37,6 +45,24 @@ static void line(int cmd, int n, long long a, long long b, long long c, long lon
 	len += snprintf(out + len, sizeof out - len, "\n");
 }
 static void hp_line(int type, member *m) { line(CMD_HP, 4, type, m->hp_max, m->hp, 0, 0); }
+static void gauge_line(int type, member *m) { line(CMD_USER_BURST_GAUGE_STATE, 3, type, m->burst ? BURST_BURST : BURST_NORMAL, m->gauge, 0, 0); }
+/* The member's buddies (BUDDY1 in the first of DECK_BUDDY_MAX slots) and its burst skills released (the first). */
+static void buddy_line(int type)
+{
+	len += snprintf(out + len, sizeof out - len, "%d,%d", CMD_BUDDY_SLOT, type);
+	for (int i = 0; i < DECK_BUDDY_MAX; i++) len += snprintf(out + len, sizeof out - len, ",%d", i == 0 ? BUDDY1 : 0);
+	for (int i = 0; i < BURST_SKILL_MAX; i++) len += snprintf(out + len, sizeof out - len, ",%d", i == 0 ? 1 : 0);
+	len += snprintf(out + len, sizeof out - len, "\n");
+}
+/* The gauge of a member with a buddy: value, and burst once it reaches the normal maximum. */
+static void gauge_set(int type, member *m, int value)
+{
+	if (!m->buddy) return;
+	m->gauge = value;
+	if (!m->burst && gauge_normal_max > 0 && m->gauge >= gauge_normal_max) { m->burst = 1; m->gauge = gauge_burst_max; }
+	if (m->burst && m->gauge <= 0) { m->burst = 0; m->gauge = 0; }
+	gauge_line(type, m);
+}
 static void hp_all(void)
 {
 	for (int i = 0; i < USER_MAX; i++) if (users[i].set) hp_line(USER1 + i, &users[i]);
@@ -75,6 +101,7 @@ static const char *attack(void)
 		hp_line(ENEMY1 + i, e);
 		break;
 	}
+	for (int i = 0; i < USER_MAX; i++) if (users[i].set && users[i].hp > 0 && !users[i].burst) gauge_set(USER1 + i, &users[i], users[i].gauge + 1);
 	end_if_fallen();
 	return out;
 }
@@ -127,7 +154,14 @@ const char * battle5_api_user_set(int p1, void *p2)
 const char * battle5_api_user_card_set(int p1, int p2, void *p3) { return none(); }
 const char * battle5_api_user_card_extra_skill_set(int p1, int p2, int p3, void *p4) { return none(); }
 const char * battle5_api_sphr_set(int p1, void *p2) { return none(); }
-const char * battle5_api_buddy_set(int p1, int p2, void *p3) { return none(); }
+/* BuddyData starts with the buddy's id. */
+const char * battle5_api_buddy_set(int p1, int p2, void *p3)
+{
+	member *m = user_of(p1);
+	reset();
+	if (m && p2 == BUDDY1 && p3 && *(const int *)p3 > 0) { m->buddy = *(const int *)p3; buddy_line(p1); gauge_line(p1, m); }
+	return out;
+}
 const char * battle5_api_enemy_set(int p1, void *p2)
 {
 	const enemy_head *e = p2;
@@ -204,9 +238,22 @@ const char * battle5_api_continue_data_get(void) { return hp_now(); }
 const char * battle5_api_play_log_set(const char *p1, int p2) { return none(); }
 const char * battle5_api_chalice_sphr_reserve(int p1, int p2) { return none(); }
 void battle5_api_limit_turn_set(int p1) { }
-const char * battle5_api_burst_skill_exec(int p1, int p2, void *p3, int p4) { return none(); }
-void battle5_api_burst_gauge_set(void *p1) { }
-const char * battle5_api_burst_gauge_value_set(int p1, int p2) { return none(); }
+/* A burst skill used: one off the gauge of the member in burst. */
+const char * battle5_api_burst_skill_exec(int p1, int p2, void *p3, int p4)
+{
+	member *m = user_of(p1);
+	reset();
+	if (m && m->burst && m->gauge > 0) gauge_set(p1, m, m->gauge - 1);
+	return out;
+}
+void battle5_api_burst_gauge_set(void *p1) { const int *d = p1; if (d) { gauge_normal_max = d[0]; gauge_burst_max = d[1]; } }
+const char * battle5_api_burst_gauge_value_set(int p1, int p2)
+{
+	member *m = user_of(p1);
+	reset();
+	if (m) gauge_set(p1, m, p2);
+	return out;
+}
 const char * battle5_api_story_battle_end_order(void *p1) { return none(); }
 const char * battle5_api_story_help_card_set(void *p1, int p2) { return none(); }
 const char * battle5_api_story_deck_shuffle_off(void) { return none(); }
