@@ -101,7 +101,9 @@ static const char *attack(void)
 		hp_line(ENEMY1 + i, e);
 		break;
 	}
-	for (int i = 0; i < USER_MAX; i++) if (users[i].set && users[i].hp > 0 && !users[i].burst) gauge_set(USER1 + i, &users[i], users[i].gauge + 1);
+	/* the gauges rise while the battle goes on */
+	if (standing(enemies, ENEMY_MAX) > 0)
+		for (int i = 0; i < USER_MAX; i++) if (users[i].set && users[i].hp > 0 && !users[i].burst) gauge_set(USER1 + i, &users[i], users[i].gauge + 1);
 	end_if_fallen();
 	return out;
 }
