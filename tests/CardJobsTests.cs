@@ -342,6 +342,19 @@ namespace Tests
 			Run("onClickDeck", run => Assert.Contains("  Deck 1\n  Deck skills\n", run.Screen), "Deck.OnOpenSkillList", "ui.decksl.DeckSlCheckWindow.onClick01");
 		}
 
+		// Deck auto edit's enemies: the recommend's bosses (TeamBattleRecommendDeckShow) fill the enemy picker; the one picked
+		// is the window's enemy, its name shown.
+		[Fact]
+		public void DeckAutoEditPicksARecommendBoss()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Equal(0, UnityEngine.Object.FindObjectOfType<ui.deck.DeckAutoEditSelectWindow>().enemyIndex);
+				Assert.Contains("api/TeamBattleRecommendDeckShow -> 200", run.Server.Served);
+				Assert.Contains("Enemies\n  Forest Golem\n", run.Screen);
+			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain", "ui.deck.DeckAutoEditSelectWindow.onClickType", "ui.cmn.CmnTextPickerWindow.OnDecisionButton");
+		}
+
 		// A slot's tap: its touch control's press, release and click.
 		static string[] Slot(string control, string at = "") { return new[] { "onPressTControl", "onReleaseTControl", "onClickTControl" }.Select(m => "ui.decksl." + control + "." + m + at).ToArray(); }
 
@@ -460,6 +473,18 @@ namespace Tests
 				Assert.Contains(13L, deck.support_card_uniqid);
 				Assert.DoesNotContain(deck.support_card_uniqid.Where(x => x != 0), deck.card_uniqid.Contains);
 			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendSupport", "ui.cmn.CmnWindow02.OnLeftButton", "ui.deck.DeckBackBtn.onClick");
+		}
+
+		// The buddy info's enlarge button loads the buddy's enlarged image from the server's images (res_img_url's chr51) and shows it.
+		[Fact]
+		public void BuddyEnlargedImageShows()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Contains("res/img/chr51/buddy51_00400101.png -> 200", run.Server.Served);
+				Assert.True(UnityEngine.Object.FindObjectOfType<ui.cardinfo.CardEnlargedImage>().isOpen());
+			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl",
+				"BuddyInfoScene.onClickEnlargedBuddy");
 		}
 	}
 }

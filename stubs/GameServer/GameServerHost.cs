@@ -76,6 +76,7 @@ namespace GameServer
 			Protocol = new ProtocolHandlers(State);
 			Port = port;
 			Protocol.BaseUrl = BaseUrl;
+			State.WebUrl = BaseUrl + "web/";
 			string dir = Environment.GetEnvironmentVariable(StateVariable);
 			if (!string.IsNullOrEmpty(dir)) Replay(Path.Combine(Directory.CreateDirectory(dir).FullName, "requests.txt"));
 			SessionKey = string.Empty;

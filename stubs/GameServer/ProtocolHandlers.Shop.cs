@@ -22,7 +22,7 @@ namespace GameServer
 			m_methods["TradeShopBuy2"] = TradeShopBuy2;
 			m_methods["AvatarPartsShow"] = r => ProtocolReply.Ok(AvatarPartsJson());
 			m_methods["AvatarPartsDeckSet"] = AvatarPartsDeckSet;
-			m_methods["AvatarShopShow"] = r => ProtocolReply.Ok(new JsonObject { ["lineup"] = AvatarShopJson(), ["user"] = S.UserJson(), ["bonus"] = new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = "" } });
+			m_methods["AvatarShopShow"] = r => ProtocolReply.Ok(new JsonObject { ["lineup"] = AvatarShopJson(), ["user"] = S.UserJson(), ["bonus"] = S.PurchaseBonusJson() });
 			m_methods["AvatarShopBuy"] = AvatarShopBuy;
 			m_methods["CostumeShow"] = r => ProtocolReply.Ok(new JsonObject { ["costumeids"] = IntArray(S.ShopUser.costumeids) });
 			m_methods["CostumeSet"] = CostumeSet;
@@ -295,10 +295,11 @@ namespace GameServer
 			var a = new JsonArray();
 			foreach (var l in S.Shop["avatar_shop"].AsArray().Where(x => !S.ShopUser.avatar_partsids.Contains((int)x["partsid"])))
 			{
-				var sales = new JsonArray();
+				// each price is a payment set of its own (sales_list; the buy's sales_index names it)
+				var sets = new JsonArray();
 				foreach (var s in l["sales"].AsArray())
-					sales.Add(new JsonObject { ["pay_type"] = S.PayCode((string)s["pay_type"]), ["pay_typeid"] = (int)s["pay_typeid"], ["price"] = (int)s["price"] });
-				a.Add(new JsonObject { ["partsid"] = (int)l["partsid"], ["appear_end"] = -1, ["new_appear_end"] = 0, ["sales_list"] = new JsonArray(new JsonObject { ["sales"] = sales }) });
+					sets.Add(new JsonObject { ["sales"] = new JsonArray(new JsonObject { ["pay_type"] = S.PayCode((string)s["pay_type"]), ["pay_typeid"] = (int)s["pay_typeid"], ["price"] = (int)s["price"] }) });
+				a.Add(new JsonObject { ["partsid"] = (int)l["partsid"], ["appear_end"] = -1, ["new_appear_end"] = 0, ["sales_list"] = sets });
 			}
 			return a;
 		}
