@@ -92,6 +92,21 @@ namespace Tests
 			finally { PlayerPrefs.DeleteKey("Volume"); }
 		}
 
+		// The help, avatar and arthur buttons each open the web view on its own page under the info address.
+		[Fact]
+		public void OptionsPagesOpenTheirOwnAddresses()
+		{
+			var loaded = new System.Collections.Generic.List<string>();
+			Application.LogCallback log = (text, trace, type) => { if (text.StartsWith("[webview] load ")) loaded.Add(text.Substring(text.LastIndexOf('/') + 1)); };
+			Application.logMessageReceived += log;
+			try
+			{
+				Options(run => { }, "menu.OptionWindow.OnOpenHelpPage", "menu.OptionWindow.OnAvatarDetail", "menu.OptionWindow.OnArthurDetail");
+			}
+			finally { Application.logMessageReceived -= log; }
+			Assert.Equal(new[] { "help", "avatar", "arthur" }, loaded);
+		}
+
 		// The cache clear, confirmed, deletes the downloaded data (its marker pref, set while it runs, reset on success).
 		[Fact]
 		public void OptionsCacheClearDeletesTheDownloadedData()

@@ -205,11 +205,12 @@ namespace Tests
 		}
 
 		// Evolution of a card at its top level (card 1 starts at lv 40): the screen fetches the warehouse, the base picked in
-		// the card box, the evolution sent; the server turns it into the card its master names and takes the other copy.
+		// the card box, the evolution sent; the server turns it into the card its master names and takes the other copy. The
+		// result, tapped twice, steps to the new card's detail without a throw.
 		[Fact]
 		public void EvolutionFromTheCardBox()
 		{
-			Run("onClickEvo", run =>
+			var thrown = EngineScenes.Thrown(() => Run("onClickEvo", run =>
 			{
 				var u = run.Server.State.User;
 				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
@@ -217,8 +218,11 @@ namespace Tests
 				Assert.DoesNotContain(u.cards, c => c.uniqid == 6);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.Equal(run.Server.State.Box.container.Select(c => c.uniqid), CardWarehouseMgr.instance.cards.Select(c => c.uniqid));
+				Assert.True(TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.Instance.isOpen());
 			}, "EvoFusionBaseSlot.OnPressIcon", "EvoFusionBaseSlot.OnReleaseIcon", "EvoFusionBaseSlot.OnClickIcon",
-				"ui.card.CardInventoryItem.notifyClick@0=true", "EvoFusion.OnFusionButton");
+				"ui.card.CardInventoryItem.notifyClick@0=true", "EvoFusion.OnFusionButton", "fusion.EvoFusionResultUIController.OnClick",
+				"fusion.EvoFusionResultUIController.OnClick"));
+			Assert.Empty(thrown);
 		}
 
 		// Auto fusion: card 2 (row 5) picked for sale, then the sell screen's auto-select: card 5 picked as the base, card 1

@@ -94,6 +94,23 @@ namespace Tests
 			});
 		}
 
+		// Present box: each row tells the time since its present came, in its largest whole unit (presents dated 2 days
+		// 1 hour, 3 hours and 10 minutes back).
+		[Fact]
+		public void PresentBoxRowsTellTheirAges()
+		{
+			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent" }, run =>
+			{
+				Assert.Contains("  Welcome gift\n  2 days ago\n", run.Screen);
+				Assert.Contains("  Welcome card\n  3 hours ago\n", run.Screen);
+				Assert.Contains("  Welcome item\n  10 min ago", run.Screen);
+			}, state =>
+			{
+				int[] ago = { 2 * 86400 + 3600, 3 * 3600, 600 };
+				for (int i = 0; i < ago.Length; i++) state.User.presents[i].add_time = GameServer.GameState.Now - ago[i];
+			});
+		}
+
 		// Present box: the filter set to cards lists the card alone, and receive all takes only it.
 		[Fact]
 		public void PresentBoxFilterReceivesCardsOnly()
@@ -157,12 +174,13 @@ namespace Tests
 				});
 			}
 			finally { UnityEngine.Application.logMessageReceived -= log; }
-			string[] shown = { "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
-				"showInviteResult('success','The invite code was entered.'", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
+			string[] shown = { "load http://127.0.0.1:", "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
+				"showInviteResult('success','The invite code was entered.'", "load http://127.0.0.1:", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
 				"setShopPoint(5)", "setShopItems(", "showTradeResult('success'", "setShopPoint(0)", "setShopItems(",
 				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{" };
 			Assert.Equal(shown.Length, page.Count);
 			for (int i = 0; i < shown.Length; i++) Assert.StartsWith("[webview] " + shown[i], page[i]);
+			Assert.EndsWith("/web/shop", page[5]);
 		}
 
 		// Profile: a name and comment edit and an honor deck set (slot B's tab, its honor) change the server and the screen (the deck's honors).
@@ -181,6 +199,18 @@ namespace Tests
 				Assert.Contains("Hello", run.Screen);
 				Assert.DoesNotContain("Tester", run.Screen);
 				Assert.Contains("NewcomerAdventurerNewcomer", run.Screen);
+			});
+		}
+
+		// Profile: the honor window's special mode lists the slot-S honor (Champion); picked and sent, the deck holds it alone.
+		[Fact]
+		public void ProfileSpecialHonorSet()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.openHonorEditWindow", "Profile_DetailWindow.onChangeTypeButton",
+				"profile.Profile_HonorLineupListItem.notifyClick@0=true", "Profile_DetailWindow.onSendButton" }, run =>
+			{
+				Assert.Equal(new[] { 0, 0, 0, 4 }, run.Server.State.Home.deck_honorids);
+				Assert.Contains("  Champion", run.Screen);
 			});
 		}
 

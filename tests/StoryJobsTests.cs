@@ -114,6 +114,25 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
+		// Story battle 1's enemy party names its hints (enemy_party_hint.csv): the second turn's opens by itself; closed by a
+		// touch, the battle's hint button shows, and pressed, opens it again.
+		[Fact]
+		public void BattleHintOpensFromItsButton()
+		{
+			UnityEngine.PlayerPrefs.DeleteKey(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME);
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "ui.battle.EndBtn.onClick", "--touch ui.battle.BattleHintWindow", "ui.battle.BattleHintBtn.onClick"))
+				{
+					run.RunToEnd(40000);
+					Assert.Null(run.Unpressed);
+					Assert.True(UnityEngine.Object.FindObjectOfType<ui.battle.BattleHintWindow>().isOpen);
+					Assert.Contains("  Keep attacking until both foes fall.", run.Screen);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		static readonly string[] TeamBattleStory = { "menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne",
 			"TeamSlSt.OnChangeEventQuest", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton" };
 

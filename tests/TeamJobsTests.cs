@@ -123,6 +123,20 @@ namespace Tests
 			}
 		}
 
+		// The tower's hint button on the challenge panel reached from the tower's entry: the stage info opens on the floor the
+		// panel shows (floor 1), with its boss's hint.
+		[Fact]
+		public void TowerHintOpensTheShownFloorsInfo()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickHint"))
+			{
+				run.RunToEnd(8000);
+				var window = Object.FindObjectOfType<TeamSlStDropInfoWindow>();
+				Assert.True(window != null && window.IsOpened);
+				Assert.Equal("The guardian of floor 1 strikes every member each turn.", ((UILabel)Part(window, "m_navi_comment")).text);
+			}
+		}
+
 		// The tower (its entry shows because HomeShow names a tower): the floor to challenge, the deck, the partners,
 		// battle, the item-use confirm: the floor's key is spent; a turn wins it, the next floor opens, Result's Next
 		// goes Home.

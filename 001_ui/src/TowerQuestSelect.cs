@@ -1174,9 +1174,9 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
             return;
         }
 
-        // The hint window always uses pastSelectFloor. On the challenge panel this relies on
-        // SelectQuest having set that value.
-        proto.TowerQuestFloorInfo tqFloorInfo = towerMgr.GetQuest(towerMgr.pastSelectFloor);
+        // The hint window uses the floor the challenge panel shows, which SelectQuest set as questFloor
+        // (mended: it read pastSelectFloor, 0 on the panel reached from the tower's entry).
+        proto.TowerQuestFloorInfo tqFloorInfo = towerMgr.GetQuest(towerMgr.questFloor);
         if (tqFloorInfo != null)
         {
             OpenQuestInfoWindow(tqFloorInfo.boss);

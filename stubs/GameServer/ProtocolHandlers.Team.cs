@@ -71,7 +71,7 @@ namespace GameServer
 			{
 				["bossid"] = id, ["is_only_my_deck"] = 0, ["arthur_limit"] = (int?)b["arthur_limit"] ?? 0, ["end_turn"] = (int?)b["end_turn"] ?? 20,
 				["difficulty"] = (string)b["difficulty"], ["bp_use"] = (int?)b["bp_use"] ?? 0, ["bp_use_half"] = (int?)b["bp_use_half"] ?? 0, ["is_continue"] = 1, ["bg_num"] = 1,
-				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 1 : 0, ["hint"] = "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
+				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 1 : 0, ["hint"] = (string)b["hint"] ?? "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
 				["is_model"] = (int?)b["is_model"] ?? 0, ["user_buff_id"] = (b["user_buff_id"] ?? Empty()).DeepClone(), ["unlock_expire_time"] = S.Team.unlock_expire_time.GetValueOrDefault(id), ["is_daily_ranking"] = 0,
 				["awake"] = new JsonObject { ["is_turn"] = 0, ["is_cost"] = 0, ["is_buff"] = 0, ["is_sphr_count"] = 0, ["is_deck_trash"] = 0, ["is_deal"] = 0 },
 				["challenge"] = Empty(), ["is_lock"] = 0,

@@ -1,5 +1,5 @@
 // Stand-in for the in-app web view plugin (WebViewObject); fetches no page: the page's messages (CallFromJS) and links
-// (LoadURL, relative to the page) come from taps, and what the game runs in the page is logged.
+// (LoadURL, relative to the page) come from taps, and the address it loads and what the game runs in the page are logged.
 using System;
 
 public class WebViewObject : UnityEngine.MonoBehaviour
@@ -32,10 +32,12 @@ public class WebViewObject : UnityEngine.MonoBehaviour
 		m_visible = v;
 	}
 
-	// The page is not fetched; the load is reported as started and finished. A link of the page is taken relative to it.
+	// The page is not fetched; its address is logged (without its query, which carries the session) and the load is reported
+	// as started and finished. A link of the page is taken relative to it.
 	public void LoadURL(string url)
 	{
 		m_url = m_url == null ? url : new Uri(new Uri(m_url), url).AbsoluteUri;
+		UnityEngine.Debug.Log("[webview] load " + m_url.Split('?')[0]);
 		Call(1, m_url);
 		Call(2, m_url);
 	}

@@ -2329,8 +2329,8 @@ namespace card_inve
 
 		/// <summary>
 		/// The server is told only when the window was opened from a decision. The local copy is
-		/// always updated. m_auto_fusion_settings is never assigned in this class, so it must be
-		/// set before this runs.
+		/// always updated. m_auto_fusion_settings is assigned by ChangeAutoFusionState, which opens this
+		/// window (mended: the comment said it was never assigned in this class).
 		/// </summary>
 		private void onDecisionFusionMaterialSetting(ui.card.AutoFusionMaterialSettingWindow.SelectionDesc _data)
 		{

@@ -651,6 +651,8 @@ public class EvoFusionResultUIController : FusionResultUIController
 	{
 		// Each tap stops the current step's coroutine and restarts the sequence at the next step,
 		// so any Pre step for that next step runs before its main effect.
+		// Mended: the sequence running is stopped first, else it ran on beside the new one and both stepped nowStep past its end.
+		base.StopCoroutine("PlayResultEffects");
 		switch (this.nowStep)
 		{
 		// The step being left may still have created objects; the next step's coroutines destroy
