@@ -77,6 +77,13 @@ namespace Host
 				Type t = s_Game.GetTypes().FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
 				if (t != null) Fill(Add(root, t), 0, true);
 			};
+			// A clip played by name on a placeholder's animation (a blank one, over at once) poses its part (Played); a
+			// window's clips are its open and close.
+			AssetRegistry.PlaysOnPlaceholder = (a, clip) =>
+			{
+				if (a.GetComponents<ui.WindowBase>().Length == 0) Played.On(a, clip);
+				return new AnimationClip { name = clip };
+			};
 			// settings/settings.cfg points the login at the server stand-in on this machine.
 			AssetRegistry.RegisterText("settings/settings.cfg", clientSettings);
 			if (first != null && !SceneNames().Contains(first) && Find(first) is Type t) AssetRegistry.RegisterScene(first, () => Build(first, t));
@@ -274,6 +281,8 @@ namespace Host
 							object made = Same.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string same) ? SameAs(t.GetField(same.Split('.')[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner) as Component, same)
 								: Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							if (made != null) f.SetValue(owner, made);
+							// A menu tab's sub-menu stays off the screen until the tab opens it (its In).
+							if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) && made is Array offs) foreach (Component off in offs.OfType<Component>()) Played.Off(off);
 							// A part the prefab puts under another object of its owner (Under; "Class.*": each of its parts) sits there, once that is made.
 							if ((Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string above) || Under.TryGetValue(f.DeclaringType.Name + ".*", out above) && above != f.Name) && (made is Component || made is GameObject))
 								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
@@ -415,11 +424,19 @@ namespace Host
 		}
 		// The pose an in/out part's clip leaves: its Out takes it off the screen until its In plays (an info screen's panels
 		// stay active, CardInfo_InOut.cs:96). Labels under such a part do not show.
+		// A clip that the game plays by name on a part's animation (CardSell's Cmn_Std_Out02_00) poses it the same way: a
+		// name ending in Out (a number after it) takes it off, one ending in In brings it back.
 		public sealed class Played : MonoBehaviour
 		{
-			bool m_Out;
-			void LateUpdate() { foreach (AnimationState s in GetComponents<Animation>().SelectMany(a => a.Cast<AnimationState>()).Where(s => s.enabled)) m_Out = s.name.EndsWith("_Out"); }
+			[SerializeField] bool m_Out;   // (kept in a copy of the prefab)
+			static readonly System.Text.RegularExpressions.Regex Pose = new System.Text.RegularExpressions.Regex("_(In|Out)[0-9]*(_[0-9]+)?$");
+			void LateUpdate() { foreach (AnimationState s in GetComponents<Animation>().SelectMany(a => a.Cast<AnimationState>()).Where(s => s.enabled)) Saw(s.name); }
+			void Saw(string clip) { System.Text.RegularExpressions.Match m = Pose.Match(clip); if (m.Success) m_Out = m.Groups[1].Value == "Out"; }
 			public static bool Away(Transform t) { return t != null && (t.gameObject.GetComponents<Played>().Any(p => p.m_Out) || Away(t.parent)); }
+			// A clip played by name on a part's animation: the part keeps the pose it leaves.
+			public static void On(Animation a, string clip) { (a.GetComponents<Played>().FirstOrDefault() ?? a.gameObject.AddComponent<Played>()).Saw(clip); }
+			// A part that its prefab holds off the screen until its In plays.
+			public static void Off(Component c) { foreach (Played p in c.GetComponents<Played>()) p.m_Out = true; }
 		}
 
 		// A screen's pickers whose rows PickerTemplate's guesses would take from its other lists: the story menu's chapters
@@ -656,7 +673,7 @@ namespace Host
 				// then the members' alike); an array of a class the game adds as a part itself keeps that class (the menu's in/out parts).
 				Type e = type.GetElementType();
 				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
-				Type[] kinds = e.Assembly == s_Game && !Added(e) ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
+				Type[] kinds = e.Assembly == s_Game && !Added(e) ? Ordered(e, s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray()) : new Type[0];
 				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too when asked, and an
 				// array of names (a button's sprite names for its states) a name for each.
 				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : ((objects || e == typeof(string)) && !e.IsAbstract) || Plain(e) || PlainStruct(e) ? length : 0);
@@ -676,6 +693,17 @@ namespace Host
 				return v;
 			}
 			return null;
+		}
+
+		// The kinds of a list of parts in the order of their folder's enum that names each (the menu's items: ITEM, which
+		// Menu_ItemMgr indexes them by), those it names first; else as the assembly lists them.
+		static Type[] Ordered(Type e, Type[] kinds)
+		{
+			Type order = s_Game.GetTypes().FirstOrDefault(t => t.IsEnum && t.Namespace == e.Namespace && t.Namespace != null
+				&& Enum.GetNames(t).Where(n => !n.StartsWith("sizeof_")).All(n => kinds.Any(k => k.Name.Contains("_" + n))));
+			if (order == null) return kinds;
+			string[] names = Enum.GetNames(order);
+			return kinds.OrderBy(k => { int i = Array.FindIndex(names, n => k.Name.Contains("_" + n)); return i < 0 ? names.Length : i; }).ToArray();
 		}
 
 		static Component SingletonOf(Type type)
@@ -766,6 +794,12 @@ namespace Host
 			{ "Shop.m_empty_lbl", "m_empty_obj" }, { "StoryReleaseWindow.releaseBtnTextLabel", "btnObj" }, { "StoryReleaseWindow.lockTextLabel", "lockObj" },
 			{ "InventoryUI.viewChangeToggleGroup", "viewChangeGroup" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
 		};
+		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
+		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
+		// them in), but Home's, on the screen as the menu lands on it (Menu_HomeItem.OpenMenu slides its first in only once
+		// it has played).
+		public static readonly string[] OffScreen = { "Menu_BattleItem.m_sub_menu", "Menu_ExploreItem.m_sub_menu", "Menu_KnightItem.m_sub_menu",
+			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu" };
 		// Parts that are a part of another of their owner's parts ("field.Class.field": the part of that class on the object
 		// the field holds): the profile's name and comment are the labels its info panel fills (Profile.cs:487, Profile_Info.cs:99).
 		static readonly Dictionary<string, string> Same = new Dictionary<string, string> { { "Profile.m_name", "m_info.Profile_Info.m_player_name" }, { "Profile.m_comment", "m_info.Profile_Info.m_comment_label" } };

@@ -183,12 +183,17 @@ namespace GameServer
 
 		/// <summary>
 		/// The client's settings/settings.cfg lines (SettingsMgr.loadSettings, "key,value") that point its login at this server
-		/// and turn its patch download on (Title.onLogin fetches the patch list from the login's res_patch_url).
+		/// and turn its patch download on (Title.onLogin fetches the patch list from the login's res_patch_url), and the account
+		/// link's pages (SettingsMgr.bridgeRegisterUrl fills {UUID}, {gameId}, {typeId}) on this server's web folder.
 		/// </summary>
 		public string ClientSettingsText()
 		{
 			return "login_php_host," + Host + "\n" + "login_php_port," + Port + "\n" + "login_php_root,login\n" + "login_php_https,0\n"
-				+ "auth_check,auth_check\n" + "share_code_verify,share_code_verify\n" + "auth_select,auth_select\n" + "download_patch,1\n";
+				+ "auth_check,auth_check\n" + "share_code_verify,share_code_verify\n" + "auth_select,auth_select\n" + "download_patch,1\n"
+				+ "bridge_release,0\n" + "bridge_type_id_for_android,1\n" + "bridge_test_game_id,test\n" + "bridge_master_game_id,master\n"
+				+ "bridge_test_url," + BaseUrl + "web/bridge/reg?uuid={UUID}&game={gameId}&type={typeId}\n"
+				+ "bridge_master_url," + BaseUrl + "web/bridge/reg?uuid={UUID}&game={gameId}&type={typeId}\n"
+				+ "bridge_result_url," + BaseUrl + "web/bridge/result?game={gameId}\n";
 		}
 
 		public static string Write(JsonNode n)

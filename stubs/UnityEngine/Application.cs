@@ -52,9 +52,8 @@ namespace UnityEngine
 				RuntimePlatform p;
 				string e = Environment.GetEnvironmentVariable("GAME_PLATFORM");
 				if (!string.IsNullOrEmpty(e) && Enum.TryParse(e, true, out p)) return p;
-				if (OperatingSystem.IsWindows()) return RuntimePlatform.WindowsPlayer;
-				if (OperatingSystem.IsMacOS()) return RuntimePlatform.OSXPlayer;
-				return RuntimePlatform.LinuxPlayer;
+				// Else the player the game is built for (Game.csproj's UNITY_ANDROID), whatever machine runs it.
+				return RuntimePlatform.Android;
 			}
 		}
 		public static int targetFrameRate { get; set; } = -1;

@@ -22,6 +22,9 @@ namespace UnityEngine
 		public static Action<Component> BlankComponent { get; set; }
 		// Set by the host: whether a placeholder grows a component asked of it (none when unset: it grows any).
 		public static Func<GameObject, Type, bool> Grows { get; set; }
+		// Set by the host: a clip that the game plays by name on a placeholder's animation (its prefab's clip); it returns
+		// the clip to add where the animation has none of that name (none when unset: the clip is not found).
+		public static Func<Animation, string, AnimationClip> PlaysOnPlaceholder { get; set; }
 		// Marks an object made by the host for a reference nothing fills: it grows the components asked of it.
 		public static void MarkPlaceholder(GameObject go) { go.m_IsPlaceholder = true; }
 		public static bool IsPlaceholder(GameObject go) { return go.m_IsPlaceholder; }

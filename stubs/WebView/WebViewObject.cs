@@ -1,5 +1,5 @@
 // Stand-in for the in-app web view plugin (WebViewObject); fetches no page: the page's messages (CallFromJS) and links
-// (LoadURL, relative to the page) come from taps, and what the game runs in the page is logged.
+// (LoadURL, relative to the page) come from taps, and the page it opens and what the game runs in the page are logged.
 using System;
 
 public class WebViewObject : UnityEngine.MonoBehaviour
@@ -36,6 +36,7 @@ public class WebViewObject : UnityEngine.MonoBehaviour
 	public void LoadURL(string url)
 	{
 		m_url = m_url == null ? url : new Uri(new Uri(m_url), url).AbsoluteUri;
+		UnityEngine.Debug.Log("[webview] page " + m_url);
 		Call(1, m_url);
 		Call(2, m_url);
 	}
