@@ -12,6 +12,29 @@ namespace Tests
 	{
 		static void Run(string menuTap, System.Action<Host.Session> check, params string[] taps) { Run(menuTap, null, check, taps); }
 
+		// The sale's Sell button slides out with the sell mode off (SideLayout plays its Out clip): nothing to press.
+		[Fact]
+		public void SellButtonWaitsForTheSellMode()
+		{
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
+					"--tap", "menu.Menu_KnightItem.onClickSell", "--tap", "CardSell.OnSellButton" }))
+				{
+					run.RunToEnd(12000);
+					Assert.Equal("CardSell.OnSellButton", run.Unpressed);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
+		// A hold on a deck's card slot (its own press and release handlers, DeckListCardSlot.onPressIcon) opens its card's info.
+		[Fact]
+		public void HoldOnADeckCardSlotOpensItsCard()
+		{
+			Run("onClickDeck", run => Assert.Contains("  Slash\n", run.Screen), "--hold ui.decksl.DeckListCardSlot");
+		}
+
 		// The card box's view tab N pressed (InventoryViewMode: 2 warehouse, 3 spheres, 4 buddies).
 		static string View(int n) => "card_inve.CardInventory.inventoryUI.viewChangeToggleGroup.toggles[" + n + "].OnClick";
 

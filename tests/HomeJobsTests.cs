@@ -19,6 +19,24 @@ namespace Tests
 				.Select(l => l.transform.parent.parent.name + " " + l.text).OrderBy(b => b).ToArray();
 		}
 
+		// A tab never opened keeps its sub-menu off the screen: Explore's button waits for its tab and the run ends with nothing
+		// to press; Home's arena and quest buttons open the battle tab on their pages, whose PvP and one player's battle go on.
+		[Fact]
+		public void ATabsButtonsWaitForItsTabAndHomesArenaAndQuestOpenTheBattleTab()
+		{
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", CloseBonus, "--tap", "menu.Menu_ExploreItem.onClickExplore" }))
+				{
+					run.RunToEnd(12000);
+					Assert.Equal("menu.Menu_ExploreItem.onClickExplore", run.Unpressed);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }, run => Assert.Equal("PvPStNPC", SceneManager.GetActiveScene().name));
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickQuest", "menu.Menu_BattleItem.onClickOne" }, run => Assert.Equal("TeamStOne", SceneManager.GetActiveScene().name));
+		}
+
 		// A returning player presses start at the title: the game logs in and connects to the server stand-in through
 		// LoginMgr, HttpMgr and ProtoGen (auth_check, login, Connect, then HomeShow), DataContainer loads the master data
 		// shipped in 001_ui/Resources (every container, a card row reads back), and Home, with the server's user, shows
@@ -134,7 +152,7 @@ namespace Tests
 			});
 		}
 
-		// The notice's web page: its messages reach the server and come back to the page. A serial code gives its reward once
+		// The notice's web page (its opening logged): its messages reach the server and come back to the page. A serial code gives its reward once
 		// (the second use is refused), an unknown invite id is refused and a known one taken; the page's shop link shows the
 		// event shop (its points), and a trade buys its lineup, twice; the third, with no points left, is refused (the reply's
 		// own res_code and res_str), and the page keeps its items.
@@ -157,8 +175,8 @@ namespace Tests
 				});
 			}
 			finally { UnityEngine.Application.logMessageReceived -= log; }
-			string[] shown = { "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
-				"showInviteResult('success','The invite code was entered.'", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
+			string[] shown = { "page http://127.0.0.1:", "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
+				"showInviteResult('success','The invite code was entered.'", "page http://127.0.0.1:", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
 				"setShopPoint(5)", "setShopItems(", "showTradeResult('success'", "setShopPoint(0)", "setShopItems(",
 				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{" };
 			Assert.Equal(shown.Length, page.Count);
@@ -169,7 +187,7 @@ namespace Tests
 		[Fact]
 		public void ProfileEditsAndHonorDeck()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onSubmitEdit=Arthur", "profile.Profile.onSubmitComment=Hello",
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onSubmitEdit=Arthur", "profile.Profile.onSubmitComment=Hello",
 				"profile.Profile.openHonorEditWindow", "Profile_DetailWindow.toggleGroup.toggles[1].OnClick", "profile.Profile_HonorLineupListItem.notifyClick@0=true",
 				"Profile_DetailWindow.onSendButton" }, run =>
 			{
@@ -189,7 +207,7 @@ namespace Tests
 		[Fact]
 		public void ProfileBackGoesHome()
 		{
-			Assert.Empty(EngineScenes.Thrown(() => Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onClickBack" }, run =>
+			Assert.Empty(EngineScenes.Thrown(() => Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onClickBack" }, run =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.DoesNotContain("api/FollowoFollowShow -> 200", run.Server.Served);
@@ -203,7 +221,7 @@ namespace Tests
 		{
 			JsonArray events = null;
 			TSingleton<SaveDataMgr>.instance.deleteSaveData();
-			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickExplore" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore" }, run =>
 			{
 				Assert.Equal("Explore", SceneManager.GetActiveScene().name);
 				events = run.Server.State.ExploreEvents;
@@ -234,7 +252,7 @@ namespace Tests
 		public void RefusedComebackShowsTheErrorDialogAndGoesToTitle()
 		{
 			TSingleton<SaveDataMgr>.instance.deleteSaveData();
-			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickExplore" }, run => Assert.Equal("Explore", SceneManager.GetActiveScene().name));
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore" }, run => Assert.Equal("Explore", SceneManager.GetActiveScene().name));
 			try
 			{
 				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--touch", "ui.cmn.CmnWindow01" }))
@@ -258,7 +276,7 @@ namespace Tests
 		public void FriendSearchFollowUnfollow()
 		{
 			string[] find = { "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100002", "ui.friend.FriendSearchResultWindow.onClickDetail", "profile.Profile.onClickSide" };
-			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend" }.Concat(find).Concat(new[] { "profile.Profile.onClickBack" }).Concat(find)
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickMain", "menu.Menu_FriendItem.onClickFriend" }.Concat(find).Concat(new[] { "profile.Profile.onClickBack" }).Concat(find)
 				.Concat(new[] { "ui.cmn.CmnWindow02.OnLeftButton", "profile.Profile.onClickBack" }).ToArray(), run =>
 			{
 				Assert.Equal("Friend", SceneManager.GetActiveScene().name);
@@ -274,7 +292,7 @@ namespace Tests
 		[Fact]
 		public void FriendSearchRefusesAWrongLengthId()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=10002" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickMain", "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=10002" }, run =>
 			{
 				Assert.DoesNotContain("api/FriendSearch -> 200", run.Server.Served);
 				Assert.Contains("Enter an ID of 9 digits.", run.Screen);

@@ -109,6 +109,19 @@ namespace Tests
 				}, s => s.TeamMaster["pvp"]["enemy"]["atkp"] = atkp);
 		}
 
+		// The matching settings' password turned on and typed into its input (once it takes touches) reaches the room settings.
+		[Fact]
+		public void OnlineRoomPasswordTypedReachesTheRoomSettings()
+		{
+			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" })
+				.Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3)).Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickPassword",
+				"InputLabel.onSubmit=1234", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 3000, (run, seen) =>
+			{
+				Assert.Equal("1234", TSingleton<GameMgr>.instance.TeamSlStBattleRmData.password);
+				Assert.Equal("1234", UnityEngine.PlayerPrefs.GetString("PvPRoomData_password"));
+			});
+		}
+
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
 		// server counts down, the race battle plays to its win and TeamRaceResult moves the rating up (old 3, new 4):
 		// Result shows the win, the old and new rating and the reward (800 gold, given), and its Next goes back Home.

@@ -26,7 +26,7 @@ namespace Tests
 				Assert.Equal(40, GameMgr.instance.TotalCoin);
 				Assert.Equal(4, run.Server.State.ItemNum(3002));
 				Assert.Equal(5000, GameMgr.instance.User.gold);
-			}, "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.onClick", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
+			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.onClick", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
 				"ui.cmn.CmnWindow06.OnCenterButton", "ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnBuyButton");
 		}
 
@@ -41,7 +41,7 @@ namespace Tests
 				Assert.Equal(3, run.Server.State.ShopUser.bought["item:1"]);
 				Assert.Equal(5 + 3, run.Server.State.ItemNum(3001));
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType<ui.cmn.CmnWindow01>(), w => w.isActiveAndEnabled);
-			}, new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy).Concat(buy).Concat(new[] { "ShopItemListItem.onClick" }).ToArray());
+			}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy).Concat(buy).Concat(new[] { "ShopItemListItem.onClick" }).ToArray());
 		}
 
 		// Crystals: the shop menu's crystal entry opens the buy-crystal window (no packs: the billing stand-in offers none); its
@@ -49,7 +49,7 @@ namespace Tests
 		[Fact]
 		public void CrystalShopShowsTheCrystalsOwned()
 		{
-			Run(run => Assert.Contains("0 crystals\n  50 crystals", run.Screen), "menu.Menu_ShopItem.onClickCrystalShop", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton");
+			Run(run => Assert.Contains("0 crystals\n  50 crystals", run.Screen), "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCrystalShop", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton");
 		}
 
 		// An AP potion used from the item list: one fewer on the server, the AP it gives reaches the game's user, and the
@@ -63,7 +63,7 @@ namespace Tests
 				Assert.Equal(run.Server.State.User.ap_max, GameMgr.instance.userInfo.ap);
 				Assert.DoesNotContain("Use AP potion?", run.Screen);
 				Assert.Contains("  Error\n  AP is already full.", run.Screen);
-			}, "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnUseButton@4", "ui.cmn.CmnWindow02.OnLeftButton", "ui.item.ItemInventoryListItem.OnUseButton@4");
+			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnUseButton@4", "ui.cmn.CmnWindow02.OnLeftButton", "ui.item.ItemInventoryListItem.OnUseButton@4");
 		}
 
 		// The gacha ticket from the item list (its use button, the check window's one draw): GachaItemPlay draws a card of the
@@ -77,7 +77,7 @@ namespace Tests
 				Assert.True(w.isOpened);
 				var icon = w.GetComponentsInChildren<ui.common.RewardIcon>().Single(i => i.rewardInfo != null);
 				Assert.Equal(run.Server.State.User.cards.Last().cardid, icon.rewardInfo.reward_typeid);
-			}, "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnUseButton@2", "ui.cmn.CmnWindowGachaCheck.OnClickOneUseBtn");
+			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnUseButton@2", "ui.cmn.CmnWindowGachaCheck.OnClickOneUseBtn");
 		}
 
 		// Gacha: the coin group's row (its ten-draw button) opens the check window with the single draw's price the coins
@@ -180,8 +180,8 @@ namespace Tests
 				Assert.Equal(2, CardExchange.instance._cardExchangeInfo.trade_shop.trade_shopid);
 				Assert.Contains("BP potion x1\n  x1\n  Event medal", run.Screen);
 				Assert.DoesNotContain("Exchange for Card 1006?", run.Screen);
-			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true",
-				"ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange",
+			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true",
+				"ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange",
 				"CardExchangeProductListItem.notifyClick@1=true");
 		}
 
@@ -198,7 +198,7 @@ namespace Tests
 				Assert.Equal(4500, GameMgr.instance.userInfo.gold);
 				Assert.Contains(run.Server.State.User.presents, p => p.comment == "Traveler set");
 				Assert.Contains("AP potion", run.Screen);
-			}, "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopListItem.onClickPurchase@1", "AvatarShopPurchaseWindow.onClickPurchase",
+			}, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopListItem.onClickPurchase@1", "AvatarShopPurchaseWindow.onClickPurchase",
 				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 
@@ -208,12 +208,12 @@ namespace Tests
 		[Fact]
 		public void AvatarPartsDeckSavedAndWornAgain()
 		{
-			string[] equip = { "menu.Menu_ExploreItem.onClickAvatar", "AvatarEquipSlot.onClickEquip01", "AvatarEquipListItem.onClickEquip", "AvatarBackBtn.onClick" };
+			string[] equip = { "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarEquipSlot.onClickEquip01", "AvatarEquipListItem.onClickEquip", "AvatarBackBtn.onClick" };
 			Run(run =>
 			{
 				Assert.All(new[] { 1, 2 }, a => Assert.Equal(new[] { 101, 0, 0, 0, 0, 0, 0 }, run.Server.State.ShopUser.avatar_decks.Single(d => d.arthur_type == a).avatar_partsids));
 				Assert.Equal("Leather cap", UnityEngine.Object.FindObjectOfType<Avatar>().ArthurModel.ChrEquip.GetEquipItem(chr.Slot.Head).name);
-			}, equip.Take(1).Append("AvatarSelectArthurBtn.onClick@1").Concat(equip.Skip(1)).Concat(equip).Append("menu.Menu_ExploreItem.onClickAvatar").ToArray());
+			}, equip.Take(2).Append("AvatarSelectArthurBtn.onClick@1").Concat(equip.Skip(2)).Concat(equip).Concat(equip.Take(2)).ToArray());
 		}
 
 		// Costume: the deck screen's model button opens the costume window (CostumeShow); the owned costume picked is set on
@@ -244,7 +244,7 @@ namespace Tests
 					Assert.Equal(ITEM_SHOP_TAB_TYPE.ITEM, ServiceLocator<ShopMgr>.Instance.CurrentTabType);
 					Assert.Contains("AP potion x1", run.Screen);
 					Assert.DoesNotContain("Nothing on sale in this tab.", run.Screen);
-				}, "menu.Menu_ShopItem.onClickItemShop", "Shop.m_tab_toggles.toggles[1].OnClick", "Shop.m_tab_toggles.toggles[0].OnClick");
+				}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop", "Shop.m_tab_toggles.toggles[1].OnClick", "Shop.m_tab_toggles.toggles[0].OnClick");
 			}
 			finally { System.Console.SetOut(was); }
 			string second = seen.ToString().Split("[host] tap Shop.m_tab_toggles.toggles[")[1];
@@ -261,7 +261,7 @@ namespace Tests
 			{
 				Assert.Equal((1, 8), (run.Server.State.ItemNum(3005), run.Server.State.ItemNum(3001)));
 				Assert.Equal((1, 8), (TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(3005), TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(3001)));
-			}, "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnExchangeButton@1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=5", "ui.cmn.CmnWindow02.OnLeftButton");
+			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnExchangeButton@1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=5", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
 		// Stamps: the chat editor's third stamp (its row tapped) goes to the deck's first free slot, saved (StampDeckSet) on the way back.

@@ -46,7 +46,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_ExploreItem.onClickExplore", "ui.result.NextBtn.onClick"))
+				using (var run = Run("menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore", "ui.result.NextBtn.onClick"))
 				{
 					int potions = run.Server.State.User.items.Find(x => x.itemid == 3001).num, ap = run.Server.State.User.ap;
 					run.RunToEnd(40000);
@@ -146,13 +146,18 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick"))
+				// (and two levels at once, from 2090 exp: the touch waits for the window's touch screen)
+				foreach (var (exp, lv) in new[] { (1480, 6), (2090, 7) })
 				{
-					run.Server.State.User.exp = 1480;
-					run.RunToEnd(40000);
-					Assert.Null(run.Unpressed);
-					Assert.Equal(6, run.Server.State.User.lv);
-					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+					using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick"))
+					{
+						run.Server.State.User.exp = exp;
+						run.RunToEnd(40000);
+						Assert.Null(run.Unpressed);
+						Assert.Equal(lv, run.Server.State.User.lv);
+						Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+					}
+					EndStory();
 				}
 			}
 			finally { EndStory(); }
@@ -168,7 +173,7 @@ namespace Tests
 			System.Func<int, string[]> buy = n => new[] { "ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnOpenItemSetNumSelectWindow",
 				"ui.cmn.CmnTextPickerItem.notifyClick@" + n + "=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
 				"ui.cmn.CmnBuyCheckWarningWindow.OnBuyButton", "ui.cmn.CmnWindow06.OnCenterButton" };
-			var taps = new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy(7)).Concat(buy(2)).Concat(new[] { "ShopHomeBtn.onClick", "menu.Menu_HomeItem.onClickSubStory",
+			var taps = new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy(7)).Concat(buy(2)).Concat(new[] { "ShopHomeBtn.onClick", "menu.Menu_HomeItem.onClickSubStory",
 				"StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true", "StoryMenu.onEnter",
 				"StoryReleaseWindow.OnClickRelease" });
 			try
