@@ -423,9 +423,9 @@ namespace Host
 			if (w == null) c.gameObject.AddComponent<Played>();
 		}
 		// The pose an in/out part's clip leaves: its Out takes it off the screen until its In plays (an info screen's panels
-		// stay active, CardInfo_InOut.cs:96). Labels under such a part do not show.
-		// A clip that the game plays by name on a part's animation (CardSell's Cmn_Std_Out02_00) poses it the same way: a
-		// name ending in Out (a number after it) takes it off, one ending in In brings it back.
+		// stay active, CardInfo_InOut.cs:96); a clip that the game plays by name on a part's animation poses it the same way
+		// (SideLayout's Cmn_Std_Out02_00 slides the sale's Sell button out): a name ending in Out (numbers after it) takes it
+		// off, one ending in In brings it back. Labels under such a part do not show.
 		public sealed class Played : MonoBehaviour
 		{
 			[SerializeField] bool m_Out;   // (kept in a copy of the prefab)
@@ -695,15 +695,14 @@ namespace Host
 			return null;
 		}
 
-		// The kinds of a list of parts in the order of their folder's enum that names each (the menu's items: ITEM, which
-		// Menu_ItemMgr indexes them by), those it names first; else as the assembly lists them.
+		// The kinds of a list of parts in the order of the enum of their folder that names all of them but one at most (the
+		// menu's items: ITEM, which Menu_ItemMgr indexes them by, names seven of its eight), those it names first by its
+		// values; else as the assembly lists them.
 		static Type[] Ordered(Type e, Type[] kinds)
 		{
-			Type order = s_Game.GetTypes().FirstOrDefault(t => t.IsEnum && t.Namespace == e.Namespace && t.Namespace != null
-				&& Enum.GetNames(t).Where(n => !n.StartsWith("sizeof_")).All(n => kinds.Any(k => k.Name.Contains("_" + n))));
-			if (order == null) return kinds;
-			string[] names = Enum.GetNames(order);
-			return kinds.OrderBy(k => { int i = Array.FindIndex(names, n => k.Name.Contains("_" + n)); return i < 0 ? names.Length : i; }).ToArray();
+			Func<Type, Type, int> at = (t, k) => Enum.GetNames(t).Where(n => k.Name.Contains("_" + n + "Item") || k.Name.EndsWith("_" + n)).Select(n => Convert.ToInt32(Enum.Parse(t, n))).DefaultIfEmpty(int.MaxValue).Min();
+			Type order = kinds.Length < 2 ? null : s_Game.GetTypes().FirstOrDefault(t => t.IsEnum && t.Namespace == e.Namespace && t.Namespace != null && kinds.Count(k => at(t, k) == int.MaxValue) <= 1 && kinds.Count(k => at(t, k) < int.MaxValue) >= 2);
+			return order == null ? kinds : kinds.OrderBy(k => at(order, k)).ToArray();
 		}
 
 		static Component SingletonOf(Type type)

@@ -92,7 +92,7 @@ namespace Tests
 			finally { PlayerPrefs.DeleteKey("Volume"); }
 		}
 
-		// The account link's confirm OK opens its page (the settings' bridge URL, filled with the device's uuid) in the web view.
+		// The account link's confirm OK opens its page (the settings' bridge URL) in the web view.
 		[Fact]
 		public void AccountLinkOkOpensItsPage()
 		{
@@ -101,7 +101,7 @@ namespace Tests
 			Console.SetOut(seen);
 			try { Options(run => { }, "menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton"); }
 			finally { Console.SetOut(was); }
-			Assert.Contains("/web/bridge/reg?uuid=" + GameServer.GameState.ReturningDevice + "&game=test&type=1", seen.ToString());
+			Assert.Matches(@"\[webview\] page http://127\.0\.0\.1:[0-9]+/web/bridge/reg\r?\n", seen.ToString());
 		}
 
 		// The cache clear, confirmed, deletes the downloaded data (its marker pref, set while it runs, reset on success).

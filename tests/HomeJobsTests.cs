@@ -20,9 +20,9 @@ namespace Tests
 		}
 
 		// A tab never opened keeps its sub-menu off the screen: Explore's button waits for its tab and the run ends with nothing
-		// to press; Home's arena and quest buttons open the battle tab on their pages, whose PvP and one player's battle go on.
+		// to press.
 		[Fact]
-		public void ATabsButtonsWaitForItsTabAndHomesArenaAndQuestOpenTheBattleTab()
+		public void ATabsButtonsWaitForItsTab()
 		{
 			try
 			{
@@ -33,6 +33,13 @@ namespace Tests
 				}
 			}
 			finally { EngineScenes.Clear(); }
+		}
+
+		// Home's arena and quest buttons open the battle tab on their pages (ITEM.Battle: the menu's items in ITEM's order),
+		// whose PvP and one player's team battle go on.
+		[Fact]
+		public void HomesArenaAndQuestOpenTheBattleTab()
+		{
 			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }, run => Assert.Equal("PvPStNPC", SceneManager.GetActiveScene().name));
 			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickQuest", "menu.Menu_BattleItem.onClickOne" }, run => Assert.Equal("TeamStOne", SceneManager.GetActiveScene().name));
 		}

@@ -144,8 +144,12 @@ namespace UnityEngine
 		public bool Play(string animation, PlayMode mode)
 		{
 			AnimationState s = Find(animation);
-			// A placeholder's animation plays the clip of the name asked of it, as its prefab's would.
-			if (m_GameObject != null && m_GameObject.m_IsPlaceholder && AssetRegistry.PlaysOnPlaceholder != null && AssetRegistry.PlaysOnPlaceholder(this, animation) is AnimationClip c && s == null) { AddClip(c, animation); s = Find(animation); }
+			// A placeholder's animation plays the clip of the name asked of it, as its prefab's would (the host's blank clip).
+			if (m_GameObject != null && m_GameObject.m_IsPlaceholder && AssetRegistry.PlaysOnPlaceholder != null)
+			{
+				AnimationClip c = AssetRegistry.PlaysOnPlaceholder(this, animation);
+				if (s == null && c != null) { AddClip(c, animation); s = Find(animation); }
+			}
 			if (s == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
 			return Start(s, mode);
 		}

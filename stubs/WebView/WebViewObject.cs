@@ -36,7 +36,8 @@ public class WebViewObject : UnityEngine.MonoBehaviour
 	public void LoadURL(string url)
 	{
 		m_url = m_url == null ? url : new Uri(new Uri(m_url), url).AbsoluteUri;
-		UnityEngine.Debug.Log("[webview] page " + m_url);
+		// The page opened: its address (the query holds the session's key, another each login).
+		UnityEngine.Debug.Log("[webview] page " + m_url.Split('?')[0]);
 		Call(1, m_url);
 		Call(2, m_url);
 	}
