@@ -107,6 +107,18 @@ namespace Tests
 			Assert.Equal(new[] { "help", "avatar", "arthur" }, loaded);
 		}
 
+		// The account link's confirm OK opens its page (the settings' bridge URL) in the web view.
+		[Fact]
+		public void AccountLinkOkOpensItsPage()
+		{
+			var seen = new System.IO.StringWriter();
+			var was = Console.Out;
+			Console.SetOut(seen);
+			try { Options(run => { }, "menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton"); }
+			finally { Console.SetOut(was); }
+			Assert.Matches(@"\[webview\] load http://127\.0\.0\.1:[0-9]+/web/bridge/reg\r?\n", seen.ToString());
+		}
+
 		// The cache clear, confirmed, deletes the downloaded data (its marker pref, set while it runs, reset on success).
 		[Fact]
 		public void OptionsCacheClearDeletesTheDownloadedData()
