@@ -232,7 +232,7 @@ namespace Tests
 		[Fact]
 		public void ProfileSpecialHonorSet()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.openHonorEditWindow", "Profile_DetailWindow.onChangeTypeButton",
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.openHonorEditWindow", "Profile_DetailWindow.onChangeTypeButton",
 				"profile.Profile_HonorLineupListItem.notifyClick@0=true", "Profile_DetailWindow.onSendButton" }, run =>
 			{
 				Assert.Equal(new[] { 0, 0, 0, 4 }, run.Server.State.Home.deck_honorids);
@@ -332,7 +332,7 @@ namespace Tests
 		[InlineData("000100001", "own invite id")]
 		public void FriendSearchRefusals(string id, string refusal)
 		{
-			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=" + id }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickMain", "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=" + id }, run =>
 			{
 				Assert.Equal("Friend", SceneManager.GetActiveScene().name);
 				Assert.EndsWith("\n  " + id + "\n  " + refusal, run.Screen);
@@ -343,7 +343,7 @@ namespace Tests
 		[Fact]
 		public void FoundPlayersProfileShowsJobAndStats()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100002",
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickMain", "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100002",
 				"ui.friend.FriendSearchResultWindow.onClickDetail" }, run => Assert.Contains("  Rival\n  12\n  Hello\n  Millionaire\n  1450\n  260\n  210\n  230\n", run.Screen));
 		}
 

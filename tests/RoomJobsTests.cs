@@ -37,9 +37,9 @@ namespace Tests
 		}
 
 		// The labels of the last Result screen printed.
-		static string ResultScreen(string seen)
+		static string ResultScreen(string seen, bool first = false)
 		{
-			string result = seen.Substring(seen.LastIndexOf("[host] screen: Result"));
+			string result = seen.Substring(first ? seen.IndexOf("[host] screen: Result") : seen.LastIndexOf("[host] screen: Result"));
 			return result.Substring(0, result.IndexOf("[host]", 1));
 		}
 
@@ -50,7 +50,7 @@ namespace Tests
 			Run(Room.Concat(new[] { "TeamRoom.OnClickChallengeBtn" }).ToArray(), run =>
 			{
 				Assert.True(ui.cmn.CmnChallengeConfirmWindow.Instance.gameObject.activeSelf);
-				Assert.EndsWith("\n  Win within 10 turns\n  -\n  x100", run.Screen);
+				Assert.EndsWith("\n  Win within 10 turns\n  -\n  Win with no card lost\n  x3\n  x300", run.Screen);
 			});
 		}
 
@@ -64,7 +64,7 @@ namespace Tests
 			RunFrames(Room.Concat(new[] { "TeamRmStartBtn.OnClick", "ui.result.NextBtn.onClick", "ui.result.Member.onClickRequest", "ui.result.TeamBattleMemberWindow.onClickClose" }).ToArray(), 9000, (run, seen) =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
-				Assert.Contains("  Forest Golem\n  +1000\n", ResultScreen(seen));
+				Assert.Contains("  Forest Golem\n  +1000\n", ResultScreen(seen, true));
 				Assert.Equal(new[] { 200001 }, run.Server.State.Home.follow_userids);
 				Assert.Contains(102, run.Server.State.Team.cleared_bossids);
 				Assert.Equal(3 - (int)run.Server.State.TeamBoss(102)["bp_use_half"], run.Server.State.User.bp);
