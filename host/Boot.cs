@@ -26,7 +26,11 @@ namespace Host
 		// Scenes whose root the code finds by the name a prefab gives a scene's root (Profile.cs:111: "Instance", Friend's root or its own scene's).
 		static readonly Dictionary<string, string> RootNames = new Dictionary<string, string> { { "ProfileBG", "Instance" } };
 		// Prefabs whose component has another name than the prefab.
-		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" }, { "CmnWindowPicker", "CmnTextPickerWindow" } };
+		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" }, { "CmnWindowPicker", "CmnTextPickerWindow" }, { "CmnBelt", "CmnBeltWindow" },
+			// (a shop set's icons: ShopSetItemDetailListItem.cs:23-31; the stage info's reward window, StageInfoInfo.cs:63)
+			{ "Item1000", "ItemIcon10_00" }, { "Chat00", "ChatSelectIcon" }, { "StageRewardWindow", "StageInfoRewardWindow" } };
+		// Prefabs whose animation plays on its own as they show, its clip this long in seconds (a belt shows while it plays, CmnBeltWindow.cs:66).
+		static readonly Dictionary<string, float> Plays = new Dictionary<string, float> { { "CmnBeltWindow", 2f } };
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
 		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
 		{
@@ -36,9 +40,13 @@ namespace Host
 			// The card box holds its auto-select button (its choice goes on in the sell screen).
 			{ "CardInve", new[] { "AutoFusionSelectButton" } },
 			// The evolution screen holds its base slot (EvoFusionBaseSlot.cs: it sends EvoFusion its click).
-			{ "FusionEv", new[] { "EvoFusionBaseSlot" } },
-			// The card collection holds its page-jump button (no field of CardCl refers to it).
-			{ "CardCl", new[] { "CardClPageJumpBtn" } },
+			{ "FusionEv", new[] { "EvoFusionBaseSlot", "EvoFusionMaterialSlot" } },
+			// The card collection holds its page-jump button and its home button (no field of CardCl refers to them).
+			{ "CardCl", new[] { "CardClPageJumpBtn", "CardClBackHomeBtn" } },
+			// The card info add-scene holds its window from the scene's start (its Start closes its panels before a caller opens them).
+			{ "CardInfo", new[] { "CardInfoWindow" } },
+			// The deck screen holds its room setup button (shown in a team's deck, DeckSlRmSetupBtn.cs).
+			{ "DeckSl", new[] { "DeckSlRmSetupBtn=ui.decksl.DeckSlRmSetupBtn" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
@@ -76,6 +84,7 @@ namespace Host
 				if (Prefabs.ContainsKey(name)) name = Prefabs[name];
 				Type t = s_Game.GetTypes().FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
 				if (t != null) Fill(Add(root, t), 0, true);
+				if (t != null && Plays.TryGetValue(t.Name, out float length)) root.AddComponent<Animation>().clip = new AnimationClip { name = root.name, length = length };
 			};
 			// settings/settings.cfg points the login at the server stand-in on this machine.
 			AssetRegistry.RegisterText("settings/settings.cfg", clientSettings);
@@ -199,7 +208,7 @@ namespace Host
 				GameObject o = new GameObject(part.Split('=')[0]);
 				AssetRegistry.MarkPlaceholder(o);
 				if (parent != null) o.transform.SetParent(parent, false);
-				Fill(Set(Add(o, Find(part.Split('=').Last()))), 0, parent != null);
+				Fill(Set(Add(o, GameType(part.Split('=').Last()))), 0, parent != null);
 			}
 		}
 
@@ -271,11 +280,17 @@ namespace Host
 						{
 							// Part data (serializable entries) is made only for a class that picks its parts by name (below).
 							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null && !Counts.ContainsKey(f.DeclaringType.Name + "." + f.Name);
+							// A part the prefab puts under another object of its owner (Under; "Class.*": each of its parts) sits there: made
+							// there where that is made already (a row that finds its list by its place finds it as it wakes), else once that is made.
+							bool isUnder = Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string above) || Under.TryGetValue(f.DeclaringType.Name + ".*", out above) && above != f.Name;
+							object over = isUnder ? t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner) : null;
+							GameObject at = over is Component oc && oc != null ? oc.gameObject : over as GameObject;
+							s_Name = Named.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string nm) ? nm : null;
 							object made = Same.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string same) ? SameAs(t.GetField(same.Split('.')[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner) as Component, same)
-								: Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
+								: Placeholder(f.FieldType, f.Name, at ?? parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
+							s_Name = null;
 							if (made != null) f.SetValue(owner, made);
-							// A part the prefab puts under another object of its owner (Under; "Class.*": each of its parts) sits there, once that is made.
-							if ((Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string above) || Under.TryGetValue(f.DeclaringType.Name + ".*", out above) && above != f.Name) && (made is Component || made is GameObject))
+							if (isUnder && at == null && (made is Component || made is GameObject))
 								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
 						}
 						// The prefab's value of a field of each part the field holds, in order (Counts: "field=A,B,..."): the arthur buttons' types.
@@ -393,6 +408,14 @@ namespace Host
 			{
 				try { Fill(c, depth, children); }
 				finally { s_Chain.Remove(c.GetType()); }
+				foreach (string[] child in (Children.TryGetValue(c.GetType().Name, out string[] named) ? named : new string[0]).Select(x => x.Split('/', '=')))
+				{
+					Transform at = child.Length > 2 ? ((GameObject)c.GetType().GetField(child[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(c)).transform : c.transform;
+					GameObject go = new GameObject(child[child.Length - 2]);
+					AssetRegistry.MarkPlaceholder(go);
+					go.transform.SetParent(at, false);
+					go.AddComponent(typeof(UILabel).Assembly.GetType(child.Last()));
+				}
 			}
 		}
 		static readonly Dictionary<Type, Component> s_Chain = new Dictionary<Type, Component>();
@@ -431,6 +454,16 @@ namespace Host
 			{ "StoryMenu.mainChapterListPicker_", "ui.story.MainStoryListItem" }, { "StoryMenu.mainEpisodeListPicker_", "ui.story.MainStorySubListItem" },
 			{ "StoryMenu.eventSelectList_", "StEventSl_EventListItem" }, { "StoryMenu.eventStorySelectList_", "StEventSl_EventStoryListItem" },
 			{ "ChatWindow.m_category_list_", "ChatCategoryListItem" }, { "ChatSelectInfo.m_list_", "ChatSelectStampItem" }, { "CmnTextPickerWindow.picker_", "ui.cmn.CmnTextPickerItem" },
+			// (and lists of any kind: the result's dropped items, the story menu's character sections and their stories, the deck's skill,
+			// sphere and buddy windows)
+			{ "ArthurResultSet.m_dropitem_list_", "ui.result.GetItemListItem" }, { "StoryMenu.DynamicPicker", "StSubSl_ChrListItem" },
+			{ "StoryMenu.charaStorySelectList_", "StSubSl_SubListItem" }, { "SkillListWindow.skillList_", "ui.decksl.SkillListItem" },
+			{ "DeckSlSphereWindow.m_sphere_list_", "DeckSlSphereWindowItem" }, { "BuddySkillListWindow.skillList_", "ui.decksl.BuddySkillListItem" },
+		};
+		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field.
+		static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>
+		{
+			{ "StSubSl_ChrListItem", new[] { "Label_ChrName=UILabel", "Base=UISprite" }.Concat(Enumerable.Range(1, 10).Select(i => "m_story_slot/Slot" + i.ToString("D2") + "=UISprite")).ToArray() },
 		};
 		// A picker's prefab holds its item template (the picker clones it for each shown item): the game's picker
 		// item class that refers back to a part of the picker's owner (a field of its class, or its code naming the
@@ -441,6 +474,20 @@ namespace Host
 			// A list (DynamicList) clones its DynamicListItem the same way.
 			Type itemBase = s_Game.GetType(picker.GetType().FullName + "Item");
 			for (Transform t = picker.transform; owner == null && t != null; t = t.parent) s_Owners.TryGetValue(t.gameObject, out owner);
+			// A list whose row the table names holds that row, whatever kind of list it is (a VariableList's VariableListItem).
+			string cut = picker.name.Substring(0, picker.name.LastIndexOf('_') + 1);
+			if (owner != null && picker is ui.common.CtrlClip && owner.GetComponents<Component>().Select(p => PickerRows.TryGetValue(p.GetType().Name + "." + (cut.Length > 0 ? cut : picker.name), out string r) ? s_Game.GetType(r) : null).FirstOrDefault(r => r != null) is Type listed)
+			{
+				if (picker.GetComponentsInChildren(listed, true).Length > 0) return;
+				s_Rows.GetOrCreateValue(owner).Add(listed);
+				GameObject row = new GameObject(listed.Name);
+				AssetRegistry.MarkPlaceholder(row);
+				row.transform.SetParent(picker.transform, false);
+				s_Pending = Tuple.Create(listed, depth + 1, true, (GameObject)null);
+				try { row.AddComponent(listed); }
+				finally { s_Pending = null; }
+				return;
+			}
 			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker") && picker.GetType() != s_Game.GetType("ui.common.DynamicList")) return;
 			HashSet<Type> used = s_Rows.GetOrCreateValue(owner);
 			foreach (Component part in owner.GetComponents<Component>().Where(x => x.GetType().Assembly == s_Game))
@@ -642,8 +689,9 @@ namespace Host
 				// A part's reference back to the part being filled that holds it (a list's button's list) is that part.
 				if (s_Chain.TryGetValue(type, out Component up) && up != null) return up;
 				// Filled as it is added (OnBlankComponent), before it wakes.
-				// A window holds its parts and shows only once the game opens it (WindowBase.cs:118), as a prefab's does.
-				bool window = typeof(ui.WindowBase).IsAssignableFrom(type);
+				// A window holds its parts and shows only once the game opens it (WindowBase.cs:118), as a prefab's does; so does a
+				// part that the game opens as a window (Opens).
+				bool window = typeof(ui.WindowBase).IsAssignableFrom(type) || Opens.Contains(type.FullName);
 				s_Pending = Tuple.Create(type, depth + 1, parent != null || window, owner);
 				try { Component made = Child(parent, owner, name, FoundName(type)).AddComponent(type); if (window) made.gameObject.SetActive(false); return made; }
 				finally { s_Pending = null; }
@@ -678,6 +726,9 @@ namespace Host
 			return null;
 		}
 
+		// Parts that the game opens itself (gameObject.SetActive(true) in their Open): the battle's card target belt (HandSlotSet.cs:1039).
+		static readonly string[] Opens = { "ui.battle.InfoBeltArthurChange" };
+
 		static Component SingletonOf(Type type)
 		{
 			for (Type t = type.BaseType; t != null; t = t.BaseType)
@@ -694,7 +745,7 @@ namespace Host
 			// Named as a prefab's parts are, ending in a two-digit number (the form the code cuts), unless the code
 			// finds it by its name. The number is 01: the code's enums read 00 as none (Menu_Pop.TYPE), a part no
 			// prefab has.
-			if (found != null) name = found;
+			if (found != null || (found = s_Name) != null) { name = found; s_Name = null; }
 			else if (!System.Text.RegularExpressions.Regex.IsMatch(name, "_[0-9][0-9]$")) name += "_01";
 			// A part outside its owner's object still has a parent of its own (the code reaches parts' parents).
 			if (parent == null)
@@ -719,7 +770,7 @@ namespace Host
 		static int Length(FieldInfo f)
 		{
 			Scan();
-			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return c.Contains('=') ? c.Split(',').Length : int.TryParse(c, out int k) ? k : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return c.Contains('=') ? c.Split(',').Length : int.TryParse(c, out int k) ? k : s_Game.GetType(c) is Type en ? Enum.GetValues(en).Length : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
 			// Names are a sprite's (a button's per state) only in a part showing a sprite; other lists of names (a
 			// model's motions) stay empty, as a blank model has no clips to play.
 			if (f.FieldType == typeof(string[]) && !f.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => typeof(UISprite).IsAssignableFrom(x.FieldType))) return 0;
@@ -750,6 +801,10 @@ namespace Host
 			{ "DeckListSphereGroup.m_list", "DECK_SPHR_MAX" }, { "DeckListBuddyGroup.buddyslots", "DECK_BUDDY_MAX" },
 			{ "DeckListBuddyGroup.levelNumSprites", "DECK_BUDDY_MAX" }, { "DeckListBuddyGroup.levelBases", "DECK_BUDDY_MAX" },
 			{ "StoryReleaseWindow.needItems", "STORY_UNLOCK_MATERIAL_KIND_MAX" }, { "IntroSlPl.m_chr", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
+			{ "AvatarShopSeriesWindow.m_parts", "AVATAR_PARTS_SERIES_PARTSID_MAX" }, { "AvatarShopSeriesWindow.m_comp_reward", "3" },
+			{ "AvatarShopSortWindow.m_arthur_btns", "5" }, { "AvatarShopSortWindow.m_slot_btns", "8" },
+			// (the card view button's sprite names, CardViewImageChangeBtn's: one a view mode)
+			{ "MultiImageChangeButton.spriteNames", "ui.common.CardIcon20_00+ViewMode" },
 		};
 		// Objects whose prefab holds a part with a list of values: the present box's and log's in/out parts, each playing its own
 		// tab (Present.cs:36-46 finds them in the scene; its box/log switch waits for their In).
@@ -765,10 +820,26 @@ namespace Host
 		{
 			{ "Shop.m_empty_lbl", "m_empty_obj" }, { "StoryReleaseWindow.releaseBtnTextLabel", "btnObj" }, { "StoryReleaseWindow.lockTextLabel", "lockObj" },
 			{ "InventoryUI.viewChangeToggleGroup", "viewChangeGroup" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
+			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's
+			// release view holds its button, texts, name and material slots' place, its lock view its name (StoryReleaseWindow.cs:148);
+			// the ticket result's count under its use button; the honor lists under their mode's object; the story menu's lists
+			// under their in/out objects; an event page button's parts under its own object (EventPageFunctionBtn.cs:31).
+			{ "Mission.blankLabel", "blankObject" }, { "StoryReleaseWindow.btnObj", "releaseObj" }, { "StoryReleaseWindow.releaseStoryNameLabel", "releaseObj" },
+			{ "StoryReleaseWindow.releaseTextLabel", "releaseObj" }, { "StoryReleaseWindow.errTextLabel", "releaseObj" }, { "StoryReleaseWindow.itemListPos", "releaseObj" },
+			{ "StoryReleaseWindow.lockStoryNameLabel", "lockObj" }, { "CmnWindowGachaResult.reUseCountLbl", "useItemBtn" },
+			{ "Profile_DetailWindow.honorList", "nomal" }, { "Profile_DetailWindow.specialHonorList", "special" },
+			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
+			{ "FunctionBtn.*", "mainObj" },
 		};
+		// Parts whose object the prefab names as the code finds it: the story menu's section list, the picker "DynamicPicker" under
+		// "SubStory_ChrList" (StSubSl_ChrListItem.cs:363).
+		static readonly Dictionary<string, string> Named = new Dictionary<string, string> { { "StoryMenu.cardSelectObj", "SubStory_ChrList" }, { "StoryMenu.cardSelectList", "DynamicPicker" } };
+		static string s_Name;
 		// Parts that are a part of another of their owner's parts ("field.Class.field": the part of that class on the object
 		// the field holds): the profile's name and comment are the labels its info panel fills (Profile.cs:487, Profile_Info.cs:99).
-		static readonly Dictionary<string, string> Same = new Dictionary<string, string> { { "Profile.m_name", "m_info.Profile_Info.m_player_name" }, { "Profile.m_comment", "m_info.Profile_Info.m_comment_label" } };
+		static readonly Dictionary<string, string> Same = new Dictionary<string, string> { { "Profile.m_name", "m_info.Profile_Info.m_player_name" }, { "Profile.m_comment", "m_info.Profile_Info.m_comment_label" },
+			// the shop's lineup is its item list's picker (Shop.cs:205)
+			{ "Shop.m_lineup_list", "m_item_list.ShopItem.m_list" } };
 		static object SameAs(Component on, string path)
 		{
 			Component part = on.gameObject.GetComponent(Find(path.Split('.')[1]));
