@@ -221,6 +221,37 @@ namespace Tests
 				"ui.card.CardInventoryItem.notifyClick@0=true", "EvoFusion.OnFusionButton");
 		}
 
+		// Evolution: the base picked, its material slot pressed and held shows the material's card (1001, lv 40) in the card info window.
+		[Fact]
+		public void EvolutionMaterialSlotHeldShowsTheMaterialsCard()
+		{
+			Run("onClickEvo", run =>
+			{
+				Assert.True(ui.cardinfo.CardInfoWindow.Instance.isActiveAndEnabled);
+				Assert.Contains("  40\n  0\n  Slash\n  Sword\n  Hits one foe.", run.Screen);
+			}, "EvoFusionBaseSlot.OnPressIcon", "EvoFusionBaseSlot.OnReleaseIcon", "EvoFusionBaseSlot.OnClickIcon",
+				"ui.card.CardInventoryItem.notifyClick@0=true", "EvoFusionMaterialSlot.OnPressIcon", "--hold EvoFusionMaterialSlot");
+		}
+
+		// The deck's skill list (the check window's first button): a row for each card of the deck, its skill's text.
+		[Fact]
+		public void DeckSkillListShowsTheCardsSkills()
+		{
+			Run("onClickDeck", run => Assert.Contains("  Deck 1\n  Hits one foe.\n  Burns one foe.\n  Hits one foe from afar.\n  Heals one ally.", run.Screen),
+				"Deck.OnOpenSkillList", "ui.decksl.DeckSlCheckWindow.onClick01");
+		}
+
+		// The card box's display button, its window's first toggle: display mode 1 (level); the button shows that mode's sprite.
+		[Fact]
+		public void CardBoxDisplayModeOne()
+		{
+			Assert.Empty(EngineScenes.Thrown(() => Run("onClickSell", run =>
+			{
+				var button = UnityEngine.Object.FindObjectOfType<ui.common.CardViewImageChangeBtn>();
+				Assert.Equal(1, button.selectedIndex);
+			}, "ui.common.CardViewImageChangeBtn.OnClick", "ui.card_inve.CardInveCardViewChangeWindow.m_filter_toggle.toggles[0].OnClick")));
+		}
+
 		// Auto fusion: card 2 (row 5) picked for sale, then the sell screen's auto-select: card 5 picked as the base, card 1
 		// (row 3, at its top level) refused, the settings' rarity raised to SR and below (its picker's row), saved
 		// (AutoFusionSet); the box back in the sale with its pick, the sale sells card 2 alone; the presents received then:

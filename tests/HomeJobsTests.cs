@@ -258,7 +258,10 @@ namespace Tests
 		public void FriendSearchFollowUnfollow()
 		{
 			string[] find = { "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100002", "ui.friend.FriendSearchResultWindow.onClickDetail", "profile.Profile.onClickSide" };
-			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend" }.Concat(find).Concat(new[] { "profile.Profile.onClickBack" }).Concat(find)
+			var was = System.Console.Out;
+			var seen = new System.IO.StringWriter();
+			System.Console.SetOut(seen);
+			try { Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend" }.Concat(find).Concat(new[] { "profile.Profile.onClickBack" }).Concat(find)
 				.Concat(new[] { "ui.cmn.CmnWindow02.OnLeftButton", "profile.Profile.onClickBack" }).ToArray(), run =>
 			{
 				Assert.Equal("Friend", SceneManager.GetActiveScene().name);
@@ -266,7 +269,11 @@ namespace Tests
 				Assert.Contains("api/FollowUnFollow -> 200", run.Server.Served);
 				Assert.Empty(run.Server.State.Home.follow_userids);
 				Assert.Contains("0/20", run.Screen);
-			});
+			}); }
+			finally { System.Console.SetOut(was); }
+			// each shown on its belt
+			Assert.Contains("  You followed the player.", seen.ToString());
+			Assert.Contains("  You no longer follow the player.", seen.ToString());
 		}
 
 		// Friends: an invite id of the wrong length is refused by the game, nothing is sent, and its error window says the

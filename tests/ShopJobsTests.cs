@@ -26,6 +26,8 @@ namespace Tests
 				Assert.Equal(40, GameMgr.instance.TotalCoin);
 				Assert.Equal(4, run.Server.State.ItemNum(3002));
 				Assert.Equal(5000, GameMgr.instance.User.gold);
+				// the bought row's stock as the shop shows it
+				Assert.Contains("  AP potion x1\n  2 left today", run.Screen);
 			}, "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.onClick", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
 				"ui.cmn.CmnWindow06.OnCenterButton", "ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnBuyButton");
 		}
@@ -124,7 +126,9 @@ namespace Tests
 				Assert.True(w.isOpened);
 				Assert.Equal(new[] { 1003, 1004, 1005 }, w.GetGachaLinenupInfoArray().Select(i => i.prize.reward_typeid));
 				Assert.Contains("Cards of this gacha:\n  10 draw(s)", run.Screen);
-			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLineup");
+				// its first row held: the card info window shows the card (its skill, weapon and name)
+				Assert.Contains("  Hits one foe from afar.\n  Arrow\n  Cole", run.Screen);
+			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLineup", "--hold ui.gacha.GachaLineupWindowListItem");
 		}
 
 		// Gacha shortage: with 40 coins the check window's button (a draw of 50) goes to the buy-crystal window, and
@@ -151,6 +155,13 @@ namespace Tests
 				Assert.Contains("[host] screen: CardCl\n  1\n  0:00", run.Screen);
 			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClGroupFilterBtn.onClick", "CardGroupListItem.notifyClick=true", "CardGroupFilterWindow.onDecide",
 				"ui.cardcl.CardClGetOnlyBtn.onClick", "ui.cardcl.CardClGroupFilterBtn.onClick", "CardGroupListItem.notifyClick=true", "CardGroupListItem.notifyClick@1=true", "CardGroupFilterWindow.onDecide");
+		}
+
+		// The card collection's home button goes back Home.
+		[Fact]
+		public void CardCollectionHomeButtonGoesHome()
+		{
+			Run(run => Assert.Equal("Home", SceneManager.GetActiveScene().name), "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClBackHomeBtn.onClick");
 		}
 
 		// Card collection: the page jump to page 2 (typed in the jump window, OK) shows the second page, its label and its row.
@@ -200,6 +211,19 @@ namespace Tests
 				Assert.Contains("AP potion", run.Screen);
 			}, "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopListItem.onClickPurchase@1", "AvatarShopPurchaseWindow.onClickPurchase",
 				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
+		}
+
+		// The avatar shop's series button and its sort button open their windows (a series' parts and rewards, the sort's
+		// arthur and slot buttons, as many as their handlers name).
+		[Fact]
+		public void AvatarShopSeriesAndSortWindowsOpen()
+		{
+			string[] shop = { "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick" };
+			Assert.Empty(EngineScenes.Thrown(() =>
+			{
+				Run(run => Assert.True(UnityEngine.Object.FindObjectOfType<AvatarShopSeriesWindow>().isOpened), shop.Append("AvatarShopListItem.onClickSeries").ToArray());
+				Run(run => Assert.True(UnityEngine.Object.FindObjectOfType<AvatarShopSortWindow>().isOpened), shop.Append("AvatarShopSideBtn.onClick").ToArray());
+			}));
 		}
 
 		// Avatar parts deck: the second arthur's button, the head slot's list equips the owned cap and the way back home saves

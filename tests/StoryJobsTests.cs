@@ -91,6 +91,8 @@ namespace Tests
 			Assert.Contains("[host] tap ui.cmn.CmnWindowBonus.onClick", shown);
 			Assert.Contains("  New story\n  Chapter 1 section 2: Story 2 is open.\n  OK", shown);
 			Assert.Contains("  +100\n  +0\n  3/3\n  +50\n  Next level: 450", shown);
+			// no target belt until a card asks for a target
+			Assert.DoesNotContain("Pick the card's target.", shown);
 		}
 
 		// A lost story battle: story 102 (open once 101 is cleared) fights enemy party 2, whose Tower Guardian takes the
@@ -123,8 +125,11 @@ namespace Tests
 		[Fact]
 		public void TeamBattleStoryPlaysAndSettlesOnTheServer()
 		{
+			var was = System.Console.Out;
+			var seen = new System.IO.StringWriter();
 			try
 			{
+				System.Console.SetOut(seen);
 				using (var run = Run(TeamBattleStory.Append("ui.result.NextBtn.onClick").ToArray()))
 				{
 					run.RunToEnd(8000);
@@ -135,7 +140,9 @@ namespace Tests
 					Assert.Equal("TeamStOne", SceneManager.GetActiveScene().name);
 				}
 			}
-			finally { EndStory(); }
+			finally { System.Console.SetOut(was); EndStory(); }
+			// Result printed before its Next, as it shows them
+			Assert.Matches("\\[host\\] screen: Result\n(  .*\n)*  \\+60\n  \\+0\n  3/3\n  \\+20\n(  .*\n)*\\[host\\] tap ui.result.NextBtn.onClick", seen.ToString().Replace("\r", ""));
 		}
 
 		// A sub story won across a level: the user's exp 20 short of level 6 (the stand-in's state: 1480 of 1500), the first
@@ -201,6 +208,23 @@ namespace Tests
 					Assert.Contains(20010001, run.Server.State.UnlockedEventSubIds);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
 					Assert.Contains("Event story 1", run.Screen);
+				}
+			}
+			finally { EndStory(); }
+		}
+
+		// The event's second story asks no materials: its release window shows its lock view alone.
+		[Fact]
+		public void EventStoryWithoutMaterialsShowsOnlyItsLockView()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true",
+					"StEventSl_EventStoryListItem.notifyClick@1=true", "StoryMenu.onEnter"))
+				{
+					run.RunToEnd(40000);
+					Assert.Contains("  Unlock story\n  This story cannot be unlocked now.", run.Screen);
+					Assert.DoesNotContain("Unlock this story with:", run.Screen);
 				}
 			}
 			finally { EndStory(); }
