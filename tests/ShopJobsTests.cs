@@ -157,6 +157,18 @@ namespace Tests
 				"ui.cardcl.CardClGetOnlyBtn.onClick", "ui.cardcl.CardClGroupFilterBtn.onClick", "CardGroupListItem.notifyClick=true", "CardGroupListItem.notifyClick@1=true", "CardGroupFilterWindow.onDecide");
 		}
 
+		// A shop row's contents button opens the set window, which lists the row's contents (the AP potion's one potion) with
+		// their item icons.
+		[Fact]
+		public void ShopSetWindowListsTheRowsContents()
+		{
+			Run(run =>
+			{
+				var icons = UnityEngine.Object.FindObjectsOfType<ui.common.ItemIcon10_00>().Where(i => i.isActiveAndEnabled && i.GetComponentInParent<ShopSetItemDetailWindow>() != null);
+				Assert.Equal(1, Assert.Single(icons).num);
+			}, "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.OnOpenDetailWindow");
+		}
+
 		// The card collection's home button goes back Home.
 		[Fact]
 		public void CardCollectionHomeButtonGoesHome()
