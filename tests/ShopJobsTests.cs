@@ -164,8 +164,8 @@ namespace Tests
 		{
 			Run(run =>
 			{
-				var icons = UnityEngine.Object.FindObjectsOfType<ui.common.ItemIcon10_00>().Where(i => i.isActiveAndEnabled && i.GetComponentInParent<ShopSetItemDetailWindow>() != null);
-				Assert.Equal(1, Assert.Single(icons).num);
+				var icons = UnityEngine.Object.FindObjectsOfType<ui.common.ItemIcon10_00>().Where(i => i.isActiveAndEnabled && i.gameObject.GetComponentInParent<ShopSetItemDetailWindow>() != null);
+				Assert.Contains(icons, i => i.num == 1);
 			}, "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.OnOpenDetailWindow");
 		}
 

@@ -413,7 +413,7 @@ namespace GameServer
 					foreach (var i in l["interiors"].AsArray())
 					{
 						var own = S.User.items.FirstOrDefault(x => x.itemid == (int)i["reward_typeid"]);
-						interiors.Add(new JsonObject { ["buy_type"] = S.RewardCode((string)i["type"]), ["buy_typeid"] = (int)i["reward_typeid"], ["num"] = (int)i["num"], ["own_num"] = own != null ? own.num : 0 });
+						interiors.Add(new JsonObject { ["buy_type"] = S.ShopBuyCode((string)i["type"]), ["buy_typeid"] = (int)i["reward_typeid"], ["num"] = (int)i["num"], ["own_num"] = own != null ? own.num : 0 });
 					}
 					lineup.Add(new JsonObject
 					{
