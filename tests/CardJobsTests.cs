@@ -233,12 +233,18 @@ namespace Tests
 				"ui.card.CardInventoryItem.notifyClick@0=true", "EvoFusionMaterialSlot.OnPressIcon", "--hold EvoFusionMaterialSlot");
 		}
 
-		// The deck's skill list (the check window's first button): a row for each card of the deck, its skill's text.
+		// The deck's skill list (the check window's first button): a row for each card of the deck, its skill's text; its sphere
+		// list (the third): a row for each of the deck's three spheres.
 		[Fact]
-		public void DeckSkillListShowsTheCardsSkills()
+		public void DeckSkillAndSphereListsShowTheDecksParts()
 		{
 			Run("onClickDeck", run => Assert.Contains("  Deck 1\n  Hits one foe.\n  Burns one foe.\n  Hits one foe from afar.\n  Heals one ally.", run.Screen),
 				"Deck.OnOpenSkillList", "ui.decksl.DeckSlCheckWindow.onClick01");
+			Run("onClickDeck", run =>
+			{
+				Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<ui.decksl.DeckSlSphereWindowItem>().Length);
+				Assert.Contains("  Use it at any time.", run.Screen);
+			}, "Deck.OnOpenSkillList", "ui.decksl.DeckSlCheckWindow.onClick03");
 		}
 
 		// The card box's display button, its window's first toggle: display mode 1 (level); the button shows that mode's sprite.
