@@ -67,7 +67,9 @@ namespace Host
 			AssetRegistry.ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 			AssetRegistry.BlankComponent = OnBlankComponent;
 			// A scene's root holds its own scene class only: asked for another scene's (Profile's Friend, on whichever root is "Instance") it has none.
-			AssetRegistry.Grows = (go, t) => !(typeof(SceneBaseBehaviour).IsAssignableFrom(t) && go.GetComponents<SceneBaseBehaviour>().Length > 0);
+			// A window's prefab holds its one window class: asked for another kind of window (WindowMgr trying CmnWindowBase on a popup's), it has none.
+			AssetRegistry.Grows = (go, t) => !(typeof(SceneBaseBehaviour).IsAssignableFrom(t) && go.GetComponents<SceneBaseBehaviour>().Length > 0)
+				&& !(typeof(ui.WindowBase).IsAssignableFrom(t) && go.GetComponents<ui.WindowBase>().Length > 0);
 			// A prefab nobody registered holds the game's component of its name (Cmn_Window01 -> CmnWindow01).
 			AssetRegistry.PlaceholderPrefab = (path, root) =>
 			{
@@ -505,12 +507,21 @@ namespace Host
 			GameObject go = new GameObject(item.Name);
 			AssetRegistry.MarkPlaceholder(go);
 			go.transform.SetParent(list.transform, false);
-			Component template = Add(go, item);
+			Component template;
+			bool anchors = item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Any(f => f.FieldType == typeof(Transform[]));
+			if (back == null && !anchors)
+			{
+				// With no reference back to set first, filled as it is added (OnBlankComponent), before it wakes, as a prefab's item.
+				s_Pending = Tuple.Create(item, depth, true, (GameObject)null);
+				try { template = go.AddComponent(item); }
+				finally { s_Pending = null; }
+			}
+			else template = Add(go, item);
 			back?.SetValue(template, list);
 			// Its anchors (lists of transforms) are plain objects, as the row loads its icons under them.
 			foreach (FieldInfo f in item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(f => f.FieldType == typeof(Transform[])))
 				f.SetValue(template, Enumerable.Range(1, 4).Select(i => { var a = new GameObject(f.Name + "_" + i.ToString("D2")); a.transform.SetParent(go.transform, false); return a.transform; }).ToArray());
-			Blank(template, depth, true);
+			if (back != null || anchors) Blank(template, depth, true);
 		}
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>> s_Rows = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>>();

@@ -40,6 +40,7 @@ namespace GameServer
 				u.userid = Devices.Values.Max(x => x.userid) + 1;
 				u.name = "";
 				u.active_arthur_type = 0;
+				u.login = new LoginState { begun_day = Today };
 				Prepare(u);
 				Devices[uuid] = u;
 			}

@@ -37,6 +37,8 @@ namespace GameServer
 		public List<int> deck_honorids = new List<int>();
 		/// <summary>This user follows the stand-in's user (shows in its follower list).</summary>
 		public bool follows_you;
+		/// <summary>The friend points this user sends a day to the user following back (a friend).</summary>
+		public int fp_gift;
 	}
 
 	/// <summary>A serial code the web page's code box takes, and what it gives.</summary>
@@ -57,6 +59,13 @@ namespace GameServer
 		public List<int> deck_honorids = new List<int>();
 		public List<OtherUser> users = new List<OtherUser>();
 		public List<SerialCode> serial_codes = new List<SerialCode>();
+		public List<LoginBonusEntry> login_bonus_beginner = new List<LoginBonusEntry>();
+		public List<LoginBonusEntry> login_bonus_total = new List<LoginBonusEntry>();
+		public List<LoginBonusEntry> login_bonus_event = new List<LoginBonusEntry>();
+		public List<QuestMaster> quests = new List<QuestMaster>();
+		public RookieMaster rookie_bonus = new RookieMaster();
+		public List<System.Text.Json.Nodes.JsonObject> popups = new List<System.Text.Json.Nodes.JsonObject>();
+		public List<System.Text.Json.Nodes.JsonObject> collaborations = new List<System.Text.Json.Nodes.JsonObject>();
 	}
 
 	/// <summary>The one user's home state: login days, claimed missions, honors and follows.</summary>
@@ -72,6 +81,8 @@ namespace GameServer
 		public List<string> used_serialcodes = new List<string>();
 		/// <summary>The user whose invite id was entered; 0 none yet.</summary>
 		public int invited_by;
+		/// <summary>The day each friend last sent friend points.</summary>
+		public Dictionary<int, int> fp_gift_day = new Dictionary<int, int>();
 	}
 
 	public partial class GameState

@@ -128,6 +128,9 @@ namespace GameServer
 		public List<int> cleared_story_mainids = new List<int>();
 		public List<int> collected_cardids = new List<int>();
 		public int playing_story_mainid;
+		public LoginState login = new LoginState();
+		/// <summary>The support slots unlocked, by arthur type.</summary>
+		public Dictionary<int, int> support_slots = new Dictionary<int, int>();
 	}
 
 	public class CardMaster
@@ -164,6 +167,16 @@ namespace GameServer
 		public int collection_on_bit;
 		public JsonArray categories = new JsonArray();
 		public JsonArray groups = new JsonArray();
+		/// <summary>What each support slot asks before it unlocks (the client's deck_support_slot_unlock.csv agrees).</summary>
+		public List<SupportSlotUnlock> support_slot_unlock = new List<SupportSlotUnlock>();
+	}
+
+	public class SupportSlotUnlock
+	{
+		public int slot_index;
+		public int lv;
+		public int card_collection_num;
+		public int gold;
 	}
 
 	public class GachaMaster

@@ -30,6 +30,56 @@ namespace GameServer
 			m_methods["AutoLoveupSet"] = r => AutoSet(r, S.Box.auto_loveup, false);
 			m_methods["TeamBattleRecommendDeckShow"] = r => ProtocolReply.Ok(new JsonObject { ["recommends"] = S.Box.recommends.DeepClone() });
 			m_methods["DeckLimitCardFilter"] = DeckLimitCardFilter;
+			m_methods["HowToGetCardShow"] = r => ProtocolReply.Ok(new JsonObject { ["how_to_list"] = new JsonArray(Longs(r, "cardids").Select(id => (JsonNode)HowToGetJson((int)id)).ToArray()) });
+			m_methods["SupportCardSlotUnlock"] = SupportCardSlotUnlock;
+		}
+
+		// HOW_TO_GET_CARD_TYPE values (GlobalDefineEnum.cs).
+		const int HOWTO_UNAVAILABLE = 0, HOWTO_HAVE_NORMAL_EVOLUTION = 1, HOWTO_NORMAL_EVOLUTION = 4, HOWTO_GACHA = 7, HOWTO_MISSION = 9, HOWTO_TEAMBATTLE = 10, HOWTO_HAVE = 13;
+
+		/// <summary>HowToGetCardList: how the card is got: owned (and its evolution), else the gachas, bosses, missions whose
+		/// rewards hold it and the cards that evolve into it; none, unavailable.</summary>
+		JsonObject HowToGetJson(int cardid)
+		{
+			var ways = new JsonArray();
+			Action<int, int, string> add = (type, id, text) => ways.Add(new JsonObject { ["type"] = type, ["subtype"] = 0, ["contentid"] = id, ["text"] = text });
+			var m = S.CardMaster.cards.FirstOrDefault(c => c.cardid == cardid);
+			if (S.User.cards.Any(c => c.cardid == cardid))
+			{
+				add(HOWTO_HAVE, cardid, "");
+				if (m != null && m.evolve_to != 0) add(HOWTO_HAVE_NORMAL_EVOLUTION, m.evolve_to, "");
+			}
+			else
+			{
+				foreach (var g in S.Gacha.gachas.Where(g => g.lineup.Contains(cardid))) add(HOWTO_GACHA, g.gachaid, g.gacha_name);
+				foreach (var g in TeamMaster["groups"].AsArray())
+					foreach (var b in g["bosses"].AsArray().Where(b => b["rewards"].AsArray().Any(x => (string)x["type"] == "CARD" && (int?)x["reward_typeid"] == cardid)))
+						add(HOWTO_TEAMBATTLE, (int)b["bossid"], (string)g["name"] + " " + (string)b["difficulty"]);
+				foreach (var x in S.HomeMaster.missions.Where(x => x.rewards.Any(rw => rw.type == "CARD" && rw.reward_typeid == cardid))) add(HOWTO_MISSION, x.missionid, x.title);
+				foreach (var from in S.CardMaster.cards.Where(c => c.evolve_to == cardid)) add(HOWTO_NORMAL_EVOLUTION, from.cardid, "");
+				if (ways.Count == 0) add(HOWTO_UNAVAILABLE, 0, "");
+			}
+			return new JsonObject { ["cardid"] = cardid, ["get_cards"] = ways };
+		}
+
+		/// <summary>Unlocks an arthur type's next support slot, as cards.json's support_slot_unlock asks of it (level, collection, gold paid).</summary>
+		ProtocolReply SupportCardSlotUnlock(JsonObject r)
+		{
+			int type = Int(r, "arthur_type");
+			if (type < 1 || type > 4) return ProtocolReply.Error(ERR_GENERIC, "no such arthur type");
+			int next = S.User.support_slots.GetValueOrDefault(type) + 1;
+			var need = S.CardMaster.support_slot_unlock.FirstOrDefault(x => x.slot_index == next);
+			if (need == null) return ProtocolReply.Error(ERR_GENERIC, "every support slot is unlocked");
+			if (S.User.lv < need.lv || S.User.collected_cardids.Count < need.card_collection_num) return ProtocolReply.Error(ERR_GENERIC, "support slot not yet unlockable");
+			if (S.User.gold < need.gold) return ProtocolReply.Error(ERR_NOTENOUGH_GOLD, "not enough gold");
+			S.User.gold -= need.gold;
+			S.User.support_slots[type] = next;
+			Note("support slot " + next + " of arthur type " + type + " unlocked (gold " + S.User.gold + ")");
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["support_card_slots"] = new JsonArray(Enumerable.Range(1, 4).Select(t => (JsonNode)new JsonObject { ["arthur_type"] = t, ["unlock_slot_num"] = S.User.support_slots.GetValueOrDefault(t) }).ToArray()),
+				["gold"] = S.User.gold,
+			});
 		}
 
 		static ProtocolReply SetLock<T>(long id, T owned, Action<T, int> set, int locked) where T : class

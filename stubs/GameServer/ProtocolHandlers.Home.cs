@@ -32,6 +32,9 @@ namespace GameServer
 			m_methods["FollowUnFollow"] = FollowUnFollow;
 			m_methods["SerialCodeEnter"] = SerialCodeEnter;
 			m_methods["InviteCodeEnter"] = InviteCodeEnter;
+			m_methods["PopupExec"] = PopupExec;
+			m_methods["WebRequest"] = WebRequest;
+			m_methods["SengokuEnbuCollaboPlay"] = SengokuEnbuCollaboPlay;
 		}
 
 		/// <summary>What a request changed, printed as it is served (before its "GameServer: api/X" line).</summary>
@@ -39,26 +42,139 @@ namespace GameServer
 
 		static JsonArray Ints(IEnumerable<int> v) { var a = new JsonArray(); foreach (var x in v) a.Add(x); return a; }
 
-		/// <summary>HomeShow's home part: the day's first login bonus (given here), banners, the running event; no quests, rookie bonus or friend points.</summary>
+		/// <summary>HomeShow's home part: the day's first login bonuses (given here: daily, a new account's beginner day, the total
+		/// login day, the running event's day), the quests cleared since, the friend points friends sent, a new account's rookie
+		/// period, banners, the running event.</summary>
 		void HomeShowParts(JsonObject o)
 		{
 			var daily = new JsonArray();
+			var beginner = new List<LoginBonusEntry>(); var total = new List<LoginBonusEntry>(); var evBonus = new List<LoginBonusEntry>();
 			var day = S.TakeLoginBonus();
 			if (day != null)
 			{
 				Note("login bonus day " + day.day_num + ": " + day.reward.type + " " + day.reward.num + " (gold " + S.User.gold + ", coins " + (S.User.coin + S.User.coin_free) + ")");
 				daily.Add(new JsonObject { ["reward"] = S.ResultRewardJson(day.reward, new long[0], false), ["day_num"] = day.day_num, ["comment"] = day.comment, ["is_result_reward_in_present_box"] = 0 });
+				S.TakeLoginDayBonuses(beginner, total, evBonus);
+				foreach (var b in beginner.Concat(total).Concat(evBonus)) Note("login bonus " + b.comment + ": " + string.Join(", ", (b.reward != null ? new List<Reward> { b.reward } : b.rewards).Select(x => x.type + " " + x.num)));
 			}
 			o["user"] = S.UserJson();
 			o["login_bonus_daily"] = daily;
-			o["login_bonus_beginner"] = new JsonArray(); o["login_bonus_total"] = new JsonArray(); o["login_bonus_event"] = new JsonArray();
-			o["quests"] = new JsonArray(); o["rookie_bonus"] = new JsonArray(); o["fp_reward"] = new JsonArray();
+			o["login_bonus_beginner"] = new JsonArray(beginner.Select(b => (JsonNode)new JsonObject
+			{
+				["reward"] = new JsonArray(b.rewards.Select(x => (JsonNode)S.ResultRewardJson(x, new long[0], false)).ToArray()), ["day_num"] = b.day_num, ["comment"] = b.comment, ["is_result_reward_in_present_box"] = 0,
+			}).ToArray());
+			o["login_bonus_total"] = new JsonArray(total.Select(b => (JsonNode)new JsonObject
+			{
+				["reward"] = S.ResultRewardJson(b.reward, new long[0], false), ["day_num"] = b.day_num, ["comment"] = b.comment, ["is_result_reward_in_present_box"] = 0,
+			}).ToArray());
+			o["login_bonus_event"] = new JsonArray(evBonus.Select(b => (JsonNode)new JsonObject
+			{
+				["view_reward"] = new JsonArray(S.HomeMaster.login_bonus_event.Select(x => (JsonNode)new JsonObject { ["reward"] = S.RewardJson(x.reward), ["day_num"] = x.day_num }).ToArray()),
+				["get_reward"] = S.ResultRewardJson(b.reward, new long[0], false), ["day_num"] = b.day_num, ["comment"] = b.comment, ["is_result_reward_in_present_box"] = 0,
+			}).ToArray());
+			o["quests"] = QuestsJson();
+			var friends = S.TakeFriendPoints();
+			if (friends.Count > 0) Note("friend points from " + string.Join(", ", friends.Select(u => u.name)) + ": " + friends.Sum(u => u.fp_gift) + " (fp " + S.User.fp + ")");
+			o["fp_reward"] = friends.Count == 0 ? new JsonArray() : new JsonArray(new JsonObject { ["from_user_num"] = friends.Count, ["get_fp"] = friends.Sum(u => u.fp_gift) });
+			o["rookie_bonus"] = RookieJson();
 			o["banners"] = new JsonArray(S.HomeMaster.banners.Select(b => (JsonNode)b.DeepClone()).ToArray());
 			var ev = S.HomeMaster.@event;
 			o["home_event"] = ev == null ? new JsonArray() : new JsonArray(new JsonObject
 			{
 				["eventid"] = (int)ev["eventid"], ["button_pictid"] = (int)ev["button_pictid"], ["end_time"] = GameState.Now + (int)ev["days_left"] * 86400,
 			});
+		}
+
+		/// <summary>QuestInfo: one per quest cleared now (its clear window; its rewards given), then the quests still under way.</summary>
+		JsonArray QuestsJson()
+		{
+			var a = new JsonArray();
+			foreach (var q in S.ClearQuests())
+			{
+				Note("quest " + q.questid + " cleared: " + q.title);
+				a.Add(new JsonObject { ["clear_quest"] = new JsonArray(new JsonObject
+				{
+					["questid"] = q.questid, ["feature_flag"] = 0, ["title"] = q.title, ["description"] = q.description, ["clear_comment"] = Strs(q.clear_comment),
+					["reward"] = new JsonArray(q.rewards.Select(x => (JsonNode)S.ResultRewardJson(x, new long[0], false)).ToArray()),
+				}) });
+			}
+			var now = S.HomeMaster.quests.Where(q => !S.User.login.cleared_questids.Contains(q.questid)).ToList();
+			if (now.Count > 0)
+				a.Add(new JsonObject { ["now_quest"] = new JsonArray(now.Select(q => (JsonNode)new JsonObject
+				{
+					["questid"] = q.questid, ["feature_flag"] = 0, ["title"] = q.title, ["description"] = q.description, ["receive_comment"] = Strs(q.receive_comment),
+					["reward"] = new JsonArray(q.rewards.Select(x => (JsonNode)S.RewardJson(x)).ToArray()),
+				}).ToArray()) });
+			return a;
+		}
+
+		static JsonArray Strs(IEnumerable<string> v) { return new JsonArray(v.Select(x => (JsonNode)x).ToArray()); }
+
+		/// <summary>A new account's rookie period (its first day on, home.json's days) and the rewards its room battles bring.</summary>
+		JsonArray RookieJson()
+		{
+			var m = S.HomeMaster.rookie_bonus;
+			if (S.User.login.begun_day == 0 || m.days == 0) return new JsonArray();
+			int start = S.User.login.begun_day * 86400;
+			return new JsonArray(new JsonObject
+			{
+				["start_time"] = start, ["end_time"] = start + m.days * 86400, ["multi_clear_num"] = 0, ["received_rewards"] = new JsonArray(),
+				["preview_rewards"] = new JsonArray(m.rewards.Select(x => (JsonNode)new JsonObject
+				{
+					["id"] = x.id, ["multi_clear_num"] = x.multi_clear_num, ["reward"] = new JsonArray(x.rewards.Select(y => (JsonNode)S.RewardJson(y)).ToArray()),
+				}).ToArray()),
+			});
+		}
+
+		/// <summary>The popup part of every reply: the notices the user has not read (PopupInfo; home.json's popups).</summary>
+		public string PopupJson()
+		{
+			var a = new JsonArray();
+			foreach (var p in S.UnreadPopups())
+			{
+				var o = new JsonObject
+				{
+					["popupid"] = 0, ["popup_type"] = 0, ["priority"] = 0, ["is_spview"] = 0, ["banner_url"] = "", ["open_url"] = "", ["title_text"] = "",
+					["body_text"] = "", ["button_text"] = "", ["destination"] = "", ["is_system"] = 0,
+				};
+				foreach (var kv in p) o[kv.Key] = kv.Value?.DeepClone();
+				a.Add(o);
+			}
+			return a.Count == 0 ? "" : GameServerHost.Write(new JsonObject { ["popup"] = a });
+		}
+
+		/// <summary>PopupExec: the notice shown is read; it leaves the popup part.</summary>
+		ProtocolReply PopupExec(JsonObject r)
+		{
+			int id = Int(r, "popupid");
+			if (!S.UnreadPopups().Any(p => (int)p["popupid"] == id)) return ProtocolReply.Error(ERR_GENERIC, "notice not found");
+			S.User.login.read_popupids.Add(id);
+			Note("notice " + id + " read");
+			return ProtocolReply.Ok(null);
+		}
+
+		/// <summary>WebRequest: the web page's server request (`server_request:`), a JSON object naming a method of this server and
+		/// its request; the method's reply (or its res_code and res_str) goes back to the page as text.</summary>
+		ProtocolReply WebRequest(JsonObject r)
+		{
+			JsonObject req = null;
+			try { req = JsonNode.Parse(Str(r, "str")) as JsonObject; } catch (System.Text.Json.JsonException) { }
+			string method = req == null ? "" : Str(req, "method");
+			if (method == "" || method == "WebRequest") return ProtocolReply.Error(ERR_GENERIC, "web request names no method");
+			var reply = Handle(method, req);
+			var body = reply.ResCode == 0 ? reply.Body : new JsonObject { ["res_code"] = reply.ResCode, ["res_str"] = reply.ResStr };
+			Note("web request " + method + ": " + reply.ResCode);
+			return ProtocolReply.Ok(new JsonObject { ["str"] = GameServerHost.Write(body) });
+		}
+
+		/// <summary>SengokuEnbuCollaboPlay: the collaboration's page (home.json's collaborations): its app's when installed, else its store page.</summary>
+		ProtocolReply SengokuEnbuCollaboPlay(JsonObject r)
+		{
+			var c = S.HomeMaster.collaborations.FirstOrDefault(x => (int)x["collaboration_id"] == Int(r, "collaboration_id"));
+			if (c == null) return ProtocolReply.Error(ERR_GENERIC, "collaboration not found");
+			string url = (string)c[Int(r, "is_installed") != 0 ? "app_url" : "store_url"];
+			Note("collaboration " + Int(r, "collaboration_id") + ": " + url);
+			return ProtocolReply.Ok(new JsonObject { ["res"] = new JsonObject { ["res_code"] = 0, ["res_str"] = "" }, ["url"] = url });
 		}
 
 		// ---- missions ----

@@ -53,6 +53,10 @@ namespace GameServer
 			m_methods["TeamRaceShow"] = TeamRaceShow;
 			m_methods["TeamRaceEntry"] = TeamRaceEntry;
 			m_methods["TeamRaceResult"] = TeamRaceResult;
+			m_methods["DailyClearRankShow"] = DailyClearRankShow;
+			m_methods["TeamBattleClearDeckShow"] = TeamBattleClearDeckShow;
+			m_methods["TeamBattleSoloPartnerInfo"] = r => ProtocolReply.Ok(new JsonObject { ["partner_deck"] = new JsonArray(TeamMaster["partners"].AsArray().Select(p => (JsonNode)PartnerDeckJson(p)).ToArray()) });
+			m_methods["TeamBattleSoloPartnerRentalDeck"] = TeamBattleSoloPartnerRentalDeck;
 		}
 
 		JsonObject TeamMaster { get { return S.TeamMaster; } }
@@ -72,7 +76,7 @@ namespace GameServer
 				["bossid"] = id, ["is_only_my_deck"] = 0, ["arthur_limit"] = (int?)b["arthur_limit"] ?? 0, ["end_turn"] = (int?)b["end_turn"] ?? 20,
 				["difficulty"] = (string)b["difficulty"], ["bp_use"] = (int?)b["bp_use"] ?? 0, ["bp_use_half"] = (int?)b["bp_use_half"] ?? 0, ["is_continue"] = 1, ["bg_num"] = 1,
 				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 1 : 0, ["hint"] = "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
-				["is_model"] = (int?)b["is_model"] ?? 0, ["user_buff_id"] = (b["user_buff_id"] ?? Empty()).DeepClone(), ["unlock_expire_time"] = S.Team.unlock_expire_time.GetValueOrDefault(id), ["is_daily_ranking"] = 0,
+				["is_model"] = (int?)b["is_model"] ?? 0, ["user_buff_id"] = (b["user_buff_id"] ?? Empty()).DeepClone(), ["unlock_expire_time"] = S.Team.unlock_expire_time.GetValueOrDefault(id), ["is_daily_ranking"] = b["clears"] != null ? 1 : 0,
 				["awake"] = new JsonObject { ["is_turn"] = 0, ["is_cost"] = 0, ["is_buff"] = 0, ["is_sphr_count"] = 0, ["is_deck_trash"] = 0, ["is_deal"] = 0 },
 				["challenge"] = Empty(), ["is_lock"] = 0,
 				["unlock"] = new JsonObject
@@ -264,6 +268,69 @@ namespace GameServer
 			o["battles"] = new JsonArray(new JsonObject { ["enemy_partyid"] = bossid, ["enemy_type"] = 0, ["drop"] = Empty(), ["event_special_reward"] = Empty(), ["talk_infos"] = Empty(), ["play_logs"] = Empty() });
 			o["container"] = Empty(); o["avatar"] = UserAvatarJson(arthurType);
 			return o;
+		}
+
+		// ---- a boss's clears (team.json's clears: who cleared it today, in order, and the party of four decks) ----
+		JsonNode Partner(int userid) { return TeamMaster["partners"].AsArray().FirstOrDefault(p => (int)p["userid"] == userid); }
+
+		/// <summary>The cards of the decks shown the user does not own: how each is got (HowToGetCardList).</summary>
+		JsonArray HowToListJson(IEnumerable<JsonNode> partners)
+		{
+			var ids = partners.SelectMany(p => p["deck"].AsArray().Select(c => (int)c)).Distinct().Where(id => !S.User.cards.Any(c => c.cardid == id));
+			return new JsonArray(ids.Select(id => (JsonNode)HowToGetJson(id)).ToArray());
+		}
+
+		/// <summary>FriendStateInfo of each user shown: 1 followed by the user.</summary>
+		JsonArray FriendStatesJson(IEnumerable<int> userids)
+		{
+			return new JsonArray(userids.Distinct().Select(id => (JsonNode)new JsonObject { ["userid"] = id, ["friend_state"] = S.Home.follow_userids.Contains(id) ? 1 : 0 }).ToArray());
+		}
+
+		/// <summary>The day's clear ranking of a boss: list k holds each rank's k-th party deck (DefeatRanking reads a rank's party across the lists).</summary>
+		ProtocolReply DailyClearRankShow(JsonObject r)
+		{
+			var boss = S.TeamBoss(Int(r, "bossid"));
+			if (boss == null || boss["clears"] == null) return ProtocolReply.Error(ERR_GENERIC, "boss has no ranking");
+			var clears = boss["clears"].AsArray();
+			var lists = new JsonArray();
+			for (int k = 0; k < 4; k++)
+			{
+				var ranks = new JsonArray();
+				int rank = 0;
+				foreach (var c in clears)
+				{
+					var leader = Partner((int)c["userid"]);
+					ranks.Add(new JsonObject
+					{
+						["userid"] = (int)leader["userid"], ["name"] = (string)leader["name"], ["rank"] = ++rank,
+						["partner_deck"] = PartnerDeckJson(Partner((int)c["party"][k])), ["deck_honorids"] = Empty(),
+					});
+				}
+				lists.Add(new JsonObject { ["ranks"] = ranks });
+			}
+			var shown = clears.SelectMany(c => c["party"].AsArray().Select(id => Partner((int)id))).ToList();
+			return ProtocolReply.Ok(new JsonObject { ["deck"] = lists, ["how_to_list"] = HowToListJson(shown), ["friend_state_list"] = FriendStatesJson(shown.Select(p => (int)p["userid"])) });
+		}
+
+		/// <summary>The party of the boss's first clear (its decks, one per arthur type).</summary>
+		ProtocolReply TeamBattleClearDeckShow(JsonObject r)
+		{
+			var boss = S.TeamBoss(Int(r, "bossid"));
+			if (boss == null || boss["clears"] == null) return ProtocolReply.Error(ERR_GENERIC, "boss has no clear party");
+			var party = boss["clears"][0]["party"].AsArray().Select(id => Partner((int)id)).ToList();
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["partner_deck"] = new JsonArray(party.Select(p => (JsonNode)PartnerDeckJson(p)).ToArray()), ["how_to_list"] = HowToListJson(party),
+				["friend_state_list"] = FriendStatesJson(party.Select(p => (int)p["userid"])),
+			});
+		}
+
+		/// <summary>A partner's rental deck (the partner list's deck view).</summary>
+		ProtocolReply TeamBattleSoloPartnerRentalDeck(JsonObject r)
+		{
+			var p = Partner(Int(r, "userid"));
+			if (p == null) return ProtocolReply.Error(ERR_GENERIC, "partner not found");
+			return ProtocolReply.Ok(new JsonObject { ["partner_deck"] = new JsonArray(PartnerDeckJson(p)) });
 		}
 
 		// ---- team battle ----

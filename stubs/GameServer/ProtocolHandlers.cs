@@ -81,7 +81,7 @@ namespace GameServer
 				["CoinUse"] = CoinUse,
 				["PurchaseCheck"] = r => ProtocolReply.Ok(PurchaseInfo(null)),
 				["AppStorePurchaseProductShow"] = r => ProtocolReply.Ok(PurchaseInfo(new JsonArray())),
-				["GooglePlayPurchaseProductShow"] = r => ProtocolReply.Ok(PurchaseInfo(new JsonArray())),
+				["GooglePlayPurchaseProductShow"] = r => ProtocolReply.Ok(PurchaseInfo(ProductsJson())),
 				["GalbeliaPurchaseProductShow"] = r => ProtocolReply.Ok(PurchaseInfo(new JsonArray())),
 				["YahooPurchaseProductShow"] = r => ProtocolReply.Ok(PurchaseInfo(new JsonArray())),
 				["DaltalorAccountPurchaseProductShow"] = r => ProtocolReply.Ok(PurchaseInfo(new JsonArray())),
@@ -90,6 +90,8 @@ namespace GameServer
 				["GooglePlayPurchaseProductRestore"] = Unpaid,
 				["GalbeliaPurchaseProductComplete"] = Unpaid,
 				["WebglPurchaseInfoSync"] = Unpaid,
+				["PurchaseLimitSetBirthDate"] = PurchaseLimitSetBirthDate,
+				["GachaBoxReset"] = GachaBoxReset,
 				["LibbattleParam"] = m_battle.Param,
 				["LibbattleTeamBattle"] = m_battle.Command,
 				["LibbattlePvp"] = m_battle.Command,
@@ -690,11 +692,35 @@ namespace GameServer
 		{
 			var o = new JsonObject
 			{
-				["monthry_purchase"] = new JsonObject { ["now_currency"] = 0, ["max_currency"] = 0 }, ["limit_currency"] = 0, ["is_bonus"] = 0,
+				["monthry_purchase"] = S.MonthlyPurchaseJson(), ["limit_currency"] = 0, ["is_bonus"] = 0,
 				["bonus"] = new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = "" },
 			};
 			if (products != null) o["products"] = products;
 			return o;
+		}
+
+		/// <summary>The packs of data/purchase.json.</summary>
+		JsonArray ProductsJson() { return new JsonArray(S.Purchase.products.Select(p => (JsonNode)p.DeepClone()).ToArray()); }
+
+		/// <summary>The age check: the birth date (a past month) is registered once; the monthly limit of its age band is answered.</summary>
+		ProtocolReply PurchaseLimitSetBirthDate(JsonObject r)
+		{
+			int year = Int(r, "year"), month = Int(r, "month");
+			var now = DateTime.UtcNow;
+			if (month < 1 || month > 12 || year < 1900 || year * 12 + month > now.Year * 12 + now.Month) return ProtocolReply.Error(ERR_GENERIC, "birth date not valid");
+			if (S.User.login.birth_year != 0) return ProtocolReply.Error(ERR_GENERIC, "birth date already registered");
+			S.User.login.birth_year = year; S.User.login.birth_month = month;
+			var limit = S.MonthlyPurchaseJson();
+			Note("birth date " + year + "/" + month + " registered: monthly limit " + limit["max_currency"]);
+			return ProtocolReply.Ok(new JsonObject { ["monthry_purchase"] = limit });
+		}
+
+		/// <summary>GachaBoxReset: a gacha's box put back full. The stand-in's gachas draw with replacement, so the gacha is answered as its data has it.</summary>
+		ProtocolReply GachaBoxReset(JsonObject r)
+		{
+			var g = S.Gacha.gachas.FirstOrDefault(x => x.gachaid == Int(r, "gachaid"));
+			if (g == null) return ProtocolReply.Error(-3100, "gacha not open");
+			return ProtocolReply.Ok(new JsonObject { ["gacha"] = S.GachaJson(g) });
 		}
 
 		/// <summary>No payment is ever taken: every purchase completion answers that the payment is not valid.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Google Play billing plugin (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo, Utils); answers "unpaid".
+// Stand-in for the Prime31 Google Play billing plugin (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo, Utils); lists the products asked for and answers each purchase "unpaid".
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,19 +30,22 @@ namespace Prime31
 		}
 	}
 
-	// Calls into the store. There is no store on this machine: billing is reported as not supported, the store
-	// knows no product and owns no purchase, and a purchase never completes.
+	// Calls into the store. The store on this machine takes no payment: billing is supported, each product asked for
+	// (the server's product list names them) is listed, by its id, with no price of its own, none is owned, and a
+	// purchase is never paid (billing unavailable for it: response 3).
 	// Answers arrive later, from GoogleIABManager's Update, as they would from the store.
 	public static class GoogleIAB
 	{
 		public static void init(string publicKey)
 		{
-			GoogleIABManager.post(() => GoogleIABManager.raiseBillingNotSupported("Billing service unavailable on device."));
+			GoogleIABManager.post(() => GoogleIABManager.raiseBillingSupported());
 		}
 
 		public static void queryInventory(string[] skus)
 		{
-			GoogleIABManager.post(() => GoogleIABManager.raiseQueryInventorySucceeded(new List<GooglePurchase>(), new List<GoogleSkuInfo>()));
+			var listed = new List<GoogleSkuInfo>();
+			foreach (string sku in skus ?? new string[0]) listed.Add(new GoogleSkuInfo { productId = sku, title = sku, price = "" });
+			GoogleIABManager.post(() => GoogleIABManager.raiseQueryInventorySucceeded(new List<GooglePurchase>(), listed));
 		}
 
 		public static void purchaseProduct(string sku, string developerPayload)
@@ -87,7 +90,7 @@ namespace Prime31
 			for (int i = 0; i < count; i++) s_pending.Dequeue()();
 		}
 
-		internal static void raiseBillingNotSupported(string error) { if (billingNotSupportedEvent != null) billingNotSupportedEvent(error); }
+		internal static void raiseBillingSupported() { if (billingSupportedEvent != null) billingSupportedEvent(); }
 		internal static void raiseQueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases, skus); }
 		internal static void raisePurchaseFailed(string error, int response) { if (purchaseFailedEvent != null) purchaseFailedEvent(error, response); }
 		internal static void raiseConsumePurchaseFailed(string error) { if (consumePurchaseFailedEvent != null) consumePurchaseFailedEvent(error); }

@@ -565,6 +565,23 @@ namespace proto_cl
 			return 0;
 		}
 
+		// The age check's reply goes to the store whose monthly limit the age window waits on (AgeRegisterExecutor.OnDecisionConfirm).
+		protected override int onPurchaseLimitSetBirthDate(PurchaseLimitSetBirthDateReceiveData d)
+		{
+			if (m_common.res_code < 0) return 0;
+#if UNITY_ANDROID
+			if (TSingleton<SettingsMgr>.I.settings.galbelia)
+			{
+				var g = global::GALBELIAMgr.instanceNoCreate;
+				if (g != null) g.SetMonthryPurchase(d.monthry_purchase);
+				return 0;
+			}
+#endif
+			var h = ServiceLocator<global::StoreMgr>.instanceNoCreate;
+			if (h != null) h.SetMonthryPurchase(d.monthry_purchase);
+			return 0;
+		}
+
 		protected override int onGooglePlayPurchaseProductShow(GooglePlayPurchaseProductShowReceiveData d)
 		{
 			var h = ServiceLocator<global::StoreMgr>.instanceNoCreate;
@@ -684,9 +701,10 @@ namespace proto_cl
 			return 0;
 		}
 
+		// Popups that come before anything has made PopupMgr are kept by it all the same (mended: they were dropped).
 		protected override int onPopup(PopupReceiveData d)
 		{
-			var h = ServiceLocator<global::PopupMgr>.instanceNoCreate;
+			var h = d.popup != null ? ServiceLocator<global::PopupMgr>.Instance : ServiceLocator<global::PopupMgr>.instanceNoCreate;
 			if (h != null) h.OnPopup(d, m_common);
 			return 0;
 		}
