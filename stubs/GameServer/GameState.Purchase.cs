@@ -18,6 +18,8 @@ namespace GameServer
 		/// <summary>PurchaseProductInfo of each pack, as the product lists send them.</summary>
 		public List<JsonObject> products = new List<JsonObject>();
 		public List<AgeLimit> age_limits = new List<AgeLimit>();
+		/// <summary>The crystals a user may hold: a purchase is refused at or above it (limit_currency).</summary>
+		public int limit_currency;
 	}
 
 	public partial class GameState

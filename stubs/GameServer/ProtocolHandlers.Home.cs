@@ -313,11 +313,12 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject { ["inviteid"] = id, ["user"] = FriendsJson(u => GameState.InviteId(u.userid) == id) });
 		}
 
-		/// <summary>Follows the users given (0 slots are unused); refused when one is followed already or the follow list is full.</summary>
+		/// <summary>Follows the users given (0 slots are unused); refused when one is unknown, followed already or the follow list is full.</summary>
 		ProtocolReply FollowAdd(JsonObject r)
 		{
 			var ids = Longs(r, "userids").Select(x => (int)x).Where(x => x != 0).Distinct().ToList();
-			if (ids.Count == 0 || ids.Any(x => !S.HomeMaster.users.Any(u => u.userid == x))) return ProtocolReply.Error(ERR_GENERIC, "user not found");
+			// (the other users of home.json, or the partners of team.json, whose decks a clear party or ranking shows)
+			if (ids.Count == 0 || ids.Any(x => !S.HomeMaster.users.Any(u => u.userid == x) && !S.TeamMaster["partners"].AsArray().Any(p => (int)p["userid"] == x))) return ProtocolReply.Error(ERR_GENERIC, "user not found");
 			if (ids.Any(S.Home.follow_userids.Contains)) return ProtocolReply.Error(ERR_FOLLOW_ALREADY_FOLLOW, "already followed");
 			if (S.Home.follow_userids.Count + ids.Count > S.User.friend_max) return ProtocolReply.Error(ERR_FOLLOW_ALREADY_FOLLOW_MAX, "follow list full");
 			S.Home.follow_userids.AddRange(ids);

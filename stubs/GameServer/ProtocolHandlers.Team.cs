@@ -55,7 +55,7 @@ namespace GameServer
 			m_methods["TeamRaceResult"] = TeamRaceResult;
 			m_methods["DailyClearRankShow"] = DailyClearRankShow;
 			m_methods["TeamBattleClearDeckShow"] = TeamBattleClearDeckShow;
-			m_methods["TeamBattleSoloPartnerInfo"] = r => ProtocolReply.Ok(new JsonObject { ["partner_deck"] = new JsonArray(TeamMaster["partners"].AsArray().Select(p => (JsonNode)PartnerDeckJson(p)).ToArray()) });
+			m_methods["TeamBattleSoloPartnerInfo"] = r => ProtocolReply.Ok(new JsonObject { ["partner_deck"] = new JsonArray(TeamMaster["partners"].AsArray().Select(p => (JsonNode)PartnerDeckViewJson(p)).ToArray()) });
 			m_methods["TeamBattleSoloPartnerRentalDeck"] = TeamBattleSoloPartnerRentalDeck;
 		}
 
@@ -286,6 +286,15 @@ namespace GameServer
 			return new JsonArray(userids.Distinct().Select(id => (JsonNode)new JsonObject { ["userid"] = id, ["friend_state"] = S.Home.follow_userids.Contains(id) ? 1 : 0 }).ToArray());
 		}
 
+		/// <summary>A partner's deck as a deck view reads it: its support and sphere slots (Const.DECK_SPHR_MAX) there, empty.</summary>
+		static JsonObject PartnerDeckViewJson(JsonNode p)
+		{
+			var o = PartnerDeckJson(p);
+			o["support_deck"] = new JsonArray(new JsonObject { ["cardid"] = 0, ["lv"] = 0, ["skill_lv"] = Empty(), ["love"] = 0, ["hp"] = 0, ["atkp"] = 0, ["intp"] = 0, ["mndp"] = 0, ["fame"] = 0 });
+			o["sphrs"] = new JsonArray(Enumerable.Range(0, 3).Select(i => (JsonNode)new JsonObject { ["sphrid"] = 0, ["lv"] = 0 }).ToArray());
+			return o;
+		}
+
 		/// <summary>The day's clear ranking of a boss: list k holds each rank's k-th party deck (DefeatRanking reads a rank's party across the lists).</summary>
 		ProtocolReply DailyClearRankShow(JsonObject r)
 		{
@@ -303,7 +312,7 @@ namespace GameServer
 					ranks.Add(new JsonObject
 					{
 						["userid"] = (int)leader["userid"], ["name"] = (string)leader["name"], ["rank"] = ++rank,
-						["partner_deck"] = PartnerDeckJson(Partner((int)c["party"][k])), ["deck_honorids"] = Empty(),
+						["partner_deck"] = PartnerDeckViewJson(Partner((int)c["party"][k])), ["deck_honorids"] = Empty(),
 					});
 				}
 				lists.Add(new JsonObject { ["ranks"] = ranks });
@@ -320,7 +329,7 @@ namespace GameServer
 			var party = boss["clears"][0]["party"].AsArray().Select(id => Partner((int)id)).ToList();
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["partner_deck"] = new JsonArray(party.Select(p => (JsonNode)PartnerDeckJson(p)).ToArray()), ["how_to_list"] = HowToListJson(party),
+				["partner_deck"] = new JsonArray(party.Select(p => (JsonNode)PartnerDeckViewJson(p)).ToArray()), ["how_to_list"] = HowToListJson(party),
 				["friend_state_list"] = FriendStatesJson(party.Select(p => (int)p["userid"])),
 			});
 		}
@@ -330,7 +339,7 @@ namespace GameServer
 		{
 			var p = Partner(Int(r, "userid"));
 			if (p == null) return ProtocolReply.Error(ERR_GENERIC, "partner not found");
-			return ProtocolReply.Ok(new JsonObject { ["partner_deck"] = new JsonArray(PartnerDeckJson(p)) });
+			return ProtocolReply.Ok(new JsonObject { ["partner_deck"] = new JsonArray(PartnerDeckViewJson(p)) });
 		}
 
 		// ---- team battle ----

@@ -692,7 +692,7 @@ namespace GameServer
 		{
 			var o = new JsonObject
 			{
-				["monthry_purchase"] = S.MonthlyPurchaseJson(), ["limit_currency"] = 0, ["is_bonus"] = 0,
+				["monthry_purchase"] = S.MonthlyPurchaseJson(), ["limit_currency"] = S.Purchase.limit_currency, ["is_bonus"] = 0,
 				["bonus"] = new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = "" },
 			};
 			if (products != null) o["products"] = products;
