@@ -46,6 +46,27 @@ namespace Tests
 			}
 		}
 
+		// A new user's first Home: the greeting touched, the day's login bonuses of a new account (beginner, daily, total day 1,
+		// the event's day 1) each closed, the quest the login cleared touched away, the notice closed (read on the server, gone
+		// from the replies); the rookie button then opens the rookie window of the new account's rookie period.
+		[Fact]
+		public void NewUsersFirstHomeGivesItsLoginBonusesQuestAndNotice()
+		{
+			using (var run = NewDevice(new string[0], "ui.cmn.CmnInputWindow.OnCenterButton=Percival", "ui.home.NaviCommentWindow.onClick", "ui.home.BeginnerLoginBonusWindow.OnCloseButton",
+				"ui.home.LoginBonusWindow.OnCloseButton", "ui.home.LoginBonusWindow.OnCloseButton", "ui.home.BeginnerLoginBonusWindow.OnCloseButton", "ui.home.NaviCommentWindow.onClick",
+				"--touch ui.home.TutorialWindow", "ui.InformationWindow.OnCancelButton", "menu.Menu_Status.OnClickRookie"))
+			{
+				run.RunToEnd(8000);
+				var u = run.Server.State.User;
+				Assert.Equal(new[] { 1 }, u.login.cleared_questids);
+				Assert.Equal(new[] { 1 }, u.login.read_popupids);
+				Assert.Equal(5000 + 500 + 1000 + 300, u.gold);
+				Assert.Equal(50 + 10, u.coin_free);
+				Assert.Equal(10 + 2, run.Server.State.ItemNum(3005)); // the event day's
+				Assert.Contains("Room battles cleared: 0", run.Screen);
+			}
+		}
+
 		// A new device's intro with an empty name first: the server answers USER_NAME_TOOSHORT, so the error window's button
 		// (closed by a touch) opens the name window again (not the title), and the name then typed creates the user and reaches Home.
 		[Fact]

@@ -137,7 +137,8 @@ namespace Tests
 		// The notice's web page: its messages reach the server and come back to the page. A serial code gives its reward once
 		// (the second use is refused), an unknown invite id is refused and a known one taken; the page's shop link shows the
 		// event shop (its points), and a trade buys its lineup, twice; the third, with no points left, is refused (the reply's
-		// own res_code and res_str), and the page keeps its items.
+		// own res_code and res_str), and the page keeps its items; the page's server request (a method named in JSON) gets the
+		// method's reply, and its collaboration link is answered with the collaboration's page.
 		[Fact]
 		public void WebPageCodesInviteAndEventShop()
 		{
@@ -148,8 +149,10 @@ namespace Tests
 			try
 			{
 				Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickNotice", msg + "code:WELCOME2024", msg + "code:WELCOME2024", msg + "invite:000100009",
-					msg + "invite:000100002", "WebViewObject.LoadURL=shop?shop_id=1", msg + "trade:1", msg + "trade:1", msg + "trade:1" }, run =>
+					msg + "invite:000100002", "WebViewObject.LoadURL=shop?shop_id=1", msg + "trade:1", msg + "trade:1", msg + "trade:1",
+					msg + "server_request:{\"method\":\"HonorShow\"}", msg + "collaboration:1:collabo.app" }, run =>
 				{
+					Assert.Contains("api/SengokuEnbuCollaboPlay -> 200", run.Server.Served);
 					Assert.Equal(new[] { "WELCOME2024" }, run.Server.State.Home.used_serialcodes);
 					Assert.Equal(5 + 1 + 2, run.Server.State.ItemNum(3001)); // the code's and the trades'
 					Assert.Equal(100002, run.Server.State.Home.invited_by);
@@ -160,7 +163,7 @@ namespace Tests
 			string[] shown = { "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
 				"showInviteResult('success','The invite code was entered.'", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
 				"setShopPoint(5)", "setShopItems(", "showTradeResult('success'", "setShopPoint(0)", "setShopItems(",
-				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{" };
+				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{", "jsonCallback({\"deck_honorids\":[1,0,0,0],\"honorids\":[1,2,3]" };
 			Assert.Equal(shown.Length, page.Count);
 			for (int i = 0; i < shown.Length; i++) Assert.StartsWith("[webview] " + shown[i], page[i]);
 		}
@@ -266,6 +269,20 @@ namespace Tests
 				Assert.Contains("api/FollowUnFollow -> 200", run.Server.Served);
 				Assert.Empty(run.Server.State.Home.follow_userids);
 				Assert.Contains("0/20", run.Screen);
+			});
+		}
+
+		// Friend points: the user following back the one who follows him (a friend), Home's next show adds the points that
+		// friend sends a day, and Home's dialog tells of them.
+		[Fact]
+		public void FriendFollowedBackSendsFriendPoints()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickMain", "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100003",
+				"ui.friend.FriendSearchResultWindow.onClickDetail", "profile.Profile.onClickSide", "profile.Profile.onClickBack", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain" }, run =>
+			{
+				Assert.Equal(100 + 10, run.Server.State.User.fp);
+				Assert.Equal(110, GameMgr.instance.User.fp);
+				Assert.Contains("1 friends sent you 10 friend points.", run.Screen);
 			});
 		}
 

@@ -44,12 +44,33 @@ namespace Tests
 			}, new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy).Concat(buy).Concat(new[] { "ShopItemListItem.onClick" }).ToArray());
 		}
 
-		// Crystals: the shop menu's crystal entry opens the buy-crystal window (no packs: the billing stand-in offers none); its
-		// possession button shows the paid and free crystals.
+		// The age check the crystal entry asks first: the birth date the window starts at (1970/01) registered and confirmed.
+		static readonly string[] AgeCheck = { "ui.cmn.CmnAgeInputWindow.OnRegisterButton", "ui.cmn.CmnWindow02.OnLeftButton" };
+
+		// Crystals: the shop tab's crystal entry asks the birth date first (registered on the server: no monthly limit at that
+		// age), then the buy-crystal window lists the product list's packs as the billing stand-in lists them; its possession
+		// button shows the paid and free crystals.
 		[Fact]
-		public void CrystalShopShowsTheCrystalsOwned()
+		public void CrystalShopAsksTheAgeThenListsThePacks()
 		{
-			Run(run => Assert.Contains("0 crystals\n  50 crystals", run.Screen), "menu.Menu_ShopItem.onClickCrystalShop", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton");
+			Run(run =>
+			{
+				Assert.Equal(1970, run.Server.State.User.login.birth_year);
+				Assert.Equal(new[] { "crystal_pack_60", "crystal_pack_300" }, ServiceLocator<StoreMgr>.Instance.item_list.Select(i => i.id));
+				Assert.Contains("0 crystals\n  50 crystals", run.Screen);
+			}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCrystalShop" }.Concat(AgeCheck).Concat(new[] { "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton" }).ToArray());
+		}
+
+		// A pack bought: the server's purchase check passes, the billing stand-in answers unpaid and the game shows its
+		// refusal; no crystal is added.
+		[Fact]
+		public void CrystalPackIsRefusedUnpaid()
+		{
+			Run(run =>
+			{
+				Assert.Contains("The purchase was not completed: no payment was made.", run.Screen);
+				Assert.Equal(0, run.Server.State.User.coin);
+			}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCrystalShop" }.Concat(AgeCheck).Concat(new[] { "ui.cmn.BuyCrystalLineupItem.OnBuyButton" }).ToArray());
 		}
 
 		// An AP potion used from the item list: one fewer on the server, the AP it gives reaches the game's user, and the
@@ -127,13 +148,27 @@ namespace Tests
 			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLineup");
 		}
 
-		// Gacha shortage: with 40 coins the check window's button (a draw of 50) goes to the buy-crystal window, and
-		// nothing is drawn or paid.
+		// How to get a card: the collection's card 1006 (not owned) pressed opens its info; the how-to-get button's reply
+		// names the card it evolves from (1001) and the window's row says so.
+		[Fact]
+		public void CollectionCardTellsHowToGetIt()
+		{
+			Run(run =>
+			{
+				var how = TSingleton<CardMgr>.instance.m_how_to_get_card_list_data;
+				Assert.Equal(1006, how.cardid);
+				Assert.Equal(new[] { ((int)HOW_TO_GET_CARD_TYPE.NORMAL_EVOLUTION, 1001) }, how.get_cards.Select(g => (g.type, g.contentid)));
+				Assert.Contains("From an R card: normal evolution", run.Screen);
+			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardControl.pressCard@5", "ui.cardcl.CardClCardControl.releaseCard@5", "ui.cardinfo.CardInfoHowToGetCardBtn.onClick");
+		}
+
+		// Gacha shortage: with 40 coins the check window's button (a draw of 50) goes to the buy-crystal window (after the age
+		// check), and nothing is drawn or paid.
 		[Fact]
 		public void GachaCoinShortageOpensTheBuyCrystalWindow()
 		{
 			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight",
-				"ui.gacha.GachaCheckWindowBtn.onClick", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton" }, run =>
+				"ui.gacha.GachaCheckWindowBtn.onClick", AgeCheck[0], AgeCheck[1], "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton" }, run =>
 			{
 				Assert.Contains("0 crystals\n  40 crystals", run.Screen);
 				Assert.Equal(40, run.Server.State.User.coin_free);
