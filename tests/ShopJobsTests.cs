@@ -68,7 +68,7 @@ namespace Tests
 		{
 			Run(run =>
 			{
-				Assert.Contains("The purchase was not completed: no payment was made.", run.Screen);
+				Assert.Contains("The store could not complete the purchase.", run.Screen);
 				Assert.Equal(0, run.Server.State.User.coin);
 			}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCrystalShop" }.Concat(AgeCheck).Concat(new[] { "ui.cmn.BuyCrystalLineupItem.OnBuyButton" }).ToArray());
 		}
