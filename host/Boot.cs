@@ -26,7 +26,7 @@ namespace Host
 		// Scenes whose root the code finds by the name a prefab gives a scene's root (Profile.cs:111: "Instance", Friend's root or its own scene's).
 		static readonly Dictionary<string, string> RootNames = new Dictionary<string, string> { { "ProfileBG", "Instance" } };
 		// Prefabs whose component has another name than the prefab.
-		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" }, { "CmnWindowPicker", "CmnTextPickerWindow" } };
+		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" }, { "CmnWindowPicker", "CmnTextPickerWindow" }, { "HomeTutorialWindow", "TutorialWindow" } };
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
 		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
 		{

@@ -213,21 +213,6 @@ namespace UnityEngine
 			foreach (Transform t in go.m_Transform.m_Children.ToArray()) RefreshHierarchy(t.m_GameObject);
 		}
 
-		// Wakes the behaviours of a hidden object and of its children that have not woken (Awake only), as a prefab's
-		// parts wake when it is made before it is hidden.
-		internal static void WakeHidden(GameObject go)
-		{
-			if (go == null || go.m_Destroyed || go.m_IsAsset || go.m_Building) return;
-			foreach (Component c in go.m_Components.ToArray())
-			{
-				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb == null || mb.m_Destroyed || mb.m_Awoken) continue;
-				mb.m_Awoken = true;
-				Call(mb, MethodsOf(mb.GetType()).Awake, null);
-			}
-			foreach (Transform t in go.m_Transform.m_Children.ToArray()) WakeHidden(t.m_GameObject);
-		}
-
 		internal static void RefreshBehaviour(Behaviour b)
 		{
 			MonoBehaviour mb = b as MonoBehaviour;

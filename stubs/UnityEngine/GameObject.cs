@@ -68,11 +68,7 @@ namespace UnityEngine
 		{
 			if (s_Concrete.ContainsKey(type)) type = s_Concrete[type];
 			if (!m_IsPlaceholder || m_Destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters || AssetRegistry.Grows?.Invoke(this, type) == false) return null;
-			Component c = AddComponent(type);
-			// A part grown on a blank object stands for its prefab's part, which woke (its own parts with it) when the
-			// prefab was made, shown: one asked of the object once it is hidden has woken all the same.
-			if (c is MonoBehaviour && !activeInHierarchy && !m_Destroyed) EngineCore.WakeHidden(this);
-			return c;
+			return AddComponent(type);
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public T[] GetComponents<T>() { List<T> r = new List<T>(); GetComponents(r); return r.ToArray(); }
