@@ -26,7 +26,7 @@ namespace Host
 		// Scenes whose root the code finds by the name a prefab gives a scene's root (Profile.cs:111: "Instance", Friend's root or its own scene's).
 		static readonly Dictionary<string, string> RootNames = new Dictionary<string, string> { { "ProfileBG", "Instance" } };
 		// Prefabs whose component has another name than the prefab.
-		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" }, { "CmnWindowPicker", "CmnTextPickerWindow" }, { "HomeTutorialWindow", "TutorialWindow" } };
+		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" }, { "CmnWindowPicker", "CmnTextPickerWindow" }, { "StageRewardWindow", "StageInfoRewardWindow" }, { "HomeTutorialWindow", "TutorialWindow" } };
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
 		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]>
 		{
@@ -39,6 +39,8 @@ namespace Host
 			{ "FusionEv", new[] { "EvoFusionBaseSlot" } },
 			// The card collection holds its page-jump button (no field of CardCl refers to it).
 			{ "CardCl", new[] { "CardClPageJumpBtn" } },
+			// The result's member window holds a member panel per room member (TeamBattleMemberWindow.cs:70 finds them).
+			{ "ResultWindow01", new[] { "Member1=Member", "Member2=Member", "Member3=Member", "Member4=Member" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
@@ -78,6 +80,14 @@ namespace Host
 				if (Prefabs.ContainsKey(name)) name = Prefabs[name];
 				Type t = s_Game.GetTypes().FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
 				if (t != null) Fill(Add(root, t), 0, true);
+				ScenePartsOf(name, root.transform);
+			};
+			// A clip played by name on a placeholder's animation (a blank one, over at once) poses its part (Played); a
+			// window's clips are its open and close.
+			AssetRegistry.PlaysOnPlaceholder = (a, clip) =>
+			{
+				if (a.GetComponents<ui.WindowBase>().Length == 0) Played.On(a, clip);
+				return new AnimationClip { name = clip };
 			};
 			// settings/settings.cfg points the login at the server stand-in on this machine.
 			AssetRegistry.RegisterText("settings/settings.cfg", clientSettings);
@@ -276,6 +286,8 @@ namespace Host
 							object made = Same.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string same) ? SameAs(t.GetField(same.Split('.')[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner) as Component, same)
 								: Placeholder(f.FieldType, f.Name, parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							if (made != null) f.SetValue(owner, made);
+							// A menu tab's sub-menu stays off the screen until the tab opens it (its In).
+							if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) && made is Array offs) foreach (Component off in offs.OfType<Component>()) Played.Off(off);
 							// A part the prefab puts under another object of its owner (Under; "Class.*": each of its parts) sits there, once that is made.
 							if ((Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string above) || Under.TryGetValue(f.DeclaringType.Name + ".*", out above) && above != f.Name) && (made is Component || made is GameObject))
 								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
@@ -416,12 +428,20 @@ namespace Host
 			if (w == null) c.gameObject.AddComponent<Played>();
 		}
 		// The pose an in/out part's clip leaves: its Out takes it off the screen until its In plays (an info screen's panels
-		// stay active, CardInfo_InOut.cs:96). Labels under such a part do not show.
+		// stay active, CardInfo_InOut.cs:96); a clip that the game plays by name on a part's animation poses it the same way
+		// (SideLayout's Cmn_Std_Out02_00 slides the sale's Sell button out): a name ending in Out (numbers after it) takes it
+		// off, one ending in In brings it back. Labels under such a part do not show.
 		public sealed class Played : MonoBehaviour
 		{
-			bool m_Out;
-			void LateUpdate() { foreach (AnimationState s in GetComponents<Animation>().SelectMany(a => a.Cast<AnimationState>()).Where(s => s.enabled)) m_Out = s.name.EndsWith("_Out"); }
+			[SerializeField] bool m_Out;   // (kept in a copy of the prefab)
+			static readonly System.Text.RegularExpressions.Regex Pose = new System.Text.RegularExpressions.Regex("_(In|Out)[0-9]*(_[0-9]+)?$");
+			void LateUpdate() { foreach (AnimationState s in GetComponents<Animation>().SelectMany(a => a.Cast<AnimationState>()).Where(s => s.enabled)) Saw(s.name); }
+			void Saw(string clip) { System.Text.RegularExpressions.Match m = Pose.Match(clip); if (m.Success) m_Out = m.Groups[1].Value == "Out"; }
 			public static bool Away(Transform t) { return t != null && (t.gameObject.GetComponents<Played>().Any(p => p.m_Out) || Away(t.parent)); }
+			// A clip played by name on a part's animation: the part keeps the pose it leaves.
+			public static void On(Animation a, string clip) { (a.GetComponents<Played>().FirstOrDefault() ?? a.gameObject.AddComponent<Played>()).Saw(clip); }
+			// A part that its prefab holds off the screen until its In plays.
+			public static void Off(Component c) { foreach (Played p in c.GetComponents<Played>()) p.m_Out = true; }
 		}
 
 		// A screen's pickers whose rows PickerTemplate's guesses would take from its other lists: the story menu's chapters
@@ -667,7 +687,7 @@ namespace Host
 				// then the members' alike); an array of a class the game adds as a part itself keeps that class (the menu's in/out parts).
 				Type e = type.GetElementType();
 				bool objects = e == typeof(GameObject) || e == typeof(Transform) || typeof(Component).IsAssignableFrom(e);
-				Type[] kinds = e.Assembly == s_Game && !Added(e) ? s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray() : new Type[0];
+				Type[] kinds = e.Assembly == s_Game && !Added(e) ? Ordered(e, s_Game.GetTypes().Where(t => t.BaseType == e && !t.IsAbstract && !t.ContainsGenericParameters).ToArray()) : new Type[0];
 				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too when asked, and an
 				// array of names (a button's sprite names for its states) a name for each.
 				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : ((objects || e == typeof(string)) && !e.IsAbstract) || Plain(e) || PlainStruct(e) ? length : 0);
@@ -687,6 +707,16 @@ namespace Host
 				return v;
 			}
 			return null;
+		}
+
+		// The kinds of a list of parts in the order of the enum of their folder that names all of them but one at most (the
+		// menu's items: ITEM, which Menu_ItemMgr indexes them by, names seven of its eight), those it names first by its
+		// values; else as the assembly lists them.
+		static Type[] Ordered(Type e, Type[] kinds)
+		{
+			Func<Type, Type, int> at = (t, k) => Enum.GetNames(t).Where(n => k.Name.Contains("_" + n + "Item") || k.Name.EndsWith("_" + n)).Select(n => Convert.ToInt32(Enum.Parse(t, n))).DefaultIfEmpty(int.MaxValue).Min();
+			Type order = kinds.Length < 2 ? null : s_Game.GetTypes().FirstOrDefault(t => t.IsEnum && t.Namespace == e.Namespace && t.Namespace != null && kinds.Count(k => at(t, k) == int.MaxValue) <= 1 && kinds.Count(k => at(t, k) < int.MaxValue) >= 2);
+			return order == null ? kinds : kinds.OrderBy(k => at(order, k)).ToArray();
 		}
 
 		static Component SingletonOf(Type type)
@@ -777,6 +807,12 @@ namespace Host
 			{ "Shop.m_empty_lbl", "m_empty_obj" }, { "StoryReleaseWindow.releaseBtnTextLabel", "btnObj" }, { "StoryReleaseWindow.lockTextLabel", "lockObj" },
 			{ "InventoryUI.viewChangeToggleGroup", "viewChangeGroup" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
 		};
+		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
+		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
+		// them in), but Home's, on the screen as the menu lands on it (Menu_HomeItem.OpenMenu slides its first in only once
+		// it has played).
+		public static readonly string[] OffScreen = { "Menu_BattleItem.m_sub_menu", "Menu_ExploreItem.m_sub_menu", "Menu_KnightItem.m_sub_menu",
+			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu" };
 		// Parts that are a part of another of their owner's parts ("field.Class.field": the part of that class on the object
 		// the field holds): the profile's name and comment are the labels its info panel fills (Profile.cs:487, Profile_Info.cs:99).
 		static readonly Dictionary<string, string> Same = new Dictionary<string, string> { { "Profile.m_name", "m_info.Profile_Info.m_player_name" }, { "Profile.m_comment", "m_info.Profile_Info.m_comment_label" } };

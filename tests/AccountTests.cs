@@ -113,6 +113,33 @@ namespace Tests
 			finally { PlayerPrefs.DeleteKey("Volume"); }
 		}
 
+		// The help, avatar and arthur buttons each open the web view on its own page under the info address.
+		[Fact]
+		public void OptionsPagesOpenTheirOwnAddresses()
+		{
+			var loaded = new System.Collections.Generic.List<string>();
+			Application.LogCallback log = (text, trace, type) => { if (text.StartsWith("[webview] load ")) loaded.Add(text.Substring(text.LastIndexOf('/') + 1)); };
+			Application.logMessageReceived += log;
+			try
+			{
+				Options(run => { }, "menu.OptionWindow.OnOpenHelpPage", "menu.OptionWindow.OnAvatarDetail", "menu.OptionWindow.OnArthurDetail");
+			}
+			finally { Application.logMessageReceived -= log; }
+			Assert.Equal(new[] { "help", "avatar", "arthur" }, loaded);
+		}
+
+		// The account link's confirm OK opens its page (the settings' bridge URL) in the web view.
+		[Fact]
+		public void AccountLinkOkOpensItsPage()
+		{
+			var seen = new System.IO.StringWriter();
+			var was = Console.Out;
+			Console.SetOut(seen);
+			try { Options(run => { }, "menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton"); }
+			finally { Console.SetOut(was); }
+			Assert.Matches(@"\[webview\] load http://127\.0\.0\.1:[0-9]+/web/bridge/reg\r?\n", seen.ToString());
+		}
+
 		// The cache clear, confirmed, deletes the downloaded data (its marker pref, set while it runs, reset on success).
 		[Fact]
 		public void OptionsCacheClearDeletesTheDownloadedData()

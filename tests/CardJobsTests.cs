@@ -12,6 +12,29 @@ namespace Tests
 	{
 		static void Run(string menuTap, System.Action<Host.Session> check, params string[] taps) { Run(menuTap, null, check, taps); }
 
+		// The sale's Sell button slides out with the sell mode off (SideLayout plays its Out clip): nothing to press.
+		[Fact]
+		public void SellButtonWaitsForTheSellMode()
+		{
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
+					"--tap", "menu.Menu_KnightItem.onClickSell", "--tap", "CardSell.OnSellButton" }))
+				{
+					run.RunToEnd(12000);
+					Assert.Equal("CardSell.OnSellButton", run.Unpressed);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
+		// A hold on a deck's card slot (its own press and release handlers, DeckListCardSlot.onPressIcon) opens its card's info.
+		[Fact]
+		public void HoldOnADeckCardSlotOpensItsCard()
+		{
+			Run("onClickDeck", run => Assert.Contains("  Slash\n", run.Screen), "--hold ui.decksl.DeckListCardSlot");
+		}
+
 		// The card box's view tab N pressed (InventoryViewMode: 2 warehouse, 3 spheres, 4 buddies).
 		static string View(int n) => "card_inve.CardInventory.inventoryUI.viewChangeToggleGroup.toggles[" + n + "].OnClick";
 
@@ -124,18 +147,6 @@ namespace Tests
 				"card_inve.CardInventory.OnDecisionButton", "ui.card.CardCheckWindow.OnLeftButton");
 		}
 
-		// The warehouse's extension button, with the user's extensions at their limit (the stand-in's limits are 0): the game
-		// refuses it with its message and sends nothing (CoinUse).
-		[Fact]
-		public void WarehouseExtensionRefusedAtItsLimit()
-		{
-			Run("onClickSell", run =>
-			{
-				Assert.Contains("The slots cannot be extended any further.", run.Screen);
-				Assert.DoesNotContain(run.Server.Served, x => x.Contains("CoinUse"));
-			}, View(2), "card_inve.CardInventory.OnWarehouseExtend");
-		}
-
 		// Filter and sort in the card box: the filter window, its sort window with level picked (high first), the top-level
 		// filter turned off, changed: card 5 (lv 3) leads the lv-1 cards (by card id) and card 1 (lv 40, its top) is gone.
 		// The device keeps the choice (the other tests read the default order): dropped before and after.
@@ -217,11 +228,12 @@ namespace Tests
 		}
 
 		// Evolution of a card at its top level (card 1 starts at lv 40): the screen fetches the warehouse, the base picked in
-		// the card box, the evolution sent; the server turns it into the card its master names and takes the other copy.
+		// the card box, the evolution sent; the server turns it into the card its master names and takes the other copy. The
+		// result, tapped twice, steps to the new card's detail without a throw.
 		[Fact]
 		public void EvolutionFromTheCardBox()
 		{
-			Run("onClickEvo", run =>
+			var thrown = EngineScenes.Thrown(() => Run("onClickEvo", run =>
 			{
 				var u = run.Server.State.User;
 				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
@@ -229,8 +241,11 @@ namespace Tests
 				Assert.DoesNotContain(u.cards, c => c.uniqid == 6);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.Equal(run.Server.State.Box.container.Select(c => c.uniqid), CardWarehouseMgr.instance.cards.Select(c => c.uniqid));
+				Assert.True(TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.Instance.isOpen());
 			}, "EvoFusionBaseSlot.OnPressIcon", "EvoFusionBaseSlot.OnReleaseIcon", "EvoFusionBaseSlot.OnClickIcon",
-				"ui.card.CardInventoryItem.notifyClick@0=true", "EvoFusion.OnFusionButton");
+				"ui.card.CardInventoryItem.notifyClick@0=true", "EvoFusion.OnFusionButton", "fusion.EvoFusionResultUIController.OnClick",
+				"fusion.EvoFusionResultUIController.OnClick"));
+			Assert.Empty(thrown);
 		}
 
 		// Auto fusion: card 2 (row 5) picked for sale, then the sell screen's auto-select: card 5 picked as the base, card 1
@@ -354,6 +369,19 @@ namespace Tests
 			Run("onClickDeck", run => Assert.Contains("  Deck 1\n  Deck skills\n", run.Screen), "Deck.OnOpenSkillList", "ui.decksl.DeckSlCheckWindow.onClick01");
 		}
 
+		// Deck auto edit's enemies: the recommend's bosses (TeamBattleRecommendDeckShow) fill the enemy picker; the one picked
+		// is the window's enemy, its name shown.
+		[Fact]
+		public void DeckAutoEditPicksARecommendBoss()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Equal(0, UnityEngine.Object.FindObjectOfType<ui.deck.DeckAutoEditSelectWindow>().enemyIndex);
+				Assert.Contains("api/TeamBattleRecommendDeckShow -> 200", run.Server.Served);
+				Assert.Contains("Enemies\n  Forest Golem\n", run.Screen);
+			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain", "ui.deck.DeckAutoEditSelectWindow.onClickType", "ui.cmn.CmnTextPickerWindow.OnDecisionButton");
+		}
+
 		// A slot's tap: its touch control's press, release and click.
 		static string[] Slot(string control, string at = "") { return new[] { "onPressTControl", "onReleaseTControl", "onClickTControl" }.Select(m => "ui.decksl." + control + "." + m + at).ToArray(); }
 
@@ -446,6 +474,44 @@ namespace Tests
 				Assert.DoesNotContain("Pup", run.Screen);
 			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlSphereTouchControl", "ui.sphrinfo.SphrInfoProtectBtn.onClick",
 				"ui.sphrinfo.SphrInfoBackBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl", "ui.buddyinfo.BuddyInfoProtectBtn.onClick", "ui.buddyinfo.BuddyInfoBackBtn.onClick", "ui.deck.DeckBackBtn.onClick");
+		}
+
+		// The warehouse view's extend button opens the extension's buy window (the extension limit not reached); its button spends
+		// the coins and the warehouse takes 5 more.
+		[Fact]
+		public void WarehouseExtends()
+		{
+			Run("onClickSell", run =>
+			{
+				Assert.Equal(105, run.Server.State.User.card_container_max);
+				Assert.Equal(40, run.Server.State.User.coin_free);
+			}, View(2), "card_inve.CardInventory.OnWarehouseExtend", "CmnWindowBuy2.OnCenterButton");
+		}
+
+		// The deck's support slots (three open for the arthur): the easy edit's recommended support, confirmed, fills them with
+		// cards of no main slot, and leaving saves them.
+		[Fact]
+		public void RecommendedSupportIsSaved()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Equal(3, TSingleton<CardMgr>.Instance.cardshow_data.getSupportCardSlotInfo(ARTHUR_TYPE.MERCENARY).unlock_slot_num);
+				var deck = run.Server.State.User.decks.Single(d => d.arthur_type == 1 && d.idx == 0);
+				Assert.Contains(13L, deck.support_card_uniqid);
+				Assert.DoesNotContain(deck.support_card_uniqid.Where(x => x != 0), deck.card_uniqid.Contains);
+			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendSupport", "ui.cmn.CmnWindow02.OnLeftButton", "ui.deck.DeckBackBtn.onClick");
+		}
+
+		// The buddy info's enlarge button loads the buddy's enlarged image from the server's images (res_img_url's chr51) and shows it.
+		[Fact]
+		public void BuddyEnlargedImageShows()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Contains("res/img/chr51/buddy51_00400101.png -> 200", run.Server.Served);
+				Assert.True(UnityEngine.Object.FindObjectOfType<ui.cardinfo.CardEnlargedImage>().isOpen());
+			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl",
+				"BuddyInfoScene.onClickEnlargedBuddy");
 		}
 	}
 }

@@ -19,6 +19,31 @@ namespace Tests
 				.Select(l => l.transform.parent.parent.name + " " + l.text).OrderBy(b => b).ToArray();
 		}
 
+		// A tab never opened keeps its sub-menu off the screen: Explore's button waits for its tab and the run ends with nothing
+		// to press.
+		[Fact]
+		public void ATabsButtonsWaitForItsTab()
+		{
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", CloseBonus, "--tap", "menu.Menu_ExploreItem.onClickExplore" }))
+				{
+					run.RunToEnd(12000);
+					Assert.Equal("menu.Menu_ExploreItem.onClickExplore", run.Unpressed);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
+		// Home's arena and quest buttons open the battle tab on their pages (ITEM.Battle: the menu's items in ITEM's order),
+		// whose PvP and one player's team battle go on.
+		[Fact]
+		public void HomesArenaAndQuestOpenTheBattleTab()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }, run => Assert.Equal("PvPStNPC", SceneManager.GetActiveScene().name));
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickQuest", "menu.Menu_BattleItem.onClickOne" }, run => Assert.Equal("TeamStOne", SceneManager.GetActiveScene().name));
+		}
+
 		// A returning player presses start at the title: the game logs in and connects to the server stand-in through
 		// LoginMgr, HttpMgr and ProtoGen (auth_check, login, Connect, then HomeShow), DataContainer loads the master data
 		// shipped in 001_ui/Resources (every container, a card row reads back), and Home, with the server's user, shows
@@ -94,6 +119,23 @@ namespace Tests
 			});
 		}
 
+		// Present box: each row tells the time since its present came, in its largest whole unit (presents dated 2 days
+		// 1 hour, 3 hours and 10 minutes back).
+		[Fact]
+		public void PresentBoxRowsTellTheirAges()
+		{
+			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent" }, run =>
+			{
+				Assert.Contains("  Welcome gift\n  2 days ago\n", run.Screen);
+				Assert.Contains("  Welcome card\n  3 hours ago\n", run.Screen);
+				Assert.Contains("  Welcome item\n  10 min ago", run.Screen);
+			}, state =>
+			{
+				int[] ago = { 2 * 86400 + 3600, 3 * 3600, 600 };
+				for (int i = 0; i < ago.Length; i++) state.User.presents[i].add_time = GameServer.GameState.Now - ago[i];
+			});
+		}
+
 		// Present box: the filter set to cards lists the card alone, and receive all takes only it.
 		[Fact]
 		public void PresentBoxFilterReceivesCardsOnly()
@@ -122,19 +164,20 @@ namespace Tests
 			});
 		}
 
-		// Event page: the running event's page with its text and buttons.
+		// Event page: the running event's page with its text and buttons; its second shortcut button runs its moveto
+		// ("gacha:2") through CommandExecutor and opens the gacha.
 		[Fact]
 		public void EventPageShowsTheEvent()
 		{
-			Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[1].OnClick" }, run =>
 			{
-				Assert.Equal("EventPage", SceneManager.GetActiveScene().name);
-				Assert.Contains("Event now on", run.Screen);
+				Assert.Equal("Gacha", SceneManager.GetActiveScene().name);
 				Assert.Equal(2, TSingleton<EventPageMgr>.instanceNoCreate.EventShowData.buttons.Length);
+				Assert.Equal(new[] { "api/EventShow -> 200", "api/GachaShow -> 200" }, run.Server.Served.FindAll(p => p == "api/EventShow -> 200" || p == "api/GachaShow -> 200"));
 			});
 		}
 
-		// The notice's web page: its messages reach the server and come back to the page. A serial code gives its reward once
+		// The notice's web page (its opening logged): its messages reach the server and come back to the page. A serial code gives its reward once
 		// (the second use is refused), an unknown invite id is refused and a known one taken; the page's shop link shows the
 		// event shop (its points), and a trade buys its lineup, twice; the third, with no points left, is refused (the reply's
 		// own res_code and res_str), and the page keeps its items; the page's server request (a method named in JSON) gets the
@@ -160,19 +203,20 @@ namespace Tests
 				});
 			}
 			finally { UnityEngine.Application.logMessageReceived -= log; }
-			string[] shown = { "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
-				"showInviteResult('success','The invite code was entered.'", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
+			string[] shown = { "load http://127.0.0.1:", "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
+				"showInviteResult('success','The invite code was entered.'", "load http://127.0.0.1:", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
 				"setShopPoint(5)", "setShopItems(", "showTradeResult('success'", "setShopPoint(0)", "setShopItems(",
 				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{", "jsonCallback({\"deck_honorids\":[1,0,0,0],\"honorids\":[1,2,3]" };
 			Assert.Equal(shown.Length, page.Count);
 			for (int i = 0; i < shown.Length; i++) Assert.StartsWith("[webview] " + shown[i], page[i]);
+			Assert.EndsWith("/web/shop", page[5]);
 		}
 
 		// Profile: a name and comment edit and an honor deck set (slot B's tab, its honor) change the server and the screen (the deck's honors).
 		[Fact]
 		public void ProfileEditsAndHonorDeck()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onSubmitEdit=Arthur", "profile.Profile.onSubmitComment=Hello",
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onSubmitEdit=Arthur", "profile.Profile.onSubmitComment=Hello",
 				"profile.Profile.openHonorEditWindow", "Profile_DetailWindow.toggleGroup.toggles[1].OnClick", "profile.Profile_HonorLineupListItem.notifyClick@0=true",
 				"Profile_DetailWindow.onSendButton" }, run =>
 			{
@@ -187,12 +231,24 @@ namespace Tests
 			});
 		}
 
+		// Profile: the honor window's special mode lists the slot-S honor (Champion); picked and sent, the deck holds it alone.
+		[Fact]
+		public void ProfileSpecialHonorSet()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.openHonorEditWindow", "Profile_DetailWindow.onChangeTypeButton",
+				"profile.Profile_HonorLineupListItem.notifyClick@0=true", "Profile_DetailWindow.onSendButton" }, run =>
+			{
+				Assert.Equal(new[] { 0, 0, 0, 4 }, run.Server.State.Home.deck_honorids);
+				Assert.Contains("  Champion", run.Screen);
+			});
+		}
+
 		// Back from the player's own profile: Home, with no exception (Profile finds its scene's root, "Instance") and no
 		// friend list's requests (there is none).
 		[Fact]
 		public void ProfileBackGoesHome()
 		{
-			Assert.Empty(EngineScenes.Thrown(() => Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onClickBack" }, run =>
+			Assert.Empty(EngineScenes.Thrown(() => Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onClickBack" }, run =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.DoesNotContain("api/FollowoFollowShow -> 200", run.Server.Served);
@@ -206,7 +262,7 @@ namespace Tests
 		{
 			JsonArray events = null;
 			TSingleton<SaveDataMgr>.instance.deleteSaveData();
-			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickExplore" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore" }, run =>
 			{
 				Assert.Equal("Explore", SceneManager.GetActiveScene().name);
 				events = run.Server.State.ExploreEvents;
@@ -237,7 +293,7 @@ namespace Tests
 		public void RefusedComebackShowsTheErrorDialogAndGoesToTitle()
 		{
 			TSingleton<SaveDataMgr>.instance.deleteSaveData();
-			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickExplore" }, run => Assert.Equal("Explore", SceneManager.GetActiveScene().name));
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore" }, run => Assert.Equal("Explore", SceneManager.GetActiveScene().name));
 			try
 			{
 				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--touch", "ui.cmn.CmnWindow01" }))
@@ -261,7 +317,7 @@ namespace Tests
 		public void FriendSearchFollowUnfollow()
 		{
 			string[] find = { "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100002", "ui.friend.FriendSearchResultWindow.onClickDetail", "profile.Profile.onClickSide" };
-			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend" }.Concat(find).Concat(new[] { "profile.Profile.onClickBack" }).Concat(find)
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickMain", "menu.Menu_FriendItem.onClickFriend" }.Concat(find).Concat(new[] { "profile.Profile.onClickBack" }).Concat(find)
 				.Concat(new[] { "ui.cmn.CmnWindow02.OnLeftButton", "profile.Profile.onClickBack" }).ToArray(), run =>
 			{
 				Assert.Equal("Friend", SceneManager.GetActiveScene().name);
@@ -286,12 +342,34 @@ namespace Tests
 			});
 		}
 
+		// Friends: an unknown invite id and one's own are refused by the server (INVITECODE_NOT_FOUND, INVITECODE_INPUT_SELF);
+		// the game shows the refusal in its dialog, and the player stays on Friend.
+		[Theory]
+		[InlineData("000100009", "invite code not found")]
+		[InlineData("000100001", "own invite id")]
+		public void FriendSearchRefusals(string id, string refusal)
+		{
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=" + id }, run =>
+			{
+				Assert.Equal("Friend", SceneManager.GetActiveScene().name);
+				Assert.EndsWith("\n  " + id + "\n  " + refusal, run.Screen);
+			});
+		}
+
+		// Friends: the found player's profile shows its job (its deck's, Millionaire) and its stats from the server's data.
+		[Fact]
+		public void FoundPlayersProfileShowsJobAndStats()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100002",
+				"ui.friend.FriendSearchResultWindow.onClickDetail" }, run => Assert.Contains("  Rival\n  12\n  Hello\n  Millionaire\n  1450\n  260\n  210\n  230\n", run.Screen));
+		}
+
 		// Friends: an invite id of the wrong length is refused by the game, nothing is sent, and its error window says the
 		// length to type (the string table's row).
 		[Fact]
 		public void FriendSearchRefusesAWrongLengthId()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=10002" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickMain", "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=10002" }, run =>
 			{
 				Assert.DoesNotContain("api/FriendSearch -> 200", run.Server.Served);
 				Assert.Contains("Enter an ID of 9 digits.", run.Screen);

@@ -43,16 +43,29 @@ namespace Tests
 			return result.Substring(0, result.IndexOf("[host]", 1));
 		}
 
+		// The room's challenge button: the room boss's challenges (ChallengeShow) in the challenge window, its message and reward.
+		[Fact]
+		public void RoomShowsItsBossesChallenges()
+		{
+			Run(Room.Concat(new[] { "TeamRoom.OnClickChallengeBtn" }).ToArray(), run =>
+			{
+				Assert.True(ui.cmn.CmnChallengeConfirmWindow.Instance.gameObject.activeSelf);
+				Assert.EndsWith("\n  Win within 10 turns\n  -\n  x100", run.Screen);
+			});
+		}
+
 		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and three CPU
 		// partners; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
-		// boss's rewards: Result shows the boss group and its gold, and its Next goes back Home.
+		// boss's rewards and the room's members: Result shows the boss group and its gold, its Next the members' window,
+		// whose first follow button follows Partner A (FollowAdd); its close goes back Home.
 		[Fact]
 		public void RoomBattlePlaysToResultWithTheBossRewardsThenHome()
 		{
-			RunFrames(Room.Concat(new[] { "TeamRmStartBtn.OnClick", "ui.result.NextBtn.onClick" }).ToArray(), 8000, (run, seen) =>
+			RunFrames(Room.Concat(new[] { "TeamRmStartBtn.OnClick", "ui.result.NextBtn.onClick", "ui.result.Member.onClickRequest", "ui.result.TeamBattleMemberWindow.onClickClose" }).ToArray(), 9000, (run, seen) =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Contains("  Forest Golem\n  +1000\n", ResultScreen(seen));
+				Assert.Equal(new[] { 200001 }, run.Server.State.Home.follow_userids);
 				Assert.Contains(102, run.Server.State.Team.cleared_bossids);
 				Assert.Equal(3 - (int)run.Server.State.TeamBoss(102)["bp_use_half"], run.Server.State.User.bp);
 			});
@@ -119,6 +132,19 @@ namespace Tests
 			{
 				Assert.Contains("The password is 1 to 8 characters long.", run.Screen);
 				Assert.DoesNotContain("api/PvpOnlineEntry -> 200", run.Server.Served);
+			});
+		}
+
+		// The matching settings' password turned on and typed into its input (once it takes touches) reaches the room settings.
+		[Fact]
+		public void OnlineRoomPasswordTypedReachesTheRoomSettings()
+		{
+			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" })
+				.Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3)).Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickPassword",
+				"InputLabel.onSubmit=1234", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 3000, (run, seen) =>
+			{
+				Assert.Equal("1234", TSingleton<GameMgr>.instance.TeamSlStBattleRmData.password);
+				Assert.Equal("1234", UnityEngine.PlayerPrefs.GetString("PvPRoomData_password"));
 			});
 		}
 

@@ -26,7 +26,7 @@ namespace Tests
 				Assert.Equal(40, GameMgr.instance.TotalCoin);
 				Assert.Equal(4, run.Server.State.ItemNum(3002));
 				Assert.Equal(5000, GameMgr.instance.User.gold);
-			}, "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.onClick", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
+			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.onClick", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
 				"ui.cmn.CmnWindow06.OnCenterButton", "ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnBuyButton");
 		}
 
@@ -41,7 +41,7 @@ namespace Tests
 				Assert.Equal(3, run.Server.State.ShopUser.bought["item:1"]);
 				Assert.Equal(5 + 3, run.Server.State.ItemNum(3001));
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType<ui.cmn.CmnWindow01>(), w => w.isActiveAndEnabled);
-			}, new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy).Concat(buy).Concat(new[] { "ShopItemListItem.onClick" }).ToArray());
+			}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy).Concat(buy).Concat(new[] { "ShopItemListItem.onClick" }).ToArray());
 		}
 
 		// The age check the crystal entry asks first: the birth date the window starts at (1970/01) registered and confirmed.
@@ -84,7 +84,7 @@ namespace Tests
 				Assert.Equal(run.Server.State.User.ap_max, GameMgr.instance.userInfo.ap);
 				Assert.DoesNotContain("Use AP potion?", run.Screen);
 				Assert.Contains("  Error\n  AP is already full.", run.Screen);
-			}, "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnUseButton@4", "ui.cmn.CmnWindow02.OnLeftButton", "ui.item.ItemInventoryListItem.OnUseButton@4");
+			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnUseButton@4", "ui.cmn.CmnWindow02.OnLeftButton", "ui.item.ItemInventoryListItem.OnUseButton@4");
 		}
 
 		// The gacha ticket from the item list (its use button, the check window's one draw): GachaItemPlay draws a card of the
@@ -98,11 +98,11 @@ namespace Tests
 				Assert.True(w.isOpened);
 				var icon = w.GetComponentsInChildren<ui.common.RewardIcon>().Single(i => i.rewardInfo != null);
 				Assert.Equal(run.Server.State.User.cards.Last().cardid, icon.rewardInfo.reward_typeid);
-			}, "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnUseButton@2", "ui.cmn.CmnWindowGachaCheck.OnClickOneUseBtn");
+			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnUseButton@2", "ui.cmn.CmnWindowGachaCheck.OnClickOneUseBtn");
 		}
 
 		// Gacha: the coin group's row (its ten-draw button) opens the check window with the single draw's price the coins
-		// cover; its odds button opens the odds window (GachaOddsShow). Both closed, the friend-point gacha's row, the list's second,
+		// cover; its odds button opens the odds window (GachaOddsShow), whose lineup's button lists the cards' odds. All closed, the friend-point gacha's row, the list's second,
 		// opens its check window on the single draw the player's points (100) pay for at its price (100). The draw itself stops at GachaMgr's hidden hash.
 		[Fact]
 		public void GachaCheckWindowShowsThePriceAndTheOdds()
@@ -117,12 +117,14 @@ namespace Tests
 					Assert.Equal("Gacha", SceneManager.GetActiveScene().name);
 					Assert.Contains("Friend Gacha\n  Play with friend points?\n  1 draw(s)", run.Screen);
 				}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickRight", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow",
-					"GachaUnitRatioWindow02.OnCloseButton", "ui.gacha.GachaCheckWindow.OnCloseButton", "ui.gacha.GachaLineupListItem.OnClickLeft@1");
+					"GachaUnitRatioMessageBtn.onClick", "GachaUnitRatioWindow.OnCloseButton", "GachaUnitRatioWindow02.OnCloseButton", "ui.gacha.GachaCheckWindow.OnCloseButton", "ui.gacha.GachaLineupListItem.OnClickLeft@1");
 			}
 			finally { System.Console.SetOut(was); }
 			string shown = seen.ToString().Replace("\r", "");
 			Assert.Contains("1 draw(s)\n  50 coins", shown);
 			Assert.Contains("Odds of Coin Gacha", shown);
+			// its lineup's button lists the three cards' odds, a third each
+			Assert.Contains("  Cole\n  0%\n  33.33333%\n  Dana\n  Eryk\n", shown);
 		}
 
 		// Gacha: with fewer friend points than the friend-point row's price (50 of 100), its check window says so and offers Close in
@@ -132,6 +134,23 @@ namespace Tests
 		{
 			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@1" },
 				run => Assert.Contains("Play with friend points?\n  1 draw(s)\n  100 friend points\n  Not enough friend points.\n  Close", run.Screen), s => s.User.fp = 50);
+		}
+
+		// Gacha arthur pickup: the group's row opens the Arthur select window with a button per Arthur of the group; the second's
+		// opens the check window of that Arthur's gacha, its gifts the fixed AP potion then the lineup's icon, its banner the
+		// gacha's info page in the web view.
+		[Fact]
+		public void GachaArthurPickupGiftsAndInfo()
+		{
+			Run(run =>
+			{
+				Assert.Contains("Arthur Pickup\n  Pick an Arthur, then play with coins?\n  1 draw(s)\n  50 coins", run.Screen);
+				var gifts = ServiceLocator<GachaMgr>.Instance.BoxGachaGiftList[0];
+				Assert.Equal(new[] { 3001, GachaMgr.GachaRandomGiftListIconID }, gifts.Select(g => g.reward_typeid));
+				var url = typeof(WebMgr).GetField("m_url", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TSingleton<WebMgr>.Instance);
+				Assert.StartsWith(run.Server.BaseUrl + "web/gacha_pickup?", (string)url);
+			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@2", "ui.cmn.ArthurPickupCheckWindow.OnMillionaireButton",
+				"ui.gacha.GachaCheckWindow.OnBanner");
 		}
 
 		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,
@@ -183,7 +202,7 @@ namespace Tests
 			Run(run =>
 			{
 				Assert.Equal(new[] { 1002 }, CardCl.instance.cardinfo_list.Select(c => c.cardid));
-				Assert.Contains("[host] screen: CardCl\n  1\n  0:00", run.Screen);
+				Assert.Matches("\\[host\\] screen: CardCl\n  1\n  \\d+:\\d\\d\n", run.Screen);
 			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClGroupFilterBtn.onClick", "CardGroupListItem.notifyClick=true", "CardGroupFilterWindow.onDecide",
 				"ui.cardcl.CardClGetOnlyBtn.onClick", "ui.cardcl.CardClGroupFilterBtn.onClick", "CardGroupListItem.notifyClick=true", "CardGroupListItem.notifyClick@1=true", "CardGroupFilterWindow.onDecide");
 		}
@@ -195,7 +214,7 @@ namespace Tests
 			Run(run =>
 			{
 				Assert.Equal(new[] { 1 }, UnityEngine.Object.FindObjectsOfType<ui.cardcl.CardClPageListItem>().Select(r => r.index));
-				Assert.Contains("[host] screen: CardCl\n  11\n  12\n  2\n  0:00", run.Screen);
+				Assert.Matches("\\[host\\] screen: CardCl\n  11\n  12\n  2\n  \\d+:\\d\\d\n", run.Screen);
 			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClPageJumpBtn.onClick", "InputLabel.onSubmit=2", "CardClJumpWindow.OnOKButton");
 		}
 
@@ -215,8 +234,8 @@ namespace Tests
 				Assert.Equal(2, CardExchange.instance._cardExchangeInfo.trade_shop.trade_shopid);
 				Assert.Contains("BP potion x1\n  x1\n  Event medal", run.Screen);
 				Assert.DoesNotContain("Exchange for Card 1006?", run.Screen);
-			}, "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true",
-				"ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange",
+			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true",
+				"ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange",
 				"CardExchangeProductListItem.notifyClick@1=true");
 		}
 
@@ -233,8 +252,24 @@ namespace Tests
 				Assert.Equal(4500, GameMgr.instance.userInfo.gold);
 				Assert.Contains(run.Server.State.User.presents, p => p.comment == "Traveler set");
 				Assert.Contains("AP potion", run.Screen);
-			}, "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopListItem.onClickPurchase@1", "AvatarShopPurchaseWindow.onClickPurchase",
+			}, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopListItem.onClickPurchase@1", "AvatarShopPurchaseWindow.onClickPurchase",
 				"AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onClickPurchase");
+		}
+
+		// Avatar shop's old series: its button lists the series of the parts not on the new list (the Knight set), the series'
+		// row its parts, a part's buy its purchase window on the first of its two payment sets (500 gold; the other an orb).
+		[Fact]
+		public void AvatarShopOldSeriesAndPaymentSets()
+		{
+			Run(run =>
+			{
+				var w = UnityEngine.Object.FindObjectOfType<AvatarShopPurchaseWindow>();
+				Assert.Equal(104, w.GetSelectAvatarPartsData().info.partsid);
+				Assert.Equal(2, w.GetSelectAvatarPartsData().info.sales_list.Length);
+				Assert.Equal(new[] { 2 }, TSingleton<AvatarMgr>.instance.old_series_list.Select(x => x.series_id));
+				Assert.EndsWith("\n  Knight set\n  Iron helm\n  Exchange\n  Knight cloak\n  Buy it for these?\n  x500\n  Owned: 5500", run.Screen);
+			}, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShop.onShowOldSeriesList",
+				"AvatarShopSeriesListItem.notifyClick=true", "AvatarShopListItem.onClickPurchase");
 		}
 
 		// Avatar parts deck: the second arthur's button, the head slot's list equips the owned cap and the way back home saves
@@ -243,12 +278,12 @@ namespace Tests
 		[Fact]
 		public void AvatarPartsDeckSavedAndWornAgain()
 		{
-			string[] equip = { "menu.Menu_ExploreItem.onClickAvatar", "AvatarEquipSlot.onClickEquip01", "AvatarEquipListItem.onClickEquip", "AvatarBackBtn.onClick" };
+			string[] equip = { "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarEquipSlot.onClickEquip01", "AvatarEquipListItem.onClickEquip", "AvatarBackBtn.onClick" };
 			Run(run =>
 			{
 				Assert.All(new[] { 1, 2 }, a => Assert.Equal(new[] { 101, 0, 0, 0, 0, 0, 0 }, run.Server.State.ShopUser.avatar_decks.Single(d => d.arthur_type == a).avatar_partsids));
 				Assert.Equal("Leather cap", UnityEngine.Object.FindObjectOfType<Avatar>().ArthurModel.ChrEquip.GetEquipItem(chr.Slot.Head).name);
-			}, equip.Take(1).Append("AvatarSelectArthurBtn.onClick@1").Concat(equip.Skip(1)).Concat(equip).Append("menu.Menu_ExploreItem.onClickAvatar").ToArray());
+			}, equip.Take(2).Append("AvatarSelectArthurBtn.onClick@1").Concat(equip.Skip(2)).Concat(equip).Concat(equip.Take(2)).ToArray());
 		}
 
 		// Costume: the deck screen's model button opens the costume window (CostumeShow); the owned costume picked is set on
@@ -279,7 +314,7 @@ namespace Tests
 					Assert.Equal(ITEM_SHOP_TAB_TYPE.ITEM, ServiceLocator<ShopMgr>.Instance.CurrentTabType);
 					Assert.Contains("AP potion x1", run.Screen);
 					Assert.DoesNotContain("Nothing on sale in this tab.", run.Screen);
-				}, "menu.Menu_ShopItem.onClickItemShop", "Shop.m_tab_toggles.toggles[1].OnClick", "Shop.m_tab_toggles.toggles[0].OnClick");
+				}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop", "Shop.m_tab_toggles.toggles[1].OnClick", "Shop.m_tab_toggles.toggles[0].OnClick");
 			}
 			finally { System.Console.SetOut(was); }
 			string second = seen.ToString().Split("[host] tap Shop.m_tab_toggles.toggles[")[1];
@@ -296,7 +331,7 @@ namespace Tests
 			{
 				Assert.Equal((1, 8), (run.Server.State.ItemNum(3005), run.Server.State.ItemNum(3001)));
 				Assert.Equal((1, 8), (TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(3005), TSingleton<ItemCache>.Instance.GetHaveItemNumFromID(3001)));
-			}, "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnExchangeButton@1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=5", "ui.cmn.CmnWindow02.OnLeftButton");
+			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnExchangeButton@1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=5", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
 		// Stamps: the chat editor's third stamp (its row tapped) goes to the deck's first free slot, saved (StampDeckSet) on the way back.

@@ -46,7 +46,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_ExploreItem.onClickExplore", "ui.result.NextBtn.onClick"))
+				using (var run = Run("menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore", "ui.result.NextBtn.onClick"))
 				{
 					int potions = run.Server.State.User.items.Find(x => x.itemid == 3001).num, ap = run.Server.State.User.ap;
 					run.RunToEnd(40000);
@@ -55,6 +55,10 @@ namespace Tests
 					// the symbol's item (the treasure boxes give gold and exp), and the run's AP spent
 					Assert.Equal(potions + 1, run.Server.State.User.items.Find(x => x.itemid == 3001).num);
 					Assert.Equal(ap - 5, run.Server.State.User.ap);
+					// Home's AP timer counts down to the next point, one each heal interval of the server's data (300 s)
+					var timer = ServiceLocator<APTimer>.instance;
+					Assert.Equal(300, timer.heal_sec);
+					Assert.InRange(timer.min * 60 + timer.sec, 1, 299);
 				}
 			}
 			finally { EngineScenes.Clear(); }
@@ -114,6 +118,25 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
+		// Story battle 1's enemy party names its hints (enemy_party_hint.csv): the second turn's opens by itself; closed by a
+		// touch, the battle's hint button shows, and pressed, opens it again.
+		[Fact]
+		public void BattleHintOpensFromItsButton()
+		{
+			UnityEngine.PlayerPrefs.DeleteKey(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME);
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "ui.battle.EndBtn.onClick", "--touch ui.battle.BattleHintWindow", "ui.battle.BattleHintBtn.onClick"))
+				{
+					run.RunToEnd(40000);
+					Assert.Null(run.Unpressed);
+					Assert.True(UnityEngine.Object.FindObjectOfType<ui.battle.BattleHintWindow>().isOpen);
+					Assert.Contains("  Keep attacking until both foes fall.", run.Screen);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		static readonly string[] TeamBattleStory = { "menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne",
 			"TeamSlSt.OnChangeEventQuest", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton" };
 
@@ -146,13 +169,37 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick"))
+				// (and two levels at once, from 2090 exp: the touch waits for the window's touch screen)
+				foreach (var (exp, lv) in new[] { (1480, 6), (2090, 7) })
 				{
-					run.Server.State.User.exp = 1480;
+					using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick"))
+					{
+						run.Server.State.User.exp = exp;
+						run.RunToEnd(40000);
+						Assert.Null(run.Unpressed);
+						Assert.Equal(lv, run.Server.State.User.lv);
+						Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+					}
+					EndStory();
+				}
+			}
+			finally { EndStory(); }
+		}
+
+		// An event story without materials (the event's second, 20010002): its release window shows the lock view, with no
+		// button to unlock it, and nothing is sent.
+		[Fact]
+		public void EventStoryWithoutMaterialsStaysLocked()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick",
+					"StEventSl_EventListItem.notifyClick=true", "StEventSl_EventStoryListItem.notifyClick@1=true", "StoryMenu.onEnter"))
+				{
 					run.RunToEnd(40000);
-					Assert.Null(run.Unpressed);
-					Assert.Equal(6, run.Server.State.User.lv);
-					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+					Assert.Contains("This story cannot be unlocked now.", run.Screen);
+					Assert.DoesNotContain("api/StoryEventUnlock -> 200", run.Server.Served);
+					Assert.DoesNotContain(20010002, run.Server.State.UnlockedEventSubIds);
 				}
 			}
 			finally { EndStory(); }
@@ -168,7 +215,7 @@ namespace Tests
 			System.Func<int, string[]> buy = n => new[] { "ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnOpenItemSetNumSelectWindow",
 				"ui.cmn.CmnTextPickerItem.notifyClick@" + n + "=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
 				"ui.cmn.CmnBuyCheckWarningWindow.OnBuyButton", "ui.cmn.CmnWindow06.OnCenterButton" };
-			var taps = new[] { "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy(7)).Concat(buy(2)).Concat(new[] { "ShopHomeBtn.onClick", "menu.Menu_HomeItem.onClickSubStory",
+			var taps = new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy(7)).Concat(buy(2)).Concat(new[] { "ShopHomeBtn.onClick", "menu.Menu_HomeItem.onClickSubStory",
 				"StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true", "StoryMenu.onEnter",
 				"StoryReleaseWindow.OnClickRelease" });
 			try

@@ -59,6 +59,25 @@ namespace Tests
 			}
 		}
 
+		// A burst skill: the player's buddy (the Pup) brings its burst skill and gauge into the battle; the first end-turn tap's
+		// attack fills the gauge (the native battle's), the player in burst; the buddy button, the skill, an enemy as its
+		// target and the confirm's OK use it, one off the gauge.
+		[Fact]
+		public void BurstSkillUsedOnceTheGaugeFills()
+		{
+			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
+				"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle",
+				"ui.battle.EndBtn.onClick", "ui.battle.BuddyBtn.onClick", "ui.battle.BurstSkill.onClick", "ui.battle.Enemy.onClickTarget", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
+			{
+				Assert.True(run.RunToEnd(20000) < 20000 && run.Unpressed == null, run.Screen);
+				var arthur = TSingleton<battle.BattleParamMgr>.instance.getPlayerMemberData().arthur;
+				Assert.True(arthur.isUseBurstSkill());
+				Assert.Equal(TSingleton<SkillDefineDataContainer>.instance.烈火ゲージの定義.burst_gauge_burst_max - 1, arthur.burst_gauge);
+				Assert.DoesNotContain("Use the burst skill?", run.Screen);
+			}
+		}
+
 		// Battle, the player's end-turn taps, and Result's Next.
 		static string[] Battle(int turns, params string[] confirm)
 		{
@@ -66,34 +85,80 @@ namespace Tests
 		}
 
 		// A stage quest: the special groups, the stage area (StageSt), its first stage, a boss of it (the list's second
-		// row: Normal), the stage info's entry, the deck, the partners, battle: the boss's BP is spent; won, Result's Next
-		// goes back to the stage area (the end's scene_transition).
+		// row: Normal), the stage info's entry, the deck, the partners, battle: the boss's BP is spent; won, the stage's
+		// points (60) bring its attack reward (100 gold) in the stage bonus window, closed; Result's Next goes back to the
+		// stage area (the end's scene_transition), where the stage's clear notice opens.
 		[Fact]
 		public void StageBattleEndsOnResultThenTheStage()
 		{
 			PlayerPrefs.DeleteKey("1011");
+			var battle = Battle(2);
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStSwitchBtn.OnClick", "TeamSlStLItemPickerItem.notifyClick=true",
-				"ui.common.StageIcon.onClickIcon", "StageInfoDifficultyListItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(Battle(2)).ToArray()))
+				"ui.common.StageIcon.onClickIcon", "StageInfoDifficultyListItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners)
+				.Concat(battle.Take(battle.Length - 1)).Concat(new[] { "StageRewardWindow.OnClickClose", "ui.result.NextBtn.onClick" }).ToArray()))
 			{
 				run.RunToEnd(20000);
 				Assert.Equal("StageSt", SceneManager.GetActiveScene().name);
 				Assert.Equal(1011, Assert.Single(run.Server.State.Team.cleared_bossids));
 				Assert.Equal(2, run.Server.State.User.bp);
+				Assert.Equal(60, run.Server.State.Team.stage_points[101]);
+				Assert.Equal(5500 + 200 + 100, run.Server.State.User.gold);
+				Assert.Equal(new[] { 101 }, run.Server.State.Team.stage_clear_noticed);
+				Assert.Contains("  Stage reward\n  Stage 1-1 cleared. Its clear reward needs 100 pt.", run.Screen);
 			}
 		}
 
 		// A key boss (the key groups' tab): its row, locked, opens the key's window; using the key spends its item (a tower
-		// key) and UserBuffExec opens the boss for the buff's time, in the game's boss list too.
+		// key) and UserBuffExec opens the boss for the buff's time, in the game's boss list too. The open boss's row then
+		// shows its info, whose points rewards button opens the points rewards window on its nine grades, the top one first.
 		[Fact]
 		public void KeyBossOpensWithItsKey()
 		{
 			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeKeyQuest", "TeamSlStLItemPickerItem.notifyClick=true",
-				"TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton"))
+				"TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton", "TeamSlStMItemPickerItem.notifyClick=true", "TeamSlStDropInfoWindow.OnRewardConfButton"))
 			{
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
 				Assert.Equal(3 - 1, run.Server.State.ItemNum(3003));
 				Assert.True(run.Server.State.Team.unlock_expire_time[103] > GameServer.GameState.Now);
 				Assert.False(TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses[0].IsLock());
+				Assert.Equal(9, TSingleton<TeamBtMgr>.instance.mscoreRewards.rewards.Length);
+				Assert.EndsWith("\n  9,000以上\n  x900", run.Screen);
+			}
+		}
+
+		// A stage's reward windows (the stage info's clear reward, then, a fresh run, its attack reward) list the stage's
+		// rewards; the area's info button opens its page in the web view.
+		[Fact]
+		public void StageRewardWindowsAndAreaInfo()
+		{
+			string[] stage = { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStSwitchBtn.OnClick", "TeamSlStLItemPickerItem.notifyClick=true" };
+			foreach (var kind in new[] { "OnClickFallReward", "OnClickOrbitingReward" })
+				using (var run = Run(stage.Concat(new[] { "ui.common.StageIcon.onClickIcon", "StageInfoInfo." + kind }).ToArray()))
+				{
+					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+					var window = Object.FindObjectOfType<StageInfoRewardWindow>();
+					Assert.Equal(kind == "OnClickFallReward" ? StageInfoRewardWindow.TYPE.CLEAR : StageInfoRewardWindow.TYPE.ATTACK, window.type);
+					var raid = StageMgr.Instance.select_stage.raid_boss;
+					Assert.Equal(kind == "OnClickFallReward" ? 5 : 100, (kind == "OnClickFallReward" ? raid.clear_reward[0].rewards : raid.attack_reward[0].rewards)[0].num);
+				}
+			using (var run = Run(stage.Concat(new[] { "StageSl.OnMapInfo" }).ToArray()))
+			{
+				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+				Assert.Equal(run.Server.BaseUrl + "stage/area1.html", (string)Part(Object.FindObjectOfType<WebViewObject>(), "m_url"));
+			}
+		}
+
+		// A boss with challenges (the first group's Hard boss, 102): its row shows their progress, and its info's confirm
+		// button lists them (ChallengeShow).
+		[Fact]
+		public void BossChallengesShow()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
+				"TeamSlStMItemPickerItem.notifyClick=true", "TeamSlStDropInfoWindow.OnConfirmButton"))
+			{
+				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+				Assert.Equal(0, TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses.Single(b => b.bossid == 102).challenge[0].num);
+				Assert.Contains("  Win within 10 turns\n  -\n  Win with no card lost", run.Screen);
 			}
 		}
 
@@ -155,6 +220,20 @@ namespace Tests
 			}
 		}
 
+		// The tower's hint button on the challenge panel reached from the tower's entry: the stage info opens on the floor the
+		// panel shows (floor 1), with its boss's hint.
+		[Fact]
+		public void TowerHintOpensTheShownFloorsInfo()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickHint"))
+			{
+				run.RunToEnd(8000);
+				var window = Object.FindObjectOfType<TeamSlStDropInfoWindow>();
+				Assert.True(window != null && window.IsOpened);
+				Assert.Equal("The guardian of floor 1 strikes every member each turn.", ((UILabel)Part(window, "m_navi_comment")).text);
+			}
+		}
+
 		// The tower (its entry shows because HomeShow names a tower): the floor to challenge, the deck, the partners,
 		// battle, the item-use confirm: the floor's key is spent; a turn wins it, the next floor opens, Result's Next
 		// goes Home.
@@ -171,16 +250,20 @@ namespace Tests
 			}
 		}
 
+		// Floor 1 won, then floor 2 up to its first end-turn tap, whose guardian takes the party down.
+		static readonly string[] Floor2Wiped = new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }.Concat(Partners)
+			.Concat(Battle(1, "ui.cmn.CmnWindow02.OnLeftButton")).Concat(new[] { "menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower",
+				"TowerQuestSelect.OnClickNext" }).Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.EndBtn.onClick" }).ToArray();
+
 		// Floor 1 won, the tower again offers floor 2, whose guardian takes the members down before they win: one end-turn
-		// tap loses the floor, TeamBattleSoloEnd adds a lose mark and keeps the floor, and the game goes back to the tower
+		// tap brings the continue phase (the native battle's), whose window's no and the give-up confirm's OK lose the floor
+		// (each member's game over), TeamBattleSoloEnd adds a lose mark and keeps the floor, and the game goes back to the tower
 		// without Result; the tower shows the floor's rank and floor (digit sprites) and, once its lose effect has played,
 		// the first of its three lose marks.
 		[Fact]
 		public void TowerFloorLostGoesBackToTheTowerWithALoseMark()
 		{
-			string[] floor = { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" };
-			using (var run = Run(floor.Concat(Partners).Concat(Battle(1, "ui.cmn.CmnWindow02.OnLeftButton")).Concat(new[] { "menu.Menu_BattleItem.onClickMain" }).Concat(floor)
-				.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "ui.battle.EndBtn.onClick", "--frames", "12000" }).ToArray()))
+			using (var run = Run(Floor2Wiped.Concat(new[] { "ui.cmn.CmnWindowContinue.onNoClick", "ui.cmn.CmnWindow02.OnLeftButton", "--frames", "12000" }).ToArray()))
 			{
 				run.RunToEnd(20000);
 				Assert.Equal("TowerQuestEntry", SceneManager.GetActiveScene().name);
@@ -191,6 +274,23 @@ namespace Tests
 				Assert.Equal(1, ((ui.common.NumberTipSpriteLong)Part(tower, "numRank")).num);
 				Assert.Equal(2, ((ui.common.NumberTipSpriteLong)Part(tower, "numFloor")).num);
 				Assert.Equal(new[] { true, false, false }, LoseMarks());
+			}
+		}
+
+		// The party taken down on floor 2 gets the continue window; its OK continues (TeamBattleSoloContinue takes the continue's
+		// coins), the members stand up again at full HP (the native battle's continue) and the battle goes on.
+		[Fact]
+		public void TowerFloorContinuedGoesOnWithThePartyUp()
+		{
+			using (var run = Run(Floor2Wiped.Concat(new[] { "ui.cmn.CmnWindowContinue.onYesClick", "--frames", "12000" }).ToArray()))
+			{
+				run.RunToEnd(20000);
+				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+				Assert.Contains("api/TeamBattleSoloContinue -> 200", run.Server.Served);
+				Assert.Equal(50 - (int)run.Server.State.TeamMaster["battle"]["continue_coin"], run.Server.State.User.coin + run.Server.State.User.coin_free);
+				var player = TSingleton<battle.BattleParamMgr>.instance.getPlayerMemberData();
+				Assert.Equal(player.battle_param.hp_max.param, player.battle_param.hp);
+				Assert.False(TSingleton<battle.BattleParamMgr>.instance.is_continue_phase);
 			}
 		}
 

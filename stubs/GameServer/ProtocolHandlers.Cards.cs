@@ -62,24 +62,21 @@ namespace GameServer
 			return new JsonObject { ["cardid"] = cardid, ["get_cards"] = ways };
 		}
 
-		/// <summary>Unlocks an arthur type's next support slot, as cards.json's support_slot_unlock asks of it (level, collection, gold paid).</summary>
+		/// <summary>Unlocks an arthur type's next support slot (of the deck's support_deck_set_card_num), as cards.json's
+		/// support_slot_unlock asks of it (level, collection, gold paid).</summary>
 		ProtocolReply SupportCardSlotUnlock(JsonObject r)
 		{
-			int type = Int(r, "arthur_type");
-			if (type < 1 || type > 4) return ProtocolReply.Error(ERR_GENERIC, "no such arthur type");
-			int next = S.User.support_slots.GetValueOrDefault(type) + 1;
+			var slot = S.User.support_slots.FirstOrDefault(x => x.arthur_type == Int(r, "arthur_type"));
+			if (slot == null) return ProtocolReply.Error(ERR_GENERIC, "no such arthur type");
+			int next = slot.unlock_slot_num + 1;
 			var need = S.CardMaster.support_slot_unlock.FirstOrDefault(x => x.slot_index == next);
-			if (need == null) return ProtocolReply.Error(ERR_GENERIC, "every support slot is unlocked");
+			if (next > S.User.support_deck_set_card_num || need == null) return ProtocolReply.Error(ERR_GENERIC, "every support slot is unlocked");
 			if (S.User.lv < need.lv || S.User.collected_cardids.Count < need.card_collection_num) return ProtocolReply.Error(ERR_GENERIC, "support slot not yet unlockable");
 			if (S.User.gold < need.gold) return ProtocolReply.Error(ERR_NOTENOUGH_GOLD, "not enough gold");
 			S.User.gold -= need.gold;
-			S.User.support_slots[type] = next;
-			Note("support slot " + next + " of arthur type " + type + " unlocked (gold " + S.User.gold + ")");
-			return ProtocolReply.Ok(new JsonObject
-			{
-				["support_card_slots"] = new JsonArray(Enumerable.Range(1, 4).Select(t => (JsonNode)new JsonObject { ["arthur_type"] = t, ["unlock_slot_num"] = S.User.support_slots.GetValueOrDefault(t) }).ToArray()),
-				["gold"] = S.User.gold,
-			});
+			slot.unlock_slot_num = next;
+			Note("support slot " + next + " of arthur type " + slot.arthur_type + " unlocked (gold " + S.User.gold + ")");
+			return ProtocolReply.Ok(new JsonObject { ["support_card_slots"] = S.SupportSlotsJson(false), ["gold"] = S.User.gold });
 		}
 
 		static ProtocolReply SetLock<T>(long id, T owned, Action<T, int> set, int locked) where T : class

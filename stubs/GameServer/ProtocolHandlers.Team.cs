@@ -36,7 +36,7 @@ namespace GameServer
 			m_methods["TeamBattleMultiRoomReserveCancel"] = r => RoomReserve(r, false);
 			m_methods["TeamBattleMultiRoomEnter"] = r => RoomJoin(r, false);
 			m_methods["TeamBattleResult"] = r => Long(r, "roomid") != S.Team.roomid ? ProtocolReply.Error(ERR_GENERIC, "room not played")
-				: TeamBattleEnd(S.Team.playing_bossid, BattleServer.Won(S.Team.roomid));
+				: RoomMembers(TeamBattleEnd(S.Team.playing_bossid, BattleServer.Won(S.Team.roomid)));
 			m_methods["TowerQuestShow"] = TowerQuestShow;
 			m_methods["TowerRankingShow"] = TowerRankingShow;
 			m_methods["PvpShow"] = r => ProtocolReply.Ok(new JsonObject { ["result"] = 0, ["pvp_point"] = S.Team.pvp_point, ["challenge"] = 0, ["pvp_reset"] = new JsonObject { ["start_time"] = 0, ["end_time"] = 0 } });
@@ -75,16 +75,25 @@ namespace GameServer
 			{
 				["bossid"] = id, ["is_only_my_deck"] = 0, ["arthur_limit"] = (int?)b["arthur_limit"] ?? 0, ["end_turn"] = (int?)b["end_turn"] ?? 20,
 				["difficulty"] = (string)b["difficulty"], ["bp_use"] = (int?)b["bp_use"] ?? 0, ["bp_use_half"] = (int?)b["bp_use_half"] ?? 0, ["is_continue"] = 1, ["bg_num"] = 1,
-				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 1 : 0, ["hint"] = "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
+				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 1 : 0, ["hint"] = (string)b["hint"] ?? "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
 				["is_model"] = (int?)b["is_model"] ?? 0, ["user_buff_id"] = (b["user_buff_id"] ?? Empty()).DeepClone(), ["unlock_expire_time"] = S.Team.unlock_expire_time.GetValueOrDefault(id), ["is_daily_ranking"] = b["clears"] != null ? 1 : 0,
 				["awake"] = new JsonObject { ["is_turn"] = 0, ["is_cost"] = 0, ["is_buff"] = 0, ["is_sphr_count"] = 0, ["is_deck_trash"] = 0, ["is_deal"] = 0 },
-				["challenge"] = Empty(), ["is_lock"] = 0,
+				["challenge"] = ChallengeProgressJson(b), ["is_lock"] = 0,
 				["unlock"] = new JsonObject
 				{
 					["name"] = "", ["difficulty"] = "", ["story_tab_name"] = "", ["story_sectionid"] = 0, ["story_section_title"] = "", ["story_title"] = "",
 					["story_teambattle_group_name"] = "", ["story_teambattle_title"] = "",
 				},
 			};
+		}
+
+		/// <summary>ChallengeProgress of a boss with challenges (team.json): the ones done (each once the boss is cleared) and their bits; none without.</summary>
+		JsonArray ChallengeProgressJson(JsonNode b)
+		{
+			int n = (b["challenges"] ?? Empty()).AsArray().Count;
+			if (n == 0) return Empty();
+			bool done = S.Team.cleared_bossids.Contains((int)b["bossid"]);
+			return new JsonArray(new JsonObject { ["num"] = done ? n : 0, ["state_bit"] = done ? (1 << n) - 1 : 0, ["is_new"] = done ? 0 : 1 });
 		}
 
 		JsonObject GroupJson(JsonNode g)
@@ -410,6 +419,8 @@ namespace GameServer
 				if (clear && (int)floor["floor"] == S.Team.tower_floor) S.Team.tower_floor++;
 				if (!clear) S.Team.tower_lose_count++;
 			}
+			var stage = clear ? StageOfBoss(bossid) : null;
+			var stageQuest = stage != null ? new JsonArray(StageQuestResult(stage, cards, sphrs, items)) : Empty();
 			var deck = S.User.decks.FirstOrDefault(d => d.is_active != 0) ?? S.User.decks.FirstOrDefault();
 			var deckCards = new JsonArray();
 			if (deck != null) foreach (var c in S.User.cards.Where(c => deck.card_uniqid.Contains(c.uniqid))) deckCards.Add(S.CardJson(c));
@@ -421,17 +432,48 @@ namespace GameServer
 				["is_clear"] = clear ? 1 : 0, ["user"] = S.UserJson(), ["result_rewards"] = rewards, ["clear_rewards"] = Empty(), ["fame_rewards"] = Empty(),
 				["host_rewards"] = Empty(), ["score_rewards"] = Empty(), ["challenge_rewards"] = Empty(), ["deck_cards"] = deckCards, ["new_cards"] = newCards,
 				["new_stack_cards"] = Empty(), ["new_items"] = newItems, ["new_sphrs"] = newSphrs, ["new_buddys"] = Empty(), ["members"] = Empty(),
-				["members_is_online"] = Empty(), ["is_rookie_bonus"] = 0, ["unlock_notice"] = Empty(), ["bonus_fame_add"] = 0, ["stage_quest"] = Empty(),
+				["members_is_online"] = Empty(), ["is_rookie_bonus"] = 0, ["unlock_notice"] = Empty(), ["bonus_fame_add"] = 0, ["stage_quest"] = stageQuest,
 				["scene_transition"] = clear ? StageTransition(bossid) : Empty(), ["auto_fusion_result"] = Empty(), ["auto_loveup_result"] = Empty(), ["challenge_results"] = Empty(),
 			});
+		}
+
+		/// <summary>The stage (of the stage quest) whose stage-quest group holds the boss; null for others.</summary>
+		JsonObject StageOfBoss(int bossid)
+		{
+			var st = More["stage_quest"]["stages"].AsArray().FirstOrDefault(x => TeamMaster["groups"].AsArray().Any(g => (int)g["boss_groupid"] == (int)x["boss_groupid"]
+				&& (int)g["stage_type"] == 11 && g["bosses"].AsArray().Any(b => (int)b["bossid"] == bossid)));
+			return st != null ? st.AsObject() : null;
+		}
+
+		/// <summary>A room battle's result names the room's members (the user, MYSELF 7, and the partners who filled it, as
+		/// the battle server seated them), each with the user's follow of him (FOLLOW 1 or OTHER 0).</summary>
+		ProtocolReply RoomMembers(ProtocolReply end)
+		{
+			if (end.ResCode != 0) return end;
+			var leader = S.LeaderCard();
+			var members = new JsonArray(new JsonObject
+			{
+				["userid"] = S.User.userid, ["name"] = S.User.name, ["arthur_type"] = S.User.active_arthur_type, ["is_burst"] = 0, ["lv"] = S.User.lv, ["deck_rank"] = 0,
+				["state"] = 7, ["leader_cardid"] = leader != null ? leader.cardid : 0, ["leader_card_lv"] = leader != null ? leader.lv : 0, ["leader_card_fame"] = 0,
+				["last_login_time"] = GameState.Now, ["comment"] = S.User.comment, ["pvp_point"] = 0, ["is_first_matching"] = 0, ["is_rookie_bonus"] = 0, ["deck_honorids"] = Empty(),
+			});
+			foreach (var p in S.TeamMaster["partners"].AsArray().Take(BattleServerStandIn.ROOM_MEMBER_MAX - 1))
+				members.Add(new JsonObject
+				{
+					["userid"] = (int)p["userid"], ["name"] = (string)p["name"], ["arthur_type"] = (int)p["arthur_type"], ["is_burst"] = 0, ["lv"] = (int)p["lv"],
+					["deck_rank"] = (int)p["deck_rank"], ["state"] = S.Home.follow_userids.Contains((int)p["userid"]) ? 1 : 0, ["leader_cardid"] = (int)p["deck"][0],
+					["leader_card_lv"] = 1, ["leader_card_fame"] = 0, ["last_login_time"] = GameState.Now, ["comment"] = "", ["pvp_point"] = 0,
+					["is_first_matching"] = 0, ["is_rookie_bonus"] = 0, ["deck_honorids"] = Empty(),
+				});
+			end.Body["members"] = members;
+			return end;
 		}
 
 		/// <summary>A stage boss won leads back to its stage (the stage quest whose stage-quest group holds the boss); others to no scene.</summary>
 		JsonArray StageTransition(int bossid)
 		{
 			var q = More["stage_quest"];
-			var st = q["stages"].AsArray().FirstOrDefault(x => TeamMaster["groups"].AsArray().Any(g => (int)g["boss_groupid"] == (int)x["boss_groupid"]
-				&& (int)g["stage_type"] == 11 && g["bosses"].AsArray().Any(b => (int)b["bossid"] == bossid)));
+			var st = StageOfBoss(bossid);
 			if (st == null) return Empty();
 			return new JsonArray(new JsonObject { ["stageid"] = (int)st["stageid"], ["stage_areaid"] = (int)q["areaid"], ["bossid"] = bossid, ["is_owner"] = 1, ["is_solo"] = 1, ["towerid"] = 0, ["tower_floor"] = 0 });
 		}
@@ -444,6 +486,7 @@ namespace GameServer
 			if (S.User.coin + S.User.coin_free < price) return ProtocolReply.Error(ERR_NOTENOUGH_COIN, "not enough coins");
 			int free = Math.Min(S.User.coin_free, price);
 			S.User.coin_free -= free; S.User.coin -= price - free;
+			Note("battle continued for " + price + " coins (coins " + (S.User.coin + S.User.coin_free) + ")");
 			m_battle.Begin();
 			return ProtocolReply.Ok(new JsonObject { ["coin"] = S.User.coin, ["coin_free"] = S.User.coin_free, ["free_continue_remain"] = 0 });
 		}
