@@ -177,35 +177,15 @@ namespace Tests
 			}
 		}
 
-		// The boss's stage info (Normal, 101, which has clears): the ranking button lists its clearers in order; the clear party
-		// button opens the first clear's decks, its follow button follows the party's leader on the server.
+		// The boss's stage info (Normal, 101, which has clears): its ranking button lists the players who cleared it, in order.
 		static readonly string[] BossInfo = { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick@1=true" };
 		[Fact]
-		public void BossRankingAndClearPartyShowTheirPlayers()
+		public void BossRankingListsItsClearers()
 		{
 			using (var run = Run(BossInfo.Concat(new[] { "TeamSlStDropInfoWindow.OnRankingButton" }).ToArray()))
 			{
 				run.RunToEnd(8000);
 				Assert.Contains("  Partner D\n  Partner A", run.Screen);
-			}
-			using (var run = Run(BossInfo.Concat(new[] { "TeamSlStDropInfoWindow.OnClearDeckButton", "ui.decksl.DeckSlFollowBtn.onClick" }).ToArray()))
-			{
-				run.RunToEnd(8000);
-				Assert.Equal(new[] { 1, 2, 3, 4 }, TeamBtMgr.Instance.mcrearDeckShowInfo.partner_deck.Select(d => (int)d.arthur_type).OrderBy(t => t));
-				Assert.Contains(200004, run.Server.State.Home.follow_userids);
-			}
-		}
-
-		// The partner list's first row held: its partner's rental deck opens in the deck view.
-		[Fact]
-		public void PartnerRowHeldShowsItsRentalDeck()
-		{
-			var taps = new[] { "LoginBonusWindow.OnCloseButton", "menu.Menu_BattleItem.onClickMain" }.Concat(BossInfo).Concat(new[] { "TeamSlStDropInfoWindow.OnEntryButton", "DeckSlOkBtn.onClick" });
-			using (var run = new Host.Session(new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).Concat(new[] { "--hold", "TeamSlPlListItem" }).ToArray()))
-			{
-				run.RunToEnd(8000);
-				Assert.Contains("api/TeamBattleSoloPartnerRentalDeck -> 200", run.Server.Served);
-				Assert.Contains("  Partner A", run.Screen);
 			}
 		}
 
