@@ -206,7 +206,7 @@ namespace Tests
 			string[] shown = { "load http://127.0.0.1:", "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
 				"showInviteResult('success','The invite code was entered.'", "load http://127.0.0.1:", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
 				"setShopPoint(5)", "setShopItems(", "showTradeResult('success'", "setShopPoint(0)", "setShopItems(",
-				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{", "jsonCallback({\"deck_honorids\":[1,0,0,0],\"honorids\":[1,2,3]" };
+				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{", "jsonCallback({\"deck_honorids\":[1,0,0,0],\"honorids\":[1,2,3,4]" };
 			Assert.Equal(shown.Length, page.Count);
 			for (int i = 0; i < shown.Length; i++) Assert.StartsWith("[webview] " + shown[i], page[i]);
 			Assert.EndsWith("/web/shop", page[5]);

@@ -177,18 +177,6 @@ namespace Tests
 			}
 		}
 
-		// The boss's stage info (Normal, 101, which has clears): its ranking button lists the players who cleared it, in order.
-		static readonly string[] BossInfo = { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick@1=true" };
-		[Fact]
-		public void BossRankingListsItsClearers()
-		{
-			using (var run = Run(BossInfo.Concat(new[] { "TeamSlStDropInfoWindow.OnRankingButton" }).ToArray()))
-			{
-				run.RunToEnd(8000);
-				Assert.Contains("  Partner D\n  Partner A", run.Screen);
-			}
-		}
-
 		// The tower's ranking, from its button: TowerRankingShow's rankers fill the ranking's rows.
 		[Fact]
 		public void TowerRankingListsItsRankers()

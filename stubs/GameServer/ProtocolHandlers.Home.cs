@@ -43,8 +43,8 @@ namespace GameServer
 		static JsonArray Ints(IEnumerable<int> v) { var a = new JsonArray(); foreach (var x in v) a.Add(x); return a; }
 
 		/// <summary>HomeShow's home part: the day's first login bonuses (given here: daily, a new account's beginner day, the total
-		/// login day, the running event's day), the quests cleared since, the friend points friends sent, a new account's rookie
-		/// period, banners, the running event.</summary>
+		/// login day, the running event's day), the friend points friends sent, the quests cleared since (all given before the
+		/// user is written), a new account's rookie period, banners, the running event.</summary>
 		void HomeShowParts(JsonObject o)
 		{
 			var daily = new JsonArray();
@@ -57,6 +57,9 @@ namespace GameServer
 				S.TakeLoginDayBonuses(beginner, total, evBonus);
 				foreach (var b in beginner.Concat(total).Concat(evBonus)) Note("login bonus " + b.comment + ": " + string.Join(", ", (b.reward != null ? new List<Reward> { b.reward } : b.rewards).Select(x => x.type + " " + x.num)));
 			}
+			var friends = S.TakeFriendPoints();
+			if (friends.Count > 0) Note("friend points from " + string.Join(", ", friends.Select(u => u.name)) + ": " + friends.Sum(u => u.fp_gift) + " (fp " + S.User.fp + ")");
+			var quests = QuestsJson();
 			o["user"] = S.UserJson();
 			o["login_bonus_daily"] = daily;
 			o["login_bonus_beginner"] = new JsonArray(beginner.Select(b => (JsonNode)new JsonObject
@@ -72,9 +75,7 @@ namespace GameServer
 				["view_reward"] = new JsonArray(S.HomeMaster.login_bonus_event.Select(x => (JsonNode)new JsonObject { ["reward"] = S.RewardJson(x.reward), ["day_num"] = x.day_num }).ToArray()),
 				["get_reward"] = S.ResultRewardJson(b.reward, new long[0], false), ["day_num"] = b.day_num, ["comment"] = b.comment, ["is_result_reward_in_present_box"] = 0,
 			}).ToArray());
-			o["quests"] = QuestsJson();
-			var friends = S.TakeFriendPoints();
-			if (friends.Count > 0) Note("friend points from " + string.Join(", ", friends.Select(u => u.name)) + ": " + friends.Sum(u => u.fp_gift) + " (fp " + S.User.fp + ")");
+			o["quests"] = quests;
 			o["fp_reward"] = friends.Count == 0 ? new JsonArray() : new JsonArray(new JsonObject { ["from_user_num"] = friends.Count, ["get_fp"] = friends.Sum(u => u.fp_gift) });
 			o["rookie_bonus"] = RookieJson();
 			o["banners"] = new JsonArray(S.HomeMaster.banners.Select(b => (JsonNode)b.DeepClone()).ToArray());
