@@ -28,7 +28,7 @@ namespace Host
 		// Prefabs whose component has another name than the prefab.
 		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" }, { "CmnWindowPicker", "CmnTextPickerWindow" }, { "CmnBelt", "CmnBeltWindow" },
 			// (a shop set's icons: ShopSetItemDetailListItem.cs:23-31; the stage info's reward window, StageInfoInfo.cs:63)
-			{ "Item1000", "ItemIcon10_00" }, { "Chat00", "ChatSelectIcon" }, { "StageRewardWindow", "StageInfoRewardWindow" } };
+			{ "Item1000", "ItemIcon10_00" }, { "Chat00", "ChatSelectIcon" }, { "StageRewardWindow", "StageInfoRewardWindow" }, { "HomeTutorialWindow", "TutorialWindow" } };
 		// Prefabs whose animation plays on its own as they show, its clip this long in seconds (a belt shows while it plays, CmnBeltWindow.cs:66).
 		static readonly Dictionary<string, float> Plays = new Dictionary<string, float> { { "CmnBeltWindow", 2f } };
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
@@ -77,7 +77,9 @@ namespace Host
 			AssetRegistry.ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 			AssetRegistry.BlankComponent = OnBlankComponent;
 			// A scene's root holds its own scene class only: asked for another scene's (Profile's Friend, on whichever root is "Instance") it has none.
-			AssetRegistry.Grows = (go, t) => !(typeof(SceneBaseBehaviour).IsAssignableFrom(t) && go.GetComponents<SceneBaseBehaviour>().Length > 0);
+			// A window's prefab holds its one window class: asked for another kind of window (WindowMgr trying CmnWindowBase on a popup's), it has none.
+			AssetRegistry.Grows = (go, t) => !(typeof(SceneBaseBehaviour).IsAssignableFrom(t) && go.GetComponents<SceneBaseBehaviour>().Length > 0)
+				&& !(typeof(ui.WindowBase).IsAssignableFrom(t) && go.GetComponents<ui.WindowBase>().Length > 0);
 			// A prefab nobody registered holds the game's component of its name (Cmn_Window01 -> CmnWindow01).
 			AssetRegistry.PlaceholderPrefab = (path, root) =>
 			{
@@ -572,12 +574,21 @@ namespace Host
 			GameObject go = new GameObject(item.Name);
 			AssetRegistry.MarkPlaceholder(go);
 			go.transform.SetParent(list.transform, false);
-			Component template = Add(go, item);
+			Component template;
+			bool anchors = item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Any(f => f.FieldType == typeof(Transform[]));
+			if (back == null && !anchors)
+			{
+				// With no reference back to set first, filled as it is added (OnBlankComponent), before it wakes, as a prefab's item.
+				s_Pending = Tuple.Create(item, depth, true, (GameObject)null);
+				try { template = go.AddComponent(item); }
+				finally { s_Pending = null; }
+			}
+			else template = Add(go, item);
 			back?.SetValue(template, list);
 			// Its anchors (lists of transforms) are plain objects, as the row loads its icons under them.
 			foreach (FieldInfo f in item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(f => f.FieldType == typeof(Transform[])))
 				f.SetValue(template, Enumerable.Range(1, 4).Select(i => { var a = new GameObject(f.Name + "_" + i.ToString("D2")); a.transform.SetParent(go.transform, false); return a.transform; }).ToArray());
-			Blank(template, depth, true);
+			if (back != null || anchors) Blank(template, depth, true);
 		}
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>> s_Rows = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, HashSet<Type>>();
