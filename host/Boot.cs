@@ -117,7 +117,8 @@ namespace Host
 
 		// A returning player's device: its first download was done on an earlier run, as its saved flag says, and it
 		// saved the uuid that holds the server stand-in's user (data/user.json) and the file list that download fetched
-		// (the stand-in's cpk_file.csv, where CPKMgr reads it).
+		// (the stand-in's cpk_file.csv, where CPKMgr reads it), with the intro's movies it fetched (the list's MOVIE
+		// rows) and their versions (cpk_patch.txt's lines for them).
 		public static void FirstDownloadDone()
 		{
 			Load();
@@ -126,7 +127,11 @@ namespace Host
 			PlayerPrefs.SetString((string)enc.Invoke(null, new object[] { "uuid" }), (string)enc.Invoke(null, new object[] { GameServer.GameState.ReturningDevice }));
 			string cpk = (string)s_Game.GetType("CPKAssetbundle.CPKAssetbundleConst").GetField("cpk_install_directory").GetValue(null);
 			System.IO.Directory.CreateDirectory(cpk);
-			System.IO.File.Copy(System.IO.Path.Combine(GameServer.GameState.DefaultDataDir, "res", "cpk", "CPK", "cpk_file.csv"), System.IO.Path.Combine(cpk, "cpk_file.csv"), true);
+			string res = System.IO.Path.Combine(GameServer.GameState.DefaultDataDir, "res", "cpk", "CPK");
+			System.IO.File.Copy(System.IO.Path.Combine(res, "cpk_file.csv"), System.IO.Path.Combine(cpk, "cpk_file.csv"), true);
+			var movies = System.IO.File.ReadAllLines(System.IO.Path.Combine(res, "cpk_file.csv")).Select(l => l.Split(',')).Where(c => c.Length > 1 && c[1] == "MOVIE").Select(c => c[0]).ToList();
+			foreach (string m in movies) System.IO.File.Copy(System.IO.Path.Combine(res, m), System.IO.Path.Combine(cpk, m), true);
+			System.IO.File.WriteAllLines(System.IO.Path.Combine(cpk, "cpk_patch.txt"), System.IO.File.ReadAllLines(System.IO.Path.Combine(res, "cpk_patch.txt")).Where(l => movies.Contains(l.Split(',')[0])));
 		}
 
 		// The names the game loads: SimpleSceneMgr's table, and every scene root class.

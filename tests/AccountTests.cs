@@ -11,19 +11,19 @@ namespace Tests
 	public class AccountTests
 	{
 		// A new device (no saved account, no settings) started with these arguments: the title's new game, its confirm, the
-		// third pick button (the thief), its OK and the confirm window's OK, then the name taps given.
-		static Host.Session NewDevice(string[] args, params string[] nameTaps)
+		// movie taps given, the third pick button (the thief), its OK and the confirm window's OK, then the name taps given.
+		static Host.Session NewDevice(string[] args, string[] movieTaps, params string[] nameTaps)
 		{
 			PlayerPrefs.DeleteAll();
 			TSingleton<SettingsMgr>.delete();
 			TSingleton<GameMgr>.delete();
 			LoginMgr.instance.clear();
-			var taps = new[] { "ui.cmn.CmnWindowTransfer02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton", "IntroSlPlChr.OnClick@2", "IntroSlPlSideBtn.OnClickOK", "ui.cmn.CmnWindow02.OnLeftButton" }.Concat(nameTaps);
+			var taps = new[] { "ui.cmn.CmnWindowTransfer02.OnLeftButton", "ui.cmn.CmnWindow02.OnLeftButton" }.Concat(movieTaps).Concat(new[] { "IntroSlPlChr.OnClick@2", "IntroSlPlSideBtn.OnClickOK", "ui.cmn.CmnWindow02.OnLeftButton" }).Concat(nameTaps);
 			return new Host.Session(new[] { "--press-start" }.Concat(args).Concat(taps.SelectMany(t => t.StartsWith("--") ? t.Split(' ') : new[] { "--tap", t })).ToArray());
 		}
 
 		// A new device: the title asks new game or share code; a new game makes a user with no name, whose intro (first
-		// download, its tutorial story, the third pick button: the thief, confirmed, the name typed) creates it and reaches Home's first-login greeting; the device keeps
+		// download, its movie, whose tap asks to skip it, skipped, its tutorial story, the third pick button: the thief, confirmed, the name typed) creates it and reaches Home's first-login greeting; the device keeps
 		// the account's uuid.
 		[Fact]
 		public void NewDeviceRunsTheIntroToHome()
@@ -31,9 +31,10 @@ namespace Tests
 			var was = Console.Out;
 			var seen = new System.IO.StringWriter();
 			Console.SetOut(seen);
-			using (var run = NewDevice(new[] { "--frames", "4000" }, "ui.cmn.CmnInputWindow.OnCenterButton=Percival"))
+			using (var run = NewDevice(new[] { "--frames", "4000" }, new[] { "MovieEvents.onClickMovie", "ui.cmn.CmnWindow02.OnLeftButton" }, "ui.cmn.CmnInputWindow.OnCenterButton=Percival"))
 			{
 				try { run.RunToEnd(4000); } finally { Console.SetOut(was); }
+				Assert.Contains("[host] tap MovieEvents.onClickMovie\n[host] screen: Intro\n  A mercenary who fights in the front line.", seen.ToString().Replace("\r", ""));
 				// the intro's tutorial chapter (story 10001, in intro mode) with its talk, then Home's first-login greeting
 				Assert.Contains("[host] screen: Story\n  Aldo\n  So you are the one who answered the call.", seen.ToString().Replace("\r", ""));
 				Assert.Contains("Welcome! I am your guide here.", run.Screen);
@@ -52,7 +53,7 @@ namespace Tests
 		[Fact]
 		public void NewUsersFirstHomeGivesItsLoginBonusesQuestAndNotice()
 		{
-			using (var run = NewDevice(new string[0], "ui.cmn.CmnInputWindow.OnCenterButton=Percival", "ui.home.NaviCommentWindow.onClick", "ui.home.BeginnerLoginBonusWindow.OnCloseButton",
+			using (var run = NewDevice(new string[0], new string[0], "ui.cmn.CmnInputWindow.OnCenterButton=Percival", "ui.home.NaviCommentWindow.onClick", "ui.home.BeginnerLoginBonusWindow.OnCloseButton",
 				"ui.home.LoginBonusWindow.OnCloseButton", "ui.home.LoginBonusWindow.OnCloseButton", "ui.home.BeginnerLoginBonusWindow.OnCloseButton", "ui.home.NaviCommentWindow.onClick",
 				"--touch ui.home.TutorialWindow", "ui.InformationWindow.OnCancelButton", "menu.Menu_Status.OnClickRookie"))
 			{
@@ -72,7 +73,7 @@ namespace Tests
 		[Fact]
 		public void EmptyIntroNameOpensTheNameWindowAgain()
 		{
-			using (var run = NewDevice(new string[0], "ui.cmn.CmnInputWindow.OnCenterButton=", "--touch ui.cmn.CmnWindow01", "ui.cmn.CmnInputWindow.OnCenterButton=Percival"))
+			using (var run = NewDevice(new string[0], new string[0], "ui.cmn.CmnInputWindow.OnCenterButton=", "--touch ui.cmn.CmnWindow01", "ui.cmn.CmnInputWindow.OnCenterButton=Percival"))
 			{
 				run.RunToEnd(6000);
 				Assert.Equal("Percival", run.Server.State.User.name);

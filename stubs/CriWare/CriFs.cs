@@ -1,4 +1,4 @@
-// Stand-in for the CRI File System packed-file binder (CriFsBinder, CriFsBindRequest, CriFsRequest, CriFsUtility); reads no archive.
+// Stand-in for the CRI File System packed-file binder (CriFsBinder, CriFsBindRequest, CriFsRequest, CriFsUtility); reads no archive (a packed file of its data lists only its files' names).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -67,13 +67,18 @@ public class CriFsBinder : IDisposable
 	}
 
 	// Size of a file reachable through this binder, or -1. The stand-in cannot look inside a packed
-	// file, so only folders bound as loose files are searched.
+	// file: folders bound as loose files are searched, and a packed file of the stand-in's data ("CPK" and the
+	// names of its files, one a line) holds those names as blank (empty) files.
 	public long GetFileSize(string path)
 	{
 		if (string.IsNullOrEmpty(path)) return -1;
 		foreach (string bound in m_bound.Values)
 		{
-			if (!Directory.Exists(bound)) continue;
+			if (!Directory.Exists(bound))
+			{
+				if (Array.IndexOf(File.ReadAllLines(bound), path) > 0) return 0;
+				continue;
+			}
 			string full = Path.Combine(bound, path);
 			if (File.Exists(full)) return new FileInfo(full).Length;
 		}

@@ -20,18 +20,26 @@ namespace CriMana
 		private Status m_status = Status.Stop;
 		private bool m_file_found;
 		private bool m_paused;
-		private int m_start_frame;
+		private float m_played;
+		private float m_last_time;
 		private float m_speed = 1.0f;
 		private float m_volume = 1.0f;
 
 		private string moviePath;
 
-		// A movie has no frames to show here, so one that is playing has ended by the next frame.
+		// A movie has no frames to show here: one that is playing runs as a blank movie of BlankSeconds would, its time
+		// going on while it is not paused, and has ended after it.
+		private const float BlankSeconds = 3f;
 		public Status status
 		{
 			get
 			{
-				if (m_status == Status.Playing && UnityEngine.Time.frameCount > m_start_frame) m_status = Status.PlayEnd;
+				if (m_status == Status.Playing)
+				{
+					if (!m_paused) m_played += UnityEngine.Time.time - m_last_time;
+					m_last_time = UnityEngine.Time.time;
+					if (m_played >= BlankSeconds) m_status = Status.PlayEnd;
+				}
 				return m_status;
 			}
 		}
@@ -64,7 +72,8 @@ namespace CriMana
 			if (m_status == Status.Stop) Prepare();
 			if (m_status != Status.Ready) return;
 			m_status = Status.Playing;
-			m_start_frame = UnityEngine.Time.frameCount;
+			m_played = 0f;
+			m_last_time = UnityEngine.Time.time;
 		}
 
 		public void Stop()
