@@ -867,14 +867,15 @@ namespace Host
 			{ "InventoryUI.viewChangeToggleGroup", "viewChangeGroup" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
 			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's
 			// release view holds its button, texts, name and material slots' place, its lock view its name (StoryReleaseWindow.cs:148);
-			// the ticket result's count under its use button; the honor lists under their mode's object; the story menu's lists
-			// under their in/out objects; an event page button's parts under its own object (EventPageFunctionBtn.cs:31).
+			// the ticket result's count under its use button; the special honor list under its mode's object; the story menu's lists
+			// under their in/out objects; an event page button's parts under its own object (EventPageFunctionBtn.cs:31); a
+			// list window's blank label under its blank object (SkillListWindow.cs:151).
 			{ "Mission.blankLabel", "blankObject" }, { "StoryReleaseWindow.btnObj", "releaseObj" }, { "StoryReleaseWindow.releaseStoryNameLabel", "releaseObj" },
 			{ "StoryReleaseWindow.releaseTextLabel", "releaseObj" }, { "StoryReleaseWindow.errTextLabel", "releaseObj" }, { "StoryReleaseWindow.itemListPos", "releaseObj" },
 			{ "StoryReleaseWindow.lockStoryNameLabel", "lockObj" }, { "CmnWindowGachaResult.reUseCountLbl", "useItemBtn" },
-			{ "Profile_DetailWindow.honorList", "nomal" }, { "Profile_DetailWindow.specialHonorList", "special" },
+			{ "Profile_DetailWindow.specialHonorList", "special" },
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
-			{ "FunctionBtn.*", "mainObj" },
+			{ "FunctionBtn.*", "mainObj" }, { "BLANK_GROUP.lbl", "obj" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid

@@ -265,7 +265,7 @@ namespace Tests
 		[Fact]
 		public void DeckSkillAndSphereListsShowTheDecksParts()
 		{
-			Run("onClickDeck", run => Assert.Contains("  Deck 1\n  Hits one foe.\n  Burns one foe.\n  Hits one foe from afar.\n  Heals one ally.", run.Screen),
+			Run("onClickDeck", run => Assert.Contains("  Deck 1\n  Deck skills\n  Hits one foe.\n  Burns one foe.\n  Hits one foe from afar.\n  Heals one ally.", run.Screen),
 				"Deck.OnOpenSkillList", "ui.decksl.DeckSlCheckWindow.onClick01");
 			Run("onClickDeck", run =>
 			{

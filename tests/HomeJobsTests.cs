@@ -19,17 +19,19 @@ namespace Tests
 				.Select(l => l.transform.parent.parent.name + " " + l.text).OrderBy(b => b).ToArray();
 		}
 
-		// A tab never opened keeps its sub-menu off the screen: Explore's button waits for its tab and the run ends with nothing
-		// to press.
-		[Fact]
-		public void ATabsButtonsWaitForItsTab()
+		// What a player can't press ends the run with nothing to press: a tab never opened keeps its sub-menu off the screen
+		// (Explore's button waits for its tab), and the event page's hidden shortcut slot (the event has two) shows nothing.
+		[Theory]
+		[InlineData("menu.Menu_ExploreItem.onClickExplore")]
+		[InlineData("menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[2].OnClick")]
+		public void WhatIsNotShownFindsNothingToPress(params string[] taps)
 		{
 			try
 			{
-				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", CloseBonus, "--tap", "menu.Menu_ExploreItem.onClickExplore" }))
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", CloseBonus }.Concat(taps.SelectMany(x => new[] { "--tap", x })).ToArray()))
 				{
 					run.RunToEnd(12000);
-					Assert.Equal("menu.Menu_ExploreItem.onClickExplore", run.Unpressed);
+					Assert.Equal(taps.Last(), run.Unpressed);
 				}
 			}
 			finally { EngineScenes.Clear(); }

@@ -127,7 +127,7 @@ namespace Tests
 			Assert.Contains("1 draw(s)\n  50 coins", shown);
 			Assert.Contains("Odds of Coin Gacha", shown);
 			// its lineup's button lists the three cards' odds, a third each
-			Assert.Contains("  Cole\n  0%\n  33.33333%\n  Dana\n  Eryk\n", shown);
+			Assert.Contains("  SR\n  Cole\n  0%\n  33.33333%\n  Dana\n  UR\n  Eryk\n", shown);
 		}
 
 		// Gacha: with fewer friend points than the friend-point row's price (50 of 100), its check window says so and offers Close in
@@ -221,7 +221,7 @@ namespace Tests
 			{
 				var icons = UnityEngine.Object.FindObjectsOfType<ui.common.ItemIcon10_00>().Where(i => i.isActiveAndEnabled && i.gameObject.GetComponentInParent<ShopSetItemDetailWindow>() != null);
 				Assert.Contains(icons, i => i.num == 1);
-			}, "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.OnOpenDetailWindow");
+			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.OnOpenDetailWindow");
 		}
 
 		// The card collection's home button goes back Home.
