@@ -1174,8 +1174,7 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
             return;
         }
 
-        // The hint window uses the floor the challenge panel shows, which SelectQuest set as questFloor
-        // (mended: it read pastSelectFloor, 0 on the panel reached from the tower's entry).
+        // The hint window uses the floor the challenge panel shows, which SelectQuest set as questFloor.
         proto.TowerQuestFloorInfo tqFloorInfo = towerMgr.GetQuest(towerMgr.questFloor);
         if (tqFloorInfo != null)
         {

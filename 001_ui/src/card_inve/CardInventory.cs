@@ -2330,7 +2330,7 @@ namespace card_inve
 		/// <summary>
 		/// The server is told only when the window was opened from a decision. The local copy is
 		/// always updated. m_auto_fusion_settings is assigned by ChangeAutoFusionState, which opens this
-		/// window (mended: the comment said it was never assigned in this class).
+		/// window.
 		/// </summary>
 		private void onDecisionFusionMaterialSetting(ui.card.AutoFusionMaterialSettingWindow.SelectionDesc _data)
 		{

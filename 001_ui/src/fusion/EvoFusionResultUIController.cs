@@ -651,7 +651,7 @@ public class EvoFusionResultUIController : FusionResultUIController
 	{
 		// Each tap stops the current step's coroutine and restarts the sequence at the next step,
 		// so any Pre step for that next step runs before its main effect.
-		// Mended: the sequence running is stopped first, else it ran on beside the new one and both stepped nowStep past its end.
+		// The sequence running is stopped first, so only the new one steps nowStep.
 		base.StopCoroutine("PlayResultEffects");
 		switch (this.nowStep)
 		{

@@ -701,7 +701,7 @@ namespace proto_cl
 			return 0;
 		}
 
-		// Popups that come before anything has made PopupMgr are kept by it all the same (mended: they were dropped).
+		// Popups that come before anything has made PopupMgr are kept by it all the same.
 		protected override int onPopup(PopupReceiveData d)
 		{
 			var h = d.popup != null ? ServiceLocator<global::PopupMgr>.Instance : ServiceLocator<global::PopupMgr>.instanceNoCreate;
