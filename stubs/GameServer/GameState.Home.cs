@@ -21,6 +21,8 @@ namespace GameServer
 		public string description = "";
 		/// <summary>What the progress counts: login, present_received, follow, story_cleared.</summary>
 		public string goal = "";
+		/// <summary>The command its challenge button runs (CommandExecutor: mainstory, gacha:N, ...); "" for none.</summary>
+		public string open_url = "";
 		public int progress_max;
 		public List<Reward> rewards = new List<Reward>();
 	}

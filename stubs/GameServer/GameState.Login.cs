@@ -4,13 +4,12 @@ using System.Linq;
 
 namespace GameServer
 {
-	/// <summary>A login bonus day of home.json (beginner: rewards; total and event: reward).</summary>
+	/// <summary>A login bonus day of home.json and its reward.</summary>
 	public class LoginBonusEntry
 	{
 		public int day_num;
 		public string comment = "";
 		public Reward reward;
-		public List<Reward> rewards = new List<Reward>();
 	}
 
 	/// <summary>A quest (tutorial order) of home.json: cleared when its goal (a mission goal) reaches progress_max.</summary>
@@ -65,7 +64,7 @@ namespace GameServer
 			if (l.begun_day != 0 && l.beginner_days < HomeMaster.login_bonus_beginner.Count)
 			{
 				var b = HomeMaster.login_bonus_beginner[l.beginner_days++];
-				foreach (var r in b.rewards) Give(r, none, noSphr, noItem);
+				Give(b.reward, none, noSphr, noItem);
 				beginner.Add(b);
 			}
 			l.total_days++;

@@ -11,6 +11,8 @@ namespace GameServer
 	{
 		public int playing_bossid;
 		public List<int> cleared_bossids = new List<int>();
+		/// <summary>The challenges of each boss that its won battles met (bit i: its challenge i).</summary>
+		public Dictionary<int, int> challenge_bits = new Dictionary<int, int>();
 		public int tower_floor = 1;
 		public int tower_last_battle_floor;
 		public int tower_lose_count;

@@ -42,7 +42,8 @@ namespace GameServer
 
 		static JsonArray Ints(IEnumerable<int> v) { var a = new JsonArray(); foreach (var x in v) a.Add(x); return a; }
 
-		/// <summary>HomeShow's home part: the day's first login bonuses (given here: daily, a new account's beginner day, the total
+		/// <summary>HomeShow's home part: the day's first login bonuses (given here: daily, a new account's beginner day (sent with
+		/// the whole schedule, a reward a day), the total
 		/// login day, the running event's day), the friend points friends sent, the quests cleared since (all given before the
 		/// user is written), a new account's rookie period, banners, the running event.</summary>
 		void HomeShowParts(JsonObject o)
@@ -55,7 +56,7 @@ namespace GameServer
 				Note("login bonus day " + day.day_num + ": " + day.reward.type + " " + day.reward.num + " (gold " + S.User.gold + ", coins " + (S.User.coin + S.User.coin_free) + ")");
 				daily.Add(new JsonObject { ["reward"] = S.ResultRewardJson(day.reward, new long[0], false), ["day_num"] = day.day_num, ["comment"] = day.comment, ["is_result_reward_in_present_box"] = 0 });
 				S.TakeLoginDayBonuses(beginner, total, evBonus);
-				foreach (var b in beginner.Concat(total).Concat(evBonus)) Note("login bonus " + b.comment + ": " + string.Join(", ", (b.reward != null ? new List<Reward> { b.reward } : b.rewards).Select(x => x.type + " " + x.num)));
+				foreach (var b in beginner.Concat(total).Concat(evBonus)) Note("login bonus " + b.comment + ": " + b.reward.type + " " + b.reward.num);
 			}
 			var friends = S.TakeFriendPoints();
 			if (friends.Count > 0) Note("friend points from " + string.Join(", ", friends.Select(u => u.name)) + ": " + friends.Sum(u => u.fp_gift) + " (fp " + S.User.fp + ")");
@@ -64,7 +65,7 @@ namespace GameServer
 			o["login_bonus_daily"] = daily;
 			o["login_bonus_beginner"] = new JsonArray(beginner.Select(b => (JsonNode)new JsonObject
 			{
-				["reward"] = new JsonArray(b.rewards.Select(x => (JsonNode)S.ResultRewardJson(x, new long[0], false)).ToArray()), ["day_num"] = b.day_num, ["comment"] = b.comment, ["is_result_reward_in_present_box"] = 0,
+				["reward"] = new JsonArray(S.HomeMaster.login_bonus_beginner.Select(x => (JsonNode)S.ResultRewardJson(x.reward, new long[0], false)).ToArray()), ["day_num"] = b.day_num, ["comment"] = b.comment, ["is_result_reward_in_present_box"] = 0,
 			}).ToArray());
 			o["login_bonus_total"] = new JsonArray(total.Select(b => (JsonNode)new JsonObject
 			{
@@ -187,7 +188,7 @@ namespace GameServer
 			{
 				["missionid"] = m.missionid, ["tab_type"] = m.tab_type, ["view_prio"] = m.view_prio, ["title"] = m.title, ["description"] = m.description,
 				["rewards"] = rw, ["state"] = S.MissionState(m), ["progress_show_type"] = 1, ["progress_now"] = Math.Min(S.MissionProgress(m), m.progress_max),
-				["progress_max"] = m.progress_max, ["clear_limit_time"] = -1, ["open_url"] = "",
+				["progress_max"] = m.progress_max, ["clear_limit_time"] = -1, ["open_url"] = m.open_url,
 			};
 		}
 
@@ -232,7 +233,7 @@ namespace GameServer
 			if (ev == null) return ProtocolReply.Error(ERR_GENERIC, "no event running");
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["eventid"] = (int)ev["eventid"], ["bg_pictid"] = (int)ev["bg_pictid"], ["info_url"] = (string)ev["info_url"], ["update_info"] = (string)ev["update_info"],
+				["eventid"] = (int)ev["eventid"], ["bg_pictid"] = (int)ev["bg_pictid"], ["info_url"] = (string)ev["info_url"] == "" ? "" : BaseUrl + (string)ev["info_url"], ["update_info"] = (string)ev["update_info"],
 				["itemid"] = ev["itemid"].DeepClone(), ["buttons"] = ev["buttons"].DeepClone(), ["is_new_solo"] = 0, ["is_new_multi"] = 0,
 			});
 		}
@@ -316,14 +317,16 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject { ["inviteid"] = id, ["user"] = FriendsJson(u => GameState.InviteId(u.userid) == id) });
 		}
 
-		/// <summary>Follows the users given (0 slots are unused); refused when one is unknown, followed already or the follow list is full.</summary>
+		/// <summary>Follows the users given (0 slots are unused), the user's own id and those followed already skipped (a room's
+		/// follow all sends every member's); refused when one is unknown, all are followed already or the follow list is full.</summary>
 		ProtocolReply FollowAdd(JsonObject r)
 		{
-			var ids = Longs(r, "userids").Select(x => (int)x).Where(x => x != 0).Distinct().ToList();
+			var given = Longs(r, "userids").Select(x => (int)x).Where(x => x != 0 && x != S.User.userid).Distinct().ToList();
 			// the other users, or the partners met in a room (team.json)
-			if (ids.Count == 0 || ids.Any(x => !S.HomeMaster.users.Any(u => u.userid == x) && !S.TeamMaster["partners"].AsArray().Any(p => (int)p["userid"] == x)))
+			if (given.Count == 0 || given.Any(x => !S.HomeMaster.users.Any(u => u.userid == x) && !S.TeamMaster["partners"].AsArray().Any(p => (int)p["userid"] == x)))
 				return ProtocolReply.Error(ERR_GENERIC, "user not found");
-			if (ids.Any(S.Home.follow_userids.Contains)) return ProtocolReply.Error(ERR_FOLLOW_ALREADY_FOLLOW, "already followed");
+			var ids = given.Where(x => !S.Home.follow_userids.Contains(x)).ToList();
+			if (ids.Count == 0) return ProtocolReply.Error(ERR_FOLLOW_ALREADY_FOLLOW, "already followed");
 			if (S.Home.follow_userids.Count + ids.Count > S.User.friend_max) return ProtocolReply.Error(ERR_FOLLOW_ALREADY_FOLLOW_MAX, "follow list full");
 			S.Home.follow_userids.AddRange(ids);
 			Note("follows: " + string.Join(",", S.Home.follow_userids));

@@ -28,7 +28,7 @@ namespace GameServer
 			m_methods["UserBuffExec"] = UserBuffExec;
 			m_methods["TeamBattleSoloPartnerShow"] = TeamBattleSoloPartnerShow;
 			m_methods["TeamBattleSoloStart"] = TeamBattleSoloStart;
-			m_methods["TeamBattleSoloEnd"] = r => TeamBattleEnd(Int(r, "bossid"), Int(r, "is_clear") != 0);
+			m_methods["TeamBattleSoloEnd"] = r => TeamBattleEnd(Int(r, "bossid"), Int(r, "is_clear") != 0, r);
 			m_methods["TeamBattleSoloContinue"] = TeamBattleSoloContinue;
 			m_methods["TeamBattleMultiRoomCreate"] = r => RoomJoin(r, true);
 			m_methods["TeamBattleMultiRoomSearch"] = TeamBattleMultiRoomSearch;
@@ -36,7 +36,7 @@ namespace GameServer
 			m_methods["TeamBattleMultiRoomReserveCancel"] = r => RoomReserve(r, false);
 			m_methods["TeamBattleMultiRoomEnter"] = r => RoomJoin(r, false);
 			m_methods["TeamBattleResult"] = r => Long(r, "roomid") != S.Team.roomid ? ProtocolReply.Error(ERR_GENERIC, "room not played")
-				: RoomMembers(TeamBattleEnd(S.Team.playing_bossid, BattleServer.Won(S.Team.roomid)));
+				: RoomMembers(TeamBattleEnd(S.Team.playing_bossid, BattleServer.Won(S.Team.roomid), null));
 			m_methods["TowerQuestShow"] = TowerQuestShow;
 			m_methods["TowerRankingShow"] = TowerRankingShow;
 			m_methods["PvpShow"] = r => ProtocolReply.Ok(new JsonObject { ["result"] = 0, ["pvp_point"] = S.Team.pvp_point, ["challenge"] = 0, ["pvp_reset"] = new JsonObject { ["start_time"] = 0, ["end_time"] = 0 } });
@@ -87,13 +87,37 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>ChallengeProgress of a boss with challenges (team.json): the ones done (each once the boss is cleared) and their bits; none without.</summary>
+		/// <summary>ChallengeProgress of a boss with challenges (team.json): the ones done (won battles met them) and their bits; none without.</summary>
 		JsonArray ChallengeProgressJson(JsonNode b)
 		{
-			int n = (b["challenges"] ?? Empty()).AsArray().Count;
-			if (n == 0) return Empty();
-			bool done = S.Team.cleared_bossids.Contains((int)b["bossid"]);
-			return new JsonArray(new JsonObject { ["num"] = done ? n : 0, ["state_bit"] = done ? (1 << n) - 1 : 0, ["is_new"] = done ? 0 : 1 });
+			if ((b["challenges"] ?? Empty()).AsArray().Count == 0) return Empty();
+			int bits = S.Team.challenge_bits.GetValueOrDefault((int)b["bossid"]);
+			return new JsonArray(new JsonObject { ["num"] = System.Numerics.BitOperations.PopCount((uint)bits), ["state_bit"] = bits, ["is_new"] = bits == 0 ? 1 : 0 });
+		}
+
+		/// <summary>The boss's challenges that a won battle's end request shows met, kept done: the turns (CLEAR_TURN_WITHIN) and
+		/// continues (CONTINUE_COUNT_WITHIN) are the TURN_PHASE and CONTINUE commands of its input log, the enemies defeated
+		/// (DEFEAT_COUNT_OVER) the bits of its enemy_dead_bit.</summary>
+		void MeetChallenges(JsonNode boss, JsonObject end)
+		{
+			var list = (boss["challenges"] ?? Empty()).AsArray();
+			if (list.Count == 0) return;
+			var apis = (end["input_cmd"] as JsonArray ?? Empty()).SelectMany(c => ((string)c ?? "").Split('\n', StringSplitOptions.RemoveEmptyEntries))
+				.Select(l => l.Split(',')).Where(f => f.Length > 1).Select(f => f[1].Trim()).ToList();
+			int turns = apis.Count(a => a == m_battle.Api("TURN_PHASE").ToString()), continues = apis.Count(a => a == m_battle.Api("CONTINUE").ToString());
+			int defeated = (end["enemy_dead_bit"] as JsonArray ?? Empty()).Sum(b => System.Numerics.BitOperations.PopCount((uint)(long)Num(b)));
+			int id = (int)boss["bossid"], bits = S.Team.challenge_bits.GetValueOrDefault(id);
+			var said = new List<string>();
+			for (int i = 0; i < list.Count; i++)
+			{
+				int p = (int)list[i]["param"];
+				string type = (string)list[i]["type"];
+				bool met = type == "CLEAR_TURN_WITHIN" ? turns <= p : type == "CONTINUE_COUNT_WITHIN" ? continues <= p : type == "DEFEAT_COUNT_OVER" && defeated >= p;
+				if (met) bits |= 1 << i;
+				said.Add((string)list[i]["message"] + (met ? " met" : " missed"));
+			}
+			S.Team.challenge_bits[id] = bits;
+			Note("challenges of boss " + id + ": " + string.Join(", ", said) + " (turns " + turns + ", continues " + continues + ", enemies defeated " + defeated + ")");
 		}
 
 		JsonObject GroupJson(JsonNode g)
@@ -197,7 +221,7 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject { ["high_score"] = 0, ["rewards"] = a });
 		}
 
-		/// <summary>A boss's challenges (challenges of team.json): each cleared once the boss is.</summary>
+		/// <summary>A boss's challenges (challenges of team.json): each cleared once a won battle met it.</summary>
 		ProtocolReply ChallengeShow(JsonObject r)
 		{
 			var boss = S.TeamBoss(Int(r, "bossid"));
@@ -207,7 +231,7 @@ namespace GameServer
 			{
 				var rewards = new JsonArray();
 				foreach (var rw in c["rewards"].AsArray()) rewards.Add(S.RewardJson(GameState.RewardOf(rw)));
-				a.Add(new JsonObject { ["limit_time"] = 0, ["is_clear"] = S.Team.cleared_bossids.Contains((int)boss["bossid"]) ? 1 : 0, ["message"] = (string)c["message"], ["rewards"] = rewards });
+				a.Add(new JsonObject { ["limit_time"] = 0, ["is_clear"] = (S.Team.challenge_bits.GetValueOrDefault((int)boss["bossid"]) >> a.Count) & 1, ["message"] = (string)c["message"], ["rewards"] = rewards });
 			}
 			return ProtocolReply.Ok(new JsonObject { ["infos"] = a });
 		}
@@ -398,8 +422,9 @@ namespace GameServer
 			return ProtocolReply.Ok(BattleStartJson(new JsonObject { ["partner_deck"] = decks, ["how_to_list"] = Empty(), ["friend_state_list"] = Empty() }, bossid, Int(r, "deck_arthur_type")));
 		}
 
-		/// <summary>The end of a boss battle (solo or room): a clear gives the boss's rewards; a tower floor cleared opens the next floor, a loss adds a lose mark.</summary>
-		ProtocolReply TeamBattleEnd(int bossid, bool clear)
+		/// <summary>The end of a boss battle (solo or room): a clear gives the boss's rewards and meets the challenges its end
+		/// request (a solo's; a room's result carries none) shows; a tower floor cleared opens the next floor, a loss adds a lose mark.</summary>
+		ProtocolReply TeamBattleEnd(int bossid, bool clear, JsonObject end)
 		{
 			if (bossid == 0 || bossid != S.Team.playing_bossid) return ProtocolReply.Error(ERR_GENERIC, "boss not playing");
 			var boss = S.TeamBoss(bossid);
@@ -411,6 +436,7 @@ namespace GameServer
 			{
 				rewards = S.GiveAll(boss["rewards"], cards, sphrs, items);
 				if (!S.Team.cleared_bossids.Contains(bossid)) S.Team.cleared_bossids.Add(bossid);
+				if (end != null) MeetChallenges(boss, end);
 			}
 			if (floor != null)
 			{
@@ -545,8 +571,10 @@ namespace GameServer
 				foreach (var rw in f["rewards"].AsArray()) clear.Add(S.RewardJson(GameState.RewardOf(rw)));
 				floors.Add(new JsonObject { ["rank"] = (int)f["rank"], ["floor"] = (int)f["floor"], ["boss"] = BossJson(f), ["clear_rewards"] = clear, ["itemid"] = (int)f["itemid"], ["item_use"] = (int)f["item_use"] });
 			}
+			// the ranks reached: those of the floors up to the floor to challenge (the game lists each but the current one as past)
 			var ranks = new JsonArray();
-			foreach (var k in t["ranks"].AsArray()) ranks.Add(k.DeepClone());
+			foreach (var k in t["ranks"].AsArray())
+				if (t["floors"].AsArray().Any(f => (int)f["rank"] == (int)k["rank"] && (int)f["floor"] <= S.Team.tower_floor)) ranks.Add(k.DeepClone());
 			var win = new JsonArray(); var lose = new JsonArray();
 			// the last battle's outcome (the tower plays a win's or a loss's effect for it); a loss's count is the losses
 			// before it (the tower draws those, then the cross of the mark it adds)
@@ -661,7 +689,7 @@ namespace GameServer
 				["race"] = new JsonObject
 				{
 					["race_groupid"] = (int)race["race_groupid"], ["name"] = (string)race["name"], ["rating"] = S.Team.race_rating, ["rating_name"] = (string)race["rating_name"],
-					["pictid"] = (int)race["pictid"], ["open_url"] = "", ["rewards"] = rewards, ["start_time"] = GameState.Now - 3600, ["end_time"] = GameState.Now + 86400,
+					["pictid"] = (int)race["pictid"], ["open_url"] = BaseUrl + (string)race["open_url"], ["rewards"] = rewards, ["start_time"] = GameState.Now - 3600, ["end_time"] = GameState.Now + 86400,
 				},
 			});
 		}

@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Google Play billing plugin (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo, Utils); lists the products asked for and answers each purchase "unpaid".
+// Stand-in for the Prime31 Google Play billing plugin (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo, Utils); lists the products asked for that the store lists (data/purchase.json's packs) and answers each purchase "unpaid".
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,8 +31,9 @@ namespace Prime31
 	}
 
 	// Calls into the store. The store on this machine takes no payment: billing is supported, each product asked for
-	// (the server's product list names them) is listed, by its id, with no price of its own, none is owned, and a
-	// purchase is never paid (billing unavailable for it: response 3).
+	// that the store lists (the packs of the server stand-in's data/purchase.json, as entered in the store's console) is
+	// listed with its name and its price in the store's form (¥120), none is owned, and a purchase is never paid (billing
+	// unavailable for it: response 3).
 	// Answers arrive later, from GoogleIABManager's Update, as they would from the store.
 	public static class GoogleIAB
 	{
@@ -44,8 +45,22 @@ namespace Prime31
 		public static void queryInventory(string[] skus)
 		{
 			var listed = new List<GoogleSkuInfo>();
-			foreach (string sku in skus ?? new string[0]) listed.Add(new GoogleSkuInfo { productId = sku, title = sku, price = "" });
+			var store = StoreProducts();
+			foreach (string sku in skus ?? new string[0])
+			{
+				var p = store.Find(x => (string)x["productid"] == sku);
+				if (p != null) listed.Add(new GoogleSkuInfo { productId = sku, title = (string)p["product_name"], price = "¥" + (int)p["price"] });
+			}
 			GoogleIABManager.post(() => GoogleIABManager.raiseQueryInventorySucceeded(new List<GooglePurchase>(), listed));
+		}
+
+		// The store's products: purchase.json of the server stand-in's data folder (GAME_SERVER_DATA, else the one beside the program).
+		static List<System.Text.Json.Nodes.JsonNode> StoreProducts()
+		{
+			string dir = Environment.GetEnvironmentVariable("GAME_SERVER_DATA");
+			string file = System.IO.Path.Combine(string.IsNullOrEmpty(dir) ? System.IO.Path.Combine(AppContext.BaseDirectory, "data") : dir, "purchase.json");
+			if (!System.IO.File.Exists(file)) return new List<System.Text.Json.Nodes.JsonNode>();
+			return new List<System.Text.Json.Nodes.JsonNode>(System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(file))["products"].AsArray());
 		}
 
 		public static void purchaseProduct(string sku, string developerPayload)
