@@ -514,14 +514,14 @@ namespace Tests
 		}
 
 		// The warehouse view's extend button opens the extension's buy window (the extension limit not reached); its button spends
-		// the coins and the warehouse takes 5 more.
+		// the coins it shows and the warehouse takes 5 more.
 		[Fact]
 		public void WarehouseExtends()
 		{
 			Run("onClickSell", run =>
 			{
 				Assert.Equal(105, run.Server.State.User.card_container_max);
-				Assert.Equal(40, run.Server.State.User.coin_free);
+				Assert.Equal(50 - Const.COIN_USE_CARD_CONTAINER_MAX_EXTEND_COIN_NUM, run.Server.State.User.coin_free); // the coins the window shows
 			}, View(2), "card_inve.CardInventory.OnWarehouseExtend", "CmnWindowBuy2.OnCenterButton");
 		}
 

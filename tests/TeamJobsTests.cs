@@ -255,7 +255,7 @@ namespace Tests
 				run.RunToEnd(20000);
 				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
 				Assert.Contains("api/TeamBattleSoloContinue -> 200", run.Server.Served);
-				Assert.Equal(50 - (int)run.Server.State.TeamMaster["battle"]["continue_coin"], run.Server.State.User.coin + run.Server.State.User.coin_free);
+				Assert.Equal(50 - Const.COIN_USE_CONTINUE_COIN_NUM, run.Server.State.User.coin + run.Server.State.User.coin_free); // the coins the window asks
 				var player = TSingleton<battle.BattleParamMgr>.instance.getPlayerMemberData();
 				Assert.Equal(player.battle_param.hp_max.param, player.battle_param.hp);
 				Assert.False(TSingleton<battle.BattleParamMgr>.instance.is_continue_phase);
