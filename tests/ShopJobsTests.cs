@@ -50,7 +50,7 @@ namespace Tests
 		static readonly string[] AgeCheck = { "ui.cmn.CmnAgeInputWindow.OnRegisterButton", "ui.cmn.CmnWindow02.OnLeftButton" };
 
 		// Crystals: the shop tab's crystal entry asks the birth date first (registered on the server: no monthly limit at that
-		// age), then the buy-crystal window lists the product list's packs as the billing stand-in lists them; the purchase
+		// age), then the buy-crystal window lists the product list's packs as the billing stand-in lists them (name, price); the purchase
 		// bonus's info button opens its page in the web view; the possession button shows the paid and free crystals.
 		[Fact]
 		public void CrystalShopAsksTheAgeThenListsThePacks()
@@ -58,7 +58,7 @@ namespace Tests
 			Run(run =>
 			{
 				Assert.Equal(1970, run.Server.State.User.login.birth_year);
-				Assert.Equal(new[] { "crystal_pack_60", "crystal_pack_300" }, ServiceLocator<StoreMgr>.Instance.item_list.Select(i => i.id));
+				Assert.Equal(new[] { "crystal_pack_60 60 crystals ￥120", "crystal_pack_300 300 crystals ￥600" }, ServiceLocator<StoreMgr>.Instance.item_list.Select(i => i.id + " " + i.title + " " + i.formattedPrice));
 				Assert.Contains("/web/bonus", TSingleton<WebMgr>.Instance.URL);
 				Assert.Contains("0 crystals\n  50 crystals", run.Screen);
 			}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCrystalShop" }.Concat(AgeCheck).Concat(new[] { "ui.cmn.CmnBuyCrystalWindow.OnPurchaseBonusInfoButton", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton" }).ToArray());

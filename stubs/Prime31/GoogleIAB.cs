@@ -32,7 +32,7 @@ namespace Prime31
 
 	// Calls into the store. The store on this machine takes no payment: billing is supported, each product asked for
 	// that the store lists (the packs of the server stand-in's data/purchase.json, as entered in the store's console) is
-	// listed with its name and its price in the store's form (¥120), none is owned, and a purchase is never paid (billing
+	// listed with its name and its price in the store's form (￥120), none is owned, and a purchase is never paid (billing
 	// unavailable for it: response 3).
 	// Answers arrive later, from GoogleIABManager's Update, as they would from the store.
 	public static class GoogleIAB
@@ -49,7 +49,7 @@ namespace Prime31
 			foreach (string sku in skus ?? new string[0])
 			{
 				var p = store.Find(x => (string)x["productid"] == sku);
-				if (p != null) listed.Add(new GoogleSkuInfo { productId = sku, title = (string)p["product_name"], price = "¥" + (int)p["price"] });
+				if (p != null) listed.Add(new GoogleSkuInfo { productId = sku, title = (string)p["product_name"], price = "￥" + (int)p["price"] });
 			}
 			GoogleIABManager.post(() => GoogleIABManager.raiseQueryInventorySucceeded(new List<GooglePurchase>(), listed));
 		}
