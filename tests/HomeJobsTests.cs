@@ -105,6 +105,21 @@ namespace Tests
 			});
 		}
 
+		// A mission's details (the story's, the fourth row) show its challenge button, which runs its command: the story menu.
+		[Fact]
+		public void MissionChallengeButtonRunsItsCommand()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "MissionListItem.OnMissionDetailButton@3", "MissionDetailWindow.OnChallengeMissionButton" },
+				run => Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name));
+		}
+
+		// The event page's web button opens the event's page.
+		[Fact]
+		public void EventPageWebButtonOpensItsPage()
+		{
+			Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner", "EventPage.OnClickWebBtn" }, run => Assert.EndsWith("/event/event1.html", TSingleton<WebMgr>.Instance.URL));
+		}
+
 		// Present box: the second row's receive button takes that one present (the card); the box lists the rest, and (its dialog
 		// closed by a touch) the log tab the received one alone (the box hidden), its button enabled by the game once the log is in.
 		[Fact]

@@ -50,22 +50,23 @@ namespace Tests
 			Run(Room.Concat(new[] { "TeamRoom.OnClickChallengeBtn" }).ToArray(), run =>
 			{
 				Assert.True(ui.cmn.CmnChallengeConfirmWindow.Instance.gameObject.activeSelf);
-				Assert.EndsWith("\n  Win within 10 turns\n  -\n  Win with no card lost\n  x3\n  x300", run.Screen);
+				Assert.EndsWith("\n  Win within 10 turns\n  -\n  Win with no continue\n  x3\n  x300", run.Screen);
 			});
 		}
 
 		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and three CPU
 		// partners; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
 		// boss's rewards and the room's members: Result shows the boss group and its gold, its Next the members' window,
-		// whose first follow button follows Partner A (FollowAdd); its close goes back Home.
+		// whose first follow button follows Partner A (FollowAdd); its follow all follows the rest (the player's own id, which the
+		// game sends too, and Partner A's skipped) and goes back Home.
 		[Fact]
 		public void RoomBattlePlaysToResultWithTheBossRewardsThenHome()
 		{
-			RunFrames(Room.Concat(new[] { "TeamRmStartBtn.OnClick", "ui.result.NextBtn.onClick", "ui.result.Member.onClickRequest", "ui.result.TeamBattleMemberWindow.onClickClose" }).ToArray(), 9000, (run, seen) =>
+			RunFrames(Room.Concat(new[] { "TeamRmStartBtn.OnClick", "ui.result.NextBtn.onClick", "ui.result.Member.onClickRequest", "ui.result.TeamBattleMemberWindow.onClickBulkPost" }).ToArray(), 9000, (run, seen) =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Contains("  Forest Golem\n  +1000\n", ResultScreen(seen, true));
-				Assert.Equal(new[] { 200001 }, run.Server.State.Home.follow_userids);
+				Assert.Equal(new[] { 200001, 200002, 200003 }, run.Server.State.Home.follow_userids);
 				Assert.Contains(102, run.Server.State.Team.cleared_bossids);
 				Assert.Equal(3 - (int)run.Server.State.TeamBoss(102)["bp_use_half"], run.Server.State.User.bp);
 			});
@@ -146,6 +147,14 @@ namespace Tests
 				Assert.Equal("1234", TSingleton<GameMgr>.instance.TeamSlStBattleRmData.password);
 				Assert.Equal("1234", UnityEngine.PlayerPrefs.GetString("PvPRoomData_password"));
 			});
+		}
+
+		// The race's rules button opens its rules page.
+		[Fact]
+		public void TeamRaceRulesOpenTheirPage()
+		{
+			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_rule_btn.onClick" }).ToArray(), 3000,
+				(run, seen) => Assert.EndsWith("/race/rules.html", TSingleton<WebMgr>.Instance.URL));
 		}
 
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle

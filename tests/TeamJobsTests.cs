@@ -42,7 +42,8 @@ namespace Tests
 
 		// One player's quest: a boss group, its second boss (Normal, 101), the stage info's entry (a boss not yet seen), the deck, the
 		// recommended partners, battle: the server spends the boss's BP; two turns win it, TeamBattleSoloEnd gives its
-		// rewards, Result shows them and Next goes back Home.
+		// rewards and meets the challenges its request shows (within 10 turns; no enemy reported defeated: not "Defeat 2
+		// enemies"), Result shows them and Next goes back Home.
 		[Fact]
 		public void SoloTeamBattleEndsOnResultThenHome()
 		{
@@ -56,6 +57,7 @@ namespace Tests
 				Assert.Equal(101, bossid);
 				Assert.Equal(3 - (int)run.Server.State.TeamBoss(bossid)["bp_use"], run.Server.State.User.bp);
 				Assert.Equal(5500 + (int)run.Server.State.TeamBoss(bossid)["rewards"][0]["num"], run.Server.State.User.gold);
+				Assert.Equal(1, run.Server.State.Team.challenge_bits[101]);
 			}
 		}
 
@@ -158,7 +160,7 @@ namespace Tests
 			{
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
 				Assert.Equal(0, TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses.Single(b => b.bossid == 102).challenge[0].num);
-				Assert.Contains("  Win within 10 turns\n  -\n  Win with no card lost", run.Screen);
+				Assert.Contains("  Win within 10 turns\n  -\n  Win with no continue", run.Screen);
 			}
 		}
 
@@ -242,6 +244,22 @@ namespace Tests
 				Assert.Equal(1, ((ui.common.NumberTipSpriteLong)Part(tower, "numRank")).num);
 				Assert.Equal(2, ((ui.common.NumberTipSpriteLong)Part(tower, "numFloor")).num);
 				Assert.Equal(new[] { true, false, false }, LoseMarks());
+			}
+		}
+
+		// The tower's past button shows the ranks reached below the floor to challenge: on floor 1 (Bronze) none, no button to
+		// press; on floor 3 (Silver) Bronze.
+		[Theory]
+		[InlineData(1, null)]
+		[InlineData(3, "Bronze")]
+		public void TowerPastViewListsTheRanksReached(int floor, string past)
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickChallenge"))
+			{
+				run.Server.State.Team.tower_floor = floor;
+				run.RunToEnd(6000);
+				if (past == null) Assert.Equal("TowerQuestSelect.OnClickChallenge", run.Unpressed);
+				else Assert.Contains(past, run.Screen);
 			}
 		}
 
