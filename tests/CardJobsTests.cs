@@ -525,18 +525,114 @@ namespace Tests
 			}, View(2), "card_inve.CardInventory.OnWarehouseExtend", "CmnWindowBuy2.OnCenterButton");
 		}
 
-		// The deck's support slots (three open for the arthur): the easy edit's recommended support, confirmed, fills them with
-		// cards of no main slot, and leaving saves them.
+		// The deck's support slots (one open for the arthur): the easy edit's recommended support, confirmed, fills it with
+		// a card of no main slot, and leaving saves it.
 		[Fact]
 		public void RecommendedSupportIsSaved()
 		{
 			Run("onClickDeck", run =>
 			{
-				Assert.Equal(3, TSingleton<CardMgr>.Instance.cardshow_data.getSupportCardSlotInfo(ARTHUR_TYPE.MERCENARY).unlock_slot_num);
+				Assert.Equal(1, TSingleton<CardMgr>.Instance.cardshow_data.getSupportCardSlotInfo(ARTHUR_TYPE.MERCENARY).unlock_slot_num);
 				var deck = run.Server.State.User.decks.Single(d => d.arthur_type == 1 && d.idx == 0);
 				Assert.Contains(13L, deck.support_card_uniqid);
 				Assert.DoesNotContain(deck.support_card_uniqid.Where(x => x != 0), deck.card_uniqid.Contains);
 			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendSupport", "ui.cmn.CmnWindow02.OnLeftButton", "ui.deck.DeckBackBtn.onClick");
+		}
+
+		// The support view's second slot (the next to open; deck_support_slot_unlock.csv's level, collection and gold met)
+		// opens the unlock window, whose OK sends SupportCardSlotUnlock: the server takes its 2000 gold; the unlocked window
+		// closed, the third slot (level 10 asked of a level 5 user) opens the requirement window.
+		[Fact]
+		public void SupportSlotUnlockedForItsGold()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Equal(3500, run.Server.State.User.gold);
+				Assert.Equal(2, run.Server.State.User.support_slots.Single(x => x.arthur_type == 1).unlock_slot_num);
+				Assert.Equal(2, TSingleton<CardMgr>.Instance.cardshow_data.getSupportCardSlotInfo(ARTHUR_TYPE.MERCENARY).unlock_slot_num);
+				Assert.Contains("  To open the slot\n  Level 10 or more\n  Collection 10 or more", run.Screen);
+			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckListCardSlot.onClickIcon@1", "ui.decksl.DeckSlSupportWindow01.onLeftButton",
+				"ui.decksl.DeckSlSupportWindow03.onButton", "ui.decksl.DeckListCardSlot.onClickIcon@2");
+		}
+
+		// The deck's rank (the arthur row's rank sprite) is the lower of its stats' rank (param_rank.csv: 2150 HP / 6 + 569 +
+		// 469 + 482 = 1878, B+ from 1800) and its skills' (skill_rank.csv: ten skills of 200 points and their levels, 2051, A).
+		[Fact]
+		public void DeckRankFollowsItsStats()
+		{
+			Run("onClickDeck", run =>
+			{
+				var row = UnityEngine.Object.FindObjectOfType<ui.decksl.DeckArthurListItem>();
+				var rank = (UISprite)row.GetType().GetField("deckRankSprite", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(row);
+				Assert.Equal("Deck_Rank_" + ((int)DECK_RANK.B_PLUS).ToString("d2"), rank.spriteName);
+			});
+		}
+
+		// The deck check window's buddy bursts list: a row for the deck's buddy (the Pup) with its passive skill's text.
+		[Fact]
+		public void BuddyBurstsListTheDecksBuddy()
+		{
+			Assert.Empty(EngineScenes.Thrown(() => Run("onClickDeck", run => Assert.Contains("  Buddy bursts\n  Raises the party's attack a little.", run.Screen),
+				"Deck.OnOpenSkillList", "ui.decksl.DeckSlCheckWindow.onClick05")));
+		}
+
+		// A card's info (card 1, Aldo, its row held): the profile's story button goes to Aldo's character story in StoryMenu
+		// (story_sub_section.csv), whose voice download (cv_chara_1001.cpk of the file list) goes through the download scene
+		// and installs it.
+		[Fact]
+		public void CardStoryButtonJumpsToItsCharacterStoryWhoseVoiceDownloads()
+		{
+			string cpk = System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "cv_chara_1001.cpk");
+			System.IO.File.Delete(cpk); // an earlier run's
+			try
+			{
+				Run("onClickSell", run =>
+				{
+					Assert.Contains("res/cpk/CPK/cv_chara_1001.cpk -> 200", run.Server.Served);
+					Assert.True(System.IO.File.Exists(cpk));
+					Assert.Contains("The download is complete.", run.Screen);
+				}, "--hold ui.card.CardInventoryItem@3", "ui.cardinfo.CardInfoWindow.onClickProfile", "ui.cardinfo.CardInfoProfile.onClickJumpCharaStory", "StSubSl_ChrListItem.onDownloadBtnClick");
+			}
+			finally { System.IO.File.Delete(cpk); }
+		}
+
+		// The card info's enlarge button (card 1's row held) loads its picture (card.csv's picture id) from the server's images.
+		[Fact]
+		public void CardEnlargedImageShows()
+		{
+			Run("onClickSell", run =>
+			{
+				Assert.Contains("res/img/chr51/chr51_10010010.png -> 200", run.Server.Served);
+				Assert.True(UnityEngine.Object.FindObjectOfType<ui.cardinfo.CardEnlargedImage>().isOpen());
+			}, "--hold ui.card.CardInventoryItem@3", "ui.cardinfo.CardInfoWindow.onClickEnlargedCard");
+		}
+
+		// Card voices come with the full sound mode (cv_card.cpk): its download from the options, then a card's info shows
+		// the voice button (its voice playable), which plays the voice; at its end the button is back to play.
+		[Fact]
+		public void CardVoicePlaysOnceTheFullSoundIsIn()
+		{
+			string cpk = System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "cv_card.cpk");
+			foreach (string earlier in new[] { cpk, System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "bgm_full.cpk") }) System.IO.File.Delete(earlier);
+			UnityEngine.PlayerPrefs.DeleteKey("DOWNLOAD_SOUND_MODE");
+			try
+			{
+				EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDownload", "ui.cmn.CmnWindow02.OnLeftButton",
+					"Download_Wait.onCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickSell", "--hold ui.card.CardInventoryItem@3", "ui.cardinfo.VoiceBtn.onClick" }, run =>
+				{
+					Assert.Contains("res/cpk/CPK/cv_card.cpk -> 200", run.Server.Served);
+					Assert.True(Sound.isPlayableSound(100101));
+					var button = TMonoBehaviourSingleton<ui.cardinfo.VoiceBtn>.inst;
+					Assert.True(button.gameObject.activeInHierarchy);
+					Assert.Equal(ui.cardinfo.VoiceBtn.MODE.PLAY, button.GetType().GetField("m_mode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(button));
+				});
+			}
+			finally
+			{
+				System.IO.File.Delete(cpk);
+				UnityEngine.PlayerPrefs.DeleteKey("DOWNLOAD_SOUND_MODE");
+				UnityEngine.PlayerPrefs.Save();
+			}
 		}
 
 		// The buddy info's enlarge button loads the buddy's enlarged image from the server's images (res_img_url's chr51) and shows it.

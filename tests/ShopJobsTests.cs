@@ -199,6 +199,18 @@ namespace Tests
 			}, s => s.User.coin_free = 40);
 		}
 
+		// The group filter opens on its "All" tab (card_base_category.csv), the server's Characters after it: Characters
+		// picked, then All again.
+		[Fact]
+		public void GroupFilterCategoriesGoBackToAll()
+		{
+			Run(run =>
+			{
+				Assert.Equal(CardGroupDataContainer.CATEGORY_ALL_ID, ui.card.CardGroupFilterWindow.instance.category_id);
+				Assert.Equal(new[] { "All", "Characters" }, TSingleton<CardGroupDataContainer>.Instance.masterCategoryData.Values.Select(c => c.name));
+			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClGroupFilterBtn.onClick", "ui.card.CardCategoryListItem.notifyClick@1=true", "ui.card.CardCategoryListItem.notifyClick@0=true");
+		}
+
 		// Card collection: the group filter (groups from CardCategoryGet) keeps Aldo's two cards (1001, 1006), then the
 		// owned-only view keeps the one the user has found; the filter again, Aldo off and the second group (Bria) on, keeps 1002.
 		[Fact]

@@ -114,10 +114,32 @@ namespace Tests
 					Assert.DoesNotContain("api/StoryMainEnd -> 200", run.Server.Served);
 					Assert.DoesNotContain(102, run.Server.State.User.cleared_story_mainids);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
-					Assert.Contains("Section 1\n  Voice data: 0 MB\n  Story 1\n  Story 2", run.Screen);
+					Assert.Contains("Section 1\n  Voice data: 1 MB\n  (about 1 min on mobile data / 1 min on Wi-Fi)\n  Story 1\n  Story 2", run.Screen);
 				}
 			}
 			finally { EndStory(); }
+		}
+
+		// The main story's voice download (its section's cv_ep0001.cpk of the file list) goes through the download scene,
+		// installs it, and closed goes back to the story list, where the voice's size is no longer shown.
+		[Fact]
+		public void MainStoryVoiceDownloads()
+		{
+			string cpk = System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "cv_ep0001.cpk");
+			System.IO.File.Delete(cpk); // an earlier run's
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.voiceDlBtnClick", "Download_Wait.onCloseButton"))
+				{
+					run.RunToEnd(12000);
+					Assert.Null(run.Unpressed);
+					Assert.Contains("res/cpk/CPK/cv_ep0001.cpk -> 200", run.Server.Served);
+					Assert.True(System.IO.File.Exists(cpk));
+					Assert.Equal("StMainSl", SceneManager.GetActiveScene().name);
+					Assert.DoesNotContain("Voice data", run.Screen);
+				}
+			}
+			finally { EndStory(); System.IO.File.Delete(cpk); }
 		}
 
 		// Story battle 1's enemy party names its hints (enemy_party_hint.csv): the second turn's opens by itself; closed by a
