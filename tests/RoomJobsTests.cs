@@ -148,20 +148,34 @@ namespace Tests
 			});
 		}
 
+		static readonly string[] Race = Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick",
+			"DeckSlOkBtn.onClick", "TeamRaceBattleSetup.OnClickMatching" }).ToArray();
+
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
 		// server counts down, the race battle plays to its win and TeamRaceResult moves the rating up (old 3, new 4):
 		// Result shows the win, the old and new rating and the reward (800 gold, given), and its Next goes back Home.
 		[Fact]
 		public void TeamRacePlaysToResultAndRaisesTheRatingThenHome()
 		{
-			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick", "DeckSlOkBtn.onClick",
-				"TeamRaceBattleSetup.OnClickMatching", "ui.result.NextBtn.onClick" }).ToArray(), 8000, (run, seen) =>
+			RunFrames(Race.Concat(new[] { "ui.result.NextBtn.onClick" }).ToArray(), 10000, (run, seen) =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Contains("  Win\n  Rating B -> A\n  Finish reward\n", ResultScreen(seen));
 				Assert.Equal(4, run.Server.State.Team.race_rating);
 				Assert.Equal(5500 + 800, run.Server.State.User.gold);
 				Assert.Equal(0, run.Server.State.Team.roomid);
+			});
+		}
+
+		// The race's matching screen settles while its countdown runs: its quit asks, and OK leaves the room for the
+		// race's page, no battle played.
+		[Fact]
+		public void TeamRaceMatchingQuitLeavesTheRoomBeforeTheCountdownEnds()
+		{
+			Run(Race.Concat(new[] { "TeamRaceMatchingQuitBtn.OnClickQuit", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray(), run =>
+			{
+				Assert.Equal("TeamRaceEntry", SceneManager.GetActiveScene().name);
+				Assert.Equal(3, run.Server.State.Team.race_rating);
 			});
 		}
 	}

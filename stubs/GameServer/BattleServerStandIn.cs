@@ -112,29 +112,63 @@ namespace GameServer
 						var csv = new List<string>();
 						while ((line = reader.ReadLine()) != null && line != "}") csv.Add(line);
 						Console.WriteLine("BattleServer: " + method);
-						foreach (var reply in Answer(method, string.Join(",", csv).Split(',')))
+						lock (writer)
 						{
-							writer.Write(reply.Key + "{\n" + (reply.Value.Length > 0 ? reply.Value + "\n" : "") + "}\n");
+							m_writer = writer;
+							foreach (var reply in Answer(method, string.Join(",", csv).Split(',')))
+								Write(writer, reply);
+							writer.Flush();
 						}
-						writer.Flush();
 						if (m_closed) return;
 					}
 				}
 				catch (IOException) { }
 				catch (ObjectDisposedException) { }
+				finally { lock (writer) if (m_writer == writer) { Later(null); m_writer = null; } }
 			}
+		}
+
+		static void Write(StreamWriter writer, KeyValuePair<string, string> frame)
+		{
+			writer.Write(frame.Key + "{\n" + (frame.Value.Length > 0 ? frame.Value + "\n" : "") + "}\n");
+		}
+
+		StreamWriter m_writer;	// the connection's, while it is open
+		Timer m_later;
+
+		/// <summary>Sends the frame on this connection after the seconds, unless the room is left (or the connection closed) first; null: none.</summary>
+		void Later(KeyValuePair<string, string>? frame, int sec = 0)
+		{
+			if (m_later != null) m_later.Dispose();
+			m_later = null;
+			var writer = m_writer;
+			if (frame == null || writer == null) return;
+			m_later = new Timer(_ =>
+			{
+				lock (writer)
+				{
+					if (m_writer != writer) return;
+					try { Write(writer, frame.Value); writer.Flush(); }
+					catch (IOException) { }
+					catch (ObjectDisposedException) { }
+				}
+			}, null, sec * 1000, Timeout.Infinite);
 		}
 
 		bool m_closed;
 		bool m_counted;
 		bool m_entered;
 
-		/// <summary>RoomCountdownFinish: one battle (a race's has its gimmick and clear points first).</summary>
+		/// <summary>
+		/// RoomCountdownStart (its milliseconds), then RoomCountdownFinish: one battle (a race's has its gimmick and clear
+		/// points first). A race's finish follows once its seconds have run (team.json's race countdown_sec).
+		/// </summary>
 		void Countdown(List<KeyValuePair<string, string>> o, RoomKind kind, int boss)
 		{
 			m_counted = true;
-			o.Add(Frame("RoomCountdownStart", 3));
-			if (kind == RoomKind.Race) o.Add(Frame("RoomCountdownFinish", 1, 0, 0, boss, 0, 0));
+			int sec = kind == RoomKind.Race ? (int)S.TeamMaster["race"]["countdown_sec"] : 0;
+			o.Add(Frame("RoomCountdownStart", sec * 1000));
+			if (kind == RoomKind.Race) Later(Frame("RoomCountdownFinish", 1, 0, 0, boss, 0, 0), sec);
 			else o.Add(Frame("RoomCountdownFinish", 1, boss, 0, 0, "", 0, ""));
 		}
 
@@ -221,6 +255,7 @@ namespace GameServer
 					o.Add(Frame("RetireResult", 0));
 					break;
 				case "RoomLeaveRequest":
+					Later(null);
 					o.Add(Frame("RoomDelete", roomid));
 					break;
 			}
