@@ -55,7 +55,6 @@ namespace GameServer
 			m_methods["TeamRaceResult"] = TeamRaceResult;
 			m_methods["DailyClearRankShow"] = DailyClearRankShow;
 			m_methods["TeamBattleClearDeckShow"] = TeamBattleClearDeckShow;
-			m_methods["TeamBattleSoloPartnerInfo"] = r => ProtocolReply.Ok(new JsonObject { ["partner_deck"] = new JsonArray(TeamMaster["partners"].AsArray().Select(p => (JsonNode)PartnerDeckViewJson(p)).ToArray()) });
 			m_methods["TeamBattleSoloPartnerRentalDeck"] = TeamBattleSoloPartnerRentalDeck;
 		}
 

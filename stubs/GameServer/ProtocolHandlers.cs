@@ -93,7 +93,6 @@ namespace GameServer
 				["GalbeliaPurchaseProductComplete"] = Unpaid,
 				["WebglPurchaseInfoSync"] = Unpaid,
 				["PurchaseLimitSetBirthDate"] = PurchaseLimitSetBirthDate,
-				["GachaBoxReset"] = GachaBoxReset,
 				["LibbattleParam"] = m_battle.Param,
 				["LibbattleTeamBattle"] = m_battle.Command,
 				["LibbattlePvp"] = m_battle.Command,
@@ -730,14 +729,6 @@ namespace GameServer
 			var limit = S.MonthlyPurchaseJson();
 			Note("birth date " + year + "/" + month + " registered: monthly limit " + limit["max_currency"]);
 			return ProtocolReply.Ok(new JsonObject { ["monthry_purchase"] = limit });
-		}
-
-		/// <summary>GachaBoxReset: a gacha's box put back full. The stand-in's gachas draw with replacement, so the gacha is answered as its data has it.</summary>
-		ProtocolReply GachaBoxReset(JsonObject r)
-		{
-			var g = S.Gacha.gachas.FirstOrDefault(x => x.gachaid == Int(r, "gachaid"));
-			if (g == null) return ProtocolReply.Error(-3100, "gacha not open");
-			return ProtocolReply.Ok(new JsonObject { ["gacha"] = S.GachaJson(g) });
 		}
 
 		/// <summary>No payment is ever taken: every purchase completion answers that the payment is not valid.</summary>
