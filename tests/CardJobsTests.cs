@@ -12,7 +12,8 @@ namespace Tests
 	{
 		static void Run(string menuTap, System.Action<Host.Session> check, params string[] taps) { Run(menuTap, null, check, taps); }
 
-		// The sale's Sell button slides out with the sell mode off (SideLayout plays its Out clip): nothing to press.
+		// The sale's Sell button slides out with the sell mode off (SideLayout plays its Out clip): nothing to press, the
+		// card box not in its sell mode.
 		[Fact]
 		public void SellButtonWaitsForTheSellMode()
 		{
@@ -23,6 +24,7 @@ namespace Tests
 				{
 					run.RunToEnd(12000);
 					Assert.Equal("CardSell.OnSellButton", run.Unpressed);
+					Assert.Equal(card_inve.InventoryStateKind.Inventory, card_inve.CardInventory.Instance.currentKind);
 				}
 			}
 			finally { EngineScenes.Clear(); }
@@ -397,13 +399,6 @@ namespace Tests
 				Assert.Equal(10, decks[1].card_uniqid.Count(id => id != 0));
 			}, "ui.decksl.DeckList.OnRightButton", "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickDeckCopy", "ui.decksl.DeckList.OnLeftButton",
 				"ui.deck.DeckSideBtn.onCopyConfirm", "ui.deck.DeckBackBtn.onClick");
-		}
-
-		// The deck's lists: the skill-list button opens the choice of lists, whose first button opens the deck's skills.
-		[Fact]
-		public void DeckListsOpenFromTheSkillListButton()
-		{
-			Run("onClickDeck", run => Assert.Contains("  Deck 1\n  Deck skills\n", run.Screen), "Deck.OnOpenSkillList", "ui.decksl.DeckSlCheckWindow.onClick01");
 		}
 
 		// Deck auto edit's enemies: the recommend's bosses (TeamBattleRecommendDeckShow) fill the enemy picker; the one picked

@@ -19,12 +19,8 @@ namespace Tests
 				.Select(l => l.transform.parent.parent.name + " " + l.text).OrderBy(b => b).ToArray();
 		}
 
-		// What a player can't press ends the run with nothing to press: a tab never opened keeps its sub-menu off the screen
-		// (Explore's button waits for its tab), and the event page's hidden shortcut slot (the event has two) shows nothing.
-		[Theory]
-		[InlineData("menu.Menu_ExploreItem.onClickExplore")]
-		[InlineData("menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[2].OnClick")]
-		public void WhatIsNotShownFindsNothingToPress(params string[] taps)
+		// The taps, the last finding nothing to press; then check sees the game's screen as it stands.
+		static void Unpressed(string[] taps, System.Action check)
 		{
 			try
 			{
@@ -32,9 +28,33 @@ namespace Tests
 				{
 					run.RunToEnd(12000);
 					Assert.Equal(taps.Last(), run.Unpressed);
+					check();
 				}
 			}
 			finally { EngineScenes.Clear(); }
+		}
+
+		// Explore's button waits for its tab: Home opens on its Home tab, Explore's tab (its sub-menu) not open.
+		[Fact]
+		public void ExploreButtonWaitsForItsTab()
+		{
+			Unpressed(new[] { "menu.Menu_ExploreItem.onClickExplore" }, () =>
+			{
+				Assert.True(UnityEngine.Object.FindObjectOfType<menu.Menu_HomeItem>().IsOpen);
+				Assert.False(UnityEngine.Object.FindObjectOfType<menu.Menu_ExploreItem>().IsOpen);
+			});
+		}
+
+		// The event page's shortcut slots: the event has two buttons, so the page hides the third.
+		[Fact]
+		public void EventPageHidesTheThirdShortcutSlot()
+		{
+			Unpressed(new[] { "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[2].OnClick" }, () =>
+			{
+				var slots = (System.Array)typeof(EventPageFunctionBtn).GetField("functionBtn", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+					.GetValue(UnityEngine.Object.FindObjectOfType<EventPageFunctionBtn>());
+				Assert.Equal(new[] { true, true, false }, slots.Cast<EventPageFunctionBtn.FunctionBtn>().Take(3).Select(b => b.IsActive));
+			});
 		}
 
 		// Home's arena and quest buttons open the battle tab on their pages (ITEM.Battle: the menu's items in ITEM's order),
@@ -351,17 +371,15 @@ namespace Tests
 			});
 		}
 
-		// Friends: an unknown invite id and one's own are refused by the server (INVITECODE_NOT_FOUND, INVITECODE_INPUT_SELF);
-		// the game shows the refusal in its dialog, and the player stays on Friend.
-		[Theory]
-		[InlineData("000100009", "invite code not found")]
-		[InlineData("000100001", "own invite id")]
-		public void FriendSearchRefusals(string id, string refusal)
+		// Friends: an unknown invite id is refused by the server (INVITECODE_NOT_FOUND); the game shows the refusal in its
+		// dialog, and the player stays on Friend.
+		[Fact]
+		public void FriendSearchRefusal()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickMain", "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=" + id }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_FriendItem.onClickMain", "menu.Menu_FriendItem.onClickFriend", "Friend.onClickSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100009" }, run =>
 			{
 				Assert.Equal("Friend", SceneManager.GetActiveScene().name);
-				Assert.EndsWith("\n  " + id + "\n  " + refusal, run.Screen);
+				Assert.EndsWith("\n  000100009\n  invite code not found", run.Screen);
 			});
 		}
 

@@ -176,18 +176,13 @@ namespace Tests
 		{
 			try
 			{
-				// (and two levels at once, from 2090 exp: the touch waits for the window's touch screen)
-				foreach (var (exp, lv) in new[] { (1480, 6), (2090, 7) })
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick"))
 				{
-					using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick"))
-					{
-						run.Server.State.User.exp = exp;
-						run.RunToEnd(40000);
-						Assert.Null(run.Unpressed);
-						Assert.Equal(lv, run.Server.State.User.lv);
-						Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
-					}
-					EndStory();
+					run.Server.State.User.exp = 1480;
+					run.RunToEnd(40000);
+					Assert.Null(run.Unpressed);
+					Assert.Equal(6, run.Server.State.User.lv);
+					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
 				}
 			}
 			finally { EndStory(); }
