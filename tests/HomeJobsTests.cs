@@ -20,10 +20,10 @@ namespace Tests
 		}
 
 		// What a player can't press ends the run with nothing to press: a tab never opened keeps its sub-menu off the screen
-		// (Explore's button waits for its tab), and the event page's hidden shortcut slot (the event has two) shows nothing.
+		// (Explore's button waits for its tab), and the event page's hidden shortcut slot (the event has three) shows nothing.
 		[Theory]
 		[InlineData("menu.Menu_ExploreItem.onClickExplore")]
-		[InlineData("menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[2].OnClick")]
+		[InlineData("menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[3].OnClick")]
 		public void WhatIsNotShownFindsNothingToPress(params string[] taps)
 		{
 			try
@@ -174,7 +174,7 @@ namespace Tests
 			Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[1].OnClick" }, run =>
 			{
 				Assert.Equal("Gacha", SceneManager.GetActiveScene().name);
-				Assert.Equal(2, TSingleton<EventPageMgr>.instanceNoCreate.EventShowData.buttons.Length);
+				Assert.Equal(3, TSingleton<EventPageMgr>.instanceNoCreate.EventShowData.buttons.Length);
 				Assert.Equal(new[] { "api/EventShow -> 200", "api/GachaShow -> 200" }, run.Server.Served.FindAll(p => p == "api/EventShow -> 200" || p == "api/GachaShow -> 200"));
 			});
 		}

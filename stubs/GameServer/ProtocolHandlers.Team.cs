@@ -104,7 +104,7 @@ namespace GameServer
 			{
 				["boss_groupid"] = (int)g["boss_groupid"], ["stage_type"] = (int)g["stage_type"], ["searchid"] = (int)g["searchid"], ["name"] = (string)g["name"],
 				["appear_end"] = 0, ["pictid"] = (int)g["pictid"], ["recommended_arthur"] = 0, ["stage_quest_areaid"] = (int?)g["stage_quest_areaid"] ?? 0, ["bosses"] = bosses,
-				["stories"] = TeamBattleStoriesJson((int)g["boss_groupid"]), ["button_str1"] = Empty(), ["button_str2"] = Empty(), ["bonus_flag"] = 0, ["bonus_end_time"] = 0,
+				["stories"] = TeamBattleStoriesJson((int)g["boss_groupid"]), ["button_str1"] = (g["button_str1"] ?? Empty()).DeepClone(), ["button_str2"] = (g["button_str2"] ?? Empty()).DeepClone(), ["bonus_flag"] = 0, ["bonus_end_time"] = 0,
 			};
 		}
 

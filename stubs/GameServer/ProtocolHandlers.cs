@@ -596,13 +596,14 @@ namespace GameServer
 						yield return st.AsObject();
 		}
 
-		/// <summary>0 locked, 1 open, 2 cleared. A story opens when the one before it is cleared.</summary>
+		/// <summary>0 locked, 1 open, 2 cleared. A story opens when the one before it is cleared, or one with unlock_lv at that user level.</summary>
 		int StoryState(int id)
 		{
 			if (S.User.cleared_story_mainids.Contains(id)) return 2;
 			JsonObject prev = null;
 			foreach (var st in AllStories())
 			{
+				if ((int)st["story_mainid"] == id && st["unlock_lv"] != null) return S.User.lv >= (int)st["unlock_lv"] ? 1 : 0;
 				if ((int)st["story_mainid"] == id) return prev == null || S.User.cleared_story_mainids.Contains((int)prev["story_mainid"]) ? 1 : 0;
 				prev = st;
 			}
@@ -630,8 +631,9 @@ namespace GameServer
 					foreach (var st in sec["stories"].AsArray())
 					{
 						int id = (int)st["story_mainid"];
-						// a locked story is not listed: StMainSl takes the last story listed as the newest one to play
-						if (StoryState(id) == 0) continue;
+						// a story locked until the one before is cleared is not listed (StMainSl takes the last story listed as the newest
+						// one to play); one locked by level (unlock_lv) is, locked, with its unlock_text
+						if (StoryState(id) == 0 && st["unlock_lv"] == null) continue;
 						sts.Add(new JsonObject { ["story_mainid"] = id, ["state_flag"] = StoryFlag(id, st.AsObject()), ["title"] = (string)st["title"], ["unlock_text"] = (string)st["unlock_text"], ["reward_type_flag"] = 0 });
 					}
 					secs.Add(new JsonObject { ["story_main_sectionid"] = (int)sec["story_main_sectionid"], ["section_title"] = (string)sec["section_title"], ["stories"] = sts });
