@@ -179,6 +179,52 @@ namespace Tests
 			});
 		}
 
+		// The event page's third shortcut ("mission") opens the missions on the event's tab with its event button, which goes
+		// to the tower's entry (the missions keep their tab for the next visit: the device's, cleared after).
+		[Fact]
+		public void EventPagesMissionShortcutShowsTheMissionsEventButton()
+		{
+			try
+			{
+				Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[2].OnClick", "Mission.OnEventButton" },
+					run => Assert.Equal("TowerQuestEntry", SceneManager.GetActiveScene().name));
+			}
+			finally { UnityEngine.PlayerPrefs.DeleteKey("MISSION_TAB_INDEX"); }
+		}
+
+		// The missions' notices (home.json's popups on MissionShow), unread: the gift shows its card and is read when closed,
+		// the quest too; the mission's banner (its picture loaded) opens its page, and its button reads it and runs the
+		// mission's open_url (MissionURLOpen, then CommandExecutor: mainstory).
+		[Fact]
+		public void MissionScreensNoticesGiftQuestAndMission()
+		{
+			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "ui.PresentWindow.OnCancelButton", "ui.InduceQuestWindow.OnCancelButton",
+				"ui.PopupWindowBase.OnClickBanner", "ui.InduceMissionWindow.OnClickDecisionButton" }, run =>
+			{
+				Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+				Assert.Equal(new[] { 1, 2, 3, 4 }, run.Server.State.User.login.read_popupids);
+				Assert.Contains("res/img/banner/popup_4.png -> 200", run.Server.Served);
+				Assert.Contains("api/MissionURLOpen -> 200", run.Server.Served);
+			}, s => s.User.login.read_popupids.RemoveAll(id => id != 1));
+		}
+
+		// The quest's notice: its button reads it and goes to the team search on its destination's boss; the gacha's
+		// notice (on GachaShow) shows its gacha and price, and its button opens the draw's check window.
+		[Fact]
+		public void QuestAndGachaNoticesGoOn()
+		{
+			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "ui.PresentWindow.OnCancelButton", "ui.InduceQuestWindow.OnClickDecisionButton" }, run =>
+			{
+				Assert.Equal("TeamStSearch", SceneManager.GetActiveScene().name);
+				Assert.Contains(3, run.Server.State.User.login.read_popupids);
+			}, s => s.User.login.read_popupids.RemoveAll(id => id != 1));
+			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_GachaItem.onClickMain", "ui.SpecialGachaWindow.OnGachaButton" }, run =>
+			{
+				Assert.Contains("  Coin Gacha\n  Three cards to win.\n  50 coins\n  Play with coins?", run.Screen);
+				Assert.DoesNotContain(5, run.Server.State.User.login.read_popupids);
+			}, s => s.User.login.read_popupids.RemoveAll(id => id != 1));
+		}
+
 		// The notice's web page (its opening logged): its messages reach the server and come back to the page. A serial code gives its reward once
 		// (the second use is refused), an unknown invite id is refused and a known one taken; the page's shop link shows the
 		// event shop (its points), and a trade buys its lineup, twice; the third, with no points left, is refused (the reply's

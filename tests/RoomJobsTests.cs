@@ -87,6 +87,16 @@ namespace Tests
 			});
 		}
 
+		// The room search's filters: the types start with "All" (search_datas), which keeps the group picker off; another type
+		// picked turns it on, listing that type's groups.
+		[Fact]
+		public void RoomSearchTypePickedListsItsGroups()
+		{
+			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
+				"TeamLoSideBtn.OnClickSearch", "TeamLo_PassWindow.onClickType", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+				"TeamLo_PassWindow.onClickGroup" }).ToArray(), run => Assert.EndsWith("  Golems\n  Area 1\n  Golem Vault", run.Screen));
+		}
+
 		// A stamp of the first arthur's page tapped in the room goes out to the battle server, and its MemberChat
 		// comes back to the room's chat.
 		[Fact]

@@ -193,6 +193,23 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
+		// The story tab lists a story locked by level (unlock_lv, not yet reached) and its lock button shows its unlock_text.
+		[Fact]
+		public void StoryLockedByLevelShowsItsUnlockText()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnMainClick",
+					"ui.story.MainStoryListItem.notifyClick=true", "ui.story.MainStorySubListItem.OnLockBtn"))
+				{
+					run.RunToEnd(40000);
+					Assert.Null(run.Unpressed);
+					Assert.EndsWith("  Story 1\n  Close\n  How to unlock\n  Reach player level 20", run.Screen);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		// An event story without materials (the event's second, 20010002): its release window shows the lock view, with no
 		// button to unlock it, and nothing is sent.
 		[Fact]

@@ -126,6 +126,19 @@ namespace Tests
 			}
 		}
 
+		// The open key boss's group, a points stage (stage_type 13), shows its event buttons (button_str1/2), whose first
+		// ("mission") opens the missions.
+		[Fact]
+		public void PointsStagesEventButtonOpensTheMissions()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeKeyQuest", "TeamSlStLItemPickerItem.notifyClick=true",
+				"TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton", "TeamSlStEventBtn.onClickEvent"))
+			{
+				Assert.True(run.RunToEnd(8000) < 8000 && run.Unpressed == null, run.Screen);
+				Assert.Equal("Mission", SceneManager.GetActiveScene().name);
+			}
+		}
+
 		// A stage's reward windows (the stage info's clear reward, then, a fresh run, its attack reward) list the stage's
 		// rewards; the area's info button opens its page in the web view.
 		[Fact]

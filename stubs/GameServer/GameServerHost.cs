@@ -14,7 +14,7 @@ namespace GameServer
 	/// <summary>
 	/// Login requests (login / auth_check / share_code_verify / auth_select, the roots named in settings.cfg) get one JSON object.
 	/// Protocol requests go to api_url + method: the body is the session key followed by the request JSON; the reply is the
-	/// session key followed by three lines: common JSON, result JSON, popup JSON (the notices unread, or empty).
+	/// session key followed by three lines: common JSON, result JSON, popup JSON (the notices unread that the method carries, or empty).
 	/// </summary>
 	public class GameServerHost
 	{
@@ -262,7 +262,7 @@ namespace GameServer
 				["res_code"] = r.ResCode, ["res_str"] = r.ResStr ?? "", ["notification"] = new JsonArray(State.NotificationJson()),
 				["revision"] = 1, ["is_appupdate"] = 0, ["res_err_action"] = 0, ["res_is_del_savedata"] = 0,
 			};
-			return SessionKey + Write(common) + "\n" + (r.ResCode == 0 ? Write(r.Body) : string.Empty) + "\n" + (r.ResCode != -5200 ? Protocol.PopupJson() : string.Empty);
+			return SessionKey + Write(common) + "\n" + (r.ResCode == 0 ? Write(r.Body) : string.Empty) + "\n" + (r.ResCode != -5200 ? Protocol.PopupJson(method) : string.Empty);
 		}
 
 		static JsonObject ParseObject(string text)

@@ -127,18 +127,28 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>The popup part of every reply: the notices the user has not read (PopupInfo; home.json's popups).</summary>
-		public string PopupJson()
+		/// <summary>The popup part of a reply: the notices the user has not read (PopupInfo; home.json's popups), each in every reply,
+		/// or one with `on` in that method's only; a gift's item_icon, a gacha's and a mission's info from their data, a banner's
+		/// picture and page under this server's res/img/ and web/.</summary>
+		public string PopupJson(string method)
 		{
 			var a = new JsonArray();
-			foreach (var p in S.UnreadPopups())
+			foreach (var p in S.UnreadPopups().Where(x => x["on"] == null || (string)x["on"] == method))
 			{
 				var o = new JsonObject
 				{
 					["popupid"] = 0, ["popup_type"] = 0, ["priority"] = 0, ["is_spview"] = 0, ["banner_url"] = "", ["open_url"] = "", ["title_text"] = "",
 					["body_text"] = "", ["button_text"] = "", ["destination"] = "", ["is_system"] = 0,
 				};
-				foreach (var kv in p) o[kv.Key] = kv.Value?.DeepClone();
+				foreach (var kv in p.Where(kv => kv.Key != "on" && kv.Key != "gachaid" && kv.Key != "missionid")) o[kv.Key] = kv.Value?.DeepClone();
+				if (p["item_icon"] is JsonObject r)
+					o["item_icon"] = new JsonArray(S.RewardJson(new Reward { type = (string)r["type"], num = (int)r["num"], reward_typeid = (int?)r["reward_typeid"] ?? 0, card_lv = (int?)r["card_lv"] ?? 0 }));
+				var gacha = S.Gacha.gachas.FirstOrDefault(g => g.gachaid == ((int?)p["gachaid"] ?? 0));
+				if (gacha != null) o["gacha"] = new JsonArray(S.GachaJson(gacha));
+				var mission = S.HomeMaster.missions.FirstOrDefault(m => m.missionid == ((int?)p["missionid"] ?? 0));
+				if (mission != null) o["mission"] = new JsonArray(MissionJson(mission));
+				if ((string)o["banner_url"] != "") o["banner_url"] = BaseUrl + "res/img/" + (string)o["banner_url"];
+				if ((string)o["open_url"] != "") o["open_url"] = BaseUrl + "web/" + (string)o["open_url"];
 				a.Add(o);
 			}
 			return a.Count == 0 ? "" : GameServerHost.Write(new JsonObject { ["popup"] = a });
@@ -187,7 +197,7 @@ namespace GameServer
 			{
 				["missionid"] = m.missionid, ["tab_type"] = m.tab_type, ["view_prio"] = m.view_prio, ["title"] = m.title, ["description"] = m.description,
 				["rewards"] = rw, ["state"] = S.MissionState(m), ["progress_show_type"] = 1, ["progress_now"] = Math.Min(S.MissionProgress(m), m.progress_max),
-				["progress_max"] = m.progress_max, ["clear_limit_time"] = -1, ["open_url"] = "",
+				["progress_max"] = m.progress_max, ["clear_limit_time"] = -1, ["open_url"] = m.open_url,
 			};
 		}
 
