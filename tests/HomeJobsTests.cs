@@ -45,15 +45,15 @@ namespace Tests
 			});
 		}
 
-		// The event page's shortcut slots: the event has two buttons, so the page hides the third.
+		// The event page's shortcut slots: the event has three buttons, so the page hides the fourth.
 		[Fact]
 		public void EventPageHidesTheThirdShortcutSlot()
 		{
-			Unpressed(new[] { "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[2].OnClick" }, () =>
+			Unpressed(new[] { "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[3].OnClick" }, () =>
 			{
 				var slots = (System.Array)typeof(EventPageFunctionBtn).GetField("functionBtn", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 					.GetValue(UnityEngine.Object.FindObjectOfType<EventPageFunctionBtn>());
-				Assert.Equal(new[] { true, true, false }, slots.Cast<EventPageFunctionBtn.FunctionBtn>().Take(3).Select(b => b.IsActive));
+				Assert.Equal(new[] { true, true, true, false }, slots.Cast<EventPageFunctionBtn.FunctionBtn>().Take(4).Select(b => b.IsActive));
 			});
 		}
 
@@ -209,9 +209,55 @@ namespace Tests
 			Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[1].OnClick" }, run =>
 			{
 				Assert.Equal("Gacha", SceneManager.GetActiveScene().name);
-				Assert.Equal(2, TSingleton<EventPageMgr>.instanceNoCreate.EventShowData.buttons.Length);
+				Assert.Equal(3, TSingleton<EventPageMgr>.instanceNoCreate.EventShowData.buttons.Length);
 				Assert.Equal(new[] { "api/EventShow -> 200", "api/GachaShow -> 200" }, run.Server.Served.FindAll(p => p == "api/EventShow -> 200" || p == "api/GachaShow -> 200"));
 			});
+		}
+
+		// The event page's third shortcut ("mission") opens the missions on the event's tab with its event button, which goes
+		// to the tower's entry (the missions keep their tab for the next visit: the device's, cleared after).
+		[Fact]
+		public void EventPagesMissionShortcutShowsTheMissionsEventButton()
+		{
+			try
+			{
+				Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[2].OnClick", "Mission.OnEventButton" },
+					run => Assert.Equal("TowerQuestEntry", SceneManager.GetActiveScene().name));
+			}
+			finally { UnityEngine.PlayerPrefs.DeleteKey("MISSION_TAB_INDEX"); }
+		}
+
+		// The missions' notices (home.json's popups on MissionShow), unread: the gift shows its card and is read when closed,
+		// the quest too; the mission's banner (its picture loaded) opens its page, and its button reads it and runs the
+		// mission's open_url (MissionURLOpen, then CommandExecutor: mainstory).
+		[Fact]
+		public void MissionScreensNoticesGiftQuestAndMission()
+		{
+			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "ui.PresentWindow.OnCancelButton", "ui.InduceQuestWindow.OnCancelButton",
+				"ui.PopupWindowBase.OnClickBanner", "ui.InduceMissionWindow.OnClickDecisionButton" }, run =>
+			{
+				Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+				Assert.Equal(new[] { 1, 2, 3, 4 }, run.Server.State.User.login.read_popupids);
+				Assert.Contains("res/img/banner/popup_4.png -> 200", run.Server.Served);
+				Assert.Contains("api/MissionURLOpen -> 200", run.Server.Served);
+			}, s => s.User.login.read_popupids.RemoveAll(id => id != 1));
+		}
+
+		// The quest's notice: its button reads it and goes to the team search on its destination's boss; the gacha's
+		// notice (on GachaShow) shows its gacha and price, and its button opens the draw's check window.
+		[Fact]
+		public void QuestAndGachaNoticesGoOn()
+		{
+			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "ui.PresentWindow.OnCancelButton", "ui.InduceQuestWindow.OnClickDecisionButton" }, run =>
+			{
+				Assert.Equal("TeamStSearch", SceneManager.GetActiveScene().name);
+				Assert.Contains(3, run.Server.State.User.login.read_popupids);
+			}, s => s.User.login.read_popupids.RemoveAll(id => id != 1));
+			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_GachaItem.onClickMain", "ui.SpecialGachaWindow.OnGachaButton" }, run =>
+			{
+				Assert.Contains("  Coin Gacha\n  Three cards to win.\n  50 coins\n  Play with coins?", run.Screen);
+				Assert.DoesNotContain(5, run.Server.State.User.login.read_popupids);
+			}, s => s.User.login.read_popupids.RemoveAll(id => id != 1));
 		}
 
 		// The notice's web page (its opening logged): its messages reach the server and come back to the page. A serial code gives its reward once
