@@ -25,8 +25,6 @@ namespace GameServer
 		public string open_url = "";
 		public int progress_max;
 		public List<Reward> rewards = new List<Reward>();
-		/// <summary>The command its challenge button runs (CommandExecutor's: mainstory, gacha:2, ...), or "".</summary>
-		public string open_url = "";
 	}
 
 	public class OtherUser
