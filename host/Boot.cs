@@ -307,8 +307,8 @@ namespace Host
 								: Placeholder(f.FieldType, f.Name, at ?? parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
 							s_Name = null;
 							if (made != null) f.SetValue(owner, made);
-							// A menu tab's sub-menu stays off the screen until the tab opens it (its In).
-							if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) && made is Array offs) foreach (Component off in offs.OfType<Component>()) Played.Off(off);
+							// A menu tab's sub-menu (a part of OffScreen) stays off the screen until the tab opens it (its In).
+							if (OffScreen.Contains(owner.GetType().Name + "." + f.Name)) foreach (Component off in (made as Array ?? new[] { made }).OfType<Component>()) Played.Off(off);
 							if (isUnder && at == null && (made is Component || made is GameObject))
 								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
 						}
@@ -827,7 +827,7 @@ namespace Host
 		// one per InventoryViewMode, InventryStateBase.cs:35; other groups use fewer), a buddy fusion result's skill rows (one per burst skill), a boss
 		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos), a room row's two rules, a collection page's cards,
 		// the gacha lineup window's type buttons (one per arthur type and the mix, GachaLineupWindow.cs:429), the deck's
-		// sphere and buddy slots (a deck's sphr_uniqid, buddy_uniqid), the story release window's material slots; or as
+		// sphere and buddy slots (a deck's sphr_uniqid, buddy_uniqid; a battle's chalice buttons, SphrSelectBtn.cs:96), the story release window's material slots; or as
 		// many as the values it sets on them ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15; the intro's
 		// pick buttons' types), also on a single part ("f=A;g=B": the deck's carousels, the arthurs four side by side as
 		// DeckSl.cs:502 counts them, both scrolled sideways).
@@ -843,7 +843,7 @@ namespace Host
 			{ "TeamLoListItem.rouleObj", "2" }, { "CardClPageListItem.m_cardctrls", "CARD_COLLECTION_MAX_PER_PAGE" },
 			{ "GachaLineupWindow.typeButtonObj", "5" }, { "GachaLineupWindow.typeButtonSprite", "5" },
 			{ "DeckSl.arthurList", "m_item_count_x=4;m_scroll=H" }, { "DeckSl.deckList", "m_scroll=H" },
-			{ "DeckListSphereGroup.m_list", "DECK_SPHR_MAX" }, { "DeckListBuddyGroup.buddyslots", "DECK_BUDDY_MAX" },
+			{ "DeckListSphereGroup.m_list", "DECK_SPHR_MAX" }, { "SphrSelectGroup.sphrBtns", "DECK_SPHR_MAX" }, { "DeckListBuddyGroup.buddyslots", "DECK_BUDDY_MAX" },
 			{ "DeckListBuddyGroup.levelNumSprites", "DECK_BUDDY_MAX" }, { "DeckListBuddyGroup.levelBases", "DECK_BUDDY_MAX" },
 			{ "StoryReleaseWindow.needItems", "STORY_UNLOCK_MATERIAL_KIND_MAX" }, { "IntroSlPl.m_chr", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
 			{ "AvatarShopSeriesWindow.m_parts", "AVATAR_PARTS_SERIES_PARTSID_MAX" }, { "AvatarShopSeriesWindow.m_comp_reward", "3" },
@@ -880,9 +880,10 @@ namespace Host
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
 		// them in), but Home's, on the screen as the menu lands on it (Menu_HomeItem.OpenMenu slides its first in only once
-		// it has played).
+		// it has played); a battle's chalice switch button (SphrSelectWindow.Open slides it in on an attack, SphrSelectWindow.cs:141).
 		public static readonly string[] OffScreen = { "Menu_BattleItem.m_sub_menu", "Menu_ExploreItem.m_sub_menu", "Menu_KnightItem.m_sub_menu",
-			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu" };
+			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu",
+			"SphrSelectWindow.switchWindowBtn" };
 		// Parts whose object the prefab names as the code finds it: the story menu's section list, the picker "DynamicPicker" under
 		// "SubStory_ChrList" (StSubSl_ChrListItem.cs:363).
 		static readonly Dictionary<string, string> Named = new Dictionary<string, string> { { "StoryMenu.cardSelectObj", "SubStory_ChrList" }, { "StoryMenu.cardSelectList", "DynamicPicker" } };

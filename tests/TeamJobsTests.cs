@@ -80,6 +80,25 @@ namespace Tests
 			}
 		}
 
+		// The deck's chalice: the easy edit's recommended spheres put the Silver Chalice first; the first end-turn tap's attack
+		// makes it playable (the native battle's answer from the deck's spheres), its button in the chalice window usable, and
+		// the battle goes on to the next turn's input.
+		[Fact]
+		public void DecksChaliceIsPlayableAfterTheFirstAttack()
+		{
+			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
+			var taps = new[] { "LoginBonusWindow.OnCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck",
+				"ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendSphere", "ui.cmn.CmnWindow02.OnLeftButton", "ui.deck.DeckBackBtn.onClick",
+				"menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
+				"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.battle.EndBtn.onClick" });
+			using (var run = new Host.Session(new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
+			{
+				Assert.True(run.RunToEnd(20000) < 20000 && run.Unpressed == null, run.Screen);
+				Assert.Contains(Object.FindObjectsOfType<ui.battle.SphrSelectBtn>(), b => b.isUsed);
+				Assert.DoesNotContain("An error occurred", run.Screen);
+			}
+		}
+
 		// Battle, the player's end-turn taps, and Result's Next.
 		static string[] Battle(int turns, params string[] confirm)
 		{

@@ -9,13 +9,21 @@
    member waiting for it (GAME_OVER 51 member) ends the battle lost. A member with a buddy has its first burst skill
    (BUDDY_SLOT 36) and a burst gauge (USER_BURST_GAUGE_STATE 55 member,state,gauge) of the game's definition
    (burst_gauge_set): each user attack raises it by one until the normal maximum puts the member in burst with the
-   burst maximum, and each burst skill used takes one off (its effect is not computed). Skills, cards, spheres and
-   buddies are not computed otherwise. */
+   burst maximum, and each burst skill used takes one off (its effect is not computed). A deck's chalice (a sphere of
+   type CHALICE in the game's sphr_set) is playable after each user attack while its uses (its count) last
+   (CHALICE_SPHR_PLAYABLE 33 member,slot); reserved (CHALICE_SPHR_RESERVE 110 member,slot), the next chalice phase plays
+   it as its skill (SPHR_SKILL 82 member,slot,sphere,target,lv,...) on the first standing enemy, hit as by an attack.
+   Skills, cards, other spheres and buddies are not computed otherwise. */
 #include <stdio.h>
 #include <string.h>
 
 enum { CMD_TURN = 1, CMD_END = 2, CMD_HP = 3, CMD_CONTINUE_PHASE = 7, CMD_CARD_DEAL = 13, CMD_BUDDY_SLOT = 36, CMD_GAME_OVER = 51,
-	CMD_USER_BURST_GAUGE_STATE = 55, CMD_CARD_PLAY = 14, CMD_CARD_PASS = 108 };
+	CMD_USER_BURST_GAUGE_STATE = 55, CMD_CARD_PLAY = 14, CMD_CARD_PASS = 108, CMD_CHALICE_SPHR_PLAYABLE = 33,
+	CMD_SPHR_SKILL = 82, CMD_CHALICE_SPHR_RESERVE = 110 };
+enum { SPHR_SLOT_MAX = 3, SPHR_TYPE_CHALICE = 2 };
+/* SphrData (battle/SphrData.cs) in the game's sequential layout: sphrid, count, type, then its skill (SkillData, whose
+   skill_base starts with skillid; its physics_type, target and lv at these offsets); SphrSetData holds three. */
+enum { SPHR_DATA_SIZE = 7536, SPHR_SKILL_OFS = 16, SKILL_PHYSICS_OFS = 24, SKILL_TARGET_OFS = 44, SKILL_LV_OFS = 2496 };
 enum { HAND1 = 1, HAND_DEAL = 5 };
 enum { END_USER_WIN = 1, END_ENEMY_WIN = 2 };
 enum { BUDDY1 = 1, DECK_BUDDY_MAX = 5, BURST_SKILL_MAX = 3 };
@@ -30,6 +38,10 @@ typedef struct { int enemyid, tribalid; long long hp, hp_max; int hp_rate; long 
 typedef struct { int set; long long hp, hp_max, atkp; int buddy, burst, gauge; } member;
 
 static member users[USER_MAX], enemies[ENEMY_MAX];
+/* a member's chalices by slot (its uses left) and the slot reserved for the next chalice phase */
+typedef struct { int sphrid, left, skillid, physics, target, lv; } chalice;
+static chalice chalices[USER_MAX][SPHR_SLOT_MAX];
+static int reserved[USER_MAX];
 static int turn, over;
 static int continue_on, continue_wait;
 static int gauge_normal_max, gauge_burst_max;	/* the game's burst gauge definition (BurstGaugeSetData's first fields) */	/* continues set on by the game; the user members fallen, waiting for one */
@@ -101,9 +113,39 @@ static const char *attack(void)
 		hp_line(ENEMY1 + i, e);
 		break;
 	}
-	/* the gauges rise while the battle goes on */
+	/* the gauges rise while the battle goes on; the chalices with uses left are playable */
 	if (standing(enemies, ENEMY_MAX) > 0)
-		for (int i = 0; i < USER_MAX; i++) if (users[i].set && users[i].hp > 0 && !users[i].burst) gauge_set(USER1 + i, &users[i], users[i].gauge + 1);
+		for (int i = 0; i < USER_MAX; i++) if (users[i].set && users[i].hp > 0) {
+			if (!users[i].burst) gauge_set(USER1 + i, &users[i], users[i].gauge + 1);
+			for (int k = 0; k < SPHR_SLOT_MAX; k++) if (chalices[i][k].left > 0) line(CMD_CHALICE_SPHR_PLAYABLE, 2, USER1 + i, k + 1, 0, 0, 0);
+		}
+	end_if_fallen();
+	return out;
+}
+
+/* The chalice phase: each reserved chalice of a standing member is played (one use) as its skill on the first standing
+   enemy, which loses what an attack takes (the member's attack, at least a third of its maximum). */
+static const char *chalice_exec(void)
+{
+	reset();
+	for (int i = 0; i < USER_MAX && !over; i++) {
+		int slot = reserved[i];
+		reserved[i] = 0;
+		chalice *c = slot > 0 ? &chalices[i][slot - 1] : NULL;
+		if (!c || c->left <= 0 || !users[i].set || users[i].hp <= 0) continue;
+		for (int e = 0; e < ENEMY_MAX; e++) {
+			member *m = &enemies[e];
+			if (!m->set || m->hp <= 0) continue;
+			c->left--;
+			/* member,slot,sphere,target,skill lv,target kind,cutin,chain,physics,delay,force heal */
+			len += snprintf(out + len, sizeof out - len, "%d,%d,%d,%d,%d,%d,%d,0,0,%d,0,0\n", CMD_SPHR_SKILL, USER1 + i, slot, c->sphrid,
+				ENEMY1 + e, c->lv, c->target, c->physics);
+			long long dmg = users[i].atkp > (m->hp_max + 2) / 3 ? users[i].atkp : (m->hp_max + 2) / 3;
+			m->hp = m->hp > dmg ? m->hp - dmg : 0;
+			hp_line(ENEMY1 + e, m);
+			break;
+		}
+	}
 	end_if_fallen();
 	return out;
 }
@@ -140,6 +182,8 @@ void battle5_api_init(int p1, int p2, int p3)
 {
 	memset(users, 0, sizeof users);
 	memset(enemies, 0, sizeof enemies);
+	memset(chalices, 0, sizeof chalices);
+	memset(reserved, 0, sizeof reserved);
 	turn = 0; over = 0; continue_on = 0; continue_wait = 0;
 	reset();
 }
@@ -155,7 +199,23 @@ const char * battle5_api_user_set(int p1, void *p2)
 }
 const char * battle5_api_user_card_set(int p1, int p2, void *p3) { return none(); }
 const char * battle5_api_user_card_extra_skill_set(int p1, int p2, int p3, void *p4) { return none(); }
-const char * battle5_api_sphr_set(int p1, void *p2) { return none(); }
+/* The member's spheres: those of type CHALICE are kept, with their count of uses and their skill. */
+const char * battle5_api_sphr_set(int p1, void *p2)
+{
+	member *m = user_of(p1);
+	if (m && p2)
+		for (int k = 0; k < SPHR_SLOT_MAX; k++) {
+			const char *d = (const char *)p2 + k * SPHR_DATA_SIZE, *sk = d + SPHR_SKILL_OFS;
+			const int *h = (const int *)d;
+			chalice *c = &chalices[p1 - USER1][k];
+			memset(c, 0, sizeof *c);
+			if (h[0] <= 0 || h[2] != SPHR_TYPE_CHALICE) continue;
+			c->sphrid = h[0]; c->left = h[1];
+			c->skillid = *(const int *)sk; c->physics = *(const int *)(sk + SKILL_PHYSICS_OFS);
+			c->target = *(const int *)(sk + SKILL_TARGET_OFS); c->lv = *(const int *)(sk + SKILL_LV_OFS);
+		}
+	return none();
+}
 /* BuddyData starts with the buddy's id. */
 const char * battle5_api_buddy_set(int p1, int p2, void *p3)
 {
@@ -208,9 +268,9 @@ const char * battle5_api_user_card_play(int p1, void *p2) { return member_play(p
 const char * battle5_api_cpu_card_play(int p1) { return member_hp(p1); }
 const char * battle5_api_user_attack(void) { return attack(); }
 const char * battle5_api_user_phase(void) { return deal(); }
-const char * battle5_api_chalice_sphr_exec_user_phase(void) { return none(); }
+const char * battle5_api_chalice_sphr_exec_user_phase(void) { return chalice_exec(); }
 const char * battle5_api_enemy_phase(void) { return enemy_attack(); }
-const char * battle5_api_chalice_sphr_exec_enemy_phase(void) { return none(); }
+const char * battle5_api_chalice_sphr_exec_enemy_phase(void) { return chalice_exec(); }
 const char * battle5_api_turn_phase(void) { return next_turn(); }
 /* A continue stands every user member up again at full HP; the battle goes on. */
 const char * battle5_api_continue(int p1)
@@ -238,7 +298,16 @@ const char * battle5_api_field_skill_set(void *p1) { return none(); }
 const char * battle5_api_field_skill_clear_all(void) { return none(); }
 const char * battle5_api_continue_data_get(void) { return hp_now(); }
 const char * battle5_api_play_log_set(const char *p1, int p2) { return none(); }
-const char * battle5_api_chalice_sphr_reserve(int p1, int p2) { return none(); }
+/* A member's chalice reserved for the next chalice phase (slot 0: none). */
+const char * battle5_api_chalice_sphr_reserve(int p1, int p2)
+{
+	member *m = user_of(p1);
+	reset();
+	if (!m || p2 < 0 || p2 > SPHR_SLOT_MAX || (p2 > 0 && chalices[p1 - USER1][p2 - 1].left <= 0)) return out;
+	reserved[p1 - USER1] = p2;
+	line(CMD_CHALICE_SPHR_RESERVE, 2, p1, p2, 0, 0, 0);
+	return out;
+}
 void battle5_api_limit_turn_set(int p1) { }
 /* A burst skill used: one off the gauge of the member in burst. */
 const char * battle5_api_burst_skill_exec(int p1, int p2, void *p3, int p4)
