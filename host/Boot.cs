@@ -77,9 +77,10 @@ namespace Host
 			AssetRegistry.ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 			AssetRegistry.BlankComponent = OnBlankComponent;
 			// A scene's root holds its own scene class only: asked for another scene's (Profile's Friend, on whichever root is "Instance") it has none.
-			// A window's prefab holds its one window class: asked for another kind of window (WindowMgr trying CmnWindowBase on a popup's), it has none.
+			// A window's prefab holds its one window class: asked for another kind of window (WindowMgr trying CmnWindowBase on a popup's), it has none;
+			// nor has a prefab that its own animation shows (Plays: a belt, WindowMgr.cs:183-205 shows it as an object).
 			AssetRegistry.Grows = (go, t) => !(typeof(SceneBaseBehaviour).IsAssignableFrom(t) && go.GetComponents<SceneBaseBehaviour>().Length > 0)
-				&& !(typeof(ui.WindowBase).IsAssignableFrom(t) && go.GetComponents<ui.WindowBase>().Length > 0);
+				&& !(typeof(ui.WindowBase).IsAssignableFrom(t) && go.GetComponents<MonoBehaviour>().Any(c => c is ui.WindowBase || Plays.ContainsKey(c.GetType().Name)));
 			// A prefab nobody registered holds the game's component of its name (Cmn_Window01 -> CmnWindow01).
 			AssetRegistry.PlaceholderPrefab = (path, root) =>
 			{
@@ -292,6 +293,12 @@ namespace Host
 							if (!Plain(cur.GetType()) && !(cur.GetType().IsValueType && cur.GetType().Assembly == s_Game && cur.GetType().IsSerializable && !cur.GetType().IsEnum)) continue;
 							Fill(cur, depth + 1, children, host);
 							if (cur.GetType().IsValueType) f.SetValue(owner, cur);
+							// A group's parts (those not under another of its parts) sit under the object the prefab puts the group under.
+							if (Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string grp))
+							{
+								Transform[] own = cur.GetType().GetFields().Select(x => x.GetValue(cur)).Select(x => x is Component gc && gc != null ? gc.transform : (x as GameObject)?.transform).Where(x => x != null).ToArray();
+								foreach (Transform p in own.Where(p => !own.Contains(p.parent))) under.Add(Tuple.Create(p, t.GetField(grp, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
+							}
 						}
 						else
 						{
@@ -299,7 +306,9 @@ namespace Host
 							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null && !Counts.ContainsKey(f.DeclaringType.Name + "." + f.Name);
 							// A part the prefab puts under another object of its owner (Under; "Class.*": each of its parts) sits there: made
 							// there where that is made already (a row that finds its list by its place finds it as it wakes), else once that is made.
-							bool isUnder = Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string above) || Under.TryGetValue(f.DeclaringType.Name + ".*", out above) && above != f.Name;
+							// (a group's entry is of the groups of that name holding that part)
+							bool isUnder = (Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string above) || Under.TryGetValue(f.DeclaringType.Name + ".*", out above) && above != f.Name)
+								&& t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null;
 							object over = isUnder ? t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner) : null;
 							GameObject at = over is Component oc && oc != null ? oc.gameObject : over as GameObject;
 							s_Name = Named.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string nm) ? nm : null;
@@ -308,7 +317,7 @@ namespace Host
 							s_Name = null;
 							if (made != null) f.SetValue(owner, made);
 							// A menu tab's sub-menu stays off the screen until the tab opens it (its In).
-							if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) && made is Array offs) foreach (Component off in offs.OfType<Component>()) Played.Off(off);
+							if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) && made != null) foreach (Component off in (made as Array ?? new[] { made }).OfType<Component>()) Played.Off(off);
 							if (isUnder && at == null && (made is Component || made is GameObject))
 								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
 						}
@@ -876,13 +885,22 @@ namespace Host
 			{ "Profile_DetailWindow.specialHonorList", "special" },
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
 			{ "FunctionBtn.*", "mainObj" }, { "BLANK_GROUP.lbl", "obj" },
+			// The status popup's labels under its popup (Menu_StatusInfoPopup.cs:81); the buddy info's groups' parts under their
+			// rows, its profile groups under their object (BuddyInfoList.cs:140-141); the tower's all-clear texts under their object,
+			// its ranking's error text under its in/out part; the room list's blank text under its blank object.
+			{ "Menu_StatusInfoPopup.*", "m_popup" }, { "SKILL_GROUP.*", "clipItem" }, { "OTHER_GROUP.*", "clipItem" }, { "HONOR_GROUP.*", "clipItem" },
+			{ "BACKGROUND_GROUP.*", "clipItem" }, { "BuddyInfoList.otherGrp", "profileAllGrp" }, { "BuddyInfoList.honorGrp", "profileAllGrp" },
+			{ "BuddyInfoList.bgGrp", "profileAllGrp" }, { "BuddyInfoList.storyGrp", "profileAllGrp" }, { "TowerQuestSelect.labelFixAllClearText", "objCallangeAllClear" },
+			{ "TowerQuestSelect.labelAllClearText", "objCallangeAllClear" }, { "TowerQuestRanking.errorLabelText", "errorLabel" }, { "TeamLoRoomList.m_brank_lbl", "m_brank_obj" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
 		// them in), but Home's, on the screen as the menu lands on it (Menu_HomeItem.OpenMenu slides its first in only once
 		// it has played).
 		public static readonly string[] OffScreen = { "Menu_BattleItem.m_sub_menu", "Menu_ExploreItem.m_sub_menu", "Menu_KnightItem.m_sub_menu",
-			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu" };
+			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu",
+			// (the tower ranking's error text, slid in only when the ranking fails: TowerQuestRanking.cs:64)
+			"TowerQuestRanking.errorLabel" };
 		// Parts whose object the prefab names as the code finds it: the story menu's section list, the picker "DynamicPicker" under
 		// "SubStory_ChrList" (StSubSl_ChrListItem.cs:363).
 		static readonly Dictionary<string, string> Named = new Dictionary<string, string> { { "StoryMenu.cardSelectObj", "SubStory_ChrList" }, { "StoryMenu.cardSelectList", "DynamicPicker" } };

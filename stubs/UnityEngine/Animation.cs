@@ -182,6 +182,15 @@ namespace UnityEngine
 		{
 			if (clip != null) StateFor(clip);
 			if (playAutomatically && clip != null && m_Enabled && m_GameObject.activeInHierarchy) Play();
+			m_Shown = m_Enabled && m_GameObject.activeInHierarchy;
+		}
+		// Shown again (its object made active), it plays its clip again when it plays automatically; hidden, it stops.
+		bool m_Shown;
+		internal void Shown(bool active)
+		{
+			if (!active) Stop();
+			else if (!m_Shown && m_Enabled && playAutomatically && clip != null) Play();
+			m_Shown = active && m_Enabled;
 		}
 		internal override void EngineTick(float dt)
 		{

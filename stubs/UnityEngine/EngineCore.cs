@@ -208,9 +208,9 @@ namespace UnityEngine
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb != null) RefreshBehaviour(mb);
 			}
-			// An object made inactive stops its coroutines and its animations (they start over when played again).
-			if (!active)
-				foreach (Component c in go.m_Components) { MonoBehaviour mb = c as MonoBehaviour; if (mb != null) StopAllCoroutines(mb); else if (c is Animation a) a.Stop(); }
+			// An object made inactive stops its coroutines and its animations (they start over when played again); made
+			// active again, an animation that plays automatically plays its clip.
+			foreach (Component c in go.m_Components) { MonoBehaviour mb = c as MonoBehaviour; if (mb != null && !active) StopAllCoroutines(mb); else if (c is Animation a) a.Shown(active); }
 			foreach (Transform t in go.m_Transform.m_Children.ToArray()) RefreshHierarchy(t.m_GameObject);
 		}
 
