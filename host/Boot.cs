@@ -495,6 +495,10 @@ namespace Host
 			{ "ArthurResultSet.m_dropitem_list_", "ui.result.GetItemListItem" }, { "StoryMenu.DynamicPicker", "StSubSl_ChrListItem" },
 			{ "StoryMenu.charaStorySelectList_", "StSubSl_SubListItem" }, { "SkillListWindow.skillList_", "ui.decksl.SkillListItem" },
 			{ "DeckSlSphereWindow.m_sphere_list_", "ui.decksl.DeckSlSphereWindowItem" }, { "BuddySkillListWindow.skillList_", "ui.decksl.BuddySkillListItem" },
+			// (the honor window's normal and special lists, the evolution's sphere and buddy lists, a card info's group and honor lists)
+			{ "Profile_DetailWindow.honorList_", "profile.Profile_HonorLineupListItem" }, { "Profile_DetailWindow.specialHonorList_", "profile.Profile_HonorLineupListItem" },
+			{ "EvoFusion.evoSphereList_", "EvoSphereListItem" }, { "EvoFusion.evoBuddyList_", "EvoBuddyListItem" },
+			{ "CardInfoProfile.btn_list_", "ui.cardinfo.CardInfoGroupListItem" }, { "CardInfoProfile.honor_list_", "ui.cardinfo.CardInfoHonorListItem" },
 		};
 		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field.
 		static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>
@@ -882,7 +886,7 @@ namespace Host
 			{ "Mission.blankLabel", "blankObject" }, { "StoryReleaseWindow.btnObj", "releaseObj" }, { "StoryReleaseWindow.releaseStoryNameLabel", "releaseObj" },
 			{ "StoryReleaseWindow.releaseTextLabel", "releaseObj" }, { "StoryReleaseWindow.errTextLabel", "releaseObj" }, { "StoryReleaseWindow.itemListPos", "releaseObj" },
 			{ "StoryReleaseWindow.lockStoryNameLabel", "lockObj" }, { "CmnWindowGachaResult.reUseCountLbl", "useItemBtn" },
-			{ "Profile_DetailWindow.specialHonorList", "special" },
+			{ "Profile_DetailWindow.specialHonorList", "special" }, { "Profile_DetailWindow.honorList", "nomal" },
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
 			{ "FunctionBtn.*", "mainObj" }, { "BLANK_GROUP.lbl", "obj" },
 			// The status popup's labels under its popup (Menu_StatusInfoPopup.cs:81); the buddy info's groups' parts under their

@@ -208,7 +208,7 @@ namespace Tests
 			string[] shown = { "load http://127.0.0.1:", "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
 				"showInviteResult('success','The invite code was entered.'", "load http://127.0.0.1:", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
 				"setShopPoint(5)", "setShopItems(", "showTradeResult('success'", "setShopPoint(0)", "setShopItems(",
-				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{", "jsonCallback({\"deck_honorids\":[1,0,0,0],\"honorids\":[1,2,3,4]" };
+				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{", "jsonCallback({\"deck_honorids\":[1,0,0,0],\"honorids\":[1,2,3,4,5]" };
 			Assert.Equal(shown.Length, page.Count);
 			for (int i = 0; i < shown.Length; i++) Assert.StartsWith("[webview] " + shown[i], page[i]);
 			Assert.EndsWith("/web/shop", page[5]);
@@ -233,15 +233,16 @@ namespace Tests
 			});
 		}
 
-		// Profile: the honor window's special mode lists the slot-S honor (Champion); picked and sent, the deck holds it alone.
+		// Profile: the honor window's special mode lists the slot-S honors (Champion, Legend) in its own list; the second
+		// picked and sent, the deck holds it alone.
 		[Fact]
 		public void ProfileSpecialHonorSet()
 		{
 			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.openHonorEditWindow", "Profile_DetailWindow.onChangeTypeButton",
-				"profile.Profile_HonorLineupListItem.notifyClick@0=true", "Profile_DetailWindow.onSendButton" }, run =>
+				"profile.Profile_HonorLineupListItem.notifyClick@1=true", "Profile_DetailWindow.onSendButton" }, run =>
 			{
-				Assert.Equal(new[] { 0, 0, 0, 4 }, run.Server.State.Home.deck_honorids);
-				Assert.Contains("  Champion", run.Screen);
+				Assert.Equal(new[] { 0, 0, 0, 5 }, run.Server.State.Home.deck_honorids);
+				Assert.Contains("  Legend", run.Screen);
 			});
 		}
 
