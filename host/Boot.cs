@@ -45,10 +45,14 @@ namespace Host
 			{ "CardCl", new[] { "CardClPageJumpBtn", "CardClBackHomeBtn" } },
 			// The card info add-scene holds its window from the scene's start (its Start closes its panels before a caller opens them).
 			{ "CardInfo", new[] { "CardInfoWindow" } },
+			// The card exchange holds its own card info window (it loads no card info add-scene; CardExchange.cs:218 opens it).
+			{ "CardExchange", new[] { "CardInfoWindow" } },
 			// The deck screen holds its room setup button (shown in a team's deck, DeckSlRmSetupBtn.cs).
 			{ "DeckSl", new[] { "DeckSlRmSetupBtn=ui.decksl.DeckSlRmSetupBtn" } },
 			// The result's member window holds a member panel per room member (TeamBattleMemberWindow.cs:70 finds them).
 			{ "ResultWindow01", new[] { "Member1=Member", "Member2=Member", "Member3=Member", "Member4=Member" } },
+			// The story scene holds its log (StoryMessageWindow.cs:161 opens it).
+			{ "Story", new[] { "StoryLog=ui.story.StoryLog" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
@@ -473,8 +477,12 @@ namespace Host
 			[SerializeField] bool m_Out;   // (kept in a copy of the prefab)
 			static readonly System.Text.RegularExpressions.Regex Pose = new System.Text.RegularExpressions.Regex("_(In|Out)[0-9]*(_[0-9]+)?$");
 			void LateUpdate() { foreach (AnimationState s in GetComponents<Animation>().SelectMany(a => a.Cast<AnimationState>()).Where(s => s.enabled)) Saw(s.name); }
-			void Saw(string clip) { System.Text.RegularExpressions.Match m = Pose.Match(clip); if (m.Success) m_Out = m.Groups[1].Value == "Out"; }
+			void Saw(string clip) { System.Text.RegularExpressions.Match m = Pose.Match(clip); if (m.Success && !(m_Out = m.Groups[1].Value == "Out")) m_In = Time.frameCount; }
 			public static bool Away(Transform t) { return t != null && (t.gameObject.GetComponents<Played>().Any(p => p.m_Out) || Away(t.parent)); }
+			// The last frame an In played on a part holding it, or a singleton part holding it was made on its own object (the
+			// card info's buttons, made as it opens); -1: none.
+			int m_In = -1;
+			public static int InAt(Transform t) { return t == null ? -1 : Math.Max(t.gameObject.GetComponents<Played>().Select(p => p.m_In).Append(s_Made.TryGetValue(t.gameObject, out object f) ? (int)f : -1).Max(), InAt(t.parent)); }
 			// A clip played by name on a part's animation: the part keeps the pose it leaves.
 			public static void On(Animation a, string clip) { (a.GetComponents<Played>().FirstOrDefault() ?? a.gameObject.AddComponent<Played>()).Saw(clip); }
 			// A part that its prefab holds off the screen until its In plays.
@@ -706,13 +714,14 @@ namespace Host
 			bool singleton = false;
 			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(TMonoBehaviourSingleton<>);
 			// A singleton made on its own object is a prefab's part no asset gives: its object grows what is asked of it too.
-			if (singleton) AssetRegistry.MarkPlaceholder(c.gameObject);
+			if (singleton) { AssetRegistry.MarkPlaceholder(c.gameObject); s_Made.AddOrUpdate(c.gameObject, Time.frameCount); }
 			// A part of the game's UI (ui.*) is a part of the scene it is made in, and goes with it.
 			if (singleton && (c.GetType().Namespace ?? "").Split('.')[0] == "ui") s_SceneParts.Add(c.gameObject);
 			if (AssetRegistry.IsPlaceholder(c.gameObject) || singleton) Blank(c, 0, true);
 		}
 
 		static readonly List<GameObject> s_SceneParts = new List<GameObject>();
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object> s_Made = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object>();
 		static void LeaveScene()
 		{
 			// Gone at once, as a scene's objects are when it is left (no update after the scene's end).
@@ -851,7 +860,7 @@ namespace Host
 			{ "AvatarSelectArthur.m_btns", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
 			{ "Equip.slots", "slot_type=HEAD,UPPERBODY,LOWERBODY,WEAPON" }, { "Accessory.slots", "slot_type=ACCHEAD,ACCBACK,ACCHIP" },
 			{ "FilterSortMenuWindow.filterToggles", "18" }, { "ExpFusionResultBuddySkillDisp.skillNameLabel", "BURST_SKILL_MAX" },
-			{ "ToggleGroup.toggles", "5" },
+			{ "ToggleGroup.toggles", "5" }, { "DeckSlCheckWindow.m_btngrp", "5" },
 			{ "TeamSlStMItemPickerItem.rouleObj", "3" }, { "StageInfoDifficultyListItem.rouleObj", "3" },
 			{ "TeamLoListItem.rouleObj", "2" }, { "CardClPageListItem.m_cardctrls", "CARD_COLLECTION_MAX_PER_PAGE" },
 			{ "GachaLineupWindow.typeButtonObj", "5" }, { "GachaLineupWindow.typeButtonSprite", "5" },
