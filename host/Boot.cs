@@ -503,9 +503,9 @@ namespace Host
 			{ "ArthurResultSet.m_dropitem_list_", "ui.result.GetItemListItem" }, { "StoryMenu.DynamicPicker", "StSubSl_ChrListItem" },
 			{ "StoryMenu.charaStorySelectList_", "StSubSl_SubListItem" }, { "SkillListWindow.skillList_", "ui.decksl.SkillListItem" },
 			{ "DeckSlSphereWindow.m_sphere_list_", "ui.decksl.DeckSlSphereWindowItem" }, { "BuddySkillListWindow.skillList_", "ui.decksl.BuddySkillListItem" },
-			// (the honor window's normal and special lists, the evolution's sphere and buddy lists, a card info's group and honor lists)
+			// (the honor window's normal and special lists, the evolution's sphere list, a card info's group and honor lists)
 			{ "Profile_DetailWindow.honorList_", "profile.Profile_HonorLineupListItem" }, { "Profile_DetailWindow.specialHonorList_", "profile.Profile_HonorLineupListItem" },
-			{ "EvoFusion.evoSphereList_", "EvoSphereListItem" }, { "EvoFusion.evoBuddyList_", "EvoBuddyListItem" },
+			{ "EvoFusion.evoSphereList_", "EvoSphereListItem" },
 			{ "CardInfoProfile.btn_list_", "ui.cardinfo.CardInfoGroupListItem" }, { "CardInfoProfile.honor_list_", "ui.cardinfo.CardInfoHonorListItem" },
 		};
 		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field.

@@ -550,5 +550,28 @@ namespace Tests
 			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl",
 				"BuddyInfoScene.onClickEnlargedBuddy");
 		}
+
+		// A card's info from the deck: its profile's group row (Sword) jumps to the collection filtered by the group.
+		[Fact]
+		public void CardInfoGroupRowJumpsToTheCollection()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Equal("CardCl", SceneManager.GetActiveScene().name);
+				Assert.Contains("  Sword\n  Aldo\n  Blade", run.Screen);
+			}, "--hold ui.decksl.DeckListCardSlot", "ui.cardinfo.CardInfoBtn.onClick", "ui.cardinfo.CardInfoGroupListItem.onClickJump");
+		}
+
+		// The buddy info's profile button switches its skills for its profile (BuddyInfoList.UpdateDisplay), and back.
+		[Fact]
+		public void BuddyInfoSwitchesSkillsAndProfile()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Contains("  Pup Rally", run.Screen);
+				Assert.DoesNotContain("A small loyal dog.", run.Screen);
+			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl",
+				"ui.buddyinfo.BuddyInfoBtn.onClick", "ui.buddyinfo.BuddyInfoBtn.onClick");
+		}
 	}
 }

@@ -156,14 +156,25 @@ namespace Tests
 		[Fact]
 		public void MissionClaimOneFromItsRow()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "MissionListItem.OnMissionActionButton", "Mission.listStateChangeToggle.OnClick",
-				"Mission.listStateChangeToggle.OnClick" }, run =>
+			var was = System.Console.Out;
+			var seen = new System.IO.StringWriter();
+			try
 			{
-				Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
-				Assert.Equal(5800, run.Server.State.User.gold);
-				Assert.DoesNotContain(TSingleton<MissionMgr>.instanceNoCreate.MissionData_NO_recive, m => m.missionid == 1);
-				Assert.EndsWith("\n  Missions\n  Log in today\n  Received\n  Details\n  x300", run.Screen);
-			});
+				System.Console.SetOut(seen);
+				Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "MissionListItem.OnMissionActionButton", "Mission.listStateChangeToggle.OnClick",
+					"Mission.listStateChangeToggle.OnClick" }, run =>
+				{
+					Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
+					Assert.Equal(5800, run.Server.State.User.gold);
+					Assert.DoesNotContain(TSingleton<MissionMgr>.instanceNoCreate.MissionData_NO_recive, m => m.missionid == 1);
+					Assert.EndsWith("\n  Missions\n  Log in today\n  Received\n  Details\n  x300", run.Screen);
+				});
+			}
+			finally { System.Console.SetOut(was); }
+			// the claim's belt shows while its clip plays (the status popup's texts stay hidden with it)
+			string shown = seen.ToString().Replace("\r", "");
+			Assert.Contains("  You received the reward.\n[host] tap Mission.listStateChangeToggle.OnClick", shown);
+			Assert.DoesNotContain("Next level in 500 exp", shown);
 		}
 
 		// Event page: the running event's page with its text and buttons; its second shortcut button runs its moveto

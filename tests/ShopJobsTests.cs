@@ -167,9 +167,23 @@ namespace Tests
 				Assert.True(w.isOpened);
 				Assert.Equal(new[] { 1003, 1004, 1005 }, w.GetGachaLinenupInfoArray().Select(i => i.prize.reward_typeid));
 				Assert.Contains("Cards of this gacha:\n  10 draw(s)", run.Screen);
-				// its first row held: the card info window shows the card (its skill, weapon and name)
-				Assert.Contains("  Hits one foe from afar.\n  Arrow\n  Cole", run.Screen);
-			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLineup", "--hold ui.gacha.GachaLineupWindowListItem");
+				// its first row held: the card info window shows the card (its name); its profile button, pressed over the lineup, the profile
+				Assert.Contains("  Arrow\n  Cole", run.Screen);
+				Assert.Null(run.Unpressed);
+				Assert.Contains("  An archer of the hills.", run.Screen);
+			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLineup", "--hold ui.gacha.GachaLineupWindowListItem", "ui.cardinfo.CardInfoBtn.onClick");
+		}
+
+		// The card exchange's lineup card held opens the scene's own card info window on the card (its skill, its profile text).
+		[Fact]
+		public void CardExchangeHeldCardShowsItsInfo()
+		{
+			Run(run =>
+			{
+				Assert.True(TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instanceNoCreate.isOpen());
+				Assert.Contains("  Hits one foe.", run.Screen);
+				Assert.Contains("  Aldo grown strong.", run.Screen);
+			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "--hold CardExchangeLineupListItem");
 		}
 
 		// How to get a card: the collection's card 1006 (not owned) pressed opens its info; the how-to-get button's reply

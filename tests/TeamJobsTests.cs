@@ -185,6 +185,8 @@ namespace Tests
 			{
 				run.RunToEnd(8000);
 				Assert.Contains("  Partner A", run.Screen);
+				// (its error text only if the ranking fails)
+				Assert.DoesNotContain("The ranking could not be loaded.", run.Screen);
 			}
 		}
 
