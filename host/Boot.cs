@@ -45,10 +45,14 @@ namespace Host
 			{ "CardCl", new[] { "CardClPageJumpBtn", "CardClBackHomeBtn" } },
 			// The card info add-scene holds its window from the scene's start (its Start closes its panels before a caller opens them).
 			{ "CardInfo", new[] { "CardInfoWindow" } },
+			// The card exchange holds its own card info window (it loads no card info add-scene; CardExchange.cs:218 opens it).
+			{ "CardExchange", new[] { "CardInfoWindow" } },
 			// The deck screen holds its room setup button (shown in a team's deck, DeckSlRmSetupBtn.cs).
 			{ "DeckSl", new[] { "DeckSlRmSetupBtn=ui.decksl.DeckSlRmSetupBtn" } },
 			// The result's member window holds a member panel per room member (TeamBattleMemberWindow.cs:70 finds them).
 			{ "ResultWindow01", new[] { "Member1=Member", "Member2=Member", "Member3=Member", "Member4=Member" } },
+			// The story scene holds its log (StoryMessageWindow.cs:161 opens it).
+			{ "Story", new[] { "StoryLog=ui.story.StoryLog" } },
 		};
 		static Assembly s_Game;
 		static bool s_Registered;
@@ -77,9 +81,10 @@ namespace Host
 			AssetRegistry.ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 			AssetRegistry.BlankComponent = OnBlankComponent;
 			// A scene's root holds its own scene class only: asked for another scene's (Profile's Friend, on whichever root is "Instance") it has none.
-			// A window's prefab holds its one window class: asked for another kind of window (WindowMgr trying CmnWindowBase on a popup's), it has none.
+			// A window's prefab holds its one window class: asked for another kind of window (WindowMgr trying CmnWindowBase on a popup's), it has none;
+			// nor has a prefab that its own animation shows (Plays: a belt, WindowMgr.cs:183-205 shows it as an object).
 			AssetRegistry.Grows = (go, t) => !(typeof(SceneBaseBehaviour).IsAssignableFrom(t) && go.GetComponents<SceneBaseBehaviour>().Length > 0)
-				&& !(typeof(ui.WindowBase).IsAssignableFrom(t) && go.GetComponents<ui.WindowBase>().Length > 0);
+				&& !(typeof(ui.WindowBase).IsAssignableFrom(t) && go.GetComponents<MonoBehaviour>().Any(c => c is ui.WindowBase || Plays.ContainsKey(c.GetType().Name)));
 			// A prefab nobody registered holds the game's component of its name (Cmn_Window01 -> CmnWindow01).
 			AssetRegistry.PlaceholderPrefab = (path, root) =>
 			{
@@ -292,6 +297,12 @@ namespace Host
 							if (!Plain(cur.GetType()) && !(cur.GetType().IsValueType && cur.GetType().Assembly == s_Game && cur.GetType().IsSerializable && !cur.GetType().IsEnum)) continue;
 							Fill(cur, depth + 1, children, host);
 							if (cur.GetType().IsValueType) f.SetValue(owner, cur);
+							// A group's parts (those not under another of its parts) sit under the object the prefab puts the group under.
+							if (Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string grp))
+							{
+								Transform[] own = cur.GetType().GetFields().Select(x => x.GetValue(cur)).Select(x => x is Component gc && gc != null ? gc.transform : (x as GameObject)?.transform).Where(x => x != null).ToArray();
+								foreach (Transform p in own.Where(p => !own.Contains(p.parent))) under.Add(Tuple.Create(p, t.GetField(grp, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
+							}
 						}
 						else
 						{
@@ -299,7 +310,9 @@ namespace Host
 							bool data = f.FieldType.IsArray && Plain(f.FieldType.GetElementType()) && Contained(owner.GetType()) == null && !Counts.ContainsKey(f.DeclaringType.Name + "." + f.Name);
 							// A part the prefab puts under another object of its owner (Under; "Class.*": each of its parts) sits there: made
 							// there where that is made already (a row that finds its list by its place finds it as it wakes), else once that is made.
-							bool isUnder = Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string above) || Under.TryGetValue(f.DeclaringType.Name + ".*", out above) && above != f.Name;
+							// (a group's entry is of the groups of that name holding that part)
+							bool isUnder = (Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string above) || Under.TryGetValue(f.DeclaringType.Name + ".*", out above) && above != f.Name)
+								&& t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null;
 							object over = isUnder ? t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner) : null;
 							GameObject at = over is Component oc && oc != null ? oc.gameObject : over as GameObject;
 							s_Name = Named.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string nm) ? nm : null;
@@ -308,7 +321,7 @@ namespace Host
 							s_Name = null;
 							if (made != null) f.SetValue(owner, made);
 							// A menu tab's sub-menu (a part of OffScreen) stays off the screen until the tab opens it (its In).
-							if (OffScreen.Contains(owner.GetType().Name + "." + f.Name)) foreach (Component off in (made as Array ?? new[] { made }).OfType<Component>()) Played.Off(off);
+							if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) && made != null) foreach (Component off in (made as Array ?? new[] { made }).OfType<Component>()) Played.Off(off);
 							if (isUnder && at == null && (made is Component || made is GameObject))
 								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
 						}
@@ -464,8 +477,12 @@ namespace Host
 			[SerializeField] bool m_Out;   // (kept in a copy of the prefab)
 			static readonly System.Text.RegularExpressions.Regex Pose = new System.Text.RegularExpressions.Regex("_(In|Out)[0-9]*(_[0-9]+)?$");
 			void LateUpdate() { foreach (AnimationState s in GetComponents<Animation>().SelectMany(a => a.Cast<AnimationState>()).Where(s => s.enabled)) Saw(s.name); }
-			void Saw(string clip) { System.Text.RegularExpressions.Match m = Pose.Match(clip); if (m.Success) m_Out = m.Groups[1].Value == "Out"; }
+			void Saw(string clip) { System.Text.RegularExpressions.Match m = Pose.Match(clip); if (m.Success && !(m_Out = m.Groups[1].Value == "Out")) m_In = Time.frameCount; }
 			public static bool Away(Transform t) { return t != null && (t.gameObject.GetComponents<Played>().Any(p => p.m_Out) || Away(t.parent)); }
+			// The last frame an In played on a part holding it, or a singleton part holding it was made on its own object (the
+			// card info's buttons, made as it opens); -1: none.
+			int m_In = -1;
+			public static int InAt(Transform t) { return t == null ? -1 : Math.Max(t.gameObject.GetComponents<Played>().Select(p => p.m_In).Append(s_Made.TryGetValue(t.gameObject, out object f) ? (int)f : -1).Max(), InAt(t.parent)); }
 			// A clip played by name on a part's animation: the part keeps the pose it leaves.
 			public static void On(Animation a, string clip) { (a.GetComponents<Played>().FirstOrDefault() ?? a.gameObject.AddComponent<Played>()).Saw(clip); }
 			// A part that its prefab holds off the screen until its In plays.
@@ -486,6 +503,10 @@ namespace Host
 			{ "ArthurResultSet.m_dropitem_list_", "ui.result.GetItemListItem" }, { "StoryMenu.DynamicPicker", "StSubSl_ChrListItem" },
 			{ "StoryMenu.charaStorySelectList_", "StSubSl_SubListItem" }, { "SkillListWindow.skillList_", "ui.decksl.SkillListItem" },
 			{ "DeckSlSphereWindow.m_sphere_list_", "ui.decksl.DeckSlSphereWindowItem" }, { "BuddySkillListWindow.skillList_", "ui.decksl.BuddySkillListItem" },
+			// (the honor window's normal and special lists, the evolution's sphere list, a card info's group and honor lists)
+			{ "Profile_DetailWindow.honorList_", "profile.Profile_HonorLineupListItem" }, { "Profile_DetailWindow.specialHonorList_", "profile.Profile_HonorLineupListItem" },
+			{ "EvoFusion.evoSphereList_", "EvoSphereListItem" },
+			{ "CardInfoProfile.btn_list_", "ui.cardinfo.CardInfoGroupListItem" }, { "CardInfoProfile.honor_list_", "ui.cardinfo.CardInfoHonorListItem" },
 		};
 		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field.
 		static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>
@@ -693,13 +714,14 @@ namespace Host
 			bool singleton = false;
 			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(TMonoBehaviourSingleton<>);
 			// A singleton made on its own object is a prefab's part no asset gives: its object grows what is asked of it too.
-			if (singleton) AssetRegistry.MarkPlaceholder(c.gameObject);
+			if (singleton) { AssetRegistry.MarkPlaceholder(c.gameObject); s_Made.AddOrUpdate(c.gameObject, Time.frameCount); }
 			// A part of the game's UI (ui.*) is a part of the scene it is made in, and goes with it.
 			if (singleton && (c.GetType().Namespace ?? "").Split('.')[0] == "ui") s_SceneParts.Add(c.gameObject);
 			if (AssetRegistry.IsPlaceholder(c.gameObject) || singleton) Blank(c, 0, true);
 		}
 
 		static readonly List<GameObject> s_SceneParts = new List<GameObject>();
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object> s_Made = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object>();
 		static void LeaveScene()
 		{
 			// Gone at once, as a scene's objects are when it is left (no update after the scene's end).
@@ -838,7 +860,7 @@ namespace Host
 			{ "AvatarSelectArthur.m_btns", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
 			{ "Equip.slots", "slot_type=HEAD,UPPERBODY,LOWERBODY,WEAPON" }, { "Accessory.slots", "slot_type=ACCHEAD,ACCBACK,ACCHIP" },
 			{ "FilterSortMenuWindow.filterToggles", "18" }, { "ExpFusionResultBuddySkillDisp.skillNameLabel", "BURST_SKILL_MAX" },
-			{ "ToggleGroup.toggles", "5" },
+			{ "ToggleGroup.toggles", "5" }, { "DeckSlCheckWindow.m_btngrp", "5" },
 			{ "TeamSlStMItemPickerItem.rouleObj", "3" }, { "StageInfoDifficultyListItem.rouleObj", "3" },
 			{ "TeamLoListItem.rouleObj", "2" }, { "CardClPageListItem.m_cardctrls", "CARD_COLLECTION_MAX_PER_PAGE" },
 			{ "GachaLineupWindow.typeButtonObj", "5" }, { "GachaLineupWindow.typeButtonSprite", "5" },
@@ -873,9 +895,16 @@ namespace Host
 			{ "Mission.blankLabel", "blankObject" }, { "StoryReleaseWindow.btnObj", "releaseObj" }, { "StoryReleaseWindow.releaseStoryNameLabel", "releaseObj" },
 			{ "StoryReleaseWindow.releaseTextLabel", "releaseObj" }, { "StoryReleaseWindow.errTextLabel", "releaseObj" }, { "StoryReleaseWindow.itemListPos", "releaseObj" },
 			{ "StoryReleaseWindow.lockStoryNameLabel", "lockObj" }, { "CmnWindowGachaResult.reUseCountLbl", "useItemBtn" },
-			{ "Profile_DetailWindow.specialHonorList", "special" },
+			{ "Profile_DetailWindow.specialHonorList", "special" }, { "Profile_DetailWindow.honorList", "nomal" },
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
 			{ "FunctionBtn.*", "mainObj" }, { "BLANK_GROUP.lbl", "obj" },
+			// The status popup's labels under its popup (Menu_StatusInfoPopup.cs:81); the buddy info's groups' parts under their
+			// rows, its profile groups under their object (BuddyInfoList.cs:140-141); the tower's all-clear texts under their object,
+			// its ranking's error text under its in/out part; the room list's blank text under its blank object.
+			{ "Menu_StatusInfoPopup.*", "m_popup" }, { "SKILL_GROUP.*", "clipItem" }, { "OTHER_GROUP.*", "clipItem" }, { "HONOR_GROUP.*", "clipItem" },
+			{ "BACKGROUND_GROUP.*", "clipItem" }, { "BuddyInfoList.otherGrp", "profileAllGrp" }, { "BuddyInfoList.honorGrp", "profileAllGrp" },
+			{ "BuddyInfoList.bgGrp", "profileAllGrp" }, { "BuddyInfoList.storyGrp", "profileAllGrp" }, { "TowerQuestSelect.labelFixAllClearText", "objCallangeAllClear" },
+			{ "TowerQuestSelect.labelAllClearText", "objCallangeAllClear" }, { "TowerQuestRanking.errorLabelText", "errorLabel" }, { "TeamLoRoomList.m_brank_lbl", "m_brank_obj" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
@@ -883,7 +912,9 @@ namespace Host
 		// it has played); a battle's chalice switch button (SphrSelectWindow.Open slides it in on an attack, SphrSelectWindow.cs:141).
 		public static readonly string[] OffScreen = { "Menu_BattleItem.m_sub_menu", "Menu_ExploreItem.m_sub_menu", "Menu_KnightItem.m_sub_menu",
 			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu",
-			"SphrSelectWindow.switchWindowBtn" };
+			"SphrSelectWindow.switchWindowBtn",
+			// (the tower ranking's error text, slid in only when the ranking fails: TowerQuestRanking.cs:64)
+			"TowerQuestRanking.errorLabel" };
 		// Parts whose object the prefab names as the code finds it: the story menu's section list, the picker "DynamicPicker" under
 		// "SubStory_ChrList" (StSubSl_ChrListItem.cs:363).
 		static readonly Dictionary<string, string> Named = new Dictionary<string, string> { { "StoryMenu.cardSelectObj", "SubStory_ChrList" }, { "StoryMenu.cardSelectList", "DynamicPicker" } };

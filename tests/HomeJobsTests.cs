@@ -191,14 +191,25 @@ namespace Tests
 		[Fact]
 		public void MissionClaimOneFromItsRow()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "MissionListItem.OnMissionActionButton", "Mission.listStateChangeToggle.OnClick",
-				"Mission.listStateChangeToggle.OnClick" }, run =>
+			var was = System.Console.Out;
+			var seen = new System.IO.StringWriter();
+			try
 			{
-				Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
-				Assert.Equal(5800, run.Server.State.User.gold);
-				Assert.DoesNotContain(TSingleton<MissionMgr>.instanceNoCreate.MissionData_NO_recive, m => m.missionid == 1);
-				Assert.EndsWith("\n  Missions\n  Log in today\n  Received\n  Details\n  x300", run.Screen);
-			});
+				System.Console.SetOut(seen);
+				Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "MissionListItem.OnMissionActionButton", "Mission.listStateChangeToggle.OnClick",
+					"Mission.listStateChangeToggle.OnClick" }, run =>
+				{
+					Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
+					Assert.Equal(5800, run.Server.State.User.gold);
+					Assert.DoesNotContain(TSingleton<MissionMgr>.instanceNoCreate.MissionData_NO_recive, m => m.missionid == 1);
+					Assert.EndsWith("\n  Missions\n  Log in today\n  Received\n  Details\n  x300", run.Screen);
+				});
+			}
+			finally { System.Console.SetOut(was); }
+			// the claim's belt shows while its clip plays (the status popup's texts stay hidden with it)
+			string shown = seen.ToString().Replace("\r", "");
+			Assert.Contains("  You received the reward.\n[host] tap Mission.listStateChangeToggle.OnClick", shown);
+			Assert.DoesNotContain("Next level in 500 exp", shown);
 		}
 
 		// Event page: the running event's page with its text and buttons; its second shortcut button runs its moveto
@@ -289,7 +300,7 @@ namespace Tests
 			string[] shown = { "load http://127.0.0.1:", "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
 				"showInviteResult('success','The invite code was entered.'", "load http://127.0.0.1:", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
 				"setShopPoint(5)", "setShopItems(", "showTradeResult('success'", "setShopPoint(0)", "setShopItems(",
-				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{", "jsonCallback({\"deck_honorids\":[1,0,0,0],\"honorids\":[1,2,3,4]" };
+				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{", "jsonCallback({\"deck_honorids\":[1,0,0,0],\"honorids\":[1,2,3,4,5]" };
 			Assert.Equal(shown.Length, page.Count);
 			for (int i = 0; i < shown.Length; i++) Assert.StartsWith("[webview] " + shown[i], page[i]);
 			Assert.EndsWith("/web/shop", page[5]);
@@ -314,15 +325,16 @@ namespace Tests
 			});
 		}
 
-		// Profile: the honor window's special mode lists the slot-S honor (Champion); picked and sent, the deck holds it alone.
+		// Profile: the honor window's special mode lists the slot-S honors (Champion, Legend) in its own list; the second
+		// picked and sent, the deck holds it alone.
 		[Fact]
 		public void ProfileSpecialHonorSet()
 		{
 			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.openHonorEditWindow", "Profile_DetailWindow.onChangeTypeButton",
-				"profile.Profile_HonorLineupListItem.notifyClick@0=true", "Profile_DetailWindow.onSendButton" }, run =>
+				"profile.Profile_HonorLineupListItem.notifyClick@1=true", "Profile_DetailWindow.onSendButton" }, run =>
 			{
-				Assert.Equal(new[] { 0, 0, 0, 4 }, run.Server.State.Home.deck_honorids);
-				Assert.Contains("  Champion", run.Screen);
+				Assert.Equal(new[] { 0, 0, 0, 5 }, run.Server.State.Home.deck_honorids);
+				Assert.Contains("  Legend", run.Screen);
 			});
 		}
 
