@@ -131,7 +131,10 @@ namespace Host
 			System.IO.File.Copy(System.IO.Path.Combine(res, "cpk_file.csv"), System.IO.Path.Combine(cpk, "cpk_file.csv"), true);
 			var movies = System.IO.File.ReadAllLines(System.IO.Path.Combine(res, "cpk_file.csv")).Select(l => l.Split(',')).Where(c => c.Length > 1 && c[1] == "MOVIE").Select(c => c[0]).ToList();
 			foreach (string m in movies) System.IO.File.Copy(System.IO.Path.Combine(res, m), System.IO.Path.Combine(cpk, m), true);
-			System.IO.File.WriteAllLines(System.IO.Path.Combine(cpk, "cpk_patch.txt"), System.IO.File.ReadAllLines(System.IO.Path.Combine(res, "cpk_patch.txt")).Where(l => movies.Contains(l.Split(',')[0])));
+			// (the lines the device already holds kept: a full sound download's bgm_full.cpk)
+			string patch = System.IO.Path.Combine(cpk, "cpk_patch.txt");
+			var held = System.IO.File.Exists(patch) ? System.IO.File.ReadAllLines(patch).Where(l => !movies.Contains(l.Split(',')[0])) : new string[0];
+			System.IO.File.WriteAllLines(patch, held.Concat(System.IO.File.ReadAllLines(System.IO.Path.Combine(res, "cpk_patch.txt")).Where(l => movies.Contains(l.Split(',')[0]))).ToArray());
 		}
 
 		// The names the game loads: SimpleSceneMgr's table, and every scene root class.
@@ -264,6 +267,7 @@ namespace Host
 		public static void Fill(object owner, int depth, bool children = false, GameObject host = null)
 		{
 			if (owner == null || depth > MaxDepth) return;
+			string holder = s_Holder;   // the owner's field that holds this part
 			bool was = s_Filling;
 			s_Filling = true;
 			try
@@ -284,7 +288,7 @@ namespace Host
 						else if (cur is System.Collections.IList l && l.Count == 0 && f.FieldType.IsGenericType && f.FieldType.GetGenericArguments()[0] is Type e && typeof(Component).IsAssignableFrom(e) && e.Assembly == s_Game)
 						{
 							// A list of the game's parts (the race's panels of the other room, a panel per member) holds them as an array of parts does.
-							for (int i = 0; i < Length(f); i++) l.Add(Placeholder(e, f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth));
+							for (int i = 0; i < Length(f, holder); i++) l.Add(Placeholder(e, f.Name + "_" + (i + 1).ToString("D2"), parent, host, depth));
 						}
 						else if (cur != null && !(cur is UnityEngine.Object o && o == null) && !(cur is Array))
 						{
@@ -303,9 +307,11 @@ namespace Host
 							object over = isUnder ? t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner) : null;
 							GameObject at = over is Component oc && oc != null ? oc.gameObject : over as GameObject;
 							s_Name = Named.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string nm) ? nm : null;
+							s_Holder = owner.GetType().Name + "." + f.Name;
 							object made = Same.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string same) ? SameAs(t.GetField(same.Split('.')[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner) as Component, same)
-								: Placeholder(f.FieldType, f.Name, at ?? parent, host, depth, f.FieldType.IsArray && !data ? Length(f) : 0);
+								: Placeholder(f.FieldType, f.Name, at ?? parent, host, depth, f.FieldType.IsArray && !data ? Length(f, holder) : 0);
 							s_Name = null;
+							s_Holder = holder;
 							if (made != null) f.SetValue(owner, made);
 							// A menu tab's sub-menu stays off the screen until the tab opens it (its In).
 							if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) && made is Array offs) foreach (Component off in offs.OfType<Component>()) Played.Off(off);
@@ -386,6 +392,7 @@ namespace Host
 		// its icons on the buttons it marks).
 		static readonly string[] Beside = { "menu.Menu_Pop" };
 		static bool s_Filling;
+		static string s_Holder;
 		// How deep references are followed: a scene's parts, their parts, and so on.
 		const int MaxDepth = 6;
 
@@ -667,6 +674,38 @@ namespace Host
 		}
 		static Dictionary<int, HashSet<Type>> s_Callers;
 
+		// Whether a class's own code (its lambdas' too) gives a text to a button message's function or to a method of its own:
+		// the handler's name that it gives a button message it adds itself (EnemySet.cs:352, ArthurPanelBase.cs:1203).
+		public static bool Says(Type type, string text)
+		{
+			if (s_Texts == null)
+			{
+				s_Texts = new Dictionary<Type, HashSet<string>>();
+				foreach (Type t in s_Game.GetTypes())
+				{
+					Type o = t;
+					while (o.DeclaringType != null && o.Name.StartsWith("<")) o = o.DeclaringType;
+					string lit = null;
+					foreach (var (m, op, token) in Operands(t))
+					{
+						// (a text set as a button message's function, or given to a method of the class's own: ArthurPanelBase.setTarget)
+						MemberInfo used = null;
+						if (lit != null && (op == OpCodes.Stfld || op == OpCodes.Call || op == OpCodes.Callvirt))
+							try { used = m.Module.ResolveMember(token, t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null); }
+							catch (Exception) { }
+						if (used != null && (used.Name == "functionName" && used.DeclaringType == typeof(UIButtonMessage) || used is MethodBase && used.DeclaringType.IsAssignableFrom(o)))
+						{
+							if (!s_Texts.TryGetValue(o, out HashSet<string> texts)) s_Texts[o] = texts = new HashSet<string>();
+							texts.Add(lit);
+						}
+						lit = op == OpCodes.Ldstr ? m.Module.ResolveString(token) : null;
+					}
+				}
+			}
+			return s_Texts.TryGetValue(type, out HashSet<string> said) && said.Contains(text);
+		}
+		static Dictionary<Type, HashSet<string>> s_Texts;
+
 		// One blank asset of a kind, shared by every blank part that needs one (an atlas lists the names asked of it).
 		static T Shared<T>(string path) where T : Component
 		{
@@ -812,10 +851,10 @@ namespace Host
 		static Dictionary<FieldInfo, int> s_Indexes;
 		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
 		static bool Added(Type component) { Scan(); return s_Added.Contains(component); }
-		static int Length(FieldInfo f)
+		static int Length(FieldInfo f, string holder = null)
 		{
 			Scan();
-			if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string c)) return c.Contains('=') ? c.Split(',').Length : int.TryParse(c, out int k) ? k : s_Game.GetType(c) is Type en ? Enum.GetValues(en).Length : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			if (Counts.TryGetValue(holder + "." + f.Name, out string c) || Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out c)) return c.Contains('=') ? c.Split(',').Length : int.TryParse(c, out int k) ? k : s_Game.GetType(c) is Type en ? Enum.GetValues(en).Length : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
 			// Names are a sprite's (a button's per state) only in a part showing a sprite; other lists of names (a
 			// model's motions) stay empty, as a blank model has no clips to play.
 			if (f.FieldType == typeof(string[]) && !f.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => typeof(UISprite).IsAssignableFrom(x.FieldType))) return 0;
@@ -824,13 +863,13 @@ namespace Host
 		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
 		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, the card
 		// filter's toggles (FilterSortMenuWindow.cs:438), a toggle group's toggles (five for the card box's view tabs,
-		// one per InventoryViewMode, InventryStateBase.cs:35; other groups use fewer), a buddy fusion result's skill rows (one per burst skill), a boss
+		// one per InventoryViewMode, InventryStateBase.cs:35; the card view window's, one per ToggleType; other groups use fewer), a buddy fusion result's skill rows (one per burst skill), a boss
 		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos), a room row's two rules, a collection page's cards,
 		// the gacha lineup window's type buttons (one per arthur type and the mix, GachaLineupWindow.cs:429), the deck's
 		// sphere and buddy slots (a deck's sphr_uniqid, buddy_uniqid), the story release window's material slots; or as
-		// many as the values it sets on them ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15; the intro's
-		// pick buttons' types), also on a single part ("f=A;g=B": the deck's carousels, the arthurs four side by side as
-		// DeckSl.cs:502 counts them, both scrolled sideways).
+		// many as the values it sets on them, in their enum's order ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15; the intro's
+		// pick buttons' types; the avatar shop's sort buttons, All last, and its series window's parts), also on a single part ("f=A;g=B": the deck's carousels, the arthurs four side by side as
+		// DeckSl.cs:502 counts them, both scrolled sideways; the purchase window's payment sets).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
 			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },
@@ -846,8 +885,12 @@ namespace Host
 			{ "DeckListSphereGroup.m_list", "DECK_SPHR_MAX" }, { "DeckListBuddyGroup.buddyslots", "DECK_BUDDY_MAX" },
 			{ "DeckListBuddyGroup.levelNumSprites", "DECK_BUDDY_MAX" }, { "DeckListBuddyGroup.levelBases", "DECK_BUDDY_MAX" },
 			{ "StoryReleaseWindow.needItems", "STORY_UNLOCK_MATERIAL_KIND_MAX" }, { "IntroSlPl.m_chr", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
-			{ "AvatarShopSeriesWindow.m_parts", "AVATAR_PARTS_SERIES_PARTSID_MAX" }, { "AvatarShopSeriesWindow.m_comp_reward", "3" },
-			{ "AvatarShopSortWindow.m_arthur_btns", "5" }, { "AvatarShopSortWindow.m_slot_btns", "8" },
+			{ "AvatarShopSeriesWindow.m_parts", "slot=HEAD,UPPERBODY,LOWERBODY,WEAPON,ACCHEAD,ACCBACK,ACCHIP" }, { "AvatarShopSeriesWindow.m_comp_reward", "3" },
+			{ "AvatarShopSortWindow.m_arthur_btns", "arthur=MERCENARY,MILLIONAIRE,THIEF,SINGER,ALL" },
+			{ "AvatarShopSortWindow.m_slot_btns", "slot=HEAD,UPPERBODY,LOWERBODY,WEAPON,ACCHEAD,ACCBACK,ACCHIP,sizeof_AVATAR_PARTS_SLOT" },
+			{ "AvatarShopPurchaseWindow.m_need_item_set_list", "m_scroll=H" },
+			// (a toggle group holds one toggle per kind its window names: "Class.group.toggles")
+			{ "CardInveCardViewChangeWindow.m_filter_toggle.toggles", "ui.card_inve.CardInveCardViewChangeWindow+ToggleType" },
 			// (the card view button's sprite names, CardViewImageChangeBtn's: one a view mode)
 			{ "MultiImageChangeButton.spriteNames", "ui.common.CardIcon20_00+ViewMode" },
 		};
@@ -876,6 +919,8 @@ namespace Host
 			{ "Profile_DetailWindow.specialHonorList", "special" },
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
 			{ "FunctionBtn.*", "mainObj" }, { "BLANK_GROUP.lbl", "obj" },
+			// (a card's how-to-get row: its two button lists under the objects it shows one of, CardInfoHowToGetCardListItem.cs:103)
+			{ "CardInfoHowToGetCardListItem.evoTypeList", "evoTypeObj" }, { "CardInfoHowToGetCardListItem.getTypeList", "getTypeObj" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
@@ -883,6 +928,24 @@ namespace Host
 		// it has played).
 		public static readonly string[] OffScreen = { "Menu_BattleItem.m_sub_menu", "Menu_ExploreItem.m_sub_menu", "Menu_KnightItem.m_sub_menu",
 			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu" };
+		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values; the battle tab's top page opens
+		// the quest and arena pages, Menu_BattleItem.cs:339-460, their buttons open the next pages or scenes).
+		public static readonly Dictionary<string, string> SubPages = new Dictionary<string, string>
+		{
+			{ "Menu_BattleItem.onClickQuest", "TOP" }, { "Menu_BattleItem.onClickArena", "TOP" },
+			{ "Menu_BattleItem.onClickOne", "QUEST_TOP" }, { "Menu_BattleItem.onClickEveryone", "QUEST_TOP" },
+			{ "Menu_BattleItem.onClickRoomMake", "QUEST_MULTI" }, { "Menu_BattleItem.onClickRoomSearch", "QUEST_MULTI" },
+			{ "Menu_BattleItem.onClickPvP", "ARENA_RACE_TOP,ARENA_TOWER_TOP" }, { "Menu_BattleItem.onClickTeamRace", "ARENA_RACE_TOP,ARENA_TOWER_TOP" },
+			{ "Menu_BattleItem.onClickTower", "ARENA_TOWER_TOP" },
+		};
+		// Lists of buttons and the handlers their prefab links to them, in order ("Class.field"): the gacha lineup's type buttons
+		// (button i the arthur type i + 1, GachaLineupWindow.cs:399), the avatar series window's parts and rewards.
+		public static readonly Dictionary<string, string> Sends = new Dictionary<string, string>
+		{
+			{ "GachaLineupWindow.typeButtonObj", "OnClickMercenary,OnClickMillionaire,OnClickThief,OnClickSinger,OnClickTypeMix" },
+			{ "AvatarShopSeriesWindow.m_parts", "onClickParts01,onClickParts02,onClickParts03,onClickParts04,onClickParts05,onClickParts06,onClickParts07" },
+			{ "AvatarShopSeriesWindow.m_comp_reward", "onClickComp01,onClickComp02,onClickComp03" },
+		};
 		// Parts whose object the prefab names as the code finds it: the story menu's section list, the picker "DynamicPicker" under
 		// "SubStory_ChrList" (StSubSl_ChrListItem.cs:363).
 		static readonly Dictionary<string, string> Named = new Dictionary<string, string> { { "StoryMenu.cardSelectObj", "SubStory_ChrList" }, { "StoryMenu.cardSelectList", "DynamicPicker" } };
