@@ -275,14 +275,28 @@ namespace Tests
 		}
 
 		// The card box's display button, its window's first toggle: display mode 1 (level); the button shows that mode's sprite.
+		// Its last toggle (the window's 13th kind, None) is mode 13; one past it finds nothing to press.
 		[Fact]
 		public void CardBoxDisplayModeOne()
 		{
+			const string toggles = "ui.card_inve.CardInveCardViewChangeWindow.m_filter_toggle.toggles";
 			Assert.Empty(EngineScenes.Thrown(() => Run("onClickSell", run =>
 			{
 				var button = UnityEngine.Object.FindObjectOfType<ui.common.CardViewImageChangeBtn>();
 				Assert.Equal(1, button.selectedIndex);
-			}, "ui.common.CardViewImageChangeBtn.OnClick", "ui.card_inve.CardInveCardViewChangeWindow.m_filter_toggle.toggles[0].OnClick")));
+			}, "ui.common.CardViewImageChangeBtn.OnClick", toggles + "[0].OnClick")));
+			Run("onClickSell", run => Assert.Equal(13, UnityEngine.Object.FindObjectOfType<ui.common.CardViewImageChangeBtn>().selectedIndex),
+				"ui.common.CardViewImageChangeBtn.OnClick", toggles + "[12].OnClick");
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
+					"--tap", "menu.Menu_KnightItem.onClickSell", "--tap", "ui.common.CardViewImageChangeBtn.OnClick", "--tap", toggles + "[13].OnClick" }))
+				{
+					run.RunToEnd(12000);
+					Assert.Equal(toggles + "[13].OnClick", run.Unpressed);
+				}
+			}
+			finally { EngineScenes.Clear(); }
 		}
 
 		// Auto fusion: card 2 (row 5) picked for sale, then the sell screen's auto-select: card 5 picked as the base, card 1

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -296,17 +297,20 @@ namespace Tests
 				"AvatarShopSeriesListItem.notifyClick=true", "AvatarShopListItem.onClickPurchase");
 		}
 
-		// The avatar shop's series button and its sort button open their windows (a series' parts and rewards, the sort's
-		// arthur and slot buttons, as many as their handlers name).
+		// The avatar shop's sort window: its slots' All button clears them, its weapon button lists the weapons alone (the short
+		// sword); that row's series button opens the Traveler set's window, its parts in their slots (the sword, the red cape).
 		[Fact]
-		public void AvatarShopSeriesAndSortWindowsOpen()
+		public void AvatarShopSortAndSeriesWindows()
 		{
-			string[] shop = { "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick" };
-			Assert.Empty(EngineScenes.Thrown(() =>
+			const BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+			Assert.Empty(EngineScenes.Thrown(() => Run(run =>
 			{
-				Run(run => Assert.True(UnityEngine.Object.FindObjectOfType<AvatarShopSeriesWindow>().isOpened), shop.Append("AvatarShopListItem.onClickSeries").ToArray());
-				Run(run => Assert.True(UnityEngine.Object.FindObjectOfType<AvatarShopSortWindow>().isOpened), shop.Append("AvatarShopSideBtn.onClick").ToArray());
-			}));
+				var lineup = (System.Collections.IList)typeof(AvatarShopList).GetField("m_lineup_list", own).GetValue(UnityEngine.Object.FindObjectOfType<AvatarShopList>());
+				Assert.Equal(new[] { 102 }, lineup.Cast<AvatarShopList.Data>().Select(d => d.parts_csv_data.id));
+				var parts = (AvatarShopSeriesWindow.AvatarParts[])typeof(AvatarShopSeriesWindow).GetField("m_parts", own).GetValue(UnityEngine.Object.FindObjectOfType<AvatarShopSeriesWindow>());
+				Assert.Equal(new[] { "WEAPON 102", "ACCBACK 103" }, parts.Where(p => p.icon_tex.enabled).Select(p => p.slot + " " + p.parts_csv_data.id));
+			}, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopSideBtn.onClick",
+				"AvatarShopSortWindow.onClickSlot08", "AvatarShopSortWindow.onClickSlot04", "AvatarShopSortWindow.onCloseButton", "AvatarShopListItem.onClickSeries")));
 		}
 
 		// Avatar parts deck: the second arthur's button, the head slot's list equips the owned cap and the way back home saves
