@@ -282,19 +282,18 @@ namespace Tests
 		}
 
 		// Avatar shop's old series: its button lists the series of the parts not on the new list (the Knight set), the series'
-		// row its parts, a part's buy its purchase window on the first of its two payment sets (500 gold; the other an orb).
+		// row its parts, a part's buy its purchase window on the first of its two payment sets (500 gold); its right arrow
+		// chooses the second (an orb), which buys it.
 		[Fact]
 		public void AvatarShopOldSeriesAndPaymentSets()
 		{
 			Run(run =>
 			{
-				var w = UnityEngine.Object.FindObjectOfType<AvatarShopPurchaseWindow>();
-				Assert.Equal(104, w.GetSelectAvatarPartsData().info.partsid);
-				Assert.Equal(2, w.GetSelectAvatarPartsData().info.sales_list.Length);
 				Assert.Equal(new[] { 2 }, TSingleton<AvatarMgr>.instance.old_series_list.Select(x => x.series_id));
-				Assert.EndsWith("\n  Knight set\n  Iron helm\n  Exchange\n  Knight cloak\n  Buy it for these?\n  x500\n  Owned: 5500", run.Screen);
+				Assert.Equal(new[] { 101, 104 }, run.Server.State.ShopUser.avatar_partsids);
+				Assert.Equal(5500, GameMgr.instance.userInfo.gold);
 			}, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShop.onShowOldSeriesList",
-				"AvatarShopSeriesListItem.notifyClick=true", "AvatarShopListItem.onClickPurchase");
+				"AvatarShopSeriesListItem.notifyClick=true", "AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onRightButton", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 
 		// The avatar shop's sort window: its slots' All button clears them, its weapon button lists the weapons alone (the short

@@ -214,8 +214,8 @@ namespace Tests
 		}
 
 		// The gold spent first (the shop's BP potions, eight and three from the buy window's quantity picker): the event
-		// story's release window asking more gold (100) than the user has (50) hides its button: the tap finds nothing to
-		// press and the run ends there, nothing sent.
+		// story's release window asking more gold (100) than the user has (50) hides its button; its close button closes it,
+		// and then the release finds nothing to press: the run ends there, nothing sent.
 		[Fact]
 		public void ReleaseButtonRefusedForTooLittleGold()
 		{
@@ -225,7 +225,7 @@ namespace Tests
 				"ui.cmn.CmnBuyCheckWarningWindow.OnBuyButton", "ui.cmn.CmnWindow06.OnCenterButton" };
 			var taps = new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy(7)).Concat(buy(2)).Concat(new[] { "ShopHomeBtn.onClick", "menu.Menu_HomeItem.onClickSubStory",
 				"StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true", "StoryMenu.onEnter",
-				"StoryReleaseWindow.OnClickRelease" });
+				"StoryReleaseWindow.OnCloseButton", "StoryReleaseWindow.OnClickRelease" });
 			try
 			{
 				using (var run = Run(taps.ToArray()))
