@@ -156,7 +156,7 @@ namespace Tests
 		// The download of the other sound mode (the file list names a file of it) goes through the download scene, where its
 		// file arrives in the device's install folder and the scene's belt says the download is complete, and back to Home.
 		// The device starts in the standard mode without the file, and is left in it (saved: a full-mode device lacking its
-		// file would download it at the next start).
+		// file would download it at the next start); the next start (its patch list keeping the file's line) reaches Home.
 		[Fact]
 		public void OptionsDownloadOfTheOtherSoundModeGoesThroughTheDownloadScene()
 		{
@@ -179,9 +179,15 @@ namespace Tests
 					Assert.Equal((int)SoundMgr.DOWNLOAD_SOUND_MODE.ALL, PlayerPrefs.GetInt("DOWNLOAD_SOUND_MODE", -1));
 					Assert.True(System.IO.File.Exists(cpk));
 				}, "menu.OptionWindow.OnDownload", "ui.cmn.CmnWindow02.OnLeftButton", "Download_Wait.onCloseButton");
+				using (var next = new Host.Session(new[] { "--press-start", "--first-download-done", "--frames", "1500" }))
+				{
+					next.RunToEnd(1500);
+					Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+				}
 			}
 			finally
 			{
+				EngineScenes.Clear();
 				Console.SetOut(was);
 				UnityEngine.SceneManagement.SceneManager.activeSceneChanged -= seen;
 				PlayerPrefs.DeleteKey("DOWNLOAD_SOUND_MODE");
