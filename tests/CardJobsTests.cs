@@ -467,6 +467,14 @@ namespace Tests
 				.Concat(new[] { "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton", "ui.deck.DeckBackBtn.onClick" }).ToArray());
 		}
 
+		// Deck: the arthur carousel's second row scrolled into view selects its arthur (arthur 2) through the list's own change
+		// event, as the carousel's right button does.
+		[Fact]
+		public void ArthurCarouselRowSelectsItsArthur()
+		{
+			Run("onClickDeck", run => Assert.Equal(ARTHUR_TYPE.MILLIONAIRE, DeckSl.instance.SelectedArthurType), "ui.decksl.DeckArthurListItem.notifyClick@1=true");
+		}
+
 		// Card info from the sell screen's card box (the row held: card 6), locked there (CardLock); its row tapped for sale
 		// refuses it, so the sale finds none picked (CmnWindow06), nothing sent: the game and the server keep the card locked.
 		[Fact]
