@@ -674,38 +674,6 @@ namespace Host
 		}
 		static Dictionary<int, HashSet<Type>> s_Callers;
 
-		// Whether a class's own code (its lambdas' too) gives a text to a button message's function or to a method of its own:
-		// the handler's name that it gives a button message it adds itself (EnemySet.cs:352, ArthurPanelBase.cs:1203).
-		public static bool Says(Type type, string text)
-		{
-			if (s_Texts == null)
-			{
-				s_Texts = new Dictionary<Type, HashSet<string>>();
-				foreach (Type t in s_Game.GetTypes())
-				{
-					Type o = t;
-					while (o.DeclaringType != null && o.Name.StartsWith("<")) o = o.DeclaringType;
-					string lit = null;
-					foreach (var (m, op, token) in Operands(t))
-					{
-						// (a text set as a button message's function, or given to a method of the class's own: ArthurPanelBase.setTarget)
-						MemberInfo used = null;
-						if (lit != null && (op == OpCodes.Stfld || op == OpCodes.Call || op == OpCodes.Callvirt))
-							try { used = m.Module.ResolveMember(token, t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null); }
-							catch (Exception) { }
-						if (used != null && (used.Name == "functionName" && used.DeclaringType == typeof(UIButtonMessage) || used is MethodBase && used.DeclaringType.IsAssignableFrom(o)))
-						{
-							if (!s_Texts.TryGetValue(o, out HashSet<string> texts)) s_Texts[o] = texts = new HashSet<string>();
-							texts.Add(lit);
-						}
-						lit = op == OpCodes.Ldstr ? m.Module.ResolveString(token) : null;
-					}
-				}
-			}
-			return s_Texts.TryGetValue(type, out HashSet<string> said) && said.Contains(text);
-		}
-		static Dictionary<Type, HashSet<string>> s_Texts;
-
 		// One blank asset of a kind, shared by every blank part that needs one (an atlas lists the names asked of it).
 		static T Shared<T>(string path) where T : Component
 		{
@@ -946,6 +914,10 @@ namespace Host
 			{ "AvatarShopSeriesWindow.m_parts", "onClickParts01,onClickParts02,onClickParts03,onClickParts04,onClickParts05,onClickParts06,onClickParts07" },
 			{ "AvatarShopSeriesWindow.m_comp_reward", "onClickComp01,onClickComp02,onClickComp03" },
 		};
+		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
+		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while
+		// the game shows none.
+		public static readonly string[] MarkButtons = { "EnemySet.onClickAllTarget", "HandSlotSet.onClickAllTarget", "ArthurPanelSet.onClickAllTarget", "ArthurPanelBase.onClickTargetChangePlayer" };
 		// Parts whose object the prefab names as the code finds it: the story menu's section list, the picker "DynamicPicker" under
 		// "SubStory_ChrList" (StSubSl_ChrListItem.cs:363).
 		static readonly Dictionary<string, string> Named = new Dictionary<string, string> { { "StoryMenu.cardSelectObj", "SubStory_ChrList" }, { "StoryMenu.cardSelectList", "DynamicPicker" } };

@@ -187,7 +187,7 @@ namespace Tests
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.Equal(run.Server.State.Box.auto_fusion.rarity_less_equal, CardMgr.instance.auto_fusion_settings.rarity_less_equal);
 			}, "ExpFusionBaseSlot.OnClickSlot", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton",
-				"ExpFusion.OnMaterialSelectButton", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@4=true",
+				"ExpFusion.OnMaterialSelectButton=0", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@4=true",
 				"ui.card.CardInventoryItem.notifyClick@6=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
 		}
 
@@ -205,7 +205,7 @@ namespace Tests
 				Assert.DoesNotContain(u.sphrs, x => x.uniqid == 502);
 				Assert.Equal(100, u.sphrs.First(x => x.uniqid == 505).exp);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "ExpFusionBaseSlot.OnClickSlot", View(3), "ui.card.CardInventoryItem.notifyClick@3=true", "ExpFusion.OnMaterialSelectButton",
+			}, "ExpFusionBaseSlot.OnClickSlot", View(3), "ui.card.CardInventoryItem.notifyClick@3=true", "ExpFusion.OnMaterialSelectButton=0",
 				"ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton",
 				"ui.card.DeckCardUseCheckWindow.OnLeftButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
@@ -223,7 +223,7 @@ namespace Tests
 				Assert.DoesNotContain(u.buddies, x => x.uniqid == 603);
 				Assert.Equal(2000, u.buddies.First(x => x.uniqid == 602).exp);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "ExpFusionBaseSlot.OnClickSlot", View(4), "ui.card.CardInventoryItem.notifyClick@0=true", "ExpFusion.OnMaterialSelectButton",
+			}, "ExpFusionBaseSlot.OnClickSlot", View(4), "ui.card.CardInventoryItem.notifyClick@0=true", "ExpFusion.OnMaterialSelectButton=0",
 				"ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 

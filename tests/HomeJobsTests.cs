@@ -20,10 +20,17 @@ namespace Tests
 		}
 
 		// What a player can't press ends the run with nothing to press: a tab never opened keeps its sub-menu off the screen
-		// (Explore's button waits for its tab), and the event page's hidden shortcut slot (the event has two) shows nothing.
+		// (Explore's button waits for its tab), and the event page's hidden shortcut slot (the event has two) shows nothing;
+		// a button of the battle tab's quest page while its arena page shows; the options under an open web page; a boss
+		// stage's points rewards button, which only a score stage shows; a series' second reward, where it has one.
 		[Theory]
 		[InlineData("menu.Menu_ExploreItem.onClickExplore")]
 		[InlineData("menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[2].OnClick")]
+		[InlineData("menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickOne")]
+		[InlineData("menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnOpenHelpPage", "menu.OptionWindow.OnAvatarDetail")]
+		[InlineData("menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
+			"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnRewardConfButton")]
+		[InlineData("menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopListItem.onClickSeries", "AvatarShopSeriesWindow.onClickComp02")]
 		public void WhatIsNotShownFindsNothingToPress(params string[] taps)
 		{
 			try
@@ -31,10 +38,21 @@ namespace Tests
 				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", CloseBonus }.Concat(taps.SelectMany(x => new[] { "--tap", x })).ToArray()))
 				{
 					run.RunToEnd(12000);
-					Assert.Equal(taps.Last(), run.Unpressed);
+					Assert.Equal(taps.Last().Split('=')[0], run.Unpressed);
 				}
 			}
 			finally { EngineScenes.Clear(); }
+		}
+
+		// A handler taking a value that no button a player presses sends it (a toggle's, a gacha's info; the story's skip
+		// state without its =arg) is refused at the start.
+		[Theory]
+		[InlineData("ui.common.ToggleGroup.OnToggleStateChanged")]
+		[InlineData("ui.gacha.GachaCheckWindow.OnButton=1")]
+		[InlineData("StoryMessageWindow.onSkipButtonChange")]
+		public void HandlersTakingWhatNoTapGivesAreRefused(string tap)
+		{
+			Assert.Throws<System.ArgumentException>(() => new Host.Session(new[] { "--press-start", "--tap", tap }));
 		}
 
 		// Home's arena and quest buttons open the battle tab on their pages (ITEM.Battle: the menu's items in ITEM's order),
