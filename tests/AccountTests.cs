@@ -114,16 +114,18 @@ namespace Tests
 			finally { PlayerPrefs.DeleteKey("Volume"); }
 		}
 
-		// The help, avatar and arthur buttons each open the web view on its own page under the info address.
+		// The help, avatar and arthur buttons each open the web view on its own page under the info address (each page
+		// closed by its script before the next button).
 		[Fact]
 		public void OptionsPagesOpenTheirOwnAddresses()
 		{
 			var loaded = new System.Collections.Generic.List<string>();
 			Application.LogCallback log = (text, trace, type) => { if (text.StartsWith("[webview] load ")) loaded.Add(text.Substring(text.LastIndexOf('/') + 1)); };
 			Application.logMessageReceived += log;
+			const string close = "WebViewObject.CallFromJS=unity:close";
 			try
 			{
-				Options(run => { }, "menu.OptionWindow.OnOpenHelpPage", "menu.OptionWindow.OnAvatarDetail", "menu.OptionWindow.OnArthurDetail");
+				Options(run => { }, "menu.OptionWindow.OnOpenHelpPage", close, "menu.OptionWindow.OnAvatarDetail", close, "menu.OptionWindow.OnArthurDetail");
 			}
 			finally { Application.logMessageReceived -= log; }
 			Assert.Equal(new[] { "help", "avatar", "arthur" }, loaded);
