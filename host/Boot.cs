@@ -831,13 +831,15 @@ namespace Host
 		// Lists of parts whose prefab holds as many as one of the game's constants (or a loop's bound) says: the team's
 		// other members, an avatar shop row's slot icons (AvatarShopListItem.cs:119), a purchase row's price slots, the card
 		// filter's toggles (FilterSortMenuWindow.cs:438), a toggle group's toggles (five for the card box's view tabs,
-		// one per InventoryViewMode, InventryStateBase.cs:35; the card view window's, one per ToggleType; other groups use fewer), a buddy fusion result's skill rows (one per burst skill), a boss
+		// one per InventoryViewMode, InventryStateBase.cs:35; the card view window's, one per its ToggleType; other groups
+		// use fewer), a buddy fusion result's skill rows (one per burst skill), a boss
 		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos), a room row's two rules, a collection page's cards,
 		// the gacha lineup window's type buttons (one per arthur type and the mix, GachaLineupWindow.cs:429), the deck's
 		// sphere and buddy slots (a deck's sphr_uniqid, buddy_uniqid), the story release window's material slots; or as
-		// many as the values it sets on them, in their enum's order ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15; the intro's
-		// pick buttons' types; the avatar shop's sort buttons, All last, and its series window's parts), also on a single part ("f=A;g=B": the deck's carousels, the arthurs four side by side as
-		// DeckSl.cs:502 counts them, both scrolled sideways; the purchase window's payment sets).
+		// many as the values it sets on them, in their enum's order ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15;
+		// the intro's pick buttons' types; the avatar shop's sort buttons, All last, and its series window's parts), also on a
+		// single part ("f=A;g=B": the deck's carousels, the arthurs four side by side as DeckSl.cs:502 counts them, both
+		// scrolled sideways; the avatar purchase window's payment sets).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
 			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },

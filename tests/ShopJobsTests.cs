@@ -52,17 +52,26 @@ namespace Tests
 
 		// Crystals: the shop tab's crystal entry asks the birth date first (registered on the server: no monthly limit at that
 		// age), then the buy-crystal window lists the product list's packs as the billing stand-in lists them; the purchase
-		// bonus's info button opens its page in the web view; the possession button shows the paid and free crystals.
+		// bonus's info button opens its page in the web view (closed by its script); the possession button shows the paid and
+		// free crystals.
 		[Fact]
 		public void CrystalShopAsksTheAgeThenListsThePacks()
 		{
-			Run(run =>
+			var loaded = new System.Collections.Generic.List<string>();
+			UnityEngine.Application.LogCallback log = (text, trace, type) => { if (text.StartsWith("[webview] load ")) loaded.Add(text); };
+			UnityEngine.Application.logMessageReceived += log;
+			try
 			{
-				Assert.Equal(1970, run.Server.State.User.login.birth_year);
-				Assert.Equal(new[] { "crystal_pack_60", "crystal_pack_300" }, ServiceLocator<StoreMgr>.Instance.item_list.Select(i => i.id));
-				Assert.Contains("/web/bonus", TSingleton<WebMgr>.Instance.URL);
-				Assert.Contains("0 crystals\n  50 crystals", run.Screen);
-			}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCrystalShop" }.Concat(AgeCheck).Concat(new[] { "ui.cmn.CmnBuyCrystalWindow.OnPurchaseBonusInfoButton", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton" }).ToArray());
+				Run(run =>
+				{
+					Assert.Equal(1970, run.Server.State.User.login.birth_year);
+					Assert.Equal(new[] { "crystal_pack_60", "crystal_pack_300" }, ServiceLocator<StoreMgr>.Instance.item_list.Select(i => i.id));
+					Assert.Contains(loaded, l => l.EndsWith("/web/bonus"));
+					Assert.Contains("0 crystals\n  50 crystals", run.Screen);
+				}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCrystalShop" }.Concat(AgeCheck).Concat(new[] { "ui.cmn.CmnBuyCrystalWindow.OnPurchaseBonusInfoButton",
+					"WebViewObject.CallFromJS=unity:close", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton" }).ToArray());
+			}
+			finally { UnityEngine.Application.logMessageReceived -= log; }
 		}
 
 		// A pack bought: the server's purchase check passes, the billing stand-in answers unpaid and the game shows its
