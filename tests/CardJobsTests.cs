@@ -189,7 +189,7 @@ namespace Tests
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.Equal(run.Server.State.Box.auto_fusion.rarity_less_equal, CardMgr.instance.auto_fusion_settings.rarity_less_equal);
 			}, "ExpFusionBaseSlot.OnClickSlot", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton",
-				"ExpFusion.OnMaterialSelectButton", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@4=true",
+				"ExpFusion.OnMaterialSelectButton=0", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@4=true",
 				"ui.card.CardInventoryItem.notifyClick@6=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
 		}
 
@@ -207,7 +207,7 @@ namespace Tests
 				Assert.DoesNotContain(u.sphrs, x => x.uniqid == 502);
 				Assert.Equal(100, u.sphrs.First(x => x.uniqid == 505).exp);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "ExpFusionBaseSlot.OnClickSlot", View(3), "ui.card.CardInventoryItem.notifyClick@3=true", "ExpFusion.OnMaterialSelectButton",
+			}, "ExpFusionBaseSlot.OnClickSlot", View(3), "ui.card.CardInventoryItem.notifyClick@3=true", "ExpFusion.OnMaterialSelectButton=0",
 				"ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton",
 				"ui.card.DeckCardUseCheckWindow.OnLeftButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
@@ -225,7 +225,7 @@ namespace Tests
 				Assert.DoesNotContain(u.buddies, x => x.uniqid == 603);
 				Assert.Equal(2000, u.buddies.First(x => x.uniqid == 602).exp);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
-			}, "ExpFusionBaseSlot.OnClickSlot", View(4), "ui.card.CardInventoryItem.notifyClick@0=true", "ExpFusion.OnMaterialSelectButton",
+			}, "ExpFusionBaseSlot.OnClickSlot", View(4), "ui.card.CardInventoryItem.notifyClick@0=true", "ExpFusion.OnMaterialSelectButton=0",
 				"ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 
@@ -277,14 +277,28 @@ namespace Tests
 		}
 
 		// The card box's display button, its window's first toggle: display mode 1 (level); the button shows that mode's sprite.
+		// Its last toggle (the window's 13th kind, None) is mode 13; one past it finds nothing to press.
 		[Fact]
 		public void CardBoxDisplayModeOne()
 		{
+			const string toggles = "ui.card_inve.CardInveCardViewChangeWindow.m_filter_toggle.toggles";
 			Assert.Empty(EngineScenes.Thrown(() => Run("onClickSell", run =>
 			{
 				var button = UnityEngine.Object.FindObjectOfType<ui.common.CardViewImageChangeBtn>();
 				Assert.Equal(1, button.selectedIndex);
-			}, "ui.common.CardViewImageChangeBtn.OnClick", "ui.card_inve.CardInveCardViewChangeWindow.m_filter_toggle.toggles[0].OnClick")));
+			}, "ui.common.CardViewImageChangeBtn.OnClick", toggles + "[0].OnClick")));
+			Run("onClickSell", run => Assert.Equal(13, UnityEngine.Object.FindObjectOfType<ui.common.CardViewImageChangeBtn>().selectedIndex),
+				"ui.common.CardViewImageChangeBtn.OnClick", toggles + "[12].OnClick");
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
+					"--tap", "menu.Menu_KnightItem.onClickSell", "--tap", "ui.common.CardViewImageChangeBtn.OnClick", "--tap", toggles + "[13].OnClick" }))
+				{
+					run.RunToEnd(12000);
+					Assert.Equal(toggles + "[13].OnClick", run.Unpressed);
+				}
+			}
+			finally { EngineScenes.Clear(); }
 		}
 
 		// Auto fusion: card 2 (row 5) picked for sale, then the sell screen's auto-select: card 5 picked as the base, card 1
@@ -446,6 +460,14 @@ namespace Tests
 			}, new[] { "ui.decksl.DeckArthurList.OnRightButton", "ui.decksl.DeckList.OnRightButton", "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain",
 				"ui.deck.DeckAutoEditSelectWindow.onDecisionButton", next, next, next }.Concat(Slot("DeckSlBuddyTouchControl"))
 				.Concat(new[] { "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton", "ui.deck.DeckBackBtn.onClick" }).ToArray());
+		}
+
+		// Deck: the arthur carousel's second row scrolled into view selects its arthur (arthur 2) through the list's own change
+		// event, as the carousel's right button does.
+		[Fact]
+		public void ArthurCarouselRowSelectsItsArthur()
+		{
+			Run("onClickDeck", run => Assert.Equal(ARTHUR_TYPE.MILLIONAIRE, DeckSl.instance.SelectedArthurType), "ui.decksl.DeckArthurListItem.notifyClick@1=true");
 		}
 
 		// Card info from the sell screen's card box (the row held: card 6), locked there (CardLock); its row tapped for sale

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -51,17 +52,26 @@ namespace Tests
 
 		// Crystals: the shop tab's crystal entry asks the birth date first (registered on the server: no monthly limit at that
 		// age), then the buy-crystal window lists the product list's packs as the billing stand-in lists them (name, price); the purchase
-		// bonus's info button opens its page in the web view; the possession button shows the paid and free crystals.
+		// bonus's info button opens its page in the web view (closed by its script); the possession button shows the paid and
+		// free crystals.
 		[Fact]
 		public void CrystalShopAsksTheAgeThenListsThePacks()
 		{
-			Run(run =>
+			var loaded = new System.Collections.Generic.List<string>();
+			UnityEngine.Application.LogCallback log = (text, trace, type) => { if (text.StartsWith("[webview] load ")) loaded.Add(text); };
+			UnityEngine.Application.logMessageReceived += log;
+			try
 			{
-				Assert.Equal(1970, run.Server.State.User.login.birth_year);
-				Assert.Equal(new[] { "crystal_pack_60 60 crystals ￥120", "crystal_pack_300 300 crystals ￥600" }, ServiceLocator<StoreMgr>.Instance.item_list.Select(i => i.id + " " + i.title + " " + i.formattedPrice));
-				Assert.Contains("/web/bonus", TSingleton<WebMgr>.Instance.URL);
-				Assert.Contains("0 crystals\n  50 crystals", run.Screen);
-			}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCrystalShop" }.Concat(AgeCheck).Concat(new[] { "ui.cmn.CmnBuyCrystalWindow.OnPurchaseBonusInfoButton", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton" }).ToArray());
+				Run(run =>
+				{
+					Assert.Equal(1970, run.Server.State.User.login.birth_year);
+					Assert.Equal(new[] { "crystal_pack_60 60 crystals ￥120", "crystal_pack_300 300 crystals ￥600" }, ServiceLocator<StoreMgr>.Instance.item_list.Select(i => i.id + " " + i.title + " " + i.formattedPrice));
+					Assert.Contains(loaded, l => l.EndsWith("/web/bonus"));
+					Assert.Contains("0 crystals\n  50 crystals", run.Screen);
+				}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCrystalShop" }.Concat(AgeCheck).Concat(new[] { "ui.cmn.CmnBuyCrystalWindow.OnPurchaseBonusInfoButton",
+					"WebViewObject.CallFromJS=unity:close", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton" }).ToArray());
+			}
+			finally { UnityEngine.Application.logMessageReceived -= log; }
 		}
 
 		// A pack bought: the server's purchase check passes, the billing stand-in answers unpaid and the game shows its
@@ -307,32 +317,34 @@ namespace Tests
 		}
 
 		// Avatar shop's old series: its button lists the series of the parts not on the new list (the Knight set), the series'
-		// row its parts, a part's buy its purchase window on the first of its two payment sets (500 gold; the other an orb).
+		// row its parts, a part's buy its purchase window on the first of its two payment sets (500 gold); its right arrow
+		// chooses the second (an orb), which buys it.
 		[Fact]
 		public void AvatarShopOldSeriesAndPaymentSets()
 		{
 			Run(run =>
 			{
-				var w = UnityEngine.Object.FindObjectOfType<AvatarShopPurchaseWindow>();
-				Assert.Equal(104, w.GetSelectAvatarPartsData().info.partsid);
-				Assert.Equal(2, w.GetSelectAvatarPartsData().info.sales_list.Length);
 				Assert.Equal(new[] { 2 }, TSingleton<AvatarMgr>.instance.old_series_list.Select(x => x.series_id));
-				Assert.EndsWith("\n  Knight set\n  Iron helm\n  Exchange\n  Knight cloak\n  Buy it for these?\n  x500\n  Owned: 5500", run.Screen);
+				Assert.Equal(new[] { 101, 104 }, run.Server.State.ShopUser.avatar_partsids);
+				Assert.Equal(5500, GameMgr.instance.userInfo.gold);
 			}, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShop.onShowOldSeriesList",
-				"AvatarShopSeriesListItem.notifyClick=true", "AvatarShopListItem.onClickPurchase");
+				"AvatarShopSeriesListItem.notifyClick=true", "AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onRightButton", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 
-		// The avatar shop's series button and its sort button open their windows (a series' parts and rewards, the sort's
-		// arthur and slot buttons, as many as their handlers name).
+		// The avatar shop's sort window: its slots' All button clears them, its weapon button lists the weapons alone (the short
+		// sword); that row's series button opens the Traveler set's window, its parts in their slots (the sword, the red cape).
 		[Fact]
-		public void AvatarShopSeriesAndSortWindowsOpen()
+		public void AvatarShopSortAndSeriesWindows()
 		{
-			string[] shop = { "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick" };
-			Assert.Empty(EngineScenes.Thrown(() =>
+			const BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+			Assert.Empty(EngineScenes.Thrown(() => Run(run =>
 			{
-				Run(run => Assert.True(UnityEngine.Object.FindObjectOfType<AvatarShopSeriesWindow>().isOpened), shop.Append("AvatarShopListItem.onClickSeries").ToArray());
-				Run(run => Assert.True(UnityEngine.Object.FindObjectOfType<AvatarShopSortWindow>().isOpened), shop.Append("AvatarShopSideBtn.onClick").ToArray());
-			}));
+				var lineup = (System.Collections.IList)typeof(AvatarShopList).GetField("m_lineup_list", own).GetValue(UnityEngine.Object.FindObjectOfType<AvatarShopList>());
+				Assert.Equal(new[] { 102 }, lineup.Cast<AvatarShopList.Data>().Select(d => d.parts_csv_data.id));
+				var parts = (AvatarShopSeriesWindow.AvatarParts[])typeof(AvatarShopSeriesWindow).GetField("m_parts", own).GetValue(UnityEngine.Object.FindObjectOfType<AvatarShopSeriesWindow>());
+				Assert.Equal(new[] { "WEAPON 102", "ACCBACK 103" }, parts.Where(p => p.icon_tex.enabled).Select(p => p.slot + " " + p.parts_csv_data.id));
+			}, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopSideBtn.onClick",
+				"AvatarShopSortWindow.onClickSlot08", "AvatarShopSortWindow.onClickSlot04", "AvatarShopSortWindow.onCloseButton", "AvatarShopListItem.onClickSeries")));
 		}
 
 		// Avatar parts deck: the second arthur's button, the head slot's list equips the owned cap and the way back home saves
