@@ -68,6 +68,7 @@ namespace Tests
 		[InlineData("menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopListItem.onClickSeries", "AvatarShopSeriesWindow.onClickComp02")]
 		public void WhatIsNotShownFindsNothingToPress(params string[] taps)
 		{
+			UnityEngine.PlayerPrefs.DeleteKey("101");   // boss 101 not yet seen: its row opens its info (a seen one's the deck)
 			Unpressed(taps, () => { });
 		}
 

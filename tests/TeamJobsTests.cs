@@ -135,6 +135,7 @@ namespace Tests
 		[Fact]
 		public void KeyBossOpensWithItsKey()
 		{
+			PlayerPrefs.DeleteKey("103");   // not yet seen: its row opens its info (a seen one's the deck)
 			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeKeyQuest", "TeamSlStLItemPickerItem.notifyClick=true",
 				"TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton", "TeamSlStMItemPickerItem.notifyClick=true", "TeamSlStDropInfoWindow.OnRewardConfButton"))
 			{
