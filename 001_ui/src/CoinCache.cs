@@ -127,6 +127,8 @@ public class CoinCache : TSingleton<CoinCache>
 			return;
 		}
 
+		TSingleton<GameMgr>.I.setUserInfo(ref data.user);
+
 		// 結果
 		OpenResultWindow(data);
 

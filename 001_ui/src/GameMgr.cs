@@ -1083,6 +1083,8 @@ public class GameMgr : TSingleton<GameMgr>
 
 			// ストーリーデモへ
 			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_INTRO, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+			ServiceLocator<IntroMgr>.ࠎ.step = IntroMgr.STEP.BRIDGE_LOGIN;
+			ServiceLocator<IntroMgr>.ࠎ.initialize();
 		} else {
 
 			// Homeへ.	通常もって行きたいけど仮実装で再ログイン扱い
