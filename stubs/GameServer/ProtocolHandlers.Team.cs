@@ -295,11 +295,11 @@ namespace GameServer
 			return new JsonArray(userids.Distinct().Select(id => (JsonNode)new JsonObject { ["userid"] = id, ["friend_state"] = S.Home.follow_userids.Contains(id) ? 1 : 0 }).ToArray());
 		}
 
-		/// <summary>A partner's deck as a deck view reads it: its support and sphere slots (Const.DECK_SPHR_MAX) there, empty.</summary>
+		/// <summary>A partner's deck as a deck view and its copy read it: its support (Const.SUPPORT_DECK_CARD_MAX) and sphere slots (Const.DECK_SPHR_MAX) there, empty.</summary>
 		static JsonObject PartnerDeckViewJson(JsonNode p)
 		{
 			var o = PartnerDeckJson(p);
-			o["support_deck"] = new JsonArray(new JsonObject { ["cardid"] = 0, ["lv"] = 0, ["skill_lv"] = Empty(), ["love"] = 0, ["hp"] = 0, ["atkp"] = 0, ["intp"] = 0, ["mndp"] = 0, ["fame"] = 0 });
+			o["support_deck"] = new JsonArray(Enumerable.Range(0, 10).Select(i => (JsonNode)new JsonObject { ["cardid"] = 0, ["lv"] = 0, ["skill_lv"] = Empty(), ["love"] = 0, ["hp"] = 0, ["atkp"] = 0, ["intp"] = 0, ["mndp"] = 0, ["fame"] = 0 }).ToArray());
 			o["sphrs"] = new JsonArray(Enumerable.Range(0, 3).Select(i => (JsonNode)new JsonObject { ["sphrid"] = 0, ["lv"] = 0 }).ToArray());
 			return o;
 		}

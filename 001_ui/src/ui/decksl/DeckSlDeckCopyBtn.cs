@@ -59,6 +59,7 @@ namespace ui.decksl
 					// Turns off input on the deck screen so that it cannot be used during the
 					// scene change.
 					TSceneBaseBehaviourSingleton<DeckSl>.instance.IsInputEnable = false;
+					TSceneBaseBehaviourSingleton<DeckSl>.instance.IsDeleteDeckCopy = false;
 				}
 
 				// シーン遷移前にチーム系データ保持
