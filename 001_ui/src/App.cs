@@ -641,7 +641,7 @@ public class App : TMonoBehaviourSingleton<App>
                 battle.BattleMgr battle_mgr = TSingleton<battle.BattleMgr>.instance;
                 TeamBtMgr team_bt_mgr = TSingleton<TeamBtMgr>.instance;
                 BattlesvMgr battlesv_mgr = TSingleton<BattlesvMgr>.instanceNoCreate;
-                PvPsvMgr pvpsv_mgr = TSingleton<PvPsvMgr>.instance;
+                PvPsvMgr pvpsv_mgr = TSingleton<PvPsvMgr>.instanceNoCreate;
                 CameraMgr camera_mgr = TSingleton<CameraMgr>.instanceNoCreate;
                 QuestGuideMgr quest_guide_mgr = TSingleton<QuestGuideMgr>.instance;
                 HonorMgr honor_mgr = TSingleton<HonorMgr>.instance;

@@ -487,11 +487,11 @@ namespace battle
 					// Online: both servers may exist; a PvP server returns early so only the
 					// battle server path falls through to the TOP scene change.
 					if( BattleDefs.isOnlineBattle() ) {
-						if( TSingleton< BattlesvMgr >.instance != null ) {
+						if( TSingleton< BattlesvMgr >.instanceNoCreate != null ) {
 							TSingleton< BattlesvMgr >.instance.m_btlsv_client.SendRetire();
 							TSingleton< BattlesvMgr >.instance.retire();
 						}
-						if( TSingleton< PvPsvMgr >.instance != null ) {
+						if( TSingleton< PvPsvMgr >.instanceNoCreate != null ) {
 							TSingleton< PvPsvMgr >.instance.SendRetire();
 							return;
 						}

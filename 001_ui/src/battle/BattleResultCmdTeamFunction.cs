@@ -164,31 +164,31 @@ namespace battle
 				switch(m_last_res_cmd_grp_name)
 				{
 				case "RecvApiTurnPhase":
-					if(TSingleton<BattlesvMgr>.I==null) break;
+					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
 					TSingleton<BattlesvMgr>.I.ine.SendTurnPhaseFinish();
 					break;
 				case "RecvApiUserAttack":
-					if(TSingleton<BattlesvMgr>.I==null) break;
+					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
 					TSingleton<BattlesvMgr>.I.ine.SendUserAttackFinish();
 					break;
 				case "RecvApiChaliceSphrExecUserPhase":
-					if(TSingleton<BattlesvMgr>.I==null) break;
+					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
 					TSingleton<BattlesvMgr>.I.ine.SendChaliceSphrExecUserPhaseFinish();
 					break;
 				case "RecvApiEnemyPhase":
-					if(TSingleton<BattlesvMgr>.I==null) break;
+					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
 					TSingleton<BattlesvMgr>.I.ine.SendEnemyPhaseFinish();
 					break;
 				case "RecvApiChaliceSphrExecEnemyPhase":
-					if(TSingleton<BattlesvMgr>.I==null) break;
+					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
 					TSingleton<BattlesvMgr>.I.ine.SendChaliceSphrExecEnemyPhaseFinish();
 					break;
 				case "RecvApiContinue":
-					if(TSingleton<BattlesvMgr>.I==null) break;
+					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
 					TSingleton<BattlesvMgr>.I.ine.SendGameOverPhaseFinish();
 					break;
 				case "RecvApiGameOver":
-					if(TSingleton<BattlesvMgr>.I==null) break;
+					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
 					if (TSingleton<BattleParamMgr>.I.getContinueWaitNum() <= 0 && TSingleton<BattleMgr>.I.waveNo != 0)
 					{
 						TSingleton<BattlesvMgr>.I.ine.SendGameOverPhaseFinish();

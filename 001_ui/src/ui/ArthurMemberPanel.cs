@@ -156,7 +156,7 @@ namespace ui
 					// Self and NPC panels never take part in stamp muting, so any saved mute for
 					// this slot is cleared.
 					case PLAYER_TYPE.NPC: {
-						if(TSingleton<BattlesvMgr>.instance != null) {
+						if(TSingleton<BattlesvMgr>.instanceNoCreate != null) {
 							TSingleton<BattlesvMgr>.instance.SetMuteState( m_arthur_type, false );
 						}
 						m_is_use_stamp_mute = false;
@@ -168,7 +168,7 @@ namespace ui
 						bool is_use_stamp = PlayerPrefs.GetInt( "Stamp", 0 ) == 0;
 						bool is_enable_voice = true;
 						if(is_use_stamp) {
-							if(TSingleton<BattlesvMgr>.instance != null) {
+							if(TSingleton<BattlesvMgr>.instanceNoCreate != null) {
 								is_enable_voice = ! TSingleton<BattlesvMgr>.instance.GetMuteState( m_arthur_type );
 							}
 							setStampSoundState( is_enable_voice, false );
