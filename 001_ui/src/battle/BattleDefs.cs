@@ -1503,7 +1503,7 @@ namespace battle
         {
             // Outside a PvP battle, the member type is returned unchanged. Otherwise the PvP server
             // manager's mapping decides the result.
-            if (TSingleton<PvPsvMgr>.instanceNoCreate == null || !isPvPMode()) return member_type;
+            if (!isPvPMode() || TSingleton<PvPsvMgr>.getInstance() == null) return member_type;
             return TSingleton<PvPsvMgr>.getInstance().convMemberType(member_type);
         }
 
