@@ -347,7 +347,7 @@ namespace Tests
 			{
 				Assert.Equal(100 + 10, run.Server.State.User.fp);
 				Assert.Equal(110, GameMgr.instance.User.fp);
-				Assert.Contains("1 friends sent you 10 friend points.", run.Screen);
+				Assert.Contains("1 friend(s) sent you 10 friend points.", run.Screen);
 			});
 		}
 
