@@ -47,6 +47,26 @@ namespace Tests
 			}
 		}
 
+		// A returning device whose resource check finds an update (the stand-in serves a newer opening.cpk) downloads it in
+		// the intro (IntroMgr started), then goes Home.
+		[Fact]
+		public void ReturningDeviceDownloadsAnUpdateThenGoesHome()
+		{
+			EngineScenes.WithData(d => { string p = System.IO.Path.Combine(d, "res", "cpk", "CPK", "cpk_patch.txt"); System.IO.File.WriteAllText(p, System.IO.File.ReadAllText(p).Replace("opening.cpk,1", "opening.cpk,2")); }, () =>
+			{
+				try
+				{
+					using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--frames", "3000" }))
+					{
+						run.RunToEnd(3000);
+						Assert.Contains("res/cpk/CPK/opening.cpk -> 200", run.Server.Served);
+						Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+					}
+				}
+				finally { EngineScenes.Clear(); }
+			});
+		}
+
 		// A new user's first Home: the greeting touched, the day's login bonuses of a new account (beginner, daily, total day 1,
 		// the event's day 1) each closed, the quest the login cleared touched away, the notice closed (read on the server, gone
 		// from the replies); the rookie button then opens the rookie window of the new account's rookie period.

@@ -61,6 +61,14 @@ namespace Tests
 			}, "ui.common.ToggleSprite.OnClick", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton", "ui.card.CardCheckWindow.OnLeftButton");
 		}
 
+		// The spheres' batch selection: its picker lists the sphere rarities (222,22: N, R and below, MR and below).
+		[Fact]
+		public void SphereBatchSelectPickerListsTheSphereRarities()
+		{
+			Run("onClickSell", run => Assert.Contains("\n  N\n  MR and below", run.Screen), View(3), "ui.common.ToggleSprite.OnClick",
+				"card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnPickerOpen");
+		}
+
 		// Card sell of a levelled card (card 1, lv 40, row 3, in the deck): the deck warning, then the caution window (its
 		// text from the string table) confirmed, the sale confirmed: the server removes card 1 and pays the price the sale
 		// showed (card.csv's sell, whatever the level).
@@ -514,7 +522,7 @@ namespace Tests
 		}
 
 		// The warehouse view's extend button opens the extension's buy window (the extension limit not reached); its button spends
-		// the coins and the warehouse takes 5 more.
+		// the coins and the warehouse takes 5 more; the game keeps the reply's user: its count and coins follow.
 		[Fact]
 		public void WarehouseExtends()
 		{
@@ -522,6 +530,7 @@ namespace Tests
 			{
 				Assert.Equal(105, run.Server.State.User.card_container_max);
 				Assert.Equal(40, run.Server.State.User.coin_free);
+				Assert.Contains("\n  1/105\n", run.Screen);
 			}, View(2), "card_inve.CardInventory.OnWarehouseExtend", "CmnWindowBuy2.OnCenterButton");
 		}
 

@@ -26,6 +26,22 @@ namespace Tests
 			finally { Clear(); }
 		}
 
+		// run with the server stand-in's data (GAME_SERVER_DATA) a copy of stubs/GameServer/data that change has changed.
+		public static void WithData(System.Action<string> change, System.Action run)
+		{
+			string from = GameServer.GameState.DefaultDataDir, data = System.IO.Directory.CreateTempSubdirectory().FullName;
+			foreach (string f in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories))
+			{
+				string to = System.IO.Path.Combine(data, System.IO.Path.GetRelativePath(from, f));
+				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
+				System.IO.File.Copy(f, to);
+			}
+			change(data);
+			System.Environment.SetEnvironmentVariable("GAME_SERVER_DATA", data);
+			try { run(); }
+			finally { System.Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null); }
+		}
+
 		// The exceptions the game logs while run runs (a handler's, an update's), as the engine reports them.
 		public static System.Collections.Generic.List<string> Thrown(System.Action run)
 		{

@@ -122,6 +122,26 @@ namespace Tests
 				}, s => s.TeamMaster["pvp"]["enemy"]["atkp"] = atkp);
 		}
 
+		// Retired (the battle's HP raised in the stand-in's battle.json so it lasts): online PvP's retire window OK sends Retire
+		// to the PvP server and the free match is lost, back Home; leaving a team race the same way goes Home, no exception.
+		[Fact]
+		public void OnlineRetireLosesAndGoesHome()
+		{
+			EngineScenes.WithData(d => { string p = Path.Combine(d, "battle.json"); File.WriteAllText(p, File.ReadAllText(p).Replace("_hp\": 1000,", "_hp\": 100000,")); }, () =>
+			{
+				var retire = new[] { "ui.battle.RetireBtn.onClick", "ui.cmn.CmnWindow02.OnLeftButton" };
+				var thrown = EngineScenes.Thrown(() => RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" })
+					.Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3)).Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickMatching" }).Concat(retire).ToArray(), 6000, (run, seen) =>
+				{
+					Assert.Equal("Home", SceneManager.GetActiveScene().name);
+					Assert.Equal(980, run.Server.State.Team.pvp_point);
+				}));
+				thrown.AddRange(EngineScenes.Thrown(() => RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick",
+					"DeckSlOkBtn.onClick", "TeamRaceBattleSetup.OnClickMatching" }).Concat(retire).ToArray(), 6000, (run, seen) => Assert.Equal("Home", SceneManager.GetActiveScene().name))));
+				Assert.Empty(thrown);
+			});
+		}
+
 		// Online PvP's matching settings with the password switched on and an empty one submitted: the game refuses it (the
 		// lengths it takes in its message) and enters no match (PvpOnlineEntry).
 		[Fact]

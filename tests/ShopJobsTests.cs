@@ -156,6 +156,17 @@ namespace Tests
 				"ui.gacha.GachaCheckWindow.OnBanner");
 		}
 
+		// The gacha's rules button opens its rules page (1000,10,11) in the web view.
+		[Fact]
+		public void GachaRulesButtonOpensItsPage()
+		{
+			Run(run =>
+			{
+				var url = typeof(WebMgr).GetField("m_url", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TSingleton<WebMgr>.Instance);
+				Assert.StartsWith(run.Server.BaseUrl + "web/gacha_rule", (string)url);
+			}, "menu.Menu_GachaItem.onClickMain", "Gacha.OnRegulationButton");
+		}
+
 		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,
 		// its rows the gacha's cards.
 		[Fact]
@@ -184,6 +195,14 @@ namespace Tests
 				Assert.Equal(new[] { ((int)HOW_TO_GET_CARD_TYPE.NORMAL_EVOLUTION, 1001) }, how.get_cards.Select(g => (g.type, g.contentid)));
 				Assert.Contains("From an R card: normal evolution", run.Screen);
 			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardControl.pressCard@5", "ui.cardcl.CardClCardControl.releaseCard@5", "ui.cardinfo.CardInfoHowToGetCardBtn.onClick");
+		}
+
+		// An owned card's (1001) how-to-get window says it is owned and can evolve (the rows of its types, 213,30).
+		[Fact]
+		public void OwnedCardTellsItIsOwned()
+		{
+			Run(run => Assert.Contains("  You own this card.\n  You own this card. It can evolve.", run.Screen),
+				"menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardControl.pressCard@0", "ui.cardcl.CardClCardControl.releaseCard@0", "ui.cardinfo.CardInfoHowToGetCardBtn.onClick");
 		}
 
 		// Gacha shortage: with 40 coins the check window's button (a draw of 50) goes to the buy-crystal window (after the age

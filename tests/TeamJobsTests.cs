@@ -59,6 +59,24 @@ namespace Tests
 			}
 		}
 
+		// A boss's clear party: its copy button takes the shown deck to the deck screen in copy mode ("Deck copy"), whose
+		// confirm copies it into the deck being edited (the clear party's copy kept past TeamStOne's end).
+		[Fact]
+		public void ClearPartysDeckCopied()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick@1=true",
+				"TeamSlStDropInfoWindow.OnClearDeckButton", "ui.decksl.DeckSlDeckCopyBtn.onClick", "ui.deck.DeckSideBtn.onCopyConfirm"))
+			{
+				var was = System.Console.Out;
+				var seen = new StringWriter();
+				System.Console.SetOut(seen);
+				try { Assert.True(run.RunToEnd(12000) < 12000 && run.Unpressed == null, run.Screen); }
+				finally { System.Console.SetOut(was); }
+				Assert.Contains("[host] screen: Deck\n  Deck copy\n", seen.ToString().Replace("\r", ""));
+				Assert.StartsWith("[host] screen: Deck\n  Deck\n", run.Screen);
+			}
+		}
+
 		// A burst skill: the player's buddy (the Pup) brings its burst skill and gauge into the battle; the first end-turn tap's
 		// attack fills the gauge (the native battle's), the player in burst; the buddy button, the skill, an enemy as its
 		// target and the confirm's OK use it, one off the gauge.
