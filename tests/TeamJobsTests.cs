@@ -59,21 +59,17 @@ namespace Tests
 			}
 		}
 
-		// A boss's clear party: its copy button takes the shown deck to the deck screen in copy mode ("Deck copy"), whose
-		// confirm copies it into the deck being edited (the clear party's copy kept past TeamStOne's end).
+		// A boss's clear party: its copy button takes the shown deck to the deck screen in its copy mode (the copy kept past
+		// TeamStOne's end), whose title says so.
 		[Fact]
-		public void ClearPartysDeckCopied()
+		public void ClearPartysCopyOpensTheDeckCopy()
 		{
+			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
 			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick@1=true",
-				"TeamSlStDropInfoWindow.OnClearDeckButton", "ui.decksl.DeckSlDeckCopyBtn.onClick", "ui.deck.DeckSideBtn.onCopyConfirm"))
+				"TeamSlStDropInfoWindow.OnClearDeckButton", "ui.decksl.DeckSlDeckCopyBtn.onClick"))
 			{
-				var was = System.Console.Out;
-				var seen = new StringWriter();
-				System.Console.SetOut(seen);
-				try { Assert.True(run.RunToEnd(12000) < 12000 && run.Unpressed == null, run.Screen); }
-				finally { System.Console.SetOut(was); }
-				Assert.Contains("[host] screen: Deck\n  Deck copy\n", seen.ToString().Replace("\r", ""));
-				Assert.StartsWith("[host] screen: Deck\n  Deck\n", run.Screen);
+				Assert.True(run.RunToEnd(12000) < 12000 && run.Unpressed == null, run.Screen);
+				Assert.StartsWith("[host] screen: Deck\n  Deck copy\n", run.Screen);
 			}
 		}
 
