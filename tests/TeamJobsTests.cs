@@ -61,6 +61,20 @@ namespace Tests
 			}
 		}
 
+		// A boss's clear party: its copy button takes the shown deck to the deck screen in its copy mode (the copy kept past
+		// TeamStOne's end), whose title says so.
+		[Fact]
+		public void ClearPartysCopyOpensTheDeckCopy()
+		{
+			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick@1=true",
+				"TeamSlStDropInfoWindow.OnClearDeckButton", "ui.decksl.DeckSlDeckCopyBtn.onClick"))
+			{
+				Assert.True(run.RunToEnd(12000) < 12000 && run.Unpressed == null, run.Screen);
+				Assert.StartsWith("[host] screen: Deck\n  Deck copy\n", run.Screen);
+			}
+		}
+
 		// A burst skill: the player's buddy (the Pup) brings its burst skill and gauge into the battle; the first end-turn tap's
 		// attack fills the gauge (the native battle's), the player in burst; the buddy button, the skill, an enemy as its
 		// target and the confirm's OK use it, one off the gauge.
