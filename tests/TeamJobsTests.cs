@@ -13,7 +13,7 @@ namespace Tests
 		static Host.Session Run(params string[] taps)
 		{
 			var args = new[] { "--press-start", "--first-download-done", "LoginBonusWindow.OnCloseButton", "menu.Menu_BattleItem.onClickMain" }.Concat(taps);
-			return new Host.Session(args.SelectMany(a => a.StartsWith("--") || char.IsDigit(a[0]) ? new[] { a } : new[] { "--tap", a }).ToArray());
+			return new Host.Session(args.SelectMany(a => a.StartsWith("--") || char.IsDigit(a[0]) ? a.Split(' ') : new[] { "--tap", a }).ToArray());
 		}
 
 		static readonly string[] Partners = { "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickRecommended" };
@@ -123,6 +123,21 @@ namespace Tests
 				Assert.False(TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses[0].IsLock());
 				Assert.Equal(9, TSingleton<TeamBtMgr>.instance.mscoreRewards.rewards.Length);
 				Assert.EndsWith("\n  9,000以上\n  x900", run.Screen);
+			}
+		}
+
+		// The key boss's limit-card list (DeckLimitCardShow): its thief tab (the third) holds the limit's one thief card, Cole
+		// (his normal skill's job_type THIEF), whose row held opens his card info.
+		[Fact]
+		public void DeckLimitCardListsThiefTab()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeKeyQuest", "TeamSlStLItemPickerItem.notifyClick=true",
+				"TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton", "TeamSlStMItemPickerItem.notifyClick=true",
+				"TeamSlStDropInfoWindow.OnDeckLimitCardListConfirmButton", "TeamSlStDeckLimitCardInfoWindow.m_toggleGroup.toggles[2].OnClick", "--hold TeamSlStDeckLimitCardInfoListItem"))
+			{
+				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+				Assert.Equal(1, ((ui.common.DynamicList)Part(Object.FindObjectOfType<TeamSlStDeckLimitCardInfoWindow>(), "m_lineupList")).itemCount);
+				Assert.Contains("  Shot\n  Bow\n  Hits one foe from afar.\n  Arrow\n  Cole\n", run.Screen);
 			}
 		}
 
