@@ -486,6 +486,8 @@ namespace Host
 			{ "ArthurResultSet.m_dropitem_list_", "ui.result.GetItemListItem" }, { "StoryMenu.DynamicPicker", "StSubSl_ChrListItem" },
 			{ "StoryMenu.charaStorySelectList_", "StSubSl_SubListItem" }, { "SkillListWindow.skillList_", "ui.decksl.SkillListItem" },
 			{ "DeckSlSphereWindow.m_sphere_list_", "ui.decksl.DeckSlSphereWindowItem" }, { "BuddySkillListWindow.skillList_", "ui.decksl.BuddySkillListItem" },
+			// (the gacha check window's picked lineup)
+			{ "GachaCheckWindow.lineup_list_", "ui.gacha.GachaCheckWindowListItem" },
 		};
 		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field.
 		static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>

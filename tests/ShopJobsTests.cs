@@ -139,9 +139,9 @@ namespace Tests
 				run => Assert.Contains("Play with friend points?\n  1 draw(s)\n  100 friend points\n  Not enough friend points.\n  Close", run.Screen), s => s.User.fp = 50);
 		}
 
-		// Gacha arthur pickup: the group's row opens the Arthur select window with a button per Arthur of the group; the second's
-		// opens the check window of that Arthur's gacha, its gifts the fixed AP potion then the lineup's icon, its banner the
-		// gacha's info page in the web view.
+		// Gacha arthur pickup: the group's row opens the Arthur select window with a button per Arthur of the group; the thief's
+		// opens the check window of that Arthur's gacha, its gifts the fixed AP potion then the lineup's icon (its lineup the
+		// thief cards), its banner the gacha's info page in the web view.
 		[Fact]
 		public void GachaArthurPickupGiftsAndInfo()
 		{
@@ -150,10 +150,25 @@ namespace Tests
 				Assert.Contains("Arthur Pickup\n  Pick an Arthur, then play with coins?\n  1 draw(s)\n  50 coins", run.Screen);
 				var gifts = ServiceLocator<GachaMgr>.Instance.BoxGachaGiftList[0];
 				Assert.Equal(new[] { 3001, GachaMgr.GachaRandomGiftListIconID }, gifts.Select(g => g.reward_typeid));
+				Assert.Equal(new[] { 1007, 1010 }, ServiceLocator<GachaMgr>.Instance.BoxGachaGiftList[1].Select(g => g.reward_typeid));
 				var url = typeof(WebMgr).GetField("m_url", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TSingleton<WebMgr>.Instance);
 				Assert.StartsWith(run.Server.BaseUrl + "web/gacha_pickup?", (string)url);
-			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@2", "ui.cmn.ArthurPickupCheckWindow.OnMillionaireButton",
+			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@2", "ui.cmn.ArthurPickupCheckWindow.OnThiefButton",
 				"ui.gacha.GachaCheckWindow.OnBanner");
+		}
+
+		// A pick gacha (user_select_max 2): its row opens the Arthur select window; an Arthur's button opens the lineup select
+		// (GachaSelectLineupShow) on the gacha's lineup; last time (GachaSelectedListShow) has none before a play (its error
+		// window closed), auto select picks two and the confirm opens the check window on them.
+		[Fact]
+		public void GachaLineupSelectPicksTheUsersCount()
+		{
+			Run(run =>
+			{
+				Assert.Equal(new[] { 1001, 1005 }, TSceneBaseBehaviourSingleton<LineupSl>.Instance.select_info_list.Select(i => i.prize.reward_typeid));
+				Assert.Contains("  Pick Gacha\n  Play with coins from your 2 picks?\n", run.Screen);
+			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@3", "ui.cmn.ArthurPickupCheckWindow.OnMercenaryButton",
+				"LineupSelectWindow.OnLastTimeButton", "ui.cmn.CmnWindow06.OnCenterButton", "LineupSelectWindow.OnAutoSelButton", "LineupSelectWindow.OnConfirmButton");
 		}
 
 		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,

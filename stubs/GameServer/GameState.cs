@@ -138,6 +138,7 @@ namespace GameServer
 		public List<Job> jobs = new List<Job>();
 		public List<Deck> decks = new List<Deck>();
 		public List<Item> items = new List<Item>();
+		public Dictionary<int, List<int>> gacha_selected = new Dictionary<int, List<int>>();	// a lineup-pick gacha's cards picked at its last play
 		public List<Present> presents = new List<Present>();
 		public List<Present> present_history = new List<Present>();
 		public List<int> cleared_story_mainids = new List<int>();
@@ -211,6 +212,8 @@ namespace GameServer
 		public string info_page = "";
 		/// <summary>The Arthur an arthur pickup gacha picks (ARTHUR_TYPE), 0 for none.</summary>
 		public int arthur_type;
+		/// <summary>How many cards of its lineup the player picks before a play (the play draws from them), 0 for none.</summary>
+		public int user_select_max;
 	}
 
 	public class GachaCategory
@@ -564,7 +567,7 @@ namespace GameServer
 				["pay_type"] = PayCode(g.pay_type), ["pay_typeid"] = 0, ["price"] = g.price,
 				["card_num"] = g.card_num, ["card_num_max"] = g.card_num,
 				["play_count"] = g.card_num, ["play_count_priority_price"] = 0, ["play_count_1day"] = 0, ["play_count_max"] = 0,
-				["play_count_1day_max"] = 0, ["user_select_max"] = 0, ["is_stepup_price"] = 0, ["is_daily_first"] = 0,
+				["play_count_1day_max"] = 0, ["user_select_max"] = g.user_select_max, ["is_stepup_price"] = 0, ["is_daily_first"] = 0,
 				["image_l_url"] = "", ["image_s_url"] = "", ["info_url"] = g.info_page.Length > 0 ? WebUrl + g.info_page : "", ["end_time"] = -1,
 				["gifts"] = g.gifts.Count > 0 ? new JsonArray(new JsonObject { ["is_random"] = 0, ["rewards"] = gifts }, new JsonObject { ["is_random"] = 1, ["rewards"] = rewards })
 					: new JsonArray(new JsonObject { ["is_random"] = 1, ["rewards"] = rewards }),

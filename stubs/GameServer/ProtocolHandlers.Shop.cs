@@ -100,12 +100,14 @@ namespace GameServer
 			return list;
 		}
 
-		/// <summary>The lineup a pickup gacha offers to choose from; the chosen list is empty until a choice is made.</summary>
+		/// <summary>The lineup a pickup gacha offers to choose from; the chosen list is the cards picked at its last play, empty before one.</summary>
 		ProtocolReply GachaLineupReply(int gachaid, bool selected)
 		{
 			var g = S.Gacha.gachas.FirstOrDefault(x => x.gachaid == gachaid);
 			if (g == null) return ProtocolReply.Error(-3100, "gacha not open");
-			return ProtocolReply.Ok(new JsonObject { ["gachaid"] = gachaid, ["gacha_lineup_list"] = selected ? new JsonArray() : GachaPrizes(g, id => new JsonObject()) });
+			var picked = S.User.gacha_selected.TryGetValue(gachaid, out var last) ? last : new List<int>();
+			var lineup = GachaPrizes(g, id => new JsonObject());
+			return ProtocolReply.Ok(new JsonObject { ["gachaid"] = gachaid, ["gacha_lineup_list"] = selected ? new JsonArray(lineup.Where(x => picked.Contains((int)x["prize"]["reward_typeid"])).Select(x => x.DeepClone()).ToArray()) : lineup });
 		}
 
 		/// <summary>GachaOddsShow: one lineup, each card of the gacha with an equal share (odds in 100000ths of a percent, as GachaUnitRatioListItem reads them).</summary>

@@ -496,9 +496,17 @@ namespace GameServer
 			if (!S.Pay(g.pay_type, 0, g.price * g.card_num)) return ProtocolReply.Error(g.pay_type == "COIN" ? ERR_NOTENOUGH_COIN : ERR_GENERIC, "not enough to pay");
 			var newCards = new List<Card>();
 			var rewards = new JsonArray();
+			// a lineup-pick gacha draws from the cards picked (kept for its "last time"), each of its lineup
+			var lineup = g.lineup;
+			if (g.user_select_max > 0)
+			{
+				lineup = (r["select_lineup_list"] as JsonArray ?? new JsonArray()).Select(x => (int)x["reward_typeid"]).Where(g.lineup.Contains).ToList();
+				if (lineup.Count != g.user_select_max) return ProtocolReply.Error(ERR_GENERIC, "pick the lineup first");
+				S.User.gacha_selected[g.gachaid] = lineup;
+			}
 			for (int i = 0; i < g.card_num; i++)
 			{
-				int cardid = g.lineup[S.Pick(g.lineup.Count)];
+				int cardid = lineup[S.Pick(lineup.Count)];
 				bool isNew = !S.User.cards.Any(c => c.cardid == cardid);
 				var c = S.AddCard(cardid, 1);
 				newCards.Add(c);
