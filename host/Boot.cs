@@ -28,7 +28,9 @@ namespace Host
 		// Prefabs whose component has another name than the prefab.
 		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" }, { "CmnWindowPicker", "CmnTextPickerWindow" }, { "CmnBelt", "CmnBeltWindow" },
 			// (a shop set's icons: ShopSetItemDetailListItem.cs:23-31; the stage info's reward window, StageInfoInfo.cs:63)
-			{ "Item1000", "ItemIcon10_00" }, { "Chat00", "ChatSelectIcon" }, { "StageRewardWindow", "StageInfoRewardWindow" }, { "HomeTutorialWindow", "TutorialWindow" } };
+			{ "Item1000", "ItemIcon10_00" }, { "Chat00", "ChatSelectIcon" }, { "StageRewardWindow", "StageInfoRewardWindow" }, { "HomeTutorialWindow", "TutorialWindow" },
+			// (a script's navi window: a tutorial's talk, ScriptorVariableMsgWindow.cs:60)
+			{ "CmnNaviWindow", "CmnWindowNavi" } };
 		// Prefabs whose animation plays on its own as they show, its clip this long in seconds (a belt shows while it plays, CmnBeltWindow.cs:66).
 		static readonly Dictionary<string, float> Plays = new Dictionary<string, float> { { "CmnBeltWindow", 2f } };
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.

@@ -30,7 +30,8 @@ namespace GameServer
 		public bool HasAccount(string uuid) { return !string.IsNullOrEmpty(uuid) && Devices.ContainsKey(uuid); }
 
 		/// <summary>The device's user becomes the current one; a device with no account gets a new user, with no name
-		/// yet (Connect answers is_user 0 until UserCreate), holding the starting cards and decks of data/user.json.</summary>
+		/// yet (Connect answers is_user 0 until UserCreate), holding the starting cards and decks of data/user.json and none of
+		/// its tutorials seen (tutorial_flag 0; the returning user of user.json has seen them all).</summary>
 		public UserState LogIn(string uuid)
 		{
 			UserState u;
@@ -40,6 +41,7 @@ namespace GameServer
 				u.userid = Devices.Values.Max(x => x.userid) + 1;
 				u.name = "";
 				u.active_arthur_type = 0;
+				u.tutorial_flag = 0;
 				u.login = new LoginState { begun_day = Today };
 				Prepare(u);
 				Devices[uuid] = u;

@@ -29,7 +29,7 @@ namespace tutorial {
 			, "Container/tutorial/explore/explore.csv"					// EXPREORE, //冒険
 			, "Container/tutorial/card_inve/card_inve.csv"				// CARD_INVE,　//カードインベントリ
 			, "Container/tutorial/stage_quest/map.csv"					// STAGE_QUEST, //クエスト
-			, "Container/tutorial/stage_quest/map.csv"
+			, "Container/tutorial/stage_quest/detail.csv"
 			, "Container/tutorial/tower_quest/tower_entry.csv"			// TOWER_QUEST, //タワークエスト
 		};
 
