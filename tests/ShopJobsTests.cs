@@ -183,7 +183,7 @@ namespace Tests
 				Assert.Equal(new[] { 1003, 1004, 1005 }, w.GetGachaLinenupInfoArray().Select(i => i.prize.reward_typeid));
 				Assert.Contains("Cards of this gacha:\n  10 draw(s)", run.Screen);
 				// its first row held: the card info window shows the card (its skill, weapon and name)
-				Assert.Contains("  Hits one foe from afar.\n  Arrow\n  Cole", run.Screen);
+				Assert.Contains("  Bonus: Hits one foe from afar.\n  Arrow\n  Cole", run.Screen);
 			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLineup", "--hold ui.gacha.GachaLineupWindowListItem");
 		}
 

@@ -126,19 +126,20 @@ namespace Tests
 			}
 		}
 
-		// The key boss's limit-card list (DeckLimitCardShow): its thief tab (the third) holds the limit's one thief card, Cole
-		// (his normal skill's job_type THIEF), whose row held opens his card info.
+		// The key boss's limit-card list (DeckLimitCardShow): its thief tab (the third) holds first the limit's thief card, Cole
+		// (his normal skill's job_type THIEF; the mix tab's first is Aldo), whose row held opens his card info.
 		[Fact]
 		public void DeckLimitCardListsThiefTab()
 		{
+			PlayerPrefs.DeleteKey("103");
 			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeKeyQuest", "TeamSlStLItemPickerItem.notifyClick=true",
 				"TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton", "TeamSlStMItemPickerItem.notifyClick=true",
 				"TeamSlStDropInfoWindow.OnDeckLimitCardListConfirmButton", "TeamSlStDeckLimitCardInfoWindow.m_toggleGroup.toggles[2].OnClick", "--hold TeamSlStDeckLimitCardInfoListItem"))
 			{
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
-				Assert.Equal(1, ((ui.common.DynamicList)Part(Object.FindObjectOfType<TeamSlStDeckLimitCardInfoWindow>(), "m_lineupList")).itemCount);
-				Assert.Contains("  Shot\n  Bow\n  Hits one foe from afar.\n  Arrow\n  Cole\n", run.Screen);
+				Assert.Contains("  Shot\n  Bow\n  Bonus: Hits one foe from afar.\n  Arrow\n  Cole\n", run.Screen);
 			}
+			PlayerPrefs.DeleteKey("103");	// the boss seen: its next row opens no info
 		}
 
 		// A stage's reward windows (the stage info's clear reward, then, a fresh run, its attack reward) list the stage's

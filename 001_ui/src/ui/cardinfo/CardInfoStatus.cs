@@ -616,9 +616,9 @@ namespace ui.cardinfo
 				if (m_status_grp.cost_lbl != null)
 				{
 					SkillCsvData skill_csv = TSingleton<SkillDataContainer>.instance.getPlayerSkillCsvData(CardUtility.GetNormalSkillID(m_card_csvdata));
-					// The cost shown is the bonus skill's cost only when the card has one and its
-					// type matches the given arthur type; in every other case the normal skill's.
-					if (m_card_csvdata.isArousal(m_arthur_type))
+					// The cost shown is the bonus skill's cost only when the card's type matches
+					// the given arthur type; in every other case it is the normal skill's cost.
+					if (m_arthur_type != ARTHUR_TYPE.NULL && m_card_csvdata.GetArthurType() == m_arthur_type)
 					{
 						skill_csv = TSingleton<SkillDataContainer>.instance.getPlayerSkillCsvData(CardUtility.GetBonusSkillID(m_card_csvdata));
 					}
