@@ -28,7 +28,9 @@ namespace Host
 		// Prefabs whose component has another name than the prefab.
 		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> { { "CardInfoWindowLoyalty", "CardLoveUpWindow" }, { "StoryMsg", "StoryMessageWindow" }, { "CmnWindowPicker", "CmnTextPickerWindow" }, { "CmnBelt", "CmnBeltWindow" },
 			// (a shop set's icons: ShopSetItemDetailListItem.cs:23-31; the stage info's reward window, StageInfoInfo.cs:63)
-			{ "Item1000", "ItemIcon10_00" }, { "Chat00", "ChatSelectIcon" }, { "StageRewardWindow", "StageInfoRewardWindow" }, { "HomeTutorialWindow", "TutorialWindow" } };
+			{ "Item1000", "ItemIcon10_00" }, { "Chat00", "ChatSelectIcon" }, { "StageRewardWindow", "StageInfoRewardWindow" }, { "HomeTutorialWindow", "TutorialWindow" },
+			// (a script's navi window: a tutorial's talk, ScriptorVariableMsgWindow.cs:60)
+			{ "CmnNaviWindow", "CmnWindowNavi" } };
 		// Prefabs whose animation plays on its own as they show, its clip this long in seconds (a belt shows while it plays, CmnBeltWindow.cs:66).
 		static readonly Dictionary<string, float> Plays = new Dictionary<string, float> { { "CmnBeltWindow", 2f } };
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
@@ -514,6 +516,8 @@ namespace Host
 			{ "Profile_DetailWindow.honorList_", "profile.Profile_HonorLineupListItem" }, { "Profile_DetailWindow.specialHonorList_", "profile.Profile_HonorLineupListItem" },
 			{ "EvoFusion.evoSphereList_", "EvoSphereListItem" },
 			{ "CardInfoProfile.btn_list_", "ui.cardinfo.CardInfoGroupListItem" }, { "CardInfoProfile.honor_list_", "ui.cardinfo.CardInfoHonorListItem" },
+			// (the gacha check window's picked lineup)
+			{ "GachaCheckWindow.lineup_list_", "ui.gacha.GachaCheckWindowListItem" },
 		};
 		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field.
 		static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>
