@@ -265,13 +265,13 @@ namespace Tests
 		}
 
 		// The missions' notices (home.json's popups on MissionShow), unread: the gift shows its card and is read when closed,
-		// the quest too; the mission's banner (its picture loaded) opens its page, and its button reads it and runs the
+		// the quest too; the mission's banner (its picture loaded) opens its page (closed by its script), and its button reads it and runs the
 		// mission's open_url (MissionURLOpen, then CommandExecutor: mainstory).
 		[Fact]
 		public void MissionScreensNoticesGiftQuestAndMission()
 		{
 			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "ui.PresentWindow.OnCancelButton", "ui.InduceQuestWindow.OnCancelButton",
-				"ui.PopupWindowBase.OnClickBanner", "ui.InduceMissionWindow.OnClickDecisionButton" }, run =>
+				"ui.PopupWindowBase.OnClickBanner", "WebViewObject.CallFromJS=unity:close", "ui.InduceMissionWindow.OnClickDecisionButton" }, run =>
 			{
 				Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
 				Assert.Equal(new[] { 1, 2, 3, 4 }, run.Server.State.User.login.read_popupids);

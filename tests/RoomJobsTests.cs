@@ -19,7 +19,7 @@ namespace Tests
 		// seem settled before the battle is over). check sees the run and the screens it printed.
 		static void RunFrames(string[] taps, int frames, System.Action<Host.Session, string> check, System.Action<GameServer.GameState> setup = null)
 		{
-			var args = new[] { "--press-start", "--first-download-done", "--frames", frames.ToString() }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray();
+			var args = new[] { "--press-start", "--first-download-done", "--frames", frames.ToString() }.Concat(taps.SelectMany(t => t.StartsWith("--") ? t.Split(' ', 2) : new[] { "--tap", t })).ToArray();
 			var was = System.Console.Out;
 			var seen = new StringWriter();
 			System.Console.SetOut(seen);
@@ -147,8 +147,8 @@ namespace Tests
 					Assert.Equal("Home", SceneManager.GetActiveScene().name);
 					Assert.Equal(980, run.Server.State.Team.pvp_point);
 				}));
-				thrown.AddRange(EngineScenes.Thrown(() => RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick",
-					"DeckSlOkBtn.onClick", "TeamRaceBattleSetup.OnClickMatching" }).Concat(retire).ToArray(), 6000, (run, seen) => Assert.Equal("Home", SceneManager.GetActiveScene().name))));
+				// (the race's battle once its countdown has run: a touch as its enemies show)
+				thrown.AddRange(EngineScenes.Thrown(() => RunFrames(Race.Concat(new[] { "--touch ui.battle.EnemySet" }).Concat(retire).ToArray(), 9000, (run, seen) => Assert.Equal("Home", SceneManager.GetActiveScene().name))));
 				Assert.Empty(thrown);
 			});
 		}

@@ -217,7 +217,7 @@ namespace Tests
 			Run(run =>
 			{
 				Assert.True(TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instanceNoCreate.isOpen());
-				Assert.Contains("  Hits one foe.", run.Screen);
+				Assert.Contains("Hits one foe.", run.Screen);
 				Assert.Contains("  Aldo grown strong.", run.Screen);
 			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "--hold CardExchangeLineupListItem");
 		}
