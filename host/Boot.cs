@@ -422,6 +422,12 @@ namespace Host
 			return type.IsClass && type.Assembly == s_Game && type.IsSerializable && !type.IsAbstract && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
 		}
 
+		// The sprite names the host makes up: the blank sprite's (its digits and state as the game's code set them: img_0003_01)
+		// and a blank list of names' (a button's per state: spriteNames_01).
+		static readonly HashSet<string> s_MadeUpNames = new HashSet<string>();
+		static string Made(string name) { s_MadeUpNames.Add(name); return name; }
+		internal static bool MadeUp(string sprite) { return System.Text.RegularExpressions.Regex.IsMatch(sprite, @"^img_\d{4}_\d\d$") || s_MadeUpNames.Contains(sprite); }
+
 		// A component made or grown blank: the game's get their references filled, a sprite gets a blank atlas and
 		// a sprite name of the form the game's code cuts (a two-digit state suffix), a renderer a blank material.
 		static void Blank(Component c, int depth, bool children, GameObject owner = null)
@@ -777,7 +783,7 @@ namespace Host
 				// A list of the game's serializable part data (a prefab's parts to clone) holds blank entries too when asked, and an
 				// array of names (a button's sprite names for its states) a name for each.
 				Array a = Array.CreateInstance(e, kinds.Length > 0 ? Math.Max(length, kinds.Length) : ((objects || e == typeof(string)) && !e.IsAbstract) || Plain(e) || PlainStruct(e) ? length : 0);
-				for (int i = 0; i < a.Length; i++) a.SetValue(e == typeof(string) ? name + "_" + (i + 1).ToString("D2") : Placeholder(kinds.Length > 0 ? kinds[a.Length <= kinds.Length ? i : i < kinds.Length - 1 ? i + 1 : 0] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
+				for (int i = 0; i < a.Length; i++) a.SetValue(e == typeof(string) ? Made(name + "_" + (i + 1).ToString("D2")) : Placeholder(kinds.Length > 0 ? kinds[a.Length <= kinds.Length ? i : i < kinds.Length - 1 ? i + 1 : 0] : e, name + "_" + (i + 1).ToString("D2"), parent, owner, depth), i);
 				return a;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);

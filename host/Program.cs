@@ -5,7 +5,7 @@
 // returning player's, whose first download is done. Each --tap Type.method[=arg] is a tap of the player, done in
 // order with each --touch Type and --hold Type (see Session); a tap with nothing to press ends the run with exit code 1.
 // --scene NAME starts with that scene instead of the boot scene (the debug scenes); each --set Class.field[.field]=value
-// gives a serialized value of that scene's object (the simulator's parameters).
+// gives a serialized value of that scene's object (the simulator's parameters). --sprites prints the screens' sprite names too.
 namespace Host
 {
 	public static class Program
