@@ -66,7 +66,9 @@ namespace Tests
 
 		// Main story 101 from StMainSl: its script's talk shows, up to its story battle; the battle (the native battle stand-in)
 		// plays a turn for each end-turn tap to the win, then StoryMainEnd, Result with the bonus window (the friend points),
-		// the gold and exp, the unlock window, and StoryMenu.
+		// the gold and exp, the unlock window, and StoryMenu. Each turn's play leaves the hand and the next card of the deck is
+		// drawn: on turn 5 Song (the deck's 8th card, its skill on all allies) is the third card shown; pressed, it shows the
+		// all-target choice, whose tap plays it.
 		[Fact]
 		public void MainStoryBattlePlaysToResultAndStoryMenu()
 		{
@@ -76,10 +78,11 @@ namespace Tests
 			{
 				System.Console.SetOut(seen);
 				string end = "ui.battle.EndBtn.onClick";
-				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", end, end, end, end, end, end, "ui.cmn.CmnWindowBonus.onClick", "ui.result.NextBtn.onClick", "ui.cmn.CmnInputWindow.OnCenterButton"))
+				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", end, end, end, end, "ui.battle.Hand.onClick@2", "ui.battle.ArthurPanelSet.onClickAllTarget", end, end, "ui.cmn.CmnWindowBonus.onClick", "ui.result.NextBtn.onClick", "ui.cmn.CmnInputWindow.OnCenterButton"))
 				{
 					int ap = run.Server.State.User.ap, exp = run.Server.State.User.exp, fp = run.Server.State.User.fp;
 					run.RunToEnd(40000);
+					Assert.Null(run.Unpressed);
 					Assert.Contains("api/StoryMainEnd -> 200", run.Server.Served);
 					Assert.Equal(ap - 5, run.Server.State.User.ap);
 					Assert.Contains(101, run.Server.State.User.cleared_story_mainids);

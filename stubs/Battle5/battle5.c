@@ -24,7 +24,7 @@ enum { SPHR_SLOT_MAX = 3, SPHR_TYPE_CHALICE = 2 };
 /* SphrData (battle/SphrData.cs) in the game's sequential layout: sphrid, count, type, then its skill (SkillData, whose
    skill_base starts with skillid; its physics_type, target and lv at these offsets); SphrSetData holds three. */
 enum { SPHR_DATA_SIZE = 7536, SPHR_SKILL_OFS = 16, SKILL_PHYSICS_OFS = 24, SKILL_TARGET_OFS = 44, SKILL_LV_OFS = 2496 };
-enum { HAND1 = 1, HAND_DEAL = 5 };
+enum { HAND1 = 1, HAND_DEAL = 5, HAND_DECK = 10 };
 enum { END_USER_WIN = 1, END_ENEMY_WIN = 2 };
 enum { BUDDY1 = 1, DECK_BUDDY_MAX = 5, BURST_SKILL_MAX = 3 };
 enum { BURST_NORMAL = 1, BURST_BURST = 2 };	/* USER_BURST_GAUGE_STATE */
@@ -42,6 +42,8 @@ static member users[USER_MAX], enemies[ENEMY_MAX];
 typedef struct { int sphrid, left, skillid, physics, target, lv; } chalice;
 static chalice chalices[USER_MAX][SPHR_SLOT_MAX];
 static int reserved[USER_MAX];
+/* a member's deck (the cards the game set of HAND1..HAND10), its hand in the order drawn and its next draw */
+static int decks[USER_MAX][HAND1 + HAND_DECK], hands[USER_MAX][HAND_DEAL], draw_next[USER_MAX];
 static int turn, over;
 static int continue_on, continue_wait;
 static int gauge_normal_max, gauge_burst_max;	/* the game's burst gauge definition (BurstGaugeSetData's first fields) */	/* continues set on by the game; the user members fallen, waiting for one */
@@ -195,9 +197,15 @@ const char * battle5_api_user_set(int p1, void *p2)
 	reset();
 	/* an empty member slot (no HP at all) takes no part */
 	if (m && u && (u->hp > 0 || u->hp_max > 0)) { set_member(m, u->hp, u->hp_max, u->atkp); hp_line(p1, m); }
+	if (m) { memset(decks[p1 - USER1], 0, sizeof decks[0]); memset(hands[p1 - USER1], 0, sizeof hands[0]); draw_next[p1 - USER1] = 0; }
 	return out;
 }
-const char * battle5_api_user_card_set(int p1, int p2, void *p3) { return none(); }
+/* CardData starts with the card's id: a deck card (HAND1..HAND10) with one is in the member's deck. */
+const char * battle5_api_user_card_set(int p1, int p2, void *p3)
+{
+	if (user_of(p1) && p2 >= HAND1 && p2 < HAND1 + HAND_DECK) decks[p1 - USER1][p2] = p3 && *(const int *)p3 > 0;
+	return none();
+}
 const char * battle5_api_user_card_extra_skill_set(int p1, int p2, int p3, void *p4) { return none(); }
 /* The member's spheres: those of type CHALICE are kept, with their count of uses and their skill. */
 const char * battle5_api_sphr_set(int p1, void *p2)
@@ -239,8 +247,9 @@ void battle5_api_awake_take_over_set(void *p1) { }
 void battle5_api_trance_gauge_set(void *p1) { }
 const char * battle5_api_npc_ai_add(void *p1) { return none(); }
 const char * battle5_api_start(int p1) { over = 0; return none(); }
-/* A member's play: CARD_PLAY member,card,target,skill,dependency of its first card (HAND1 for a CPU play) at the first
-   standing enemy, and its HP as it stands (the cards' skills are not computed); the attack follows. */
+/* A member's play: CARD_PLAY member,card,target,skill,dependency of the card chosen, else the first of its hand (HAND1
+   when it holds none), at the first standing enemy, and its HP as it stands (the cards' skills are not computed); the card
+   leaves the hand; the attack follows. */
 static const char *member_play(int type, int card)
 {
 	member *m = user_of(type);
@@ -249,22 +258,37 @@ static const char *member_play(int type, int card)
 	if (!m) return out;
 	/* a member slot that takes no part passes (CARD_PASS member), so the attack follows the others' plays */
 	if (!m->set) { line(CMD_CARD_PASS, 1, type, 0, 0, 0, 0); return out; }
+	int *hand = hands[type - USER1], h = 0;
+	if (card <= 0) card = hand[0] > 0 ? hand[0] : HAND1;
+	while (h < HAND_DEAL && hand[h] != card) h++;
+	for (; h < HAND_DEAL; h++) hand[h] = h + 1 < HAND_DEAL ? hand[h + 1] : 0;
 	while (target < ENEMY1 + ENEMY_MAX - 1 && !(enemies[target - ENEMY1].set && enemies[target - ENEMY1].hp > 0)) target++;
-	line(CMD_CARD_PLAY, 5, type, card > 0 ? card : HAND1, target, 0, 0);
+	line(CMD_CARD_PLAY, 5, type, card, target, 0, 0);
 	hp_line(type, m);
 	return out;
 }
-static const char *member_hp(int type) { return member_play(type, HAND1); }
-/* The user phase deals each standing user member its hand: CARD_DEAL member,card for HAND1..HAND5. */
+static const char *member_hp(int type) { return member_play(type, 0); }
+/* The next card of the member's deck in its order (the deck goes round again), not in its hand: 0 if none. */
+static int draw(int i)
+{
+	for (int k = 0; k < HAND_DECK; k++) {
+		int c = HAND1 + (draw_next[i] + k) % HAND_DECK, held = 0;
+		for (int h = 0; h < HAND_DEAL; h++) held |= hands[i][h] == c;
+		if (decks[i][c] && !held) { draw_next[i] = (c - HAND1 + 1) % HAND_DECK; return c; }
+	}
+	return 0;
+}
+/* The user phase fills the hand of each standing user member from its deck: CARD_DEAL member,card of each card drawn. */
 static const char *deal(void)
 {
 	reset();
 	for (int i = 0; i < USER_MAX; i++)
 		if (users[i].set && users[i].hp > 0)
-			for (int c = HAND1; c < HAND1 + HAND_DEAL; c++) line(CMD_CARD_DEAL, 2, USER1 + i, c, 0, 0, 0);
+			for (int h = 0, c; h < HAND_DEAL; h++)
+				if (!hands[i][h] && (c = draw(i)) > 0) { hands[i][h] = c; line(CMD_CARD_DEAL, 2, USER1 + i, c, 0, 0, 0); }
 	return out;
 }
-const char * battle5_api_user_card_play(int p1, void *p2) { return member_play(p1, p2 ? *(const int *)p2 : HAND1); }
+const char * battle5_api_user_card_play(int p1, void *p2) { return member_play(p1, p2 ? *(const int *)p2 : 0); }
 const char * battle5_api_cpu_card_play(int p1) { return member_hp(p1); }
 const char * battle5_api_user_attack(void) { return attack(); }
 const char * battle5_api_user_phase(void) { return deal(); }
