@@ -866,7 +866,7 @@ namespace Host
 		// one per InventoryViewMode, InventryStateBase.cs:35; the card view window's, one per its ToggleType; other groups
 		// use fewer), a buddy fusion result's skill rows (one per burst skill), a boss
 		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos), a room row's two rules, a collection page's cards,
-		// the gacha lineup window's type buttons (one per arthur type and the mix, GachaLineupWindow.cs:429), the deck's
+		// the gacha lineup window's type buttons (one per arthur type and the mix, GachaLineupWindow.cs:429), the battle's hand slots (one a hand card), the deck's
 		// sphere and buddy slots (a deck's sphr_uniqid, buddy_uniqid; a battle's chalice buttons, SphrSelectBtn.cs:96), the story release window's material slots; or as
 		// many as the values it sets on them, in their enum's order ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15;
 		// the intro's pick buttons' types; the avatar shop's sort buttons, All last, and its series window's parts), also on a
@@ -884,7 +884,7 @@ namespace Host
 			{ "TeamLoListItem.rouleObj", "2" }, { "CardClPageListItem.m_cardctrls", "CARD_COLLECTION_MAX_PER_PAGE" },
 			{ "GachaLineupWindow.typeButtonObj", "5" }, { "GachaLineupWindow.typeButtonSprite", "5" },
 			{ "DeckSl.arthurList", "m_item_count_x=4;m_scroll=H" }, { "DeckSl.deckList", "m_scroll=H" },
-			{ "DeckListSphereGroup.m_list", "DECK_SPHR_MAX" }, { "SphrSelectGroup.sphrBtns", "DECK_SPHR_MAX" }, { "DeckListBuddyGroup.buddyslots", "DECK_BUDDY_MAX" },
+			{ "HandSlotSet.m_handslots", "BATTLE5_CARD_HAND_MAX" }, { "DeckListSphereGroup.m_list", "DECK_SPHR_MAX" }, { "SphrSelectGroup.sphrBtns", "DECK_SPHR_MAX" }, { "DeckListBuddyGroup.buddyslots", "DECK_BUDDY_MAX" },
 			{ "DeckListBuddyGroup.levelNumSprites", "DECK_BUDDY_MAX" }, { "DeckListBuddyGroup.levelBases", "DECK_BUDDY_MAX" },
 			{ "StoryReleaseWindow.needItems", "STORY_UNLOCK_MATERIAL_KIND_MAX" }, { "IntroSlPl.m_chr", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
 			{ "AvatarShopSeriesWindow.m_parts", "slot=HEAD,UPPERBODY,LOWERBODY,WEAPON,ACCHEAD,ACCBACK,ACCHIP" }, { "AvatarShopSeriesWindow.m_comp_reward", "3" },
