@@ -76,15 +76,15 @@ namespace Tests
 		}
 
 		// A burst skill: the player's buddy (the Pup) brings its burst skill and gauge into the battle; the first end-turn tap's
-		// attack fills the gauge (the native battle's), the player in burst; the buddy button, the skill, an enemy as its
-		// target and the confirm's OK use it, one off the gauge.
+		// attack fills the gauge (the native battle's), the player in burst; once the end-turn button is back (a touch: the
+		// next turn's input) the buddy button, the skill, an enemy as its target and the confirm's OK use it, one off the gauge.
 		[Fact]
 		public void BurstSkillUsedOnceTheGaugeFills()
 		{
 			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
 				"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle",
-				"ui.battle.EndBtn.onClick", "ui.battle.BuddyBtn.onClick", "ui.battle.BurstSkill.onClick", "ui.battle.Enemy.onClickTarget", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
+				"ui.battle.EndBtn.onClick", "--touch ui.battle.EndBtn", "ui.battle.BuddyBtn.onClick", "ui.battle.BurstSkill.onClick", "ui.battle.Enemy.onClickTarget", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
 			{
 				Assert.True(run.RunToEnd(20000) < 20000 && run.Unpressed == null, run.Screen);
 				var arthur = TSingleton<battle.BattleParamMgr>.instance.getPlayerMemberData().arthur;
@@ -94,22 +94,22 @@ namespace Tests
 			}
 		}
 
-		// The deck's chalice: the easy edit's recommended spheres put the Silver Chalice first; the first end-turn tap's attack
-		// makes it playable (the native battle's answer from the deck's spheres), its button in the chalice window usable, and
-		// the battle goes on to the next turn's input.
+		// The deck's chalice: the easy edit's recommended spheres put the Silver Chalice first; in the first end-turn tap's attack
+		// (80 frames) it is playable, and its window's button, the chalice and the button again (the window closed, the attack
+		// ends) play it: its hit with the attack's wins boss 101 on the first turn, where attacks alone take two.
 		[Fact]
-		public void DecksChaliceIsPlayableAfterTheFirstAttack()
+		public void DecksChalicePlayedWinsOnTheFirstTurn()
 		{
 			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
-			var taps = new[] { "LoginBonusWindow.OnCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck",
-				"ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendSphere", "ui.cmn.CmnWindow02.OnLeftButton", "ui.deck.DeckBackBtn.onClick",
-				"menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
-				"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.battle.EndBtn.onClick" });
-			using (var run = new Host.Session(new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
+			using (var run = Run(new[] { "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.deck.DeckSideBtn.onEasyEdit",
+				"ui.deck.DeckEasyWindow.onClickRecommendSphere", "ui.cmn.CmnWindow02.OnLeftButton", "ui.deck.DeckBackBtn.onClick", "menu.Menu_BattleItem.onClickMain",
+				"menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick@1=true",
+				"TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.battle.EndBtn.onClick",
+				"ui.battle.SphrSelectWindow.switchWindowBtn.onClick", "ui.battle.SphrSelectBtn.onClick", "ui.battle.SphrSelectWindow.switchWindowBtn.onClick" }).ToArray()))
 			{
 				Assert.True(run.RunToEnd(20000) < 20000 && run.Unpressed == null, run.Screen);
-				Assert.Contains(Object.FindObjectsOfType<ui.battle.SphrSelectBtn>(), b => b.isUsed);
-				Assert.DoesNotContain("An error occurred", run.Screen);
+				Assert.Equal("Result", SceneManager.GetActiveScene().name);
+				Assert.Equal(101, Assert.Single(run.Server.State.Team.cleared_bossids));
 			}
 		}
 
