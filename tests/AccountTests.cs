@@ -205,7 +205,7 @@ namespace Tests
 		public void OptionsDownloadOfTheOtherSoundModeGoesThroughTheDownloadScene()
 		{
 			string cpk = System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "bgm_full.cpk");
-			System.IO.File.Delete(cpk); // an earlier run's
+			if (System.IO.File.Exists(cpk)) System.IO.File.Delete(cpk); // an earlier run's
 			PlayerPrefs.DeleteKey("DOWNLOAD_SOUND_MODE");
 			var scenes = new System.Collections.Generic.List<string>();
 			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.Scene> seen = (from, to) => scenes.Add(to.name);

@@ -609,7 +609,7 @@ namespace Tests
 		public void CardStoryButtonJumpsToItsCharacterStoryWhoseVoiceDownloads()
 		{
 			string cpk = System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "cv_chara_1001.cpk");
-			System.IO.File.Delete(cpk); // an earlier run's
+			if (System.IO.File.Exists(cpk)) System.IO.File.Delete(cpk); // an earlier run's
 			try
 			{
 				Run("onClickSell", run =>
@@ -634,17 +634,18 @@ namespace Tests
 		}
 
 		// Card voices come with the full sound mode (cv_card.cpk): its download from the options, then a card's info shows
-		// the voice button (its voice playable), which plays the voice; at its end the button is back to play.
+		// the voice button (its voice playable), which plays the voice (5 s, cv_card.cpk's list); its second press stops it
+		// (the button back to play: a press on play would have started it again).
 		[Fact]
 		public void CardVoicePlaysOnceTheFullSoundIsIn()
 		{
 			string cpk = System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "cv_card.cpk");
-			foreach (string earlier in new[] { cpk, System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "bgm_full.cpk") }) System.IO.File.Delete(earlier);
+			foreach (string earlier in new[] { cpk, System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "bgm_full.cpk") }) if (System.IO.File.Exists(earlier)) System.IO.File.Delete(earlier);
 			UnityEngine.PlayerPrefs.DeleteKey("DOWNLOAD_SOUND_MODE");
 			try
 			{
 				EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDownload", "ui.cmn.CmnWindow02.OnLeftButton",
-					"Download_Wait.onCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickSell", "--hold ui.card.CardInventoryItem@3", "ui.cardinfo.VoiceBtn.onClick" }, run =>
+					"Download_Wait.onCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickSell", "--hold ui.card.CardInventoryItem@3", "ui.cardinfo.VoiceBtn.onClick", "ui.cardinfo.VoiceBtn.onClick" }, run =>
 				{
 					Assert.Contains("res/cpk/CPK/cv_card.cpk -> 200", run.Server.Served);
 					Assert.True(Sound.isPlayableSound(100101));

@@ -129,7 +129,7 @@ namespace Tests
 		public void MainStoryVoiceDownloads()
 		{
 			string cpk = System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "cv_ep0001.cpk");
-			System.IO.File.Delete(cpk); // an earlier run's
+			if (System.IO.File.Exists(cpk)) System.IO.File.Delete(cpk); // an earlier run's
 			try
 			{
 				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.voiceDlBtnClick", "Download_Wait.onCloseButton"))

@@ -22,12 +22,14 @@ public class CriAtomExAcb
 	private readonly string name;
 	private readonly string acbPath;
 	private readonly string awbPath;
+	internal readonly float seconds;  // how long its (blank) cues last
 
-	internal CriAtomExAcb(string name, string acbPath, string awbPath)
+	internal CriAtomExAcb(string name, string acbPath, string awbPath, float seconds)
 	{
 		this.name = name;
 		this.acbPath = acbPath;
 		this.awbPath = awbPath;
+		this.seconds = seconds;
 	}
 
 	public override string ToString()
@@ -52,7 +54,7 @@ public class CriAtom : UnityEngine.MonoBehaviour
 		bool found = (binder != null) ? (binder.GetFileSize(acbFile) != -1) : (!string.IsNullOrEmpty(acbFile) && File.Exists(acbFile));
 		if (found)
 		{
-			sheet.acb = new CriAtomExAcb(name, acbFile, awbFile);
+			sheet.acb = new CriAtomExAcb(name, acbFile, awbFile, binder != null ? binder.CueSeconds(acbFile) : 0f);
 		}
 		s_cue_sheets[name] = sheet;
 		return sheet;
@@ -84,8 +86,8 @@ public static class CriAtomEx
 	}
 }
 
-// One voice started by a player. A cue sounds nothing here and has no length, so a voice that was
-// started ends on the next frame, or when it is stopped.
+// One voice started by a player. A cue sounds nothing here: a voice that was started ends after its cue sheet's
+// seconds (a blank sheet listed with none: on the next frame), or when it is stopped.
 public class CriAtomExPlayback
 {
 	public enum Status
@@ -95,16 +97,18 @@ public class CriAtomExPlayback
 	}
 
 	private int m_start_frame;
+	private float m_end;
 	private bool m_removed;
 
-	internal CriAtomExPlayback()
+	internal CriAtomExPlayback(float seconds)
 	{
 		m_start_frame = UnityEngine.Time.frameCount;
+		m_end = UnityEngine.Time.unscaledTime + seconds;
 	}
 
 	public Status GetStatus()
 	{
-		if (m_removed || UnityEngine.Time.frameCount > m_start_frame) return Status.Removed;
+		if (m_removed || UnityEngine.Time.frameCount > m_start_frame && UnityEngine.Time.unscaledTime >= m_end) return Status.Removed;
 		return Status.Playing;
 	}
 
@@ -168,7 +172,7 @@ public class CriAtomExPlayer : IDisposable
 		}
 		m_error = false;
 		m_applied_volume = m_volume;
-		m_playback = new CriAtomExPlayback();
+		m_playback = new CriAtomExPlayback(m_acb.seconds);
 		return m_playback;
 	}
 

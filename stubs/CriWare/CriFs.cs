@@ -1,4 +1,4 @@
-// Stand-in for the CRI File System packed-file binder (CriFsBinder, CriFsBindRequest, CriFsRequest, CriFsUtility); reads no archive (a packed file of its data lists only its files' names).
+// Stand-in for the CRI File System packed-file binder (CriFsBinder, CriFsBindRequest, CriFsRequest, CriFsUtility); reads no archive (a packed file of its data lists only its files' names, a blank cue sheet's with its seconds).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,13 +76,33 @@ public class CriFsBinder : IDisposable
 		{
 			if (!Directory.Exists(bound))
 			{
-				if (Array.IndexOf(File.ReadAllLines(bound), path) > 0) return 0;
+				if (Listed(bound, path) != null) return 0;
 				continue;
 			}
 			string full = Path.Combine(bound, path);
 			if (File.Exists(full)) return new FileInfo(full).Length;
 		}
 		return -1;
+	}
+
+	// The words of a packed file's line that names the file ("name", or "name seconds": a blank cue sheet whose cues
+	// last that long), or null.
+	static string[] Listed(string packed, string path)
+	{
+		string[] lines = File.ReadAllLines(packed);
+		for (int i = 1; i < lines.Length; i++) { string[] w = lines[i].Split(' '); if (w[0] == path) return w; }
+		return null;
+	}
+
+	// The seconds the cues of a blank cue sheet listed with a length last (0: they end at once).
+	internal float CueSeconds(string path)
+	{
+		foreach (string bound in m_bound.Values)
+		{
+			string[] w = Directory.Exists(bound) ? null : Listed(bound, path);
+			if (w != null) return w.Length > 1 ? float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture) : 0f;
+		}
+		return 0f;
 	}
 
 	public void Dispose()
