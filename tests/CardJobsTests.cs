@@ -604,7 +604,7 @@ namespace Tests
 
 		// A card's info (card 1, Aldo, its row held): the profile's story button goes to Aldo's character story in StoryMenu
 		// (story_sub_section.csv), whose voice download (cv_chara_1001.cpk of the file list) goes through the download scene
-		// and installs it.
+		// and installs it; its close goes back to the character story, the voice no more to download.
 		[Fact]
 		public void CardStoryButtonJumpsToItsCharacterStoryWhoseVoiceDownloads()
 		{
@@ -616,8 +616,11 @@ namespace Tests
 				{
 					Assert.Contains("res/cpk/CPK/cv_chara_1001.cpk -> 200", run.Server.Served);
 					Assert.True(System.IO.File.Exists(cpk));
-					Assert.Contains("The download is complete.", run.Screen);
-				}, "--hold ui.card.CardInventoryItem@3", "ui.cardinfo.CardInfoWindow.onClickProfile", "ui.cardinfo.CardInfoProfile.onClickJumpCharaStory", "StSubSl_ChrListItem.onDownloadBtnClick");
+					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+					Assert.Contains("  Character story\n  1\n  Book 1", run.Screen);
+					Assert.DoesNotContain("Voice data", run.Screen);
+				}, "--hold ui.card.CardInventoryItem@3", "ui.cardinfo.CardInfoWindow.onClickProfile", "ui.cardinfo.CardInfoProfile.onClickJumpCharaStory", "StSubSl_ChrListItem.onDownloadBtnClick",
+					"Download_Wait.onCloseButton");
 			}
 			finally { System.IO.File.Delete(cpk); }
 		}
