@@ -123,6 +123,34 @@ namespace Tests
 			}
 		}
 
+		// A new user's solo quest: the boss list, then the stage quest's map and a stage's detail each talk on their first
+		// visit (their flags set on the server); after Home, the same visit talks no more and the stage's detail opens.
+		[Fact]
+		public void NewUsersQuestAndStageScreensTalkOnlyOnTheirFirstVisit()
+		{
+			var was = Console.Out;
+			var seen = new System.IO.StringWriter();
+			Console.SetOut(seen);
+			string[] quest = { "menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne" }, navi = { "ui.cmn.CmnWindowNavi.onClick" },
+				stage = { "TeamSlStSwitchBtn.OnClick", "TeamSlStLItemPickerItem.notifyClick=true" }, icon = { "ui.common.StageIcon.onClickIcon" };
+			using (var run = NewDevice(new string[0], new string[0], new[] { "ui.cmn.CmnInputWindow.OnCenterButton=Percival", "ui.home.NaviCommentWindow.onClick", "ui.home.BeginnerLoginBonusWindow.OnCloseButton",
+				"ui.home.LoginBonusWindow.OnCloseButton", "ui.home.LoginBonusWindow.OnCloseButton", "ui.home.BeginnerLoginBonusWindow.OnCloseButton", "ui.home.NaviCommentWindow.onClick",
+				"--touch ui.home.TutorialWindow", "ui.InformationWindow.OnCancelButton" }.Concat(quest).Concat(navi).Concat(stage).Concat(navi).Concat(icon).Concat(navi).Concat(navi)
+				.Concat(new[] { "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain" }).Concat(quest).Concat(stage).Concat(icon).ToArray()))
+			{
+				try { Assert.True(run.RunToEnd(12000) < 12000 && run.Unpressed == null, run.Screen); } finally { Console.SetOut(was); }
+				Assert.Equal(1L << (int)TUTORIAL_FLAG.TEAMBT_SINGLESTAGESELECT | 1L << (int)TUTORIAL_FLAG.STAGE_QUEST_MAP | 1L << (int)TUTORIAL_FLAG.STAGE_QUEST_DETAIL, run.Server.State.User.tutorial_flag);
+				string log = seen.ToString(), second = log.Substring(log.LastIndexOf("[host] tap menu.Menu_BattleItem.onClickOne"));
+				Assert.DoesNotContain("Exception", log);
+				foreach (string talk in new[] { "  Pick a boss to fight. Bosses give cards and gold.", "  Stage quests: clear each stage of the area in turn.", "  A stage's bosses and rewards. Pick a boss to fight." })
+				{
+					Assert.Contains(talk, log);
+					Assert.DoesNotContain(talk.Substring(0, 12), second);
+				}
+				Assert.Contains("Defeat the boss to earn its reward.", run.Screen);
+			}
+		}
+
 		// Options from Home's menu: the taps in the option window (the start command's, the bonus window closed first).
 		static void Options(Action<Host.Session> check, params string[] taps)
 		{
