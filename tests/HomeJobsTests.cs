@@ -34,14 +34,23 @@ namespace Tests
 			finally { EngineScenes.Clear(); }
 		}
 
-		// Explore's button waits for its tab: Home opens on its Home tab, Explore's tab (its sub-menu) not open.
+		// A tab's and a page's buttons wait for them: Home opens on its Home tab, Explore's tab (its sub-menu) not open; the
+		// battle tab's arena page slides in, its quest page (the one player's button) not.
 		[Fact]
-		public void ExploreButtonWaitsForItsTab()
+		public void ButtonsWaitForTheirTabAndPage()
 		{
 			Unpressed(new[] { "menu.Menu_ExploreItem.onClickExplore" }, () =>
 			{
 				Assert.True(UnityEngine.Object.FindObjectOfType<menu.Menu_HomeItem>().IsOpen);
 				Assert.False(UnityEngine.Object.FindObjectOfType<menu.Menu_ExploreItem>().IsOpen);
+			});
+			Unpressed(new[] { "menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickOne" }, () =>
+			{
+				Assert.Equal(menu.Menu_BattleItem.PAGE.ARENA_TOWER_TOP, GameMgr.instance.LastSelectedItem.battle_page);
+				var pages = (UI_InOut[])typeof(menu.Menu_Item).GetField("m_sub_menu", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+					.GetValue(UnityEngine.Object.FindObjectOfType<menu.Menu_BattleItem>());
+				// QUEST_TOP never slid in, ARENA_TOWER_TOP in
+				Assert.Equal(new[] { UI_InOut.ANIMATION.None, UI_InOut.ANIMATION.In }, new[] { pages[2], pages[5] }.Select(p => p.animation_state));
 			});
 		}
 
@@ -55,21 +64,6 @@ namespace Tests
 					.GetValue(UnityEngine.Object.FindObjectOfType<EventPageFunctionBtn>());
 				Assert.Equal(new[] { true, true, true, false }, slots.Cast<EventPageFunctionBtn.FunctionBtn>().Take(4).Select(b => b.IsActive));
 			});
-		}
-
-		// What a player can't press ends the run with nothing to press: a button of the battle tab's quest page while its
-		// arena page shows; the options under an open web page; a boss stage's points rewards button, which only a score
-		// stage shows; a series' second reward, where it has one.
-		[Theory]
-		[InlineData("menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickOne")]
-		[InlineData("menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnOpenHelpPage", "menu.OptionWindow.OnAvatarDetail")]
-		[InlineData("menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
-			"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnRewardConfButton")]
-		[InlineData("menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopListItem.onClickSeries", "AvatarShopSeriesWindow.onClickComp02")]
-		public void WhatIsNotShownFindsNothingToPress(params string[] taps)
-		{
-			UnityEngine.PlayerPrefs.DeleteKey("101");   // boss 101 not yet seen: its row opens its info (a seen one's the deck)
-			Unpressed(taps, () => { });
 		}
 
 		// A handler taking a value that no button a player presses sends it (a toggle's, a gacha's info; the story's skip

@@ -366,7 +366,8 @@ namespace Tests
 		}
 
 		// The avatar shop's sort window: its slots' All button clears them, its weapon button lists the weapons alone (the short
-		// sword); that row's series button opens the Traveler set's window, its parts in their slots (the sword, the red cape).
+		// sword); that row's series button opens the Traveler set's window, its parts in their slots (the sword, the red cape),
+		// its one complete reward's button alone shown.
 		[Fact]
 		public void AvatarShopSortAndSeriesWindows()
 		{
@@ -377,6 +378,8 @@ namespace Tests
 				Assert.Equal(new[] { 102 }, lineup.Cast<AvatarShopList.Data>().Select(d => d.parts_csv_data.id));
 				var parts = (AvatarShopSeriesWindow.AvatarParts[])typeof(AvatarShopSeriesWindow).GetField("m_parts", own).GetValue(UnityEngine.Object.FindObjectOfType<AvatarShopSeriesWindow>());
 				Assert.Equal(new[] { "WEAPON 102", "ACCBACK 103" }, parts.Where(p => p.icon_tex.enabled).Select(p => p.slot + " " + p.parts_csv_data.id));
+				var rewards = (AvatarShopSeriesWindow.CompleteReward[])typeof(AvatarShopSeriesWindow).GetField("m_comp_reward", own).GetValue(UnityEngine.Object.FindObjectOfType<AvatarShopSeriesWindow>());
+				Assert.Equal(new[] { true, false, false }, rewards.Select(r => r.gameobject.activeSelf));
 			}, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopSideBtn.onClick",
 				"AvatarShopSortWindow.onClickSlot08", "AvatarShopSortWindow.onClickSlot04", "AvatarShopSortWindow.onCloseButton", "AvatarShopListItem.onClickSeries")));
 		}

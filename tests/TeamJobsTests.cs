@@ -61,11 +61,21 @@ namespace Tests
 			}
 		}
 
-		// A boss's clear party: its copy button takes the shown deck to the deck screen in its copy mode (the copy kept past
-		// TeamStOne's end), whose title says so.
+		// A boss's stage info shows its clear party's button and hides the points rewards button (only a score stage shows
+		// it: nothing to press); the clear party's copy button takes the shown deck to the deck screen in its copy mode (the
+		// copy kept past TeamStOne's end), whose title says so.
 		[Fact]
 		public void ClearPartysCopyOpensTheDeckCopy()
 		{
+			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick@1=true",
+				"TeamSlStDropInfoWindow.OnRewardConfButton"))
+			{
+				run.RunToEnd(12000);
+				Assert.Equal("TeamSlStDropInfoWindow.OnRewardConfButton", run.Unpressed);
+				var info = Object.FindObjectOfType<TeamSlStDropInfoWindow>();
+				Assert.Equal(new[] { false, true }, new[] { "m_rewardConfBtn", "m_clearDeckBtn" }.Select(b => ((GameObject)Part(info, b)).activeSelf));
+			}
 			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
 			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick@1=true",
 				"TeamSlStDropInfoWindow.OnClearDeckButton", "ui.decksl.DeckSlDeckCopyBtn.onClick"))
