@@ -522,8 +522,9 @@ namespace Host
 			{ "Profile_DetailWindow.honorList_", "profile.Profile_HonorLineupListItem" }, { "Profile_DetailWindow.specialHonorList_", "profile.Profile_HonorLineupListItem" },
 			{ "EvoFusion.evoSphereList_", "EvoSphereListItem" },
 			{ "CardInfoProfile.btn_list_", "ui.cardinfo.CardInfoGroupListItem" }, { "CardInfoProfile.honor_list_", "ui.cardinfo.CardInfoHonorListItem" },
-			// (the gacha check window's picked lineup)
+			// (the gacha check window's picked lineup, the lineup select's lineup and picks)
 			{ "GachaCheckWindow.lineup_list_", "ui.gacha.GachaCheckWindowListItem" },
+			{ "LineupSelectWindow.m_select_lineup_list_", "ui.gacha.LineupSelectListItem" }, { "LineupSelectWindow.m_confirm_lineup_list_", "ui.gacha.LineupConfirmListItem" },
 		};
 		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field.
 		static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>

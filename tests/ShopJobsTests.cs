@@ -180,16 +180,19 @@ namespace Tests
 
 		// A pick gacha (user_select_max 2): its row opens the Arthur select window; an Arthur's button opens the lineup select
 		// (GachaSelectLineupShow) on the gacha's lineup; last time (GachaSelectedListShow) has none before a play (its error
-		// window closed), auto select picks two and the confirm opens the check window on them.
+		// window closed), auto select picks two (1001, 1005); a third row is refused, the first pick's row takes it off, the
+		// confirm one short is refused (its error window closed), row 3 picks 1011 and the confirm opens the check window on them.
 		[Fact]
 		public void GachaLineupSelectPicksTheUsersCount()
 		{
 			Run(run =>
 			{
-				Assert.Equal(new[] { 1001, 1005 }, TSceneBaseBehaviourSingleton<LineupSl>.Instance.select_info_list.Select(i => i.prize.reward_typeid));
+				Assert.Equal(new[] { 1005, 1011 }, TSceneBaseBehaviourSingleton<LineupSl>.Instance.select_info_list.Select(i => i.prize.reward_typeid));
 				Assert.Contains("  Pick Gacha\n  Play with coins from your 2 picks?\n", run.Screen);
 			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@3", "ui.cmn.ArthurPickupCheckWindow.OnMercenaryButton",
-				"LineupSelectWindow.OnLastTimeButton", "ui.cmn.CmnWindow06.OnCenterButton", "LineupSelectWindow.OnAutoSelButton", "LineupSelectWindow.OnConfirmButton");
+				"LineupSelectWindow.OnLastTimeButton", "ui.cmn.CmnWindow06.OnCenterButton", "LineupSelectWindow.OnAutoSelButton", "ui.gacha.LineupSelectListItem.notifyClick@2=true",
+				"ui.gacha.LineupConfirmListItem.notifyClick@0=true", "LineupSelectWindow.OnConfirmButton", "ui.cmn.CmnWindow06.OnCenterButton",
+				"ui.gacha.LineupSelectListItem.notifyClick@3=true", "LineupSelectWindow.OnConfirmButton");
 		}
 
 		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,
