@@ -952,9 +952,14 @@ namespace Host
 			{ "Menu_BattleItem.onClickTower", "ARENA_TOWER_TOP" },
 		};
 		// Lists of buttons and the handlers their prefab links to them, in order ("Class.field"): the gacha lineup's type buttons
-		// (button i the arthur type i + 1, GachaLineupWindow.cs:399), the avatar series window's parts and rewards.
+		// (button i the arthur type i + 1, GachaLineupWindow.cs:399), the avatar series window's parts and rewards, the event page's
+		// shortcut and point slots (EventPageFunctionBtn.cs:154, EventPagePoint.cs:138); a single part's: its buttons (the event
+		// page's quest pages, EventPageQuestBtn.cs:63).
 		public static readonly Dictionary<string, string> Sends = new Dictionary<string, string>
 		{
+			{ "EventPageFunctionBtn.functionBtn", "OnClickFunction01,OnClickFunction02,OnClickFunction03,OnClickFunction04" },
+			{ "EventPagePoint.point", "OnClickPoint01,OnClickPoint02,OnClickPoint03,OnClickPoint04" },
+			{ "EventPageQuestBtn.page01", "OnClikSolo,OnClikMulti" }, { "EventPageQuestBtn.page02", "OnClikRoomCreate,OnClikRoomSearch,OnClikReturn" },
 			{ "GachaLineupWindow.typeButtonObj", "OnClickMercenary,OnClickMillionaire,OnClickThief,OnClickSinger,OnClickTypeMix" },
 			{ "AvatarShopSeriesWindow.m_parts", "onClickParts01,onClickParts02,onClickParts03,onClickParts04,onClickParts05,onClickParts06,onClickParts07" },
 			{ "AvatarShopSeriesWindow.m_comp_reward", "onClickComp01,onClickComp02,onClickComp03" },

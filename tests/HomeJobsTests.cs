@@ -64,6 +64,9 @@ namespace Tests
 					.GetValue(UnityEngine.Object.FindObjectOfType<EventPageFunctionBtn>());
 				Assert.Equal(new[] { true, true, true, false }, slots.Cast<EventPageFunctionBtn.FunctionBtn>().Take(4).Select(b => b.IsActive));
 			});
+			// its own handler (the prefab's) too; the quest panel's room buttons wait for its multi page
+			Unpressed(new[] { "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.OnClickFunction04" }, () => { });
+			Unpressed(new[] { "menu.Menu.OnClick_Eventbanner", "EventPageQuestBtn.OnClikRoomCreate" }, () => { });
 		}
 
 		// A handler taking a value that no button a player presses sends it (a toggle's, a gacha's info; the story's skip
@@ -141,7 +144,7 @@ namespace Tests
 				Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
 				var left = TSingleton<MissionMgr>.instanceNoCreate.MissionData_NO_recive;
 				Assert.DoesNotContain(left, m => m.missionid == 1);
-				Assert.Equal(3, left.Length);
+				Assert.Equal(3 + 1, left.Length); // the daily tab's other three, the event's one
 			});
 		}
 
@@ -245,17 +248,21 @@ namespace Tests
 			});
 		}
 
-		// The event page's third shortcut ("mission") opens the missions on the event's tab with its event button, which goes
-		// to the tower's entry (the missions keep their tab for the next visit: the device's, cleared after).
+		// The event page's third shortcut ("mission") opens the missions on the event's tab (its mission, the time left of the
+		// event) with its event button, which goes to the tower's entry (the missions keep their tab for the next visit: the device's, cleared after).
 		[Fact]
 		public void EventPagesMissionShortcutShowsTheMissionsEventButton()
 		{
+			var was = System.Console.Out;
+			var seen = new System.IO.StringWriter();
 			try
 			{
+				System.Console.SetOut(seen);
 				Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[2].OnClick", "Mission.OnEventButton" },
 					run => Assert.Equal("TowerQuestEntry", SceneManager.GetActiveScene().name));
 			}
-			finally { UnityEngine.PlayerPrefs.DeleteKey("MISSION_TAB_INDEX"); }
+			finally { System.Console.SetOut(was); UnityEngine.PlayerPrefs.DeleteKey("MISSION_TAB_INDEX"); }
+			Assert.Contains("  Missions\n  1\n  Log in on 3 days\n  1/3\n  Limit: 6 days left\n", seen.ToString().Replace("\r", ""));
 		}
 
 		// The missions' notices (home.json's popups on MissionShow), unread: the gift shows its card and is read when closed,
@@ -295,7 +302,7 @@ namespace Tests
 		// (the second use is refused), an unknown invite id is refused and a known one taken; the page's shop link shows the
 		// event shop (its points), and a trade buys its lineup, twice; the third, with no points left, is refused (the reply's
 		// own res_code and res_str), and the page keeps its items; the page's server request (a method named in JSON) gets the
-		// method's reply, and its collaboration link is answered with the collaboration's page.
+		// method's reply, its collaboration link is answered with the collaboration's page, and its scene link (from Home) goes there.
 		[Fact]
 		public void WebPageCodesInviteAndEventShop()
 		{
@@ -307,8 +314,9 @@ namespace Tests
 			{
 				Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickNotice", msg + "code:WELCOME2024", msg + "code:WELCOME2024", msg + "invite:000100009",
 					msg + "invite:000100002", "WebViewObject.LoadURL=shop?shop_id=1", msg + "trade:1", msg + "trade:1", msg + "trade:1",
-					msg + "server_request:{\"method\":\"HonorShow\"}", msg + "collaboration:1:collabo.app" }, run =>
+					msg + "server_request:{\"method\":\"HonorShow\"}", msg + "collaboration:1:collabo.app", msg + "scene:Mission" }, run =>
 				{
+					Assert.Equal("Mission", SceneManager.GetActiveScene().name);
 					Assert.Contains("api/SengokuEnbuCollaboPlay -> 200", run.Server.Served);
 					Assert.Equal(new[] { "WELCOME2024" }, run.Server.State.Home.used_serialcodes);
 					Assert.Equal(5 + 1 + 2, run.Server.State.ItemNum(3001)); // the code's and the trades'
@@ -320,7 +328,7 @@ namespace Tests
 			string[] shown = { "load http://127.0.0.1:", "showCodeResult('success','Welcome pack','You received the gift.'", "showCodeResult('error'", "showInviteResult('error'",
 				"showInviteResult('success','The invite code was entered.'", "load http://127.0.0.1:", "setShopPoint(10)", "setShopItems(", "showTradeResult('success','Traded for AP potion x1 (5 points).'",
 				"setShopPoint(5)", "setShopItems(", "showTradeResult('success'", "setShopPoint(0)", "setShopItems(",
-				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{", "jsonCallback({\"deck_honorids\":[1,0,0,0],\"honorids\":[1,2,3,4,5]" };
+				"showTradeResult('error','not enough points'", "setShopPoint(0)", "setShopItems([{", "jsonCallback({\"deck_honorids\":[1,0,0,0],\"honorids\":[1,2,3,4,5]", "onWebViewClose();" };
 			Assert.Equal(shown.Length, page.Count);
 			for (int i = 0; i < shown.Length; i++) Assert.StartsWith("[webview] " + shown[i], page[i]);
 			Assert.EndsWith("/web/shop", page[5]);

@@ -198,7 +198,9 @@ namespace GameServer
 			{
 				["missionid"] = m.missionid, ["tab_type"] = m.tab_type, ["view_prio"] = m.view_prio, ["title"] = m.title, ["description"] = m.description,
 				["rewards"] = rw, ["state"] = S.MissionState(m), ["progress_show_type"] = 1, ["progress_now"] = Math.Min(S.MissionProgress(m), m.progress_max),
-				["progress_max"] = m.progress_max, ["clear_limit_time"] = -1, ["open_url"] = m.open_url,
+				["progress_max"] = m.progress_max, ["open_url"] = m.open_url,
+				// (an event mission's, tab_type 1, the running event's end)
+				["clear_limit_time"] = m.tab_type == 1 && S.HomeMaster.@event != null ? GameState.Now + (int)S.HomeMaster.@event["days_left"] * 86400 : -1,
 			};
 		}
 
