@@ -525,6 +525,8 @@ namespace Host
 			// (the gacha check window's picked lineup, the lineup select's lineup and picks)
 			{ "GachaCheckWindow.lineup_list_", "ui.gacha.GachaCheckWindowListItem" },
 			{ "LineupSelectWindow.m_select_lineup_list_", "ui.gacha.LineupSelectListItem" }, { "LineupSelectWindow.m_confirm_lineup_list_", "ui.gacha.LineupConfirmListItem" },
+			// (the stage info's reward cards: the window fills the rows' list, TeamSlStDropInfoWindow.cs:106)
+			{ "TeamSlStDropInfoWindow.m_card_list_", "TeamSlStDropItem" },
 		};
 		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field.
 		static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>

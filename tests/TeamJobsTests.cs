@@ -20,16 +20,16 @@ namespace Tests
 		// PvP's free match (the mode hides the recommended button): its members confirm's OK fills the members as recommended.
 		static readonly string[] PvpFree = { "DeckSlOkBtn.onClick", "TeamSlPlSideBtn.onClickPvPFree", "ui.cmn.CmnWindow02.OnLeftButton" };
 
-		// The run to its end; the labels of the last Result screen it printed.
-		static string ResultShown(Host.Session run, int frames)
+		// The run to its end; the labels of the last Result screen it printed (or from the last line given on).
+		static string ResultShown(Host.Session run, int frames, string from = "[host] screen: Result")
 		{
 			var was = System.Console.Out;
 			var seen = new StringWriter();
 			System.Console.SetOut(seen);
 			try { run.RunToEnd(frames); }
 			finally { System.Console.SetOut(was); }
-			string result = seen.ToString().Substring(seen.ToString().LastIndexOf("[host] screen: Result"));
-			return result.Substring(0, result.IndexOf("[host] tap"));
+			string result = seen.ToString().Substring(seen.ToString().LastIndexOf(from));
+			return result.Substring(0, result.IndexOf("[host] tap", 1));
 		}
 
 		// The tower's lose slots shown (one a loss allowed), each marked (its lose effect played) or not.
@@ -43,15 +43,19 @@ namespace Tests
 		// One player's quest: a boss group, its second boss (Normal, 101), the stage info's entry (a boss not yet seen), the deck, the
 		// recommended partners, battle: the server spends the boss's BP; two turns win it, TeamBattleSoloEnd gives its
 		// rewards and meets the challenges its request shows (within 10 turns; no enemy reported defeated: not "Defeat 2
-		// enemies"), Result shows them and Next goes back Home.
+		// enemies"), Result shows them, its challenge button their results (the first row shown), and Next goes back Home.
 		[Fact]
 		public void SoloTeamBattleEndsOnResultThenHome()
 		{
 			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
+			var battle = Battle(2);
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
-				"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(Battle(2)).ToArray()))
+				"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(battle.Take(battle.Length - 1))
+				.Concat(new[] { "ui.result.ChallengeResultBtn.onClick", "ChallengeResultWindow.OnClickClose", "ui.result.NextBtn.onClick" }).ToArray()))
 			{
-				Assert.Contains("  Forest Golem\n  +500\n  +0\n  2/3\n  +100\n", ResultShown(run, 20000));
+				string shown = ResultShown(run, 20000, "[host] tap ui.result.ChallengeResultBtn.onClick");
+				Assert.Contains("  Forest Golem\n  +500\n  +0\n  2/3\n  +100\n", shown);
+				Assert.Contains("  Win within 10 turns\n  Turns\n  10\n", shown);
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				int bossid = Assert.Single(run.Server.State.Team.cleared_bossids);
 				Assert.Equal(101, bossid);
@@ -62,17 +66,18 @@ namespace Tests
 		}
 
 		// A boss's stage info shows its clear party's button and hides the points rewards button (only a score stage shows
-		// it: nothing to press); the clear party's copy button takes the shown deck to the deck screen in its copy mode (the
-		// copy kept past TeamStOne's end), whose title says so.
+		// it: nothing to press), its reward card (Cole) held opens his card info; the clear party's copy button takes the shown
+		// deck to the deck screen in its copy mode (the copy kept past TeamStOne's end), whose title says so.
 		[Fact]
 		public void ClearPartysCopyOpensTheDeckCopy()
 		{
 			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
 			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick@1=true",
-				"TeamSlStDropInfoWindow.OnRewardConfButton"))
+				"--hold TeamSlStDropItem", "TeamSlStDropInfoWindow.OnRewardConfButton"))
 			{
 				run.RunToEnd(12000);
 				Assert.Equal("TeamSlStDropInfoWindow.OnRewardConfButton", run.Unpressed);
+				Assert.Contains("  Arrow\n  Cole\n", run.Screen);
 				var info = Object.FindObjectOfType<TeamSlStDropInfoWindow>();
 				Assert.Equal(new[] { false, true }, new[] { "m_rewardConfBtn", "m_clearDeckBtn" }.Select(b => ((GameObject)Part(info, b)).activeSelf));
 			}
@@ -219,6 +224,7 @@ namespace Tests
 			using (var run = Run(stage.Concat(new[] { "StageSl.OnMapInfo" }).ToArray()))
 			{
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+				Assert.Contains("  Reset: ", run.Screen);	// the time left to the area's reset (reset_time o'clock), not "Ended"
 				Assert.Equal(run.Server.BaseUrl + "stage/area1.html", (string)Part(Object.FindObjectOfType<WebViewObject>(), "m_url"));
 			}
 		}

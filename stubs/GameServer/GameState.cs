@@ -233,6 +233,7 @@ namespace GameServer
 		public Dictionary<string, int> reward_type = new Dictionary<string, int>();
 		public Dictionary<string, int> pay_type = new Dictionary<string, int>();
 		public Dictionary<string, int> shop_buy_type = new Dictionary<string, int>();
+		public Dictionary<string, int> challenge_type = new Dictionary<string, int>();
 	}
 
 	/// <summary>The state of the one user and the master data, with the changes the requests make.</summary>
@@ -295,6 +296,7 @@ namespace GameServer
 		public int PayCode(string name) { int v; return Codes.pay_type.TryGetValue(name ?? "", out v) ? v : 0; }
 		// An item shop lineup's contents are typed by ITEM_SHOP_BUY_TYPE, not REWARD_TYPE (ShopSetItemDetailListItem.cs:71).
 		public int ShopBuyCode(string name) { int v; return Codes.shop_buy_type.TryGetValue(name ?? "", out v) ? v : 0; }
+		public int ChallengeCode(string name) { int v; return Codes.challenge_type.TryGetValue(name ?? "", out v) ? v : 0; }
 
 		public CardMaster CardOf(int cardid)
 		{

@@ -367,10 +367,13 @@ namespace GameServer
 			return a;
 		}
 
-		/// <summary>StageQuestShow: the area's stages; a stage is open when the stages it requires are cleared.</summary>
+		/// <summary>StageQuestShow: the area's stages; a stage is open when the stages it requires are cleared. The area resets at its
+		/// reset_time o'clock: the next such time is sent, as the game counts down to it (StageMgr.cs:184).</summary>
 		ProtocolReply StageQuestShow(JsonObject r)
 		{
 			var q = More["stage_quest"];
+			int reset = GameState.Today * 86400 + (int)q["reset_time"] * 3600;
+			if (reset <= GameState.Now) reset += 86400;
 			var objs = new JsonArray();
 			foreach (var st in q["stages"].AsArray())
 			{
@@ -390,7 +393,7 @@ namespace GameServer
 				["stage_quest"] = new JsonObject
 				{
 					["areaid"] = (int)q["areaid"], ["area_name"] = (string)q["area_name"], ["area_pictid"] = (int)q["area_pictid"],
-					["reset_time"] = (int)q["reset_time"], ["is_reset"] = (int)q["is_reset"], ["info_url"] = (string)q["info_url"] == "" ? "" : BaseUrl + (string)q["info_url"], ["stage_object"] = objs,
+					["reset_time"] = reset, ["is_reset"] = (int)q["is_reset"], ["info_url"] = (string)q["info_url"] == "" ? "" : BaseUrl + (string)q["info_url"], ["stage_object"] = objs,
 				},
 				["stage_clear"] = StageClearNotices(), ["new_clear_stage"] = new JsonArray(),
 			});

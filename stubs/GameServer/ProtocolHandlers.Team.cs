@@ -96,11 +96,13 @@ namespace GameServer
 
 		/// <summary>The boss's challenges that a won battle's end request shows met, kept done: the turns (CLEAR_TURN_WITHIN) and
 		/// continues (CONTINUE_COUNT_WITHIN) are the TURN_PHASE and CONTINUE commands of its input log, the enemies defeated
-		/// (DEFEAT_COUNT_OVER) the bits of its enemy_dead_bit.</summary>
-		void MeetChallenges(JsonNode boss, JsonObject end)
+		/// (DEFEAT_COUNT_OVER) the bits of its enemy_dead_bit. Returns each one's ChallengeResultInfo (result_type: CHALLENGE_TYPE_RESULT,
+		/// CLEARED where an earlier battle met it), as Result's challenge button lists them.</summary>
+		JsonArray MeetChallenges(JsonNode boss, JsonObject end)
 		{
 			var list = (boss["challenges"] ?? Empty()).AsArray();
-			if (list.Count == 0) return;
+			var results = Empty();
+			if (list.Count == 0) return results;
 			var apis = (end["input_cmd"] as JsonArray ?? Empty()).SelectMany(c => ((string)c ?? "").Split('\n', StringSplitOptions.RemoveEmptyEntries))
 				.Select(l => l.Split(',')).Where(f => f.Length > 1).Select(f => f[1].Trim()).ToList();
 			int turns = apis.Count(a => a == m_battle.Api("TURN_PHASE").ToString()), continues = apis.Count(a => a == m_battle.Api("CONTINUE").ToString());
@@ -112,11 +114,14 @@ namespace GameServer
 				int p = (int)list[i]["param"];
 				string type = (string)list[i]["type"];
 				bool met = type == "CLEAR_TURN_WITHIN" ? turns <= p : type == "CONTINUE_COUNT_WITHIN" ? continues <= p : type == "DEFEAT_COUNT_OVER" && defeated >= p;
+				results.Add(new JsonObject { ["result_type"] = (bits >> i & 1) != 0 ? 2 : met ? 1 : 0, ["message"] = (string)list[i]["message"],
+					["conditions"] = new JsonArray(new JsonObject { ["type"] = S.ChallengeCode(type), ["param"] = p, ["is_success"] = met ? 1 : 0 }) });
 				if (met) bits |= 1 << i;
 				said.Add((string)list[i]["message"] + (met ? " met" : " missed"));
 			}
 			S.Team.challenge_bits[id] = bits;
 			Note("challenges of boss " + id + ": " + string.Join(", ", said) + " (turns " + turns + ", continues " + continues + ", enemies defeated " + defeated + ")");
+			return results;
 		}
 
 		JsonObject GroupJson(JsonNode g)
@@ -429,13 +434,13 @@ namespace GameServer
 			var boss = S.TeamBoss(bossid);
 			S.Team.playing_bossid = 0;
 			var cards = new List<Card>(); var sphrs = new List<Sphr>(); var items = new List<Item>();
-			var rewards = new JsonArray();
+			var rewards = new JsonArray(); var challenges = Empty();
 			var floor = TeamMaster["tower"]["floors"].AsArray().FirstOrDefault(f => (int)f["bossid"] == bossid);
 			if (clear)
 			{
 				rewards = S.GiveAll(boss["rewards"], cards, sphrs, items);
 				if (!S.Team.cleared_bossids.Contains(bossid)) S.Team.cleared_bossids.Add(bossid);
-				if (end != null) MeetChallenges(boss, end);
+				if (end != null) challenges = MeetChallenges(boss, end);
 			}
 			if (floor != null)
 			{
@@ -458,7 +463,7 @@ namespace GameServer
 				["host_rewards"] = Empty(), ["score_rewards"] = Empty(), ["challenge_rewards"] = Empty(), ["deck_cards"] = deckCards, ["new_cards"] = newCards,
 				["new_stack_cards"] = Empty(), ["new_items"] = newItems, ["new_sphrs"] = newSphrs, ["new_buddys"] = Empty(), ["members"] = Empty(),
 				["members_is_online"] = Empty(), ["is_rookie_bonus"] = 0, ["unlock_notice"] = Empty(), ["bonus_fame_add"] = 0, ["stage_quest"] = stageQuest,
-				["scene_transition"] = clear ? StageTransition(bossid) : Empty(), ["auto_fusion_result"] = Empty(), ["auto_loveup_result"] = Empty(), ["challenge_results"] = Empty(),
+				["scene_transition"] = clear ? StageTransition(bossid) : Empty(), ["auto_fusion_result"] = Empty(), ["auto_loveup_result"] = Empty(), ["challenge_results"] = challenges,
 			});
 		}
 
