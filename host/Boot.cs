@@ -328,8 +328,9 @@ namespace Host
 							s_Name = null;
 							s_Holder = holder;
 							if (made != null) f.SetValue(owner, made);
-							// A menu tab's sub-menu (a part of OffScreen) stays off the screen until the tab opens it (its In).
-							if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) && made != null) foreach (Component off in (made as Array ?? new[] { made }).OfType<Component>()) Played.Off(off);
+							// A menu tab's sub-menu (a part of OffScreen; "field[N]": element N) stays off the screen until the tab opens it (its In).
+							if (made != null) foreach (var (off, i) in (made as Array ?? new[] { made }).OfType<Component>().Select((c, i) => (c, i)))
+								if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) || OffScreen.Contains(owner.GetType().Name + "." + f.Name + "[" + i + "]")) Played.Off(off);
 							if (isUnder && at == null && (made is Component || made is GameObject))
 								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
 						}
@@ -935,14 +936,16 @@ namespace Host
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
 		// them in), but Home's, on the screen as the menu lands on it (Menu_HomeItem.OpenMenu slides its first in only once
-		// it has played); a battle's chalice switch button (SphrSelectWindow.Open slides it in on an attack, SphrSelectWindow.cs:141).
+		// it has played), all but its story page (slid in by onClickStory); a battle's chalice switch button (SphrSelectWindow.Open
+		// slides it in on an attack, SphrSelectWindow.cs:141).
 		public static readonly string[] OffScreen = { "Menu_BattleItem.m_sub_menu", "Menu_ExploreItem.m_sub_menu", "Menu_KnightItem.m_sub_menu",
-			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu",
+			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu", "Menu_HomeItem.m_sub_menu[2]",
 			"SphrSelectWindow.switchWindowBtn",
 			// (the tower ranking's error text, slid in only when the ranking fails: TowerQuestRanking.cs:64)
 			"TowerQuestRanking.errorLabel" };
-		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values; the battle tab's top page opens
-		// the quest and arena pages, Menu_BattleItem.cs:339-460, their buttons open the next pages or scenes).
+		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values, or m_sub_menu's index; the battle
+		// tab's top page opens the quest and arena pages, Menu_BattleItem.cs:339-460, their buttons open the next pages or scenes;
+		// Home's top page 1 opens its story page 2, Menu_HomeItem.cs:436-456).
 		public static readonly Dictionary<string, string> SubPages = new Dictionary<string, string>
 		{
 			{ "Menu_BattleItem.onClickQuest", "TOP" }, { "Menu_BattleItem.onClickArena", "TOP" },
@@ -950,6 +953,8 @@ namespace Host
 			{ "Menu_BattleItem.onClickRoomMake", "QUEST_MULTI" }, { "Menu_BattleItem.onClickRoomSearch", "QUEST_MULTI" },
 			{ "Menu_BattleItem.onClickPvP", "ARENA_RACE_TOP,ARENA_TOWER_TOP" }, { "Menu_BattleItem.onClickTeamRace", "ARENA_RACE_TOP,ARENA_TOWER_TOP" },
 			{ "Menu_BattleItem.onClickTower", "ARENA_TOWER_TOP" },
+			{ "Menu_HomeItem.onClickStory", "1" }, { "Menu_HomeItem.OpenMainStory", "2" }, { "Menu_HomeItem.onClickMainStory", "2" },
+			{ "Menu_HomeItem.onClikStoryMenu", "2" }, { "Menu_HomeItem.onClickSubStory", "2" }, { "Menu_HomeItem.onClickCardCl", "2" },
 		};
 		// Lists of buttons and the handlers their prefab links to them, in order ("Class.field"): the gacha lineup's type buttons
 		// (button i the arthur type i + 1, GachaLineupWindow.cs:399), the avatar series window's parts and rewards, the event page's

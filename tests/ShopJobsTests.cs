@@ -236,7 +236,7 @@ namespace Tests
 				Assert.Equal(1006, how.cardid);
 				Assert.Equal(new[] { ((int)HOW_TO_GET_CARD_TYPE.NORMAL_EVOLUTION, 1001) }, how.get_cards.Select(g => (g.type, g.contentid)));
 				Assert.Contains("From an R card: normal evolution", run.Screen);
-			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardControl.pressCard@5", "ui.cardcl.CardClCardControl.releaseCard@5", "ui.cardinfo.CardInfoHowToGetCardBtn.onClick");
+			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardControl.pressCard@5", "ui.cardcl.CardClCardControl.releaseCard@5", "ui.cardinfo.CardInfoHowToGetCardBtn.onClick");
 		}
 
 		// An owned card's (1001) how-to-get window says it is owned and can evolve (the rows of its types, 213,30).
@@ -244,7 +244,7 @@ namespace Tests
 		public void OwnedCardTellsItIsOwned()
 		{
 			Run(run => Assert.Contains("  You own this card.\n  You own this card. It can evolve.", run.Screen),
-				"menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardControl.pressCard@0", "ui.cardcl.CardClCardControl.releaseCard@0", "ui.cardinfo.CardInfoHowToGetCardBtn.onClick");
+				"menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardControl.pressCard@0", "ui.cardcl.CardClCardControl.releaseCard@0", "ui.cardinfo.CardInfoHowToGetCardBtn.onClick");
 		}
 
 		// Gacha shortage: with 40 coins the check window's button (a draw of 50) goes to the buy-crystal window (after the age
@@ -269,7 +269,7 @@ namespace Tests
 			{
 				Assert.Equal(CardGroupDataContainer.CATEGORY_ALL_ID, ui.card.CardGroupFilterWindow.instance.category_id);
 				Assert.Equal(new[] { "All", "Characters" }, TSingleton<CardGroupDataContainer>.Instance.masterCategoryData.Values.Select(c => c.name));
-			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClGroupFilterBtn.onClick", "ui.card.CardCategoryListItem.notifyClick@1=true", "ui.card.CardCategoryListItem.notifyClick@0=true");
+			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClGroupFilterBtn.onClick", "ui.card.CardCategoryListItem.notifyClick@1=true", "ui.card.CardCategoryListItem.notifyClick@0=true");
 		}
 
 		// Card collection: the group filter (groups from CardCategoryGet) keeps Aldo's two cards (1001, 1006), then the
@@ -281,7 +281,7 @@ namespace Tests
 			{
 				Assert.Equal(new[] { 1002 }, CardCl.instance.cardinfo_list.Select(c => c.cardid));
 				Assert.Matches("\\[host\\] screen: CardCl\n  1\n  \\d+:\\d\\d\n", run.Screen);
-			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClGroupFilterBtn.onClick", "CardGroupListItem.notifyClick=true", "CardGroupFilterWindow.onDecide",
+			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClGroupFilterBtn.onClick", "CardGroupListItem.notifyClick=true", "CardGroupFilterWindow.onDecide",
 				"ui.cardcl.CardClGetOnlyBtn.onClick", "ui.cardcl.CardClGroupFilterBtn.onClick", "CardGroupListItem.notifyClick=true", "CardGroupListItem.notifyClick@1=true", "CardGroupFilterWindow.onDecide");
 		}
 
@@ -301,7 +301,7 @@ namespace Tests
 		[Fact]
 		public void CardCollectionHomeButtonGoesHome()
 		{
-			Run(run => Assert.Equal("Home", SceneManager.GetActiveScene().name), "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClBackHomeBtn.onClick");
+			Run(run => Assert.Equal("Home", SceneManager.GetActiveScene().name), "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClBackHomeBtn.onClick");
 		}
 
 		// Card collection: the page jump to page 2 (typed in the jump window, OK) shows the second page, its label and its row.
@@ -312,7 +312,7 @@ namespace Tests
 			{
 				Assert.Equal(new[] { 1 }, UnityEngine.Object.FindObjectsOfType<ui.cardcl.CardClPageListItem>().Select(r => r.index));
 				Assert.Matches("\\[host\\] screen: CardCl\n  11\n  12\n  2\n  \\d+:\\d\\d\n", run.Screen);
-			}, "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClPageJumpBtn.onClick", "InputLabel.onSubmit=2", "CardClJumpWindow.OnOKButton");
+			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClPageJumpBtn.onClick", "InputLabel.onSubmit=2", "CardClJumpWindow.OnOKButton");
 		}
 
 		// Card exchange: the shop's row, its lineup's row and the confirm window trade a free material card (not one in a

@@ -78,7 +78,7 @@ namespace Tests
 			{
 				System.Console.SetOut(seen);
 				string end = "ui.battle.EndBtn.onClick";
-				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", end, end, end, end, "ui.battle.Hand.onClick@2", "ui.battle.ArthurPanelSet.onClickAllTarget", end, end, "ui.cmn.CmnWindowBonus.onClick", "ui.result.NextBtn.onClick", "ui.cmn.CmnInputWindow.OnCenterButton"))
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", end, end, end, end, "ui.battle.Hand.onClick@2", "ui.battle.ArthurPanelSet.onClickAllTarget", end, end, "ui.cmn.CmnWindowBonus.onClick", "ui.result.NextBtn.onClick", "ui.cmn.CmnInputWindow.OnCenterButton"))
 				{
 					int ap = run.Server.State.User.ap, exp = run.Server.State.User.exp, fp = run.Server.State.User.fp;
 					run.RunToEnd(40000);
@@ -110,7 +110,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "ui.battle.EndBtn.onClick"))
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "ui.battle.EndBtn.onClick"))
 				{
 					run.Server.State.User.cleared_story_mainids.Add(101);
 					run.RunToEnd(40000);
@@ -132,7 +132,7 @@ namespace Tests
 			if (System.IO.File.Exists(cpk)) System.IO.File.Delete(cpk); // an earlier run's
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.voiceDlBtnClick", "Download_Wait.onCloseButton"))
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.OpenMainStory", "StMainSl.voiceDlBtnClick", "Download_Wait.onCloseButton"))
 				{
 					run.RunToEnd(12000);
 					Assert.Null(run.Unpressed);
@@ -153,7 +153,7 @@ namespace Tests
 			UnityEngine.PlayerPrefs.DeleteKey(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME);
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "ui.battle.EndBtn.onClick", "--touch ui.battle.BattleHintWindow", "ui.battle.BattleHintBtn.onClick"))
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter", "ui.battle.EndBtn.onClick", "--touch ui.battle.BattleHintWindow", "ui.battle.BattleHintBtn.onClick"))
 				{
 					run.RunToEnd(40000);
 					Assert.Null(run.Unpressed);
@@ -201,7 +201,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick"))
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "--touch ui.cmn.CmnLevelUp", "ui.result.NextBtn.onClick"))
 				{
 					run.Server.State.User.exp = 1480;
 					run.RunToEnd(40000);
@@ -219,7 +219,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnMainClick",
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnMainClick",
 					"ui.story.MainStoryListItem.notifyClick=true", "ui.story.MainStorySubListItem.OnLockBtn"))
 				{
 					run.RunToEnd(40000);
@@ -237,7 +237,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick",
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick",
 					"StEventSl_EventListItem.notifyClick=true", "StEventSl_EventStoryListItem.notifyClick@1=true", "StoryMenu.onEnter"))
 				{
 					run.RunToEnd(40000);
@@ -260,7 +260,7 @@ namespace Tests
 			System.Func<int, string[]> buy = n => new[] { "ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnOpenItemSetNumSelectWindow",
 				"ui.cmn.CmnTextPickerItem.notifyClick@" + n + "=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
 				"ui.cmn.CmnBuyCheckWarningWindow.OnBuyButton", "ui.cmn.CmnWindow06.OnCenterButton" };
-			var taps = new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy(7)).Concat(buy(2)).Concat(new[] { "ShopHomeBtn.onClick", "menu.Menu_HomeItem.onClickSubStory",
+			var taps = new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy(7)).Concat(buy(2)).Concat(new[] { "ShopHomeBtn.onClick", "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory",
 				"StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true", "StoryMenu.onEnter",
 				"StoryReleaseWindow.OnCloseButton", "StoryReleaseWindow.OnClickRelease" });
 			try
@@ -284,7 +284,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true",
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true",
 					"StoryMenu.onEnter", "StoryReleaseWindow.OnClickRelease", "StoryMenu.onEnter", "ui.result.NextBtn.onClick"))
 				{
 					run.RunToEnd(40000);
@@ -304,7 +304,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick"))
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick"))
 				{
 					run.Server.State.User.ap = 2;
 					run.RunToEnd(8000);
