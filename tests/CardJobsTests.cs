@@ -270,13 +270,16 @@ namespace Tests
 				"ui.card.CardInventoryItem.notifyClick@0=true", "EvoFusionMaterialSlot.OnPressIcon", "--hold EvoFusionMaterialSlot");
 		}
 
-		// The deck's skill list (the check window's first button): a row for each card of the deck, its skill's text; its sphere
-		// list (the third): a row for each of the deck's three spheres.
+		// The deck's skill list (the check window's first button): a row for each card of the deck, its skill's text; its support
+		// list (the second), the recommended support put in: its card's support skill (support_skill.csv); its sphere list (the
+		// third): a row for each of the deck's three spheres.
 		[Fact]
 		public void DeckSkillAndSphereListsShowTheDecksParts()
 		{
 			Run("onClickDeck", run => Assert.Contains("  Deck 1\n  Deck skills\n  Hits one foe.\n  Burns one foe.\n  Hits one foe from afar.\n  Heals one ally.", run.Screen),
 				"Deck.OnOpenSkillList", "ui.decksl.DeckSlCheckWindow.onClick01");
+			Run("onClickDeck", run => Assert.Contains("  Support skills\n  Raises an ally's attack a little.", run.Screen), "ui.deck.DeckSideBtn.onEasyEdit",
+				"ui.deck.DeckEasyWindow.onClickRecommendSupport", "ui.cmn.CmnWindow02.OnLeftButton", "Deck.OnOpenSkillList", "ui.decksl.DeckSlCheckWindow.onClick02");
 			Run("onClickDeck", run =>
 			{
 				Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<ui.decksl.DeckSlSphereWindowItem>().Length);
