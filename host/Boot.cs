@@ -286,7 +286,7 @@ namespace Host
 					{
 						if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
 						object cur = f.GetValue(owner);
-						GameObject parent = children ? (Beside.Contains(owner.GetType().FullName) && host.transform.parent != null ? host.transform.parent.gameObject : host) : null;
+						GameObject parent = children ? (Beside.Contains(owner.GetType().FullName) ? host.transform.parent?.gameObject : host) : null;
 						if (cur is Array a && a.Length > 0)
 						{
 							for (int i = 0; i < a.Length; i++)
@@ -404,8 +404,8 @@ namespace Host
 				}
 		}
 		// Parts whose linked objects are beside them in the prefab, not under them: a menu badge (its own object hidden,
-		// its icons on the buttons it marks).
-		static readonly string[] Beside = { "menu.Menu_Pop" };
+		// its icons on the buttons it marks); the battle's auto button (hidden while its window is open, AutoBtn.cs:75).
+		static readonly string[] Beside = { "menu.Menu_Pop", "ui.battle.AutoBtn" };
 		static bool s_Filling;
 		static string s_Holder;
 		// How deep references are followed: a scene's parts, their parts, and so on.
@@ -513,10 +513,11 @@ namespace Host
 			{ "StoryMenu.mainChapterListPicker_", "ui.story.MainStoryListItem" }, { "StoryMenu.mainEpisodeListPicker_", "ui.story.MainStorySubListItem" },
 			{ "StoryMenu.eventSelectList_", "StEventSl_EventListItem" }, { "StoryMenu.eventStorySelectList_", "StEventSl_EventStoryListItem" },
 			{ "ChatWindow.m_category_list_", "ChatCategoryListItem" }, { "ChatSelectInfo.m_list_", "ChatSelectStampItem" }, { "CmnTextPickerWindow.picker_", "ui.cmn.CmnTextPickerItem" },
-			// (and lists of any kind: the result's dropped items, the story menu's character sections and their stories, the deck's skill,
-			// sphere and buddy windows)
+			// (and lists of any kind: the result's dropped items, the story menu's character sections and their stories, the side
+			// story select's sections, the deck's skill, sphere and buddy windows)
 			{ "ArthurResultSet.m_dropitem_list_", "ui.result.GetItemListItem" }, { "StoryMenu.DynamicPicker", "StSubSl_ChrListItem" },
-			{ "StoryMenu.charaStorySelectList_", "StSubSl_SubListItem" }, { "SkillListWindow.skillList_", "ui.decksl.SkillListItem" },
+			{ "StoryMenu.charaStorySelectList_", "StSubSl_SubListItem" }, { "StSubSl.StSubSlChrList_/DynamicPicker", "StSubSl_ChrListItem" },
+			{ "SkillListWindow.skillList_", "ui.decksl.SkillListItem" },
 			{ "DeckSlSphereWindow.m_sphere_list_", "ui.decksl.DeckSlSphereWindowItem" }, { "BuddySkillListWindow.skillList_", "ui.decksl.BuddySkillListItem" },
 			// (the honor window's normal and special lists, the evolution's sphere list, a card info's group and honor lists)
 			{ "Profile_DetailWindow.honorList_", "profile.Profile_HonorLineupListItem" }, { "Profile_DetailWindow.specialHonorList_", "profile.Profile_HonorLineupListItem" },
@@ -542,7 +543,10 @@ namespace Host
 			for (Transform t = picker.transform; owner == null && t != null; t = t.parent) s_Owners.TryGetValue(t.gameObject, out owner);
 			// A list whose row the table names holds that row, whatever kind of list it is (a VariableList's VariableListItem).
 			string cut = picker.name.Substring(0, picker.name.LastIndexOf('_') + 1);
-			if (owner != null && picker is ui.common.CtrlClip && owner.GetComponents<Component>().Select(p => PickerRows.TryGetValue(p.GetType().Name + "." + (cut.Length > 0 ? cut : picker.name), out string r) ? s_Game.GetType(r) : null).FirstOrDefault(r => r != null) is Type listed)
+			// (one its screen's code finds by name under a part, "DynamicPicker", by that part too: StSubSl's lists)
+			string under = picker.transform.parent is Transform up ? up.name.Substring(0, up.name.LastIndexOf('_') + 1) + "/" : "";
+			if (owner != null && picker is ui.common.CtrlClip && owner.GetComponents<Component>().Select(p => PickerRows.TryGetValue(p.GetType().Name + "." + under + picker.name, out string r)
+				|| PickerRows.TryGetValue(p.GetType().Name + "." + (cut.Length > 0 ? cut : picker.name), out r) ? s_Game.GetType(r) : null).FirstOrDefault(r => r != null) is Type listed)
 			{
 				if (picker.GetComponentsInChildren(listed, true).Length > 0) return;
 				s_Rows.GetOrCreateValue(owner).Add(listed);
