@@ -40,21 +40,23 @@ namespace Tests
 			EngineScenes.Clear();
 		}
 
-		// Explore from Home's menu: its events run to the Result, whose Next goes back Home; the run's rewards are given.
+		// Explore from Home's menu: its events run to the Result, whose retry explores again and Next goes back Home; each
+		// run's rewards are given.
 		[Fact]
 		public void ExploreRunsToResultAndBackHome()
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore", "ui.result.NextBtn.onClick"))
+				using (var run = Run("menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore", "ui.result.RetryBtn.onClickRetry", "ui.result.NextBtn.onClick"))
 				{
 					int potions = run.Server.State.User.items.Find(x => x.itemid == 3001).num, ap = run.Server.State.User.ap;
 					run.RunToEnd(40000);
-					Assert.Contains("api/ExploreEnd -> 200", run.Server.Served);
+					Assert.Null(run.Unpressed);
+					Assert.Equal(2, run.Server.Served.Count(x => x == "api/ExploreEnd -> 200"));
 					Assert.Equal("Home", SceneManager.GetActiveScene().name);
-					// the symbol's item (the treasure boxes give gold and exp), and the run's AP spent
-					Assert.Equal(potions + 1, run.Server.State.User.items.Find(x => x.itemid == 3001).num);
-					Assert.Equal(ap - 5, run.Server.State.User.ap);
+					// the symbol's item (the treasure boxes give gold and exp), and the runs' AP spent
+					Assert.Equal(potions + 2, run.Server.State.User.items.Find(x => x.itemid == 3001).num);
+					Assert.Equal(ap - 10, run.Server.State.User.ap);
 					// Home's AP timer counts down to the next point, one each heal interval of the server's data (300 s)
 					var timer = ServiceLocator<APTimer>.instance;
 					Assert.Equal(300, timer.heal_sec);
@@ -121,6 +123,30 @@ namespace Tests
 				}
 			}
 			finally { EndStory(); }
+		}
+
+		// Main story 101 from StMainSl's replay page (its log button; the chapter's select, then enter): in its battle the auto
+		// button's window sets all on auto, and the battle plays itself to the win and StoryMainEnd.
+		[Fact]
+		public void ReplayPageStoryBattlePlaysOnAuto()
+		{
+			var was = System.Console.Out;
+			var seen = new System.IO.StringWriter();
+			try
+			{
+				System.Console.SetOut(seen);
+				using (var run = Run("menu.Menu_HomeItem.OpenMainStory", "StMainSl.logBtnClick", "StMainSl.selectBtnClick", "StMainSl.onEnter",
+					"ui.battle.AutoBtn.onClick", "ui.battle.AutoBtnWindow.onAllAutoBtn", "ui.cmn.CmnWindowBonus.onClick"))
+				{
+					run.RunToEnd(40000);
+					Assert.Null(run.Unpressed);
+					Assert.Contains(101, run.Server.State.User.cleared_story_mainids);
+				}
+			}
+			// (the device keeps the auto setting: later battles start on manual again)
+			finally { System.Console.SetOut(was); EndStory(); UnityEngine.PlayerPrefs.DeleteKey(battle.BattleDefs.ARTHUR_OPERATE_MODE_NAME); }
+			Assert.Contains("  Story replay\n", seen.ToString().Replace("\r", ""));
+			Assert.DoesNotContain("Exception", seen.ToString());
 		}
 
 		// The main story's voice download (its section's cv_ep0001.cpk of the file list) goes through the download scene,
@@ -277,17 +303,19 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
-		// A sub story from StSubSl: its script plays to its end, the first clear's Result, then StoryMenu; there the event
-		// story, locked: its release window's button unlocks it (StoryEventUnlock), entered again it plays to its Result.
+		// A sub story from StSubSl (its section's row, then start): its script plays to its end, the first clear's Result, then
+		// StoryMenu; there the event story, locked: its release window's button unlocks it (StoryEventUnlock), entered again it
+		// plays to its Result.
 		[Fact]
 		public void SubStoryPlaysToResultAndStoryMenu()
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true",
+				using (var run = Run("menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true",
 					"StoryMenu.onEnter", "StoryReleaseWindow.OnClickRelease", "StoryMenu.onEnter", "ui.result.NextBtn.onClick"))
 				{
 					run.RunToEnd(40000);
+					Assert.Null(run.Unpressed);
 					Assert.Contains("api/StoryEventUnlock -> 200", run.Server.Served);
 					Assert.Equal(new[] { 10010001, 20010001 }, run.Server.State.ClearedSubIds);
 					Assert.Contains(20010001, run.Server.State.UnlockedEventSubIds);

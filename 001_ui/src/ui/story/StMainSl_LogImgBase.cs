@@ -26,8 +26,8 @@ namespace ui.story
 				return;
 			}
 
-			// Unlike the pickers, this reads the part chosen in StoryMenu rather than part 0.
-			proto.StoryMainSectionInfo section_info	= story_main_info.parts[TSceneBaseBehaviourSingleton<StoryMenu>.Instance.StoryPartIndex].sections[section_idx];
+			// Unlike the pickers, this reads the part chosen in StoryMenu (StoryMgr's) rather than part 0.
+			proto.StoryMainSectionInfo section_info	= story_main_info.parts[story_mgr.MainPartIndex].sections[section_idx];
 			proto.StoryMainInfo story_info			= section_info.stories[story_idx];
 
 			//Title・Subtitle
