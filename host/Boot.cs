@@ -938,6 +938,8 @@ namespace Host
 			{ "TowerQuestSelect.labelAllClearText", "objCallangeAllClear" }, { "TowerQuestRanking.errorLabelText", "errorLabel" }, { "TeamLoRoomList.m_brank_lbl", "m_brank_obj" },
 			// (a card's how-to-get row: its two button lists under the objects it shows one of, CardInfoHowToGetCardListItem.cs:103)
 			{ "CardInfoHowToGetCardListItem.evoTypeList", "evoTypeObj" }, { "CardInfoHowToGetCardListItem.getTypeList", "getTypeObj" },
+			// (the gacha's lineup select window: its lists and count under its in/out panels, LineupSelectWindow.cs:52, 81, 104)
+			{ "LineupSelectWindow.*", "m_inouts" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
@@ -974,6 +976,8 @@ namespace Host
 			{ "GachaLineupWindow.typeButtonObj", "OnClickMercenary,OnClickMillionaire,OnClickThief,OnClickSinger,OnClickTypeMix" },
 			{ "AvatarShopSeriesWindow.m_parts", "onClickParts01,onClickParts02,onClickParts03,onClickParts04,onClickParts05,onClickParts06,onClickParts07" },
 			{ "AvatarShopSeriesWindow.m_comp_reward", "onClickComp01,onClickComp02,onClickComp03" },
+			// (the lineup select window's buttons, on its in/out panels: shown only while it is open)
+			{ "LineupSelectWindow.m_inouts", "OnConfirmButton,OnAutoSelButton,OnLastTimeButton,OnCloseButton" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while
