@@ -875,7 +875,7 @@ namespace Host
 		// use fewer), a buddy fusion result's skill rows (one per burst skill), a boss
 		// row's rule icons (one per RULE_TYPE, whose count sizes the row's defaultPos), a room row's two rules, a collection page's cards,
 		// the gacha lineup window's type buttons (one per arthur type and the mix, GachaLineupWindow.cs:429), the battle's hand slots (one a hand card), the deck's
-		// sphere and buddy slots (a deck's sphr_uniqid, buddy_uniqid; a battle's chalice buttons, SphrSelectBtn.cs:96), the story release window's material slots; or as
+		// sphere and buddy slots (a deck's sphr_uniqid, buddy_uniqid; a battle's chalice buttons, SphrSelectBtn.cs:96), the story release window's material slots, the rookie window's reward slots; or as
 		// many as the values it sets on them, in their enum's order ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15;
 		// the intro's pick buttons' types; the avatar shop's sort buttons, All last, and its series window's parts), also on a
 		// single part ("f=A;g=B": the deck's carousels, the arthurs four side by side as DeckSl.cs:502 counts them, both
@@ -895,7 +895,7 @@ namespace Host
 			{ "HandSlotSet.m_handslots", "BATTLE5_CARD_HAND_MAX" }, { "DeckListSphereGroup.m_list", "DECK_SPHR_MAX" }, { "SphrSelectGroup.sphrBtns", "DECK_SPHR_MAX" }, { "DeckListBuddyGroup.buddyslots", "DECK_BUDDY_MAX" },
 			{ "DeckListBuddyGroup.levelNumSprites", "DECK_BUDDY_MAX" }, { "DeckListBuddyGroup.levelBases", "DECK_BUDDY_MAX" },
 			{ "StoryReleaseWindow.needItems", "STORY_UNLOCK_MATERIAL_KIND_MAX" }, { "IntroSlPl.m_chr", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
-			{ "AvatarShopSeriesWindow.m_parts", "slot=HEAD,UPPERBODY,LOWERBODY,WEAPON,ACCHEAD,ACCBACK,ACCHIP" }, { "AvatarShopSeriesWindow.m_comp_reward", "3" },
+			{ "AvatarShopSeriesWindow.m_parts", "slot=HEAD,UPPERBODY,LOWERBODY,WEAPON,ACCHEAD,ACCBACK,ACCHIP" }, { "AvatarShopSeriesWindow.m_comp_reward", "3" }, { "RookieInfoWindow.m_reward_objs", "3" },
 			{ "AvatarShopSortWindow.m_arthur_btns", "arthur=MERCENARY,MILLIONAIRE,THIEF,SINGER,ALL" },
 			{ "AvatarShopSortWindow.m_slot_btns", "slot=HEAD,UPPERBODY,LOWERBODY,WEAPON,ACCHEAD,ACCBACK,ACCHIP,sizeof_AVATAR_PARTS_SLOT" },
 			{ "AvatarShopPurchaseWindow.m_need_item_set_list", "m_scroll=H" },

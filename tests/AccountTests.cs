@@ -69,7 +69,7 @@ namespace Tests
 
 		// A new user's first Home: the greeting touched, the day's login bonuses of a new account (beginner, daily, total day 1,
 		// the event's day 1) each closed, the quest the login cleared touched away, the notice closed (read on the server, gone
-		// from the replies); the rookie button then opens the rookie window of the new account's rookie period.
+		// from the replies); the rookie button then opens the rookie window of the new account's rookie period, a slot per reward.
 		[Fact]
 		public void NewUsersFirstHomeGivesItsLoginBonusesQuestAndNotice()
 		{
@@ -85,6 +85,7 @@ namespace Tests
 				Assert.Equal(50 + 10, u.coin_free);
 				Assert.Equal(10 + 2, run.Server.State.ItemNum(3005)); // the event day's
 				Assert.Contains("Room battles cleared: 0", run.Screen);
+				Assert.Contains("Room battles cleared: 3", run.Screen); // its second reward's slot
 			}
 		}
 
