@@ -922,8 +922,9 @@ namespace Host
 			// release view holds its button, texts, name and material slots' place, its lock view its name (StoryReleaseWindow.cs:148);
 			// the ticket result's count under its use button; the special honor list under its mode's object; the story menu's lists
 			// under their in/out objects; an event page button's parts under its own object (EventPageFunctionBtn.cs:31); a
-			// list window's blank label under its blank object (SkillListWindow.cs:151).
-			{ "Mission.blankLabel", "blankObject" }, { "StoryReleaseWindow.btnObj", "releaseObj" }, { "StoryReleaseWindow.releaseStoryNameLabel", "releaseObj" },
+			// list window's blank label under its blank object (SkillListWindow.cs:151); a mission row's action text under its button
+			// (MissionListItem.cs:127).
+			{ "Mission.blankLabel", "blankObject" }, { "MissionListItem.actionLabel", "actionButton" }, { "StoryReleaseWindow.btnObj", "releaseObj" }, { "StoryReleaseWindow.releaseStoryNameLabel", "releaseObj" },
 			{ "StoryReleaseWindow.releaseTextLabel", "releaseObj" }, { "StoryReleaseWindow.errTextLabel", "releaseObj" }, { "StoryReleaseWindow.itemListPos", "releaseObj" },
 			{ "StoryReleaseWindow.lockStoryNameLabel", "lockObj" }, { "CmnWindowGachaResult.reUseCountLbl", "useItemBtn" },
 			{ "Profile_DetailWindow.specialHonorList", "special" }, { "Profile_DetailWindow.honorList", "nomal" },

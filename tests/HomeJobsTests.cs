@@ -134,17 +134,21 @@ namespace Tests
 			});
 		}
 
-		// Missions: claim all claims the cleared mission (login), its reward added, and it leaves the unclaimed list.
+		// Missions: claim all claims the cleared missions (login; a present received), their rewards added, and they leave the unclaimed
+		// list; the claimed list shows both, no action text on their rows.
 		[Fact]
 		public void MissionsClaimAll()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "Mission.OnMissionRewardAllReceiveSend" }, run =>
+			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present.getAll", "--touch ui.cmn.CmnWindow01", "Present.returnHome",
+				"menu.Menu_HomeItem.onClickMission", "Mission.OnMissionRewardAllReceiveSend", "Mission.listStateChangeToggle.OnClick",
+				"Mission.listStateChangeToggle.OnClick" }, run =>
 			{
 				Assert.Equal("Mission", SceneManager.GetActiveScene().name);
-				Assert.Equal(new[] { 1 }, run.Server.State.Home.claimed_missionids);
+				Assert.Equal(new[] { 1, 2 }, run.Server.State.Home.claimed_missionids);
 				var left = TSingleton<MissionMgr>.instanceNoCreate.MissionData_NO_recive;
-				Assert.DoesNotContain(left, m => m.missionid == 1);
-				Assert.Equal(3 + 1, left.Length); // the daily tab's other three, the event's one
+				Assert.DoesNotContain(left, m => m.missionid <= 2);
+				Assert.Equal(2 + 1, left.Length); // the daily tab's other two, the event's one
+				Assert.EndsWith("\n  Log in today\n  Received\n  Details\n  Open a present\n  x300\n  x1", run.Screen);
 			});
 		}
 
