@@ -54,6 +54,14 @@ namespace Tests
 			});
 		}
 
+		// The room's quit, its confirm's OK: the room made from the boss groups goes back to them, not to the stage area.
+		[Fact]
+		public void RoomQuitGoesBackToTheRoomMaking()
+		{
+			Run(Room.Concat(new[] { "TeamRmQuitBtn.OnClick", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray(), run =>
+				Assert.Equal("TeamStMake", SceneManager.GetActiveScene().name));
+		}
+
 		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and three CPU
 		// partners; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
 		// boss's rewards and the room's members: Result shows the boss group and its gold, its Next the members' window,

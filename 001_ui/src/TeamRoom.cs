@@ -436,7 +436,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 			// Where to go after disconnecting depends on how the room was reached: the stage flow,
 			// room creation, room search, or otherwise the top scene.
 			TSingleton<BattlesvMgr>.Instance.Disconnect( true, ()=>{
-				if( TSingleton<StageMgr>.Instance != null ) {
+				if( TSingleton<StageMgr>.instanceNoCreate != null ) {
 					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_STAGE_START, 0 );
 				}else if( TSingleton<TeamBtMgr>.Instance != null ) {
 					switch( TSingleton<TeamBtMgr>.Instance.mplayMode ) {
