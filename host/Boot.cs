@@ -501,8 +501,8 @@ namespace Host
 			public static int InAt(Transform t) { return t == null ? -1 : Math.Max(t.gameObject.GetComponents<Played>().Select(p => p.m_In).Append(s_Made.TryGetValue(t.gameObject, out object f) ? (int)f : -1).Max(), InAt(t.parent)); }
 			// A clip played by name on a part's animation: the part keeps the pose it leaves.
 			public static void On(Animation a, string clip) { (a.GetComponents<Played>().FirstOrDefault() ?? a.gameObject.AddComponent<Played>()).Saw(clip); }
-			// A part that its prefab holds off the screen until its In plays.
-			public static void Off(Component c) { foreach (Played p in c.GetComponents<Played>()) p.m_Out = true; }
+			// A part that its prefab holds off the screen until its In plays (one not awake yet: its own pose).
+			public static void Off(Component c) { Played[] ps = c.GetComponents<Played>(); foreach (Played p in ps.Length > 0 ? ps : new[] { c.gameObject.AddComponent<Played>() }) p.m_Out = true; }
 		}
 
 		// A screen's pickers whose rows PickerTemplate's guesses would take from its other lists: the story menu's chapters
@@ -947,8 +947,9 @@ namespace Host
 		public static readonly string[] OffScreen = { "Menu_BattleItem.m_sub_menu", "Menu_ExploreItem.m_sub_menu", "Menu_KnightItem.m_sub_menu",
 			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu", "Menu_HomeItem.m_sub_menu[2]",
 			"SphrSelectWindow.switchWindowBtn",
-			// (the tower ranking's error text, slid in only when the ranking fails: TowerQuestRanking.cs:64)
-			"TowerQuestRanking.errorLabel" };
+			// (the tower ranking's error text, slid in only when the ranking fails: TowerQuestRanking.cs:64; the card box's batch
+			// select button, slid in by the sell and move modes, not in the buddy view: SellSelectState.cs:24)
+			"TowerQuestRanking.errorLabel", "InventoryUI.batchSelectButton" };
 		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values, or m_sub_menu's index; the battle
 		// tab's top page opens the quest and arena pages, Menu_BattleItem.cs:339-460, their buttons open the next pages or scenes;
 		// Home's top page 1 opens its story page 2, Menu_HomeItem.cs:436-456).

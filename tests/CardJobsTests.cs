@@ -30,6 +30,23 @@ namespace Tests
 			finally { EngineScenes.Clear(); }
 		}
 
+		// The sell mode offers no batch selection in the buddy view (SellSelectState.cs:24): its button stays out, nothing to press.
+		[Fact]
+		public void BuddyViewHasNoBatchSelection()
+		{
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
+					"--tap", "menu.Menu_KnightItem.onClickSell", "--tap", View(4), "--tap", "ui.common.ToggleSprite.OnClick", "--tap", "card_inve.CardInventory.OnOpenBatchSelectWindow" }))
+				{
+					run.RunToEnd(12000);
+					Assert.Equal("card_inve.CardInventory.OnOpenBatchSelectWindow", run.Unpressed);
+					Assert.Equal(card_inve.InventoryStateKind.SellSelect, card_inve.CardInventory.Instance.currentKind);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
 		// A hold on a deck's card slot (its own press and release handlers, DeckListCardSlot.onPressIcon) opens its card's info.
 		[Fact]
 		public void HoldOnADeckCardSlotOpensItsCard()
