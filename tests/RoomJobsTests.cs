@@ -199,14 +199,16 @@ namespace Tests
 			"DeckSlOkBtn.onClick", "TeamRaceBattleSetup.OnClickMatching" }).ToArray();
 
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
-		// server counts down, the race battle plays to its win and TeamRaceResult moves the rating up (old 3, new 4):
-		// Result shows the win, the old and new rating and the reward (800 gold, given), and its Next goes back Home.
+		// server counts down (on the matching screen's belt), the race battle plays to its win and TeamRaceResult moves
+		// the rating up (old 3, new 4): Result shows the win, the old and new rating and the reward (800 gold, given), and
+		// its Next goes back Home.
 		[Fact]
 		public void TeamRacePlaysToResultAndRaisesTheRatingThenHome()
 		{
 			RunFrames(Race.Concat(new[] { "ui.result.NextBtn.onClick" }).ToArray(), 10000, (run, seen) =>
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Contains("[host] screen: TeamRaceMatching\n  The race starts in ", seen);
 				Assert.Contains("  Win\n  Rating B -> A\n  Finish reward\n", ResultScreen(seen));
 				Assert.Equal(4, run.Server.State.Team.race_rating);
 				Assert.Equal(5500 + 800, run.Server.State.User.gold);

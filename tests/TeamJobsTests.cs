@@ -158,6 +158,22 @@ namespace Tests
 			}
 		}
 
+		// The stage's boss above the user's BP maximum (1011's bp_use 5, bp_max 3): the game refuses it with its error window,
+		// no BP spent.
+		[Fact]
+		public void StageBossAboveTheBpMaximumIsRefused()
+		{
+			PlayerPrefs.DeleteKey("1011");
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStSwitchBtn.OnClick", "TeamSlStLItemPickerItem.notifyClick=true",
+				"ui.common.StageIcon.onClickIcon", "StageInfoDifficultyListItem.notifyClick@1=true"))
+			{
+				run.Server.State.TeamBoss(1011)["bp_use"] = 5;
+				Assert.True(run.RunToEnd(8000) < 8000 && run.Unpressed == null, run.Screen);
+				Assert.Contains("  Normal\n  5\n  This battle needs more BP than your BP maximum.", run.Screen);
+				Assert.Equal(3, run.Server.State.User.bp);
+			}
+		}
+
 		// A key boss (the key groups' tab): its row, locked, opens the key's window; using the key spends its item (a tower
 		// key) and UserBuffExec opens the boss for the buff's time, in the game's boss list too. The open boss's row then
 		// shows its info, whose points rewards button opens the points rewards window on its nine grades, the top one first.
