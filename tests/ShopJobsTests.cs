@@ -74,6 +74,24 @@ namespace Tests
 			finally { UnityEngine.Application.logMessageReceived -= log; }
 		}
 
+		// A purchase bonus with no page (its info_page ""): the buy-crystal window shows no info button, nothing to press.
+		[Fact]
+		public void PurchaseBonusWithoutAPageHasNoInfoButton()
+		{
+			var taps = new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCrystalShop" }.Concat(AgeCheck)
+				.Concat(new[] { "ui.cmn.CmnBuyCrystalWindow.OnPurchaseBonusInfoButton" });
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done" }.Concat(taps.SelectMany(t => new[] { "--tap", t })).ToArray()))
+				{
+					run.Server.State.Shop["purchase_bonus"]["info_page"] = "";
+					run.RunToEnd(8000);
+					Assert.Equal("ui.cmn.CmnBuyCrystalWindow.OnPurchaseBonusInfoButton", run.Unpressed);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
 		// A pack bought: the server's purchase check passes, the billing stand-in answers unpaid and the game shows its
 		// refusal; no crystal is added.
 		[Fact]

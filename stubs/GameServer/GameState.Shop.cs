@@ -46,10 +46,11 @@ namespace GameServer
 		/// <summary>The server's web pages' address (the login reply's web_url), set when the server starts.</summary>
 		public string WebUrl = "";
 
-		/// <summary>The purchase bonus the replies carry: its info_url the page data/shop.json's purchase_bonus names, under WebUrl.</summary>
+		/// <summary>The purchase bonus the replies carry: its info_url the page data/shop.json's purchase_bonus names, under WebUrl ("" when it names none).</summary>
 		public JsonObject PurchaseBonusJson()
 		{
-			return new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = WebUrl + (string)Shop["purchase_bonus"]["info_page"] };
+			string page = (string)Shop["purchase_bonus"]["info_page"];
+			return new JsonObject { ["bonus_end_time"] = 0, ["present_end_time"] = 0, ["info_url"] = page.Length > 0 ? WebUrl + page : "" };
 		}
 
 		public ShopUserState ShopUser
