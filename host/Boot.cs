@@ -56,6 +56,8 @@ namespace Host
 			// The story scene holds its log (StoryMessageWindow.cs:161 opens it).
 			{ "Story", new[] { "StoryLog=ui.story.StoryLog" } },
 		};
+		// Parts whose prefab holds their own parts under them: the story log its list, which its close hides (StoryLog.cs:38).
+		static readonly string[] Whole = { "StoryLog=ui.story.StoryLog" };
 		static Assembly s_Game;
 		static bool s_Registered;
 		static bool s_Log;
@@ -235,7 +237,7 @@ namespace Host
 				GameObject o = new GameObject(part.Split('=')[0]);
 				AssetRegistry.MarkPlaceholder(o);
 				if (parent != null) o.transform.SetParent(parent, false);
-				Fill(Set(Add(o, GameType(part.Split('=').Last()))), 0, parent != null);
+				Fill(Set(Add(o, GameType(part.Split('=').Last()))), 0, parent != null || Whole.Contains(part));
 			}
 		}
 
