@@ -994,8 +994,8 @@ namespace Host
 		// Parts that are a part of another of their owner's parts ("field.Class.field": the part of that class on the object
 		// the field holds): the profile's name and comment are the labels its info panel fills (Profile.cs:487, Profile_Info.cs:99).
 		static readonly Dictionary<string, string> Same = new Dictionary<string, string> { { "Profile.m_name", "m_info.Profile_Info.m_player_name" }, { "Profile.m_comment", "m_info.Profile_Info.m_comment_label" },
-			// the shop's lineup is its item list's picker (Shop.cs:205)
-			{ "Shop.m_lineup_list", "m_item_list.ShopItem.m_list" } };
+			// the shop's lineup is its item list's picker (Shop.cs:205); the avatar shop's shown list is the one its sort button sorts (AvatarShopSideBtn.cs:15)
+			{ "Shop.m_lineup_list", "m_item_list.ShopItem.m_list" }, { "AvatarShop.m_shop_list", "m_side_btn.AvatarShopSideBtn.m_shop_list" } };
 		static object SameAs(Component on, string path)
 		{
 			Component part = on.gameObject.GetComponent(Find(path.Split('.')[1]));

@@ -368,16 +368,17 @@ namespace Tests
 				"AvatarShopSeriesListItem.notifyClick=true", "AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onRightButton", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 
-		// The avatar shop's sort window: its slots' All button clears them, its weapon button lists the weapons alone (the short
-		// sword); that row's series button opens the Traveler set's window, its parts in their slots (the sword, the red cape),
-		// its one complete reward's button alone shown.
+		// The avatar shop's sort window: its slots' All button clears them, its weapon button lists the weapons alone in the shown
+		// list (the short sword); that row's series button opens the Traveler set's window, its parts in their slots (the sword,
+		// the red cape), its one complete reward's button alone shown.
 		[Fact]
 		public void AvatarShopSortAndSeriesWindows()
 		{
 			const BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
 			Assert.Empty(EngineScenes.Thrown(() => Run(run =>
 			{
-				var lineup = (System.Collections.IList)typeof(AvatarShopList).GetField("m_lineup_list", own).GetValue(UnityEngine.Object.FindObjectOfType<AvatarShopList>());
+				var shown = typeof(AvatarShop).GetField("m_shop_list", own).GetValue(UnityEngine.Object.FindObjectOfType<AvatarShop>());
+				var lineup = (System.Collections.IList)typeof(AvatarShopList).GetField("m_lineup_list", own).GetValue(shown);
 				Assert.Equal(new[] { 102 }, lineup.Cast<AvatarShopList.Data>().Select(d => d.parts_csv_data.id));
 				var parts = (AvatarShopSeriesWindow.AvatarParts[])typeof(AvatarShopSeriesWindow).GetField("m_parts", own).GetValue(UnityEngine.Object.FindObjectOfType<AvatarShopSeriesWindow>());
 				Assert.Equal(new[] { "WEAPON 102", "ACCBACK 103" }, parts.Where(p => p.icon_tex.enabled).Select(p => p.slot + " " + p.parts_csv_data.id));
