@@ -56,6 +56,8 @@ namespace Host
 			// The story scene holds its log (StoryMessageWindow.cs:161 opens it).
 			{ "Story", new[] { "StoryLog=ui.story.StoryLog" } },
 		};
+		// Parts whose prefab holds their own parts under them: the story log its list, which its close hides (StoryLog.cs:38).
+		static readonly string[] Whole = { "StoryLog=ui.story.StoryLog" };
 		static Assembly s_Game;
 		static bool s_Registered;
 		static bool s_Log;
@@ -235,7 +237,7 @@ namespace Host
 				GameObject o = new GameObject(part.Split('=')[0]);
 				AssetRegistry.MarkPlaceholder(o);
 				if (parent != null) o.transform.SetParent(parent, false);
-				Fill(Set(Add(o, GameType(part.Split('=').Last()))), 0, parent != null);
+				Fill(Set(Add(o, GameType(part.Split('=').Last()))), 0, parent != null || Whole.Contains(part));
 			}
 		}
 
@@ -992,8 +994,8 @@ namespace Host
 		// Parts that are a part of another of their owner's parts ("field.Class.field": the part of that class on the object
 		// the field holds): the profile's name and comment are the labels its info panel fills (Profile.cs:487, Profile_Info.cs:99).
 		static readonly Dictionary<string, string> Same = new Dictionary<string, string> { { "Profile.m_name", "m_info.Profile_Info.m_player_name" }, { "Profile.m_comment", "m_info.Profile_Info.m_comment_label" },
-			// the shop's lineup is its item list's picker (Shop.cs:205)
-			{ "Shop.m_lineup_list", "m_item_list.ShopItem.m_list" } };
+			// the shop's lineup is its item list's picker (Shop.cs:205); the avatar shop's shown list is the one its sort button sorts (AvatarShopSideBtn.cs:15)
+			{ "Shop.m_lineup_list", "m_item_list.ShopItem.m_list" }, { "AvatarShop.m_shop_list", "m_side_btn.AvatarShopSideBtn.m_shop_list" } };
 		static object SameAs(Component on, string path)
 		{
 			Component part = on.gameObject.GetComponent(Find(path.Split('.')[1]));
