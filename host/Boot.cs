@@ -321,7 +321,8 @@ namespace Host
 								&& t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null;
 							object over = isUnder ? t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner) : null;
 							GameObject at = over is Component oc && oc != null ? oc.gameObject : over as GameObject;
-							s_Name = Named.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string nm) ? nm : null;
+							s_Name = Named.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string nm) ? nm : f.Name == "m_main_link" && Badges.TryGetValue(holder?.Split('.').Last() ?? "", out string kind)
+								? "Pop_" + ((int)Enum.Parse(s_Game.GetType("menu.Menu_Pop+TYPE"), kind)).ToString("D2") : null;
 							s_Holder = owner.GetType().Name + "." + f.Name;
 							object made = Same.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string same) ? SameAs(t.GetField(same.Split('.')[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner) as Component, same)
 								: Placeholder(f.FieldType, f.Name, at ?? parent, host, depth, f.FieldType.IsArray && !data ? Length(f, holder) : 0);
@@ -862,6 +863,9 @@ namespace Host
 		static int Length(FieldInfo f, string holder = null)
 		{
 			Scan();
+			// A menu badge's links on its buttons: one per value of its holder's enum that its field names (Menu_HomeItem.m_pop_lock:
+			// LOCK, Menu_HomeItem.cs:39), none without one (the gacha's lock marks its tab alone, Menu_GachaItem.cs:33).
+			if (f.DeclaringType.Name == "Menu_Pop" && holder != null) return Find(holder.Split('.')[0])?.GetNestedType(System.Text.RegularExpressions.Regex.Replace(holder.Split('.')[1], "^m_pop_|^pop", "").ToUpper(), BindingFlags.NonPublic) is Type kinds ? Enum.GetValues(kinds).Length : 0;
 			if (Counts.TryGetValue(holder + "." + f.Name, out string c) || Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out c)) return c.Contains('=') ? c.Split(',').Length : int.TryParse(c, out int k) ? k : s_Game.GetType(c) is Type en ? Enum.GetValues(en).Length : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
 			// Names are a sprite's (a button's per state) only in a part showing a sprite; other lists of names (a
 			// model's motions) stay empty, as a blank model has no clips to play.
@@ -988,6 +992,10 @@ namespace Host
 		// Parts whose object the prefab names as the code finds it: the story menu's section list, the picker "DynamicPicker" under
 		// "SubStory_ChrList" (StSubSl_ChrListItem.cs:363).
 		static readonly Dictionary<string, string> Named = new Dictionary<string, string> { { "StoryMenu.cardSelectObj", "SubStory_ChrList" }, { "StoryMenu.cardSelectList", "DynamicPicker" } };
+		// A menu badge's link is named by its kind, the one its holding field names (Menu_Pop.cs:76 reads Menu_Pop.TYPE from
+		// the name's last two digits: "Pop_05", a lock).
+		static readonly Dictionary<string, string> Badges = new Dictionary<string, string> { { "m_pop_batch", "Batch" }, { "popBatch", "Batch" }, { "m_pop_new", "New" },
+			{ "m_pop_emergency", "Emergency" }, { "m_pop_sale", "Sale" }, { "m_pop_lock", "Lock" }, { "m_pop_bonus", "Bonus" }, { "m_pop_pvp", "Rank" }, { "m_pop_teamrace", "Race" } };
 		static string s_Name;
 		// Parts that are a part of another of their owner's parts ("field.Class.field": the part of that class on the object
 		// the field holds): the profile's name and comment are the labels its info panel fills (Profile.cs:487, Profile_Info.cs:99).

@@ -89,6 +89,18 @@ namespace Tests
 			Run(new[] { CloseBonus, "menu.Menu_HomeItem.onClickQuest", "menu.Menu_BattleItem.onClickOne" }, run => Assert.Equal("TeamStOne", SceneManager.GetActiveScene().name));
 		}
 
+		// A feature not unlocked yet (unlock_feature_flag without the present box's bit, 64, and the main story's, 256): its
+		// button shows the lock dialog and Home stays; the dialog touched away, the story page's main story button shows it too.
+		[Fact]
+		public void LockedFeaturesShowTheLockDialog()
+		{
+			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "--touch ui.cmn.CmnWindow01", "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.OpenMainStory" }, run =>
+			{
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.EndsWith("  This is not unlocked yet.", run.Screen);
+			}, s => s.User.unlock_feature_flag = -1 & ~64 & ~256);
+		}
+
 		// A returning player presses start at the title: the game logs in and connects to the server stand-in through
 		// LoginMgr, HttpMgr and ProtoGen (auth_check, login, Connect, then HomeShow), DataContainer loads the master data
 		// shipped in 001_ui/Resources (every container, a card row reads back), and Home, with the server's user, shows
