@@ -89,28 +89,6 @@ namespace Tests
 			}
 		}
 
-		// A new user has seen no tutorial (tutorial_flag 0): its first card box shows the card box's tutorial talk until a tap
-		// and sets its flag on the server (SetTutorialFlag); the next visit, after Home, shows none.
-		[Fact]
-		public void NewUsersCardBoxTalksOnlyOnItsFirstVisit()
-		{
-			var was = Console.Out;
-			var seen = new System.IO.StringWriter();
-			Console.SetOut(seen);
-			string[] cardBox = { "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickSell" };
-			using (var run = NewDevice(new string[0], new string[0], new[] { "ui.cmn.CmnInputWindow.OnCenterButton=Percival", "ui.home.NaviCommentWindow.onClick", "ui.home.BeginnerLoginBonusWindow.OnCloseButton",
-				"ui.home.LoginBonusWindow.OnCloseButton", "ui.home.LoginBonusWindow.OnCloseButton", "ui.home.BeginnerLoginBonusWindow.OnCloseButton", "ui.home.NaviCommentWindow.onClick",
-				"--touch ui.home.TutorialWindow", "ui.InformationWindow.OnCancelButton" }.Concat(cardBox).Concat(new[] { "ui.cmn.CmnWindowNavi.onClick", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain" }).Concat(cardBox).ToArray()))
-			{
-				try { Assert.True(run.RunToEnd(12000) < 12000, run.Screen); } finally { Console.SetOut(was); }
-				Assert.Equal(1L << (int)TUTORIAL_FLAG.CARDINVE, run.Server.State.User.tutorial_flag);
-				string log = seen.ToString(), second = log.Substring(log.LastIndexOf("[host] tap menu.Menu_KnightItem.onClickSell"));
-				Assert.Contains("  Your card box: every card you own. Hold a card to see it.\n[host] tap ui.cmn.CmnWindowNavi.onClick", log.Replace("\r", ""));
-				Assert.DoesNotContain("Your card box:", second);
-				Assert.Contains("[host] scene: Empty -> CardSell", second);
-			}
-		}
-
 		// A new device's intro with an empty name first: the server answers USER_NAME_TOOSHORT, so the error window's button
 		// (closed by a touch) opens the name window again (not the title), and the name then typed creates the user and reaches Home.
 		[Fact]

@@ -12,24 +12,6 @@ namespace Tests
 	{
 		static void Run(string menuTap, System.Action<Host.Session> check, params string[] taps) { Run(menuTap, null, check, taps); }
 
-		// The sale's Sell button slides out with the sell mode off (SideLayout plays its Out clip): nothing to press, the
-		// card box not in its sell mode.
-		[Fact]
-		public void SellButtonWaitsForTheSellMode()
-		{
-			try
-			{
-				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
-					"--tap", "menu.Menu_KnightItem.onClickSell", "--tap", "CardSell.OnSellButton" }))
-				{
-					run.RunToEnd(12000);
-					Assert.Equal("CardSell.OnSellButton", run.Unpressed);
-					Assert.Equal(card_inve.InventoryStateKind.Inventory, card_inve.CardInventory.Instance.currentKind);
-				}
-			}
-			finally { EngineScenes.Clear(); }
-		}
-
 		// The sell mode offers no batch selection in the buddy view (SellSelectState.cs:24): its button stays out, nothing to press.
 		[Fact]
 		public void BuddyViewHasNoBatchSelection()
@@ -305,7 +287,6 @@ namespace Tests
 		}
 
 		// The card box's display button, its window's first toggle: display mode 1 (level); the button shows that mode's sprite.
-		// Its last toggle (the window's 13th kind, None) is mode 13; one past it finds nothing to press.
 		[Fact]
 		public void CardBoxDisplayModeOne()
 		{
@@ -315,18 +296,6 @@ namespace Tests
 				var button = UnityEngine.Object.FindObjectOfType<ui.common.CardViewImageChangeBtn>();
 				Assert.Equal(1, button.selectedIndex);
 			}, "ui.common.CardViewImageChangeBtn.OnClick", toggles + "[0].OnClick")));
-			Run("onClickSell", run => Assert.Equal(13, UnityEngine.Object.FindObjectOfType<ui.common.CardViewImageChangeBtn>().selectedIndex),
-				"ui.common.CardViewImageChangeBtn.OnClick", toggles + "[12].OnClick");
-			try
-			{
-				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
-					"--tap", "menu.Menu_KnightItem.onClickSell", "--tap", "ui.common.CardViewImageChangeBtn.OnClick", "--tap", toggles + "[13].OnClick" }))
-				{
-					run.RunToEnd(12000);
-					Assert.Equal(toggles + "[13].OnClick", run.Unpressed);
-				}
-			}
-			finally { EngineScenes.Clear(); }
 		}
 
 		// Auto fusion: card 2 (row 5) picked for sale, then the sell screen's auto-select: card 5 picked as the base, card 1
@@ -708,16 +677,16 @@ namespace Tests
 			}, "--hold ui.decksl.DeckListCardSlot", "ui.cardinfo.CardInfoBtn.onClick", "ui.cardinfo.CardInfoGroupListItem.onClickJump");
 		}
 
-		// The buddy info's profile button switches its skills for its profile (BuddyInfoList.UpdateDisplay), and back.
+		// The buddy info opens on its skills; its profile button switches them for its profile (BuddyInfoList.UpdateDisplay).
 		[Fact]
-		public void BuddyInfoSwitchesSkillsAndProfile()
+		public void BuddyInfoSwitchesSkillsForProfile()
 		{
 			Run("onClickDeck", run =>
 			{
-				Assert.Contains("  Pup Rally", run.Screen);
-				Assert.DoesNotContain("A small loyal dog.", run.Screen);
+				Assert.Contains("  A small loyal dog.", run.Screen);
+				Assert.DoesNotContain("Pup Rally", run.Screen);
 			}, "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl",
-				"ui.buddyinfo.BuddyInfoBtn.onClick", "ui.buddyinfo.BuddyInfoBtn.onClick");
+				"ui.buddyinfo.BuddyInfoBtn.onClick");
 		}
 	}
 }

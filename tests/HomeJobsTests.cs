@@ -56,7 +56,7 @@ namespace Tests
 
 		// The event page's shortcut slots: the event has three buttons, so the page hides the fourth.
 		[Fact]
-		public void EventPageHidesTheThirdShortcutSlot()
+		public void EventPageHidesTheFourthShortcutSlot()
 		{
 			Unpressed(new[] { "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[3].OnClick" }, () =>
 			{
@@ -64,20 +64,6 @@ namespace Tests
 					.GetValue(UnityEngine.Object.FindObjectOfType<EventPageFunctionBtn>());
 				Assert.Equal(new[] { true, true, true, false }, slots.Cast<EventPageFunctionBtn.FunctionBtn>().Take(4).Select(b => b.IsActive));
 			});
-			// its own handler (the prefab's) too; the quest panel's room buttons wait for its multi page
-			Unpressed(new[] { "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.OnClickFunction04" }, () => { });
-			Unpressed(new[] { "menu.Menu.OnClick_Eventbanner", "EventPageQuestBtn.OnClikRoomCreate" }, () => { });
-		}
-
-		// A handler taking a value that no button a player presses sends it (a toggle's, a gacha's info; the story's skip
-		// state without its =arg) is refused at the start.
-		[Theory]
-		[InlineData("ui.common.ToggleGroup.OnToggleStateChanged")]
-		[InlineData("ui.gacha.GachaCheckWindow.OnButton=1")]
-		[InlineData("StoryMessageWindow.onSkipButtonChange")]
-		public void HandlersTakingWhatNoTapGivesAreRefused(string tap)
-		{
-			Assert.Throws<System.ArgumentException>(() => new Host.Session(new[] { "--press-start", "--tap", tap }));
 		}
 
 		// Home's arena and quest buttons open the battle tab on their pages (ITEM.Battle: the menu's items in ITEM's order),

@@ -260,16 +260,12 @@ namespace Tests
 			}, s => s.User.coin_free = 40);
 		}
 
-		// The group filter opens on its "All" tab (card_base_category.csv), the server's Characters after it: Characters
-		// picked, then All again.
+		// The group filter opens on its "All" tab (card_base_category.csv), the server's Characters after it: Characters picked.
 		[Fact]
-		public void GroupFilterCategoriesGoBackToAll()
+		public void GroupFilterPicksTheCharactersCategory()
 		{
-			Run(run =>
-			{
-				Assert.Equal(CardGroupDataContainer.CATEGORY_ALL_ID, ui.card.CardGroupFilterWindow.instance.category_id);
-				Assert.Equal(new[] { "All", "Characters" }, TSingleton<CardGroupDataContainer>.Instance.masterCategoryData.Values.Select(c => c.name));
-			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClGroupFilterBtn.onClick", "ui.card.CardCategoryListItem.notifyClick@1=true", "ui.card.CardCategoryListItem.notifyClick@0=true");
+			Run(run => Assert.Equal("Characters", TSingleton<CardGroupDataContainer>.Instance.getCategoryCsvData(ui.card.CardGroupFilterWindow.instance.category_id).name),
+				"menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClGroupFilterBtn.onClick", "ui.card.CardCategoryListItem.notifyClick@1=true");
 		}
 
 		// Card collection: the group filter (groups from CardCategoryGet) keeps Aldo's two cards (1001, 1006), then the

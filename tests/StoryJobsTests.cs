@@ -277,8 +277,8 @@ namespace Tests
 		}
 
 		// The gold spent first (the shop's BP potions, eight and three from the buy window's quantity picker): the event
-		// story's release window asking more gold (100) than the user has (50) hides its button; its close button closes it,
-		// and then the release finds nothing to press: the run ends there, nothing sent.
+		// story's release window asking more gold (100) than the user has (50) hides its button: the release finds nothing
+		// to press, the run ends there, nothing sent.
 		[Fact]
 		public void ReleaseButtonRefusedForTooLittleGold()
 		{
@@ -288,14 +288,15 @@ namespace Tests
 				"ui.cmn.CmnBuyCheckWarningWindow.OnBuyButton", "ui.cmn.CmnWindow06.OnCenterButton" };
 			var taps = new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy(7)).Concat(buy(2)).Concat(new[] { "ShopHomeBtn.onClick", "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory",
 				"StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true", "StoryMenu.onEnter",
-				"StoryReleaseWindow.OnCloseButton", "StoryReleaseWindow.OnClickRelease" });
+				"StoryReleaseWindow.OnClickRelease" });
 			try
 			{
 				using (var run = Run(taps.ToArray()))
 				{
 					run.RunToEnd(40000);
-					Assert.Equal(50, run.Server.State.User.gold);
 					Assert.Equal("StoryReleaseWindow.OnClickRelease", run.Unpressed);
+					Assert.Contains("  Not enough to unlock it.\n  Owned: 50\n", run.Screen);
+					Assert.Equal(50, run.Server.State.User.gold);
 					Assert.DoesNotContain("api/StoryEventUnlock -> 200", run.Server.Served);
 					Assert.DoesNotContain("This story cannot be unlocked now.", run.Screen);
 				}

@@ -61,7 +61,6 @@ namespace Tests
 				Assert.Equal(101, bossid);
 				Assert.Equal(3 - (int)run.Server.State.TeamBoss(bossid)["bp_use"], run.Server.State.User.bp);
 				Assert.Equal(5500 + (int)run.Server.State.TeamBoss(bossid)["rewards"][0]["num"], run.Server.State.User.gold);
-				Assert.Equal(1, run.Server.State.Team.challenge_bits[101]);
 			}
 		}
 

@@ -39,7 +39,7 @@ typedef struct { int set; long long hp, hp_max, atkp; int buddy, burst, gauge; }
 
 static member users[USER_MAX], enemies[ENEMY_MAX];
 /* a member's chalices by slot (its uses left) and the slot reserved for the next chalice phase */
-typedef struct { int sphrid, left, skillid, physics, target, lv; } chalice;
+typedef struct { int sphrid, left, physics, target, lv; } chalice;
 static chalice chalices[USER_MAX][SPHR_SLOT_MAX];
 static int reserved[USER_MAX];
 /* a member's deck (the cards the game set of HAND1..HAND10), its hand in the order drawn and its next draw */
@@ -219,7 +219,7 @@ const char * battle5_api_sphr_set(int p1, void *p2)
 			memset(c, 0, sizeof *c);
 			if (h[0] <= 0 || h[2] != SPHR_TYPE_CHALICE) continue;
 			c->sphrid = h[0]; c->left = h[1];
-			c->skillid = *(const int *)sk; c->physics = *(const int *)(sk + SKILL_PHYSICS_OFS);
+			c->physics = *(const int *)(sk + SKILL_PHYSICS_OFS);
 			c->target = *(const int *)(sk + SKILL_TARGET_OFS); c->lv = *(const int *)(sk + SKILL_LV_OFS);
 		}
 	return none();
