@@ -208,7 +208,9 @@ namespace Host
 			GameObject go = new GameObject(FoundName(root) ?? (RootNames.TryGetValue(name, out string n) ? n : name));
 			AssetRegistry.MarkPlaceholder(go);
 			if (overlay) go.transform.SetParent(uiCamera.transform, false);
-			Fill(Add(go, root), 0);
+			Component made = Add(go, root);
+			Fill(made, 0);
+			ChildrenOf(made);
 		}
 
 		// An add-scene's prefab: its UI root holding the UI camera, and under that the object holding the scene's root
@@ -459,14 +461,18 @@ namespace Host
 			{
 				try { Fill(c, depth, children); }
 				finally { s_Chain.Remove(c.GetType()); }
-				foreach (string[] child in (Children.TryGetValue(c.GetType().Name, out string[] named) ? named : new string[0]).Select(x => x.Split('/', '=')))
-				{
-					Transform at = child.Length > 2 ? ((GameObject)c.GetType().GetField(child[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(c)).transform : c.transform;
-					GameObject go = new GameObject(child[child.Length - 2]);
-					AssetRegistry.MarkPlaceholder(go);
-					go.transform.SetParent(at, false);
-					go.AddComponent(typeof(UILabel).Assembly.GetType(child.Last()));
-				}
+				ChildrenOf(c);
+			}
+		}
+		static void ChildrenOf(Component c)
+		{
+			foreach (string[] child in (Children.TryGetValue(c.GetType().Name, out string[] named) ? named : new string[0]).Select(x => x.Split('/', '=')))
+			{
+				Transform at = child.Length > 2 ? ((GameObject)c.GetType().GetField(child[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(c)).transform : c.transform;
+				GameObject go = new GameObject(child[child.Length - 2]);
+				AssetRegistry.MarkPlaceholder(go);
+				go.transform.SetParent(at, false);
+				go.AddComponent(typeof(UILabel).Assembly.GetType(child.Last()) ?? s_Game.GetType(child.Last()));
 			}
 		}
 		static readonly Dictionary<Type, Component> s_Chain = new Dictionary<Type, Component>();
@@ -520,7 +526,7 @@ namespace Host
 			// (and lists of any kind: the result's dropped items, the story menu's character sections and their stories, the side
 			// story select's sections, the deck's skill, sphere and buddy windows)
 			{ "ArthurResultSet.m_dropitem_list_", "ui.result.GetItemListItem" }, { "StoryMenu.DynamicPicker", "StSubSl_ChrListItem" },
-			{ "StoryMenu.charaStorySelectList_", "StSubSl_SubListItem" }, { "StSubSl.StSubSlChrList_/DynamicPicker", "StSubSl_ChrListItem" },
+			{ "StoryMenu.charaStorySelectList_", "StSubSl_SubListItem" }, { "StSubSl.StSubSlChrList_/DynamicPicker", "StSubSl_ChrListItem" }, { "StSubSl.StSubSlSubList_/DynamicPicker", "StSubSl_SubListItem" },
 			{ "SkillListWindow.skillList_", "ui.decksl.SkillListItem" },
 			{ "DeckSlSphereWindow.m_sphere_list_", "ui.decksl.DeckSlSphereWindowItem" }, { "BuddySkillListWindow.skillList_", "ui.decksl.BuddySkillListItem" },
 			// (the honor window's normal and special lists, the evolution's sphere list, a card info's group and honor lists)
@@ -533,9 +539,13 @@ namespace Host
 			// (the stage info's reward cards: the window fills the rows' list, TeamSlStDropInfoWindow.cs:106)
 			{ "TeamSlStDropInfoWindow.m_card_list_", "TeamSlStDropItem" },
 		};
-		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field.
+		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field;
+		// a scene root's too: the side story select's story list (StSubSl.cs:199), made with the scene, whose objects wake as they
+		// were made: the list first, which turns off its row before the row wakes; only the row's copies wake, once the stories
+		// its Awake reads are there (StSubSl_SubListItem.cs:42-52).
 		static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>
 		{
+			{ "StSubSl", new[] { "StSubSlSubList/DynamicPicker=ui.common.DynamicPicker" } },
 			{ "StSubSl_ChrListItem", new[] { "Label_ChrName=UILabel", "Base=UISprite" }.Concat(Enumerable.Range(1, 10).Select(i => "m_story_slot/Slot" + i.ToString("D2") + "=UISprite")).ToArray() },
 		};
 		// A picker's prefab holds its item template (the picker clones it for each shown item): the game's picker

@@ -327,6 +327,25 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
+		// StSubSl's story list: the section's row shows its stories as rows; the second picked, start plays that story (10010002)
+		// to its first clear's Result.
+		[Fact]
+		public void SubStoryListPlaysTheStoryPicked()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true",
+					"StSubSl_SubListItem.notifyClick@1=true", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick"))
+				{
+					run.RunToEnd(40000);
+					Assert.Null(run.Unpressed);
+					Assert.Equal(new[] { 10010002 }, run.Server.State.ClearedSubIds);
+					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		// A sub story started with 2 AP (3 needed): the server refuses it and the AP potion window opens on the potions.
 		[Fact]
 		public void SubStoryWithTooLittleApOpensTheApPotionWindow()

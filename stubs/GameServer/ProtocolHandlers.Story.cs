@@ -46,6 +46,7 @@ namespace GameServer
 			int id = (int)st["story_subid"];
 			int flag = S.ClearedSubIds.Contains(id) ? 1 << 1 : 0;
 			if ((bool?)st["battle"] ?? false) flag |= 1 << 3;
+			if (S.User.lv < ((int?)st["unlock_lv"] ?? 0)) flag |= 1 << 2;
 			if (eventLocked) flag |= 1 << 4;
 			return new JsonObject
 			{
