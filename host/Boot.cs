@@ -986,8 +986,10 @@ namespace Host
 			{ "AvatarShopSeriesWindow.m_comp_reward", "onClickComp01,onClickComp02,onClickComp03" },
 			// (the lineup select window's buttons, on its in/out panels: shown only while it is open)
 			{ "LineupSelectWindow.m_inouts", "OnConfirmButton,OnAutoSelButton,OnLastTimeButton,OnCloseButton" },
-			// (the deck check window's buttons in their groups, DeckSlCheckWindow.cs:25; a card info's story jump on its story row, CardInfoProfile.cs:394)
+			// (the deck check window's buttons in their groups, DeckSlCheckWindow.cs:25; a card info's story jump on its story row, CardInfoProfile.cs:394,
+			// its collection jump on its collection row, CardInfoProfile.cs:371)
 			{ "DeckSlCheckWindow.m_btngrp", "onClick01,onClick02,onClick03,onClick04,onClick05" }, { "CardInfoProfile.m_story_grp", "onClickJumpCharaStory" },
+			{ "CardInfoProfile.m_cardcl_grp", "onClickJumpCardCollection" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while

@@ -677,6 +677,28 @@ namespace Tests
 			}, "--hold ui.decksl.DeckListCardSlot", "ui.cardinfo.CardInfoBtn.onClick", "ui.cardinfo.CardInfoGroupListItem.onClickJump");
 		}
 
+		// A card's profile (card 13, 1012, row 9) shows its page of the collection, whose row jumps to the collection on that page
+		// (CardCl.cs:190, page 2); the collection's own card info hides the row (CardClMgr.cs:41): its jump finds nothing to press.
+		[Fact]
+		public void CardInfoCollectionRowJumpsToItsPage()
+		{
+			try
+			{
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
+					"--tap", "menu.Menu_KnightItem.onClickSell", "--hold", "ui.card.CardInventoryItem@9", "--tap", "ui.cardinfo.CardInfoWindow.onClickProfile", "--tap", "ui.cardinfo.CardInfoProfile.onClickJumpCardCollection",
+					"--tap", "ui.cardcl.CardClCardControl.pressCard@1", "--tap", "ui.cardcl.CardClCardControl.releaseCard@1", "--tap", "ui.cardinfo.CardInfoWindow.onClickProfile",
+					"--tap", "ui.cardinfo.CardInfoProfile.onClickJumpCardCollection" }))
+				{
+					run.RunToEnd(12000);
+					Assert.Equal("ui.cardinfo.CardInfoProfile.onClickJumpCardCollection", run.Unpressed);
+					Assert.Equal("CardCl", SceneManager.GetActiveScene().name);
+					Assert.Contains("  12\n  2\n", run.Screen);
+					Assert.Contains("  A sage of old books.\n  Lore\n  Kael", run.Screen);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
 		// The buddy info opens on its skills; its profile button switches them for its profile (BuddyInfoList.UpdateDisplay).
 		[Fact]
 		public void BuddyInfoSwitchesSkillsForProfile()
