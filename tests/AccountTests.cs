@@ -138,7 +138,8 @@ namespace Tests
 
 		// Another navi picked in its picker, a share code published and its window closed (withdrawn), push notices on, the
 		// arthur display off and the sound off, each by its button: closing the window sends the navi (NaviSelect), the push
-		// notices (UpdPushOption) and the display (UpdGameOption), and keeps the sound and the hint setting (on) on the device.
+		// notices (UpdPushOption) and the display (UpdGameOption), and keeps the sound and the hint setting (on) on the device;
+		// Home's new navi greets with its change line.
 		[Fact]
 		public void OptionsPressedReachTheServerAndTheDevice()
 		{
@@ -149,6 +150,7 @@ namespace Tests
 				Options(run =>
 				{
 					Assert.Equal(2, run.Server.State.User.navi_type);
+					Assert.Contains("Your new navi is here. Let us go!", run.Screen);
 					Assert.Contains("api/ShareCodePublish -> 200", run.Server.Served);
 					Assert.Empty(run.Server.State.ShareCodes);
 					Assert.Equal(-1, run.Server.State.User.push_option);
