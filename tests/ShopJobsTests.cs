@@ -382,6 +382,22 @@ namespace Tests
 				"AvatarShopSeriesListItem.notifyClick=true", "AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onRightButton", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 
+		// The BP potion's quantity picker: eight (its eighth row), then two, each bought through the warning window, leave 500
+		// gold; the avatar shop's red cape (1000 gold) is then out of reach: its row's button reads Details, its window refuses.
+		[Fact]
+		public void ShopQuantityBuyLeavesTheRedCapeOutOfReach()
+		{
+			string[] buy = { "ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnOpenItemSetNumSelectWindow", "ui.cmn.CmnTextPickerItem.notifyClick@7=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+				"ui.cmn.CmnBuyCheckWindow.OnBuyButton", "ui.cmn.CmnBuyCheckWarningWindow.OnBuyButton", "ui.cmn.CmnWindow06.OnCenterButton" };
+			Run(run =>
+			{
+				Assert.Equal(3 + 10, run.Server.State.ItemNum(3002));
+				Assert.Equal(500, GameMgr.instance.userInfo.gold);
+				Assert.Contains("  Red cape\n  Details\n  Not enough to buy it.", run.Screen);
+			}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy.Select(t => t.Replace("@7", "@1")))
+				.Concat(new[] { "ShopHomeBtn.onClick", "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopListItem.onClickPurchase@1" }).ToArray());
+		}
+
 		// The avatar shop's sort window: its slots' All button clears them, its weapon button lists the weapons alone in the shown
 		// list (the short sword); that row's series button opens the Traveler set's window, its parts in their slots (the sword,
 		// the red cape), its one complete reward's button alone shown.
