@@ -936,6 +936,9 @@ namespace Host
 			{ "Profile_DetailWindow.specialHonorList", "special" }, { "Profile_DetailWindow.honorList", "nomal" },
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
 			{ "FunctionBtn.*", "mainObj" }, { "BLANK_GROUP.lbl", "obj" },
+			// (a battle's burst window message under the object it moves and hides, BuddySlotSet.cs:139, 196; a panel's hold
+			// button text under its button, ArthurPanelBase.cs:705)
+			{ "MSG_GROUP.lbl", "obj" }, { "SWITCHHOLDBTN_GROUP.lbl", "obj" },
 			// The status popup's labels under its popup (Menu_StatusInfoPopup.cs:81); the buddy info's groups' parts under their
 			// rows, its profile groups under their object (BuddyInfoList.cs:140-141); the tower's all-clear texts under their object,
 			// its ranking's error text under its in/out part; the room list's blank text under its blank object.

@@ -91,7 +91,8 @@ namespace Tests
 
 		// A burst skill: the player's buddy (the Pup) brings its burst skill and gauge into the battle; the first end-turn tap's
 		// attack fills the gauge (the native battle's), the player in burst; once the end-turn button is back (a touch: the
-		// next turn's input) the buddy button, the skill, an enemy as its target and the confirm's OK use it, one off the gauge.
+		// next turn's input) the buddy button, the skill, an enemy as its target and the confirm's OK use it, one off the gauge;
+		// the buddy window, its skills usable, says nothing of a short gauge.
 		[Fact]
 		public void BurstSkillUsedOnceTheGaugeFills()
 		{
@@ -105,6 +106,7 @@ namespace Tests
 				Assert.True(arthur.isUseBurstSkill());
 				Assert.Equal(TSingleton<SkillDefineDataContainer>.instance.烈火ゲージの定義.burst_gauge_burst_max - 1, arthur.burst_gauge);
 				Assert.DoesNotContain("Use the burst skill?", run.Screen);
+				Assert.DoesNotContain("Not enough burst gauge.", run.Screen);
 			}
 		}
 
