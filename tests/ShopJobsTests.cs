@@ -47,6 +47,25 @@ namespace Tests
 			}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy).Concat(buy).Concat(new[] { "ShopItemListItem.onClick" }).ToArray());
 		}
 
+		// The quantity picker offers the buys left: one AP potion bought (2 left), its picker's third row finds nothing to press.
+		[Fact]
+		public void ShopQuantityPickerOffersTheStockLeft()
+		{
+			var args = new[] { "--press-start", "--first-download-done" }.Concat(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_ShopItem.onClickMain",
+				"menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.onClick", "ui.cmn.CmnBuyCheckWindow.OnBuyButton", "ui.cmn.CmnWindow06.OnCenterButton", "ShopItemListItem.onClick",
+				"ui.cmn.CmnBuyCheckWindow.OnOpenItemSetNumSelectWindow", "ui.cmn.CmnTextPickerItem.notifyClick@2=true" }.SelectMany(t => new[] { "--tap", t })).ToArray();
+			try
+			{
+				using (var run = new Host.Session(args))
+				{
+					run.RunToEnd(20000);
+					Assert.Equal("ui.cmn.CmnTextPickerItem.notifyClick@2", run.Unpressed);
+					Assert.Contains("  AP potion x1\n  2 left today", run.Screen);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
 		// The age check the crystal entry asks first: the birth date the window starts at (1970/01) registered and confirmed.
 		static readonly string[] AgeCheck = { "ui.cmn.CmnAgeInputWindow.OnRegisterButton", "ui.cmn.CmnWindow02.OnLeftButton" };
 

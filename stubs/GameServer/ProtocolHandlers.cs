@@ -417,6 +417,8 @@ namespace GameServer
 				var lineup = new JsonArray();
 				foreach (var l in tab["lineup"].AsArray())
 				{
+					// The player's buys left (ShopMgr.cs:427, 1144): a stocked lineup's remaining stock at most.
+					int stock = (int)l["stock_num"], left = stock > 0 ? Math.Min((int)l["buy_num_max"], Remain("item:" + l["item_shop_lineupid"], stock)) : (int)l["buy_num_max"];
 					var interiors = new JsonArray();
 					foreach (var i in l["interiors"].AsArray())
 					{
@@ -428,7 +430,7 @@ namespace GameServer
 						["item_shop_lineupid"] = (int)l["item_shop_lineupid"], ["pictid"] = (int)l["pictid"], ["lineup_name"] = (string)l["lineup_name"],
 						["pay_type"] = S.PayCode((string)l["pay_type"]), ["pay_typeid"] = (int)l["pay_typeid"], ["price"] = (int)l["price"],
 						["stock_num"] = (int)l["stock_num"], ["stock_remain_num"] = Remain("item:" + l["item_shop_lineupid"], (int)l["stock_num"]), ["stock_type"] = (int)l["stock_num"] > 0 ? 1 : 0, ["appear_end"] = -1,
-						["note"] = (string)l["note"], ["buy_num_max"] = (int)l["buy_num_max"], ["interiors"] = interiors,
+						["note"] = (string)l["note"], ["buy_num_max"] = left, ["interiors"] = interiors,
 					});
 				}
 				tabs.Add(new JsonObject { ["tab_type"] = (int)tab["tab_type"], ["lineup"] = lineup });
