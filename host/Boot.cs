@@ -937,14 +937,17 @@ namespace Host
 			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's
 			// release view holds its button, texts, name and material slots' place, its lock view its name (StoryReleaseWindow.cs:148);
 			// the ticket result's count under its use button; the special honor list under its mode's object; the story menu's lists
-			// under their in/out objects; an event page button's parts under its own object (EventPageFunctionBtn.cs:31); a
-			// list window's blank label under its blank object (SkillListWindow.cs:151); a mission row's action text under its button
-			// (MissionListItem.cs:127).
+			// and names under their in/out objects (StoryMenu.cs:244-330; not its event and chapter lists, which it fills while their
+			// pages are hidden, StoryMenu.cs:848-873, 712: there they would come back with no rows); an event page button's parts
+			// under its own object (EventPageFunctionBtn.cs:31); a list window's blank label under its blank object
+			// (SkillListWindow.cs:151); a mission row's action text under its button (MissionListItem.cs:127).
 			{ "Mission.blankLabel", "blankObject" }, { "MissionListItem.actionLabel", "actionButton" }, { "StoryReleaseWindow.btnObj", "releaseObj" }, { "StoryReleaseWindow.releaseStoryNameLabel", "releaseObj" },
 			{ "StoryReleaseWindow.releaseTextLabel", "releaseObj" }, { "StoryReleaseWindow.errTextLabel", "releaseObj" }, { "StoryReleaseWindow.itemListPos", "releaseObj" },
 			{ "StoryReleaseWindow.lockStoryNameLabel", "lockObj" }, { "CmnWindowGachaResult.reUseCountLbl", "useItemBtn" },
 			{ "Profile_DetailWindow.specialHonorList", "special" }, { "Profile_DetailWindow.honorList", "nomal" },
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
+			{ "StoryMenu.eventStorySelectList", "eventStorySelectObj" }, { "StoryMenu.mainEpisodeListPicker", "storySubListObj" },
+			{ "StoryMenu.eventName", "eventStorySelectObj" }, { "StoryMenu.cardName", "charaStorySelectObj" },
 			{ "FunctionBtn.*", "mainObj" }, { "BLANK_GROUP.lbl", "obj" },
 			// (a battle's burst window message under the object it moves and hides, BuddySlotSet.cs:139, 196; a panel's hold
 			// button text under its button, ArthurPanelBase.cs:705)

@@ -239,17 +239,19 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
-		// The story tab lists a story locked by level (unlock_lv, not yet reached) and its lock button shows its unlock_text.
+		// The story tab, after the event's stories, lists a story locked by level (unlock_lv, not yet reached) and its lock
+		// button shows its unlock_text; the event's stories are gone with their page.
 		[Fact]
 		public void StoryLockedByLevelShowsItsUnlockText()
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnMainClick",
-					"ui.story.MainStoryListItem.notifyClick=true", "ui.story.MainStorySubListItem.OnLockBtn"))
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick",
+					"StEventSl_EventListItem.notifyClick=true", "StoryMenu.OnMainClick", "ui.story.MainStoryListItem.notifyClick=true", "ui.story.MainStorySubListItem.OnLockBtn"))
 				{
 					run.RunToEnd(40000);
 					Assert.Null(run.Unpressed);
+					Assert.DoesNotContain("Event story 1", run.Screen);
 					Assert.EndsWith("  Story 1\n  Close\n  How to unlock\n  Reach player level 20", run.Screen);
 				}
 			}
