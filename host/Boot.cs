@@ -346,11 +346,12 @@ namespace Host
 							foreach (string[] set in v.Split(';').Select(x => x.Split('=')))
 								for (int i = 0; i < pa.Length; i++) { FieldInfo pf = pa.GetValue(i).GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); string pv = set[1].Split(',')[i]; pf.SetValue(pa.GetValue(i), pf.FieldType.IsEnum ? Enum.Parse(pf.FieldType, pv) : Convert.ChangeType(pv, pf.FieldType)); }
 						}
-						// The part a prefab's object holds and the list of values it holds (Holds: "Class.field=A,B"): the present box's.
+						// The part a prefab's object holds and the list of values it holds (Holds: "Class.field=A,B"): the present box's; or the part alone.
 						if (Holds.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string hv) && f.GetValue(owner) is GameObject go)
 						{
 							string[] h = hv.Split('.', '=');
 							Component part = Add(go, Find(h[0]));
+							if (h.Length < 3) { Blank(part, depth + 1, true); continue; }
 							FieldInfo list = part.GetType().GetField(h[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 							Array values = Array.CreateInstance(list.FieldType.GetElementType(), h[2].Split(',').Length);
 							Array.Copy(h[2].Split(',').Select(x => Enum.Parse(values.GetType().GetElementType(), x)).ToArray(), values, values.Length);
@@ -921,10 +922,12 @@ namespace Host
 			{ "MultiImageChangeButton.spriteNames", "ui.common.CardIcon20_00+ViewMode" },
 		};
 		// Objects whose prefab holds a part with a list of values: the present box's and log's in/out parts, each playing its own
-		// tab (Present.cs:36-46 finds them in the scene; its box/log switch waits for their In).
+		// tab (Present.cs:36-46 finds them in the scene; its box/log switch waits for their In); or a part: the story menu's story
+		// image is the log image (its in/out part, StoryMenu.cs:249, as StMainSl's log image's, StMainSl.cs:135).
 		static readonly Dictionary<string, string> Holds = new Dictionary<string, string>
 		{
 			{ "Present.m_present_box", "Present_InOut.inout_list=box" }, { "Present.m_present_log", "Present_InOut.inout_list=log" },
+			{ "StoryMenu.StoryImg", "StMainSl_LogImgBase" },
 		};
 		// Parts under another object of their owner (a list: its first): the shop's empty-tab text under the object the game turns
 		// off (Shop.cs:195-203); the story release window's button text and lock text under its button and lock view

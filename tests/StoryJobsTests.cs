@@ -119,7 +119,8 @@ namespace Tests
 					Assert.DoesNotContain("api/StoryMainEnd -> 200", run.Server.Served);
 					Assert.DoesNotContain(102, run.Server.State.User.cleared_story_mainids);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
-					Assert.Contains("Section 1\n  Voice data: 1 MB\n  (about 1 min on mobile data / 1 min on Wi-Fi)\n  Story 1\n  Story 2", run.Screen);
+					Assert.Contains("  Section 1\n  Voice data: 1 MB\n  (about 1 min on mobile data / 1 min on Wi-Fi)\n", run.Screen);
+					Assert.EndsWith("\n  Story 1\n  Story 2", run.Screen);
 				}
 			}
 			finally { EndStory(); }
