@@ -346,11 +346,12 @@ namespace Host
 							foreach (string[] set in v.Split(';').Select(x => x.Split('=')))
 								for (int i = 0; i < pa.Length; i++) { FieldInfo pf = pa.GetValue(i).GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); string pv = set[1].Split(',')[i]; pf.SetValue(pa.GetValue(i), pf.FieldType.IsEnum ? Enum.Parse(pf.FieldType, pv) : Convert.ChangeType(pv, pf.FieldType)); }
 						}
-						// The part a prefab's object holds and the list of values it holds (Holds: "Class.field=A,B"): the present box's.
+						// The part a prefab's object holds and the list of values it holds (Holds: "Class.field=A,B"): the present box's; or the part alone.
 						if (Holds.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string hv) && f.GetValue(owner) is GameObject go)
 						{
 							string[] h = hv.Split('.', '=');
 							Component part = Add(go, Find(h[0]));
+							if (h.Length < 3) { Blank(part, depth + 1, true); continue; }
 							FieldInfo list = part.GetType().GetField(h[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 							Array values = Array.CreateInstance(list.FieldType.GetElementType(), h[2].Split(',').Length);
 							Array.Copy(h[2].Split(',').Select(x => Enum.Parse(values.GetType().GetElementType(), x)).ToArray(), values, values.Length);
@@ -921,10 +922,12 @@ namespace Host
 			{ "MultiImageChangeButton.spriteNames", "ui.common.CardIcon20_00+ViewMode" },
 		};
 		// Objects whose prefab holds a part with a list of values: the present box's and log's in/out parts, each playing its own
-		// tab (Present.cs:36-46 finds them in the scene; its box/log switch waits for their In).
+		// tab (Present.cs:36-46 finds them in the scene; its box/log switch waits for their In); or a part: the story menu's story
+		// image is the log image (its in/out part, StoryMenu.cs:249, as StMainSl's log image's, StMainSl.cs:135).
 		static readonly Dictionary<string, string> Holds = new Dictionary<string, string>
 		{
 			{ "Present.m_present_box", "Present_InOut.inout_list=box" }, { "Present.m_present_log", "Present_InOut.inout_list=log" },
+			{ "StoryMenu.StoryImg", "StMainSl_LogImgBase" },
 		};
 		// Parts under another object of their owner (a list: its first): the shop's empty-tab text under the object the game turns
 		// off (Shop.cs:195-203); the story release window's button text and lock text under its button and lock view
@@ -937,14 +940,17 @@ namespace Host
 			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's
 			// release view holds its button, texts, name and material slots' place, its lock view its name (StoryReleaseWindow.cs:148);
 			// the ticket result's count under its use button; the special honor list under its mode's object; the story menu's lists
-			// under their in/out objects; an event page button's parts under its own object (EventPageFunctionBtn.cs:31); a
-			// list window's blank label under its blank object (SkillListWindow.cs:151); a mission row's action text under its button
-			// (MissionListItem.cs:127).
+			// and names under their in/out objects (StoryMenu.cs:244-330; not its event and chapter lists, which it fills while their
+			// pages are hidden, StoryMenu.cs:848-873, 712: there they would come back with no rows); an event page button's parts
+			// under its own object (EventPageFunctionBtn.cs:31); a list window's blank label under its blank object
+			// (SkillListWindow.cs:151); a mission row's action text under its button (MissionListItem.cs:127).
 			{ "Mission.blankLabel", "blankObject" }, { "MissionListItem.actionLabel", "actionButton" }, { "StoryReleaseWindow.btnObj", "releaseObj" }, { "StoryReleaseWindow.releaseStoryNameLabel", "releaseObj" },
 			{ "StoryReleaseWindow.releaseTextLabel", "releaseObj" }, { "StoryReleaseWindow.errTextLabel", "releaseObj" }, { "StoryReleaseWindow.itemListPos", "releaseObj" },
 			{ "StoryReleaseWindow.lockStoryNameLabel", "lockObj" }, { "CmnWindowGachaResult.reUseCountLbl", "useItemBtn" },
 			{ "Profile_DetailWindow.specialHonorList", "special" }, { "Profile_DetailWindow.honorList", "nomal" },
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
+			{ "StoryMenu.eventStorySelectList", "eventStorySelectObj" }, { "StoryMenu.mainEpisodeListPicker", "storySubListObj" },
+			{ "StoryMenu.eventName", "eventStorySelectObj" }, { "StoryMenu.cardName", "charaStorySelectObj" },
 			{ "FunctionBtn.*", "mainObj" }, { "BLANK_GROUP.lbl", "obj" },
 			// (a battle's burst window message under the object it moves and hides, BuddySlotSet.cs:139, 196; a panel's hold
 			// button text under its button, ArthurPanelBase.cs:705)

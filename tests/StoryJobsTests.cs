@@ -119,7 +119,8 @@ namespace Tests
 					Assert.DoesNotContain("api/StoryMainEnd -> 200", run.Server.Served);
 					Assert.DoesNotContain(102, run.Server.State.User.cleared_story_mainids);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
-					Assert.Contains("Section 1\n  Voice data: 1 MB\n  (about 1 min on mobile data / 1 min on Wi-Fi)\n  Story 1\n  Story 2", run.Screen);
+					Assert.Contains("  Section 1\n  Voice data: 1 MB\n  (about 1 min on mobile data / 1 min on Wi-Fi)\n", run.Screen);
+					Assert.EndsWith("\n  Story 1\n  Story 2", run.Screen);
 				}
 			}
 			finally { EndStory(); }
@@ -239,17 +240,19 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
-		// The story tab lists a story locked by level (unlock_lv, not yet reached) and its lock button shows its unlock_text.
+		// The story tab, after the event's stories, lists a story locked by level (unlock_lv, not yet reached) and its lock
+		// button shows its unlock_text; the event's stories are gone with their page.
 		[Fact]
 		public void StoryLockedByLevelShowsItsUnlockText()
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnMainClick",
-					"ui.story.MainStoryListItem.notifyClick=true", "ui.story.MainStorySubListItem.OnLockBtn"))
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick",
+					"StEventSl_EventListItem.notifyClick=true", "StoryMenu.OnMainClick", "ui.story.MainStoryListItem.notifyClick=true", "ui.story.MainStorySubListItem.OnLockBtn"))
 				{
 					run.RunToEnd(40000);
 					Assert.Null(run.Unpressed);
+					Assert.DoesNotContain("Event story 1", run.Screen);
 					Assert.EndsWith("  Story 1\n  Close\n  How to unlock\n  Reach player level 20", run.Screen);
 				}
 			}
