@@ -951,11 +951,15 @@ namespace Host
 			{ "MSG_GROUP.lbl", "obj" }, { "SWITCHHOLDBTN_GROUP.lbl", "obj" },
 			// The status popup's labels under its popup (Menu_StatusInfoPopup.cs:81); the buddy info's groups' parts under their
 			// rows, its profile groups under their object (BuddyInfoList.cs:140-141); the tower's all-clear texts under their object,
-			// its ranking's error text under its in/out part; the room list's blank text under its blank object.
+			// its ranking's error text under its in/out part, its ranking's list under the list's in/out part (TowerQuestRanking.cs:61,
+			// 77: its back button's Out hides it); the tower's floor texts and first rewards under its challenge panel, its hint under
+			// the hint's (TowerQuestSelect.cs:470-513: closed as the deck or the ranking opens); the room list's blank text under its blank object.
 			{ "Menu_StatusInfoPopup.*", "m_popup" }, { "SKILL_GROUP.*", "clipItem" }, { "OTHER_GROUP.*", "clipItem" }, { "HONOR_GROUP.*", "clipItem" },
 			{ "BACKGROUND_GROUP.*", "clipItem" }, { "BuddyInfoList.otherGrp", "profileAllGrp" }, { "BuddyInfoList.honorGrp", "profileAllGrp" },
 			{ "BuddyInfoList.bgGrp", "profileAllGrp" }, { "BuddyInfoList.storyGrp", "profileAllGrp" }, { "TowerQuestSelect.labelFixAllClearText", "objCallangeAllClear" },
-			{ "TowerQuestSelect.labelAllClearText", "objCallangeAllClear" }, { "TowerQuestRanking.errorLabelText", "errorLabel" }, { "TeamLoRoomList.m_brank_lbl", "m_brank_obj" },
+			{ "TowerQuestSelect.labelAllClearText", "objCallangeAllClear" }, { "TowerQuestRanking.errorLabelText", "errorLabel" }, { "TowerQuestRanking.rankerListPicker", "rankerList" },
+			{ "TowerQuestSelect.labelTarget", "objChallenge" }, { "TowerQuestSelect.labelPlayItem", "objChallenge" }, { "TowerQuestSelect.labelPlayBtn", "objChallenge" },
+			{ "TowerQuestSelect.listFirstReward", "objChallenge" }, { "TowerQuestSelect.labelNoFirstReward", "objChallenge" }, { "TowerQuestSelect.labelHint", "objHint" }, { "TeamLoRoomList.m_brank_lbl", "m_brank_obj" },
 			// (a card's how-to-get row: its two button lists under the objects it shows one of, CardInfoHowToGetCardListItem.cs:103)
 			{ "CardInfoHowToGetCardListItem.evoTypeList", "evoTypeObj" }, { "CardInfoHowToGetCardListItem.getTypeList", "getTypeObj" },
 			// (the gacha's lineup select window: its lists and count under its in/out panels, LineupSelectWindow.cs:52, 81, 104)

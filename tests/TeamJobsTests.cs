@@ -288,6 +288,18 @@ namespace Tests
 			}
 		}
 
+		// The ranking's back button: the tower's floor again, the rankers' rows gone with the ranking.
+		[Fact]
+		public void TowerRankingBackShowsTheFloorAgain()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickRanking", "tower_quest.TowerQuestRanking.onClickBackButton"))
+			{
+				run.RunToEnd(8000);
+				Assert.Contains("  Floor 1", run.Screen);
+				Assert.DoesNotContain("  Partner A", run.Screen);
+			}
+		}
+
 		// The tower's hint button on the challenge panel reached from the tower's entry: the stage info opens on the floor the
 		// panel shows (floor 1), with its boss's hint.
 		[Fact]
