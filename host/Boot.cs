@@ -56,8 +56,9 @@ namespace Host
 			// The story scene holds its log (StoryMessageWindow.cs:161 opens it).
 			{ "Story", new[] { "StoryLog=ui.story.StoryLog" } },
 		};
-		// Parts whose prefab holds their own parts under them: the story log its list, which its close hides (StoryLog.cs:38).
-		static readonly string[] Whole = { "StoryLog=ui.story.StoryLog" };
+		// Parts whose prefab holds their own parts under them: the story log its list, which its close hides (StoryLog.cs:38);
+		// the arthur pick's title and info panels their texts, which their Out hides (IntroSlPl.cs:276, 300-302).
+		static readonly string[] Whole = { "StoryLog=ui.story.StoryLog", "IntroSlPl=IntroSlPl" };
 		static Assembly s_Game;
 		static bool s_Registered;
 		static bool s_Log;
@@ -209,7 +210,7 @@ namespace Host
 			AssetRegistry.MarkPlaceholder(go);
 			if (overlay) go.transform.SetParent(uiCamera.transform, false);
 			Component made = Add(go, root);
-			Fill(made, 0);
+			Fill(made, 0, Whole.Contains(name + "=" + root.FullName));
 			ChildrenOf(made);
 		}
 
@@ -960,6 +961,8 @@ namespace Host
 			{ "CardInfoHowToGetCardListItem.evoTypeList", "evoTypeObj" }, { "CardInfoHowToGetCardListItem.getTypeList", "getTypeObj" },
 			// (the gacha's lineup select window: its lists and count under its in/out panels, LineupSelectWindow.cs:52, 81, 104)
 			{ "LineupSelectWindow.*", "m_inouts" },
+			// (the arthur pick's title text under its in/out title, which the name window's open closes, IntroSlPl.cs:300)
+			{ "IntroSlPl.m_title_lbl", "m_title" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid

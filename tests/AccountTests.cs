@@ -90,13 +90,18 @@ namespace Tests
 		}
 
 		// A new device's intro with an empty name first: the server answers USER_NAME_TOOSHORT, so the error window's button
-		// (closed by a touch) opens the name window again (not the title), and the name then typed creates the user and reaches Home.
+		// (closed by a touch) opens the name window again (not the title; the picked arthur's panels stay closed), and the name
+		// then typed creates the user and reaches Home.
 		[Fact]
 		public void EmptyIntroNameOpensTheNameWindowAgain()
 		{
+			var was = Console.Out;
+			var seen = new System.IO.StringWriter();
+			Console.SetOut(seen);
 			using (var run = NewDevice(new string[0], new string[0], "ui.cmn.CmnInputWindow.OnCenterButton=", "--touch ui.cmn.CmnWindow01", "ui.cmn.CmnInputWindow.OnCenterButton=Percival"))
 			{
-				run.RunToEnd(6000);
+				try { run.RunToEnd(6000); } finally { Console.SetOut(was); }
+				Assert.Contains("[host] touch ui.cmn.CmnWindow01\n[host] screen: IntroSlPl\n  Enter your name.\n  OK\n", seen.ToString().Replace("\r", ""));
 				Assert.Equal("Percival", run.Server.State.User.name);
 				Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			}
