@@ -22,6 +22,7 @@ namespace GameServer
 		const int ERR_GENERIC = -1;
 		const int ERR_PRESENT_INVALID = -500;
 		const int ERR_NAME_TOOSHORT = -1010;
+		const int ERR_NAME_TOOLONG = -1011;
 		const int ERR_NOTENOUGH_GOLD = -1030;
 		const int ERR_NOTENOUGH_AP = -1040;
 		const int ERR_NOTENOUGH_COIN = -1060;
@@ -161,6 +162,8 @@ namespace GameServer
 			if (!string.IsNullOrEmpty(S.User.name)) return ProtocolReply.Error(ERR_GENERIC, "user already created");
 			string name = Str(r, "name");
 			if (string.IsNullOrEmpty(name)) return ProtocolReply.Error(ERR_NAME_TOOSHORT, "name missing");
+			// (a name longer than the game's USER_NAME_MAX_LEN, Const.cs:96)
+			if (name.Length > 20) return ProtocolReply.Error(ERR_NAME_TOOLONG, "name too long");
 			S.User.name = name;
 			S.User.active_arthur_type = Int(r, "arthur_type");
 			Note("user " + S.User.userid + " created: name " + name + ", active_arthur_type " + S.User.active_arthur_type);
