@@ -1003,6 +1003,8 @@ namespace Host
 			// its collection jump on its collection row, CardInfoProfile.cs:371)
 			{ "DeckSlCheckWindow.m_btngrp", "onClick01,onClick02,onClick03,onClick04,onClick05" }, { "CardInfoProfile.m_story_grp", "onClickJumpCharaStory" },
 			{ "CardInfoProfile.m_cardcl_grp", "onClickJumpCardCollection" },
+			// (a gift notice's information button, hidden where it shows a reward or a banner: PresentWindow.cs:95-117)
+			{ "PresentWindow.m_infomation_button", "OnClickInformationButton" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while
