@@ -446,6 +446,8 @@ namespace Host
 			if (c is ui.common.CtrlClip clip && clip.size == Vector2.zero) typeof(ui.common.CtrlClip).GetField("m_size", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(clip, new Vector2(0, Global.VALUE_CARDINFO_HEIGHT));
 			// A blank picker scrolls its rows up and down, as a picker's prefab does: the row picked scrolls to its centre, where the picker selects it.
 			if (c is ui.common.DynamicPicker picker && picker.scroll == ui.common.CtrlClip.SCROLL.NONE) typeof(ui.common.CtrlClip).GetField("m_scroll", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(picker, ui.common.CtrlClip.SCROLL.V);
+			// A blank banner list is a carousel, its banners side by side (BannerList.SetItemCount gives a list that scrolls no way no rows).
+			if (c is ui.common.BannerList banners && banners.scroll == ui.common.CtrlClip.SCROLL.NONE) typeof(ui.common.CtrlClip).GetField("m_scroll", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(banners, ui.common.CtrlClip.SCROLL.H);
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
 				sprite.atlas = Shared<UIAtlas>("blank/atlas");
