@@ -329,7 +329,7 @@ namespace Host
 								? "Pop_" + ((int)Enum.Parse(s_Game.GetType("menu.Menu_Pop+TYPE"), kind)).ToString("D2") : null;
 							s_Holder = owner.GetType().Name + "." + f.Name;
 							object made = Same.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string same) ? SameAs(t.GetField(same.Split('.')[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner) as Component, same)
-								: Placeholder(f.FieldType, f.Name, at ?? parent, host, depth, f.FieldType.IsArray && !data ? Length(f, holder) : 0);
+								: Placeholder(f.FieldType, f.Name, at ?? parent, host, depth, f.FieldType.IsArray && !data ? Length(f, holder, owner.GetType().Name) : 0);
 							s_Name = null;
 							s_Holder = holder;
 							if (made != null) f.SetValue(owner, made);
@@ -874,13 +874,13 @@ namespace Host
 		static Dictionary<FieldInfo, int> s_Indexes;
 		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
 		static bool Added(Type component) { Scan(); return s_Added.Contains(component); }
-		static int Length(FieldInfo f, string holder = null)
+		static int Length(FieldInfo f, string holder = null, string owner = null)
 		{
 			Scan();
 			// A menu badge's links on its buttons: one per value of its holder's enum that its field names (Menu_HomeItem.m_pop_lock:
 			// LOCK, Menu_HomeItem.cs:39), none without one (the gacha's lock marks its tab alone, Menu_GachaItem.cs:33).
 			if (f.DeclaringType.Name == "Menu_Pop" && holder != null) return Find(holder.Split('.')[0])?.GetNestedType(System.Text.RegularExpressions.Regex.Replace(holder.Split('.')[1], "^m_pop_|^pop", "").ToUpper(), BindingFlags.NonPublic) is Type kinds ? Enum.GetValues(kinds).Length : 0;
-			if (Counts.TryGetValue(holder + "." + f.Name, out string c) || Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out c)) return c.Contains('=') ? c.Split(',').Length : int.TryParse(c, out int k) ? k : s_Game.GetType(c) is Type en ? Enum.GetValues(en).Length : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			if (Counts.TryGetValue(holder + "." + f.Name, out string c) || Counts.TryGetValue(owner + "." + f.Name, out c) || Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out c)) return c.Contains('=') ? c.Split(',').Length : int.TryParse(c, out int k) ? k : s_Game.GetType(c) is Type en ? Enum.GetValues(en).Length : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
 			// Names are a sprite's (a button's per state) only in a part showing a sprite; other lists of names (a
 			// model's motions) stay empty, as a blank model has no clips to play.
 			if (f.FieldType == typeof(string[]) && !f.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => typeof(UISprite).IsAssignableFrom(x.FieldType))) return 0;
@@ -917,6 +917,8 @@ namespace Host
 			{ "AvatarShopSortWindow.m_arthur_btns", "arthur=MERCENARY,MILLIONAIRE,THIEF,SINGER,ALL" },
 			{ "AvatarShopSortWindow.m_slot_btns", "slot=HEAD,UPPERBODY,LOWERBODY,WEAPON,ACCHEAD,ACCBACK,ACCHIP,sizeof_AVATAR_PARTS_SLOT" },
 			{ "AvatarShopPurchaseWindow.m_need_item_set_list", "m_scroll=H" },
+			// (Home's tab: its top panel, top page and story page, Menu_HomeItem.cs:322-336, which its selection hides)
+			{ "Menu_HomeItem.m_sub_menu", "3" },
 			// (a toggle group holds one toggle per kind its window names: "Class.group.toggles")
 			{ "CardInveCardViewChangeWindow.m_filter_toggle.toggles", "ui.card_inve.CardInveCardViewChangeWindow+ToggleType" },
 			// (the card view button's sprite names, CardViewImageChangeBtn's: one a view mode)
