@@ -330,7 +330,7 @@ namespace Host
 								? "Pop_" + ((int)Enum.Parse(s_Game.GetType("menu.Menu_Pop+TYPE"), kind)).ToString("D2") : null;
 							s_Holder = owner.GetType().Name + "." + f.Name;
 							object made = Same.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string same) ? SameAs(t.GetField(same.Split('.')[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner) as Component, same)
-								: Placeholder(f.FieldType, f.Name, at ?? parent, host, depth, f.FieldType.IsArray && !data ? Length(f, holder) : 0);
+								: Placeholder(f.FieldType, f.Name, at ?? parent, host, depth, f.FieldType.IsArray && !data ? Length(f, holder, owner.GetType().Name) : 0);
 							s_Name = null;
 							s_Holder = holder;
 							if (made != null) f.SetValue(owner, made);
@@ -448,6 +448,8 @@ namespace Host
 			if (c is ui.common.CtrlClip clip && clip.size == Vector2.zero) typeof(ui.common.CtrlClip).GetField("m_size", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(clip, new Vector2(0, Global.VALUE_CARDINFO_HEIGHT));
 			// A blank picker scrolls its rows up and down, as a picker's prefab does: the row picked scrolls to its centre, where the picker selects it.
 			if (c is ui.common.DynamicPicker picker && picker.scroll == ui.common.CtrlClip.SCROLL.NONE) typeof(ui.common.CtrlClip).GetField("m_scroll", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(picker, ui.common.CtrlClip.SCROLL.V);
+			// A blank banner list is a carousel, its banners side by side (BannerList.SetItemCount gives a list that scrolls no way no rows).
+			if (c is ui.common.BannerList banners && banners.scroll == ui.common.CtrlClip.SCROLL.NONE) typeof(ui.common.CtrlClip).GetField("m_scroll", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(banners, ui.common.CtrlClip.SCROLL.H);
 			if (c is UISprite sprite && sprite.atlas == null)
 			{
 				sprite.atlas = Shared<UIAtlas>("blank/atlas");
@@ -874,13 +876,13 @@ namespace Host
 		static Dictionary<FieldInfo, int> s_Indexes;
 		static string FoundName(Type component) { Scan(); return s_Found.TryGetValue(component, out string n) ? n : null; }
 		static bool Added(Type component) { Scan(); return s_Added.Contains(component); }
-		static int Length(FieldInfo f, string holder = null)
+		static int Length(FieldInfo f, string holder = null, string owner = null)
 		{
 			Scan();
 			// A menu badge's links on its buttons: one per value of its holder's enum that its field names (Menu_HomeItem.m_pop_lock:
 			// LOCK, Menu_HomeItem.cs:39), none without one (the gacha's lock marks its tab alone, Menu_GachaItem.cs:33).
 			if (f.DeclaringType.Name == "Menu_Pop" && holder != null) return Find(holder.Split('.')[0])?.GetNestedType(System.Text.RegularExpressions.Regex.Replace(holder.Split('.')[1], "^m_pop_|^pop", "").ToUpper(), BindingFlags.NonPublic) is Type kinds ? Enum.GetValues(kinds).Length : 0;
-			if (Counts.TryGetValue(holder + "." + f.Name, out string c) || Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out c)) return c.Contains('=') ? c.Split(',').Length : int.TryParse(c, out int k) ? k : s_Game.GetType(c) is Type en ? Enum.GetValues(en).Length : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
+			if (Counts.TryGetValue(holder + "." + f.Name, out string c) || Counts.TryGetValue(owner + "." + f.Name, out c) || Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out c)) return c.Contains('=') ? c.Split(',').Length : int.TryParse(c, out int k) ? k : s_Game.GetType(c) is Type en ? Enum.GetValues(en).Length : Convert.ToInt32(s_Game.GetType("Const").GetField(c).GetValue(null));
 			// Names are a sprite's (a button's per state) only in a part showing a sprite; other lists of names (a
 			// model's motions) stay empty, as a blank model has no clips to play.
 			if (f.FieldType == typeof(string[]) && !f.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(x => typeof(UISprite).IsAssignableFrom(x.FieldType))) return 0;
@@ -917,6 +919,8 @@ namespace Host
 			{ "AvatarShopSortWindow.m_arthur_btns", "arthur=MERCENARY,MILLIONAIRE,THIEF,SINGER,ALL" },
 			{ "AvatarShopSortWindow.m_slot_btns", "slot=HEAD,UPPERBODY,LOWERBODY,WEAPON,ACCHEAD,ACCBACK,ACCHIP,sizeof_AVATAR_PARTS_SLOT" },
 			{ "AvatarShopPurchaseWindow.m_need_item_set_list", "m_scroll=H" },
+			// (Home's tab: its top panel, top page and story page, Menu_HomeItem.cs:322-336, which its selection hides)
+			{ "Menu_HomeItem.m_sub_menu", "3" },
 			// (a toggle group holds one toggle per kind its window names: "Class.group.toggles")
 			{ "CardInveCardViewChangeWindow.m_filter_toggle.toggles", "ui.card_inve.CardInveCardViewChangeWindow+ToggleType" },
 			// (the card view button's sprite names, CardViewImageChangeBtn's: one a view mode)
@@ -1018,6 +1022,8 @@ namespace Host
 			{ "CardInfoProfile.m_cardcl_grp", "onClickJumpCardCollection" },
 			// (a gacha row's buttons: its one-button group's draw, its two-button group's two, the one it shows, GachaLineupListItem.cs:307-345)
 			{ "GachaLineupListItem.buttonOneGroup", "OnClickLeft" }, { "GachaLineupListItem.buttonTwoGroup", "OnClickLeft,OnClickRight" },
+			// (a gift notice's information button, hidden where it shows a reward or a banner: PresentWindow.cs:95-117)
+			{ "PresentWindow.m_infomation_button", "OnClickInformationButton" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while
