@@ -200,6 +200,17 @@ namespace Tests
 				"ui.card.CardInventoryItem.notifyClick@6=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
 		}
 
+		// Exp fusion of card 3 (row 1) with card 2 (row 5, in the deck) as its material: the deck warning tells of a card of a
+		// deck as a material (ExpFusion.cs:470, the card's mode).
+		[Fact]
+		public void ExpFusionWarnsOfADeckCardAmongItsMaterials()
+		{
+			Run("onClickExp", run => Assert.Contains("  Notice\n  A card of a deck is a material.\n  It leaves its deck.\n", run.Screen),
+				"ExpFusionBaseSlot.OnClickSlot", "ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton",
+				"ExpFusion.OnMaterialSelectButton=0", "ui.card.CardInventoryItem.notifyClick@5=true", "card_inve.CardInventory.OnDecisionButton",
+				"ExpFusion.OnFusionButton");
+		}
+
 		// Sphere fusion: the card box switched to spheres, the chalice 505 the base (row 3; the row takes no orb as a base) and
 		// 502 the material (row 1), fused; 502 is in the deck, so the deck warning and the caution are confirmed: the server
 		// removes 502 and raises 505, and the sphere result plays.

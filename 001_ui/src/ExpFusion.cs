@@ -469,7 +469,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
                     deckUseCheckWindow.Open(DeckCardUseCheckWindow.OpenMode.BuddyMaterial);
                     break;
                 default:
-                    deckUseCheckWindow.Open();
+                    deckUseCheckWindow.Open(DeckCardUseCheckWindow.OpenMode.Material);
                     break;
             }
         }
