@@ -38,7 +38,7 @@ namespace GameServer
 			if (!Devices.TryGetValue(uuid, out u))
 			{
 				u = Load<UserState>(DataDir, "user.json");
-				u.userid = Devices.Values.Max(x => x.userid) + 1;
+				u.userid = Devices.Values.Select(x => x.userid).Concat(HomeMaster.users.Select(x => x.userid)).Max() + 1;
 				u.name = "";
 				u.active_arthur_type = 0;
 				u.tutorial_flag = 0;
