@@ -355,6 +355,18 @@ namespace Tests
 			});
 		}
 
+		// Profile: a name longer than the game's 20 letters is refused by UserSetName; the error window shows it and the name stays.
+		[Fact]
+		public void ProfileRenameTooLongIsRefused()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onSubmitEdit=ArthurArthurArthurArt" }, run =>
+			{
+				Assert.Contains("name too long", run.Screen);
+				Assert.Equal("Tester", run.Server.State.User.name);
+				Assert.Equal("Tester", GameMgr.instance.User.name);
+			});
+		}
+
 		// Profile: the honor window's special mode lists the slot-S honors (Champion, Legend) in its own list; the second
 		// picked and sent, the deck holds it alone.
 		[Fact]
