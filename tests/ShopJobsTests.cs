@@ -151,8 +151,8 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnUseButton@2", "ui.cmn.CmnWindowGachaCheck.OnClickOneUseBtn");
 		}
 
-		// Gacha: the coin group's row (its ten-draw button) opens the check window with the single draw's price the coins
-		// cover; its odds button opens the odds window (GachaOddsShow), whose lineup's button lists the cards' odds. All closed, the friend-point gacha's row, the list's second,
+		// Gacha: the coin group's row (its ten-draw button) opens the check window with its two draws' prices (the coins
+		// cover the single one's); its odds button opens the odds window (GachaOddsShow), whose lineup's button lists the cards' odds. All closed, the friend-point gacha's row, the list's second,
 		// opens its check window on the single draw the player's points (100) pay for at its price (100). The draw itself stops at GachaMgr's hidden hash.
 		[Fact]
 		public void GachaCheckWindowShowsThePriceAndTheOdds()
@@ -171,7 +171,7 @@ namespace Tests
 			}
 			finally { System.Console.SetOut(was); }
 			string shown = seen.ToString().Replace("\r", "");
-			Assert.Contains("1 draw(s)\n  50 coins", shown);
+			Assert.Contains("1 draw(s)\n  50 coins\n  500 coins", shown);
 			Assert.Contains("Odds of Coin Gacha", shown);
 			// its lineup's button lists the three cards' odds, a third each
 			Assert.Contains("  SR\n  Cole\n  0%\n  33.33333%\n  Dana\n  UR\n  Eryk\n", shown);
