@@ -942,6 +942,8 @@ namespace Host
 		{
 			{ "Shop.m_empty_lbl", "m_empty_obj" }, { "StoryReleaseWindow.releaseBtnTextLabel", "btnObj" }, { "StoryReleaseWindow.lockTextLabel", "lockObj" },
 			{ "InventoryUI.viewChangeToggleGroup", "viewChangeGroup" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
+			// (the gacha check window's draw buttons under the group it shows, GachaCheckWindow.cs:462-474)
+			{ "GachaCheckWindow.centerButton", "oneButtonGroup" }, { "GachaCheckWindow.leftButton", "twoButtonGroup" }, { "GachaCheckWindow.rightButton", "twoButtonGroup" },
 			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's
 			// release view holds its button, texts, name and material slots' place, its lock view its name (StoryReleaseWindow.cs:148);
 			// the ticket result's count under its use button; the special honor list under its mode's object; the story menu's lists

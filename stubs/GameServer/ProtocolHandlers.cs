@@ -498,8 +498,8 @@ namespace GameServer
 			var g = S.Gacha.gachas.FirstOrDefault(x => x.gachaid == Int(r, "gachaid"));
 			if (g == null) return ProtocolReply.Error(-3100, "gacha not open");
 			if (S.User.cards.Count + g.card_num > S.User.card_max) return ProtocolReply.Error(ERR_CARD_SIZE_OVER, "card box full");
-			// price is per draw (the check window shows price times the draws).
-			if (!S.Pay(g.pay_type, 0, g.price * g.card_num)) return ProtocolReply.Error(g.pay_type == "COIN" ? ERR_NOTENOUGH_COIN : ERR_GENERIC, "not enough to pay");
+			// price is per play: a gacha's draws are a fixed set (card_num_max is card_num: GachaCalculator.PossibleExecutionNum gives one play).
+			if (!S.Pay(g.pay_type, 0, g.price)) return ProtocolReply.Error(g.pay_type == "COIN" ? ERR_NOTENOUGH_COIN : ERR_GENERIC, "not enough to pay");
 			var newCards = new List<Card>();
 			var rewards = new JsonArray();
 			// a lineup-pick gacha draws from the cards picked (kept for its "last time"), each of its lineup
