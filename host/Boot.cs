@@ -414,6 +414,9 @@ namespace Host
 		// Parts whose linked objects are beside them in the prefab, not under them: a menu badge (its own object hidden,
 		// its icons on the buttons it marks); the battle's auto button (hidden while its window is open, AutoBtn.cs:75).
 		static readonly string[] Beside = { "menu.Menu_Pop", "ui.battle.AutoBtn" };
+		// Lists ("Class.field") whose rows all stand in one line, side by side: the card group filter's category tabs (as many
+		// across as there are, CardGroupFilterWindow.cs:159; the window never scrolls them to the one it selects).
+		static readonly string[] Wide = { "CardGroupFilterWindow.m_category_list" };
 		static bool s_Filling;
 		static string s_Holder;
 		// How deep references are followed: a scene's parts, their parts, and so on.
@@ -444,8 +447,9 @@ namespace Host
 			ListTemplate(c, depth);
 			// A blank list row has a size, as a prefab's row has (the UI kit's default widget size), so its list steps a row at a time (a page jump).
 			if (c is ui.common.CtrlClipItem row && row.size == Vector3.zero) row.size = new Vector3(100, 100);
-			// A blank list's panel is as tall as the screen's layout: it shows as many rows as fit there (a carousel, its rows side by side, one).
-			if (c is ui.common.CtrlClip clip && clip.size == Vector2.zero) typeof(ui.common.CtrlClip).GetField("m_size", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(clip, new Vector2(0, Global.VALUE_CARDINFO_HEIGHT));
+			// A blank list's panel is as tall as the screen's layout: it shows as many rows as fit there (a carousel, its rows side by side, one);
+			// a list of Wide is as wide as the layout too.
+			if (c is ui.common.CtrlClip clip && clip.size == Vector2.zero) typeof(ui.common.CtrlClip).GetField("m_size", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(clip, new Vector2(Wide.Contains(s_Holder) ? Global.VALUE_CARDINFO_WIDTH : 0, Global.VALUE_CARDINFO_HEIGHT));
 			// A blank picker scrolls its rows up and down, as a picker's prefab does: the row picked scrolls to its centre, where the picker selects it.
 			if (c is ui.common.DynamicPicker picker && picker.scroll == ui.common.CtrlClip.SCROLL.NONE) typeof(ui.common.CtrlClip).GetField("m_scroll", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(picker, ui.common.CtrlClip.SCROLL.V);
 			// A blank banner list is a carousel, its banners side by side (BannerList.SetItemCount gives a list that scrolls no way no rows).
@@ -964,19 +968,23 @@ namespace Host
 			// rows, its profile groups under their object (BuddyInfoList.cs:140-141); the tower's all-clear texts under their object,
 			// its ranking's error text under its in/out part, its ranking's list under the list's in/out part (TowerQuestRanking.cs:61,
 			// 77: its back button's Out hides it); the tower's floor texts and first rewards under its challenge panel, its hint under
-			// the hint's (TowerQuestSelect.cs:470-513: closed as the deck or the ranking opens); the room list's blank text under its blank object.
+			// the hint's (TowerQuestSelect.cs:470-513: closed as the deck or the ranking opens), its lose limit with them (the challenge's
+			// lose marks, ShowChallengeQuestLoseCount); the room list's blank text under its blank object.
 			{ "Menu_StatusInfoPopup.*", "m_popup" }, { "SKILL_GROUP.*", "clipItem" }, { "OTHER_GROUP.*", "clipItem" }, { "HONOR_GROUP.*", "clipItem" },
 			{ "BACKGROUND_GROUP.*", "clipItem" }, { "BuddyInfoList.otherGrp", "profileAllGrp" }, { "BuddyInfoList.honorGrp", "profileAllGrp" },
 			{ "BuddyInfoList.bgGrp", "profileAllGrp" }, { "BuddyInfoList.storyGrp", "profileAllGrp" }, { "TowerQuestSelect.labelFixAllClearText", "objCallangeAllClear" },
 			{ "TowerQuestSelect.labelAllClearText", "objCallangeAllClear" }, { "TowerQuestRanking.errorLabelText", "errorLabel" }, { "TowerQuestRanking.rankerListPicker", "rankerList" },
 			{ "TowerQuestSelect.labelTarget", "objChallenge" }, { "TowerQuestSelect.labelPlayItem", "objChallenge" }, { "TowerQuestSelect.labelPlayBtn", "objChallenge" },
-			{ "TowerQuestSelect.listFirstReward", "objChallenge" }, { "TowerQuestSelect.labelNoFirstReward", "objChallenge" }, { "TowerQuestSelect.labelHint", "objHint" }, { "TeamLoRoomList.m_brank_lbl", "m_brank_obj" },
+			{ "TowerQuestSelect.listFirstReward", "objChallenge" }, { "TowerQuestSelect.labelNoFirstReward", "objChallenge" }, { "TowerQuestSelect.labelExplainPlay", "objChallenge" }, { "TowerQuestSelect.labelHint", "objHint" }, { "TeamLoRoomList.m_brank_lbl", "m_brank_obj" },
 			// (a card's how-to-get row: its two button lists under the objects it shows one of, CardInfoHowToGetCardListItem.cs:103)
 			{ "CardInfoHowToGetCardListItem.evoTypeList", "evoTypeObj" }, { "CardInfoHowToGetCardListItem.getTypeList", "getTypeObj" },
 			// (the gacha's lineup select window: its lists and count under its in/out panels, LineupSelectWindow.cs:52, 81, 104)
 			{ "LineupSelectWindow.*", "m_inouts" },
 			// (the arthur pick's title text under its in/out title, which the name window's open closes, IntroSlPl.cs:300)
 			{ "IntroSlPl.m_title_lbl", "m_title" },
+			// (the deck screen's arthur and deck lists under their in/out animations, DeckSl.cs:1225-1226, 1326-1327; the race's
+			// info under its in/out object, which opens and closes with it, RaceSl.cs:55-58, 75)
+			{ "DeckSl.arthurList", "arthurListSwipeAnimation" }, { "DeckSl.deckList", "deckListSwipeAnimation" }, { "RaceSl.m_race_info", "m_race_info_obj" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid

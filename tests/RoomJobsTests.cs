@@ -195,6 +195,19 @@ namespace Tests
 				(run, seen) => Assert.EndsWith("/race/rules.html", TSingleton<WebMgr>.Instance.URL));
 		}
 
+		// The race's deck back button (TeamRaceEntry.onDeckBack) reopens the race's description, its name and rating;
+		// the deck's figures and its name went with the deck.
+		[Fact]
+		public void TeamRaceDeckBackShowsTheRaceAgain()
+		{
+			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick", "DeckSlBackBtn.onClick" }).ToArray(), run =>
+			{
+				Assert.EndsWith("  Spring Race\n  B", run.Screen);
+				Assert.DoesNotContain("  1550\n", run.Screen);
+				Assert.DoesNotContain("  Deck 1\n", run.Screen + "\n");
+			});
+		}
+
 		static readonly string[] Race = Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick",
 			"DeckSlOkBtn.onClick", "TeamRaceBattleSetup.OnClickMatching" }).ToArray();
 

@@ -297,11 +297,15 @@ namespace Tests
 			}, s => s.User.coin_free = 40);
 		}
 
-		// The group filter opens on its "All" tab (card_base_category.csv), the server's Characters after it: Characters picked.
+		// The group filter opens on its "All" tab (card_base_category.csv), the server's Characters after it, both shown: Characters picked.
 		[Fact]
 		public void GroupFilterPicksTheCharactersCategory()
 		{
-			Run(run => Assert.Equal("Characters", TSingleton<CardGroupDataContainer>.Instance.getCategoryCsvData(ui.card.CardGroupFilterWindow.instance.category_id).name),
+			Run(run =>
+			{
+				Assert.Equal("Characters", TSingleton<CardGroupDataContainer>.Instance.getCategoryCsvData(ui.card.CardGroupFilterWindow.instance.category_id).name);
+				Assert.Contains("  All\n  Characters", run.Screen);
+			},
 				"menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClGroupFilterBtn.onClick", "ui.card.CardCategoryListItem.notifyClick@1=true");
 		}
 

@@ -323,7 +323,8 @@ namespace Tests
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }
 				.Concat(Partners).Concat(Battle(1, "ui.cmn.CmnWindow02.OnLeftButton")).ToArray()))
 			{
-				run.RunToEnd(20000);
+				// (the deck's screen: the floor's lose limit went with its challenge panel)
+				Assert.DoesNotContain("You can lose up to", ResultShown(run, 20000, "[host] tap TowerQuestSelect.OnClickNext"));
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Equal(2, run.Server.State.Team.tower_floor);
 				Assert.Equal(2, run.Server.State.User.items.Find(x => x.itemid == 3003).num);
