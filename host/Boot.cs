@@ -839,8 +839,9 @@ namespace Host
 			Type order = kinds.Length < 2 ? null : s_Game.GetTypes().FirstOrDefault(t => t.IsEnum && t.Namespace == e.Namespace && t.Namespace != null && kinds.Count(k => at(t, k) == int.MaxValue) <= 1 && kinds.Count(k => at(t, k) < int.MaxValue) >= 2);
 			return order == null ? kinds : kinds.OrderBy(k => at(order, k)).ToArray();
 		}
-		// Parts that the game opens itself (gameObject.SetActive(true) in their Open): the battle's card target belt (HandSlotSet.cs:1039).
-		static readonly string[] Opens = { "ui.battle.InfoBeltArthurChange" };
+		// Parts that the game opens itself (gameObject.SetActive(true) in their Open): the battle's card target belt (HandSlotSet.cs:1039);
+		// the avatar parts list, its rows under it (AvatarEquipList.cs:61; its close hides them).
+		static readonly string[] Opens = { "ui.battle.InfoBeltArthurChange", "AvatarEquipList" };
 
 		static Component SingletonOf(Type type)
 		{
