@@ -441,18 +441,19 @@ namespace Tests
 				"AvatarShopSortWindow.onClickSlot08", "AvatarShopSortWindow.onClickSlot04", "AvatarShopSortWindow.onCloseButton", "AvatarShopListItem.onClickSeries")));
 		}
 
-		// Avatar parts deck: the second arthur's button, the head slot's list equips the owned cap and the way back home saves
-		// its deck; opened again (the first arthur's), the same saves the first's (AvatarPartsDeckSet); opened once more, the
-		// screen's model wears the cap of the saved deck.
+		// Avatar parts deck: the third arthur's button, the head slot's list equips the owned cap, the list closed; the second's
+		// the same, and the way back home saves both decks; opened again (the first arthur's), the same saves the first's
+		// (AvatarPartsDeckSet); opened once more, the screen's model wears the cap of the saved deck.
 		[Fact]
 		public void AvatarPartsDeckSavedAndWornAgain()
 		{
 			string[] equip = { "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarEquipSlot.onClickEquip01", "AvatarEquipListItem.onClickEquip", "AvatarBackBtn.onClick" };
 			Run(run =>
 			{
-				Assert.All(new[] { 1, 2 }, a => Assert.Equal(new[] { 101, 0, 0, 0, 0, 0, 0 }, run.Server.State.ShopUser.avatar_decks.Single(d => d.arthur_type == a).avatar_partsids));
+				Assert.All(new[] { 1, 2, 3 }, a => Assert.Equal(new[] { 101, 0, 0, 0, 0, 0, 0 }, run.Server.State.ShopUser.avatar_decks.Single(d => d.arthur_type == a).avatar_partsids));
 				Assert.Equal("Leather cap", UnityEngine.Object.FindObjectOfType<Avatar>().ArthurModel.ChrEquip.GetEquipItem(chr.Slot.Head).name);
-			}, equip.Take(2).Append("AvatarSelectArthurBtn.onClick@1").Concat(equip.Skip(2)).Concat(equip).Concat(equip.Take(2)).ToArray());
+			}, equip.Take(2).Append("AvatarSelectArthurBtn.onClick@2").Concat(equip.Skip(2).Take(2)).Append("AvatarEquipList.onCloseButton")
+				.Append("AvatarSelectArthurBtn.onClick@1").Concat(equip.Skip(2)).Concat(equip).Concat(equip.Take(2)).ToArray());
 		}
 
 		// Costume: the deck screen's model button opens the costume window (CostumeShow); the owned costume picked is set on
