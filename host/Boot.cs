@@ -345,7 +345,13 @@ namespace Host
 						{
 							Array pa = held as Array ?? new[] { held };
 							foreach (string[] set in v.Split(';').Select(x => x.Split('=')))
-								for (int i = 0; i < pa.Length; i++) { FieldInfo pf = pa.GetValue(i).GetType().GetField(set[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); string pv = set[1].Split(',')[i]; pf.SetValue(pa.GetValue(i), pf.FieldType.IsEnum ? Enum.Parse(pf.FieldType, pv) : Convert.ChangeType(pv, pf.FieldType)); }
+								for (int i = 0; i < pa.Length; i++)
+								{
+									// ("part.f=A": a field of a part the held part holds)
+									object po = pa.GetValue(i);
+									foreach (string pn in set[0].Split('.').SkipLast(1)) po = po.GetType().GetField(pn, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(po);
+									FieldInfo pf = po.GetType().GetField(set[0].Split('.').Last(), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic); string pv = set[1].Split(',')[i]; pf.SetValue(po, pf.FieldType.IsEnum ? Enum.Parse(pf.FieldType, pv) : Convert.ChangeType(pv, pf.FieldType));
+								}
 						}
 						// The part a prefab's object holds and the list of values it holds (Holds: "Class.field=A,B"): the present box's; or the part alone.
 						if (Holds.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string hv) && f.GetValue(owner) is GameObject go)
@@ -923,6 +929,9 @@ namespace Host
 			{ "AvatarShopSortWindow.m_arthur_btns", "arthur=MERCENARY,MILLIONAIRE,THIEF,SINGER,ALL" },
 			{ "AvatarShopSortWindow.m_slot_btns", "slot=HEAD,UPPERBODY,LOWERBODY,WEAPON,ACCHEAD,ACCBACK,ACCHIP,sizeof_AVATAR_PARTS_SLOT" },
 			{ "AvatarShopPurchaseWindow.m_need_item_set_list", "m_scroll=H" },
+			// (the room search's password input: as long as a room's password, Const.TEAMBATTLE_ROOM_PASSWORD_LEN, which
+			// TeamLo_PassWindow.cs:221 checks it against; the race's setup sets it in code, TeamRaceBattleSetup.cs:72)
+			{ "TeamLo_PassWindow.m_pass", "m_input.maxChars=4" },
 			// (Home's tab: its top panel, top page and story page, Menu_HomeItem.cs:322-336, which its selection hides)
 			{ "Menu_HomeItem.m_sub_menu", "3" },
 			// (a toggle group holds one toggle per kind its window names: "Class.group.toggles")

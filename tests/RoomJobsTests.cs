@@ -106,6 +106,14 @@ namespace Tests
 				"TeamLo_PassWindow.onClickGroup" }).ToArray(), run => Assert.EndsWith("  Golems\n  Area 1\n  Golem Vault", run.Screen));
 		}
 
+		// A room password of another length than a room's (Const.TEAMBATTLE_ROOM_PASSWORD_LEN) is refused by the search window.
+		[Fact]
+		public void RoomSearchPasswordOfAnotherLengthIsRefused()
+		{
+			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
+				"TeamLoSideBtn.OnClickSearch", "InputLabel.onSubmit=12", "TeamLo_PassWindow.onClickOK" }).ToArray(), run => Assert.EndsWith("  Enter a password of 4 characters.", run.Screen));
+		}
+
 		// A stamp of the first arthur's page tapped in the room goes out to the battle server, and its MemberChat
 		// comes back to the room's chat.
 		[Fact]
