@@ -106,6 +106,17 @@ namespace Tests
 				"TeamLo_PassWindow.onClickGroup" }).ToArray(), run => Assert.EndsWith("  Golems\n  Area 1\n  Golem Vault", run.Screen));
 		}
 
+		// A group and its quest picked find the room on that quest: its row shows that quest's difficulty (the room's group holds its boss).
+		[Fact]
+		public void RoomSearchForAQuestListsItsRoom()
+		{
+			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
+				"TeamLoSideBtn.OnClickSearch", "TeamLo_PassWindow.onClickType", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+				"TeamLo_PassWindow.onClickGroup", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+				"TeamLo_PassWindow.onClickQuest", "ui.cmn.CmnTextPickerItem.notifyClick@2=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+				"TeamLo_PassWindow.onClickOK" }).ToArray(), run => Assert.Contains("  Hard\n  Area 1\n", run.Screen));
+		}
+
 		// A room password of another length than a room's (Const.TEAMBATTLE_ROOM_PASSWORD_LEN) is refused by the search window.
 		[Fact]
 		public void RoomSearchPasswordOfAnotherLengthIsRefused()

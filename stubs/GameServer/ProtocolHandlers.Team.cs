@@ -533,7 +533,8 @@ namespace GameServer
 		}
 
 		/// <summary>One room waits, made by the first partner (in his arthur type's slot of the four), on the boss asked for (or the first boss of
-		/// the group asked for, or of the first group of the search asked for, or of the first group).</summary>
+		/// the group asked for, or of the first group of the search asked for, or of the first group); its group holds that boss alone (a room's row
+		/// and a guest's room read the first boss of it, TeamLoListItem.cs:244, TeamRoom.cs:420).</summary>
 		ProtocolReply TeamBattleMultiRoomSearch(JsonObject r)
 		{
 			var groups = TeamMaster["groups"].AsArray();
@@ -542,10 +543,12 @@ namespace GameServer
 			var boss = g["bosses"].AsArray().FirstOrDefault(b => (int)b["bossid"] == Int(r, "bossid")) ?? g["bosses"][0];
 			S.Team.search_bossid = (int)boss["bossid"];
 			var owner = TeamMaster["partners"][0];
+			var group = GroupJson(g);
+			group["bosses"] = new JsonArray(BossJson(boss));
 			var room = new JsonObject
 			{
 				["roomid"] = S.Team.next_roomid, ["bossid"] = S.Team.search_bossid, ["owner"] = PartnerJson(owner), ["owner_leader_card_fame"] = 0,
-				["need_deck_rank"] = 0, ["need_hp"] = 0, ["need_fame"] = 0, ["comment"] = "", ["boss_group"] = GroupJson(g),
+				["need_deck_rank"] = 0, ["need_hp"] = 0, ["need_fame"] = 0, ["comment"] = "", ["boss_group"] = group,
 				["entry_users"] = new JsonArray(Enumerable.Range(1, 4).Select(t => (JsonNode)new JsonObject { ["userid"] = t == (int)owner["arthur_type"] ? (int)owner["userid"] : 0, ["is_burst"] = 0 }).ToArray()),
 			};
 			var search = new JsonArray();
