@@ -117,12 +117,18 @@ namespace Tests
 				"TeamLo_PassWindow.onClickOK" }).ToArray(), run => Assert.Contains("  Hard\n  Area 1\n", run.Screen));
 		}
 
-		// A room password of another length than a room's (Const.TEAMBATTLE_ROOM_PASSWORD_LEN) is refused by the search window.
+		// A room password of another length than a room's (Const.TEAMBATTLE_ROOM_PASSWORD_LEN) is refused by the search window; one of
+		// that length that no room has finds none: the list's empty text.
 		[Fact]
 		public void RoomSearchPasswordOfAnotherLengthIsRefused()
 		{
-			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
-				"TeamLoSideBtn.OnClickSearch", "InputLabel.onSubmit=12", "TeamLo_PassWindow.onClickOK" }).ToArray(), run => Assert.EndsWith("  Enter a password of 4 characters.", run.Screen));
+			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
+				"TeamLoSideBtn.OnClickSearch", "InputLabel.onSubmit=12", "TeamLo_PassWindow.onClickOK", "--touch ui.cmn.CmnWindow01", "InputLabel.onSubmit=1234",
+				"TeamLo_PassWindow.onClickOK" }).ToArray(), 4000, (run, seen) =>
+			{
+				Assert.Contains("  Enter a password of 4 characters.", seen);
+				Assert.EndsWith("  No rooms open.", run.Screen);
+			});
 		}
 
 		// A stamp of the first arthur's page tapped in the room goes out to the battle server, and its MemberChat

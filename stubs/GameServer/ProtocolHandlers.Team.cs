@@ -534,7 +534,7 @@ namespace GameServer
 
 		/// <summary>One room waits, made by the first partner (in his arthur type's slot of the four), on the boss asked for (or the first boss of
 		/// the group asked for, or of the first group of the search asked for, or of the first group); its group holds that boss alone (a room's row
-		/// and a guest's room read the first boss of it, TeamLoListItem.cs:244, TeamRoom.cs:420).</summary>
+		/// and a guest's room read the first boss of it, TeamLoListItem.cs:244, TeamRoom.cs:420). It has no password: a search with one finds no room.</summary>
 		ProtocolReply TeamBattleMultiRoomSearch(JsonObject r)
 		{
 			var groups = TeamMaster["groups"].AsArray();
@@ -553,7 +553,7 @@ namespace GameServer
 			};
 			var search = new JsonArray();
 			foreach (var s in TeamMaster["search_datas"].AsArray()) search.Add(s.DeepClone());
-			return ProtocolReply.Ok(GroupsJson(new JsonObject { ["rooms"] = new JsonArray(room), ["search_datas"] = search }));
+			return ProtocolReply.Ok(GroupsJson(new JsonObject { ["rooms"] = Str(r, "pass") == "" ? new JsonArray(room) : new JsonArray(), ["search_datas"] = search }));
 		}
 
 		/// <summary>The room found is held for the user while it decides (reserve), or let go (cancel).</summary>
