@@ -110,11 +110,22 @@ namespace Tests
 		[Fact]
 		public void RoomSearchForAQuestListsItsRoom()
 		{
-			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
-				"TeamLoSideBtn.OnClickSearch", "TeamLo_PassWindow.onClickType", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
-				"TeamLo_PassWindow.onClickGroup", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
-				"TeamLo_PassWindow.onClickQuest", "ui.cmn.CmnTextPickerItem.notifyClick@2=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
-				"TeamLo_PassWindow.onClickOK" }).ToArray(), run => Assert.Contains("  Hard\n  Area 1\n", run.Screen));
+			ForgetSearch();
+			try
+			{
+				Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
+					"TeamLoSideBtn.OnClickSearch", "TeamLo_PassWindow.onClickType", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+					"TeamLo_PassWindow.onClickGroup", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+					"TeamLo_PassWindow.onClickQuest", "ui.cmn.CmnTextPickerItem.notifyClick@2=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+					"TeamLo_PassWindow.onClickOK" }).ToArray(), run => Assert.Contains("  Hard\n  Area 1\n", run.Screen));
+			}
+			finally { ForgetSearch(); }
+		}
+
+		// The search window keeps a search's password and filters on the device (TeamLo_PassWindow.save) for its next opening.
+		static void ForgetSearch()
+		{
+			foreach (string k in new[] { "password", "rookie", "type", "group", "quest" }) UnityEngine.PlayerPrefs.DeleteKey("teamlo_roomsearch_" + k);
 		}
 
 		// A room password of another length than a room's (Const.TEAMBATTLE_ROOM_PASSWORD_LEN) is refused by the search window; one of
@@ -122,13 +133,18 @@ namespace Tests
 		[Fact]
 		public void RoomSearchPasswordOfAnotherLengthIsRefused()
 		{
-			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
-				"TeamLoSideBtn.OnClickSearch", "InputLabel.onSubmit=12", "TeamLo_PassWindow.onClickOK", "--touch ui.cmn.CmnWindow01", "InputLabel.onSubmit=1234",
-				"TeamLo_PassWindow.onClickOK" }).ToArray(), 4000, (run, seen) =>
+			ForgetSearch();
+			try
 			{
-				Assert.Contains("  Enter a password of 4 characters.", seen);
-				Assert.EndsWith("  No rooms open.", run.Screen);
-			});
+				RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
+					"TeamLoSideBtn.OnClickSearch", "InputLabel.onSubmit=12", "TeamLo_PassWindow.onClickOK", "--touch ui.cmn.CmnWindow01", "InputLabel.onSubmit=1234",
+					"TeamLo_PassWindow.onClickOK" }).ToArray(), 4000, (run, seen) =>
+				{
+					Assert.Contains("  Enter a password of 4 characters.", seen);
+					Assert.EndsWith("  No rooms open.", run.Screen);
+				});
+			}
+			finally { ForgetSearch(); }
 		}
 
 		// A stamp of the first arthur's page tapped in the room goes out to the battle server, and its MemberChat
