@@ -106,6 +106,47 @@ namespace Tests
 				"TeamLo_PassWindow.onClickGroup" }).ToArray(), run => Assert.EndsWith("  Golems\n  Area 1\n  Golem Vault", run.Screen));
 		}
 
+		// A group and its quest picked find the room on that quest: its row shows that quest's difficulty (the room's group holds its boss).
+		[Fact]
+		public void RoomSearchForAQuestListsItsRoom()
+		{
+			ForgetSearch();
+			try
+			{
+				Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
+					"TeamLoSideBtn.OnClickSearch", "TeamLo_PassWindow.onClickType", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+					"TeamLo_PassWindow.onClickGroup", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+					"TeamLo_PassWindow.onClickQuest", "ui.cmn.CmnTextPickerItem.notifyClick@2=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
+					"TeamLo_PassWindow.onClickOK" }).ToArray(), run => Assert.Contains("  Hard\n  Area 1\n", run.Screen));
+			}
+			finally { ForgetSearch(); }
+		}
+
+		// The search window keeps a search's password and filters on the device (TeamLo_PassWindow.save) for its next opening.
+		static void ForgetSearch()
+		{
+			foreach (string k in new[] { "password", "rookie", "type", "group", "quest" }) UnityEngine.PlayerPrefs.DeleteKey("teamlo_roomsearch_" + k);
+		}
+
+		// A room password of another length than a room's (Const.TEAMBATTLE_ROOM_PASSWORD_LEN) is refused by the search window; one of
+		// that length that no room has finds none: the list's empty text.
+		[Fact]
+		public void RoomSearchPasswordOfAnotherLengthIsRefused()
+		{
+			ForgetSearch();
+			try
+			{
+				RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
+					"TeamLoSideBtn.OnClickSearch", "InputLabel.onSubmit=12", "TeamLo_PassWindow.onClickOK", "--touch ui.cmn.CmnWindow01", "InputLabel.onSubmit=1234",
+					"TeamLo_PassWindow.onClickOK" }).ToArray(), 4000, (run, seen) =>
+				{
+					Assert.Contains("  Enter a password of 4 characters.", seen);
+					Assert.EndsWith("  No rooms open.", run.Screen);
+				});
+			}
+			finally { ForgetSearch(); }
+		}
+
 		// A stamp of the first arthur's page tapped in the room goes out to the battle server, and its MemberChat
 		// comes back to the room's chat.
 		[Fact]
