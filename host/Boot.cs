@@ -940,12 +940,14 @@ namespace Host
 		};
 		// Parts under another object of their owner (a list: its first): the shop's empty-tab text under the object the game turns
 		// off (Shop.cs:195-203); the story release window's button text and lock text under its button and lock view
-		// (StoryReleaseWindow.cs:149, 229); the card box's view tabs under the group the sell state closes (SellSelectState.cs:15);
+		// (StoryReleaseWindow.cs:149, 229); the card box's view tabs under the group the sell state closes (SellSelectState.cs:15),
+		// its count and hint under the objects its close closes (InventryStateBase.cs:63-64, 134);
 		// an info screen's parts under its in/out panels, which its back button closes (SphrInfoScene.cs:597).
 		static readonly Dictionary<string, string> Under = new Dictionary<string, string>
 		{
 			{ "Shop.m_empty_lbl", "m_empty_obj" }, { "StoryReleaseWindow.releaseBtnTextLabel", "btnObj" }, { "StoryReleaseWindow.lockTextLabel", "lockObj" },
-			{ "InventoryUI.viewChangeToggleGroup", "viewChangeGroup" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
+			{ "InventoryUI.viewChangeToggleGroup", "viewChangeGroup" }, { "InventoryUI.numTitleLabel", "numLabelObject" }, { "InventoryUI.retentionLabel", "numLabelObject" },
+			{ "InventoryUI.infoLabel", "infoLabelObject" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
 			// (the gacha check window's draw buttons under the group it shows, GachaCheckWindow.cs:462-474)
 			{ "GachaCheckWindow.centerButton", "oneButtonGroup" }, { "GachaCheckWindow.leftButton", "twoButtonGroup" }, { "GachaCheckWindow.rightButton", "twoButtonGroup" },
 			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's

@@ -212,11 +212,15 @@ namespace Tests
 		}
 
 		// Exp fusion of card 3 (row 1) with card 2 (row 5, in the deck) as its material: the deck warning tells of a card of a
-		// deck as a material (ExpFusion.cs:470, the card's mode).
+		// deck as a material (ExpFusion.cs:470, the card's mode); the card box's hint went with the box.
 		[Fact]
 		public void ExpFusionWarnsOfADeckCardAmongItsMaterials()
 		{
-			Run("onClickExp", run => Assert.Contains("  Notice\n  A card of a deck is a material.\n  It leaves its deck.\n", run.Screen),
+			Run("onClickExp", run =>
+			{
+				Assert.Contains("  Notice\n  A card of a deck is a material.\n  It leaves its deck.\n", run.Screen);
+				Assert.DoesNotContain("Pick the materials.", run.Screen);
+			},
 				"ExpFusionBaseSlot.OnClickSlot", "ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton",
 				"ExpFusion.OnMaterialSelectButton=0", "ui.card.CardInventoryItem.notifyClick@5=true", "card_inve.CardInventory.OnDecisionButton",
 				"ExpFusion.OnFusionButton");
