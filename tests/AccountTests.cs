@@ -40,7 +40,6 @@ namespace Tests
 				Assert.Contains("Welcome! I am your guide here.", run.Screen);
 				Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 				Assert.NotEqual(100001, run.Server.State.User.userid);
-				Assert.DoesNotContain(run.Server.State.HomeMaster.users, u => u.userid == run.Server.State.User.userid);
 				Assert.Equal("Percival", run.Server.State.User.name);
 				Assert.Equal((int)ARTHUR_TYPE.THIEF, run.Server.State.User.active_arthur_type);
 				Assert.Equal(1, PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), 0));

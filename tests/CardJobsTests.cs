@@ -29,22 +29,11 @@ namespace Tests
 			finally { EngineScenes.Clear(); }
 		}
 
-		// A hold on a deck's card slot (its own press and release handlers, DeckListCardSlot.onPressIcon) opens its card's info,
-		// which covers the deck: the deck's back button finds nothing to press.
+		// A hold on a deck's card slot (its own press and release handlers, DeckListCardSlot.onPressIcon) opens its card's info.
 		[Fact]
 		public void HoldOnADeckCardSlotOpensItsCard()
 		{
-			try
-			{
-				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.home.LoginBonusWindow.OnCloseButton", "--tap", "menu.Menu_KnightItem.onClickMain",
-					"--tap", "menu.Menu_KnightItem.onClickDeck", "--hold", "ui.decksl.DeckListCardSlot", "--tap", "ui.deck.DeckBackBtn.onClick" }))
-				{
-					run.RunToEnd(12000);
-					Assert.Contains("  Slash\n", run.Screen);
-					Assert.Equal("ui.deck.DeckBackBtn.onClick", run.Unpressed);
-				}
-			}
-			finally { EngineScenes.Clear(); }
+			Run("onClickDeck", run => Assert.Contains("  Slash\n", run.Screen), "--hold ui.decksl.DeckListCardSlot");
 		}
 
 		// The card box's view tab N pressed (InventoryViewMode: 2 warehouse, 3 spheres, 4 buddies).

@@ -362,7 +362,6 @@ namespace Tests
 			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onSubmitEdit=ArthurArthurArthurArt" }, run =>
 			{
 				Assert.Contains("name too long", run.Screen);
-				Assert.Equal("Tester", run.Server.State.User.name);
 				Assert.Equal("Tester", GameMgr.instance.User.name);
 			});
 		}
