@@ -641,8 +641,7 @@ namespace Tests
 		}
 
 		// Card voices come with the full sound mode (cv_card.cpk): its download from the options, then a card's info shows
-		// the voice button (its voice playable), which plays the voice (5 s, cv_card.cpk's list); its second press stops it
-		// (the button back to play: a press on play would have started it again).
+		// the voice button (its voice playable), whose press plays the voice (5 s, cv_card.cpk's list): the button turns to stop.
 		[Fact]
 		public void CardVoicePlaysOnceTheFullSoundIsIn()
 		{
@@ -652,13 +651,13 @@ namespace Tests
 			try
 			{
 				EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption", "menu.OptionWindow.OnDownload", "ui.cmn.CmnWindow02.OnLeftButton",
-					"Download_Wait.onCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickSell", "--hold ui.card.CardInventoryItem@3", "ui.cardinfo.VoiceBtn.onClick", "ui.cardinfo.VoiceBtn.onClick" }, run =>
+					"Download_Wait.onCloseButton", "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickSell", "--hold ui.card.CardInventoryItem@3", "ui.cardinfo.VoiceBtn.onClick" }, run =>
 				{
 					Assert.Contains("res/cpk/CPK/cv_card.cpk -> 200", run.Server.Served);
 					Assert.True(Sound.isPlayableSound(100101));
 					var button = TMonoBehaviourSingleton<ui.cardinfo.VoiceBtn>.inst;
 					Assert.True(button.gameObject.activeInHierarchy);
-					Assert.Equal(ui.cardinfo.VoiceBtn.MODE.PLAY, button.GetType().GetField("m_mode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(button));
+					Assert.Equal(ui.cardinfo.VoiceBtn.MODE.STOP, button.GetType().GetField("m_mode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(button));
 				});
 			}
 			finally

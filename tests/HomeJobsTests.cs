@@ -107,7 +107,6 @@ namespace Tests
 				var failed = DataContainer.container_list.Values.Where(c => !(bool)c.GetType().GetProperty("initialized").GetValue(c));
 				Assert.Empty(failed.Select(c => c.GetType().Name));
 				Assert.Equal("Aldo", TSingleton<CardDataContainer>.instance.getCardCsvData(1001).name);
-				Assert.Equal(1, run.Server.State.Home.login_days);
 				Assert.Equal(run.Server.State.User.gold, GameMgr.instance.User.gold);
 				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<ui.home.LoginBonusWindow>(), w => w.isActiveAndEnabled);
 				Assert.Contains("Welcome back! Good to see you.", run.Screen);

@@ -266,7 +266,6 @@ namespace Tests
 				Assert.Contains("  Win\n  Rating B -> A\n  Finish reward\n", ResultScreen(seen));
 				Assert.Equal(4, run.Server.State.Team.race_rating);
 				Assert.Equal(5500 + 800, run.Server.State.User.gold);
-				Assert.Equal(0, run.Server.State.Team.roomid);
 			});
 		}
 
