@@ -216,16 +216,23 @@ namespace Tests
 		}
 
 		// The matching settings' password turned on and typed into its input (once it takes touches) reaches the room settings.
+		// The settings keep it on the device (TeamSlStBattleSetup.RoomData.Save), read at their next opening: dropped before and after.
 		[Fact]
 		public void OnlineRoomPasswordTypedReachesTheRoomSettings()
 		{
-			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" })
-				.Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3)).Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickPassword",
-				"InputLabel.onSubmit=1234", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 3000, (run, seen) =>
+			string[] kept = { "PvPRoomData_is_password", "PvPRoomData_password" };
+			foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k);
+			try
 			{
-				Assert.Equal("1234", TSingleton<GameMgr>.instance.TeamSlStBattleRmData.password);
-				Assert.Equal("1234", UnityEngine.PlayerPrefs.GetString("PvPRoomData_password"));
-			});
+				RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" })
+					.Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3)).Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickPassword",
+					"InputLabel.onSubmit=1234", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 3000, (run, seen) =>
+				{
+					Assert.Equal("1234", TSingleton<GameMgr>.instance.TeamSlStBattleRmData.password);
+					Assert.Equal("1234", UnityEngine.PlayerPrefs.GetString("PvPRoomData_password"));
+				});
+			}
+			finally { foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k); UnityEngine.PlayerPrefs.Save(); }
 		}
 
 		// The race's rules button opens its rules page.
