@@ -223,8 +223,8 @@ namespace Tests
 			PlayerPrefs.DeleteKey("103");	// the boss seen: its next row opens no info
 		}
 
-		// A stage's reward windows (the stage info's clear reward, then, a fresh run, its attack reward) list the stage's
-		// rewards; the area's info button opens its page in the web view.
+		// A stage's reward windows (the stage info's clear reward, then, a fresh run, its attack reward) show their kind and
+		// the points the stage's first reward of it needs; the area's info button opens its page in the web view.
 		[Fact]
 		public void StageRewardWindowsAndAreaInfo()
 		{
@@ -235,8 +235,9 @@ namespace Tests
 					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
 					var window = Object.FindObjectOfType<StageInfoRewardWindow>();
 					Assert.Equal(kind == "OnClickFallReward" ? StageInfoRewardWindow.TYPE.CLEAR : StageInfoRewardWindow.TYPE.ATTACK, window.type);
-					var raid = StageMgr.Instance.select_stage.raid_boss;
-					Assert.Equal(kind == "OnClickFallReward" ? 5 : 100, (kind == "OnClickFallReward" ? raid.clear_reward[0].rewards : raid.attack_reward[0].rewards)[0].num);
+					// its header: the kind's title and text, the points its first reward needs (the stage's raid boss's)
+					Assert.EndsWith(kind == "OnClickFallReward" ? "  Clear rewards\n  Given once the stage's points reach the mark.\n  100 pt"
+						: "  Battle rewards\n  Given for each won battle that earns the mark.\n  50 pt", run.Screen);
 				}
 			using (var run = Run(stage.Concat(new[] { "StageSl.OnMapInfo" }).ToArray()))
 			{
