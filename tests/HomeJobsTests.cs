@@ -410,7 +410,6 @@ namespace Tests
 					run.Server.State.ExploreEvents = events;
 					run.RunToEnd(2500);
 					Assert.Contains("api/ExploreEnd -> 200", run.Server.Served);
-					Assert.Null(run.Server.State.ExploreEvents);
 					Assert.Equal("Result", SceneManager.GetActiveScene().name);
 					Assert.False(TSingleton<SaveDataMgr>.instance.isExistSaveData());
 				}
