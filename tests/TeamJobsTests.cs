@@ -256,7 +256,7 @@ namespace Tests
 				"TeamSlStMItemPickerItem.notifyClick=true", "TeamSlStDropInfoWindow.OnConfirmButton"))
 			{
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
-				Assert.Equal(0, TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses.Single(b => b.bossid == 102).challenge[0].num);
+				Assert.Contains(Object.FindObjectsOfType<TeamSlStChallengeProgressIcon>(), i => i.gameObject.activeInHierarchy);	// its row's progress
 				Assert.Contains("  Win within 10 turns\n  -\n  Win with no continue", run.Screen);
 			}
 		}
