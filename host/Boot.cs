@@ -552,6 +552,8 @@ namespace Host
 			{ "LineupSelectWindow.m_select_lineup_list_", "ui.gacha.LineupSelectListItem" }, { "LineupSelectWindow.m_confirm_lineup_list_", "ui.gacha.LineupConfirmListItem" },
 			// (the stage info's reward cards: the window fills the rows' list, TeamSlStDropInfoWindow.cs:106)
 			{ "TeamSlStDropInfoWindow.m_card_list_", "TeamSlStDropItem" },
+			// (the stage info's reward window: a deck list, whose own row is the deck's, holds the window's reward rows, StageInfoRewardWindow.cs:74)
+			{ "StageInfoRewardWindow.m_reward_list_", "StageInfoRewardWindowListItem" },
 		};
 		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field;
 		// a scene root's too: the side story select's story list (StSubSl.cs:199), made with the scene, whose objects wake as they
@@ -583,9 +585,11 @@ namespace Host
 				GameObject row = new GameObject(listed.Name);
 				AssetRegistry.MarkPlaceholder(row);
 				row.transform.SetParent(picker.transform, false);
+				// (its reference back to the screen whose list it is, as the prefab links it: the reward row's window, StageInfoRewardWindowListItem.cs:10)
+				List<Component> held = owner.GetComponents<Component>().Where(x => x.GetType().Assembly == s_Game && s_Chain.TryAdd(x.GetType(), x)).ToList();
 				s_Pending = Tuple.Create(listed, depth + 1, true, (GameObject)null);
 				try { row.AddComponent(listed); }
-				finally { s_Pending = null; }
+				finally { s_Pending = null; held.ForEach(x => s_Chain.Remove(x.GetType())); }
 				return;
 			}
 			if (owner == null || itemBase == null || picker.GetType() != s_Game.GetType("ui.common.DynamicPicker") && picker.GetType() != s_Game.GetType("ui.common.DynamicList")) return;

@@ -235,9 +235,12 @@ namespace Tests
 					Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
 					var window = Object.FindObjectOfType<StageInfoRewardWindow>();
 					Assert.Equal(kind == "OnClickFallReward" ? StageInfoRewardWindow.TYPE.CLEAR : StageInfoRewardWindow.TYPE.ATTACK, window.type);
-					// its header: the kind's title and text, the points its first reward needs (the stage's raid boss's)
-					Assert.EndsWith(kind == "OnClickFallReward" ? "  Clear rewards\n  Given once the stage's points reach the mark.\n  100 pt"
-						: "  Battle rewards\n  Given for each won battle that earns the mark.\n  50 pt", run.Screen);
+					// its header: the kind's title and text, the points its first reward needs (the stage's raid boss's); then its
+					// list's first row: the same points (a line the screen prints once) and its reward (5 coins, 100 gold)
+					Assert.EndsWith(kind == "OnClickFallReward" ? "  Clear rewards\n  Given once the stage's points reach the mark.\n  100 pt\n  x5"
+						: "  Battle rewards\n  Given for each won battle that earns the mark.\n  50 pt\n  x100", run.Screen);
+					var row = Object.FindObjectsOfType<StageInfoRewardWindowListItem>().Single(r => r.isActiveAndEnabled && r.index == 0);
+					Assert.Equal(kind == "OnClickFallReward" ? "100 pt" : "50 pt", ((UILabel)Part(row, "m_achievement_pt_label")).text);
 				}
 			using (var run = Run(stage.Concat(new[] { "StageSl.OnMapInfo" }).ToArray()))
 			{
