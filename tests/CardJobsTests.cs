@@ -251,6 +251,17 @@ namespace Tests
 				"ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton", "ui.cmn.CmnWindow03.OnLeftButton");
 		}
 
+		// Card info's fusion button on card 1 (row 3, at its top level): its window's evolve opens the evolution with card 1 its base.
+		[Fact]
+		public void CardInfoFusionButtonOpensTheEvolutionOnItsCard()
+		{
+			Run("onClickSell", run =>
+			{
+				Assert.Equal("FusionEv", SceneManager.GetActiveScene().name);
+				Assert.Equal(new long[] { 1 }, TSingleton<fusion.CardFusionDataPool>.instance.EvoBaseUniqueIDArray);
+			}, "--hold ui.card.CardInventoryItem@3", "ui.cardinfo.CardInfoStatus.onClickMoveExpFusion", "ui.cmn.CmnWindowFusion.OnClickEvoBtn");
+		}
+
 		// Evolution of a card at its top level (card 1 starts at lv 40): the screen fetches the warehouse, the base picked in
 		// the card box, the evolution sent; the server turns it into the card its master names and takes the other copy. The
 		// result, tapped twice, steps to the new card's detail without a throw.

@@ -64,6 +64,22 @@ namespace Tests
 			}
 		}
 
+		// The same battle's menu button opens the pause window (the boss's hint, team.json); its back closes it, and the retire
+		// window's back opens it again: the battle goes on.
+		[Fact]
+		public void TeamBattlePauseWindowShowsTheBossHint()
+		{
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
+				"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle",
+				"ui.battle.RetireBtn.onClick", "ui.cmn.CmnWindowPause.onBackClick", "ui.battle.RetireBtn.onClick", "ui.cmn.CmnWindowPause.onRetireClick", "ui.cmn.CmnWindowRetire.onBackClick" }).ToArray()))
+			{
+				run.RunToEnd(20000);
+				Assert.Null(run.Unpressed);
+				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+				Assert.Contains("  The Forest Golem hits one member hard: heal before it strikes.\n", run.Screen + "\n");
+			}
+		}
+
 		// A boss's stage info shows its clear party's button and hides the points rewards button (only a score stage shows
 		// it: nothing to press), its reward card (Cole) held opens his card info; the clear party's copy button takes the shown
 		// deck to the deck screen in its copy mode (the copy kept past TeamStOne's end), whose title says so.
