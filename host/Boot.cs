@@ -285,7 +285,7 @@ namespace Host
 			try
 			{
 				if (owner is Component self) host = self.gameObject;
-				var under = new List<Tuple<Transform, FieldInfo>>();
+				var under = new List<Tuple<Transform, FieldInfo, int>>();
 				for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
@@ -312,7 +312,7 @@ namespace Host
 							if (Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string grp))
 							{
 								Transform[] own = cur.GetType().GetFields().Select(x => x.GetValue(cur)).Select(x => x is Component gc && gc != null ? gc.transform : (x as GameObject)?.transform).Where(x => x != null).ToArray();
-								foreach (Transform p in own.Where(p => !own.Contains(p.parent))) under.Add(Tuple.Create(p, t.GetField(grp, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
+								foreach (Transform p in own.Where(p => !own.Contains(p.parent))) under.Add(Tuple.Create(p, t.GetField(grp, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), 0));
 							}
 						}
 						else
@@ -323,7 +323,10 @@ namespace Host
 							// there where that is made already (a row that finds its list by its place finds it as it wakes), else once that is made.
 							// (a group's entry is of the groups of that name holding that part)
 							bool isUnder = (Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string above) || Under.TryGetValue(f.DeclaringType.Name + ".*", out above) && above != f.Name)
-								&& t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null;
+								&& t.GetField(above.Split('[')[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null;
+							// ("field[N]": element N of that list)
+							int nth = isUnder && above.Contains('[') ? int.Parse(above.Split('[', ']')[1]) : 0;
+							if (isUnder) above = above.Split('[')[0];
 							object over = isUnder ? t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner) : null;
 							GameObject at = over is Component oc && oc != null ? oc.gameObject : over as GameObject;
 							s_Name = Named.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string nm) ? nm : f.Name == "m_main_link" && Badges.TryGetValue(holder?.Split('.').Last() ?? "", out string kind)
@@ -338,7 +341,7 @@ namespace Host
 							if (made != null) foreach (var (off, i) in (made as Array ?? new[] { made }).OfType<Component>().Select((c, i) => (c, i)))
 								if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) || OffScreen.Contains(owner.GetType().Name + "." + f.Name + "[" + i + "]")) Played.Off(off);
 							if (isUnder && at == null && (made is Component || made is GameObject))
-								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
+								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), nth));
 						}
 						// The prefab's value of a field of each part the field holds, in order (Counts: "field=A,B,..."): the arthur buttons' types.
 						if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string v) && v.Contains('=') && f.GetValue(owner) is object held)
@@ -365,9 +368,9 @@ namespace Host
 							list.SetValue(part, values);
 						}
 					}
-				foreach (Tuple<Transform, FieldInfo> u in under)
+				foreach (Tuple<Transform, FieldInfo, int> u in under)
 				{
-					object top = u.Item2.GetValue(owner) is Array tops && tops.Length > 0 ? tops.GetValue(0) : u.Item2.GetValue(owner);
+					object top = u.Item2.GetValue(owner) is Array tops && tops.Length > u.Item3 ? tops.GetValue(u.Item3) : u.Item2.GetValue(owner);
 					Transform at = top is Component tc && tc != null ? tc.transform : (top as GameObject)?.transform;
 					if (at != null) u.Item1.SetParent(at, false);
 				}
@@ -1000,6 +1003,12 @@ namespace Host
 			{ "LineupSelectWindow.*", "m_inouts" },
 			// (the arthur pick's title text under its in/out title, which the name window's open closes, IntroSlPl.cs:300)
 			{ "IntroSlPl.m_title_lbl", "m_title" },
+			// (the options' avatar and arthur display toggles under its Model tab's panel, its sound toggles and sliders under its
+			// Sound tab's, its push notice, hint and burst confirm toggles under its Base tab's: its tabs show one panel at a time,
+			// OptionWindow.cs:485-491, in its Group's order)
+			{ "OptionWindow.pushNoticeButtonGroup", "tabGroupParent[0]" }, { "OptionWindow.hintButtonGroup", "tabGroupParent[0]" }, { "OptionWindow.burstskillConfirmButtonGroup", "tabGroupParent[0]" },
+			{ "OptionWindow.avatarButtonGroup", "tabGroupParent[1]" }, { "OptionWindow.arthurButtonGroup", "tabGroupParent[1]" }, { "OptionWindow.volumeButtonGroup", "tabGroupParent[2]" },
+			{ "OptionWindow.seVolumeSlider", "tabGroupParent[2]" }, { "OptionWindow.voiceVolumeSlider", "tabGroupParent[2]" }, { "OptionWindow.bgmVolumeSlider", "tabGroupParent[2]" },
 			// (the deck screen's arthur and deck lists under their in/out animations, DeckSl.cs:1225-1226, 1326-1327; the race's
 			// info under its in/out object, which opens and closes with it, RaceSl.cs:55-58, 75)
 			{ "DeckSl.arthurList", "arthurListSwipeAnimation" }, { "DeckSl.deckList", "deckListSwipeAnimation" }, { "RaceSl.m_race_info", "m_race_info_obj" },

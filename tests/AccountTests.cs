@@ -142,7 +142,7 @@ namespace Tests
 		}
 
 		// Another navi picked in its picker, a share code published and its window closed (withdrawn), push notices on, the
-		// arthur display off and the sound off, each by its button: closing the window sends the navi (NaviSelect), the push
+		// arthur display off and the sound off, each by its button on its tab (Base, Model, Sound): closing the window sends the navi (NaviSelect), the push
 		// notices (UpdPushOption) and the display (UpdGameOption), and keeps the sound and the hint setting (on) on the device;
 		// Home's new navi greets with its change line.
 		[Fact]
@@ -164,8 +164,8 @@ namespace Tests
 					Assert.Equal(1, PlayerPrefs.GetInt(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME, -1));
 				}, "menu.OptionWindow.OnOpenNaviSelect", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
 					"menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow02.OnLeftButton", "ui.cmn.CmnWindow03.OnRightButton",
-					"menu.OptionWindow.pushNoticeButtonGroup.toggles[0].OnClick", "menu.OptionWindow.arthurButtonGroup.toggles[1].OnClick",
-					"menu.OptionWindow.volumeButtonGroup.toggles[1].OnClick", "menu.OptionWindow.OnCloseButton");
+					"menu.OptionWindow.pushNoticeButtonGroup.toggles[0].OnClick", "menu.OptionWindow.tabGroup.toggles[1].OnClick", "menu.OptionWindow.arthurButtonGroup.toggles[1].OnClick",
+					"menu.OptionWindow.tabGroup.toggles[2].OnClick", "menu.OptionWindow.volumeButtonGroup.toggles[1].OnClick", "menu.OptionWindow.OnCloseButton");
 			}
 			finally { PlayerPrefs.DeleteKey("Volume"); }
 		}
