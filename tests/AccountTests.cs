@@ -67,6 +67,29 @@ namespace Tests
 			});
 		}
 
+		// The title's data delete button (before start is pressed), confirmed: the downloaded data and the device's first-download
+		// flag go, so the next start downloads the intro's files again in Intro, then reaches Home.
+		[Fact]
+		public void TitleDataDeleteDownloadsAgainAtTheNextStart()
+		{
+			try
+			{
+				using (var run = new Host.Session(new[] { "--first-download-done", "--tap", "Title.OnPatchDeleteAll", "--tap", "ui.cmn.CmnWindow02.OnLeftButton" }))
+				{
+					Assert.True(run.RunToEnd(3000) < 3000 && run.Unpressed == null, run.Screen);
+					Assert.EndsWith("  The downloaded data was deleted.", run.Screen);
+				}
+				EngineScenes.Clear();
+				using (var next = new Host.Session(new[] { "--press-start", "--frames", "3000" }))
+				{
+					next.RunToEnd(3000);
+					Assert.Contains("res/cpk/CPK/prologue.cpk -> 200", next.Server.Served);
+					Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+				}
+			}
+			finally { EngineScenes.Clear(); }
+		}
+
 		// A new user's first Home: the greeting touched, the day's login bonuses of a new account (beginner, daily, total day 1,
 		// the event's day 1) each closed, the quest the login cleared touched away, the notice closed (read on the server, gone
 		// from the replies); the rookie button then opens the rookie window of the new account's rookie period, a slot per reward.
