@@ -806,7 +806,7 @@ namespace Host
 				// A window holds its parts and shows only once the game opens it (WindowBase.cs:118), as a prefab's does; so does a
 				// part that the game opens as a window (Opens).
 				bool window = typeof(ui.WindowBase).IsAssignableFrom(type) || Opens.Contains(type.FullName);
-				s_Pending = Tuple.Create(type, depth + 1, parent != null || window, owner);
+				s_Pending = Tuple.Create(type, depth + 1, parent != null || window || Holding.Contains(type.FullName), owner);
 				try { Component made = Child(parent, owner, name, FoundName(type)).AddComponent(type); if (window) made.gameObject.SetActive(false); return made; }
 				finally { s_Pending = null; }
 			}
@@ -852,6 +852,9 @@ namespace Host
 		// Parts that the game opens itself (gameObject.SetActive(true) in their Open): the battle's card target belt (HandSlotSet.cs:1039);
 		// the avatar parts list, its rows under it (AvatarEquipList.cs:61; its close hides them).
 		static readonly string[] Opens = { "ui.battle.InfoBeltArthurChange", "AvatarEquipList" };
+		// In/out parts whose prefab holds their parts under them, so their Out hides their rows: the avatar shop's list and its
+		// old series list, each closed as the other opens (AvatarShop.cs changeShowType).
+		static readonly string[] Holding = { "AvatarShopList", "AvatarShopSeriesList" };
 
 		static Component SingletonOf(Type type)
 		{
