@@ -57,8 +57,9 @@ namespace Host
 			{ "Story", new[] { "StoryLog=ui.story.StoryLog" } },
 		};
 		// Parts whose prefab holds their own parts under them: the story log its list, which its close hides (StoryLog.cs:38);
-		// the arthur pick's title and info panels their texts, which their Out hides (IntroSlPl.cs:276, 300-302).
-		static readonly string[] Whole = { "StoryLog=ui.story.StoryLog", "IntroSlPl=IntroSlPl" };
+		// the arthur pick's title and info panels their texts, which their Out hides (IntroSlPl.cs:276, 300-302); the card
+		// exchange's card info window its panels, which its open and close show and hide (CardExchange.cs OnOpenInfoWindow).
+		static readonly string[] Whole = { "StoryLog=ui.story.StoryLog", "IntroSlPl=IntroSlPl", "CardInfoWindow" };
 		static Assembly s_Game;
 		static bool s_Registered;
 		static bool s_Log;
@@ -853,8 +854,9 @@ namespace Host
 		// the avatar parts list, its rows under it (AvatarEquipList.cs:61; its close hides them).
 		static readonly string[] Opens = { "ui.battle.InfoBeltArthurChange", "AvatarEquipList" };
 		// In/out parts whose prefab holds their parts under them, so their Out hides their rows: the avatar shop's list and its
-		// old series list, each closed as the other opens (AvatarShop.cs changeShowType).
-		static readonly string[] Holding = { "AvatarShopList", "AvatarShopSeriesList" };
+		// old series list, each closed as the other opens (AvatarShop.cs changeShowType); the card exchange's shop list, closed
+		// as a shop's lineup list and owned materials open, and these closed as it opens again (CardExchange.cs ShopController).
+		static readonly string[] Holding = { "AvatarShopList", "AvatarShopSeriesList", "CardExchangeProductList", "CardExchangeLineupList", "CardExchangePossMaterial" };
 
 		static Component SingletonOf(Type type)
 		{

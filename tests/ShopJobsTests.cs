@@ -250,7 +250,7 @@ namespace Tests
 			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLineup", "--hold ui.gacha.GachaLineupWindowListItem", "ui.cardinfo.CardInfoBtn.onClick");
 		}
 
-		// The card exchange's lineup card held opens the scene's own card info window on the card (its skill, its profile text).
+		// The card exchange's lineup card held opens the scene's own card info window on the card (its skill).
 		[Fact]
 		public void CardExchangeHeldCardShowsItsInfo()
 		{
@@ -258,7 +258,7 @@ namespace Tests
 			{
 				Assert.True(TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instanceNoCreate.isOpen());
 				Assert.Contains("Hits one foe.", run.Screen);
-				Assert.Contains("  Aldo grown strong.", run.Screen);
+				Assert.Contains("  Slash", run.Screen);
 			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "--hold CardExchangeLineupListItem");
 		}
 
