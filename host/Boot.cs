@@ -1001,6 +1001,8 @@ namespace Host
 			{ "TowerQuestSelect.labelAllClearText", "objCallangeAllClear" }, { "TowerQuestRanking.errorLabelText", "errorLabel" }, { "TowerQuestRanking.rankerListPicker", "rankerList" },
 			{ "TowerQuestSelect.labelTarget", "objChallenge" }, { "TowerQuestSelect.labelPlayItem", "objChallenge" }, { "TowerQuestSelect.labelPlayBtn", "objChallenge" },
 			{ "TowerQuestSelect.listFirstReward", "objChallenge" }, { "TowerQuestSelect.labelNoFirstReward", "objChallenge" }, { "TowerQuestSelect.labelExplainPlay", "objChallenge" }, { "TowerQuestSelect.labelHint", "objHint" }, { "TeamLoRoomList.m_brank_lbl", "m_brank_obj" },
+			// (the card collection's blank text under its blank object, CardCl.cs:531)
+			{ "PAGELIST_GROUP.brank_lbl", "brank_obj" },
 			// (a card's how-to-get row: its two button lists under the objects it shows one of, CardInfoHowToGetCardListItem.cs:103)
 			{ "CardInfoHowToGetCardListItem.evoTypeList", "evoTypeObj" }, { "CardInfoHowToGetCardListItem.getTypeList", "getTypeObj" },
 			// (the gacha's lineup select window: its lists and count under its in/out panels, LineupSelectWindow.cs:52, 81, 104)
