@@ -57,8 +57,9 @@ namespace Host
 			{ "Story", new[] { "StoryLog=ui.story.StoryLog" } },
 		};
 		// Parts whose prefab holds their own parts under them: the story log its list, which its close hides (StoryLog.cs:38);
-		// the arthur pick's title and info panels their texts, which their Out hides (IntroSlPl.cs:276, 300-302).
-		static readonly string[] Whole = { "StoryLog=ui.story.StoryLog", "IntroSlPl=IntroSlPl" };
+		// the arthur pick's title and info panels their texts, which their Out hides (IntroSlPl.cs:276, 300-302); the card
+		// exchange's card info window its panels, which its open and close show and hide (CardExchange.cs OnOpenInfoWindow).
+		static readonly string[] Whole = { "StoryLog=ui.story.StoryLog", "IntroSlPl=IntroSlPl", "CardInfoWindow" };
 		static Assembly s_Game;
 		static bool s_Registered;
 		static bool s_Log;
@@ -809,7 +810,7 @@ namespace Host
 				// A window holds its parts and shows only once the game opens it (WindowBase.cs:118), as a prefab's does; so does a
 				// part that the game opens as a window (Opens).
 				bool window = typeof(ui.WindowBase).IsAssignableFrom(type) || Opens.Contains(type.FullName);
-				s_Pending = Tuple.Create(type, depth + 1, parent != null || window, owner);
+				s_Pending = Tuple.Create(type, depth + 1, parent != null || window || Holding.Contains(type.FullName), owner);
 				try { Component made = Child(parent, owner, name, FoundName(type)).AddComponent(type); if (window) made.gameObject.SetActive(false); return made; }
 				finally { s_Pending = null; }
 			}
@@ -855,6 +856,12 @@ namespace Host
 		// Parts that the game opens itself (gameObject.SetActive(true) in their Open): the battle's card target belt (HandSlotSet.cs:1039);
 		// the avatar parts list, its rows under it (AvatarEquipList.cs:61; its close hides them).
 		static readonly string[] Opens = { "ui.battle.InfoBeltArthurChange", "AvatarEquipList" };
+		// In/out parts whose prefab holds their parts under them, so their Out hides their rows: the avatar shop's list and its
+		// old series list, each closed as the other opens (AvatarShop.cs changeShowType); the card exchange's shop list, closed
+		// as a shop's lineup list and owned materials open, and these closed as it opens again (CardExchange.cs ShopController);
+		// the gacha's kind and lineup lists, closed while the pick gacha's lineup select shows (Gacha.cs PlayCloseContentsAnimation).
+		static readonly string[] Holding = { "AvatarShopList", "AvatarShopSeriesList", "CardExchangeProductList", "CardExchangeLineupList", "CardExchangePossMaterial",
+			"ui.gacha.GachaKindList", "ui.gacha.GachaLineupList" };
 
 		static Component SingletonOf(Type type)
 		{
@@ -997,6 +1004,8 @@ namespace Host
 			{ "TowerQuestSelect.labelAllClearText", "objCallangeAllClear" }, { "TowerQuestRanking.errorLabelText", "errorLabel" }, { "TowerQuestRanking.rankerListPicker", "rankerList" },
 			{ "TowerQuestSelect.labelTarget", "objChallenge" }, { "TowerQuestSelect.labelPlayItem", "objChallenge" }, { "TowerQuestSelect.labelPlayBtn", "objChallenge" },
 			{ "TowerQuestSelect.listFirstReward", "objChallenge" }, { "TowerQuestSelect.labelNoFirstReward", "objChallenge" }, { "TowerQuestSelect.labelExplainPlay", "objChallenge" }, { "TowerQuestSelect.labelHint", "objHint" }, { "TeamLoRoomList.m_brank_lbl", "m_brank_obj" },
+			// (the card collection's blank text under its blank object, CardCl.cs:531)
+			{ "PAGELIST_GROUP.brank_lbl", "brank_obj" },
 			// (a card's how-to-get row: its two button lists under the objects it shows one of, CardInfoHowToGetCardListItem.cs:103)
 			{ "CardInfoHowToGetCardListItem.evoTypeList", "evoTypeObj" }, { "CardInfoHowToGetCardListItem.getTypeList", "getTypeObj" },
 			// (the gacha's lineup select window: its lists and count under its in/out panels, LineupSelectWindow.cs:52, 81, 104)
