@@ -1050,6 +1050,8 @@ namespace Host
 			{ "GachaLineupListItem.buttonOneGroup", "OnClickLeft" }, { "GachaLineupListItem.buttonTwoGroup", "OnClickLeft,OnClickRight" },
 			// (a gift notice's information button, hidden where it shows a reward or a banner: PresentWindow.cs:95-117)
 			{ "PresentWindow.m_infomation_button", "OnClickInformationButton" },
+			// (a room's deck row's select button, turned off for a deck with a warning: TeamSlStDeckInfoListItem.cs:103)
+			{ "TeamSlStDeckInfoListItem.m_select_btn", "OnClickButton" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while
