@@ -96,6 +96,19 @@ namespace Tests
 			});
 		}
 
+		// The room list's update button searches again once its interval has passed (TeamLo.cs:96, the screen waiting behind
+		// its wall till then); the back button then leaves the list for the deck.
+		[Fact]
+		public void RoomListUpdateSearchesAgainThenBackGoesToTheDeck()
+		{
+			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch",
+				"DeckSlOkBtn.onClick", "TeamLoUpdateBtn.OnClick", "TeamLoBackBtn.OnClick" }).ToArray(), 4000, (run, seen) =>
+			{
+				Assert.Equal(2, seen.Split("api/TeamBattleMultiRoomSearch ").Length - 1);
+				Assert.StartsWith("[host] screen: TeamStSearch\n  Deck\n", run.Screen);
+			});
+		}
+
 		// The room search's filters: the types start with "All" (search_datas), which keeps the group picker off; another type
 		// picked turns it on, listing that type's groups.
 		[Fact]
