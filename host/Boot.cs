@@ -1007,10 +1007,11 @@ namespace Host
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
 		// them in), but Home's, on the screen as the menu lands on it (Menu_HomeItem.OpenMenu slides its first in only once
-		// it has played), all but its story page (slid in by onClickStory); a battle's chalice switch button (SphrSelectWindow.Open
-		// slides it in on an attack, SphrSelectWindow.cs:141).
+		// it has played), all but its story page (slid in by onClickStory); the menu's tabs themselves (Menu_ItemMgr.Open slides
+		// them in: Home opens them, Home.cs:546, another scene's menu button, Menu.SwitchMenu); a battle's chalice switch button
+		// (SphrSelectWindow.Open slides it in on an attack, SphrSelectWindow.cs:141).
 		public static readonly string[] OffScreen = { "Menu_BattleItem.m_sub_menu", "Menu_ExploreItem.m_sub_menu", "Menu_KnightItem.m_sub_menu",
-			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu", "Menu_HomeItem.m_sub_menu[2]",
+			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu", "Menu_HomeItem.m_sub_menu[2]", "Menu.m_itemm_mgr",
 			"SphrSelectWindow.switchWindowBtn",
 			// (the tower ranking's error text, slid in only when the ranking fails: TowerQuestRanking.cs:64; the card box's batch
 			// select button, slid in by the sell and move modes, not in the buddy view: SellSelectState.cs:24)

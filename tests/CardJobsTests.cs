@@ -632,7 +632,7 @@ namespace Tests
 					Assert.Contains("res/cpk/CPK/cv_chara_1001.cpk -> 200", run.Server.Served);
 					Assert.True(System.IO.File.Exists(cpk));
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
-					Assert.Contains("  Character story\n  1\n  Book 1", run.Screen);
+					Assert.Contains("  Character story\n  Book 1", run.Screen);
 					Assert.DoesNotContain("Voice data", run.Screen);
 				}, "--hold ui.card.CardInventoryItem@3", "ui.cardinfo.CardInfoWindow.onClickProfile", "ui.cardinfo.CardInfoProfile.onClickJumpCharaStory", "StSubSl_ChrListItem.onDownloadBtnClick",
 					"Download_Wait.onCloseButton");

@@ -263,7 +263,7 @@ namespace Tests
 					run => Assert.Equal("TowerQuestEntry", SceneManager.GetActiveScene().name));
 			}
 			finally { System.Console.SetOut(was); UnityEngine.PlayerPrefs.DeleteKey("MISSION_TAB_INDEX"); }
-			Assert.Contains("  Missions\n  1\n  Log in on 3 days\n  1/3\n  Limit: 6 days left\n", seen.ToString().Replace("\r", ""));
+			Assert.Contains("  Missions\n  Log in on 3 days\n  1/3\n  Limit: 6 days left\n", seen.ToString().Replace("\r", ""));
 		}
 
 		// The missions' notices (home.json's popups on MissionShow), unread: the gift shows its card and is read when closed,
