@@ -210,6 +210,27 @@ namespace Tests
 			});
 		}
 
+		// Present box: receive all with a coin present among them asks first, naming the paid currency (settings' coin_name); its
+		// cancel takes the others, leaves the coins in the box and closes the dialog.
+		[Fact]
+		public void PresentBoxCoinsAskFirstAndCancelLeavesThem()
+		{
+			var was = System.Console.Out;
+			var seen = new System.IO.StringWriter();
+			try
+			{
+				System.Console.SetOut(seen);
+				EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_HomeItem.onClickPresent", "Present.getAll", "ui.cmn.CmnWindow02.OnRightButton" }, run =>
+				{
+					Assert.Equal(new[] { "COIN" }, run.Server.State.User.presents.Select(p => p.reward.type));
+					Assert.DoesNotContain("Receive them?", run.Screen);
+					Assert.EndsWith(" Some presents could not be received.", run.Screen);
+				}, state => state.User.presents.Add(new GameServer.Present { presentid = 4, comment = "Welcome coins", reward = new GameServer.Reward { type = "COIN", num = 10 } }));
+			}
+			finally { System.Console.SetOut(was); }
+			Assert.Contains("  The presents hold coins. Receive them?\n  OK\n  Cancel\n[host] tap ui.cmn.CmnWindow02.OnRightButton", seen.ToString().Replace("\r", ""));
+		}
+
 		// Missions: a row's action button claims that mission (the cleared login one, the list's first row), and its reward (300 gold) is
 		// given; the list toggle, tapped twice (it starts on the claimed side, the list shown the unclaimed), shows the claimed list with it.
 		[Fact]

@@ -554,13 +554,13 @@ public class PresentMgr : INSMonoBehaviour
                                     // はいを選択
                                     cb(true);
                                 },
-                                null,
                                 ()=> {
                                     // いいえを選択
                                     cb(false);
                                 },
                                 null,
-                                false
+                                null,
+                                true
                                 );
 
                 }

@@ -186,7 +186,8 @@ namespace GameServer
 		/// <summary>
 		/// The client's settings/settings.cfg lines (SettingsMgr.loadSettings, "key,value") that point its login at this server
 		/// and turn its patch download on (Title.onLogin fetches the patch list from the login's res_patch_url), and the account
-		/// link's pages (SettingsMgr.bridgeRegisterUrl fills {UUID}, {gameId}, {typeId}) on this server's web folder.
+		/// link's pages (SettingsMgr.bridgeRegisterUrl fills {UUID}, {gameId}, {typeId}) on this server's web folder, and the paid
+		/// currency's name (the present box's coin question, PresentMgr.cs:549).
 		/// </summary>
 		public string ClientSettingsText()
 		{
@@ -195,7 +196,7 @@ namespace GameServer
 				+ "bridge_release,0\n" + "bridge_type_id_for_android,1\n" + "bridge_test_game_id,test\n" + "bridge_master_game_id,master\n"
 				+ "bridge_test_url," + BaseUrl + "web/bridge/reg?uuid={UUID}&game={gameId}&type={typeId}\n"
 				+ "bridge_master_url," + BaseUrl + "web/bridge/reg?uuid={UUID}&game={gameId}&type={typeId}\n"
-				+ "bridge_result_url," + BaseUrl + "web/bridge/result?game={gameId}\n";
+				+ "bridge_result_url," + BaseUrl + "web/bridge/result?game={gameId}\n" + "coin_name,coins\n";
 		}
 
 		public static string Write(JsonNode n)
