@@ -1021,6 +1021,8 @@ namespace Host
 			// (the deck screen's arthur and deck lists under their in/out animations, DeckSl.cs:1225-1226, 1326-1327; the race's
 			// info under its in/out object, which opens and closes with it, RaceSl.cs:55-58, 75)
 			{ "DeckSl.arthurList", "arthurListSwipeAnimation" }, { "DeckSl.deckList", "deckListSwipeAnimation" }, { "RaceSl.m_race_info", "m_race_info_obj" },
+			// (the menu's title: its image, texts and quest mark under its in/out part, which its Open and Close play, Menu_Title.cs:72, 89)
+			{ "Menu_Title.*", "m_inout" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
@@ -1032,7 +1034,9 @@ namespace Host
 			"SphrSelectWindow.switchWindowBtn",
 			// (the tower ranking's error text, slid in only when the ranking fails: TowerQuestRanking.cs:64; the card box's batch
 			// select button, slid in by the sell and move modes, not in the buddy view: SellSelectState.cs:24)
-			"TowerQuestRanking.errorLabel", "InventoryUI.batchSelectButton" };
+			"TowerQuestRanking.errorLabel", "InventoryUI.batchSelectButton",
+			// (the menu's title, slid in only by its Open: none where SetupScene opens none, the item box's, Menu_Title.cs:170-174, 243; Home's opens with its menu, Menu.cs:182)
+			"Menu_Title.m_inout" };
 		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values, or m_sub_menu's index; the battle
 		// tab's top page opens the quest and arena pages, Menu_BattleItem.cs:339-460, their buttons open the next pages or scenes;
 		// Home's top page 1 opens its story page 2, Menu_HomeItem.cs:436-456).
