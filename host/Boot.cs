@@ -1003,6 +1003,9 @@ namespace Host
 			// (the deck screen's arthur and deck lists under their in/out animations, DeckSl.cs:1225-1226, 1326-1327; the race's
 			// info under its in/out object, which opens and closes with it, RaceSl.cs:55-58, 75)
 			{ "DeckSl.arthurList", "arthurListSwipeAnimation" }, { "DeckSl.deckList", "deckListSwipeAnimation" }, { "RaceSl.m_race_info", "m_race_info_obj" },
+			// (the main story's replay page: its chapter and story lists under their in/out objects, which its select and back
+			// buttons show and hide, StMainSl.cs:340-345, 413, 423)
+			{ "StMainSl.m_chapter_list", "m_logmain_obj" }, { "StMainSl.m_story_list", "m_logsub_obj" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid

@@ -150,6 +150,26 @@ namespace Tests
 			Assert.DoesNotContain("Exception", seen.ToString());
 		}
 
+		// The replay page's back buttons: from the story list to the chapter list (the story rows hidden with their page), then
+		// to the newest story's page, whose log button opens the replay page again.
+		[Fact]
+		public void ReplayPageBackAndLogAgain()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.OpenMainStory", "StMainSl.logBtnClick", "StMainSl.selectBtnClick",
+					"StMainSl.notifyBack", "StMainSl.notifyBack", "StMainSl.logBtnClick"))
+				{
+					run.RunToEnd(12000);
+					Assert.Null(run.Unpressed);
+					Assert.Contains("  Story replay\n", run.Screen);
+					Assert.Contains("  Chapter 1\n  Section 1\n", run.Screen);
+					Assert.DoesNotContain("Story 1", run.Screen);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		// The main story's voice download (its section's cv_ep0001.cpk of the file list) goes through the download scene,
 		// installs it, and closed goes back to the story list, where the voice's size is no longer shown.
 		[Fact]
