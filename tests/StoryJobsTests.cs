@@ -385,5 +385,22 @@ namespace Tests
 			}
 			finally { EndStory(); }
 		}
+
+		// Home's explore (5 AP) with 2 AP: the menu lets it start (AP above 0), the server refuses it and the same window opens.
+		[Fact]
+		public void ExploreWithTooLittleApOpensTheApPotionWindow()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore"))
+				{
+					run.Server.State.User.ap = 2;
+					run.RunToEnd(8000);
+					Assert.Contains("api/ExploreStart -> 200", run.Server.Served);
+					Assert.Contains("  Restore AP\n  Use a potion to restore your AP?\n  Use\n  AP potion\n  5", run.Screen);
+				}
+			}
+			finally { EndStory(); }
+		}
 	}
 }

@@ -219,6 +219,7 @@ public class ExploreMgr : INSMonoBehaviour {
 						{
 							UnityEngine.Object.Destroy(fpsObj.gameObject);
 						};
+						component.Open(ITEM_TYPE.AP_HEAL);
 					}
 				}, this);
 				return;
