@@ -1023,6 +1023,9 @@ namespace Host
 			{ "DeckSl.arthurList", "arthurListSwipeAnimation" }, { "DeckSl.deckList", "deckListSwipeAnimation" }, { "RaceSl.m_race_info", "m_race_info_obj" },
 			// (the menu's title: its image, texts and quest mark under its in/out part, which its Open and Close play, Menu_Title.cs:72, 89)
 			{ "Menu_Title.*", "m_inout" },
+			// (the main story's replay page: its chapter and story lists under their in/out objects, which its select and back
+			// buttons show and hide, StMainSl.cs:340-345, 413, 423)
+			{ "StMainSl.m_chapter_list", "m_logmain_obj" }, { "StMainSl.m_story_list", "m_logsub_obj" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid

@@ -150,6 +150,26 @@ namespace Tests
 			Assert.DoesNotContain("Exception", seen.ToString());
 		}
 
+		// The replay page's back buttons: from the story list to the chapter list (the story rows hidden with their page), then
+		// to the newest story's page, whose log button opens the replay page again.
+		[Fact]
+		public void ReplayPageBackAndLogAgain()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.OpenMainStory", "StMainSl.logBtnClick", "StMainSl.selectBtnClick",
+					"StMainSl.notifyBack", "StMainSl.notifyBack", "StMainSl.logBtnClick"))
+				{
+					run.RunToEnd(12000);
+					Assert.Null(run.Unpressed);
+					Assert.Contains("  Story replay\n", run.Screen);
+					Assert.Contains("  Chapter 1\n  Section 1\n", run.Screen);
+					Assert.DoesNotContain("Story 1", run.Screen);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		// The main story's voice download (its section's cv_ep0001.cpk of the file list) goes through the download scene,
 		// installs it, and closed goes back to the story list, where the voice's size is no longer shown.
 		[Fact]
@@ -361,6 +381,23 @@ namespace Tests
 					run.RunToEnd(8000);
 					Assert.True(UnityEngine.Object.FindObjectOfType<ui.cmn.CmnWindowItemUse>().isActiveAndEnabled);
 					Assert.Contains("  AP potion\n  5", run.Screen);
+				}
+			}
+			finally { EndStory(); }
+		}
+
+		// Home's explore (5 AP) with 2 AP: the menu lets it start (AP above 0), the server refuses it and the same window opens.
+		[Fact]
+		public void ExploreWithTooLittleApOpensTheApPotionWindow()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore"))
+				{
+					run.Server.State.User.ap = 2;
+					run.RunToEnd(8000);
+					Assert.Contains("api/ExploreStart -> 200", run.Server.Served);
+					Assert.Contains("  Restore AP\n  Use a potion to restore your AP?\n  Use\n  AP potion\n  5", run.Screen);
 				}
 			}
 			finally { EndStory(); }
