@@ -1003,6 +1003,10 @@ namespace Host
 			// (the deck screen's arthur and deck lists under their in/out animations, DeckSl.cs:1225-1226, 1326-1327; the race's
 			// info under its in/out object, which opens and closes with it, RaceSl.cs:55-58, 75)
 			{ "DeckSl.arthurList", "arthurListSwipeAnimation" }, { "DeckSl.deckList", "deckListSwipeAnimation" }, { "RaceSl.m_race_info", "m_race_info_obj" },
+			// (a card icon's numbers under the badges the game shows and hides: its pick order, its stack's picked count and its
+			// count as a material, CardIcon20_00.cs:384-385, 493-494, 557-558)
+			{ "CardIcon20_00.m_count_label", "m_count_icon" }, { "CardIcon20_00.m_mat_select_lbl", "m_mat_select_obj" },
+			{ "CardIcon20_00.m_change_to_mat_num_lbl", "m_change_to_mat_num_obj" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
