@@ -596,8 +596,9 @@ namespace Tests
 				"ui.decksl.DeckSlSupportWindow03.onButton", "ui.decksl.DeckListCardSlot.onClickIcon@2");
 		}
 
-		// The deck's rank (the arthur row's rank sprite) is the lower of its stats' rank (param_rank.csv: 2150 HP / 6 + 569 +
-		// 469 + 482 = 1878, B+ from 1800) and its skills' (skill_rank.csv: ten skills of 200 points and their levels, 2051, A).
+		// The deck's rank (the arthur row's rank sprite) is the lower of its stats' rank (param_rank.csv: job 1's and the cards',
+		// 1845 HP / 6 + 597 + 517 + 481 = 1902, B+ from 1800) and its skills' (skill_rank.csv: ten skills of 200 points, their
+		// levels and 100 for each of the three cards of the deck's arthur type, 2351, A).
 		[Fact]
 		public void DeckRankFollowsItsStats()
 		{
