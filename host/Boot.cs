@@ -1017,8 +1017,9 @@ namespace Host
 			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu", "Menu_HomeItem.m_sub_menu[2]",
 			"SphrSelectWindow.switchWindowBtn",
 			// (the tower ranking's error text, slid in only when the ranking fails: TowerQuestRanking.cs:64; the card box's batch
-			// select button, slid in by the sell and move modes, not in the buddy view: SellSelectState.cs:24)
-			"TowerQuestRanking.errorLabel", "InventoryUI.batchSelectButton" };
+			// select button, slid in by the sell and move modes, not in the buddy view: SellSelectState.cs:24; its warehouse extension
+			// button, slid in by the warehouse view: InventryStateBase.cs:89-92)
+			"TowerQuestRanking.errorLabel", "InventoryUI.batchSelectButton", "InventoryUI.warehouseExtensionButton" };
 		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values, or m_sub_menu's index; the battle
 		// tab's top page opens the quest and arena pages, Menu_BattleItem.cs:339-460, their buttons open the next pages or scenes;
 		// Home's top page 1 opens its story page 2, Menu_HomeItem.cs:436-456).

@@ -553,8 +553,9 @@ namespace Tests
 				"ui.sphrinfo.SphrInfoBackBtn.onClick", "ui.decksl.DeckSlDispSwitchBtn.onClick", "--hold ui.decksl.DeckSlBuddyTouchControl", "ui.buddyinfo.BuddyInfoProtectBtn.onClick", "ui.buddyinfo.BuddyInfoBackBtn.onClick", "ui.deck.DeckBackBtn.onClick");
 		}
 
-		// The warehouse view's extend button opens the extension's buy window (the extension limit not reached); its button spends
-		// the coins it shows and the warehouse takes 5 more; the game keeps the reply's user: its count and coins follow.
+		// The warehouse view's extend button (its move mode's: the plain view shows none) opens the extension's buy window (the
+		// extension limit not reached); its button spends the coins it shows and the warehouse takes 5 more; the game keeps the
+		// reply's user: its count (the move mode left) and coins follow.
 		[Fact]
 		public void WarehouseExtends()
 		{
@@ -563,7 +564,8 @@ namespace Tests
 				Assert.Equal(105, run.Server.State.User.card_container_max);
 				Assert.Equal(50 - Const.COIN_USE_CARD_CONTAINER_MAX_EXTEND_COIN_NUM, run.Server.State.User.coin_free); // the coins the window shows
 				Assert.Contains("\n  1/105\n", run.Screen);
-			}, View(2), "card_inve.CardInventory.OnWarehouseExtend", "CmnWindowBuy2.OnCenterButton");
+			}, View(2), "card_inve.CardInventory.OnCardMoveChange", "card_inve.CardInventory.OnWarehouseExtend", "CmnWindowBuy2.OnCenterButton", "ui.cmn.CmnWindow06.OnCenterButton",
+				"card_inve.CardInventory.OnCardMoveCancel");
 		}
 
 		// The deck's support slots (one open for the arthur): the easy edit's recommended support, confirmed, fills it with
