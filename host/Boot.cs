@@ -955,14 +955,15 @@ namespace Host
 		// Parts under another object of their owner (a list: its first): the shop's empty-tab text under the object the game turns
 		// off (Shop.cs:195-203); the story release window's button text and lock text under its button and lock view
 		// (StoryReleaseWindow.cs:149, 229); the card box's view tabs under the group the sell state closes (SellSelectState.cs:15),
-		// its count and hint under the objects its close closes (InventryStateBase.cs:63-64, 134), its money display under the object
-		// the sell mode's close closes (SellSelectState.cs:40);
+		// its count and hint under the objects its close closes (InventryStateBase.cs:63-64, 134), its money display, level and fame
+		// change under the objects the states' close closes (SellSelectState.cs:40, InventryStateBase.cs:438-440);
 		// an info screen's parts under its in/out panels, which its back button closes (SphrInfoScene.cs:597).
 		static readonly Dictionary<string, string> Under = new Dictionary<string, string>
 		{
 			{ "Shop.m_empty_lbl", "m_empty_obj" }, { "StoryReleaseWindow.releaseBtnTextLabel", "btnObj" }, { "StoryReleaseWindow.lockTextLabel", "lockObj" },
 			{ "InventoryUI.viewChangeToggleGroup", "viewChangeGroup" }, { "InventoryUI.numTitleLabel", "numLabelObject" }, { "InventoryUI.retentionLabel", "numLabelObject" },
-			{ "InventoryUI.infoLabel", "infoLabelObject" }, { "InventoryUI.moneyUpdater", "moneyObject" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
+			{ "InventoryUI.infoLabel", "infoLabelObject" }, { "InventoryUI.moneyUpdater", "moneyObject" }, { "InventoryUI.levelUpdater", "levelChangeObject" },
+			{ "InventoryUI.fameUpdater", "fameObject" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
 			// (the gacha check window's draw buttons under the group it shows, GachaCheckWindow.cs:462-474)
 			{ "GachaCheckWindow.centerButton", "oneButtonGroup" }, { "GachaCheckWindow.leftButton", "twoButtonGroup" }, { "GachaCheckWindow.rightButton", "twoButtonGroup" },
 			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's
@@ -1020,8 +1021,10 @@ namespace Host
 			// (the tower ranking's error text, slid in only when the ranking fails: TowerQuestRanking.cs:64; the card box's batch
 			// select button, slid in by the sell and move modes, not in the buddy view: SellSelectState.cs:24; its warehouse extension
 			// button, slid in by the warehouse view: InventryStateBase.cs:89-92; its money display, slid in by the states that price
-			// a pick, not by the plain box: SellSelectState.cs:16, InventryStateBase.cs:428)
-			"TowerQuestRanking.errorLabel", "InventoryUI.batchSelectButton", "InventoryUI.warehouseExtensionButton", "InventoryUI.moneyObject" };
+			// a pick, not by the plain box: SellSelectState.cs:16, InventryStateBase.cs:428; its level and fame change, slid in by the
+			// fusions' states: InventryStateBase.cs:429-430, 609-610)
+			"TowerQuestRanking.errorLabel", "InventoryUI.batchSelectButton", "InventoryUI.warehouseExtensionButton", "InventoryUI.moneyObject",
+			"InventoryUI.levelChangeObject", "InventoryUI.fameObject" };
 		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values, or m_sub_menu's index; the battle
 		// tab's top page opens the quest and arena pages, Menu_BattleItem.cs:339-460, their buttons open the next pages or scenes;
 		// Home's top page 1 opens its story page 2, Menu_HomeItem.cs:436-456).

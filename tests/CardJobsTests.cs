@@ -563,7 +563,7 @@ namespace Tests
 			{
 				Assert.Equal(105, run.Server.State.User.card_container_max);
 				Assert.Equal(50 - Const.COIN_USE_CARD_CONTAINER_MAX_EXTEND_COIN_NUM, run.Server.State.User.coin_free); // the coins the window shows
-				Assert.Contains("\n  1/105\n", run.Screen);
+				Assert.Contains("  In the warehouse\n  1/105", run.Screen);
 			}, View(2), "card_inve.CardInventory.OnCardMoveChange", "card_inve.CardInventory.OnWarehouseExtend", "CmnWindowBuy2.OnCenterButton", "ui.cmn.CmnWindow06.OnCenterButton",
 				"card_inve.CardInventory.OnCardMoveCancel");
 		}
