@@ -965,13 +965,15 @@ namespace Host
 		// Parts under another object of their owner (a list: its first): the shop's empty-tab text under the object the game turns
 		// off (Shop.cs:195-203); the story release window's button text and lock text under its button and lock view
 		// (StoryReleaseWindow.cs:149, 229); the card box's view tabs under the group the sell state closes (SellSelectState.cs:15),
-		// its count and hint under the objects its close closes (InventryStateBase.cs:63-64, 134);
+		// its count and hint under the objects its close closes (InventryStateBase.cs:63-64, 134), its money display, level and fame
+		// change under the objects the states' close closes (SellSelectState.cs:40, InventryStateBase.cs:438-440);
 		// an info screen's parts under its in/out panels, which its back button closes (SphrInfoScene.cs:597).
 		static readonly Dictionary<string, string> Under = new Dictionary<string, string>
 		{
 			{ "Shop.m_empty_lbl", "m_empty_obj" }, { "StoryReleaseWindow.releaseBtnTextLabel", "btnObj" }, { "StoryReleaseWindow.lockTextLabel", "lockObj" },
 			{ "InventoryUI.viewChangeToggleGroup", "viewChangeGroup" }, { "InventoryUI.numTitleLabel", "numLabelObject" }, { "InventoryUI.retentionLabel", "numLabelObject" },
-			{ "InventoryUI.infoLabel", "infoLabelObject" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
+			{ "InventoryUI.infoLabel", "infoLabelObject" }, { "InventoryUI.moneyUpdater", "moneyObject" }, { "InventoryUI.levelUpdater", "levelChangeObject" },
+			{ "InventoryUI.fameUpdater", "fameObject" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
 			// (the gacha check window's draw buttons under the group it shows, GachaCheckWindow.cs:462-474)
 			{ "GachaCheckWindow.centerButton", "oneButtonGroup" }, { "GachaCheckWindow.leftButton", "twoButtonGroup" }, { "GachaCheckWindow.rightButton", "twoButtonGroup" },
 			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's
@@ -1026,6 +1028,10 @@ namespace Host
 			// (the main story's replay page: its chapter and story lists under their in/out objects, which its select and back
 			// buttons show and hide, StMainSl.cs:340-345, 413, 423)
 			{ "StMainSl.m_chapter_list", "m_logmain_obj" }, { "StMainSl.m_story_list", "m_logsub_obj" },
+			// (a card icon's numbers under the badges the game shows and hides: its pick order, its stack's picked count and its
+			// count as a material, CardIcon20_00.cs:384-385, 493-494, 557-558)
+			{ "CardIcon20_00.m_count_label", "m_count_icon" }, { "CardIcon20_00.m_mat_select_lbl", "m_mat_select_obj" },
+			{ "CardIcon20_00.m_change_to_mat_num_lbl", "m_change_to_mat_num_obj" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
@@ -1037,8 +1043,12 @@ namespace Host
 			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu", "Menu_HomeItem.m_sub_menu[2]", "Menu.m_itemm_mgr",
 			"SphrSelectWindow.switchWindowBtn",
 			// (the tower ranking's error text, slid in only when the ranking fails: TowerQuestRanking.cs:64; the card box's batch
-			// select button, slid in by the sell and move modes, not in the buddy view: SellSelectState.cs:24)
-			"TowerQuestRanking.errorLabel", "InventoryUI.batchSelectButton",
+			// select button, slid in by the sell and move modes, not in the buddy view: SellSelectState.cs:24; its warehouse extension
+			// button, slid in by the warehouse view: InventryStateBase.cs:89-92; its money display, slid in by the states that price
+			// a pick, not by the plain box: SellSelectState.cs:16, InventryStateBase.cs:428; its level and fame change, slid in by the
+			// fusions' states: InventryStateBase.cs:429-430, 609-610)
+			"TowerQuestRanking.errorLabel", "InventoryUI.batchSelectButton", "InventoryUI.warehouseExtensionButton", "InventoryUI.moneyObject",
+			"InventoryUI.levelChangeObject", "InventoryUI.fameObject",
 			// (the menu's title, slid in only by its Open: none where SetupScene opens none, the item box's, Menu_Title.cs:170-174, 243; Home's opens with its menu, Menu.cs:182)
 			"Menu_Title.m_inout" };
 		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values, or m_sub_menu's index; the battle
