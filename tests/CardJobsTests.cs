@@ -290,7 +290,7 @@ namespace Tests
 			Run("onClickEvo", run =>
 			{
 				Assert.True(ui.cardinfo.CardInfoWindow.Instance.isActiveAndEnabled);
-				Assert.Contains("  40\n  0\n  Slash\n  Sword\n  Bonus: Hits one foe.", run.Screen);
+				Assert.Contains("  40\n  0\n  1\n  Slash\n  Sword\n  Bonus: Hits one foe.", run.Screen);
 			}, "EvoFusionBaseSlot.OnPressIcon", "EvoFusionBaseSlot.OnReleaseIcon", "EvoFusionBaseSlot.OnClickIcon",
 				"ui.card.CardInventoryItem.notifyClick@0=true", "EvoFusionMaterialSlot.OnPressIcon", "--hold EvoFusionMaterialSlot");
 		}
