@@ -189,6 +189,8 @@ namespace Tests
 				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
 				Assert.DoesNotContain(u.cards, c => c.uniqid == 6 || c.uniqid == 7);
 				Assert.Equal(500, u.cards.First(c => c.uniqid == 5).exp);
+				// The game's level from the exp table (the card box's level preview) agrees with the server's level.
+				Assert.Equal(u.cards.First(c => c.uniqid == 5).lv, CardUtility.GetLevelFromTotalExp(TSingleton<CardDataContainer>.Instance.getCardCsvData(1005).exp_table_id, 500, 60, false));
 				// The result's exp bar runs from the old exp in the level (0 of 300) to the new (200 of 300).
 				var result = UnityEngine.Object.FindObjectOfType<fusion.ExpFusionResultUIController>();
 				Assert.Equal(66f, (float)result.GetType().GetField("maxGrowthRate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(result));
