@@ -127,7 +127,7 @@ namespace Tests
 		}
 
 		// Main story 101 from StMainSl's replay page (its log button; the chapter's select, then enter): in its battle the auto
-		// button's window sets all on auto, and the battle plays itself to the win and StoryMainEnd.
+		// button's window sets all on auto, and the battle plays itself to the win and StoryMainEnd; Result, StoryMenu, Home.
 		[Fact]
 		public void ReplayPageStoryBattlePlaysOnAuto()
 		{
@@ -137,7 +137,8 @@ namespace Tests
 			{
 				System.Console.SetOut(seen);
 				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.OpenMainStory", "StMainSl.logBtnClick", "StMainSl.selectBtnClick", "StMainSl.onEnter",
-					"ui.battle.AutoBtn.onClick", "ui.battle.AutoBtnWindow.onAllAutoBtn", "ui.cmn.CmnWindowBonus.onClick"))
+					"ui.battle.AutoBtn.onClick", "ui.battle.AutoBtnWindow.onAllAutoBtn", "ui.cmn.CmnWindowBonus.onClick", "ui.result.NextBtn.onClick",
+					"ui.cmn.CmnInputWindow.OnCenterButton", "StoryMenu.OnBackBtn"))
 				{
 					run.RunToEnd(40000);
 					Assert.Null(run.Unpressed);
@@ -147,6 +148,7 @@ namespace Tests
 			// (the device keeps the auto setting: later battles start on manual again)
 			finally { System.Console.SetOut(was); EndStory(); UnityEngine.PlayerPrefs.DeleteKey(battle.BattleDefs.ARTHUR_OPERATE_MODE_NAME); }
 			Assert.Contains("  Story replay\n", seen.ToString().Replace("\r", ""));
+			Assert.Contains("[host] scene: StoryMenu -> Empty\n[host] scene: Empty -> Home\n", seen.ToString().Replace("\r", ""));
 			Assert.DoesNotContain("Exception", seen.ToString());
 		}
 
