@@ -146,6 +146,11 @@ namespace Host
 			string patch = System.IO.Path.Combine(cpk, "cpk_patch.txt");
 			var held = System.IO.File.Exists(patch) ? System.IO.File.ReadAllLines(patch).Where(l => !movies.Contains(l.Split(',')[0])) : new string[0];
 			System.IO.File.WriteAllLines(patch, held.Concat(System.IO.File.ReadAllLines(System.IO.Path.Combine(res, "cpk_patch.txt")).Where(l => movies.Contains(l.Split(',')[0]))).ToArray());
+			// (and the user's invite id, which its earlier login saved, SaveDataMgr.cs:1235-1248, and the title shows, Title.cs:192-207)
+			string save = System.IO.Path.Combine((string)s_Game.GetType("StorageUtil").GetProperty("installTargetPath").GetValue(null), "save");
+			System.IO.Directory.CreateDirectory(save);
+			int userid = (int)System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(GameServer.GameState.DefaultDataDir, "user.json")))["userid"];
+			System.IO.File.WriteAllText(System.IO.Path.Combine(save, "id.txt"), (string)enc.Invoke(null, new object[] { "{\"inviteid\":\"" + GameServer.GameState.InviteId(userid) + "\"}" }));
 		}
 
 		// The names the game loads: SimpleSceneMgr's table, and every scene root class.

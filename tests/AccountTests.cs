@@ -67,7 +67,7 @@ namespace Tests
 			});
 		}
 
-		// The title's data delete button (before start is pressed), confirmed: the downloaded data and the device's first-download
+		// The title (showing the device's invite id) and its data delete button (before start is pressed), confirmed: the downloaded data and the device's first-download
 		// flag go, so the next start downloads the intro's files again in Intro, then reaches Home.
 		[Fact]
 		public void TitleDataDeleteDownloadsAgainAtTheNextStart()
@@ -78,6 +78,7 @@ namespace Tests
 				{
 					Assert.True(run.RunToEnd(3000) < 3000 && run.Unpressed == null, run.Screen);
 					Assert.EndsWith("  The downloaded data was deleted.", run.Screen);
+					Assert.Contains("  Invite ID: 000,100,001\n", run.Screen);
 				}
 				EngineScenes.Clear();
 				using (var next = new Host.Session(new[] { "--press-start", "--frames", "3000" }))
