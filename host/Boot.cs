@@ -1012,6 +1012,9 @@ namespace Host
 			{ "CardInfoHowToGetCardListItem.evoTypeList", "evoTypeObj" }, { "CardInfoHowToGetCardListItem.getTypeList", "getTypeObj" },
 			// (the gacha's lineup select window: its lists and count under its in/out panels, LineupSelectWindow.cs:52, 81, 104)
 			{ "LineupSelectWindow.*", "m_inouts" },
+			// (a card exchange row's voice actor text under its badge, which its Update shows only in the possession-only view,
+			// CardExchangeLineupListItem.cs:57)
+			{ "CardExchangeLineupListItem.m_cv_label", "m_cv" },
 			// (the arthur pick's title text under its in/out title, which the name window's open closes, IntroSlPl.cs:300)
 			{ "IntroSlPl.m_title_lbl", "m_title" },
 			// (the options' avatar and arthur display toggles under its Model tab's panel, its sound toggles and sliders under its
