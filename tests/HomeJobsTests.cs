@@ -412,7 +412,7 @@ namespace Tests
 		}
 
 		// Comeback: an explore left unfinished (the app closed in it, its save data kept) is settled at the next login,
-		// the server still holding it, and its result shown.
+		// the server still holding it, and its result shown; its Next goes on to Home, whose banners load.
 		[Fact]
 		public void ComebackSettlesAnUnfinishedExplore()
 		{
@@ -424,15 +424,19 @@ namespace Tests
 				events = run.Server.State.ExploreEvents;
 			});
 			Assert.NotNull(events);
+			// (the app closed: the next start has no banner cache of the run before)
+			TSingleton<BannerCache>.delete();
 			try
 			{
-				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--frames", "2500" }))
+				using (var run = new Host.Session(new[] { "--press-start", "--first-download-done", "--tap", "ui.result.NextBtn.onClick" }))
 				{
 					run.Server.State.ExploreEvents = events;
-					run.RunToEnd(2500);
+					run.RunToEnd(8000);
 					Assert.Contains("api/ExploreEnd -> 200", run.Server.Served);
-					Assert.Equal("Result", SceneManager.GetActiveScene().name);
+					Assert.Null(run.Unpressed);
 					Assert.False(TSingleton<SaveDataMgr>.instance.isExistSaveData());
+					Assert.Equal("Home", SceneManager.GetActiveScene().name);
+					Assert.DoesNotContain("An error occurred.", run.Screen);
 				}
 			}
 			finally

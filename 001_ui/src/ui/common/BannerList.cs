@@ -51,7 +51,7 @@ namespace ui.common
 
             // With no BannerCache instance the list stays null, which SetItemCount treats as zero
             // items.
-            m_banner_list = (TSingleton<BannerCache>.getInstance() != null) ? TSingleton<BannerCache>.getInstance().GetBannerList(this.kind) : null;
+            m_banner_list = (TSingleton<BannerCache>.instanceNoCreate != null) ? TSingleton<BannerCache>.instanceNoCreate.GetBannerList(this.kind) : null;
 
             if (m_banner_list != null && 0 < eventid)
             {
