@@ -105,6 +105,22 @@ namespace Tests
 			}
 		}
 
+		// A boss no one has cleared (the Hard boss, 102): its clear party's button says there is no clear data yet (the answer
+		// holds no deck of each arthur type, TeamSlStDropInfoWindow.cs:362-370), on the stage info.
+		[Fact]
+		public void ClearPartyOfABossNoOneClearedSaysThereIsNone()
+		{
+			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick=true",
+				"TeamSlStDropInfoWindow.OnClearDeckButton"))
+			{
+				run.RunToEnd(12000);
+				Assert.Null(run.Unpressed);
+				Assert.Equal("TeamStOne", SceneManager.GetActiveScene().name);
+				Assert.EndsWith("\n  There is no clear data to show yet.", run.Screen);
+			}
+		}
+
 		// A burst skill: the player's buddy (the Pup) brings its burst skill and gauge into the battle; the first end-turn tap's
 		// attack fills the gauge (the native battle's), the player in burst; once the end-turn button is back (a touch: the
 		// next turn's input) the buddy button, the skill, an enemy as its target and the confirm's OK use it, one off the gauge;

@@ -358,11 +358,12 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject { ["deck"] = lists, ["how_to_list"] = HowToListJson(shown), ["friend_state_list"] = FriendStatesJson(shown.Select(p => (int)p["userid"])) });
 		}
 
-		/// <summary>The party of the boss's first clear (its decks, one per arthur type).</summary>
+		/// <summary>The party of the boss's first clear (its decks, one per arthur type); none for a boss no one has cleared.</summary>
 		ProtocolReply TeamBattleClearDeckShow(JsonObject r)
 		{
 			var boss = S.TeamBoss(Int(r, "bossid"));
-			if (boss == null || boss["clears"] == null) return ProtocolReply.Error(ERR_GENERIC, "boss has no clear party");
+			if (boss == null) return ProtocolReply.Error(ERR_GENERIC, "boss not found");
+			if (boss["clears"] == null) return ProtocolReply.Ok(new JsonObject { ["partner_deck"] = Empty(), ["how_to_list"] = Empty(), ["friend_state_list"] = Empty() });
 			var party = boss["clears"][0]["party"].AsArray().Select(id => Partner((int)id)).ToList();
 			return ProtocolReply.Ok(new JsonObject
 			{
