@@ -339,7 +339,7 @@ namespace Host
 							s_Holder = holder;
 							if (made != null) f.SetValue(owner, made);
 							// A menu tab's sub-menu (a part of OffScreen; "field[N]": element N) stays off the screen until the tab opens it (its In).
-							if (made != null) foreach (var (off, i) in (made as Array ?? new[] { made }).OfType<Component>().Select((c, i) => (c, i)))
+							if (made != null) foreach (var (off, i) in (made as Array ?? new[] { made }).Cast<object>().Select(x => x is GameObject g ? g.transform : x).OfType<Component>().Select((c, i) => (c, i)))
 								if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) || OffScreen.Contains(owner.GetType().Name + "." + f.Name + "[" + i + "]")) Played.Off(off);
 							if (isUnder && at == null && (made is Component || made is GameObject))
 								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), nth));
@@ -1042,6 +1042,9 @@ namespace Host
 		public static readonly string[] OffScreen = { "Menu_BattleItem.m_sub_menu", "Menu_ExploreItem.m_sub_menu", "Menu_KnightItem.m_sub_menu",
 			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu", "Menu_HomeItem.m_sub_menu[2]", "Menu.m_itemm_mgr",
 			"SphrSelectWindow.switchWindowBtn",
+			// (the side story select's start button, slid in by its story list and out on the way back, not by its section list
+			// that the scene opens on: StSubSl.cs:331-342, 362, 420)
+			"StSubSl.btn_StSubSlSideBtn",
 			// (the tower ranking's error text, slid in only when the ranking fails: TowerQuestRanking.cs:64; the card box's batch
 			// select button, slid in by the sell and move modes, not in the buddy view: SellSelectState.cs:24; its warehouse extension
 			// button, slid in by the warehouse view: InventryStateBase.cs:89-92; its money display, slid in by the states that price
