@@ -1091,6 +1091,8 @@ namespace Host
 			{ "PresentWindow.m_infomation_button", "OnClickInformationButton" },
 			// (a room's deck row's select button, turned off for a deck with a warning: TeamSlStDeckInfoListItem.cs:103)
 			{ "TeamSlStDeckInfoListItem.m_select_btn", "OnClickButton" },
+			// (the story menu's start button, shown only on its story list pages and hidden on the others, StoryMenu.cs:294-330)
+			{ "StoryMenu.storyStartBtn", "onEnter" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while
