@@ -1093,6 +1093,8 @@ namespace Host
 			{ "TeamSlStDeckInfoListItem.m_select_btn", "OnClickButton" },
 			// (the story menu's start button, shown only on its story list pages and hidden on the others, StoryMenu.cs:294-330)
 			{ "StoryMenu.storyStartBtn", "onEnter" },
+			// (its tabs, the side buttons shown only on its three top pages, StoryMenu.cs:265-291, hidden on their story lists and a character's sections)
+			{ "StoryMenu.sideBtnObj", "OnMainClick,OnCharClick,OnEventClick" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while

@@ -269,8 +269,8 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick",
-					"StEventSl_EventListItem.notifyClick=true", "StoryMenu.OnMainClick", "ui.story.MainStoryListItem.notifyClick=true", "ui.story.MainStorySubListItem.OnLockBtn"))
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnBackBtn", "StoryMenu.OnEventClick",
+					"StEventSl_EventListItem.notifyClick=true", "StoryMenu.OnBackBtn", "StoryMenu.OnMainClick", "ui.story.MainStoryListItem.notifyClick=true", "ui.story.MainStorySubListItem.OnLockBtn"))
 				{
 					run.RunToEnd(40000);
 					Assert.Null(run.Unpressed);
@@ -288,7 +288,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick",
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnBackBtn", "StoryMenu.OnEventClick",
 					"StEventSl_EventListItem.notifyClick=true", "StEventSl_EventStoryListItem.notifyClick@1=true", "StoryMenu.onEnter"))
 				{
 					run.RunToEnd(40000);
@@ -312,7 +312,7 @@ namespace Tests
 				"ui.cmn.CmnTextPickerItem.notifyClick@" + n + "=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
 				"ui.cmn.CmnBuyCheckWarningWindow.OnBuyButton", "ui.cmn.CmnWindow06.OnCenterButton" };
 			var taps = new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy(7)).Concat(buy(2)).Concat(new[] { "ShopHomeBtn.onClick", "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory",
-				"StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true", "StoryMenu.onEnter",
+				"StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnBackBtn", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true", "StoryMenu.onEnter",
 				"StoryReleaseWindow.OnClickRelease" });
 			try
 			{
@@ -337,7 +337,7 @@ namespace Tests
 		{
 			try
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true",
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnBackBtn", "StoryMenu.OnEventClick", "StEventSl_EventListItem.notifyClick=true",
 					"StoryMenu.onEnter", "StoryReleaseWindow.OnClickRelease", "StoryMenu.onEnter", "ui.result.NextBtn.onClick"))
 				{
 					run.RunToEnd(40000);
