@@ -965,7 +965,7 @@ namespace Host
 		// Parts under another object of their owner (a list: its first): the shop's empty-tab text under the object the game turns
 		// off (Shop.cs:195-203); the story release window's button text and lock text under its button and lock view
 		// (StoryReleaseWindow.cs:149, 229); the card box's view tabs under the group the sell state closes (SellSelectState.cs:15),
-		// its count and hint under the objects its close closes (InventryStateBase.cs:63-64, 134), its money display, level and fame
+		// its list, count and hint under the objects its close closes (InventryStateBase.cs:64-65, 134), its money display, level and fame
 		// change under the objects the states' close closes (SellSelectState.cs:40, InventryStateBase.cs:438-440);
 		// an info screen's parts under its in/out panels, which its back button closes (SphrInfoScene.cs:597).
 		static readonly Dictionary<string, string> Under = new Dictionary<string, string>
@@ -973,7 +973,7 @@ namespace Host
 			{ "Shop.m_empty_lbl", "m_empty_obj" }, { "StoryReleaseWindow.releaseBtnTextLabel", "btnObj" }, { "StoryReleaseWindow.lockTextLabel", "lockObj" },
 			{ "InventoryUI.viewChangeToggleGroup", "viewChangeGroup" }, { "InventoryUI.numTitleLabel", "numLabelObject" }, { "InventoryUI.retentionLabel", "numLabelObject" },
 			{ "InventoryUI.infoLabel", "infoLabelObject" }, { "InventoryUI.moneyUpdater", "moneyObject" }, { "InventoryUI.levelUpdater", "levelChangeObject" },
-			{ "InventoryUI.fameUpdater", "fameObject" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
+			{ "InventoryUI.fameUpdater", "fameObject" }, { "InventoryUI.listUpdater", "cardListBaseObject" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
 			// (the gacha check window's draw buttons under the group it shows, GachaCheckWindow.cs:462-474)
 			{ "GachaCheckWindow.centerButton", "oneButtonGroup" }, { "GachaCheckWindow.leftButton", "twoButtonGroup" }, { "GachaCheckWindow.rightButton", "twoButtonGroup" },
 			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's
@@ -1049,6 +1049,10 @@ namespace Host
 			// fusions' states: InventryStateBase.cs:429-430, 609-610)
 			"TowerQuestRanking.errorLabel", "InventoryUI.batchSelectButton", "InventoryUI.warehouseExtensionButton", "InventoryUI.moneyObject",
 			"InventoryUI.levelChangeObject", "InventoryUI.fameObject",
+			// (the card box's list, sort button, view tabs, decision and back buttons, count and hint, slid in by its Open where a
+			// scene opens it: the deck's keeps them out until a slot's edit opens it, Deck.cs:315, InventryStateBase.cs:55-58, 77-83)
+			"InventoryUI.cardListBaseObject", "InventoryUI.sortButton", "InventoryUI.viewChangeGroup", "InventoryUI.decisionButton",
+			"InventoryUI.backButton", "InventoryUI.infoLabelObject", "InventoryUI.numLabelObject",
 			// (the menu's title, slid in only by its Open: none where SetupScene opens none, the item box's, Menu_Title.cs:170-174, 243; Home's opens with its menu, Menu.cs:182)
 			"Menu_Title.m_inout" };
 		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values, or m_sub_menu's index; the battle

@@ -197,7 +197,7 @@ namespace Tests
 				Assert.Equal(300, u.gold);
 				Assert.Equal(u.gold, GameMgr.instance.User.gold);
 				Assert.Equal(run.Server.State.Box.auto_fusion.rarity_less_equal, CardMgr.instance.auto_fusion_settings.rarity_less_equal);
-			}, "ExpFusionBaseSlot.OnClickSlot", "ui.card.CardInventoryItem.notifyClick@0=true", "card_inve.CardInventory.OnDecisionButton",
+			}, "ExpFusionBaseSlot.OnClickSlot", "ui.card.CardInventoryItem.notifyClick@0=true",
 				"ExpFusion.OnMaterialSelectButton=0", "ui.card.CardInventoryItem.notifyClick@0=true", "ui.card.CardInventoryItem.notifyClick@4=true",
 				"ui.card.CardInventoryItem.notifyClick@6=true", "card_inve.CardInventory.OnDecisionButton", "ExpFusion.OnFusionButton");
 		}
@@ -212,7 +212,7 @@ namespace Tests
 				Assert.Contains("  Notice\n  A card of a deck is a material.\n  It leaves its deck.\n", run.Screen);
 				Assert.DoesNotContain("Pick the materials.", run.Screen);
 			},
-				"ExpFusionBaseSlot.OnClickSlot", "ui.card.CardInventoryItem.notifyClick@1=true", "card_inve.CardInventory.OnDecisionButton",
+				"ExpFusionBaseSlot.OnClickSlot", "ui.card.CardInventoryItem.notifyClick@1=true",
 				"ExpFusion.OnMaterialSelectButton=0", "ui.card.CardInventoryItem.notifyClick@5=true", "card_inve.CardInventory.OnDecisionButton",
 				"ExpFusion.OnFusionButton");
 		}
