@@ -131,6 +131,23 @@ namespace Tests
 			}
 		}
 
+		// The intro's back button, shown once an arthur is picked (none before: nothing to press), closes its panels and brings
+		// back the four pick buttons; the next pick (the thief) is the one the user is made with.
+		[Fact]
+		public void IntroBackButtonBringsBackThePicks()
+		{
+			var was = Console.Out;
+			var seen = new System.IO.StringWriter();
+			Console.SetOut(seen);
+			using (var run = NewDevice(new string[0], new[] { "IntroSlPlChr.OnClick@0", "IntroSlPlBackBtn.OnClick" }, "ui.cmn.CmnInputWindow.OnCenterButton=Percival"))
+			{
+				try { run.RunToEnd(6000); } finally { Console.SetOut(was); }
+				Assert.Contains("[host] tap IntroSlPlBackBtn.OnClick\n[host] screen: IntroSlPl\n  Pick your arthur\n[host] tap IntroSlPlChr.OnClick@2", seen.ToString().Replace("\r", ""));
+				Assert.Equal((int)ARTHUR_TYPE.THIEF, run.Server.State.User.active_arthur_type);
+				Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			}
+		}
+
 		// A new user's solo quest: the boss list, then the stage quest's map and a stage's detail each talk on their first
 		// visit (their flags set on the server); after Home, the same visit talks no more and the stage's detail opens.
 		[Fact]
