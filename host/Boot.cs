@@ -1107,11 +1107,15 @@ namespace Host
 			{ "StoryMenu.storyStartBtn", "onEnter" },
 			// (its tabs, the side buttons shown only on its three top pages, StoryMenu.cs:265-291, hidden on their story lists and a character's sections)
 			{ "StoryMenu.sideBtnObj", "OnMainClick,OnCharClick,OnEventClick" },
+			// (the tower's challenge button, on its challenge panel, which the ranking and the past floors close, TowerQuestSelect.cs:341-372)
+			{ "TowerQuestSelect.objChallenge", "OnClickNext" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while
-		// the game shows none.
-		public static readonly string[] MarkButtons = { "EnemySet.onClickAllTarget", "HandSlotSet.onClickAllTarget", "ArthurPanelSet.onClickAllTarget", "ArthurPanelBase.onClickTargetChangePlayer" };
+		// the game shows none. (Handlers that only another handler calls have no button: the stage info's challenge and limit-list
+		// confirms, which its one confirm button picks by the boss, TeamSlStDropInfoWindow.cs:227-238, 428-437.)
+		public static readonly string[] MarkButtons = { "EnemySet.onClickAllTarget", "HandSlotSet.onClickAllTarget", "ArthurPanelSet.onClickAllTarget", "ArthurPanelBase.onClickTargetChangePlayer",
+			"TeamSlStDropInfoWindow.OnChallengeConfirmButton", "TeamSlStDropInfoWindow.OnDeckLimitCardListConfirmButton" };
 		// Parts whose object the prefab names as the code finds it: the story menu's section list, the picker "DynamicPicker" under
 		// "SubStory_ChrList" (StSubSl_ChrListItem.cs:363).
 		static readonly Dictionary<string, string> Named = new Dictionary<string, string> { { "StoryMenu.cardSelectObj", "SubStory_ChrList" }, { "StoryMenu.cardSelectList", "DynamicPicker" } };

@@ -247,7 +247,7 @@ namespace Tests
 			PlayerPrefs.DeleteKey("103");
 			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlSt.OnChangeKeyQuest", "TeamSlStLItemPickerItem.notifyClick=true",
 				"TeamSlStMItemPickerItem.notifyClick=true", "ui.cmn.CmnWindow02.OnLeftButton", "TeamSlStMItemPickerItem.notifyClick=true",
-				"TeamSlStDropInfoWindow.OnDeckLimitCardListConfirmButton", "TeamSlStDeckLimitCardInfoWindow.m_toggleGroup.toggles[2].OnClick", "--hold TeamSlStDeckLimitCardInfoListItem"))
+				"TeamSlStDropInfoWindow.OnConfirmButton", "TeamSlStDeckLimitCardInfoWindow.m_toggleGroup.toggles[2].OnClick", "--hold TeamSlStDeckLimitCardInfoListItem"))
 			{
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
 				Assert.Contains("  Shot\n  Bow\n  Bonus: Hits one foe from afar.\n  Arrow\n  Cole\n", run.Screen);
