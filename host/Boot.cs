@@ -1109,6 +1109,9 @@ namespace Host
 			{ "StoryMenu.sideBtnObj", "OnMainClick,OnCharClick,OnEventClick" },
 			// (the tower's challenge button, on its challenge panel, which the ranking and the past floors close, TowerQuestSelect.cs:341-372)
 			{ "TowerQuestSelect.objChallenge", "OnClickNext" },
+			// (the room search's type, group and quest buttons, in their order: a group waits for a type, a quest for a group, a
+			// password turns all off, TeamLo_PassWindow.cs:123-130, 248-270, 370-402)
+			{ "TeamLo_PassWindow.m_mode_btn_list", "onClickType,onClickGroup,onClickQuest" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while
