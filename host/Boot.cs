@@ -1107,8 +1107,9 @@ namespace Host
 			{ "StoryMenu.storyStartBtn", "onEnter" },
 			// (its tabs, the side buttons shown only on its three top pages, StoryMenu.cs:265-291, hidden on their story lists and a character's sections)
 			{ "StoryMenu.sideBtnObj", "OnMainClick,OnCharClick,OnEventClick" },
-			// (the tower's challenge button, on its challenge panel, which the ranking and the past floors close, TowerQuestSelect.cs:341-372)
-			{ "TowerQuestSelect.objChallenge", "OnClickNext" },
+			// (the tower's challenge button, on its challenge panel, which the ranking and the past floors close, TowerQuestSelect.cs:341-372;
+			// its rank button, labelFloorBtn, on the past floors' panel, which only the past button opens)
+			{ "TowerQuestSelect.objChallenge", "OnClickNext" }, { "TowerQuestSelect.objPastQuest", "OnClickChangeRank" },
 			// (the room search's type, group and quest buttons, in their order: a group waits for a type, a quest for a group, a
 			// password turns all off, TeamLo_PassWindow.cs:123-130, 248-270, 370-402)
 			{ "TeamLo_PassWindow.m_mode_btn_list", "onClickType,onClickGroup,onClickQuest" },
