@@ -780,6 +780,8 @@ namespace Host
 			for (Type t = c.GetType(); t != null && !singleton; t = t.BaseType) singleton = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(TMonoBehaviourSingleton<>);
 			// A singleton made on its own object is a prefab's part no asset gives: its object grows what is asked of it too.
 			if (singleton) { AssetRegistry.MarkPlaceholder(c.gameObject); s_Made.AddOrUpdate(c.gameObject, Time.frameCount); }
+			// (one its prefab holds off the screen until its In plays: OffScreen's "Class")
+			if (singleton && OffScreen.Contains(c.GetType().Name)) Played.Off(c);
 			// A part of the game's UI (ui.*) is a part of the scene it is made in, and goes with it.
 			if (singleton && (c.GetType().Namespace ?? "").Split('.')[0] == "ui") s_SceneParts.Add(c.gameObject);
 			if (AssetRegistry.IsPlaceholder(c.gameObject) || singleton) Blank(c, 0, true);
@@ -985,7 +987,8 @@ namespace Host
 			// release view holds its button, texts, name and material slots' place, its lock view its name (StoryReleaseWindow.cs:148);
 			// the ticket result's count under its use button; the special honor list under its mode's object; the story menu's lists
 			// and names under their in/out objects (StoryMenu.cs:244-330; not its event and chapter lists, which it fills while their
-			// pages are hidden, StoryMenu.cs:848-873, 712: there they would come back with no rows); an event page button's parts
+			// pages are hidden, StoryMenu.cs:848-873, 712: there they would come back with no rows), its event button among its side
+			// buttons (StoryMenu.cs:199, 265-291); an event page button's parts
 			// under its own object (EventPageFunctionBtn.cs:31); a list window's blank label under its blank object
 			// (SkillListWindow.cs:151); a mission row's action text under its button (MissionListItem.cs:127).
 			{ "Mission.blankLabel", "blankObject" }, { "MissionListItem.actionLabel", "actionButton" }, { "StoryReleaseWindow.btnObj", "releaseObj" }, { "StoryReleaseWindow.releaseStoryNameLabel", "releaseObj" },
@@ -994,7 +997,7 @@ namespace Host
 			{ "Profile_DetailWindow.specialHonorList", "special" }, { "Profile_DetailWindow.honorList", "nomal" },
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
 			{ "StoryMenu.eventStorySelectList", "eventStorySelectObj" }, { "StoryMenu.mainEpisodeListPicker", "storySubListObj" },
-			{ "StoryMenu.eventName", "eventStorySelectObj" }, { "StoryMenu.cardName", "charaStorySelectObj" },
+			{ "StoryMenu.eventName", "eventStorySelectObj" }, { "StoryMenu.cardName", "charaStorySelectObj" }, { "StoryMenu.eventStoryBtn", "sideBtnObj" },
 			{ "FunctionBtn.*", "mainObj" }, { "BLANK_GROUP.lbl", "obj" },
 			// (a battle's burst window message under the object it moves and hides, BuddySlotSet.cs:139, 196; a panel's hold
 			// button text under its button, ArthurPanelBase.cs:705)
@@ -1065,7 +1068,11 @@ namespace Host
 			"InventoryUI.cardListBaseObject", "InventoryUI.sortButton", "InventoryUI.viewChangeGroup", "InventoryUI.decisionButton",
 			"InventoryUI.backButton", "InventoryUI.infoLabelObject", "InventoryUI.numLabelObject",
 			// (the menu's title, slid in only by its Open: none where SetupScene opens none, the item box's, Menu_Title.cs:170-174, 243; Home's opens with its menu, Menu.cs:182)
-			"Menu_Title.m_inout" };
+			"Menu_Title.m_inout",
+			// (the battle's cancel button, shown only once a card is picked: it starts unseen and plays its In only on a change,
+			// CancelBtn.cs:22-29, EndBtn.cs:312-332; its sphere button, which starts out and slides in only for a deck with
+			// spheres, SphereBtn.cs:32, 219-229)
+			"CancelBtn", "SphereBtn" };
 		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values, or m_sub_menu's index; the battle
 		// tab's top page opens the quest and arena pages, Menu_BattleItem.cs:339-460, their buttons open the next pages or scenes;
 		// Home's top page 1 opens its story page 2, Menu_HomeItem.cs:436-456).
@@ -1105,13 +1112,15 @@ namespace Host
 			{ "TeamSlStDeckInfoListItem.m_select_btn", "OnClickButton" },
 			// (the story menu's start button, shown only on its story list pages and hidden on the others, StoryMenu.cs:294-330)
 			{ "StoryMenu.storyStartBtn", "onEnter" },
-			// (its tabs, the side buttons shown only on its three top pages, StoryMenu.cs:265-291, hidden on their story lists and a character's sections)
-			{ "StoryMenu.sideBtnObj", "OnMainClick,OnCharClick,OnEventClick" },
+			// (its tabs, the side buttons shown only on its three top pages, StoryMenu.cs:265-291, hidden on their story lists and a character's sections;
+			// the event tab its event button, shown only where an event list came back, StoryMenu.cs:199)
+			{ "StoryMenu.sideBtnObj", "OnMainClick,OnCharClick" }, { "StoryMenu.eventStoryBtn", "OnEventClick" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
-		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while
-		// the game shows none.
-		public static readonly string[] MarkButtons = { "EnemySet.onClickAllTarget", "HandSlotSet.onClickAllTarget", "ArthurPanelSet.onClickAllTarget", "ArthurPanelBase.onClickTargetChangePlayer" };
+		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055, 1196; an
+		// enemy's, Enemy.cs:648): none while the game shows none.
+		public static readonly string[] MarkButtons = { "EnemySet.onClickAllTarget", "HandSlotSet.onClickAllTarget", "ArthurPanelSet.onClickAllTarget", "ArthurPanelBase.onClickTargetChangePlayer",
+			"ArthurPanelBase.onClickTarget", "Enemy.onClickTarget" };
 		// Parts whose object the prefab names as the code finds it: the story menu's section list, the picker "DynamicPicker" under
 		// "SubStory_ChrList" (StSubSl_ChrListItem.cs:363).
 		static readonly Dictionary<string, string> Named = new Dictionary<string, string> { { "StoryMenu.cardSelectObj", "SubStory_ChrList" }, { "StoryMenu.cardSelectList", "DynamicPicker" } };

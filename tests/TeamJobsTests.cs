@@ -123,15 +123,15 @@ namespace Tests
 
 		// A burst skill: the player's buddy (the Pup) brings its burst skill and gauge into the battle; the first end-turn tap's
 		// attack fills the gauge (the native battle's), the player in burst; once the end-turn button is back (a touch: the
-		// next turn's input) the buddy button, the skill, an enemy as its target and the confirm's OK use it, one off the gauge;
-		// the buddy window, its skills usable, says nothing of a short gauge.
+		// next turn's input) the buddy button, the skill, the target mark it shows on the player's panel and the confirm's OK
+		// use it, one off the gauge; the buddy window, its skills usable, says nothing of a short gauge.
 		[Fact]
 		public void BurstSkillUsedOnceTheGaugeFills()
 		{
 			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
 				"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(new[] { "TeamSlPlSideBtn.onClickBattle",
-				"ui.battle.EndBtn.onClick", "--touch ui.battle.EndBtn", "ui.battle.BuddyBtn.onClick", "ui.battle.BurstSkill.onClick", "ui.battle.Enemy.onClickTarget", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
+				"ui.battle.EndBtn.onClick", "--touch ui.battle.EndBtn", "ui.battle.BuddyBtn.onClick", "ui.battle.BurstSkill.onClick", "ui.battle.ArthurPanel.onClickTarget", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
 			{
 				Assert.True(run.RunToEnd(20000) < 20000 && run.Unpressed == null, run.Screen);
 				var arthur = TSingleton<battle.BattleParamMgr>.instance.getPlayerMemberData().arthur;
