@@ -1040,6 +1040,10 @@ namespace Host
 			// count as a material, CardIcon20_00.cs:384-385, 493-494, 557-558)
 			{ "CardIcon20_00.m_count_label", "m_count_icon" }, { "CardIcon20_00.m_mat_select_lbl", "m_mat_select_obj" },
 			{ "CardIcon20_00.m_change_to_mat_num_lbl", "m_change_to_mat_num_obj" },
+			// (the sale's mode button under the animation that slides it out in the card box's other modes, CardSell.cs:142, 261-284)
+			{ "CardSell.modeChangeButton", "modeChangeButtonAnimation" },
+			// (the fusions' start button among their side buttons, which their Close slides out as the card box opens, FusionCommonUI.cs:43)
+			{ "FusionCommonUI.fusionStartButton", "sideButtonAnimation" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
@@ -1064,6 +1068,9 @@ namespace Host
 			// scene opens it: the deck's keeps them out until a slot's edit opens it, Deck.cs:315, InventryStateBase.cs:55-58, 77-83)
 			"InventoryUI.cardListBaseObject", "InventoryUI.sortButton", "InventoryUI.viewChangeGroup", "InventoryUI.decisionButton",
 			"InventoryUI.backButton", "InventoryUI.infoLabelObject", "InventoryUI.numLabelObject",
+			// (its move buttons and the move mode's cancel, slid in by its menu where its state moves cards: InventryStateBase.cs:85-97,
+			// CardMoveSelectState.cs:23, CardFusionModeStates.cs:21)
+			"InventoryUI.toWarehouseButton", "InventoryUI.toInventoryButton", "InventoryUI.moveCancelButton",
 			// (the menu's title, slid in only by its Open: none where SetupScene opens none, the item box's, Menu_Title.cs:170-174, 243; Home's opens with its menu, Menu.cs:182)
 			"Menu_Title.m_inout" };
 		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values, or m_sub_menu's index; the battle
