@@ -1040,6 +1040,8 @@ namespace Host
 			// count as a material, CardIcon20_00.cs:384-385, 493-494, 557-558)
 			{ "CardIcon20_00.m_count_label", "m_count_icon" }, { "CardIcon20_00.m_mat_select_lbl", "m_mat_select_obj" },
 			{ "CardIcon20_00.m_change_to_mat_num_lbl", "m_change_to_mat_num_obj" },
+			// (the deck view's menu buttons under its menu panel, which its Close slides out as the card box opens, DeckSl.cs:21-50, 1328)
+			{ "MenuUI.*", "menuObj" },
 			// (the sale's mode button under the animation that slides it out in the card box's other modes, CardSell.cs:142, 261-284)
 			{ "CardSell.modeChangeButton", "modeChangeButtonAnimation" },
 			// (the fusions' start button among their side buttons, which their Close slides out as the card box opens, FusionCommonUI.cs:43)
