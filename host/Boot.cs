@@ -981,6 +981,11 @@ namespace Host
 			{ "InventoryUI.fameUpdater", "fameObject" }, { "InventoryUI.listUpdater", "cardListBaseObject" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
 			// (the gacha check window's draw buttons under the group it shows, GachaCheckWindow.cs:462-474)
 			{ "GachaCheckWindow.centerButton", "oneButtonGroup" }, { "GachaCheckWindow.leftButton", "twoButtonGroup" }, { "GachaCheckWindow.rightButton", "twoButtonGroup" },
+			// (its odds button's text under the odds button, which it shows only for a gacha whose odds are shown, GachaCheckWindow.cs:342)
+			{ "GachaCheckWindow.gachaOddBtnLbl", "gachaOddBtn" },
+			// (the card exchange's confirm window: its exchange button's text under the button, which it hides where the
+			// materials fall short, CmnExchangeConfirmWindow.cs:151)
+			{ "CmnExchangeConfirmWindow.exchangeButtonText", "exchangeButton" },
 			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's
 			// release view holds its button, texts, name and material slots' place, its lock view its name (StoryReleaseWindow.cs:148);
 			// the ticket result's count under its use button; the special honor list under its mode's object; the story menu's lists
@@ -1064,6 +1069,10 @@ namespace Host
 			// scene opens it: the deck's keeps them out until a slot's edit opens it, Deck.cs:315, InventryStateBase.cs:55-58, 77-83)
 			"InventoryUI.cardListBaseObject", "InventoryUI.sortButton", "InventoryUI.viewChangeGroup", "InventoryUI.decisionButton",
 			"InventoryUI.backButton", "InventoryUI.infoLabelObject", "InventoryUI.numLabelObject",
+			// (the card exchange's lineup switch button, slid in by a shop's pick and out on the way back to the shop list: CardExchange.cs:71, 80)
+			"CardExchange.m_switch_lineup",
+			// (the gacha's home and back buttons, one slid in as the gacha opens: the back button where a scene stacked it, else the home button, Gacha.cs:249-255)
+			"Gacha.homeBackAnimation", "Gacha.backBtnAnimation",
 			// (the menu's title, slid in only by its Open: none where SetupScene opens none, the item box's, Menu_Title.cs:170-174, 243; Home's opens with its menu, Menu.cs:182)
 			"Menu_Title.m_inout" };
 		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values, or m_sub_menu's index; the battle
@@ -1107,6 +1116,8 @@ namespace Host
 			{ "StoryMenu.storyStartBtn", "onEnter" },
 			// (its tabs, the side buttons shown only on its three top pages, StoryMenu.cs:265-291, hidden on their story lists and a character's sections)
 			{ "StoryMenu.sideBtnObj", "OnMainClick,OnCharClick,OnEventClick" },
+			// (the gacha check window's odds button, shown only where the gacha's odds are shown, GachaCheckWindow.cs:342)
+			{ "GachaCheckWindow.gachaOddBtn", "OnOpenUnitRatioWindow" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while

@@ -573,7 +573,7 @@ namespace GameServer
 				["image_l_url"] = "", ["image_s_url"] = "", ["info_url"] = g.info_page.Length > 0 ? WebUrl + g.info_page : "", ["end_time"] = -1,
 				["gifts"] = g.gifts.Count > 0 ? new JsonArray(new JsonObject { ["is_random"] = 0, ["rewards"] = gifts }, new JsonObject { ["is_random"] = 1, ["rewards"] = rewards })
 					: new JsonArray(new JsonObject { ["is_random"] = 1, ["rewards"] = rewards }),
-				["is_odds_view"] = 0, ["stepup_count"] = 0, ["is_last_step"] = 0,
+				["is_odds_view"] = 1, ["stepup_count"] = 0, ["is_last_step"] = 0,
 			};
 		}
 
