@@ -986,6 +986,9 @@ namespace Host
 			// (the card exchange's confirm window: its exchange button's text under the button, which it hides where the
 			// materials fall short, CmnExchangeConfirmWindow.cs:151)
 			{ "CmnExchangeConfirmWindow.exchangeButtonText", "exchangeButton" },
+			// (the gacha ticket's check window: its multi-use button's text under the multi-use button, which it hides for a
+			// single ticket, CmnWindowGachaCheck.cs:69-71)
+			{ "CmnWindowGachaCheck.m_multi_use_btn_lbl", "m_canUseMultiBtn" },
 			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's
 			// release view holds its button, texts, name and material slots' place, its lock view its name (StoryReleaseWindow.cs:148);
 			// the ticket result's count under its use button; the special honor list under its mode's object; the story menu's lists
@@ -1118,6 +1121,8 @@ namespace Host
 			{ "StoryMenu.sideBtnObj", "OnMainClick,OnCharClick,OnEventClick" },
 			// (the gacha check window's odds button, shown only where the gacha's odds are shown, GachaCheckWindow.cs:342)
 			{ "GachaCheckWindow.gachaOddBtn", "OnOpenUnitRatioWindow" },
+			// (the gacha ticket's check window's multi-use button, shown only for more than one ticket, CmnWindowGachaCheck.cs:69-71)
+			{ "CmnWindowGachaCheck.m_canUseMultiBtn", "OnClickMultiUseBtn" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055): none while
