@@ -983,6 +983,14 @@ namespace Host
 			{ "InventoryUI.fameUpdater", "fameObject" }, { "InventoryUI.listUpdater", "cardListBaseObject" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
 			// (the gacha check window's draw buttons under the group it shows, GachaCheckWindow.cs:462-474)
 			{ "GachaCheckWindow.centerButton", "oneButtonGroup" }, { "GachaCheckWindow.leftButton", "twoButtonGroup" }, { "GachaCheckWindow.rightButton", "twoButtonGroup" },
+			// (its odds button's text under the odds button, which it shows only for a gacha whose odds are shown, GachaCheckWindow.cs:342)
+			{ "GachaCheckWindow.gachaOddBtnLbl", "gachaOddBtn" },
+			// (the card exchange's confirm window: its exchange button's text under the button, which it hides where the
+			// materials fall short, CmnExchangeConfirmWindow.cs:151)
+			{ "CmnExchangeConfirmWindow.exchangeButtonText", "exchangeButton" },
+			// (the gacha ticket's check window: its multi-use button's text under the multi-use button, which it hides for a
+			// single ticket, CmnWindowGachaCheck.cs:69-71)
+			{ "CmnWindowGachaCheck.m_multi_use_btn_lbl", "m_canUseMultiBtn" },
 			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's
 			// release view holds its button, texts, name and material slots' place, its lock view its name (StoryReleaseWindow.cs:148);
 			// the ticket result's count under its use button; the special honor list under its mode's object; the story menu's lists
@@ -1076,6 +1084,10 @@ namespace Host
 			// (its move buttons and the move mode's cancel, slid in by its menu where its state moves cards: InventryStateBase.cs:85-97,
 			// CardMoveSelectState.cs:23, CardFusionModeStates.cs:21)
 			"InventoryUI.toWarehouseButton", "InventoryUI.toInventoryButton", "InventoryUI.moveCancelButton",
+			// (the card exchange's lineup switch button, slid in by a shop's pick and out on the way back to the shop list: CardExchange.cs:71, 80)
+			"CardExchange.m_switch_lineup",
+			// (the gacha's home and back buttons, one slid in as the gacha opens: the back button where a scene stacked it, else the home button, Gacha.cs:249-255)
+			"Gacha.homeBackAnimation", "Gacha.backBtnAnimation",
 			// (the menu's title, slid in only by its Open: none where SetupScene opens none, the item box's, Menu_Title.cs:170-174, 243; Home's opens with its menu, Menu.cs:182)
 			"Menu_Title.m_inout",
 			// (the battle's cancel button, shown only once a card is picked: it starts unseen and plays its In only on a change,
@@ -1130,6 +1142,10 @@ namespace Host
 			// (the room search's type, group and quest buttons, in their order: a group waits for a type, a quest for a group, a
 			// password turns all off, TeamLo_PassWindow.cs:123-130, 248-270, 370-402)
 			{ "TeamLo_PassWindow.m_mode_btn_list", "onClickType,onClickGroup,onClickQuest" },
+			// (the gacha check window's odds button, shown only where the gacha's odds are shown, GachaCheckWindow.cs:342)
+			{ "GachaCheckWindow.gachaOddBtn", "OnOpenUnitRatioWindow" },
+			// (the gacha ticket's check window's multi-use button, shown only for more than one ticket, CmnWindowGachaCheck.cs:69-71)
+			{ "CmnWindowGachaCheck.m_canUseMultiBtn", "OnClickMultiUseBtn" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055, 1196; an
