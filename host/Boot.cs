@@ -1093,7 +1093,9 @@ namespace Host
 			// (the battle's cancel button, shown only once a card is picked: it starts unseen and plays its In only on a change,
 			// CancelBtn.cs:22-29, EndBtn.cs:312-332; its sphere button, which starts out and slides in only for a deck with
 			// spheres, SphereBtn.cs:32, 219-229)
-			"CancelBtn", "SphereBtn" };
+			"CancelBtn", "SphereBtn",
+			// (the profile's name edit button, slid in only on the player's own profile: Profile.cs:195-197)
+			"Profile.m_name_edit_btn" };
 		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values, or m_sub_menu's index; the battle
 		// tab's top page opens the quest and arena pages, Menu_BattleItem.cs:339-460, their buttons open the next pages or scenes;
 		// Home's top page 1 opens its story page 2, Menu_HomeItem.cs:436-456).
