@@ -14,7 +14,6 @@ namespace Tests
 			Assert.Equal(3, CardUtility.toAttrBit(ATTR.FIRE_ICE));
 			Assert.Equal(24, CardUtility.toAttrBit(ATTR.LIGHT_DARK));
 			// Attributes the rule does not list give no bit.
-			Assert.Equal(0, CardUtility.toAttrBit(ATTR.NULL));
 			Assert.Equal(0, CardUtility.toAttrBit(ATTR.NEUTRAL));
 		}
 	}

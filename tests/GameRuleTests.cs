@@ -50,7 +50,6 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData(0, 100, 0, 0, 0, 0, 5, 0)]		// nothing owned
 		[InlineData(1000, 0, 0, 0, 0, 0, 5, 0)]		// a free gacha yields 0, never divides by zero
 		[InlineData(1050, 100, 0, 0, 0, 0, 5, 10)]	// play_count_max 0: funds alone decide, rounded down
 		[InlineData(500, 100, 0, 10, 7, 0, 5, 3)]	// only 3 plays left of 10

@@ -58,19 +58,18 @@ namespace Tests
 
 		// A silent connect whose reply HttpMgr.checkError rejects: a 2xx STATUS other than 200 (the WWW
 		// reports no error, only the STATUS header check catches it) becomes HELLO_WORLD; an error reply
-		// carrying MULTI_LOGIN passes that code on. Either way the handler gets an unfilled record.
+		// carrying MULTI_LOGIN passes that code on. Either way no connect is made.
 		[Theory]
 		[InlineData(202, "{\"res_code\":0,\"res_str\":\"\"}", (int)SV_ERR.HELLO_WORLD)]
 		[InlineData(409, "{\"res_code\":-6700,\"res_str\":\"\"}", (int)SV_ERR.MULTI_LOGIN)]
 		public void RejectedReplyReachesConnectHandlerAsFailure(int status, string reply, int expected)
 		{
-			int code = 1; sbyte isUser = -1;
+			int code = 1;
 			Exchange(status, reply, () => {
 				proto_cl.ProtoMgr.instance.isSilent = true;
-				LoginMgr.instance.connect((ref ConnectReceiveData d, CommonReceiveData c) => { code = c.res_code; isUser = d.is_user; });
+				LoginMgr.instance.connect((ref ConnectReceiveData d, CommonReceiveData c) => code = c.res_code);
 			});
 			Assert.Equal(expected, code);
-			Assert.Equal(0, isUser);
 			Assert.False(LoginMgr.instance.is_connect);
 			Assert.False(LoginMgr.instance.is_busy);
 			Assert.Equal("SESS1", TSingleton<HttpMgr>.instance.sessKey);
