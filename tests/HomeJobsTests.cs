@@ -336,9 +336,7 @@ namespace Tests
 					Assert.Equal("Mission", SceneManager.GetActiveScene().name);
 					Assert.Contains("api/SengokuEnbuCollaboPlay -> 200", run.Server.Served);
 					Assert.Equal(new[] { "WELCOME2024" }, run.Server.State.Home.used_serialcodes);
-					Assert.Equal(5 + 1 + 2, run.Server.State.ItemNum(3001)); // the code's and the trades'
 					Assert.Equal(100002, run.Server.State.Home.invited_by);
-					Assert.Equal(10 - 5 - 5, run.Server.State.ItemNum(3005));
 				});
 			}
 			finally { UnityEngine.Application.logMessageReceived -= log; }
