@@ -113,9 +113,10 @@ namespace Tests
 			}, View(4), "ui.common.ToggleSprite.OnClick", "ui.card.CardInventoryItem.notifyClick@5=true", "CardSell.OnSellButton", "ui.card.CardCheckWindow.OnLeftButton");
 		}
 
-		// The game keeps a buddy of each kind per unlocked arthur: the Hawk 602 (row 0), the only one of its kind, is refused.
+		// The game keeps buddies of as many kinds as arthurs with their burst unlocked (four, CardSell.cs:345-346): the sale of the
+		// Hawk 602 (row 0), the only one of its kind, would leave three: refused.
 		[Fact]
-		public void TheOnlyBuddyOfAKindIsNotSold()
+		public void SaleLeavingFewerBuddyKindsThanArthursIsRefused()
 		{
 			Run("onClickSell", run =>
 			{
@@ -285,13 +286,15 @@ namespace Tests
 			Assert.Empty(thrown);
 		}
 
-		// Evolution: the base picked, its material slot pressed and held shows the material's card (1001, lv 40) in the card info window.
+		// Evolution: the base picked, its material slot pressed and held shows the material's card (card 6, 1001 of level cap 40, not the
+		// base, card 1) in the card info window.
 		[Fact]
 		public void EvolutionMaterialSlotHeldShowsTheMaterialsCard()
 		{
 			Run("onClickEvo", run =>
 			{
 				Assert.True(ui.cardinfo.CardInfoWindow.Instance.isActiveAndEnabled);
+				Assert.Equal(6, ui.cardinfo.CardInfoWindow.Instance.cardInfo.uniqid);
 				Assert.Contains("  40\n  0\n  1\n  Slash\n  Sword\n  Bonus: Hits one foe.", run.Screen);
 			}, "EvoFusionBaseSlot.OnPressIcon", "EvoFusionBaseSlot.OnReleaseIcon", "EvoFusionBaseSlot.OnClickIcon",
 				"ui.card.CardInventoryItem.notifyClick@0=true", "EvoFusionMaterialSlot.OnPressIcon", "--hold EvoFusionMaterialSlot");
@@ -314,16 +317,23 @@ namespace Tests
 			}, "Deck.OnOpenSkillList", "ui.decksl.DeckSlCheckWindow.onClick03");
 		}
 
-		// The card box's display button, its window's first toggle: display mode 1 (level); the button shows that mode's sprite.
+		// The card box's display button, its window's second toggle: display mode 6 (rarity; the box opens on 1, level); the
+		// button shows that mode's sprite and the box's list takes it. The device keeps the mode: dropped before and after.
 		[Fact]
-		public void CardBoxDisplayModeOne()
+		public void CardBoxDisplayModeRarity()
 		{
-			const string toggles = "ui.card_inve.CardInveCardViewChangeWindow.m_filter_toggle.toggles";
-			Assert.Empty(EngineScenes.Thrown(() => Run("onClickSell", run =>
+			const string toggles = "ui.card_inve.CardInveCardViewChangeWindow.m_filter_toggle.toggles", kept = "InventoryCardViewMode";
+			UnityEngine.PlayerPrefs.DeleteKey(kept);
+			try
 			{
-				var button = UnityEngine.Object.FindObjectOfType<ui.common.CardViewImageChangeBtn>();
-				Assert.Equal(1, button.selectedIndex);
-			}, "ui.common.CardViewImageChangeBtn.OnClick", toggles + "[0].OnClick")));
+				Assert.Empty(EngineScenes.Thrown(() => Run("onClickSell", run =>
+				{
+					var button = UnityEngine.Object.FindObjectOfType<ui.common.CardViewImageChangeBtn>();
+					Assert.Equal(6, button.selectedIndex);
+					Assert.Equal(ui.common.CardIcon20_00.ViewMode.Rarity, card_inve.CardInventory.Instance.cardViewMode);
+				}, "ui.common.CardViewImageChangeBtn.OnClick", toggles + "[1].OnClick")));
+			}
+			finally { UnityEngine.PlayerPrefs.DeleteKey(kept); UnityEngine.PlayerPrefs.Save(); }
 		}
 
 		// Auto fusion: card 2 (row 5) picked for sale, then the sell screen's auto-select: card 5 picked as the base, card 1
