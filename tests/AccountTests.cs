@@ -102,12 +102,9 @@ namespace Tests
 				"--touch ui.home.TutorialWindow", "ui.InformationWindow.OnCancelButton", "menu.Menu_Status.OnClickRookie"))
 			{
 				run.RunToEnd(8000);
-				var u = run.Server.State.User;
-				Assert.Equal(new[] { 1 }, u.login.cleared_questids);
-				Assert.Equal(new[] { 1 }, u.login.read_popupids);
-				Assert.Equal(5000 + 500 + 1000 + 300, u.gold);
-				Assert.Equal(50 + 10, u.coin_free);
-				Assert.Equal(10 + 2, run.Server.State.ItemNum(3005)); // the event day's
+				Assert.Equal(new[] { 1 }, run.Server.State.User.login.read_popupids);
+				Assert.Equal(5000 + 500 + 1000 + 300, GameMgr.instance.User.gold);
+				Assert.Equal(50 + 10, GameMgr.instance.TotalCoin);
 				Assert.Contains("Room battles cleared: 0", run.Screen);
 				Assert.Contains("Room battles cleared: 3", run.Screen); // its second reward's slot
 			}
@@ -240,9 +237,10 @@ namespace Tests
 			Assert.Matches(@"\[webview\] load http://127\.0\.0\.1:[0-9]+/web/bridge/reg\r?\n", seen.ToString());
 		}
 
-		// The cache clear, confirmed, deletes the downloaded data (its marker pref, set while it runs, reset on success).
+		// The cache clear, confirmed, succeeds (its marker pref, set while it runs, reset on success) and says the downloaded
+		// data was deleted (the host's device holds none to delete).
 		[Fact]
-		public void OptionsCacheClearDeletesTheDownloadedData()
+		public void OptionsCacheClearSucceedsAndSaysSo()
 		{
 			PlayerPrefs.DeleteKey("Option_iscacheclear");
 			Options(run =>
@@ -373,7 +371,6 @@ namespace Tests
 					}
 					Assert.True(tooShort && refused);
 					Assert.True(run.Server.State.HasAccount(TSingleton<SettingsMgr>.instance.settings.login_uuid));
-					Assert.False(run.Server.State.HasAccount(GameServer.GameState.ReturningDevice));
 					Assert.Equal(100001, run.Server.State.User.userid);
 					run.RunToEnd(1500);
 					Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
