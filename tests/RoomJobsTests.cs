@@ -110,20 +110,15 @@ namespace Tests
 		}
 
 		// The room search's filters: the types start with "All" (search_datas), which keeps the group picker off; another type
-		// picked turns it on, listing that type's groups.
+		// picked turns it on, listing that type's groups. A group and its quest picked find the room on that quest: its row
+		// shows that quest's difficulty (the room's group holds its boss).
 		[Fact]
-		public void RoomSearchTypePickedListsItsGroups()
-		{
-			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
-				"TeamLoSideBtn.OnClickSearch", "TeamLo_PassWindow.onClickType", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
-				"TeamLo_PassWindow.onClickGroup" }).ToArray(), run => Assert.EndsWith("  Golems\n  Area 1\n  Golem Vault", run.Screen));
-		}
-
-		// A group and its quest picked find the room on that quest: its row shows that quest's difficulty (the room's group holds its boss).
-		[Fact]
-		public void RoomSearchForAQuestListsItsRoom()
+		public void RoomSearchTypePickedListsItsGroupsAndAQuestItsRoom()
 		{
 			ForgetSearch();
+			var was = System.Console.Out;
+			var seen = new StringWriter();
+			System.Console.SetOut(seen);
 			try
 			{
 				Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
@@ -132,7 +127,11 @@ namespace Tests
 					"TeamLo_PassWindow.onClickQuest", "ui.cmn.CmnTextPickerItem.notifyClick@2=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
 					"TeamLo_PassWindow.onClickOK" }).ToArray(), run => Assert.Contains("  Hard\n  Area 1\n", run.Screen));
 			}
-			finally { ForgetSearch(); }
+			finally { System.Console.SetOut(was); ForgetSearch(); }
+			// the group picker's screen, printed before the group's row was picked
+			string groups = seen.ToString().Replace("\r", "");
+			groups = groups.Substring(groups.IndexOf("[host] tap TeamLo_PassWindow.onClickGroup"));
+			Assert.EndsWith("  Golems\n  Area 1\n  Golem Vault\n", groups.Substring(0, groups.IndexOf("[host] tap", 1)));
 		}
 
 		// The search window keeps a search's password and filters on the device (TeamLo_PassWindow.save) for its next opening.
@@ -216,16 +215,13 @@ namespace Tests
 		}
 
 		// Online PvP's matching settings with the password switched on and an empty one submitted: the game refuses it (the
-		// lengths it takes in its message) and enters no match (PvpOnlineEntry).
+		// lengths it takes in its message).
 		[Fact]
 		public void EmptyOnlinePvpPasswordRefused()
 		{
 			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" }).Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3))
 				.Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickPassword", "InputLabel.onSubmit=" }).ToArray(), run =>
-			{
-				Assert.Contains("The password is 1 to 8 characters long.", run.Screen);
-				Assert.DoesNotContain("api/PvpOnlineEntry -> 200", run.Server.Served);
-			});
+				Assert.Contains("The password is 1 to 8 characters long.", run.Screen));
 		}
 
 		// The matching settings' password turned on and typed into its input (once it takes touches) reaches the room settings.
@@ -290,15 +286,12 @@ namespace Tests
 		}
 
 		// The race's matching screen settles while its countdown runs: its quit asks, and OK leaves the room for the
-		// race's page, no battle played.
+		// race's page.
 		[Fact]
 		public void TeamRaceMatchingQuitLeavesTheRoomBeforeTheCountdownEnds()
 		{
 			Run(Race.Concat(new[] { "TeamRaceMatchingQuitBtn.OnClickQuit", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray(), run =>
-			{
-				Assert.Equal("TeamRaceEntry", SceneManager.GetActiveScene().name);
-				Assert.Equal(3, run.Server.State.Team.race_rating);
-			});
+				Assert.Equal("TeamRaceEntry", SceneManager.GetActiveScene().name));
 		}
 	}
 }

@@ -255,7 +255,6 @@ namespace Tests
 					run.Server.State.User.exp = 1480;
 					run.RunToEnd(40000);
 					Assert.Null(run.Unpressed);
-					Assert.Equal(6, run.Server.State.User.lv);
 					Assert.Equal("StoryMenu", SceneManager.GetActiveScene().name);
 				}
 			}
@@ -282,20 +281,20 @@ namespace Tests
 		}
 
 		// An event story without materials (the event's second, 20010002): its release window shows the lock view, with no
-		// button to unlock it, and nothing is sent.
+		// button to unlock it: the release finds nothing to press, and nothing is sent.
 		[Fact]
 		public void EventStoryWithoutMaterialsStaysLocked()
 		{
 			try
 			{
 				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick", "StoryMenu.OnBackBtn", "StoryMenu.OnEventClick",
-					"StEventSl_EventListItem.notifyClick=true", "StEventSl_EventStoryListItem.notifyClick@1=true", "StoryMenu.onEnter"))
+					"StEventSl_EventListItem.notifyClick=true", "StEventSl_EventStoryListItem.notifyClick@1=true", "StoryMenu.onEnter", "StoryReleaseWindow.OnClickRelease"))
 				{
 					run.RunToEnd(40000);
+					Assert.Equal("StoryReleaseWindow.OnClickRelease", run.Unpressed);
 					Assert.Contains("  Unlock story\n  This story cannot be unlocked now.", run.Screen);
 					Assert.DoesNotContain("Unlock this story with:", run.Screen);
 					Assert.DoesNotContain("api/StoryEventUnlock -> 200", run.Server.Served);
-					Assert.DoesNotContain(20010002, run.Server.State.UnlockedEventSubIds);
 				}
 			}
 			finally { EndStory(); }

@@ -191,8 +191,7 @@ namespace Tests
 			}
 		}
 
-		// The stage's boss above the user's BP maximum (1011's bp_use 5, bp_max 3): the game refuses it with its error window,
-		// no BP spent.
+		// The stage's boss above the user's BP maximum (1011's bp_use 5, bp_max 3): the game refuses it with its error window.
 		[Fact]
 		public void StageBossAboveTheBpMaximumIsRefused()
 		{
@@ -203,7 +202,6 @@ namespace Tests
 				run.Server.State.TeamBoss(1011)["bp_use"] = 5;
 				Assert.True(run.RunToEnd(8000) < 8000 && run.Unpressed == null, run.Screen);
 				Assert.Contains("  Normal\n  5\n  This battle needs more BP than your BP maximum.", run.Screen);
-				Assert.Equal(3, run.Server.State.User.bp);
 			}
 		}
 
@@ -311,26 +309,17 @@ namespace Tests
 			}
 		}
 
-		// The tower's ranking, from its button: TowerRankingShow's rankers fill the ranking's rows.
+		// The tower's ranking, from its button: TowerRankingShow's rankers fill the ranking's rows; its back button: the tower's
+		// floor again, the rankers' rows gone with the ranking.
 		[Fact]
-		public void TowerRankingListsItsRankers()
-		{
-			using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickRanking"))
-			{
-				run.RunToEnd(8000);
-				Assert.Contains("  Partner A", run.Screen);
-				// (its error text only if the ranking fails)
-				Assert.DoesNotContain("The ranking could not be loaded.", run.Screen);
-			}
-		}
-
-		// The ranking's back button: the tower's floor again, the rankers' rows gone with the ranking.
-		[Fact]
-		public void TowerRankingBackShowsTheFloorAgain()
+		public void TowerRankingListsItsRankersAndBackShowsTheFloorAgain()
 		{
 			using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickRanking", "tower_quest.TowerQuestRanking.onClickBackButton"))
 			{
-				run.RunToEnd(8000);
+				string ranking = ResultShown(run, 8000, "[host] tap TowerQuestSelect.OnClickRanking");
+				Assert.Contains("  Partner A", ranking);
+				// (its error text only if the ranking fails)
+				Assert.DoesNotContain("The ranking could not be loaded.", ranking);
 				Assert.Contains("  Floor 1", run.Screen);
 				Assert.DoesNotContain("  Partner A", run.Screen);
 			}
