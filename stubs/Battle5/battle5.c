@@ -316,10 +316,8 @@ const char * battle5_api_gameover(int p1)
 }
 const char * battle5_api_continue_set(int p1) { continue_on = p1 != 0; return none(); }
 const char * battle5_api_input_cmd_get(void) { return none(); }
-void battle5_api_input_cmd_reset(void) { }
 const char * battle5_api_passive_skill_set(int p1, void *p2) { return none(); }
 const char * battle5_api_field_skill_set(void *p1) { return none(); }
-const char * battle5_api_field_skill_clear_all(void) { return none(); }
 const char * battle5_api_continue_data_get(void) { return hp_now(); }
 const char * battle5_api_play_log_set(const char *p1, int p2) { return none(); }
 /* A member's chalice reserved for the next chalice phase (slot 0: none). */

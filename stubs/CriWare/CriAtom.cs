@@ -5,9 +5,6 @@ using System.IO;
 
 public class CriAtomCueSheet
 {
-	internal string name;
-	internal string acbFile;
-	internal string awbFile;
 	internal CriAtomExAcb acb;
 
 	// The stand-in reads nothing, so a cue sheet has finished loading as soon as it is added.
@@ -20,15 +17,11 @@ public class CriAtomCueSheet
 public class CriAtomExAcb
 {
 	private readonly string name;
-	private readonly string acbPath;
-	private readonly string awbPath;
 	internal readonly float seconds;  // how long its (blank) cues last
 
-	internal CriAtomExAcb(string name, string acbPath, string awbPath, float seconds)
+	internal CriAtomExAcb(string name, float seconds)
 	{
 		this.name = name;
-		this.acbPath = acbPath;
-		this.awbPath = awbPath;
 		this.seconds = seconds;
 	}
 
@@ -48,13 +41,10 @@ public class CriAtom : UnityEngine.MonoBehaviour
 	public static CriAtomCueSheet AddCueSheet(string name, string acbFile, string awbFile, CriFsBinder binder)
 	{
 		CriAtomCueSheet sheet = new CriAtomCueSheet();
-		sheet.name = name;
-		sheet.acbFile = acbFile;
-		sheet.awbFile = awbFile;
 		bool found = (binder != null) ? (binder.GetFileSize(acbFile) != -1) : (!string.IsNullOrEmpty(acbFile) && File.Exists(acbFile));
 		if (found)
 		{
-			sheet.acb = new CriAtomExAcb(name, acbFile, awbFile, binder != null ? binder.CueSeconds(acbFile) : 0f);
+			sheet.acb = new CriAtomExAcb(name, binder != null ? binder.CueSeconds(acbFile) : 0f);
 		}
 		s_cue_sheets[name] = sheet;
 		return sheet;
@@ -130,10 +120,6 @@ public class CriAtomExPlayer : IDisposable
 	}
 
 	private CriAtomExAcb m_acb;
-	private int m_cue_id = -1;
-	private int m_voice_priority;
-	private float m_volume = 1.0f;
-	private float m_applied_volume = 1.0f;
 	private bool m_error;
 	private bool m_paused;
 	private CriAtomExPlayback m_playback;
@@ -141,24 +127,13 @@ public class CriAtomExPlayer : IDisposable
 	public void SetCue(CriAtomExAcb acb, int id)
 	{
 		m_acb = acb;
-		m_cue_id = id;
 	}
 
-	public void SetVoicePriority(int priority)
-	{
-		m_voice_priority = priority;
-	}
+	public void SetVoicePriority(int priority) { }
 
-	// Parameters set on the player reach voices already playing only through UpdateAll.
-	public void SetVolume(float volume)
-	{
-		m_volume = volume;
-	}
+	public void SetVolume(float volume) { }
 
-	public void UpdateAll()
-	{
-		m_applied_volume = m_volume;
-	}
+	public void UpdateAll() { }
 
 	// Starting without a cue sheet fails; otherwise the voice runs its (empty) course.
 	public CriAtomExPlayback Start()
@@ -171,7 +146,6 @@ public class CriAtomExPlayer : IDisposable
 			return null;
 		}
 		m_error = false;
-		m_applied_volume = m_volume;
 		m_playback = new CriAtomExPlayback(m_acb.seconds);
 		return m_playback;
 	}

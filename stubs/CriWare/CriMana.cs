@@ -22,10 +22,6 @@ namespace CriMana
 		private bool m_paused;
 		private float m_played;
 		private float m_last_time;
-		private float m_speed = 1.0f;
-		private float m_volume = 1.0f;
-
-		private string moviePath;
 
 		// A movie has no frames to show here: one that is playing runs as a blank movie of BlankSeconds would, its time
 		// going on while it is not paused, and has ended after it.
@@ -47,20 +43,13 @@ namespace CriMana
 		// The movie file is looked for through the binder (loose files only) or as a path.
 		public bool SetFile(CriFsBinder binder, string moviePath, SetMode setMode)
 		{
-			this.moviePath = moviePath;
 			m_file_found = (binder != null) ? (binder.GetFileSize(moviePath) != -1) : System.IO.File.Exists(moviePath);
 			return true;
 		}
 
-		public void SetSpeed(float speed)
-		{
-			m_speed = speed;
-		}
+		public void SetSpeed(float speed) { }
 
-		public void SetVolume(float volume)
-		{
-			m_volume = volume;
-		}
+		public void SetVolume(float volume) { }
 
 		public void Prepare()
 		{

@@ -72,12 +72,8 @@ namespace live2d.framework
 		private long m_start_msec;
 		private int m_current_priority;
 		private int m_reserve_priority;
-		private bool m_debug_mode;
 
-		public void setMotionDebugMode(bool sw)
-		{
-			m_debug_mode = sw;
-		}
+		public void setMotionDebugMode(bool sw) { }
 
 		public int getCurrentPriority()
 		{
@@ -188,13 +184,9 @@ namespace live2d.framework
 	// Part switching by pose; the parts are not drawn, so nothing is switched.
 	public class L2DPose
 	{
-		private string m_json;
-
 		public static L2DPose load(char[] buf)
 		{
-			L2DPose pose = new L2DPose();
-			pose.m_json = (buf == null) ? null : new string(buf);
-			return pose;
+			return new L2DPose();
 		}
 
 		public void updateParam(ALive2DModel model)
@@ -205,13 +197,9 @@ namespace live2d.framework
 	// Hair and cloth physics; nothing is drawn, so nothing is simulated.
 	public class L2DPhysics
 	{
-		private string m_json;
-
 		public static L2DPhysics load(char[] buf)
 		{
-			L2DPhysics physics = new L2DPhysics();
-			physics.m_json = (buf == null) ? null : new string(buf);
-			return physics;
+			return new L2DPhysics();
 		}
 
 		public void updateParam(ALive2DModel model)

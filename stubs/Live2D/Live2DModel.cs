@@ -86,14 +86,10 @@ namespace live2d
 	public class Live2DModelUnity : ALive2DModel
 	{
 		private readonly Dictionary<int, UnityEngine.Texture2D> m_textures = new Dictionary<int, UnityEngine.Texture2D>();
-		private UnityEngine.Matrix4x4 m_matrix = UnityEngine.Matrix4x4.identity;
-		private byte[] m_data;
 
 		public static Live2DModelUnity loadModel(byte[] data)
 		{
-			Live2DModelUnity model = new Live2DModelUnity();
-			model.m_data = data;
-			return model;
+			return new Live2DModelUnity();
 		}
 
 		public void setTexture(int no, UnityEngine.Texture2D texture)
@@ -101,10 +97,7 @@ namespace live2d
 			m_textures[no] = texture;
 		}
 
-		public void setMatrix(UnityEngine.Matrix4x4 matrix)
-		{
-			m_matrix = matrix;
-		}
+		public void setMatrix(UnityEngine.Matrix4x4 matrix) { }
 
 		public void draw()
 		{
@@ -113,25 +106,15 @@ namespace live2d
 		public void releaseModel()
 		{
 			m_textures.Clear();
-			m_data = null;
 		}
 	}
 
-	// A motion with fade times and a length; it moves no parameters here.
+	// A motion with a length; it moves no parameters here.
 	public abstract class AMotion
 	{
-		protected int fadeInMsec = 1000;
-		protected int fadeOutMsec = 1000;
+		public void setFadeIn(int msec) { }
 
-		public void setFadeIn(int msec)
-		{
-			fadeInMsec = msec;
-		}
-
-		public void setFadeOut(int msec)
-		{
-			fadeOutMsec = msec;
-		}
+		public void setFadeOut(int msec) { }
 
 		// Length in milliseconds; -1 runs until replaced or stopped.
 		public virtual int getDurationMSec()
@@ -162,14 +145,6 @@ namespace live2d
 				if (key == "$fps")
 				{
 					if (float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f) && f > 0) fps = f;
-				}
-				else if (key == "$fadein")
-				{
-					if (float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f)) motion.fadeInMsec = (int)f;
-				}
-				else if (key == "$fadeout")
-				{
-					if (float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f)) motion.fadeOutMsec = (int)f;
 				}
 				else if (key[0] != '$')
 				{

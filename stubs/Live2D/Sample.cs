@@ -48,8 +48,6 @@ public class BaseModelUnity : UnityEngine.MonoBehaviour
 	protected float dragX;
 	protected float dragY;
 	protected float accelX;
-	protected float accelY;
-	protected float accelZ;
 	private float m_drag_target_x;
 	private float m_drag_target_y;
 
@@ -100,8 +98,6 @@ public class BaseModelUnity : UnityEngine.MonoBehaviour
 	public void setAccel(float x, float y, float z)
 	{
 		accelX = x;
-		accelY = y;
-		accelZ = z;
 	}
 
 	protected virtual void Awake()
@@ -121,15 +117,11 @@ public class BaseModelUnity : UnityEngine.MonoBehaviour
 public class LAppView
 {
 	private readonly BaseModelUnity m_model;
-	private readonly UnityEngine.Transform m_transform;
 	private bool m_accel_on;
-	private float m_canvas_width;
-	private float m_canvas_height;
 
 	public LAppView(BaseModelUnity model, UnityEngine.Transform transform)
 	{
 		m_model = model;
-		m_transform = transform;
 	}
 
 	public void startAccel()
@@ -137,11 +129,7 @@ public class LAppView
 		m_accel_on = true;
 	}
 
-	public void setupView(float width, float height)
-	{
-		m_canvas_width = width;
-		m_canvas_height = height;
-	}
+	public void setupView(float width, float height) { }
 
 	public void update(UnityEngine.Vector3 acceleration)
 	{

@@ -26,10 +26,6 @@ public class UIPanel : MonoBehaviour
 		set { mClipSoftness = value; }
 	}
 
-	/// <summary>Takes every changed widget below the panel (their changes are shown at once here).</summary>
-	public void Refresh()
-	{
-		UIWidget[] widgets = GetComponentsInChildren<UIWidget>(true);
-		for (int i = 0; i < widgets.Length; i++) widgets[i].isChanged = false;
-	}
+	/// <summary>The widgets' changes are shown at once here: there is nothing to refresh.</summary>
+	public void Refresh() { }
 }

@@ -93,7 +93,6 @@ public class UISprite : UIWidget
 			int w = Mathf.RoundToInt((sp.outer.width + sp.paddingLeft + sp.paddingRight) * ps);
 			int h = Mathf.RoundToInt((sp.outer.height + sp.paddingTop + sp.paddingBottom) * ps);
 			width = w;
-			height = h;
 			Vector3 scale = cachedTransform.localScale;
 			scale.x = w;
 			scale.y = h;

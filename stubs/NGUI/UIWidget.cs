@@ -20,17 +20,15 @@ public class UIWidget : MonoBehaviour
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
 	[SerializeField] protected int mDepth = 0;
 	[SerializeField] protected int mWidth = 100;
-	[SerializeField] protected int mHeight = 100;
 	[SerializeField] protected Material mMat;
 	[SerializeField] protected Texture mTex;
 
 	Transform mTrans;
-	bool mChanged = true;
 
 	public Color color
 	{
 		get { return mColor; }
-		set { if (!mColor.Equals(value)) { mColor = value; mChanged = true; } }
+		set { mColor = value; }
 	}
 
 	public float alpha
@@ -42,25 +40,19 @@ public class UIWidget : MonoBehaviour
 	public Pivot pivot
 	{
 		get { return mPivot; }
-		set { if (mPivot != value) { mPivot = value; mChanged = true; } }
+		set { mPivot = value; }
 	}
 
 	public int depth
 	{
 		get { return mDepth; }
-		set { if (mDepth != value) { mDepth = value; mChanged = true; } }
+		set { mDepth = value; }
 	}
 
 	public int width
 	{
 		get { return mWidth; }
-		set { if (mWidth != value) { mWidth = value; mChanged = true; } }
-	}
-
-	public int height
-	{
-		get { return mHeight; }
-		set { if (mHeight != value) { mHeight = value; mChanged = true; } }
+		set { mWidth = value; }
 	}
 
 	public Transform cachedTransform
@@ -71,26 +63,16 @@ public class UIWidget : MonoBehaviour
 	public virtual Material material
 	{
 		get { return mMat; }
-		set { if (mMat != value) { mMat = value; mChanged = true; } }
+		set { mMat = value; }
 	}
 
 	public virtual Texture mainTexture
 	{
 		get { return (mTex == null && mMat != null) ? mMat.mainTexture : mTex; }
-		set { if (mTex != value) { mTex = value; mChanged = true; } }
+		set { mTex = value; }
 	}
 
-	/// <summary>True once anything shown changed, until the panel takes the change.</summary>
-	public bool isChanged
-	{
-		get { return mChanged; }
-		set { mChanged = value; }
-	}
-
-	public virtual void MarkAsChanged()
-	{
-		mChanged = true;
-	}
+	public virtual void MarkAsChanged() { }
 
 	/// <summary>Rounds the position to whole pixels (there is no texture size to take here).</summary>
 	public virtual void MakePixelPerfect()
@@ -99,6 +81,5 @@ public class UIWidget : MonoBehaviour
 		pos.x = Mathf.Round(pos.x);
 		pos.y = Mathf.Round(pos.y);
 		cachedTransform.localPosition = pos;
-		mChanged = true;
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public int intParameter { get; set; }
 		public Object objectReferenceParameter { get; set; }
 		public SendMessageOptions messageOptions { get; set; } = SendMessageOptions.DontRequireReceiver;
-		public AnimationState animationState { get; internal set; }
 	}
 
 	public sealed class AnimationClip : Motion
@@ -72,7 +71,6 @@ namespace UnityEngine
 				foreach (AnimationEvent e in clip.EventList.ToArray())
 					if ((dt * speed >= 0f ? (e.time > before || (before == 0f && e.time == 0f)) && e.time <= m_Time : e.time < before && e.time >= m_Time))
 					{
-						e.animationState = this;
 						object arg = e.objectReferenceParameter != null ? e.objectReferenceParameter : (object)(e.stringParameter ?? (e.intParameter != 0 ? (object)e.intParameter : e.floatParameter != 0f ? (object)e.floatParameter : null));
 						if (arg == null) arg = e;
 						go.SendMessage(e.functionName, arg, e.messageOptions);

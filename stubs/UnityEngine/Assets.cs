@@ -12,7 +12,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> s_Assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, Func<Object>> s_Factories = new Dictionary<string, Func<Object>>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, Object> s_Placeholders = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-		static readonly List<string> s_SceneNames = new List<string>();
 		static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
 
 		// Set by the host: fills the blank prefab made for a path nobody registered (its root given).
@@ -62,10 +61,8 @@ namespace UnityEngine
 			return root;
 		}
 
-		// Scenes: build index is the order of registration.
 		public static void RegisterScene(string name, Action build)
 		{
-			if (!s_SceneNames.Contains(name)) s_SceneNames.Add(name);
 			s_Scenes[name] = build;
 		}
 
@@ -81,7 +78,6 @@ namespace UnityEngine
 		public static void DropPlaceholders() { s_Placeholders.Clear(); }
 		internal static bool HasScene(string name) { return s_Scenes.ContainsKey(name); }
 		internal static Action SceneBuilder(string name) { Action a; return s_Scenes.TryGetValue(name, out a) ? a : null; }
-		internal static int SceneIndex(string name) { return s_SceneNames.IndexOf(name); }
 
 		internal static string LastName(string path)
 		{
@@ -265,8 +261,7 @@ namespace UnityEngine
 	// An asset bundle is a name; its assets resolve through AssetRegistry as "<bundle>/<asset>", then "<asset>".
 	public class AssetBundle : Object
 	{
-		internal byte[] m_Data;
-		internal AssetBundle(string bundleName, byte[] data) { name = bundleName; m_Data = data; }
+		internal AssetBundle(string bundleName) { name = bundleName; }
 
 		static string BundleName(string path)
 		{
@@ -276,9 +271,9 @@ namespace UnityEngine
 		public static AssetBundle LoadFromFile(string path)
 		{
 			if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
-			return new AssetBundle(BundleName(path), File.ReadAllBytes(path));
+			return new AssetBundle(BundleName(path));
 		}
-		public static AssetBundle LoadFromMemory(byte[] binary) { return binary == null ? null : new AssetBundle(Named(binary), binary); }
+		public static AssetBundle LoadFromMemory(byte[] binary) { return binary == null ? null : new AssetBundle(Named(binary)); }
 		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return Req(LoadFromMemory(binary)); }
 		public static AssetBundle CreateFromFile(string path) { return LoadFromFile(path); }
 		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return LoadFromMemoryAsync(binary); }

@@ -39,7 +39,6 @@ namespace UnityEngine
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
-		internal static bool s_InFrame;
 
 		class InvokeEntry { public MonoBehaviour owner; public string method; public float due; public float rate; public bool dead; }
 
@@ -652,8 +651,6 @@ namespace UnityEngine
 		// ---------- the frame ----------
 		internal static void Frame(float dt)
 		{
-			s_InFrame = true;
-			try
 			{
 				Time.Advance(dt);
 				SceneManager.ProcessPending();
@@ -689,7 +686,6 @@ namespace UnityEngine
 					PlayerPrefs.Save();
 				}
 			}
-			finally { s_InFrame = false; }
 		}
 		static void RunStarts()
 		{

@@ -29,7 +29,7 @@ namespace UnityEngine
 			hitInfo = new RaycastHit();
 			float d;
 			if (!m_Enabled || !bounds.IntersectRay(ray, out d) || d > maxDistance) return false;
-			hitInfo.collider = this; hitInfo.distance = d; hitInfo.point = ray.GetPoint(d); hitInfo.normal = -ray.direction;
+			hitInfo.collider = this; hitInfo.distance = d;
 			return true;
 		}
 		internal override void EngineAttach() { s_All.Add(this); }

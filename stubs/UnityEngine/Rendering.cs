@@ -18,15 +18,13 @@ namespace UnityEngine
 		public TextureWrapMode wrapMode { get; set; }
 	}
 
-	// Keeps its pixels; LoadImage reads the size of PNG/JPEG data and keeps the encoded bytes.
+	// Keeps its pixels; LoadImage reads the size of PNG/JPEG data.
 	public class Texture2D : Texture
 	{
 		Color32[] m_Pixels;
-		byte[] m_Encoded;
-		public TextureFormat format { get; private set; }
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); this.format = format; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
 
 		void Fill(Color32 c) { for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = c; }
@@ -52,7 +50,6 @@ namespace UnityEngine
 			int w, h;
 			if (!ImageSize(data, out w, out h)) { Resize(8, 8); Fill(new Color32(255, 0, 255, 255)); return false; }
 			Resize(w, h);
-			m_Encoded = data;
 			return true;
 		}
 		// Packs the textures in rows (shelves) into this texture, growing it to a power of two up to maxAtlasSize;
@@ -132,10 +129,8 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; this.depth = depth; }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
-		public int depth { get; set; }
-		public RenderTextureFormat format { get; set; }
+		public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
 		public bool IsCreated() { return m_Created; }
 		bool m_Created;
 		public bool Create() { m_Created = true; return true; }

@@ -26,7 +26,7 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		internal class SceneData { public int handle; public string name; public int buildIndex; public bool loaded; }
+		internal class SceneData { public int handle; public string name; }
 		class Pending { public string name; public LoadSceneMode mode; public AsyncOperation op; public bool unload; public int handle; }
 
 		internal const int DontDestroyHandle = -1;
@@ -35,7 +35,7 @@ namespace UnityEngine.SceneManagement
 		static int s_NextHandle = 1;
 		static SceneData s_Active;
 		static SceneData s_Loading;
-		static readonly SceneData s_DontDestroy = new SceneData { handle = DontDestroyHandle, name = "DontDestroyOnLoad", buildIndex = -1, loaded = true };
+		static readonly SceneData s_DontDestroy = new SceneData { handle = DontDestroyHandle, name = "DontDestroyOnLoad" };
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 		public static event Action<Scene> sceneUnloaded;
@@ -47,7 +47,7 @@ namespace UnityEngine.SceneManagement
 			{
 				if (s_Active == null)
 				{
-					s_Active = new SceneData { handle = s_NextHandle++, name = "Untitled", buildIndex = -1, loaded = true };
+					s_Active = new SceneData { handle = s_NextHandle++, name = "Untitled" };
 					s_Scenes.Add(s_Active);
 				}
 				return s_Active;
@@ -86,7 +86,6 @@ namespace UnityEngine.SceneManagement
 		{
 			if (d == null || d == s_DontDestroy) return;
 			EngineCore.DestroyScene(d.handle);
-			d.loaded = false;
 			s_Scenes.Remove(d);
 			if (s_Active == d) s_Active = s_Scenes.Count > 0 ? s_Scenes[0] : null;
 			if (sceneUnloaded != null) sceneUnloaded(new Scene(d.handle));
@@ -104,7 +103,7 @@ namespace UnityEngine.SceneManagement
 				if (p.unload) { Unload(Data(p.handle)); p.op.Complete(); continue; }
 				if (p.mode == LoadSceneMode.Single)
 					foreach (SceneData d in s_Scenes.ToArray()) Unload(d);
-				SceneData nd = new SceneData { handle = s_NextHandle++, name = p.name, buildIndex = AssetRegistry.SceneIndex(p.name), loaded = true };
+				SceneData nd = new SceneData { handle = s_NextHandle++, name = p.name };
 				s_Scenes.Add(nd);
 				Scene oldActive = s_Active != null ? new Scene(s_Active.handle) : new Scene(0);
 				if (p.mode == LoadSceneMode.Single) s_Active = nd;
@@ -115,11 +114,7 @@ namespace UnityEngine.SceneManagement
 				try { if (build != null) build(); }
 				catch (Exception e) { Debug.LogException(e); }
 				finally { s_Loading = null; EngineCore.EndBuild(false); }
-				if (p.mode == LoadSceneMode.Single)
-				{
-					Time.LevelLoaded();
-					if (activeSceneChanged != null) activeSceneChanged(oldActive, new Scene(nd.handle));
-				}
+				if (p.mode == LoadSceneMode.Single && activeSceneChanged != null) activeSceneChanged(oldActive, new Scene(nd.handle));
 				if (sceneLoaded != null) sceneLoaded(new Scene(nd.handle), p.mode);
 				p.op.Complete();
 			}

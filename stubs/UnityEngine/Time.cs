@@ -39,9 +39,6 @@ namespace UnityEngine
 		}
 		internal static void EndFixedStep() { s_InFixed = false; }
 
-		static float s_LevelLoadTime;
-		internal static void LevelLoaded() { s_LevelLoadTime = time; }
-
 		internal static void Advance(float dt)
 		{
 			if (dt < 0f) dt = 0f;

@@ -6,31 +6,16 @@ public class WebViewObject : UnityEngine.MonoBehaviour
 {
 	// Callbacks in the order Init takes them: call from page script, load started, load finished, load error.
 	private Action<string>[] m_callbacks;
-	private bool m_transparent;
-	private string m_user_agent;
-	private int m_left, m_top, m_right, m_bottom;
-	private bool m_visible;
 	private string m_url;
 
 	public void Init(Action<string>[] callbacks, bool transparent, string ua)
 	{
 		m_callbacks = callbacks;
-		m_transparent = transparent;
-		m_user_agent = ua;
 	}
 
-	public void SetMargins(int left, int top, int right, int bottom)
-	{
-		m_left = left;
-		m_top = top;
-		m_right = right;
-		m_bottom = bottom;
-	}
+	public void SetMargins(int left, int top, int right, int bottom) { }
 
-	public void SetVisibility(bool v)
-	{
-		m_visible = v;
-	}
+	public void SetVisibility(bool v) { }
 
 	// The page is not fetched; its address is logged (without its query, which carries the session) and the load is reported
 	// as started and finished. A link of the page is taken relative to it.
