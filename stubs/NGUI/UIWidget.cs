@@ -1,4 +1,4 @@
-// Stand-in for the UI kit's widget base (NGUI UIWidget); keeps colour, alpha, depth, size and pivot, draws nothing.
+// Stand-in for the UI kit's widget base (NGUI UIWidget); keeps colour, alpha, depth, width and pivot, draws nothing.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
