@@ -120,7 +120,7 @@ namespace Host
 		public static bool PressStart()
 		{
 			Type title = Find("Title");
-			var t = title == null ? null : UnityEngine.Object.FindObjectOfType(title) as MonoBehaviour;
+			var t = UnityEngine.Object.FindObjectOfType(title) as MonoBehaviour;
 			if (t == null || !(bool)title.GetProperty("IsInitialized").GetValue(t)) return false;
 			t.SendMessage("OnStartLogin");
 			return true;
@@ -156,13 +156,9 @@ namespace Host
 		// The names the game loads: SimpleSceneMgr's table, and every scene root class.
 		static IEnumerable<string> SceneNames()
 		{
-			var names = new List<string>();
-			FieldInfo table = s_Game.GetType("scene.SimpleSceneMgr")?.GetField("SCENE_NAME", BindingFlags.Public | BindingFlags.Static);
-			if (table != null) names.AddRange((string[])table.GetValue(null));
+			var names = new List<string>((string[])s_Game.GetType("scene.SimpleSceneMgr").GetField("SCENE_NAME", BindingFlags.Public | BindingFlags.Static).GetValue(null));
 			Type sceneBase = s_Game.GetType("SceneBaseBehaviour");
-			if (sceneBase != null)
-				names.AddRange(s_Game.GetTypes().Where(t => !t.IsAbstract && sceneBase.IsAssignableFrom(t) && t.Namespace == null).Select(t => t.Name));
-			if (!names.Contains("Title")) names.Add("Title");
+			names.AddRange(s_Game.GetTypes().Where(t => !t.IsAbstract && sceneBase.IsAssignableFrom(t) && t.Namespace == null).Select(t => t.Name));
 			return names.Distinct();
 		}
 
@@ -179,7 +175,7 @@ namespace Host
 			Load();
 			Type t = s_Game.GetType(name);
 			// The web view's page is tapped on the plug-in's object (WebViewObject: its messages and links).
-			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name) ?? typeof(Boot).Assembly.GetType("Host." + name) ?? (name == nameof(WebViewObject) ? typeof(WebViewObject) : null);
+			return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : Find(name) ?? (name == nameof(WebViewObject) ? typeof(WebViewObject) : null);
 		}
 
 		// A scene: the UI root with its camera and anchors that every scene holds (kept across scenes once made),
@@ -508,7 +504,7 @@ namespace Host
 		{
 			Type inout = s_Game.GetType("UI_InOut");
 			ui.WindowBase w = c as ui.WindowBase;
-			if (w == null && (inout == null || !inout.IsAssignableFrom(c.GetType()))) return;
+			if (w == null && !inout.IsAssignableFrom(c.GetType())) return;
 			Animation a = c.GetComponents<Animation>().FirstOrDefault() ?? c.gameObject.AddComponent<Animation>();
 			if (a.GetClipCount() > 0) return;
 			foreach (string n in w != null ? new[] { w.InAnimationName(), w.OutAnimationName() }.Where(n => !string.IsNullOrEmpty(n))
@@ -655,7 +651,7 @@ namespace Host
 			Type itemBase = s_Game.GetType("ui.common.DynamicListItem"), own = s_Game.GetType(list.GetType().FullName + "Item");
 			bool ownClip = own != null && (list.GetType().BaseType == s_Game.GetType("ui.common.CtrlClip") && list.GetType().Namespace != "ui.common" || list.GetType().BaseType == s_Game.GetType("ui.common.DynamicPicker"));
 			if (ownClip) itemBase = own;
-			if (itemBase == null || !ownClip && !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
+			if (!ownClip && !s_Game.GetType("ui.common.DynamicList").IsAssignableFrom(list.GetType()) || list.GetComponentsInChildren(itemBase, true).Length > 0) return;
 			FieldInfo back = null;
 			Type item = ownClip ? own : s_Game.GetTypes().FirstOrDefault(t => itemBase.IsAssignableFrom(t) && !t.IsAbstract
 				&& (back = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == list.GetType())) != null)
