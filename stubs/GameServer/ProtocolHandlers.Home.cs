@@ -54,8 +54,9 @@ namespace GameServer
 			if (day != null)
 			{
 				Note("login bonus day " + day.day_num + ": " + day.reward.type + " " + day.reward.num + " (gold " + S.User.gold + ", coins " + (S.User.coin + S.User.coin_free) + ")");
-				daily.Add(new JsonObject { ["reward"] = S.ResultRewardJson(day.reward, new long[0], false), ["day_num"] = day.day_num, ["comment"] = day.comment, ["is_result_reward_in_present_box"] = 0 });
 				S.TakeLoginDayBonuses(beginner, total, evBonus);
+				// day_num: the days logged in all told, that the game's window shows ("Logged in {0} days in all", LoginBonusWindow.cs:200)
+				daily.Add(new JsonObject { ["reward"] = S.ResultRewardJson(day.reward, new long[0], false), ["day_num"] = S.User.login.total_days, ["comment"] = day.comment, ["is_result_reward_in_present_box"] = 0 });
 				foreach (var b in beginner.Concat(total).Concat(evBonus)) Note("login bonus " + b.comment + ": " + b.reward.type + " " + b.reward.num);
 			}
 			var friends = S.TakeFriendPoints();

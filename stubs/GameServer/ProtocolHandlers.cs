@@ -406,7 +406,12 @@ namespace GameServer
 			}
 			it.num--;
 			Note("item " + itemid + " used: " + it.num + " left (AP " + S.User.ap + "/" + S.User.ap_max + ", BP " + S.User.bp + "/" + S.User.bp_max + ")");
-			return ProtocolReply.Ok(new JsonObject { ["item"] = S.ItemJson(it), ["ap"] = S.User.ap, ["ap_max"] = S.User.ap_max, ["bp"] = S.User.bp, ["bp_max"] = S.User.bp_max });
+			var u = S.User;
+			return ProtocolReply.Ok(new JsonObject
+			{
+				["item"] = S.ItemJson(it), ["ap"] = u.ap, ["ap_max"] = u.ap_max, ["ap_next_sec"] = GameState.NextSec(u.ap, u.ap_max, u.ap_heal_sec, u.ap_time),
+				["bp"] = u.bp, ["bp_max"] = u.bp_max, ["bp_next_sec"] = GameState.NextSec(u.bp, u.bp_max, u.bp_heal_sec, u.bp_time),
+			});
 		}
 
 		JsonArray ShopTabsJson()
