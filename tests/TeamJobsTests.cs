@@ -170,7 +170,8 @@ namespace Tests
 		// A stage quest: the special groups, the stage area (StageSt), its first stage, a boss of it (the list's second
 		// row: Normal), the stage info's entry, the deck, the partners, battle: the boss's BP is spent; won, the stage's
 		// points (60) bring its attack reward (100 gold) in the stage bonus window, closed; Result's Next goes back to the
-		// stage area (the end's scene_transition), where the stage's clear notice opens.
+		// stage area (the end's scene_transition), where the stage's clear notice opens; closed, the stage's info shows its
+		// 60 points, which reach its battle reward.
 		[Fact]
 		public void StageBattleEndsOnResultThenTheStage()
 		{
@@ -178,16 +179,18 @@ namespace Tests
 			var battle = Battle(2);
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStSwitchBtn.OnClick", "TeamSlStLItemPickerItem.notifyClick=true",
 				"ui.common.StageIcon.onClickIcon", "StageInfoDifficultyListItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners)
-				.Concat(battle.Take(battle.Length - 1)).Concat(new[] { "StageRewardWindow.OnClickClose", "ui.result.NextBtn.onClick" }).ToArray()))
+				.Concat(battle.Take(battle.Length - 1)).Concat(new[] { "StageRewardWindow.OnClickClose", "ui.result.NextBtn.onClick", "ui.cmn.CmnWindow06.OnCenterButton", "ui.common.StageIcon.onClickIcon" }).ToArray()))
 			{
-				run.RunToEnd(20000);
+				string notice = ResultShown(run, 20000, "  Stage reward");
 				Assert.Equal("StageSt", SceneManager.GetActiveScene().name);
 				Assert.Equal(1011, Assert.Single(run.Server.State.Team.cleared_bossids));
 				Assert.Equal(2, run.Server.State.User.bp);
 				Assert.Equal(60, run.Server.State.Team.stage_points[101]);
 				Assert.Equal(5500 + 200 + 100, run.Server.State.User.gold);
 				Assert.Equal(new[] { 101 }, run.Server.State.Team.stage_clear_noticed);
-				Assert.Contains("  Stage reward\n  Stage 1-1 cleared. Its clear reward needs 100 pt.", run.Screen);
+				Assert.StartsWith("  Stage reward\n  Stage 1-1 cleared. Its clear reward needs 100 pt.", notice.Replace("\r", ""));
+				Assert.Contains("  Area 1\n  60 pt\n", run.Screen);
+				Assert.Contains("  Every reward earned\n", run.Screen);
 			}
 		}
 

@@ -150,7 +150,8 @@ namespace GameServer
 			return ProtocolReply.Ok(StoryEndJson(first ? ClearRewards(st) : null, new JsonArray()));
 		}
 
-		/// <summary>StoryTeamBattleInfo of the group's team-battle stories (story_more.json names each one's group); state_flag 1 once read.</summary>
+		/// <summary>StoryTeamBattleInfo of the group's team-battle stories (story_more.json names each one's group); state_flag bits as
+		/// StoryTeamBattleStateBit names them: DEFAULT (1) while unread, CLEARED (2) once read.</summary>
 		JsonArray TeamBattleStoriesJson(int groupid)
 		{
 			var a = new JsonArray();
@@ -158,7 +159,7 @@ namespace GameServer
 				a.Add(new JsonObject
 				{
 					["story_teambattleid"] = (int)st["story_teambattleid"], ["talkid"] = (int)st["talkid"], ["title"] = (string)st["title"], ["is_lock"] = 0,
-					["state_flag"] = S.ClearedTeamBattleStoryIds.Contains((int)st["story_teambattleid"]) ? 1 : 0,
+					["state_flag"] = S.ClearedTeamBattleStoryIds.Contains((int)st["story_teambattleid"]) ? 1 << 1 : 1 << 0,
 					["unlock"] = new JsonObject { ["name"] = "", ["difficulty"] = "", ["story_tab_name"] = "", ["story_sectionid"] = 0, ["story_section_title"] = "", ["story_title"] = "", ["story_sub_title"] = "" },
 				});
 			return a;
@@ -309,7 +310,8 @@ namespace GameServer
 		}
 
 		// ---- stage quests ----
-		/// <summary>StageQuestRaidBoss of a stage: its boss group of team.json, as a stage quest's (stage type 11).</summary>
+		/// <summary>StageQuestRaidBoss of a stage: its boss group of team.json, as a stage quest's (stage type 11); its HP full (hp_rate in
+		/// thousandths, as StageInfoInfo and StageIcon read it) and the points the stage has earned.</summary>
 		JsonObject RaidBossJson(JsonObject st, int areaid)
 		{
 			var g = GroupJson(TeamMaster["groups"].AsArray().First(x => (int)x["boss_groupid"] == (int)st["boss_groupid"]));
@@ -322,7 +324,7 @@ namespace GameServer
 			var attacks = new JsonArray();
 			foreach (var a in (st["attack_reward"] ?? new JsonArray()).AsArray())
 				attacks.Add(new JsonObject { ["need_point"] = (int)a["need_point"], ["rewards"] = RewardsJson(a["rewards"]) });
-			return new JsonObject { ["hp_rate"] = 100, ["point"] = 0, ["clear_reward"] = clears, ["attack_reward"] = attacks, ["boss_group"] = g };
+			return new JsonObject { ["hp_rate"] = 1000, ["point"] = points, ["clear_reward"] = clears, ["attack_reward"] = attacks, ["boss_group"] = g };
 		}
 
 		JsonArray RewardsJson(JsonNode rewards)
@@ -385,7 +387,7 @@ namespace GameServer
 				{
 					["stageid"] = id, ["require_stageid"] = new JsonArray(req.Select(x => (JsonNode)x).ToArray()), ["stage_type"] = (int)st["stage_type"],
 					["posX"] = (int)st["posX"], ["posY"] = (int)st["posY"], ["is_release_now"] = req.All(x => StageCleared(stages.First(y => (int)y["stageid"] == x))) ? 1 : 0,
-					["is_clear_done"] = StageCleared(st) ? 1 : 0, ["is_chance_time"] = -1,
+					["is_clear_done"] = StageCleared(st) ? 1 : 0, ["is_chance_time"] = 0,
 					["raid_boss"] = new JsonArray(RaidBossJson(st.AsObject(), (int)q["areaid"])),
 				});
 			}
