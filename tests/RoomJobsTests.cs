@@ -13,7 +13,7 @@ namespace Tests
 		static readonly string[] Room = Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomMake",
 			"TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick=true", "DeckSlOkBtn.onClick" }).ToArray();
 
-		static void Run(string[] taps, System.Action<Host.Session> check) { EngineScenes.RunTaps(taps, check); }
+		static void Run(string[] taps, System.Action<Host.Session> check, System.Action<GameServer.GameState> setup = null) { EngineScenes.RunTaps(taps, check, setup); }
 
 		// The taps, then frames up to the limit (a battle on the battle server waits for its replies: its screen may
 		// seem settled before the battle is over). check sees the run and the screens it printed.
@@ -252,17 +252,19 @@ namespace Tests
 				(run, seen) => Assert.EndsWith("/race/rules.html", TSingleton<WebMgr>.Instance.URL));
 		}
 
-		// The race's deck back button (TeamRaceEntry.onDeckBack) reopens the race's description, its name and rating;
-		// the deck's figures and its name went with the deck.
-		[Fact]
-		public void TeamRaceDeckBackShowsTheRaceAgain()
+		// The race's deck back button (TeamRaceEntry.onDeckBack) reopens the race's description, its name and rating (the
+		// rating's name as Result names it: 3 B, 4 A); the deck's figures and its name went with the deck.
+		[Theory]
+		[InlineData(3, "B")]
+		[InlineData(4, "A")]
+		public void TeamRaceDeckBackShowsTheRaceAgain(int rating, string name)
 		{
 			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick", "DeckSlBackBtn.onClick" }).ToArray(), run =>
 			{
-				Assert.EndsWith("  Spring Race\n  B", run.Screen);
+				Assert.EndsWith("  Spring Race\n  " + name, run.Screen);
 				Assert.DoesNotContain("  1550\n", run.Screen);
 				Assert.DoesNotContain("  Deck 1\n", run.Screen + "\n");
-			});
+			}, state => state.Team.race_rating = rating);
 		}
 
 		static readonly string[] Race = Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick",

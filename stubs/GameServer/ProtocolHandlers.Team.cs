@@ -63,7 +63,7 @@ namespace GameServer
 		// ---- shapes ----
 		static JsonArray Empty() { return new JsonArray(); }
 
-		/// <summary>TeamBattleBossInfo. state: 0 not yet cleared, 1 cleared.</summary>
+		/// <summary>TeamBattleBossInfo. state (TEAMBATTLE_BOSS_STATE): 0 not yet cleared (NEW), 2 cleared (CLEAR).</summary>
 		JsonObject BossJson(JsonNode b)
 		{
 			int id = (int)b["bossid"];
@@ -74,7 +74,7 @@ namespace GameServer
 			{
 				["bossid"] = id, ["is_only_my_deck"] = 0, ["arthur_limit"] = (int?)b["arthur_limit"] ?? 0, ["end_turn"] = (int?)b["end_turn"] ?? 20,
 				["difficulty"] = (string)b["difficulty"], ["bp_use"] = (int?)b["bp_use"] ?? 0, ["bp_use_half"] = (int?)b["bp_use_half"] ?? 0, ["is_continue"] = 1, ["bg_num"] = 1,
-				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 1 : 0, ["hint"] = (string)b["hint"] ?? "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
+				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 2 : 0, ["hint"] = (string)b["hint"] ?? "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
 				["is_model"] = (int?)b["is_model"] ?? 0, ["user_buff_id"] = (b["user_buff_id"] ?? Empty()).DeepClone(), ["unlock_expire_time"] = S.Team.unlock_expire_time.GetValueOrDefault(id), ["is_daily_ranking"] = b["clears"] != null ? 1 : 0,
 				["awake"] = new JsonObject { ["is_turn"] = 0, ["is_cost"] = 0, ["is_buff"] = 0, ["is_sphr_count"] = 0, ["is_deck_trash"] = 0, ["is_deal"] = 0 },
 				["challenge"] = ChallengeProgressJson(b), ["is_lock"] = 0,
@@ -567,7 +567,7 @@ namespace GameServer
 		}
 
 		// ---- tower ----
-		/// <summary>The tower's floors with their bosses; the floor to challenge, the last one fought and the lose marks.</summary>
+		/// <summary>The tower's floors with their bosses; the floor to challenge (0 once every floor is cleared), the last one fought and the lose marks.</summary>
 		ProtocolReply TowerQuestShow(JsonObject r)
 		{
 			var t = TeamMaster["tower"];
@@ -591,7 +591,7 @@ namespace GameServer
 			else if (n > 0) lose.Add(new JsonObject { ["lose_count"] = S.Team.tower_lose_count - 1 });
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["win"] = win, ["lose"] = lose, ["floor"] = S.Team.tower_floor, ["last_battle_floor"] = S.Team.tower_last_battle_floor,
+				["win"] = win, ["lose"] = lose, ["floor"] = t["floors"].AsArray().Any(f => (int)f["floor"] == S.Team.tower_floor) ? S.Team.tower_floor : 0, ["last_battle_floor"] = S.Team.tower_last_battle_floor,
 				["lose_count_now"] = S.Team.tower_lose_count, ["lose_count_max"] = (int)t["lose_count_max"], ["ranks"] = ranks, ["floors"] = floors,
 				["all_clear_text"] = (string)t["all_clear_text"],
 			});
@@ -696,7 +696,7 @@ namespace GameServer
 				["rating"] = S.Team.race_rating,
 				["race"] = new JsonObject
 				{
-					["race_groupid"] = (int)race["race_groupid"], ["name"] = (string)race["name"], ["rating"] = S.Team.race_rating, ["rating_name"] = (string)race["rating_name"],
+					["race_groupid"] = (int)race["race_groupid"], ["name"] = (string)race["name"], ["rating"] = S.Team.race_rating, ["rating_name"] = (string)race["rating_names"][S.Team.race_rating],
 					["pictid"] = (int)race["pictid"], ["open_url"] = BaseUrl + (string)race["open_url"], ["rewards"] = rewards, ["start_time"] = GameState.Now - 3600, ["end_time"] = GameState.Now + 86400,
 				},
 			});
@@ -714,7 +714,7 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>The race's end: the rating moves by the win or lose amount; a win gives the race rewards.</summary>
+		/// <summary>The race's end: the rating moves by the win or lose amount (within the ratings named); a win gives the race rewards.</summary>
 		ProtocolReply TeamRaceResult(JsonObject r)
 		{
 			var race = TeamMaster["race"];
@@ -722,7 +722,7 @@ namespace GameServer
 			bool win = BattleServer.Won(S.Team.roomid);
 			long room = S.Team.roomid;
 			int before = S.Team.race_rating;
-			S.Team.race_rating = Math.Max(0, before + (win ? (int)race["win_rating"] : -(int)race["lose_rating"]));
+			S.Team.race_rating = Math.Min(race["rating_names"].AsArray().Count - 1, Math.Max(0, before + (win ? (int)race["win_rating"] : -(int)race["lose_rating"])));
 			Note("race " + (win ? "won" : "lost") + ": rating " + before + " -> " + S.Team.race_rating);
 			var rewards = new JsonArray();
 			if (win)
