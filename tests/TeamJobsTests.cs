@@ -280,7 +280,7 @@ namespace Tests
 			}
 		}
 
-		// A boss with challenges (the first group's Hard boss, 102): its row shows their progress, and its info's confirm
+		// A boss with challenges (the first group's Hard boss, 102): its row shows their progress (a star each), and its info's confirm
 		// button lists them (ChallengeShow).
 		[Fact]
 		public void BossChallengesShow()
@@ -290,6 +290,7 @@ namespace Tests
 			{
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
 				Assert.Contains(Object.FindObjectsOfType<TeamSlStChallengeProgressIcon>(), i => i.gameObject.activeInHierarchy);	// its row's progress
+				Assert.All(Object.FindObjectsOfType<TeamSlStChallengeProgressIcon>().Where(i => i.gameObject.activeInHierarchy), i => Assert.Equal(2, ((UISprite[])Part(i, "spriteNum")).Count(s => s.gameObject.activeSelf)));	// a star a challenge
 				Assert.Contains("  Win within 10 turns\n  -\n  Win with no continue", run.Screen);
 			}
 		}

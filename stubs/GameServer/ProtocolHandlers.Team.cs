@@ -86,12 +86,12 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>ChallengeProgress of a boss with challenges (team.json): the ones done (won battles met them) and their bits; none without.</summary>
+		/// <summary>ChallengeProgress of a boss with challenges (team.json): their number (the stars shown) and the bits of the ones done (won battles met them); none without.</summary>
 		JsonArray ChallengeProgressJson(JsonNode b)
 		{
 			if ((b["challenges"] ?? Empty()).AsArray().Count == 0) return Empty();
 			int bits = S.Team.challenge_bits.GetValueOrDefault((int)b["bossid"]);
-			return new JsonArray(new JsonObject { ["num"] = System.Numerics.BitOperations.PopCount((uint)bits), ["state_bit"] = bits, ["is_new"] = bits == 0 ? 1 : 0 });
+			return new JsonArray(new JsonObject { ["num"] = b["challenges"].AsArray().Count, ["state_bit"] = bits, ["is_new"] = bits == 0 ? 1 : 0 });
 		}
 
 		/// <summary>The boss's challenges that a won battle's end request shows met, kept done: the turns (CLEAR_TURN_WITHIN) and
