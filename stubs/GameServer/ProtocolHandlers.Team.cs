@@ -645,12 +645,12 @@ namespace GameServer
 			o["btluid"] = 1; o["fieldid"] = (int)pvp["fieldid"]; o["gimmickid"] = 0; o["cost_initial"] = (int)TeamMaster["battle"]["cost_initial"];
 			o["turn_max"] = (int)pvp["turn_max"]; o["seed"] = (int)TeamMaster["battle"]["seed"]; o["hold_max"] = (int)TeamMaster["battle"]["hold_max"];
 			o["enemy_info"] = new JsonObject { ["userid"] = (int)e["userid"], ["name"] = (string)e["name"], ["pvp_point"] = (int)pvp["pvp_point"], ["state"] = 0, ["last_login_time"] = 0, ["comment"] = "" };
-			// The rival's four arthurs (one deck each, ENEMY1..4), as the battle server's rival has.
+			// The rival's four arthurs (one deck each, ENEMY1..4, each of its arthur type's job as the game sets a deck's: DeckUtility.cs:25, PvPMgr.cs:499), as the battle server's rival has.
 			var decks = new JsonArray();
 			for (int t = 1; t <= 4; t++)
 				decks.Add(new JsonObject
 				{
-					["arthur_type"] = t, ["job_type"] = (int)e["job_type"], ["is_burst"] = 0, ["lv"] = (int)e["lv"], ["hp"] = (int)e["hp"],
+					["arthur_type"] = t, ["job_type"] = t, ["is_burst"] = 0, ["lv"] = (int)e["lv"], ["hp"] = (int)e["hp"],
 					["atkp"] = (int)e["atkp"], ["intp"] = (int)e["intp"], ["mndp"] = (int)e["mndp"], ["leader_card_idx"] = 0, ["cards"] = cards.DeepClone(),
 					["support_cards"] = Empty(), ["sphrs"] = Empty(), ["avatars"] = AvatarJson(), ["buddys"] = NoBuddies(),
 				});
