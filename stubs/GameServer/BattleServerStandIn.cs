@@ -265,7 +265,7 @@ namespace GameServer
 		/// <summary>
 		/// A RoomMember per member: in a team or race room the user and the partners who fill it (CPU members); in a PvP
 		/// room the user's four arthurs against the rival's. A race member has its room first; a PvP member ends with its
-		/// first arthur type and PvP rank. The user's values are his deck's (an arthur type without one: 0, as the game reads
+		/// first arthur type and PvP rank (the rival's team.json's, which the game shows as sent: BattleDirectionPvPOnline.cs:72). The user's values are his deck's (an arthur type without one: 0, as the game reads
 		/// an empty member), the others' team.json's.
 		/// </summary>
 		void Members(List<KeyValuePair<string, string>> o, RoomKind kind, long roomid, Deck[] decks)
@@ -277,7 +277,7 @@ namespace GameServer
 				for (int t = 1; t <= 4; t++)
 				{
 					o.Add(Frame("RoomMember", Fields(t, S.User.userid, S.User.lv, t, decks[t - 1] != null ? S.DeckValues(decks[t - 1]) : new int[5], 0, S.User.name, leader != null ? leader.cardid : 0).Concat(new object[] { t, 1 }).ToArray()));
-					o.Add(Frame("RoomMember", Fields(t + 4, (int)e["userid"], (int)e["lv"], t, Values(e, t), 1, (string)e["name"], (int)e["deck"][0]).Concat(new object[] { t, 1 }).ToArray()));
+					o.Add(Frame("RoomMember", Fields(t + 4, (int)e["userid"], (int)e["lv"], t, Values(e, t), 1, (string)e["name"], (int)e["deck"][0]).Concat(new object[] { t, (int)e["pvp_rank"] }).ToArray()));
 				}
 				return;
 			}
