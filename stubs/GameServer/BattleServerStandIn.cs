@@ -276,13 +276,13 @@ namespace GameServer
 				var e = S.TeamMaster["pvp"]["enemy"];
 				for (int t = 1; t <= 4; t++)
 				{
-					o.Add(Frame("RoomMember", Fields(t, S.User.userid, S.User.lv, t, decks[t - 1] != null ? S.DeckValues(decks[t - 1]) : new int[5], 0, S.User.name, leader != null ? leader.cardid : 0).Concat(new object[] { t, 1 }).ToArray()));
+					o.Add(Frame("RoomMember", Fields(t, S.User.userid, S.User.lv, t, decks[t - 1] != null ? S.DeckValues(decks[t - 1]) : new int[5], 0, S.User.name, leader != null ? leader.cardid : 0, leader != null ? leader.lv : 0).Concat(new object[] { t, 1 }).ToArray()));
 					o.Add(Frame("RoomMember", Fields(t + 4, (int)e["userid"], (int)e["lv"], t, Values(e, t), 1, (string)e["name"], (int)e["deck"][0]).Concat(new object[] { t, (int)e["pvp_rank"] }).ToArray()));
 				}
 				return;
 			}
 			var prefix = kind == RoomKind.Race ? new object[] { roomid } : new object[0];
-			o.Add(Frame("RoomMember", prefix.Concat(Fields(MEMBER_USER1, S.User.userid, S.User.lv, S.User.active_arthur_type, S.DeckValues(decks[0]), 0, S.User.name, leader != null ? leader.cardid : 0)).ToArray()));
+			o.Add(Frame("RoomMember", prefix.Concat(Fields(MEMBER_USER1, S.User.userid, S.User.lv, S.User.active_arthur_type, S.DeckValues(decks[0]), 0, S.User.name, leader != null ? leader.cardid : 0, leader != null ? leader.lv : 0)).ToArray()));
 			int m = MEMBER_USER1;
 			foreach (var p in S.TeamMaster["partners"].AsArray().Take(ROOM_MEMBER_MAX - 1))
 				o.Add(Frame("RoomMember", prefix.Concat(Fields(++m, (int)p["userid"], (int)p["lv"], (int)p["arthur_type"], Values(p, (int)p["job_type"]), 1, (string)p["name"], (int)p["deck"][0])).ToArray()));
@@ -291,10 +291,10 @@ namespace GameServer
 		/// <summary>A partner's or the rival's job (a rival arthur's is its arthur type, as the game sets a deck's), and hp, atkp, intp and mndp (team.json).</summary>
 		static int[] Values(JsonNode p, int job) { return new[] { job }.Concat(new[] { "hp", "atkp", "intp", "mndp" }.Select(k => (int)p[k])).ToArray(); }
 
-		/// <summary>A member's fields: type, userid, lv, arthur type, job, hp, atk, int, mnd (values), is_cpu, name, leader card, its fame and lv, deck rank, loading, first matching, costume, seven parts.</summary>
-		static object[] Fields(int type, int userid, int lv, int arthur, int[] values, int cpu, string name, int leader)
+		/// <summary>A member's fields: type, userid, lv, arthur type, job, hp, atk, int, mnd (values), is_cpu, name, leader card, its fame and lv (the user's card's; 1 a partner's, as its deck's cards), deck rank, loading, first matching, costume, seven parts.</summary>
+		static object[] Fields(int type, int userid, int lv, int arthur, int[] values, int cpu, string name, int leader, int leaderLv = 1)
 		{
-			return new object[] { type, userid, lv, arthur }.Concat(values.Cast<object>()).Concat(new object[] { cpu, name, leader, 0, 1, 1, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 }).ToArray();
+			return new object[] { type, userid, lv, arthur }.Concat(values.Cast<object>()).Concat(new object[] { cpu, name, leader, 0, leaderLv, 1, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 }).ToArray();
 		}
 	}
 }
