@@ -253,10 +253,10 @@ namespace Tests
 		}
 
 		// The race's deck back button (TeamRaceEntry.onDeckBack) reopens the race's description, its name and rating (the
-		// rating's name as Result names it: 3 B, 4 A); the deck's figures and its name went with the deck.
+		// rating's name as Result names it: 1 B, 0 A); the deck's figures and its name went with the deck.
 		[Theory]
-		[InlineData(3, "B")]
-		[InlineData(4, "A")]
+		[InlineData(1, "B")]
+		[InlineData(0, "A")]
 		public void TeamRaceDeckBackShowsTheRaceAgain(int rating, string name)
 		{
 			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick", "DeckSlBackBtn.onClick" }).ToArray(), run =>
@@ -272,7 +272,7 @@ namespace Tests
 
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
 		// server counts down (on the matching screen's belt), the race battle plays to its win and TeamRaceResult moves
-		// the rating up (old 3, new 4): Result shows the win, the old and new rating and the reward (800 gold, given), and
+		// the rating up (old 1 B, new 0 A: a lower rating is better): Result shows the win, the old and new rating and the reward (800 gold, given), and
 		// its Next goes back Home.
 		[Fact]
 		public void TeamRacePlaysToResultAndRaisesTheRatingThenHome()
@@ -282,7 +282,7 @@ namespace Tests
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Contains("[host] screen: TeamRaceMatching\n  The race starts in ", seen);
 				Assert.Contains("  Win\n  Rating B -> A\n  Finish reward\n", ResultScreen(seen));
-				Assert.Equal(4, run.Server.State.Team.race_rating);
+				Assert.Equal(0, run.Server.State.Team.race_rating);
 				Assert.Equal(5500 + 800, run.Server.State.User.gold);
 			});
 		}

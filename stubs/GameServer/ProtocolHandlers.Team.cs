@@ -714,7 +714,7 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>The race's end: the rating moves by the win or lose amount (within the ratings named); a win gives the race rewards.</summary>
+		/// <summary>The race's end: the rating moves by the win or lose amount, a win to a better (lower) one, within the ratings named; a win gives the race rewards.</summary>
 		ProtocolReply TeamRaceResult(JsonObject r)
 		{
 			var race = TeamMaster["race"];
@@ -722,7 +722,7 @@ namespace GameServer
 			bool win = BattleServer.Won(S.Team.roomid);
 			long room = S.Team.roomid;
 			int before = S.Team.race_rating;
-			S.Team.race_rating = Math.Min(race["rating_names"].AsArray().Count - 1, Math.Max(0, before + (win ? (int)race["win_rating"] : -(int)race["lose_rating"])));
+			S.Team.race_rating = Math.Min(race["rating_names"].AsArray().Count - 1, Math.Max(0, before + (win ? -(int)race["win_rating"] : (int)race["lose_rating"])));
 			Note("race " + (win ? "won" : "lost") + ": rating " + before + " -> " + S.Team.race_rating);
 			var rewards = new JsonArray();
 			if (win)
