@@ -281,7 +281,7 @@ namespace Tests
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Contains("[host] screen: TeamRaceMatching\n  The race starts in ", seen);
-				Assert.Contains("  Win\n  Rating B -> A\n  Finish reward\n", ResultScreen(seen));
+				Assert.Contains("  Win\n  Rating B -> A\n  Win reward\n", ResultScreen(seen));
 				Assert.Equal(0, run.Server.State.Team.race_rating);
 				Assert.Equal(5500 + 800, run.Server.State.User.gold);
 			});

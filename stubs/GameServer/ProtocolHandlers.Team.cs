@@ -728,7 +728,8 @@ namespace GameServer
 			if (win)
 			{
 				S.GiveAll(race["rewards"], new List<Card>(), new List<Sphr>(), new List<Item>());
-				foreach (var rw in race["rewards"].AsArray()) rewards.Add(new JsonObject { ["type"] = 0, ["reward"] = S.RewardJson(GameState.RewardOf(rw)) });
+				// each given for the win (TEAMRACE_RESULT_REWARD_TYPE WIN 1: Result names a reward's condition by it)
+				foreach (var rw in race["rewards"].AsArray()) rewards.Add(new JsonObject { ["type"] = 1, ["reward"] = S.RewardJson(GameState.RewardOf(rw)) });
 			}
 			S.Team.roomid = 0;
 			return ProtocolReply.Ok(new JsonObject
