@@ -385,10 +385,11 @@ namespace Tests
 		}
 
 		// The tower's past button shows the ranks reached below the floor to challenge: on floor 1 (Bronze) none, no button to
-		// press; on floor 3 (Silver) Bronze.
+		// press; on floor 3 (Silver) Bronze; past the last floor (every floor cleared: the server sends floor 0) the tower says so.
 		[Theory]
 		[InlineData(1, null)]
 		[InlineData(3, "Bronze")]
+		[InlineData(4, "Every floor is cleared.")]
 		public void TowerPastViewListsTheRanksReached(int floor, string past)
 		{
 			using (var run = Run("menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickChallenge"))
