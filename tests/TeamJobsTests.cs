@@ -281,14 +281,16 @@ namespace Tests
 		}
 
 		// A boss with challenges (the first group's Hard boss, 102): its row shows their progress (a star each), and its info's confirm
-		// button lists them (ChallengeShow).
+		// button lists them (ChallengeShow). The group's Normal boss (101), cleared before, has the clear mark on its row (state CLEAR 2).
 		[Fact]
 		public void BossChallengesShow()
 		{
 			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
 				"TeamSlStMItemPickerItem.notifyClick=true", "TeamSlStDropInfoWindow.OnConfirmButton"))
 			{
+				run.Server.State.Team.cleared_bossids.Add(101);
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
+				Assert.Single(Object.FindObjectsOfType<TeamSlStMItemPickerItem>().Where(i => i.gameObject.activeInHierarchy), i => ((UISprite)Part(i, "m_clear_sprite")).enabled);
 				Assert.Contains(Object.FindObjectsOfType<TeamSlStChallengeProgressIcon>(), i => i.gameObject.activeInHierarchy);	// its row's progress
 				Assert.All(Object.FindObjectsOfType<TeamSlStChallengeProgressIcon>().Where(i => i.gameObject.activeInHierarchy), i => Assert.Equal(2, ((UISprite[])Part(i, "spriteNum")).Count(s => s.gameObject.activeSelf)));	// a star a challenge
 				Assert.Contains("  Win within 10 turns\n  -\n  Win with no continue", run.Screen);
