@@ -13,7 +13,7 @@ namespace Tests
 		static readonly string[] Room = Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomMake",
 			"TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick=true", "DeckSlOkBtn.onClick" }).ToArray();
 
-		static void Run(string[] taps, System.Action<Host.Session> check) { EngineScenes.RunTaps(taps, check); }
+		static void Run(string[] taps, System.Action<Host.Session> check, System.Action<GameServer.GameState> setup = null) { EngineScenes.RunTaps(taps, check, setup); }
 
 		// The taps, then frames up to the limit (a battle on the battle server waits for its replies: its screen may
 		// seem settled before the battle is over). check sees the run and the screens it printed.
@@ -252,17 +252,19 @@ namespace Tests
 				(run, seen) => Assert.EndsWith("/race/rules.html", TSingleton<WebMgr>.Instance.URL));
 		}
 
-		// The race's deck back button (TeamRaceEntry.onDeckBack) reopens the race's description, its name and rating;
-		// the deck's figures and its name went with the deck.
-		[Fact]
-		public void TeamRaceDeckBackShowsTheRaceAgain()
+		// The race's deck back button (TeamRaceEntry.onDeckBack) reopens the race's description, its name and rating (the
+		// rating's name as Result names it: 1 B, 0 A); the deck's figures and its name went with the deck.
+		[Theory]
+		[InlineData(1, "B")]
+		[InlineData(0, "A")]
+		public void TeamRaceDeckBackShowsTheRaceAgain(int rating, string name)
 		{
 			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick", "DeckSlBackBtn.onClick" }).ToArray(), run =>
 			{
-				Assert.EndsWith("  Spring Race\n  B", run.Screen);
+				Assert.EndsWith("  Spring Race\n  " + name, run.Screen);
 				Assert.DoesNotContain("  1550\n", run.Screen);
 				Assert.DoesNotContain("  Deck 1\n", run.Screen + "\n");
-			});
+			}, state => state.Team.race_rating = rating);
 		}
 
 		static readonly string[] Race = Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick",
@@ -270,7 +272,7 @@ namespace Tests
 
 		// The team race: its description, the deck, the matching settings' start: the race's room on the battle
 		// server counts down (on the matching screen's belt), the race battle plays to its win and TeamRaceResult moves
-		// the rating up (old 3, new 4): Result shows the win, the old and new rating and the reward (800 gold, given), and
+		// the rating up (old 1 B, new 0 A: a lower rating is better): Result shows the win, the old and new rating and the reward (800 gold, given), and
 		// its Next goes back Home.
 		[Fact]
 		public void TeamRacePlaysToResultAndRaisesTheRatingThenHome()
@@ -279,8 +281,8 @@ namespace Tests
 			{
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Contains("[host] screen: TeamRaceMatching\n  The race starts in ", seen);
-				Assert.Contains("  Win\n  Rating B -> A\n  Finish reward\n", ResultScreen(seen));
-				Assert.Equal(4, run.Server.State.Team.race_rating);
+				Assert.Contains("  Win\n  Rating B -> A\n  Win reward\n", ResultScreen(seen));
+				Assert.Equal(0, run.Server.State.Team.race_rating);
 				Assert.Equal(5500 + 800, run.Server.State.User.gold);
 			});
 		}

@@ -63,7 +63,7 @@ namespace GameServer
 		// ---- shapes ----
 		static JsonArray Empty() { return new JsonArray(); }
 
-		/// <summary>TeamBattleBossInfo. state: 0 not yet cleared, 1 cleared.</summary>
+		/// <summary>TeamBattleBossInfo. state (TEAMBATTLE_BOSS_STATE): 0 not yet cleared (NEW), 2 cleared (CLEAR).</summary>
 		JsonObject BossJson(JsonNode b)
 		{
 			int id = (int)b["bossid"];
@@ -74,7 +74,7 @@ namespace GameServer
 			{
 				["bossid"] = id, ["is_only_my_deck"] = 0, ["arthur_limit"] = (int?)b["arthur_limit"] ?? 0, ["end_turn"] = (int?)b["end_turn"] ?? 20,
 				["difficulty"] = (string)b["difficulty"], ["bp_use"] = (int?)b["bp_use"] ?? 0, ["bp_use_half"] = (int?)b["bp_use_half"] ?? 0, ["is_continue"] = 1, ["bg_num"] = 1,
-				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 1 : 0, ["hint"] = (string)b["hint"] ?? "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
+				["pictid"] = id, ["state"] = S.Team.cleared_bossids.Contains(id) ? 2 : 0, ["hint"] = (string)b["hint"] ?? "", ["reward_cardids"] = cards, ["reward_sphrids"] = Empty(),
 				["is_model"] = (int?)b["is_model"] ?? 0, ["user_buff_id"] = (b["user_buff_id"] ?? Empty()).DeepClone(), ["unlock_expire_time"] = S.Team.unlock_expire_time.GetValueOrDefault(id), ["is_daily_ranking"] = b["clears"] != null ? 1 : 0,
 				["awake"] = new JsonObject { ["is_turn"] = 0, ["is_cost"] = 0, ["is_buff"] = 0, ["is_sphr_count"] = 0, ["is_deck_trash"] = 0, ["is_deal"] = 0 },
 				["challenge"] = ChallengeProgressJson(b), ["is_lock"] = 0,
@@ -86,12 +86,12 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>ChallengeProgress of a boss with challenges (team.json): the ones done (won battles met them) and their bits; none without.</summary>
+		/// <summary>ChallengeProgress of a boss with challenges (team.json): their number (the stars shown) and the bits of the ones done (won battles met them); none without.</summary>
 		JsonArray ChallengeProgressJson(JsonNode b)
 		{
 			if ((b["challenges"] ?? Empty()).AsArray().Count == 0) return Empty();
 			int bits = S.Team.challenge_bits.GetValueOrDefault((int)b["bossid"]);
-			return new JsonArray(new JsonObject { ["num"] = System.Numerics.BitOperations.PopCount((uint)bits), ["state_bit"] = bits, ["is_new"] = bits == 0 ? 1 : 0 });
+			return new JsonArray(new JsonObject { ["num"] = b["challenges"].AsArray().Count, ["state_bit"] = bits, ["is_new"] = bits == 0 ? 1 : 0 });
 		}
 
 		/// <summary>The boss's challenges that a won battle's end request shows met, kept done: the turns (CLEAR_TURN_WITHIN) and
@@ -567,7 +567,7 @@ namespace GameServer
 		}
 
 		// ---- tower ----
-		/// <summary>The tower's floors with their bosses; the floor to challenge, the last one fought and the lose marks.</summary>
+		/// <summary>The tower's floors with their bosses; the floor to challenge (0 once every floor is cleared), the last one fought and the lose marks.</summary>
 		ProtocolReply TowerQuestShow(JsonObject r)
 		{
 			var t = TeamMaster["tower"];
@@ -591,7 +591,7 @@ namespace GameServer
 			else if (n > 0) lose.Add(new JsonObject { ["lose_count"] = S.Team.tower_lose_count - 1 });
 			return ProtocolReply.Ok(new JsonObject
 			{
-				["win"] = win, ["lose"] = lose, ["floor"] = S.Team.tower_floor, ["last_battle_floor"] = S.Team.tower_last_battle_floor,
+				["win"] = win, ["lose"] = lose, ["floor"] = t["floors"].AsArray().Any(f => (int)f["floor"] == S.Team.tower_floor) ? S.Team.tower_floor : 0, ["last_battle_floor"] = S.Team.tower_last_battle_floor,
 				["lose_count_now"] = S.Team.tower_lose_count, ["lose_count_max"] = (int)t["lose_count_max"], ["ranks"] = ranks, ["floors"] = floors,
 				["all_clear_text"] = (string)t["all_clear_text"],
 			});
@@ -645,12 +645,12 @@ namespace GameServer
 			o["btluid"] = 1; o["fieldid"] = (int)pvp["fieldid"]; o["gimmickid"] = 0; o["cost_initial"] = (int)TeamMaster["battle"]["cost_initial"];
 			o["turn_max"] = (int)pvp["turn_max"]; o["seed"] = (int)TeamMaster["battle"]["seed"]; o["hold_max"] = (int)TeamMaster["battle"]["hold_max"];
 			o["enemy_info"] = new JsonObject { ["userid"] = (int)e["userid"], ["name"] = (string)e["name"], ["pvp_point"] = (int)pvp["pvp_point"], ["state"] = 0, ["last_login_time"] = 0, ["comment"] = "" };
-			// The rival's four arthurs (one deck each, ENEMY1..4), as the battle server's rival has.
+			// The rival's four arthurs (one deck each, ENEMY1..4, each of its arthur type's job as the game sets a deck's: DeckUtility.cs:25, PvPMgr.cs:499), as the battle server's rival has.
 			var decks = new JsonArray();
 			for (int t = 1; t <= 4; t++)
 				decks.Add(new JsonObject
 				{
-					["arthur_type"] = t, ["job_type"] = (int)e["job_type"], ["is_burst"] = 0, ["lv"] = (int)e["lv"], ["hp"] = (int)e["hp"],
+					["arthur_type"] = t, ["job_type"] = t, ["is_burst"] = 0, ["lv"] = (int)e["lv"], ["hp"] = (int)e["hp"],
 					["atkp"] = (int)e["atkp"], ["intp"] = (int)e["intp"], ["mndp"] = (int)e["mndp"], ["leader_card_idx"] = 0, ["cards"] = cards.DeepClone(),
 					["support_cards"] = Empty(), ["sphrs"] = Empty(), ["avatars"] = AvatarJson(), ["buddys"] = NoBuddies(),
 				});
@@ -696,7 +696,7 @@ namespace GameServer
 				["rating"] = S.Team.race_rating,
 				["race"] = new JsonObject
 				{
-					["race_groupid"] = (int)race["race_groupid"], ["name"] = (string)race["name"], ["rating"] = S.Team.race_rating, ["rating_name"] = (string)race["rating_name"],
+					["race_groupid"] = (int)race["race_groupid"], ["name"] = (string)race["name"], ["rating"] = S.Team.race_rating, ["rating_name"] = (string)race["rating_names"][S.Team.race_rating],
 					["pictid"] = (int)race["pictid"], ["open_url"] = BaseUrl + (string)race["open_url"], ["rewards"] = rewards, ["start_time"] = GameState.Now - 3600, ["end_time"] = GameState.Now + 86400,
 				},
 			});
@@ -714,7 +714,7 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>The race's end: the rating moves by the win or lose amount; a win gives the race rewards.</summary>
+		/// <summary>The race's end: the rating moves by the win or lose amount, a win to a better (lower) one, within the ratings named; a win gives the race rewards.</summary>
 		ProtocolReply TeamRaceResult(JsonObject r)
 		{
 			var race = TeamMaster["race"];
@@ -722,13 +722,14 @@ namespace GameServer
 			bool win = BattleServer.Won(S.Team.roomid);
 			long room = S.Team.roomid;
 			int before = S.Team.race_rating;
-			S.Team.race_rating = Math.Max(0, before + (win ? (int)race["win_rating"] : -(int)race["lose_rating"]));
+			S.Team.race_rating = Math.Min(race["rating_names"].AsArray().Count - 1, Math.Max(0, before + (win ? -(int)race["win_rating"] : (int)race["lose_rating"])));
 			Note("race " + (win ? "won" : "lost") + ": rating " + before + " -> " + S.Team.race_rating);
 			var rewards = new JsonArray();
 			if (win)
 			{
 				S.GiveAll(race["rewards"], new List<Card>(), new List<Sphr>(), new List<Item>());
-				foreach (var rw in race["rewards"].AsArray()) rewards.Add(new JsonObject { ["type"] = 0, ["reward"] = S.RewardJson(GameState.RewardOf(rw)) });
+				// each given for the win (TEAMRACE_RESULT_REWARD_TYPE WIN 1: Result names a reward's condition by it)
+				foreach (var rw in race["rewards"].AsArray()) rewards.Add(new JsonObject { ["type"] = 1, ["reward"] = S.RewardJson(GameState.RewardOf(rw)) });
 			}
 			S.Team.roomid = 0;
 			return ProtocolReply.Ok(new JsonObject
