@@ -389,6 +389,21 @@ namespace Tests
 			}
 		}
 
+		// The losses the tower allows used up (3 of 3): the floor's start is refused with the tower's state error (its key kept).
+		[Fact]
+		public void TowerFloorRefusedOnceItsLossesAreUsedUp()
+		{
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }.Concat(Partners)
+				.Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
+			{
+				run.Server.State.Team.tower_lose_count = 3;
+				Assert.True(run.RunToEnd(20000) < 20000 && run.Unpressed == null, run.Screen);
+				Assert.Contains("  You have lost as many times as the tower allows.", run.Screen);
+				Assert.Equal(0, run.Server.State.Team.playing_bossid);
+				Assert.Equal(3, run.Server.State.User.items.Find(x => x.itemid == 3003).num);
+			}
+		}
+
 		// The tower's past button shows the ranks reached below the floor to challenge: on floor 1 (Bronze) none, no button to
 		// press; on floor 3 (Silver) Bronze; past the last floor (every floor cleared: the server sends floor 0) the tower says so.
 		[Theory]

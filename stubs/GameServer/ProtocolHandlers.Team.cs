@@ -10,6 +10,7 @@ namespace GameServer
 	public partial class ProtocolHandlers
 	{
 		const int ERR_NOTENOUGH_BP = -1041;
+		const int ERR_TOWER_STATE_INVALID = -3211;
 		/// <summary>The battle server stand-in whose address the room, PvP and race replies hand out; it runs while the game server runs.</summary>
 		public BattleServerStandIn BattleServer { get; private set; }
 
@@ -402,7 +403,10 @@ namespace GameServer
 			if (boss == null) return ProtocolReply.Error(ERR_GENERIC, "boss not found");
 			int bp = (int?)boss[room ? "bp_use_half" : "bp_use"] ?? 0;
 			if (S.User.bp < bp) return ProtocolReply.Error(ERR_NOTENOUGH_BP, "not enough BP");
-			// A tower floor is entered with its item (item_use of itemid).
+			// A tower floor is entered with its item (item_use of itemid), while the losses allowed (lose_count_max) are not used up.
+			var tower = TeamMaster["tower"];
+			if (tower["floors"].AsArray().Any(f => (int)f["bossid"] == bossid) && S.Team.tower_lose_count >= (int)tower["lose_count_max"])
+				return ProtocolReply.Error(ERR_TOWER_STATE_INVALID, "You have lost as many times as the tower allows.");
 			int use = (int?)boss["item_use"] ?? 0;
 			var key = S.User.items.FirstOrDefault(x => x.itemid == ((int?)boss["itemid"] ?? 0));
 			if (use > 0 && (key == null || key.num < use)) return ProtocolReply.Error(ERR_GENERIC, "not enough items to enter the floor");
