@@ -28,7 +28,9 @@ namespace Tests
 				Assert.Equal(4, run.Server.State.ItemNum(3002));
 				Assert.Equal(5000, GameMgr.instance.User.gold);
 				// the bought row's stock as the shop shows it
-				Assert.Contains("  AP potion x1\n  2 left today", run.Screen);
+				Assert.Contains("  AP potion\n  2 left today", run.Screen);
+				// the purchase window names the lineup and the sets bought (ShopMgr.cs:898)
+				Assert.Contains("  BP potion x1 bought.", run.Screen);
 			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop", "ShopItemListItem.onClick", "ui.cmn.CmnBuyCheckWindow.OnBuyButton",
 				"ui.cmn.CmnWindow06.OnCenterButton", "ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnBuyButton");
 		}
@@ -61,7 +63,7 @@ namespace Tests
 				{
 					run.RunToEnd(20000);
 					Assert.Equal("ui.cmn.CmnTextPickerItem.notifyClick@2", run.Unpressed);
-					Assert.Contains("  AP potion x1\n  2 left today", run.Screen);
+					Assert.Contains("  AP potion\n  2 left today", run.Screen);
 				}
 			}
 			finally { EngineScenes.Clear(); }
@@ -364,7 +366,7 @@ namespace Tests
 				Assert.Equal(1, cards.Count(c => c.cardid == 1001));
 				Assert.Equal(4, CardExchangeMgr.instance.tradeShopShowData.shops[0].lineups[0].stock_remain_num);
 				Assert.Equal(2, CardExchange.instance._cardExchangeInfo.trade_shop.trade_shopid);
-				Assert.Contains("BP potion x1\n  x1\n  Event medal", run.Screen);
+				Assert.Contains("BP potion\n  x1\n  Event medal", run.Screen);
 				Assert.DoesNotContain("Exchange for Card 1006?", run.Screen);
 			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange", "CardExchangeProductListItem.notifyClick=true", "CardExchangeLineupListItem.notifyClick=true",
 				"ui.cmn.CmnExchangeConfirmWindow.OnExchangeButton", "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain", "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCardExchange",
@@ -479,7 +481,7 @@ namespace Tests
 				Run(run =>
 				{
 					Assert.Equal(ITEM_SHOP_TAB_TYPE.ITEM, ServiceLocator<ShopMgr>.Instance.CurrentTabType);
-					Assert.Contains("AP potion x1", run.Screen);
+					Assert.Contains("AP potion", run.Screen);
 					Assert.DoesNotContain("Nothing on sale in this tab.", run.Screen);
 				}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop", "Shop.m_tab_toggles.toggles[1].OnClick", "Shop.m_tab_toggles.toggles[0].OnClick");
 			}
