@@ -676,7 +676,7 @@ namespace GameServer
 			return ProtocolReply.Ok(new JsonObject { ["story_battleid"] = Int(r, "story_battleid") });
 		}
 
-		/// <summary>StoryMainEnd (is_clear): a first clear gives the story's rewards and opens the next story.</summary>
+		/// <summary>StoryMainEnd (is_clear): a first clear gives the story's rewards and opens the next story (unlock_notice: the stories it opens, none open before).</summary>
 		ProtocolReply StoryMainEnd(JsonObject r)
 		{
 			int id = S.User.playing_story_mainid;
@@ -687,9 +687,10 @@ namespace GameServer
 			var unlocked = new JsonArray();
 			if (Int(r, "is_clear") != 0 && !S.User.cleared_story_mainids.Contains(id))
 			{
+				var wasOpen = AllStories().Select(x => (int)x["story_mainid"]).Where(x => StoryState(x) != 0).ToList();
 				S.User.cleared_story_mainids.Add(id);
 				rewards = ClearRewards(st);
-				foreach (var next in AllStories().Where(x => !S.User.cleared_story_mainids.Contains((int)x["story_mainid"]) && StoryState((int)x["story_mainid"]) == 1))
+				foreach (var next in AllStories().Where(x => !wasOpen.Contains((int)x["story_mainid"]) && StoryState((int)x["story_mainid"]) == 1))
 					unlocked.Add(new JsonObject { ["story_mainid"] = (int)next["story_mainid"], ["title"] = (string)next["title"] });
 			}
 			return ProtocolReply.Ok(StoryEndJson(rewards ?? new JsonArray(), unlocked));
