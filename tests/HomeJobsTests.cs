@@ -349,12 +349,12 @@ namespace Tests
 			Assert.EndsWith("/web/shop", page[5]);
 		}
 
-		// Profile: a name and comment edit and an honor deck set (slot B's tab, its honor) change the server and the screen (the deck's honors).
+		// Profile: a name and comment edit and an honor deck set (slot B's tab, its second honor, Adventurer; Newcomer fills the empty slots) change the server and the screen (the deck's honors).
 		[Fact]
 		public void ProfileEditsAndHonorDeck()
 		{
 			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.onSubmitEdit=Arthur", "profile.Profile.onSubmitComment=Hello",
-				"profile.Profile.openHonorEditWindow", "Profile_DetailWindow.toggleGroup.toggles[1].OnClick", "profile.Profile_HonorLineupListItem.notifyClick@0=true",
+				"profile.Profile.openHonorEditWindow", "Profile_DetailWindow.toggleGroup.toggles[1].OnClick", "profile.Profile_HonorLineupListItem.notifyClick@1=true",
 				"Profile_DetailWindow.onSendButton" }, run =>
 			{
 				Assert.Equal("ProfileBG", SceneManager.GetActiveScene().name);
