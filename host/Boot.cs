@@ -1122,6 +1122,9 @@ namespace Host
 			// (the deck check window's buttons in their groups, DeckSlCheckWindow.cs:25; a card info's story jump on its story row, CardInfoProfile.cs:394,
 			// its collection jump on its collection row, CardInfoProfile.cs:371)
 			{ "DeckSlCheckWindow.m_btngrp", "onClick01,onClick02,onClick03,onClick04,onClick05" }, { "CardInfoProfile.m_story_grp", "onClickJumpCharaStory" },
+			// (a story row's lock mark, its unlock text's button, shown only on a locked row: StSubSl_SubListItem.cs:138-156,
+			// StEventSl_EventStoryListItem.cs:108-120)
+			{ "StSubSl_SubListItem.btn_LockInfoBtn", "onEdit" }, { "StEventSl_EventStoryListItem.btnLockInfoBtn", "onEdit" },
 			{ "CardInfoProfile.m_cardcl_grp", "onClickJumpCardCollection" },
 			// (a gacha row's buttons: its one-button group's draw, its two-button group's two, the one it shows, GachaLineupListItem.cs:307-345)
 			{ "GachaLineupListItem.buttonOneGroup", "OnClickLeft" }, { "GachaLineupListItem.buttonTwoGroup", "OnClickLeft,OnClickRight" },
