@@ -359,7 +359,8 @@ const char * battle5_api_pvp_cpu_card_play(int p1) { return enemy_of(p1) ? enemy
 const char * battle5_api_pvp_max_turn_set(int p1) { return none(); }
 const char * battle5_api_pvp_member_gameover(int p1) { return battle5_api_gameover(p1); }
 const char * battle5_api_admin_cmd(const char *p1) { return none(); }
-const char * battle5_api_get_skill_info_param(void *p1) { return none(); }
+/* A skill's info parameters (the values its text's format takes, comma-separated): skills are not computed, so one, 0. */
+const char * battle5_api_get_skill_info_param(void *p1) { return "0"; }
 int battle5_api_get_skill_extend_index(int p1, void *p2) { return 0; }
 int battle5_api_support_skill_index_get(void *p1, int p2) { return 0; }
 void battle5_api_card_param_calc(int p1, int p2, void *p3, int p4, void *p5, void *p6) { }
