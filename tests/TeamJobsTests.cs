@@ -42,7 +42,7 @@ namespace Tests
 
 		// One player's quest: a boss group, its second boss (Normal, 101), the stage info's entry (a boss not yet seen), the deck, the
 		// recommended partners, battle: the server spends the boss's BP; two turns win it, TeamBattleSoloEnd gives its
-		// rewards and meets the challenges its request shows (within 10 turns; no enemy reported defeated: not "Defeat 2
+		// rewards and meets the challenges its request shows (within 10 turns; its one enemy reported defeated: not "Defeat 2
 		// enemies"), Result shows them, its challenge button their results (the first row shown), and Next goes back Home.
 		[Fact]
 		public void SoloTeamBattleEndsOnResultThenHome()

@@ -1,7 +1,7 @@
 /* Stand-in for the native battle library (battle5-android): a plain stand-in with the functions BattleDllImport
    imports. It keeps the HP of the members and enemies the game sets and answers each command with result lines
    "cmd,arg,...\n" (BATTLE5_RESULT_CMD TURN 1 turn,side; END 2 end; HP 3 member,max,now,reason; CARD_DEAL 13;
-   CARD_PLAY 14 member,card,target,skill,dependency; CARD_PASS 108 member, as the server
+   CARD_PLAY 14 member,card,target,skill,dependency; CARD_PASS 108 member; ENEMY_BREAK 50 member,0,0,0,valid dead bit, as the server
    stand-in's battle writes them): the user's
    attack takes the first standing enemy down, each enemy phase takes the user members down, until one side falls
    (END USER_WIN 1 / ENEMY_WIN 2). Where the game has set continues on (continue_set), the user members' fall is the
@@ -19,7 +19,7 @@
 
 enum { CMD_TURN = 1, CMD_END = 2, CMD_HP = 3, CMD_CONTINUE_PHASE = 7, CMD_CARD_DEAL = 13, CMD_BUDDY_SLOT = 36, CMD_GAME_OVER = 51,
 	CMD_USER_BURST_GAUGE_STATE = 55, CMD_CARD_PLAY = 14, CMD_CARD_PASS = 108, CMD_CHALICE_SPHR_PLAYABLE = 33,
-	CMD_SPHR_SKILL = 82, CMD_CHALICE_SPHR_RESERVE = 110 };
+	CMD_SPHR_SKILL = 82, CMD_CHALICE_SPHR_RESERVE = 110, CMD_ENEMY_BREAK = 50 };
 enum { SPHR_SLOT_MAX = 3, SPHR_TYPE_CHALICE = 2 };
 /* SphrData (battle/SphrData.cs) in the game's sequential layout: sphrid, count, type, then its skill (SkillData, whose
    skill_base starts with skillid; its physics_type, target and lv at these offsets); SphrSetData holds three. */
@@ -44,7 +44,7 @@ static chalice chalices[USER_MAX][SPHR_SLOT_MAX];
 static int reserved[USER_MAX];
 /* a member's deck (the cards the game set of HAND1..HAND10), its hand in the order drawn and its next draw */
 static int decks[USER_MAX][HAND1 + HAND_DECK], hands[USER_MAX][HAND_DEAL], draw_next[USER_MAX];
-static int turn, over;
+static int turn, over, pvp;	/* pvp: a PvP battle (pvp_start), whose rivals are members, not enemies with a break */
 static int continue_on, continue_wait;
 static int gauge_normal_max, gauge_burst_max;	/* the game's burst gauge definition (BurstGaugeSetData's first fields) */	/* continues set on by the game; the user members fallen, waiting for one */
 static char out[8192];
@@ -59,6 +59,8 @@ static void line(int cmd, int n, long long a, long long b, long long c, long lon
 	len += snprintf(out + len, sizeof out - len, "\n");
 }
 static void hp_line(int type, member *m) { line(CMD_HP, 4, type, m->hp_max, m->hp, 0, 0); }
+/* An enemy's HP after a hit; fallen, its break (ENEMY_BREAK member,0,0,0,valid dead bit) counts it defeated. */
+static void enemy_hp_line(int type, member *m) { hp_line(type, m); if (m->hp <= 0 && !pvp) line(CMD_ENEMY_BREAK, 5, type, 0, 0, 0, 1); }
 static void gauge_line(int type, member *m) { line(CMD_USER_BURST_GAUGE_STATE, 3, type, m->burst ? BURST_BURST : BURST_NORMAL, m->gauge, 0, 0); }
 /* The member's buddies (BUDDY1 in the first of DECK_BUDDY_MAX slots) and its burst skills released (the first). */
 static void buddy_line(int type)
@@ -112,7 +114,7 @@ static const char *attack(void)
 		if (!e->set || e->hp <= 0) continue;
 		long long dmg = atk > (e->hp_max + 2) / 3 ? atk : (e->hp_max + 2) / 3;
 		e->hp = e->hp > dmg ? e->hp - dmg : 0;
-		hp_line(ENEMY1 + i, e);
+		enemy_hp_line(ENEMY1 + i, e);
 		break;
 	}
 	/* the gauges rise while the battle goes on; the chalices with uses left are playable */
@@ -144,7 +146,7 @@ static const char *chalice_exec(void)
 				ENEMY1 + e, c->lv, c->target, c->physics);
 			long long dmg = users[i].atkp > (m->hp_max + 2) / 3 ? users[i].atkp : (m->hp_max + 2) / 3;
 			m->hp = m->hp > dmg ? m->hp - dmg : 0;
-			hp_line(ENEMY1 + e, m);
+			enemy_hp_line(ENEMY1 + e, m);
 			break;
 		}
 	}
@@ -186,7 +188,7 @@ void battle5_api_init(int p1, int p2, int p3)
 	memset(enemies, 0, sizeof enemies);
 	memset(chalices, 0, sizeof chalices);
 	memset(reserved, 0, sizeof reserved);
-	turn = 0; over = 0; continue_on = 0; continue_wait = 0;
+	turn = 0; over = 0; pvp = 0; continue_on = 0; continue_wait = 0;
 	reset();
 }
 void battle5_api_final(void) { }
@@ -246,7 +248,7 @@ const char * battle5_api_enemy_call_skill_set(int p1, int p2, void *p3) { return
 void battle5_api_awake_take_over_set(void *p1) { }
 void battle5_api_trance_gauge_set(void *p1) { }
 const char * battle5_api_npc_ai_add(void *p1) { return none(); }
-const char * battle5_api_start(int p1) { over = 0; return none(); }
+const char * battle5_api_start(int p1) { over = 0; pvp = 0; return none(); }
 /* A member's play: CARD_PLAY member,card,target,skill,dependency of the card chosen, else the first of its hand (HAND1
    when it holds none), at the first standing enemy, and its HP as it stands (the cards' skills are not computed); the card
    leaves the hand; the attack follows. */
@@ -350,7 +352,7 @@ const char * battle5_api_burst_gauge_value_set(int p1, int p2)
 const char * battle5_api_story_battle_end_order(void *p1) { return none(); }
 const char * battle5_api_story_help_card_set(void *p1, int p2) { return none(); }
 const char * battle5_api_story_deck_shuffle_off(void) { return none(); }
-const char * battle5_api_pvp_start(void) { over = 0; return none(); }
+const char * battle5_api_pvp_start(void) { over = 0; pvp = 1; return none(); }
 const char * battle5_api_pvp_user_attack(void) { return attack(); }
 const char * battle5_api_pvp_user_phase(void) { return none(); }
 const char * battle5_api_pvp_turn_phase(void) { return next_turn(); }
