@@ -266,11 +266,12 @@ namespace GameServer
 			if (id == 0 || id == S.User.userid)
 			{
 				var leader = S.LeaderCard();
-				var lc = leader != null ? S.CardJson(leader) : new JsonObject();
-				var deck = S.User.decks.FirstOrDefault(d => d.is_active != 0) ?? S.User.decks.FirstOrDefault() ?? new Deck();
+				// (the active arthur's deck and its status, as its deck screen shows them)
+				var deck = S.User.decks.Where(d => d.arthur_type == S.User.active_arthur_type).OrderByDescending(d => d.is_active).FirstOrDefault() ?? new Deck();
+				var v = S.DeckValues(deck);
 				p = new JsonObject
 				{
-					["name"] = S.User.name, ["lv"] = S.User.lv, ["hp"] = (int?)lc["hp"] ?? 0, ["atkp"] = (int?)lc["atkp"] ?? 0, ["intp"] = (int?)lc["intp"] ?? 0, ["mndp"] = (int?)lc["mndp"] ?? 0,
+					["name"] = S.User.name, ["lv"] = S.User.lv, ["hp"] = v[1], ["atkp"] = v[2], ["intp"] = v[3], ["mndp"] = v[4],
 					["deck"] = new JsonObject
 					{
 						["arthur_type"] = S.User.active_arthur_type, ["is_burst"] = 0, ["job_type"] = deck.job_type, ["deck_rank"] = deck.deck_rank,
