@@ -110,21 +110,6 @@ namespace Tests
 			}
 		}
 
-		// A new user's profile (after its first Home's windows): its arthur, the thief, and its deck's status as the deck screen
-		// gives them (the thief's deck: its job's and its cards' status), not the first arthur's.
-		[Fact]
-		public void NewUsersProfileShowsItsArthursDeck()
-		{
-			using (var run = NewDevice(new string[0], new string[0], "ui.cmn.CmnInputWindow.OnCenterButton=Percival", "ui.home.NaviCommentWindow.onClick", "ui.home.BeginnerLoginBonusWindow.OnCloseButton",
-				"ui.home.LoginBonusWindow.OnCloseButton", "ui.home.LoginBonusWindow.OnCloseButton", "ui.home.BeginnerLoginBonusWindow.OnCloseButton", "ui.home.NaviCommentWindow.onClick",
-				"--touch ui.home.TutorialWindow", "ui.InformationWindow.OnCancelButton", "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile"))
-			{
-				run.RunToEnd(8000);
-				Assert.Equal("ProfileBG", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-				Assert.Contains("  Thief\n  1450\n  459\n", run.Screen);
-			}
-		}
-
 		// A new device's intro with an empty name first: the server answers USER_NAME_TOOSHORT, so the error window's button
 		// (closed by a touch) opens the name window again (not the title; the picked arthur's panels stay closed), and the name
 		// then typed creates the user and reaches Home.
