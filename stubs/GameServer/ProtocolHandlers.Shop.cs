@@ -258,7 +258,8 @@ namespace GameServer
 			for (int i = 0; i < n; i++)
 				foreach (var rw in l["reward"].AsArray()) S.Give(GameState.RewardOf(rw), new List<Card>(), new List<Sphr>(), new List<Item>());
 			S.ShopUser.bought[key] = S.ShopUser.bought.GetValueOrDefault(key) + n;
-			Note("trade: " + (string)l["lineup_name"] + " x" + n + " for cards " + string.Join(",", spend) + " (stock left " + (stock > 0 ? Remain(key, stock).ToString() : "-") + ")");
+			string paid = string.Join(", ", l["prices"].AsArray().Select(p => (string)p["type"] == "CARD" ? "cards " + string.Join(",", spend) : (string)p["type"] + " " + (int)p["id"] + " x" + (int)p["num"] * n));
+			Note("trade: " + (string)l["lineup_name"] + " x" + n + " for " + paid + " (stock left " + (stock > 0 ? Remain(key, stock).ToString() : "-") + ")");
 			return ProtocolReply.Ok(new JsonObject { ["buy_lineup_name"] = (string)l["lineup_name"], ["shops"] = TradeShopsJson(), ["decks"] = S.DecksJson(), ["user"] = S.UserJson() });
 		}
 
