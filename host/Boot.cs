@@ -1002,6 +1002,9 @@ namespace Host
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
 			{ "StoryMenu.eventStorySelectList", "eventStorySelectObj" }, { "StoryMenu.mainEpisodeListPicker", "storySubListObj" },
 			{ "StoryMenu.eventName", "eventStorySelectObj" }, { "StoryMenu.cardName", "charaStorySelectObj" }, { "StoryMenu.eventStoryBtn", "sideBtnObj" },
+			// (a chapter row's voice download bar and percentage under its download panel, which the download shows and its end
+			// hides, MainStoryListItem.cs:218-219, 252-258)
+			{ "MainStoryListItem.downloadBar", "downloadObject" }, { "MainStoryListItem.downloadPerLbl", "downloadObject" },
 			{ "FunctionBtn.*", "mainObj" }, { "BLANK_GROUP.lbl", "obj" },
 			// (a battle's burst window message under the object it moves and hides, BuddySlotSet.cs:139, 196; a panel's hold
 			// button text under its button, ArthurPanelBase.cs:705)
