@@ -126,7 +126,8 @@ namespace Tests
 		}
 
 		// Card box to warehouse: the move mode, a batch selection, the move confirmed: the server holds the cards in the
-		// warehouse, and the game's counts follow (the count of the warehouse before it was fetched rises by the cards moved).
+		// warehouse, and the game's counts follow (the count of the warehouse before it was fetched rises by the cards moved);
+		// the mode's own hint shows (CardMoveSelectState.UpdateInventory sets it).
 		[Fact]
 		public void MovingABatchOfCardsToTheWarehouse()
 		{
@@ -137,6 +138,7 @@ namespace Tests
 				Assert.Equal(3, s.Box.container.Count);
 				Assert.Equal(s.User.cards.Count, CardMgr.instance.GetAllCardNum());
 				Assert.Equal(s.Box.container.Count, GameMgr.instance.User.card_container_num);
+				Assert.Contains("Pick the cards to move to the warehouse.", run.Screen);
 			}, "card_inve.CardInventory.OnCardMoveChange", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton",
 				"ui.card.CardCheckWindow.OnLeftButton");
 		}

@@ -70,6 +70,7 @@ namespace card_inve
 					num2
 				});
 			}
+			this.SetInformationText(a);
 		}
 
 		public override bool IsCardMoveToWarehouse()
