@@ -89,8 +89,10 @@ namespace Host
 			// A scene's root holds its own scene class only: asked for another scene's (Profile's Friend, on whichever root is "Instance") it has none.
 			// A window's prefab holds its one window class: asked for another kind of window (WindowMgr trying CmnWindowBase on a popup's), it has none;
 			// nor has a prefab that its own animation shows (Plays: a belt, WindowMgr.cs:183-205 shows it as an object).
+			// A deck slot's card image is its card icon's: an empty slot hides its icon and has none (DeckListCardSlot.cs:623).
 			AssetRegistry.Grows = (go, t) => !(typeof(SceneBaseBehaviour).IsAssignableFrom(t) && go.GetComponents<SceneBaseBehaviour>().Length > 0)
-				&& !(typeof(ui.WindowBase).IsAssignableFrom(t) && go.GetComponents<MonoBehaviour>().Any(c => c is ui.WindowBase || Plays.ContainsKey(c.GetType().Name)));
+				&& !(typeof(ui.WindowBase).IsAssignableFrom(t) && go.GetComponents<MonoBehaviour>().Any(c => c is ui.WindowBase || Plays.ContainsKey(c.GetType().Name)))
+				&& !(t == typeof(ui.common.CardImage) && go.GetComponents<ui.decksl.DeckListCardSlot>().Length > 0);
 			// A prefab nobody registered holds the game's component of its name (Cmn_Window01 -> CmnWindow01).
 			AssetRegistry.PlaceholderPrefab = (path, root) =>
 			{
