@@ -614,7 +614,8 @@ namespace Tests
 
 		// The deck's rank (the arthur row's rank sprite) is the lower of its stats' rank (param_rank.csv: job 1's and the cards',
 		// 1845 HP / 6 + 597 + 517 + 481 = 1902, B+ from 1800) and its skills' (skill_rank.csv: ten skills of 200 points, their
-		// levels and 100 for each of the three cards of the deck's arthur type, 2351, A).
+		// levels and 100 for each of the three cards of the deck's arthur type, 2351, A). The row shows those stats (the leader's
+		// included).
 		[Fact]
 		public void DeckRankFollowsItsStats()
 		{
@@ -623,6 +624,7 @@ namespace Tests
 				var row = UnityEngine.Object.FindObjectOfType<ui.decksl.DeckArthurListItem>();
 				var rank = (UISprite)row.GetType().GetField("deckRankSprite", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(row);
 				Assert.Equal("Deck_Rank_" + ((int)DECK_RANK.B_PLUS).ToString("d2"), rank.spriteName);
+				Assert.Contains("  1845\n  597\n  517\n  481\n", run.Screen);
 			});
 		}
 

@@ -262,7 +262,7 @@ namespace Tests
 			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick", "DeckSlBackBtn.onClick" }).ToArray(), run =>
 			{
 				Assert.EndsWith("  Spring Race\n  " + name, run.Screen);
-				Assert.DoesNotContain("  1550\n", run.Screen);
+				Assert.DoesNotContain("  1845\n", run.Screen);
 				Assert.DoesNotContain("  Deck 1\n", run.Screen + "\n");
 			}, state => state.Team.race_rating = rating);
 		}

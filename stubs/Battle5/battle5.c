@@ -366,5 +366,7 @@ const char * battle5_api_get_skill_info_param(void *p1) { return "0"; }
 int battle5_api_get_skill_extend_index(int p1, void *p2) { return 0; }
 int battle5_api_support_skill_index_get(void *p1, int p2) { return 0; }
 void battle5_api_card_param_calc(int p1, int p2, void *p3, int p4, void *p5, void *p6) { }
-int battle5_api_leader_card_param_calc(int p1) { return 0; }
+/* A deck leader's stat (DeckUtility.GetMainDeckParam passes its HP, attack, intelligence and mind in turn): no leader bonus is
+   computed, the stat as it is. */
+int battle5_api_leader_card_param_calc(int p1) { return p1; }
 void battle5_api_support_card_param_calc(void *p1, void *p2, int p3, void *p4) { }

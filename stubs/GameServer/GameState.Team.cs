@@ -66,12 +66,12 @@ namespace GameServer
 		public Deck DeckOf(int arthurType, int idx) { return User.decks.FirstOrDefault(d => d.arthur_type == arthurType && d.idx == idx); }
 
 		/// <summary>A deck's job and its hp, atkp, intp and mndp in a battle, as the game's deck gives them (DeckUtility.GetDeckParam):
-		/// the job's and the main cards'. The leader's and the support cards' shares are the battle library's calcs, which its
-		/// stand-in (stubs/Battle5) answers with 0.</summary>
+		/// the job's and the main cards' (the leader's through the battle library's leader calc, which its stand-in, stubs/Battle5,
+		/// answers with the stat as it is). The support cards' share is the library's support calc, which the stand-in answers with 0.</summary>
 		public int[] DeckValues(Deck d)
 		{
 			var job = User.jobs[d.job_type];
-			var cards = d.card_uniqid.Where((id, i) => i != d.leader_card_idx).Select(id => User.cards.FirstOrDefault(c => c.uniqid == id)).Where(c => c != null).Select(CardJson).ToList();
+			var cards = d.card_uniqid.Select(id => User.cards.FirstOrDefault(c => c.uniqid == id)).Where(c => c != null).Select(CardJson).ToList();
 			int Sum(string k) { return cards.Sum(c => (int)c[k]); }
 			return new[] { d.job_type, job.hp + Sum("hp"), job.atkp + Sum("atkp"), job.intp + Sum("intp"), job.mndp + Sum("mndp") };
 		}
