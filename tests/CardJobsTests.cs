@@ -126,7 +126,8 @@ namespace Tests
 		}
 
 		// Card box to warehouse: the move mode, a batch selection, the move confirmed: the server holds the cards in the
-		// warehouse, and the game's counts follow (the count of the warehouse before it was fetched rises by the cards moved).
+		// warehouse, and the game's counts follow (the count of the warehouse before it was fetched rises by the cards moved);
+		// the mode's own hint shows (CardMoveSelectState.UpdateInventory sets it).
 		[Fact]
 		public void MovingABatchOfCardsToTheWarehouse()
 		{
@@ -137,6 +138,7 @@ namespace Tests
 				Assert.Equal(3, s.Box.container.Count);
 				Assert.Equal(s.User.cards.Count, CardMgr.instance.GetAllCardNum());
 				Assert.Equal(s.Box.container.Count, GameMgr.instance.User.card_container_num);
+				Assert.Contains("Pick the cards to move to the warehouse.", run.Screen);
 			}, "card_inve.CardInventory.OnCardMoveChange", "card_inve.CardInventory.OnOpenBatchSelectWindow", "ui.card.BatchSelectWindow.OnLeftButton",
 				"ui.card.CardCheckWindow.OnLeftButton");
 		}
@@ -612,7 +614,8 @@ namespace Tests
 
 		// The deck's rank (the arthur row's rank sprite) is the lower of its stats' rank (param_rank.csv: job 1's and the cards',
 		// 1845 HP / 6 + 597 + 517 + 481 = 1902, B+ from 1800) and its skills' (skill_rank.csv: ten skills of 200 points, their
-		// levels and 100 for each of the three cards of the deck's arthur type, 2351, A).
+		// levels and 100 for each of the three cards of the deck's arthur type, 2351, A). The row shows those stats (the leader's
+		// included).
 		[Fact]
 		public void DeckRankFollowsItsStats()
 		{
@@ -621,6 +624,7 @@ namespace Tests
 				var row = UnityEngine.Object.FindObjectOfType<ui.decksl.DeckArthurListItem>();
 				var rank = (UISprite)row.GetType().GetField("deckRankSprite", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(row);
 				Assert.Equal("Deck_Rank_" + ((int)DECK_RANK.B_PLUS).ToString("d2"), rank.spriteName);
+				Assert.Contains("  1845\n  597\n  517\n  481\n", run.Screen);
 			});
 		}
 
