@@ -365,7 +365,7 @@ namespace Tests
 				Assert.Contains("Hello", run.Screen);
 				Assert.DoesNotContain("Tester", run.Screen);
 				Assert.Contains("NewcomerAdventurerNewcomer", run.Screen);
-				Assert.Contains("  Mercenary\n  1550\n", run.Screen); // its deck's status, as its deck screen's
+				Assert.Contains("  Mercenary\n  1845\n", run.Screen); // its deck's status, as its deck screen's
 			});
 		}
 
