@@ -57,6 +57,8 @@ namespace Tests
 					// the symbol's item (the treasure boxes give gold and exp), and the runs' AP spent
 					Assert.Equal(potions + 2, run.Server.State.User.items.Find(x => x.itemid == 3001).num);
 					Assert.Equal(ap - 10, run.Server.State.User.ap);
+					// the last run's panel counted both boxes (their scripts' AddReward) and the symbol
+					Assert.Equal(3, ServiceLocator<ExploreMgr>.instance.ExecData.reward_list.Count);
 					// Home's AP timer counts down to the next point, one each heal interval of the server's data (300 s)
 					var timer = ServiceLocator<APTimer>.instance;
 					Assert.Equal(300, timer.heal_sec);
