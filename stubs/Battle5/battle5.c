@@ -365,7 +365,19 @@ const char * battle5_api_admin_cmd(const char *p1) { return none(); }
 const char * battle5_api_get_skill_info_param(void *p1) { return "0"; }
 int battle5_api_get_skill_extend_index(int p1, void *p2) { return 0; }
 int battle5_api_support_skill_index_get(void *p1, int p2) { return 0; }
-void battle5_api_card_param_calc(int p1, int p2, void *p3, int p4, void *p5, void *p6) { }
+/* A card's stats at level p1 (CardParamBaseData p3: each stat's first-level value, its limit and love bonus, then lv_max; into
+   CardParamCalcResultData p6: HP, attack, intelligence, mind): each rises evenly from its first-level value to its limit at lv_max;
+   love and fame add nothing. */
+void battle5_api_card_param_calc(int p1, int p2, void *p3, int p4, void *p5, void *p6)
+{
+	const int *b = p3;
+	int *r = p6, lv_max;
+	if (!b || !r) return;
+	lv_max = b[12];
+	if (p1 < 1) p1 = 1;
+	if (p1 > lv_max) p1 = lv_max;
+	for (int i = 0; i < 4; i++) r[i] = b[i * 3] + (lv_max > 1 ? (b[i * 3 + 1] - b[i * 3]) * (p1 - 1) / (lv_max - 1) : 0);
+}
 /* A deck leader's stat (DeckUtility.GetMainDeckParam passes its HP, attack, intelligence and mind in turn): no leader bonus is
    computed, the stat as it is. */
 int battle5_api_leader_card_param_calc(int p1) { return p1; }
