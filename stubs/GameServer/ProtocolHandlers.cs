@@ -358,7 +358,13 @@ namespace GameServer
 		ProtocolReply CardDeckNameSet(JsonObject r)
 		{
 			var d = S.User.decks.FirstOrDefault(x => x.arthur_type == Int(r, "deck_arthur_type") && x.idx == Int(r, "deck_idx"));
-			if (d == null) return ProtocolReply.Error(ERR_GENERIC, "deck not found");
+			// An empty deck slot (the game sends its row index as the deck's) takes its name as an empty deck.
+			if (d == null)
+			{
+				d = new Deck { arthur_type = Int(r, "deck_arthur_type"), idx = Int(r, "deck_idx"), job_type = Int(r, "deck_arthur_type"),
+					card_uniqid = new long[10].ToList(), support_card_uniqid = new long[10].ToList(), sphr_uniqid = new long[3].ToList(), buddy_uniqid = new long[5].ToList() };
+				S.User.decks.Add(d);
+			}
 			d.name = Str(r, "deck_name");
 			Note("deck " + d.arthur_type + "-" + d.idx + " named " + d.name);
 			return ProtocolReply.Ok(null);
