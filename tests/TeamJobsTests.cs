@@ -251,7 +251,7 @@ namespace Tests
 				"TeamSlStDropInfoWindow.OnConfirmButton", "TeamSlStDeckLimitCardInfoWindow.m_toggleGroup.toggles[2].OnClick", "--hold TeamSlStDeckLimitCardInfoListItem"))
 			{
 				Assert.True(run.RunToEnd(8000) < 8000, run.Screen);
-				Assert.Contains("  Shot\n  Bow\n  Bonus: Hits one foe from afar.\n  Arrow\n  Cole\n", run.Screen);
+				Assert.Contains("  Shot\n  Bow\n  Bonus: Hits one foe from afar.\n  120\n  60\n  20\n  40\n  Arrow\n  Cole\n", run.Screen);
 			}
 			PlayerPrefs.DeleteKey("103");	// the boss seen: its next row opens no info
 		}
