@@ -561,6 +561,8 @@ namespace Host
 			{ "TeamSlStDropInfoWindow.m_card_list_", "TeamSlStDropItem" },
 			// (the stage info's reward window: a deck list, whose own row is the deck's, holds the window's reward rows, StageInfoRewardWindow.cs:74)
 			{ "StageInfoRewardWindow.m_reward_list_", "StageInfoRewardWindowListItem" },
+			// (the race page's rewards: the row reads them from the race screen, RaceSlRewardListItem.cs:17-24)
+			{ "RaceInfo.m_reward_list_", "ui.pvp.RaceSlRewardListItem" },
 		};
 		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field;
 		// a scene root's too: the side story select's story list (StSubSl.cs:199), made with the scene, whose objects wake as they
