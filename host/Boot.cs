@@ -1018,13 +1018,16 @@ namespace Host
 			// its ranking's error text under its in/out part, its ranking's list under the list's in/out part (TowerQuestRanking.cs:61,
 			// 77: its back button's Out hides it); the tower's floor texts and first rewards under its challenge panel, its hint under
 			// the hint's (TowerQuestSelect.cs:470-513: closed as the deck or the ranking opens), its lose limit with them (the challenge's
-			// lose marks, ShowChallengeQuestLoseCount); the room list's blank text under its blank object.
+			// lose marks, ShowChallengeQuestLoseCount); its past floors' rank text and list under their panel (the list under its
+			// in/out part, opened with the screen and closed while a rank is picked, TowerQuestSelect.cs:180, 697-723); the room
+			// list's blank text under its blank object.
 			{ "Menu_StatusInfoPopup.*", "m_popup" }, { "SKILL_GROUP.*", "clipItem" }, { "OTHER_GROUP.*", "clipItem" }, { "HONOR_GROUP.*", "clipItem" },
 			{ "BACKGROUND_GROUP.*", "clipItem" }, { "BuddyInfoList.otherGrp", "profileAllGrp" }, { "BuddyInfoList.honorGrp", "profileAllGrp" },
 			{ "BuddyInfoList.bgGrp", "profileAllGrp" }, { "BuddyInfoList.storyGrp", "profileAllGrp" }, { "TowerQuestSelect.labelFixAllClearText", "objCallangeAllClear" },
 			{ "TowerQuestSelect.labelAllClearText", "objCallangeAllClear" }, { "TowerQuestRanking.errorLabelText", "errorLabel" }, { "TowerQuestRanking.rankerListPicker", "rankerList" },
 			{ "TowerQuestSelect.labelTarget", "objChallenge" }, { "TowerQuestSelect.labelPlayItem", "objChallenge" }, { "TowerQuestSelect.labelPlayBtn", "objChallenge" },
 			{ "TowerQuestSelect.listFirstReward", "objChallenge" }, { "TowerQuestSelect.labelNoFirstReward", "objChallenge" }, { "TowerQuestSelect.labelExplainPlay", "objChallenge" }, { "TowerQuestSelect.labelHint", "objHint" }, { "TeamLoRoomList.m_brank_lbl", "m_brank_obj" },
+			{ "TowerQuestSelect.labelFloorBtn", "objPastQuest" }, { "TowerQuestSelect.listPastQuest", "objListPastQuest" }, { "TowerQuestSelect.objListPastQuest", "objPastQuest" },
 			// (the card collection's blank text under its blank object, CardCl.cs:531)
 			{ "PAGELIST_GROUP.brank_lbl", "brank_obj" },
 			// (a card's how-to-get row: its two button lists under the objects it shows one of, CardInfoHowToGetCardListItem.cs:103)
