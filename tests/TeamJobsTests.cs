@@ -124,7 +124,7 @@ namespace Tests
 		// A burst skill: the player's buddy (the Pup) brings its burst skill and gauge into the battle; the first end-turn tap's
 		// attack fills the gauge (the native battle's), the player in burst; once the end-turn button is back (a touch: the
 		// next turn's input) the buddy button, the skill, the target mark it shows on the player's panel and the confirm's OK
-		// use it, one off the gauge; the buddy window, its skills usable, says nothing of a short gauge.
+		// use it, one off the gauge; the buddy window, its skills usable, says nothing of a short gauge; the skill costs its buddy data's gauge.
 		[Fact]
 		public void BurstSkillUsedOnceTheGaugeFills()
 		{
@@ -137,6 +137,7 @@ namespace Tests
 				var arthur = TSingleton<battle.BattleParamMgr>.instance.getPlayerMemberData().arthur;
 				Assert.True(arthur.isUseBurstSkill());
 				Assert.Equal(TSingleton<SkillDefineDataContainer>.instance.烈火ゲージの定義.burst_gauge_burst_max - 1, arthur.burst_gauge);
+				Assert.Equal(TSingleton<BuddyDataContainer>.instance.GetSkills(TSingleton<BuddyDataContainer>.instance.getBuddyCsvData(4001))[0].gauge_cost, arthur.hands_data.getBuddySlot(BATTLE5_BUDDY_TYPE.BUDDY1).buddy.getSkill(BATTLE5_BURST_SKILL_SLOT.SKILL1).gauge_cost);
 				Assert.DoesNotContain("Use the burst skill?", run.Screen);
 				Assert.DoesNotContain("Not enough burst gauge.", run.Screen);
 			}

@@ -7,11 +7,11 @@
    (END USER_WIN 1 / ENEMY_WIN 2). Where the game has set continues on (continue_set), the user members' fall is the
    continue phase instead (CONTINUE_PHASE 7): a continue stands the members up again at full HP, a game over of a
    member waiting for it (GAME_OVER 51 member) ends the battle lost. A member with a buddy has its first burst skill
-   (BUDDY_SLOT 36) and a burst gauge (USER_BURST_GAUGE_STATE 55 member,state,gauge) of the game's definition
-   (burst_gauge_set): each user attack raises it by one until the normal maximum puts the member in burst with the
-   burst maximum, and each burst skill used takes one off (its effect is not computed). A deck's chalice (a sphere of
-   type CHALICE in the game's sphr_set) is playable after each user attack while its uses (its count) last
-   (CHALICE_SPHR_PLAYABLE 33 member,slot); reserved (CHALICE_SPHR_RESERVE 110 member,slot), the next chalice phase plays
+   (BUDDY_SLOT 36), at the gauge cost its BuddyData gives (BURST_SKILL_PLAY_CONDITION 34), and a burst gauge
+   (USER_BURST_GAUGE_STATE 55 member,state,gauge) of the game's definition (burst_gauge_set): each user attack raises
+   it by one until the normal maximum puts the member in burst with the burst maximum, and each burst skill used takes
+   one off (its effect is not computed). A deck's chalice (a sphere of type CHALICE in the game's sphr_set) is playable
+   after each user attack while its uses (its count) last (CHALICE_SPHR_PLAYABLE 33 member,slot); reserved (CHALICE_SPHR_RESERVE 110 member,slot), the next chalice phase plays
    it as its skill (SPHR_SKILL 82 member,slot,sphere,target,lv,...) on the first standing enemy, hit as by an attack.
    Skills, cards, other spheres and buddies are not computed otherwise. */
 #include <stdio.h>
@@ -19,11 +19,11 @@
 
 enum { CMD_TURN = 1, CMD_END = 2, CMD_HP = 3, CMD_CONTINUE_PHASE = 7, CMD_CARD_DEAL = 13, CMD_BUDDY_SLOT = 36, CMD_GAME_OVER = 51,
 	CMD_USER_BURST_GAUGE_STATE = 55, CMD_CARD_PLAY = 14, CMD_CARD_PASS = 108, CMD_CHALICE_SPHR_PLAYABLE = 33,
-	CMD_SPHR_SKILL = 82, CMD_CHALICE_SPHR_RESERVE = 110, CMD_ENEMY_BREAK = 50 };
+	CMD_SPHR_SKILL = 82, CMD_CHALICE_SPHR_RESERVE = 110, CMD_ENEMY_BREAK = 50, CMD_BURST_SKILL_PLAY_CONDITION = 34 };
 enum { SPHR_SLOT_MAX = 3, SPHR_TYPE_CHALICE = 2 };
 /* SphrData (battle/SphrData.cs) in the game's sequential layout: sphrid, count, type, then its skill (SkillData, whose
    skill_base starts with skillid; its physics_type, target and lv at these offsets); SphrSetData holds three. */
-enum { SPHR_DATA_SIZE = 7536, SPHR_SKILL_OFS = 16, SKILL_PHYSICS_OFS = 24, SKILL_TARGET_OFS = 44, SKILL_LV_OFS = 2496 };
+enum { SPHR_DATA_SIZE = 7536, SPHR_SKILL_OFS = 16, SKILL_PHYSICS_OFS = 24, SKILL_TARGET_OFS = 44, SKILL_LV_OFS = 2496, BUDDY_SKILL1_GAUGE_OFS = 5016 };
 enum { HAND1 = 1, HAND_DEAL = 5, HAND_DECK = 10 };
 enum { END_USER_WIN = 1, END_ENEMY_WIN = 2 };
 enum { BUDDY1 = 1, DECK_BUDDY_MAX = 5, BURST_SKILL_MAX = 3 };
@@ -226,12 +226,17 @@ const char * battle5_api_sphr_set(int p1, void *p2)
 		}
 	return none();
 }
-/* BuddyData starts with the buddy's id. */
+/* BuddyData starts with the buddy's id; its first burst skill's gauge cost is at BUDDY_SKILL1_GAUGE_OFS (BurstSkillData.gauge),
+   given as the skill's play condition (BURST_SKILL_PLAY_CONDITION 34 member,slot,enable,turn,gauge). */
 const char * battle5_api_buddy_set(int p1, int p2, void *p3)
 {
 	member *m = user_of(p1);
 	reset();
-	if (m && p2 == BUDDY1 && p3 && *(const int *)p3 > 0) { m->buddy = *(const int *)p3; buddy_line(p1); gauge_line(p1, m); }
+	if (m && p2 == BUDDY1 && p3 && *(const int *)p3 > 0)
+	{
+		m->buddy = *(const int *)p3; buddy_line(p1); gauge_line(p1, m);
+		line(CMD_BURST_SKILL_PLAY_CONDITION, 5, p1, 1, 1, 0, *(const int *)((const char *)p3 + BUDDY_SKILL1_GAUGE_OFS));
+	}
 	return out;
 }
 const char * battle5_api_enemy_set(int p1, void *p2)
