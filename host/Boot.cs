@@ -1052,6 +1052,9 @@ namespace Host
 			// count as a material, CardIcon20_00.cs:384-385, 493-494, 557-558)
 			{ "CardIcon20_00.m_count_label", "m_count_icon" }, { "CardIcon20_00.m_mat_select_lbl", "m_mat_select_obj" },
 			{ "CardIcon20_00.m_change_to_mat_num_lbl", "m_change_to_mat_num_obj" },
+			// (a sphere's and a buddy icon's pick order under its badge, which the game shows and hides, Sphere20_00.cs:152-167,
+			// BuddyIcon20_00.cs:367-378)
+			{ "Sphere20_00.m_count_label", "m_count_icon" }, { "BuddyIcon20_00.countLabel", "countIcon" },
 			// (the deck view's menu buttons under its menu panel, which its Close slides out as the card box opens, DeckSl.cs:21-50, 1328)
 			{ "MenuUI.*", "menuObj" },
 			// (the sale's mode button under the animation that slides it out in the card box's other modes, CardSell.cs:142, 261-284)
