@@ -552,7 +552,7 @@ namespace Host
 			{ "DeckSlSphereWindow.m_sphere_list_", "ui.decksl.DeckSlSphereWindowItem" }, { "BuddySkillListWindow.skillList_", "ui.decksl.BuddySkillListItem" },
 			// (the honor window's normal and special lists, the evolution's sphere list, a card info's group and honor lists)
 			{ "Profile_DetailWindow.honorList_", "profile.Profile_HonorLineupListItem" }, { "Profile_DetailWindow.specialHonorList_", "profile.Profile_HonorLineupListItem" },
-			{ "EvoFusion.evoSphereList_", "EvoSphereListItem" },
+			{ "EvoFusion.evoSphereList_", "EvoSphereListItem" }, { "EvoFusion.evoList_", "EvoListItem" }, { "EvoFusion.evoBuddyList_", "EvoBuddyListItem" },
 			{ "CardInfoProfile.btn_list_", "ui.cardinfo.CardInfoGroupListItem" }, { "CardInfoProfile.honor_list_", "ui.cardinfo.CardInfoHonorListItem" },
 			// (the gacha check window's picked lineup, the lineup select's lineup and picks)
 			{ "GachaCheckWindow.lineup_list_", "ui.gacha.GachaCheckWindowListItem" },
@@ -958,6 +958,9 @@ namespace Host
 			{ "CardInveCardViewChangeWindow.m_filter_toggle.toggles", "ui.card_inve.CardInveCardViewChangeWindow+ToggleType" },
 			// (the card view button's sprite names, CardViewImageChangeBtn's: one a view mode)
 			{ "MultiImageChangeButton.spriteNames", "ui.common.CardIcon20_00+ViewMode" },
+			// (the buddy evolution row's new marks and skill icons, one per burst skill, whose lengths bound its loops over the
+			// skills, EvoBuddyListItem.cs:223-300)
+			{ "EvoBuddyListItem.newImage", "BURST_SKILL_MAX" }, { "EvoBuddyListItem.skillIconImage", "BURST_SKILL_MAX" },
 		};
 		// Objects whose prefab holds a part with a list of values: the present box's and log's in/out parts, each playing its own
 		// tab (Present.cs:36-46 finds them in the scene; its box/log switch waits for their In); or a part: the story menu's story

@@ -289,7 +289,7 @@ namespace Tests
 		}
 
 		// Evolution: the base picked, its material slot pressed and held shows the material's card (card 6, 1001 of level cap 40, not the
-		// base, card 1) in the card info window.
+		// base, card 1) in the card info window; the evolution's row shows 1006 at lv 1 (its level not taken over, card_evolution.csv).
 		[Fact]
 		public void EvolutionMaterialSlotHeldShowsTheMaterialsCard()
 		{
@@ -298,6 +298,7 @@ namespace Tests
 				Assert.True(ui.cardinfo.CardInfoWindow.Instance.isActiveAndEnabled);
 				Assert.Equal(6, ui.cardinfo.CardInfoWindow.Instance.cardInfo.uniqid);
 				Assert.Contains("  40\n  0\n  1\n  Slash\n  Sword\n  Bonus: Hits one foe.", run.Screen);
+				Assert.Contains("  200\n  90\n  80\n  The level goes back to 1.", run.Screen);
 			}, "EvoFusionBaseSlot.OnPressIcon", "EvoFusionBaseSlot.OnReleaseIcon", "EvoFusionBaseSlot.OnClickIcon",
 				"ui.card.CardInventoryItem.notifyClick@0=true", "EvoFusionMaterialSlot.OnPressIcon", "--hold EvoFusionMaterialSlot");
 		}

@@ -365,7 +365,14 @@ const char * battle5_api_admin_cmd(const char *p1) { return none(); }
 const char * battle5_api_get_skill_info_param(void *p1) { return "0"; }
 int battle5_api_get_skill_extend_index(int p1, void *p2) { return 0; }
 int battle5_api_support_skill_index_get(void *p1, int p2) { return 0; }
-void battle5_api_card_param_calc(int p1, int p2, void *p3, int p4, void *p5, void *p6) { }
+/* A card's stats from its table data (CardParamBaseData: HP, its limit and love bonus, then attack's, intelligence's, mind's;
+   the result: HP, attack, intelligence, mind): no level, love or fame growth is computed, its initial stats. */
+void battle5_api_card_param_calc(int p1, int p2, void *p3, int p4, void *p5, void *p6)
+{
+	const int *base = p3;
+	int *out = p6;
+	out[0] = base[0]; out[1] = base[3]; out[2] = base[6]; out[3] = base[9];
+}
 /* A deck leader's stat (DeckUtility.GetMainDeckParam passes its HP, attack, intelligence and mind in turn): no leader bonus is
    computed, the stat as it is. */
 int battle5_api_leader_card_param_calc(int p1) { return p1; }
