@@ -344,8 +344,10 @@ namespace Host
 							// A menu tab's sub-menu (a part of OffScreen; "field[N]": element N) stays off the screen until the tab opens it (its In).
 							if (made != null) foreach (var (off, i) in (made as Array ?? new[] { made }).Cast<object>().Select(x => x is GameObject g ? g.transform : x).OfType<Component>().Select((c, i) => (c, i)))
 								if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) || OffScreen.Contains(owner.GetType().Name + "." + f.Name + "[" + i + "]")) Played.Off(off);
-							if (isUnder && at == null && (made is Component || made is GameObject))
-								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), nth));
+							// (a list of parts named there: each of them)
+							if (isUnder && at == null) foreach (object one in made is Array all && Under.ContainsKey(f.DeclaringType.Name + "." + f.Name) ? all : new[] { made })
+								if (one is Component || one is GameObject)
+									under.Add(Tuple.Create(one is Component mc ? mc.transform : ((GameObject)one).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), nth));
 						}
 						// The prefab's value of a field of each part the field holds, in order (Counts: "field=A,B,..."): the arthur buttons' types.
 						if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string v) && v.Contains('=') && f.GetValue(owner) is object held)
@@ -553,6 +555,7 @@ namespace Host
 			// (the honor window's normal and special lists, the evolution's sphere list, a card info's group and honor lists)
 			{ "Profile_DetailWindow.honorList_", "profile.Profile_HonorLineupListItem" }, { "Profile_DetailWindow.specialHonorList_", "profile.Profile_HonorLineupListItem" },
 			{ "EvoFusion.evoSphereList_", "EvoSphereListItem" }, { "EvoFusion.evoList_", "EvoListItem" }, { "EvoFusion.evoBuddyList_", "EvoBuddyListItem" },
+			{ "EvoMaterialCardUpdater.sphereMaterialList_", "EvoMaterialSphereUpdaterListItem" }, { "EvoMaterialCardUpdater.buddyMaterialList_", "EvoMaterialBuddyUpdaterListItem" },
 			{ "CardInfoProfile.btn_list_", "ui.cardinfo.CardInfoGroupListItem" }, { "CardInfoProfile.honor_list_", "ui.cardinfo.CardInfoHonorListItem" },
 			// (the gacha check window's picked lineup, the lineup select's lineup and picks)
 			{ "GachaCheckWindow.lineup_list_", "ui.gacha.GachaCheckWindowListItem" },
@@ -1055,6 +1058,10 @@ namespace Host
 			// count as a material, CardIcon20_00.cs:384-385, 493-494, 557-558)
 			{ "CardIcon20_00.m_count_label", "m_count_icon" }, { "CardIcon20_00.m_mat_select_lbl", "m_mat_select_obj" },
 			{ "CardIcon20_00.m_change_to_mat_num_lbl", "m_change_to_mat_num_obj" },
+			// (the evolution's card material slots, their counts and backs under the card materials' object, which a sphere or
+			// buddy base hides for its own material list, EvoMaterialCardUpdater.cs:513-515)
+			{ "EvoMaterialCardUpdater.materialLinkSlots", "cardMaterialObject" }, { "EvoMaterialCardUpdater.materialHaveLabels", "cardMaterialObject" },
+			{ "EvoMaterialCardUpdater.materialBackObject", "cardMaterialObject" }, { "EvoMaterialCardUpdater.iconObjects", "cardMaterialObject" },
 			// (a sphere's and a buddy icon's pick order under its badge, which the game shows and hides, Sphere20_00.cs:152-167,
 			// BuddyIcon20_00.cs:367-378)
 			{ "Sphere20_00.m_count_label", "m_count_icon" }, { "BuddyIcon20_00.countLabel", "countIcon" },
