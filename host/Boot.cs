@@ -867,9 +867,10 @@ namespace Host
 		// In/out parts whose prefab holds their parts under them, so their Out hides their rows: the avatar shop's list and its
 		// old series list, each closed as the other opens (AvatarShop.cs changeShowType); the card exchange's shop list, closed
 		// as a shop's lineup list and owned materials open, and these closed as it opens again (CardExchange.cs ShopController);
-		// the gacha's kind and lineup lists, closed while the pick gacha's lineup select shows (Gacha.cs PlayCloseContentsAnimation).
+		// the gacha's kind and lineup lists, closed while the pick gacha's lineup select shows (Gacha.cs PlayCloseContentsAnimation);
+		// the fusion's fame display, its labels under it, which a sphere or buddy base hides (ExpFusionUI.cs UpdateUI, fameUpdater).
 		static readonly string[] Holding = { "AvatarShopList", "AvatarShopSeriesList", "CardExchangeProductList", "CardExchangeLineupList", "CardExchangePossMaterial",
-			"ui.gacha.GachaKindList", "ui.gacha.GachaLineupList" };
+			"ui.gacha.GachaKindList", "ui.gacha.GachaLineupList", "FameDisplayUpdater" };
 
 		static Component SingletonOf(Type type)
 		{
