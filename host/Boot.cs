@@ -344,8 +344,10 @@ namespace Host
 							// A menu tab's sub-menu (a part of OffScreen; "field[N]": element N) stays off the screen until the tab opens it (its In).
 							if (made != null) foreach (var (off, i) in (made as Array ?? new[] { made }).Cast<object>().Select(x => x is GameObject g ? g.transform : x).OfType<Component>().Select((c, i) => (c, i)))
 								if (OffScreen.Contains(owner.GetType().Name + "." + f.Name) || OffScreen.Contains(owner.GetType().Name + "." + f.Name + "[" + i + "]")) Played.Off(off);
-							if (isUnder && at == null && (made is Component || made is GameObject))
-								under.Add(Tuple.Create(made is Component mc ? mc.transform : ((GameObject)made).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), nth));
+							// (a list of parts named there: each of them)
+							if (isUnder && at == null) foreach (object one in made is Array all && Under.ContainsKey(f.DeclaringType.Name + "." + f.Name) ? all : new[] { made })
+								if (one is Component || one is GameObject)
+									under.Add(Tuple.Create(one is Component mc ? mc.transform : ((GameObject)one).transform, t.GetField(above, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), nth));
 						}
 						// The prefab's value of a field of each part the field holds, in order (Counts: "field=A,B,..."): the arthur buttons' types.
 						if (Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string v) && v.Contains('=') && f.GetValue(owner) is object held)
@@ -552,7 +554,8 @@ namespace Host
 			{ "DeckSlSphereWindow.m_sphere_list_", "ui.decksl.DeckSlSphereWindowItem" }, { "BuddySkillListWindow.skillList_", "ui.decksl.BuddySkillListItem" },
 			// (the honor window's normal and special lists, the evolution's sphere list, a card info's group and honor lists)
 			{ "Profile_DetailWindow.honorList_", "profile.Profile_HonorLineupListItem" }, { "Profile_DetailWindow.specialHonorList_", "profile.Profile_HonorLineupListItem" },
-			{ "EvoFusion.evoSphereList_", "EvoSphereListItem" },
+			{ "EvoFusion.evoSphereList_", "EvoSphereListItem" }, { "EvoFusion.evoList_", "EvoListItem" }, { "EvoFusion.evoBuddyList_", "EvoBuddyListItem" },
+			{ "EvoMaterialCardUpdater.sphereMaterialList_", "EvoMaterialSphereUpdaterListItem" }, { "EvoMaterialCardUpdater.buddyMaterialList_", "EvoMaterialBuddyUpdaterListItem" },
 			{ "CardInfoProfile.btn_list_", "ui.cardinfo.CardInfoGroupListItem" }, { "CardInfoProfile.honor_list_", "ui.cardinfo.CardInfoHonorListItem" },
 			// (the gacha check window's picked lineup, the lineup select's lineup and picks)
 			{ "GachaCheckWindow.lineup_list_", "ui.gacha.GachaCheckWindowListItem" },
@@ -866,9 +869,10 @@ namespace Host
 		// In/out parts whose prefab holds their parts under them, so their Out hides their rows: the avatar shop's list and its
 		// old series list, each closed as the other opens (AvatarShop.cs changeShowType); the card exchange's shop list, closed
 		// as a shop's lineup list and owned materials open, and these closed as it opens again (CardExchange.cs ShopController);
-		// the gacha's kind and lineup lists, closed while the pick gacha's lineup select shows (Gacha.cs PlayCloseContentsAnimation).
+		// the gacha's kind and lineup lists, closed while the pick gacha's lineup select shows (Gacha.cs PlayCloseContentsAnimation);
+		// the fusion's fame display, its labels under it, which a sphere or buddy base hides (ExpFusionUI.cs UpdateUI, fameUpdater).
 		static readonly string[] Holding = { "AvatarShopList", "AvatarShopSeriesList", "CardExchangeProductList", "CardExchangeLineupList", "CardExchangePossMaterial",
-			"ui.gacha.GachaKindList", "ui.gacha.GachaLineupList" };
+			"ui.gacha.GachaKindList", "ui.gacha.GachaLineupList", "FameDisplayUpdater" };
 
 		static Component SingletonOf(Type type)
 		{
@@ -960,6 +964,9 @@ namespace Host
 			{ "CardInveCardViewChangeWindow.m_filter_toggle.toggles", "ui.card_inve.CardInveCardViewChangeWindow+ToggleType" },
 			// (the card view button's sprite names, CardViewImageChangeBtn's: one a view mode)
 			{ "MultiImageChangeButton.spriteNames", "ui.common.CardIcon20_00+ViewMode" },
+			// (the buddy evolution row's new marks and skill icons, one per burst skill, whose lengths bound its loops over the
+			// skills, EvoBuddyListItem.cs:223-300)
+			{ "EvoBuddyListItem.newImage", "BURST_SKILL_MAX" }, { "EvoBuddyListItem.skillIconImage", "BURST_SKILL_MAX" },
 		};
 		// Objects whose prefab holds a part with a list of values: the present box's and log's in/out parts, each playing its own
 		// tab (Present.cs:36-46 finds them in the scene; its box/log switch waits for their In); or a part: the story menu's story
@@ -1057,6 +1064,13 @@ namespace Host
 			// count as a material, CardIcon20_00.cs:384-385, 493-494, 557-558)
 			{ "CardIcon20_00.m_count_label", "m_count_icon" }, { "CardIcon20_00.m_mat_select_lbl", "m_mat_select_obj" },
 			{ "CardIcon20_00.m_change_to_mat_num_lbl", "m_change_to_mat_num_obj" },
+			// (the evolution's card material slots, their counts and backs under the card materials' object, which a sphere or
+			// buddy base hides for its own material list, EvoMaterialCardUpdater.cs:513-515)
+			{ "EvoMaterialCardUpdater.materialLinkSlots", "cardMaterialObject" }, { "EvoMaterialCardUpdater.materialHaveLabels", "cardMaterialObject" },
+			{ "EvoMaterialCardUpdater.materialBackObject", "cardMaterialObject" }, { "EvoMaterialCardUpdater.iconObjects", "cardMaterialObject" },
+			// (a sphere's and a buddy icon's pick order under its badge, which the game shows and hides, Sphere20_00.cs:152-167,
+			// BuddyIcon20_00.cs:367-378)
+			{ "Sphere20_00.m_count_label", "m_count_icon" }, { "BuddyIcon20_00.countLabel", "countIcon" },
 			// (the deck view's menu buttons under its menu panel, which its Close slides out as the card box opens, DeckSl.cs:21-50, 1328)
 			{ "MenuUI.*", "menuObj" },
 			// (the sale's mode button under the animation that slides it out in the card box's other modes, CardSell.cs:142, 261-284)
