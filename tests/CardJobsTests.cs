@@ -415,14 +415,14 @@ namespace Tests
 		}
 
 		// Deck auto edit: from a saved deck holding card 13 in place of 5, the auto edit (the recommended ten of the master
-		// data's balanced allotment) puts 5 back; leaving saves it.
+		// data's balanced allotment, by the cards' stats) puts 5 back and leaves 10 out; leaving saves it.
 		[Fact]
 		public void DeckAutoEditSavedWhenLeaving()
 		{
 			Run("onClickDeck", s => s.User.decks[0].card_uniqid[4] = 13, run =>
 			{
 				Assert.Contains("api/CardDeckSet -> 200", run.Server.Served);
-				Assert.Equal(new long[] { 1, 2, 3, 4, 5, 8, 9, 10, 11, 12 }, run.Server.State.User.decks.First(x => x.arthur_type == 1 && x.idx == 0).card_uniqid);
+				Assert.Equal(new long[] { 1, 5, 4, 3, 12, 2, 13, 9, 11, 8 }, run.Server.State.User.decks.First(x => x.arthur_type == 1 && x.idx == 0).card_uniqid);
 			}, "ui.deck.DeckSideBtn.onEasyEdit", "ui.deck.DeckEasyWindow.onClickRecommendMain", "ui.deck.DeckAutoEditSelectWindow.onDecisionButton", "ui.deck.DeckBackBtn.onClick");
 		}
 
