@@ -54,7 +54,8 @@ namespace Tests
 			});
 		}
 
-		// The event page's shortcut slots: the event has three buttons, so the page hides the fourth.
+		// The event page's shortcut slots: the event has three buttons, so the page hides the fourth; the missions' count shows on
+		// the mission shortcut alone.
 		[Fact]
 		public void EventPageHidesTheFourthShortcutSlot()
 		{
@@ -63,6 +64,9 @@ namespace Tests
 				var slots = (System.Array)typeof(EventPageFunctionBtn).GetField("functionBtn", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 					.GetValue(UnityEngine.Object.FindObjectOfType<EventPageFunctionBtn>());
 				Assert.Equal(new[] { true, true, true, false }, slots.Cast<EventPageFunctionBtn.FunctionBtn>().Take(4).Select(b => b.IsActive));
+				// only the mission shortcut (the third) shows the missions' count
+				Assert.Equal(new[] { false, false, true }, slots.Cast<EventPageFunctionBtn.FunctionBtn>().Take(3).Select(b => ((UnityEngine.GameObject)typeof(EventPageFunctionBtn.FunctionBtn)
+					.GetField("popNum", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(b)).activeSelf));
 			});
 		}
 
