@@ -234,6 +234,19 @@ namespace Tests
 				"ui.gacha.LineupSelectListItem.notifyClick@3=true", "LineupSelectWindow.OnConfirmButton");
 		}
 
+		// Another Arthur's pick gacha (the singer's, gacha 12): its picks' check window is that gacha's, not the group's first
+		// (the mercenary's, gacha 9): its odds are gacha 12's.
+		[Fact]
+		public void GachaPickOfAnotherArthurChecksItsOwnGacha()
+		{
+			Run(run =>
+			{
+				Assert.Equal(12, ServiceLocator<GachaMgr>.Instance.SelectedGachaInfo.gachaid);
+				Assert.Contains("  Bria\n", run.Screen);
+			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@3", "ui.cmn.ArthurPickupCheckWindow.OnSingerButton",
+				"LineupSelectWindow.OnAutoSelButton", "LineupSelectWindow.OnConfirmButton", "ui.gacha.GachaCheckWindow.OnOpenUnitRatioWindow", "GachaUnitRatioMessageBtn.onClick");
+		}
+
 		// Gacha lineup: the coin group's lineup button opens the lineup window (GachaLineupShow2) on the group's ten draw,
 		// its rows the gacha's cards.
 		[Fact]

@@ -82,7 +82,8 @@ public class GachaExecutor
 
 	/// <summary>
 	/// Starts a draw of gacha_info. With a selector, the gacha's whole group is offered (an arthur
-	/// pickup group first goes through the arthur select window); without one, only gacha_info.
+	/// pickup group first goes through the arthur select window); without one, or for a pick gacha
+	/// (its lineup picked from gacha_info), only gacha_info.
 	/// Returns false when nothing was started.
 	/// </summary>
 	public bool ExecGacha(GachaSelector selector, proto.GachaInfo gacha_info, ExecutionType execution_type)
@@ -97,7 +98,7 @@ public class GachaExecutor
 		arthurType = gacha_info.arthur_type != (int)ARTHUR_TYPE.NONE;
 
 		List<proto.GachaInfo> list = null;
-		if (selector != null)
+		if (selector != null && gacha_info.user_select_max == 0)
 		{
 			list = selector.FindGachaInfoFromGroupID(gacha_info.groupid);
 			if (selector.IsArthurGachaGroup(gacha_info.groupid))
