@@ -589,7 +589,9 @@ namespace GameServer
 			return new JsonObject
 			{
 				["is_story_main"] = 0, ["is_story_sub"] = 0, ["is_story_event"] = 0, ["is_boss_solo"] = 0, ["is_boss_multi"] = 0,
-				["present_num"] = User.presents.Count, ["is_present_limit"] = 0, ["friend_request_num"] = 0, ["friend_gacha_num"] = 0,
+				["present_num"] = User.presents.Count, ["is_present_limit"] = 0, ["friend_request_num"] = 0,
+				// (the friend-point gacha's draws the points pay for: the gacha screen's badge, Gacha.cs:152)
+				["friend_gacha_num"] = Gacha.gachas.Where(g => g.pay_type == "FP" && g.price > 0).Select(g => User.fp / g.price).DefaultIfEmpty(0).Max(),
 				["events"] = new JsonArray(), ["unlock_feature_flag"] = User.unlock_feature_flag, ["is_invitecode_input"] = 0, ["mission_new_receive"] = 0,
 				["mission_clear_receive"] = HomeMaster.missions.Count(m => MissionState(m) == 1), ["is_avatar_shop_new"] = 0, ["is_gacha_new"] = 0, ["race_groupid"] = 0,
 				["is_trade_shop_new"] = 0, ["quest_progress"] = new JsonArray(), ["is_tower_new"] = 0, ["challenge"] = 0,
