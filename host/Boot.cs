@@ -847,8 +847,9 @@ namespace Host
 			}
 			if (Plain(type) || PlainStruct(type))
 			{
+				// (its parts under the object the prefab puts it under: a release window's material slots under their place)
 				object v = Activator.CreateInstance(type);
-				Fill(v, depth + 1, parent != null, owner);
+				Fill(v, depth + 1, parent != null, parent ?? owner);
 				return v;
 			}
 			return null;
@@ -999,7 +1000,8 @@ namespace Host
 			// single ticket, CmnWindowGachaCheck.cs:69-71)
 			{ "CmnWindowGachaCheck.m_multi_use_btn_lbl", "m_canUseMultiBtn" },
 			// The missions' empty text under the object the game shows for no rows (Mission.cs:230); the story release window's
-			// release view holds its button, texts, name and material slots' place, its lock view its name (StoryReleaseWindow.cs:148);
+			// release view holds its button, texts, name and material slots' place, its lock view its name (StoryReleaseWindow.cs:148), that place
+			// its slots (which it centers, StoryReleaseWindow.cs:170), a slot its icon and count (it hides an unused slot, StoryReleaseWindow.cs:176);
 			// the ticket result's count under its use button; the special honor list under its mode's object; the story menu's lists
 			// and names under their in/out objects (StoryMenu.cs:244-330; not its event and chapter lists, which it fills while their
 			// pages are hidden, StoryMenu.cs:848-873, 712: there they would come back with no rows), its event button among its side
@@ -1008,7 +1010,8 @@ namespace Host
 			// (SkillListWindow.cs:151); a mission row's action text under its button (MissionListItem.cs:127).
 			{ "Mission.blankLabel", "blankObject" }, { "MissionListItem.actionLabel", "actionButton" }, { "StoryReleaseWindow.btnObj", "releaseObj" }, { "StoryReleaseWindow.releaseStoryNameLabel", "releaseObj" },
 			{ "StoryReleaseWindow.releaseTextLabel", "releaseObj" }, { "StoryReleaseWindow.errTextLabel", "releaseObj" }, { "StoryReleaseWindow.itemListPos", "releaseObj" },
-			{ "StoryReleaseWindow.lockStoryNameLabel", "lockObj" }, { "CmnWindowGachaResult.reUseCountLbl", "useItemBtn" },
+			{ "StoryReleaseWindow.lockStoryNameLabel", "lockObj" },
+			{ "StoryReleaseWindow.needItems", "itemListPos" }, { "NeedItem.rewardIcon", "itemObj" }, { "NeedItem.possessionLabel", "itemObj" }, { "CmnWindowGachaResult.reUseCountLbl", "useItemBtn" },
 			{ "Profile_DetailWindow.specialHonorList", "special" }, { "Profile_DetailWindow.honorList", "nomal" },
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
 			{ "StoryMenu.eventStorySelectList", "eventStorySelectObj" }, { "StoryMenu.mainEpisodeListPicker", "storySubListObj" },
