@@ -1019,6 +1019,8 @@ namespace Host
 			// (a chapter row's voice download bar and percentage under its download panel, which the download shows and its end
 			// hides, MainStoryListItem.cs:218-219, 252-258)
 			{ "MainStoryListItem.downloadBar", "downloadObject" }, { "MainStoryListItem.downloadPerLbl", "downloadObject" },
+			// (a character row's count of new stories on its badge, which it shows only for one or more, CharStoryListItem.cs:47-49)
+			{ "CharStoryListItem.arrival", "badge" },
 			{ "FunctionBtn.*", "mainObj" }, { "BLANK_GROUP.lbl", "obj" },
 			// (a battle's burst window message under the object it moves and hides, BuddySlotSet.cs:139, 196; a panel's hold
 			// button text under its button, ArthurPanelBase.cs:705)
