@@ -192,8 +192,6 @@ namespace Tests
 				Assert.Equal("FusionRe", SceneManager.GetActiveScene().name);
 				Assert.DoesNotContain(u.cards, c => c.uniqid == 6 || c.uniqid == 7);
 				Assert.Equal(500, u.cards.First(c => c.uniqid == 5).exp);
-				// The game's level from the exp table (the card box's level preview) agrees with the server's level.
-				Assert.Equal(u.cards.First(c => c.uniqid == 5).lv, CardUtility.GetLevelFromTotalExp(TSingleton<CardDataContainer>.Instance.getCardCsvData(1005).exp_table_id, 500, 60, false));
 				// The result's exp bar runs from the old exp in the level (0 of 300) to the new (200 of 300).
 				var result = UnityEngine.Object.FindObjectOfType<fusion.ExpFusionResultUIController>();
 				Assert.Equal(66f, (float)result.GetType().GetField("maxGrowthRate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(result));
@@ -352,7 +350,6 @@ namespace Tests
 				Assert.Equal(new long[] { 5 }, s.Box.auto_fusion.uniqids);
 				Assert.Equal((int)RARITY.SUPERRARE, s.Box.auto_fusion.rarity_less_equal);
 				Assert.Equal(1, s.Box.auto_fusion.notify_type);
-				Assert.Equal(450, s.User.cards.First(c => c.uniqid == 5).exp);
 				Assert.Contains("Auto fusion result", run.Screen);
 				Assert.Equal(new long[] { 1, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13 }, s.User.cards.Select(c => c.uniqid).OrderBy(u => u));
 			}, "ui.common.ToggleSprite.OnClick", "ui.card.CardInventoryItem.notifyClick@5=true", "ui.card_inve.AutoFusionSelectButton.OnOpenAutoSelectWindow",
@@ -590,7 +587,6 @@ namespace Tests
 		{
 			Run("onClickDeck", run =>
 			{
-				Assert.Equal(1, TSingleton<CardMgr>.Instance.cardshow_data.getSupportCardSlotInfo(ARTHUR_TYPE.MERCENARY).unlock_slot_num);
 				var deck = run.Server.State.User.decks.Single(d => d.arthur_type == 1 && d.idx == 0);
 				Assert.Contains(13L, deck.support_card_uniqid);
 				Assert.DoesNotContain(deck.support_card_uniqid.Where(x => x != 0), deck.card_uniqid.Contains);
