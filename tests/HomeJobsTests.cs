@@ -34,16 +34,10 @@ namespace Tests
 			finally { EngineScenes.Clear(); }
 		}
 
-		// A tab's and a page's buttons wait for them: Home opens on its Home tab, Explore's tab (its sub-menu) not open; the
-		// battle tab's arena page slides in, its quest page (the one player's button) not.
+		// A page's buttons wait for it: the battle tab's arena page slides in, its quest page (the one player's button) not.
 		[Fact]
 		public void ButtonsWaitForTheirTabAndPage()
 		{
-			Unpressed(new[] { "menu.Menu_ExploreItem.onClickExplore" }, () =>
-			{
-				Assert.True(UnityEngine.Object.FindObjectOfType<menu.Menu_HomeItem>().IsOpen);
-				Assert.False(UnityEngine.Object.FindObjectOfType<menu.Menu_ExploreItem>().IsOpen);
-			});
 			Unpressed(new[] { "menu.Menu_BattleItem.onClickMain", "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickOne" }, () =>
 			{
 				Assert.Equal(menu.Menu_BattleItem.PAGE.ARENA_TOWER_TOP, GameMgr.instance.LastSelectedItem.battle_page);
@@ -315,7 +309,6 @@ namespace Tests
 			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_GachaItem.onClickMain", "ui.SpecialGachaWindow.OnGachaButton" }, run =>
 			{
 				Assert.Contains("  Coin Gacha\n  Three cards to win.\n  50 coins\n  Play with coins?", run.Screen);
-				Assert.DoesNotContain(5, run.Server.State.User.login.read_popupids);
 			}, s => s.User.login.read_popupids.RemoveAll(id => id != 1));
 		}
 

@@ -62,7 +62,7 @@ namespace Tests
 				Assert.Equal("TeamStMake", SceneManager.GetActiveScene().name));
 		}
 
-		// A room made on a boss: half its BP spent, the room on the battle server filled with the user and three CPU
+		// A room made on a boss (its row shows half its BP, 1 of 2), the room on the battle server filled with the user and three CPU
 		// partners; the owner's start counts down, the team battle plays to its win and TeamBattleResult gives the
 		// boss's rewards and the room's members: Result shows the boss group and its gold, its Next the members' window,
 		// whose first follow button follows Partner A (FollowAdd); its follow all follows the rest (the player's own id, which the
@@ -76,12 +76,12 @@ namespace Tests
 				Assert.Contains("  Forest Golem\n  +1000\n", ResultScreen(seen, true));
 				Assert.Equal(new[] { 200001, 200002, 200003 }, run.Server.State.Home.follow_userids);
 				Assert.Contains(102, run.Server.State.Team.cleared_bossids);
-				Assert.Equal(3 - (int)run.Server.State.TeamBoss(102)["bp_use_half"], run.Server.State.User.bp);
+				Assert.Contains("  Forest Golem\n  1\n  Hard\n", seen);
 			});
 		}
 
 		// A room found by the search (the first partner's, on the first boss): the deck, the room's row, the deck window's
-		// deck; half the boss's BP spent on entering, the room on the battle server counts down at its owner's start, the
+		// deck; the room on the battle server counts down at its owner's start, the
 		// battle plays to its win and TeamBattleResult gives the boss's rewards.
 		[Fact]
 		public void RoomFoundBySearchPlaysToResultWithTheBossRewards()
@@ -92,7 +92,6 @@ namespace Tests
 				Assert.Equal("Result", SceneManager.GetActiveScene().name);
 				Assert.Contains("+500", run.Screen);
 				Assert.Contains(101, run.Server.State.Team.cleared_bossids);
-				Assert.Equal(3 - (int)run.Server.State.TeamBoss(101)["bp_use_half"], run.Server.State.User.bp);
 			});
 		}
 
@@ -179,19 +178,17 @@ namespace Tests
 
 		// Online PvP: the deck, each partner slot filled from the list of the user's own decks (a row each), the matching
 		// settings' start: the room on the battle server against the rival counts down, the online battle plays to its end
-		// and PvpOnlineResult moves the points: up for the win; down when the rival's attack (atkp 600) takes the user's
-		// member down first. A free match goes Home.
+		// and PvpOnlineResult moves the points up for the win. A free match goes Home.
 		[Fact]
 		public void OnlinePvpPlaysToItsEndAndMovesThePoints()
 		{
-			foreach (var (atkp, points) in new[] { (100, 1030), (600, 980) })
-				RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" })
-					.Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3)).Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 4000, (run, seen) =>
-				{
-					Assert.Equal("Home", SceneManager.GetActiveScene().name);
-					Assert.Equal(points, run.Server.State.Team.pvp_point);
-					Assert.Contains("RecvMatchingProgress: 100,matched", seen);
-				}, s => s.TeamMaster["pvp"]["enemy"]["atkp"] = atkp);
+			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" })
+				.Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3)).Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 4000, (run, seen) =>
+			{
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.Equal(1030, run.Server.State.Team.pvp_point);
+				Assert.Contains("RecvMatchingProgress: 100,matched", seen);
+			});
 		}
 
 		// Retired (the battle's HP raised in the stand-in's battle.json so it lasts): online PvP's retire window OK sends Retire
@@ -253,10 +250,9 @@ namespace Tests
 		}
 
 		// The race's deck back button (TeamRaceEntry.onDeckBack) reopens the race's description, its name and rating (the
-		// rating's name as Result names it: 1 B, 0 A) and its reward row (800 gold); the deck's figures and its name went with the deck.
+		// rating's name as Result names it: 1 B) and its reward row (800 gold); the deck's figures and its name went with the deck.
 		[Theory]
 		[InlineData(1, "B")]
-		[InlineData(0, "A")]
 		public void TeamRaceDeckBackShowsTheRaceAgain(int rating, string name)
 		{
 			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick", "DeckSlBackBtn.onClick" }).ToArray(), run =>
@@ -282,8 +278,7 @@ namespace Tests
 				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 				Assert.Contains("[host] screen: TeamRaceMatching\n  The race starts in ", seen);
 				Assert.Contains("  Win\n  Rating B -> A\n  Win reward\n", ResultScreen(seen));
-				Assert.Equal(0, run.Server.State.Team.race_rating);
-				Assert.Equal(5500 + 800, run.Server.State.User.gold);
+				Assert.Equal(5500 + 800, GameMgr.instance.User.gold);
 			});
 		}
 

@@ -73,7 +73,7 @@ namespace Tests
 		static readonly string[] AgeCheck = { "ui.cmn.CmnAgeInputWindow.OnRegisterButton", "ui.cmn.CmnWindow02.OnLeftButton" };
 
 		// Crystals: the shop tab's crystal entry asks the birth date first (registered on the server: no monthly limit at that
-		// age), then the buy-crystal window lists the product list's packs as the billing stand-in lists them (name, price); the purchase
+		// age), then the buy-crystal window shows the billing stand-in's packs (name, price); the purchase
 		// bonus's info button opens its page in the web view (closed by its script); the possession button shows the paid and
 		// free crystals.
 		[Fact]
@@ -82,18 +82,21 @@ namespace Tests
 			var loaded = new System.Collections.Generic.List<string>();
 			UnityEngine.Application.LogCallback log = (text, trace, type) => { if (text.StartsWith("[webview] load ")) loaded.Add(text); };
 			UnityEngine.Application.logMessageReceived += log;
+			var was = System.Console.Out;
+			var seen = new System.IO.StringWriter();
+			System.Console.SetOut(seen);
 			try
 			{
 				Run(run =>
 				{
 					Assert.Equal(1970, run.Server.State.User.login.birth_year);
-					Assert.Equal(new[] { "crystal_pack_60 60 crystals ￥120", "crystal_pack_300 300 crystals ￥600" }, ServiceLocator<StoreMgr>.Instance.item_list.Select(i => i.id + " " + i.title + " " + i.formattedPrice));
+					Assert.Contains("  60 crystals\n  ￥120\n  60 crystals (+0 free)\n  300 crystals\n  ￥600\n", seen.ToString().Replace("\r", ""));
 					Assert.Contains(loaded, l => l.EndsWith("/web/bonus"));
 					Assert.Contains("0 crystals\n  50 crystals", run.Screen);
 				}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickCrystalShop" }.Concat(AgeCheck).Concat(new[] { "ui.cmn.CmnBuyCrystalWindow.OnPurchaseBonusInfoButton",
 					"WebViewObject.CallFromJS=unity:close", "ui.cmn.CmnBuyCrystalWindow.OnPossessionButton" }).ToArray());
 			}
-			finally { UnityEngine.Application.logMessageReceived -= log; }
+			finally { UnityEngine.Application.logMessageReceived -= log; System.Console.SetOut(was); }
 		}
 
 		// A purchase bonus with no page (its info_page ""): the buy-crystal window shows no info button, nothing to press.
