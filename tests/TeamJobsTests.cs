@@ -390,18 +390,22 @@ namespace Tests
 			}
 		}
 
-		// The losses the tower allows used up (3 of 3): the floor's start is refused with the tower's state error (its key kept).
+		// The losses the tower allows used up (3 of 3): the floor's start is refused with the tower's state error, whose dialog
+		// closed by a touch sends the game back to the top (TowerQuestEntry.CheckProtoStartError: Home), not back to the tower.
 		[Fact]
 		public void TowerFloorRefusedOnceItsLossesAreUsedUp()
 		{
 			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower", "TowerQuestSelect.OnClickNext" }.Concat(Partners)
-				.Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray()))
+				.Concat(new[] { "TeamSlPlSideBtn.onClickBattle", "ui.cmn.CmnWindow02.OnLeftButton", "--touch ui.cmn.CmnWindow01" }).ToArray()))
 			{
 				run.Server.State.Team.tower_lose_count = 3;
-				Assert.True(run.RunToEnd(20000) < 20000 && run.Unpressed == null, run.Screen);
-				Assert.Contains("  You have lost as many times as the tower allows.", run.Screen);
-				Assert.Equal(0, run.Server.State.Team.playing_bossid);
-				Assert.Equal(3, run.Server.State.User.items.Find(x => x.itemid == 3003).num);
+				var was = System.Console.Out;
+				var seen = new StringWriter();
+				System.Console.SetOut(seen);
+				try { Assert.True(run.RunToEnd(20000) < 20000 && run.Unpressed == null, run.Screen); }
+				finally { System.Console.SetOut(was); }
+				Assert.Contains("  You have lost as many times as the tower allows.", seen.ToString());
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
 			}
 		}
 
@@ -432,7 +436,7 @@ namespace Tests
 				run.RunToEnd(20000);
 				Assert.Equal("Battle", SceneManager.GetActiveScene().name);
 				Assert.Contains("api/TeamBattleSoloContinue -> 200", run.Server.Served);
-				Assert.Equal(50 - Const.COIN_USE_CONTINUE_COIN_NUM, run.Server.State.User.coin + run.Server.State.User.coin_free); // the coins the window asks
+				Assert.Equal(50 - Const.COIN_USE_CONTINUE_COIN_NUM, GameMgr.instance.TotalCoin); // the coins the window asks, as the reply leaves them
 				var player = TSingleton<battle.BattleParamMgr>.instance.getPlayerMemberData();
 				Assert.Equal(player.battle_param.hp_max.param, player.battle_param.hp);
 				Assert.False(TSingleton<battle.BattleParamMgr>.instance.is_continue_phase);

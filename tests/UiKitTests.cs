@@ -3,6 +3,7 @@ using Xunit;
 
 namespace Tests
 {
+	[Collection("Engine")]
 	public class UiKitTests
 	{
 		// Stands where the inspector points a ButtonEvents notify entry.
