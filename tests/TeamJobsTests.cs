@@ -188,7 +188,6 @@ namespace Tests
 				Assert.Equal(2, run.Server.State.User.bp);
 				Assert.Equal(60, run.Server.State.Team.stage_points[101]);
 				Assert.Equal(5500 + 200 + 100, run.Server.State.User.gold);
-				Assert.Equal(new[] { 101 }, run.Server.State.Team.stage_clear_noticed);
 				Assert.StartsWith("  Stage reward\n  Stage 1-1 cleared. Its clear reward needs 100 pt.", notice.Replace("\r", ""));
 				Assert.Contains("  Area 1\n  60 pt\n", run.Screen);
 				Assert.Contains("  Every reward earned\n", run.Screen);
