@@ -1073,6 +1073,9 @@ namespace Host
 			{ "Sphere20_00.m_count_label", "m_count_icon" }, { "BuddyIcon20_00.countLabel", "countIcon" },
 			// (the deck view's menu buttons under its menu panel, which its Close slides out as the card box opens, DeckSl.cs:21-50, 1328)
 			{ "MenuUI.*", "menuObj" },
+			// (the deck screen's OK under its side buttons, which only its deck select opens, and its partner select OK under the
+			// partner buttons, which only its deck views open, DeckSl.cs:168-185, 707-718, 747-757)
+			{ "DeckSl.ok_btn", "m_sidebtn_obj" }, { "DeckSl.partnerOkBtn", "partnerInfoBtnObj" },
 			// (the sale's mode button under the animation that slides it out in the card box's other modes, CardSell.cs:142, 261-284)
 			{ "CardSell.modeChangeButton", "modeChangeButtonAnimation" },
 			// (the fusions' start button among their side buttons, which their Close slides out as the card box opens, FusionCommonUI.cs:43)
@@ -1087,6 +1090,8 @@ namespace Host
 		public static readonly string[] OffScreen = { "Menu_BattleItem.m_sub_menu", "Menu_ExploreItem.m_sub_menu", "Menu_KnightItem.m_sub_menu",
 			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu", "Menu_HomeItem.m_sub_menu[2]", "Menu.m_itemm_mgr",
 			"SphrSelectWindow.switchWindowBtn",
+			// (the deck screen's partner buttons, slid in by its deck views only, not by its deck select: DeckSl.cs:715-718)
+			"DeckSl.partnerInfoBtnObj",
 			// (the side story select's start button, slid in by its story list and out on the way back, not by its section list
 			// that the scene opens on: StSubSl.cs:331-342, 362, 420)
 			"StSubSl.btn_StSubSlSideBtn",
