@@ -372,6 +372,26 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
+		// A character's second section (added here): its row opens its own story list (the section index, StSubSl.cs:297, 357),
+		// whose start plays its story.
+		[Fact]
+		public void SubStorySecondSectionPlaysItsOwnStory()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick@1=true",
+					"StSubSl.startBtnClick", "ui.result.NextBtn.onClick"))
+				{
+					run.Server.State.StoryMore["characters"][0]["sections"].AsArray().Add(System.Text.Json.Nodes.JsonNode.Parse(
+						"{ \"story_sub_sectionid\": 1002, \"story_sub_section_type\": 0, \"section_title\": \"Book 2\", \"pictid\": 1, \"stories\": [ { \"story_subid\": 10020001, \"title\": \"Sub story 4\", \"unlock_text\": \"\", \"ap\": 3, \"battle\": false, \"reward_gold\": 50, \"reward_exp\": 20 } ] }"));
+					run.RunToEnd(40000);
+					Assert.Null(run.Unpressed);
+					Assert.Equal(new[] { 10020001 }, run.Server.State.ClearedSubIds);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		// A sub story started with 2 AP (3 needed): the server refuses it and the AP potion window opens on the potions.
 		[Fact]
 		public void SubStoryWithTooLittleApOpensTheApPotionWindow()

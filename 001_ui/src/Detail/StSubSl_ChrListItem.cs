@@ -118,7 +118,7 @@ public class StSubSl_ChrListItem : ui.common.DynamicPickerItem
 		// 選択決定.
 		if(a)
 		{
-			TSingleton<StoryMgr>.instance.SubStoryIndex = m_index;
+			TSingleton<StoryMgr>.instance.SubSectionIndex = m_index;
 			m_instance.SubStoryChrPanelClick();
 		}
 		
@@ -131,7 +131,7 @@ public class StSubSl_ChrListItem : ui.common.DynamicPickerItem
 		
 		if(isSelectItem() && m_instance != null)
 		{
-			TSingleton<StoryMgr>.instance.SubStoryIndex = m_index;
+			TSingleton<StoryMgr>.instance.SubSectionIndex = m_index;
 			m_instance.SubStoryChrPanelSelect();
 		}
 		
@@ -372,7 +372,7 @@ namespace Detail
 		{
 			StoryMgr storyMgr = TSingleton<StoryMgr>.instance;
 			proto.StorySubCharaInfo chara = storyMgr.SubShowData.characters[storyMgr.SubCharaIndex];
-			proto.StorySubSectionInfo data = chara.sections[TSingleton<StoryMgr>.instance.SubStoryIndex];
+			proto.StorySubSectionInfo data = chara.sections[TSingleton<StoryMgr>.instance.SubSectionIndex];
 			instance.SetCharaImage(data.pictid);
 		}
 		
