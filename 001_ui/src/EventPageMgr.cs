@@ -84,7 +84,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 		if (!this.IsFocusFlg)
 		{
 			this.IsFocusFlg = true;
-			TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_e_start_callback += new Action(this.ReSetFlg);
+			TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback += new Action(this.ReSetFlg);
 		}
 	}
 	/// <summary>
@@ -102,10 +102,10 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 	}
 	private void ReSetFlg()
 	{
-		// ijn is compared against the incoming scene and ijp against the one before it; listed
-		// pairs keep the flag set, any other move among these scenes clears it and unsubscribes.
+		// Runs as a scene change starts: ijn is the scene being left and ijp the one being entered;
+		// listed pairs keep the flag set, any other move among these scenes clears it and unsubscribes.
 		int ijn = TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn;
-		int ijp = TSingleton<scene.SimpleSceneMgr>.ࠚ.prevSceneID;
+		int ijp = TSingleton<scene.SimpleSceneMgr>.ࠚ.nextSceneID;
 		switch (ijn)
 		{
 		case 44:
@@ -115,12 +115,12 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_e_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 28:
 			this.IsFocusFlg = false;
-			TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_e_start_callback -= new Action(this.ReSetFlg);
+			TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			break;
 		case 29:
 			if (ijp == 20 || ijp == 14 || ijp == 36)
@@ -129,7 +129,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_e_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 30:
@@ -139,7 +139,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_e_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 20:
@@ -149,14 +149,14 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_e_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 6:
 			if (ijp != 12)
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_e_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 14:
@@ -166,7 +166,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_e_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 36:
@@ -176,7 +176,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_e_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		// Scenes not listed leave both the flag and the subscription untouched.

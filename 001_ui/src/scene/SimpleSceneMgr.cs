@@ -170,7 +170,6 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   private RENDITION               m_rendition;
   private SceneBaseBehaviour      m_now_scene;
   private int                     m_now_scene_id;
-  private int                     m_prev_scene_id = -1;
   private int                     m_next_scene_id;
   private int                     m_now_page_id;
   private int                     m_next_page_id;
@@ -205,9 +204,6 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   public long  nowPageData  { get{ return (m_page_data); } }
   public long  nowPageData2 { get{ return (m_page_data2); } }
   public int   nextSceneID  { get{ return (m_next_scene_id); } }
-  /// <summary> 直前に表示していたシーンID(まだなければ -1) </summary>
-  public int   prevSceneID  { get{ return (m_prev_scene_id); } }
-
   // Other names callers use for the current scene ID.
   public int   ijn            { get{ return (m_now_scene_id); } }
   public int   currentSceneID { get{ return (m_now_scene_id); } }
@@ -510,8 +506,6 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
               // シーン切り替え
               // ロードした後に現在のシーン名を更新.
               m_now_scene    = null;
-              // The scene being left becomes the previous scene.
-              m_prev_scene_id = m_now_scene_id;
               // Clearing the cached scene makes nowScene find the new scene's behaviour through
               // FindObjectOfType after the load.
               m_now_scene_id = -1;
