@@ -102,10 +102,10 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 	}
 	private void ReSetFlg()
 	{
-		// ijn is compared against the incoming scene and ijp against the one before it; listed
-		// pairs keep the flag set, any other move among these scenes clears it and unsubscribes.
+		// Runs as a scene change starts: ijn is the scene being left and ijp the one being entered;
+		// listed pairs keep the flag set, any other move among these scenes clears it and unsubscribes.
 		int ijn = TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn;
-		int ijp = TSingleton<scene.SimpleSceneMgr>.ࠚ.prevSceneID;
+		int ijp = TSingleton<scene.SimpleSceneMgr>.ࠚ.nextSceneID;
 		switch (ijn)
 		{
 		case 44:
