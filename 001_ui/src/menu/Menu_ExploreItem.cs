@@ -173,7 +173,7 @@ public class Menu_ExploreItem : Menu_Item {
 		}
 		else {
 			// 探索入口からプロフィールボタンを要求された時自分のプロフィールを開くようにする
-			if (TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != 23){
+			if (TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID != 23){
 				TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 23 );
 				onClickPlaySE();
 			}
