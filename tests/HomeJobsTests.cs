@@ -518,6 +518,28 @@ namespace Tests
 				"ui.friend.FriendSearchResultWindow.onClickDetail" }, run => Assert.Contains("  Rival\n  12\n  Hello\n  Millionaire\n  1450\n  260\n  210\n  230\n", run.Screen));
 		}
 
+		// Profile: on the profile screen showing a found player, Explore's profile button shows the player's own profile in its
+		// place (Menu_ExploreItem.onClickProfile: the scene shown is not changed to again).
+		[Fact]
+		public void ExploresProfileOnAFoundPlayersProfileShowsTheOwnAgain()
+		{
+			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "menu.Menu.onClick_Menu", "menu.Menu_FriendItem.onClickMain",
+				"menu.Menu_FriendItem.onClickFriendSearch", "ui.friend.FriendSearchWindow.onClickSearch=000100002", "ui.friend.FriendSearchResultWindow.onClickDetail",
+				"menu.Menu.onClick_Menu", "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile" }, run =>
+			{
+				Assert.Contains("  Newcomer\n", run.Screen);
+				Assert.DoesNotContain("  Rival\n", run.Screen);
+			});
+		}
+
+		// The event page's solo button keeps the event's focus as the page is left for the team battle's screen
+		// (EventPageMgr.ReSetFlg), which opens on the event tab, its group first.
+		[Fact]
+		public void EventPagesSoloButtonOpensTheEventTab()
+		{
+			Run(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner", "EventPageQuestBtn.OnClikSolo" }, run => Assert.Contains("  Enemies\n  Forest tales", run.Screen));
+		}
+
 		// Friends: an invite id of the wrong length is refused by the game, nothing is sent, and its error window says the
 		// length to type (the string table's row).
 		[Fact]
