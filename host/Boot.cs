@@ -787,6 +787,10 @@ namespace Host
 			if (singleton && OffScreen.Contains(c.GetType().Name)) Played.Off(c);
 			// A part of the game's UI (ui.*) is a part of the scene it is made in, and goes with it.
 			if (singleton && (c.GetType().Namespace ?? "").Split('.')[0] == "ui") s_SceneParts.Add(c.gameObject);
+			// (the card info's side buttons, ui.cardinfo's singletons, under its first in/out panel: hidden with it as it closes, CardInfoWindow.cs:660)
+			if (singleton && c.GetType().Namespace == "ui.cardinfo" && !(c is ui.cardinfo.CardInfoWindow) && SingletonOf(typeof(ui.cardinfo.CardInfoWindow)) is ui.cardinfo.CardInfoWindow ciw
+				&& typeof(ui.cardinfo.CardInfoWindow).GetField("m_inouts", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ciw) is Array io && io.Length > 0 && io.GetValue(0) is Component panel)
+				c.transform.SetParent(panel.transform, false);
 			if (AssetRegistry.IsPlaceholder(c.gameObject) || singleton) Blank(c, 0, true);
 		}
 
