@@ -30,7 +30,10 @@ namespace Host
 			// (a shop set's icons: ShopSetItemDetailListItem.cs:23-31; the stage info's reward window, StageInfoInfo.cs:63)
 			{ "Item1000", "ItemIcon10_00" }, { "Chat00", "ChatSelectIcon" }, { "StageRewardWindow", "StageInfoRewardWindow" }, { "HomeTutorialWindow", "TutorialWindow" },
 			// (a script's navi window: a tutorial's talk, ScriptorVariableMsgWindow.cs:60)
-			{ "CmnNaviWindow", "CmnWindowNavi" } };
+			{ "CmnNaviWindow", "CmnWindowNavi" },
+			// (the deck's skill list, DeckSl.cs:1938: built as a prefab, its list wakes before its row and turns it off, so the row's
+			// copies carry no icon of its, SkillListItem.cs:74)
+			{ "DeckWindowSkill", "ui.decksl.SkillListWindow" } };
 		// Prefabs whose animation plays on its own as they show, its clip this long in seconds (a belt shows while it plays, CmnBeltWindow.cs:66).
 		static readonly Dictionary<string, float> Plays = new Dictionary<string, float> { { "CmnBeltWindow", 2f } };
 		// A debug scene's objects beside its root: the simulator's parameters and its command overlay.
@@ -89,17 +92,18 @@ namespace Host
 			// A scene's root holds its own scene class only: asked for another scene's (Profile's Friend, on whichever root is "Instance") it has none.
 			// A window's prefab holds its one window class: asked for another kind of window (WindowMgr trying CmnWindowBase on a popup's), it has none;
 			// nor has a prefab that its own animation shows (Plays: a belt, WindowMgr.cs:183-205 shows it as an object).
-			// A deck slot's card image is its card icon's: an empty slot hides its icon and has none (DeckListCardSlot.cs:623).
+			// A deck slot's card image is its card icon's: an empty slot hides its icon and has none (DeckListCardSlot.cs:623); so is a
+			// skill row's hold control's (a buddy row's icon is none, SkillListCardControl.cs:131).
 			AssetRegistry.Grows = (go, t) => !(typeof(SceneBaseBehaviour).IsAssignableFrom(t) && go.GetComponents<SceneBaseBehaviour>().Length > 0)
 				&& !(typeof(ui.WindowBase).IsAssignableFrom(t) && go.GetComponents<MonoBehaviour>().Any(c => c is ui.WindowBase || Plays.ContainsKey(c.GetType().Name)))
-				&& !(t == typeof(ui.common.CardImage) && go.GetComponents<ui.decksl.DeckListCardSlot>().Length > 0);
+				&& !(t == typeof(ui.common.CardImage) && (go.GetComponents<ui.decksl.DeckListCardSlot>().Length > 0 || go.GetComponents<ui.decksl.SkillListCardControl>().Length > 0));
 			// A prefab nobody registered holds the game's component of its name (Cmn_Window01 -> CmnWindow01).
 			AssetRegistry.PlaceholderPrefab = (path, root) =>
 			{
 				if (path.StartsWith("scenes/")) { AddScene(path.Substring(7), root); return; }
 				string name = path.Substring(path.LastIndexOf('/') + 1).Replace("_", "");
 				if (Prefabs.ContainsKey(name)) name = Prefabs[name];
-				Type t = s_Game.GetTypes().FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
+				Type t = s_Game.GetTypes().FirstOrDefault(c => (string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) || c.FullName == name) && !c.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(c));
 				if (t != null) Fill(Add(root, t), 0, true);
 				if (t != null && Plays.TryGetValue(t.Name, out float length)) root.AddComponent<Animation>().clip = new AnimationClip { name = root.name, length = length };
 				ScenePartsOf(name, root.transform);
@@ -787,13 +791,15 @@ namespace Host
 			if (singleton && OffScreen.Contains(c.GetType().Name)) Played.Off(c);
 			// A part of the game's UI (ui.*) is a part of the scene it is made in, and goes with it.
 			if (singleton && (c.GetType().Namespace ?? "").Split('.')[0] == "ui") s_SceneParts.Add(c.gameObject);
-			// (the card info's side buttons, ui.cardinfo's singletons, under its first in/out panel: hidden with it as it closes, CardInfoWindow.cs:660)
-			if (singleton && c.GetType().Namespace == "ui.cardinfo" && !(c is ui.cardinfo.CardInfoWindow) && SingletonOf(typeof(ui.cardinfo.CardInfoWindow)) is ui.cardinfo.CardInfoWindow ciw
-				&& typeof(ui.cardinfo.CardInfoWindow).GetField("m_inouts", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ciw) is Array io && io.Length > 0 && io.GetValue(0) is Component panel)
-				c.transform.SetParent(panel.transform, false);
 			if (AssetRegistry.IsPlaceholder(c.gameObject) || singleton) Blank(c, 0, true);
+			// (an info screen's side buttons, the singletons of its folder, once filled (it wakes as it moves), under its first in/out panel (Under's): hidden with it as it
+			// closes, CardInfoWindow.cs:660, SphrInfoScene.cs:596, BuddyInfoScene.cs:731)
+			if (singleton && InfoScreens.TryGetValue(c.GetType().Namespace ?? "", out Type info) && !info.IsInstanceOfType(c) && (SingletonOf(info) ?? UnityEngine.Object.FindObjectOfType(info) as Component) is Component screen
+				&& info.GetField(Under[info.Name + ".*"], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen) is Array io && io.Length > 0 && io.GetValue(0) is Component panel)
+				c.transform.SetParent(panel.transform, false);
 		}
 
+		static readonly Dictionary<string, Type> InfoScreens = new Dictionary<string, Type> { { "ui.cardinfo", typeof(ui.cardinfo.CardInfoWindow) }, { "ui.sphrinfo", typeof(SphrInfoScene) }, { "ui.buddyinfo", typeof(BuddyInfoScene) } };
 		static readonly List<GameObject> s_SceneParts = new List<GameObject>();
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object> s_Made = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object>();
 		static void LeaveScene()
@@ -1015,6 +1021,8 @@ namespace Host
 			{ "Mission.blankLabel", "blankObject" }, { "MissionListItem.actionLabel", "actionButton" }, { "StoryReleaseWindow.btnObj", "releaseObj" }, { "StoryReleaseWindow.releaseStoryNameLabel", "releaseObj" },
 			{ "StoryReleaseWindow.releaseTextLabel", "releaseObj" }, { "StoryReleaseWindow.errTextLabel", "releaseObj" }, { "StoryReleaseWindow.itemListPos", "releaseObj" },
 			{ "StoryReleaseWindow.lockStoryNameLabel", "lockObj" },
+			// (a deck skill row's icon holder under its hold control, which finds the card's image under it, SkillListCardControl.cs:131)
+			{ "SkillListItem.m_card_link_obj", "m_cardctrl" },
 			{ "StoryReleaseWindow.needItems", "itemListPos" }, { "NeedItem.rewardIcon", "itemObj" }, { "NeedItem.possessionLabel", "itemObj" }, { "CmnWindowGachaResult.reUseCountLbl", "useItemBtn" },
 			{ "Profile_DetailWindow.specialHonorList", "special" }, { "Profile_DetailWindow.honorList", "nomal" },
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
