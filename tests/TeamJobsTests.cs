@@ -80,6 +80,20 @@ namespace Tests
 			}
 		}
 
+		// A partner's deck, its row held, and its own OK (DeckSlPartnerSelectOkBtn): that partner joins the party, and the list goes on
+		// to the next arthur's partners.
+		[Fact]
+		public void PartnersDeckOkTakesThePartnerIntoTheParty()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick@1=true",
+				"TeamSlStDropInfoWindow.OnEntryButton", "DeckSlOkBtn.onClick", "--hold TeamSlPlListItem", "ui.decksl.DeckSlPartnerSelectOkBtn.onClick"))
+			{
+				run.RunToEnd(12000);
+				Assert.Null(run.Unpressed);
+				Assert.Contains("  Party\n  Tester\n  Partner A\n  Partner B", run.Screen);
+			}
+		}
+
 		// A boss's stage info shows its clear party's button and hides the points rewards button (only a score stage shows
 		// it: nothing to press), its reward card (Cole) held opens his card info; the clear party's copy button takes the shown
 		// deck to the deck screen in its copy mode (the copy kept past TeamStOne's end), whose title says so.

@@ -105,7 +105,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 		// Runs as a scene change starts: ijn is the scene being left and ijp the one being entered;
 		// listed pairs keep the flag set, any other move among these scenes clears it and unsubscribes.
 		int ijn = TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn;
-		int ijp = TSingleton<scene.SimpleSceneMgr>.ࠚ.nextSceneID;
+		int ijp = TSingleton<scene.SimpleSceneMgr>.ࠚ.ijp;
 		switch (ijn)
 		{
 		case 44:
