@@ -393,6 +393,13 @@ namespace Host
 					if (owner is Component && fs.Select(x => x.GetValue(owner)).OfType<UILabel>().FirstOrDefault(x => x != null) is UILabel text) f.SetValue(owner, (float)text.width);
 				// An input in a part of a class with a label shows its text on that label (the share code window's fields), as the prefab links them.
 				if (!(owner is Component) && fs.Select(x => x.GetValue(owner)).OfType<UIInput>().FirstOrDefault(x => x != null) is UIInput shown) shown.label = fs.Select(x => x.GetValue(owner)).OfType<UILabel>().FirstOrDefault(x => x != null) ?? shown.label;
+				// A slider of Sends sends its handler to its owner's object as it moves, as the prefab links them (UISlider.eventReceiver, functionName).
+				if (owner is Component me) foreach (KeyValuePair<string, string> send in Sends.Where(x => x.Key.StartsWith(owner.GetType().Name + ".")))
+					if (owner.GetType().GetField(send.Key.Substring(owner.GetType().Name.Length + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(owner) is UISlider slider && slider != null)
+					{
+						typeof(UISlider).GetField("eventReceiver", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(slider, me.gameObject);
+						typeof(UISlider).GetField("functionName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(slider, send.Value);
+					}
 			}
 			finally { s_Filling = was; }
 		}
@@ -1194,6 +1201,8 @@ namespace Host
 			{ "GachaCheckWindow.gachaOddBtn", "OnOpenUnitRatioWindow" },
 			// (the gacha ticket's check window's multi-use button, shown only for more than one ticket, CmnWindowGachaCheck.cs:69-71)
 			{ "CmnWindowGachaCheck.m_canUseMultiBtn", "OnClickMultiUseBtn" },
+			// (the options' volume sliders, on their Sound tab, each sending its handler as it moves, OptionWindow.cs:418-428)
+			{ "OptionWindow.seVolumeSlider", "OnSEVolumeChange" }, { "OptionWindow.voiceVolumeSlider", "OnVoiceVolumeChange" }, { "OptionWindow.bgmVolumeSlider", "OnBGMVolumeChange" },
 		};
 		// Handlers whose only button is the effect the game makes for them and sends their click (the all-target marks,
 		// EnemySet.cs:349, HandSlotSet.cs:594, ArthurPanelSet's; a panel's target mark, ArthurPanelBase.cs:2055, 1196; an

@@ -180,14 +180,15 @@ namespace Tests
 		}
 
 		// Another navi picked in its picker, a share code published and its window closed (withdrawn), push notices on, the
-		// arthur display off and the sound off, each by its button on its tab (Base, Model, Sound): closing the window sends the navi (NaviSelect), the push
-		// notices (UpdPushOption) and the display (UpdGameOption), and keeps the sound and the hint setting (on) on the device;
+		// arthur display off, the sound off and the effects' slider at half, each on its tab (Base, Model, Sound): closing the window sends the navi (NaviSelect), the push
+		// notices (UpdPushOption) and the display (UpdGameOption), and keeps the sound, the volume and the hint setting (on) on the device;
 		// Home's new navi greets with its change line.
 		[Fact]
 		public void OptionsPressedReachTheServerAndTheDevice()
 		{
 			PlayerPrefs.DeleteKey(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME);
 			PlayerPrefs.DeleteKey("Volume");
+			PlayerPrefs.DeleteKey("SEVolume");
 			try
 			{
 				Options(run =>
@@ -200,12 +201,15 @@ namespace Tests
 					Assert.Equal(2, run.Server.State.User.game_option);
 					Assert.Equal(1, PlayerPrefs.GetInt("Volume", -1));
 					Assert.Equal(1, PlayerPrefs.GetInt(menu.OptionWindow.SAVE_IS_SHOW_HINT_VALUE_NAME, -1));
+					Assert.Equal(0.5f, PlayerPrefs.GetFloat("SEVolume", -1f));
+					Assert.Equal(0.5f, ServiceLocator<SoundMgr>.instance.getCategoryVolume(Sound.SOUND_CATEGORY.SE));
 				}, "menu.OptionWindow.OnOpenNaviSelect", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
 					"menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow02.OnLeftButton", "ui.cmn.CmnWindow03.OnRightButton",
 					"menu.OptionWindow.pushNoticeButtonGroup.toggles[0].OnClick", "menu.OptionWindow.tabGroup.toggles[1].OnClick", "menu.OptionWindow.arthurButtonGroup.toggles[1].OnClick",
-					"menu.OptionWindow.tabGroup.toggles[2].OnClick", "menu.OptionWindow.volumeButtonGroup.toggles[1].OnClick", "menu.OptionWindow.OnCloseButton");
+					"menu.OptionWindow.tabGroup.toggles[2].OnClick", "menu.OptionWindow.volumeButtonGroup.toggles[1].OnClick", "menu.OptionWindow.OnSEVolumeChange=0.5",
+					"menu.OptionWindow.OnCloseButton");
 			}
-			finally { PlayerPrefs.DeleteKey("Volume"); }
+			finally { PlayerPrefs.DeleteKey("Volume"); PlayerPrefs.DeleteKey("SEVolume"); }
 		}
 
 		// The help, avatar and arthur buttons each open the web view on its own page under the info address (each page
