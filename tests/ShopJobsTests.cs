@@ -280,7 +280,7 @@ namespace Tests
 		}
 
 		// How to get a card: the collection's card 1006 (not owned) pressed opens its info; the how-to-get button's reply
-		// names the card it evolves from (1001) and the window's row says so.
+		// names the trade shop whose lineup gives it (1) and the card it evolves from (1001), and the window's rows say so.
 		[Fact]
 		public void CollectionCardTellsHowToGetIt()
 		{
@@ -288,9 +288,23 @@ namespace Tests
 			{
 				var how = TSingleton<CardMgr>.instance.m_how_to_get_card_list_data;
 				Assert.Equal(1006, how.cardid);
-				Assert.Equal(new[] { ((int)HOW_TO_GET_CARD_TYPE.NORMAL_EVOLUTION, 1001) }, how.get_cards.Select(g => (g.type, g.contentid)));
+				Assert.Equal(new[] { ((int)HOW_TO_GET_CARD_TYPE.TRADE_SHOP, 1), ((int)HOW_TO_GET_CARD_TYPE.NORMAL_EVOLUTION, 1001) }, how.get_cards.Select(g => (g.type, g.contentid)));
 				Assert.Contains("From an R card: normal evolution", run.Screen);
+				Assert.Contains("  Card exchange", run.Screen);
 			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardControl.pressCard@5", "ui.cardcl.CardClCardControl.releaseCard@5", "ui.cardinfo.CardInfoHowToGetCardBtn.onClick");
+		}
+
+		// Its exchange row's jump goes to the card exchange, which opens that shop (CardExchange.OpenHowToGetShop) at once.
+		[Fact]
+		public void HowToGetExchangeRowOpensThatShop()
+		{
+			Run(run =>
+			{
+				Assert.Equal("CardExchange", SceneManager.GetActiveScene().name);
+				Assert.Equal(1, CardExchange.instance._cardExchangeInfo.trade_shop.trade_shopid);
+				Assert.Contains("  5 left\n  Card 1006", run.Screen);
+			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardControl.pressCard@5", "ui.cardcl.CardClCardControl.releaseCard@5", "ui.cardinfo.CardInfoHowToGetCardBtn.onClick",
+				"ui.cardinfo.CardInfoHowToGetCardButtonListItem.notifyClick@1=true");
 		}
 
 		// An owned card's (1001) how-to-get window says it is owned and can evolve (the rows of its types, 213,30).

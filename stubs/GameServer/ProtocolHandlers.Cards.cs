@@ -35,9 +35,9 @@ namespace GameServer
 		}
 
 		// HOW_TO_GET_CARD_TYPE values (GlobalDefineEnum.cs).
-		const int HOWTO_UNAVAILABLE = 0, HOWTO_HAVE_NORMAL_EVOLUTION = 1, HOWTO_NORMAL_EVOLUTION = 4, HOWTO_GACHA = 7, HOWTO_MISSION = 9, HOWTO_TEAMBATTLE = 10, HOWTO_HAVE = 13;
+		const int HOWTO_UNAVAILABLE = 0, HOWTO_HAVE_NORMAL_EVOLUTION = 1, HOWTO_NORMAL_EVOLUTION = 4, HOWTO_GACHA = 7, HOWTO_TRADE_SHOP = 8, HOWTO_MISSION = 9, HOWTO_TEAMBATTLE = 10, HOWTO_HAVE = 13;
 
-		/// <summary>HowToGetCardList: how the card is got: owned (and its evolution), else the gachas, bosses, missions whose
+		/// <summary>HowToGetCardList: how the card is got: owned (and its evolution), else the gachas, trade shops, bosses, missions whose
 		/// rewards hold it and the cards that evolve into it; none, unavailable.</summary>
 		JsonObject HowToGetJson(int cardid)
 		{
@@ -52,6 +52,8 @@ namespace GameServer
 			else
 			{
 				foreach (var g in S.Gacha.gachas.Where(g => g.lineup.Contains(cardid))) add(HOWTO_GACHA, g.gachaid, g.gacha_name);
+				foreach (var t in S.Shop["trade_shops"].AsArray().Where(t => t["lineups"].AsArray().Any(l => l["reward"].AsArray().Any(x => (string)x["type"] == "CARD" && (int?)x["reward_typeid"] == cardid))))
+					add(HOWTO_TRADE_SHOP, (int)t["trade_shopid"], (string)t["name"]);
 				foreach (var g in TeamMaster["groups"].AsArray())
 					foreach (var b in g["bosses"].AsArray().Where(b => b["rewards"].AsArray().Any(x => (string)x["type"] == "CARD" && (int?)x["reward_typeid"] == cardid)))
 						add(HOWTO_TEAMBATTLE, (int)b["bossid"], (string)g["name"] + " " + (string)b["difficulty"]);
