@@ -341,7 +341,7 @@ namespace Host
 								? "Pop_" + ((int)Enum.Parse(s_Game.GetType("menu.Menu_Pop+TYPE"), kind)).ToString("D2") : null;
 							s_Holder = owner.GetType().Name + "." + f.Name;
 							object made = Same.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string same) ? SameAs(t.GetField(same.Split('.')[0], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner) as Component, same)
-								: Placeholder(f.FieldType, f.Name, at ?? parent, host, depth, f.FieldType.IsArray && !data ? Length(f, holder, owner.GetType().Name) : 0);
+								: Placeholder(Kinds.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string derived) ? s_Game.GetType(derived) : f.FieldType, f.Name, at ?? parent, host, depth, f.FieldType.IsArray && !data ? Length(f, holder, owner.GetType().Name) : 0);
 							s_Name = null;
 							s_Holder = holder;
 							if (made != null) f.SetValue(owner, made);
@@ -570,6 +570,8 @@ namespace Host
 			{ "StageInfoRewardWindow.m_reward_list_", "StageInfoRewardWindowListItem" },
 			// (the race page's rewards: the row reads them from the race screen, RaceSlRewardListItem.cs:17-24)
 			{ "RaceInfo.m_reward_list_", "ui.pvp.RaceSlRewardListItem" },
+			// (the card collection's page list, of its own kind, Kinds: its pages)
+			{ "CardCl.list_", "ui.cardcl.CardClPageListItem" },
 		};
 		// A row's children that its code finds by name (Transform.FindChild), "field/Name=Class": under the object of its field;
 		// a scene root's too: the side story select's story list (StSubSl.cs:199), made with the scene, whose objects wake as they
@@ -601,8 +603,10 @@ namespace Host
 				GameObject row = new GameObject(listed.Name);
 				AssetRegistry.MarkPlaceholder(row);
 				row.transform.SetParent(picker.transform, false);
-				// (its reference back to the screen whose list it is, as the prefab links it: the reward row's window, StageInfoRewardWindowListItem.cs:10)
-				List<Component> held = owner.GetComponents<Component>().Where(x => x.GetType().Assembly == s_Game && s_Chain.TryAdd(x.GetType(), x)).ToList();
+				// (its reference back to the screen whose list it is, as the prefab links it: the reward row's window, StageInfoRewardWindowListItem.cs:10;
+				// and to the list, one of its own folder: the collection's page list, CardClCardControl.cs:19)
+				List<Component> held = owner.GetComponents<Component>().Concat(picker.GetType().Namespace == listed.Namespace ? new[] { picker } : new Component[0])
+					.Where(x => x.GetType().Assembly == s_Game && s_Chain.TryAdd(x.GetType(), x)).ToList();
 				s_Pending = Tuple.Create(listed, depth + 1, true, (GameObject)null);
 				try { row.AddComponent(listed); }
 				finally { s_Pending = null; held.ForEach(x => s_Chain.Remove(x.GetType())); }
@@ -946,7 +950,7 @@ namespace Host
 		// many as the values it sets on them, in their enum's order ("field=A,B,...": an avatar slot's type, AvatarEquipSlot.cs:15;
 		// the intro's pick buttons' types; the avatar shop's sort buttons, All last, and its series window's parts), also on a
 		// single part ("f=A;g=B": the deck's carousels, the arthurs four side by side as DeckSl.cs:502 counts them, both
-		// scrolled sideways; the avatar purchase window's payment sets).
+		// scrolled sideways; the avatar purchase window's payment sets; the collection's pages, side by side, CardClCardList.cs:133).
 		static readonly Dictionary<string, string> Counts = new Dictionary<string, string>
 		{
 			{ "TeamSlPlMember.m_member", "TEAMBATTLE_OTHER_MEMBER_MAX" }, { "AvatarShopListItem.m_equip_slot_icons", "7" },
@@ -958,7 +962,7 @@ namespace Host
 			{ "TeamSlStMItemPickerItem.rouleObj", "3" }, { "StageInfoDifficultyListItem.rouleObj", "3" },
 			{ "TeamLoListItem.rouleObj", "2" }, { "CardClPageListItem.m_cardctrls", "CARD_COLLECTION_MAX_PER_PAGE" },
 			{ "GachaLineupWindow.typeButtonObj", "5" }, { "GachaLineupWindow.typeButtonSprite", "5" },
-			{ "DeckSl.arthurList", "m_item_count_x=4;m_scroll=H" }, { "DeckSl.deckList", "m_scroll=H" },
+			{ "DeckSl.arthurList", "m_item_count_x=4;m_scroll=H" }, { "DeckSl.deckList", "m_scroll=H" }, { "PAGELIST_GROUP.list", "m_scroll=H" },
 			{ "HandSlotSet.m_handslots", "BATTLE5_CARD_HAND_MAX" }, { "DeckListSphereGroup.m_list", "DECK_SPHR_MAX" }, { "SphrSelectGroup.sphrBtns", "DECK_SPHR_MAX" }, { "DeckListBuddyGroup.buddyslots", "DECK_BUDDY_MAX" },
 			{ "DeckListBuddyGroup.levelNumSprites", "DECK_BUDDY_MAX" }, { "DeckListBuddyGroup.levelBases", "DECK_BUDDY_MAX" },
 			{ "StoryReleaseWindow.needItems", "STORY_UNLOCK_MATERIAL_KIND_MAX" }, { "IntroSlPl.m_chr", "m_arthur_type=MERCENARY,MILLIONAIRE,THIEF,SINGER" },
@@ -1204,6 +1208,9 @@ namespace Host
 		// Parts whose object the prefab names as the code finds it: the story menu's section list, the picker "DynamicPicker" under
 		// "SubStory_ChrList" (StSubSl_ChrListItem.cs:363).
 		static readonly Dictionary<string, string> Named = new Dictionary<string, string> { { "StoryMenu.cardSelectObj", "SubStory_ChrList" }, { "StoryMenu.cardSelectList", "DynamicPicker" } };
+		// Parts whose prefab holds a class derived from the field's: the card collection's page list is its own list, whose page
+		// arrows turn its pages (CardClCardList.cs:133-165) and which its cards' controls press and refresh (CardClCardControl.cs:19).
+		static readonly Dictionary<string, string> Kinds = new Dictionary<string, string> { { "PAGELIST_GROUP.list", "ui.cardcl.CardClCardList" } };
 		// A menu badge's link is named by its kind, the one its holding field names (Menu_Pop.cs:76 reads Menu_Pop.TYPE from
 		// the name's last two digits: "Pop_05", a lock).
 		static readonly Dictionary<string, string> Badges = new Dictionary<string, string> { { "m_pop_batch", "Batch" }, { "popBatch", "Batch" }, { "m_pop_new", "New" },

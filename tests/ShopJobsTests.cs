@@ -382,6 +382,19 @@ namespace Tests
 			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClPageJumpBtn.onClick", "InputLabel.onSubmit=2", "CardClJumpWindow.OnOKButton");
 		}
 
+		// Its page arrows go round (CardClCardList.OnRightButton, OnLeftButton): right from the last page shows the first,
+		// left from the first the last; right, right, left ends on page 2.
+		[Fact]
+		public void CardCollectionArrowsTurnThePagesRound()
+		{
+			Run(run =>
+			{
+				Assert.Equal(new[] { 1 }, UnityEngine.Object.FindObjectsOfType<ui.cardcl.CardClPageListItem>().Select(r => r.index));
+				Assert.Matches("\\[host\\] screen: CardCl\n  11\n  12\n  2\n  \\d+:\\d\\d\n", run.Screen);
+			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardList.OnRightButton", "ui.cardcl.CardClCardList.OnRightButton",
+				"ui.cardcl.CardClCardList.OnLeftButton");
+		}
+
 		// Card exchange: the shop's row, its lineup's row and the confirm window trade a free material card (not one in a
 		// deck) for the lineup's card (TradeShopBuy2); the stock goes down by one. Home and the card exchange again, the item
 		// shop (the list's second row) shows its lineup and its material row, the medal (the row's label fits its width, no
