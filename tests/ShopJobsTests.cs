@@ -280,7 +280,7 @@ namespace Tests
 		}
 
 		// How to get a card: the collection's card 1006 (not owned) pressed opens its info; the how-to-get button's reply
-		// names the card it evolves from (1001) and the window's row says so.
+		// names the trade shop whose lineup gives it (1) and the card it evolves from (1001), and the window's rows say so.
 		[Fact]
 		public void CollectionCardTellsHowToGetIt()
 		{
@@ -288,9 +288,23 @@ namespace Tests
 			{
 				var how = TSingleton<CardMgr>.instance.m_how_to_get_card_list_data;
 				Assert.Equal(1006, how.cardid);
-				Assert.Equal(new[] { ((int)HOW_TO_GET_CARD_TYPE.NORMAL_EVOLUTION, 1001) }, how.get_cards.Select(g => (g.type, g.contentid)));
+				Assert.Equal(new[] { ((int)HOW_TO_GET_CARD_TYPE.TRADE_SHOP, 1), ((int)HOW_TO_GET_CARD_TYPE.NORMAL_EVOLUTION, 1001) }, how.get_cards.Select(g => (g.type, g.contentid)));
 				Assert.Contains("From an R card: normal evolution", run.Screen);
+				Assert.Contains("  Card exchange", run.Screen);
 			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardControl.pressCard@5", "ui.cardcl.CardClCardControl.releaseCard@5", "ui.cardinfo.CardInfoHowToGetCardBtn.onClick");
+		}
+
+		// Its exchange row's jump goes to the card exchange, which opens that shop (CardExchange.OpenHowToGetShop) at once.
+		[Fact]
+		public void HowToGetExchangeRowOpensThatShop()
+		{
+			Run(run =>
+			{
+				Assert.Equal("CardExchange", SceneManager.GetActiveScene().name);
+				Assert.Equal(1, CardExchange.instance._cardExchangeInfo.trade_shop.trade_shopid);
+				Assert.Contains("  5 left\n  Card 1006", run.Screen);
+			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardControl.pressCard@5", "ui.cardcl.CardClCardControl.releaseCard@5", "ui.cardinfo.CardInfoHowToGetCardBtn.onClick",
+				"ui.cardinfo.CardInfoHowToGetCardButtonListItem.notifyClick@1=true");
 		}
 
 		// An owned card's (1001) how-to-get window says it is owned and can evolve (the rows of its types, 213,30).
@@ -366,6 +380,19 @@ namespace Tests
 				Assert.Equal(new[] { 1 }, UnityEngine.Object.FindObjectsOfType<ui.cardcl.CardClPageListItem>().Select(r => r.index));
 				Assert.Matches("\\[host\\] screen: CardCl\n  11\n  12\n  2\n  \\d+:\\d\\d\n", run.Screen);
 			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClPageJumpBtn.onClick", "InputLabel.onSubmit=2", "CardClJumpWindow.OnOKButton");
+		}
+
+		// Its page arrows go round (CardClCardList.OnRightButton, OnLeftButton): right from the last page shows the first,
+		// left from the first the last; right, right, left ends on page 2.
+		[Fact]
+		public void CardCollectionArrowsTurnThePagesRound()
+		{
+			Run(run =>
+			{
+				Assert.Equal(new[] { 1 }, UnityEngine.Object.FindObjectsOfType<ui.cardcl.CardClPageListItem>().Select(r => r.index));
+				Assert.Matches("\\[host\\] screen: CardCl\n  11\n  12\n  2\n  \\d+:\\d\\d\n", run.Screen);
+			}, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickCardCl", "ui.cardcl.CardClCardList.OnRightButton", "ui.cardcl.CardClCardList.OnRightButton",
+				"ui.cardcl.CardClCardList.OnLeftButton");
 		}
 
 		// Card exchange: the shop's row, its lineup's row and the confirm window trade a free material card (not one in a
