@@ -280,6 +280,22 @@ namespace Tests
 			Assert.Contains("  Missions\n  Log in on 3 days\n  1/3\n  Limit: 6 days left\n", seen.ToString().Replace("\r", ""));
 		}
 
+		// A shortcut to a mission the list does not hold ("mission:9"): the missions open on the event's tab and the game's
+		// error window says the mission is not listed (Mission.cs:164, the string table's row of HOW_TO_GET_CARD_TYPE.MISSION).
+		[Fact]
+		public void EventPagesShortcutToAnUnlistedMissionSaysSo()
+		{
+			try
+			{
+				EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[2].OnClick" }, run =>
+				{
+					Assert.Equal("Mission", SceneManager.GetActiveScene().name);
+					Assert.EndsWith("\n  Log in on 3 days\n  1/3\n  Limit: 6 days left\n  Details\n  x1\n  This mission is not listed now.", run.Screen);
+				}, state => state.HomeMaster.@event["buttons"][2]["moveto"] = "mission:9");
+			}
+			finally { UnityEngine.PlayerPrefs.DeleteKey("MISSION_TAB_INDEX"); }
+		}
+
 		// The missions' notices (home.json's popups on MissionShow), unread: the gift shows its card and is read when closed,
 		// the quest too; the mission's banner (its picture loaded) opens its page (closed by its script), and its button reads it and runs the
 		// mission's open_url (MissionURLOpen, then CommandExecutor: mainstory).
