@@ -252,6 +252,16 @@ namespace Tests
 			Assert.DoesNotContain("Next level in 500 exp", shown);
 		}
 
+		// Home's quest banner (its quest unfinished: made to take 3 logins, not cleared) opens the quest's window (Banner.cs:165,
+		// once its picture has loaded: BannerListItem.cs:40).
+		[Fact]
+		public void HomesQuestBannerOpensTheQuest()
+		{
+			EngineScenes.RunTaps(new[] { CloseBonus, "ui.common.BannerListItem.notifyClick=true" }, run =>
+				Assert.EndsWith("\n  Log in to the game.\n  Log in to begin.\n  300 gold", run.Screen),
+				state => { state.HomeMaster.quests[0].progress_max = 3; state.User.login.cleared_questids.Clear(); });
+		}
+
 		// Event page: its second shortcut button runs its moveto ("gacha:2") through CommandExecutor and opens the gacha.
 		[Fact]
 		public void EventPagesGachaShortcutOpensTheGacha()
@@ -278,6 +288,22 @@ namespace Tests
 			}
 			finally { System.Console.SetOut(was); UnityEngine.PlayerPrefs.DeleteKey("MISSION_TAB_INDEX"); }
 			Assert.Contains("  Missions\n  Log in on 3 days\n  1/3\n  Limit: 6 days left\n", seen.ToString().Replace("\r", ""));
+		}
+
+		// A shortcut to a mission the list does not hold ("mission:9"): the missions open on the event's tab and the game's
+		// error window says the mission is not listed (Mission.cs:164, the string table's row of HOW_TO_GET_CARD_TYPE.MISSION).
+		[Fact]
+		public void EventPagesShortcutToAnUnlistedMissionSaysSo()
+		{
+			try
+			{
+				EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu.OnClick_Eventbanner", "EventPageFunctionBtn.functionBtn[2].OnClick" }, run =>
+				{
+					Assert.Equal("Mission", SceneManager.GetActiveScene().name);
+					Assert.EndsWith("\n  Log in on 3 days\n  1/3\n  Limit: 6 days left\n  Details\n  x1\n  This mission is not listed now.", run.Screen);
+				}, state => state.HomeMaster.@event["buttons"][2]["moveto"] = "mission:9");
+			}
+			finally { UnityEngine.PlayerPrefs.DeleteKey("MISSION_TAB_INDEX"); }
 		}
 
 		// The missions' notices (home.json's popups on MissionShow), unread: the gift shows its card and is read when closed,
