@@ -252,14 +252,15 @@ namespace Tests
 			Assert.DoesNotContain("Next level in 500 exp", shown);
 		}
 
-		// Home's quest banner (its quest unfinished: made to take 3 logins, not cleared) opens the quest's window (Banner.cs:165,
-		// once its picture has loaded: BannerListItem.cs:40).
+		// Home's quest banner (its quest unfinished: made to take 3 logins, not cleared; the only banner, so the carousel,
+		// BannerList's timer, does not turn to another) opens the quest's window (Banner.cs:165, once its picture has loaded:
+		// BannerListItem.cs:40).
 		[Fact]
 		public void HomesQuestBannerOpensTheQuest()
 		{
 			EngineScenes.RunTaps(new[] { CloseBonus, "ui.common.BannerListItem.notifyClick=true" }, run =>
 				Assert.EndsWith("\n  Log in to the game.\n  Log in to begin.\n  300 gold", run.Screen),
-				state => { state.HomeMaster.quests[0].progress_max = 3; state.User.login.cleared_questids.Clear(); });
+				state => { state.HomeMaster.quests[0].progress_max = 3; state.User.login.cleared_questids.Clear(); state.HomeMaster.banners.Clear(); });
 		}
 
 		// Event page: its second shortcut button runs its moveto ("gacha:2") through CommandExecutor and opens the gacha.
