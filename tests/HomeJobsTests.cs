@@ -322,6 +322,18 @@ namespace Tests
 			}, s => s.User.login.read_popupids.RemoveAll(id => id != 1));
 		}
 
+		// A web notice (popup_type 3, WEB_VIEW): its page opens in the web view as Home shows, and the page's close reads it
+		// (PopupMgr's close action: PopupExec).
+		[Fact]
+		public void WebNoticeOpensItsPageAndItsCloseReadsIt()
+		{
+			EngineScenes.RunTaps(new[] { CloseBonus, "WebViewObject.CallFromJS=unity:close" }, run =>
+			{
+				Assert.Contains(6, run.Server.State.User.login.read_popupids);
+				Assert.Contains("api/PopupExec -> 200", run.Server.Served);
+			}, s => s.HomeMaster.popups.Add(new JsonObject { ["popupid"] = 6, ["popup_type"] = 3, ["priority"] = 6, ["destination"] = "http://127.0.0.1/web/news" }));
+		}
+
 		// The quest's notice: its button reads it and goes to the team search on its destination's boss; the gacha's
 		// notice (on GachaShow) shows its gacha and price, and its button opens the draw's check window.
 		[Fact]
