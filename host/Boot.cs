@@ -1138,7 +1138,10 @@ namespace Host
 			// spheres, SphereBtn.cs:32, 219-229)
 			"CancelBtn", "SphereBtn",
 			// (the profile's name edit button, slid in only on the player's own profile: Profile.cs:195-197)
-			"Profile.m_name_edit_btn" };
+			"Profile.m_name_edit_btn",
+			// (the party screen's rank, members, list, side, auto and back buttons, slid in by its Open once the deck's OK is pressed,
+			// TeamSlPl.cs:352-363; the deck's back button, slid in by its select and views only, DeckSl.cs:711-726)
+			"TeamSlPl.m_rank", "TeamSlPl.m_member", "TeamSlPl.m_list", "TeamSlPl.m_sidebtn", "TeamSlPl.m_auto_btn", "TeamSlPl.m_backbtn", "DeckSl.back_btn" };
 		// The sub-menu pages holding a tab's buttons ("Class.handler": its class's SUB_MENU values, or m_sub_menu's index; the battle
 		// tab's top page opens the quest and arena pages, Menu_BattleItem.cs:339-460, their buttons open the next pages or scenes;
 		// Home's top page 1 opens its story page 2, Menu_HomeItem.cs:436-456).
