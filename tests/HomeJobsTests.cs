@@ -363,6 +363,7 @@ namespace Tests
 				Assert.DoesNotContain("Tester", run.Screen);
 				Assert.Contains("NewcomerAdventurerNewcomer", run.Screen);
 				Assert.Contains("  Mercenary\n  1845\n", run.Screen); // its deck's status, as its deck screen's
+				Assert.Contains("  481\n  14\n", run.Screen); // its PvP rank, of the PvP points the PvP screen shows (1000: rank 14)
 			});
 		}
 

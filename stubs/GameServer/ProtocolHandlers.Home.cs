@@ -277,7 +277,7 @@ namespace GameServer
 						["arthur_type"] = S.User.active_arthur_type, ["is_burst"] = 0, ["job_type"] = deck.job_type, ["deck_rank"] = deck.deck_rank,
 						["leader_cardid"] = leader != null ? leader.cardid : 0, ["leader_card_lv"] = leader != null ? leader.lv : 0, ["leader_card_fame"] = leader != null ? leader.fame : 0,
 					},
-					["comment"] = S.User.comment, ["last_login_time"] = GameState.Now, ["friend_state"] = 7, ["pvp_point"] = 0, ["deck_honorids"] = Ints(S.Home.deck_honorids),
+					["comment"] = S.User.comment, ["last_login_time"] = GameState.Now, ["friend_state"] = 7, ["pvp_point"] = S.Team.pvp_point, ["deck_honorids"] = Ints(S.Home.deck_honorids),
 				};
 			}
 			else
