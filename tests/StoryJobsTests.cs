@@ -154,6 +154,27 @@ namespace Tests
 			Assert.DoesNotContain("Exception", seen.ToString());
 		}
 
+		// On a device with no operate mode saved, the battle's auto window opened and closed by a touch with nothing picked
+		// leaves the mode the battle started with (one manual: the saved mode's default), its button shown again; two end-turn
+		// taps play on.
+		[Fact]
+		public void AutoWindowClosedWithNoChoiceKeepsTheMode()
+		{
+			UnityEngine.PlayerPrefs.DeleteKey(battle.BattleDefs.ARTHUR_OPERATE_MODE_NAME);
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.OpenMainStory", "StMainSl.onEnter",
+					"ui.battle.AutoBtn.onClick", "--touch ui.battle.AutoBtnWindow", "ui.battle.EndBtn.onClick", "ui.battle.EndBtn.onClick"))
+				{
+					run.RunToEnd(12000);
+					Assert.Null(run.Unpressed);
+					Assert.Equal(battle.ARTHUR_OPERATE_MODE.ONE_MANUAL, TSingleton<battle.BattleMgr>.instance.arthur_operate_mode);
+					Assert.True(TMonoBehaviourSingleton<ui.battle.AutoBtn>.instance.gameObject.activeSelf);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		// The replay page's back buttons: from the story list to the chapter list (the story rows hidden with their page), then
 		// to the newest story's page, whose log button opens the replay page again.
 		[Fact]

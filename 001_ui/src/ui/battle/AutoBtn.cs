@@ -87,7 +87,7 @@ namespace ui.battle
 			// The saved mode matches the stored one only when the mode was left unchanged, so it
 			// is restored here. After a change, onChangeOperateMode has already applied the new
 			// mode.
-			if (this.modeBuf == PlayerPrefs.GetInt(BattleDefs.ARTHUR_OPERATE_MODE_NAME))
+			if (this.modeBuf == PlayerPrefs.GetInt(BattleDefs.ARTHUR_OPERATE_MODE_NAME, 1))
 			{
 				TSingleton<BattleMgr>.self.arthur_operate_mode = (ARTHUR_OPERATE_MODE)this.modeBuf;
 				TSingleton<BattleDirectionMgr>.self.notifyOperateModeChange();
