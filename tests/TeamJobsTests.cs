@@ -517,5 +517,22 @@ namespace Tests
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType<UISprite>(), s => s.name.StartsWith("winLoseSprite") && s.spriteName == "Result_PvpFont09");
 			}
 		}
+
+		// The NPC match played, its menu button opens the window that skips the battle (PvP_RetireWindow's PvP mode: its left
+		// button skips to the result the server already decided, BattleMgr.retire -> PvPMgr.PvPSkip), and says so; the
+		// skip shows the won Result (1030: rank 15).
+		[Fact]
+		public void PvpAgainstTheNpcMenuSkipsToTheDecidedResult()
+		{
+			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP" }.Concat(PvpFree)
+				.Concat(new[] { "ui.cmn.CmnWindow02.OnRightButton", "ui.battle.RetireBtn.onClick", "ui.cmn.CmnWindow02.OnLeftButton", "--frames", "5000" }).ToArray()))
+			{
+				string shown = ResultShown(run, 8000, "[host] tap ui.battle.RetireBtn.onClick");
+				Assert.Contains("  Skip\n  Skip the battle with Rival and see its result? (Free match)\n", shown);
+				Assert.Equal("Result", SceneManager.GetActiveScene().name);
+				Assert.Equal(1030, run.Server.State.Team.pvp_point);
+				Assert.EndsWith("\n  15", run.Screen);
+			}
+		}
 	}
 }
