@@ -244,6 +244,24 @@ namespace Tests
 			Assert.Matches("\\[host\\] screen: Result\n(  .*\n)*  \\+60\n  \\+0\n  3/3\n  \\+20\n(  .*\n)*\\[host\\] tap ui.result.NextBtn.onClick", seen.ToString().Replace("\r", ""));
 		}
 
+		// The same story picked where a room is made (with others, make a room: the room's owner, not solo): Result's Next
+		// goes back to the room making screen.
+		[Fact]
+		public void TeamBattleStoryPickedWhereARoomIsMadeGoesBackThere()
+		{
+			try
+			{
+				using (var run = Run(TeamBattleStory.SelectMany(t => t == "menu.Menu_BattleItem.onClickOne" ? new[] { "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomMake" } : new[] { t })
+					.Append("ui.result.NextBtn.onClick").ToArray()))
+				{
+					run.RunToEnd(8000);
+					Assert.Null(run.Unpressed);
+					Assert.Equal("TeamStMake", SceneManager.GetActiveScene().name);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		// A sub story won across a level: the user's exp 20 short of level 6 (the stand-in's state: 1480 of 1500), the first
 		// clear's exp passes it; Result shows the level-up window, which waits for a touch on the screen; the touch closes it
 		// and Next leaves Result for StoryMenu.
