@@ -95,6 +95,16 @@ namespace Tests
 			});
 		}
 
+		// The room search's deck: its chat button opens the chat editor, whose back goes back to the room search (a guest's
+		// team battle, GameMgr.ChangeBattleScene), not into a room.
+		[Fact]
+		public void RoomSearchDecksChatEditorBackGoesBackToTheSearch()
+		{
+			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch",
+				"ui.decksl.DeckSlChatBtn.onClick", "ChatSelect.m_back_btn.onClick" }).ToArray(), run =>
+				Assert.Equal("TeamStSearch", SceneManager.GetActiveScene().name));
+		}
+
 		// The room list's update button searches again once its interval has passed (TeamLo.cs:96, the screen waiting behind
 		// its wall till then); the back button then leaves the list for the deck.
 		[Fact]

@@ -560,11 +560,11 @@ public class GameMgr : TSingleton<GameMgr>
 	}
 	public void ChangeBattleScene(TeamBattleSceneTransitionInfo st_info, bool voteEnd = false)
 	{
-		// A multi-player room member who is not the owner only waits for the owner. Otherwise a
+		// A multi-player room member who is not the owner goes back to the room search. Otherwise a
 		// nonzero stageid starts a battle, and a stageid of 0 goes back to TeamStMake (solo: TeamStOne).
 		if(st_info.is_solo == 0 && st_info.is_owner == 0)
 		{
-			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_TEAMROOM, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_TEAM_START_SEARCH, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 		}
 		else
 		{
