@@ -320,7 +320,9 @@ namespace Host
 							if (Under.TryGetValue(f.DeclaringType.Name + "." + f.Name, out string grp))
 							{
 								Transform[] own = cur.GetType().GetFields().Select(x => x.GetValue(cur)).Select(x => x is Component gc && gc != null ? gc.transform : (x as GameObject)?.transform).Where(x => x != null).ToArray();
-								foreach (Transform p in own.Where(p => !own.Contains(p.parent))) under.Add(Tuple.Create(p, t.GetField(grp, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), 0));
+								// ("field[N]": element N of that list)
+								int gn = grp.Contains('[') ? int.Parse(grp.Split('[', ']')[1]) : 0;
+								foreach (Transform p in own.Where(p => !own.Contains(p.parent))) under.Add(Tuple.Create(p, t.GetField(grp.Split('[')[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), gn));
 							}
 						}
 						else
@@ -1063,6 +1065,9 @@ namespace Host
 			{ "TowerQuestSelect.labelAllClearText", "objCallangeAllClear" }, { "TowerQuestRanking.errorLabelText", "errorLabel" }, { "TowerQuestRanking.rankerListPicker", "rankerList" },
 			{ "TowerQuestSelect.labelTarget", "objChallenge" }, { "TowerQuestSelect.labelPlayItem", "objChallenge" }, { "TowerQuestSelect.labelPlayBtn", "objChallenge" },
 			{ "TowerQuestSelect.listFirstReward", "objChallenge" }, { "TowerQuestSelect.labelNoFirstReward", "objChallenge" }, { "TowerQuestSelect.labelExplainPlay", "objChallenge" }, { "TowerQuestSelect.labelHint", "objHint" }, { "TeamLoRoomList.m_brank_lbl", "m_brank_obj" },
+			// (a room deck row's attribute, skill and status numbers under the three panels it shows one of, TeamSlStDeckInfoListItem.cs:311-318)
+			{ "TeamSlStDeckInfoListItem.m_attr_label", "m_deck_params[0]" }, { "TeamSlStDeckInfoListItem.m_skill_label", "m_deck_params[1]" },
+			{ "TeamSlStDeckInfoListItem.m_param_label", "m_deck_params[2]" },
 			{ "TowerQuestSelect.labelFloorBtn", "objPastQuest" }, { "TowerQuestSelect.listPastQuest", "objListPastQuest" }, { "TowerQuestSelect.objListPastQuest", "objPastQuest" },
 			// (the card collection's blank text under its blank object, CardCl.cs:531)
 			{ "PAGELIST_GROUP.brank_lbl", "brank_obj" },
