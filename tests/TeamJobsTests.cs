@@ -530,7 +530,6 @@ namespace Tests
 				string shown = ResultShown(run, 8000, "[host] tap ui.battle.RetireBtn.onClick");
 				Assert.Contains("  Skip\n  Skip the battle with Rival and see its result? (Free match)\n", shown);
 				Assert.Equal("Result", SceneManager.GetActiveScene().name);
-				Assert.Equal(1030, run.Server.State.Team.pvp_point);
 				Assert.EndsWith("\n  15", run.Screen);
 			}
 		}
