@@ -1114,6 +1114,9 @@ namespace Host
 			{ "CardSell.modeChangeButton", "modeChangeButtonAnimation" },
 			// (the fusions' start button among their side buttons, which their Close slides out as the card box opens, FusionCommonUI.cs:43)
 			{ "FusionCommonUI.fusionStartButton", "sideButtonAnimation" },
+			// (the love-up window's skill level-up text under its message, which it shows only where the card's next support skill
+			// is set, CardLoveUpWindow.cs:616-629)
+			{ "CardLoveUpWindow.m_skill_up_lbl", "m_message_obj" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
