@@ -1039,6 +1039,9 @@ namespace Host
 			{ "SkillListItem.m_card_link_obj", "m_cardctrl" },
 			{ "StoryReleaseWindow.needItems", "itemListPos" }, { "NeedItem.rewardIcon", "itemObj" }, { "NeedItem.possessionLabel", "itemObj" }, { "CmnWindowGachaResult.reUseCountLbl", "useItemBtn" },
 			{ "Profile_DetailWindow.specialHonorList", "special" }, { "Profile_DetailWindow.honorList", "nomal" },
+			// (the honor window's slot tabs under its normal mode's object, whose list their change refills: the special mode,
+			// which hides it, takes slot S only, Profile_DetailWindow.cs:282-287, 337-345)
+			{ "Profile_DetailWindow.toggleGroup", "nomal" },
 			{ "StoryMenu.cardSelectList", "cardSelectObj" }, { "StoryMenu.charaSelectList", "charaSelectObj" }, { "StoryMenu.charaStorySelectList", "charaStorySelectObj" },
 			{ "StoryMenu.eventStorySelectList", "eventStorySelectObj" }, { "StoryMenu.mainEpisodeListPicker", "storySubListObj" },
 			{ "StoryMenu.eventName", "eventStorySelectObj" }, { "StoryMenu.cardName", "charaStorySelectObj" }, { "StoryMenu.eventStoryBtn", "sideBtnObj" },
