@@ -241,7 +241,8 @@ namespace Tests
 
 		// A team-battle story from the team battle's event tab (its group holds the story alone): the row, the confirm
 		// window's OK; StoryTeamBattleStart, its script plays to its end, StoryTeamBattleEnd settles it (read, its gold and
-		// exp, which the game takes), and Result's Next goes back to the solo team battle's screen the story was picked on.
+		// exp, which the game takes), and Result's Next goes back to the solo team battle's screen the story was picked on,
+		// its group's stories.
 		[Fact]
 		public void TeamBattleStoryPlaysAndSettlesOnTheServer()
 		{
@@ -254,10 +255,11 @@ namespace Tests
 				{
 					run.RunToEnd(8000);
 					Assert.Contains("api/StoryTeamBattleEnd -> 200", run.Server.Served);
-					Assert.Contains(1, run.Server.State.ClearedTeamBattleStoryIds);
+					Assert.Contains(30010001, run.Server.State.ClearedTeamBattleStoryIds);
 					Assert.Equal(5500 + 60, run.Server.State.User.gold);
 					Assert.Equal(1000 + 20, GameMgr.instance.User.exp);
 					Assert.Equal("TeamStOne", SceneManager.GetActiveScene().name);
+					Assert.Contains("  Difficulty\n  The golem wakes", run.Screen);
 				}
 			}
 			finally { System.Console.SetOut(was); EndStory(); }
