@@ -1131,8 +1131,8 @@ namespace Host
 			"Menu_FriendItem.m_sub_menu", "Menu_ShopItem.m_sub_menu", "Menu_GachaItem.m_sub_menu", "Menu_StoryItem.m_sub_menu", "Menu_HomeItem.m_sub_menu[2]", "Menu.m_itemm_mgr",
 			"SphrSelectWindow.switchWindowBtn",
 			// (the deck screen's side buttons, slid in by its deck select only, and its partner buttons, by its deck views only:
-			// DeckSl.cs:705-718)
-			"DeckSl.m_sidebtn_obj", "DeckSl.partnerInfoBtnObj",
+			// DeckSl.cs:705-718; its menu panel, the chat, costume and skill list buttons, slid in by its Open, DeckSl.cs:35-38, 1227)
+			"DeckSl.m_sidebtn_obj", "DeckSl.partnerInfoBtnObj", "MenuUI.menuObj",
 			// (the side story select's start button, slid in by its story list and out on the way back, not by its section list
 			// that the scene opens on: StSubSl.cs:331-342, 362, 420)
 			"StSubSl.btn_StSubSlSideBtn",
