@@ -135,6 +135,24 @@ namespace Tests
 			}
 		}
 
+		// The boss's day ranking (Normal, 101): its thief tab lists each clear's thief deck (DailyClearRankShow's list of that
+		// arthur type, TeamSlStDefeatRankingWindow.cs:95-104: Partner B's); a row's deck button opens that deck in the deck view
+		// (its stats), whose back shows the ranking again (TeamSlStDefeatRankingListItem.cs:293-299, TeamSlSt.cs:409-412).
+		[Fact]
+		public void DayRankingTabListsThatArthursDecksAndItsDeckViewGoesBack()
+		{
+			foreach (string boss in new[] { "101", "102" }) PlayerPrefs.DeleteKey(boss);
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick@1=true",
+				"TeamSlStDropInfoWindow.OnRankingButton", "TeamSlStDefeatRankingWindow.OnClickThief", "TeamSlStDefeatRankingListItem.OnClickViewDeck", "DeckSlBackBtn.onClick"))
+			{
+				string view = ResultShown(run, 12000, "[host] tap TeamSlStDefeatRankingListItem.OnClickViewDeck");
+				Assert.Null(run.Unpressed);
+				Assert.Contains("  950\n  90\n  130\n  80\n", view);
+				Assert.Contains("  Partner B\n", run.Screen + "\n");
+				Assert.Contains("  Partner A\n", run.Screen + "\n");
+			}
+		}
+
 		// A burst skill: the player's buddy (the Pup) brings its burst skill and gauge into the battle; the first end-turn tap's
 		// attack fills the gauge (the native battle's), the player in burst; once the end-turn button is back (a touch: the
 		// next turn's input) the buddy button, the skill, the target mark it shows on the player's panel and the confirm's OK
