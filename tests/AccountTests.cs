@@ -31,9 +31,9 @@ namespace Tests
 			var was = Console.Out;
 			var seen = new System.IO.StringWriter();
 			Console.SetOut(seen);
-			using (var run = NewDevice(new[] { "--frames", "4500" }, new[] { "MovieEvents.onClickMovie", "ui.cmn.CmnWindow02.OnLeftButton" }, "ui.cmn.CmnInputWindow.OnCenterButton=Percival"))
+			using (var run = NewDevice(new string[0], new[] { "MovieEvents.onClickMovie", "ui.cmn.CmnWindow02.OnLeftButton" }, "ui.cmn.CmnInputWindow.OnCenterButton=Percival"))
 			{
-				try { run.RunToEnd(4500); } finally { Console.SetOut(was); }
+				try { run.RunToEnd(8000); } finally { Console.SetOut(was); }
 				Assert.Contains("[host] tap MovieEvents.onClickMovie\n[host] screen: Intro\n  A mercenary who fights in the front line.", seen.ToString().Replace("\r", ""));
 				// the intro's tutorial chapter (story 10001, in intro mode) with its talk, then Home's first-login greeting
 				Assert.Contains("[host] screen: Story\n  Aldo\n  So you are the one who answered the call.", seen.ToString().Replace("\r", ""));

@@ -16,10 +16,11 @@ namespace Tests
 		static void Run(string[] taps, System.Action<Host.Session> check, System.Action<GameServer.GameState> setup = null) { EngineScenes.RunTaps(taps, check, setup); }
 
 		// The taps, then frames up to the limit (a battle on the battle server waits for its replies: its screen may
-		// seem settled before the battle is over). check sees the run and the screens it printed.
+		// seem settled before the battle is over; frames 0: the run ends once the last tap's screen has settled, at most
+		// 8000 frames, however many the game's real-time waits take). check sees the run and the screens it printed.
 		static void RunFrames(string[] taps, int frames, System.Action<Host.Session, string> check, System.Action<GameServer.GameState> setup = null)
 		{
-			var args = new[] { "--press-start", "--first-download-done", "--frames", frames.ToString() }.Concat(taps.SelectMany(t => t.StartsWith("--") ? t.Split(' ', 2) : new[] { "--tap", t })).ToArray();
+			var args = new[] { "--press-start", "--first-download-done" }.Concat(frames > 0 ? new[] { "--frames", frames.ToString() } : new string[0]).Concat(taps.SelectMany(t => t.StartsWith("--") ? t.Split(' ', 2) : new[] { "--tap", t })).ToArray();
 			var was = System.Console.Out;
 			var seen = new StringWriter();
 			System.Console.SetOut(seen);
@@ -28,7 +29,7 @@ namespace Tests
 				using (var run = new Host.Session(args))
 				{
 					if (setup != null) setup(run.Server.State);
-					run.RunToEnd(frames);
+					run.RunToEnd(frames > 0 ? frames : 8000);
 					System.Console.SetOut(was);
 					check(run, seen.ToString());
 				}
@@ -111,7 +112,7 @@ namespace Tests
 		public void RoomListUpdateSearchesAgainThenBackGoesToTheDeck()
 		{
 			RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch",
-				"DeckSlOkBtn.onClick", "TeamLoUpdateBtn.OnClick", "TeamLoBackBtn.OnClick" }).ToArray(), 4000, (run, seen) =>
+				"DeckSlOkBtn.onClick", "TeamLoUpdateBtn.OnClick", "TeamLoBackBtn.OnClick" }).ToArray(), 0, (run, seen) =>
 			{
 				Assert.Equal(2, seen.Split("api/TeamBattleMultiRoomSearch ").Length - 1);
 				Assert.StartsWith("[host] screen: TeamStSearch\n  Deck\n", run.Screen);
@@ -159,7 +160,7 @@ namespace Tests
 			{
 				RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickEveryone", "menu.Menu_BattleItem.onClickRoomSearch", "DeckSlOkBtn.onClick",
 					"TeamLoSideBtn.OnClickSearch", "InputLabel.onSubmit=12", "TeamLo_PassWindow.onClickOK", "--touch ui.cmn.CmnWindow01", "InputLabel.onSubmit=1234",
-					"TeamLo_PassWindow.onClickOK" }).ToArray(), 4000, (run, seen) =>
+					"TeamLo_PassWindow.onClickOK" }).ToArray(), 0, (run, seen) =>
 				{
 					Assert.Contains("  Enter a password of 4 characters.", seen);
 					Assert.EndsWith("  No rooms open.", run.Screen);
