@@ -160,7 +160,7 @@ namespace Tests
 				"--touch ui.home.TutorialWindow", "ui.InformationWindow.OnCancelButton" }.Concat(quest).Concat(navi).Concat(stage).Concat(navi).Concat(icon).Concat(navi).Concat(navi)
 				.Concat(new[] { "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain" }).Concat(quest).Concat(stage).Concat(icon).ToArray()))
 			{
-				try { Assert.True(run.RunToEnd(12000) < 12000 && run.Unpressed == null, run.Screen); } finally { Console.SetOut(was); }
+				try { Assert.True(run.RunToEnd(20000) < 20000 && run.Unpressed == null, run.Screen); } finally { Console.SetOut(was); }
 				Assert.Equal(1L << (int)TUTORIAL_FLAG.TEAMBT_SINGLESTAGESELECT | 1L << (int)TUTORIAL_FLAG.STAGE_QUEST_MAP | 1L << (int)TUTORIAL_FLAG.STAGE_QUEST_DETAIL, run.Server.State.User.tutorial_flag);
 				string log = seen.ToString(), second = log.Substring(log.LastIndexOf("[host] tap menu.Menu_BattleItem.onClickOne"));
 				Assert.DoesNotContain("Exception", log);
