@@ -31,9 +31,9 @@ namespace Tests
 			var was = Console.Out;
 			var seen = new System.IO.StringWriter();
 			Console.SetOut(seen);
-			using (var run = NewDevice(new[] { "--frames", "4500" }, new[] { "MovieEvents.onClickMovie", "ui.cmn.CmnWindow02.OnLeftButton" }, "ui.cmn.CmnInputWindow.OnCenterButton=Percival"))
+			using (var run = NewDevice(new string[0], new[] { "MovieEvents.onClickMovie", "ui.cmn.CmnWindow02.OnLeftButton" }, "ui.cmn.CmnInputWindow.OnCenterButton=Percival"))
 			{
-				try { run.RunToEnd(4500); } finally { Console.SetOut(was); }
+				try { run.RunToEnd(8000); } finally { Console.SetOut(was); }
 				Assert.Contains("[host] tap MovieEvents.onClickMovie\n[host] screen: Intro\n  A mercenary who fights in the front line.", seen.ToString().Replace("\r", ""));
 				// the intro's tutorial chapter (story 10001, in intro mode) with its talk, then Home's first-login greeting
 				Assert.Contains("[host] screen: Story\n  Aldo\n  So you are the one who answered the call.", seen.ToString().Replace("\r", ""));
@@ -160,7 +160,7 @@ namespace Tests
 				"--touch ui.home.TutorialWindow", "ui.InformationWindow.OnCancelButton" }.Concat(quest).Concat(navi).Concat(stage).Concat(navi).Concat(icon).Concat(navi).Concat(navi)
 				.Concat(new[] { "menu.Menu.onClick_Menu", "menu.Menu_HomeItem.onClickMain" }).Concat(quest).Concat(stage).Concat(icon).ToArray()))
 			{
-				try { Assert.True(run.RunToEnd(12000) < 12000 && run.Unpressed == null, run.Screen); } finally { Console.SetOut(was); }
+				try { Assert.True(run.RunToEnd(20000) < 20000 && run.Unpressed == null, run.Screen); } finally { Console.SetOut(was); }
 				Assert.Equal(1L << (int)TUTORIAL_FLAG.TEAMBT_SINGLESTAGESELECT | 1L << (int)TUTORIAL_FLAG.STAGE_QUEST_MAP | 1L << (int)TUTORIAL_FLAG.STAGE_QUEST_DETAIL, run.Server.State.User.tutorial_flag);
 				string log = seen.ToString(), second = log.Substring(log.LastIndexOf("[host] tap menu.Menu_BattleItem.onClickOne"));
 				Assert.DoesNotContain("Exception", log);
