@@ -1010,6 +1010,8 @@ namespace Host
 		static readonly Dictionary<string, string> Under = new Dictionary<string, string>
 		{
 			{ "Shop.m_empty_lbl", "m_empty_obj" }, { "StoryReleaseWindow.releaseBtnTextLabel", "btnObj" }, { "StoryReleaseWindow.lockTextLabel", "lockObj" },
+			// (the avatar shop's empty-list text under the object its lists turn off when rows come, AvatarShopList.cs:221-248, AvatarShopSeriesList.cs:43-50)
+			{ "AvatarShopList.m_empty_lbl", "m_empty_obj" }, { "AvatarShopSeriesList.m_empty_lbl", "m_empty_obj" },
 			{ "InventoryUI.viewChangeToggleGroup", "viewChangeGroup" }, { "InventoryUI.numTitleLabel", "numLabelObject" }, { "InventoryUI.retentionLabel", "numLabelObject" },
 			{ "InventoryUI.infoLabel", "infoLabelObject" }, { "InventoryUI.moneyUpdater", "moneyObject" }, { "InventoryUI.levelUpdater", "levelChangeObject" },
 			{ "InventoryUI.fameUpdater", "fameObject" }, { "InventoryUI.listUpdater", "cardListBaseObject" }, { "SphrInfoScene.*", "UIInouts" }, { "BuddyInfoScene.*", "UIInouts" }, { "CardInfoWindow.*", "m_inouts" },
