@@ -447,6 +447,19 @@ namespace Tests
 				"AvatarShopSeriesListItem.notifyClick=true", "AvatarShopListItem.onClickPurchase", "AvatarShopPurchaseWindow.onRightButton", "AvatarShopPurchaseWindow.onClickPurchase");
 		}
 
+		// With 500 gold (none but the login bonus's), the Knight cloak's purchase window opens on its first set that can be paid
+		// (10 coins, not 800 gold), whose buy button shows: the buy spends the coins.
+		[Fact]
+		public void AvatarShopPurchaseOpensOnTheFirstSetThatCanBePaid()
+		{
+			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick",
+				"AvatarShop.onShowOldSeriesList", "AvatarShopSeriesListItem.notifyClick=true", "AvatarShopListItem.onClickPurchase@1", "AvatarShopPurchaseWindow.onClickPurchase" }, run =>
+			{
+				Assert.Equal(new[] { 101, 105 }, run.Server.State.ShopUser.avatar_partsids);
+				Assert.Equal((500, 40), (GameMgr.instance.User.gold, GameMgr.instance.TotalCoin));
+			}, s => s.User.gold = 0);
+		}
+
 		// The BP potion's quantity picker: eight (its eighth row), then two, each bought through the warning window, leave 500
 		// gold; the avatar shop's red cape (1000 gold) is then out of reach: its row's button reads Details, its window refuses.
 		[Fact]
