@@ -556,5 +556,13 @@ namespace Tests
 				Assert.Equal(new[] { 1, 2, 3, 0 }, run.Server.State.ShopUser.stamp_deck.Take(4));
 			}, "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.decksl.DeckSlChatBtn.onClick", "ChatSelectStampItem.notifyClick@2=true", "ChatSelect.m_enter_btn.onClick");
 		}
+
+		// A stamp already in the deck (the first) tapped in the chat editor takes it out: its slot is saved empty.
+		[Fact]
+		public void StampTakenOutOfTheDeckInTheChatEditor()
+		{
+			Run(run => Assert.Equal(new[] { 0, 2, 0 }, run.Server.State.ShopUser.stamp_deck.Take(3)),
+				"menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "ui.decksl.DeckSlChatBtn.onClick", "ChatSelectStampItem.notifyClick@0=true", "ChatSelect.m_enter_btn.onClick");
+		}
 	}
 }
