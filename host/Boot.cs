@@ -697,9 +697,9 @@ namespace Host
 			}
 			else template = Add(go, item);
 			back?.SetValue(template, list);
-			// Its anchors (lists of transforms) are plain objects, as the row loads its icons under them.
+			// Its anchors (lists of transforms) are plain objects, as the row loads its icons under them (four, or as many as Counts names).
 			foreach (FieldInfo f in item.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(f => f.FieldType == typeof(Transform[])))
-				f.SetValue(template, Enumerable.Range(1, 4).Select(i => { var a = new GameObject(f.Name + "_" + i.ToString("D2")); a.transform.SetParent(go.transform, false); return a.transform; }).ToArray());
+				f.SetValue(template, Enumerable.Range(1, Counts.ContainsKey(item.Name + "." + f.Name) ? Length(f, null, item.Name) : 4).Select(i => { var a = new GameObject(f.Name + "_" + i.ToString("D2")); a.transform.SetParent(go.transform, false); return a.transform; }).ToArray());
 			if (back != null || anchors) Blank(template, depth, true);
 		}
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject> s_Owners = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, GameObject>();
@@ -992,6 +992,8 @@ namespace Host
 			// (the buddy evolution row's new marks and skill icons, one per burst skill, whose lengths bound its loops over the
 			// skills, EvoBuddyListItem.cs:223-300)
 			{ "EvoBuddyListItem.newImage", "BURST_SKILL_MAX" }, { "EvoBuddyListItem.skillIconImage", "BURST_SKILL_MAX" },
+			// (a chat page's stamp slots and their touch controls: a page holds as many stamps as a stamp deck, ChatWindowListItem.cs:104, ChatWindow.cs:121)
+			{ "ChatWindowListItem.m_link_chat_stamp", "STAMP_DECK_STAMP_MAX" }, { "ChatWindowListItem.m_touch_control", "STAMP_DECK_STAMP_MAX" },
 		};
 		// Objects whose prefab holds a part with a list of values: the present box's and log's in/out parts, each playing its own
 		// tab (Present.cs:36-46 finds them in the scene; its box/log switch waits for their In); or a part: the story menu's story
