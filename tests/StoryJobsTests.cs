@@ -413,6 +413,26 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
+		// The story's skip button: each line is shown whole and the next taken at once (StoryMessageWindow.cs:278-287), the
+		// script's waits not waited; the talk's second line, which without a touch stays queued behind the first, is shown
+		// and logged, and the story ends to its Result.
+		[Fact]
+		public void SkipButtonRunsTheTalkToItsEnd()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick",
+					"ui.story.StorySkipBtn.onClick"))
+				{
+					run.RunToEnd(20000);
+					Assert.Null(run.Unpressed);
+					Assert.Equal("Result", SceneManager.GetActiveScene().name);
+					Assert.Equal(new[] { "Got a moment? I want to tell you something.", "Thanks for listening. See you later." }, StoryMgr.instance.LogList.Select(m => m.msg));
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		// A character's second section (added here): its row opens its own story list (the section index, StSubSl.cs:297, 357),
 		// whose start plays its story.
 		[Fact]
