@@ -983,6 +983,9 @@ namespace Host
 			// (the room search's password input: as long as a room's password, Const.TEAMBATTLE_ROOM_PASSWORD_LEN, which
 			// TeamLo_PassWindow.cs:221 checks it against; the race's setup sets it in code, TeamRaceBattleSetup.cs:72)
 			{ "TeamLo_PassWindow.m_pass", "m_input.maxChars=4" },
+			// (the card box's sphere filter window is the sphere kind, whose special toggles are level max, lock and EX,
+			// FilterSortMenuWindow.cs:145, 836)
+			{ "InventoryUI.sphrFilterSortWindow", "m_sort_type=SPHR" },
 			// (Home's tab: its top panel, top page and story page, Menu_HomeItem.cs:322-336, which its selection hides)
 			{ "Menu_HomeItem.m_sub_menu", "3" },
 			// (a toggle group holds one toggle per kind its window names: "Class.group.toggles")

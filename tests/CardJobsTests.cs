@@ -179,6 +179,26 @@ namespace Tests
 			finally { foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k); UnityEngine.PlayerPrefs.Save(); }
 		}
 
+		// The spheres' filter window (its special toggles top level, locked and EX, FilterSortMenuWindow.cs:145, 836): top level
+		// turned off, changed: the chalice 504 (lv 10, its top) is gone, the other four stay (none has an EX skill).
+		[Fact]
+		public void SphereBoxFilteredByTopLevel()
+		{
+			string[] kept = { "InventorySphereFilter", "InventorySphereSort" };
+			foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k);
+			try
+			{
+				Run("onClickSell", run =>
+				{
+					var info = CardUtility.GetCardListInfo(card_inve.InventoryViewMode.Sphere);
+					Assert.Equal(new long[] { 501, 502, 505, 503 }, info.sortedCardIndexAry.Select(i => info.sphrInfoAry[i].uniqid));
+					Assert.DoesNotContain("No spheres here.", run.Screen);
+				}, View(3), "card_inve.CardInventory.OnOpenFilterSortWindow", "ui.card.FilterSortMenuWindow.filterSpecialToggles[0].OnClick",
+					"ui.card.FilterSortMenuWindow.OnClickChange");
+			}
+			finally { foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k); UnityEngine.PlayerPrefs.Save(); }
+		}
+
 		// Exp fusion: the fusion screen (its auto-fusion settings fetched), a base and two materials picked one by one in the card
 		// box (rows 0, 4 and 6: cards 5, 6 and 7; the base tapped among the materials is refused by the row), fused with 500 gold
 		// (the login bonus's) at the price a material the card's reply gives: the server removes only the materials, raises the
