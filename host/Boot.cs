@@ -990,6 +990,9 @@ namespace Host
 			{ "Menu_HomeItem.m_sub_menu", "3" },
 			// (a toggle group holds one toggle per kind its window names: "Class.group.toggles")
 			{ "CardInveCardViewChangeWindow.m_filter_toggle.toggles", "ui.card_inve.CardInveCardViewChangeWindow+ToggleType" },
+			// (the card box's sort window: a sort toggle per its SortType, an order toggle per its OrderType, CardInveSortSelectWindow.cs:89-90)
+			{ "CardInveSortSelectWindow.m_sort_toggle.toggles", "ui.card.CardInveSortSelectWindow+SortType" },
+			{ "CardInveSortSelectWindow.m_order_toggle.toggles", "ui.card.CardInveSortSelectWindow+OrderType" },
 			// (the card view button's sprite names, CardViewImageChangeBtn's: one a view mode)
 			{ "MultiImageChangeButton.spriteNames", "ui.common.CardIcon20_00+ViewMode" },
 			// (the buddy evolution row's new marks and skill icons, one per burst skill, whose lengths bound its loops over the
