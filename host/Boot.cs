@@ -1126,6 +1126,8 @@ namespace Host
 			// (the love-up window's skill level-up text under its message, which it shows only where the card's next support skill
 			// is set, CardLoveUpWindow.cs:616-629)
 			{ "CardLoveUpWindow.m_skill_up_lbl", "m_message_obj" },
+			// (the card box's empty text under its empty object, which a list with rows hides, CardInventoryUpdater.cs:471)
+			{ "CardInventoryUpdater.m_empty_label", "m_empty_obj" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
