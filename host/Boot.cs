@@ -983,10 +983,16 @@ namespace Host
 			// (the room search's password input: as long as a room's password, Const.TEAMBATTLE_ROOM_PASSWORD_LEN, which
 			// TeamLo_PassWindow.cs:221 checks it against; the race's setup sets it in code, TeamRaceBattleSetup.cs:72)
 			{ "TeamLo_PassWindow.m_pass", "m_input.maxChars=4" },
+			// (the card box's sphere filter window is the sphere kind, whose special toggles are level max, lock and EX,
+			// FilterSortMenuWindow.cs:145, 836)
+			{ "InventoryUI.sphrFilterSortWindow", "m_sort_type=SPHR" },
 			// (Home's tab: its top panel, top page and story page, Menu_HomeItem.cs:322-336, which its selection hides)
 			{ "Menu_HomeItem.m_sub_menu", "3" },
 			// (a toggle group holds one toggle per kind its window names: "Class.group.toggles")
 			{ "CardInveCardViewChangeWindow.m_filter_toggle.toggles", "ui.card_inve.CardInveCardViewChangeWindow+ToggleType" },
+			// (the card box's sort window: a sort toggle per its SortType, an order toggle per its OrderType, CardInveSortSelectWindow.cs:89-90)
+			{ "CardInveSortSelectWindow.m_sort_toggle.toggles", "ui.card.CardInveSortSelectWindow+SortType" },
+			{ "CardInveSortSelectWindow.m_order_toggle.toggles", "ui.card.CardInveSortSelectWindow+OrderType" },
 			// (the card view button's sprite names, CardViewImageChangeBtn's: one a view mode)
 			{ "MultiImageChangeButton.spriteNames", "ui.common.CardIcon20_00+ViewMode" },
 			// (the buddy evolution row's new marks and skill icons, one per burst skill, whose lengths bound its loops over the
@@ -1124,6 +1130,8 @@ namespace Host
 			// (the love-up window's skill level-up text under its message, which it shows only where the card's next support skill
 			// is set, CardLoveUpWindow.cs:616-629)
 			{ "CardLoveUpWindow.m_skill_up_lbl", "m_message_obj" },
+			// (the card box's empty text under its empty object, which a list with rows hides, CardInventoryUpdater.cs:471)
+			{ "CardInventoryUpdater.m_empty_label", "m_empty_obj" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
