@@ -1064,6 +1064,11 @@ namespace Host
 			// (a battle's burst window message under the object it moves and hides, BuddySlotSet.cs:139, 196; a panel's hold
 			// button text under its button, ArthurPanelBase.cs:705)
 			{ "MSG_GROUP.lbl", "obj" }, { "SWITCHHOLDBTN_GROUP.lbl", "obj" },
+			// (a deck support slot's lock and unlock panels under its overlay, which an open slot hides; its key, requirement icons
+			// and texts under the lock panel, which the unlock panel and the cover hide, DeckListCardSlot.cs:738-791)
+			{ "SUPPORTREQUIREMENT_GROUP.lock_obj", "obj" }, { "SUPPORTREQUIREMENT_GROUP.open_obj", "obj" }, { "SUPPORTREQUIREMENT_GROUP.key_icon", "lock_obj" },
+			{ "SUPPORTREQUIREMENT_GROUP.req00_icon", "lock_obj" }, { "SUPPORTREQUIREMENT_GROUP.req01_icon", "lock_obj" }, { "SUPPORTREQUIREMENT_GROUP.req02_icon", "lock_obj" },
+			{ "SUPPORTREQUIREMENT_GROUP.req00_lbl", "lock_obj" }, { "SUPPORTREQUIREMENT_GROUP.req01_lbl", "lock_obj" }, { "SUPPORTREQUIREMENT_GROUP.req02_lbl", "lock_obj" },
 			// The status popup's labels under its popup (Menu_StatusInfoPopup.cs:81); the buddy info's groups' parts under their
 			// rows, its profile groups under their object (BuddyInfoList.cs:140-141); the tower's all-clear texts under their object,
 			// its ranking's error text under its in/out part, its ranking's list under the list's in/out part (TowerQuestRanking.cs:61,
