@@ -44,7 +44,7 @@ namespace GameServer
 				["Connect"] = Connect,
 				["Ping"] = r => ProtocolReply.Ok(new JsonObject { ["stamp"] = Int(r, "stamp") }),
 				["HomeShow"] = HomeShow,
-				["UserSetName"] = r => { string name = Str(r, "name"); if (NameTooLong(name)) return ProtocolReply.Error(ERR_NAME_TOOLONG, "name too long"); S.User.name = name; return ProtocolReply.Ok(null); },
+				["UserSetName"] = r => { string name = Str(r, "name"); if (NameTooShort(name)) return ProtocolReply.Error(ERR_NAME_TOOSHORT, "name too short"); if (NameTooLong(name)) return ProtocolReply.Error(ERR_NAME_TOOLONG, "name too long"); S.User.name = name; return ProtocolReply.Ok(null); },
 				["UserSetComment"] = r => { S.User.comment = Str(r, "comment"); return ProtocolReply.Ok(null); },
 				["NaviSelect"] = r => { S.User.navi_type = Int(r, "navi_type"); Note("navi_type " + S.User.navi_type); return ProtocolReply.Ok(null); },
 				["SetTutorialFlag"] = r => { S.User.tutorial_flag = Long(r, "flag"); return ProtocolReply.Ok(null); },
@@ -154,12 +154,16 @@ namespace GameServer
 		/// <summary>A name longer than the game's USER_NAME_MAX_LEN (Const.cs:96), that UserCreate and UserSetName refuse.</summary>
 		static bool NameTooLong(string name) { return name.Length > 20; }
 
+		/// <summary>A name shorter than the game's USER_NAME_MIN_LEN (Const.cs:92, 2 letters), that UserCreate and UserSetName refuse.</summary>
+		static bool NameTooShort(string name) { return name.Length < 2; }
+
 		/// <summary>A user is made once: the name and the Arthur type are set.</summary>
 		ProtocolReply UserCreate(JsonObject r)
 		{
 			if (!string.IsNullOrEmpty(S.User.name)) return ProtocolReply.Error(ERR_GENERIC, "user already created");
 			string name = Str(r, "name");
 			if (string.IsNullOrEmpty(name)) return ProtocolReply.Error(ERR_NAME_TOOSHORT, "name missing");
+			if (NameTooShort(name)) return ProtocolReply.Error(ERR_NAME_TOOSHORT, "name too short");
 			if (NameTooLong(name)) return ProtocolReply.Error(ERR_NAME_TOOLONG, "name too long");
 			S.User.name = name;
 			S.User.active_arthur_type = Int(r, "arthur_type");
