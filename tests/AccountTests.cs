@@ -179,7 +179,7 @@ namespace Tests
 			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_HomeItem.onClickOption" }.Concat(taps).ToArray(), check);
 		}
 
-		// Another navi picked in its picker, a share code published and its window closed (withdrawn), push notices on, the
+		// Another navi picked in its picker, a share code published, a new one in its place and its window closed (withdrawn), push notices on, the
 		// arthur display off, the sound off and the effects' slider at half, each on its tab (Base, Model, Sound): closing the window sends the navi (NaviSelect), the push
 		// notices (UpdPushOption) and the display (UpdGameOption), and keeps the sound, the volume and the hint setting (on) on the device;
 		// Home's new navi greets with its change line.
@@ -195,7 +195,7 @@ namespace Tests
 				{
 					Assert.Equal(2, run.Server.State.User.navi_type);
 					Assert.Contains("Your new navi is here. Let us go!", run.Screen);
-					Assert.Contains("api/ShareCodePublish -> 200", run.Server.Served);
+					Assert.Equal(2, run.Server.Served.Count(s => s == "api/ShareCodePublish -> 200")); // the passcode window's new code
 					Assert.Empty(run.Server.State.ShareCodes);
 					Assert.Equal(-1, run.Server.State.User.push_option);
 					Assert.Equal(2, run.Server.State.User.game_option);
@@ -204,8 +204,8 @@ namespace Tests
 					Assert.Equal(0.5f, PlayerPrefs.GetFloat("SEVolume", -1f));
 					Assert.Equal(0.5f, ServiceLocator<SoundMgr>.instance.getCategoryVolume(Sound.SOUND_CATEGORY.SE));
 				}, "menu.OptionWindow.OnOpenNaviSelect", "ui.cmn.CmnTextPickerItem.notifyClick@1=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
-					"menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow02.OnLeftButton", "ui.cmn.CmnWindow03.OnRightButton",
-					"menu.OptionWindow.pushNoticeButtonGroup.toggles[0].OnClick", "menu.OptionWindow.tabGroup.toggles[1].OnClick", "menu.OptionWindow.arthurButtonGroup.toggles[1].OnClick",
+					"menu.OptionWindow.OnOpenBridgeWeb", "ui.cmn.CmnWindowTransfer02.OnRightButton", "ui.cmn.CmnWindow02.OnLeftButton", "ui.cmn.CmnWindow03.OnLeftButton",
+					"ui.cmn.CmnWindow03.OnRightButton", "menu.OptionWindow.pushNoticeButtonGroup.toggles[0].OnClick", "menu.OptionWindow.tabGroup.toggles[1].OnClick", "menu.OptionWindow.arthurButtonGroup.toggles[1].OnClick",
 					"menu.OptionWindow.tabGroup.toggles[2].OnClick", "menu.OptionWindow.volumeButtonGroup.toggles[1].OnClick", "menu.OptionWindow.OnSEVolumeChange=0.5",
 					"menu.OptionWindow.OnCloseButton");
 			}
