@@ -813,7 +813,7 @@ namespace Host
 				c.transform.SetParent(panel.transform, false);
 		}
 
-		static readonly Dictionary<string, Type> InfoScreens = new Dictionary<string, Type> { { "ui.cardinfo", typeof(ui.cardinfo.CardInfoWindow) }, { "ui.sphrinfo", typeof(SphrInfoScene) }, { "ui.buddyinfo", typeof(BuddyInfoScene) } };
+		internal static readonly Dictionary<string, Type> InfoScreens = new Dictionary<string, Type> { { "ui.cardinfo", typeof(ui.cardinfo.CardInfoWindow) }, { "ui.sphrinfo", typeof(SphrInfoScene) }, { "ui.buddyinfo", typeof(BuddyInfoScene) } };
 		static readonly List<GameObject> s_SceneParts = new List<GameObject>();
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object> s_Made = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object>();
 		static void LeaveScene()
