@@ -542,6 +542,20 @@ namespace Tests
 				"ui.card.CardInventoryItem.notifyClick@4=true", "CardSell.OnSellButton");
 		}
 
+		// A buddy locked from its info over the box (the Fox 606, row 5, held in the sell mode of the buddy view) is refused for
+		// sale (CardInventoryItem.cs IsSelectableForSellSelect): its row tapped picks nothing, the sale sends nothing.
+		[Fact]
+		public void LockedBuddyIsNotSold()
+		{
+			Run("onClickSell", run =>
+			{
+				Assert.Equal(1, run.Server.State.User.buddies.First(b => b.uniqid == 606).is_lock);
+				Assert.DoesNotContain("api/BuddySell -> 200", run.Server.Served);
+				Assert.Contains("Pick what to sell.", run.Screen);
+			}, View(4), "ui.common.ToggleSprite.OnClick", "--hold ui.card.CardInventoryItem@5", "ui.buddyinfo.BuddyInfoProtectBtn.onClick",
+				"ui.buddyinfo.BuddyInfoBackBtn.onClick", "ui.card.CardInventoryItem.notifyClick@5=true", "CardSell.OnSellButton");
+		}
+
 		// Two cards whose characters have no other card (rows 0 and 12, cards 5 and 13): the sale would leave fewer than ten
 		// characters, so the game refuses it and sends nothing.
 		[Fact]
