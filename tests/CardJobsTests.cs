@@ -542,18 +542,20 @@ namespace Tests
 				"ui.card.CardInventoryItem.notifyClick@4=true", "CardSell.OnSellButton");
 		}
 
-		// A buddy locked from its info over the box (the Fox 606, row 5, held in the sell mode of the buddy view) is refused for
-		// sale (CardInventoryItem.cs IsSelectableForSellSelect): its row tapped picks nothing, the sale sends nothing.
+		// A buddy locked from its info over the box (the Fox 605, row 4, picked with the Fox 606, row 5, in the sell mode of the
+		// buddy view, then held) leaves the sale (CardInventory.OnCloseBuddyInfo), whose price is the other Fox's, as buddies
+		// (SellSelectState.UpdateInventory); its row tapped again is refused (CardInventoryItem.cs IsSelectableForSellSelect).
 		[Fact]
-		public void LockedBuddyIsNotSold()
+		public void LockedBuddyLeavesTheSale()
 		{
 			Run("onClickSell", run =>
 			{
-				Assert.Equal(1, run.Server.State.User.buddies.First(b => b.uniqid == 606).is_lock);
-				Assert.DoesNotContain("api/BuddySell -> 200", run.Server.Served);
-				Assert.Contains("Pick what to sell.", run.Screen);
-			}, View(4), "ui.common.ToggleSprite.OnClick", "--hold ui.card.CardInventoryItem@5", "ui.buddyinfo.BuddyInfoProtectBtn.onClick",
-				"ui.buddyinfo.BuddyInfoBackBtn.onClick", "ui.card.CardInventoryItem.notifyClick@5=true", "CardSell.OnSellButton");
+				Assert.Equal(1, run.Server.State.User.buddies.First(b => b.uniqid == 605).is_lock);
+				Assert.Equal(new long[] { 606 }, CardInventorySettings.instance.selectUniqIDList);
+				Assert.Contains("  Sale price\n  80\n", run.Screen);
+			}, View(4), "ui.common.ToggleSprite.OnClick", "ui.card.CardInventoryItem.notifyClick@5=true", "ui.card.CardInventoryItem.notifyClick@4=true",
+				"--hold ui.card.CardInventoryItem@4", "ui.buddyinfo.BuddyInfoProtectBtn.onClick", "ui.buddyinfo.BuddyInfoBackBtn.onClick",
+				"ui.card.CardInventoryItem.notifyClick@4=true");
 		}
 
 		// Two cards whose characters have no other card (rows 0 and 12, cards 5 and 13): the sale would leave fewer than ten

@@ -57,8 +57,13 @@ namespace card_inve
 		{
 			base.UpdateInventory(a);
 			CardInventorySettings instance = TSingleton<CardInventorySettings>.Instance;
-			// Sphere selections are priced as spheres, every other view prices the selection as cards.
-			if (a != InventoryViewMode.Sphere)
+			// Sphere and buddy selections are priced as such (as CardInventory.OnClickInventoryItem prices them), every other
+			// view prices the selection as cards.
+			if (a == InventoryViewMode.Buddy)
+			{
+				this.inventoryUI.moneyUpdater.UpdateMoneyDisp(CardSellCalculator.CalcSellPrice(instance.selectUniqIDList, instance.selectBuddyIDList, CardSellCalculator.ListType.Buddy));
+			}
+			else if (a != InventoryViewMode.Sphere)
 			{
 				this.inventoryUI.moneyUpdater.UpdateMoneyDisp(CardSellCalculator.CalcSellPrice(instance.selectUniqIDList, instance.selectCardIDList, CardSellCalculator.ListType.Card));
 			}
