@@ -240,6 +240,22 @@ namespace Tests
 			}
 		}
 
+		// No BP and no BP potion: the boss's row opens the BP window on coins (CmnWindowItemUse's crystal state); its button
+		// spends one (CoinUse BP_HEAL_FULL) and the status bar shows BP full (its timer gone) and 49 crystals.
+		[Fact]
+		public void BpRestoredWithCoinsFillsTheStatusBar()
+		{
+			using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
+				"TeamSlStMItemPickerItem.notifyClick@1=true", "ui.cmn.CmnWindowItemUse.onYesClick"))
+			{
+				run.Server.State.User.bp = 0;
+				run.Server.State.User.items.RemoveAll(i => i.itemid == 3002);
+				Assert.True(run.RunToEnd(8000) < 8000 && run.Unpressed == null, run.Screen);
+				Assert.Contains("api/CoinUse -> 200", run.Server.Served);
+				Assert.Contains("  3\n  49\n  Floors\n", run.Screen);
+			}
+		}
+
 		// A key boss (the key groups' tab): its row, locked, opens the key's window; using the key spends its item (a tower
 		// key) and UserBuffExec opens the boss for the buff's time, in the game's boss list too. The open boss's row then
 		// shows its info, whose points rewards button opens the points rewards window on its nine grades, the top one first.
