@@ -250,15 +250,15 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>PartnerInfo: a partner as the partner list and the room search show it.</summary>
-		static JsonObject PartnerJson(JsonNode p)
+		/// <summary>PartnerInfo: a partner as the partner list and the room search show it (friend_state 1, FOLLOW, once the user follows him).</summary>
+		JsonObject PartnerJson(JsonNode p)
 		{
 			return new JsonObject
 			{
 				["userid"] = (int)p["userid"], ["name"] = (string)p["name"], ["lv"] = (int)p["lv"], ["arthur_type"] = (int)p["arthur_type"], ["is_burst"] = 0,
 				["job_type"] = (int)p["job_type"], ["hp"] = (int)p["hp"], ["atkp"] = (int)p["atkp"], ["intp"] = (int)p["intp"], ["mndp"] = (int)p["mndp"],
 				["deck_rank"] = (int)p["deck_rank"], ["leader_card"] = PartnerCardJson(p, (int)p["deck"][0]), ["get_fp"] = 10, ["comment"] = "",
-				["friend_state"] = 0, ["is_rookie_bonus"] = 0, ["deck_name"] = "", ["rental_idx"] = 0, ["play_log_turn"] = 0,
+				["friend_state"] = S.Home.follow_userids.Contains((int)p["userid"]) ? 1 : 0, ["is_rookie_bonus"] = 0, ["deck_name"] = "", ["rental_idx"] = 0, ["play_log_turn"] = 0,
 				["attr_nums"] = Empty(), ["kind_nums"] = Empty(), ["deck_honorids"] = Empty(),
 			};
 		}
