@@ -94,6 +94,28 @@ namespace Tests
 			}
 		}
 
+		// The same OK on a party slot's partner (the slot held) while the list shows the player's own decks (its second tab; the
+		// second arthur's Deck 2 given a buddy, so usable, TeamSlPl.cs:324): the partner is looked up among the partners, and joins.
+		[Fact]
+		public void PartnerSlotDeckOkUnderTheOwnDecksTab()
+		{
+			PlayerPrefs.DeleteKey("101");
+			EngineScenes.WithData(d => { string p = Path.Combine(d, "user.json"); File.WriteAllText(p, File.ReadAllText(p).Replace("\"buddy_uniqid\": [0, 0, 0, 0, 0], \"name\": \"Deck 2\"", "\"buddy_uniqid\": [602, 0, 0, 0, 0], \"name\": \"Deck 2\"")); }, () =>
+			{
+				Assert.Empty(EngineScenes.Thrown(() =>
+				{
+					using (var run = Run("menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true", "TeamSlStMItemPickerItem.notifyClick@1=true",
+						"TeamSlStDropInfoWindow.OnEntryButton", "DeckSlOkBtn.onClick", "TeamSlPlListItem.notifyClick=true", "TeamSlPlInfo.onClick@0",
+						"TeamSlPl.m_deck_change_toggle.toggles[1].OnClick", "TeamSlPl.m_deck_change_toggle.toggles[1].OnClick", "--hold TeamSlPlInfo@0", "ui.decksl.DeckSlPartnerSelectOkBtn.onClick"))
+					{
+						run.RunToEnd(12000);
+						Assert.Null(run.Unpressed);
+						Assert.Contains("  Party\n  Tester\n  Partner A\n  Partner B", run.Screen);
+					}
+				}));
+			});
+		}
+
 		// A boss's stage info shows its clear party's button and hides the points rewards button (only a score stage shows
 		// it: nothing to press), its reward card (Cole) held opens his card info; the clear party's copy button takes the shown
 		// deck to the deck screen in its copy mode (the copy kept past TeamStOne's end), whose title says so.

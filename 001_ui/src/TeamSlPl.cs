@@ -531,12 +531,12 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
     public void onMembersDecision(PartnerDeckInfo a_info)
     {
         var info = a_info;
-        // Both arthur_type and userid must match. The index found is the index into PartnerList
-        // under the current tag.
-        int i = this.get_partners.PartnerList.FindIndex((partner_data) => {
+        // Both arthur_type and userid must match. The index found is the index into follow_decks,
+        // the partners' list, whatever the current tag.
+        int i = this.get_partners.follow_decks.FindIndex((partner_data) => {
             return partner_data.partner.arthur_type == info.arthur_type && partner_data.partner.userid == info.userid; });
         if (i != -1) {
-            this.m_member.SetSelectMemberInfo(this.get_partners.PartnerList[i], i);
+            this.m_member.SetSelectMemberInfo(this.get_partners.follow_decks[i], i);
         }
     }
 
