@@ -304,6 +304,25 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
+		// A sub story started with a full card box (card_max at the cards held): the server refuses it (CARD_SIZE_OVER), the
+		// box-full window shows the count over the story list, with its three ways to make room.
+		[Fact]
+		public void SubStoryWithAFullCardBoxOpensTheBoxFullWindow()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick"))
+				{
+					run.Server.State.User.card_max = run.Server.State.User.cards.Count;
+					run.RunToEnd(20000);
+					Assert.Null(run.Unpressed);
+					Assert.EndsWith("  Too many cards\n  You hold 13 of 13 cards. Fuse or sell cards or add slots to make room.\n  Fusion\n  Sell\n  Add slots", run.Screen);
+					Assert.Equal("StSubSl", SceneManager.GetActiveScene().name);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		// The story tab, after the event's stories, lists a story locked by level (unlock_lv, not yet reached) and its lock
 		// button shows its unlock_text; the event's stories are gone with their page.
 		[Fact]

@@ -133,6 +133,7 @@ namespace GameServer
 			var st = SubStories().Concat(EventStories().Where(x => S.UnlockedEventSubIds.Contains((int)x["story_subid"])))
 				.FirstOrDefault(x => (int)x["story_subid"] == id);
 			if (st == null) return ProtocolReply.Error(ERR_GENERIC, "story not open");
+			if (S.User.cards.Count >= S.User.card_max) return ProtocolReply.Error(ERR_CARD_SIZE_OVER, "card box full");
 			var err = SpendAp((int?)st["ap"] ?? 0);
 			if (err != null) return err;
 			S.PlayingSubId = id;

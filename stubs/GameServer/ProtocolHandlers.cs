@@ -672,6 +672,7 @@ namespace GameServer
 			int id = Int(r, "story_mainid");
 			var st = AllStories().FirstOrDefault(x => (int)x["story_mainid"] == id);
 			if (st == null || StoryState(id) == 0) return ProtocolReply.Error(ERR_GENERIC, "story not open");
+			if (S.User.cards.Count >= S.User.card_max) return ProtocolReply.Error(ERR_CARD_SIZE_OVER, "card box full");
 			var err = SpendAp((int?)st["ap"] ?? 0);
 			if (err != null) return err;
 			S.User.playing_story_mainid = id;
