@@ -323,6 +323,25 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
+		// Explore started from the deck screen's menu with a full card box: the menu skips its own box check there
+		// (Menu_ExploreItem.cs), the server refuses it (-2900) and ExploreMgr opens the same box-full window over the deck.
+		[Fact]
+		public void ExploreFromTheDeckWithAFullCardBoxOpensTheBoxFullWindow()
+		{
+			try
+			{
+				using (var run = Run("menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "menu.Menu.onClick_Menu", "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore"))
+				{
+					run.Server.State.User.card_max = run.Server.State.User.cards.Count;
+					run.RunToEnd(20000);
+					Assert.Null(run.Unpressed);
+					Assert.EndsWith("  Too many cards\n  You hold 13 of 13 cards. Fuse or sell cards or add slots to make room.\n  Fusion\n  Sell\n  Add slots", run.Screen);
+					Assert.Equal("Deck", SceneManager.GetActiveScene().name);
+				}
+			}
+			finally { EndStory(); }
+		}
+
 		// The story tab, after the event's stories, lists a story locked by level (unlock_lv, not yet reached) and its lock
 		// button shows its unlock_text; the event's stories are gone with their page.
 		[Fact]

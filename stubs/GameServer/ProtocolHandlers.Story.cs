@@ -242,6 +242,7 @@ namespace GameServer
 			var ex = More["explore"];
 			int arthur = Int(r, "arthur_type"), idx = Int(r, "deck_idx");
 			if (!S.User.decks.Any(d => d.arthur_type == arthur && d.idx == idx)) return ProtocolReply.Error(ERR_GENERIC, "no such deck");
+			if (S.User.cards.Count >= S.User.card_max) return ProtocolReply.Error(ERR_CARD_SIZE_OVER, "card box full");
 			var err = SpendAp((int)ex["ap"]);
 			if (err != null) return err;
 			Note("explore: " + (int)ex["ap"] + " AP spent (AP " + S.User.ap + "/" + S.User.ap_max + ", one back every " + S.User.ap_heal_sec + " s)");
