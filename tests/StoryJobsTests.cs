@@ -304,42 +304,30 @@ namespace Tests
 			finally { EndStory(); }
 		}
 
-		// A sub story started with a full card box (card_max at the cards held): the server refuses it (CARD_SIZE_OVER), the
-		// box-full window shows the count over the story list, with its three ways to make room.
+		// A full card box (card_max at the cards held): the server refuses a sub story's start (CARD_SIZE_OVER), and an
+		// explore started from the deck screen's menu, which skips its own box check there (Menu_ExploreItem.cs); StoryMgr
+		// and ExploreMgr each open the box-full window over their screen, with its three ways to make room.
 		[Fact]
 		public void SubStoryWithAFullCardBoxOpensTheBoxFullWindow()
 		{
-			try
+			var starts = new[] {
+				("StSubSl", new[] { "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick" }),
+				("Deck", new[] { "menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "menu.Menu.onClick_Menu", "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore" }) };
+			foreach (var (scene, taps) in starts)
 			{
-				using (var run = Run("menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick"))
+				try
 				{
-					run.Server.State.User.card_max = run.Server.State.User.cards.Count;
-					run.RunToEnd(20000);
-					Assert.Null(run.Unpressed);
-					Assert.EndsWith("  Too many cards\n  You hold 13 of 13 cards. Fuse or sell cards or add slots to make room.\n  Fusion\n  Sell\n  Add slots", run.Screen);
-					Assert.Equal("StSubSl", SceneManager.GetActiveScene().name);
+					using (var run = Run(taps))
+					{
+						run.Server.State.User.card_max = run.Server.State.User.cards.Count;
+						run.RunToEnd(20000);
+						Assert.Null(run.Unpressed);
+						Assert.EndsWith("  Too many cards\n  You hold 13 of 13 cards. Fuse or sell cards or add slots to make room.\n  Fusion\n  Sell\n  Add slots", run.Screen);
+						Assert.Equal(scene, SceneManager.GetActiveScene().name);
+					}
 				}
+				finally { EndStory(); }
 			}
-			finally { EndStory(); }
-		}
-
-		// Explore started from the deck screen's menu with a full card box: the menu skips its own box check there
-		// (Menu_ExploreItem.cs), the server refuses it (-2900) and ExploreMgr opens the same box-full window over the deck.
-		[Fact]
-		public void ExploreFromTheDeckWithAFullCardBoxOpensTheBoxFullWindow()
-		{
-			try
-			{
-				using (var run = Run("menu.Menu_KnightItem.onClickMain", "menu.Menu_KnightItem.onClickDeck", "menu.Menu.onClick_Menu", "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickExplore"))
-				{
-					run.Server.State.User.card_max = run.Server.State.User.cards.Count;
-					run.RunToEnd(20000);
-					Assert.Null(run.Unpressed);
-					Assert.EndsWith("  Too many cards\n  You hold 13 of 13 cards. Fuse or sell cards or add slots to make room.\n  Fusion\n  Sell\n  Add slots", run.Screen);
-					Assert.Equal("Deck", SceneManager.GetActiveScene().name);
-				}
-			}
-			finally { EndStory(); }
 		}
 
 		// The story tab, after the event's stories, lists a story locked by level (unlock_lv, not yet reached) and its lock
