@@ -414,13 +414,16 @@ namespace Tests
 			});
 		}
 
-		// Profile: the honor window's special mode lists the slot-S honors (Champion, Legend) in its own list; the second
-		// picked and sent, the deck holds it alone.
+		// Profile: the honor window's special mode sent with none picked: its slot S (filled, as the window opened on the normal
+		// mode, with the normal list's first honor, Profile_DetailWindow.SetHonor) holds an honor that fits slot S; its own list
+		// holds the slot-S honors (Newcomer, Champion, Legend), the third picked and sent, the deck holds it alone.
 		[Fact]
 		public void ProfileSpecialHonorSet()
 		{
-			Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.openHonorEditWindow", "Profile_DetailWindow.onChangeTypeButton",
-				"profile.Profile_HonorLineupListItem.notifyClick@1=true", "Profile_DetailWindow.onSendButton" }, run =>
+			var special = new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.openHonorEditWindow", "Profile_DetailWindow.onChangeTypeButton" };
+			Run(special.Concat(new[] { "Profile_DetailWindow.onSendButton" }).ToArray(), run =>
+				Assert.True(HonorDataContainer.instance.getHonorData(HonorMgr.instance.honorDeck.ids[3]).IsTargetSlotType(HONOR_SLOT_TYPE.S)));
+			Run(special.Concat(new[] { "profile.Profile_HonorLineupListItem.notifyClick@2=true", "Profile_DetailWindow.onSendButton" }).ToArray(), run =>
 			{
 				Assert.Equal(new[] { 0, 0, 0, 5 }, run.Server.State.Home.deck_honorids);
 				Assert.Contains("  Legend", run.Screen);
