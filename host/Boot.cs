@@ -1135,6 +1135,8 @@ namespace Host
 			// (the love-up window's skill level-up text under its message, which it shows only where the card's next support skill
 			// is set, CardLoveUpWindow.cs:616-629)
 			{ "CardLoveUpWindow.m_skill_up_lbl", "m_message_obj" },
+			// (a love-up item row's picked count under its frame, which the row shows only while one is picked, CardLoveUpListItem.cs:209-213)
+			{ "CardLoveUpListItem.m_select_lbl", "m_select_obj" },
 			// (the card box's empty text under its empty object, which a list with rows hides, CardInventoryUpdater.cs:471)
 			{ "CardInventoryUpdater.m_empty_label", "m_empty_obj" },
 		};
