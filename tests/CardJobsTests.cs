@@ -431,6 +431,18 @@ namespace Tests
 				"ui.decksl.DeckListItem.OnEditBtnClik", "ui.decksl.DeckListItem.m_deckNameEdit.OnClick=Knights", "ui.decksl.DeckListItem.OnSubmitName=Knights", "ui.deck.DeckBackBtn.onClick");
 		}
 
+		// A deck name longer than the game's 9 letters (DECK_NAME_MAX_LEN) is refused by CardDeckNameSet: the error window shows
+		// it and the row keeps the deck's name.
+		[Fact]
+		public void DeckNameTooLongIsRefused()
+		{
+			Run("onClickDeck", run =>
+			{
+				Assert.Contains("  Deck 1\n", run.Screen);
+				Assert.Contains("  deck name too long", run.Screen);
+			}, "ui.decksl.DeckListItem.OnEditBtnClik", "ui.decksl.DeckListItem.m_deckNameEdit.OnClick=KnightsOfOld", "ui.decksl.DeckListItem.OnSubmitName=KnightsOfOld");
+		}
+
 		// Deck auto edit: from a saved deck holding card 13 in place of 5, the auto edit (the recommended ten of the master
 		// data's balanced allotment, by the cards' stats) puts 5 back and leaves 10 out; leaving saves it.
 		[Fact]

@@ -27,6 +27,7 @@ namespace GameServer
 		const int ERR_NOTENOUGH_AP = -1040;
 		const int ERR_NOTENOUGH_COIN = -1060;
 		const int ERR_CARD_SIZE_OVER = -2900;
+		const int ERR_DECK_NAME_TOOLONG = -2950;
 		const int ERR_PURCHASE_INVALID_PAYMENTID = -4002;
 
 		readonly GameState S;
@@ -361,6 +362,8 @@ namespace GameServer
 
 		ProtocolReply CardDeckNameSet(JsonObject r)
 		{
+			// A name longer than the game's DECK_NAME_MAX_LEN (Const.cs:152, 9 letters) is refused.
+			if (Str(r, "deck_name").Length > 9) return ProtocolReply.Error(ERR_DECK_NAME_TOOLONG, "deck name too long");
 			var d = S.User.decks.FirstOrDefault(x => x.arthur_type == Int(r, "deck_arthur_type") && x.idx == Int(r, "deck_idx"));
 			// An empty deck slot (the game sends its row index as the deck's) takes its name as an empty deck.
 			if (d == null)
