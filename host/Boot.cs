@@ -444,8 +444,9 @@ namespace Host
 		static readonly string[] Beside = { "menu.Menu_Pop", "ui.battle.AutoBtn" };
 		// Lists ("Class.field") whose rows all stand in one line, side by side: the card group filter's category tabs (as many
 		// across as there are, CardGroupFilterWindow.cs:159; the window never scrolls them to the one it selects); the beginner
-		// login bonus's days (all across, BeginnerLoginBonusWindow.cs:181; its arrows hidden while they all show, :113-129).
-		static readonly string[] Wide = { "CardGroupFilterWindow.m_category_list", "BeginnerLoginBonusWindow.bonusList" };
+		// login bonus's days (all across, BeginnerLoginBonusWindow.cs:181; its arrows hidden while they all show, :113-129); the
+		// gacha check window's gifts (GachaCheckWindow.cs:256, its arrows hidden while they all show, GachaGiftList.cs:19-24).
+		static readonly string[] Wide = { "CardGroupFilterWindow.m_category_list", "BeginnerLoginBonusWindow.bonusList", "GachaCheckWindow.giftList" };
 		static bool s_Filling;
 		static string s_Holder;
 		// How deep references are followed: a scene's parts, their parts, and so on.

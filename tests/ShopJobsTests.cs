@@ -209,6 +209,29 @@ namespace Tests
 				"ui.gacha.GachaCheckWindow.OnBanner");
 		}
 
+		// The arthur pickup's check window closed (the thief's) gives the menu's button back, which the Arthur select window,
+		// closed by the thief's button, no longer does: the menu opens and its shop tab goes to the shop.
+		[Fact]
+		public void GachaArthurPickupClosedGivesTheMenuBack()
+		{
+			Run(run => Assert.Equal("Shop", SceneManager.GetActiveScene().name), "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@2",
+				"ui.cmn.ArthurPickupCheckWindow.OnThiefButton", "ui.gacha.GachaCheckWindow.OnCloseButton", "menu.Menu.onClick_Menu", "menu.Menu_ShopItem.onClickMain",
+				"menu.Menu_ShopItem.onClickItemShop");
+		}
+
+		// The arthur pickup's gift list shows its gifts side by side: the second, the lineup's icon, held opens the random gifts
+		// window on the thief's lineup (1007, 1010), whose second row held shows its card.
+		[Fact]
+		public void GachaArthurPickupRandomGiftsWindowListsTheLineup()
+		{
+			Run(run =>
+			{
+				Assert.Contains("Random gifts\n  One of these gifts comes with each draw.", run.Screen);
+				Assert.Contains("  Hex\n  Curse\n", run.Screen);
+			}, "menu.Menu_GachaItem.onClickMain", "ui.gacha.GachaLineupListItem.OnClickLeft@2", "ui.cmn.ArthurPickupCheckWindow.OnThiefButton",
+				"--hold GachaGiftListItem@1", "--hold GachaRandomGiftListItem@1");
+		}
+
 		// The gacha's rules button opens its rules page (1000,10,11) in the web view.
 		[Fact]
 		public void GachaRulesButtonOpensItsPage()

@@ -29,7 +29,7 @@ public class GachaExecutor
 	public event Action onCancelBuyCrystalFunc;		// クリスタル不足からクリスタルを購入しなかった.
 	public event Action onFailureExecGachaFunc;		// ガチャを実行できなかった.
 
-	/// <summary>True when the last draw asked for is an arthur pickup gacha.</summary>
+	/// <summary>True when the last draw asked for opened the arthur select window (its close gives the menu back).</summary>
 	public bool arthurType { get; private set; }
 
 	private ui.gacha.GachaCheckWindow	m_check_window;
@@ -95,7 +95,7 @@ public class GachaExecutor
 			return false;
 		}
 
-		arthurType = gacha_info.arthur_type != (int)ARTHUR_TYPE.NONE;
+		arthurType = selector != null && gacha_info.user_select_max == 0 && selector.IsArthurGachaGroup(gacha_info.groupid);
 
 		List<proto.GachaInfo> list = null;
 		if (selector != null && gacha_info.user_select_max == 0)
