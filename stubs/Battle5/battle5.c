@@ -13,7 +13,8 @@
    one off (its effect is not computed). A deck's chalice (a sphere of type CHALICE in the game's sphr_set) is playable
    after each user attack while its uses (its count) last (CHALICE_SPHR_PLAYABLE 33 member,slot); reserved (CHALICE_SPHR_RESERVE 110 member,slot), the next chalice phase plays
    it as its skill (SPHR_SKILL 82 member,slot,sphere,target,lv,...) on the first standing enemy, hit as by an attack.
-   Skills, cards, other spheres and buddies are not computed otherwise. */
+   Skills, cards, other spheres and buddies are not computed otherwise. The commands given (card plays, attack, phases,
+   continue, game over) make the input log that input_cmd_get reads back, a line "turn,api" each. */
 #include <stdio.h>
 #include <string.h>
 
@@ -49,6 +50,11 @@ static int continue_on, continue_wait;
 static int gauge_normal_max, gauge_burst_max;	/* the game's burst gauge definition (BurstGaugeSetData's first fields) */	/* continues set on by the game; the user members fallen, waiting for one */
 static char out[8192];
 static size_t len;
+/* the input log since the game last read it (input_cmd_get): a line "turn,api" for each command it gave (BATTLE_PROTO_API) */
+enum { API_USER_CARD_PLAY = 5, API_CPU_CARD_PLAY, API_USER_ATTACK, API_USER_PHASE, API_ENEMY_PHASE, API_TURN_PHASE, API_CONTINUE, API_GAMEOVER };
+static char inputs[4096];
+static size_t inputs_len;
+static void input(int api) { if (inputs_len < sizeof inputs - 32) inputs_len += snprintf(inputs + inputs_len, sizeof inputs - inputs_len, "%d,%d\n", turn, api); }
 
 static void reset(void) { len = 0; out[0] = 0; }
 static void line(int cmd, int n, long long a, long long b, long long c, long long d, long long e)
@@ -189,6 +195,7 @@ void battle5_api_init(int p1, int p2, int p3)
 	memset(chalices, 0, sizeof chalices);
 	memset(reserved, 0, sizeof reserved);
 	turn = 0; over = 0; pvp = 0; continue_on = 0; continue_wait = 0;
+	inputs_len = 0; inputs[0] = 0;
 	reset();
 }
 void battle5_api_final(void) { }
@@ -295,17 +302,18 @@ static const char *deal(void)
 				if (!hands[i][h] && (c = draw(i)) > 0) { hands[i][h] = c; line(CMD_CARD_DEAL, 2, USER1 + i, c, 0, 0, 0); }
 	return out;
 }
-const char * battle5_api_user_card_play(int p1, void *p2) { return member_play(p1, p2 ? *(const int *)p2 : 0); }
-const char * battle5_api_cpu_card_play(int p1) { return member_hp(p1); }
-const char * battle5_api_user_attack(void) { return attack(); }
-const char * battle5_api_user_phase(void) { return deal(); }
+const char * battle5_api_user_card_play(int p1, void *p2) { input(API_USER_CARD_PLAY); return member_play(p1, p2 ? *(const int *)p2 : 0); }
+const char * battle5_api_cpu_card_play(int p1) { input(API_CPU_CARD_PLAY); return member_hp(p1); }
+const char * battle5_api_user_attack(void) { input(API_USER_ATTACK); return attack(); }
+const char * battle5_api_user_phase(void) { input(API_USER_PHASE); return deal(); }
 const char * battle5_api_chalice_sphr_exec_user_phase(void) { return chalice_exec(); }
-const char * battle5_api_enemy_phase(void) { return enemy_attack(); }
+const char * battle5_api_enemy_phase(void) { input(API_ENEMY_PHASE); return enemy_attack(); }
 const char * battle5_api_chalice_sphr_exec_enemy_phase(void) { return chalice_exec(); }
-const char * battle5_api_turn_phase(void) { return next_turn(); }
+const char * battle5_api_turn_phase(void) { input(API_TURN_PHASE); return next_turn(); }
 /* A continue stands every user member up again at full HP; the battle goes on. */
 const char * battle5_api_continue(int p1)
 {
+	input(API_CONTINUE);
 	for (int i = 0; i < USER_MAX; i++) if (users[i].set) users[i].hp = users[i].hp_max;
 	over = 0; continue_wait = 0;
 	return hp_now();
@@ -315,6 +323,7 @@ const char * battle5_api_continue(int p1)
 const char * battle5_api_gameover(int p1)
 {
 	member *m = user_of(p1);
+	input(API_GAMEOVER);
 	reset();
 	if (m) { m->hp = 0; line(CMD_GAME_OVER, 1, p1, 0, 0, 0, 0); }
 	if (continue_wait) { continue_wait = 0; over = 1; line(CMD_END, 1, END_ENEMY_WIN, 0, 0, 0, 0); }
@@ -322,7 +331,7 @@ const char * battle5_api_gameover(int p1)
 	return out;
 }
 const char * battle5_api_continue_set(int p1) { continue_on = p1 != 0; return none(); }
-const char * battle5_api_input_cmd_get(void) { return none(); }
+const char * battle5_api_input_cmd_get(void) { reset(); len = snprintf(out, sizeof out, "%s", inputs); inputs_len = 0; inputs[0] = 0; return out; }
 const char * battle5_api_passive_skill_set(int p1, void *p2) { return none(); }
 const char * battle5_api_field_skill_set(void *p1) { return none(); }
 const char * battle5_api_continue_data_get(void) { return hp_now(); }
