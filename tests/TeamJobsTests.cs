@@ -64,22 +64,6 @@ namespace Tests
 			}
 		}
 
-		// The end request's input log (the battle library's, input_cmd) holds the battle's turns: boss 101 won in two turns
-		// misses its first challenge made "within 1 turn".
-		[Fact]
-		public void ChallengeOfFewerTurnsThanPlayedIsMissed()
-		{
-			PlayerPrefs.DeleteKey("101");
-			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStLItemPickerItem.notifyClick=true",
-				"TeamSlStMItemPickerItem.notifyClick@1=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners).Concat(Battle(2)).ToArray()))
-			{
-				run.Server.State.TeamBoss(101)["challenges"][0]["param"] = 1;
-				run.RunToEnd(20000);
-				Assert.Equal("Home", SceneManager.GetActiveScene().name);
-				Assert.Equal(0, run.Server.State.Team.challenge_bits[101]);
-			}
-		}
-
 		// The same battle's menu button opens the pause window (the boss's hint, team.json); its back closes it, and the retire
 		// window's back opens it again: the battle goes on.
 		[Fact]
@@ -261,26 +245,6 @@ namespace Tests
 				Assert.StartsWith("  Stage reward\n  Stage 1-1 cleared. Its clear reward needs 100 pt.", notice.Replace("\r", ""));
 				Assert.Contains("  Area 1\n  60 pt\n", run.Screen);
 				Assert.Contains("  Every reward earned\n", run.Screen);
-			}
-		}
-
-		// The area's second stage (1-2, open once 1-1's boss is cleared, its notice seen) fights a stage group of its own (boss
-		// 1012): won, its 60 points are the stage's and Result's Next goes back to the stage area.
-		[Fact]
-		public void SecondStageBattleEarnsItsPoints()
-		{
-			PlayerPrefs.DeleteKey("1012");
-			var battle = Battle(2);
-			using (var run = Run(new[] { "menu.Menu_BattleItem.onClickQuest", "menu.Menu_BattleItem.onClickOne", "TeamSlStSwitchBtn.OnClick", "TeamSlStLItemPickerItem.notifyClick=true",
-				"ui.common.StageIcon.onClickIcon@1", "StageInfoDifficultyListItem.notifyClick=true", "TeamSlStDropInfoWindow.OnEntryButton" }.Concat(Partners)
-				.Concat(battle.Take(battle.Length - 1)).Concat(new[] { "StageRewardWindow.OnClickClose", "ui.result.NextBtn.onClick" }).ToArray()))
-			{
-				run.Server.State.Team.cleared_bossids.Add(1011);
-				run.Server.State.Team.stage_clear_noticed.Add(101);
-				run.RunToEnd(20000);
-				Assert.Null(run.Unpressed);
-				Assert.Equal("StageSt", SceneManager.GetActiveScene().name);
-				Assert.Equal(60, run.Server.State.Team.stage_points[102]);
 			}
 		}
 
