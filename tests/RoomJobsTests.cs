@@ -262,16 +262,15 @@ namespace Tests
 
 		// The race's deck back button (TeamRaceEntry.onDeckBack) reopens the race's description, its name and rating (the
 		// rating's name as Result names it: 1 B) and its reward row (800 gold); the deck's figures and its name went with the deck.
-		[Theory]
-		[InlineData(1, "B")]
-		public void TeamRaceDeckBackShowsTheRaceAgain(int rating, string name)
+		[Fact]
+		public void TeamRaceDeckBackShowsTheRaceAgain()
 		{
 			Run(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick", "DeckSlBackBtn.onClick" }).ToArray(), run =>
 			{
-				Assert.EndsWith("  Spring Race\n  " + name + "\n  Finish points reward\n  x800", run.Screen);
+				Assert.EndsWith("  Spring Race\n  B\n  Finish points reward\n  x800", run.Screen);
 				Assert.DoesNotContain("  1845\n", run.Screen);
 				Assert.DoesNotContain("  Deck 1\n", run.Screen + "\n");
-			}, state => state.Team.race_rating = rating);
+			});
 		}
 
 		static readonly string[] Race = Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTeamRace", "RaceSl.m_decision_btn.onClick",

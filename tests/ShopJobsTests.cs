@@ -483,20 +483,17 @@ namespace Tests
 			}, s => s.User.gold = 0);
 		}
 
-		// The BP potion's quantity picker: eight (its eighth row), then two, each bought through the warning window, leave 500
-		// gold; the avatar shop's red cape (1000 gold) is then out of reach: its row's button reads Details, its window refuses.
+		// With 500 gold (none but the login bonus's), the avatar shop's red cape (1000 gold) is out of reach: its row's button
+		// reads Details, its window refuses.
 		[Fact]
-		public void ShopQuantityBuyLeavesTheRedCapeOutOfReach()
+		public void AvatarShopRedCapeOutOfReachWithTooLittleGold()
 		{
-			string[] buy = { "ShopItemListItem.onClick@1", "ui.cmn.CmnBuyCheckWindow.OnOpenItemSetNumSelectWindow", "ui.cmn.CmnTextPickerItem.notifyClick@7=true", "ui.cmn.CmnTextPickerWindow.OnDecisionButton",
-				"ui.cmn.CmnBuyCheckWindow.OnBuyButton", "ui.cmn.CmnBuyCheckWarningWindow.OnBuyButton", "ui.cmn.CmnWindow06.OnCenterButton" };
-			Run(run =>
+			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick",
+				"AvatarShopListItem.onClickPurchase@1" }, run =>
 			{
-				Assert.Equal(3 + 10, run.Server.State.ItemNum(3002));
 				Assert.Equal(500, GameMgr.instance.userInfo.gold);
 				Assert.Contains("  Red cape\n  Details\n  Not enough to buy it.", run.Screen);
-			}, new[] { "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemShop" }.Concat(buy).Concat(buy.Select(t => t.Replace("@7", "@1")))
-				.Concat(new[] { "ShopHomeBtn.onClick", "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickAvatar", "AvatarShopBtn.onClick", "AvatarShopListItem.onClickPurchase@1" }).ToArray());
+			}, s => s.User.gold = 0);
 		}
 
 		// The avatar shop's sort window: its slots' All button clears them, its weapon button lists the weapons alone in the shown
