@@ -1140,6 +1140,8 @@ namespace Host
 			{ "CardLoveUpListItem.m_select_lbl", "m_select_obj" },
 			// (the card box's empty text under its empty object, which a list with rows hides, CardInventoryUpdater.cs:471)
 			{ "CardInventoryUpdater.m_empty_label", "m_empty_obj" },
+			// (a profile's exp bar and next-level exp under its exp group, which it shows only on the player's own, Profile_Info.cs:43, 58-62)
+			{ "Profile_Info.m_exp_bar", "m_exp_group" }, { "Profile_Info.m_next_exp_num", "m_exp_group" },
 		};
 		// In/out parts that their prefab holds off the screen until their In plays ("Class.field": a part of that class): a menu
 		// tab's sub-menus (the game hides them when the tab is deselected, Menu_Item.Hide; a tab never opened has never slid
