@@ -36,9 +36,9 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 	}
 
 	/// <summary>
-	/// Returns true when the error is final: the manager then opens the error dialog (when
-	/// show_err_dialog is set) and calls m_download_error_callback. Returning false leaves the
-	/// request to the callback, for example after it has asked for a retry.
+	/// Returns true when the error is final: the manager then stops the download unfinished, opens
+	/// the error dialog (when show_err_dialog is set) and calls m_download_error_callback. Returning
+	/// false leaves the request to the callback, for example after it has asked for a retry.
 	/// </summary>
 	public delegate bool ErrorCallback( IRequest req, ErrorType error_type );
 
@@ -158,6 +158,8 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 	private long m_current_length;
 
 	private bool m_downloading;
+	// Set by a request failed for good: the download stops there, unfinished, until release() or startRequests.
+	private bool m_failed;
 	private int m_done_count;
 	private int m_request_count;
 
@@ -179,7 +181,7 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 	// プロパティ
 	//==============================================
 
-	/// <summary>True from startRequests until the queue has run dry.</summary>
+	/// <summary>True from startRequests until the queue has run dry (after a final failure, until release() or startRequests).</summary>
 	public bool is_downloading { get { return m_downloading; } }
 	public bool m_download { get { return m_downloading; } }
 	/// <summary>True while downloaded files are still being fetched and installed.</summary>
@@ -229,6 +231,7 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 		m_queue.Clear();
 		m_end_callbacks.Clear();
 		m_downloading = false;
+		m_failed = false;
 		m_done_count = 0;
 		m_request_count = 0;
 
@@ -272,7 +275,8 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 	}
 
 	/// <summary>
-	/// Starts working through the queue; on_end is called once the queue has run dry.
+	/// Starts working through the queue (again, after a final failure); on_end is called once the
+	/// queue has run dry.
 	/// </summary>
 	public void startRequests( Action on_end = null )
 	{
@@ -281,6 +285,7 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 			m_end_callbacks.Add( on_end );
 		}
 		m_downloading = true;
+		m_failed = false;
 	}
 
 	/// <summary>
@@ -304,7 +309,7 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 
 	public void update()
 	{
-		if( !m_downloading )
+		if( !m_downloading || m_failed )
 		{
 			return;
 		}
@@ -318,7 +323,7 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 				return;
 			}
 			finishCurrent();
-			if( generation != m_generation )
+			if( generation != m_generation || m_failed )
 			{
 				return;
 			}
@@ -435,6 +440,8 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 		m_cancel = null;
 
 		ErrorType error_type = ErrorType.Other;
+		// The error the dialog shows: a failed response's HTTP status, 0 for any other failure.
+		int error_code = 0;
 		if( task.IsCompletedSuccessfully )
 		{
 			req.m_data = task.Result;
@@ -464,6 +471,8 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 			Exception e = task.Exception != null ? task.Exception.GetBaseException() : null;
 			error_type = classify( task, e );
 			req.error_message = e != null ? e.Message : "canceled";
+			var http = e as HttpRequestException;
+			error_code = http != null && http.StatusCode.HasValue ? (int)http.StatusCode.Value : 0;
 		}
 
 		int generation = m_generation;
@@ -484,8 +493,9 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 			}
 		}
 
-		// A request queued again is counted when its retry finishes.
-		if( !m_queue.Contains( req ) )
+		// A request queued again is counted when its retry finishes; one failed for good is not
+		// counted, and the download stops there unfinished.
+		if( !is_final && !m_queue.Contains( req ) )
 		{
 			m_done_count++;
 		}
@@ -493,11 +503,12 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 		{
 			return;
 		}
+		m_failed = true;
 
 		Dbg.LogWarning( "DownloadMgr : " + req.url + " failed - " + req.error_message );
 		if( req.show_err_dialog )
 		{
-			TSingleton<DialogMgr>.instance.openErrorDialogDefault( req.error_message, DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE );
+			PatchSystem.openErrorDialog( 1, error_code );
 		}
 		if( m_download_error_callback != null )
 		{
