@@ -123,6 +123,11 @@ public class App : TMonoBehaviourSingleton<App>
                 fixupdate ();
         }
 
+        void FixedUpdate ()
+        {
+                fixupdate ();
+        }
+
         void LateUpdate ()
         {
                 lateupdate ();
