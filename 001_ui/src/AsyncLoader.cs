@@ -54,17 +54,20 @@ public class AsyncLoader
 	{
 		// The list and the one shared 1 MB read buffer are created lazily and shared by all
 		// loaders, which is why only one loader may read at a time.
-		if( ms_list == null )
+		lock( ms_lock )
 		{
-			ms_list = new List<AsyncLoader>();
+			if( ms_list == null )
+			{
+				ms_list = new List<AsyncLoader>();
 
-			ms_read_buffer = new byte[READ_BUFFER_SIZE];
+				ms_read_buffer = new byte[READ_BUFFER_SIZE];
+			}
+			ms_list.Add( loader );
+
+			// Starting the next loader does nothing if another loader is already reading, so requests
+			// run strictly in FIFO order.
+			NextLoader( null );
 		}
-		ms_list.Add( loader );
-
-		// Starting the next loader does nothing if another loader is already reading, so requests
-		// run strictly in FIFO order.
-		NextLoader( null );
 	}
 
 	/// <summary>
@@ -73,31 +76,34 @@ public class AsyncLoader
 	/// <param name="loader"></param>
 	static private void NextLoader( AsyncLoader oldLoader )
 	{
-		bool flag = false;
-		if( oldLoader != null )
+		lock( ms_lock )
 		{
-			// Only the finishing active loader clears the slot; a stale caller cannot free it.
-			if( oldLoader == ms_active )
+			bool flag = false;
+			if( oldLoader != null )
 			{
-				ms_active = null;
+				// Only the finishing active loader clears the slot; a stale caller cannot free it.
+				if( oldLoader == ms_active )
+				{
+					ms_active = null;
+				}
 			}
-		}
 
-		if( ms_active != null )
-		{
-			return;
-		}
+			if( ms_active != null )
+			{
+				return;
+			}
 
-		if( ms_list.Count > 0 )
-		{
-			ms_active = ms_list[0];
-			ms_list.Remove( ms_active );
-			flag = true;
-		}
+			if( ms_list.Count > 0 )
+			{
+				ms_active = ms_list[0];
+				ms_list.Remove( ms_active );
+				flag = true;
+			}
 
-		if( flag && ms_active != null )
-		{
-			ms_active.OnStart();
+			if( flag && ms_active != null )
+			{
+				ms_active.OnStart();
+			}
 		}
 	}
 
@@ -163,7 +169,22 @@ public class AsyncLoader
 	{
 		// The final true requests asynchronous I/O, so BeginRead completes on a thread-pool thread
 		// rather than Unity's main thread.
-		m_fs = new FileStream( m_path, FileMode.Open, FileAccess.Read, FileShare.Read, READ_BUFFER_SIZE, true );
+		try
+		{
+			m_fs = new FileStream( m_path, FileMode.Open, FileAccess.Read, FileShare.Read, READ_BUFFER_SIZE, true );
+		}
+		catch( Exception e )
+		{
+			m_fs = null;
+			if( m_cb != null )
+			{
+				m_cb( m_path, this );
+			}
+			Dbg.LogError( "AsyncLoader : open failed - " + m_path + " : " + e.Message );
+			m_is_complete = true;
+			NextLoader( this );
+			return;
+		}
 
 		m_fs.BeginRead( ms_read_buffer, 0, READ_BUFFER_SIZE, _cb_read, this );
 	}
@@ -178,41 +199,51 @@ public class AsyncLoader
 		// active at a time.
 		AsyncLoader tgt = ar.AsyncState as AsyncLoader;
 		FileStream fs = tgt.m_fs;
-		int len = fs.EndRead( ar );
-		// A zero-length read means end of file, so a file that shrank after construction completes
-		// with fewer bytes than the buffer holds.
-		if( len > 0 )
+		bool pending = false;
+		try
 		{
-			// Example: a 2.5 MB file takes three reads of 1 MB, 1 MB and 0.5 MB.
-			Array.Copy( ms_read_buffer, 0, m_dataBuffer, m_dataSize, len );
-			m_dataSize += len;
-
-			// 残りのデータを読み込みに行く
-			if( m_dataSize < m_dataBuffer.Length )
+			int len = fs.EndRead( ar );
+			// A zero-length read means end of file, so a file that shrank after construction completes
+			// with fewer bytes than the buffer holds.
+			if( len > 0 )
 			{
-				fs.BeginRead( ms_read_buffer, 0, READ_BUFFER_SIZE, _cb_read, this );
-				return;
+				// Example: a 2.5 MB file takes three reads of 1 MB, 1 MB and 0.5 MB.
+				Array.Copy( ms_read_buffer, 0, m_dataBuffer, m_dataSize, len );
+				m_dataSize += len;
+
+				// 残りのデータを読み込みに行く
+				if( m_dataSize < m_dataBuffer.Length )
+				{
+					fs.BeginRead( ms_read_buffer, 0, READ_BUFFER_SIZE, _cb_read, this );
+					pending = true;
+					return;
+				}
+			}
+
+			// Completion is flagged before the callback so that getBuffer inside the callback returns
+			// the data.
+			m_is_complete = true;
+
+			if( m_cb != null )
+			{
+				m_cb( m_path, this );
 			}
 		}
-
-		// Completion is flagged before the callback so that getBuffer inside the callback returns
-		// the data.
-		m_is_complete = true;
-
-		if( m_cb != null )
+		finally
 		{
-			m_cb( m_path, this );
-		}
+			if( !pending )
+			{
+				if( m_fs != null )
+				{
+					m_fs.Close();
+					m_fs.Dispose();
+					m_fs = null;
+				}
 
-		if( m_fs != null )
-		{
-			m_fs.Close();
-			m_fs.Dispose();
-			m_fs = null;
+				// This runs on the I/O completion thread, so the next loader is started from there too.
+				NextLoader( this );
+			}
 		}
-
-		// This runs on the I/O completion thread, so the next loader is started from there too.
-		NextLoader( this );
 	}
 
 	// ---------------------------------------------------------------------
@@ -252,6 +283,8 @@ public class AsyncLoader
 	/// 読み込み実行中のローダー
 	/// </summary>
 	private static AsyncLoader ms_active;
+
+	private static readonly object ms_lock = new object();
 
 	public object val;
 }
