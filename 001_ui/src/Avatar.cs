@@ -51,6 +51,9 @@ public class Avatar : SceneBaseBehaviour
 		m_select_arthur.initialize(this);
 		AvatarMgr.getInstance().avatarPartsShowSend(()=>
 		{
+			if (this == null) {
+				return;
+			}
 			// A stored type of NULL falls back to MERCENARY so a model always gets selected.
 			ARTHUR_TYPE arthur_type = (ARTHUR_TYPE)CardMgr.instance.select_deck_arthur_type;
 			if (arthur_type == ARTHUR_TYPE.NULL) {
@@ -67,6 +70,7 @@ public class Avatar : SceneBaseBehaviour
 
 	protected override void OnDestroy()
 	{
+		SimpleSceneMgr.instance.before_change_scene_callback -= onBeforeSceneChange;
 		m_model = null;
 		// 存在する場合のみ解放する
 		if (TSingleton<ChrLoader>.instance != null) {
