@@ -95,7 +95,7 @@ public class BannerCache : TSingleton<BannerCache> {
       // Only the last quest entry is used, taking the first new quest if there is one, otherwise
       // the first current quest.
       proto.QuestInfo quest_data = info.quests[i-1];
-      if( quest_data.new_quest != null ){
+      if( quest_data.new_quest != null && 0 < quest_data.new_quest.Length ){
         set_quest_data = quest_data.new_quest[0];
       } else
       if( quest_data.now_quest != null ){
@@ -249,6 +249,12 @@ public class BannerCache : TSingleton<BannerCache> {
   /// </summary>
   private void Recv( Texture2D tex, string url )
   {
+    // A response for a URL other than the head entry belongs to a request abandoned at a scene
+    // change, and is ignored. A failure carries no URL and is taken as the head entry's.
+    if( url != null && 0 < m_load_list.Count && string.Compare( m_load_list[0].url, url ) != 0 ){
+      return;
+    }
+
     // m_load is cleared first so that Release(true) and Clear(true) below take their immediate
     // branch instead of deferring again.
     m_load = false;
