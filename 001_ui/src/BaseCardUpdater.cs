@@ -74,8 +74,9 @@ public class BaseCardUpdater : INSMonoBehaviour
             // so a pending sphere or buddy id waits until the next UpdateBaseCard.
             if (m_base_uniqid != (long)0)
             {
-                updateBaseCardObject(m_base_uniqid);
+                long pending_uniqid = m_base_uniqid;
                 m_base_uniqid = (long)0;
+                UpdateBaseCard(pending_uniqid);
             }
 
             return;
