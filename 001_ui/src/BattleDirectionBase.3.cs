@@ -811,7 +811,7 @@ public abstract partial class BattleDirectionBase
 							// Only another BUFF_RELEASE with the same second argument is merged
 							// into this one; entries with a different second argument stay
 							// separate and are never touched.
-							if (res_cmd.cmd == dest_res_cmd.cmd && res_cmd[1] == dest_res_cmd[1])
+							if (res_cmd != null && res_cmd.cmd == dest_res_cmd.cmd && res_cmd[1] == dest_res_cmd[1])
 							{
 								srcResCmds.Add(res_cmd);
 							}
