@@ -1279,9 +1279,10 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 scriptor.setValue( DIRECT_SKILL_PHYSICS_TYPE_VALUE_NAME,new ScriptorVariableInt( (int)m_skilldirection.skill_csvdata.physics_type ) );
                                 scriptor.setValue( DIRECT_TARGET_NAME_VALUE_NAME,		new ScriptorVariableString( getSkillTargetName( m_skilldirection.tgt, m_skilldirection.tgt_member_type ) ) );
                                 scriptor.setValue( DIRECT_MOVIE_NAME_VALUE_NAME,		new ScriptorVariableString( m_skilldirection.role_csvdata.direct.movie_name ) );
-                                // owner_panel is used without a null check, so the owner must have
-                                // an arthur panel.
-                                scriptor.setValue( DIRECT_PLAYER_PANEL_VALUE_NAME,		new ScriptorVariableGameObject( owner_panel.gameObject, false ) );
+                                // The player panel is set only when the owner has an arthur panel.
+                                if( owner_panel != null ){
+                                    scriptor.setValue( DIRECT_PLAYER_PANEL_VALUE_NAME,		new ScriptorVariableGameObject( owner_panel.gameObject, false ) );
+                                }
                                 scriptor.setValue( DIRECT_BUDDY_ID_VALUE_NAME,			new ScriptorVariableInt( buddy_id ) );
                                 scriptor.setValue( DIRECT_IS_BURST_SKILL_VALUE_NAME,	new ScriptorVariableInt( 1 ) );
 
