@@ -469,9 +469,8 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 			tinfo.addMember( recv_data );
 
 			// Rooms are kept sorted by room id so that the list index is the display order. The
-			// subtraction is cast to int, so ids that differ by more than the int range can sort
-			// wrongly.
-			m_btlsv_mgr.m_tm_member_info_list.Sort( (a,b) => (int)(a.getRoomID() - b.getRoomID()) );
+			// ids are compared directly, so any two ids order correctly.
+			m_btlsv_mgr.m_tm_member_info_list.Sort( (a,b) => a.getRoomID().CompareTo( b.getRoomID() ) );
 
 			if( recv_data.is_player ){
 				m_btlsv_mgr.m_player_member_type = recv_data.member_type;
