@@ -73,7 +73,7 @@ public struct Bezier
 		{
 			// ループ
 			ct += time;
-			while( ct >= t )
+			while( t > 0.0f && ct >= t )
 			{
 				ct -= t;
 				if( isPingPong() )
