@@ -30,8 +30,11 @@ public class BootBeginScene : MonoBehaviour
 
 	private IEnumerator Start()
 	{
-		// connect is used here without the null check that Awake makes.
-		connect.SetActive(value: false);
+		// connect is checked for null here, as in Awake.
+		if (connect != null)
+		{
+			connect.SetActive(value: false);
+		}
 		SceneManager.LoadScene("DebugLogin");
 		yield break;
 	}
