@@ -89,9 +89,9 @@ public class BuddyDataContainer : DataContainerBase<BuddyDataContainer, int, Bud
 
     static BuddyCsvData.SKILL[] ParseSkills(CSV _csv)
     {
-        // If the next BURST_SKILL_MAX cells are all blank, the whole 6 * BURST_SKILL_MAX column
+        // If the next 6 * BURST_SKILL_MAX cells are all blank, the whole 6 * BURST_SKILL_MAX column
         // block is skipped, so the columns after it stay aligned.
-        if (CheckEmpty(_csv, Const.BURST_SKILL_MAX))
+        if (CheckEmpty(_csv, num))
         {
             _csv.skip(num);
             return EmptySkills;
