@@ -38,6 +38,7 @@ public static class BuddySellSender
 		proto.BuddySellSendData sendData = new proto.BuddySellSendData();
 		sendData.uniqids = uniqidList;
 
+		isBusy = true;
 		proto_cl.ProtoMgr.inb.BuddySellSend(sendData);
 	}
 
@@ -47,6 +48,7 @@ public static class BuddySellSender
 	/// </summary>
 	public static void onBuddySell(proto.BuddySellReceiveData recvData, proto.CommonReceiveData common_recv)
 	{
+		isBusy = false;
 		if (buddySellReceiveFunc != null)
 		{
 			BuddySellResult result = new BuddySellResult
