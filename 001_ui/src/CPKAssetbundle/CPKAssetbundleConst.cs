@@ -99,9 +99,9 @@ namespace CPKAssetbundle
 			// CR or LF.
 			file_name = trimEndSequence( file_name );
 
-            // Unlike cpk_install_directory this does not add the CPK subfolder. Example: "map01"
-            // becomes installTargetPath/map01.cpk.
-            return Path.Combine( StorageUtil.installTargetPath, ConvertCPKFileName( file_name ) );
+            // Like cpk_install_directory this adds the CPK subfolder. Example: "map01"
+            // becomes installTargetPath/CPK/map01.cpk.
+            return Path.Combine( cpk_install_directory, ConvertCPKFileName( file_name ) );
         }
 
         /// <summary>
