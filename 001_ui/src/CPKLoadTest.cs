@@ -39,12 +39,12 @@ public class CPKLoadTest : SceneBaseBehaviour
     }
 
     /// <summary>
-    /// This polls once per frame until playback ends, then disposes the native player. Without this
+    /// This polls once per frame until playback ends or fails, then disposes the native player. Without this
     /// the player would never be released.
     /// </summary>
     private IEnumerator UpdateSound(CriAtomExPlayer player)
     {
-        while (player.GetStatus() != CriAtomExPlayer.Status.PlayEnd)
+        while (player.GetStatus() != CriAtomExPlayer.Status.PlayEnd && player.GetStatus() != CriAtomExPlayer.Status.Error)
         {
             yield return null;
         }
