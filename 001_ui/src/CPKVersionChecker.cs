@@ -35,12 +35,13 @@ public class CPKVersionChecker
             // テキストの文字列
             if (File.Exists(Path.Combine(CPKAssetbundleConst.cpk_install_directory, CPK_PATCH_TEXT_NAME)))
             {
-                // The reader is closed only on success, so an exception before Close leaves the
-                // file handle open.
-                var textdow_load = new StreamReader(Path.Combine(CPKAssetbundleConst.cpk_install_directory, CPK_PATCH_TEXT_NAME), Encoding.GetEncoding("utf-8"));
-                string text = textdow_load.ReadToEnd();
-                this.m_CpkVersionList = CreateCpkVersionInfoList(text);
-                textdow_load.Close();
+                // The reader is closed when the block is left, whether parsing succeeds or throws.
+                using (var textdow_load = new StreamReader(Path.Combine(CPKAssetbundleConst.cpk_install_directory, CPK_PATCH_TEXT_NAME), Encoding.GetEncoding("utf-8")))
+                {
+                    string text = textdow_load.ReadToEnd();
+                    this.m_CpkVersionList = CreateCpkVersionInfoList(text);
+                    textdow_load.Close();
+                }
             }
             else
             {
