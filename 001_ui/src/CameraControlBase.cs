@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -241,19 +242,19 @@ public class CameraControlBase
 				switch (text2)
 				{
 				case "cpos":
-					point.camera_position = new Vector3(float.Parse(array3[1]), float.Parse(array3[2]), float.Parse(array3[3]));
+					point.camera_position = new Vector3(float.Parse(array3[1], CultureInfo.InvariantCulture), float.Parse(array3[2], CultureInfo.InvariantCulture), float.Parse(array3[3], CultureInfo.InvariantCulture));
 					break;
 				case "tpos":
-					point.target_position = new Vector3(float.Parse(array3[1]), float.Parse(array3[2]), float.Parse(array3[3]));
+					point.target_position = new Vector3(float.Parse(array3[1], CultureInfo.InvariantCulture), float.Parse(array3[2], CultureInfo.InvariantCulture), float.Parse(array3[3], CultureInfo.InvariantCulture));
 					break;
 				case "aspect":
-					point.aspect = new Vector2(float.Parse(array3[1]), float.Parse(array3[2]));
+					point.aspect = new Vector2(float.Parse(array3[1], CultureInfo.InvariantCulture), float.Parse(array3[2], CultureInfo.InvariantCulture));
 					break;
 				case "fov":
-					point.field_of_view = float.Parse(array3[1]);
+					point.field_of_view = float.Parse(array3[1], CultureInfo.InvariantCulture);
 					break;
 				case "near":
-					point.near_clip = float.Parse(array3[1]);
+					point.near_clip = float.Parse(array3[1], CultureInfo.InvariantCulture);
 					break;
 				}
 			}
