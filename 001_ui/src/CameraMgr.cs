@@ -44,7 +44,7 @@ public class CameraMgr : TSingleton<CameraMgr>
 		}
 		if (this.m_main_camera != null)
 		{
-			UnityEngine.Object.Destroy(this.m_main_camera);
+			UnityEngine.Object.Destroy(this.m_main_camera.gameObject);
 			this.m_main_camera = null;
 		}
 		TSingleton<CameraMgr>.delete();
