@@ -97,6 +97,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 			return 0;
 		}
 		int num = 0;
+		bool found = false;
 		TradeShopInfo2[] shops = tradeShopShowData.shops;
 		foreach (TradeShopInfo2 tradeShopInfo in shops)
 		{
@@ -114,12 +115,13 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 						{
 							int num2 = tradeShopInfo.owns[l].num / tradeShopInfo.lineups[j].prices[k].num;
 							// The smallest count over all prices is kept, since each price must be
-							// paid. A value of 0 is treated as not set yet, so a later price can
-							// replace a zero result.
-							if (num == 0 || num2 < num)
+							// paid. The first matching price sets the value, and later prices can
+							// only lower it.
+							if (!found || num2 < num)
 							{
 								int stockNum = (tradeShopInfo.lineups[j].stock_remain_num <= 0) ? num2 : tradeShopInfo.lineups[j].stock_remain_num;
 								num = Mathf.Min(num2, stockNum);
+								found = true;
 							}
 						}
 					}
