@@ -56,7 +56,7 @@ public class CardExchangePossMaterialListItem : DynamicListItem
                     switch (shopInfo.owns[this.index].type)
                     {
                         // For multi shops, owned types 3 and 6 are shown as coins, type 4 as an
-                        // item, and other types keep the previous label text.
+                        // item, and other types show no label text.
                         case 3:
                             SetCoinString();
                             break;
@@ -67,6 +67,7 @@ public class CardExchangePossMaterialListItem : DynamicListItem
                             SetItemString(shopInfo.owns[this.index]);
                             break;
                         default:
+                            m_kind_label.text = string.Empty;
                             break;
                     }
                 }
