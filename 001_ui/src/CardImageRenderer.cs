@@ -23,6 +23,7 @@ public class CardImageRenderer : TMonoBehaviourSingleton<CardImageRenderer>
 	private static int TexDepth = 32;
 
 	private static HashSet<int> usedSlot = new HashSet<int>();
+	private static bool isLoadingInstance = false;
 	private int slotNumber = -1;
 
 	[SerializeField]
@@ -67,19 +68,25 @@ public class CardImageRenderer : TMonoBehaviourSingleton<CardImageRenderer>
 	{
 		get
 		{
-			if (CardImageRenderer.m_instance == null)
+			if (CardImageRenderer.m_instance == null && !CardImageRenderer.isLoadingInstance)
 			{
 				// On the first call this only starts the load and still returns null; callers get
 				// an instance after the prefab arrives.
 				string path = "03_UI_Assets/Card/CardImageRenderer";
-				ServiceLocator<FileLoader>.Instance.loadAsync(path, delegate(string loadedPath, UnityEngine.Object asset)
+				CardImageRenderer.isLoadingInstance = true;
+				bool started = ServiceLocator<FileLoader>.Instance.loadAsync(path, delegate(string loadedPath, UnityEngine.Object asset)
 				{
+					CardImageRenderer.isLoadingInstance = false;
 					GameObject gameObject = UnityEngine.Object.Instantiate(asset) as GameObject;
 					if (gameObject != null)
 					{
 						CardImageRenderer.m_instance = gameObject.GetComponent<CardImageRenderer>();
 					}
 				}, null, 0, false);
+				if (!started)
+				{
+					CardImageRenderer.isLoadingInstance = false;
+				}
 			}
 			return TMonoBehaviourSingleton<CardImageRenderer>.m_instance;
 		}
@@ -140,6 +147,7 @@ public class CardImageRenderer : TMonoBehaviourSingleton<CardImageRenderer>
 		if (renderTexture != null)
 		{
 			this.renderTexture.Release();
+			UnityEngine.Object.Destroy(this.renderTexture);
 		}
 		this.renderTexture = null;
 		// Frees the slot for the next instance.
