@@ -35,6 +35,8 @@ public class CardInventory : SceneBaseBehaviour {
 
 	private CardInventorySettings globalSettings;  //InventorySettings.csで宣言してあるインベントリを表示するために必要な情報
 
+	private bool startedBattlePlugin = false;  // true when Initialize started the battle plugin
+
 	/// <summary>
 	/// Card inventory mode.
 	/// </summary>
@@ -57,9 +59,11 @@ public class CardInventory : SceneBaseBehaviour {
 	/// Initializes the inventory.
 	/// </summary>
 	public void Initialize() {
-		// Starts the team-battle plugin only if it is absent, and OnDestroy releases it again.
-		if ( null == TSingleton<battle.BattlePluginMgr>.Instance )
+		// Starts the team-battle plugin only if it is absent, and OnDestroy releases it only in that case.
+		if ( null == TSingleton<battle.BattlePluginMgr>.Instance ) {
 			TSingleton<battle.BattlePluginMgr>.Ins.initialize(BATTLE5_MODE.TEAMBATTLE);
+			startedBattlePlugin = true;
+		}
 		globalSettings = ServiceLocator<CardInventorySettings>.Instance;
 
 		//開いているインベントリのモードに合わせてUI表示変更
@@ -150,7 +154,7 @@ public class CardInventory : SceneBaseBehaviour {
 		// The events are cleared so subscribers of this destroyed scene are not kept alive.
 		OnInventoryDecisionFunc = null;
 		OnInventoryBackFunc = null;
-		if ( null != TSingleton<battle.BattlePluginMgr>.Instance )
+		if ( startedBattlePlugin && null != TSingleton<battle.BattlePluginMgr>.Instance )
 			TSingleton<battle.BattlePluginMgr>.Instance.release();
 
 		// CoinCache may already be gone during teardown, so this checks Instance rather than
