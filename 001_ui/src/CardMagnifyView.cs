@@ -60,8 +60,8 @@ public class CardMagnifyView : INSMonoBehaviour
 	{
 		get
 		{
-			// Square screens count as landscape.
-			return screen_size.x >= screen_size.y && true;
+			// Square screens count as portrait.
+			return screen_size.x > screen_size.y && true;
 		}
 	}
 	
