@@ -175,6 +175,7 @@ public class CardSell : SceneBaseBehaviour
             yield return true;
         }
 
+        cardInventory.OnChangeInventoryViewModeFunc -= OnChangeInventoryViewMode;
         cardInventory.OnChangeInventoryViewModeFunc += OnChangeInventoryViewMode;
 
         // Caps how many items can be selected at once. OnChangeInventoryStateKind sets the same
@@ -225,9 +226,11 @@ public class CardSell : SceneBaseBehaviour
         SphrSellSender.Initialize();
         BuddySellSender.Initialize();
 
+        cardInventory.OnChangeInventoryStateKindFunc -= OnChangeInventoryStateKind;
         cardInventory.OnChangeInventoryStateKindFunc += OnChangeInventoryStateKind;
 
 
+        cardInventory.OnDecisionBatchSelectFunc -= OnDecisionBatchSelect;
         cardInventory.OnDecisionBatchSelectFunc += OnDecisionBatchSelect;
 
 
@@ -555,8 +558,8 @@ public class CardSell : SceneBaseBehaviour
         cautionWindow.SetBodyText(text);
         cautionWindow.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10));
         cautionWindow.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 0));
-        // These handlers are added every time the window opens. CloseCautionWindow removes the
-        // left and right ones.
+        // These handlers are added every time the window opens. CloseCautionWindow removes
+        // them.
         cautionWindow.onLeftButtonFunc += OnCautionOkButton;
         cautionWindow.onRightButtonFunc += OnCautionNoButton;
         cautionWindow.notifyBackFunc += OnCautionNoButton;
@@ -569,6 +572,7 @@ public class CardSell : SceneBaseBehaviour
     {
         cautionWindow.onLeftButtonFunc -= OnCautionOkButton;
         cautionWindow.onRightButtonFunc -= OnCautionNoButton;
+        cautionWindow.notifyBackFunc -= OnCautionNoButton;
         cautionWindow.Close();
     }
 
