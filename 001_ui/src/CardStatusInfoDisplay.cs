@@ -24,11 +24,11 @@ public class CardStatusInfoDisplay : INSMonoBehaviour {
         
         int             level = _cardInfo.lv;
 
-        ARTHUR_TYPE   jobArthurType = cardCsvData.GetArthurType();
+        ARTHUR_TYPE   jobArthurType = (cardCsvData != null) ? cardCsvData.GetArthurType() : ARTHUR_TYPE.NONE;
 
         // Cards without a bonus skill always show the normal one. With no leader type the bonus is
         // shown; otherwise it is shown only on a type match.
-        if (cardCsvData.IsExistBonusSkill()) {
+        if (cardCsvData != null && cardCsvData.IsExistBonusSkill()) {
             if (_useArthurType == ARTHUR_TYPE.NONE)
             {
                 skillInfoDisplay.SetSkill( cardCsvData, level, SkillInfoDisplay.DispSkillType.Bonus );
