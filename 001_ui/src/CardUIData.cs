@@ -202,6 +202,16 @@ public class CardUIData : INSMonoBehaviour {
         }
     }
 
+    protected override void OnDestroy()
+    {
+        if (m_mat)
+        {
+            Destroy(m_mat);
+            m_mat = null;
+        }
+        base.OnDestroy();
+    }
+
     #region View Function
 
     /// <summary>
@@ -451,10 +461,15 @@ public class CardUIData : INSMonoBehaviour {
                 if (Dmy_chr)
                 {
                     // A new Material is created on every cloned load and stored in m_mat,
-                    // replacing any earlier one.
+                    // and the earlier one is destroyed once it has been replaced.
+                    Material t_old_mat = m_mat;
                     m_mat = new Material(Dmy_chr.material);
                     m_mat.mainTexture = tex;
                     Dmy_chr.material = m_mat;
+                    if (t_old_mat)
+                    {
+                        Destroy(t_old_mat);
+                    }
                 }
             }
             else
