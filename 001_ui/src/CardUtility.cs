@@ -512,8 +512,8 @@ public static class CardUtility
 			CardEvoCsvData evo_data = TSingleton<CardEvoDataContainer>.Instance.getCardEvoCsvData(cardid);
 			if (evo_data == null)
 				return base_data.rarity;
-			// Follows every evolution branch while the card is not final; rarity takes the value
-			// from the last valid branch, not the maximum over all branches.
+			// Follows every evolution branch while the card is not final; rarity takes the maximum
+			// over all valid branches.
 			if (IsEvolutionState(cardid, EVO_STATE.EVO_STATE_FINAL) == false && isFinalEvolutionState == false)
 			{
 				for (int i = 0; i < evo_data.evo_infos.Length; ++i)
@@ -523,7 +523,7 @@ public static class CardUtility
 						CardCsvData data = TSingleton<CardDataContainer>.Instance.getCardCsvData(evo_data.evo_infos[i].cardid);
 						if (data != null)
 						{
-							rarity = Mathf.Max(data.rarity, getEvolutionMaxRarity(evo_data.evo_infos[i].cardid, isFinalEvolutionState));
+							rarity = Mathf.Max(rarity, Mathf.Max(data.rarity, getEvolutionMaxRarity(evo_data.evo_infos[i].cardid, isFinalEvolutionState)));
 						}
 					}
 				}
@@ -532,12 +532,12 @@ public static class CardUtility
 			{
 				for (int i = 0; i < evo_data.evo_infos.Length; ++i)
 				{
-					if (evo_data.evo_infos[i].type == EVOLUTION_TYPE.LIMIT)
+					if (evo_data.evo_infos[i].type == EVOLUTION_TYPE.LIMIT && cardid < evo_data.evo_infos[i].cardid)
 					{
 						CardCsvData data = TSingleton<CardDataContainer>.Instance.getCardCsvData(evo_data.evo_infos[i].cardid);
 						if (data != null)
 						{
-							rarity = Mathf.Max(data.rarity, getEvolutionMaxRarity(evo_data.evo_infos[i].cardid, isFinalEvolutionState));
+							rarity = Mathf.Max(rarity, Mathf.Max(data.rarity, getEvolutionMaxRarity(evo_data.evo_infos[i].cardid, isFinalEvolutionState)));
 						}
 					}
 				}
@@ -557,10 +557,11 @@ public static class CardUtility
 		if (evo_data == null)
 			return limit_count;
 
-		// Recurses through limit-break links and keeps the largest limit_count found on the chain.
+		// Recurses through limit-break links toward higher card ids and keeps the largest
+		// limit_count found on the chain.
 		for (int i = 0; i < evo_data.evo_infos.Length; ++i)
 		{
-			if (evo_data.evo_infos[i].type == EVOLUTION_TYPE.LIMIT)
+			if (evo_data.evo_infos[i].type == EVOLUTION_TYPE.LIMIT && cardid < evo_data.evo_infos[i].cardid)
 			{
 				CardCsvData data = TSingleton<CardDataContainer>.Instance.getCardCsvData(evo_data.evo_infos[i].cardid);
 				limit_count = Mathf.Max(limit_count,
