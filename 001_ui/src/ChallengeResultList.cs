@@ -107,10 +107,11 @@ public class ChallengeResultList : ui.common.DynamicList
 		else				m_length.x = 0;
 
 		m_im_h = m_item_h + m_margin.y;
-		// When items exist, the height is summed from each row's actual size. m_range.y is only
-		// added to here and is not reset first.
+		// When items exist, the height is summed from each row's actual size. m_range.y is reset
+		// before being summed.
 		if (m_items != null)
 		{
+			m_range.y = 0f;
 			m_item_range.y = 0f;
 			for (short channelIdx = 0; channelIdx < m_items.Length; channelIdx++)
 			{
