@@ -62,6 +62,10 @@ public class ChallengeResultListItem : ui.common.DynamicListItem
 		{
 			itemCount = challenge_results[dataIndex].conditions.Length;
 		}
+		else
+		{
+			itemCount = 0;
+		}
 
 		createCategoryItem();
 
@@ -75,7 +79,7 @@ public class ChallengeResultListItem : ui.common.DynamicListItem
 
 	/// <summary>
 	/// Category lines are only added, never removed. Each new one sits (targetHeight + itemOffset)
-	/// * i below the template.
+	/// * its index in categoryItems below the template.
 	/// </summary>
 	private void createCategoryItem()
 	{
@@ -99,7 +103,7 @@ public class ChallengeResultListItem : ui.common.DynamicListItem
 			GameObjectMgr.setTransform(ref obj,categoryTarget.gameObject.transform.parent, true, true);
 
 			Vector3 pos = categoryTarget.gameObject.transform.localPosition;
-			pos.y -= (targetHeight + itemOffset) * i;
+			pos.y -= (targetHeight + itemOffset) * items.Count;
 
 			item.gameObject.transform.localPosition = pos;
 
@@ -142,7 +146,7 @@ public class ChallengeResultListItem : ui.common.DynamicListItem
 		// their old values.
 		for (int i = 0; i < categoryItems.Length; ++i)
 		{
-			if (result_info.conditions.Length > i)
+			if (result_info.conditions != null && result_info.conditions.Length > i)
 				categoryItems[i].SetParam(result_info.conditions[i]);
 		}
 	}
@@ -156,7 +160,7 @@ public class ChallengeResultListItem : ui.common.DynamicListItem
 		var size = this.size;
 		size.y = defaultHeight;
 
-		if (categoryItems != null && categoryItems.Length > 1)
+		if (categoryItems != null && categoryItems.Length > 1 && itemCount > 1)
 			size.y += (itemCount - 1) * (targetHeight + itemOffset);
 
 		itemBaseSprite.transform.localScale = this.size = this.hitsize = size;
@@ -168,6 +172,7 @@ public class ChallengeResultListItem : ui.common.DynamicListItem
 	/// </summary>
 	private void adjustClearIcon()
 	{
+		clearBaseObject.transform.localPosition = baseClearIconPos;
 		if (itemCount <= 1)
 			return ;
 		
