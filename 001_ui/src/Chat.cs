@@ -50,6 +50,8 @@ public class Chat : TSceneBaseBehaviourSingleton<Chat>
 	{
 		base.OnDestroy();
 
+		ChatCategoryListItem.click_callback = null;
+
 		// スタンプ履歴保存
 		if (TSingleton<ChatStampMgr>.instance != null)
 		{
