@@ -115,6 +115,7 @@ public class ChatSelectStampItem : ui.common.DynamicListItem
 		// A click counts only after a press on this item, so a drag that ends here does not select
 		// it.
 		if(m_is_press == false) return;
+		m_is_press = false;
 		if(isValid())
 			TSceneBaseBehaviourSingleton<ChatSelect>.I.notifySelect(dataIndex);
 	}
