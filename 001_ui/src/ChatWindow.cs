@@ -45,6 +45,7 @@ public class ChatWindow : INSMonoBehaviour
 	public void open()
 	{
 		if(isInitialized) return;
+		StopCoroutine("waitOpenCroutine");
 		StartCoroutine("waitOpenCroutine");
 	}
 	
