@@ -19,7 +19,7 @@ public class ChatWindowListItem : ui.common.DynamicListItem
 		base.Awake();
 
 		// Counts the icons still loading; updateItem is held back until this reaches zero.
-		m_load_icon_count = m_link_chat_stamp.Length;
+		m_load_icon_count = 0;
 		m_chat_stamps = new ui.common.ChatSelectIcon[m_link_chat_stamp.Length];
 		for(int i = 0; i < m_chat_stamps.Length; i++)
 		{
@@ -28,11 +28,15 @@ public class ChatWindowListItem : ui.common.DynamicListItem
 			int idx = i;
 			m_chat_stamps[idx] = m_link_chat_stamp[idx].GetComponentInChildren<ui.common.ChatSelectIcon>();
 			if(m_chat_stamps[idx] == null) {
+				m_load_icon_count++;
 				UIMgr.create2DAsync("Chat/Chat_00", m_link_chat_stamp[idx], (obj) => {
 					// Decremented before every early return, so a failed load still lets the count
 					// reach zero.
 					m_load_icon_count--;
-					if(obj == null) return;
+					if(obj == null) {
+						OnLoadIcon();
+						return;
+					}
 					if(m_chat_stamps[idx] != null) {
 						Destroy(obj);
 						// Even a discarded load must report in, or a deferred refresh would never
@@ -95,7 +99,7 @@ public class ChatWindowListItem : ui.common.DynamicListItem
 		List<StampCsvData> list = TSingleton<ChatStampMgr>.I.GetStampCsvList(stamptype);
 		if(list == null) {
 			for(int i = 0; i < m_chat_stamps.Length; i++)
-				m_chat_stamps[i].gameObject.SetActive(false);
+				if(m_chat_stamps[i] != null) m_chat_stamps[i].gameObject.SetActive(false);
 			return true;
 		}
 
@@ -113,6 +117,7 @@ public class ChatWindowListItem : ui.common.DynamicListItem
 
 		for(int i = 0; i < m_disp_list.Count; i++)
 		{
+			if(m_chat_stamps[i] == null) continue;
 			m_chat_stamps[i].gameObject.SetActive(true);
 			m_chat_stamps[i].setData(m_disp_list[i]);
 		}
@@ -120,6 +125,7 @@ public class ChatWindowListItem : ui.common.DynamicListItem
 		// visible.
 		for(int i = m_disp_list.Count; i < m_chat_stamps.Length; i++)
 		{
+			if(m_chat_stamps[i] == null) continue;
 			m_chat_stamps[i].gameObject.SetActive(false);
 		}
 
