@@ -109,7 +109,7 @@ public class CmnRewardSetDetailWindow : CmnWindowBase
     {
         if (m_item_info_window != null)
         {
-            GameObject.Destroy(m_item_info_window);
+            GameObject.Destroy(m_item_info_window.gameObject);
             m_item_info_window = null;
         }
         base.DoDestroy();
