@@ -147,7 +147,7 @@ public class Const
     /// <summary>デッキ名最小長(文字数)</summary>
     public static readonly short DECK_NAME_MIN_LEN = 1;
     /// <summary>デッキ名最小長(バイト数)</summary>
-    public static readonly short DECK_NAME_MIN_BLEN = (short)(USER_NAME_MIN_LEN * UTF8_BYTE_MAX);
+    public static readonly short DECK_NAME_MIN_BLEN = (short)(DECK_NAME_MIN_LEN * UTF8_BYTE_MAX);
     /// <summary>デッキ名最大長(文字数)</summary>
     public static readonly short DECK_NAME_MAX_LEN = 9;
     /// <summary>デッキ名最大長(バイト数)</summary>
