@@ -162,9 +162,12 @@ public class DL_ChrInfoListItem : ui.common.DynamicListItem
             if (tex == null)
             {
                 Dbg.LogError("tex is null!! " + this.m_request_path);
-                // With no texture, the size falls back to sizeof_MAX, so applyTexture hides all
-                // three images.
-                this.m_tex_size = ui.cardinfo.ENLARGED_SIZE.sizeof_MAX;
+                // A response for the current path with no texture sets the size to sizeof_MAX, so
+                // applyTexture hides all three images.
+                if (url == this.m_request_path)
+                {
+                    this.m_tex_size = ui.cardinfo.ENLARGED_SIZE.sizeof_MAX;
+                }
             }
             else
             {
@@ -172,9 +175,9 @@ public class DL_ChrInfoListItem : ui.common.DynamicListItem
                 this.m_list.cache.storeTexture(url, tex);
             }
 
-            // Only a response for the current path is displayed. Clearing the path ends requests
-            // for this card.
-            if (url == this.m_request_path)
+            // Only a response for the current path is displayed (a failure, reported with no URL,
+            // matches none). Clearing the path ends requests for this card.
+            if (url != null && url == this.m_request_path)
             {
                 this.applyTexture(tex);
                 this.m_request_path = null;
