@@ -15,8 +15,10 @@ namespace DalriVio
 			string ret = string.Empty;
 			try
 			{
-				AndroidJavaObject jo = new AndroidJavaObject ("net.sqexm.galbelia.android.adaptor.unity.LibInfo");
-				ret = jo.Get<string> ("LIBTYPE");
+				using (AndroidJavaObject jo = new AndroidJavaObject ("net.sqexm.galbelia.android.adaptor.unity.LibInfo"))
+				{
+					ret = jo.Get<string> ("LIBTYPE");
+				}
 			}
 			catch (Exception ex)
 			{
