@@ -148,8 +148,9 @@ public class DataContainerBase<TClass, TData> : TSingleton<TClass> where TClass 
 	{
         if(m_initialize_end_call != null)
         {
-			m_initialize_end_call(success);
+			System.Action<bool> calls = m_initialize_end_call;
 			m_initialize_end_call = null;
+			calls(success);
 		}
 	}
 	
