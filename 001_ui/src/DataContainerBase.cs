@@ -101,6 +101,8 @@ public abstract class DataContainerBase<TClass> : TSingleton<TClass> , IDataCont
 			// Only the first instance of a type registers itself; a later instance of the same
 			// type is not tracked.
 			DataContainer.container_list[ type ] = (IDataContainerBase)this;
+		} else {
+			GC.SuppressFinalize( this );
 		}
 	}
 
@@ -156,6 +158,12 @@ public abstract class DataContainerBase<TClass> : TSingleton<TClass> , IDataCont
 			TSingleton<scene.SimpleSceneMgr>.Instance.rendition_end_callback -= OnSceneChange;
 			m_add_scene_event = false;
 		}
+		// 管理クラスから削除.
+		System.Type type = this.GetType();
+		if ( DataContainer.container_list.ContainsKey( type ) && object.ReferenceEquals( DataContainer.container_list[ type ], this ) ) {
+			DataContainer.container_list.Remove( type );
+		}
+		GC.SuppressFinalize( this );
 		// 自身のインスタンスを削除.
 		TSingleton<TClass>.delete();
 	}
@@ -241,10 +249,11 @@ public abstract class DataContainerBase<TClass> : TSingleton<TClass> , IDataCont
 		**/
 	protected void OnInitialize( bool p_is_ok ) {
 		if ( m_initialize_end_call != null ) {
-			// The queued callbacks are cleared after they fire, so each request gets exactly one
+			// The queued callbacks are cleared before they fire, so each request gets exactly one
 			// answer.
-			m_initialize_end_call( p_is_ok );
+			Action<bool> call = m_initialize_end_call;
 			m_initialize_end_call = null;
+			call( p_is_ok );
 		}
 	}
 
