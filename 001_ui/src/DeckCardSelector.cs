@@ -193,6 +193,7 @@ public static class DeckCardSelector
 
 			if( find_ary_idxes.Count <= 0 ){
 				// 見つからないので次のフィルター処理
+				remain_card_num = card_num;
 				continue;
 			}
 
@@ -304,7 +305,7 @@ public static class DeckCardSelector
 
 
 			// The first card with the top stat score becomes leader, even when another card ties.
-			CardValueData leader_card = select_value_list.Find( ( data ) => { return( data.bonus_param_value == leader_bonus_param ); } );
+			CardValueData leader_card = ( fame_card.Count > 0 ? fame_card : select_value_list ).Find( ( data ) => { return( data.bonus_param_value == leader_bonus_param ); } );
 			select_value_list.Insert( 0, leader_card );
 			// After inserting at the front, the last occurrence is the original position, so this
 			// moves the leader to slot 0 without duplicating it.
