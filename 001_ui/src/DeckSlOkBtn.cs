@@ -51,16 +51,19 @@ public class DeckSlOkBtn : UI_InOutObject
     /// </summary>
     public void onClick()
     {
-        // onClick reads m_Window without a null check, so it depends on the async window creation
-        // having finished.
+        // onClick checks m_Window for null, since the async window creation may not have
+        // finished yet.
         DeckSl deckSL = TSceneBaseBehaviourSingleton<DeckSl>.instance;
 
         // ロックされていたら終了
         if ( deckSL.IsUnlockArthur( deckSL.SelectedArthurType ) == false )
         {
             // アーサー未開放
-            m_Window.SetBodyText( StrTable.getString( StrTable.MAIN_ID.DECK, 100, 2 ) );
-            m_Window.Open();
+            if (m_Window != null)
+            {
+                m_Window.SetBodyText( StrTable.getString( StrTable.MAIN_ID.DECK, 100, 2 ) );
+                m_Window.Open();
+            }
             return;
         }
 
@@ -70,8 +73,11 @@ public class DeckSlOkBtn : UI_InOutObject
         if ( deckInfo == null || DeckChecker.HasCardOfAll( deckInfo ) == false )
         {
             // デッキ編成できていない
-            m_Window.SetBodyText( StrTable.getString( StrTable.MAIN_ID.DECK, 100, 3 ) );          // アーサー残り空き札あり
-            m_Window.Open();
+            if (m_Window != null)
+            {
+                m_Window.SetBodyText( StrTable.getString( StrTable.MAIN_ID.DECK, 100, 3 ) );          // アーサー残り空き札あり
+                m_Window.Open();
+            }
             return;
         }
 
