@@ -1395,10 +1395,10 @@ public static class DeckUtility
 				case SPHR_TYPE.CHALICE:
 					int cul = CalcSphereSkillEvaluation(culSphereCsv, skillCon);
 					int then = CalcSphereSkillEvaluation(sphereCsv, skillCon);
-					// Because of the OR, a later chalice replaces the current one when it has a
-					// higher score or simply a higher id. So the final pick depends on input
-					// order, not only on the score.
-					if( culSphereCsv == null || cul < then || culSphereCsv.id < sphereCsv.id )
+					// A later chalice replaces the current one when it has a higher score, or an
+					// equal score and a higher id. So the final pick depends only on score and id,
+					// not on input order.
+					if( culSphereCsv == null || cul < then || ( cul == then && culSphereCsv.id < sphereCsv.id ) )
 					{
 						culSphereCsv = sphereCsv;
 						culSphereUniqId = sphere.uniqid;
@@ -1757,8 +1757,8 @@ public static class DeckUtility
 	public static void OpenNotCardOfAllError()
 	{
 		// The isOpenWindow flag lets only one of these two shared error windows open at a time. It
-		// is cleared only in the close callback, so if the window fails to load, the flag stays
-		// set and later calls do nothing.
+		// is cleared in the close callback, or straight away if the window fails to load, so
+		// later calls can open it again.
 		if (isOpenWindow)
 			return;
 
@@ -1770,6 +1770,7 @@ public static class DeckUtility
 				if (obj == null)
 				{
 					TSingleton<ScreenEffectMgr>.Instance.clearCreateWall();
+					isOpenWindow = false;
 					return;
 				}
 
@@ -1807,6 +1808,7 @@ public static class DeckUtility
 				if (obj == null)
 				{
 					TSingleton<ScreenEffectMgr>.Instance.clearCreateWall();
+					isOpenWindow = false;
 					return;
 				}
 
