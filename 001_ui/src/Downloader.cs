@@ -480,6 +480,8 @@ public class Downloader : UnityEngine.MonoBehaviour
 		// エラーコールバック
 		dl_req.error_callback = (DownloadMgr.IRequest ireq, DownloadMgr.ErrorType error_type) =>
 		{
+			bool	bRelese = true;
+
 			//   ( 自分のリクエストが効いている場合のみ失敗処理を行う )
 			if ( this.m_cur_req == request )
 			{
@@ -492,11 +494,14 @@ public class Downloader : UnityEngine.MonoBehaviour
 					FileLoader.outputErrorLog("[{0}] : {1} download error.", request.name, request.source_url);
 				}
 
-				onError(request, dl_req);
+				bRelese = onError(request, dl_req);
 			}
 
 			// リクエスト解放
-			this.m_req_pool.Push(ref request);
+			if (bRelese)
+			{
+				this.m_req_pool.Push(ref request);
+			}
 
 
 			// 再試行しない
