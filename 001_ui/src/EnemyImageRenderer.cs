@@ -73,6 +73,7 @@ internal class EnemyImageRenderer
 		if (renderTexture != null)
 		{
 			renderTexture.Release();
+			Destroy(renderTexture);
 		}
 		renderTexture	= null;
 
