@@ -248,9 +248,8 @@ public class EnemyPartyDataContainer
         CSV csv = new CSV();
         if (false == csv.setData(a_str, ','))
         {
-            // This message always shows the normal hint path, even while the tower hint file is
-            // loading.
-            Dbg.LogWarning("not found enemy party hint csv data!! file_path=" + ENEMY_PARTY_HINT_DATA_CSV_FILE_PATH);
+            // This message shows the path of the hint file that is loading.
+            Dbg.LogWarning("not found enemy party hint csv data!! file_path=" + a_file_path);
             return false;
         }
 
