@@ -68,7 +68,7 @@ public class EventPagePoint : UI_InOutObject
 	{
 		if (itemInfoWindow != null)
 		{
-			GameObject.Destroy(itemInfoWindow);
+			GameObject.Destroy(itemInfoWindow.gameObject);
 			itemInfoWindow = null;
 		}
 
