@@ -84,13 +84,12 @@ public class EvoBaseCardUpdater : BaseCardUpdater
 
 		switch(poolinst.BaseType)
 		{
-			// The other two icons are hidden before the null check, so this assumes they have
-			// already loaded.
+			// The other two icons are hidden only if they have already loaded.
 			case CardFusionDataPool.BASE_TYPE.SPHERE:
 				// カードを非表示
-				baseCardObject.SetActive(false);
+				if(baseCardObject != null) baseCardObject.SetActive(false);
 				// バディアイコンを非表示
-				baseBuddyObject.SetActive(false);
+				if(baseBuddyObject != null) baseBuddyObject.SetActive(false);
 
 				if(baseSphereObject == null)
 				{
@@ -112,9 +111,9 @@ public class EvoBaseCardUpdater : BaseCardUpdater
 				break;
 			case CardFusionDataPool.BASE_TYPE.BUDDY:
 				// カードを非表示
-				baseCardObject.SetActive(false);
+				if(baseCardObject != null) baseCardObject.SetActive(false);
 				// スフィアアイコンを非表示
-				baseSphereObject.SetActive(false);
+				if(baseSphereObject != null) baseSphereObject.SetActive(false);
 
 				if(baseBuddyObject == null)
 				{
@@ -136,9 +135,9 @@ public class EvoBaseCardUpdater : BaseCardUpdater
 				break;
 			default:
 				// スフィアアイコンを非表示
-				baseSphereObject.SetActive(false);
+				if(baseSphereObject != null) baseSphereObject.SetActive(false);
 				// バディアイコンを非表示
-				baseBuddyObject.SetActive(false);
+				if(baseBuddyObject != null) baseBuddyObject.SetActive(false);
 
 				if(baseCardObject == null)
 				{
