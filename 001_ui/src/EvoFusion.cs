@@ -287,6 +287,11 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		{
 			TSceneBaseBehaviourSingleton<SphrInfoScene>.Instance.notifyBack();
 		}
+		else if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance != null
+		&& TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.isActive)
+		{
+			TSceneBaseBehaviourSingleton<BuddyInfoScene>.Instance.notifyBack();
+		}
 		else
 		{
 			if (cardInventory.isOpen)

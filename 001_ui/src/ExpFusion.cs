@@ -138,6 +138,10 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         {
             TSceneBaseBehaviourSingleton<SphrInfoScene>.I.notifyBack();
         }
+        else if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.I != null && TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.isActive)
+        {
+            TSceneBaseBehaviourSingleton<BuddyInfoScene>.I.notifyBack();
+        }
         else if (cardInventory.isOpen)
         {
             OnBackInventory();
@@ -891,11 +895,13 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         OpenInventory(kind, selectNum, cardUniqueIds, cardIds, sphrIds, buddyIds, mode);
 
         // チュートリアルシーン開始
-        materialSelectScriptor = TutorialMgr.Instance.runScript(tutorialId);
+        Scriptor scriptor = TutorialMgr.Instance.runScript(tutorialId);
 
         // シグナルを受けてスクリプトをポーズさせる
-        if (materialSelectScriptor == null) { return; }
-        materialSelectScriptor.AddSignalFunc("ScriptPause", (ScriptorBase _) =>
+        if (scriptor == null) { return; }
+        if (tutorialId == TUTORIAL_FLAG.EXPFUSION_BASESELECT) { baseSelectScriptor = scriptor; }
+        else { materialSelectScriptor = scriptor; }
+        scriptor.AddSignalFunc("ScriptPause", (ScriptorBase _) =>
             {
                 _.pause(true);
             }
