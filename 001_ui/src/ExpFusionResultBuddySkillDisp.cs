@@ -68,7 +68,7 @@ public class ExpFusionResultBuddySkillDisp : INSMonoBehaviour
 					var targetMatches = TextProcessor.NumbersExtraction(match);
 					var baseMatches = TextProcessor.NumbersExtraction(info2text);
 
-					skillExplanationLabel[i].text = ParamUpColorChange(targetMatches, baseMatches, info2text);
+					skillExplanationLabel[i].text = ParamUpColorChange(baseMatches, targetMatches, match);
 					skillIcon[i].setColor(Color.white);
 				}
 				// リリーススキルLVを満たしてないとき
