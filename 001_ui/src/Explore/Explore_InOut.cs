@@ -94,15 +94,19 @@ namespace Explore
 				return false;
 			}
 			
+			if(values == IN_OUT_ANIMATION.In)
+			{
+				// Activated before Play, since a clip does not start on an inactive object.
+				ShowObject();
+			}
 			// animationStateを再生
 			gameObject.GetComponent<Animation>().Play(animationList[values]);
 
 			switch(values)
 			{
 			case IN_OUT_ANIMATION.In :
-				// Activated right after Play, in the same call, so the In clip is visible from its
-				// first frame.
-				ShowObject();
+				// Any hide still queued from an earlier Out is dropped, so the object stays shown.
+				update_action = null;
 				break;
 			case IN_OUT_ANIMATION.Out :
 				// Hidden only after the Out clip ends, so the clip is seen playing before the
