@@ -265,8 +265,9 @@ public class ExploreResultFunction : ResultFunctionBase
 		    m_unlock_wnd.SetBodyText (info.msg);
 		    m_unlock_wnd.SetCenterButtonText (StrTable.getString (StrTable.MAIN_ID.RESULT, 1, 0));
 
-		    // The handler is added again for every notice shown, so handlers build up unless
-		    // OnUnlockGo or the window removes them.
+		    // The handler is removed before it is added on each notice, so only one stays on
+		    // the shared window.
+		    m_unlock_wnd.OnCenterButtonFunc -= OnUnlockGo;
 		    m_unlock_wnd.OnCenterButtonFunc += OnUnlockGo;
 		    
 		    TSingleton<ScreenEffectMgr>.Instance.clearWall ();

@@ -223,8 +223,9 @@ public class ExploreResultFunctionDebug : ExploreResultFunction
 				}
 				this.m_unlock_wnd.SetBodyText(info.msg);
 				this.m_unlock_wnd.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.RESULT, 1, 0));
-				// As in the raid flow, a handler is added on each notice and not removed here, so
-				// handlers pile up on the shared window.
+				// The handler is removed before it is added on each notice, so only one stays on
+				// the shared window.
+				this.m_unlock_wnd.OnCenterButtonFunc -= new Action<string>(this.OnUnlockGo);
 				this.m_unlock_wnd.OnCenterButtonFunc += new Action<string>(this.OnUnlockGo);
 				TSingleton<ScreenEffectMgr>.getInstance().clearWall();
 				this.m_unlock_wnd.Open();
