@@ -754,7 +754,7 @@ public sealed class FileLoader : MonoBehaviour
         request.num_loaded = 0;
         request.num_failed = 0;
         request.callback = callback;
-        request.master = new WeakReference(master);
+        request.master = (master == null) ? null : new WeakReference(master);
 
         for (int i = 0, nimax = name_list.Length; i < nimax; ++i) {
             // The batch request is the master for each single load, so removeCallback(request)
