@@ -24,6 +24,7 @@ public class FriendListItem : DynamicPickerItem
 	[SerializeField] private HONOR_GROUP m_player_honor_grp;
 
 	private CardIcon20_00 m_player_card_icon = null;
+	private bool m_player_card_loading = false;
 	private int m_player_user_id = 0;
 
 	[SerializeField] private UILabel m_rank_label = null;
@@ -51,6 +52,7 @@ public class FriendListItem : DynamicPickerItem
 	/// </summary>
 	private void OnCreate2DPlayerCard (GameObject a)
 	{
+		m_player_card_loading = false;
 		if (a == null) {
 			return;
 		}
@@ -77,9 +79,9 @@ public class FriendListItem : DynamicPickerItem
 
 	protected override bool updateItem ()
 	{
-		if (m_player_card_icon == null) {
-			// Requested on every update while the icon is still null, so several loads can be in
-			// flight before the first one returns.
+		if (m_player_card_icon == null && !m_player_card_loading) {
+			// Requested while the icon is still null and no load is already in flight.
+			m_player_card_loading = true;
 			UIMgr.create2DAsync ("Card/Card20_00", m_player_card_link.transform, OnCreate2DPlayerCard, this);
 		}
 
