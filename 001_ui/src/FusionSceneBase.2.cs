@@ -49,9 +49,8 @@ public abstract class FusionSceneBase : SceneBaseBehaviour {
 			//カードリストで選択したパラメータをパラメータ表示部に反映
 			if (invenSettings.SelectedUniqueIds.Count != 0)
 			{
-                // Uses the same index in the selected list as the slot index, so that many ids
-                // must have been selected.
-                fusionData.selectedEvoMaterialUids[fusionData.selectedEvoMaterialIndex] = invenSettings.SelectedUniqueIds[fusionData.selectedEvoMaterialIndex];
+                // Uses the first id in the selected list for the current slot.
+                fusionData.selectedEvoMaterialUids[fusionData.selectedEvoMaterialIndex] = invenSettings.SelectedUniqueIds[0];
 			}
 			else
 			{
