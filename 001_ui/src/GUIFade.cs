@@ -125,7 +125,7 @@ public class GUIFade : INSMonoBehaviour
     /// </summary>
     private void Update()
     {
-        if (m_currentTime < m_fadeTime)
+        if (m_currentTime < m_fadeTime || null != end_callback || m_startColor != m_endColor)
         {
             m_currentTime += Time.deltaTime;
 
