@@ -133,6 +133,11 @@ public class GachaMoneyDispUpdater : INSMonoBehaviour
 			TSingleton<GameMgr>.I.onUserInfoCoinReceiveCallback -=
 				new Action<proto.UserInfo>(OnUpdateUserInfo);
 		}
+		if (TSingleton<ShortageCrystalExecutor>.I != null)
+		{
+			TSingleton<ShortageCrystalExecutor>.I.onBuyCrystalFunc -= new Action(OnCancelBuyCrystal);
+			TSingleton<ShortageCrystalExecutor>.I.onCancelBuyCrystalFunc -= new Action(OnCancelBuyCrystal);
+		}
 		base.OnDestroy();
 	}
 
