@@ -501,7 +501,7 @@ public class GachaResult : TSceneBaseBehaviourSingleton<GachaResult>
 			}
 			
 			string material_name = GACHA_UNIT_MATERIAL_PATH + GACHA_UNIT_MATERIAL_NAMES[effect_nos[idx]];
-			if ( String.IsNullOrEmpty( material_name ) ) {
+			if ( String.IsNullOrEmpty( GACHA_UNIT_MATERIAL_NAMES[effect_nos[idx]] ) ) {
 				continue;
 			}
 
@@ -550,6 +550,9 @@ public class GachaResult : TSceneBaseBehaviourSingleton<GachaResult>
 				return;
 			}
 			
+			if ( presentBoxSendInfoWindow != null ) {
+				GameObject.Destroy( presentBoxSendInfoWindow.gameObject );
+			}
 			presentBoxSendInfoWindow = create_obj.GetComponent<CmnWindow06>();
 			create_obj.SetActive( false );
 		}, this );
@@ -839,8 +842,6 @@ public class GachaResult : TSceneBaseBehaviourSingleton<GachaResult>
 	private IEnumerator GetMultiOnceEndedEffect()
 	{
 		rewardIconL.EndAnim();
-		
-		rewardIconL.PlayAnim( RewardIconL.ANIM.IN );
 
 		// Parks until OnClick moves on to STEP.Character.
 		while ( true ) {
