@@ -67,7 +67,7 @@ public class GachaSelector
 		
 				// GroupData.Add rejects other group ids, so a gacha joins the group with its
 				// groupid; a new group is made only when none matches.
-				if(group_data_list[i].Add(gacha_info)) return true;
+				if(group_data_list[i].groupid == gacha_info.groupid) return group_data_list[i].Add(gacha_info);
 			}
 			GroupData new_group = new GroupData(gacha_info.groupid);
 			if(new_group.Add(gacha_info))
