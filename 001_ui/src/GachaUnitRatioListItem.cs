@@ -55,9 +55,16 @@ public class GachaUnitRatioListItem : DynamicListItem
                 setBuddyOddsInfo(prize_odds_info);
                 break;
 
-            // Items leave the row's labels untouched, so a reused row keeps whatever the previous
-            // prize set.
+            // Items clear the row's unit fields and show only the odds.
             default:                    // アイテム.
+                setUnitName(string.Empty);
+                m_element_icon.spriteName = string.Empty;
+                setJobIconEnable(false);
+                m_rarity_lbl.text = string.Empty;
+                setGetIcon(false);
+                setFameEnable(false);
+                setLoveEnable(false);
+                setRatioValue(prize_odds_info.odds / 100000f);
                 break;
         }
         return true;
