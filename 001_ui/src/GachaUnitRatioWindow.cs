@@ -209,9 +209,8 @@ public class GachaUnitRatioWindow : ui.cmn.CmnWindowBase
 		// 密玉カード
 		if(arr_sphr_cnt!=null)
 		{
-			// Only the card section counts here, so when buddies are also present no separator is
-			// added before this section.
-			if(arr_cnt!=null && arr_bud_cnt==null)lst_msg += "\n";
+			// A blank line is added when either the card or the buddy section is printed above.
+			if(arr_cnt!=null || arr_bud_cnt!=null)lst_msg += "\n";
 			lst_msg += StrTable.getString(StrTable.MAIN_ID.GACHA, 120, 2);
 			for(int i=(arr_sphr_cnt.Length-1);i>0;i--){
 				if(arr_sphr_cnt[i]<=0){continue;}
