@@ -669,7 +669,7 @@ public sealed class Global
 	public static string convIntToDate( int a_date, bool a_year, bool a_month, bool a_hour, bool a_minute, bool a_second )
 	{
 		string str = string.Empty;
-		DateTime date = new DateTime( 0, DateTimeKind.Utc );
+		DateTime date = UnixTime.UnixEpoch;
 		date = date.AddSeconds( a_date );
 
 		// 年
@@ -823,7 +823,7 @@ public sealed class Global
 		// NGUIスクリーンの左上原点から見たどのくらいの座標にいるか
 		Vector3 pos = Global.convPos3DToRoot2DAnchor(a_colider.transform.position);
 
-		Vector3 size = a_colider.size;
+		Vector3 size = a_colider.size * 0.5f;
 
 		if(( pos.x - size.x <= a_screen_pt.x ) && ( a_screen_pt.x <= pos.x + size.x) &&
 		   ( pos.y - size.y <= a_screen_pt.y ) && ( a_screen_pt.y <= pos.y + size.y) ) {
