@@ -246,6 +246,11 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 		// ナビID切り替え
 		menu.OptionWindow.OnChangeNaviIDFunc -= changeNaviID;
 
+		if (TSingleton<GameMgr>.Instance != null)
+		{
+			TSingleton<GameMgr>.Instance.onNaviSelectReceiveCallback -= this.onNaviChangeCallback;
+		}
+
 		m_quest_executor.Release();
 
 		if (m_bg_obj != null)
@@ -613,8 +618,8 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 		{
 			if (TSingleton<GameMgr>.Instance != null)
 			{
-				// Registered only for this request and removed in onNaviChangeCallback when it
-				// succeeds.
+				// Registered only for this request and removed in onNaviChangeCallback or on
+				// destroy.
 				TSingleton<GameMgr>.Instance.onNaviSelectReceiveCallback += this.onNaviChangeCallback;
 			}
 			TSingleton<DialogMgr>.Instance.openErrorDialogDefault(StrTable.format(StrTable.MAIN_ID.SYSTEM, 10, 3), DialogMgr.ERROR_DIALOG_CB.CLOSE);
@@ -654,6 +659,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 		if (data.res_code < 0)
 		{
 			TSingleton<DialogMgr>.Instance.openErrorDialogDefault(ref data, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+			TSingleton<GameMgr>.Instance.onNaviSelectReceiveCallback -= this.onNaviChangeCallback;
 			return;
 		}
 
@@ -837,8 +843,8 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 	}
 
 	/// <summary>
-	/// Plays the first entry now, moves the index on, then starts the repeating timer. Callers
-	/// cancel any running loop first; otherwise InvokeRepeating adds a second timer.
+	/// Plays the first entry now, moves the index on, then starts the repeating timer. Any running
+	/// loop is cancelled first so only one timer runs.
 	/// </summary>
 	private void firstStartLive2DMotion()
 	{
@@ -851,6 +857,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 			shuffleLive2DMotion();
 		}
 
+		CancelInvoke("loopLive2DMotion");
 		InvokeRepeating("loopLive2DMotion", m_auto_speak_interval, m_auto_speak_interval);
 	}
 
