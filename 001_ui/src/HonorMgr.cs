@@ -265,7 +265,7 @@ public class HonorMgr : TSingleton<HonorMgr>
 					var window = urlGameObj.GetComponent<ui.cmn.HonorBeltWindow>();
 					if(window == null) {
 						Dbg.LogWarning("failed read Honor_BeltWindow Component");
-						GameObject.Destroy(window);
+						GameObject.Destroy(urlGameObj);
 						if(onCloseWindowFunc != null)
 						{
 							onCloseWindowFunc();
