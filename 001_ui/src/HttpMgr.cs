@@ -407,9 +407,15 @@ public sealed class HttpMgr : TSingleton<HttpMgr> {
 			if (m_recv_func != null){
 				SV_ERR	err = SV_ERR.HELLO_WORLD;
 				// 多重ログイン時のみResCodeを設定する
-				CommonReceiveData res;
+				CommonReceiveData res = null;
 				if (string.IsNullOrEmpty (m_www.text) == false) {
-					res = JsonUtility.FromJson<CommonReceiveData> (m_www.text);
+					try {
+						res = JsonUtility.FromJson<CommonReceiveData> (m_www.text);
+					} catch (ArgumentException) {
+						res = null;
+					}
+				}
+				if (res != null) {
 					// Only MULTI_LOGIN is passed through to the receiver. Every other failure is
 					// reported as HELLO_WORLD.
 					if ((SV_ERR)res.res_code == SV_ERR.MULTI_LOGIN) {
