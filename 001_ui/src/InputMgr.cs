@@ -102,8 +102,8 @@ public sealed class InputMgr : TSingleton<InputMgr>
 	/// </summary>
 	private const float LOWPASS_FILTER_FACTOR = ACCELEROMETER_UPDATE_INTERVAL / LOWPASS_KERNEL_WIDTHINSECONDS;
 	/// <summary>
-	/// Compared with the squared magnitude, so a filtered acceleration of 2 (sqrt 4) counts as a
-	/// shake.
+	/// Compared with the squared magnitude, so a deviation of 2 (sqrt 4) from the filtered
+	/// acceleration counts as a shake.
 	/// </summary>
 	private const float SHAKE_INTENSITY = 4f;										// 端末を振ったと判定される強さ
 	private static readonly string TAP_FX_NAME = "ef_Cmn_Tap";						// タップエフェクト
@@ -483,6 +483,9 @@ public sealed class InputMgr : TSingleton<InputMgr>
 	public bool isMove(int id)
 	{
 		update();
+		if (id >= ENABLE_TOUCH_COUNT || m_inputinfos[id].finger_id == -1) {
+			return false;
+		}
 		return !getMove(id).Equals(Vector3.zero)? true : false;
 	}
 
@@ -568,8 +571,8 @@ public sealed class InputMgr : TSingleton<InputMgr>
 	/// </summary>
 	public bool isShake()
 	{
-		// No update(); the value changes only through fixupdate.
-		return (m_lowpass_value.sqrMagnitude >= SHAKE_INTENSITY) ? true : false;
+		// No update(); compares the raw reading with the filtered value from fixupdate.
+		return ((Input.acceleration - m_lowpass_value).sqrMagnitude >= SHAKE_INTENSITY) ? true : false;
 	}
 
 	/// <summary>
