@@ -290,6 +290,7 @@ public class IntroMgr : INSMonoBehaviour
         // on the old instance no longer exists.
         TSingleton<DownloadMgr>.delete();
         TSingleton<DownloadMgr>.jcu.initialize();
+        m_is_entry_error_callback = false;
 
 		m_is_c0_verify 		= true;
 		m_is_connect_error 	= false;
@@ -459,8 +460,9 @@ public class IntroMgr : INSMonoBehaviour
 		Dbg.LogError( error_msg + ": intro_mgr_download_error_callback" );
 		
 		m_is_connect_error = true;
-		// Clearing m_step stops Update for every step. The step getter then reads 0, so the
-		// BRIDGE_LOGIN case below matches only when a step was set again before this runs.
+		// Clearing m_step stops Update for every step. The step before clearing is kept so the
+		// BRIDGE_LOGIN case below still matches.
+		STEP prev_step = step;
 		m_step = 0;
 		// The flag is cleared so the next step that sets up downloads can register the callback
 		// again.
@@ -473,7 +475,7 @@ public class IntroMgr : INSMonoBehaviour
         }
 
 		//ブリッジログイン中の場合は終了扱い
-		switch( step )
+		switch( prev_step )
 		{
 		case STEP.BRIDGE_LOGIN:		step = STEP.INTRO_END;	subStep = 0;	break;	//終了処理
 		}
@@ -897,6 +899,7 @@ public class IntroMgr : INSMonoBehaviour
 		UIMgr.create2DAsync( "Cmn_DownloadBar", Global.getAnchor(Global.ANCHOR.RT).transform, ( GameObject obj ) =>
 		{
 			if( obj == null ) { return; }
+			if( m_download_bar != null ) { GameObject.Destroy( obj ); return; }
 
 			// The bar survives the scene changes of the intro and is destroyed in
 			// destroyProgressBar.
