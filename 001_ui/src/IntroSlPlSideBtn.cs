@@ -25,7 +25,7 @@ public class IntroSlPlSideBtn : UI_InOutObject
 
 		if(m_cmn_window02 != null)
 		{
-			Object.Destroy(m_cmn_window02);
+			Object.Destroy(m_cmn_window02.gameObject);
 
 			m_cmn_window02	= null;
 		}
