@@ -71,7 +71,7 @@ public static class ItemChecker
         // The result is also limited by the free space left in the reward's holding limit. Because
         // CARD_STACK and unlisted types report int.MaxValue as their limit, only the owned count
         // limits them.
-        nCount = Mathf.Min(nCount * info.exchange.reward.num, (nHaveTmp - nCurrentTmp) / info.exchange.reward.num);
+        nCount = Mathf.Min(nCount, (nHaveTmp - nCurrentTmp) / info.exchange.reward.num);
 
         return nCount;
     }
