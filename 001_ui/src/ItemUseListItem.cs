@@ -69,7 +69,7 @@ public class ItemUseListItem : DynamicPickerItem
 				SetDmyItem(i_item.itemid);
 
 				// アイテム名
-				SetLabelItemName(i_csv_data.name);
+				SetLabelItemName(i_csv_data != null ? i_csv_data.name : string.Empty);
 
 				// 所持数
 				SetLabelHaveNum(i_item.num.ToString());
