@@ -656,6 +656,10 @@ public class LAppModel : BaseModelUnity
              {
                  if (arg == null)
                  {
+                     Dbg.LogError("Failed to read the model : " + model);
+                     this.live2DModel = null;
+                     m_complete_params.setModelParamComplete(true);
+                     m_complete_params.setTextureComplete(true);
                      return;
                  }
 
@@ -1279,14 +1283,18 @@ public class LAppModel : BaseModelUnity
         if (name == m_before_mot_name)
         {
             // 前回の再生と同じ場合は、設定ファイル上の次のモーションを再生する
-            m_before_mot_no = (m_before_mot_no != no || 0 == amount) ? no : (no + 1) % amount;
+            no = (m_before_mot_no != no || 0 == amount) ? no : (no + 1) % amount;
         }
+        m_before_mot_no = no;
         m_before_mot_name = name;
 
 
         // ジョイントモーションと通常モーションを同時に実行するため、コルーチンを使用する
-        m_join_motion_enumerator = joinMotion(name, no, priority);
-        StartCoroutine(m_join_motion_enumerator);
+        if (!m_is_play_motion)
+        {
+            m_join_motion_enumerator = joinMotion(name, no, priority);
+            StartCoroutine(m_join_motion_enumerator);
+        }
     }
 
     /// <summary>
