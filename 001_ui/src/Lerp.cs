@@ -65,7 +65,7 @@ public struct Lerp
 		{
 			// ループ
 			ct += time;
-			while( ct >= t )
+			while( t > 0.0f && ct >= t )
 			{
 				ct -= t;
 				// Each completed period swaps s and e, so the value runs back and forth; a long
