@@ -42,9 +42,15 @@ public class LoadingUIMgr
 	/// </summary>
 	public static void show()
 	{
-		// Only the first caller in a nesting creates the overlay; later calls just raise the
-		// count, because isShow is already true before the increment.
-		if ( !isShow() )
+		if ( m_show_count<0 )
+		{
+			m_show_count = 0;
+		}
+		m_show_count++;
+
+		// The count is raised first, so only the first caller in a nesting creates the overlay
+		// and a creation callback that runs at once already sees it shown.
+		if ( m_show_count == 1 )
 		{
 			// 生成＆配置.
 			UIMgr.create2DAsync( "Loading_Load01", Global.getAnchor( Global.ANCHOR.RB ).transform, ( GameObject obj ) =>
@@ -52,6 +58,12 @@ public class LoadingUIMgr
 				if ( obj == null )
 				{
 					//ぬるぽ
+					return;
+				}
+
+				if ( !isShow() )
+				{
+					GameObject.Destroy( obj );
 					return;
 				}
 
@@ -73,12 +85,6 @@ public class LoadingUIMgr
 				anim.Play( LOADING_ANIM_NAME );
 			}, null );
 		}
-
-		if ( m_show_count<0 )
-		{
-			m_show_count = 0;
-		}
-		m_show_count++;
 	}
 
 	/// <summary>
