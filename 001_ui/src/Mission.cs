@@ -101,7 +101,7 @@ public class Mission : SceneBaseBehaviour
 
 	public override void notifyBack()
 	{
-		if( !missionDetailWindow.isOpen )
+		if( missionDetailWindow == null || !missionDetailWindow.isOpen )
 			OnHomeBackButton( null );
 	}
 
@@ -333,12 +333,10 @@ public class Mission : SceneBaseBehaviour
 
 	private void SendChallengeURL( int index )
 	{
-		// Subscribes before the index check, so an invalid index leaves the handler attached until
-		// the next response.
-		missionMgr.OnURLOpenCheckReceiveFunc += OnURLOpenCheckReceive;
-
 		MissionInfo info = GetMissionInfo(index);
 		if(info == null) return;
+		// Subscribes after the index check, so an invalid index leaves no handler attached.
+		missionMgr.OnURLOpenCheckReceiveFunc += OnURLOpenCheckReceive;
 		// Kept so the link is opened after the server responds, not at send time.
 		sendMissionInfo = info;
 		missionMgr.SendURLOpenCheck( info.open_url );
