@@ -95,7 +95,8 @@ public class MissionDetailWindow : CmnWindowBase
 	private void OnChallengeMissionButton(GameObject go)
 	{
 		// Subscribes for a single reply; the handler unsubscribes itself. Repeated clicks before
-		// the reply add duplicate handlers.
+		// the reply keep only one handler.
+		TSingleton<MissionMgr>.Instance.OnURLOpenCheckReceiveFunc -= new Action<proto.MissionURLOpenReceiveData>(this.OnURLOpenCheckReceive);
 		TSingleton<MissionMgr>.Instance.OnURLOpenCheckReceiveFunc += new Action<proto.MissionURLOpenReceiveData>(this.OnURLOpenCheckReceive);
 		TSingleton<MissionMgr>.Instance.SendURLOpenCheck(this.missionInfo.open_url);
 	}
