@@ -156,7 +156,7 @@ public class MissionMgr : TSingleton<MissionMgr>
 			bool isNRecivedUpdate = false;	// 受け取り済みデータ更新したか
 			foreach( MissionInfo mission_info in receiveData.upd_missions ) {
 				// 対象検索(未受け取り)
-				int i = Array.FindIndex( this.MissionData_NO_recive, (a) => { return a.missionid == mission_info.missionid; } );
+				int i = ( this.MissionData_NO_recive == null ) ? -1 : Array.FindIndex( this.MissionData_NO_recive, (a) => { return a.missionid == mission_info.missionid; } );
 				if( i != -1 ) {
 					// 未受け取りを更新
 					this.MissionData_NO_recive[ i ] = mission_info;
@@ -167,7 +167,7 @@ public class MissionMgr : TSingleton<MissionMgr>
 				}
 
 				// 対象検索(受け取り済み)
-				i = Array.FindIndex( this.MissionData_recive, (a) => { return a.missionid == mission_info.missionid; } );
+				i = ( this.MissionData_recive == null ) ? -1 : Array.FindIndex( this.MissionData_recive, (a) => { return a.missionid == mission_info.missionid; } );
 				if( i != -1 ) {
 					// 受け取り済みを更新
 					this.MissionData_recive[ i ] = mission_info;
