@@ -237,10 +237,10 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 			{
 			case ModelControlBase.STATUS.DOWN:
 			case ModelControlBase.STATUS.REVIVE:
-				playBaseAnimation(ModelCmnAnimData.ANIMATION_TYPE.down_loop, null, null, 0f, false);
+				playBaseAnimation(ModelCmnAnimData.ANIMATION_TYPE.down_loop, null, null, 0f, true);
 				break;
 			case ModelControlBase.STATUS.GAMEOVER:
-				playBaseAnimation(ModelCmnAnimData.ANIMATION_TYPE.death_loop, null, null, 0f, false);
+				playBaseAnimation(ModelCmnAnimData.ANIMATION_TYPE.death_loop, null, null, 0f, true);
 				break;
 			case ModelControlBase.STATUS.WIN:
 				playBaseAnimation(ModelCmnAnimData.ANIMATION_TYPE.win_loop, null, null, 0f, false);
@@ -292,10 +292,13 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 			}
 			break;
 		}
-		if (BattleMgr.i != null)
+		if (BattleMgr.i != null && BattleParamMgr.i != null)
 		{
 			MemberData scale_member = BattleParamMgr.i.getMemberData(member_type);
-			scale = scale_member.effect_scale;
+			if (scale_member != null)
+			{
+				scale = scale_member.effect_scale;
+			}
 		}
 		EffectMgr.instance.create3DAsync(fx_name, position, rotation, null, 0f, delegate(GameObject obj)
 		{
