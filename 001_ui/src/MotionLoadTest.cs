@@ -9,9 +9,10 @@ public class MotionLoadTest : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
+		motionAnimation = GetComponent<ModelAnimation>();
 		SetAnimationAll();
 		index_ = 0;
-		// motionAnimation is never assigned in this class, so it must be set up before Start runs.
+		// motionAnimation is taken from this GameObject at the top of Start.
 		motionAnimation.ChangeAnimation(GetAnimationName(), EndCallback);
 
 		UnityEngine.Object obj = FindObjectOfType(typeof(GUIText));
