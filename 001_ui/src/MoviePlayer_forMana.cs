@@ -67,6 +67,9 @@ public class MoviePlayer_forMana
 		m_movie_obj = null;
 		m_movie_img = null;
 		m_movie_controller = null;
+		if (null != m_bg_img && null != m_bg_img.material) {
+			UnityEngine.Object.Destroy(m_bg_img.material);
+		}
 		m_bg_img = null;
 		UnityEngine.Object.Destroy(m_bg_obj);
 		m_bg_obj = null;
