@@ -138,11 +138,14 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 		}
 		
 		// The event ends once the script has finished, or when it is not loading and not valid,
-		// for example after a failed load. This check runs before the INIT handling so an ended
-		// script never reaches deleteWall.
+		// for example after a failed load. This check runs before the INIT handling, so an event
+		// that ends while still in INIT removes the wall here.
 		if( (!m_scriptor.isWaitAsyncLoad() && !m_scriptor.isValid()) ||
 			m_scriptor.isEnd()){
 			// スクリプトがなくなっていたら終了
+			if(m_state == STATE.INIT){
+				TSingleton<ScreenEffectMgr>.ࠚ.deleteWall();
+			}
 			clearEvent();
 			return;
 		}
@@ -427,7 +430,9 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 				break;
 			}
 			// リストに追加
-			m_eventdata_lists[(int)data.type].Add(data);
+			if((int)data.type >= 0 && (int)data.type < m_eventdata_lists.Length){
+				m_eventdata_lists[(int)data.type].Add(data);
+			}
 			csv_data.nextLine();
 		}
 	}
@@ -482,7 +487,8 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 				return;
 			}
 			
-			// A load that finishes after clearEvent has run still fills m_talkdata_list.
+			// A load that finishes after its event has ended leaves m_talkdata_list untouched.
+			if(m_scriptor != scriptor)return;
 			loadTalkCsvDataImpl(csv_txt.text, event_type, event_id, scriptor);
 		}, null, 0, false );
 		return true;
