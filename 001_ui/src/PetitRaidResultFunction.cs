@@ -338,8 +338,9 @@ public class PetitRaidResultFunction : ResultFunctionBase
           }
           this.m_unlock_wnd.SetBodyText(info.msg);
           this.m_unlock_wnd.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.RESULT, 1, 0));
-          // A handler is added on every notice and never removed here, so each later press runs
-          // OnUnlockGo once for every notice shown so far.
+          // The handler from an earlier notice is removed before it is added again, so each press
+          // runs OnUnlockGo once.
+          this.m_unlock_wnd.OnCenterButtonFunc -= new Action<string>(this.OnUnlockGo);
           this.m_unlock_wnd.OnCenterButtonFunc += new Action<string>(this.OnUnlockGo);
           TSingleton<ScreenEffectMgr>.getInstance().clearWall();
           this.m_unlock_wnd.Open();

@@ -222,8 +222,9 @@ public class StoryResultFunction : ResultFunctionBase
                 }
                 m_unlock_wnd.SetBodyText( info.msg );
                 m_unlock_wnd.SetCenterButtonText( StrTable.getString( StrTable.MAIN_ID.RESULT, 1, 0 ) );
-                // The handler is added on every notice and never removed here, so after n notices
-                // OnUnlockGo is subscribed n times.
+                // The handler is removed before it is added on each notice, so only one stays on
+                // the shared window.
+                m_unlock_wnd.OnCenterButtonFunc -= OnUnlockGo;
                 m_unlock_wnd.OnCenterButtonFunc += OnUnlockGo;
 
                 TSingleton<ScreenEffectMgr>.Instance.clearWall();

@@ -636,6 +636,7 @@ public class TeamBattleResultFunction : ResultFunctionBase
 
 				m_unlock_wnd.SetBodyText( info.msg );
 				m_unlock_wnd.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.RESULT, 1, 0));
+				m_unlock_wnd.OnCenterButtonFunc -= OnUnlockGo;
 				m_unlock_wnd.OnCenterButtonFunc += OnUnlockGo;
 				TSingleton<ScreenEffectMgr>.Instance.clearWall();
 				m_unlock_wnd.Open();
