@@ -403,6 +403,17 @@ namespace Tests
 			});
 		}
 
+		// Profile: an owned honor missing from the master data (9) is left out of the honor lists, and the honors after it are
+		// still listed: slot B's second honor, Adventurer, is picked and sent as in ProfileEditsAndHonorDeck.
+		[Fact]
+		public void ProfileHonorListSkipsAnUnknownHonor()
+		{
+			EngineScenes.WithData(d => { string p = System.IO.Path.Combine(d, "home.json"); System.IO.File.WriteAllText(p, System.IO.File.ReadAllText(p).Replace("\"honorids\": [1, 2, 3, 4, 5]", "\"honorids\": [1, 9, 2, 3, 4, 5]")); }, () =>
+				Run(new[] { CloseBonus, "menu.Menu_ExploreItem.onClickMain", "menu.Menu_ExploreItem.onClickProfile", "profile.Profile.openHonorEditWindow",
+					"Profile_DetailWindow.toggleGroup.toggles[1].OnClick", "profile.Profile_HonorLineupListItem.notifyClick@1=true", "Profile_DetailWindow.onSendButton" }, run =>
+					Assert.Equal(new[] { 1, 2, 1, 0 }, run.Server.State.Home.deck_honorids)));
+		}
+
 		// Profile: a name longer than the game's 20 letters is refused by UserSetName; the error window shows it and the name stays.
 		[Fact]
 		public void ProfileRenameTooLongIsRefused()

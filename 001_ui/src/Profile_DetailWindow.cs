@@ -131,6 +131,7 @@ public class Profile_DetailWindow : CmnWindowBase
 
 
         // Activated first so the lists can rebuild their items while the window is still closed.
+        bool wasActive = gameObject.activeSelf;
         gameObject.SetActive(true);
 
         honorList.setItemCount(GetHonorNum());
@@ -141,8 +142,8 @@ public class Profile_DetailWindow : CmnWindowBase
         specialHonorList.updateItems();
         specialHonorList.setItemIndex(0);
 
-        // Assigning activeSelf to itself leaves the state unchanged.
-        gameObject.SetActive(gameObject.activeSelf);
+        // Restores the active state held before the rebuild.
+        gameObject.SetActive(wasActive);
     }
 
 
@@ -186,10 +187,9 @@ public class Profile_DetailWindow : CmnWindowBase
         for (int i = 0; i < TSingleton<HonorMgr>.instance.honorCollect.ids.Length; i++)
         {
             HonorData data = TSingleton<HonorDataContainer>.instance.getHonorData(TSingleton<HonorMgr>.instance.honorCollect.ids[i]);
-            // A title missing from the master data stops the build, leaving later titles out of
-            // every list.
+            // A title missing from the master data is skipped; later titles are still listed.
             if (data == null)
-                return;
+                continue;
             honorData set;
             set.id = TSingleton<HonorMgr>.instance.honorCollect.ids[i];
             set.isNew = IsNewHonor(TSingleton<HonorMgr>.instance.honorCollect.ids[i]);
