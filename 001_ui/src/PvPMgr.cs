@@ -261,11 +261,11 @@ public class PvPMgr :TSingleton<PvPMgr>
 		sendProtocol.deck_idx = new sbyte[Const.ARTHUR_TYPE_MAX] ;
 		for (int i = 0, max = sendProtocol.deck_idx.Length; i < max; ++i)
 		{
-			// This assumes m_select_deck_list holds one deck per arthur type in type order, as
-			// pvpEntrySend built it. If a deck was not found it was never added, the list is
-			// shorter, and this indexing can run past its end.
-			if (i+1 == m_select_deck_list[i].arthur_type) 
-				 sendProtocol.deck_idx[i] = m_select_deck_list[i].idx;
+			// Each stored deck is matched by its arthur type. A deck that was not found during
+			// pvpEntrySend was never stored, so its slot stays 0.
+			DeckInfo deck = m_select_deck_list.Find(d => d.arthur_type == i+1);
+			if (deck != null) 
+				 sendProtocol.deck_idx[i] = deck.idx;
 		}
 		// send
 		ProtoMgr.inb.PvpOnlineEntrySend(sendProtocol);
