@@ -8,6 +8,8 @@ public class PvPResultFunction : ResultFunctionBase
 {
   private ResultMgr.PvPResultData m_res_data;
 
+  private bool m_before_retry_play_back;
+
   public PvPResultFunction()
     : base()
   {
@@ -52,6 +54,7 @@ public class PvPResultFunction : ResultFunctionBase
       return false;
     }
     this.m_res_data = resultData as ResultMgr.PvPResultData;
+    this.m_before_retry_play_back = TSingleton<PvPMgr>.getInstance().beforeRetryPlayBack;
     if(TSingleton<PvPRankContainer>.getInstance() != null)
     {
       // The rank set is passed true only when this result does not follow a retried playback; the
@@ -108,7 +111,7 @@ public class PvPResultFunction : ResultFunctionBase
     // the callback moves to START, whatever the result flag.
     TSingleton<PvPRankContainer>.createInstance().initialize(delegate(bool result)
     {
-      TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().initialize(this.m_res_data, !TSingleton<PvPMgr>.getInstance().beforeRetryPlayBack);
+      TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().initialize(this.m_res_data, !this.m_before_retry_play_back);
       base.setMainStep(2);
     });
   }
@@ -152,8 +155,8 @@ public class PvPResultFunction : ResultFunctionBase
           TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().updateDirection();
         }
         break;
-      // Sub steps 3 to 5 come from button handlers on sub step 2: onNext gives 3, onRetry 14,
-      // onReplay 4 and then 15 in the wait.
+      // Sub steps 3 to 5 come from button handlers on sub step 2: onNext gives 3, onRetry 4,
+      // onReplay 5 and then 15 in the wait.
       case 3:
         TSingleton<ScreenEffectMgr>.getInstance().wall();
         TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().uiInOut(false);
@@ -227,18 +230,18 @@ public class PvPResultFunction : ResultFunctionBase
   }
 
   /// <summary>
-  /// The base adds 2 to the sub step, and setting it to 15 then jumps straight to the replay wait.
+  /// The base adds 2 to the sub step, and setting it to 5 then runs the fade-out before the replay wait.
   /// </summary>
   public override void onReplay()
   {
     base.onReplay();
-    this.setSubStep(15);
+    this.setSubStep(5);
   }
 
   public override void onRetry()
   {
     base.onRetry();
-    this.setSubStep(14);
+    this.setSubStep(4);
   }
 
   private enum STEP
