@@ -152,6 +152,7 @@ public class PvP_RetireWindow : INSMonoBehaviour
 	{
 		m_cmn_window.onLeftButtonFunc -= new Action(onPvPLeftBtnEvent);
 		m_cmn_window.onLeftButtonFunc -= new Action(onPvPOnlineLeftBtnEvent);
+		m_cmn_window.onLeftButtonFunc -= new Action(onTeamRaceLeftBtnEvent);
 		m_cmn_window.onRightButtonFunc -= new Action(onPvPCloseEvent);
 		m_cmn_window.endedOpenAnimationFunc -= new Action(onPvPOpenEvent);
 		m_cmn_window.notifyBackFunc -= new Action(onPvPCloseEvent);
