@@ -352,7 +352,10 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		}
 		if(m_close_cb != null) m_close_cb();
 		if(m_is_delete) Delete();
-		// Clears every pending flag as a group, without lowering any wait wall one by one.
+		// Clears every pending flag, lowering the wait wall for each one.
+		foreach(TRANS_FLAG flag in Enum.GetValues(typeof(TRANS_FLAG))){
+			if(isTrans(flag)) flagCtrl(flag);
+		}
 		m_trans_flag = (int)TRANS_FLAG.NONE;
 	}
 
