@@ -19,6 +19,8 @@ public class ResultFunctionBase
 
 	protected bool m_explore_retry;
 
+	private bool m_released;
+
 	public ResultFunctionBase()
 	{
 		UIMgr.create2DAsync("Cmn_WindowBonus", Global.ANCHOR.C, Global.LAYER.N, new Action<GameObject>(delegate(GameObject obj)
@@ -27,12 +29,22 @@ public class ResultFunctionBase
 			{
 				return;
 			}
+			if (this.m_released)
+			{
+				UnityEngine.Object.Destroy(obj);
+				return;
+			}
 			this.m_bonus_wnd = obj.GetComponent<ui.cmn.CmnWindowBonus>();
 		}), null);
 		UIMgr.create2DAsync("Cmn_Window07", Global.ANCHOR.C, Global.LAYER.N, new Action<GameObject>(delegate(GameObject obj)
 		{
 			if (obj == null)
 			{
+				return;
+			}
+			if (this.m_released)
+			{
+				UnityEngine.Object.Destroy(obj);
 				return;
 			}
 			this.m_unlock_wnd = obj.GetComponent<ui.cmn.CmnInputWindow>();
@@ -77,6 +89,7 @@ public class ResultFunctionBase
 			UnityEngine.Object.Destroy(m_unlock_wnd.gameObject);
 			m_unlock_wnd = null;
 		}
+		this.m_released = true;
 		this.m_initialized = false;
 		this.m_step = 0;
 	}
