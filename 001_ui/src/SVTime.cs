@@ -34,20 +34,20 @@ public class SVTime : TSingleton<SVTime>
 			time = diff_time.Days;
 			// Each target_time_sv is now plus the remainder below the shown unit, i.e. when the
 			// shown number next changes.
-			target_time_sv = TSingleton<SVTime>.instance.GetNow().AddHours(diff_time.Hours);
+			target_time_sv = TSingleton<SVTime>.instance.GetNow().Add(new TimeSpan(0, diff_time.Hours, diff_time.Minutes, diff_time.Seconds, diff_time.Milliseconds));
 		}
 		else if (0 < diff_time.Hours)
 		{
 			fmt = 1;
 			time = diff_time.Hours;
-			target_time_sv = TSingleton<SVTime>.instance.GetNow().AddMinutes(diff_time.Minutes);
+			target_time_sv = TSingleton<SVTime>.instance.GetNow().Add(new TimeSpan(0, 0, diff_time.Minutes, diff_time.Seconds, diff_time.Milliseconds));
 		}
 		else if (0 < diff_time.Minutes)
 		{
 			fmt = 2;
 			// Minutes round up when seconds remain, so 4m10s shows as 5.
 			time = diff_time.Minutes + ((0 < diff_time.Seconds) ? 1 : 0);
-			target_time_sv = TSingleton<SVTime>.instance.GetNow().AddSeconds(diff_time.Seconds);
+			target_time_sv = TSingleton<SVTime>.instance.GetNow().Add(new TimeSpan(0, 0, 0, diff_time.Seconds, diff_time.Milliseconds));
 		}
 		else if (0 < diff_time.Seconds)
 		{
