@@ -158,7 +158,7 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 						// fade to an opaque colour stays on screen as a cover after it completes.
 						if (fade.tex.color.a == 0.0f) {
 							// destroy
-							GameObject.Destroy(fade.obj);
+							destroyFade(fade);
 							m_event_list.RemoveAt(i);
 							continue;
 						}
@@ -239,7 +239,7 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 				}
 
 				// destroy
-				GameObject.Destroy(evt.obj);
+				destroyFade((FadeEvent)evt);
 				m_event_list.RemoveAt(i);
 				continue;
 			}
@@ -525,7 +525,7 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 				// Fades made with dont_destroy survive the scene change; all others and all
 				// filters are destroyed.
 				if (!fade_evt.is_dont_destroy) {
-					GameObject.Destroy(fade_evt.obj);
+					destroyFade(fade_evt);
 					m_event_list.RemoveAt(i);
 					continue;
 				}
@@ -559,6 +559,14 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 		return null;
 	}
 
+	// フェード破棄
+	private static void destroyFade(FadeEvent evt) {
+		if (evt.tex != null && evt.tex.material != null) {
+			GameObject.Destroy(evt.tex.material);
+		}
+		GameObject.Destroy(evt.obj);
+	}
+
 	// フェード
 	private void _fade(string name, Color start, Color end, float time, Global.LAYER layer, bool dont_destroy, bool col) {
 		// There is one fade per layer; a new fade on the same layer replaces the old one
@@ -567,7 +575,7 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 
 		FadeEvent evt = (FadeEvent)findEvent(name);
 		if (evt != null) {
-			GameObject.Destroy(evt.obj);
+			destroyFade(evt);
 			m_event_list.Remove(evt);
 		}
 		// データ作成
