@@ -814,6 +814,7 @@ public class Scriptor : ScriptorBase
 			GameObject obj = new GameObject("MoviePlayer");
 			if (!this.setValue(name, new ScriptorVariableMovie(obj)))
 			{
+				GameObject.Destroy(obj);
 				return -1;
 			}
 
