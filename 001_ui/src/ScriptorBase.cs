@@ -385,6 +385,11 @@ public class ScriptorBase
 					if(cmd_name[0] != '[' && cmd_name.CompareTo("{") != 0 && cmd_name.CompareTo("}") != 0)
 					{
 						int	exec_res	= this.execCommand(cmd_name);
+						// Once the script has ended, the rewound cursor is left on the first line.
+						if( this.isEnd() )
+						{
+							return;
+						}
 						// A command that started an async load is treated as a suspension so the
 						// next line waits until the load finishes.
 						if(exec_res == (int)RES.SUCCESS && isWaitAsync()){
