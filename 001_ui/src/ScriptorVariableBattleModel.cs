@@ -140,9 +140,9 @@ public class ScriptorVariableBattleModel : ScriptorVariableModel
 
 	public override bool isWait()
 	{
-		// Unlike the parent class, this requires a base wait and m_is_play together, so a cast or
-		// direction that is playing alone does not block the script.
-		return isValid() && base.isWait() && m_is_play;
+		// In addition to the parent class wait, a cast or direction that is still playing
+		// (m_is_play) also blocks the script.
+		return isValid() && (base.isWait() || m_is_play);
 	}
 
 	private void cbStartAnimation(bool isPlaying)
