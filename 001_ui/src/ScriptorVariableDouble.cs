@@ -116,9 +116,8 @@ public class ScriptorVariableDouble : ScriptorVariableNumber
     /// <param name="value"></param>
     public override void setInt(int value)
     {
-        // The value passes through float, so ints above 16777216 can change; for example 16777217
-        // is stored as 16777216.
-        setDouble((float)value);
+        // Every int is represented exactly in double.
+        setDouble((double)value);
     }
     
     /// <summary>
@@ -136,9 +135,8 @@ public class ScriptorVariableDouble : ScriptorVariableNumber
     /// <param name="value"></param>
     public override void setLong(long value)
     {
-        // The value passes through float, so longs lose everything beyond about 7 significant
-        // digits.
-        setDouble((float)value);
+        // The value is converted to double, so longs keep about 15 significant digits.
+        setDouble((double)value);
     }
 
     /// <summary>
@@ -325,7 +323,7 @@ public class ScriptorVariableDouble : ScriptorVariableNumber
                 {
                     break;
                 }
-                else if (operatorTable[i] < operatorTable[index])
+                else if (getPriority(operatorTable[i]) < getPriority(operatorTable[index]))
                 {
                     index = i;
                 }
@@ -365,5 +363,15 @@ public class ScriptorVariableDouble : ScriptorVariableNumber
         // 全てを処理しきれていなければ正しく演算が行われていない
         result = prameter[0];
         return true;
+    }
+
+    /// <summary>
+    /// 演算子の優先順位取得（小さいほど優先）
+    /// </summary>
+    /// <param name="op"></param>
+    /// <returns></returns>
+    private static int getPriority(OPERATOR op)
+    {
+        return (op == OPERATOR.PLUS || op == OPERATOR.MINUS) ? 1 : 0;
     }
 }
