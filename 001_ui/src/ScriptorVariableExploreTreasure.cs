@@ -104,16 +104,16 @@ public class ScriptorVariableExploreTreasure : ScriptorVariableGameObject {
             case EXPLORE_TREASURE_ANIM.Open:
             {
                 m_treasure.StopAnimation();
-                // After Open or Close the state returns to Entry without replaying it, so isWait()
-                // reports waiting until another command.
-                m_anim = EXPLORE_TREASURE_ANIM.Entry;
+                // After Open or Close the state stays on that animation, so isWait()
+                // releases the script.
+                m_anim = EXPLORE_TREASURE_ANIM.Open;
 
                 break;
             }
             case EXPLORE_TREASURE_ANIM.Close:
             {
                 m_treasure.StopAnimation();
-                m_anim = EXPLORE_TREASURE_ANIM.Entry;
+                m_anim = EXPLORE_TREASURE_ANIM.Close;
 
                 break;
             }
