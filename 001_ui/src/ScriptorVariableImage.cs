@@ -31,7 +31,7 @@ public class ScriptorVariableImage : ScriptorVariableGameObject
 
 		base.update(update_time);
 
-		Vector4 cur_color = m_tex!=null ? (Vector4)m_tex.color : m_sprite!=null ? (Vector4)m_sprite.color : Color.white;
+		Vector4 cur_color = m_tex!=null ? (Vector4)m_tex.color : m_sprite!=null ? (Vector4)m_sprite.color : (Vector4)Color.white;
 
 		// m_color still equal to m_last_color means the script has not touched it since the last
 		// sync, so a differing widget colour came from outside and wins.
