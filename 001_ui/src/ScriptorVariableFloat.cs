@@ -324,7 +324,7 @@ public class ScriptorVariableFloat : ScriptorVariableNumber
                 {
                     break;
                 }
-                else if (operatorTable[i] < operatorTable[index])
+                else if (getPriority(operatorTable[i]) < getPriority(operatorTable[index]))
                 {
                     index = i;
                 }
@@ -364,5 +364,15 @@ public class ScriptorVariableFloat : ScriptorVariableNumber
         // 全てを処理しきれていなければ正しく演算が行われていない
         result = prameter[0];
         return true;
+    }
+
+    /// <summary>
+    /// 演算子の優先順位取得（小さいほど優先）
+    /// </summary>
+    /// <param name="op"></param>
+    /// <returns></returns>
+    private static int getPriority(OPERATOR op)
+    {
+        return (op == OPERATOR.PLUS || op == OPERATOR.MINUS) ? 1 : 0;
     }
 }

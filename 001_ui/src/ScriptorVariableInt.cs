@@ -171,9 +171,23 @@ public class ScriptorVariableInt : ScriptorVariableNumber
 		_val = param.getInt();
 		return true;
 	}
+
+	private static int getPrecedence(OPERATOR _op)
+	{
+		switch(_op)
+		{
+		case OPERATOR.MULTI: case OPERATOR.DIV: case OPERATOR.SURPLUS: return 0;
+		case OPERATOR.PLUS: case OPERATOR.MINUS: return 1;
+		case OPERATOR.L_SHIFT: case OPERATOR.R_SHIFT: return 2;
+		case OPERATOR.AND: return 3;
+		case OPERATOR.NOR: return 4;
+		case OPERATOR.OR: return 5;
+		}
+		return 6;
+	}
 	/// <summary>
-	/// Evaluates a flat list like "a op b op c" by repeatedly folding the lowest-ordered operator
-	/// in OPERATOR with its two neighbours; arithmetic is in int and wraps on overflow.
+	/// Evaluates a flat list like "a op b op c" by repeatedly folding the operator of highest
+	/// precedence with its two neighbours; arithmetic is in int and wraps on overflow.
 	/// </summary>
 	protected bool calcValue(out int _result, ScriptorBase _src)
 	{
@@ -209,14 +223,14 @@ public class ScriptorVariableInt : ScriptorVariableNumber
 		while(values.Count >= 2)
 		{
 			int targetIdx = 0;
-			// The first lowest operator wins ties, so equal operators fold left to right. The scan
+			// The first operator of highest precedence wins ties, so equal levels fold left to right. The scan
 			// stops early once MULTI is the current pick.
 			for(int i = 1; i < operators.Count; i++)
 			{
 				if(operators[targetIdx] == OPERATOR.MULTI)
 					break;				
 
-				if(operators[i] < operators[targetIdx])
+				if(getPrecedence(operators[i]) < getPrecedence(operators[targetIdx]))
 					targetIdx = i;
 			}
 
