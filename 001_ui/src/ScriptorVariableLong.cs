@@ -356,7 +356,7 @@ public class ScriptorVariableLong : ScriptorVariableNumber
                 {
                     break;
                 }
-                else if (operatorTable[i] < operatorTable[index])
+                else if (getPriority(operatorTable[i]) < getPriority(operatorTable[index]))
                 {
                     index = i;
                 }
@@ -416,5 +416,33 @@ public class ScriptorVariableLong : ScriptorVariableNumber
         // 全てを処理しきれていなければ正しく演算が行われていない
         result = prameter[0];
         return true;
+    }
+
+    /// <summary>
+    /// 演算子の優先順位取得（小さいほど優先）
+    /// </summary>
+    /// <param name="op"></param>
+    /// <returns></returns>
+    private static int getPriority(OPERATOR op)
+    {
+        switch (op)
+        {
+            case OPERATOR.MULTI:
+            case OPERATOR.DIV:
+            case OPERATOR.SURPLUS:
+                return 0;
+            case OPERATOR.PLUS:
+            case OPERATOR.MINUS:
+                return 1;
+            case OPERATOR.L_SHIFT:
+            case OPERATOR.R_SHIFT:
+                return 2;
+            case OPERATOR.AND:
+                return 3;
+            case OPERATOR.NOR:
+                return 4;
+            default:
+                return 5;
+        }
     }
 }
