@@ -64,6 +64,8 @@ public class ScriptorVariableMovie : ScriptorVariableGameObject
 			{
 			// デフォルト
 			case PLAY_TYPE.DEFAULT:
+				if(m_movie != null)
+					m_movie.release();
 				m_movie = MovieMgr.instance.play(file_name.getString());
 				break;
 			// バトル
