@@ -177,7 +177,7 @@ public class ScriptorVariableNumber : ScriptorVariableBase
 			ScriptorVariableNumber param4 = _src.popScriptValue<ScriptorVariableNumber>();
 			ScriptorVariableString param5 = _src.popScriptValue<ScriptorVariableString>();
 
-			if(param3 == null)
+			if(param1 == null || param2 == null || param3 == null)
 				return false;
 
 			float ctrl1 = param1.getFloat();
