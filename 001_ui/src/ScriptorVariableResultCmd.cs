@@ -55,7 +55,7 @@ public class ScriptorVariableResultCmd : ScriptorVariableBase
 		m_res_cmd = null;
 		m_res_cmd_child_list.Clear();
 
-		if(b == null) return;
+		if(b == null || b.getResultCmd() == null) return;
 
 		var res_child_list = b.getResultCmdChild();
 		m_res_cmd = cloneResultCmd(b.getResultCmd());
