@@ -50,9 +50,14 @@ public class ScriptorVariableString : ScriptorVariableBase
     /// <returns></returns>
     public override bool getBool()
     {
-        // bool.Parse accepts only "True" or "False", ignoring case and surrounding whitespace. Any
-        // other text, including "", throws FormatException.
-        return bool.Parse(m_val);
+        // bool.TryParse accepts "True" or "False", ignoring case and surrounding whitespace. Any
+        // other text counts as present when it is not empty.
+        bool parsed;
+        if (bool.TryParse(m_val, out parsed))
+        {
+            return parsed;
+        }
+        return !string.IsNullOrEmpty(m_val);
     }
 
     /// <summary>
@@ -239,8 +244,8 @@ public class ScriptorVariableString : ScriptorVariableBase
                 result = ((getString().CompareTo(param.getString()) != 0) ? true : false);
                 break;
             case OPERATOR.LOGIC_AND:
-                // Both sides go through getBool. For strings this calls bool.Parse, so text other
-                // than true or false throws.
+                // Both sides go through getBool. For strings, true or false text is read as such
+                // and any other non-empty text counts as true.
                 result = ((getBool() && param.getBool()) ? true : false);
                 break;
             case OPERATOR.LOGIC_OR:
