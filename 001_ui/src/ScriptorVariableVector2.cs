@@ -231,7 +231,7 @@ public class ScriptorVariableVector2 : ScriptorVariableBase
 			ScriptorVariableVector2 from_svs = scriptor.popScriptValue<ScriptorVariableVector2>();
 			ScriptorVariableNumber sf = scriptor.popScriptValue<ScriptorVariableNumber>();
 			ScriptorVariableString ss = scriptor.popScriptValue<ScriptorVariableString>();
-			if(from_svs == null)
+			if(from_svs == null || to_svs == null || standard_svs == null)
 			{
 				return false;
 			}
