@@ -236,7 +236,7 @@ public class ScriptorVariableVector3 : ScriptorVariableBase
 			ScriptorVariableVector3 from_svs = scriptor.popScriptValue<ScriptorVariableVector3>();
 			ScriptorVariableNumber sf = scriptor.popScriptValue<ScriptorVariableNumber>();
 			ScriptorVariableString ss = scriptor.popScriptValue<ScriptorVariableString>();
-			if(from_svs == null)
+			if(to_svs == null || standard_svs == null || from_svs == null)
 			{
 				return false;
 			}

@@ -163,9 +163,8 @@ public class ScriptorVariableVector4 : ScriptorVariableBase
 			ScriptorVariableNumber	time	= src.popScriptValue<ScriptorVariableNumber>() ;
 			ScriptorVariableString	mode	= src.popScriptValue<ScriptorVariableString>() ;
 
-			// Only the target is checked here. Both control vectors are read unconditionally
-			// below.
-			if( tgtVec == null ){ return false ; }
+			// The target and both control vectors must be present.
+			if( tgtVec == null || inVec == null || outVec == null ){ return false ; }
 
 			curve
 			(
