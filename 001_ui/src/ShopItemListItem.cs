@@ -186,6 +186,7 @@ public class ShopItemListItem : DynamicPickerItem
   }
   else
   {
+   m_pict_id = 0;
    // With no picture set, the first interior entry decides which icon kind is shown. This assumes
    // interiors has at least one element.
    ItemShopLineupInteriorInfo info = m_item_info.info.interiors[0];
