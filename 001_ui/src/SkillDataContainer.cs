@@ -492,10 +492,14 @@ public class SkillDataContainer : DataContainerBase<SkillDataContainer, int, Ski
                     {
                         return -1;
                     }
-                    // Unlike ATTR_BIT, this case has no empty-string check before parsing.
-                    int value = Global.parseEnum2Int<SKILL_KIND>(param_str);
-                    return (1 << value);
+                    // Like ATTR_BIT, an empty cell falls through to -1.
+                    if (!string.IsNullOrEmpty(param_str))
+                    {
+                        int value = Global.parseEnum2Int<SKILL_KIND>(param_str);
+                        return (1 << value);
+                    }
                 }
+                break;
             case SKILL_ROLE_PARAM.ATTR:
                 {
                     if (!string.IsNullOrEmpty(param_str))
