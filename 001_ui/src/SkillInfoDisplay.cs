@@ -41,8 +41,8 @@ public class SkillInfoDisplay : INSMonoBehaviour {
         SkillCsvData csvData = TSingleton<SkillDataContainer>.Instance.getSkillCsvData( _cardCsvData.skill_id.normal_skillid );
         SkillCsvData csvDataB = TSingleton<SkillDataContainer>.Instance.getSkillCsvData( _cardCsvData.skill_id.arthur_skillid );
         // Name and sub-name always come from the normal skill, even in bonus view.
-        skillName.text = csvData.name;
-        skillType.text = csvData.sub_name;
+        skillName.text = csvData != null ? csvData.name : string.Empty;
+        skillType.text = csvData != null ? csvData.sub_name : string.Empty;
 
         SkillCsvData dispSkillCsv = null;
 
