@@ -42,6 +42,9 @@ public class SkillTypeIconDataContainer : DataContainerBase<SkillTypeIconDataCon
 	public SkillTypeIconData getSkillTypeIconData(SkillRoleCsvData.ROLE[] role_list)
 	{
 		for(int i = 0; i < role_list.Length; ++i) {
+			if(role_list[i] == null) {
+				continue;
+			}
 			SKILL_ROLE role = role_list[i].role;
 			switch(role) {
 				case SKILL_ROLE.PARAM_UP_SKILL_BONUS:
