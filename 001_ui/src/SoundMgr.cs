@@ -321,6 +321,11 @@ public class SoundMgr : INSMonoBehaviour {
 		}
 		
 		// 再生中リストクリア
+		if(CriWareInitializer.IsInitialized() == true) {
+			for(int i=0;i<m_sound_data_list.Count;i++) {
+				releaseSound(m_sound_data_list[i]);
+			}
+		}
 		m_sound_data_list.Clear();
         // 再生BGM
         m_bgm_id = -1;
@@ -755,7 +760,7 @@ public class SoundMgr : INSMonoBehaviour {
             m_bgm_id = id;
 
             if(m_bgm_data[(int)BGM_KIND.LAST] != null) {
-                m_bgm_data[(int)BGM_KIND.LAST].release();
+                releaseSound(m_bgm_data[(int)BGM_KIND.LAST]);
                 m_bgm_data[(int)BGM_KIND.LAST] = null;
             }
 
@@ -789,7 +794,7 @@ public class SoundMgr : INSMonoBehaviour {
         // すでにある曲はフェードし、新しい曲はフェードイン
         if (m_bgm_data[(int)BGM_KIND.CURRENT] != null) {
             if (m_bgm_data[(int)BGM_KIND.LAST] != null) {
-                m_bgm_data[(int)BGM_KIND.LAST].release();
+                releaseSound(m_bgm_data[(int)BGM_KIND.LAST]);
                 m_bgm_data[(int)BGM_KIND.LAST] = null;
             }
 
@@ -940,6 +945,7 @@ public class SoundMgr : INSMonoBehaviour {
     // 起動時にbindするcpk
     private void initialCpkBind() {
         // 読み込み ステータス
+        LOAD_STATUS prev_status = loadStatus;
         loadStatus = LOAD_STATUS.BIND_CPK;
 
         List<string> need_bind_cpk_list = getInitialBindCpkList(downloadMode);
@@ -958,8 +964,8 @@ public class SoundMgr : INSMonoBehaviour {
 				loadStatus = LOAD_STATUS.FINISH;
 			});
 		} else {
-			// 読み込み ステータス
-			loadStatus = LOAD_STATUS.FINISH;
+			// 読み込み ステータス (a bind already in progress keeps its status)
+			loadStatus = prev_status;
 		}
     }
 
@@ -1154,9 +1160,9 @@ public class SoundMgr : INSMonoBehaviour {
         string acb_file_name = getACBFileName(sound_data.id);
 
         CueSheetInfo cuesheet_info = getCueSheetInfo(acb_file_name, cnvCueSheetCategory(sound_data.category));
-        // With no matching cue sheet this returns before sound_data.release(), so the player is
-        // not stopped on this path.
+        // With no matching cue sheet only the sound itself is released; no counter changes.
         if(cuesheet_info == null) {
+            sound_data.release();
             return;
         }
 
