@@ -275,7 +275,9 @@ public class StSubSl : SceneBaseBehaviour
 
 		// The main panel is skipped straight away, so the first character's sections are shown
 		// without a click.
-		SubStoryMainPanelClick();				
+		if (presentMain > 0) {
+			SubStoryMainPanelClick();				
+		}
 	}
 
 	/// 通常ストーリー  キャラ別パネル
@@ -444,11 +446,12 @@ public class StSubSl : SceneBaseBehaviour
 
 		if (m_card_icon == null)
 		{
-			// While the card is loading, further calls do not queue. The callback uses the pict_id
-			// that was captured first, but m_current_pict_id still moves on to later ids.
+			// While the card is loading, further calls do not queue. The callback uses the latest
+			// id recorded in m_current_pict_id.
 			if(!m_load_card_icon)
 			{
 				m_load_card_icon = true;
+				m_current_pict_id = pict_id;
 				UIMgr.create2DAsync ("Card/Card60_00", link_chr60, delegate(GameObject UIobj) {
 					if(UIobj == null){
 						// Clearing the flag lets the next call try to create the card again.
@@ -461,7 +464,7 @@ public class StSubSl : SceneBaseBehaviour
 					if (m_card_icon != null) {
 						m_card_icon.notifyLoadStart += this.OnLoad;
 						m_card_icon.notifyLoadEnd += this.OnLoadEnd;
-						SetImage(pict_id);
+						SetImage(m_current_pict_id);
 					}
 
 				}, this); 
