@@ -184,9 +184,14 @@ public class StSubSl_SubListItem : ui.common.DynamicPickerItem
     /// </summary>
     private void SetReward()
     {
-        // feature_reward is dereferenced without a null check here, unlike the check in
-        // updateItem.
+        // A story without feature_reward hides the bonus group and the frame.
         this.m_reward_info = stSubSectionInfo.stories[m_index].feature_reward;
+        if (this.m_reward_info == null)
+        {
+            this.bonus.SetActive(false);
+            this.item_base_img.gameObject.SetActive(false);
+            return;
+        }
         this.reward_icon.setReward(this.m_reward_info, false, false);
 
         switch (this.m_reward_info.type)
