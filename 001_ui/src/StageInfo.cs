@@ -26,12 +26,12 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
   {
     if (m_stage_info_window != null)
     {
-      UnityEngine.GameObject.Destroy(m_stage_info_window);
+      UnityEngine.GameObject.Destroy(m_stage_info_window.gameObject);
       m_stage_info_window = null;
     }
     if (m_item_use_window != null)
     {
-      UnityEngine.GameObject.Destroy(m_item_use_window);
+      UnityEngine.GameObject.Destroy(m_item_use_window.gameObject);
       m_item_use_window = null;
     }
     if (tutorialScript != null)
@@ -136,7 +136,8 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
     if (ui.cmn.CmnChallengeConfirmWindow.instance == null)
     {
       TSingleton<ScreenEffectMgr>.ࠚ.createWall();
-      // Unlike the other async loads, this callback never clears the create wall.
+      // Unlike the other async loads, this callback leaves the create wall to the window, whose
+      // open clears it once its animation ends.
       UIMgr.create2DAsync("Cmn_ChallengeConfirmWindow", Global.ANCHOR.C, Global.LAYER.N, (UnityEngine.GameObject confirmWin) =>
       {
         if (confirmWin == null)
@@ -223,8 +224,8 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
     m_stage_info_window.gameObject.SetActive(true);
     m_stage_info_window.SetBossInfo(boss_info, null);
     m_stage_info_window.Open();
-    // This handler is added on every open, and the window is reused, so after several opens one
-    // entry click runs SelectDifficulty once per earlier open.
+    // This handler is added on every open of the reused window; the window drops it on close and
+    // after an entry, so one entry click runs SelectDifficulty once.
     m_stage_info_window.onEntryCallBack += (int id) =>
     {
       if (boss_info != null)
