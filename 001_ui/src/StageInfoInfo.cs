@@ -21,8 +21,8 @@ public class StageInfoInfo : UI_InOutObject {
 		// 報酬ウィンドウを破棄する
 		if (m_reward_window != null)
 		{
-			// Destroy is passed the component, not its GameObject.
-			GameObject.Destroy(m_reward_window);
+			// Destroy is passed the window's GameObject.
+			GameObject.Destroy(m_reward_window.gameObject);
 			m_reward_window = null;
 		}
 
