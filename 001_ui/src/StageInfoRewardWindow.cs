@@ -149,9 +149,9 @@ public class StageInfoRewardWindow : ui.cmn.CmnWindowBase
     {
         //開かれている閲覧ウィンドウ破棄
         if(this.m_item_info_window != null) {
-            // This destroys the component only, not its GameObject. The field is cleared so
+            // This destroys the window's GameObject along with its component. The field is cleared so
             // NotifyBack stops checking it.
-            UnityEngine.Object.Destroy(this.m_item_info_window);
+            UnityEngine.Object.Destroy(this.m_item_info_window.gameObject);
             this.m_item_info_window = null;
         }
         base.DoDestroy();
@@ -162,7 +162,7 @@ public class StageInfoRewardWindow : ui.cmn.CmnWindowBase
 
         // Nested detail screens take the back key first, so back closes the topmost layer before
         // this window.
-        if(TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.I.isOpen()) {
+        if(TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.I != null && TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.I.isOpen()) {
             TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.I.notifyBack();
             return true;
         }
