@@ -28,7 +28,7 @@ public class StageRewardWindow : ui.cmn.CmnWindowBase
         // created in OnClickClose is cleared.
         if (m_belt_window != null && !m_belt_window.GetComponent<Animation>().isPlaying)
         {
-            Destroy(m_belt_window);
+            Destroy(m_belt_window.gameObject);
             m_belt_window = null;
             TSingleton<ScreenEffectMgr>.Instance.clearCreateWall();
             Close();
