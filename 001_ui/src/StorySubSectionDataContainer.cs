@@ -28,7 +28,7 @@ public class StorySubSectionDataContainer : DataContainerBase<StorySubSectionDat
 
 			if (sections.ContainsKey(cardId))
 			{
-				return cardId;
+				return sections[cardId];
 			}
 		}
 
