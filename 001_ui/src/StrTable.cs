@@ -121,7 +121,7 @@ public class StrTable
 		"[00ff00]",
 		"[0000ff]",
 		"[ffff00]",
-		"[-]",
+		"[ffffff]",
 		"[ff00ff]"
 	};
 
