@@ -47,13 +47,15 @@ public class TMonoBehaviourSingleton<T> : INSMonoBehaviour where T : INSMonoBeha
 
 	override protected void OnDestroy()
 	{
-		if( m_independence ) {
-			m_independence = false;
-			if( m_instance != null )
-				Destroy( m_instance.gameObject );
+		if( m_instance == this as T ) {
+			if( m_independence ) {
+				m_independence = false;
+				if( m_instance != null )
+					Destroy( m_instance.gameObject );
+			}
+			// Cleared when the current instance is destroyed, so the next use of instance makes a new object.
+			m_instance = default(T);
 		}
-		// Cleared on every destroy, so the next use of instance makes a new object.
-		m_instance = default(T);
 
 		base.OnDestroy();
 	}
