@@ -36,7 +36,8 @@ public class TSceneBaseBehaviourSingleton<T> : SceneBaseBehaviour where T : Scen
 
 	override protected void OnDestroy()
 	{
-		m_instance = default(T);
+		if (m_instance == this as T)
+			m_instance = default(T);
 
 		base.OnDestroy();
 	}
