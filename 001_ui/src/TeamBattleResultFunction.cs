@@ -713,6 +713,10 @@ public class TeamBattleResultFunction : ResultFunctionBase
 		if( results == null ) {
 			return;
 		}
+
+		if( m_challenge_wnd == null ) {
+			return;
+		}
 		
 		m_challenge_wnd.Open();
 		m_challenge_wnd.setResult( results );
