@@ -287,8 +287,7 @@ public class TeamBtBossData
 			// ストーリークエスト / 指定期間内ハイスコア / 制限付き連戦
 			case STAGE_TYPE.STAGE_QUEST:
 			case STAGE_TYPE.SCORE:
-			// DECK_LIMIT maps to icon 05 here, but the scheduled overload has no such case and
-			// falls to the default icon.
+			// DECK_LIMIT maps to icon 05 here, as in the scheduled overload.
 			case STAGE_TYPE.DECK_LIMIT:
 				IconName = "TeamSlSt_Icon05";
 				break;
@@ -350,6 +349,7 @@ public class TeamBtBossData
 			// ストーリークエスト / 指定期間内ハイスコア
 			case STAGE_TYPE.STAGE_QUEST:
 			case STAGE_TYPE.SCORE:
+			case STAGE_TYPE.DECK_LIMIT:
 				IconName = "TeamSlSt_Icon05";
 				break;
 			// エクストラクエスト
