@@ -53,6 +53,12 @@ public class TeamLoListItem : ui.common.DynamicPickerItem
 	// 表示対象のカードアイコン
 	private CardIcon20_00 m_card_icon = null;
 
+	// カードアイコンの読み込み中かどうか
+	private bool m_card_icon_loading = false;
+
+	// 最後に要求されたリーダーカード
+	private proto.PartnerCardInfo m_leader_card;
+
 	// 編成メンバーの状態を見えるUISprite配列
 	[SerializeField]
 	private UISprite[] m_member_sprite = null;
@@ -173,13 +179,16 @@ public class TeamLoListItem : ui.common.DynamicPickerItem
 			// e.g. "Rank05" with rank 7 becomes "Rank07".
 			this.m_deck_rank_sprite.spriteName = string.Format("{0}{1:D2}",deck_rank_sprite_base.Substring(0, deck_rank_sprite_base.Length - 2), player_info.deck_rank);
 
-			if (null == this.m_card_icon)
+			this.m_leader_card = player_info.leader_card;
+			if (null == this.m_card_icon && !this.m_card_icon_loading)
 			{
 				// Created only once per item; later refreshes reuse the icon.
+				this.m_card_icon_loading = true;
 				UIMgr.create2DAsync("Card/Card20_00",
 					this.m_link_card_trans,
 					(GameObject obj) =>
 					{
+						this.m_card_icon_loading = false;
 						if (null == obj)
 						{
 							return;
@@ -191,12 +200,12 @@ public class TeamLoListItem : ui.common.DynamicPickerItem
 						this.m_card_icon = obj.GetComponent<CardIcon20_00>();
 						this.m_card_icon.viewMode = CardIcon20_00.ViewMode.Level;
 
-						// player_info is captured here, so a load that finishes late shows the
-						// room from the time it was requested.
-						SetCardIcon(player_info.leader_card);
+						// The most recently requested leader card is shown, even when the load
+						// finishes late.
+						SetCardIcon(this.m_leader_card);
                     }, this);
 			}
-			else
+			else if (null != this.m_card_icon)
 			{
 				SetCardIcon(player_info.leader_card);
 			}
