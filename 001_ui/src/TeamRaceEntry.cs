@@ -282,10 +282,12 @@ public class TeamRaceEntry : TPvPStSingleton<TeamRaceEntry>
 
 			// Checked again because the async load can finish after another load has set the
 			// field.
-			if (m_btl_setup == null)
+			if (m_btl_setup != null)
 			{
-				m_btl_setup = go.GetComponent<TeamRaceBattleSetup>();
+				Destroy(go);
+				return;
 			}
+			m_btl_setup = go.GetComponent<TeamRaceBattleSetup>();
 			if (m_btl_setup == null)
 			{
 				return;
