@@ -490,9 +490,11 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 				{
 					return _.getRoomID() <= 0;
 				});
-				target.initialize(member_info);
+				if (target != null)
+					target.initialize(member_info);
 			}
-			target.RoomIn(member_info);
+			if (target != null)
+				target.RoomIn(member_info);
 
 		}
 		else
@@ -508,7 +510,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 		// otherwise the selected room.
 		if (m_select_roomid < 0 && member_info.roomid != TSingleton<TeamRaceMgr>.Instance.RoomId)
 			return;
-		if (m_select_roomid >= 0 && m_select_roomid == member_info.roomid)
+		if (m_select_roomid >= 0 && m_select_roomid != member_info.roomid)
 			return;
 
 		createModel(member_info);
