@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Splits a server message on commas and newlines into m_str_list, which each subclass reads by
@@ -1017,9 +1018,9 @@ public class TimeupResult : SimpleCsvParser
 			switch(i)
 			{
 			case 0:
-				// Unlike the Global helpers, float.Parse has no fallback value. It throws on text
-				// it cannot read, and it reads the number using the current culture's format.
-				select_time = float.Parse(m_str_list[i]);
+				// Like the Global helpers, text that cannot be read falls back to 0. The number is
+				// read in the invariant format, whatever the current culture is.
+				float.TryParse(m_str_list[i], NumberStyles.Float, CultureInfo.InvariantCulture, out select_time);
 				break;
 			default:
 				break;
