@@ -49,6 +49,10 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom> {
 			GameObject.Destroy( m_confirmation_window.gameObject );
 			m_confirmation_window = null;
 		}
+		if( m_infobelt != null ) {
+			GameObject.Destroy( m_infobelt.gameObject );
+			m_infobelt = null;
+		}
 		if( ui.cmn.CmnChallengeConfirmWindow.Instance != null ) {
 			GameObject.Destroy( ui.cmn.CmnChallengeConfirmWindow.Instance.gameObject );
 		}
