@@ -427,7 +427,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
         }
 
         if (this.m_matching_window != null) {
-            GameObject.Destroy(this.m_matching_window);
+            GameObject.Destroy(this.m_matching_window.gameObject);
             this.m_matching_window = null;
         }
 
