@@ -49,6 +49,7 @@ public class TeamSlPlInfo : INSMonoBehaviour
     /// </summary>
     private int m_cardid = 20000001;
     private ui.common.CardIcon20_00 m_card_icon;
+    private bool m_card_hidden = false;
 
     private int m_idx = -1;
 
@@ -175,7 +176,14 @@ public class TeamSlPlInfo : INSMonoBehaviour
                         this.m_card_icon.gameObject.SetActive(true);
                     };
                 }
-                this.OnSetCard();
+                if (this.m_card_hidden)
+                {
+                    this.SetCardHide(true);
+                }
+                else
+                {
+                    this.OnSetCard();
+                }
             }, this);
         }
     }
@@ -311,6 +319,7 @@ public class TeamSlPlInfo : INSMonoBehaviour
     private void SetCard(int cardid)
     {
         m_cardid = cardid;
+        m_card_hidden = false;
         if (m_card_icon != null)
         {
             OnSetCard();
@@ -353,7 +362,8 @@ public class TeamSlPlInfo : INSMonoBehaviour
 
     private void SetCardHide(bool is_hide)
     {
-        // Before the icon has loaded, hiding is skipped and the deck rank stays untouched too.
+        // Before the icon has loaded, only the state is recorded and the deck rank stays untouched too.
+        this.m_card_hidden = is_hide;
         if(this.m_card_icon != null)
         {
 			this.m_card_icon.gameObject.SetActive(!is_hide);
