@@ -22,6 +22,7 @@ public class TeamSlPlPlayerInfo : UI_InOutObject
     private ui.common.CardIcon20_00 m_card_icon;
     private int m_cardid = -1;
     private int m_cardlv = -1;
+    private bool m_card_loading = false;
 
     public ARTHUR_TYPE arthurType {
         get {
@@ -101,10 +102,10 @@ public class TeamSlPlPlayerInfo : UI_InOutObject
             }, this);
 
         // Type は現在表示中のTypeを格納しておく
-        name = m_arthur_type_spr.spriteName;
+        string spr_name = m_arthur_type_spr.spriteName;
         // The sprite name keeps its prefix and replaces the last two characters with the type as
         // two digits, e.g. prefix "Icon_" and type 3 gives "Icon_03".
-        m_arthur_type_spr.spriteName = string.Format("{0}{1:D2}", name.Substring(0, name.Length - 2), (int)m_arthur_type);
+        m_arthur_type_spr.spriteName = string.Format("{0}{1:D2}", spr_name.Substring(0, spr_name.Length - 2), (int)m_arthur_type);
     }  // SetArthur 終了
 
     private void SetCard(int cardid, int cardlv)
@@ -116,8 +117,12 @@ public class TeamSlPlPlayerInfo : UI_InOutObject
         // カード作成
         if (m_card_icon == null)
         {
-            UIMgr.create2DAsync("Card/Card20_00", m_card_link.transform,
-                OnCardCreate2D, this);
+            if (!m_card_loading)
+            {
+                m_card_loading = true;
+                UIMgr.create2DAsync("Card/Card20_00", m_card_link.transform,
+                    OnCardCreate2D, this);
+            }
             return;
         }
 
@@ -126,6 +131,7 @@ public class TeamSlPlPlayerInfo : UI_InOutObject
 
     private void OnCardCreate2D(GameObject obj)
     {
+        m_card_loading = false;
         if (obj == null)
         {
             return;
