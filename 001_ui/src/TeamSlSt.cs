@@ -82,9 +82,8 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		}
 		if ((UnityEngine.Object) this.m_item_info_window != (UnityEngine.Object) null)
 		{
-			// Destroys the component only, unlike the other windows, where the whole GameObject is
-			// destroyed.
-			UnityEngine.Object.Destroy((UnityEngine.Object) this.m_item_info_window);
+			// Destroys the whole GameObject, as with the other windows.
+			UnityEngine.Object.Destroy((UnityEngine.Object) this.m_item_info_window.gameObject);
 			this.m_item_info_window = (GachaLineupItemInfoWindow) null;
 		}
 		if ((UnityEngine.Object) this.m_limit_card_info_window != (UnityEngine.Object) null)
@@ -1100,8 +1099,8 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		this.m_stage_info_window.gameObject.SetActive(true);
 		this.m_stage_info_window.SetBossInfo(boss_info, boss_group_info);
 		this.m_stage_info_window.Open();
-		// The handler is added each time the window opens, so reopening the same instance stacks
-		// entries.
+		// The handler is added each time the window opens; the window drops it on close and after
+		// an entry, so one entry click runs NotifySelectMiddleItem once.
 		this.m_stage_info_window.onEntryCallBack += (System.Action<int>) (idx => this.NotifySelectMiddleItem(idx, true));
 	}
 
