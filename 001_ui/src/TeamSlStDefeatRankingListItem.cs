@@ -35,6 +35,8 @@ public class TeamSlStDefeatRankingListItem : ui.common.DynamicPickerItem {
 	private GameObject cardLink;
 	// カードアイコン
 	private ui.common.CardIcon20_00 cardIcon;
+	private bool cardIconLoading = false;
+	private int pendingCardId = -1;
 
 	[SerializeField]
 	private TeamSlStDefeatRankingWindow parentWindow;
@@ -203,9 +205,15 @@ public class TeamSlStDefeatRankingListItem : ui.common.DynamicPickerItem {
 		int cardid = card; // クロージャに渡すため
 
 		if (cardIcon == null) {
-			// The icon loads asynchronously once; calls made before it is ready do nothing, and
-			// only the card id captured by the first call is applied.
+			pendingCardId = cardid;
+			if (cardIconLoading) {
+				return;
+			}
+			cardIconLoading = true;
+			// The icon loads asynchronously once; calls made before it is ready only record their
+			// card id, and the id from the latest call is applied.
 			UIMgr.create2DAsync("Card/Card20_00", cardLink.transform, (GameObject a) => {
+				cardIconLoading = false;
 				if (a == null) {
 					return;
 				}
@@ -221,8 +229,8 @@ public class TeamSlStDefeatRankingListItem : ui.common.DynamicPickerItem {
 				}
 				cardIcon.viewMode = ui.common.CardIcon20_00.ViewMode.None;
 				// A card id of -1 means no card, so the icon is created but left empty.
-				if (cardid != -1) {
-					OnSetCard(cardid);
+				if (pendingCardId != -1) {
+					OnSetCard(pendingCardId);
 				}
 			}, this);
 		} else {
