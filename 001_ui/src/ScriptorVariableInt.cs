@@ -223,8 +223,8 @@ public class ScriptorVariableInt : ScriptorVariableNumber
 		while(values.Count >= 2)
 		{
 			int targetIdx = 0;
-			// The first operator of highest precedence wins ties, so equal levels fold left to right. The scan
-			// stops early once MULTI is the current pick.
+			// The first operator of highest precedence wins ties, so equal levels fold left to right.
+			// The scan stops early once MULTI is the current pick.
 			for(int i = 1; i < operators.Count; i++)
 			{
 				if(operators[targetIdx] == OPERATOR.MULTI)
