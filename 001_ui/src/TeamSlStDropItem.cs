@@ -158,6 +158,7 @@ public class TeamSlStDropItem : DynamicListItem {
 	public override void notifyRelease( bool is_in )
 	{
 		m_is_over = false;
+		m_is_press = false;
 	}
 
 	public override void notifyScroll(){
