@@ -442,6 +442,7 @@ public class TeamStSearch : TeamSt<TeamStSearch> {
 					} );
 				} else {
 					// A failed connect is handled like a full room, with the re-enter dialog.
+					m_is_busy = false;
 					OpenReEnter();
 				}
 			}, false /* ルーム参加直後は、マルチ画面状態に居ない為、最新化できない。 */ );
