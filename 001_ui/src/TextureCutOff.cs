@@ -42,6 +42,10 @@ public class TextureCutOff : MonoBehaviour
     }
     void OnDestroy()
     {
+        if (_material != null)
+        {
+            Destroy(_material);
+        }
         _material = null;
     }
 
