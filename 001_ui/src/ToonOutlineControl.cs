@@ -98,6 +98,15 @@ public class ToonOutlineControl : INSMonoBehaviour
 			m_camera_fov.ReleaseToonOutlineControl( this );
 		}
 
+		if( m_materials != null )
+        {
+			foreach( var material in m_materials )
+            {
+				Destroy( material );
+			}
+			m_materials = null;
+		}
+
 		base.OnDestroy();
 	}
 
