@@ -170,6 +170,10 @@ public class UVAnimator : INSMonoBehaviour
                 // Strips the copy suffix to recover the original sprite name.
                 string org_sprite_name = current_sprite.name.Substring( 0, current_sprite.name.Length - UVAnimator.UVANIM_COPY_SPRITE_ADD_NAME.Length );
                 int org_sprite_idx = m_org_sprite_list.FindIndex( (UIAtlas.Sprite a) => { return a.name.CompareTo( org_sprite_name ) == 0; } );
+                if( org_sprite_idx < 0 || org_sprite_idx >= anim.Length )
+                {
+                    return;
+                }
                 UIAtlas.Sprite org_sprite = m_org_sprite_list[ org_sprite_idx ];
                 current_sprite.inner = current_sprite.outer = anim[ org_sprite_idx ].uv;
                 current_sprite.rotated = org_sprite.rotated;
@@ -185,6 +189,10 @@ public class UVAnimator : INSMonoBehaviour
                 UIAtlas.Sprite current_sprite = m_sprite.GetAtlasSprite();
                 string org_sprite_name = current_sprite.name.Substring( 0, current_sprite.name.Length - UVAnimator.UVANIM_COPY_SPRITE_ADD_NAME.Length );
                 int org_sprite_idx = m_org_sprite_list.FindIndex( (UIAtlas.Sprite a) => { return a.name.CompareTo( org_sprite_name ) == 0; } );
+                if( org_sprite_idx < 0 || org_sprite_idx >= anim.Length )
+                {
+                    return;
+                }
                 UIAtlas.Sprite org_sprite = m_org_sprite_list[ org_sprite_idx ];
                 current_sprite.inner = current_sprite.outer = anim[ org_sprite_idx ].uv;
                 current_sprite.inner = org_sprite.inner;
