@@ -346,8 +346,10 @@ public class UVAnimator2 : INSMonoBehaviour
         }
 
         // 複製アトラスを作る
+        string go_name = sprite.gameObject.name;
         myatlas = sprite.gameObject.AddComponent<UIAtlas>();
         myatlas.name = m_org_atlas.name + UVANIM_COPY_ATLAS_ADD_NAME;
+        sprite.gameObject.name = go_name;
         myatlas.material = m_org_atlas.material;
         myatlas.spriteList.AddRange(list_myatlas);
         myatlas.pixelSize = m_org_atlas.pixelSize;
