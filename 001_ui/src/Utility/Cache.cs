@@ -33,8 +33,8 @@ namespace Utility
                 m_cache_obj = inCacheObject;
             }
             /// <summary>
-            /// A handle that is never disposed still returns its reference when the finalizer runs,
-            /// which happens on the GC thread at an undetermined time.
+            /// A handle that is never disposed does not return its reference when the finalizer runs,
+            /// because that happens on the GC thread at an undetermined time.
             /// </summary>
             ~Handle() { dispose(false); }
 
@@ -66,7 +66,7 @@ namespace Utility
             {
                 // m_master is set to null afterwards, so a second Dispose does not release the
                 // same reference twice.
-                if (null != m_master)
+                if (is_dispose && null != m_master)
                 {
                     m_master.onReleaseHandle(m_name, m_cache_obj);
                 }
