@@ -68,9 +68,12 @@ namespace Utility
         {
             if (null != list)
             {
-                // The same Callback objects are shared with the other list, so removing from
-                // either list returns objects to a pool that the other list still uses.
-                m_callbacks.AddRange(list.m_callbacks);
+                // Each entry is copied into a new one from this list's own pool, so the two lists stay
+                // independent.
+                foreach (Callback cb in list.m_callbacks)
+                {
+                    m_callbacks.Add(m_cb_pool.Pop().create(cb.func, cb.master));
+                }
             }
         }
 
@@ -123,15 +126,15 @@ namespace Utility
 
         public void invoke(ARG_0 arg_0)
         {
-            // Count is read once, so callbacks added during invoke wait for the next call;
-            // removing during invoke can shift or go past the end of the indexes.
-            int size = m_callbacks.Count;
-            for (int i = 0; i < size; ++i)
+            // The list is copied first, so callbacks added during invoke wait for the next call;
+            // entries removed during invoke are not called.
+            Callback[] snapshot = m_callbacks.ToArray();
+            for (int i = 0; i < snapshot.Length; ++i)
             {
-                Callback callback = m_callbacks[i];
+                Callback callback = snapshot[i];
 
                 // Entries whose owner died are skipped but kept in the list.
-                if (null == callback.master || callback.master.IsAlive)
+                if (m_callbacks.Contains(callback) && (null == callback.master || callback.master.IsAlive))
                 {
                     callback.func(arg_0);
                 }
@@ -221,7 +224,10 @@ namespace Utility
         {
             if (null != list)
             {
-                m_callbacks.AddRange(list.m_callbacks);
+                foreach (Callback cb in list.m_callbacks)
+                {
+                    m_callbacks.Add(m_cb_pool.Pop().create(cb.func, cb.master));
+                }
             }
         }
 
@@ -271,12 +277,12 @@ namespace Utility
 
         public void invoke(ARG_0 arg_0, ARG_1 arg_1)
         {
-            int size = m_callbacks.Count;
-            for (int i = 0; i < size; ++i)
+            Callback[] snapshot = m_callbacks.ToArray();
+            for (int i = 0; i < snapshot.Length; ++i)
             {
-                Callback callback = m_callbacks[i];
+                Callback callback = snapshot[i];
 
-                if (null == callback.master || callback.master.IsAlive)
+                if (m_callbacks.Contains(callback) && (null == callback.master || callback.master.IsAlive))
                 {
                     callback.func(arg_0, arg_1);
                 }
