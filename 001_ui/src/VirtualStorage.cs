@@ -179,6 +179,7 @@ public class VirtualStorage : IStorage
         {
             m_storage.Add(path, new VirtualFile() { data = File.ReadAllBytes(path) });
             m_history.Add(path);
+            m_total_size += m_storage[path].data.Length;
         }
 
         if (m_storage.ContainsKey(path))
