@@ -157,7 +157,7 @@ public class WebMgr : TSingleton<WebMgr>
         string info_url = TSingleton<SettingsMgr>.i.settings.info_url;
         if ( !string.IsNullOrEmpty( info_url ) ){
             if ( url.Contains( info_url ) ){
-                url += getWebInfoGetParam( false, false );
+                url = appendGetParam( url, getWebInfoGetParam( false, false ) );
             }
         }
         _openWeb( url, useUserAgent ? USER_AGENT : null, rect );
@@ -185,7 +185,7 @@ public class WebMgr : TSingleton<WebMgr>
         if ( string.IsNullOrEmpty( info_url ) ){
             return;
         }
-        _openWeb( info_url + getWebInfoGetParam( maintenance, invite ), USER_AGENT, rect );
+        _openWeb( appendGetParam( info_url, getWebInfoGetParam( maintenance, invite ) ), USER_AGENT, rect );
     }
     public void openWebInfo( bool maintenance, bool invite )
     {
@@ -201,7 +201,7 @@ public class WebMgr : TSingleton<WebMgr>
         if ( string.IsNullOrEmpty( child_url ) ){
             return;
         }
-        _openWeb( child_url + getWebInfoGetParam( false, false ), USER_AGENT, rect );
+        _openWeb( appendGetParam( child_url, getWebInfoGetParam( false, false ) ), USER_AGENT, rect );
     }
     public void openWebInfoChild( string url )
     {
@@ -228,7 +228,7 @@ public class WebMgr : TSingleton<WebMgr>
         if ( TSingleton<SettingsMgr>.instance.settings != null && TSingleton<SettingsMgr>.instance.settings.galbelia ){
             url = "http://store.example/sp/site/Page/market/kairisei/top?index";
         }else{
-            url = "https://play.google.com/store/apps/details?id=com.lanritix.kairisei_MA&amp;hl=ja";
+            url = "https://play.google.com/store/apps/details?id=com.lanritix.kairisei_MA&hl=ja";
         }
 
         return url;
@@ -465,6 +465,9 @@ public class WebMgr : TSingleton<WebMgr>
                 return;
             }
             // 呼び出す
+            if ( TSingleton<HttpMgr>.i.isBusy() ){
+                return;
+            }
             RetryData   retrydata = m_retrydata_list[0];
             m_retrydata_list.RemoveAt( 0 );
             if ( retrydata.func != null ){
@@ -825,7 +828,18 @@ public class WebMgr : TSingleton<WebMgr>
         }else{
             getparam    += "&";
         }
-        getparam    += name + "=" + value;
+        getparam    += name + "=" + Uri.EscapeDataString( value ?? string.Empty );
+    }
+
+    //!----------------------------------------------------------------------------
+    //! @brief  URLにGETパラメータを連結
+    //!----------------------------------------------------------------------------
+    private string appendGetParam( string url, string getparam )
+    {
+        if ( url.IndexOf( '?' ) >= 0 && getparam.StartsWith( "?" ) ){
+            return url + "&" + getparam.Substring( 1 );
+        }
+        return url + getparam;
     }
 
 
