@@ -115,6 +115,12 @@ public class WindowMgr : TSingleton<WindowMgr>
       if(popup.obj != null && is_destroy)   GameObject.Destroy(popup.obj);
       popup = null;
     }
+
+    foreach(PopupUI cur in m_popupuis){
+      if(cur == null || cur.obj != goj)  continue;
+      if(cur.obj != null && is_destroy)   GameObject.Destroy(cur.obj);
+      cur.is_autodelete = false;
+    }
   }
 
   public void add(GameObject obj, KIND kind = KIND.NORMAL, bool is_autodelete = false)
