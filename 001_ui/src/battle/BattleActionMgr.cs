@@ -848,9 +848,12 @@ public class BattleActionMgr : TSingleton<BattleActionMgr>
 				string filename = Path.GetFileNameWithoutExtension(text_asset.name);
 				PlayList playlist = BattleActionMgr.ConvertPlayList(filename, text_asset.text);
 				if(playlist != null) {
-					// An empty playlist starts no loads, so neither SetPlayList nor callback runs
-					// for it.
+					// An empty playlist starts no loads, so it is stored and returned at once.
 					int load_count = playlist.actioninfo_name_list.Count;
+					if(load_count == 0) {
+						SetPlayList(tag, playlist);
+						callback.Invoke(playlist);
+					}
 					for(int ii = 0; ii < playlist.actioninfo_name_list.Count; ++ii) {
 						// Each action in the list is fetched (loaded if needed) and the playlist
 						// is stored and returned only after the last of them reports back, counted
@@ -1639,7 +1642,7 @@ public class BattleActionMgr : TSingleton<BattleActionMgr>
 				string text_log = string.Copy(table[0]);
 				// For a short Player line, table[1] may not exist; Split always yields at least
 				// one element, but "Player" alone gives only one.
-				if(ConvertString2ActionCommand(text_log) == ACTION_COMMAND.Player) {
+				if(ConvertString2ActionCommand(text_log) == ACTION_COMMAND.Player && 1 < table.Length) {
 					text_log += "," + table[1];
 				}
 				log.Add(text_log);
