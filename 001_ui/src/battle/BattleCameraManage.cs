@@ -660,6 +660,12 @@ namespace battle
 				cameraBase.Exit( false );
 			}
 
+			if ( m_cameraObject != null ) {
+				m_cameraObject.transform.parent		= ( backupCameraInfo.parent != null ) ? backupCameraInfo.parent : null;
+				m_cameraObject.transform.position	= backupCameraInfo.position;
+				m_cameraObject.transform.rotation	= backupCameraInfo.rotation;
+			}
+
 			// Only references are dropped; the root object and the added components are not
 			// destroyed here.
 			m_cameraList		= null;
