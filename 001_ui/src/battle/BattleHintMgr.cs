@@ -73,14 +73,13 @@ namespace battle
 				m_hint_window.endedConstantTimeDisplayFunc -= this.endedConstantTimeDisplayFunc;
 				m_hint_window.endedOpenAnimationFunc -= this.endedOpenAnimationFunc;
 				m_hint_window.endedCloseAnimationFunc -= this.endedCloseAnimationFunc;
-				// Destroy is given the component, not its GameObject, so only the component is
-				// removed.
-				GameObject.Destroy( m_hint_window );
+				// Destroy is given the GameObject, so the whole window is removed.
+				GameObject.Destroy( m_hint_window.gameObject );
 				m_hint_window = null;
 			}
 			if( m_hint_btn != null ) {
 				m_hint_btn.m_event_cb -= this.onClickHintBtn;
-				GameObject.Destroy( m_hint_btn );
+				GameObject.Destroy( m_hint_btn.gameObject );
 				m_hint_btn = null;
 			}
 			// Deletes the singleton after unhooking the events so a later battle builds a fresh
