@@ -1786,7 +1786,7 @@ namespace battle{
 						// For an only-my-deck boss the name comes from the string table by arthur
 						// type minus 1, so arthur types are 1-based. Otherwise the partner's name
 						// is used.
-						if( deffix.is_only_my_deck != 0 ) {
+						if( deffix != null && deffix.is_only_my_deck != 0 ) {
 							// 専用部隊の場合
 							member_data.name = StrTable.getString( StrTable.MAIN_ID.STORY, 1, partner_deck_info.arthur_type -1  );
 						} else {
