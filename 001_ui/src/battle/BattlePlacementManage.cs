@@ -388,9 +388,9 @@ namespace battle {
 			if(model == null) {
 				return false;
 			}
-			// Only turns the enemy when its absolute position is away from the world origin; at
-			// exactly zero the direction would be undefined.
-			if((-GetEnemyPosition()).magnitude > 0) {
+			// Only turns the enemy when its position is away from the root; at exactly the root
+			// the direction would be undefined.
+			if((GetRootPosition() - GetEnemyPosition()).magnitude > 0) {
 				model.SetRotation(model.CalcQuaternionDirectionToPositionXZ(GetRootPosition()));
 			}
 			return true;
@@ -474,10 +474,10 @@ namespace battle {
 				case PLACEMENT_COMMAND.Root:
 					// Root and Enemy rows are command,x,y,z; a later row of the same command
 					// overwrites the earlier one.
-					_info.root_position = new UnityEngine.Vector3(float.Parse(values[1]), float.Parse(values[2]), float.Parse(values[3]));
+					_info.root_position = new UnityEngine.Vector3(float.Parse(values[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[3], System.Globalization.CultureInfo.InvariantCulture));
 					break;
 				case PLACEMENT_COMMAND.Enemy:
-					_info.enemy_info.enemy_position = new UnityEngine.Vector3(float.Parse(values[1]), float.Parse(values[2]), float.Parse(values[3]));
+					_info.enemy_info.enemy_position = new UnityEngine.Vector3(float.Parse(values[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[3], System.Globalization.CultureInfo.InvariantCulture));
 					break;
 				case PLACEMENT_COMMAND.Player: {
 					// Player rows are Player,id,px,py,pz,ex,ey,ez with id in
@@ -485,8 +485,8 @@ namespace battle {
 					int id = int.Parse(values[1]);
 					if(id >= 0 && id < Const.BATTLE5_USER_MAX) {
 						PlacementInfo.Player player = _info.players[id];
-						player.player_position = new UnityEngine.Vector3(float.Parse(values[2]), float.Parse(values[3]), float.Parse(values[4]));
-						player.enemy_position = new UnityEngine.Vector3(float.Parse(values[5]), float.Parse(values[6]), float.Parse(values[7]));
+						player.player_position = new UnityEngine.Vector3(float.Parse(values[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[3], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[4], System.Globalization.CultureInfo.InvariantCulture));
+						player.enemy_position = new UnityEngine.Vector3(float.Parse(values[5], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[6], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[7], System.Globalization.CultureInfo.InvariantCulture));
 					}
 					break;
 					}
@@ -496,10 +496,10 @@ namespace battle {
 					int id = int.Parse(values[1]);
 					if(id >= 0 && id < (int)PLACEMENT_CAMERA.Max) {
 						PlacementInfo.Camera camera = _info.cameras[id];
-						camera.camera_position = new UnityEngine.Vector3(float.Parse(values[2]), float.Parse(values[3]), float.Parse(values[4]));
-						camera.target_position = new UnityEngine.Vector3(float.Parse(values[5]), float.Parse(values[6]), float.Parse(values[7]));
-						camera.field_of_view = float.Parse(values[8]);
-						camera.near_clip = float.Parse(values[9]);
+						camera.camera_position = new UnityEngine.Vector3(float.Parse(values[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[3], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[4], System.Globalization.CultureInfo.InvariantCulture));
+						camera.target_position = new UnityEngine.Vector3(float.Parse(values[5], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[6], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[7], System.Globalization.CultureInfo.InvariantCulture));
+						camera.field_of_view = float.Parse(values[8], System.Globalization.CultureInfo.InvariantCulture);
+						camera.near_clip = float.Parse(values[9], System.Globalization.CultureInfo.InvariantCulture);
 						camera.move_skip = (int.Parse(values[10]) != 0 ? true : false);
 					}
 					break;
