@@ -97,10 +97,6 @@ namespace battle
 
         private void OnStart()
         {
-            // Update does nothing until this flag is set, because the markers it reads are only
-            // built inside the SettingMap callback.
-            isFixedUpdate = true;
-
             // アクションマネージャー空なら作成
             SettingActionManage();
 
@@ -178,6 +174,10 @@ namespace battle
                 // Runs once here so the markers start at the stored layout before Update begins
                 // exporting them.
                 ImportPlacement();
+
+                // Update does nothing until this flag is set, because the markers it reads are only
+                // built inside the SettingMap callback.
+                isFixedUpdate = true;
             } );
         }
 
@@ -582,10 +582,11 @@ namespace battle
             // 終了時に呼ばれる
             if( callback_finish != null )
             {
-                // Cleared after the call so each callback runs once, even if EndCallback fires
-                // again.
-                callback_finish();
+                // Cleared before the call so each callback runs once, even if EndCallback fires
+                // again, and a callback stored during the call is kept.
+                Action callback = callback_finish;
                 callback_finish = null;
+                callback();
             }
 
             if( BattleManageBase<BattleModelManage>.instance != null )
