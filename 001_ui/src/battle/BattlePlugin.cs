@@ -75,7 +75,7 @@ namespace battle
 			// ToCharArray splits on '\r' and '\n' separately, not on the pair. RemoveEmptyEntries
 			// then drops the blank entries this leaves between "\r\n", so both Windows and Unix
 			// line ends work.
-			string sep = Environment.NewLine;
+			string sep = "\r\n";
 			return resultStr.Split(sep.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 		}
 
