@@ -1002,9 +1002,9 @@ namespace battle
 
 			var elementType = element.GetType();
 
-			// The IsNested check comes before the IsEnum check, so a nested enum is serialized
-			// through ToCsvFromObject and ends up as an integer there.
-			if (elementType.IsNested)
+			// The IsNested check skips enums, so a nested enum is serialized as an integer by
+			// the IsEnum check below.
+			if (elementType.IsNested && !elementType.IsEnum)
 			{
 				return ToCsvFromObject(element);
 			}
