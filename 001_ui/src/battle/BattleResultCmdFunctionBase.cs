@@ -547,9 +547,10 @@ namespace battle
 					BATTLE5_MEMBER_TYPE type = BattleDefs.cnvMemberType(res_cmd[0]);
 					bool enable = (res_cmd[1] != 0);
 					MemberData md = TSingleton<BattleParamMgr>.Inst.getMemberData(type);
-					// Unlike the other cases, this one does not check the member data for null
-					// before writing.
-					md.enable_target = enable;
+					if (md != null)
+					{
+						md.enable_target = enable;
+					}
 					break;
 				}
 			case BATTLE5_RESULT_CMD.COST_BLOCK:
