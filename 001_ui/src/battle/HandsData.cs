@@ -228,9 +228,11 @@ namespace battle
 
 			inst.play_state = play_state;
 			inst.is_selected = is_selected;
-			// The cloned data shares the same buddy slot array and objects as the source, so
-			// partner changes made through either one affect both.
-			inst.buddyslots = buddyslots;
+			// Each buddy slot is copied, so partner changes made through either one do not
+			// affect the other.
+			for (int i = 0, num = buddyslots.Length; i < num; ++i) {
+				inst.buddyslots[i] = buddyslots[i].clone();
+			}
 
 			return inst;
 		}
@@ -434,7 +436,8 @@ namespace battle
 				if (slot.card_hand_slot == BATTLE5_CARD_HAND_SLOT.NONE) {
 					continue;
 				}
-				if (!slot.hand.isDecide() && slot.hand.cost <= rest_cost) {
+				// An emptied slot (cost 0 after clear) holds no card and is not counted.
+				if (!slot.hand.isEmpty() && !slot.hand.isDecide() && slot.hand.cost <= rest_cost) {
 					++count;
 				}
 			}
@@ -1134,8 +1137,8 @@ namespace battle
 			if (slot != null) {
 				// The card is consumed at once and its decision is removed, so it no longer adds
 				// to getUseCost.
-				slot.hand.use();
 				hands_decide.remove(slot);
+				slot.hand.use();
 			}
 		}
 
