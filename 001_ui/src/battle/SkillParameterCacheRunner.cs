@@ -174,7 +174,7 @@ namespace battle {
 		{
 			SkillParameterCacheBase cache = GetCacheImpl();
 			HashSet<CacheSkillInfo> param = parameterFunc(cache);
-			return EnumeratorCreator.Create(cache, param, null);
+			return EnumeratorCreator.Create(cache, param, () => { if (callback != null) { callback(true); } });
 		}
 
 		//----------------------------------------------
