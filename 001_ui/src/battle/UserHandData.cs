@@ -129,10 +129,10 @@ namespace battle
             for (int hand_no = 0; hand_no < Const.BATTLE5_CARD_HAND_MAX; hand_no++)
             {
                 Hand hand = hands[hand_no];
-                // Decided cards are already paid for, so they are not counted again.
-                if (hand.isDecide()) { continue; }
+                // Decided cards are already paid for, and empty slots hold no card, so neither is counted.
+                if (hand.isEmpty() || hand.isDecide()) { continue; }
 
-                // Empty slots have cost 0 after clear and so also pass this test.
+                // Only cards within the remaining budget are counted.
                 if (hand.cost <= cost_count) { count++; }
             }
 
