@@ -200,7 +200,7 @@ namespace card_inve
 			}
 			private set
 			{
-				if (prevOpenMode != currentInventoryStateKind)
+				if (value != currentInventoryStateKind)
 				{
 					prevOpenMode = currentInventoryStateKind;
 				}
@@ -1248,7 +1248,9 @@ namespace card_inve
 			int cardIndex = cardListInfo.sortedCardIndexAry[index];
 			CardInfo card_info = cardListInfo.cardInfoAry[cardIndex];
 			TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.close_end_cb = OnCloseCardInfo;
-			// Subscribed on every open and removed inside OnCloseSphrInfo.
+			// Removed first so it is subscribed once however often this opens; removed again inside
+			// OnCloseSphrInfo.
+			TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.onClose -= OnCloseSphrInfo;
 			TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.onClose += OnCloseSphrInfo;
 			ARTHUR_TYPE arthur_type = (TSceneBaseBehaviourSingleton<DeckSl>.instance == null) ? default(ARTHUR_TYPE) : (ARTHUR_TYPE)TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType;
 			JOB_TYPE job_type = (TSceneBaseBehaviourSingleton<DeckSl>.instance == null) ? default(JOB_TYPE) : (JOB_TYPE)TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedJobType;
@@ -1366,6 +1368,7 @@ namespace card_inve
 			CardUtility.CardListInfo cardListInfo = CardUtility.GetCardListInfo(m_inventory_settings.currentViewMode);
 			SphrInfo info = cardListInfo.sphrInfoAry[cardListInfo.sortedCardIndexAry[_index]];
 			TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.Open(info, false, false);
+			TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.onClose -= OnCloseSphrInfo;
 			TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.onClose += OnCloseSphrInfo;
 		}
 
