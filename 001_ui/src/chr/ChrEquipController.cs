@@ -196,8 +196,8 @@ namespace chr
 				for (int i = 0; i < 16; ++i)
 				{
 					Slot slot = (Slot)i;
-					if (m_equip_state[slot] != null)
-						RequestEquip(m_equip_state[slot].id);
+					if (m_equip_state[slot] != null && m_equip_state[slot].slot_mask.GetTargetSlot() == slot)
+						m_req_list.AddLast(new Request(m_equip_state[slot].id));
 				}
 
 				// Nodeリスト再作成
