@@ -91,6 +91,7 @@ public class ChrModelLoader : MonoBehaviour
                 Dbg.LogWarning("ChrModelLoader.CreateBaseModel() > "+path+" load failed.");
             }
             if (!LoadBaseParts(master, json, base_path)){
+                UnityEngine.Object.Destroy(master);
                 OnLoadComplete(null);
             }
         }, null, 0, false);
@@ -158,6 +159,7 @@ public class ChrModelLoader : MonoBehaviour
                     // null result.
                     if (m_num_loads == 0) return;
                     if (loaded_prop == null) {
+                        if (!m_parsing) UnityEngine.Object.Destroy(master);
                         OnLoadComplete(null);
                     } else if (--m_num_loads == 0 && !m_parsing) {
                         model.ResetAll();
