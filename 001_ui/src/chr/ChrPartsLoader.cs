@@ -194,6 +194,8 @@ namespace chr
                         result = result && float.TryParse(texts[6], out parts.offset.y);
                         result = result && float.TryParse(texts[7], out parts.offset.z);
                         if (result == false) {
+                            m_num_loads = 0;
+                            m_parsing   = false;
                             return false;
                         }
                     }
@@ -233,6 +235,8 @@ namespace chr
                     // aborts parsing.
                     string tex_fname  = base_path + texts[2].Trim();
                     if (int.TryParse(texts[1], out parts.mesh_index) == false) {
+                        m_num_loads = 0;
+                        m_parsing   = false;
                         return false;
                     }
 
