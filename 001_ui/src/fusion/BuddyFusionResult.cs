@@ -45,17 +45,22 @@ namespace fusion
 
             // Counts outstanding async loads; the callback fires only when the last one reports
             // back. If both objects already exist, nothing is loaded and init_end_callback is
-            // never called.
+            // called directly.
             int init_count = 0;
+            bool need_load = uiDesc.touchScreen == null || uiDesc.buddyIcon == null;
 
             if (uiDesc.touchScreen == null)
             {
                 init_count++;
                 UIMgr.create2DAsync("Cmn_TouchScreen", Global.ANCHOR.RB, Global.LAYER.N, gameObj =>
                 {
-                    // A failed load leaves init_count above zero, so init_end_callback is never
-                    // called and startEffect keeps returning early.
-                    if (gameObj == null) return;
+                    // A failed load still reports back, but startEffect keeps returning early.
+                    if (gameObj == null)
+                    {
+                        init_count--;
+                        if (init_count <= 0 && init_end_callback != null) init_end_callback();
+                        return;
+                    }
 
                     uiDesc.touchScreen = gameObj.GetComponent<TouchScreen>();
                     // Hidden until a step needs taps; each step re-shows it and re-binds yielder.
@@ -71,7 +76,12 @@ namespace fusion
                 init_count++;
                 UIMgr.create2DAsync("Buddy/Buddy10_00", uiDesc.buddyIconLink, gameObj =>
                 {
-                    if (gameObj == null) return;
+                    if (gameObj == null)
+                    {
+                        init_count--;
+                        if (init_count <= 0 && init_end_callback != null) init_end_callback();
+                        return;
+                    }
 
                     // The icon is display-only; its colliders would otherwise catch taps meant for
                     // the touch screen.
@@ -99,6 +109,8 @@ namespace fusion
             {
                 uiAnchor.uiCamera = UICamera.currentCamera;
             }
+
+            if (!need_load && init_end_callback != null) init_end_callback();
         }
 
         /// <summary>
@@ -129,6 +141,7 @@ namespace fusion
 
             // newImage is indexed by skill position, so it needs at least as many entries as
             // afterSkillInfo has skills.
+            uiDesc.isSkillRelease = false;
             for (int i = 0; i < afterSkillInfo.Length; i++)
             {
                 BuddyCsvData.SKILL curInfo = afterSkillInfo[i];
@@ -145,8 +158,8 @@ namespace fusion
                     // is not.
                     if (after.lv >= release_lv && before.lv < release_lv) //New
                     {
-                        // isSkillRelease is only ever set to true here, never reset, so once set
-                        // it stays set on later calls and the release notice plays again.
+                        // isSkillRelease is reset before this loop, so it reflects only this
+                        // merge.
                         uiDesc.isSkillRelease = true;
                         uiDesc.newImage[i].SetActive(true);
                     }
