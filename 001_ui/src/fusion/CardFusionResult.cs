@@ -441,7 +441,8 @@ namespace fusion
             {
                 UI_IN,
                 WAIT,
-                END
+                END,
+                DONE
             }
 
             public override StateType getStateType()
@@ -467,12 +468,12 @@ namespace fusion
                     case Step.WAIT:
 
                         break;
-                    // END is never changed again, so this case repeats on every later frame until
-                    // the owner replaces or disposes the state.
+                    // END moves on to DONE, so this case runs only once.
                     case Step.END:
                         GameObject.Destroy(m_fame_max_fx);
                         m_ui_desc.m_card_icon.gameObject.SetActive(false);
 
+                        m_current_step = Step.DONE;
                         sendStateEndEvent();
                         break;
                 }
