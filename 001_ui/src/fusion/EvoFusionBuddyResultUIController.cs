@@ -411,6 +411,9 @@ namespace fusion
 			switch (nowStep)
 			{
 			case FusionEffectStep.Fusion:
+				if (baseBuddyObject == null) {
+					break;
+				}
 				// Only the running stage is stopped; the old PlayResultEffects is left suspended
 				// on it, and a second PlayResultEffects starts from nextStep.
 				StopCoroutine (nowFuncName);
