@@ -711,7 +711,7 @@ public class EvoFusionResultUIController : FusionResultUIController
 		}
 		if (this.fameUpWindow != null)
 		{
-			UnityEngine.Object.Destroy(this.fameUpWindow);
+			UnityEngine.Object.Destroy(this.fameUpWindow.gameObject);
 			this.fameUpWindow = null;
 		}
 		// Stopped by name, which only stops PlayResultEffects; a step it started with
