@@ -455,6 +455,8 @@ namespace fusion
 			switch (nowStep)
 			{
 				case FusionEffectStep.Fusion:
+					// Taps are ignored until the sphere icon has been created.
+					if (baseCardObject == null) break;
 
 					// Only the current step function is stopped; the PlayResultEffects loop that
 					// was waiting on it is left suspended. A fresh PlayResultEffects then starts
