@@ -499,9 +499,12 @@ namespace fusion {
 
 			switch (nowStep) {
 				case FusionEffectStep.Fusion:
-					// A tap during the fusion step jumps to Success. A tap during LevelUp jumps
-					// past the gauge to the result. Taps during Success and Result are ignored.
-					SkipEffectStep(FusionEffectStep.Success);
+					// A tap during the fusion step jumps to Success once the card has loaded. A tap
+					// during LevelUp jumps past the gauge to the result. Taps during Success and
+					// Result are ignored.
+					if (baseCardObject != null) {
+						SkipEffectStep(FusionEffectStep.Success);
+					}
 					break;
 				case FusionEffectStep.Success:
 					break;
@@ -562,7 +565,7 @@ namespace fusion {
 			baseCardObject = null;
 
 			if (fameUpWindow != null) {
-				GameObject.Destroy(fameUpWindow);
+				GameObject.Destroy(fameUpWindow.gameObject);
 			}
 			fameUpWindow = null;
 
