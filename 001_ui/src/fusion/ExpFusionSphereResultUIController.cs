@@ -518,9 +518,10 @@ namespace fusion
 
 		IEnumerator PlayWaitAnimations(Animation[] animations, string[] animation_names)
 		{
-			// Waits while any listed animation clip has a length above zero, as given by the clip
-			// name at the same index.
-			while(animations.Select((a , i )=> new {a , i }).Max(anmimationInfo => animations[anmimationInfo.i][animation_names[anmimationInfo.i]].length) > 0.0f)
+			// Plays each listed animation with the clip name at the same index and waits while any
+			// of them is still playing.
+			for (int i = 0; i < animations.Length; i++) animations[i].Play(animation_names[i]);
+			while(animations.Any(a => a.isPlaying))
 			{
 				yield return null;
 			}
@@ -537,6 +538,7 @@ namespace fusion
 			switch (nowStep)
 			{
 				case FusionEffectStep.Fusion:
+					if (baseCardObject == null) break;
 					SkipEffectStep(FusionEffectStep.Success);
 
 					break;
@@ -572,8 +574,9 @@ namespace fusion
 
 		private void SkipEffectStep(FusionEffectStep step)
 		{
-			// Only the coroutine named in nowFuncName is stopped; the previous PlayResultEffects
-			// loop is not stopped here and keeps running alongside the new one started below.
+			// The coroutine named in nowFuncName and the previous PlayResultEffects loop are
+			// stopped before a new loop is started below.
+			StopCoroutine("PlayResultEffects");
 			StopCoroutine(nowFuncName);
 
 			nextStep = step;
