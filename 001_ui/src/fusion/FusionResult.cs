@@ -49,9 +49,11 @@ namespace fusion
 				Destroy(evoUIController);
 				Destroy(expSphereUIController);
 				Destroy(evoBuddyUIController);
+				Destroy(expBuddyUIController);
 				evoSphereUIController = null;
 				evoUIController = null;
 				expSphereUIController = null;
+				expBuddyUIController = null;
 				evoBuddyUIController = null;
 				break;
 			case FusionResultType.Evolution:
