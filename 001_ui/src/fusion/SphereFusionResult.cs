@@ -23,8 +23,9 @@ namespace fusion
 			m_ui_desc.m_background.SetActive(false);
 
 			// init_count counts pending async loads. The callback fires when the last load
-			// finishes, but never when nothing had to be loaded.
+			// finishes, or at the end of initialize when nothing had to be loaded.
 			int init_count = 0;
+			bool need_load = m_ui_desc.m_touch_screen == null || m_ui_desc.m_sphere_icon == null;
 			if (m_ui_desc.m_touch_screen == null)
 			{
 				init_count++;
@@ -73,6 +74,9 @@ namespace fusion
 				// Anchors are pointed at the UI camera so the layout follows the current screen.
 				anchor.uiCamera = UICamera.mainCamera;
 			}
+
+			if (!need_load && init_end_callback != null)
+				init_end_callback();
 		}
 
 		public void startEffect(proto.SphrInfo before, proto.SphrInfo after, bool is_return, Action<StateType> on_state_end, Action on_effect_end)
