@@ -242,8 +242,8 @@ public class HonorDataContainer : DataContainerBase<HonorDataContainer, int, Hon
 	public HonorData
 		getHonorDataFromBuddyID(int buddyID)
 	{
-		// This null check tests CardDataContainer, but the lookup below uses BuddyDataContainer.
-		if (TSingleton<CardDataContainer>.Instance == null)
+		// This null check tests BuddyDataContainer, which the lookup below uses.
+		if (TSingleton<BuddyDataContainer>.Instance == null)
 		{
 			return new HonorData();
 		}
