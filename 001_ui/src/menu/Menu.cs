@@ -26,6 +26,7 @@ namespace menu
 		private Action m_menu_scene_change_callback;
 		private Func<bool> m_menu_click_prev_callback;
 		private ui.friend.FriendSearchWindow m_friend_search_window;
+		private bool m_friend_search_window_loading = false;
 
         public bool isOpening
         {
@@ -205,6 +206,7 @@ namespace menu
         private void Hide()
         {
             m_menu_btn.SetActive(false);
+            m_menu_btn_open = false;
             m_filter.gameObject.SetActive(false);
             m_menu_bar.SetActive(false);
 
@@ -481,6 +483,8 @@ namespace menu
 
 		private void OnCreateFriendSearchWindow(GameObject iGameObject)
 		{
+			m_friend_search_window_loading = false;
+
 			if(iGameObject == null)
 			{
 				return;
@@ -500,6 +504,12 @@ namespace menu
 		{
 			if((m_friend_search_window == null))
 			{
+				if(m_friend_search_window_loading)
+				{
+					return;
+				}
+
+				m_friend_search_window_loading = true;
 				UIMgr.create2DAsync( "Cmn_WindowSearch01", Global.ANCHOR.C, Global.LAYER.N, OnCreateFriendSearchWindow, this );
 				
 				return;
