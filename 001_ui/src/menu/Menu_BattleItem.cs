@@ -92,9 +92,8 @@ public class Menu_BattleItem : Menu_Item {
 		bool l_quest      = (n_data.unlock_feature_flag & 0x10000000L) == 0L;	// クエスト.
 		bool l_quest_solo = (n_data.unlock_feature_flag & 0x1000L) == 0L;		// 主観クエスト.
 		bool l_quest_online = (n_data.unlock_feature_flag & 0x2000L) == 0L;		// 客観クエスト.
-		// This literal is bit 31 sign-extended to a long, so bits 31 to 63 all count toward the
-		// arena lock.
-		bool l_arena      = (n_data.unlock_feature_flag & -2147483648L) == 0L;	// アリーナ.
+		// Only bit 31 counts toward the arena lock.
+		bool l_arena      = (n_data.unlock_feature_flag & 0x80000000L) == 0L;	// アリーナ.
 		// The quest entry is locked only when both solo and online quests are locked.
 		bool l_multi   = (l_quest_solo && l_quest_online);					// マルチ.
 		bool l_new_solo = n_data.is_boss_solo != 0;
