@@ -38,6 +38,7 @@ public class Menu_GachaItem : Menu_Item {
 	public override void HideNotification() {
 		m_pop_sale.AllHide();
 		m_pop_lock.AllHide();
+		m_pop_new.AllHide();
 	}
 	
 	
