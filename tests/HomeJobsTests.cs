@@ -85,6 +85,31 @@ namespace Tests
 			}, s => s.User.unlock_feature_flag = -1 & ~64 & ~256);
 		}
 
+		// The sub story's bit (512) cleared, the main story's and the collection's set: the story page opens and its sub story
+		// button shows the lock dialog; Home stays.
+		[Fact]
+		public void LockedSubStoryShowsTheLockDialog()
+		{
+			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory" }, run =>
+			{
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.EndsWith("  This is not unlocked yet.", run.Screen);
+			}, s => s.User.unlock_feature_flag = -1 & ~512);
+		}
+
+		// The tower's bit (31) cleared and the bits above it (the bursts', 32 to 35) set: Home's tower button shows the lock
+		// dialog, and so does the battle tab's on its arena page; Home stays.
+		[Fact]
+		public void LockedTowerShowsTheLockDialogWhateverTheHigherBits()
+		{
+			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_HomeItem.onClickTower", "--touch ui.cmn.CmnWindow01", "menu.Menu_BattleItem.onClickMain",
+				"menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickTower" }, run =>
+			{
+				Assert.Equal("Home", SceneManager.GetActiveScene().name);
+				Assert.EndsWith("  This is not unlocked yet. Play the story on to unlock it.", run.Screen);
+			}, s => s.User.unlock_feature_flag = -1L & ~2147483648L);
+		}
+
 		// A returning player presses start at the title: the game logs in and connects to the server stand-in through
 		// LoginMgr, HttpMgr and ProtoGen (auth_check, login, Connect, then HomeShow), DataContainer loads the master data
 		// shipped in 001_ui/Resources (every container, a card row reads back), and Home, with the server's user, shows

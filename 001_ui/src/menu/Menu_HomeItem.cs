@@ -92,6 +92,8 @@ public class Menu_HomeItem : Menu_Item
 
 	private OptionWindow optionWindow;
 
+	private bool m_option_loading;
+
 	private PAGE m_page;
 
 	/// <summary>
@@ -162,8 +164,8 @@ public class Menu_HomeItem : Menu_Item
 		bool flag6 = (_data.unlock_feature_flag & 268435456) != 0;
 		bool flag7 = (_data.unlock_feature_flag & 64) != 0;
 		bool flag8 = (_data.unlock_feature_flag & 134217728) != 0;
-		// -2147483648 is the sign bit, bit 31, so the test holds when the int is negative.
-		bool flag9 = (_data.unlock_feature_flag & -2147483648) != 0;
+		// Only bit 31 unlocks the tower.
+		bool flag9 = (_data.unlock_feature_flag & 2147483648L) != 0;
 		bool flag10 = 0 != _data.is_story_main || 0 != _data.is_story_sub || 0 != _data.is_story_event;
 		bool flag11 = 0 != _data.mission_new_receive;
 		int num = _data.challenge;
@@ -175,6 +177,10 @@ public class Menu_HomeItem : Menu_Item
 			if (flag10)
 			{
 				m_pop_new.Show(3);
+			}
+			else
+			{
+				m_pop_new.Hide(3);
 			}
 		}
 		else
@@ -208,6 +214,10 @@ public class Menu_HomeItem : Menu_Item
 			{
 				m_pop_new.Show(4);
 			}
+			else
+			{
+				m_pop_new.Hide(4);
+			}
 		}
 		else
 		{
@@ -240,6 +250,14 @@ public class Menu_HomeItem : Menu_Item
 		{
 			m_pop_lock.Show(2);
 			m_pop_new.Hide(0);
+		}
+		if (flag4)
+		{
+			m_pop_lock.Hide(3);
+		}
+		else
+		{
+			m_pop_lock.Show(3);
 		}
 		if (flag5)
 		{
@@ -413,9 +431,15 @@ public class Menu_HomeItem : Menu_Item
 		// because the load returns before it exists.
 		if (null == optionWindow)
 		{
+			if (m_option_loading)
+			{
+				return;
+			}
+			m_option_loading = true;
 			string path = "Option_Window";
 			UIMgr.create2DAsync(path, Global.ANCHOR.C, Global.LAYER.N, delegate(GameObject _ui)
 			{
+				m_option_loading = false;
 				if (!(null == _ui))
 				{
 					optionWindow = _ui.GetComponent<OptionWindow>();
