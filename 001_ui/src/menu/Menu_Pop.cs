@@ -328,7 +328,7 @@ namespace menu
 			{
 				SetBatchNum(m_main_icon, GetBatchNum());
 			}
-			if (m_sub_show_count == 0 || index < 0)
+			if (m_sub_show_count == 0 || index < 0 || (m_type == TYPE.Lock && m_sub_show_count != SubLinkCount))
 			{
 				m_main_icon.gameObject.SetActive(false);
 				if (m_type == TYPE.Lock)
