@@ -125,7 +125,7 @@ namespace menu
 			if(m_rookie_info_window != null) {
 				// The window was made asynchronously and outlives this menu unless destroyed here;
 				// clearing the field stops a late callback from treating it as still open.
-				Destroy(m_rookie_info_window);
+				Destroy(m_rookie_info_window.gameObject);
 				m_rookie_info_window = null;
 			}
 
