@@ -210,10 +210,12 @@ namespace menu {
 
 			UIMgr.create2DAsync("Cmn_Window03", Global.ANCHOR.C, Global.LAYER.N_TOP, (go) => {
 				if (go == null) {
+					this.InitWaitEnd();
 					return;
 				}
 				this.shareCodeWindow = go.GetComponent<ui.cmn.CmnWindow03>();
 				if (this.shareCodeWindow == null) {
+					this.InitWaitEnd();
 					return;
 				}
 				this.shareCodeWindow.SetTitleText(StaticStrTable.getString(StaticStrTable.MAIN_ID.INHERIT, 1, 3));
@@ -270,6 +272,9 @@ namespace menu {
 			}
 			if (this.naviSelectWindow != null) {
 				Destroy(this.naviSelectWindow.gameObject);
+			}
+			if (this.shareCodeWindow != null) {
+				Destroy(this.shareCodeWindow.gameObject);
 			}
 		}
 
@@ -701,6 +706,9 @@ namespace menu {
 			System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
 			for (int i = 0; i < 64; ++i) {
 				if ((naviSaveValue & (1L << i)) == 0) {
+					continue;
+				}
+				if (TSingleton<NaviDataContainer>.instance.getNaviCsvData(i) == null) {
 					continue;
 				}
 				list.Add(i);
