@@ -98,6 +98,11 @@ namespace profile
                 return;
             }
 
+            if (Profile_DetailWindow.Instance.curretLists.Count <= itemIndex)
+            {
+                return;
+            }
+
             // Only an item showing one of the two known sprites is switched; any other sprite name
             // is left as is.
             if (Profile_DetailWindow.Instance.isSelectHonor(Profile_DetailWindow.Instance.curretLists[itemIndex].id))
