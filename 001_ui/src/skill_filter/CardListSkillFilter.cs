@@ -242,6 +242,8 @@ namespace skill_filter
             // Holds i of the last role whose value matched, which is that role's index + 1, so
             // that role is skipped on the next pass.
             int continueRoleIndex = 0; // 割合用 過去に判定の対象となったロールindex+1　次ロールからチェックするのに使用
+            // Every role already counted for a value, held as index + 1, so none is counted twice.
+            HashSet<int> matchedRoleIndices = new HashSet<int>();
             // filterDataから条件を取得する
             SKILL_SAME_TARGET target = filterData.target;
             FilterSkillParam skill = filterData.skill;
@@ -258,7 +260,7 @@ namespace skill_filter
                 }
 
                 // 配置効果リストがいれば次のロールを見る
-                if ( continueRoleIndex == i )
+                if ( continueRoleIndex == i || matchedRoleIndices.Contains( i ) )
                 {
                     continue;
                 }
@@ -365,6 +367,7 @@ namespace skill_filter
                         //それ以外は通常で完全一致判定
 
                         continueRoleIndex = i;
+                        matchedRoleIndices.Add( i );
                         // The outer loop's ++i runs first, so the scan restarts at index 0.
                         i = 0;
                         ++filterNum;
