@@ -199,7 +199,7 @@ namespace stage {
 			// クリアしたステージのものだけ取得し、ｙ、ｘの順番でならべる
 			var node_list_value = node_list.Where (x => clear_stage_id_list.Contains (x.info.stageid))
 																		.OrderBy (x => getGraphDepth (x))
-																		.OrderBy (x => x.info.stageid);
+																		.ThenBy (x => x.info.stageid);
 
 			// クリアしたステージのルートを全部返す
 			var ret = new List<Route> ();
