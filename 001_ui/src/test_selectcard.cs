@@ -42,9 +42,9 @@ public class test_selectcard : TSceneBaseBehaviourSingleton<test_selectcard>
 	public void selectInventory(int inv_index)
 	{
 		CardMgr instance = TSingleton<CardMgr>.instance;
-		// m_deck_info is used without a null check, so notifyUpdateDisplay must have given it a
-		// deck first. A full deck, with DECK_CARD_OLD_MAX cards, takes no more.
-		if (inv_index >= instance.cardShowResult.list.Length || m_deck_info.card_uniqid.Length >= Const.DECK_CARD_OLD_MAX)
+		// Without a deck from notifyUpdateDisplay there is nothing to add to. A full deck, with
+		// DECK_CARD_OLD_MAX cards, takes no more.
+		if (m_deck_info == null || inv_index >= instance.cardShowResult.list.Length || m_deck_info.card_uniqid.Length >= Const.DECK_CARD_OLD_MAX)
 		{
 			return;
 		}
