@@ -60,10 +60,10 @@ namespace tower_quest
 			{
 				Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1f);
 				TowerQuestMgr instance = TSingleton<TowerQuestMgr>.Instance;
-				if (instance != null)
+				if (instance != null && this.isSetQuest)
 				{
 					// infoQuest is set only by updateItem, so a click on a row that never received
-					// data reads a null entry.
+					// data is ignored.
 					instance.SelectQuest(this.infoQuest.floor);
 					TSceneBaseBehaviourSingleton<TowerQuestEntry>.Instance.notifyNext();
 				}
@@ -91,7 +91,7 @@ namespace tower_quest
 		private void OnClickHintInfo()
 		{
 			TowerQuestMgr instance = TSingleton<TowerQuestMgr>.Instance;
-			if (instance != null)
+			if (instance != null && this.isSetQuest)
 			{
 				instance.SelectQuest(this.infoQuest.floor);
 				TSceneBaseBehaviourSingleton<TowerQuestSelect>.Instance.OpenQuestInfoWindow(this.infoQuest.boss);
