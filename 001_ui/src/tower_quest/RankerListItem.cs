@@ -35,6 +35,10 @@ namespace tower_quest
 
 		private CardIcon20_00 cardIcon;
 
+		private bool cardLoading;
+
+		private proto.TowerRankingUserInfo pendingCardData;
+
 		[SerializeField]
 		private UISprite playerHead;
 
@@ -96,9 +100,16 @@ namespace tower_quest
 			if (this.cardIcon == null)
 			{
 				// The icon is created asynchronously and once per item; a second update before it
-				// arrives starts another load.
+				// arrives only replaces the data applied when it does.
+				this.pendingCardData = data;
+				if (this.cardLoading)
+				{
+					return;
+				}
+				this.cardLoading = true;
 				UIMgr.create2DAsync("Card/Card20_00", this.cardLink.transform, delegate(GameObject card)
 				{
+					this.cardLoading = false;
 					if (card == null)
 					{
 						return;
@@ -113,9 +124,9 @@ namespace tower_quest
 					this.cardIcon.viewMode = CardIcon20_00.ViewMode.Level;
 					// A leader id of -1 leaves the new icon blank; the non-async path below always
 					// applies the data.
-					if (data.leader_cardid != -1)
+					if (this.pendingCardData.leader_cardid != -1)
 					{
-						this.OnSetCard(data);
+						this.OnSetCard(this.pendingCardData);
 					}
 				}, this);
 			}
