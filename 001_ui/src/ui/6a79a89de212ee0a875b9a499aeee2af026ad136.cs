@@ -914,10 +914,11 @@ namespace ui
 								// Loading is asynchronous; the callback replaces whatever already
 								// sits in the slot. A state cleared before loading ends can still
 								// get its effect attached.
+								int index = i;
 								EffectMgr.Instance.create2DAsync( HANDSLOTSTATE_DARKNESS_FX_NAME, m_icon.transform, 0.0f, delegate( GameObject obj )
 										{
-											GameObject.Destroy( m_handslotstate_fx[i] );
-											m_handslotstate_fx[i] = obj;
+											GameObject.Destroy( m_handslotstate_fx[index] );
+											m_handslotstate_fx[index] = obj;
 										} );
 							}
 							break;
@@ -957,10 +958,11 @@ namespace ui
 								}
 								if( !string.IsNullOrEmpty( fxname ) )
 								{
+									int index = i;
 									EffectMgr.Instance.create2DAsync( fxname, m_icon.transform, 0.0f, delegate( GameObject obj )
 											{
-												GameObject.Destroy( m_state_fxs[i] );
-												m_state_fxs[i] = obj;
+												GameObject.Destroy( m_state_fxs[index] );
+												m_state_fxs[index] = obj;
 											} );
 								}
 							}
