@@ -195,9 +195,8 @@ namespace ui
 				TMonoBehaviourSingleton<CardInfoWindow>.instance.close_end_cb = () => {
 					m_card_list.updateItems();
 				};
-				// The open handler is added with +=, so handlers from earlier opens stay attached
-				// as well.
-				TMonoBehaviourSingleton<CardInfoWindow>.instance.open_end_cb += () => {
+				// Assigning open_end_cb likewise replaces any handler from an earlier open.
+				TMonoBehaviourSingleton<CardInfoWindow>.instance.open_end_cb = () => {
 					TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
 				};
 				TMonoBehaviourSingleton<CardInfoWindow>.instance.set( cardCsv.id, 1, 0 );
