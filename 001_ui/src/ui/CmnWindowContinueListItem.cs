@@ -65,8 +65,8 @@ namespace ui
                     OnSetupItemIcon();
                 }
 
-                // On the first update the icon is not there yet, so this number is skipped until a
-                // later update.
+                // On the first update the icon is not there yet, so the number is set once the icon
+                // has loaded.
                 setItemNum(item_info.num);
 
                 return true;
@@ -114,6 +114,7 @@ namespace ui
                 }
 
                 m_item_icon.setImageFromPictID(pict_id);
+                setItemNum(item_info.num);
             }
         }
     }
