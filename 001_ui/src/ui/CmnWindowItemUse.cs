@@ -154,7 +154,7 @@ namespace ui
                     {
                         m_item_picker.setItemCount(m_iteminfo_list.Count, m_iteminfo_list.Count, true);
                         // 無限のアイテム存在する時は、そいつを初期値に設定
-                        m_item_picker.setItemIndex(Math.Max(0, m_iteminfo_list.FindIndex(a => a.limit_time != 0)), false);
+                        m_item_picker.setItemIndex(Math.Max(0, m_iteminfo_list.FindIndex(a => a.limit_time == 0)), false);
 
                         m_comment_lbl.text = string.Empty;
                         if (m_navi_img.data != null)
