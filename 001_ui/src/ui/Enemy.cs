@@ -380,6 +380,12 @@ namespace ui
 														return;
 													}
 
+													if(m_playing_attack_sign == 0){
+														UnityEngine.Object.Destroy(fx_obj);
+														return;
+													}
+
+													UnityEngine.Object.Destroy(m_attack_sign);
 													m_attack_sign		= fx_obj;
 													m_attack_sign.transform.localPosition = getTargetPos();
 
@@ -1289,6 +1295,12 @@ namespace ui
 													return;
 												}
 
+												if(m_playing_attack_sign == 0){
+													UnityEngine.Object.Destroy(fx_obj);
+													return;
+												}
+
+												UnityEngine.Object.Destroy(m_attack_sign);
 												m_attack_sign		= fx_obj;
 												m_attack_sign.transform.localPosition = getTargetPos();
 
