@@ -13,6 +13,7 @@ public class GachaRe_Rarity : TMonoBehaviourSingleton<GachaRe_Rarity>
 	private Animation m_anim;
 	private AnimationState m_anim_state;
 	private GameObject m_fx;
+	private int m_fx_req;
 
 	private static readonly string ICON_NAME_FMT = "Rarity_{0:d2}";
 	private static readonly string LIMIT_ICON_NAME_FMT = "Rarity_{0:d2}_{1:d2}";
@@ -124,9 +125,15 @@ public class GachaRe_Rarity : TMonoBehaviourSingleton<GachaRe_Rarity>
 		{
 			string pathName = ICON_FX_NAMES[(int)m_rarity - 3];
 			EffectMgr instance = TSingleton<EffectMgr>.instance;
+			int req = m_fx_req;
 			// The effect arrives asynchronously, and m_fx is set only once loading completes.
 			instance.create2DAsync(string.Format(pathName, m_limit_count), Global.ANCHOR.T, Global.LAYER.N_FX, 0f, delegate(GameObject go)
 			{
+				if (req != m_fx_req)
+				{
+					Object.Destroy(go);
+					return;
+				}
 				m_fx = go;
 			});
 		}
@@ -134,6 +141,7 @@ public class GachaRe_Rarity : TMonoBehaviourSingleton<GachaRe_Rarity>
 
 	public void deleteFX()
 	{
+		m_fx_req++;
 		Object.Destroy(m_fx);
 		m_fx = null;
 	}
