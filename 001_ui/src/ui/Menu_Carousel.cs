@@ -44,6 +44,8 @@ namespace ui
 				return;
 			}
 
+			this.gameObject.SetActive(true);
+
 			// Same count means the marks already exist; rebuilding would only recreate them.
 			if(swipeList.Count == _num)
 			{
