@@ -14,6 +14,7 @@ namespace ui
       // Position correction the skill info panel last applied; other panels add the same offset.
       public Vector3 revise { get; set; }
       private bool m_initialized = false;
+      private bool m_released = false;
       private SkillInfoPanel m_skillinfopanel = null;
       private HoldSkillInfoPanel m_hold_skillinfopanel = null;
       private GrailSphrSkillInfoPanel m_grailsphr_skillinfopanel = null;
@@ -35,6 +36,10 @@ namespace ui
           // destroyed first, so only one instance of each panel stays alive.
           UIMgr.create2DAsync("Party_SkillInfoPanel", null, (obj) => {
             if (obj == null) return;
+            if (m_released) {
+              Object.Destroy(obj);
+              return;
+            }
             var panel = obj.GetComponent<SkillInfoPanel>();
             if (panel == null) {
               Object.Destroy(obj);
@@ -45,12 +50,17 @@ namespace ui
               m_skillinfopanel = null;
             }
             m_skillinfopanel = panel;
+            rebuildPanels();
             return;
           }, null);
         }
         if (m_hold_skillinfopanel == null) {
           UIMgr.create2DAsync("Party_HoldSkillInfoPanel", null, (obj) => {
             if (obj == null) return;
+            if (m_released) {
+              Object.Destroy(obj);
+              return;
+            }
             var panel = obj.GetComponent<HoldSkillInfoPanel>();
             if (panel == null) {
               Object.Destroy(obj);
@@ -61,12 +71,17 @@ namespace ui
               m_hold_skillinfopanel = null;
             }
             m_hold_skillinfopanel = panel;
+            rebuildPanels();
             return;
           }, null);
         }
         if (m_grailsphr_skillinfopanel == null) {
           UIMgr.create2DAsync("Party_GrailSphrSkillInfoPanel", null, (obj) => {
             if (obj == null) return;
+            if (m_released) {
+              Object.Destroy(obj);
+              return;
+            }
             var panel = obj.GetComponent<GrailSphrSkillInfoPanel>();
             if (panel == null) {
               Object.Destroy(obj);
@@ -77,12 +92,17 @@ namespace ui
               m_grailsphr_skillinfopanel = null;
             }
             m_grailsphr_skillinfopanel = panel;
+            rebuildPanels();
             return;
           }, null);
         }
         if (m_burstbuff_skillinfopanel == null) {
           UIMgr.create2DAsync("Party_BurstBuffSkillInfoPanel", null, (obj) => {
             if (obj == null) return;
+            if (m_released) {
+              Object.Destroy(obj);
+              return;
+            }
             var panel = obj.GetComponent<BurstBuffSkillInfoPanel>();
             if (panel == null) {
               Object.Destroy(obj);
@@ -93,12 +113,17 @@ namespace ui
               m_burstbuff_skillinfopanel = null;
             }
             m_burstbuff_skillinfopanel = panel;
+            rebuildPanels();
             return;
           }, null);
         }
         if (m_burst_skillinfopanel == null) {
           UIMgr.create2DAsync("Party_BurstSkillInfoPanel", null, (obj) => {
             if (obj == null) return;
+            if (m_released) {
+              Object.Destroy(obj);
+              return;
+            }
             var panel = obj.GetComponent<BurstSkillInfoPanel>();
             if (panel == null) {
               Object.Destroy(obj);
@@ -109,12 +134,17 @@ namespace ui
               m_burst_skillinfopanel = null;
             }
             m_burst_skillinfopanel = panel;
+            rebuildPanels();
             return;
           }, null);
         }
         if (m_burst_skill_grantinfopanel == null) {
           UIMgr.create2DAsync("Party_BurstSkillGrantInfoPanel", null, (obj) => {
             if (obj == null) return;
+            if (m_released) {
+              Object.Destroy(obj);
+              return;
+            }
             var panel = obj.GetComponent<BurstSkillGrantInfoPanel>();
             if (panel == null) {
               Object.Destroy(obj);
@@ -125,15 +155,14 @@ namespace ui
               m_burst_skill_grantinfopanel = null;
             }
             m_burst_skill_grantinfopanel = panel;
+            panel.InitPanel();
+            rebuildPanels();
             return;
           }, null);
         }
-        // This runs right after the loads are requested, so it relies on the grant panel already
-        // being assigned by the time create2DAsync returns.
-        m_burst_skill_grantinfopanel.InitPanel();
+        // The grant panel is initialized in its load callback, once it has been assigned.
         // The array takes the field values as they are at this moment. A panel assigned later by a
-        // callback is not in the array, so the loops in update, hide and positioning skip it; the
-        // null checks cover any slot still empty.
+        // callback is added to the array when it arrives; the null checks cover any slot still empty.
         m_skillinfopanels = new SkillInfoPanelBase[] {
           m_skillinfopanel,
           m_hold_skillinfopanel,
@@ -148,6 +177,19 @@ namespace ui
         return true;
       }
 
+      private void rebuildPanels()
+      {
+        if (!m_initialized) return;
+        m_skillinfopanels = new SkillInfoPanelBase[] {
+          m_skillinfopanel,
+          m_hold_skillinfopanel,
+          m_grailsphr_skillinfopanel,
+          m_burstbuff_skillinfopanel,
+          m_burst_skillinfopanel,
+          m_burst_skill_grantinfopanel
+        };
+      }
+
       /// <summary>
       /// Destroys every panel and then deletes the singleton instance. A later caller starts from a
       /// new, uninitialized manager.
@@ -157,6 +199,7 @@ namespace ui
         // The flag is cleared and the array dropped before the panels are destroyed, so the loop
         // methods return early rather than reach destroyed panels.
         m_initialized = false;
+        m_released = true;
         m_skillinfopanels = null;
         if (m_skillinfopanel != null) {
           Object.Destroy(m_skillinfopanel.gameObject);
@@ -306,8 +349,8 @@ namespace ui
         default:
           if (m_skillinfopanel == null) return;
           m_skillinfopanel.show(isShow);
-          // Unlike the main panel, the grant panel is not null-checked here.
-          m_burst_skill_grantinfopanel.show(isShow);
+          // The grant panel is null-checked separately from the main panel.
+          if (m_burst_skill_grantinfopanel != null) m_burst_skill_grantinfopanel.show(isShow);
           break;
         }
       }
