@@ -84,6 +84,7 @@ namespace ui
 		private void OnClickDecisionButton(GameObject go)
 		{
 			Dbg.Log ("OnClickDecisionButton:" + go.name);
+			clickDecisionButtonEvent();
 			// The loaded window is deactivated as soon as it arrives, so it is kept hidden.
 			UIMgr.create2DAsync("Cmn_Window09", Global.ANCHOR.C, Global.LAYER.N, (GameObject b) => 
 				{
