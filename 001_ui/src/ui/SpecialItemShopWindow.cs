@@ -117,6 +117,11 @@ namespace ui
 		protected override void DoDestroy ()
 		{
 			clickBuybuttonEvent = null;
+			var mgr = ServiceLocator<ShopMgr>.instanceNoCreate;
+			if(mgr != null)
+			{
+				mgr.item_buy_callback -= OnBuyItem;
+			}
 			base.DoDestroy ();
 		}
 	}
