@@ -110,6 +110,9 @@ namespace ui
 					// offers the next one up.
 					nowState = (SphrState)(0 + lowCount);
 					nowBtnState = (SphrState)(0 + lowCount + 1);
+					if (nowCount == limitCount) {
+						nowBtnState = SphrState.Early;
+					}
 					break;
 					
 				case SphrState.LevelMax:
