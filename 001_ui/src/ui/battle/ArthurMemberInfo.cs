@@ -87,7 +87,8 @@ namespace ui.battle
 								{
 									ArthurMemberInfoDispEntry entry_dst = m_disp[(int)DISP.ENTRY] as ArthurMemberInfoDispEntry;
 									ArthurMemberInfoDispEntry entry_src = member.info as ArthurMemberInfoDispEntry;
-									entry_dst.animation.time = entry_src.animation.time;
+									if (entry_dst != null && entry_src != null && entry_dst.animation != null && entry_src.animation != null)
+										entry_dst.animation.time = entry_src.animation.time;
 									break;
 								}
 							}
@@ -129,7 +130,8 @@ namespace ui.battle
 								{
 									ArthurMemberInfoDispEntry entry_dst = m_disp[(int)DISP.ENTRY] as ArthurMemberInfoDispEntry;
 									ArthurMemberInfoDispEntry entry_src = member.info as ArthurMemberInfoDispEntry;
-									entry_dst.animation.time = entry_src.animation.time;
+									if (entry_dst != null && entry_src != null && entry_dst.animation != null && entry_src.animation != null)
+										entry_dst.animation.time = entry_src.animation.time;
 									break;
 								}
 							}

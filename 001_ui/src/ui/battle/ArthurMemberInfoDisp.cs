@@ -26,11 +26,11 @@ namespace ui.battle
 		private Loading_Load02 m_loading_obj;
 
 		/// <summary>
-		/// Throws until the async load has assigned m_loading_obj.
+		/// Null until the async load has assigned m_loading_obj.
 		/// </summary>
 		public AnimationState animation
 		{
-			get { return this.m_loading_obj.animationState; }
+			get { return (this.m_loading_obj != null) ? this.m_loading_obj.animationState : null; }
 		}
 
 		/// <summary>
