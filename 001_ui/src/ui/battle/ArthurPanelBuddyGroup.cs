@@ -248,6 +248,9 @@ namespace ui.battle {
 		/// <summary> ゲージのループfx. </summary>
 		protected GameObject m_burstgauge_loopfx = null;
 
+		/// <summary> 満タンエフェクトを作成済みなら true. </summary>
+		protected bool m_burstgauge_maxfx_created = false;
+
 		/// <summary> ゲージのループfx用状態. </summary>
 		protected USER_BURST_GAUGE_STATE m_burstgauge_fx_state = USER_BURST_GAUGE_STATE.NONE;
 
@@ -513,9 +516,10 @@ namespace ui.battle {
 				return;
 			}
 			// The full-gauge effect is spawned only from Update(), and only while the gauge is
-			// NORMAL and the animated value is at least 100. It is spawned again on every frame
-			// that meets these conditions.
+			// NORMAL and the animated value is at least 100. It is spawned once, and again only
+			// after the animated value has dropped below 100.
 			if (value < 100) {
+				m_burstgauge_maxfx_created = false;
 				return;
 			}
 
@@ -526,6 +530,10 @@ namespace ui.battle {
 			if (data.arthur.burst_state != USER_BURST_GAUGE_STATE.NORMAL) {
 				return;
 			}
+			if (m_burstgauge_maxfx_created) {
+				return;
+			}
+			m_burstgauge_maxfx_created = true;
 
 			GameObject parent = m_fx_base_obj;
 			Vector3 pos = m_buddy_ui_grp.burstBarCover.transform.localPosition;
@@ -643,9 +651,16 @@ namespace ui.battle {
 					if (obj == null) {
 						return;
 					}
-					// The reference is stored only once loading finishes. If this method runs
-					// again before that, the earlier effect is not yet tracked and will not be
-					// destroyed.
+					// The reference is stored only once loading finishes. An effect that
+					// finishes loading after the state has left BREAK is destroyed at once, and
+					// one stored by an earlier load is replaced.
+					if (m_burstgauge_fx_state != current_state) {
+						Destroy(obj);
+						return;
+					}
+					if (m_burstgauge_loopfx != null) {
+						Destroy(m_burstgauge_loopfx);
+					}
 					m_burstgauge_loopfx = obj;
 
 					//ゲージの座標が決まってるのでこっちで設定
