@@ -30,7 +30,7 @@ namespace ui.battle
         protected override void OnDestroy()
         {
             m_event_cb = null;
-            if (m_collider == null)
+            if (m_collider != null)
             {
                 Destroy(m_collider);
                 m_collider = null;
