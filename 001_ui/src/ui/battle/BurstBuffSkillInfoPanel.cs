@@ -91,9 +91,8 @@ namespace ui.battle
 			for (int i = 0; i < Const.DECK_BUDDY_MAX; ++i)
 			{
 				var data = memberdata.arthur.deck_data.getBuddyBattleData((BATTLE5_BUDDY_TYPE)(BATTLE5_BUDDY_TYPE.BUDDY1 + i));
-				// Stops at the first missing buddy, so later buddies are never listed once a gap
-				// appears.
-				if (data == null) { return; }
+				// Skips a missing buddy and goes on to list the later ones.
+				if (data == null) { continue; }
 				_set(ref data);
 			}
 
