@@ -235,6 +235,15 @@ namespace ui.battle
 				m_pageIndex++;
 				m_page_h = set_h;
 
+				if (prev_item != null)
+				{
+					prev_item.transform.localPosition = new Vector3(
+						prev_item.transform.localPosition.x,
+						m_items[0].item.transform.localPosition.y,
+						prev_item.transform.localPosition.z
+					);
+				}
+
 				if (prev_prev_item != null)
 				{
 					// The carousel only ever moves down, to 20 below the lowest item bottom.
