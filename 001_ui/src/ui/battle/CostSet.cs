@@ -277,6 +277,12 @@ namespace ui.battle
 				if( m_state_fxs[ idx][0] == null) {
 					GameObject obj = m_cost_objs[idx];
 					EffectMgr.getInstance().create2DAsync(COST_BLOCK_FX_NAME, obj.transform, 0.0f, (GameObject a_obj_block1) => {
+						// Drops the effect when the slot was unlocked while it was loading.
+						MemberData md = BattleParamMgr.getInstance().getMemberData(BattleDefs.getPlayerMemberType());
+						if (idx >= md.arthur.hands_data.cost.block_cost) {
+							Destroy(a_obj_block1);
+							return;
+						}
 						// Destroys any effect already stored before storing the new one, in case
 						// two async requests finish for the same slot.
 						Destroy(m_state_fxs[idx][0]);
