@@ -124,7 +124,8 @@ namespace ui.battle
 
 			// A mode equal to the stored one is skipped unless is_force, so the change animation
 			// is not replayed each frame by update.
-			if (is_force || (next_mode != m_mode[actor_idx])) {//前回と同じなら変更不要
+			bool mode_changed = is_force || (next_mode != m_mode[actor_idx]);
+			if (mode_changed) {//前回と同じなら変更不要
 				// Resets scale in case an interrupted animation left the objects scaled.
 				m_anim_objs[0].transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 				m_anim_objs[1].transform.localScale = new Vector3( 1.0f, 1.0f, 1.0f);
@@ -198,11 +199,14 @@ namespace ui.battle
 				}
 			}
 			
-			// The second animation object is parked at its first frame; it runs only when an
-			// update mode sets speed back to 1.
-			foreach (AnimationState a in m_anim_objs[1].GetComponent<Animation>()) {
-				a.time = 0.0f;
-				a.speed = 0.0f;
+			// On a mode change, or while hands can still be selected, the second animation object
+			// is parked at its first frame; it runs only when an update mode sets speed back to 1.
+			MemberData md = BattleParamMgr.getInstance().getPlayerMemberData();
+			if (mode_changed || (md.arthur.hands_data.getCountRestCanSelectHand() > 0)) {
+				foreach (AnimationState a in m_anim_objs[1].GetComponent<Animation>()) {
+					a.time = 0.0f;
+					a.speed = 0.0f;
+				}
 			}
 			
 			//キャンセルボタンの状態更新
