@@ -295,7 +295,7 @@ namespace ui.battle
 				for( int i = 0;i < m_selectcards.Length;++i )
 				{
 					EnemyArthurCard card = m_selectcards[ i ];
-					if( card.Icon.gameObject.activeSelf == false )
+					if( card == null || card.Icon.gameObject.activeSelf == false )
 					{
 						continue;
 					}
