@@ -62,6 +62,8 @@ public class EnemyHPSet : INSMonoBehaviour
 	private Lerp				m_trancebar_anim;
 	private GameObject			m_trancegauge_fx_obj = null;
 	rhyme.rymFX					m_trancegauge_fx = null;
+	private bool				m_cond_icon_pos_saved = false;
+	private Vector3				m_cond_icon_base_pos = Vector3.zero;
 	private EnemyName enemyName;
 	private Enemy	parentEnemy;
 
@@ -144,10 +146,15 @@ public class EnemyHPSet : INSMonoBehaviour
 			m_trancefont_img_name = (m_trancegauge_grp.trancefont_img != null) ? m_trancegauge_grp.trancefont_img.spriteName.Substring(0, m_trancegauge_grp.trancefont_img.spriteName.Length-2) : string.Empty;
 			m_trancegauge_grp.obj.SetActive((m_trance_state != ENEMY_TRANCE_GAUGE_STATE.NONE) && true);
 			m_trancegauge_grp.bar.initialize();
+			if( m_cond_icon_pos_saved == false ) {
+				m_cond_icon_base_pos = m_cond_icon.transform.localPosition;
+				m_cond_icon_pos_saved = true;
+			}
+			m_cond_icon.transform.localPosition = m_cond_icon_base_pos;
 			if( m_trance_state == ENEMY_TRANCE_GAUGE_STATE.NONE ) {
-				// The offset is added to the current position, so each initialize with state NONE
-				// moves the icon again.
-				m_cond_icon.transform.localPosition = new Vector3(m_cond_icon.transform.localPosition.x + m_trancegauge_grp.revise_cond_icon_pos.x, m_cond_icon.transform.localPosition.y + m_trancegauge_grp.revise_cond_icon_pos.y, m_cond_icon.transform.localPosition.z);
+				// The offset is added to the position saved at the first initialize, so it is
+				// applied only once.
+				m_cond_icon.transform.localPosition = new Vector3(m_cond_icon_base_pos.x + m_trancegauge_grp.revise_cond_icon_pos.x, m_cond_icon_base_pos.y + m_trancegauge_grp.revise_cond_icon_pos.y, m_cond_icon_base_pos.z);
 			}
 
 			// An effect from an earlier use of this object is dropped. A new one is made only when
@@ -205,7 +212,7 @@ public class EnemyHPSet : INSMonoBehaviour
 		// 10000 over 3 bars gives 3333, and the remainder appears as an extra partial bar at full
 		// HP.
 		m_hpgauge_grp.bar.setRange(0.0, m_hp_max / m_hpbar_mcnt);
-		setHP(hp);
+		_updateHpBar(hp);
 	}
 	// HPとHPの最大値を設定する
 	public void setHP(long hpValue, long mhpValue)
@@ -395,6 +402,11 @@ public class EnemyHPSet : INSMonoBehaviour
 			if( m_trancegauge_fx_obj == null ) {
 				TSingleton<EffectMgr>.jcu.create2DAsync(base_fx_name, m_trancegauge_grp.obj.transform, 0.0f
 					, (go) => {
+						if( go == null ) { return; }
+						if( m_trance_state != ENEMY_TRANCE_GAUGE_STATE.TRANCE ) {
+							UnityEngine.Object.Destroy(go);
+							return;
+						}
 						// Whatever effect is current when the async result arrives is destroyed
 						// first, so only the most recent result is kept.
 						UnityEngine.Object.Destroy(m_trancegauge_fx_obj);
@@ -414,6 +426,11 @@ public class EnemyHPSet : INSMonoBehaviour
 			if( m_trancegauge_fx_obj == null ) {
 				TSingleton<EffectMgr>.jcu.create2DAsync(ohturn_fx_name, m_trancegauge_grp.obj.transform, 0.0f
 					, (go) => {
+						if( go == null ) { return; }
+						if( m_trance_state != ENEMY_TRANCE_GAUGE_STATE.OVER_HEAT ) {
+							UnityEngine.Object.Destroy(go);
+							return;
+						}
 						UnityEngine.Object.Destroy(m_trancegauge_fx_obj);
 						m_trancegauge_fx_obj = go;
 						m_trancegauge_fx = go.GetComponent<rhyme.rymFX>();
