@@ -99,6 +99,7 @@ namespace ui.battle
             case BATTLE5_MODE.TEAMRACE: {
                     EnemyDataContainer enemy_container = EnemyDataContainer.instance;
                     List<EnemyCsvData> enemys = new List<EnemyCsvData>();
+                    List<BATTLE5_MEMBER_TYPE> enemy_types = new List<BATTLE5_MEMBER_TYPE>();
                     // Slots whose enemy id has no CSV row are skipped, so enemys only holds the
                     // enemies that were found.
                     for (int i = 0; i < Const.ENEMY_BATTLE_MAX; i++) {
@@ -109,6 +110,7 @@ namespace ui.battle
                             continue;
                         }
                         enemys.Add(csv_data);
+                        enemy_types.Add(type);
                     }
 
                     // The layout key is the size names of the enemies joined in list order. Layout
@@ -129,7 +131,7 @@ namespace ui.battle
                     //---------------- CreateEnemy
                     m_wait_create_num = enemys.Count;
                     for (int i = 0; i < enemys.Count; i++) {
-                        BATTLE5_MEMBER_TYPE member_type = (BATTLE5_MEMBER_TYPE)(BATTLE5_MEMBER_TYPE.ENEMY1 + i);
+                        BATTLE5_MEMBER_TYPE member_type = enemy_types[i];
                         EnemyCsvData csv_data = enemys[i];
 
                         //---- Position
@@ -728,6 +730,9 @@ namespace ui.battle
                 // If the load failed or the hover ended before it completed, the highlight state
                 // is cleared and no effect is kept.
                 if (fx == null || m_select_enemy == null) {
+                    if (fx != null) {
+                        GameObject.Destroy(fx);
+                    }
                     onMouseOutTarget();
                     m_is_create_target_fx = false;
                     return;
@@ -745,6 +750,7 @@ namespace ui.battle
         }
         void deleteActionEffect()
         {
+            ++m_action_fx_request;
             if (m_action_hp_fx == null) {
                 return;
             }
@@ -754,6 +760,7 @@ namespace ui.battle
         void createActionEffect(Enemy enemy)
         {
             deleteActionEffect();
+            int request = m_action_fx_request;
             
             if (enemy == null) {
                 return;
@@ -792,6 +799,10 @@ namespace ui.battle
                 if (fx == null) {
                     return;
                 }
+                if (request != m_action_fx_request) {
+                    GameObject.Destroy(fx);
+                    return;
+                }
                 m_action_hp_fx = fx;
                 m_action_hp_fx.gameObject.SetActive(true);
             });
@@ -824,6 +835,7 @@ namespace ui.battle
         EnemyHPSet selectHpSet;                                         // 選択中の敵のEnemyHPSet.
         GameObject m_target_hp_fx;                                      // ハイライトポップアップ演出.
         GameObject m_action_hp_fx;                                      // 敵にアクションが発生した時の演出.
+        int m_action_fx_request;                                        // Action effect request count.
         bool m_is_create_target_fx;                                     // ターゲットのエフェクト作成状態.
 
         EnemyUIPosCsvData m_uipos_data;                                 // 現在の配置データ.
