@@ -115,7 +115,8 @@ namespace ui.battle
                         int id = i;
                         GameObjectMgr.setTransform( ref poss_parent, transform, true, true );
                         poss_parent.transform.localPosition = pos_data.poss[index][i];
-                        string path = PREFAB_NAME[index][( int )enemy_data.size];
+                        int mode_index = ( mode == BATTLE5_MODE.EXPLORE ) ? 0 : ( mode == BATTLE5_MODE.TEAMBATTLE ) ? 1 : 2;
+                        string path = PREFAB_NAME[mode_index][Mathf.Min( ( int )enemy_data.size, PREFAB_NAME[mode_index].Length - 1 )];
                         UIMgr.create2DAsync( path, poss_parent.transform, ( bp ) =>
                         {
                             if( bp == null ) { return; }
@@ -157,7 +158,7 @@ namespace ui.battle
             for( int i = 0; i < lt.transform.childCount; )
             {
                 var child = lt.transform.GetChild( i );
-                if( child.name.Contains( TARGET_STAR ) || child.name.Contains( TARGET_SQUARE ) )
+                if( enemy_list.Count > 0 && ( child.name.Contains( TARGET_STAR ) || child.name.Contains( TARGET_SQUARE ) ) )
                 {
                     // 1個目の敵
                     Enemy script = enemy_list[0];
