@@ -18,6 +18,7 @@ namespace ui.battle
 		#endregion
 		#region private変数
 		bool m_is_open = false;
+		bool m_wall_pending = false;
 		#endregion
 		#region property
         public string InAnimationName() { return "Cmn_Fade_In_00"; }
@@ -45,8 +46,10 @@ namespace ui.battle
 			// opening.
 			if( IsOpen ) return;
 			IsOpen = true;
-			// The wall is created before the fade and cleared only after the fade finishes.
+			// The wall is created before the fade and cleared once the fade finishes, or by a
+			// Close that comes first.
 			TSingleton<ScreenEffectMgr>.instance.createWall();
+			m_wall_pending = true;
 			gameObject.SetActive( true );
 			// String-named coroutines are needed here because StopCoroutine by name only stops
 			// coroutines started by name.
@@ -61,6 +64,11 @@ namespace ui.battle
 			if( ! IsOpen ) return;
 			IsOpen = false;
 			StopCoroutine( "PlayOpenAnimation" );
+			if( m_wall_pending )
+			{
+				TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
+				m_wall_pending = false;
+			}
 			StartCoroutine( "PlayCloseAnimation" );
 		}
 
@@ -82,6 +90,7 @@ namespace ui.battle
 
 			}
 			TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
+			m_wall_pending = false;
 		}
 		/// <summary>
 		/// アウトアニメーション処理
