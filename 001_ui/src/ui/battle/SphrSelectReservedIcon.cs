@@ -22,6 +22,8 @@ namespace ui.battle
 
 		private Sphere20_00 sphrIcon;
 
+		private bool sphrIconLoading;
+
 		private SphrInfo sphrInfo;
 
 		/// <summary>
@@ -58,16 +60,18 @@ namespace ui.battle
 				this.sphrInfo = sphrBattleData.info;
 				// The icon prefab loads asynchronously the first time and is reused afterward; the
 				// callback reads sphrInfo at load time, so the latest reservation wins.
-				if (this.sphrIcon == null)
+				if (this.sphrIcon == null && !this.sphrIconLoading)
 				{
+					this.sphrIconLoading = true;
 					UIMgr.create2DAsync("Sphere/Sphere20_00", this.icon_link, delegate(GameObject prefab)
 					{
+						this.sphrIconLoading = false;
 						this.sphrIcon = prefab.GetComponent<Sphere20_00>();
 						this.sphrIcon.setEnableBoxCol(false);
 						this.setSphrIcon();
 					}, this);
 				}
-				else
+				else if (this.sphrIcon != null)
 				{
 					this.sphrIcon.gameObject.SetActive(true);
 					this.setSphrIcon();
