@@ -187,8 +187,8 @@ namespace ui.card
 		}
 
   		/// <summary>
-  		/// The picker handler is added on every open, so after n opens one pick runs
-  		/// OnDecisionPicker n times. Skipped empty strings shift the indices.
+  		/// The picker handler is attached once per open, replacing any earlier
+  		/// attachment. Skipped empty strings shift the indices.
   		/// </summary>
   		private void OnPickerOpen(GameObject obj)
 		{
@@ -200,6 +200,7 @@ namespace ui.card
 					texts.Add( str );
 				}
 			}
+			batchTypeSelectPicker.OnDecisionButtonFunc -= OnDecisionPicker;
 			batchTypeSelectPicker.OnDecisionButtonFunc += OnDecisionPicker;
 			batchTypeSelectPicker.OpenWithTextsAndIndex( texts.ToArray(), selectedBatchTypeIndex );
 		}
