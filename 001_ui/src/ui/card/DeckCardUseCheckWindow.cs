@@ -216,7 +216,7 @@ namespace ui.card
 			// and uniqid stays 0.
 			if (deckSphereUniqueIDArray != null && deckSphereUniqueIDArray.Length != 0)
 			{
-				if (index < deckSphereUniqueIDArray.Length)
+				if (deckCardUniqueIDArray == null && index < deckSphereUniqueIDArray.Length)
 				{
 					data.uniqid = deckSphereUniqueIDArray[index];
 				}
@@ -232,7 +232,7 @@ namespace ui.card
 			// Buddies are reached only when there are no spheres.
 			if (deckBuddyUniqueIDArray != null && deckBuddyUniqueIDArray.Length != 0)
 			{
-				if (index < deckBuddyUniqueIDArray.Length)
+				if (deckCardUniqueIDArray == null && index < deckBuddyUniqueIDArray.Length)
 				{
 					data.uniqid = deckBuddyUniqueIDArray[index];
 				}
