@@ -69,9 +69,9 @@ namespace ui.card_inve
                 OnSelectViewModeImpl(selected_viewmode);
             };
 
-            // Only an index with no mapped stat yields None, and only then is skill data for all
-            // cards preloaded before reporting; every mapped mode reports at once.
-            if (selected_viewmode == ui.common.CardIcon20_00.ViewMode.None)
+            // Only the Skill mode preloads skill data for all cards before reporting; every
+            // other mode reports at once.
+            if (selected_viewmode == ui.common.CardIcon20_00.ViewMode.Skill)
             {
                 global::battle.SkillParameterCacheRunner.StartAllCard(this, cb);
             }
