@@ -17,6 +17,7 @@ namespace ui.cardinfo
 		}
 
 		private CardInfoHowToGetCardWindow howToGetCardWinfow;
+		private bool isLoadingWindow;								//ウィンドウ読み込み中
 		private OPEN_TYPE nowOpenType;							//現在のオープン時。CLEAR_DECK_OPEN or SINGLE_OPEN
 
 		public  OPEN_TYPE openType { set { this.nowOpenType = value; } }
@@ -33,8 +34,8 @@ namespace ui.cardinfo
 		{
 			if (this.howToGetCardWinfow != null)
 			{
-				// This destroys the window component only, not its GameObject.
-				GameObject.Destroy(this.howToGetCardWinfow);
+				// The window sits under the anchor, so its GameObject is destroyed with it.
+				GameObject.Destroy(this.howToGetCardWinfow.gameObject);
 				this.howToGetCardWinfow = null;
 			}
 			base.OnDestroy();
@@ -47,9 +48,12 @@ namespace ui.cardinfo
 			if (this.howToGetCardWinfow == null)
 			{
 				// The window loads asynchronously, so OpenWindow runs in the callback; a second
-				// click before it arrives starts another load.
+				// click before it arrives is ignored.
+				if (this.isLoadingWindow) return;
+				this.isLoadingWindow = true;
 				UIMgr.create2DAsync("CardInfo_HowtoGet", Global.ANCHOR.C, Global.LAYER.N_TOP, (obj) =>
 				{
+					this.isLoadingWindow = false;
 					if (obj == null) return;
 					this.howToGetCardWinfow = obj.GetComponent<CardInfoHowToGetCardWindow>();
 					OpenWindow();
