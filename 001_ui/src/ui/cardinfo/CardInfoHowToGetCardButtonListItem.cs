@@ -18,10 +18,9 @@ namespace ui.cardinfo
 		private const long FEATURE_BATTLE_STAGE			= 16384L;
 		private const long FEATURE_MULTI_BATTLE			= 4096L;
 		/// <summary>
-		/// This is the sign bit of a 32-bit int, sign-extended into a long, so the AND also keeps
-		/// the upper bits of the flags.
+		/// This is bit 31 of the flags, held as a positive long so the AND keeps only that bit.
 		/// </summary>
-		private const long FEATURE_MULTI_BATTLE_TOWER	= -2147483648L;
+		private const long FEATURE_MULTI_BATTLE_TOWER	= 2147483648L;
 		private const long FEATURE_EVO_FUSION			= 131072L;
 
 		[SerializeField] UILabel getLocationName; // ボタン内の説明
@@ -108,6 +107,7 @@ namespace ui.cardinfo
 			// Scale is reset to 1 before measuring, so a reused item does not keep an earlier
 			// shrink.
 			this.cannotGetText.gameObject.SetActive(false);
+			this.buttonObj.SetActive(true);
 			this.getLocationName.text = text;
 			float labelWidth = GetLabelWidth(getLocationName.text);
 			int cnt = 0;
