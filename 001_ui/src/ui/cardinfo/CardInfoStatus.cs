@@ -172,9 +172,9 @@ namespace ui.cardinfo
 
 		public void set(int card_table_id, bool is_max_lv)
 		{
-			// This overload does not call clear(), so m_card_info from an earlier set remains.
-			// While it is non-null, updateStatus and updateParam keep drawing that card and ignore
-			// this table id.
+			// This overload does not call clear(), but it drops m_card_info from an earlier set
+			// so that updateStatus and updateParam draw this table id.
+			m_card_info = null;
 			m_is_max_lv = is_max_lv;
 
 			m_card_csvdata = TSingleton<CardDataContainer>.instance.getCardCsvData(card_table_id);
@@ -549,12 +549,15 @@ namespace ui.cardinfo
 			{
 				if (m_status_grp.card_img != null)
 				{
-					// This path loads directly with no pending-load guard. If set is called again
-					// quickly, an older callback can finish after a newer one and leave the
-					// previous card's image showing.
+					// This path loads directly with no pending-load guard. A callback only applies
+					// its texture if the card it was requested for is still the current one.
+					proto.CardInfo load_info = m_card_info;
 					TextureMgr.loadCardIconAsync(m_card_info.cardid, TextureMgr.KIND.HALF, false, (tex) =>
 					{
-						m_status_grp.card_img.mainTexture = tex;
+						if (m_card_info == load_info)
+						{
+							m_status_grp.card_img.mainTexture = tex;
+						}
 					}, this);
 				}
 
