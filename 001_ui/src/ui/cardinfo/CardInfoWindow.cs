@@ -946,7 +946,7 @@ public class CardInfoWindow
 			return	;
 		}
 		// The lock flag is set locally before the request is sent. onCardLock then updates the
-		// icon and button, or shows the error text.
+		// icon and button, or restores the flag and shows the error text.
 		m_card_info.is_lock = 1;
 		CardMgr.inst.CardLockSend( m_card_info );
 	}
@@ -1028,6 +1028,10 @@ public class CardInfoWindow
 		if( recv.res_code < 0 )
 		{
 			// A negative res_code is an error, and the icon and button are left unchanged.
+			if( m_card_info != null )
+			{
+				m_card_info.is_lock = 0;
+			}
 			dispBeltWindow( recv.res_str );
 			return	;
 		}
@@ -1048,6 +1052,10 @@ public class CardInfoWindow
 		// エラー.
 		if( recv.res_code < 0 )
 		{
+			if( m_card_info != null )
+			{
+				m_card_info.is_lock = 1;
+			}
 			dispBeltWindow( recv.res_str );
 			return	;
 		}
@@ -1379,9 +1387,9 @@ public class CardInfoWindow
 		{
 			return false;
 		}
-		// Returns true only when a cache exists and AddCallbackIfRunning returns false. With no
+		// Returns true only when a cache exists and AddCallbackIfRunning returns true. With no
 		// cache it returns false, so open goes ahead at once.
-		return !this.skillParameterCache.AddCallbackIfRunning(_ => callback());
+		return this.skillParameterCache.AddCallbackIfRunning(_ => callback());
 	}
 
 	//! ストーリーボタン出す判定
