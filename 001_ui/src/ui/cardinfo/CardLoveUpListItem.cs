@@ -29,6 +29,8 @@ namespace ui.cardinfo
         private int m_drag_exec_count = 0;					// [ドラッグ使用]実行回数
         private Vector3 pressPos = Vector3.zero;			// マウスオーバー開始位置
         private bool m_is_selectable = true;                // 選択可能時か
+        private bool m_is_icon_loading = false;             // アイコン読み込み中か
+        private CardLoveUpWindow.ListItemData m_icon_item_data = null;	// アイコンに反映するデータ
 
 		// =============================================
 		// MonoBehaviour.
@@ -183,23 +185,26 @@ namespace ui.cardinfo
                 return false;
             }
 
-            if (m_item_icon == null)
+            m_icon_item_data = item_data;
+            if (m_item_icon == null && !m_is_icon_loading)
             {
-                // The icon loads asynchronously and is set up with the item data captured now;
-                // until the callback runs, later updates leave the icon unchanged.
+                // The icon loads asynchronously once and is set up with the latest item data
+                // recorded by updateItem when the callback runs.
+                m_is_icon_loading = true;
                 UIMgr.create2DAsync("Item/Item10_00", m_link_item, (GameObject a) =>
                 {
+                    m_is_icon_loading = false;
                     if (a != null)
                     {
                         m_item_icon = a.GetComponent<ui.common.ItemIcon10_00>();
                         m_item_icon.initialize(1, 0);
                         m_item_icon.setNumType(ui.common.ItemIcon10_00.NUM_TYPE.COMMON);
-                        m_item_icon.setDataFromID(item_data.item_info.itemid);
-                        m_item_icon.setNum(item_data.item_info.num);
+                        m_item_icon.setDataFromID(m_icon_item_data.item_info.itemid);
+                        m_item_icon.setNum(m_icon_item_data.item_info.num);
                     }
                 }, this);
             }
-            else
+            else if (m_item_icon != null)
             {
                 m_item_icon.setDataFromID(item_data.item_info.itemid);
                 m_item_icon.setNum(item_data.item_info.num);
