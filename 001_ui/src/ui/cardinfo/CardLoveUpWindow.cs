@@ -646,6 +646,10 @@ namespace ui.cardinfo
                 {
                     return;
                 }
+                if (m_skillLvUpEffect != null)
+                {
+                    GameObject.Destroy(m_skillLvUpEffect);
+                }
                 m_skillLvUpEffect = obj;
             });
         }
