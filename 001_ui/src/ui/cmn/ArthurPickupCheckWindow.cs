@@ -90,10 +90,10 @@ namespace ui.cmn
 		{
             gachaPickupType = ArthurPickupType.Arther;
 			gachaArthurList.Clear();
-			// The list is held by reference, not copied, so later changes by the caller show here.
-			// Clear runs on the old list before the swap, so a list passed in an earlier call is
-			// emptied.
-			gachaArthurList = list;
+			// The list is copied, so later changes by the caller do not show here.
+			// Clear runs on the window's own previous copy, so a list passed in an earlier call is
+			// left intact.
+			gachaArthurList = new List<GachaInfo>(list);
 			gachaExecutionType = executionType;
 			labelArthurGacha.text = StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.GACHA, 90 ,1));
 			labelSelectGacha.enabled = false;
