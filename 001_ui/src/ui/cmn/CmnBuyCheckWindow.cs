@@ -97,6 +97,7 @@ namespace ui.cmn {
 			
 			) ;
 			
+			InitWait() ;
 			UIMgr.create2DAsync( "Cmn_WindowBuyChk03" , Global.ANCHOR.C , Global.LAYER.N_TOP, ( gameObj ) =>
 			{
 				// 生成完了通知
@@ -131,8 +132,10 @@ namespace ui.cmn {
 		{
 			// Handlers are added to the warning window on every multi-item buy, so they are
 			// removed here to keep them from stacking across openings.
-			buyCheckWarningWindow.onBuyButtonFunc -= onBuyButtonFunc ;
-			buyCheckWarningWindow.onCancelButtonFunc -= onCancelButtonFunc ;
+			if( buyCheckWarningWindow != null ) {
+				buyCheckWarningWindow.onBuyButtonFunc -= onBuyButtonFunc ;
+				buyCheckWarningWindow.onCancelButtonFunc -= onCancelButtonFunc ;
+			}
 			base.DoClose() ;
 		}
 
