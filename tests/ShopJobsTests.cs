@@ -579,6 +579,16 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnExchangeButton@1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=5", "ui.cmn.CmnWindow02.OnLeftButton");
 		}
 
+		// The same exchange near the potions' cap (97 held, 99 at most): the five sets typed come down to the two that still
+		// fit under the cap (one potion a set), which the exchange gives.
+		[Fact]
+		public void ItemExchangeNearTheCapGivesTheSetsThatFit()
+		{
+			EngineScenes.WithData(d => { string p = System.IO.Path.Combine(d, "user.json"); System.IO.File.WriteAllText(p, System.IO.File.ReadAllText(p).Replace("{ \"itemid\": 3001, \"num\": 5 }", "{ \"itemid\": 3001, \"num\": 97 }")); }, () =>
+				Run(run => Assert.Equal((4, 99), (run.Server.State.ItemNum(3005), run.Server.State.ItemNum(3001))),
+					"menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnExchangeButton@1", "ui.cmn.CmnItemExchangePickerWindow.OnExchangeButton=5", "ui.cmn.CmnWindow02.OnLeftButton"));
+		}
+
 		// Stamps: the chat editor's third stamp (its row tapped) goes to the deck's first free slot, saved (StampDeckSet) on the way back.
 		[Fact]
 		public void StampDeckSavedFromTheChatEditor()

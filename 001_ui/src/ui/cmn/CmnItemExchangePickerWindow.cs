@@ -168,9 +168,9 @@ namespace ui.cmn
                 var totalHaveNum = (result * this.exchangeNum) + this.nowHaveNum;
                 if (this.maxHaveNum < totalHaveNum)
                 {
-                    // Example: cap 99, holding 90, 5 per exchange, need 2 gives (99-90)/(5*2) = 0.
-                    // The divisor includes needNum, so this bound is tighter than plain cap room.
-                    return (this.maxHaveNum - this.nowHaveNum) / (this.exchangeNum * needNum);
+                    // Example: cap 99, holding 90, 5 per exchange gives (99-90)/5 = 1.
+                    // The bound is the cap room counted in whole exchanges.
+                    return (this.maxHaveNum - this.nowHaveNum) / this.exchangeNum;
                 }
             }
 
