@@ -92,6 +92,10 @@ namespace ui.cmn
 		private void Destroy() {
 			CmnTextPickerItem.resetItemUpdateFunc();
 		}
+
+		protected override void DoDestroy() {
+			CmnTextPickerItem.OnItemUpdateFunc -= GetString;
+		}
 		//--------------------------------------------
 		protected override void DoClose() {
 			if(OnCloseFunc != null) {
