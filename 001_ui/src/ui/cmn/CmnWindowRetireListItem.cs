@@ -51,8 +51,8 @@ public class CmnWindowRetireListItem : ui.common.DynamicListItem
 		// アイテムアイコンを作成する
 		if(null == m_item_icon)
 		{
-			// The icon loads asynchronously, so its image is set in the callback. The count is set
-			// right away only if the icon already exists.
+			// The icon loads asynchronously, so its image and count are set in the callback. The
+			// count is set right away only if the icon already exists.
 			UIMgr.create2DAsync(
 				"Item/Item10_00", m_link_item.transform,
 				OnCreateItemIcon,
@@ -114,6 +114,7 @@ public class CmnWindowRetireListItem : ui.common.DynamicListItem
 			pictID = TextureMgr.getRewardPictID((REWARD_TYPE)reward.type, reward.reward_typeid);
 		}
 		m_item_icon.setImageFromPictID(pictID);
+		setItemNum(reward.num);
 	}
 }
 
