@@ -102,6 +102,11 @@ namespace ui.cmn
 				GameObject.Destroy(buyCrystalConfirmWindow.gameObject);
 				buyCrystalConfirmWindow = null;
 			}
+			// 詳細ウインドウを削除.
+			if (crystalDetailWindow != null) {
+				GameObject.Destroy(crystalDetailWindow.gameObject);
+				crystalDetailWindow = null;
+			}
 			// シーンのコールバックを削除
 			if (init) {
 				TSingleton<scene.SimpleSceneMgr>.Instance.rendition_s_start_callback -= OnChangeScene;
