@@ -72,6 +72,7 @@ namespace ui.common
             }
             else
             { 
+                m_cmn_banner_tex.enabled = true;
                 banner_data.tex.filterMode = FilterMode.Point;
             }
 
