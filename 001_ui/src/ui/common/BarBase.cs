@@ -195,9 +195,9 @@ namespace ui.common
             }
             else if (m_max != m_min)
             {
-                // The share is val divided by the range, without subtracting min; for example val
+                // The share is val minus min divided by the range; for example val
                 // 50 with range 0..100 gives 0.5. It is clamped to 0..1 below.
-                m_per = (0.0 < m_val) ? ((float)(m_val / (m_max - m_min))) : 0.0f;
+                m_per = (m_min < m_val) ? ((float)((m_val - m_min) / (m_max - m_min))) : 0.0f;
 
                 if (m_per < 0.0f)
                 {
