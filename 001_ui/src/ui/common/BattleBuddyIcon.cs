@@ -94,11 +94,12 @@ namespace ui.common
 			return true;
 		}
 		/// <summary>
-		/// Unlike the base, a null clears only m_data and leaves m_skill_data as it was.
+		/// Unlike the base, a null clears only m_data and m_skill_data.
 		/// </summary>
 		protected override void _setData(BuddyCsvData buddy_data) {
 			if(buddy_data == null) {
 				m_data = null;
+				m_skill_data = null;
 				return;
 			}
 			
