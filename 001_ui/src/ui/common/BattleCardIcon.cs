@@ -55,7 +55,7 @@ namespace ui.common
 					if( !patterns[i].setVisible(false) ) { goto INIT_ERROR; }
 				}
 
-				if( !patterns[idx].setVisible(true) )
+				if( idx>=0 && !patterns[idx].setVisible(true) )
 				{
 					goto INIT_ERROR;
 				}
