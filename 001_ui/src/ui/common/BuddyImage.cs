@@ -298,6 +298,7 @@ public class BuddyImage : IconAsyncImage
         {
             // Invalid data or an empty path still goes through the callbacks so the images end up
             // disabled with no texture.
+            m_last_load_icon_path = string.Empty;
             onLoadIcon(null);
             onLoadBG(null);
         }
