@@ -69,6 +69,7 @@ namespace ui.common
         [UnityEngine.SerializeField]
         private NumberTipSpriteLong m_fame_lbl;
         private UnityEngine.GameObject m_job_fx;
+        private string m_job_fx_request;
         private UnityEngine.GameObject m_same_card_effect;
         [UnityEngine.SerializeField]
         private UnityEngine.Animation m_left_top_animation;
@@ -333,7 +334,7 @@ namespace ui.common
             {
                 // If a second load finishes after one effect is stored, the later one is
                 // destroyed, so at most one effect stays attached.
-                if (m_same_card_effect != null)
+                if (m_same_card_effect != null || !m_param_up_icon.activeSelf)
                 {
                     UnityEngine.Object.Destroy(effect);
                 }
@@ -514,10 +515,12 @@ namespace ui.common
             {
                 UnityEngine.Object.Destroy(m_job_fx);
                 m_job_fx = null;
+                m_job_fx_request = null;
                 return;
             }
             // For example, type 3 gives "ef_Cmn_ArthurIcon03".
             string fxName = string.Format(JOB_FX_NAME_FMT, (int)targetType);
+            m_job_fx_request = fxName;
             // The match is by containment so a suffixed instance name still counts as the same
             // effect, and no duplicate is requested.
             if (m_job_fx != null && m_job_fx.name.Contains(fxName))
@@ -529,6 +532,11 @@ namespace ui.common
                 // A failed load leaves the current effect as it is.
                 if (effect == null)
                 {
+                    return;
+                }
+                if (m_job_fx_request != fxName)
+                {
+                    UnityEngine.Object.Destroy(effect);
                     return;
                 }
                 if (m_job_fx == null)
