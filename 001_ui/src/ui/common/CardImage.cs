@@ -104,9 +104,9 @@ namespace ui.common
 
 		public virtual void UpdateRenderer()
 		{
-			// Reloads only when the renderer shows a different picture; this assumes a renderer
-			// has already been created.
-			if (Data != null && Data.pict_id.normal != rendererImpl.PictID)
+			// Reloads only when the renderer shows a different picture; does nothing while no
+			// renderer exists.
+			if (Data != null && rendererImpl != null && Data.pict_id.normal != rendererImpl.PictID)
 			{
 				updateImage();
 			}
@@ -285,6 +285,7 @@ namespace ui.common
 			{
 				// Invalid data or an empty path clears both images through the normal load
 				// handlers.
+				m_last_load_icon_path = string.Empty;
 				onLoadIcon(null);
 				onLoadBG(null);
 			}
