@@ -42,6 +42,7 @@ namespace ui.common
         [SerializeField] private GameObject m_not_have_icon;          //!< もってないアイコン
         [SerializeField] private WidgetChildColorChange m_color_change;          // リーダーにできるかできないかによって色を黒くする
         private GameObject m_job_fx;
+        private string m_job_fx_request;
         private static readonly string JOB_FX_NAME_FMT = "ef_Cmn_ArthurIcon{0:d2}";
 
         [SerializeField] private Color m_enable_color = Color.white;          // 操作できるときの色
@@ -84,7 +85,8 @@ namespace ui.common
             initialize(20, false);
 
             // 見た目に反映されていない可能性があるので、再設定しておく.
-            viewMode = m_view_mode;
+            updateIconDisp(m_info);
+            OnEnable();
             // Both markers start hidden; setNotHaveIconVisible(false) also resets the colour
             // filter to the enabled colour.
             setLockIconVisible(false);
@@ -149,9 +151,11 @@ namespace ui.common
             {
                 Destroy(m_job_fx);
                 m_job_fx = null;
+                m_job_fx_request = null;
                 return;
             }
             string request_effect_name = string.Format(JOB_FX_NAME_FMT, (int)requestArthurType);
+            m_job_fx_request = request_effect_name;
             // The effect object's name is checked by substring, so a request for the type already
             // shown returns early instead of loading a second copy.
             if (m_job_fx != null && m_job_fx.name.Contains(request_effect_name))
@@ -159,12 +163,17 @@ namespace ui.common
                 return;
             }
             // Loading is asynchronous and several requests can be in flight; the callback keeps at
-            // most one effect: it adopts the first result, discards a duplicate of the same name,
-            // and otherwise replaces the old effect with the new one.
+            // most one effect: it drops a result that is no longer the latest request, adopts the
+            // first result, discards a duplicate of the same name, and otherwise replaces the old
+            // effect with the new one.
             TSingleton<EffectMgr>.instance.create2DAsync(request_effect_name, m_job_icon.transform, 0, (obj) =>
             {
-                // If the effect was destroyed or never set while this load was pending, the new
-                // object simply becomes the current effect.
+                if (m_job_fx_request != request_effect_name)
+                {
+                    Destroy(obj);
+                    return;
+                }
+                // If no effect is set, the new object becomes the current effect.
                 if (m_job_fx == null)
                 {
                     m_job_fx = obj;
