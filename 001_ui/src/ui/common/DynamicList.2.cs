@@ -170,7 +170,7 @@ namespace ui.common
                         if( m_initialized )
                         {
                             // 既に初期化が完了している場合は再表示
-                            setItemCount( m_item_count );
+                            setItemCount( m_item_count, true );
                         }
                         else
                         {
