@@ -43,9 +43,9 @@ public class DynamicLoopList : DynamicList
 
     public override void setItemIndex(int _index, bool _is_skip = false)
     {
-        // This passes the flat index as X and the row as Y; the 2D overload clamps X only when
+        // This passes the column as X and the row as Y; the 2D overload clamps X only when
         // _is_skip is false.
-        int x = _index;
+        int x = _index % item_count_x;
         int y = _index / item_count_x;
         setItemIndex(x, y, _is_skip);
     }
