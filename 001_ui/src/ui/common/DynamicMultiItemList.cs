@@ -384,6 +384,7 @@ public class DynamicMultiItemList : CtrlClip {
 
 			// コピー先アイテムを取得
 			DynamicMultiItemListItem copied_item = getUnUsedItem(item_layout.item_kind);
+			if(copied_item == null) { continue; }
 
 			// インデックス更新
 			copied_item.index = item_layout.item_index;
@@ -459,7 +460,7 @@ public class DynamicMultiItemList : CtrlClip {
 				pos_min_y = calc_min_y;
 			}
 
-			if(map_index_x >= m_item_count_x) {
+			if(item_cost_x >= m_item_count_x) {
 				item_cost_x = 0;
 				cost_y = cost_max_y;
 				pos_x = 0f;
@@ -647,6 +648,7 @@ public class DynamicMultiItemList : CtrlClip {
 					obj.SetActive(false);
 					GameObject.Destroy(obj);
 				}
+				item_objs_1_type.RemoveRange(item_count,item_objs_1_type.Count - item_count);
 			}
 
 			// 再生成
