@@ -497,8 +497,8 @@ namespace ui.common
                 if( index >= m_item_count )
                 {
                     index = m_item_count_x * fiy + fix - ( index - m_item_count + 1 );
-                    ix = index % m_item_show_count_x;
-                    iy = index / m_item_show_count_x;
+                    ix = index % m_item_count_x;
+                    iy = index / m_item_count_x;
                 }
                 Vector2 fpos = new Vector2( m_im_w * ix, - ( m_im_h * iy ) );
 
