@@ -22,6 +22,12 @@ namespace ui.common {
 		/// arrives.
 		/// </summary>
 		protected string	m_last_load_icon_path = string.Empty;
+		// Background path requested last; results for other paths are dropped.
+		private string		m_last_load_bg_path = string.Empty;
+
+		// Material copies made by independentMaterial and owned by this icon.
+		private Material	m_own_img_mat = null;
+		private Material	m_own_bg_mat = null;
 
 		// カード一覧の行ではインベントリのキャッシュを持つ
 		public Utility.ObjectCache IconCache { get; set; }
@@ -39,6 +45,15 @@ namespace ui.common {
 
 		protected override void OnDestroy() {
 			this.release();
+
+			if(this.m_own_img_mat != null) {
+				Destroy(this.m_own_img_mat);
+				this.m_own_img_mat = null;
+			}
+			if(this.m_own_bg_mat != null) {
+				Destroy(this.m_own_bg_mat);
+				this.m_own_bg_mat = null;
+			}
 
 			this.m_img = null;
 			this.m_bg_img = null;
@@ -80,11 +95,21 @@ namespace ui.common {
 			if( this.m_img != null ){
 				// Copies give this icon its own materials so changes do not reach others sharing
 				// the material.
-				this.m_img.material = new Material(this.m_img.material);
+				Material prev_img_mat = this.m_own_img_mat;
+				this.m_own_img_mat = new Material(this.m_img.material);
+				this.m_img.material = this.m_own_img_mat;
+				if(prev_img_mat != null) {
+					Destroy(prev_img_mat);
+				}
 			}
 
 			if( this.m_bg_img != null ){
-				this.m_bg_img.material = new Material(this.m_bg_img.material);
+				Material prev_bg_mat = this.m_own_bg_mat;
+				this.m_own_bg_mat = new Material(this.m_bg_img.material);
+				this.m_bg_img.material = this.m_own_bg_mat;
+				if(prev_bg_mat != null) {
+					Destroy(prev_bg_mat);
+				}
 			}
 		}
 		
@@ -103,6 +128,8 @@ namespace ui.common {
 		virtual protected void updateImage() {
 			string file_name = this.getLoadIconPath();
 			this.m_is_load_end = false;
+			this.m_last_load_icon_path = string.Empty;
+			this.m_last_load_bg_path = string.Empty;
 
 			// 一旦表示をOFF
 			if(this.m_img != null) {
@@ -128,7 +155,12 @@ namespace ui.common {
 				if(this.m_bg_img != null) {
 					string bg_path = this.getLoadIconBGPath();
 					if(!string.IsNullOrEmpty(bg_path)) {
-						TextureMgr.loadAsync(bg_path, this.onLoadBG, this);
+						this.m_last_load_bg_path = bg_path;
+						TextureMgr.loadAsync(bg_path, (res_tex) => {
+							if(bg_path == this.m_last_load_bg_path) {
+								this.onLoadBG(res_tex);
+							}
+						}, this);
 					}
 				}
 			} else {
@@ -184,6 +216,9 @@ namespace ui.common {
 
 		//画像を読み込んだコールバック
 		protected void onLoadIcon(Texture2D res_tex) {
+			if(res_tex != null && res_tex.name != Path.GetFileName(this.m_last_load_icon_path)) {
+				return;
+			}
 			// Set first so updateImage can tell a load that ended during loadAsync.
 			this.m_is_load_end = true;
 			this._onLoadIcon(res_tex);
