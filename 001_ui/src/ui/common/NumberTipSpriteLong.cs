@@ -154,6 +154,7 @@ namespace ui.common {
 				else
 				{
 					num = (int)value;
+					m_param_float_num = param_num;
 				}
 			}
 		}
@@ -274,6 +275,7 @@ namespace ui.common {
 			else
 			{
 				setup_core();
+				updateNumber();
 			}			
 	    }
 
@@ -342,7 +344,7 @@ namespace ui.common {
 		/** 小数の値を更新する */
 		public void updateNumber( float num)
 		{
-			// Clearing param_num keeps the minus sign hidden, so a negative float shows no sign.
+			// Clearing param_num leaves the sign of a float to m_param_float_num.
 			param_num = 0;
 
 			if (m_setup && num == m_param_float_num && m_is_float)
@@ -393,8 +395,8 @@ namespace ui.common {
 					child.localPosition.y,
 					child.localPosition.z );
 			case UIWidget.Pivot.Left:
-				// Counts digits of the int value, so a minus sign counts as one digit.
-				int num_cnt = this.num.ToString().Length;
+				// Counts digits of the long value, so a minus sign counts as one digit.
+				int num_cnt = this.num_long.ToString().Length;
 
 				Transform num_child = null;
 				if( num_cnt <= sp_num.Length )
@@ -741,7 +743,7 @@ namespace ui.common {
 
 			if( minus_sprite != null )
 			{
-				if( minus_flag && param_num < 0 )
+				if( minus_flag && ( m_is_float ? m_param_float_num < 0 : param_num < 0 ) )
 				{
 					// The sign sits next to the highest shown digit, or the last sprite when
 					// digits are fixed.
