@@ -51,6 +51,7 @@ namespace ui.common
 
         public void SetSelectIndex( int index )
         {
+            lastSelectIndex = index;
             // Negative indexes are not rejected and would throw on the list access.
             if( index >= pageMarkItems.Count ) return;
 
@@ -70,10 +71,10 @@ namespace ui.common
 
         public void SetPageCount( int count )
         {
+            lastMarkCount = count;
             if( originalMark == null )
             {
                 // Without a template the count is only stored, to be applied in Awake.
-                lastMarkCount = count;
                 return;
             }
 
@@ -100,6 +101,12 @@ namespace ui.common
                     var item = pageMarkItems.Last();
                     pageMarkItems.Remove(item);
                     Destroy(item.gameObject);
+                }
+
+                if( SelectIndex >= count )
+                {
+                    if( count > 0 ) SetSelectIndex( count - 1 );
+                    else SelectIndex = 0;
                 }
             }
 
