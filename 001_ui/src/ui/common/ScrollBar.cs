@@ -271,12 +271,12 @@ namespace ui.common
       float per = 0f;
       if (isDirH() == true) {
         // The thumb position over the bar size is taken as a fraction of the whole length, and min
-        // is not added to it.
+        // is added to it.
         per = m_thumb.getPos() / size.x;
       } else {
         per = m_thumb.getPos() / size.y;
       }
-      setValue(length * per, true);
+      setValue(m_min + length * per, true);
     }
   }
 }
