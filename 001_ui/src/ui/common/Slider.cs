@@ -72,8 +72,10 @@ public class Slider : INSMonoBehaviour
 	public float Rate
 	{
 		get {
-			// Divides by zero when Min equals Max, which setRange allows, so Rate can be NaN in
-			// that case.
+			// Min may equal Max, which setRange allows, so an empty range yields a rate of zero.
+			if( Range <= 0f ){
+				return 0f;
+			}
 			return (Value - Min) / Range;
 		}
 	}
