@@ -557,6 +557,7 @@ namespace ui.common
 
 			// スキルデータ取得(スキル表示用)
 			m_last_skill_data = TSingleton<SkillDataContainer>.Instance.getPlayerSkillCsvData(this.m_data.skill_id);
+			m_last_lv = -1;
 			if (m_last_skill_data != null)
 			{
 				//スキル種別
