@@ -193,6 +193,7 @@ namespace ui.common
                 return;
             }
 
+            isPostEvents = false;
             foreach (var item in toggles)
             {
                 // 登録されているトグルのコンポーネントを参照し、全体の状態を設定する
@@ -212,6 +213,7 @@ namespace ui.common
                     cmp.selectedState = state;
                 }
             }
+            isPostEvents = true;
 
             isUpdateState = false;
         }
