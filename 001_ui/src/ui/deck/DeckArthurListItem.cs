@@ -88,15 +88,19 @@ namespace ui.deck
 					m_label_fame.text = StrTable.getString(StrTable.MAIN_ID.COMMON, 10, 10);
 
 					// 総HP
+					m_label_sum_hp.gameObject.SetActive(true);
 					m_label_sum_hp.text = StrTable.getString(StrTable.MAIN_ID.COMMON, 10, 10);
 
 					// 総ATK
+					m_label_sum_atk.gameObject.SetActive(true);
 					m_label_sum_atk.text = StrTable.getString(StrTable.MAIN_ID.COMMON, 10, 10);
 
 					// 総INT
+					m_label_sum_int.gameObject.SetActive(true);
 					m_label_sum_int.text = StrTable.getString(StrTable.MAIN_ID.COMMON, 10, 10);
 				
 					// 総MND
+					m_label_sum_mnd.gameObject.SetActive(true);
 					m_label_sum_mnd.text = StrTable.getString(StrTable.MAIN_ID.COMMON, 10, 10);
 
 					// ランク無効
