@@ -161,6 +161,10 @@ namespace ui.decksl {
 				}
 			}
 
+			// The filter an earlier row left is cleared before the row's data sets its own.
+			m_cardGroup.setColorFilter( true );
+			m_buddyGroup.setColorFilter( true );
+			m_sphereGroup.setColorFilter( true );
 			bool result = false;
 			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.IsPartnerDeckView ){
 				result = updatePartnerDeck();
@@ -201,8 +205,8 @@ namespace ui.decksl {
 						switch( display ){
 							case global::decksl.DISPLAY.Deck:
 							case global::decksl.DISPLAY.Support:
-								// The group filters are only touched for limit-boss quests. Other
-								// rows keep whatever filter they were last given.
+								// The group filters are only greyed for limit-boss quests. Other
+								// rows keep the cleared filter set above.
 								m_cardGroup.setColorFilter( !isWarningDeck );
 								break;
 
@@ -342,8 +346,11 @@ namespace ui.decksl {
 				return null;
 			}
 
-			// Reads own-deck data even when partner decks are shown, and does not check ixt
-			// against ࡱ's length.
+			// Only own-deck data is read; a partner view leaves ࡱ null, so it and missing entries
+			// give no info.
+			if( ࡱ == null || ixt >= ࡱ.Length || ࡱ[ixt] == null ){
+				return null;
+			}
 			return TSingleton<CardMgr>.ࠚ.GetCardInfoFromUniqID( ࡱ[ixt].card_uniqid[CardIdx] );
         }
 
