@@ -101,7 +101,9 @@ public class DeckSlCheckWindow : CmnWindowBase {
     float darker = (active) ? 1.0f : 2.0f;  // 暗くする比率.
     UISprite uisprite = target.btn.GetComponentInChildren<UISprite>();
     // Alpha is not carried over; the three-argument Color constructor sets it to 1.
-    uisprite.color = new UnityEngine.Color( target.colorBaseBtn.r / darker, target.colorBaseBtn.g / darker, target.colorBaseBtn.b / darker  );
+    if( uisprite != null ){
+      uisprite.color = new UnityEngine.Color( target.colorBaseBtn.r / darker, target.colorBaseBtn.g / darker, target.colorBaseBtn.b / darker  );
+    }
     target.btn.GetComponent<UIButtonScale>().enabled = active;
     target.btn.GetComponent<ButtonEvents>().enabled = active;
 
