@@ -88,6 +88,7 @@ namespace ui.decksl
             recvCallback = callback;
 
             FriendMgr friend_mgr = ServiceLocator<FriendMgr>.ࠎ;
+            int followID = userID;
 
             friend_mgr.FollowAddSend(userID, () => 
             {
@@ -96,10 +97,11 @@ namespace ui.decksl
                 {
                 }
 
-                // The button is hidden and the user is recorded as followed whatever the result
-                // code, so a failed request still stops a retry.
-                SetShow(false);
-                SetFriendInfo(userID);
+                // The user sent is recorded as followed whatever the result code, so a failed
+                // request still stops a retry; the button then shows only if the user shown now
+                // can still be followed.
+                SetFriendInfo(followID);
+                SetShow(CanFollowUser(userID));
 
                 if (recvCallback != null)
                 {
