@@ -2423,7 +2423,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         }
         if (m_sphere_window != null)
         {
-            UnityEngine.Object.Destroy(m_sphere_window);
+            UnityEngine.Object.Destroy(m_sphere_window.gameObject);
             m_sphere_window = null;
         }
         clearPartnerDeckInfo();

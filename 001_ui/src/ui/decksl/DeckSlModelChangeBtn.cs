@@ -9,10 +9,10 @@ namespace ui.decksl
 
 		protected override void OnDestroy()
 		{
-			// Destroys only the component, not its GameObject.
+			// Destroys the window's GameObject together with the component.
 			if (m_model_change_window != null)
 			{
-				Destroy(m_model_change_window);
+				Destroy(m_model_change_window.gameObject);
 
 				m_model_change_window = null;
 			}
