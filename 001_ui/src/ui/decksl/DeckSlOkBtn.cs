@@ -65,8 +65,11 @@ namespace ui.decksl
             // leader.
             if( !deckSl.IsUnlockArthur( deckSl.ࠒ ) )
             {
-                error_window.SetBodyText( StrTable.getString( StrTable.MAIN_ID.DECK, 100, 2 ) );
-                error_window.Open();
+                if( error_window != null )
+                {
+                    error_window.SetBodyText( StrTable.getString( StrTable.MAIN_ID.DECK, 100, 2 ) );
+                    error_window.Open();
+                }
                 return;
             }
 
@@ -74,8 +77,11 @@ namespace ui.decksl
             if( deckInfo == null || !DeckChecker.HasCardOfAll( deckInfo ) )
             {
                 //組めないときはワーニングを出す
-                error_window.SetBodyText( StrTable.getString( StrTable.MAIN_ID.DECK, 100, 3 ) );
-                error_window.Open();
+                if( error_window != null )
+                {
+                    error_window.SetBodyText( StrTable.getString( StrTable.MAIN_ID.DECK, 100, 3 ) );
+                    error_window.Open();
+                }
                 return;
             }
 
@@ -84,8 +90,11 @@ namespace ui.decksl
             // Arthur type is 1-based here, hence the minus one.
             if ( burstArthurChecks[deckInfo.arthur_type - 1].item2 && !DeckChecker.IsBuddyDeckThereLeader( deckInfo ) )
             {
-                error_window.SetBodyText( StrTable.getString( StrTable.MAIN_ID.DECK, 100, 8 ) );
-                error_window.Open();
+                if( error_window != null )
+                {
+                    error_window.SetBodyText( StrTable.getString( StrTable.MAIN_ID.DECK, 100, 8 ) );
+                    error_window.Open();
+                }
                 return;
             }
 
