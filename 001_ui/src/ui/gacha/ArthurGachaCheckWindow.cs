@@ -80,7 +80,7 @@ namespace ui.gacha
         /// <returns>True:成功、False:失敗</returns>
         protected override bool DoInitialize()
         {
-            serviceIconList = new List<GameObject>();
+            serviceIconList = new List<GameObject>(new GameObject[numberPriceLabels.Length]);
 
             // One bonus icon is created per price label, so serviceIconLinks must have at least as
             // many entries as numberPriceLabels.
@@ -99,9 +99,8 @@ namespace ui.gacha
                     }
 
                     obj.SetActive(false);
-                    // Icons are added in completion order, not index order, so serviceIconList is
-                    // only in slot order if the loads finish in order.
-                    serviceIconList.Add(obj);
+                    // Icons are stored at their own slot index, whatever order the loads finish in.
+                    serviceIconList[index] = obj;
                     InitWaitEnd();
                 }, this);
             }
@@ -144,13 +143,12 @@ namespace ui.gacha
                 // サービスアイコン表示/非表示
                 if (baseGachaInfoList[index].IsInService())
                 {
-                    // The icon for each slot assumes serviceIconList has filled to that index by
-                    // the time the infos arrive.
-                    serviceIconList[index].SetActive(true);
+                    // A slot whose icon has not loaded is left without an icon.
+                    if (serviceIconList[index] != null) serviceIconList[index].SetActive(true);
                 }
                 else
                 {
-                    serviceIconList[index].SetActive(false);
+                    if (serviceIconList[index] != null) serviceIconList[index].SetActive(false);
                 }
 
                 numberPriceLabels[index].text = StrTable.getString(StrTable.MAIN_ID.GACHA, 11, 0);
