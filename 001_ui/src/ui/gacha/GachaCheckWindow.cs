@@ -145,12 +145,12 @@ namespace ui.gacha
 			// ローカルで生成したウィンドウを消す
 			if (windowItemInfo != null)
 			{
-				GameObject.Destroy(windowItemInfo);
+				GameObject.Destroy(windowItemInfo.gameObject);
 				windowItemInfo = null;
 			}
 			if (windowRandomGift != null)
 			{
-				GameObject.Destroy(windowRandomGift);
+				GameObject.Destroy(windowRandomGift.gameObject);
 				windowRandomGift = null;
 			}
 			callbackFinishReadRewardIcon = null;

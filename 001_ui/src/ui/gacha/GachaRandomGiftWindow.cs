@@ -37,7 +37,7 @@ namespace ui.gacha {
 		protected override void OnDestroy()
 		{
 			if( windowItemInfo != null ) {
-				Destroy( windowItemInfo );
+				Destroy( windowItemInfo.gameObject );
 				windowItemInfo = null;
 			}
 
