@@ -403,7 +403,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		// UI
 		if (m_lineup_window != null)
 		{
-			Destroy(m_lineup_window);
+			Destroy(m_lineup_window.gameObject);
 			m_lineup_window = null;
 		}
 		

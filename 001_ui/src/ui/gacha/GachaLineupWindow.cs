@@ -53,7 +53,7 @@ namespace ui.gacha {
 		protected override void OnDestroy()
 		{
 			if( m_item_info_window != null ) {
-				Destroy( m_item_info_window );
+				Destroy( m_item_info_window.gameObject );
 				m_item_info_window = null;
 			}
 
