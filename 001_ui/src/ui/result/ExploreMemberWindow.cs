@@ -75,6 +75,8 @@ namespace ui.result {
 		}
 		
 		public void Close () {
+			if (m_inout == null)
+				return ;
 			m_inout.ChangeInOut(UI_InOut.ANIMATION.Out,delegate{
 				this.onClose();
 			});
