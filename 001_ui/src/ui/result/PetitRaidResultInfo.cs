@@ -206,6 +206,7 @@ namespace ui.result
                                         {
                                             // A failed effect load still moves on, so the screen
                                             // never waits forever.
+                                            m_score_rank_sprite.enabled = true;
                                             SetStep(STEP.DROP);
                                         }
                                         else
