@@ -241,7 +241,12 @@ namespace ui.result
 		// 閉じる.
 		public void Close()
 		{
-			// m_inout is null when Init failed, so Close must not be called in that case.
+			// m_inout is null when Init failed, so the close is then completed without animation.
+			if (m_inout == null)
+			{
+				onClose();
+				return;
+			}
 			m_inout.ChangeInOut(UI_InOut.ANIMATION.Out, this.onClose);
 		}
 		void onClose()
