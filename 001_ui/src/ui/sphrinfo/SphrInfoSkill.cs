@@ -54,6 +54,8 @@ namespace ui.sphrinfo
 				return;
 			}
 
+			gameObject.SetActive(true);
+
 			//球スキルのインスタンスを取得
 			SkillCsvData skill = TSingleton<SkillDataContainer>.Instance.getPlayerSkillCsvData( data.skill_id );
 			// A null skill means no skill is set on the orb, so a fixed string from the table is
