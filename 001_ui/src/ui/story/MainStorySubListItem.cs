@@ -201,10 +201,11 @@ namespace ui.story
             int nSectionNo = mgr.MainSectionIndex;
             proto.StoryMainShowReceiveData receiveData = mgr.MainShowData;
 
-            // The selection may have changed while the window loaded; an out-of-range index leaves
-            // the window open but empty.
+            // The selection may have changed while the window loaded; an out-of-range index
+            // discards the window.
             if (m_index >= receiveData.parts[nSlPartNo].sections[nSectionNo].stories.Length)
             {
+                GameObject.Destroy(LockInfoWindow);
                 return;
             }
 
@@ -214,7 +215,7 @@ namespace ui.story
             {
                 Debug.Log("centerButton");
 
-                GameObject.Destroy(LockInfoWindow);
+                GameObject.Destroy(a_window);
             };
 
             cmnWindow.SetTitleText(StrTable.getString(StrTable.MAIN_ID.STORY, 10, 20));
