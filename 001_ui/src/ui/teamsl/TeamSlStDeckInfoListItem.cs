@@ -167,9 +167,8 @@ namespace ui.teamsl
                 }
 
                 m_leader_icon = icon_obj.GetComponentInChildren<CardIcon20_00>();
-                // Turns off every collider under this item, the icon's included, so taps reach the
-                // list item.
-                foreach (Collider col in gameObject.GetComponentsInChildren<Collider>())
+                // Turns off every collider under the icon so taps reach the list item.
+                foreach (Collider col in icon_obj.GetComponentsInChildren<Collider>())
                 {
                     col.enabled = false;
                 }
