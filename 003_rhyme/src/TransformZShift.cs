@@ -60,10 +60,10 @@ namespace rhyme
 						} else {//Screen
 								globalForwardDirection = -targetCameraTransform.forward;
 						}
-						// The world direction is turned into local axes and scaled; e.g.
+						// The world direction is turned into the parent's axes and scaled; e.g.
 						// shiftDistance 0.25 puts the object 0.25 local units from basePosition
 						// toward the camera.
-						_transform.localPosition = _transform.InverseTransformDirection (globalForwardDirection) * shiftDistance + basePosition;
+						_transform.localPosition = (_transform.parent != null ? _transform.parent.InverseTransformDirection (globalForwardDirection) : globalForwardDirection) * shiftDistance + basePosition;
 				}
 		}
 }
