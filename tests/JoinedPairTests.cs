@@ -4,8 +4,8 @@ namespace Tests
 {
 	public class JoinedPairTests
 	{
-		// judgeDispMsg (BattleDirectionBase.7.cs) asks isAllTarget (BattleDirectionBase.8.cs), which
-		// asks isValid back in part 7: an area skill shows its message only while it has hit one
+		// judgeDispMsg (BattleDirectionBase.Messages.cs) asks isAllTarget (BattleDirectionBase.Enums.cs), which
+		// asks isValid back in the Messages piece: an area skill shows its message only while it has hit one
 		// target, a single-target skill always does.
 		[Fact]
 		public void AreaSkillMessageShowsOnlyForOneHit()
