@@ -555,7 +555,7 @@ public class BattleDirection3D : BattleDirectionBase
 				}
 				break;
 			case BATTLE5_RESULT_CMD.CONTINUE:
-				BATTLE5_MEMBER_TYPE member_type0 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type0 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				ArthurPanelBase panel0 = ArthurPanelSet.instance.getArthurPanel(member_type0);
 				closeContinue();
 				direct = (panel0 != null) ? panel0.directExecContinue() : null;
@@ -566,7 +566,7 @@ public class BattleDirection3D : BattleDirectionBase
 				}
 				break;
 			case BATTLE5_RESULT_CMD.COST:
-				BATTLE5_MEMBER_TYPE member_type = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				if (BattleDefs.isPlayerMemberType(member_type)) {
 					if (loadScriptor(out direct, DIRECT_COST_FILE_PATH)) {
 						direct.AddSignalFunc("CostHeal", this.notifySignalCostHeal);
@@ -585,13 +585,13 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 
 			case BATTLE5_RESULT_CMD.CARD_DECK:
-				BATTLE5_MEMBER_TYPE member_type2 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type2 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				int card_type2 = rescmdgrp.m_root[2];
 				popActionDirectCardDeck(member_type2, card_type2, ref direct, ref is_break);
 				break;
 
 			case BATTLE5_RESULT_CMD.CARD_PLAY:
-				BATTLE5_MEMBER_TYPE member_type3 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type3 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				BATTLE5_CARD_TYPE card_type3 = (BATTLE5_CARD_TYPE)rescmdgrp.m_root[1];
 				int count3 = rescmdgrp.m_root[3];
 				int next_card_id3 = rescmdgrp.m_root[4];
@@ -604,12 +604,12 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 				
 			case BATTLE5_RESULT_CMD.CARD_PASS:
-				BATTLE5_MEMBER_TYPE member_type4 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type4 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				popActionDirectCardPass(member_type4, ref direct);
 				break;
 
 			case BATTLE5_RESULT_CMD.CARD_PLAY_PLAN:
-				BATTLE5_MEMBER_TYPE member_type5 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type5 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				BATTLE5_CARD_TYPE card_type5 = (BATTLE5_CARD_TYPE)rescmdgrp.m_root[1];
 				int result5 = rescmdgrp.m_root[5];
 				int count5 = rescmdgrp.m_root[6];
@@ -617,13 +617,13 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 
 			case BATTLE5_RESULT_CMD.SPHR_PLAY:
-				BATTLE5_MEMBER_TYPE member_type6 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type6 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				BATTLE5_SPHR_SLOT sphr_slot6 = (BATTLE5_SPHR_SLOT)rescmdgrp.m_root[1];
 				popActionDirectCardPlay(member_type6, BATTLE5_CARD_TYPE.NONE, sphr_slot6, 0, 0, ref direct);
 				break;
 			
 			case BATTLE5_RESULT_CMD.SPHR_PLAY_PLAN:
-				BATTLE5_MEMBER_TYPE member_type7 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type7 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				BATTLE5_SPHR_SLOT sphr_slot7 = (BATTLE5_SPHR_SLOT)rescmdgrp.m_root[1];
 				popActionDirectCardPlayPlan(member_type7, BATTLE5_CARD_TYPE.NONE, sphr_slot7, 0, 0);
 				break;
@@ -645,7 +645,7 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 				
 			case BATTLE5_RESULT_CMD.HOLD_STORE:
-				BATTLE5_MEMBER_TYPE hold_member_type = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE hold_member_type = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				if (BattleDefs.isUserMember(hold_member_type)) {
 					ArthurPanelBase panel = ArthurPanelSet.instance.getArthurPanel(hold_member_type);
 					direct = panel.directHoldStore();
@@ -678,7 +678,7 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 
 			case BATTLE5_RESULT_CMD.CHALICE_SPHR_RESERVE:
-				BATTLE5_MEMBER_TYPE member_type8 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type8 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				BATTLE5_SPHR_SLOT sphr_slot8 = (BATTLE5_SPHR_SLOT)rescmdgrp.m_root[1];
 				popActionChaliceSphrReserve(member_type8, sphr_slot8);
 				break;
@@ -690,7 +690,7 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 
 			case BATTLE5_RESULT_CMD.HAND_DISCARD:
-				BATTLE5_MEMBER_TYPE member_type9 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type9 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				MemberData member_data = BattleParamMgr.instance.getMemberData(member_type9);
 				MemberData owner_data = BattleParamMgr.instance.getSelfMemberData();
 				execResultCmdChild(null, rescmdgrp);
@@ -709,7 +709,7 @@ public class BattleDirection3D : BattleDirectionBase
 				
 			case BATTLE5_RESULT_CMD.CHARM:
 			case BATTLE5_RESULT_CMD.STAN:
-				BATTLE5_MEMBER_TYPE member_type0a = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type0a = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				if (loadScriptor(out direct, DIRECT_MSG_WAIT_FILE_PATH)) {
 					direct.setValue(DIRECT_TARGET_RESULTCMD_VALUE_NAME, new ScriptorVariableString(rescmdgrp.m_root.cmd.ToString()));
 					direct.setValue(DIRECT_TARGET_NAME_VALUE_NAME, new ScriptorVariableString(getTargetName(member_type0a)));
@@ -724,12 +724,12 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 				
 			case BATTLE5_RESULT_CMD.SKILL:
-				BATTLE5_MEMBER_TYPE member_type11 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
-				int deck_idx11 = (int)rescmdgrp.m_root[1];
-				BATTLE5_MEMBER_TYPE tgt_member_type11 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[2]);
+				BATTLE5_MEMBER_TYPE member_type11 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
+				int deck_idx11 = rescmdgrp.m_root[1];
+				BATTLE5_MEMBER_TYPE tgt_member_type11 = BattleDefs.cnvMemberType(rescmdgrp.m_root[2]);
 				SKILL_TARGET target_kind11 = (SKILL_TARGET)rescmdgrp.m_root[4];
 				int actual_skill_lv11 = rescmdgrp.m_root[5];
-				bool is_force_heal11 = (((int)rescmdgrp.m_root[6]) != 0) ? true : false;
+				bool is_force_heal11 = (rescmdgrp.m_root[6] != 0) ? true : false;
 				m_skilldirection.initialize(member_type11, tgt_member_type11, deck_idx11, actual_skill_lv11, target_kind11, is_force_heal11, false, false);
 				
 				if (!m_skilldirection.isValid()) {
@@ -760,19 +760,19 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 
 			case BATTLE5_RESULT_CMD.CARD_SKILL:
-				BATTLE5_MEMBER_TYPE member_type12 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type12 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				BATTLE5_CARD_TYPE card_type12 = (BATTLE5_CARD_TYPE)rescmdgrp.m_root[1];
 				int card_id12 = rescmdgrp.m_root[2];
-				BATTLE5_MEMBER_TYPE tgt_member_type12 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[3]);
+				BATTLE5_MEMBER_TYPE tgt_member_type12 = BattleDefs.cnvMemberType(rescmdgrp.m_root[3]);
 				int actual_skill_lv12 = rescmdgrp.m_root[4];
 				SKILL_TARGET target_kind12 = (SKILL_TARGET)rescmdgrp.m_root[5];
 				BATTLE_CUTIN cutin_kind12 = (BATTLE_CUTIN)rescmdgrp.m_root[6];
 				int skill_chain_count12 = rescmdgrp.m_root[7];
 				int physics_type12 = rescmdgrp.m_root[8];
 				int isDelay12 = rescmdgrp.m_root[9];
-				bool is_force_heal12 = (((int)rescmdgrp.m_root[10]) != 0) ? true : false;
+				bool is_force_heal12 = (rescmdgrp.m_root[10] != 0) ? true : false;
 				MemberData member_data12 = BattleParamMgr.instance.getMemberData(member_type12);
-				bool is_burst_skill_effect12 = (((int)rescmdgrp.m_root[11]) != 0) ? true : false;
+				bool is_burst_skill_effect12 = (rescmdgrp.m_root[11] != 0) ? true : false;
 				if (member_data12 != null && member_data12.arthur != null && !is_force_heal12) {
 					member_data12.arthur.execSkill(card_type12, BATTLE5_SPHR_SLOT.NONE, 0);
 				}
@@ -883,7 +883,7 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 
 			case BATTLE5_RESULT_CMD.BUFF_EFFECT:
-				bool is_player = BattleDefs.isUserMember(BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]));
+				bool is_player = BattleDefs.isUserMember(BattleDefs.cnvMemberType(rescmdgrp.m_root[0]));
 				int skill_id13 = rescmdgrp.m_root[2];
 
 				m_skilldirection.clear();
@@ -932,17 +932,17 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 
 			case BATTLE5_RESULT_CMD.SPHR_SKILL:
-				BATTLE5_MEMBER_TYPE member_type14 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type14 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				BATTLE5_SPHR_SLOT sphr_slot14 = (BATTLE5_SPHR_SLOT)rescmdgrp.m_root[1];
 				int sphr_id14 = rescmdgrp.m_root[2];
-				BATTLE5_MEMBER_TYPE tgt_member_type14 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[3]);
+				BATTLE5_MEMBER_TYPE tgt_member_type14 = BattleDefs.cnvMemberType(rescmdgrp.m_root[3]);
 				int actual_skill_lv14 = rescmdgrp.m_root[4];
 				SKILL_TARGET target_kind14 = (SKILL_TARGET)rescmdgrp.m_root[5];
 				BATTLE_CUTIN cutin_kind14 = (BATTLE_CUTIN)rescmdgrp.m_root[6];
 				int skill_chain_count14 = rescmdgrp.m_root[7];
 				int physics_type14 = rescmdgrp.m_root[8];
 				int isDelay14 = rescmdgrp.m_root[9];
-				bool is_force_heal14 = (((int)rescmdgrp.m_root[10]) != 0) ? true : false;
+				bool is_force_heal14 = (rescmdgrp.m_root[10] != 0) ? true : false;
 				
 				MemberData member_data14 = BattleParamMgr.instance.getMemberData(member_type14);
 				if (member_data14 != null && member_data14.arthur != null && !is_force_heal14) {
@@ -1041,17 +1041,17 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 
 			case BATTLE5_RESULT_CMD.HOLD_SKILL:
-				BATTLE5_MEMBER_TYPE member_type15 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type15 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				BATTLE5_CARD_TYPE card_type15 = (BATTLE5_CARD_TYPE)rescmdgrp.m_root[1];
 				int sphr_card_id15 = rescmdgrp.m_root[2];
 				int deck_idx15 = rescmdgrp.m_root[3];
-				BATTLE5_MEMBER_TYPE tgt_member_type15 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[4]);
+				BATTLE5_MEMBER_TYPE tgt_member_type15 = BattleDefs.cnvMemberType(rescmdgrp.m_root[4]);
 				int actual_skill_lv15 = rescmdgrp.m_root[5];
 				SKILL_TARGET target_kind15 = (SKILL_TARGET)rescmdgrp.m_root[6];
 				int is_cancel15 = rescmdgrp.m_root[7];
 				int physics_type15 = rescmdgrp.m_root[8];
 				int isCounter15 = rescmdgrp.m_root[9];
-				bool is_force_heal15 = (((int)rescmdgrp.m_root[10]) != 0) ? true : false;
+				bool is_force_heal15 = (rescmdgrp.m_root[10] != 0) ? true : false;
 				MemberData member_data15 = BattleParamMgr.instance.getMemberData(tgt_member_type15);
 				m_skilldirection.initialize(member_type15, tgt_member_type15, deck_idx15, physics_type15, target_kind15, is_force_heal15, false, false);
 				m_skilldirection.member_type = tgt_member_type15;
@@ -1117,17 +1117,17 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 
 			case BATTLE5_RESULT_CMD.BURST_SKILL:
-				BATTLE5_MEMBER_TYPE member_type17 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type17 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				BATTLE5_BURST_SKILL_SLOT slot_type17 = (BATTLE5_BURST_SKILL_SLOT)rescmdgrp.m_root[1];
 				int member_id17 = rescmdgrp.m_root[2];
-				BATTLE5_MEMBER_TYPE tgt_member_type17 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[3]);
+				BATTLE5_MEMBER_TYPE tgt_member_type17 = BattleDefs.cnvMemberType(rescmdgrp.m_root[3]);
 				int actual_skill_lv17 = rescmdgrp.m_root[4];
 				SKILL_TARGET target_kind17 = (SKILL_TARGET)rescmdgrp.m_root[5];
 				BATTLE_CUTIN cutin_kind17 = (BATTLE_CUTIN)rescmdgrp.m_root[6];
 				int skill_chain_count17 = rescmdgrp.m_root[7];
 				int physics_type17 = rescmdgrp.m_root[8];
 				int isDelay17 = rescmdgrp.m_root[9];
-				bool is_force_heal17 = (((int)rescmdgrp.m_root[10]) != 0) ? true : false;
+				bool is_force_heal17 = (rescmdgrp.m_root[10] != 0) ? true : false;
 				
 				MemberData member_data17 = BattleParamMgr.instance.getMemberData(member_type17);
 				m_skilldirection.initialize(member_type17, tgt_member_type17, member_id17, physics_type17, target_kind17, is_force_heal17, true, false);
@@ -1211,7 +1211,7 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 
 			case BATTLE5_RESULT_CMD.CHARGE_START:
-				BATTLE5_MEMBER_TYPE member_type20 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type20 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				Enemy enemy20 = EnemySet.instance.getEnemyForMemberType(member_type20);
 				enemy20.status.charge.turn = 1;
 				break;
@@ -1239,9 +1239,9 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 
 			case BATTLE5_RESULT_CMD.ENEMY_ATTACK_SIGN:
-				BATTLE5_MEMBER_TYPE member_type26 = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE member_type26 = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				Enemy enemy26 = EnemySet.instance.getEnemyForMemberType(member_type26);
-				enemy26.status.attack_sign = (int)rescmdgrp.m_root[1];
+				enemy26.status.attack_sign = rescmdgrp.m_root[1];
 				break;
 
 			case BATTLE5_RESULT_CMD.ENEMY_TRANCE_GAUGE_STATE_CHANGE:
@@ -1370,7 +1370,7 @@ public class BattleDirection3D : BattleDirectionBase
 				break;
 
 			case BATTLE5_RESULT_CMD.PLAY_LOG_RECALL_RESULT:
-				BATTLE5_MEMBER_TYPE play_log_member_type = BattleDefs.cnvMemberType((int)rescmdgrp.m_root[0]);
+				BATTLE5_MEMBER_TYPE play_log_member_type = BattleDefs.cnvMemberType(rescmdgrp.m_root[0]);
 				ArthurPanelBase play_log_panel = ArthurPanelSet.instance.getArthurPanel(play_log_member_type);
 				if (play_log_panel != null) {
 					play_log_panel.updatePlaylog();
