@@ -407,7 +407,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 			{
 				// Slot index ii maps to member type USER1+ii, so slot 2 is USER1+2.
 				BATTLE5_MEMBER_TYPE member_type =
-					(BATTLE5_MEMBER_TYPE)(BATTLE5_MEMBER_TYPE.USER1 + ii);
+					BATTLE5_MEMBER_TYPE.USER1 + ii;
 
 				ui.battle.ArthurPanelBase arthurPanel
 					= ui.battle.ArthurPanelSet.Instance.arthurpanels[ii];
