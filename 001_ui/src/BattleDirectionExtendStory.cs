@@ -114,7 +114,7 @@ public class BattleDirectionExtendStory : BattleDirectionExtendSolo
 			for (int ii = 0; ii < Const.BATTLE5_USER_MAX; ii++)
 			{
 				BATTLE5_MEMBER_TYPE member_type =
-					(BATTLE5_MEMBER_TYPE)(BATTLE5_MEMBER_TYPE.USER1 + ii);
+					BATTLE5_MEMBER_TYPE.USER1 + ii;
 
 				ui.battle.ArthurPanelBase arthurPanel
 					= ui.battle.ArthurPanelSet.Instance.arthurpanels[ii];
