@@ -475,7 +475,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 			tyepeList.Add(getRoomMemberInfoPlayer().member_type);
 			for (int i = 0; i < Const.BATTLE5_USER_MAX; ++i )
 			{
-				BATTLE5_MEMBER_TYPE type = (BATTLE5_MEMBER_TYPE)(BATTLE5_MEMBER_TYPE.USER1 + i);
+				BATTLE5_MEMBER_TYPE type = BATTLE5_MEMBER_TYPE.USER1 + i;
 				//自分の場合はスルー
 				if(type == tyepeList[0])
 					continue;
