@@ -836,7 +836,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 scriptor.setValue( DIRECT_IS_HELP_VALUE_NAME,			new ScriptorVariableInt( 0 ) );
                                 scriptor.setValue( DIRECT_IS_SKILL_VALUE_NAME,			new ScriptorVariableInt( 1 ) );
                                 scriptor.setValue( DIRECT_SKILL_TYPE_VALUE_NAME,		new ScriptorVariableInt( SkillTypeConv( skill_type ) ) );
-                                scriptor.setValue( DIRECT_CUTIN_KIND_VALUE_NAME,		new ScriptorVariableInt( (int)ccd.skill_id.cutin_kind ) );
+                                scriptor.setValue( DIRECT_CUTIN_KIND_VALUE_NAME,		new ScriptorVariableInt( ccd.skill_id.cutin_kind ) );
                                 // The npc index goes into the chain number slot, which the script
                                 // uses to show the conversation portrait.
                                 scriptor.setValue( DIRECT_CHAIN_NUM_VALUE_NAME,			new ScriptorVariableInt( npc_index ) );//会話立ち絵を表示するために使う
