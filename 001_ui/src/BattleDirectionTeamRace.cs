@@ -202,7 +202,7 @@ public class BattleDirectionTeamRace : BattleDirection2D
         loadScriptor( out director, RACE_MESSAGE_FILE_PATH, null );
         m_extend_direction.notifyRaceMessage( director );
         director.setValue( RACE_MESSAGE_VALUE_NAME, new ScriptorVariableString( StrTable.convTag( message.msg ) ) );
-        director.setValue( RACE_MESSAGE_TYPE_VALUE_NAME, new ScriptorVariableInt( (int)message.type ) );
+        director.setValue( RACE_MESSAGE_TYPE_VALUE_NAME, new ScriptorVariableInt( message.type ) );
         // The stack flag is 1 when more messages are waiting, so the script can stack them;
         // raceMessageSignal refreshes it while the script runs.
         director.setValue( RACE_MESSAGE_IS_STACK_VALUE_NAME, new ScriptorVariableInt( TSingleton<BattlesvMgr>.Instance.isStackRaceMessage() ? 1 : 0 ) );
