@@ -54,7 +54,7 @@ public class CardExchangeSwitchLineup : UI_InOutObject
         var sprite_name = this.m_btn_sprite.spriteName;
         // The suffix 01 is shown for the OLD view and 00 for NEW, replacing the last two
         // characters of the sprite name.
-        var pos = (int)(TSceneBaseBehaviourSingleton<CardExchange>.Instance.UIMgr.LineupInfos.ShowLineup == CardExchangeLineupList.SHOW_LINEUP.OLD ? 1 : 0);
+        var pos = TSceneBaseBehaviourSingleton<CardExchange>.Instance.UIMgr.LineupInfos.ShowLineup == CardExchangeLineupList.SHOW_LINEUP.OLD ? 1 : 0;
         this.m_btn_sprite.spriteName = string.Format("{0}{1:D2}", sprite_name.Substring(0, sprite_name.Length - 2), pos);
 
         gameObject.SetActive(activeSelf);
