@@ -1136,7 +1136,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 			return;
 
 		// The longer array sets the length; missing positions leave uniqID or the card id at 0.
-		int num = (int)Mathf.Max(uniq_list.Length, card_serial_list.Length);
+		int num = Mathf.Max(uniq_list.Length, card_serial_list.Length);
 		for (int i = 0; i < num; i++)
 		{
 			SelectedData d = new SelectedData();
@@ -1162,7 +1162,7 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 
 		// The length comes from the unique ids and sphere ids only; card or buddy ids beyond that
 		// length are dropped.
-		int num = (int)Mathf.Max(uniq_list.Length, sphr_serial_list.Length);
+		int num = Mathf.Max(uniq_list.Length, sphr_serial_list.Length);
 		for (int i = 0; i < num; i++)
 		{
 			SelectedData d = new SelectedData();
