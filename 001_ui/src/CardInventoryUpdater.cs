@@ -140,7 +140,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
             case InventoryStateKind.SupportDeckOneEdit:
                 {
                     CardMgr card_mgr = TSingleton<CardMgr>.Instance;
-                    DeckSl deckSl = (TSceneBaseBehaviourSingleton<DeckSl>.Instance as DeckSl);
+                    DeckSl deckSl = TSceneBaseBehaviourSingleton<DeckSl>.Instance;
                     CardIcon20_00[] ci_list = this.gameObject.GetComponentsInChildren<CardIcon20_00>();
                     for (int i = 0; i < ci_list.Length; ++i)
                     {
@@ -171,7 +171,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
             case InventoryStateKind.SphereDeckEdit:
                 {
                     CardMgr card_mgr = TSingleton<CardMgr>.Instance;
-                    DeckSl deckSl = (TSceneBaseBehaviourSingleton<DeckSl>.Instance as DeckSl);
+                    DeckSl deckSl = TSceneBaseBehaviourSingleton<DeckSl>.Instance;
                     Sphere20_00[] ci_list = this.gameObject.GetComponentsInChildren<Sphere20_00>();
                     for (int i = 0; i < ci_list.Length; ++i)
                     {
@@ -196,7 +196,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
             case InventoryStateKind.BuddyDeckEdit:
                 {
                     CardMgr card_mgr = TSingleton<CardMgr>.Instance;
-                    DeckSl deckSl = (TSceneBaseBehaviourSingleton<DeckSl>.Instance as DeckSl);
+                    DeckSl deckSl = TSceneBaseBehaviourSingleton<DeckSl>.Instance;
                     BuddyIcon20_00[] ci_list = this.gameObject.GetComponentsInChildren<BuddyIcon20_00>();
                     for (int i = 0; i < ci_list.Length; ++i)
                     {
