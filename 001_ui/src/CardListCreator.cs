@@ -666,7 +666,7 @@ public static class CardListCreator
                     ans = (int)d.card_info.create_time;
                     break;
                 case TARGET.CARDID:
-                    ans = (int)d.card_info.cardid;
+                    ans = d.card_info.cardid;
                     break;
                 case TARGET.RARITY:
                     // Rarity is scaled by 10 so the plus priority breaks ties within one rarity:
@@ -675,42 +675,42 @@ public static class CardListCreator
                     ans = d.card_csvdata.rarity * 10 + d.card_csvdata.GetSortRarityPlusPriority();
                     break;
                 case TARGET.LV:
-                    ans = (int)d.card_info.lv;
+                    ans = d.card_info.lv;
                     break;
                 case TARGET.EXP:
-                    ans = (int)d.card_info.exp;
+                    ans = d.card_info.exp;
                     break;
                 case TARGET.HP:
-                    ans = (int)d.card_info.hp;
+                    ans = d.card_info.hp;
                     break;
                 case TARGET.ATK:
-                    ans = (int)d.card_info.atkp;
+                    ans = d.card_info.atkp;
                     break;
                 case TARGET.INT:
-                    ans = (int)d.card_info.intp;
+                    ans = d.card_info.intp;
                     break;
                 case TARGET.MND:
-                    ans = (int)d.card_info.mndp;
+                    ans = d.card_info.mndp;
                     break;
                 case TARGET.EXHP:
                     // The four ex_param slots are read in the order HP, ATK, INT, MND; sort()
                     // picks these only while the Support display is active.
-                    ans = (int)d.ex_param[0];
+                    ans = d.ex_param[0];
                     break;
                 case TARGET.EXATK:
-                    ans = (int)d.ex_param[1];
+                    ans = d.ex_param[1];
                     break;
                 case TARGET.EXINT:
-                    ans = (int)d.ex_param[2];
+                    ans = d.ex_param[2];
                     break;
                 case TARGET.EXMND:
-                    ans = (int)d.ex_param[3];
+                    ans = d.ex_param[3];
                     break;
                 case TARGET.FAME:
-                    ans = (int)d.card_info.fame;
+                    ans = d.card_info.fame;
                     break;
                 case TARGET.COST:
-                    ans = (int)d.skill_csvdata.cost;
+                    ans = d.skill_csvdata.cost;
                     break;
                 case TARGET.SKILL:
                     ans = d.skill_csvdata.id;
@@ -730,7 +730,7 @@ public static class CardListCreator
                     ans = d.evolution_type;
                     break;
                 case TARGET.LOVE:
-                    ans = (int)d.card_info.love;
+                    ans = d.card_info.love;
                     break;
                 case TARGET.MAT_TYPE:
                     ans = (int)d.card_csvdata.mat_type;
@@ -750,7 +750,7 @@ public static class CardListCreator
                     ans = (int)d.sphr_info.create_time;
                     break;
                 case TARGET.CARDID:
-                    ans = (int)d.sphr_info.sphrid;
+                    ans = d.sphr_info.sphrid;
                     break;
                 case TARGET.RARITY:
                     if (d.sphr_csvdata != null)
@@ -759,13 +759,13 @@ public static class CardListCreator
                     }
                     break;
                 case TARGET.LV:
-                    ans = (int)d.sphr_info.lv;
+                    ans = d.sphr_info.lv;
                     break;
                 case TARGET.EXP:
-                    ans = (int)d.sphr_info.exp;
+                    ans = d.sphr_info.exp;
                     break;
                 case TARGET.COST:
-                    ans = (int)d.skill_csvdata.cost;
+                    ans = d.skill_csvdata.cost;
                     break;
                 case TARGET.SKILL:
                     ans = d.skill_csvdata.id;
@@ -796,13 +796,13 @@ public static class CardListCreator
                     ans = (int)d.buddy_info.create_time;
                     break;
                 case TARGET.CARDID:
-                    ans = (int)d.buddy_info.buddyid;
+                    ans = d.buddy_info.buddyid;
                     break;
                 case TARGET.LV:
-                    ans = (int)d.buddy_info.lv;
+                    ans = d.buddy_info.lv;
                     break;
                 case TARGET.EXP:
-                    ans = (int)d.buddy_info.exp;
+                    ans = d.buddy_info.exp;
                     break;
                 case TARGET.SKILL:
                     ans = d.exSkill_csvdata.id;
@@ -814,7 +814,7 @@ public static class CardListCreator
                     ans = (int)d.exSkill_csvdata.kind;
                     break;
                 case TARGET.LIMIT:
-                    ans = (int)d.buddy_csvdata.limit_count;
+                    ans = d.buddy_csvdata.limit_count;
                     break;
                 default:
                     return false;
