@@ -323,7 +323,7 @@ public class CardMagnifyView : INSMonoBehaviour
 			}
 			
 			//Create
-			card_root = (GameObject)Instantiate(go0);
+			card_root = Instantiate(go0);
 			if (card_root == null)
 			{
 				return;
