@@ -356,7 +356,7 @@ public class CardMgr : TSingleton<CardMgr>
         // Indexes 0 to deck_max_per_arthur-1 are checked in order. The result is the first fully
         // filled deck, or, if none is filled, the deck at the last index checked, which may be
         // null.
-        int deck_max_per_arthur = (int)TSingleton<GameMgr>.instance.user_info.deck_max_per_arthur;
+        int deck_max_per_arthur = TSingleton<GameMgr>.instance.user_info.deck_max_per_arthur;
         for (sbyte i = 0; i < deck_max_per_arthur; ++i) {
             di = GetDeckInfo( arthur_type, i );
             if ( isValidDeckInfo( di ) )
