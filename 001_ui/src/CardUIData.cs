@@ -381,8 +381,8 @@ public class CardUIData : INSMonoBehaviour {
         setEmblemAndType((t_skill != null) ? (int)t_skill.attr : (int)ATTR.NULL);
         // The frame and the rarity icon are both chosen from the same rarity value. The rarity
         // icon also takes rarity_plus.
-        setCardframe((int)cardData.rarity);
-        setRarity((int)cardData.rarity, (int)cardData.rarity_plus);
+        setCardframe(cardData.rarity);
+        setRarity(cardData.rarity, cardData.rarity_plus);
 
         if (Label_NameA)
         {
