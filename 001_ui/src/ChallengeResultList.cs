@@ -41,7 +41,7 @@ public class ChallengeResultList : ui.common.DynamicList
 		{
 			//コピーを作成
 			GameObject obj;
-			obj = (GameObject)UnityEngine.Object.Instantiate(m_org_item.gameObject);
+			obj = UnityEngine.Object.Instantiate(m_org_item.gameObject);
 			
 			GameObjectMgr.setTransform(ref obj, m_connect_obj.transform, true, true);
 			item.Add(obj.gameObject.GetComponent<ui.common.DynamicListItem>());
