@@ -95,7 +95,7 @@ public class ChallengeResultListItem : ui.common.DynamicListItem
 		for (int i = 0; i < crate_cnt; ++i)
 		{
 			var item = new ChallengeResultCategoryItem();
-			item = (ChallengeResultCategoryItem)Instantiate(categoryTarget);
+			item = Instantiate(categoryTarget);
 			item.gameObject.SetActive(true);
 
 			GameObject obj = item.gameObject;
