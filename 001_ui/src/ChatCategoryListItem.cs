@@ -59,7 +59,7 @@ public class ChatCategoryListItem : DynamicListItem
         if (is_end && (this.is_enable && (click_callback != null)))
         {
             Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1f);
-            click_callback((int) this.itemIndex);
+            click_callback(this.itemIndex);
         }
     }
 }
