@@ -78,7 +78,7 @@ public class AsyncLoader
 	{
 		lock( ms_lock )
 		{
-			bool flag = false;
+			bool hasNext = false;
 			if( oldLoader != null )
 			{
 				// Only the finishing active loader clears the slot; a stale caller cannot free it.
@@ -97,10 +97,10 @@ public class AsyncLoader
 			{
 				ms_active = ms_list[0];
 				ms_list.Remove( ms_active );
-				flag = true;
+				hasNext = true;
 			}
 
-			if( flag && ms_active != null )
+			if( hasNext && ms_active != null )
 			{
 				ms_active.OnStart();
 			}
