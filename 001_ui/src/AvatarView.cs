@@ -49,22 +49,22 @@ public class AvatarView : SceneBaseBehaviour
 		Quaternion rotation2 = rotation;
 		TSingleton<chr.ChrLoader>.instance.LoadPlayerModelAsync(type2, 0, null, waitComplete: true, delegate(battle.CharaModel model)
 		{
-			GameObject gameObject = chr.Extension.Find(model.ModelObject, "chr_shadow", true);
-			if (gameObject != null)
+			GameObject shadow = chr.Extension.Find(model.ModelObject, "chr_shadow", true);
+			if (shadow != null)
 			{
-				gameObject.SetActive(value: false);
+				shadow.SetActive(value: false);
 			}
 			model.ModelObject.name = type2.ToString();
 			model.ModelObject.transform.position = position2;
 			model.ModelObject.transform.rotation = rotation2;
-			Animation component = model.CharaChrModel.gameObject.GetComponent<Animation>();
+			Animation animation = model.CharaChrModel.gameObject.GetComponent<Animation>();
 			// Every clip is set to play once, so the model stops after the wait motion instead of
 			// looping.
-			foreach (AnimationState item in component)
+			foreach (AnimationState state in animation)
 			{
-				item.wrapMode = WrapMode.Once;
+				state.wrapMode = WrapMode.Once;
 			}
-			component.Play("mot_0100_wait");
+			animation.Play("mot_0100_wait");
 		});
 	}
 
