@@ -79,17 +79,17 @@ public class BattleDirection2D : BattleDirectionBase {
 			return;
 		}
 		if (m_extend_direction != null) {
-			Scriptor scriptor2 = m_extend_direction.loadNPCEventScriptor();
-			if (scriptor2 != null) {
+			Scriptor npc_scriptor = m_extend_direction.loadNPCEventScriptor();
+			if (npc_scriptor != null) {
 				switch (m_step) {
 				// The Input signal is hooked only during the input start step, so the event can
 				// hand control back to input.
 				case STEP.USER_PHASE_INPUTSTART:
-					scriptor2.AddSignalFunc("Input", new ScriptorBase.SignalFunc(notifySignalInput));
+					npc_scriptor.AddSignalFunc("Input", new ScriptorBase.SignalFunc(notifySignalInput));
 					break;
 				}
 
-				scriptor2.setValue(DIRECT_IS_2D_VALUE_NAME, new ScriptorVariableInt(1));
+				npc_scriptor.setValue(DIRECT_IS_2D_VALUE_NAME, new ScriptorVariableInt(1));
 				// Enemy target positions are passed by index, up to ENEMY_BATTLE_MAX and never
 				// past the enemies present.
 				for (int index = 0; index < Const.ENEMY_BATTLE_MAX; index++) {
@@ -97,11 +97,11 @@ public class BattleDirection2D : BattleDirectionBase {
 						break;
 					}
 					var enemy = TMonoBehaviourSingleton<EnemySet>.Instance.enemyList[ index ];
-					scriptor2.setValue(DIRECT_ENEMY_TARGET_POS_VALUE_NAME + index.ToString("d"), new ScriptorVariableVector3(enemy.getTargetPos()));
+					npc_scriptor.setValue(DIRECT_ENEMY_TARGET_POS_VALUE_NAME + index.ToString("d"), new ScriptorVariableVector3(enemy.getTargetPos()));
 				}
 
-				m_direct_list.Add(scriptor2);
-				scriptor2.start(false, _cbActionDirectEnd);
+				m_direct_list.Add(npc_scriptor);
+				npc_scriptor.start(false, _cbActionDirectEnd);
 				return;
 			}
 		}
