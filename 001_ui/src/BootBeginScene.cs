@@ -23,8 +23,8 @@ public class BootBeginScene : MonoBehaviour
 				// is.
 				tex.SetActive(value: true);
 			}
-			Animation component = connect.GetComponent<Animation>();
-			component.Play();
+			Animation animation = connect.GetComponent<Animation>();
+			animation.Play();
 		}
 	}
 
