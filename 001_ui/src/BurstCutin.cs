@@ -154,22 +154,22 @@ public class BurstCutin : INSMonoBehaviour
 		ids = ids.Where(n => n != 0).ToArray();
 		int num = ids.Count<int>(v => v > 0);
 
-		NumberObjBase obj = null;
+		NumberObjBase numberObj = null;
 
 		// An even count (including zero) uses the four-slot layout and an odd count uses the
 		// five-slot layout; only one of the two stays active.
 		if (num % 2 == 0)
 		{
-			obj = evenNumberObj;
+			numberObj = evenNumberObj;
 			oddNumberObj.SetActive(false);
 		}
 		else
 		{
-			obj = oddNumberObj;
+			numberObj = oddNumberObj;
 			evenNumberObj.SetActive(false);
 		}
 
-		obj.SetActive(true);
+		numberObj.SetActive(true);
 
 		// コールバック作成
 		loadEndCallback = _endCallBack;
@@ -186,7 +186,7 @@ public class BurstCutin : INSMonoBehaviour
 		// 引数とカウントの数から画像情報読み込み
 		for (int cnt = 0; cnt < ITEM_MAX; cnt++)
 		{
-			Transform link = obj.GetLink(cnt);
+			Transform link = numberObj.GetLink(cnt);
 
 			GameObject itemGameObj = items[cnt].gameObject;
 			itemGameObj.SetActive(true);
