@@ -232,29 +232,28 @@ public class CameraControlBase
 			TextAsset textAsset = obj as TextAsset;
 			// Each line is "key,values"; unknown keys are skipped, but a short line or a
 			// non-number value throws inside the load callback.
-			string[] array = textAsset.text.Split(Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-			string[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			string[] lines = textAsset.text.Split(Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+			for (int i = 0; i < lines.Length; i++)
 			{
-				string text = array2[i];
-				string[] array3 = text.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-				string text2 = array3[0];
-				switch (text2)
+				string line = lines[i];
+				string[] fields = line.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+				string key = fields[0];
+				switch (key)
 				{
 				case "cpos":
-					point.camera_position = new Vector3(float.Parse(array3[1], CultureInfo.InvariantCulture), float.Parse(array3[2], CultureInfo.InvariantCulture), float.Parse(array3[3], CultureInfo.InvariantCulture));
+					point.camera_position = new Vector3(float.Parse(fields[1], CultureInfo.InvariantCulture), float.Parse(fields[2], CultureInfo.InvariantCulture), float.Parse(fields[3], CultureInfo.InvariantCulture));
 					break;
 				case "tpos":
-					point.target_position = new Vector3(float.Parse(array3[1], CultureInfo.InvariantCulture), float.Parse(array3[2], CultureInfo.InvariantCulture), float.Parse(array3[3], CultureInfo.InvariantCulture));
+					point.target_position = new Vector3(float.Parse(fields[1], CultureInfo.InvariantCulture), float.Parse(fields[2], CultureInfo.InvariantCulture), float.Parse(fields[3], CultureInfo.InvariantCulture));
 					break;
 				case "aspect":
-					point.aspect = new Vector2(float.Parse(array3[1], CultureInfo.InvariantCulture), float.Parse(array3[2], CultureInfo.InvariantCulture));
+					point.aspect = new Vector2(float.Parse(fields[1], CultureInfo.InvariantCulture), float.Parse(fields[2], CultureInfo.InvariantCulture));
 					break;
 				case "fov":
-					point.field_of_view = float.Parse(array3[1], CultureInfo.InvariantCulture);
+					point.field_of_view = float.Parse(fields[1], CultureInfo.InvariantCulture);
 					break;
 				case "near":
-					point.near_clip = float.Parse(array3[1], CultureInfo.InvariantCulture);
+					point.near_clip = float.Parse(fields[1], CultureInfo.InvariantCulture);
 					break;
 				}
 			}
