@@ -96,7 +96,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 		{
 			return 0;
 		}
-		int num = 0;
+		int maxNum = 0;
 		bool found = false;
 		TradeShopInfo2[] shops = tradeShopShowData.shops;
 		foreach (TradeShopInfo2 tradeShopInfo in shops)
@@ -113,14 +113,14 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 					{
 						if (tradeShopInfo.lineups[j].prices[k].type == tradeShopInfo.owns[l].type && tradeShopInfo.lineups[j].prices[k].id == tradeShopInfo.owns[l].id && tradeShopInfo.lineups[j].prices[k].num > 0)
 						{
-							int num2 = tradeShopInfo.owns[l].num / tradeShopInfo.lineups[j].prices[k].num;
+							int affordNum = tradeShopInfo.owns[l].num / tradeShopInfo.lineups[j].prices[k].num;
 							// The smallest count over all prices is kept, since each price must be
 							// paid. The first matching price sets the value, and later prices can
 							// only lower it.
-							if (!found || num2 < num)
+							if (!found || affordNum < maxNum)
 							{
-								int stockNum = (tradeShopInfo.lineups[j].stock_remain_num <= 0) ? num2 : tradeShopInfo.lineups[j].stock_remain_num;
-								num = Mathf.Min(num2, stockNum);
+								int stockNum = (tradeShopInfo.lineups[j].stock_remain_num <= 0) ? affordNum : tradeShopInfo.lineups[j].stock_remain_num;
+								maxNum = Mathf.Min(affordNum, stockNum);
 								found = true;
 							}
 						}
@@ -128,7 +128,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 				}
 			}
 		}
-		return Mathf.Min(num, 999);
+		return Mathf.Min(maxNum, 999);
 	}
 
 	public void TradeShopShow2Send(Action callback_ = null)
