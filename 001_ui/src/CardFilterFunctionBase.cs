@@ -123,9 +123,9 @@ public abstract class CardFilterFunctionBase
 				{
 					for (int j = 0; j < arr.Length; j++)
 					{
-						int num = arr[j];
+						int id = arr[j];
 						card_filtersort.CardFilterSortData value = null;
-						if (!data.TryGetValue(num, out value))
+						if (!data.TryGetValue(id, out value))
 						{
 							continue;
 						}
@@ -153,14 +153,14 @@ public abstract class CardFilterFunctionBase
 							// are listed whatever their skills.
 							if (skillFilter(value))
 							{
-								filterResult.fit_list.Add(num);
+								filterResult.fit_list.Add(id);
 							}
 							break;
 						case FILTER_RESULT.NOT_FIT:
-							filterResult.not_fit_list.Add(num);
+							filterResult.not_fit_list.Add(id);
 							break;
 						case FILTER_RESULT.DECK:
-							filterResult.deck_list.Add(num);
+							filterResult.deck_list.Add(id);
 							break;
 						}
 					}
@@ -502,16 +502,16 @@ public abstract class CardFilterFunctionBase
 			}
 			for (int i = 0; i < filter_detail.group_filterid_list.Count; i++)
 			{
-				bool flag = false;
+				bool found = false;
 				for (int j = 0; j < groups.Length; j++)
 				{
 					if (groups[j] == filter_detail.group_filterid_list[i])
 					{
-						flag = true;
+						found = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!found)
 				{
 					return FILTER_RESULT.EXCEPT;
 				}
