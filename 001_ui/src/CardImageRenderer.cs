@@ -288,28 +288,28 @@ public class CardImageRenderer : TMonoBehaviourSingleton<CardImageRenderer>
 			bool isLoadOk = false;
 			if (asset != null)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(asset) as GameObject;
-				Transform transform = gameObject.transform.FindChild("BGImage");
-				Transform transform2 = gameObject.transform.FindChild("ChrImage");
+				GameObject imageObj = UnityEngine.Object.Instantiate(asset) as GameObject;
+				Transform bgImage = imageObj.transform.FindChild("BGImage");
+				Transform chrImage = imageObj.transform.FindChild("ChrImage");
 				Texture texture = null;
-				if (transform != null)
+				if (bgImage != null)
 				{
 					// Textures already set on the base nodes carry over to the prefab's nodes, so
 					// art that arrived earlier isn't lost.
 					texture = GetTexture(this.backImageNode);
-					this.backImageNode = transform.gameObject;
+					this.backImageNode = bgImage.gameObject;
 					SetTexture(backImageNode, texture);
 				}
-				if (transform2 != null)
+				if (chrImage != null)
 				{
 					texture = GetTexture(this.charImageNode);
-					this.charImageNode = transform2.gameObject;
+					this.charImageNode = chrImage.gameObject;
 					SetTexture(charImageNode, texture);
 				}
 				// Parented at the camera's origin so it fills this renderer's view.
-				gameObject.transform.parent = this.renderCamera.transform;
-				gameObject.transform.localPosition = Vector3.zero;
-				cardImageObj = gameObject;
+				imageObj.transform.parent = this.renderCamera.transform;
+				imageObj.transform.localPosition = Vector3.zero;
+				cardImageObj = imageObj;
 				isLoadOk = true;
 			}
 			if (callback != null)
@@ -346,7 +346,7 @@ public class CardImageRenderer : TMonoBehaviourSingleton<CardImageRenderer>
 
 	public void SetActive(bool isActive)
 	{
-		bool flag = false;
+		bool isLive2DStarted = false;
 		// A _pictID of 0 means a setup is in progress or never finished, so Live2D is left alone.
 		if (live2DModel != null && _pictID != 0)
 		{
@@ -356,7 +356,7 @@ public class CardImageRenderer : TMonoBehaviourSingleton<CardImageRenderer>
 				// よって発生したエラーを回避するために _pictIDチェックは残すことにした。
 				// Live2Dを使うカードは、基本的には画面表示でしか無効化されないので
 				// _pictID!=0でビューオープンか否かを乱暴に判定できる。
-				flag = SetupLive2D(_pictID, rarity, delegate(bool i)
+				isLive2DStarted = SetupLive2D(_pictID, rarity, delegate(bool i)
 				{
 					// 新規live2D始動に備えて、Render Textureを作っておく。
 					SetupRenderTexture();
@@ -382,16 +382,16 @@ public class CardImageRenderer : TMonoBehaviourSingleton<CardImageRenderer>
 		}
 		if (charImageNode != null)
 		{
-			Renderer renderer2 = charImageNode.GetComponent<Renderer>();
-			bool active2 = false;
-			if (renderer2 != null && renderer2.material.mainTexture != null)
+			Renderer charRenderer = charImageNode.GetComponent<Renderer>();
+			bool charActive = false;
+			if (charRenderer != null && charRenderer.material.mainTexture != null)
 			{
-				active2 = isActive;
+				charActive = isActive;
 			}
 			// Flat art stays hidden while Live2D is running or just restarting.
-			if (cardImageObj != null && live2DModel != null && !this.live2DModel.isInitialized() && !flag)
+			if (cardImageObj != null && live2DModel != null && !this.live2DModel.isInitialized() && !isLive2DStarted)
 			{
-				charImageNode.SetActive(active2);
+				charImageNode.SetActive(charActive);
 			}
 			else
 			{
@@ -499,10 +499,10 @@ public class CardImageRenderer : TMonoBehaviourSingleton<CardImageRenderer>
 		{
 			return;
 		}
-		Renderer component = node.GetComponent<Renderer>();
-		if (component != null)
+		Renderer renderer = node.GetComponent<Renderer>();
+		if (renderer != null)
 		{
-			component.material.mainTexture = texture;
+			renderer.material.mainTexture = texture;
 		}
 	}
 
@@ -512,11 +512,11 @@ public class CardImageRenderer : TMonoBehaviourSingleton<CardImageRenderer>
 		{
 			return null;
 		}
-		Renderer component = node.GetComponent<Renderer>();
+		Renderer renderer = node.GetComponent<Renderer>();
 		Texture result = null;
-		if (component != null)
+		if (renderer != null)
 		{
-			result = component.material.mainTexture;
+			result = renderer.material.mainTexture;
 		}
 		return result;
 	}
@@ -532,10 +532,10 @@ public class CardImageRenderer : TMonoBehaviourSingleton<CardImageRenderer>
 		}
 		else if (this.charImageNode != null)
 		{
-			Renderer component = this.charImageNode.GetComponent<Renderer>();
-			if (component != null)
+			Renderer renderer = this.charImageNode.GetComponent<Renderer>();
+			if (renderer != null)
 			{
-				result = component.material.mainTexture;
+				result = renderer.material.mainTexture;
 			}
 		}
 		return result;
