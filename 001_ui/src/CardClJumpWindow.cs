@@ -113,11 +113,11 @@ public class CardClJumpWindow : CmnWindowBase
 
 		// 入力できる文字数制限
 		int max_digit	= 1;
-		int num			= pageMax;
+		int rest			= pageMax;
 		// The input length is limited to the digit count of pageMax. For example, 125 pages allows
 		// 3 characters.
-		while( 10 <= num ) {
-			num /= 10;
+		while( 10 <= rest ) {
+			rest /= 10;
 			++max_digit;
 		}
 		labelInput.maxChars = max_digit;
