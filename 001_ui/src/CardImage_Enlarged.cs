@@ -696,8 +696,7 @@ public class CardImage_Enlarged : UI_InOut
 	private Vector2 CalcEnlargedScale()
 	{
 		// サイズの倍率を求める.
-		Vector2 num = new Vector2((float)(this.screen_size.x / this.card_size.x), (float)(this.screen_size.y / this.card_size.y));
-		return num;
+		return new Vector2((float)(this.screen_size.x / this.card_size.x), (float)(this.screen_size.y / this.card_size.y));
 	}
 
 	// 拡大画像の埋まっていない空白部分のサイズを求める.
