@@ -1136,8 +1136,8 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 			return;
 
 		// The longer array sets the length; missing positions leave uniqID or the card id at 0.
-		int num = Mathf.Max(uniq_list.Length, card_serial_list.Length);
-		for (int i = 0; i < num; i++)
+		int count = Mathf.Max(uniq_list.Length, card_serial_list.Length);
+		for (int i = 0; i < count; i++)
 		{
 			SelectedData d = new SelectedData();
 			if (uniq_list.Length > i) d.uniqID = uniq_list[i];
@@ -1162,8 +1162,8 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 
 		// The length comes from the unique ids and sphere ids only; card or buddy ids beyond that
 		// length are dropped.
-		int num = Mathf.Max(uniq_list.Length, sphr_serial_list.Length);
-		for (int i = 0; i < num; i++)
+		int count = Mathf.Max(uniq_list.Length, sphr_serial_list.Length);
+		for (int i = 0; i < count; i++)
 		{
 			SelectedData d = new SelectedData();
 			if (uniq_list.Length > i) d.uniqID = uniq_list[i];
