@@ -927,17 +927,17 @@ public static class CardUtility
 
 			// 所持数を出して、現時点で必要枚数以上なら、0で追加
 			// 所持数は全種類の進化予定リストを出せばOK
-			int num = cardMgr.GetCardNum(cardid);
+			int own_num = cardMgr.GetCardNum(cardid);
 			// Counts how many earlier slots already took this stack card, so the same stack is
 			// never assigned more times than it holds.
 			int find_num = resCardIDs.FindAll(n => n == cardid).Count();
-			if (find_num >= num)
+			if (find_num >= own_num)
 			{
 				resCardIDs.Add(0);
 				continue;
 			}
 			// A slot needing more copies than are owned gets 0 even if the stack exists.
-			if (mat_infos[i].num > num)
+			if (mat_infos[i].num > own_num)
 			{
 				// 元々の所持数をケアする
 				resCardIDs.Add(0);
@@ -1281,20 +1281,20 @@ public static class CardUtility
 
 	public static int GetCardNumFromID(int cardid)
 	{
-		int num = 0;
+		int total = 0;
 		if (TSingleton<CardMgr>.Instance != null)
 		{
 			CardInfo[] temps = TSingleton<CardMgr>.Instance.GetCardInfoArray(cardid);
 			if (temps != null)
-				num += temps.Length;
+				total += temps.Length;
 		}
 		if(TSingleton<CardWarehouseMgr>.Instance != null)
 		{
 			CardInfo[] temps = TSingleton<CardWarehouseMgr>.Instance.GetCardInfoArray(cardid);
 			if (temps != null)
-				num += temps.Length;
+				total += temps.Length;
 		}
-		return num;
+		return total;
 	}
 
 	public static CardInfo GetCardInfoFromID(long uniqid, int cardid, int srchType = 0)
