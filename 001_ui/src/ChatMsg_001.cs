@@ -35,14 +35,14 @@ public class ChatMsg_001 : INSMonoBehaviour
         Balloon balloon = null;
         string message = csv.message;
         // Length leaves out tags, so markup does not push a message into a bigger balloon.
-        int num = StrTable.getNotIncludeTagLen(message);
+        int msg_len = StrTable.getNotIncludeTagLen(message);
         // Balloons are checked in array order, so they must be sorted by rising msg_max_len for
         // the first fit to be the smallest.
-        foreach (Balloon balloon2 in this.m_ballon)
+        foreach (Balloon candidate in this.m_ballon)
         {
-            if (num <= balloon2.msg_max_len)
+            if (msg_len <= candidate.msg_max_len)
             {
-                balloon = balloon2;
+                balloon = candidate;
                 break;
             }
         }
