@@ -266,9 +266,9 @@ public class ChatStampMgr : TSingleton<ChatStampMgr> {
 
 		// まずはチェック
 		for ( int i = 0; i < Const.STAMP_DECK_STAMP_MAX; ++i ) {
-			int val = (deck_arr[i] != null)?(deck_arr[i].id):0;
+			int new_id = (deck_arr[i] != null)?(deck_arr[i].id):0;
 			int org = (m_stamp_deck[i] != null)?(m_stamp_deck[i].id):0;
-			if ( val != org ) {
+			if ( new_id != org ) {
 				// 変更箇所があるので送信リストデータを作成する
 				proto.StampDeckInfo data = new proto.StampDeckInfo();
 				data.stampids = new int[Const.STAMP_DECK_STAMP_MAX];
