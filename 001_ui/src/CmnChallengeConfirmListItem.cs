@@ -63,22 +63,22 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 		{
 			return;
 		}
-		bool flag = info.is_clear != 0;
+		bool isClear = info.is_clear != 0;
 		challengeNameLbl.text = info.message;
 		// Sprite name takes the one-based challenge number and 0 when cleared, 1 otherwise, e.g.
 		// row 2 uncleared gives "Cmn_ChallengeStar_03_01".
-		challengeNumberIcon.spriteName = string.Format(CHALLENGE_NUMBER_SPRITE_FMT, base.ixt + 1, (!flag) ? 1 : 0);
-		clearIcon.SetActive(flag);
-		progressLbl.gameObject.SetActive(!flag);
+		challengeNumberIcon.spriteName = string.Format(CHALLENGE_NUMBER_SPRITE_FMT, base.ixt + 1, (!isClear) ? 1 : 0);
+		clearIcon.SetActive(isClear);
+		progressLbl.gameObject.SetActive(!isClear);
 		progressLbl.text = StrTable.getString(StrTable.MAIN_ID.COMMON, 10, 10);
 		for (int i = 0; i < rewardIcons.Length; i++)
 		{
 			// Icons beyond the reward count are hidden, so a null or short rewards array is
 			// allowed.
-			bool flag2 = info.rewards != null && i < info.rewards.Length;
+			bool hasReward = info.rewards != null && i < info.rewards.Length;
 			bool active = false;
-			rewardIcons[i].gameObject.SetActive(flag2);
-			if (flag2)
+			rewardIcons[i].gameObject.SetActive(hasReward);
+			if (hasReward)
 			{
 				rewardIcons[i].setReward(info.rewards[i], true);
 				// Card, sphere, buddy and card-stack rewards draw their own frame, so the base
@@ -96,7 +96,7 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 					break;
 				}
 			}
-			rewardIconBaseSprites[i].gameObject.SetActive(flag2 && active);
+			rewardIconBaseSprites[i].gameObject.SetActive(hasReward && active);
 		}
 		updateLimitTimeText();
 	}
@@ -124,10 +124,9 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 	public override void notifyScroll()
 	{
 		base.notifyScroll();
-		CmnChallengeConfirmRewardIcon[] array = rewardIcons;
-		foreach (CmnChallengeConfirmRewardIcon cmnChallengeConfirmRewardIcon in array)
+		foreach (CmnChallengeConfirmRewardIcon icon in rewardIcons)
 		{
-			cmnChallengeConfirmRewardIcon.notifyScroll();
+			icon.notifyScroll();
 		}
 	}
 }
