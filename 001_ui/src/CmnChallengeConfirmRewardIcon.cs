@@ -18,30 +18,30 @@ public class CmnChallengeConfirmRewardIcon : RewardIcon
 	{
 		// One UIButtonMessage per trigger, each routing to the matching method below on this
 		// object.
-		UIButtonMessage uIButtonMessage = base.gameObject.AddComponent<UIButtonMessage>();
-		uIButtonMessage.target = base.gameObject;
-		uIButtonMessage.trigger = UIButtonMessage.Trigger.OnClick;
-		uIButtonMessage.functionName = "onClick";
-		UIButtonMessage uIButtonMessage2 = base.gameObject.AddComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.trigger = UIButtonMessage.Trigger.OnMouseOver;
-		uIButtonMessage2.functionName = "onMouseOver";
-		UIButtonMessage uIButtonMessage3 = base.gameObject.AddComponent<UIButtonMessage>();
-		uIButtonMessage3.target = base.gameObject;
-		uIButtonMessage3.trigger = UIButtonMessage.Trigger.OnMouseOut;
-		uIButtonMessage3.functionName = "onMouseOut";
-		UIButtonMessage uIButtonMessage4 = base.gameObject.AddComponent<UIButtonMessage>();
-		uIButtonMessage4.target = base.gameObject;
-		uIButtonMessage4.trigger = UIButtonMessage.Trigger.OnPress;
-		uIButtonMessage4.functionName = "onPress";
-		UIButtonMessage uIButtonMessage5 = base.gameObject.AddComponent<UIButtonMessage>();
-		uIButtonMessage5.target = base.gameObject;
-		uIButtonMessage5.trigger = UIButtonMessage.Trigger.OnRelease;
-		uIButtonMessage5.functionName = "onRelease";
-		UIButtonMessage uIButtonMessage6 = base.gameObject.AddComponent<UIButtonMessage>();
-		uIButtonMessage6.target = base.gameObject;
-		uIButtonMessage6.trigger = UIButtonMessage.Trigger.OnDoubleClick;
-		uIButtonMessage6.functionName = "onDoubleClick";
+		UIButtonMessage clickMessage = base.gameObject.AddComponent<UIButtonMessage>();
+		clickMessage.target = base.gameObject;
+		clickMessage.trigger = UIButtonMessage.Trigger.OnClick;
+		clickMessage.functionName = "onClick";
+		UIButtonMessage overMessage = base.gameObject.AddComponent<UIButtonMessage>();
+		overMessage.target = base.gameObject;
+		overMessage.trigger = UIButtonMessage.Trigger.OnMouseOver;
+		overMessage.functionName = "onMouseOver";
+		UIButtonMessage outMessage = base.gameObject.AddComponent<UIButtonMessage>();
+		outMessage.target = base.gameObject;
+		outMessage.trigger = UIButtonMessage.Trigger.OnMouseOut;
+		outMessage.functionName = "onMouseOut";
+		UIButtonMessage pressMessage = base.gameObject.AddComponent<UIButtonMessage>();
+		pressMessage.target = base.gameObject;
+		pressMessage.trigger = UIButtonMessage.Trigger.OnPress;
+		pressMessage.functionName = "onPress";
+		UIButtonMessage releaseMessage = base.gameObject.AddComponent<UIButtonMessage>();
+		releaseMessage.target = base.gameObject;
+		releaseMessage.trigger = UIButtonMessage.Trigger.OnRelease;
+		releaseMessage.functionName = "onRelease";
+		UIButtonMessage doubleClickMessage = base.gameObject.AddComponent<UIButtonMessage>();
+		doubleClickMessage.target = base.gameObject;
+		doubleClickMessage.trigger = UIButtonMessage.Trigger.OnDoubleClick;
+		doubleClickMessage.functionName = "onDoubleClick";
 	}
 
 	private void Update()
