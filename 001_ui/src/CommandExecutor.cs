@@ -216,11 +216,11 @@ public static class CommandExecutor {
                             {
                                 find += 1;
                                 int len;
-                                int num = run_string.IndexOf(".", find);
-                                if ( num >= 0 )
+                                int dot_pos = run_string.IndexOf(".", find);
+                                if ( dot_pos >= 0 )
                                 {
-                                    len = num-find;
-                                    num += 1;
+                                    len = dot_pos-find;
+                                    dot_pos += 1;
                                     // The "top" and "in" checks look anywhere after the colon, not
                                     // only after the dot.
                                     if( run_string.IndexOf("top", find) >= 0 )
@@ -417,7 +417,7 @@ public static class CommandExecutor {
                     proto.HomeNotificationInfo notice = TSingleton<GameMgr>.Instance.NotificationInfo;
                     if( ( notice.unlock_feature_flag & ( 1<<27 ) ) != 0 )
                     {
-                        int num = 0;
+                        int mission_no = 0;
                         {
                             int find = run_string.IndexOf(":");
                             if ( find >= 0 &&
@@ -426,12 +426,12 @@ public static class CommandExecutor {
                                 find += 1;
                                 int len = run_string.Length - find;
                                 string str = run_string.Substring(find, len);
-                                num = int.Parse(str);
+                                mission_no = int.Parse(str);
                             }
                         }
                         // The mission number after the colon goes into the second field of
                         // Param.Make, and the first field is 1; with no number it is 0.
-                        long sel_type = Utility.Param.Make(1, num);
+                        long sel_type = Utility.Param.Make(1, mission_no);
                         TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_MISSION, 0, sel_type);
                         Mission.is_event = is_event;
                         return type;
