@@ -35,16 +35,16 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 			// callback runs; openInfoBelt and closeInfoBelt return early in that window, so an
 			// early open or close request is silently dropped.
 			UIMgr
-				.create2DAsync("Battle_InfoBelt02", Global.getAnchor(Global.ANCHOR.C).transform, (GameObject val) =>
+				.create2DAsync("Battle_InfoBelt02", Global.getAnchor(Global.ANCHOR.C).transform, (GameObject infobelt_obj) =>
 				{
-					if (val == null)
+					if (infobelt_obj == null)
 					{
 						return;
 					}
 
 					// Created hidden; openInfoBelt shows it only during user input with more than
 					// one member alive.
-					this.m_infobelt_arthur = val.GetComponent<ui.battle.InfoBeltArthurChange>();
+					this.m_infobelt_arthur = infobelt_obj.GetComponent<ui.battle.InfoBeltArthurChange>();
 					this.m_infobelt_arthur.gameObject.SetActive(false);
 					this.m_infobelt_arthur.setMsg(StrTable.format(StrTable.MAIN_ID.PVP, 50, 2));
 				}
@@ -110,8 +110,8 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 				if (data.res_code == -6700) {
 					DialogMgr.Instance.openErrorDialogDefault(ref data, DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
 				} else {
-					DialogMgr.Instance.openErrorDialog(ref data, delegate(GameObject val) {
-						val.SetActive(false);
+					DialogMgr.Instance.openErrorDialog(ref data, delegate(GameObject dialog_obj) {
+						dialog_obj.SetActive(false);
 						BattleDirectionMgr.Instance.notifyContinue();
 					});
 				}
@@ -459,7 +459,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 			// because the instance exists only after the async create finishes.
 			UIMgr
 				.create2DAsync("Cmn_WindowContinue", Global.getAnchor(Global.ANCHOR.C).transform,
-					delegate(GameObject val)
+					delegate(GameObject window_obj)
 					{
 						ui.cmn.CmnWindowContinue.Instance.setMode(ui.cmn.CmnWindowContinue.MODE.SOLOBATTLE);
 					}
@@ -656,12 +656,12 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 		{
 			//対戦時にポーズ→「戻る」→YesNo三段→通信遮断
 			if (m_comebackexec_dialog == null) {
-				UIMgr.create2DAsync("Cmn_Window02", Global.getAnchor(Global.ANCHOR.C).transform, delegate(GameObject val) {
-					if (val == null) {
+				UIMgr.create2DAsync("Cmn_Window02", Global.getAnchor(Global.ANCHOR.C).transform, delegate(GameObject window_obj) {
+					if (window_obj == null) {
 						return;
 					}
 
-					ui.cmn.CmnWindow02 script = val.GetComponent<ui.cmn.CmnWindow02>();
+					ui.cmn.CmnWindow02 script = window_obj.GetComponent<ui.cmn.CmnWindow02>();
 					script.name = "ComebackExecDialog";
 					script.gameObject.SetActive(false);
 					// Z is set to -191 so this dialog sits at the same depth as the start display.
@@ -683,12 +683,12 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 
 			//対戦時にポーズ→「戻る」
 			if (m_comebackwait_dialog == null) {
-				UIMgr.create2DAsync("Cmn_Window01", Global.getAnchor(Global.ANCHOR.C).transform, delegate(GameObject val) {
-					if (val == null) {
+				UIMgr.create2DAsync("Cmn_Window01", Global.getAnchor(Global.ANCHOR.C).transform, delegate(GameObject window_obj) {
+					if (window_obj == null) {
 						return;
 					}
 
-					ui.cmn.CmnWindow01 script = val.GetComponent<ui.cmn.CmnWindow01>();
+					ui.cmn.CmnWindow01 script = window_obj.GetComponent<ui.cmn.CmnWindow01>();
 					script.name = "ComebackWaitDialog";
 					script.gameObject.SetActive(false);
 					script.transform.localPosition = new Vector3(script.transform.localPosition.x, script.transform.localPosition.y, 9.0f);
@@ -700,12 +700,12 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 
 			//復帰の確認
 			if (m_comeback_dialog == null) {
-				UIMgr.create2DAsync("Cmn_Window01", Global.getAnchor(Global.ANCHOR.C).transform, delegate(GameObject val) {
-					if (val == null) {
+				UIMgr.create2DAsync("Cmn_Window01", Global.getAnchor(Global.ANCHOR.C).transform, delegate(GameObject window_obj) {
+					if (window_obj == null) {
 						return;
 					}
 
-					ui.cmn.CmnWindow01 script = val.GetComponent<ui.cmn.CmnWindow01>();
+					ui.cmn.CmnWindow01 script = window_obj.GetComponent<ui.cmn.CmnWindow01>();
 					script.name = "ComebackDialog";
 					script.gameObject.SetActive(false);
 					script.transform.localPosition = new Vector3(script.transform.localPosition.x, script.transform.localPosition.y, 9.0f);
