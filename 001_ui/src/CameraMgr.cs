@@ -132,11 +132,11 @@ public class CameraMgr : TSingleton<CameraMgr>
 
 	private bool createMainCamera()
 	{
-		GameObject gameObject = new GameObject("MainCameraRoot");
-		this.m_main_camera = gameObject.AddComponent<MainCamera>();
+		GameObject cameraRoot = new GameObject("MainCameraRoot");
+		this.m_main_camera = cameraRoot.AddComponent<MainCamera>();
 		if (!this.m_main_camera.initialize())
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(cameraRoot);
 			this.m_main_camera = null;
 			return false;
 		}
