@@ -287,9 +287,9 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 			//	キャッシュ
 			if(null == cardInfoStatus && null != CardInfoStatus_Object) {
 				//	見つける
-				Transform obj = CardInfoStatus_Object.transform.Find("Status");
-				if(null != obj) {
-					cardInfoStatus = obj.gameObject.GetComponent<CardInfo_Status>();
+				Transform statusNode = CardInfoStatus_Object.transform.Find("Status");
+				if(null != statusNode) {
+					cardInfoStatus = statusNode.gameObject.GetComponent<CardInfo_Status>();
 				}
 			}
 			return cardInfoStatus;
@@ -583,9 +583,9 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 		get
 		{	
 			if(null == Anm_LoyGages) {
-				Transform obj = cardInfoWindow.transform.Find("Anm_Card/Anm_LoyGage");
-				if(null != obj) {
-					Anm_LoyGages = obj.GetComponentsInChildren<UISprite>();
+				Transform loyGageNode = cardInfoWindow.transform.Find("Anm_Card/Anm_LoyGage");
+				if(null != loyGageNode) {
+					Anm_LoyGages = loyGageNode.GetComponentsInChildren<UISprite>();
 				}
 				
 			}
