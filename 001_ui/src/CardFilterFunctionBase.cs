@@ -212,18 +212,18 @@ public abstract class CardFilterFunctionBase
 		}
 		if (card_inve.CardInventoryDefs.isInventoryViewMode(card_inve.InventoryViewMode.Buddy))
 		{
-			bool result2 = true;
-			result2 &= skill_filter.CardListSkillFilter.filter(data.buddy_skill_csvdata, ability_filter_list, skill_filter.FILTER_TARGET.BUDDY_SKILL);
+			bool result = true;
+			result &= skill_filter.CardListSkillFilter.filter(data.buddy_skill_csvdata, ability_filter_list, skill_filter.FILTER_TARGET.BUDDY_SKILL);
 			if (support_ability_filter_list == null)
 			{
-				return result2;
+				return result;
 			}
 			if (support_ability_filter_list.Count <= 0)
 			{
-				return result2;
+				return result;
 			}
-			result2 &= skill_filter.CardListSkillFilter.filter(data.exSkill_csvdata, support_ability_filter_list, skill_filter.FILTER_TARGET.BUDDY_PASSIVE_SKILL);
-			return result2;
+			result &= skill_filter.CardListSkillFilter.filter(data.exSkill_csvdata, support_ability_filter_list, skill_filter.FILTER_TARGET.BUDDY_PASSIVE_SKILL);
+			return result;
 		}
 		return skill_filter.CardListSkillFilter.filter(data.skill_csvdata, ability_filter_list, skill_filter.FILTER_TARGET.NORMAL_SKILL);
 	}
