@@ -77,10 +77,10 @@ public class CardImageRenderer : TMonoBehaviourSingleton<CardImageRenderer>
 				bool started = ServiceLocator<FileLoader>.Instance.loadAsync(path, delegate(string loadedPath, UnityEngine.Object asset)
 				{
 					CardImageRenderer.isLoadingInstance = false;
-					GameObject gameObject = UnityEngine.Object.Instantiate(asset) as GameObject;
-					if (gameObject != null)
+					GameObject rendererObj = UnityEngine.Object.Instantiate(asset) as GameObject;
+					if (rendererObj != null)
 					{
-						CardImageRenderer.m_instance = gameObject.GetComponent<CardImageRenderer>();
+						CardImageRenderer.m_instance = rendererObj.GetComponent<CardImageRenderer>();
 					}
 				}, null, 0, false);
 				if (!started)
