@@ -40,11 +40,11 @@ public class ChallengeResultList : ui.common.DynamicList
 		for (int i = 0; i < crate_cnt; ++i)
 		{
 			//コピーを作成
-			GameObject obj;
-			obj = UnityEngine.Object.Instantiate(m_org_item.gameObject);
+			GameObject itemObj;
+			itemObj = UnityEngine.Object.Instantiate(m_org_item.gameObject);
 			
-			GameObjectMgr.setTransform(ref obj, m_connect_obj.transform, true, true);
-			item.Add(obj.gameObject.GetComponent<ui.common.DynamicListItem>());
+			GameObjectMgr.setTransform(ref itemObj, m_connect_obj.transform, true, true);
+			item.Add(itemObj.gameObject.GetComponent<ui.common.DynamicListItem>());
 		}
 		m_items = item.ToArray();
 		
