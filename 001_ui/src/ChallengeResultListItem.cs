@@ -98,9 +98,9 @@ public class ChallengeResultListItem : ui.common.DynamicListItem
 			item = Instantiate(categoryTarget);
 			item.gameObject.SetActive(true);
 
-			GameObject obj = item.gameObject;
+			GameObject itemObj = item.gameObject;
 
-			GameObjectMgr.setTransform(ref obj,categoryTarget.gameObject.transform.parent, true, true);
+			GameObjectMgr.setTransform(ref itemObj,categoryTarget.gameObject.transform.parent, true, true);
 
 			Vector3 pos = categoryTarget.gameObject.transform.localPosition;
 			pos.y -= (targetHeight + itemOffset) * items.Count;
