@@ -488,7 +488,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                                  idx = index
                              })
                              let one = 1L
-                             let flags = (long)TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag
+                             let flags = TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag
                              select new CSharpExtension.Tuple<ARTHUR_TYPE, bool>(a.feature.Item2, (one << (int)a.feature.Item1 & flags) != 0))
                     {
                         isOpenArthurs.Add(z);
@@ -1099,14 +1099,14 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     /// </summary>
     public void SetArthurLimit(ARTHUR_TYPE type)
     {
-        BoxCollider component = arthurList.GetComponent<BoxCollider>();
-        if (component == null)
+        BoxCollider arthurListCollider = arthurList.GetComponent<BoxCollider>();
+        if (arthurListCollider == null)
         {
             return;
         }
         // The collider is re-enabled first, so a later call with 0 always leaves the list
         // swipeable.
-        component.enabled = true;
+        arthurListCollider.enabled = true;
         arthurListPageMarkObject.gameObject.SetActive(true);
         arthurLimitIcon.SetArthur(type);
         if (type != 0)
@@ -1114,7 +1114,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
             SelectedArthurType = type;
             ChangeArthur(SelectedArthurType);
             ChangeDeckIndex(SelectedDeckIndex);
-            component.enabled = false;
+            arthurListCollider.enabled = false;
             arthurListPageMarkObject.gameObject.SetActive(false);
             if (!arthurLimitIcon.IsOpen)
             {
@@ -1387,8 +1387,8 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
             target_deck.is_rental = 1;
             target_rental_deck = target_deck;
             // NULL and sizeof_ARTHUR_TYPE are enum bounds, not classes, so they are skipped.
-            ARTHUR_TYPE[] array = (ARTHUR_TYPE[])Enum.GetValues(typeof(ARTHUR_TYPE));
-            foreach (ARTHUR_TYPE arthur in array)
+            ARTHUR_TYPE[] arthurTypes = (ARTHUR_TYPE[])Enum.GetValues(typeof(ARTHUR_TYPE));
+            foreach (ARTHUR_TYPE arthur in arthurTypes)
             {
                 switch (arthur)
                 {
@@ -1717,42 +1717,42 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             if (!(obj == null))
             {
-                DeckSlCheckWindow component = obj.GetComponent<DeckSlCheckWindow>();
+                DeckSlCheckWindow checkWindow = obj.GetComponent<DeckSlCheckWindow>();
                 ARTHUR_TYPE deck_arthur_type = SelectedArthurType;
                 int select_deck_index = SelectedDeckIndex;
                 string deck_name2 = string.Empty;
                 CardInfo[] deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                component.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
+                checkWindow.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
                 deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                component.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
-                component.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
+                checkWindow.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
+                checkWindow.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
                 deck_name2 = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
-                    component.callback01 = delegate
+                    checkWindow.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
                     };
-                    component.callback02 = delegate
+                    checkWindow.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
                     };
-                    component.callback03 = delegate
+                    checkWindow.callback03 = delegate
                     {
                         OpenSphereWindowView(deck_info2);
                     };
-                    component.endedCloseAnimationFunc += delegate
+                    checkWindow.endedCloseAnimationFunc += delegate
                     {
-                        UnityEngine.Object.Destroy(component.gameObject);
+                        UnityEngine.Object.Destroy(checkWindow.gameObject);
                     };
-                    component.gameObject.SetActive(false);
-                    component.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
-                    component.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
-                    component.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
-                    component.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
-                    component.Open();
+                    checkWindow.gameObject.SetActive(false);
+                    checkWindow.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
+                    checkWindow.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
+                    checkWindow.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
+                    checkWindow.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
+                    checkWindow.Open();
                 }
             }
         }, this);
@@ -1767,54 +1767,54 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             if (!(obj == null))
             {
-                DeckSlCheckWindow component = obj.GetComponent<DeckSlCheckWindow>();
+                DeckSlCheckWindow checkWindow = obj.GetComponent<DeckSlCheckWindow>();
                 ARTHUR_TYPE deck_arthur_type = SelectedArthurType;
                 int select_deck_index = SelectedDeckIndex;
                 string deck_name2 = string.Empty;
                 CardInfo[] deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                component.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
+                checkWindow.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
                 deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                component.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
-                component.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
-                component.setBtnActive(3, !DeckUtility.IsEmptyDeckBuddyLeader(deck_info2));
-                component.setBtnActive(4, !DeckUtility.IsEmptyDeckBuddy(deck_info2));
+                checkWindow.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
+                checkWindow.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
+                checkWindow.setBtnActive(3, !DeckUtility.IsEmptyDeckBuddyLeader(deck_info2));
+                checkWindow.setBtnActive(4, !DeckUtility.IsEmptyDeckBuddy(deck_info2));
                 deck_name2 = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
-                    component.callback01 = delegate
+                    checkWindow.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
                     };
-                    component.callback02 = delegate
+                    checkWindow.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
                     };
-                    component.callback03 = delegate
+                    checkWindow.callback03 = delegate
                     {
                         OpenSphereWindowView(deck_info2);
                     };
-                    component.callback04 = delegate
+                    checkWindow.callback04 = delegate
                     {
                         OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.ABILITY);
                     };
-                    component.callback05 = delegate
+                    checkWindow.callback05 = delegate
                     {
                         OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.BURST);
                     };
-                    component.endedCloseAnimationFunc += delegate
+                    checkWindow.endedCloseAnimationFunc += delegate
                     {
-                        UnityEngine.Object.Destroy(component.gameObject);
+                        UnityEngine.Object.Destroy(checkWindow.gameObject);
                     };
-                    component.gameObject.SetActive(false);
-                    component.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
-                    component.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
-                    component.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
-                    component.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
-                    component.setBtnName(3, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 6));
-                    component.setBtnName(4, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 7));
-                    component.Open();
+                    checkWindow.gameObject.SetActive(false);
+                    checkWindow.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
+                    checkWindow.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
+                    checkWindow.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
+                    checkWindow.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
+                    checkWindow.setBtnName(3, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 6));
+                    checkWindow.setBtnName(4, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 7));
+                    checkWindow.Open();
                 }
             }
         }, this);
@@ -1827,42 +1827,42 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             if (!(obj == null))
             {
-                DeckSlCheckWindow component = obj.GetComponent<DeckSlCheckWindow>();
+                DeckSlCheckWindow checkWindow = obj.GetComponent<DeckSlCheckWindow>();
                 ARTHUR_TYPE deck_arthur_type = SelectedArthurType;
                 int select_deck_index = SelectedDeckIndex;
                 string deck_name2 = string.Empty;
                 CardInfo[] deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                component.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
+                checkWindow.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
                 deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                component.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
-                component.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
+                checkWindow.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
+                checkWindow.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
                 deck_name2 = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
-                    component.callback01 = delegate
+                    checkWindow.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
                     };
-                    component.callback02 = delegate
+                    checkWindow.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
                     };
-                    component.callback03 = delegate
+                    checkWindow.callback03 = delegate
                     {
                         OpenSphereWindowView(deck_info2);
                     };
-                    component.endedCloseAnimationFunc += delegate
+                    checkWindow.endedCloseAnimationFunc += delegate
                     {
-                        UnityEngine.Object.Destroy(component.gameObject);
+                        UnityEngine.Object.Destroy(checkWindow.gameObject);
                     };
-                    component.gameObject.SetActive(false);
-                    component.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
-                    component.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
-                    component.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
-                    component.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
-                    component.Open();
+                    checkWindow.gameObject.SetActive(false);
+                    checkWindow.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
+                    checkWindow.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
+                    checkWindow.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
+                    checkWindow.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
+                    checkWindow.Open();
                 }
             }
         }, this);
@@ -1875,54 +1875,54 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             if (!(obj == null))
             {
-                DeckSlCheckWindow component = obj.GetComponent<DeckSlCheckWindow>();
+                DeckSlCheckWindow checkWindow = obj.GetComponent<DeckSlCheckWindow>();
                 ARTHUR_TYPE deck_arthur_type = SelectedArthurType;
                 int select_deck_index = SelectedDeckIndex;
                 string deck_name2 = string.Empty;
                 CardInfo[] deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                component.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
+                checkWindow.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
                 deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                component.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
-                component.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
-                component.setBtnActive(3, !DeckUtility.IsEmptyDeckBuddyLeader(deck_info2));
-                component.setBtnActive(4, !DeckUtility.IsEmptyDeckBuddy(deck_info2));
+                checkWindow.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
+                checkWindow.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
+                checkWindow.setBtnActive(3, !DeckUtility.IsEmptyDeckBuddyLeader(deck_info2));
+                checkWindow.setBtnActive(4, !DeckUtility.IsEmptyDeckBuddy(deck_info2));
                 deck_name2 = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
-                    component.callback01 = delegate
+                    checkWindow.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
                     };
-                    component.callback02 = delegate
+                    checkWindow.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
                         OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
                     };
-                    component.callback03 = delegate
+                    checkWindow.callback03 = delegate
                     {
                         OpenSphereWindowView(deck_info2);
                     };
-                    component.callback04 = delegate
+                    checkWindow.callback04 = delegate
                     {
                         OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.ABILITY);
                     };
-                    component.callback05 = delegate
+                    checkWindow.callback05 = delegate
                     {
                         OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.BURST);
                     };
-                    component.endedCloseAnimationFunc += delegate
+                    checkWindow.endedCloseAnimationFunc += delegate
                     {
-                        UnityEngine.Object.Destroy(component.gameObject);
+                        UnityEngine.Object.Destroy(checkWindow.gameObject);
                     };
-                    component.gameObject.SetActive(false);
-                    component.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
-                    component.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
-                    component.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
-                    component.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
-                    component.setBtnName(3, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 6));
-                    component.setBtnName(4, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 7));
-                    component.Open();
+                    checkWindow.gameObject.SetActive(false);
+                    checkWindow.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
+                    checkWindow.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
+                    checkWindow.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
+                    checkWindow.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
+                    checkWindow.setBtnName(3, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 6));
+                    checkWindow.setBtnName(4, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 7));
+                    checkWindow.Open();
                 }
             }
         }, this);
@@ -1939,26 +1939,26 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             if (!(obj == null))
             {
-                SkillListWindow component = obj.GetComponent<SkillListWindow>();
+                SkillListWindow skillWindow = obj.GetComponent<SkillListWindow>();
                 switch (deck_display)
                 {
                     case decksl.DISPLAY.Deck:
-                        component.SetMode(SkillListWindow.MODE.SKILL);
+                        skillWindow.SetMode(SkillListWindow.MODE.SKILL);
                         break;
                     case decksl.DISPLAY.Support:
-                        component.SetMode(SkillListWindow.MODE.SUPPORTSKILL);
+                        skillWindow.SetMode(SkillListWindow.MODE.SUPPORTSKILL);
                         break;
                     default:
-                        component.SetMode(SkillListWindow.MODE.SKILL);
+                        skillWindow.SetMode(SkillListWindow.MODE.SKILL);
                         break;
                 }
-                component.SetDeckCards(deck_card_infos, deck_arthur_type);
-                component.setDeckName(deck_name);
-                component.endedCloseAnimationFunc += delegate
+                skillWindow.SetDeckCards(deck_card_infos, deck_arthur_type);
+                skillWindow.setDeckName(deck_name);
+                skillWindow.endedCloseAnimationFunc += delegate
                 {
-                    UnityEngine.Object.Destroy(component.gameObject);
+                    UnityEngine.Object.Destroy(skillWindow.gameObject);
                 };
-                component.Open();
+                skillWindow.Open();
             }
         });
     }
@@ -1973,26 +1973,26 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             if (!(obj == null))
             {
-                BuddySkillListWindow component = obj.GetComponent<BuddySkillListWindow>();
+                BuddySkillListWindow skillWindow = obj.GetComponent<BuddySkillListWindow>();
                 switch (deckDisplay)
                 {
                     case BuddySkillListWindow.MODE.ABILITY:
-                        component.SetMode(BuddySkillListWindow.MODE.ABILITY);
+                        skillWindow.SetMode(BuddySkillListWindow.MODE.ABILITY);
                         break;
                     case BuddySkillListWindow.MODE.BURST:
-                        component.SetMode(BuddySkillListWindow.MODE.BURST);
+                        skillWindow.SetMode(BuddySkillListWindow.MODE.BURST);
                         break;
                     default:
-                        component.SetMode(BuddySkillListWindow.MODE.ABILITY);
+                        skillWindow.SetMode(BuddySkillListWindow.MODE.ABILITY);
                         break;
                 }
-                component.SetDeckBuddys(deckBuddyInfos, deckArthurType);
-                component.setDeckName(deckName);
-                component.endedCloseAnimationFunc += delegate
+                skillWindow.SetDeckBuddys(deckBuddyInfos, deckArthurType);
+                skillWindow.setDeckName(deckName);
+                skillWindow.endedCloseAnimationFunc += delegate
                 {
-                    UnityEngine.Object.Destroy(component.gameObject);
+                    UnityEngine.Object.Destroy(skillWindow.gameObject);
                 };
-                component.Open();
+                skillWindow.Open();
             }
         });
     }
@@ -2498,8 +2498,8 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         foreach (PartnerDeckInfo deckInfo in array)
         {
             // Union merges main and support cards and drops duplicates by default equality.
-            PartnerCardInfo[] item = deckInfo.deck.Union(deckInfo.support_deck).ToArray();
-            foreach (PartnerCardInfo card in item)
+            PartnerCardInfo[] partnerCards = deckInfo.deck.Union(deckInfo.support_deck).ToArray();
+            foreach (PartnerCardInfo card in partnerCards)
             {
                 CardInfo cardInfo = CardUtility.ConvPartnerCardInfoToCardInfo(card);
                 if (cardInfo != null)
@@ -2507,8 +2507,8 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     cardInfos.Add(cardInfo);
                 }
             }
-            DeckSphrInfo[] item2 = deckInfo.sphrs.Where((DeckSphrInfo sphrInfo) => sphrInfo.sphrid != 0).ToArray();
-            foreach (DeckSphrInfo sphr in item2)
+            DeckSphrInfo[] usedSphrs = deckInfo.sphrs.Where((DeckSphrInfo sphrInfo) => sphrInfo.sphrid != 0).ToArray();
+            foreach (DeckSphrInfo sphr in usedSphrs)
             {
                 sphrInfos.Add(new SphrInfo
                 {
