@@ -1329,17 +1329,17 @@ public static class DeckUtility
 			uniqueIDs.Add(card.uniqid);
 		}
 
-		List<long> list = new List<long>();
+		List<long> supportIds = new List<long>();
 		foreach (proto.CardInfo card in supports)
 		{
-			list.Add(card.uniqid);
+			supportIds.Add(card.uniqid);
 		}
 		// The result is padded with 0 up to SUPPORT_DECK_CARD_MAX, so its length always matches
 		// the support slot array.
-		while (list.Count < (int)Const.SUPPORT_DECK_CARD_MAX)
-			list.Add(0);
+		while (supportIds.Count < (int)Const.SUPPORT_DECK_CARD_MAX)
+			supportIds.Add(0);
 
-		return list.ToArray();
+		return supportIds.ToArray();
 	}
 
 	//! おすすめのスフィア編成リストを作り返す
@@ -1888,7 +1888,7 @@ public static class DeckUtility
 				wnd.SetTitleText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 14));
 				// A negative error code selects the message line, for example -3 gives line 3 of
 				// group 101.
-				wnd.SetBodyText(StrTable.getString(StrTable.MAIN_ID.DECK, 101, (int)(error * -1)));
+				wnd.SetBodyText(StrTable.getString(StrTable.MAIN_ID.DECK, 101, error * -1));
 				wnd.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 12));
 				wnd.Open();
 			});
