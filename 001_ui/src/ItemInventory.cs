@@ -429,7 +429,7 @@ public class ItemInventory : SceneBaseBehaviour {
 
 		TSingleton<ItemCache>.Instance.OnExchangeItemFunc += this.OnExchangeItem;
 
-		TSingleton<ItemCache>.Instance.ExchangeItemSend((int)current_item_tab_data_list[m_selected_index].item_info.itemid, num);
+		TSingleton<ItemCache>.Instance.ExchangeItemSend(current_item_tab_data_list[m_selected_index].item_info.itemid, num);
 
 
 		// The window closes straight after sending, without waiting for the reply.

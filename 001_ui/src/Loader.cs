@@ -515,7 +515,7 @@ public class Loader : MonoBehaviour {
 				else m_parent.m_cached_resources[ m_path ] = m_target;
 
 				if( m_resource_type == AssetBundleDef.RESOURCE_TYPE.Texture ) {
-					m_parent.m_tex_cache.Add( m_path, (int)Profiler.GetRuntimeMemorySize( m_target ) );
+					m_parent.m_tex_cache.Add( m_path, Profiler.GetRuntimeMemorySize( m_target ) );
 					if( m_parent.m_tex_cache.cache_size >= 15 * 1024 * 1024 ) {
 						LogWarning( "RESOURCE_TYPE.Texture_cache_size: " + string.Format( "{0:n1}MB", m_parent.m_tex_cache.cache_size / 1048576f ) );
 						LogWarning( "RESOURCE_TYPE.Texture_clear_cache!!" );

@@ -503,7 +503,7 @@ public class MoviePlayer_forMana
 	/// </summary>
 	private int getSubStep()
 	{
-		return (int)(m_step & 0x00FF);
+		return m_step & 0x00FF;
 	}
 
 	/// <summary>
