@@ -92,17 +92,17 @@ public class DL_ChrInfoList : ui.common.DynamicList
 
 
 
-		DL_ChrInfoListItem	obj = null;
+		DL_ChrInfoListItem	listItem = null;
 
 		if( isScrollStop() == true )
 		{
 			// The current page maps onto the reused items by taking the index modulo the visible
 			// count; for example, index 7 with 3 visible items uses item 1.
 			int	id = (m_item_index_x % m_item_show_count_x);
-			obj = m_items[id] as DL_ChrInfoListItem;
-			if( obj != null )
+			listItem = m_items[id] as DL_ChrInfoListItem;
+			if( listItem != null )
 			{
-				obj.requestImage();
+				listItem.requestImage();
 			}
 		}
 		else
@@ -112,8 +112,8 @@ public class DL_ChrInfoList : ui.common.DynamicList
 			int max = m_items.Length;
 			for( int i=0; i<max; i++ )
 			{
-				obj = m_items[i] as DL_ChrInfoListItem;
-				obj.cancelRequest();
+				listItem = m_items[i] as DL_ChrInfoListItem;
+				listItem.cancelRequest();
 			}
 		}
 
