@@ -193,17 +193,17 @@ public class DeckAutoEditDataContainer : DataContainerBase< DeckAutoEditDataCont
 			// 指定フィルターと枚数指定.
 			for( int i = 0 ; i < DeckAutoAllotmentCsvData.FILTER_MAXNUM ; i++ ){
 				string filter_name = p_csv.popString( string.Empty );	// フィルター名.
-				int num = p_csv.popInt(0);	// 枚数.
+				int count = p_csv.popInt(0);	// 枚数.
 				// Pairs with an empty name or a count of 0 are dropped. A positive count is
 				// required, and a negative count marks the filter as rejected. Example: ("X",2) is
 				// required, ("Y",-1) is rejected.
-				if( filter_name.Length > 0 && num != 0 ){
+				if( filter_name.Length > 0 && count != 0 ){
 					// 枚数指定?
-					if( num > 0 ){
-						DeckAutoAllotmentCsvData.FIlterNumData b = new DeckAutoAllotmentCsvData.FIlterNumData();
-						b.filter_name = filter_name;
-						b.num = num;
-						t_data.filter_num_list.Add( b );	// 指定フィルター.
+					if( count > 0 ){
+						DeckAutoAllotmentCsvData.FIlterNumData filterNum = new DeckAutoAllotmentCsvData.FIlterNumData();
+						filterNum.filter_name = filter_name;
+						filterNum.num = count;
+						t_data.filter_num_list.Add( filterNum );	// 指定フィルター.
 					}else{
 						// 拒否フィルター.
 						t_data.reject_filter_list.Add( filter_name );
