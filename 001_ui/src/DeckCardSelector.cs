@@ -157,8 +157,8 @@ public static class DeckCardSelector
 					if( isMatchFilter( idx, reject_data, Param) == true ){
 						return( true );
 					}
-					int num = CardUtility.IsSameCardFromGroup ( info, GetCardCsvData( idx ),deck_support_card_uniqids, false, 2);
-					if( num != 0){
+					int sameCardResult = CardUtility.IsSameCardFromGroup ( info, GetCardCsvData( idx ),deck_support_card_uniqids, false, 2);
+					if( sameCardResult != 0){
 						return( true );
 					}
 					return( false );
