@@ -103,14 +103,14 @@ public class EnemyPartyDataContainer
     public EnemyPartyHintCsvData getEnemyPartyHintCsvData(int a_hint_id, int a_turn)
     {
         int turn = a_turn;
-        List<EnemyPartyHintCsvData> list = this.getEnemyPartyHintCsvDataList(a_hint_id);
-        if (null == list)
+        List<EnemyPartyHintCsvData> hints = this.getEnemyPartyHintCsvDataList(a_hint_id);
+        if (null == hints)
         {
             return null;
         }
 
         // The first hint whose turn matches is returned, or null when there is no match.
-        return list.Find(
+        return hints.Find(
             delegate(EnemyPartyHintCsvData a)
             {
                 return (a.turn == turn);
