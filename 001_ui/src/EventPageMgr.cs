@@ -51,8 +51,8 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 		this.CurrentEventInfo = info;
 		// Throws if "Menu_MainBtn" is not in the scene, so this is only usable while the main menu
 		// is loaded.
-		Menu_ItemMgr component = GameObject.Find("Menu_MainBtn").GetComponent<Menu_ItemMgr>();
-		component.SetEventObj(info);
+		Menu_ItemMgr menuItemMgr = GameObject.Find("Menu_MainBtn").GetComponent<Menu_ItemMgr>();
+		menuItemMgr.SetEventObj(info);
 	}
 	public void EventShowSend(Action callback)
 	{
