@@ -67,16 +67,16 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 
 				if(go == null ) return;
 
-				CardIcon20_00 obj = go.GetComponent<CardIcon20_00>();
+				CardIcon20_00 cardIcon = go.GetComponent<CardIcon20_00>();
 
-				if(obj != null )
-					obj.viewMode = CardIcon20_00.ViewMode.None;
+				if(cardIcon != null )
+					cardIcon.viewMode = CardIcon20_00.ViewMode.None;
 
 				// Colliders are turned off so the icons take no touch input. Selection happens
 				// elsewhere.
-				foreach (Collider component in go.GetComponents<Collider>())
+				foreach (Collider collider in go.GetComponents<Collider>())
 				{
-					component.enabled = false;
+					collider.enabled = false;
 				}
 				// Every completed load redraws. Only the load that fills the last slot passes the
 				// null check.
