@@ -212,14 +212,14 @@ public class ExploreMgr : INSMonoBehaviour {
 					{
 						return;
 					}
-					ui.cmn.CmnWindowItemUse component = fpsObj.GetComponent<ui.cmn.CmnWindowItemUse>();
-					if (component != null)
+					ui.cmn.CmnWindowItemUse itemUseWindow = fpsObj.GetComponent<ui.cmn.CmnWindowItemUse>();
+					if (itemUseWindow != null)
 					{
-						component.endedCloseAnimationFunc += delegate
+						itemUseWindow.endedCloseAnimationFunc += delegate
 						{
 							UnityEngine.Object.Destroy(fpsObj.gameObject);
 						};
-						component.Open(ITEM_TYPE.AP_HEAL);
+						itemUseWindow.Open(ITEM_TYPE.AP_HEAL);
 					}
 				}, this);
 				return;
