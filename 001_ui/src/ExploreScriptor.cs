@@ -55,7 +55,7 @@ public class ExploreScriptor : Scriptor {
 		}
 		if (command.CompareTo("Explore_Treasure") == 0)
 		{
-			string text = "Treasure Box";
+			string treasureName = "Treasure Box";
 			string name = this.m_script.popString(string.Empty);
 			// The rank number is popped even when name is null, so the argument stack is consumed
 			// either way; a missing number gives rank 0.
@@ -64,17 +64,17 @@ public class ExploreScriptor : Scriptor {
 			{
 				return -1;
 			}
-			int num = 0;
+			int rank = 0;
 			if (scriptorVariableNumber != null)
 			{
-				num = scriptorVariableNumber.getInt();
+				rank = scriptorVariableNumber.getInt();
 			}
-			GameObject treasure = new GameObject(text);
+			GameObject treasure = new GameObject(treasureName);
 			Explore_Treasure explore_Treasure = treasure.AddComponent<Explore_Treasure>();
 			// One async wait is added for the treasure load; if Create fails, onCreateObject is
 			// still called so that wait is released.
 			base.addWaitAsync();
-			if (!explore_Treasure.Create((EXPLORE_TREASURE_RANK)num, delegate(GameObject obj)
+			if (!explore_Treasure.Create((EXPLORE_TREASURE_RANK)rank, delegate(GameObject obj)
 			{
 				this.onCreateObject();
 				// The variable wraps the treasure root object, not the loaded object passed to the
@@ -183,16 +183,16 @@ public class ExploreScriptor : Scriptor {
 				{
 					return -1;
 				}
-				string text2 = this.m_script.popString(string.Empty);
-				if (text2 != null)
+				string action = this.m_script.popString(string.Empty);
+				if (action != null)
 				{
 					// "Out" and "In" fall through to the shared return; "Update" returns on its
 					// own; any other word is an error.
-					if (!(text2 == "In"))
+					if (!(action == "In"))
 					{
-						if (!(text2 == "Out"))
+						if (!(action == "Out"))
 						{
-							if (!(text2 == "Update"))
+							if (!(action == "Update"))
 							{
 								return -1;
 							}
