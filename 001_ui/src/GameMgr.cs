@@ -788,20 +788,20 @@ public class GameMgr : TSingleton<GameMgr>
 	//--------------------------
 
 	public int GetUnlockBurstArthurNum() {
-		int num = 0;
+		int unlocked_num = 0;
 		if (isUnlockFeature(FEATURE_TYPE.BURST_ARTHUR_MERCENARY)) {
-			++num;
+			++unlocked_num;
 		}
 		if (isUnlockFeature(FEATURE_TYPE.BURST_ARTHUR_MILLIONAIRE)) {
-			++num;
+			++unlocked_num;
 		}
 		if (isUnlockFeature(FEATURE_TYPE.BURST_ARTHUR_THIEF)) {
-			++num;
+			++unlocked_num;
 		}
 		if (isUnlockFeature(FEATURE_TYPE.BURST_ARTHUR_SINGER)) {
-			++num;
+			++unlocked_num;
 		}
-		return num;
+		return unlocked_num;
 	}
 
 
