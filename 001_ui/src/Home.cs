@@ -799,7 +799,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 	/// </summary>
 	private bool removeNaviEvent(NaviBehaviourID id)
 	{
-		int num = 0;
+		int removed_num = 0;
 		switch(id)
 		{
 		case NaviBehaviourID.Chat:
@@ -809,7 +809,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 				if(m_navi_message_list[i].id == id)
 				{
 					m_navi_message_list.RemoveAt(i);
-					++num;
+					++removed_num;
 				}
 			}
 			break;
@@ -820,14 +820,14 @@ public class Home : TSceneBaseBehaviourSingleton<Home>
 				if(m_navi_message_list[i].id == id)
 				{
 					m_navi_message_list.RemoveAt(i);
-					++num;
+					++removed_num;
 					break;
 				}
 			}
 			break;
 		}
 
-		return (0 < num);
+		return (0 < removed_num);
 	}
 
 	private void addLive2DMotion(NaviBehaviourID id, string name, int no = -1, bool force_play = false)
