@@ -134,7 +134,7 @@ public class HonorMgr : TSingleton<HonorMgr>
 
 	public int[] GetHonorNewHonorIDs(ResultRewardInfo rewardinfo, bool is_additional = true)
 	{
-		System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
+		System.Collections.Generic.List<int> honor_ids = new System.Collections.Generic.List<int>();
 
 		if(rewardinfo != null)
 		{
@@ -142,7 +142,7 @@ public class HonorMgr : TSingleton<HonorMgr>
 			{
 				if(rewardinfo.is_new != 0 && rewardinfo.reward.type == REWARD_TYPE_HONOR_COLLECTION)
 				{
-					list.Add(rewardinfo.reward.reward_typeid);
+					honor_ids.Add(rewardinfo.reward.reward_typeid);
 				}
 			}
 
@@ -152,13 +152,13 @@ public class HonorMgr : TSingleton<HonorMgr>
 				{
 					if(rewardinfo.add[i].is_new != 0 && rewardinfo.add[i].reward.type == REWARD_TYPE_HONOR_COLLECTION)
 					{
-						list.Add(rewardinfo.add[i].reward.reward_typeid);
+						honor_ids.Add(rewardinfo.add[i].reward.reward_typeid);
 					}
 				}
 			}
 		}
 
-		return list.ToArray();
+		return honor_ids.ToArray();
 	}
 	/// <summary>
 	/// When is_check_new is false, every title reward is collected, not just new ones. The
@@ -166,7 +166,7 @@ public class HonorMgr : TSingleton<HonorMgr>
 	/// </summary>
 	public int[] GetHonorNewHonorIDs(ResultRewardInfo[] rewardinfo, bool is_check_new = true, bool is_additional = true)
 	{
-		System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
+		System.Collections.Generic.List<int> honor_ids = new System.Collections.Generic.List<int>();
 
 		if(rewardinfo != null)
 		{
@@ -178,7 +178,7 @@ public class HonorMgr : TSingleton<HonorMgr>
 					{
 						if(rewardinfo[i].reward.type == REWARD_TYPE_HONOR_COLLECTION)
 						{
-							list.Add(rewardinfo[i].reward.reward_typeid);
+							honor_ids.Add(rewardinfo[i].reward.reward_typeid);
 						}
 					}
 				}
@@ -191,7 +191,7 @@ public class HonorMgr : TSingleton<HonorMgr>
 						{
 							if(rewardinfo[i].add[j].reward.type == REWARD_TYPE_HONOR_COLLECTION)
 							{
-								list.Add(rewardinfo[i].add[j].reward.reward_typeid);
+								honor_ids.Add(rewardinfo[i].add[j].reward.reward_typeid);
 							}
 						}
 					}
@@ -199,7 +199,7 @@ public class HonorMgr : TSingleton<HonorMgr>
 			}
 		}
 
-		return list.ToArray();
+		return honor_ids.ToArray();
 	}
 
 	/// <summary>
