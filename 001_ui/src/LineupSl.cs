@@ -160,7 +160,7 @@ public class LineupSl : TSceneBaseBehaviourSingleton<LineupSl>
 
 
 		//選択
-		int num = 0;
+		int added_old_num = 0;
 		for (int i = 0; i < max; i++)
 		{
 
@@ -174,10 +174,10 @@ public class LineupSl : TSceneBaseBehaviourSingleton<LineupSl>
 			{
 				// With 10 entries, 3 new and user_select_max 5, this reads 5 - (10 - 7) = 2, so at
 				// most 2 entries that are not new are added.
-				if (m_arthur_info.user_select_max - (max - new_count) > num)
+				if (m_arthur_info.user_select_max - (max - new_count) > added_old_num)
 				{
 					addCard(info);
-					num += 1;
+					added_old_num += 1;
 				}
 			}
 
