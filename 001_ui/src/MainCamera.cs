@@ -150,13 +150,13 @@ public class MainCamera : INSMonoBehaviour
 		{
 			return;
 		}
-		string text = this.m_add_animation_list[index];
+		string clipName = this.m_add_animation_list[index];
 		// Stops first so the end callback runs before its clip is removed.
-		if (this.m_animation_state != null && this.m_animation_state.name == text)
+		if (this.m_animation_state != null && this.m_animation_state.name == clipName)
 		{
 			this.stopAnimation();
 		}
-		this.m_animation.RemoveClip(text);
+		this.m_animation.RemoveClip(clipName);
 		this.m_add_animation_list.RemoveAt(index);
 	}
 
@@ -252,12 +252,12 @@ public class MainCamera : INSMonoBehaviour
 		{
 			return;
 		}
-		string text = this.m_add_event_animation_list[index];
-		if (this.m_event_animation_state != null && this.m_event_animation_state.name == text)
+		string clipName = this.m_add_event_animation_list[index];
+		if (this.m_event_animation_state != null && this.m_event_animation_state.name == clipName)
 		{
 			this.stopEventAnimation();
 		}
-		this.m_event_animation.RemoveClip(text);
+		this.m_event_animation.RemoveClip(clipName);
 		this.m_add_event_animation_list.RemoveAt(index);
 	}
 
