@@ -137,9 +137,9 @@ public class MatRenderQueueCtrl : INSMonoBehaviour
 	public MatRenderQueueCtrl Clone()
 	{
 		// Only ctrl_data is copied, and the array is shared with this object.
-		MatRenderQueueCtrl obj = new MatRenderQueueCtrl();
-		obj.ctrl_data = ctrl_data;
-		return obj;
+		MatRenderQueueCtrl clone = new MatRenderQueueCtrl();
+		clone.ctrl_data = ctrl_data;
+		return clone;
 	}
 
 	public void Copy( MatRenderQueueCtrl obj )
