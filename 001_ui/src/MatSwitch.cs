@@ -54,10 +54,10 @@ public class MatSwitch : INSMonoBehaviour
     public MatSwitch Clone()
     {
         // Both fields share references with this object.
-        MatSwitch obj = new MatSwitch();
-        obj.m_renderer		= m_renderer;
-        obj.m_materialsets	= m_materialsets;
-        return obj;
+        MatSwitch clone = new MatSwitch();
+        clone.m_renderer		= m_renderer;
+        clone.m_materialsets	= m_materialsets;
+        return clone;
     }
 
     // データコピー
