@@ -87,8 +87,8 @@ public class MissionListItem : DynamicPickerItem
 				missionNameLabel.text = missionInfo.title;
 				// Any nonzero state counts as cleared: the progress label is hidden and the clear
 				// icon is shown.
-				bool flag = missionInfo.state != 0;
-				if (flag)
+				bool isCleared = missionInfo.state != 0;
+				if (isCleared)
 				{
 					progressLabel.gameObject.SetActive(false);
 				}
@@ -111,7 +111,7 @@ public class MissionListItem : DynamicPickerItem
 						break;
 					}
 				}
-				clearIcon.SetActive(flag);
+				clearIcon.SetActive(isCleared);
 				m_current_action_type = missionInfo.GetActionType();
 				switch (m_current_action_type)
 				{
