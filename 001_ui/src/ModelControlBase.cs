@@ -609,14 +609,14 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 	{
 		if (m_wait_anim_data == null)
 		{
-			string text = m_cmn_anim_data.GetMotionName(ModelCmnAnimData.ANIMATION_TYPE.wait);
+			string anim_name = m_cmn_anim_data.GetMotionName(ModelCmnAnimData.ANIMATION_TYPE.wait);
 			string def_name = null;
 			if (is_my_turn)
 			{
-				def_name = text;
-				text = "mot_0101_matching";
+				def_name = anim_name;
+				anim_name = "mot_0101_matching";
 			}
-			playAnimation(text, def_name, null, null, 0f, is_force, ModelCmnAnimData.ANIMATION_TYPE.none);
+			playAnimation(anim_name, def_name, null, null, 0f, is_force, ModelCmnAnimData.ANIMATION_TYPE.none);
 		}
 		else
 		{
@@ -636,31 +636,31 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 	/// </summary>
 	public bool playCastAnimation(SKILL_CAST_TYPE cast_type, float speed, System.Action<bool> start_callback, System.Action end_callback)
 	{
-		string text = string.Empty;
+		string animation_name = string.Empty;
 		string ev_animation_name = string.Empty;
 		switch (cast_type)
 		{
 		case SKILL_CAST_TYPE.ATTACK:
 		case SKILL_CAST_TYPE.DEBUFF:
-			text = "mot_1000_pvp_Attack00";
+			animation_name = "mot_1000_pvp_Attack00";
 			ev_animation_name = "event_1000_pvp_Attack00";
 			break;
 		case SKILL_CAST_TYPE.BUFF:
-			text = "mot_1000_pvp_buff00";
+			animation_name = "mot_1000_pvp_buff00";
 			ev_animation_name = "event_1000_pvp_buff00";
 			break;
 		case SKILL_CAST_TYPE.READY:
-			text = "mot_1000_pvp_Ready00";
+			animation_name = "mot_1000_pvp_Ready00";
 			ev_animation_name = "event_1000_pvp_Ready00";
 			break;
 		default:
-			text = "mot_1000_pvp_Attack00";
+			animation_name = "mot_1000_pvp_Attack00";
 			ev_animation_name = "event_1000_pvp_Attack00";
 			break;
 		}
 		// On success the status is reset and end_callback waits for the clip's end. On failure
 		// end_callback runs at once, so callers always get it exactly once.
-		playAnimation(text, null, delegate(bool x)
+		playAnimation(animation_name, null, delegate(bool x)
 		{
 			if (x)
 			{
@@ -992,8 +992,8 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 	/// </summary>
 	private void EventAnimationOmitRandomEnd()
 	{
-		float num = UnityEngine.Random.Range(0f, 1f);
-		if (num < 0.3f)
+		float roll = UnityEngine.Random.Range(0f, 1f);
+		if (roll < 0.3f)
 		{
 			OnEventAnimationOmitEnd();
 		}
@@ -1396,7 +1396,7 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 		case BATTLE5_RESULT_CMD.BUFF_RELEASE:
 		{
 			BATTLE5_MEMBER_TYPE target_type = BattleDefs.cnvMemberType(data.res_cmd[0]);
-			SKILL_ROLE_KIND_BUFF[] array = new SKILL_ROLE_KIND_BUFF[]
+			SKILL_ROLE_KIND_BUFF[] released_kinds = new SKILL_ROLE_KIND_BUFF[]
 			{
 				(SKILL_ROLE_KIND_BUFF)data.res_cmd[2],
 				(SKILL_ROLE_KIND_BUFF)data.res_cmd[3],
@@ -1405,9 +1405,9 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 			BATTLE_BUFF_KIND kind = BATTLE_BUFF_KIND.BUFF;
 			BattleFxCsvData battleFxCsvData = null;
 			// Any non-NONE entry in the three released slots turns the reaction into a debuff.
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < released_kinds.Length; i++)
 			{
-				if (array[i] != SKILL_ROLE_KIND_BUFF.NONE)
+				if (released_kinds[i] != SKILL_ROLE_KIND_BUFF.NONE)
 				{
 					kind = BATTLE_BUFF_KIND.DEBUFF;
 					break;
