@@ -510,8 +510,8 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     // back to CardMgr's stored class.
                     SelectedArthurType = ((requestSelectArthurType == ARTHUR_TYPE.NULL) ? ((ARTHUR_TYPE)cardMgr.select_deck_arthur_type) : requestSelectArthurType);
                     requestSelectArthurType = ARTHUR_TYPE.NULL;
-                    DeckInfo[] select_arthur_decks2 = cardMgr.cardshow_data.decks.Where((DeckInfo a) => a.arthur_type == (sbyte)SelectedArthurType).ToArray();
-                    int active_deck_idx2 = Array.FindIndex(select_arthur_decks2, (DeckInfo deck) => deck.is_active != 0);
+                    DeckInfo[] select_arthur_decks = cardMgr.cardshow_data.decks.Where((DeckInfo a) => a.arthur_type == (sbyte)SelectedArthurType).ToArray();
+                    int active_deck_idx = Array.FindIndex(select_arthur_decks, (DeckInfo deck) => deck.is_active != 0);
                     m_arthur_deck_list.Clear();
                     // Runs before the deck index is chosen below, so for any class that has an
                     // active deck, UpdateArthurDeckList has already stored that deck's idx in
@@ -533,13 +533,13 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     {
                         SelectedDeckIndex = arthurSelectedDeckIndex[SelectedArthurType];
                     }
-                    else if (active_deck_idx2 == -1)
+                    else if (active_deck_idx == -1)
                     {
                         SelectedDeckIndex = cardMgr.select_deck_arthur_type_idx;
                     }
                     else
                     {
-                        SelectedDeckIndex = select_arthur_decks2[active_deck_idx2].idx;
+                        SelectedDeckIndex = select_arthur_decks[active_deck_idx].idx;
                     }
                     arthurSelectedDeckIndex[SelectedArthurType] = SelectedDeckIndex;
                     reserveSelectedArthurType = SelectedArthurType;
@@ -584,20 +584,20 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                         arthurSelectedMyDeckParamIndex[SelectedArthurType] = select_deck_idx;
                     }
                     // A single class page, so the page marks and swipe arrows are hidden.
-                    int arthurNum2 = 1;
-                    arthurList.setItemCount(arthurNum2);
-                    arthurListPageMark.SetPageCount(arthurNum2);
+                    int arthurNum = 1;
+                    arthurList.setItemCount(arthurNum);
+                    arthurListPageMark.SetPageCount(arthurNum);
                     arthurList.setItemIndex(1, false);
-                    arthurListPageMark.gameObject.SetActive(arthurNum2 > 1);
-                    arthurRightSwipeObject.SetActive(arthurNum2 > 1);
-                    arthurLeftSwipeObject.SetActive(arthurNum2 > 1);
-                    int deckNum2 = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_partners_list[(int)SelectedArthurType - 1].my_decks.Count;
-                    deckList.setItemCount(deckNum2, deckNum2);
-                    deckListPageMark.SetPageCount(deckNum2);
+                    arthurListPageMark.gameObject.SetActive(arthurNum > 1);
+                    arthurRightSwipeObject.SetActive(arthurNum > 1);
+                    arthurLeftSwipeObject.SetActive(arthurNum > 1);
+                    int deckNum = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_partners_list[(int)SelectedArthurType - 1].my_decks.Count;
+                    deckList.setItemCount(deckNum, deckNum);
+                    deckListPageMark.SetPageCount(deckNum);
                     deckList.setItemIndex(SelectedDeckIndex, false);
-                    deckListPageMark.gameObject.SetActive(deckNum2 > 1);
-                    deckRightSwipeObject.SetActive(deckNum2 > 1);
-                    deckLeftSwipeObject.SetActive(deckNum2 > 1);
+                    deckListPageMark.gameObject.SetActive(deckNum > 1);
+                    deckRightSwipeObject.SetActive(deckNum > 1);
+                    deckLeftSwipeObject.SetActive(deckNum > 1);
                     CardViewMode = CardIcon20_00.ViewMode.Skill;
                     BuddyViewMode = CardIcon20_00.ViewMode.Abiruty;
                     m_menuUI.viewChangeButton.selectedIndex = (int)((Display != decksl.DISPLAY.Buddy) ? CardViewMode : BuddyViewMode);
@@ -616,11 +616,11 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     // shown. If there is none, class value 1 is used.
                     PartnerDeckInfo select_partner_deck_data = ((select_partner_deck_list != null) ? select_partner_deck_list[0] : null);
                     SelectedArthurType = ((CurrentOpenType == decksl.OpenType.DeckView) ? ((ARTHUR_TYPE)((select_partner_deck_data != null) ? select_partner_deck_data.arthur_type : 1)) : ((ARTHUR_TYPE)TSingleton<CardMgr>.Instance.select_deck_arthur_type));
-                    List<PartnerDeckInfo> arthur_deck2 = m_arthur_deck_list[SelectedArthurType].partners;
+                    List<PartnerDeckInfo> arthur_deck = m_arthur_deck_list[SelectedArthurType].partners;
                     // Counts the filled partner slots of the selected class. For example, slots
                     // [A, null, B, null] give 2. If there is no partner list, the configured
                     // per-class maximum is used.
-                    m_max_deck_num = ((arthur_deck2 != null) ? arthur_deck2.FindAll((PartnerDeckInfo deck) => deck != null).Count() : TSingleton<GameMgr>.Instance.user_info.deck_max_per_arthur);
+                    m_max_deck_num = ((arthur_deck != null) ? arthur_deck.FindAll((PartnerDeckInfo deck) => deck != null).Count() : TSingleton<GameMgr>.Instance.user_info.deck_max_per_arthur);
                     int deck_num = ((select_partner_deck_list != null) ? select_partner_deck_list.Count() : m_max_deck_num);
                     deckList.setItemCount(deck_num, deck_num);
                     deckListPageMark.SetPageCount(deck_num);
@@ -882,10 +882,10 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         SelectedArthurType = arthur_type;
         if (!IsPartnerDeckView && !IsMyDeckView)
         {
-            DeckInfo select_deck2 = GetDeckInfoProxy(arthur_type, SelectedDeckIndex);
-            if (select_deck2 != null)
+            DeckInfo select_deck = GetDeckInfoProxy(arthur_type, SelectedDeckIndex);
+            if (select_deck != null)
             {
-                SelectedJobType = (JOB_TYPE)select_deck2.job_type;
+                SelectedJobType = (JOB_TYPE)select_deck.job_type;
             }
             TSingleton<CardMgr>.Instance.select_deck_arthur_type = (sbyte)SelectedArthurType;
         }
@@ -1025,13 +1025,13 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             arthurDeck.partners = new List<PartnerDeckInfo>();
             arthurDeck.names = new List<string>();
-            for (int deckLoop2 = 0; deckLoop2 < deckNum; deckLoop2++)
+            for (int deckLoop = 0; deckLoop < deckNum; deckLoop++)
             {
-                PartnerDeckInfo partnerDeckInfo = getPartnerDeckInfo(type, deckLoop2);
+                PartnerDeckInfo partnerDeckInfo = getPartnerDeckInfo(type, deckLoop);
                 arthurDeck.partners.Add(partnerDeckInfo);
                 if (partnerDeckInfo == null)
                 {
-                    arthurDeck.names.Add(StrTable.format(StrTable.MAIN_ID.DECK, 0, (int)type - 1, deckLoop2 + 1));
+                    arthurDeck.names.Add(StrTable.format(StrTable.MAIN_ID.DECK, 0, (int)type - 1, deckLoop + 1));
                 }
                 else
                 {
@@ -1414,19 +1414,19 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         }
         else
         {
-            bool decision2 = false;
-            for (int deckLoop2 = 0; deckLoop2 < deck_num; deckLoop2++)
+            bool decision = false;
+            for (int deckLoop = 0; deckLoop < deck_num; deckLoop++)
             {
-                if (deckLoop2 != deckIndex)
+                if (deckLoop != deckIndex)
                 {
-                    DeckInfo deckInfo = GetDeckInfoProxy(SelectedArthurType, deckLoop2);
+                    DeckInfo deckInfo = GetDeckInfoProxy(SelectedArthurType, deckLoop);
                     if (deckInfo != null && deckInfo.is_rental != 0)
                     {
-                        decision2 = true;
+                        decision = true;
                     }
                 }
             }
-            if (!decision2)
+            if (!decision)
             {
                 return false;
             }
@@ -1720,24 +1720,24 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                 DeckSlCheckWindow checkWindow = obj.GetComponent<DeckSlCheckWindow>();
                 ARTHUR_TYPE deck_arthur_type = SelectedArthurType;
                 int select_deck_index = SelectedDeckIndex;
-                string deck_name2 = string.Empty;
+                string deck_name = string.Empty;
                 CardInfo[] deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
                 checkWindow.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
                 deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
                 checkWindow.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
                 checkWindow.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
-                deck_name2 = deck_info2.name;
+                deck_name = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
                     checkWindow.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Deck);
                     };
                     checkWindow.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Support);
                     };
                     checkWindow.callback03 = delegate
                     {
@@ -1770,7 +1770,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                 DeckSlCheckWindow checkWindow = obj.GetComponent<DeckSlCheckWindow>();
                 ARTHUR_TYPE deck_arthur_type = SelectedArthurType;
                 int select_deck_index = SelectedDeckIndex;
-                string deck_name2 = string.Empty;
+                string deck_name = string.Empty;
                 CardInfo[] deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
                 checkWindow.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
                 deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
@@ -1778,18 +1778,18 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                 checkWindow.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
                 checkWindow.setBtnActive(3, !DeckUtility.IsEmptyDeckBuddyLeader(deck_info2));
                 checkWindow.setBtnActive(4, !DeckUtility.IsEmptyDeckBuddy(deck_info2));
-                deck_name2 = deck_info2.name;
+                deck_name = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
                     checkWindow.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Deck);
                     };
                     checkWindow.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Support);
                     };
                     checkWindow.callback03 = delegate
                     {
@@ -1797,11 +1797,11 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     };
                     checkWindow.callback04 = delegate
                     {
-                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.ABILITY);
+                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name, BuddySkillListWindow.MODE.ABILITY);
                     };
                     checkWindow.callback05 = delegate
                     {
-                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.BURST);
+                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name, BuddySkillListWindow.MODE.BURST);
                     };
                     checkWindow.endedCloseAnimationFunc += delegate
                     {
@@ -1830,24 +1830,24 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                 DeckSlCheckWindow checkWindow = obj.GetComponent<DeckSlCheckWindow>();
                 ARTHUR_TYPE deck_arthur_type = SelectedArthurType;
                 int select_deck_index = SelectedDeckIndex;
-                string deck_name2 = string.Empty;
+                string deck_name = string.Empty;
                 CardInfo[] deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
                 checkWindow.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
                 deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
                 checkWindow.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
                 checkWindow.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
-                deck_name2 = deck_info2.name;
+                deck_name = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
                     checkWindow.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Deck);
                     };
                     checkWindow.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Support);
                     };
                     checkWindow.callback03 = delegate
                     {
@@ -1878,7 +1878,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                 DeckSlCheckWindow checkWindow = obj.GetComponent<DeckSlCheckWindow>();
                 ARTHUR_TYPE deck_arthur_type = SelectedArthurType;
                 int select_deck_index = SelectedDeckIndex;
-                string deck_name2 = string.Empty;
+                string deck_name = string.Empty;
                 CardInfo[] deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
                 checkWindow.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
                 deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
@@ -1886,18 +1886,18 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                 checkWindow.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
                 checkWindow.setBtnActive(3, !DeckUtility.IsEmptyDeckBuddyLeader(deck_info2));
                 checkWindow.setBtnActive(4, !DeckUtility.IsEmptyDeckBuddy(deck_info2));
-                deck_name2 = deck_info2.name;
+                deck_name = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
                     checkWindow.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Deck);
                     };
                     checkWindow.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Support);
                     };
                     checkWindow.callback03 = delegate
                     {
@@ -1905,11 +1905,11 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     };
                     checkWindow.callback04 = delegate
                     {
-                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.ABILITY);
+                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name, BuddySkillListWindow.MODE.ABILITY);
                     };
                     checkWindow.callback05 = delegate
                     {
-                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.BURST);
+                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name, BuddySkillListWindow.MODE.BURST);
                     };
                     checkWindow.endedCloseAnimationFunc += delegate
                     {
