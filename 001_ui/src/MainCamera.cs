@@ -68,21 +68,21 @@ public class MainCamera : INSMonoBehaviour
 		{
 			return true;
 		}
-		GameObject gameObject = GameObject.FindGameObjectWithTag("MainCamera");
-		if (gameObject == null)
+		GameObject cameraObject = GameObject.FindGameObjectWithTag("MainCamera");
+		if (cameraObject == null)
 		{
 			return false;
 		}
-		this.camera = gameObject.GetComponent<Camera>();
+		this.camera = cameraObject.GetComponent<Camera>();
 		if (this.camera == null)
 		{
 			return false;
 		}
 		// The tagged scene camera is moved under this root with a zero local offset, so event
 		// animations on the root move it while clip animations move the camera itself.
-		gameObject.transform.parent = base.gameObject.transform;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localRotation = Quaternion.identity;
+		cameraObject.transform.parent = base.gameObject.transform;
+		cameraObject.transform.localPosition = Vector3.zero;
+		cameraObject.transform.localRotation = Quaternion.identity;
 		this.m_animation = ((Component)this.camera).gameObject.GetComponent<Animation>();
 		if (this.m_animation == null)
 		{
