@@ -13,23 +13,23 @@ public class ExploreScriptor : Scriptor {
 		if (command.CompareTo("Explore_Talk") == 0)
 		{
 			string name = this.m_script.popString(string.Empty);
-			string name2 = "Explore_ChrWindow";
+			string windowName = "Explore_ChrWindow";
 			if (name == null)
 			{
 				return -1;
 			}
-			GameObject gameObject = null;
+			GameObject talkWindow = null;
 			// An existing talk window is reused when found; only when none exists is a new one
 			// created, flagged true in its variable.
 			if (TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ != null)
 			{
-				gameObject = TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ.ࢎ.gameObject;
+				talkWindow = TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ.ࢎ.gameObject;
 			}
 			else
 			{
-				gameObject = GameObject.Find(name2);
+				talkWindow = GameObject.Find(windowName);
 			}
-			if (gameObject == null)
+			if (talkWindow == null)
 			{
 				base.create2DObject("Explore_ChrWindow", Global.getAnchor(Global.ANCHOR.LB).transform, delegate(GameObject obj)
 				{
@@ -45,11 +45,11 @@ public class ExploreScriptor : Scriptor {
 			}
 			else
 			{
-				if (!this.setValue(name, new ScriptorVariableExploreTalk(gameObject, false)))
+				if (!this.setValue(name, new ScriptorVariableExploreTalk(talkWindow, false)))
 				{
 					return -1;
 				}
-				gameObject.gameObject.SetActive(false);
+				talkWindow.gameObject.SetActive(false);
 			}
 			return 1;
 		}
