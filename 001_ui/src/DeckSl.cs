@@ -2494,8 +2494,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         Action callback = onFinished;
         List<CardInfo> cardInfos = new List<CardInfo>();
         List<SphrInfo> sphrInfos = new List<SphrInfo>();
-        PartnerDeckInfo[] array = deckList;
-        foreach (PartnerDeckInfo deckInfo in array)
+        foreach (PartnerDeckInfo deckInfo in deckList)
         {
             // Union merges main and support cards and drops duplicates by default equality.
             PartnerCardInfo[] partnerCards = deckInfo.deck.Union(deckInfo.support_deck).ToArray();
