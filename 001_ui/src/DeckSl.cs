@@ -517,7 +517,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     // active deck, UpdateArthurDeckList has already stored that deck's idx in
                     // arthurSelectedDeckIndex. The ContainsKey branch then wins over the
                     // active_deck_idx2 branch for those classes.
-                    for (ARTHUR_TYPE i = ARTHUR_TYPE.MERCENARY; (int)i < 5; i++)
+                    for (ARTHUR_TYPE i = ARTHUR_TYPE.MERCENARY; i < ARTHUR_TYPE.sizeof_ARTHUR_TYPE; i++)
                     {
                         UpdateArthurDeckList(i);
                     }
@@ -576,7 +576,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                         // this idx to reopen the same deck in the editor.
                         int select_deck_idx = mydecks[SelectedDeckIndex].deck.idx;
                         m_arthur_deck_list.Clear();
-                        for (ARTHUR_TYPE j = ARTHUR_TYPE.MERCENARY; (int)j < 5; j++)
+                        for (ARTHUR_TYPE j = ARTHUR_TYPE.MERCENARY; j < ARTHUR_TYPE.sizeof_ARTHUR_TYPE; j++)
                         {
                             UpdateArthurDeckList(j);
                         }
@@ -607,7 +607,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
             case decksl.OpenType.ClearDeckView:
                 {
                     m_arthur_deck_list.Clear();
-                    for (ARTHUR_TYPE i = ARTHUR_TYPE.MERCENARY; (int)i < 5; i++)
+                    for (ARTHUR_TYPE i = ARTHUR_TYPE.MERCENARY; i < ARTHUR_TYPE.sizeof_ARTHUR_TYPE; i++)
                     {
                         UpdateArthurDeckList(i);
                     }
@@ -646,7 +646,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                             {
                                 // Clear-deck views always start at the first deck of every class
                                 // value from 0 to 4.
-                                for (int i2 = 0; i2 < 5; i2++)
+                                for (int i2 = 0; i2 < (int)ARTHUR_TYPE.sizeof_ARTHUR_TYPE; i2++)
                                 {
                                     arthurSelectedDeckIndex[(ARTHUR_TYPE)i2] = 0;
                                 }
