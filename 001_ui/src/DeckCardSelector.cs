@@ -31,7 +31,7 @@ public static class DeckCardSelector
 				return false;
 			}
 
-			return( CardUtility.IsSameCard( GetCardInfo( x.card_ary_idx ), GetCardInfo( y.card_ary_idx ), false, 1 ) != 0 );
+			return( CardUtility.IsSameCard( GetCardInfo( x.card_ary_idx ), GetCardInfo( y.card_ary_idx ), false, (int)CardUtility.EQUIP_CARD_CATEGORIE.MAIN ) != (int)card_inve.CardCmpType.None );
 		}
 		public override int GetHashCode( CardValueData obj )
 		{
@@ -157,8 +157,8 @@ public static class DeckCardSelector
 					if( isMatchFilter( idx, reject_data, Param) == true ){
 						return( true );
 					}
-					int sameCardResult = CardUtility.IsSameCardFromGroup ( info, GetCardCsvData( idx ),deck_support_card_uniqids, false, 2);
-					if( sameCardResult != 0){
+					int sameCardResult = CardUtility.IsSameCardFromGroup ( info, GetCardCsvData( idx ),deck_support_card_uniqids, false, (int)CardUtility.EQUIP_CARD_CATEGORIE.SUPPORT);
+					if( sameCardResult != (int)card_inve.CardCmpType.None){
 						return( true );
 					}
 					return( false );
