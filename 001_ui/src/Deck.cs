@@ -1133,7 +1133,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         else
         {
             // With no stack, it goes to scene 1.
-            TSingleton<SimpleSceneMgr>.I.setNextSceneID(1, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0);
+            TSingleton<SimpleSceneMgr>.I.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0);
         }
     }
 
@@ -1161,7 +1161,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         TSingleton<SimpleSceneMgr>.I.before_change_scene_callback -= this.OnBeforeSceneChange;
         TSingleton<SimpleSceneMgr>.I.setNextSceneID(
             nextSceneID, nextPageID, nextPageData, nextRendition, true, null,
-            nextSceneID != 36);
+            nextSceneID != (int)SCENE_ID.SCENE_CHAT_EDIT);
     }
 
     /// <summary>
@@ -1783,7 +1783,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     private bool OnBeforeSceneChange(int next_scene_id, int next_page_id, long next_page_data, SimpleSceneMgr.RENDITION rendition)
     {
         // モジュールリセット時の処理
-        if (next_scene_id == 0)
+        if (next_scene_id == (int)SCENE_ID.SCENE_TITLE)
         {
             TSingleton<SimpleSceneMgr>.I.before_change_scene_callback -= this.OnBeforeSceneChange;
             return true;
