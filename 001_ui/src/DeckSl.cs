@@ -2383,7 +2383,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         }
         requestSelectArthurType = select_arthur;
         requestSelectDeckIndex = select_deck_idx;
-        TSingleton<SimpleSceneMgr>.Instance.pushNowAndChange(14, 0, 0L, 0L, SimpleSceneMgr.RENDITION.DEFAULT, null);
+        TSingleton<SimpleSceneMgr>.Instance.pushNowAndChange((int)SCENE_ID.SCENE_DECK, 0, 0L, 0L, SimpleSceneMgr.RENDITION.DEFAULT, null);
     }
 
     /// <summary>
