@@ -153,7 +153,7 @@ public class Download_Wait : SceneBaseBehaviour
         }
 
         // On resume the current scene is pushed and reloaded.
-        TSingleton<SimpleSceneMgr>.Instance.pushNowAndChange(0, 0, 0L, 0L, SimpleSceneMgr.RENDITION.DEFAULT);
+        TSingleton<SimpleSceneMgr>.Instance.pushNowAndChange((int)SCENE_ID.SCENE_TITLE, 0, 0L, 0L, SimpleSceneMgr.RENDITION.DEFAULT);
     }
 
     public override void notifyUpdateDisplay()
