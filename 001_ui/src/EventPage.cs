@@ -225,7 +225,7 @@ public class EventPage : SceneBaseBehaviour
     {
         Close();
         // Scene 1 is requested after the panels start closing.
-        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID(1);
+        TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_HOME);
     }
 
     public override void notifyBack()
