@@ -467,7 +467,7 @@ internal class EvoFusionUI : FusionBaseUI
 		pool.ClearEvoBaseArray();
 		pool.ClearEvoMaterialArray();
 		// 進化演出へ
-		SimpleSceneMgr.instance.pushNowAndChange(17);
+		SimpleSceneMgr.instance.pushNowAndChange((int)SCENE_ID.SCENE_CARDFUSIONRESULT);
 	}
 
 	/// <summary>
@@ -553,7 +553,7 @@ internal class EvoFusionUI : FusionBaseUI
 		pool.ClearEvoBaseArray();
 		pool.ClearEvoMaterialArray();
 		// 進化演出へ
-		SimpleSceneMgr.instance.pushNowAndChange(17);
+		SimpleSceneMgr.instance.pushNowAndChange((int)SCENE_ID.SCENE_CARDFUSIONRESULT);
 	}
 
 	private void OnEvoFusionReceive(CardEvolutionReceiveData recv, CommonReceiveData header)
@@ -628,7 +628,7 @@ internal class EvoFusionUI : FusionBaseUI
 		pool.ClearEvoBaseArray();
 		pool.ClearEvoMaterialArray();
 		// 進化演出へ
-		SimpleSceneMgr.instance.pushNowAndChange(17);
+		SimpleSceneMgr.instance.pushNowAndChange((int)SCENE_ID.SCENE_CARDFUSIONRESULT);
 	}
 
 	/// <summary>
@@ -745,7 +745,7 @@ internal class EvoFusionUI : FusionBaseUI
 	{
 		CardFusionDataPool pool = CardFusionDataPool.instance;
 		// Sets scene 15 with the base uniq id as the next scene, then closes the window.
-		SimpleSceneMgr.instance.setNextSceneID(15, 0, pool.EvoBaseUniqueID);
+		SimpleSceneMgr.instance.setNextSceneID((int)SCENE_ID.SCENE_CARDEXPFUSION, 0, pool.EvoBaseUniqueID);
 		confirmWindow.Close();
 	}
 
