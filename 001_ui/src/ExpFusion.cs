@@ -249,8 +249,8 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
         RestartScript();
 
         // シーン終了時以外はCardFusionDataPool解放
-        if (SimpleSceneMgr.Instance.nextSceneID != 15 &&
-            SimpleSceneMgr.Instance.nextSceneID != 17)
+        if (SimpleSceneMgr.Instance.nextSceneID != (int)SCENE_ID.SCENE_CARDEXPFUSION &&
+            SimpleSceneMgr.Instance.nextSceneID != (int)SCENE_ID.SCENE_CARDFUSIONRESULT)
         {
             FinalizeScene();
         }
@@ -490,7 +490,7 @@ public class ExpFusion : FusionSceneBase<ExpFusion>
     void OnHomeBackButton(GameObject _)
     {
         SceneChangeProcess();
-        SimpleSceneMgr.Instance.setNextSceneID(1, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT);
+        SimpleSceneMgr.Instance.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT);
     }
 
     /// <summary>
