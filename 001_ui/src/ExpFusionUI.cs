@@ -334,7 +334,7 @@ class ExpFusionUI : FusionBaseUI
 
         // Scene 17 is entered with the current scene pushed, so the result screen can come back
         // here.
-        scene.SimpleSceneMgr.inst.pushNowAndChange(17, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT);
+        scene.SimpleSceneMgr.inst.pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDFUSIONRESULT, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT);
     }
 
 
@@ -407,7 +407,7 @@ class ExpFusionUI : FusionBaseUI
         }
         pool.ClearExpMaterialArray();
 
-        scene.SimpleSceneMgr.inst.pushNowAndChange(17, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT);
+        scene.SimpleSceneMgr.inst.pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDFUSIONRESULT, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT);
     }
 
     void OnBuddyExpFusionReceive(BuddyFusionReceiveData receiveData, CommonReceiveData commonData)
@@ -452,7 +452,7 @@ class ExpFusionUI : FusionBaseUI
         }
         pool.ClearExpMaterialArray();
 
-        scene.SimpleSceneMgr.inst.pushNowAndChange(17, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT);
+        scene.SimpleSceneMgr.inst.pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDFUSIONRESULT, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT);
     }
     #endregion
 
