@@ -238,7 +238,7 @@ public class ExploreMgr : INSMonoBehaviour {
 		TSingleton<ResultMgr>.ࠚ.setTempInfoExplore(startData);
 		// The run is saved before the scene change; onExploreEnd deletes this save data.
 		TSingleton<SaveDataMgr>.ࠚ.saveExplore();
-		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID(13, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
+		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID((int)scene.SCENE_ID.SCENE_STAGE, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
 	}
 	public void ExploreEndSend()
 	{
@@ -258,6 +258,6 @@ public class ExploreMgr : INSMonoBehaviour {
 			TSingleton<ResultMgr>.jcu.initialize();
 		}
 		TSingleton<ResultMgr>.ࠚ.setExploreEndData(ref endData);
-		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID(12, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
+		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
 	}
 }
