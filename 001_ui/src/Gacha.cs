@@ -134,7 +134,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 			mainMenu.onMenuOpenCallback = null;
 			mainMenu.onMenuCloseCallback = null;
 			
-			TSingleton<scene.SimpleSceneMgr>.i.pushNowAndChange(19, 0, 0L, 0L,
+			TSingleton<scene.SimpleSceneMgr>.i.pushNowAndChange((int)scene.SCENE_ID.SCENE_GACHARESULT, 0, 0L, 0L,
 				scene.SimpleSceneMgr.RENDITION.DEFAULT,
 				() => {
 					var loader = ServiceLocator<FileLoader>.instance;
@@ -363,7 +363,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		mainMenu.onMenuOpenCallback = null;
 		mainMenu.onMenuCloseCallback = null;
 		PlayCloseAnimation();
-		TSingleton<scene.SimpleSceneMgr>.i.setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+		TSingleton<scene.SimpleSceneMgr>.i.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 	}
 	
 	private void onClickBackButton(GameObject go)
@@ -374,7 +374,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		if (TSingleton<scene.SimpleSceneMgr>.i.isStack()) {
 			TSingleton<scene.SimpleSceneMgr>.i.pop(true);
 		} else {
-			TSingleton<scene.SimpleSceneMgr>.i.setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+			TSingleton<scene.SimpleSceneMgr>.i.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 		}
 	}
 	
@@ -409,7 +409,7 @@ public class Gacha : TSceneBaseBehaviourSingleton<Gacha>
 		
 		// GachaMgr is kept when the next scene is 19, the scene entered after a draw, so its data
 		// is still there; any other exit deletes it.
-		if(TSingleton<scene.SimpleSceneMgr>.i.nextSceneID != 19)
+		if(TSingleton<scene.SimpleSceneMgr>.i.nextSceneID != (int)scene.SCENE_ID.SCENE_GACHARESULT)
 		{
 			ServiceLocator<GachaMgr>.delete();
 		}
