@@ -243,7 +243,7 @@ public class ItemInventory : SceneBaseBehaviour {
 	{
 		PlayOutAnimation();
 
-		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 	}
 
 
