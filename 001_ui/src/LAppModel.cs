@@ -1585,8 +1585,8 @@ public class LAppModel : BaseModelUnity
         {
             return;
         }
-        string text = TSingleton<NaviCommentDataContainer>.Instance.getCommentText(NaviType, nComment);
-        if (string.IsNullOrEmpty(text))
+        string comment = TSingleton<NaviCommentDataContainer>.Instance.getCommentText(NaviType, nComment);
+        if (string.IsNullOrEmpty(comment))
         {
             return;
         }
@@ -1594,7 +1594,7 @@ public class LAppModel : BaseModelUnity
         if (m_message_window != null)
         {
             m_message_window.open();
-            m_message_window.setMsg(text);
+            m_message_window.setMsg(comment);
         }
         // Reset so the wait starts from when this new message finishes showing.
         m_msg_disp_end_time = -1f;
