@@ -2367,8 +2367,8 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     {
         if (TSingleton<GameMgr>.Instance != null && (TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag & 32768) == 0L)
         {
-            string text = StrTable.getString(StrTable.MAIN_ID.MENU, 10, 0);
-            TSingleton<DialogMgr>.Instance.openErrorDialogDefault(text, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+            string message = StrTable.getString(StrTable.MAIN_ID.MENU, 10, 0);
+            TSingleton<DialogMgr>.Instance.openErrorDialogDefault(message, DialogMgr.ERROR_DIALOG_CB.CLOSE);
             return;
         }
         if (TSingleton<TeamBtMgr>.Instance != null)
