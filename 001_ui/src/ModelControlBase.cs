@@ -660,9 +660,9 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 		}
 		// On success the status is reset and end_callback waits for the clip's end. On failure
 		// end_callback runs at once, so callers always get it exactly once.
-		playAnimation(animation_name, null, delegate(bool x)
+		playAnimation(animation_name, null, delegate(bool result)
 		{
-			if (x)
+			if (result)
 			{
 				setStatus(ModelControlBase.STATUS.NONE);
 				end2waitCallback = end_callback;
@@ -672,14 +672,14 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 				}
 				if (start_callback != null)
 				{
-					start_callback(x);
+					start_callback(result);
 				}
 			}
 			else
 			{
 				if (start_callback != null)
 				{
-					start_callback(x);
+					start_callback(result);
 				}
 				if (end_callback != null)
 				{
@@ -1582,9 +1582,9 @@ public class ModelControlBase : UnityEngine.MonoBehaviour
 		// Looping is restored before the free motion, since SettingWait2Free had set the shared
 		// idle state to play once.
 		m_modelAnimation.model_animation[motionName].wrapMode = WrapMode.Loop;
-		playBaseAnimation(ModelCmnAnimData.ANIMATION_TYPE.free, delegate(bool x)
+		playBaseAnimation(ModelCmnAnimData.ANIMATION_TYPE.free, delegate(bool result)
 		{
-			if (!x)
+			if (!result)
 			{
 				playWaitAnimation(true, false);
 			}
