@@ -207,17 +207,17 @@ public class ExploreMgr : INSMonoBehaviour {
 				// data is not created on this path.
 				UIMgr.create2DAsync("Cmn_WindowItemUse", Global.ANCHOR.C, Global.LAYER.N, delegate(GameObject obj)
 				{
-					GameObject fpsObj = obj;
-					if (fpsObj == null)
+					GameObject windowObject = obj;
+					if (windowObject == null)
 					{
 						return;
 					}
-					ui.cmn.CmnWindowItemUse itemUseWindow = fpsObj.GetComponent<ui.cmn.CmnWindowItemUse>();
+					ui.cmn.CmnWindowItemUse itemUseWindow = windowObject.GetComponent<ui.cmn.CmnWindowItemUse>();
 					if (itemUseWindow != null)
 					{
 						itemUseWindow.endedCloseAnimationFunc += delegate
 						{
-							UnityEngine.Object.Destroy(fpsObj.gameObject);
+							UnityEngine.Object.Destroy(windowObject.gameObject);
 						};
 						itemUseWindow.Open(ITEM_TYPE.AP_HEAL);
 					}
