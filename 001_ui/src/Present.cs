@@ -372,10 +372,10 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 	{
 		if (inout_list != null)
 		{
-			Present_InOut[] array = m_inout_list;
-			foreach (Present_InOut val in array)
+			Present_InOut[] inouts = m_inout_list;
+			foreach (Present_InOut inout in inouts)
 			{
-				((Component)val).gameObject.SetActive(active);
+				inout.gameObject.SetActive(active);
 			}
 		}
 	}
@@ -390,10 +390,10 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 		change_inout_num = 0;
 		if (inout_list != null)
 		{
-			Present_InOut[] array = m_inout_list;
-			foreach (Present_InOut val in array)
+			Present_InOut[] inouts = m_inout_list;
+			foreach (Present_InOut inout in inouts)
 			{
-				if (val.ChangeInOut(type, state, InoutCallback))
+				if (inout.ChangeInOut(type, state, InoutCallback))
 				{
 					change_inout_num++;
 				}
@@ -411,10 +411,10 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 	{
 		if (inout_list != null)
 		{
-			Present_InOut[] array = m_inout_list;
-			foreach (Present_InOut val in array)
+			Present_InOut[] inouts = m_inout_list;
+			foreach (Present_InOut inout in inouts)
 			{
-				val.ChangeHide(type);
+				inout.ChangeHide(type);
 			}
 		}
 	}
@@ -555,12 +555,12 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 	{
 		if (res != null)
 		{
-			bool flag = res.presentid != null && res.presentid.Length > 0;
-			bool flag2 = res.failed_presentid != null && res.failed_presentid.Length > 0;
+			bool hasPresent = res.presentid != null && res.presentid.Length > 0;
+			bool hasFailed = res.failed_presentid != null && res.failed_presentid.Length > 0;
 			// Only the first fusion result's gold flag is read. An empty or null array counts as
 			// enough gold.
-			bool flag3 = !Utility.ArrayUtility.isNullOrEmpty(res.auto_fusion_result) && res.auto_fusion_result[0].is_gold_not_enough != 0;
-			createGetMessage(flag, flag2, PresentBoxUtility.hasMaterialUsedReward(res), PresentBoxUtility.hasLoveupUsedReward(res), flag3, true, PresentBoxUtility.getHonorRewards(res));
+			bool isGoldNotEnough = !Utility.ArrayUtility.isNullOrEmpty(res.auto_fusion_result) && res.auto_fusion_result[0].is_gold_not_enough != 0;
+			createGetMessage(hasPresent, hasFailed, PresentBoxUtility.hasMaterialUsedReward(res), PresentBoxUtility.hasLoveupUsedReward(res), isGoldNotEnough, true, PresentBoxUtility.getHonorRewards(res));
 		}
 		// The list is refreshed even when res is null, so a failed request still redraws the
 		// current view.
@@ -666,18 +666,18 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 			m_present_box.SetActive(activeSelf);
 			return false;
 		}
-		proto.PresentBoxInfo[] array = null;
+		proto.PresentBoxInfo[] presents = null;
 		if (ServiceLocator<PresentMgr>.Instance != null)
 		{
-			array = ServiceLocator<PresentMgr>.Instance.GetPresentList();
+			presents = ServiceLocator<PresentMgr>.Instance.GetPresentList();
 		}
-		if (array == null)
+		if (presents == null)
 		{
 			m_present_box_list.setItemCount(0);
 		}
 		else
 		{
-			m_present_box_list.setItemCount(array.Length);
+			m_present_box_list.setItemCount(presents.Length);
 			m_present_box_list.updateItems();
 			// Re-applies the current index after the count changes, so the scroll position is kept
 			// across claims and filter changes.
@@ -687,11 +687,11 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 		{
 			// The empty text and the get-all button depend only on whether the list is null. An
 			// empty array still shows the button.
-			box_no_item_text.SetActive(array == null);
+			box_no_item_text.SetActive(presents == null);
 		}
 		if (m_btn_getall != null)
 		{
-			m_btn_getall.SetActive(array != null);
+			m_btn_getall.SetActive(presents != null);
 		}
 		if (m_btn_filter != null)
 		{
@@ -727,23 +727,23 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 			m_present_log.SetActive(activeSelf);
 			return false;
 		}
-		proto.PresentBoxInfo[] array = null;
+		proto.PresentBoxInfo[] history = null;
 		if (ServiceLocator<PresentMgr>.Instance != null)
 		{
-			array = ServiceLocator<PresentMgr>.Instance.GetHistoryList();
+			history = ServiceLocator<PresentMgr>.Instance.GetHistoryList();
 		}
-		if (array == null)
+		if (history == null)
 		{
 			m_present_log_list.setItemCount(0);
 		}
 		else
 		{
-			m_present_log_list.setItemCount(array.Length);
+			m_present_log_list.setItemCount(history.Length);
 			m_present_log_list.updateItems();
 		}
 		if (log_no_item_text != null)
 		{
-			log_no_item_text.SetActive(array == null);
+			log_no_item_text.SetActive(history == null);
 		}
 		m_present_log.SetActive(activeSelf);
 		return true;
@@ -896,8 +896,7 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 		// The extra line is rows 10 or 11 of group 100, with row 10 used when gold is short.
 		if (isAppendAutoFusionResultMessage)
 		{
-			string text2 = text;
-			text = text2 + StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.PRESENT_BOX, 100, (!isGoldNotEnough) ? 11 : 10));
+			text += StrTable.convTag(StrTable.getString(StrTable.MAIN_ID.PRESENT_BOX, 100, (!isGoldNotEnough) ? 11 : 10));
 		}
 		return text;
 	}
