@@ -82,44 +82,44 @@ public class PetitRaidResultFunction : ResultFunctionBase
     base.startAnim();
     // Step 1 only advances to step 2 in stepLoad, so both branches end at the same start animation
     // one frame apart.
-    int num;
+    int mainStep;
     if(TSingleton<PvPRankContainer>.getInstance() == null)
     {
-      num = 1;
+      mainStep = (int)STEP.LOAD;
     }
     else
     {
-      num = 2;
+      mainStep = (int)STEP.START;
     }
-    this.setMainStep(num);
+    this.setMainStep(mainStep);
   }
 
   protected override void _update()
   {
     switch (this.getMainStep())
     {
-      case 1:
+      case (int)STEP.LOAD:
         this.stepLoad();
         break;
-      case 2:
+      case (int)STEP.START:
         this.stepStart();
         break;
-      case 3:
+      case (int)STEP.REWARD:
         this.stepReward();
         break;
-      case 4:
+      case (int)STEP.ARTHUR:
         this.stepArthur();
         break;
-      case 5:
+      case (int)STEP.FRIEND:
         this.stepFriend();
         break;
-      case 6:
+      case (int)STEP.UNLOCK:
         this.stepUnlock();
         break;
-      case 7:
+      case (int)STEP.POPUP:
         this.stepPopUp();
         break;
-      case 8:
+      case (int)STEP.END:
         this.stepEnd();
         break;
     }
@@ -136,7 +136,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
       return;
     }
     this.setSubStep(1);
-    this.setMainStep(2);
+    this.setMainStep((int)STEP.START);
   }
 
   private void stepStart()
@@ -151,7 +151,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
       case 1:
         if (TMonoBehaviourSingleton<ui.result.PetitRaidResultSet>.getInstance().isAnimEnd())
         {
-          this.setMainStep(3);
+          this.setMainStep((int)STEP.REWARD);
         }
         break;
     }
@@ -182,9 +182,9 @@ public class PetitRaidResultFunction : ResultFunctionBase
             {
               return;
             }
-            ui.common.TouchScreen component = obj.GetComponent<ui.common.TouchScreen>();
-            component.isShowFx = true;
-            component.show();
+            ui.common.TouchScreen touchScreen = obj.GetComponent<ui.common.TouchScreen>();
+            touchScreen.isShowFx = true;
+            touchScreen.show();
           }, this);
           this.setSubStep(2);
         }
@@ -202,7 +202,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
       case 4:
         if (TMonoBehaviourSingleton<ui.result.PetitRaidResultSet>.getInstance().isAnimEnd())
         {
-          this.setMainStep(4);
+          this.setMainStep((int)STEP.ARTHUR);
         }
         break;
     }
@@ -259,7 +259,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
       case 6:
         if (TMonoBehaviourSingleton<ui.result.ArthurResultSet>.getInstance().isAnimEnd())
         {
-          this.setMainStep(5);
+          this.setMainStep((int)STEP.FRIEND);
         }
         break;
     }
@@ -291,7 +291,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
         }
         break;
       case 2:
-        this.setMainStep(6);
+        this.setMainStep((int)STEP.UNLOCK);
         break;
     }
   }
@@ -305,7 +305,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
         // flow goes straight to popups.
         if (this.m_unlock_index >= this.m_res_data.unlock.info_list.Count)
         {
-          this.setMainStep(7);
+          this.setMainStep((int)STEP.POPUP);
         }
         else
         {
@@ -372,7 +372,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
     }
     else
     {
-      this.setMainStep(8);
+      this.setMainStep((int)STEP.END);
       return;
     }
   }
@@ -380,8 +380,8 @@ public class PetitRaidResultFunction : ResultFunctionBase
   private void stepEnd()
   {
     TeamBattleSceneTransitionInfo transitionInfo;
-    int num = this.getSubStep();
-    if(num != 0)
+    int subStep = this.getSubStep();
+    if(subStep != 0)
     {
       return;
     }

@@ -34,16 +34,16 @@ public class PvPResultFunction : ResultFunctionBase
       return;
     }
     TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().startRankAnim();
-    int num;
+    int mainStep;
     if(TSingleton<PvPRankContainer>.getInstance() == null)
     {
-      num = 1;
+      mainStep = (int)STEP.LOAD;
     }
     else
     {
-      num = 2;
+      mainStep = (int)STEP.START;
     }
-    this.setMainStep(num);
+    this.setMainStep(mainStep);
   }
 
   protected override bool _initialize()
@@ -84,16 +84,16 @@ public class PvPResultFunction : ResultFunctionBase
   {
     switch (this.getMainStep())
     {
-      case 1:
+      case (int)STEP.LOAD:
         this.stepLoad();
         break;
-      case 2:
+      case (int)STEP.START:
         this.stepStart();
         break;
-      case 3:
+      case (int)STEP.PVPRANK:
         this.stepPvPRank();
         break;
-      case 4:
+      case (int)STEP.END:
         this.stepEnd();
         break;
     }
@@ -101,8 +101,8 @@ public class PvPResultFunction : ResultFunctionBase
 
   private void stepLoad()
   {
-    int num = this.getSubStep();
-    if(num != 0)
+    int subStep = this.getSubStep();
+    if(subStep != 0)
     {
       return;
     }
@@ -112,7 +112,7 @@ public class PvPResultFunction : ResultFunctionBase
     TSingleton<PvPRankContainer>.createInstance().initialize(delegate(bool result)
     {
       TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().initialize(this.m_res_data, !this.m_before_retry_play_back);
-      base.setMainStep(2);
+      base.setMainStep((int)STEP.START);
     });
   }
 
@@ -127,7 +127,7 @@ public class PvPResultFunction : ResultFunctionBase
       case 1:
         if (TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().isAnimEnd())
         {
-          this.setMainStep(3);
+          this.setMainStep((int)STEP.PVPRANK);
         }
         break;
     }
@@ -183,7 +183,7 @@ public class PvPResultFunction : ResultFunctionBase
       case 13:
         if (TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().isAnimEnd())
         {
-          this.setMainStep(4);
+          this.setMainStep((int)STEP.END);
           this.setSubStep(1);
         }
         break;
@@ -193,7 +193,7 @@ public class PvPResultFunction : ResultFunctionBase
         TSingleton<PvPMgr>.getInstance().replay = true;
         if (TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().isAnimEnd())
         {
-          this.setMainStep(4);
+          this.setMainStep((int)STEP.END);
           this.setSubStep(2);
         }
         break;
@@ -202,7 +202,7 @@ public class PvPResultFunction : ResultFunctionBase
         TSingleton<PvPMgr>.getInstance().beforeRetryPlayBack = true;
         if (TMonoBehaviourSingleton<ui.result.PvPRankResultSet>.getInstance().isAnimEnd())
         {
-          this.setMainStep(4);
+          this.setMainStep((int)STEP.END);
           this.setSubStep(3);
         }
         break;
