@@ -275,28 +275,28 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 		}
 		if (command.CompareTo("Find") == 0)
 		{
-			ScriptorVariableBase scriptorVariableBase = parent.popScriptValue();
-			if (scriptorVariableBase == null)
+			ScriptorVariableBase target = parent.popScriptValue();
+			if (target == null)
 			{
 				return false;
 			}
-			if (scriptorVariableBase.getType() == TYPE.STRING)
+			if (target.getType() == TYPE.STRING)
 			{
-				ScriptorVariableString scriptorVariableString2 = scriptorVariableBase as ScriptorVariableString;
-				setGameObject(GameObject.Find(scriptorVariableString2.getString()));
+				ScriptorVariableString objectName = target as ScriptorVariableString;
+				setGameObject(GameObject.Find(objectName.getString()));
 				return true;
 			}
 			// Two-argument form: a parent GameObject variable followed by a child path, searched
 			// only under that parent's transform.
-			ScriptorVariableGameObject scriptorVariableGameObject = scriptorVariableBase as ScriptorVariableGameObject;
-			ScriptorVariableString scriptorVariableString3 = parent.popScriptValue<ScriptorVariableString>();
-			if (scriptorVariableGameObject == null || scriptorVariableGameObject.getGameObject() == null || scriptorVariableString3 == null)
+			ScriptorVariableGameObject parentVariable = target as ScriptorVariableGameObject;
+			ScriptorVariableString childPath = parent.popScriptValue<ScriptorVariableString>();
+			if (parentVariable == null || parentVariable.getGameObject() == null || childPath == null)
 			{
 				return false;
 			}
-			Transform transform = scriptorVariableGameObject.getGameObject().transform.Find(scriptorVariableString3.getString());
+			Transform child = parentVariable.getGameObject().transform.Find(childPath.getString());
 			// A missing child clears this variable rather than failing the command.
-			this.setGameObject((!(transform != null)) ? null : transform.gameObject);
+			this.setGameObject((!(child != null)) ? null : child.gameObject);
 			return true;
 		}
 		if (command.CompareTo("Active") == 0)
@@ -327,14 +327,14 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 			{
 				return false;
 			}
-			ScriptorVariableNumber scriptorVariableNumber2 = parent.popScriptValue<ScriptorVariableNumber>();
-			ScriptorVariableNumber scriptorVariableNumber3 = parent.popScriptValue<ScriptorVariableNumber>();
-			Transform transform2 = Global.getUIRoot().transform;
+			ScriptorVariableNumber worldPositionStaysFlag = parent.popScriptValue<ScriptorVariableNumber>();
+			ScriptorVariableNumber imitateRotationAxisFlag = parent.popScriptValue<ScriptorVariableNumber>();
+			Transform uiRoot = Global.getUIRoot().transform;
 			// Missing flags default to worldPositionStays false and imitateRotationAxis true; the
 			// Attach variants below use the same defaults.
-			bool worldPositionStays = scriptorVariableNumber2 != null && scriptorVariableNumber2.getBool();
-			bool imitateRotationAxis = scriptorVariableNumber3 == null || scriptorVariableNumber3.getBool();
-			return attach(transform2, worldPositionStays, imitateRotationAxis);
+			bool worldPositionStays = worldPositionStaysFlag != null && worldPositionStaysFlag.getBool();
+			bool imitateRotationAxis = imitateRotationAxisFlag == null || imitateRotationAxisFlag.getBool();
+			return attach(uiRoot, worldPositionStays, imitateRotationAxis);
 		}
 		if (command.CompareTo("Attach_Anchor") == 0)
 		{
@@ -342,19 +342,19 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 			{
 				return false;
 			}
-			ScriptorVariableString scriptorVariableString4 = parent.popScriptValue<ScriptorVariableString>();
-			if (scriptorVariableString4 == null)
+			ScriptorVariableString anchorName = parent.popScriptValue<ScriptorVariableString>();
+			if (anchorName == null)
 			{
 				return false;
 			}
-			ScriptorVariableNumber scriptorVariableNumber4 = parent.popScriptValue<ScriptorVariableNumber>();
-			ScriptorVariableNumber scriptorVariableNumber5 = parent.popScriptValue<ScriptorVariableNumber>();
-			string cmd = (scriptorVariableString4 == null) ? "C" : scriptorVariableString4.getString();
+			ScriptorVariableNumber worldPositionStaysFlag = parent.popScriptValue<ScriptorVariableNumber>();
+			ScriptorVariableNumber imitateRotationAxisFlag = parent.popScriptValue<ScriptorVariableNumber>();
+			string cmd = (anchorName == null) ? "C" : anchorName.getString();
 			Global.ANCHOR enum_id = Global.parseEnum<Global.ANCHOR>(cmd, Global.ANCHOR.C);
-			Transform transform3 = Global.getAnchor(enum_id).transform;
-			bool worldPositionStays2 = scriptorVariableNumber4 != null && scriptorVariableNumber4.getBool();
-			bool imitateRotationAxis2 = scriptorVariableNumber5 == null || scriptorVariableNumber5.getBool();
-			return attach(transform3, worldPositionStays2, imitateRotationAxis2);
+			Transform anchor = Global.getAnchor(enum_id).transform;
+			bool worldPositionStays = worldPositionStaysFlag != null && worldPositionStaysFlag.getBool();
+			bool imitateRotationAxis = imitateRotationAxisFlag == null || imitateRotationAxisFlag.getBool();
+			return attach(anchor, worldPositionStays, imitateRotationAxis);
 		}
 		if (command.CompareTo("Attach") == 0)
 		{
@@ -362,27 +362,27 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 			{
 				return false;
 			}
-			ScriptorVariableBase scriptorVariableBase2 = parent.popScriptValue();
-			if (scriptorVariableBase2 == null)
+			ScriptorVariableBase target = parent.popScriptValue();
+			if (target == null)
 			{
 				return false;
 			}
-			Transform transform4 = null;
-			if (scriptorVariableBase2 is ScriptorVariableGameObject)
+			Transform parentTransform = null;
+			if (target is ScriptorVariableGameObject)
 			{
-				GameObject gameObject = (scriptorVariableBase2 as ScriptorVariableGameObject).getGameObject();
-				transform4 = ((!(gameObject != null)) ? null : gameObject.transform);
+				GameObject gameObject = (target as ScriptorVariableGameObject).getGameObject();
+				parentTransform = ((!(gameObject != null)) ? null : gameObject.transform);
 			}
-			else if (scriptorVariableBase2.getType() == TYPE.STRING)
+			else if (target.getType() == TYPE.STRING)
 			{
-				GameObject gameObject2 = GameObject.Find(scriptorVariableBase2.getString());
-				transform4 = ((!(gameObject2 != null)) ? null : gameObject2.transform);
+				GameObject foundObject = GameObject.Find(target.getString());
+				parentTransform = ((!(foundObject != null)) ? null : foundObject.transform);
 			}
-			ScriptorVariableNumber scriptorVariableNumber6 = parent.popScriptValue<ScriptorVariableNumber>();
-			ScriptorVariableNumber scriptorVariableNumber7 = parent.popScriptValue<ScriptorVariableNumber>();
-			bool worldPositionStays3 = scriptorVariableNumber6 != null && scriptorVariableNumber6.getBool();
-			bool imitateRotationAxis3 = scriptorVariableNumber7 == null || scriptorVariableNumber7.getBool();
-			return attach(transform4, worldPositionStays3, imitateRotationAxis3);
+			ScriptorVariableNumber worldPositionStaysFlag = parent.popScriptValue<ScriptorVariableNumber>();
+			ScriptorVariableNumber imitateRotationAxisFlag = parent.popScriptValue<ScriptorVariableNumber>();
+			bool worldPositionStays = worldPositionStaysFlag != null && worldPositionStaysFlag.getBool();
+			bool imitateRotationAxis = imitateRotationAxisFlag == null || imitateRotationAxisFlag.getBool();
+			return attach(parentTransform, worldPositionStays, imitateRotationAxis);
 		}
 		if (command.CompareTo("Detach") == 0)
 		{
@@ -403,20 +403,20 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 			{
 				return false;
 			}
-			ScriptorVariableVector3 scriptorVariableVector = parent.popScriptValue<ScriptorVariableVector3>();
-			ScriptorVariableNumber scriptorVariableNumber8 = parent.popScriptValue<ScriptorVariableNumber>();
-			if (scriptorVariableVector == null)
+			ScriptorVariableVector3 targetPosition = parent.popScriptValue<ScriptorVariableVector3>();
+			ScriptorVariableNumber duration = parent.popScriptValue<ScriptorVariableNumber>();
+			if (targetPosition == null)
 			{
 				return false;
 			}
 			update(0f);
 			// Aims the forward axis at a world point; the rotation is written as a local rotation,
 			// so it matches only while the parent is unrotated.
-			Quaternion quaternion = Quaternion.LookRotation(scriptorVariableVector.getVector() - m_val.transform.position);
-			float time = (scriptorVariableNumber8 != null) ? scriptorVariableNumber8.getFloat() : 0f;
+			Quaternion rotation = Quaternion.LookRotation(targetPosition.getVector() - m_val.transform.position);
+			float time = (duration != null) ? duration.getFloat() : 0f;
 			// A time of zero or a missing time still goes through m_rot.to, and the update(0f)
 			// after it applies the result right away.
-			m_rot.to(quaternion.eulerAngles, time, Lerp.MODE.ONCE);
+			m_rot.to(rotation.eulerAngles, time, Lerp.MODE.ONCE);
 			update(0f);
 			return true;
 		}
@@ -426,18 +426,18 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 			{
 				return false;
 			}
-			ScriptorVariableVector3 scriptorVariableVector2 = parent.popScriptValue<ScriptorVariableVector3>();
-			ScriptorVariableNumber scriptorVariableNumber9 = parent.popScriptValue<ScriptorVariableNumber>();
-			if (scriptorVariableVector2 == null)
+			ScriptorVariableVector3 targetPosition = parent.popScriptValue<ScriptorVariableVector3>();
+			ScriptorVariableNumber duration = parent.popScriptValue<ScriptorVariableNumber>();
+			if (targetPosition == null)
 			{
 				return false;
 			}
 			update(0f);
 			// Same as RotToWorldPos, but the target is taken in the parent's space, relative to
 			// localPosition.
-			Quaternion quaternion2 = Quaternion.LookRotation(scriptorVariableVector2.getVector() - m_val.transform.localPosition);
-			float time2 = (scriptorVariableNumber9 != null) ? scriptorVariableNumber9.getFloat() : 0f;
-			m_rot.to(quaternion2.eulerAngles, time2, Lerp.MODE.ONCE);
+			Quaternion rotation = Quaternion.LookRotation(targetPosition.getVector() - m_val.transform.localPosition);
+			float time = (duration != null) ? duration.getFloat() : 0f;
+			m_rot.to(rotation.eulerAngles, time, Lerp.MODE.ONCE);
 			update(0f);
 			return true;
 		}
@@ -461,14 +461,14 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 					return false;
 				}
 			}
-			ScriptorVariableString scriptorVariableString5 = parent.popScriptValue<ScriptorVariableString>();
-			if (scriptorVariableString5 == null)
+			ScriptorVariableString clipName = parent.popScriptValue<ScriptorVariableString>();
+			if (clipName == null)
 			{
 				return false;
 			}
 			// Stops all clips first so only the named clip plays.
 			animation.Stop();
-			if (!animation.Play(scriptorVariableString5.getString()))
+			if (!animation.Play(clipName.getString()))
 			{
 				return false;
 			}
@@ -484,17 +484,17 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 			{
 				return false;
 			}
-			Animation animation2 = null;
-			animation2 = m_val.GetComponent<Animation>();
-			if (animation2 == null)
+			Animation animation = null;
+			animation = m_val.GetComponent<Animation>();
+			if (animation == null)
 			{
-				animation2 = m_val.GetComponentInChildren<Animation>();
-				if (animation2 == null)
+				animation = m_val.GetComponentInChildren<Animation>();
+				if (animation == null)
 				{
 					return false;
 				}
 			}
-			animation2.Stop();
+			animation.Stop();
 			return true;
 		}
 		if (command.CompareTo("SetCurrentTimeAnim") == 0)
@@ -507,33 +507,33 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 			{
 				return false;
 			}
-			Animation animation3 = null;
-			animation3 = m_val.GetComponent<Animation>();
-			if (animation3 == null)
+			Animation animation = null;
+			animation = m_val.GetComponent<Animation>();
+			if (animation == null)
 			{
-				animation3 = m_val.GetComponentInChildren<Animation>();
-				if (animation3 == null)
+				animation = m_val.GetComponentInChildren<Animation>();
+				if (animation == null)
 				{
 					return false;
 				}
 			}
-			if (!animation3.isPlaying)
+			if (!animation.isPlaying)
 			{
 				return false;
 			}
-			ScriptorVariableNumber scriptorVariableNumber10 = parent.popScriptValue<ScriptorVariableNumber>();
-			if (scriptorVariableNumber10 == null)
+			ScriptorVariableNumber currentTime = parent.popScriptValue<ScriptorVariableNumber>();
+			if (currentTime == null)
 			{
 				return false;
 			}
 			// Only the first playing state with a positive length gets the time, wrapped into [0,
 			// length); for example 5.5 on a 2 s clip becomes 1.5. A zero length is skipped because
 			// it would loop forever.
-			foreach (AnimationState animationState in animation3)
+			foreach (AnimationState animationState in animation)
 			{
-				if (animation3.IsPlaying(animationState.name) && animationState.length > 0f)
+				if (animation.IsPlaying(animationState.name) && animationState.length > 0f)
 				{
-					animationState.time = scriptorVariableNumber10.getFloat();
+					animationState.time = currentTime.getFloat();
 					while (animationState.time >= animationState.length)
 					{
 						animationState.time -= animationState.length;
@@ -553,12 +553,12 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 			{
 				return false;
 			}
-			Animation animation4 = null;
-			animation4 = m_val.GetComponent<Animation>();
-			if (animation4 == null)
+			Animation animation = null;
+			animation = m_val.GetComponent<Animation>();
+			if (animation == null)
 			{
-				animation4 = m_val.GetComponentInChildren<Animation>();
-				if (animation4 == null)
+				animation = m_val.GetComponentInChildren<Animation>();
+				if (animation == null)
 				{
 					return false;
 				}
@@ -568,7 +568,7 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 			{
 				return false;
 			}
-			animation4.enabled = scriptorVariableInt.getBool();
+			animation.enabled = scriptorVariableInt.getBool();
 			return true;
 		}
 		return base.execCommand(parent, command);
