@@ -42,12 +42,12 @@ public class ScriptorVariableBattleModel : ScriptorVariableModel
 			{
 				return false;
 			}
-			ScriptorVariableNumber scriptorVariableNumber = parent.popScriptValue<ScriptorVariableNumber>();
-			ScriptorVariableNumber scriptorVariableNumber2 = parent.popScriptValue<ScriptorVariableNumber>();
-			ScriptorVariableNumber scriptorVariableNumber3 = parent.popScriptValue<ScriptorVariableNumber>();
-			SKILL_CAST_TYPE cast_type = (SKILL_CAST_TYPE)((scriptorVariableNumber == null) ? 0 : scriptorVariableNumber.getInt());
-			BATTLE5_MEMBER_TYPE bt5_mbr_type = (BATTLE5_MEMBER_TYPE)((scriptorVariableNumber2 == null) ? 0 : scriptorVariableNumber2.getInt());
-			float time = (scriptorVariableNumber3 == null) ? 0f : scriptorVariableNumber3.getFloat();
+			ScriptorVariableNumber cast_type_arg = parent.popScriptValue<ScriptorVariableNumber>();
+			ScriptorVariableNumber member_type_arg = parent.popScriptValue<ScriptorVariableNumber>();
+			ScriptorVariableNumber time_arg = parent.popScriptValue<ScriptorVariableNumber>();
+			SKILL_CAST_TYPE cast_type = (SKILL_CAST_TYPE)((cast_type_arg == null) ? 0 : cast_type_arg.getInt());
+			BATTLE5_MEMBER_TYPE bt5_mbr_type = (BATTLE5_MEMBER_TYPE)((member_type_arg == null) ? 0 : member_type_arg.getInt());
+			float time = (time_arg == null) ? 0f : time_arg.getFloat();
 			// In PvP, an enemy member with no active cards gets a null wait animation before the
 			// cast plays.
 			if (BattleDefs.isPvPMode() && BattleDefs.isEnemyMember(bt5_mbr_type))
@@ -70,32 +70,32 @@ public class ScriptorVariableBattleModel : ScriptorVariableModel
 				{
 					return false;
 				}
-				ScriptorVariableNumber scriptorVariableNumber4 = parent.popScriptValue<ScriptorVariableNumber>();
-				ScriptorVariableNumber scriptorVariableNumber5 = parent.popScriptValue<ScriptorVariableNumber>();
-				ScriptorVariableResultCmd scriptorVariableResultCmd = parent.popScriptValue<ScriptorVariableResultCmd>();
+				ScriptorVariableNumber owner_type_arg = parent.popScriptValue<ScriptorVariableNumber>();
+				ScriptorVariableNumber member_type_arg = parent.popScriptValue<ScriptorVariableNumber>();
+				ScriptorVariableResultCmd res_cmd_arg = parent.popScriptValue<ScriptorVariableResultCmd>();
 				// The member type and result command are required; the owner type and the later
 				// operands are optional.
-				if (scriptorVariableNumber5 == null || scriptorVariableResultCmd == null)
+				if (member_type_arg == null || res_cmd_arg == null)
 				{
 					return false;
 				}
 				ModelControlBase.DirectionData directionData = new ModelControlBase.DirectionData();
-				ScriptorVariableNumber scriptorVariableNumber6 = parent.popScriptValue<ScriptorVariableNumber>();
-				ScriptorVariableNumber scriptorVariableNumber7 = parent.popScriptValue<ScriptorVariableNumber>();
-				ScriptorVariableNumber scriptorVariableNumber8 = parent.popScriptValue<ScriptorVariableNumber>();
-				ScriptorVariableResultCmd scriptorVariableResultCmd2 = parent.popScriptValue<ScriptorVariableResultCmd>();
+				ScriptorVariableNumber role_id_arg = parent.popScriptValue<ScriptorVariableNumber>();
+				ScriptorVariableNumber motion_no_arg = parent.popScriptValue<ScriptorVariableNumber>();
+				ScriptorVariableNumber hit_fx_arg = parent.popScriptValue<ScriptorVariableNumber>();
+				ScriptorVariableResultCmd res_cmd_parent_arg = parent.popScriptValue<ScriptorVariableResultCmd>();
 				// Set before playDirection so the start callback can correct it if playback does
 				// not begin.
 				this.m_is_play = true;
-				directionData.owner_member_type = (BATTLE5_MEMBER_TYPE)((scriptorVariableNumber4 == null) ? 0 : scriptorVariableNumber4.getInt());
-				directionData.member_type = (BATTLE5_MEMBER_TYPE)scriptorVariableNumber5.getInt();
-				directionData.res_cmd_parent = ((scriptorVariableResultCmd2 == null) ? null : scriptorVariableResultCmd2.getResultCmd());
-				directionData.res_cmd = scriptorVariableResultCmd.getResultCmd();
+				directionData.owner_member_type = (BATTLE5_MEMBER_TYPE)((owner_type_arg == null) ? 0 : owner_type_arg.getInt());
+				directionData.member_type = (BATTLE5_MEMBER_TYPE)member_type_arg.getInt();
+				directionData.res_cmd_parent = ((res_cmd_parent_arg == null) ? null : res_cmd_parent_arg.getResultCmd());
+				directionData.res_cmd = res_cmd_arg.getResultCmd();
 				// Missing role id defaults to -1 and missing motion number to 0; hit effects play
 				// unless turned off explicitly.
-				directionData.role_id = ((scriptorVariableNumber6 != null) ? scriptorVariableNumber6.getInt() : -1);
-				directionData.motion_no = ((scriptorVariableNumber7 == null) ? 0 : scriptorVariableNumber7.getInt());
-				directionData.is_play_hit_fx = (scriptorVariableNumber8 == null || scriptorVariableNumber8.getBool());
+				directionData.role_id = ((role_id_arg != null) ? role_id_arg.getInt() : -1);
+				directionData.motion_no = ((motion_no_arg == null) ? 0 : motion_no_arg.getInt());
+				directionData.is_play_hit_fx = (hit_fx_arg == null || hit_fx_arg.getBool());
 				m_mdlctrl.playDirection(directionData, new Action<bool>(cbStartAnimation), new Action(cbEndAnimation));
 				return true;
 			}
@@ -117,18 +117,18 @@ public class ScriptorVariableBattleModel : ScriptorVariableModel
 					{
 						return false;
 					}
-					ScriptorVariableString scriptorVariableString = parent.popScriptValue<ScriptorVariableString>();
-					ScriptorVariableString scriptorVariableString2 = parent.popScriptValue<ScriptorVariableString>();
-					ScriptorVariableNumber scriptorVariableNumber9 = parent.popScriptValue<ScriptorVariableNumber>();
+					ScriptorVariableString anim_name_arg = parent.popScriptValue<ScriptorVariableString>();
+					ScriptorVariableString event_anim_name_arg = parent.popScriptValue<ScriptorVariableString>();
+					ScriptorVariableNumber fade_time_arg = parent.popScriptValue<ScriptorVariableNumber>();
 					ModelControlBase.WaitAnimData wa = null;
 					// Without an animation name a null is passed, which hands the clearing of the
 					// wait animation to ChangeWaitAnimation.
-					if (scriptorVariableString != null)
+					if (anim_name_arg != null)
 					{
 						wa = new ModelControlBase.WaitAnimData();
-						wa.anim_name = scriptorVariableString.getString();
-						wa.event_anim_name = ((scriptorVariableString2 == null) ? string.Empty : scriptorVariableString2.getString());
-						wa.fade_time = ((scriptorVariableNumber9 == null) ? 0f : scriptorVariableNumber9.getFloat());
+						wa.anim_name = anim_name_arg.getString();
+						wa.event_anim_name = ((event_anim_name_arg == null) ? string.Empty : event_anim_name_arg.getString());
+						wa.fade_time = ((fade_time_arg == null) ? 0f : fade_time_arg.getFloat());
 					}
 					m_mdlctrl.ChangeWaitAnimation(wa);
 					return true;

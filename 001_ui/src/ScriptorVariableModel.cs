@@ -62,10 +62,10 @@ public class ScriptorVariableModel : ScriptorVariableGameObject
 			{
 				return false;
 			}
-			ScriptorVariableNumber scriptorVariableNumber = parent.popScriptValue<ScriptorVariableNumber>();
-			ScriptorVariableNumber scriptorVariableNumber2 = parent.popScriptValue<ScriptorVariableNumber>();
-			float rate = (scriptorVariableNumber != null) ? scriptorVariableNumber.getFloat() : 0f;
-			float time = (scriptorVariableNumber2 != null) ? scriptorVariableNumber2.getFloat() : 0f;
+			ScriptorVariableNumber rate_arg = parent.popScriptValue<ScriptorVariableNumber>();
+			ScriptorVariableNumber time_arg = parent.popScriptValue<ScriptorVariableNumber>();
+			float rate = (rate_arg != null) ? rate_arg.getFloat() : 0f;
+			float time = (time_arg != null) ? time_arg.getFloat() : 0f;
 			m_animationratectrl.ChangeRate(rate, time, null);
 			return true;
 		}
@@ -89,19 +89,19 @@ public class ScriptorVariableModel : ScriptorVariableGameObject
 			{
 				return false;
 			}
-			ScriptorVariableString scriptorVariableString = parent.popScriptValue<ScriptorVariableString>();
-			ScriptorVariableString scriptorVariableString2 = parent.popScriptValue<ScriptorVariableString>();
-			ScriptorVariableString scriptorVariableString3 = parent.popScriptValue<ScriptorVariableString>();
-			if (scriptorVariableString == null)
+			ScriptorVariableString playlist_name_arg = parent.popScriptValue<ScriptorVariableString>();
+			ScriptorVariableString target_type_arg = parent.popScriptValue<ScriptorVariableString>();
+			ScriptorVariableString target_type_support_arg = parent.popScriptValue<ScriptorVariableString>();
+			if (playlist_name_arg == null)
 			{
 				return false;
 			}
 			// Set before ChangeActionPlayList so a start callback that fires during the call can
 			// overwrite it.
 			m_is_play_playlist = true;
-			TSingleton<BattleActionMgr>.get().TargetType = (scriptorVariableString2 == null) ? BATTLE5_MEMBER_TYPE.NONE : Global.parseEnum<BATTLE5_MEMBER_TYPE>(scriptorVariableString2.getString(), BATTLE5_MEMBER_TYPE.NONE);
-			TSingleton<BattleActionMgr>.get().TargetTypeSupport = (scriptorVariableString3 == null) ? BATTLE5_MEMBER_TYPE.NONE : Global.parseEnum<BATTLE5_MEMBER_TYPE>(scriptorVariableString3.getString(), BATTLE5_MEMBER_TYPE.NONE);
-			TSingleton<BattleActionMgr>.get().ChangeActionPlayList(m_mdlcmn_data.ActionTag, scriptorVariableString.getString(), new Action(cbEndPlayList), new Action<bool>(cbStartPlayList));
+			TSingleton<BattleActionMgr>.get().TargetType = (target_type_arg == null) ? BATTLE5_MEMBER_TYPE.NONE : Global.parseEnum<BATTLE5_MEMBER_TYPE>(target_type_arg.getString(), BATTLE5_MEMBER_TYPE.NONE);
+			TSingleton<BattleActionMgr>.get().TargetTypeSupport = (target_type_support_arg == null) ? BATTLE5_MEMBER_TYPE.NONE : Global.parseEnum<BATTLE5_MEMBER_TYPE>(target_type_support_arg.getString(), BATTLE5_MEMBER_TYPE.NONE);
+			TSingleton<BattleActionMgr>.get().ChangeActionPlayList(m_mdlcmn_data.ActionTag, playlist_name_arg.getString(), new Action(cbEndPlayList), new Action<bool>(cbStartPlayList));
 			return true;
 		}
 		return base.execCommand(parent, command);
