@@ -96,25 +96,25 @@ public class StaticStrTable
 					StaticStrTable.clearBusy();
 					return;
 				}
-				CSV cSV = new CSV();
-				cSV.setData(textAsset, ',');
-				while (!cSV.isLineEnd())
+				CSV csv = new CSV();
+				csv.setData(textAsset, ',');
+				while (!csv.isLineEnd())
 				{
-					string text = cSV.popString(string.Empty);
-					if (text.CompareTo(string.Empty) != 0 && text[0] != '#')
+					string firstField = csv.popString(string.Empty);
+					if (firstField.CompareTo(string.Empty) != 0 && firstField[0] != '#')
 					{
-						int num = Global.parseInt(text, 0);
-						int num2 = cSV.popInt(0);
-						int num3 = cSV.popInt(0);
+						int mainId = Global.parseInt(firstField, 0);
+						int subId = csv.popInt(0);
+						int itemId = csv.popInt(0);
 						// The language enum value is the number of columns to skip after the three
 						// id columns.
 						for (int i = 0; i < (int)StaticStrTable.m_language; i++)
 						{
-							cSV.nextParam();
+							csv.nextParam();
 						}
-						StaticStrTable.m_table[StrTableConst.genKey(num, num2, num3)] = cSV.popString(string.Empty);
+						StaticStrTable.m_table[StrTableConst.genKey(mainId, subId, itemId)] = csv.popString(string.Empty);
 					}
-					cSV.nextLine();
+					csv.nextLine();
 				}
 				if (a_end_callback != null)
 				{
@@ -141,10 +141,10 @@ public class StaticStrTable
 	/// </summary>
 	private static string find(int main_id, int sub_id, int item_id)
 	{
-		string text = null;
-		if (StaticStrTable.m_table.TryGetValue(StrTableConst.genKey(main_id, sub_id, item_id), out text))
+		string value = null;
+		if (StaticStrTable.m_table.TryGetValue(StrTableConst.genKey(main_id, sub_id, item_id), out value))
 		{
-			return text;
+			return value;
 		}
 		return string.Empty;
 	}

@@ -193,21 +193,21 @@ public class StrTable
 			}
 			else
 			{
-				bool flag = false;
+				bool replaced = false;
 				for (int j = 0; j < StrTable.tags.Length; j++)
 				{
 					if (string.Compare(src, i, StrTable.tags[j], 0, StrTable.tags[j].Length, true) == 0)
 					{
 						if (0 == string.Compare(StrTable.tags[j], 0, "<color ", 0, "<color ".Length, true))
 						{
-							int num = src.IndexOf("</color>", i, StringComparison.OrdinalIgnoreCase);
-							if (num != -1)
+							int closeIndex = src.IndexOf("</color>", i, StringComparison.OrdinalIgnoreCase);
+							if (closeIndex != -1)
 							{
 								stringBuilder.Append(StrTable.tags_conv[j]);
 								i += StrTable.tags[j].Length;
-								int num2 = num - i;
-								stringBuilder.Append(src, i, num2);
-								i += num2;
+								int innerLength = closeIndex - i;
+								stringBuilder.Append(src, i, innerLength);
+								i += innerLength;
 								stringBuilder.Append("[-]");
 								// The minus one allows for the loop's own i++, which lands just
 								// past "</color>".
@@ -223,11 +223,11 @@ public class StrTable
 							stringBuilder.Append(StrTable.tags_conv[j]);
 							i += StrTable.tags[j].Length - 1;
 						}
-						flag = true;
+						replaced = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!replaced)
 				{
 					stringBuilder.Append(src[i]);
 				}
@@ -247,7 +247,7 @@ public class StrTable
 	/// </summary>
 	public static int getNotIncludeTagLen(string src)
 	{
-		int num = src.Length;
+		int length = src.Length;
 		for (int i = 0; i < src.Length; i++)
 		{
 			if (src[i] == '<')
@@ -256,14 +256,14 @@ public class StrTable
 				{
 					if (string.Compare(src, i, StrTable.tags[j], 0, StrTable.tags[j].Length, true) == 0)
 					{
-						num -= StrTable.tags[j].Length;
+						length -= StrTable.tags[j].Length;
 						i += StrTable.tags[j].Length - 1;
 						break;
 					}
 				}
 			}
 		}
-		return num;
+		return length;
 	}
 
 	/// <summary>
@@ -293,27 +293,27 @@ public class StrTable
 					StrTable.clearBusy();
 					return;
 				}
-				CSV cSV = new CSV();
-				cSV.setData(textAsset, ',');
-				while (!cSV.isLineEnd())
+				CSV csv = new CSV();
+				csv.setData(textAsset, ',');
+				while (!csv.isLineEnd())
 				{
-					string text = cSV.popString(string.Empty);
+					string firstField = csv.popString(string.Empty);
 					// Blank lines and lines whose first field starts with '#' are skipped.
-					if (text.CompareTo(string.Empty) != 0 && text[0] != '#')
+					if (firstField.CompareTo(string.Empty) != 0 && firstField[0] != '#')
 					{
-						int num = Global.parseInt(text, 0);
-						int num2 = cSV.popInt(0);
-						int num3 = cSV.popInt(0);
+						int mainId = Global.parseInt(firstField, 0);
+						int subId = csv.popInt(0);
+						int itemId = csv.popInt(0);
 						// Language columns follow the three id columns. The enum value of the
 						// language is how many columns to skip.
 						for (int i = 0; i < (int)StrTable.m_language; i++)
 						{
-							cSV.nextParam();
+							csv.nextParam();
 						}
 						// If a key appears twice, the later row wins.
-						StrTable.m_table[StrTableConst.genKey(num, num2, num3)] = cSV.popString(string.Empty);
+						StrTable.m_table[StrTableConst.genKey(mainId, subId, itemId)] = csv.popString(string.Empty);
 					}
-					cSV.nextLine();
+					csv.nextLine();
 				}
 				if (a_end_callback != null)
 				{
@@ -331,10 +331,10 @@ public class StrTable
 
 	private static string find(int main_id, int sub_id, int item_id)
 	{
-		string text = null;
-		if (StrTable.m_table.TryGetValue(StrTableConst.genKey(main_id, sub_id, item_id), out text))
+		string value = null;
+		if (StrTable.m_table.TryGetValue(StrTableConst.genKey(main_id, sub_id, item_id), out value))
 		{
-			return text;
+			return value;
 		}
 		return StaticStrTable.getString(main_id, sub_id, item_id);
 	}
