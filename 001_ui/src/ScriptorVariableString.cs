@@ -266,7 +266,7 @@ public class ScriptorVariableString : ScriptorVariableBase
             }
         }
 
-        return new ScriptorVariableInt((result) ? (int)1 : 0);
+        return new ScriptorVariableInt((result) ? 1 : 0);
     }
 
     /// <summary>
