@@ -116,10 +116,10 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 		{
 			if (m_box_no_item_text == null && m_present_box != null)
 			{
-				Transform val = m_present_box.transform.FindChild("Brank");
-				if (val != null)
+				Transform noItemText = m_present_box.transform.FindChild("Brank");
+				if (noItemText != null)
 				{
-					m_box_no_item_text = ((Component)val).gameObject;
+					m_box_no_item_text = noItemText.gameObject;
 				}
 			}
 			return m_box_no_item_text;
@@ -156,10 +156,10 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 		{
 			if (m_log_no_item_text == null && m_present_log != null)
 			{
-				Transform val = m_present_log.transform.FindChild("Brank");
-				if (val != null)
+				Transform noItemText = m_present_log.transform.FindChild("Brank");
+				if (noItemText != null)
 				{
-					m_log_no_item_text = ((Component)val).gameObject;
+					m_log_no_item_text = noItemText.gameObject;
 				}
 			}
 			return m_log_no_item_text;
@@ -542,10 +542,10 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 			{
 				ServiceLocator<PresentMgr>.Instance.filter = filter;
 				updatePresentBox();
-				UISprite componentInChildren = m_btn_filter.GetComponentInChildren<UISprite>();
-				if (componentInChildren != null)
+				UISprite filterSprite = m_btn_filter.GetComponentInChildren<UISprite>();
+				if (filterSprite != null)
 				{
-					componentInChildren.spriteName = ((filter != PresentMgr.Filter.All) ? "SideBtn_PresentFilter_01" : "SideBtn_PresentFilter_00");
+					filterSprite.spriteName = ((filter != PresentMgr.Filter.All) ? "SideBtn_PresentFilter_01" : "SideBtn_PresentFilter_00");
 				}
 			});
 		}
