@@ -14,9 +14,9 @@ public sealed class Reward
     public static string getName(proto.RewardInfo _info, UILabel _target)
     {
         string text = getName(_info);
-        float y = UnityEngine.Mathf.Abs(_target.transform.localScale.x);
-        UnityEngine.Vector2 vector = _target.cachedLabel.CalculatePrintedSize(text, _target.ambiguousWidth, _target.overflowMethod) * y;
-        if (vector.x  > _target.maxWidth && _target.maxWidth != 0)
+        float scaleX = UnityEngine.Mathf.Abs(_target.transform.localScale.x);
+        UnityEngine.Vector2 printedSize = _target.cachedLabel.CalculatePrintedSize(text, _target.ambiguousWidth, _target.overflowMethod) * scaleX;
+        if (printedSize.x  > _target.maxWidth && _target.maxWidth != 0)
         {
             // The table string is appended once. Each pass then removes the character second from
             // the end, so the last character of the appended string always stays at the tail. With
@@ -26,10 +26,10 @@ public sealed class Reward
             do
             {
                 text = text.Remove(text.Length - 2, 1);
-                y = UnityEngine.Mathf.Abs(_target.transform.localScale.x);
-                vector = _target.cachedLabel.CalculatePrintedSize(text, _target.ambiguousWidth, _target.overflowMethod) * y;
+                scaleX = UnityEngine.Mathf.Abs(_target.transform.localScale.x);
+                printedSize = _target.cachedLabel.CalculatePrintedSize(text, _target.ambiguousWidth, _target.overflowMethod) * scaleX;
             }
-            while (vector.x> _target.maxWidth);
+            while (printedSize.x> _target.maxWidth);
         }
         return text;
     }
@@ -100,10 +100,10 @@ public sealed class Reward
             case REWARD_TYPE.SPHR:
                 if (TSingleton<SphrContainer>.Instance != null)
                 {
-                    SphrCsvData data2 = TSingleton<SphrContainer>.Instance.getData(_info.reward_typeid);
-                    if (data2 != null)
+                    SphrCsvData sphrData = TSingleton<SphrContainer>.Instance.getData(_info.reward_typeid);
+                    if (sphrData != null)
                     {
-                        return data2.name;
+                        return sphrData.name;
                     }
                 }
                 break;
