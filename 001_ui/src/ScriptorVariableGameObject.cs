@@ -80,8 +80,8 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 		{
 			// Rotation is compared as Euler angles, so an equal rotation read back as a different
 			// angle triple still counts as a change and is copied in.
-			Vector3 vector = m_val.transform.localRotation.eulerAngles;
-			if (m_rot.getVector() != vector)
+			Vector3 currentAngles = m_val.transform.localRotation.eulerAngles;
+			if (m_rot.getVector() != currentAngles)
 			{
 				m_rot.setVector(m_val.transform.localRotation.eulerAngles);
 				m_last_rot = m_rot.getVector();
