@@ -253,14 +253,14 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 		}
 		if (command.CompareTo("Load") == 0)
 		{
-			ScriptorVariableString scriptorVariableString = parent.popScriptValue<ScriptorVariableString>();
-			if (scriptorVariableString == null)
+			ScriptorVariableString resourceName = parent.popScriptValue<ScriptorVariableString>();
+			if (resourceName == null)
 			{
 				return false;
 			}
 			// The callback always decrements the async count, even when the load yields null, so a
 			// failed load does not leave scripts waiting forever.
-			create2DObject(scriptorVariableString.getString(), delegate(GameObject add)
+			create2DObject(resourceName.getString(), delegate(GameObject add)
 			{
 				onCreateObject();
 				if (!(add == null))
@@ -305,12 +305,12 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 			{
 				return false;
 			}
-			ScriptorVariableNumber scriptorVariableNumber = parent.popScriptValue<ScriptorVariableNumber>();
-			if (scriptorVariableNumber == null)
+			ScriptorVariableNumber activeFlag = parent.popScriptValue<ScriptorVariableNumber>();
+			if (activeFlag == null)
 			{
 				return false;
 			}
-			m_val.SetActive(scriptorVariableNumber.getBool());
+			m_val.SetActive(activeFlag.getBool());
 			return true;
 		}
 		if (command.CompareTo("Destroy") == 0)
@@ -563,12 +563,12 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 					return false;
 				}
 			}
-			ScriptorVariableInt scriptorVariableInt = parent.popScriptValue<ScriptorVariableInt>();
-			if (scriptorVariableInt == null)
+			ScriptorVariableInt enabledFlag = parent.popScriptValue<ScriptorVariableInt>();
+			if (enabledFlag == null)
 			{
 				return false;
 			}
-			animation.enabled = scriptorVariableInt.getBool();
+			animation.enabled = enabledFlag.getBool();
 			return true;
 		}
 		return base.execCommand(parent, command);
@@ -598,28 +598,28 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 		{
 			return null;
 		}
-		ScriptorVariableBase scriptorVariableBase = parent.popScriptValue();
-		if (scriptorVariableBase == null)
+		ScriptorVariableBase operand = parent.popScriptValue();
+		if (operand == null)
 		{
 			return null;
 		}
-		if (scriptorVariableBase.getType() == TYPE.GAMEOBJECT)
+		if (operand.getType() == TYPE.GAMEOBJECT)
 		{
 			switch (op)
 			{
 			case ScriptorVariableBase.OPERATOR.EQUAL:
 				// EQUAL and NOT_EQUAL compare object identity; for other types only && and ||
 				// apply, and any other operator leaves the output false.
-				output = getGameObject() == (scriptorVariableBase as ScriptorVariableGameObject).getGameObject();
+				output = getGameObject() == (operand as ScriptorVariableGameObject).getGameObject();
 				break;
 			case ScriptorVariableBase.OPERATOR.NOT_EQUAL:
-				output = getGameObject() != (scriptorVariableBase as ScriptorVariableGameObject).getGameObject();
+				output = getGameObject() != (operand as ScriptorVariableGameObject).getGameObject();
 				break;
 			case ScriptorVariableBase.OPERATOR.LOGIC_AND:
-				output = getBool() && scriptorVariableBase.getBool();
+				output = getBool() && operand.getBool();
 				break;
 			case ScriptorVariableBase.OPERATOR.LOGIC_OR:
-				output = getBool() || scriptorVariableBase.getBool();
+				output = getBool() || operand.getBool();
 				break;
 			}
 		}
@@ -628,10 +628,10 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 			switch (op)
 			{
 			case ScriptorVariableBase.OPERATOR.LOGIC_AND:
-				output = getBool() && scriptorVariableBase.getBool();
+				output = getBool() && operand.getBool();
 				break;
 			case ScriptorVariableBase.OPERATOR.LOGIC_OR:
-				output = getBool() || scriptorVariableBase.getBool();
+				output = getBool() || operand.getBool();
 				break;
 			}
 		}
@@ -640,8 +640,7 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 
 	protected ScriptorVariableBase.OPERATOR getOperator(string command)
 	{
-		ScriptorVariableBase.OPERATOR result = ScriptorVariableBase.OPERATOR.UNKNOWN;
-		return result;
+		return ScriptorVariableBase.OPERATOR.UNKNOWN;
 	}
 
 	/// <summary>
@@ -674,12 +673,12 @@ public class ScriptorVariableGameObject : ScriptorVariableBase
 	protected bool getParam(out GameObject out_go, ScriptorBase parent)
 	{
 		out_go = null;
-		ScriptorVariableGameObject scriptorVariableGameObject = parent.popScriptValue<ScriptorVariableGameObject>();
-		if (scriptorVariableGameObject == null)
+		ScriptorVariableGameObject operand = parent.popScriptValue<ScriptorVariableGameObject>();
+		if (operand == null)
 		{
 			return false;
 		}
-		out_go = scriptorVariableGameObject.getGameObject();
+		out_go = operand.getGameObject();
 		return true;
 	}
 
