@@ -111,8 +111,8 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
             // Non-IO failures, such as a null field while building the JSON, remove this mode's
             // three files. Files of other modes are not touched.
             UnityEngine.Debug.LogError("saveExplore: " + ex.Message);
-            string[] array = new string[] { SAVE_HEADER_FILE_NAME, SAVE_COMMON_FILE_NAME, SAVE_EXPLORE_FILE_NAME };
-            _deleteSaveData(array);
+            string[] fileNames = new string[] { SAVE_HEADER_FILE_NAME, SAVE_COMMON_FILE_NAME, SAVE_EXPLORE_FILE_NAME };
+            _deleteSaveData(fileNames);
         }
     }
 
@@ -136,8 +136,8 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         catch (System.Exception ex)
         {
             UnityEngine.Debug.LogError("saveSoloBattle: " + ex.Message);
-            string[] array = new string[] { SAVE_HEADER_FILE_NAME, SAVE_COMMON_FILE_NAME, SAVE_SOLOBATTLE_FILE_NAME };
-            _deleteSaveData(array);
+            string[] fileNames = new string[] { SAVE_HEADER_FILE_NAME, SAVE_COMMON_FILE_NAME, SAVE_SOLOBATTLE_FILE_NAME };
+            _deleteSaveData(fileNames);
         }
     }
 
@@ -161,8 +161,8 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         catch (System.Exception ex)
         {
             UnityEngine.Debug.LogError("saveTeamBattle: " + ex.Message);
-            string[] array = new string[] { SAVE_HEADER_FILE_NAME, SAVE_COMMON_FILE_NAME, SAVE_TEAMBATTLE_FILE_NAME };
-            _deleteSaveData(array);
+            string[] fileNames = new string[] { SAVE_HEADER_FILE_NAME, SAVE_COMMON_FILE_NAME, SAVE_TEAMBATTLE_FILE_NAME };
+            _deleteSaveData(fileNames);
         }
     }
 
@@ -186,8 +186,8 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         catch (System.Exception ex)
         {
             UnityEngine.Debug.LogError("savePvPBattle: " + ex.Message);
-            string[] array = new string[] { SAVE_HEADER_FILE_NAME, SAVE_COMMON_FILE_NAME, SAVE_PVP_FILE_NAME };
-            _deleteSaveData(array);
+            string[] fileNames = new string[] { SAVE_HEADER_FILE_NAME, SAVE_COMMON_FILE_NAME, SAVE_PVP_FILE_NAME };
+            _deleteSaveData(fileNames);
         }
     }
 
@@ -211,8 +211,8 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         catch (System.Exception ex)
         {
             UnityEngine.Debug.LogError("savePvPOnlineBattle: " + ex.Message);
-            string[] array = new string[] { SAVE_HEADER_FILE_NAME, SAVE_COMMON_FILE_NAME, SAVE_PVP_ONLINE_FILE_NAME };
-            _deleteSaveData(array);
+            string[] fileNames = new string[] { SAVE_HEADER_FILE_NAME, SAVE_COMMON_FILE_NAME, SAVE_PVP_ONLINE_FILE_NAME };
+            _deleteSaveData(fileNames);
         }
     }
 
@@ -231,8 +231,8 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
         catch (System.Exception ex)
         {
             UnityEngine.Debug.LogError("saveTeamRace: " + ex.Message);
-            string[] array = new string[] { SAVE_HEADER_FILE_NAME, SAVE_COMMON_FILE_NAME, SAVE_TEAMRACE_FILE_NAME };
-            _deleteSaveData(array);
+            string[] fileNames = new string[] { SAVE_HEADER_FILE_NAME, SAVE_COMMON_FILE_NAME, SAVE_TEAMRACE_FILE_NAME };
+            _deleteSaveData(fileNames);
         }
     }
 
@@ -312,7 +312,7 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
     /// </summary>
     public void deleteSaveData()
     {
-        string[] array = new string[]
+        string[] fileNames = new string[]
         {
             SAVE_HEADER_FILE_NAME,
             SAVE_COMMON_FILE_NAME,
@@ -323,7 +323,7 @@ public sealed class SaveDataMgr : TSingleton<SaveDataMgr>
             SAVE_PVP_ONLINE_FILE_NAME,
             SAVE_TEAMRACE_FILE_NAME
         };
-        _deleteSaveData(array);
+        _deleteSaveData(fileNames);
     }
 
     /// <summary>
