@@ -811,10 +811,10 @@ public class Scriptor : ScriptorBase
 				return -1;
 			}
 
-			GameObject obj = new GameObject("MoviePlayer");
-			if (!this.setValue(name, new ScriptorVariableMovie(obj)))
+			GameObject moviePlayer = new GameObject("MoviePlayer");
+			if (!this.setValue(name, new ScriptorVariableMovie(moviePlayer)))
 			{
-				GameObject.Destroy(obj);
+				GameObject.Destroy(moviePlayer);
 				return -1;
 			}
 

@@ -136,8 +136,8 @@ public class ScriptorVariableFx : ScriptorVariableGameObject
 				Global.ANCHOR anchor = Global.parseEnum<Global.ANCHOR>(anchor_str!=null ? anchor_str.getString() : "C", Global.ANCHOR.C);
 
 				if(layer_str == null) {
-					GameObject obj = Global.getAnchor(anchor);
-					ret = create2D(fx_name.getString(), time, obj != null ? obj.transform : null);
+					GameObject anchorObject = Global.getAnchor(anchor);
+					ret = create2D(fx_name.getString(), time, anchorObject != null ? anchorObject.transform : null);
 				} else {
 					Global.LAYER layer = Global.parseEnum<Global.LAYER>(layer_str!=null ? layer_str.getString() : "FX_TOP", Global.LAYER.FX_TOP);
 

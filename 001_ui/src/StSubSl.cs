@@ -551,9 +551,9 @@ public class StSubSl : SceneBaseBehaviour
 			}
 		}
 		
-		GameObject obj = m_card_icon.gameObject;
+		GameObject iconObject = m_card_icon.gameObject;
 		// The card is moved under the anchor that matches the chosen size before the image is set.
-		GameObjectMgr.setTransform( ref obj, tarLink);
+		GameObjectMgr.setTransform( ref iconObject, tarLink);
 		m_card_icon.setImage(pict_id, size);
 	}
 }
