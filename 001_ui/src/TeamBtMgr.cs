@@ -435,15 +435,15 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	/// </summary>
 	public void Update()
 	{
-		int num = 0;
-		foreach (TeamBtBossData current in this.mbossList)
+		int updatedCount = 0;
+		foreach (TeamBtBossData bossData in this.mbossList)
 		{
-			if (current.Update())
+			if (bossData.Update())
 			{
-				num++;
+				updatedCount++;
 			}
 		}
-		if (0 < num && this.me_boss_data_update_callback != null)
+		if (0 < updatedCount && this.me_boss_data_update_callback != null)
 		{
 			this.me_boss_data_update_callback();
 		}
@@ -597,8 +597,8 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 				if (mInfo.bosses != null)
 				{
 					int j = 0;
-					int num = mInfo.bosses.Length;
-					while (j < num)
+					int bossCount = mInfo.bosses.Length;
+					while (j < bossCount)
 					{
 						TeamBattleBossInfo teamBattleBossInfo = mInfo.bosses[j];
 						if (teamBattleBossInfo.bossid == a_bossid)
@@ -630,8 +630,8 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 				if (mInfo.stories != null)
 				{
 					int j = 0;
-					int num = mInfo.stories.Length;
-					while (j < num)
+					int storyCount = mInfo.stories.Length;
+					while (j < storyCount)
 					{
 						StoryTeamBattleInfo storyTeamBattleInfo = mInfo.stories[j];
 						if (storyTeamBattleInfo.story_teambattleid == a_storyid)
@@ -778,10 +778,10 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		this.m_recv_callback = a_func;
 		// a_partners must have at least TEAMBATTLE_OTHER_MEMBER_MAX entries, and their order is
 		// kept in what is sent.
-		PartnerDeckSelectInfo[] array = new PartnerDeckSelectInfo[Const.TEAMBATTLE_OTHER_MEMBER_MAX];
+		PartnerDeckSelectInfo[] partnerSelects = new PartnerDeckSelectInfo[Const.TEAMBATTLE_OTHER_MEMBER_MAX];
 		for (int i = 0; i < Const.TEAMBATTLE_OTHER_MEMBER_MAX; i++)
 		{
-			array[i] = a_partners[i].select_info;
+			partnerSelects[i] = a_partners[i].select_info;
 		}
 		this.m_select_partner_list.Clear();
 		for (int j = 0; j < Const.TEAMBATTLE_OTHER_MEMBER_MAX; j++)
@@ -820,7 +820,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		teamBattleSoloStartSendData.bossid = this.mbossInfo.bossid;
 		teamBattleSoloStartSendData.deck_arthur_type = a_arthurType;
 		teamBattleSoloStartSendData.deck_arthur_type_idx = a_arthurIdx;
-		teamBattleSoloStartSendData.partner_deck_selects = array;
+		teamBattleSoloStartSendData.partner_deck_selects = partnerSelects;
 		ProtoMgr.instance.TeamBattleSoloStartSend(teamBattleSoloStartSendData);
 	}
 
@@ -1209,7 +1209,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	{
 		this.m_recv_callback = a_func;
 		TeamBattleScheduleShowSendData teamBattleScheduleShowSendData = new TeamBattleScheduleShowSendData();
-		teamBattleScheduleShowSendData.is_solo = (int)(a_isSolo ? 1 : 0);
+		teamBattleScheduleShowSendData.is_solo = (a_isSolo ? 1 : 0);
 		sbyte active_arthur_type;
 		this.m_deck_arthur_type = (active_arthur_type = TSingleton<CardMgr>.instance.activeArthurType);
 		teamBattleScheduleShowSendData.active_arthur_type = active_arthur_type;
@@ -1232,7 +1232,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	{
 		this.m_recv_callback = a_func;
 		TeamBattleScheduleUpdateSendData teamBattleScheduleUpdateSendData = new TeamBattleScheduleUpdateSendData();
-		teamBattleScheduleUpdateSendData.is_solo = (int)(a_isSolo ? 1 : 0);
+		teamBattleScheduleUpdateSendData.is_solo = (a_isSolo ? 1 : 0);
 		teamBattleScheduleUpdateSendData.boss_groupid = a_bossGrpId;
 		ProtoMgr.instance.TeamBattleScheduleUpdateSend(teamBattleScheduleUpdateSendData);
 	}
@@ -1591,28 +1591,28 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		int select_boss_group_id = (bossGroupSelectIdx == null) ? 0 : bossGroupSelectIdx.boss_groupid;
 		for (TeamBtMgr.BOSS_TYPE bossType = TeamBtMgr.BOSS_TYPE.NORMAL; bossType < TeamBtMgr.BOSS_TYPE.sizeof_BOSS_TYPE; bossType++)
 		{
-			List<TeamBtBossData> list = this.m_boss_list[(int)bossType];
-			list.Clear();
+			List<TeamBtBossData> bossList = this.m_boss_list[(int)bossType];
+			bossList.Clear();
 		}
 		this.m_key_boss_master_list.Clear();
-		for (TeamBtMgr.BOSS_TYPE bossType2 = TeamBtMgr.BOSS_TYPE.NORMAL; bossType2 < TeamBtMgr.BOSS_TYPE.sizeof_BOSS_TYPE; bossType2++)
+		for (TeamBtMgr.BOSS_TYPE bossType = TeamBtMgr.BOSS_TYPE.NORMAL; bossType < TeamBtMgr.BOSS_TYPE.sizeof_BOSS_TYPE; bossType++)
 		{
-			List<TeamBtBossData> list2 = this.m_boss_list[(int)bossType2];
-			switch (bossType2)
+			List<TeamBtBossData> bossList = this.m_boss_list[(int)bossType];
+			switch (bossType)
 			{
 			case TeamBtMgr.BOSS_TYPE.NORMAL:
 				if (a_normal_groups != null)
 				{
-					TeamBattleBossGroupInfo[] array = a_normal_groups;
-					for (int i = 0; i < array.Length; i++)
+					TeamBattleBossGroupInfo[] groups = a_normal_groups;
+					for (int i = 0; i < groups.Length; i++)
 					{
-						TeamBattleBossGroupInfo teamBattleBossGroupInfo4 = array[i];
-						if (teamBattleBossGroupInfo4 != null)
+						TeamBattleBossGroupInfo groupInfo = groups[i];
+						if (groupInfo != null)
 						{
-							TeamBtBossData teamBtBossData4 = new TeamBtBossData();
-							if (teamBtBossData4.SetInfo(teamBattleBossGroupInfo4))
+							TeamBtBossData bossData = new TeamBtBossData();
+							if (bossData.SetInfo(groupInfo))
 							{
-								list2.Add(teamBtBossData4);
+								bossList.Add(bossData);
 							}
 						}
 					}
@@ -1621,16 +1621,16 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			case TeamBtMgr.BOSS_TYPE.SPECIAL:
 				if (a_special_groups != null)
 				{
-					TeamBattleBossGroupInfo[] array = a_special_groups;
-					for (int i = 0; i < array.Length; i++)
+					TeamBattleBossGroupInfo[] groups = a_special_groups;
+					for (int i = 0; i < groups.Length; i++)
 					{
-						TeamBattleBossGroupInfo teamBattleBossGroupInfo = array[i];
-						if (teamBattleBossGroupInfo != null)
+						TeamBattleBossGroupInfo groupInfo = groups[i];
+						if (groupInfo != null)
 						{
-							TeamBtBossData teamBtBossData = new TeamBtBossData();
-							if (teamBtBossData.SetInfo(teamBattleBossGroupInfo))
+							TeamBtBossData bossData = new TeamBtBossData();
+							if (bossData.SetInfo(groupInfo))
 							{
-								list2.Add(teamBtBossData);
+								bossList.Add(bossData);
 							}
 						}
 					}
@@ -1639,16 +1639,16 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			case TeamBtMgr.BOSS_TYPE.KEY:
 				if (a_key_groups != null)
 				{
-					TeamBattleBossGroupInfo[] array = a_key_groups;
-					for (int i = 0; i < array.Length; i++)
+					TeamBattleBossGroupInfo[] groups = a_key_groups;
+					for (int i = 0; i < groups.Length; i++)
 					{
-						TeamBattleBossGroupInfo teamBattleBossGroupInfo2 = array[i];
-						if (teamBattleBossGroupInfo2 != null)
+						TeamBattleBossGroupInfo groupInfo = groups[i];
+						if (groupInfo != null)
 						{
-							TeamBtBossData teamBtBossData2 = new TeamBtBossData();
-							if (teamBtBossData2.SetInfo(teamBattleBossGroupInfo2))
+							TeamBtBossData bossData = new TeamBtBossData();
+							if (bossData.SetInfo(groupInfo))
 							{
-								this.m_key_boss_master_list.Add(teamBtBossData2);
+								this.m_key_boss_master_list.Add(bossData);
 							}
 						}
 					}
@@ -1657,16 +1657,16 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			case TeamBtMgr.BOSS_TYPE.EVENT:
 				if (a_event_groups != null)
 				{
-					TeamBattleBossGroupInfo[] array = a_event_groups;
-					for (int i = 0; i < array.Length; i++)
+					TeamBattleBossGroupInfo[] groups = a_event_groups;
+					for (int i = 0; i < groups.Length; i++)
 					{
-						TeamBattleBossGroupInfo teamBattleBossGroupInfo3 = array[i];
-						if (teamBattleBossGroupInfo3 != null)
+						TeamBattleBossGroupInfo groupInfo = groups[i];
+						if (groupInfo != null)
 						{
-							TeamBtBossData teamBtBossData3 = new TeamBtBossData();
-							if (teamBtBossData3.SetInfo(teamBattleBossGroupInfo3))
+							TeamBtBossData bossData = new TeamBtBossData();
+							if (bossData.SetInfo(groupInfo))
 							{
-								list2.Add(teamBtBossData3);
+								bossList.Add(bossData);
 							}
 						}
 					}
@@ -1691,10 +1691,10 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		// by its id, not its old index. Only the KEY list (index 2) is searched, so the index is
 		// restored only when the selected group is a key group; otherwise mbossGrpSelect keeps its
 		// old value.
-		int num = this.m_boss_list[2].FindIndex((TeamBtBossData item) => item.BossGroupInfo.boss_groupid == select_boss_group_id);
-		if (num != -1)
+		int groupIndex = this.m_boss_list[2].FindIndex((TeamBtBossData item) => item.BossGroupInfo.boss_groupid == select_boss_group_id);
+		if (groupIndex != -1)
 		{
-			this.mbossGrpSelect = num;
+			this.mbossGrpSelect = groupIndex;
 		}
 	}
 
@@ -1732,24 +1732,24 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		}
 		TeamBattleBossGroupInfo bossGroupSelectIdx = this.GetBossGroupSelectIdx(this.mbossGrpSelect);
 		int select_boss_group_id = (bossGroupSelectIdx == null) ? 0 : bossGroupSelectIdx.boss_groupid;
-		TeamBattleBossInfo[] array = a_update_bosses;
-		for (int i = 0; i < array.Length; i++)
+		TeamBattleBossInfo[] updateBosses = a_update_bosses;
+		for (int i = 0; i < updateBosses.Length; i++)
 		{
-			TeamBattleBossInfo up = array[i];
+			TeamBattleBossInfo up = updateBosses[i];
 			// This loop over the whole array assumes Initialize has run. Before that the slots are
 			// null.
-			foreach (List<TeamBtBossData> current in this.m_boss_list)
+			foreach (List<TeamBtBossData> bossList in this.m_boss_list)
 			{
-				foreach (TeamBtBossData current2 in current)
+				foreach (TeamBtBossData bossData in bossList)
 				{
-					if (current2.BossGroupInfo.bosses != null)
+					if (bossData.BossGroupInfo.bosses != null)
 					{
-						for (int j = 0; j < current2.BossGroupInfo.bosses.Length; j++)
+						for (int j = 0; j < bossData.BossGroupInfo.bosses.Length; j++)
 						{
-							if (current2.BossGroupInfo.bosses[j].bossid == up.bossid)
+							if (bossData.BossGroupInfo.bosses[j].bossid == up.bossid)
 							{
-								current2.BossGroupInfo.bosses[j] = up;
-								current2.UpdateLockInfo();
+								bossData.BossGroupInfo.bosses[j] = up;
+								bossData.UpdateLockInfo();
 							}
 						}
 					}
@@ -1760,10 +1760,10 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		// updates above reach it too. The shown order is rebuilt afterwards because a lock change
 		// can change IsLock.
 		this.m_boss_list[2] = this.CreateKeyBossDataList(this.m_key_boss_master_list);
-		int num = this.m_boss_list[2].FindIndex((TeamBtBossData item) => item.BossGroupInfo.boss_groupid == select_boss_group_id);
-		if (num != -1)
+		int groupIndex = this.m_boss_list[2].FindIndex((TeamBtBossData item) => item.BossGroupInfo.boss_groupid == select_boss_group_id);
+		if (groupIndex != -1)
 		{
-			this.mbossGrpSelect = num;
+			this.mbossGrpSelect = groupIndex;
 		}
 	}
 
@@ -1773,16 +1773,16 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	/// </summary>
 	private void UpdateScheduleInfo(TeamBattleBossScheduleInfo[] a_update_schedules)
 	{
-		TeamBattleBossScheduleInfo[] array = a_update_schedules;
-		for (int i = 0; i < array.Length; i++)
+		TeamBattleBossScheduleInfo[] updateSchedules = a_update_schedules;
+		for (int i = 0; i < updateSchedules.Length; i++)
 		{
-			TeamBattleBossScheduleInfo data = array[i];
-			int num = this.m_boss_list[3].FindIndex((TeamBtBossData item) => item.BossGroupInfo.boss_groupid == data.info.boss_groupid);
-			if (num == -1)
+			TeamBattleBossScheduleInfo data = updateSchedules[i];
+			int groupIndex = this.m_boss_list[3].FindIndex((TeamBtBossData item) => item.BossGroupInfo.boss_groupid == data.info.boss_groupid);
+			if (groupIndex == -1)
 			{
 				continue;
 			}
-			this.m_boss_list[3][num].SetInfo(data);
+			this.m_boss_list[3][groupIndex].SetInfo(data);
 		}
 	}
 
@@ -1801,8 +1801,8 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			{
 				TeamBattleBossGroupInfo mInfo = list[i].BossGroupInfo;
 				int j = 0;
-				int num = mInfo.bosses.Length;
-				while (j < num)
+				int bossCount = mInfo.bosses.Length;
+				while (j < bossCount)
 				{
 					TeamBattleBossInfo teamBattleBossInfo = mInfo.bosses[j];
 					if (teamBattleBossInfo.bossid == a_boss_id)
@@ -1833,21 +1833,21 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		}
 		for (TeamBtMgr.BOSS_TYPE bossType = TeamBtMgr.BOSS_TYPE.NORMAL; bossType < TeamBtMgr.BOSS_TYPE.sizeof_BOSS_TYPE; bossType++)
 		{
-			List<TeamBtBossData> list = this.m_boss_list[(int)bossType];
-			list.Clear();
+			List<TeamBtBossData> bossList = this.m_boss_list[(int)bossType];
+			bossList.Clear();
 		}
 		this.m_key_boss_master_list.Clear();
-		List<TeamBtBossData> list2 = this.m_boss_list[4];
-		TowerQuestFloorInfo[] array = floors;
-		for (int i = 0; i < array.Length; i++)
+		List<TeamBtBossData> floorBossList = this.m_boss_list[4];
+		TowerQuestFloorInfo[] floorInfos = floors;
+		for (int i = 0; i < floorInfos.Length; i++)
 		{
-			TowerQuestFloorInfo towerQuestFloorInfo = array[i];
-			if (towerQuestFloorInfo != null)
+			TowerQuestFloorInfo floorInfo = floorInfos[i];
+			if (floorInfo != null)
 			{
-				TeamBtBossData teamBtBossData = new TeamBtBossData();
-				if (teamBtBossData.SetInfo(towerQuestFloorInfo.boss))
+				TeamBtBossData bossData = new TeamBtBossData();
+				if (bossData.SetInfo(floorInfo.boss))
 				{
-					list2.Add(teamBtBossData);
+					floorBossList.Add(bossData);
 				}
 			}
 		}
@@ -1867,13 +1867,13 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
 	public TeamBattleBossGroupInfo GetBossGroupInfo(int boss_groupid)
 	{
-		foreach (List<TeamBtBossData> current in this.m_boss_list)
+		foreach (List<TeamBtBossData> bossList in this.m_boss_list)
 		{
-			foreach (TeamBtBossData current2 in current)
+			foreach (TeamBtBossData bossData in bossList)
 			{
-				if (current2.BossGroupInfo != null && current2.BossGroupInfo.boss_groupid == boss_groupid)
+				if (bossData.BossGroupInfo != null && bossData.BossGroupInfo.boss_groupid == boss_groupid)
 				{
-					return current2.BossGroupInfo;
+					return bossData.BossGroupInfo;
 				}
 			}
 		}
@@ -1908,13 +1908,13 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		}
 		// When the id is found, mbossDifSelect is also updated as a side effect, so the difficulty
 		// index matches the chosen boss.
-		int num = (this.mbossList[a_bossGrpIdx].BossGroupInfo.bosses == null) ? -1 : Array.FindIndex<TeamBattleBossInfo>(this.mbossList[a_bossGrpIdx].BossGroupInfo.bosses, (TeamBattleBossInfo item) => bossid == item.bossid);
-		if (num < 0)
+		int bossIndex = (this.mbossList[a_bossGrpIdx].BossGroupInfo.bosses == null) ? -1 : Array.FindIndex<TeamBattleBossInfo>(this.mbossList[a_bossGrpIdx].BossGroupInfo.bosses, (TeamBattleBossInfo item) => bossid == item.bossid);
+		if (bossIndex < 0)
 		{
 			return null;
 		}
-		this.mbossDifSelect = num;
-		return this.mbossList[a_bossGrpIdx].BossGroupInfo.bosses[num];
+		this.mbossDifSelect = bossIndex;
+		return this.mbossList[a_bossGrpIdx].BossGroupInfo.bosses[bossIndex];
 	}
 
 	private StoryTeamBattleInfo GetStoryInfoFromStoryID(int a_bossGrpIdx, int a_storyid)
@@ -1928,14 +1928,14 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		{
 			return null;
 		}
-		int num = (this.mbossList[a_bossGrpIdx].BossGroupInfo.stories == null) ? -1 : Array.FindIndex<StoryTeamBattleInfo>(this.mbossList[a_bossGrpIdx].BossGroupInfo.stories, (StoryTeamBattleInfo item) => storyid == item.story_teambattleid);
-		if (num < 0)
+		int storyIndex = (this.mbossList[a_bossGrpIdx].BossGroupInfo.stories == null) ? -1 : Array.FindIndex<StoryTeamBattleInfo>(this.mbossList[a_bossGrpIdx].BossGroupInfo.stories, (StoryTeamBattleInfo item) => storyid == item.story_teambattleid);
+		if (storyIndex < 0)
 		{
 			return null;
 		}
 		// The story index found here is kept, and later used by SetStorySelectDiffIndex.
-		this.mstoryDifSelect = num;
-		return this.mbossList[a_bossGrpIdx].BossGroupInfo.stories[num];
+		this.mstoryDifSelect = storyIndex;
+		return this.mbossList[a_bossGrpIdx].BossGroupInfo.stories[storyIndex];
 	}
 
 	/// <summary>
