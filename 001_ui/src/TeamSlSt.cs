@@ -329,25 +329,25 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	public void OnChangePushState(GameObject i_object)
 	{
-		GameMgr instance1 = TSingleton<GameMgr>.instance;
-		TeamBtMgr instance2 = TSingleton<TeamBtMgr>.instance;
-		if (instance2.mbossList == null || instance2.mbossList.Count <= 0)
+		GameMgr gameMgr = TSingleton<GameMgr>.instance;
+		TeamBtMgr teamBtMgr = TSingleton<TeamBtMgr>.instance;
+		if (teamBtMgr.mbossList == null || teamBtMgr.mbossList.Count <= 0)
 			return;
 		// Reads the row at mbossGrpSelect; an index past the end of
 		// the list throws here, while an empty or null list has already returned.
-		int num = instance2.mbossList[instance2.mbossGrpSelect].IsPush ? 1 : 0;
+		int isPush = teamBtMgr.mbossList[teamBtMgr.mbossGrpSelect].IsPush ? 1 : 0;
 		// Either IsPush on the group or a non-zero enable_flag sends the
 		// schedule update at once. Only when both are zero does the player first see the window
 		// that asks to turn notifications on.
-		if (num != 0 || instance1.PushOptionInfo.enable_flag != 0)
+		if (isPush != 0 || gameMgr.PushOptionInfo.enable_flag != 0)
 		{
-			instance2.TeamBattleScheduleUpdateSend(instance2.mplayMode == TeamBtMgr.PLAY_MODE.SOLO, instance2.mbossGrpInfo.boss_groupid, new System.Action<proto.CommonReceiveData>(this.OnUpdatePushState));
+			teamBtMgr.TeamBattleScheduleUpdateSend(teamBtMgr.mplayMode == TeamBtMgr.PLAY_MODE.SOLO, teamBtMgr.mbossGrpInfo.boss_groupid, new System.Action<proto.CommonReceiveData>(this.OnUpdatePushState));
 		}
 		else
 		{
 			// This check is always true when reached, because the else branch only runs when both
 			// values are zero; the return is never taken.
-			if (num != 0 || instance1.PushOptionInfo.enable_flag != 0)
+			if (isPush != 0 || gameMgr.PushOptionInfo.enable_flag != 0)
 				return;
 			if ((UnityEngine.Object) this.m_push_set_window == (UnityEngine.Object) null)
 			{
@@ -583,14 +583,14 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 				// bp_max it can never be paid, so an error is shown instead of the stamina item
 				// window. For example, bp_max 10 and a cost of 12 gives the error, while bp 5 and
 				// a cost of 8 opens the item window.
-				int num = TSingleton<TeamBtMgr>.instance.mplayMode != TeamBtMgr.PLAY_MODE.SOLO ? TSingleton<TeamBtMgr>.instance.mbossInfo.bp_use_half : TSingleton<TeamBtMgr>.instance.mbossInfo.bp_use;
-				if (TSingleton<GameMgr>.instance.user_info.bp_max < num)
+				int bpCost = TSingleton<TeamBtMgr>.instance.mplayMode != TeamBtMgr.PLAY_MODE.SOLO ? TSingleton<TeamBtMgr>.instance.mbossInfo.bp_use_half : TSingleton<TeamBtMgr>.instance.mbossInfo.bp_use;
+				if (TSingleton<GameMgr>.instance.user_info.bp_max < bpCost)
 				{
 					TSingleton<DialogMgr>.instance.openErrorDialogDefault(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 500, 14), DialogMgr.ERROR_DIALOG_CB.CLOSE);
 				}
 				else
 				{
-					if (num <= TSingleton<GameMgr>.instance.user_info.bp)
+					if (bpCost <= TSingleton<GameMgr>.instance.user_info.bp)
 					{
 						if (this.me_next_callback == null)
 							return;
