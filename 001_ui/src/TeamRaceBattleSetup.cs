@@ -105,8 +105,7 @@ public class TeamRaceBattleSetup : CmnWindowBase
 			// value.
 			if (m_room_data.is_password != 0)
 			{
-				int num = 0;
-				is_password = num;
+				is_password = 0;
 			}
 			else
 			{
@@ -121,10 +120,10 @@ public class TeamRaceBattleSetup : CmnWindowBase
 
 	private void SetSpriteName(UISprite sprite, bool is_check)
 	{
-		string text = sprite.spriteName;
+		string sprite_name = sprite.spriteName;
 		// Replaces the two-digit suffix of the sprite name with 00 or 01, e.g. "check_00" becomes
 		// "check_01"; names need at least two characters.
-		sprite.spriteName = string.Format("{0}{1:D2}", text.Substring(0, text.Length - 2), (!is_check) ? 0 : 1);
+		sprite.spriteName = string.Format("{0}{1:D2}", sprite_name.Substring(0, sprite_name.Length - 2), (!is_check) ? 0 : 1);
 	}
 
 	private void SaveRoomSettings()
@@ -145,20 +144,19 @@ public class TeamRaceBattleSetup : CmnWindowBase
 		int is_password;
 		if (m_room_data.is_password != 0)
 		{
-			int num = 0;
-			is_password = num;
+			is_password = 0;
 		}
 		else
 		{
 			is_password = 1;
 		}
 		roomData.is_password = is_password;
-		bool flag = m_room_data.is_password == 1;
-		SetSpriteName(m_password_checker_sprite, flag);
-		m_password_input.SetActive(flag);
+		bool has_password = m_room_data.is_password == 1;
+		SetSpriteName(m_password_checker_sprite, has_password);
+		m_password_input.SetActive(has_password);
 		// Starts typing straight away only on a user toggle, and only when the password is not yet
 		// full length.
-		if (flag && m_password_input.Text.Length != m_password_input.maxChars && !is_update)
+		if (has_password && m_password_input.Text.Length != m_password_input.maxChars && !is_update)
 		{
 			m_password_input.InputStart();
 		}
