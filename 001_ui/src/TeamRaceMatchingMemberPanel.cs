@@ -55,8 +55,7 @@ public class TeamRaceMatchingMemberPanel : INSMonoBehaviour
 		// CPU members always use costume 0, are greyed out and get a fixed name.
 		if (member_info.is_cpu != 0)
 		{
-			int num = 0;
-			costume_id = num;
+			costume_id = 0;
 		}
 		else
 		{
@@ -77,8 +76,8 @@ public class TeamRaceMatchingMemberPanel : INSMonoBehaviour
 		// Temporary data is drawn without a sound effect.
 		if (!member_info.is_temp_data)
 		{
-			int num = (member_info.is_cpu != 0) ? 1064002 : 1064001;
-			Sound.onShotSE((Sound.SE_ID)num);
+			int se_id = (member_info.is_cpu != 0) ? 1064002 : 1064001;
+			Sound.onShotSE((Sound.SE_ID)se_id);
 		}
 	}
 }
