@@ -128,19 +128,19 @@ public class TeamStOne : TeamSt<TeamStOne>
 		TSceneBaseBehaviourSingleton<TeamSlSt>.I.Open();
 		// A limit type of 0 is passed unless both single-player stage and floor tutorials are
 		// finished.
-		int num = 0;
+		int teamBattleId = 0;
 		if (TSingleton<tutorial.TutorialMgr>.I.isFinished(TUTORIAL_FLAG.TEAMBT_SINGLESTAGESELECT) && TSingleton<tutorial.TutorialMgr>.I.isFinished(TUTORIAL_FLAG.TEAMBT_SINGLEFLOORSELECT))
 		{
-			num = TSingleton<scene.SimpleSceneMgr>.I.nowPageID;
+			teamBattleId = TSingleton<scene.SimpleSceneMgr>.I.nowPageID;
 		}
 		// A nonzero how-to-get team battle id overrides the value chosen above, and is used once.
 		if (TSingleton<GameMgr>.I.how_to_get_content_id != 0)
 		{
-			num = TSingleton<GameMgr>.I.how_to_get_content_id;
+			teamBattleId = TSingleton<GameMgr>.I.how_to_get_content_id;
 			TSingleton<GameMgr>.I.how_to_get_content_id = 0;
 		}
-		long num2 = TSingleton<scene.SimpleSceneMgr>.I.nowPageData;
-		TSceneBaseBehaviourSingleton<TeamSlSt>.I.InitializePage(num, num2);
+		long shareState = TSingleton<scene.SimpleSceneMgr>.I.nowPageData;
+		TSceneBaseBehaviourSingleton<TeamSlSt>.I.InitializePage(teamBattleId, shareState);
 	}
 
 	private void StartSend(ref TeamSlPl.PartnerData[] _partner_datas)
@@ -157,10 +157,10 @@ public class TeamStOne : TeamSt<TeamStOne>
 				// Stays busy after handing off to the battle scene so back presses during the
 				// transition are ignored.
 				m_is_busy = true;
-				int num = TSingleton<TeamBtMgr>.I.mbossInfo.bossid;
-				if (PlayerPrefs.HasKey(num.ToString()))
+				int bossId = TSingleton<TeamBtMgr>.I.mbossInfo.bossid;
+				if (PlayerPrefs.HasKey(bossId.ToString()))
 				{
-					PlayerPrefs.DeleteKey(num.ToString());
+					PlayerPrefs.DeleteKey(bossId.ToString());
 				}
 			}
 		});
@@ -174,10 +174,10 @@ public class TeamStOne : TeamSt<TeamStOne>
 
 	private void OnSelectStageOK()
 	{
-		int num = TSingleton<TeamBtMgr>.I.mbossInfo.bossid;
+		int bossId = TSingleton<TeamBtMgr>.I.mbossInfo.bossid;
 		// While the stage state is 0 and no preference keyed by this boss id exists, OK opens the
 		// stage info window and stays on stage select instead of moving on.
-		if (TSingleton<TeamBtMgr>.I.mbossInfo.state == 0 && !PlayerPrefs.HasKey(num.ToString()))
+		if (TSingleton<TeamBtMgr>.I.mbossInfo.state == 0 && !PlayerPrefs.HasKey(bossId.ToString()))
 		{
 			TSceneBaseBehaviourSingleton<TeamSlSt>.I.OpenStageInfoWindow(TSingleton<TeamBtMgr>.I.mbossInfo, TSingleton<TeamBtMgr>.I.mbossGrpInfo, null);
 			return;
