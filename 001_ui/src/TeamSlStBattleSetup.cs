@@ -207,12 +207,12 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
     private void SwitchPassword(bool a_flag)
     {
         m_room_data.is_password = ((0 == m_room_data.is_password) ? 1 : 0);
-        bool flag = 1 == m_room_data.is_password;
-        this.SetSpriteName(this.m_password_checker_sprite, flag);
-        m_password_input.SetActive(flag);
+        bool isPassword = 1 == m_room_data.is_password;
+        this.SetSpriteName(this.m_password_checker_sprite, isPassword);
+        m_password_input.SetActive(isPassword);
 
         // 入力ボックス表示、かつ最大文字数に満たない場合、入力開始
-        if (flag && m_password_input.Text.Length != m_password_input.maxChars && false == a_flag)
+        if (isPassword && m_password_input.Text.Length != m_password_input.maxChars && false == a_flag)
         {
             m_password_input.InputStart();
         }
