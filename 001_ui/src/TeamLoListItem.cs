@@ -227,11 +227,11 @@ public class TeamLoListItem : ui.common.DynamicPickerItem
 				result = this.m_member_sprite[index].spriteName;
 
 				// Non-burst slots end with 01 when occupied and 00 when empty.
-				int flag = 0 < room.entry_users[index].userid ? 1 : 0;
+				int occupied = 0 < room.entry_users[index].userid ? 1 : 0;
 				this.m_member_sprite[index].spriteName = string.Format(
 					"{0}{1:D2}",
 					result.Substring(0, result.Length - 2),
-					flag);
+					occupied);
 			}
 
 			if (0 < room.entry_users[index].is_burst)
