@@ -23,9 +23,9 @@ public static class TextProcessor
 		// yields "1.5" at index 1 and the minus is never taken.
 		for (int i = 0; i < base_str.Length; i++)
 		{
-			int num = 0;
+			int digit = 0;
 
-			if(int.TryParse(base_str[i].ToString(), out num) || (isExtract && base_str[i] == '.'))
+			if(int.TryParse(base_str[i].ToString(), out digit) || (isExtract && base_str[i] == '.'))
 			{
 				if(!isExtract)
 				{
