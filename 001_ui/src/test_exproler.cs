@@ -132,19 +132,19 @@ public class test_exproler : SceneBaseBehaviour
 		{
 			new proto.ExploreEventTreasureboxInfo()
 		};
-		proto.RewardInfo[] array = (treasureboxes[0].reward = new proto.RewardInfo[1]
+		proto.RewardInfo[] rewardInfos = (treasureboxes[0].reward = new proto.RewardInfo[1]
 		{
 			new proto.RewardInfo()
 		});
-		array[0].type = (int)treasurebox.type;
-		array[0].num = treasurebox.num;
+		rewardInfos[0].type = (int)treasurebox.type;
+		rewardInfos[0].num = treasurebox.num;
 		// cardID is used only for card rewards; every other reward type gets the fixed type id
 		// 10030.
-		array[0].reward_typeid = ((treasurebox.type == REWARD_TYPE.CARD) ? treasurebox.cardID : 10030);
-		array[0].card_fame = 1;
-		array[0].card_love = 0;
-		array[0].card_lv = 1;
-		array[0].card_skill_lv = new short[1] { 1 };
+		rewardInfos[0].reward_typeid = ((treasurebox.type == REWARD_TYPE.CARD) ? treasurebox.cardID : 10030);
+		rewardInfos[0].card_fame = 1;
+		rewardInfos[0].card_love = 0;
+		rewardInfos[0].card_lv = 1;
+		rewardInfos[0].card_skill_lv = new short[1] { 1 };
 		treasureboxes[0].is_rare = (treasurebox.isRare ? 1 : 0);
 		treasureboxes[0].talk_cardid = leaderCardID;
 		exploreStartReceiveData.events[events.Length] = new proto.ExploreEventInfo();
