@@ -291,7 +291,7 @@ public class TeamBattleResultFunction : ResultFunctionBase
 				// the index one past the last reward. While the index is below rewards.Length, one
 				// window opens per reward and the index advances. For example, with 3 rewards the
 				// window opens for indices 0, 1 and 2, and the fourth pass moves on to END_WAIT.
-				if( (int)m_current_challenge_idx < rewards.Length )
+				if( m_current_challenge_idx < rewards.Length )
 				{
 					++m_current_challenge_idx;
 					// Sub-step 1 is set even when the window reports it is not valid. In that case
