@@ -566,12 +566,12 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	{
 		for (TeamBtMgr.BOSS_TYPE bossType = TeamBtMgr.BOSS_TYPE.NORMAL; bossType < TeamBtMgr.BOSS_TYPE.sizeof_BOSS_TYPE; bossType++)
 		{
-			List<TeamBtBossData> list = this.m_boss_list[(int)bossType];
+			List<TeamBtBossData> bossList = this.m_boss_list[(int)bossType];
 			int i = 0;
-			int count = list.Count;
+			int count = bossList.Count;
 			while (i < count)
 			{
-				TeamBattleBossGroupInfo mInfo = list[i].BossGroupInfo;
+				TeamBattleBossGroupInfo mInfo = bossList[i].BossGroupInfo;
 				if (mInfo.boss_groupid == a_bossGrpId)
 				{
 					this.SetBossType(bossType);
@@ -588,12 +588,12 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	{
 		for (TeamBtMgr.BOSS_TYPE bossType = TeamBtMgr.BOSS_TYPE.NORMAL; bossType < TeamBtMgr.BOSS_TYPE.sizeof_BOSS_TYPE; bossType++)
 		{
-			List<TeamBtBossData> list = this.m_boss_list[(int)bossType];
+			List<TeamBtBossData> bossList = this.m_boss_list[(int)bossType];
 			int i = 0;
-			int count = list.Count;
+			int count = bossList.Count;
 			while (i < count)
 			{
-				TeamBattleBossGroupInfo mInfo = list[i].BossGroupInfo;
+				TeamBattleBossGroupInfo mInfo = bossList[i].BossGroupInfo;
 				if (mInfo.bosses != null)
 				{
 					int j = 0;
@@ -621,12 +621,12 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	{
 		for (TeamBtMgr.BOSS_TYPE bossType = TeamBtMgr.BOSS_TYPE.NORMAL; bossType < TeamBtMgr.BOSS_TYPE.sizeof_BOSS_TYPE; bossType++)
 		{
-			List<TeamBtBossData> list = this.m_boss_list[(int)bossType];
+			List<TeamBtBossData> bossList = this.m_boss_list[(int)bossType];
 			int i = 0;
-			int count = list.Count;
+			int count = bossList.Count;
 			while (i < count)
 			{
-				TeamBattleBossGroupInfo mInfo = list[i].BossGroupInfo;
+				TeamBattleBossGroupInfo mInfo = bossList[i].BossGroupInfo;
 				if (mInfo.stories != null)
 				{
 					int j = 0;
@@ -1172,10 +1172,10 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 			TSingleton<DialogMgr>.instance.openErrorDialogDefault("ERROR", DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
 			return;
 		}
-		CardMgr instance = TSingleton<CardMgr>.instance;
+		CardMgr cardMgr = TSingleton<CardMgr>.instance;
 		this.mbsvRoomCreating = true;
 		this.m_res_str_callback = a_func;
-		TSingleton<BattlesvMgr>.instance.m_btlsv_client.SendRoomCreateRequest(TSingleton<GameMgr>.instance.User.userid, this.mbossInfo.bossid, (sbyte)this.mroomType, this.mroomPass, instance.activeArthurType, (int)this.mroomNeedRank, this.mroomNeedHp, this.mroomNeedFame, this.mbattleSvInfo.auth_token, this.mbattleSvInfo.signature, "Android");
+		TSingleton<BattlesvMgr>.instance.m_btlsv_client.SendRoomCreateRequest(TSingleton<GameMgr>.instance.User.userid, this.mbossInfo.bossid, (sbyte)this.mroomType, this.mroomPass, cardMgr.activeArthurType, (int)this.mroomNeedRank, this.mroomNeedHp, this.mroomNeedFame, this.mbattleSvInfo.auth_token, this.mbattleSvInfo.signature, "Android");
 	}
 
 	public void onBattleSvRoomCreateRequest(int a_ret, string a_str)
@@ -1399,9 +1399,9 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	public void DeckLimitShowSend(Action<CommonReceiveData> a_func)
 	{
 		this.m_recv_callback = a_func;
-		ProtoMgr instance = ProtoMgr.instance;
+		ProtoMgr protoMgr = ProtoMgr.instance;
 		DeckLimitShowSendData data = new DeckLimitShowSendData();
-		instance.DeckLimitShowSend(data);
+		protoMgr.DeckLimitShowSend(data);
 	}
 
 	public void onDeckLimitShow(DeckLimitShowReceiveData a_recvData, CommonReceiveData a_cmnData)
@@ -1703,18 +1703,18 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	/// </summary>
 	private void SetScheduleInfo(TeamBattleScheduleShowReceiveData a_recvData)
 	{
-		List<TeamBtBossData> list = this.m_boss_list[3];
-		list.Clear();
+		List<TeamBtBossData> scheduleList = this.m_boss_list[3];
+		scheduleList.Clear();
 		TeamBattleBossScheduleInfo[] schedules = a_recvData.schedules;
 		for (int i = 0; i < schedules.Length; i++)
 		{
-			TeamBattleBossScheduleInfo teamBattleBossScheduleInfo = schedules[i];
-			if (teamBattleBossScheduleInfo != null)
+			TeamBattleBossScheduleInfo scheduleInfo = schedules[i];
+			if (scheduleInfo != null)
 			{
-				TeamBtBossData teamBtBossData = new TeamBtBossData();
-				if (teamBtBossData.SetInfo(teamBattleBossScheduleInfo))
+				TeamBtBossData bossData = new TeamBtBossData();
+				if (bossData.SetInfo(scheduleInfo))
 				{
-					list.Add(teamBtBossData);
+					scheduleList.Add(bossData);
 				}
 			}
 		}
@@ -1794,12 +1794,12 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	{
 		for (TeamBtMgr.BOSS_TYPE bossType = TeamBtMgr.BOSS_TYPE.NORMAL; bossType < TeamBtMgr.BOSS_TYPE.sizeof_BOSS_TYPE; bossType++)
 		{
-			List<TeamBtBossData> list = this.m_boss_list[(int)bossType];
+			List<TeamBtBossData> bossList = this.m_boss_list[(int)bossType];
 			int i = 0;
-			int count = list.Count;
+			int count = bossList.Count;
 			while (i < count)
 			{
-				TeamBattleBossGroupInfo mInfo = list[i].BossGroupInfo;
+				TeamBattleBossGroupInfo mInfo = bossList[i].BossGroupInfo;
 				int j = 0;
 				int bossCount = mInfo.bosses.Length;
 				while (j < bossCount)
@@ -1945,20 +1945,20 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 	/// </summary>
 	private List<TeamBtBossData> CreateKeyBossDataList(List<TeamBtBossData> a_list)
 	{
-		List<TeamBtBossData> list = new List<TeamBtBossData>();
-		List<TeamBtBossData> list2 = new List<TeamBtBossData>();
-		foreach (TeamBtBossData current in a_list)
+		List<TeamBtBossData> unlockedList = new List<TeamBtBossData>();
+		List<TeamBtBossData> lockedList = new List<TeamBtBossData>();
+		foreach (TeamBtBossData bossData in a_list)
 		{
-			if (current.IsLock)
+			if (bossData.IsLock)
 			{
-				list2.Add(current);
+				lockedList.Add(bossData);
 			}
 			else
 			{
-				list.Add(current);
+				unlockedList.Add(bossData);
 			}
 		}
-		return Enumerable.ToList<TeamBtBossData>(Enumerable.Concat<TeamBtBossData>(list, list2));
+		return Enumerable.ToList<TeamBtBossData>(Enumerable.Concat<TeamBtBossData>(unlockedList, lockedList));
 	}
 
 	public bool IsAllClearNormalBossGroup()
