@@ -1230,11 +1230,11 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 	{
 		this.ClearPushSetWindowEvents();
 		this.m_push_set_window.Close();
-		GameMgr instance = TSingleton<GameMgr>.instance;
-		instance.onPushOptionChangeCallback += new System.Action<proto.CommonReceiveData>(this.OnPushOptionChange);
+		GameMgr gameMgr = TSingleton<GameMgr>.instance;
+		gameMgr.onPushOptionChangeCallback += new System.Action<proto.CommonReceiveData>(this.OnPushOptionChange);
 		// The handler is added to a GameMgr event and is never removed here, so each confirmation
 		// adds one more subscription.
-		instance.PushOptionChangeSend(-1);
+		gameMgr.PushOptionChangeSend(-1);
 	}
 
 	private void OnCancelPushSet()
@@ -1262,8 +1262,8 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			// Mirrors the change locally as -1 so that the next OnChangePushState takes the direct
 			// update path. This must happen before the schedule update is sent.
 			TSingleton<GameMgr>.instance.PushOptionInfo.enable_flag = -1;
-			TeamBtMgr instance = TSingleton<TeamBtMgr>.instance;
-			instance.TeamBattleScheduleUpdateSend(instance.mplayMode == TeamBtMgr.PLAY_MODE.SOLO, instance.mbossGrpInfo.boss_groupid, new System.Action<proto.CommonReceiveData>(this.OnUpdatePushState));
+			TeamBtMgr teamBtMgr = TSingleton<TeamBtMgr>.instance;
+			teamBtMgr.TeamBattleScheduleUpdateSend(teamBtMgr.mplayMode == TeamBtMgr.PLAY_MODE.SOLO, teamBtMgr.mbossGrpInfo.boss_groupid, new System.Action<proto.CommonReceiveData>(this.OnUpdatePushState));
 		}
 	}
 
