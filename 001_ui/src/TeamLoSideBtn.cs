@@ -21,8 +21,8 @@ public class TeamLoSideBtn : UI_InOutObject
 	private void Start()
 	{
 		// イベントページからの設定
-		var instance = TSceneBaseBehaviourSingleton<TeamLo>.Instance;
-		if (instance.eventFocus || TSingleton<EventPageMgr>.Instance.m_isEvent)
+		var teamLo = TSceneBaseBehaviourSingleton<TeamLo>.Instance;
+		if (teamLo.eventFocus || TSingleton<EventPageMgr>.Instance.m_isEvent)
 		{
 			// Search id 4 is used when arriving from an event page or during an event.
 			this.m_senddata.searchid = 4;
