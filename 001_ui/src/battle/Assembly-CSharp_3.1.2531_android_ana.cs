@@ -805,8 +805,8 @@ namespace battle
 
 		protected virtual bool createMgrInstance()
 		{
-			GameObject gameObject = ((Component)ServiceLocator<BattleMgrWork>.instance).gameObject;
-			if ((UnityEngine.Object)gameObject == (UnityEngine.Object)null)
+			GameObject mgrWorkObject = ((Component)ServiceLocator<BattleMgrWork>.instance).gameObject;
+			if ((UnityEngine.Object)mgrWorkObject == (UnityEngine.Object)null)
 			{
 				return false;
 			}
@@ -830,7 +830,7 @@ namespace battle
 				}
 				if ((UnityEngine.Object)BattleManageBase<BattleFieldSetter>.instance == (UnityEngine.Object)null)
 				{
-					gameObject.AddComponent<BattleFieldSetter>();
+					mgrWorkObject.AddComponent<BattleFieldSetter>();
 					if ((UnityEngine.Object)BattleManageBase<BattleFieldSetter>.instance == (UnityEngine.Object)null)
 					{
 						return false;
@@ -855,9 +855,9 @@ namespace battle
 			// costume but a buddy is set. Entries still at -1 are skipped.
 			if (member.arthur != null)
 			{
-				int num = (int)member.arthur.user_data.arthur_type;
+				int arthurType = (int)member.arthur.user_data.arthur_type;
 				int costume_id = member.arthur.user_data.costume_id;
-				int[] array = new int[2] { num, -1 };
+				int[] voiceIds = new int[2] { arthurType, -1 };
 				if (TSingleton<CostumeContainer>._instance != null)
 				{
 					if (costume_id != 0)
@@ -865,28 +865,27 @@ namespace battle
 						CostumeCsvData data = TSingleton<CostumeContainer>._instance.getData(costume_id);
 						if (data != null)
 						{
-							array[0] = data.voice_id;
+							voiceIds[0] = data.voice_id;
 						}
 					}
 					else if (member.arthur.isSetBuddy())
 					{
 						// arthur_type indexes m_burst_arthur_id, which has 5 entries, so type 0
 						// maps to costume 0.
-						CostumeCsvData data2 = TSingleton<CostumeContainer>._instance.getData(m_burst_arthur_id[num]);
+						CostumeCsvData data2 = TSingleton<CostumeContainer>._instance.getData(m_burst_arthur_id[arthurType]);
 						if (data2 != null)
 						{
-							array[1] = data2.voice_id;
+							voiceIds[1] = data2.voice_id;
 						}
 					}
 				}
-				int[] array2 = array;
-				foreach (int num2 in array2)
+				foreach (int voiceId in voiceIds)
 				{
-					if (num2 < 0)
+					if (voiceId < 0)
 					{
 						continue;
 					}
-					string cpk_fname = string.Format(SoundMgr.ARTHUR_VOICE_FILE_NAME_FORMAT, num2);
+					string cpk_fname = string.Format(SoundMgr.ARTHUR_VOICE_FILE_NAME_FORMAT, voiceId);
 					// Duplicates are skipped so that two members using the same voice do not bind
 					// one pack twice. Enemy packs below are added without this check.
 					if (!a_list.Exists((string n) => string.Compare(n, cpk_fname) == 0))
@@ -971,13 +970,13 @@ namespace battle
 					{
 						model.AnimRateControl.ChangeRate(BattleDefs.getBattleGameSpeed(), 0f, null);
 					}
-					GameObject gameObject = GameObject.FindGameObjectWithTag("MainCamera");
-					if ((UnityEngine.Object)gameObject != (UnityEngine.Object)null)
+					GameObject mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
+					if ((UnityEngine.Object)mainCamera != (UnityEngine.Object)null)
 					{
-						Explore.Explore_Camera explore_Camera = gameObject.GetComponent<Explore.Explore_Camera>();
+						Explore.Explore_Camera explore_Camera = mainCamera.GetComponent<Explore.Explore_Camera>();
 						if ((UnityEngine.Object)explore_Camera == (UnityEngine.Object)null)
 						{
-							explore_Camera = gameObject.AddComponent<Explore.Explore_Camera>();
+							explore_Camera = mainCamera.AddComponent<Explore.Explore_Camera>();
 						}
 					}
 					for (int i = 0; i < Const.BATTLE5_USER_MAX; i++)
@@ -986,15 +985,15 @@ namespace battle
 						MemberData memberData = TSingleton<BattleParamMgr>._instance.getMemberData(btype);
 						// The buddy model's costume replaces the user costume only when burst is
 						// active and it changes the model.
-						int num = memberData.arthur.user_data.costume_id;
+						int costumeId = memberData.arthur.user_data.costume_id;
 						if (memberData.arthur.isBurst() && memberData.arthur.isBurstChangeModel())
 						{
-							num = memberData.arthur.buddymodel_csvdata.id;
+							costumeId = memberData.arthur.buddymodel_csvdata.id;
 						}
 						ui.battle.ArthurPanelBase arthurPanel = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.getArthurPanel(btype);
 						if ((UnityEngine.Object)arthurPanel != (UnityEngine.Object)null)
 						{
-							arthurPanel.setCostume(num);
+							arthurPanel.setCostume(costumeId);
 						}
 					}
 					end_callback();
@@ -1051,15 +1050,15 @@ namespace battle
 					{
 						BATTLE5_MEMBER_TYPE memberType = (BATTLE5_MEMBER_TYPE)(i + 1);
 						MemberData memberData2 = TSingleton<BattleParamMgr>._instance.getMemberData(memberType);
-						int[] array = new int[7];
+						int[] avatarPartsIds = new int[7];
 						int costume_id = memberData2.arthur.user_data.costume_id;
-						array[0] = memberData2.arthur.user_data.avatar_parts0_id;
-						array[1] = memberData2.arthur.user_data.avatar_parts1_id;
-						array[2] = memberData2.arthur.user_data.avatar_parts2_id;
-						array[3] = memberData2.arthur.user_data.avatar_parts3_id;
-						array[4] = memberData2.arthur.user_data.avatar_parts4_id;
-						array[5] = memberData2.arthur.user_data.avatar_parts5_id;
-						array[6] = memberData2.arthur.user_data.avatar_parts6_id;
+						avatarPartsIds[0] = memberData2.arthur.user_data.avatar_parts0_id;
+						avatarPartsIds[1] = memberData2.arthur.user_data.avatar_parts1_id;
+						avatarPartsIds[2] = memberData2.arthur.user_data.avatar_parts2_id;
+						avatarPartsIds[3] = memberData2.arthur.user_data.avatar_parts3_id;
+						avatarPartsIds[4] = memberData2.arthur.user_data.avatar_parts4_id;
+						avatarPartsIds[5] = memberData2.arthur.user_data.avatar_parts5_id;
+						avatarPartsIds[6] = memberData2.arthur.user_data.avatar_parts6_id;
 						BattleModelManage.ModelInfo modelInfo = BattleManageBase<BattleModelManage>.instance.GetModelInfo(memberType);
 						if (modelInfo != null)
 						{
@@ -1071,7 +1070,7 @@ namespace battle
 						{
 							costume_id = memberData2.arthur.buddymodel_csvdata.id;
 						}
-						fieldSetter.SettingPlayer(0, memberType, memberData2.arthur.user_data.arthur_type, costume_id, array, false, delegate
+						fieldSetter.SettingPlayer(0, memberType, memberData2.arthur.user_data.arthur_type, costume_id, avatarPartsIds, false, delegate
 						{
 							ui.battle.ArthurPanelBase arthurPanel = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.getArthurPanel(memberType);
 							if ((UnityEngine.Object)arthurPanel != (UnityEngine.Object)null)
