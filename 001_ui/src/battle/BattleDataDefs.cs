@@ -279,27 +279,27 @@ namespace battle
 		public SkillCsvData getSphrSkillCsvData(BATTLE5_SPHR_SLOT slot)
 		{
 			int sphrSlotIndex = BattleDefs.getSphrSlotIndex(slot);
-			int num = 0;
+			int sphrid = 0;
 			int skillid = 0;
 			switch (sphrSlotIndex)
 			{
 			case 0:
-				num = this.sphrset_data.slot1.sphrid;
+				sphrid = this.sphrset_data.slot1.sphrid;
 				skillid = this.sphrset_data.slot1.skill.skill_base.skillid;
 				break;
 			case 1:
-				num = this.sphrset_data.slot2.sphrid;
+				sphrid = this.sphrset_data.slot2.sphrid;
 				skillid = this.sphrset_data.slot2.skill.skill_base.skillid;
 				break;
 			case 2:
-				num = this.sphrset_data.slot3.sphrid;
+				sphrid = this.sphrset_data.slot3.sphrid;
 				skillid = this.sphrset_data.slot3.skill.skill_base.skillid;
 				break;
 			}
 			SkillCsvData result;
 			// An empty slot returns null without a lookup, even if a stale skill id is still
 			// stored.
-			if (num != 0)
+			if (sphrid != 0)
 			{
 				result = TSingleton<SkillDataContainer>.instance.getPlayerSkillCsvData(skillid);
 			}
