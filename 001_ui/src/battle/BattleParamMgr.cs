@@ -620,40 +620,40 @@ namespace battle{
 		public
 		int getContinueWaitNum()
 		{
-			int num = 0;
+			int wait_num = 0;
 			for( sbyte member_index=0; member_index < Const.BATTLE5_USER_MAX; ++member_index )
 			{
 				BATTLE5_MEMBER_TYPE member_type = (BATTLE5_MEMBER_TYPE)((int)BATTLE5_MEMBER_TYPE.USER1 + member_index);
 				MemberData member_data = getMemberData( member_type );
 				if( member_data.isContinueWait() )
 				{
-					++num;
+					++wait_num;
 				}
 			}
-			return num;
+			return wait_num;
 		}
 
 		public
 		BATTLE5_MEMBER_TYPE[] getContinueWaitList()
 		{
-			List<BATTLE5_MEMBER_TYPE> list = new List<BATTLE5_MEMBER_TYPE>();
+			List<BATTLE5_MEMBER_TYPE> member_list = new List<BATTLE5_MEMBER_TYPE>();
 			for( sbyte member_index=0; member_index < Const.BATTLE5_USER_MAX; ++member_index )
 			{
 				BATTLE5_MEMBER_TYPE member_type = (BATTLE5_MEMBER_TYPE)((int)BATTLE5_MEMBER_TYPE.USER1 + member_index);
 				MemberData member_data = getMemberData( member_type );
 				if( member_data.isContinueWait() )
 				{
-					list.Add( member_type );
+					member_list.Add( member_type );
 				}
 			}
-			return list.ToArray();
+			return member_list.ToArray();
 		}
 
 		public
 		int getGameOverWaitNum(
 			int side = -1 )
 		{
-			int num = 0;
+			int wait_num = 0;
 			// side 0 is users, 1 is enemies and -1 is both. Any other value counts nothing.
 			if( side == 0 || side == -1 )
 			{
@@ -663,7 +663,7 @@ namespace battle{
 					MemberData member_data = getMemberData( member_type );
 					if( member_data.isGameOverWait() )
 					{
-						++num;
+						++wait_num;
 					}
 				}
 			}
@@ -675,18 +675,18 @@ namespace battle{
 					MemberData member_data = getMemberData( member_type );
 					if( member_data.isGameOverWait() )
 					{
-						++num;
+						++wait_num;
 					}
 				}
 			}
-			return num;
+			return wait_num;
 		}
 
 		public
 		BATTLE5_MEMBER_TYPE[] getGameOverWaitList(
 			int side = -1 )
 		{
-			List<BATTLE5_MEMBER_TYPE> list = new List<BATTLE5_MEMBER_TYPE>();
+			List<BATTLE5_MEMBER_TYPE> member_list = new List<BATTLE5_MEMBER_TYPE>();
 			if( side == 0 || side == -1 )
 			{
 				for( sbyte member_index=0; member_index < Const.BATTLE5_USER_MAX; ++member_index )
@@ -695,7 +695,7 @@ namespace battle{
 					MemberData member_data = getMemberData( member_type );
 					if( member_data.isGameOverWait() )
 					{
-						list.Add( member_type );
+						member_list.Add( member_type );
 					}
 				}
 			}
@@ -707,11 +707,11 @@ namespace battle{
 					MemberData member_data = getMemberData( member_type );
 					if( member_data.isGameOverWait() )
 					{
-						list.Add( member_type );
+						member_list.Add( member_type );
 					}
 				}
 			}
-			return list.ToArray();
+			return member_list.ToArray();
 		}
 
 		public
@@ -881,12 +881,12 @@ namespace battle{
 		int getRemainingTurnNum()
 		{
 			// This is clamped at 0, so it counts turns left and never shows a negative figure.
-			int num = getRemainingNegativeTurnNum();
-			if( num < 0 )
+			int turn_num = getRemainingNegativeTurnNum();
+			if( turn_num < 0 )
 			{
-				num = 0;
+				turn_num = 0;
 			}
-			return num;
+			return turn_num;
 		}
 
 		public
