@@ -201,8 +201,8 @@ namespace battle
 			if (!this.m_plugin.battle5_api_user_set(member_type, ref memberData.arthur.user_data, TSingleton<BattleParamMgr>.instance.seed)) {
 				return false;
 			}
-			int num = (int)Const.BATTLE5_CARD_DECK_MAX + (int)Const.BATTLE5_CARD_SUPPORT_DECK_MAX;
-			for (int i = 0; i < num; i++) {
+			int cardSlotCount = (int)Const.BATTLE5_CARD_DECK_MAX + (int)Const.BATTLE5_CARD_SUPPORT_DECK_MAX;
+			for (int i = 0; i < cardSlotCount; i++) {
 				BATTLE5_CARD_TYPE type = (BATTLE5_CARD_TYPE)(1 + i);
 				DeckData.CardBattleData CardBattleData = memberData.arthur.deck_data.getCardBattleData(type);
 				if (CardBattleData == null) {
@@ -279,8 +279,8 @@ namespace battle
 			this.m_deckcheck_data = new BattlePluginMgr.DeckCheckData();
 			this.m_deckcheck_data.set(ref user_data, ref card_datas);
 			this.m_plugin.battle5_api_user_set(member_type, ref user_data, 0);
-			int num = (int)Const.BATTLE5_CARD_DECK_MAX + (int)Const.BATTLE5_CARD_SUPPORT_DECK_MAX;
-			for (int i = 0; i < num; i++) {
+			int cardSlotCount = (int)Const.BATTLE5_CARD_DECK_MAX + (int)Const.BATTLE5_CARD_SUPPORT_DECK_MAX;
+			for (int i = 0; i < cardSlotCount; i++) {
 				BATTLE5_CARD_TYPE type = (BATTLE5_CARD_TYPE)(1 + i);
 				this.m_plugin.battle5_api_user_card_set(member_type, type, ref card_datas[i]);
 			}
@@ -300,7 +300,7 @@ namespace battle
 			}
 			UserData data;
 			data = new UserData();
-			CardData[] array = new CardData[(int)Const.BATTLE5_CARD_DECK_MAX + (int)Const.BATTLE5_CARD_SUPPORT_DECK_MAX];
+			CardData[] cardDatas = new CardData[(int)Const.BATTLE5_CARD_DECK_MAX + (int)Const.BATTLE5_CARD_SUPPORT_DECK_MAX];
 			if (deck_info != null) {
 				proto.UserInfo uinfo;
 				if (TSingleton<GameMgr>.instance != null) {
@@ -336,28 +336,28 @@ namespace battle
 						data.avatar_parts6_id = info.avatar_partsids[6];
 					}
 				}
-				proto.CardInfo[] array2 = new proto.CardInfo[(int)Const.DECK_CARD_MAX + (int)Const.SUPPORT_DECK_CARD_MAX];
+				proto.CardInfo[] cardInfos = new proto.CardInfo[(int)Const.DECK_CARD_MAX + (int)Const.SUPPORT_DECK_CARD_MAX];
 				for (int i = 0; i < (int)Const.DECK_CARD_MAX; i++) {
-					array2[i] = TSingleton<CardMgr>.instance.GetCardInfoFromUniqID(deck_info.card_uniqid[i]);
+					cardInfos[i] = TSingleton<CardMgr>.instance.GetCardInfoFromUniqID(deck_info.card_uniqid[i]);
 				}
 				// Missing or short support entries are padded with cardid 0 and lv 0, so every
 				// slot converts to a defined empty card.
 				for (int i = 0; i < (int)Const.SUPPORT_DECK_CARD_MAX; i++) {
 					if (i < deck_info.support_card_uniqid.Length) {
-						array2[(int)Const.DECK_CARD_MAX + i] = TSingleton<CardMgr>.instance.GetCardInfoFromUniqID(deck_info.support_card_uniqid[i]);
+						cardInfos[(int)Const.DECK_CARD_MAX + i] = TSingleton<CardMgr>.instance.GetCardInfoFromUniqID(deck_info.support_card_uniqid[i]);
 					}
-					if (array2[(int)Const.DECK_CARD_MAX + i] == null) {
+					if (cardInfos[(int)Const.DECK_CARD_MAX + i] == null) {
 						proto.CardInfo cardInfo = new proto.CardInfo();
 						cardInfo.cardid = 0;
 						cardInfo.lv = 0;
-						array2[(int)Const.DECK_CARD_MAX + i] = cardInfo;
+						cardInfos[(int)Const.DECK_CARD_MAX + i] = cardInfo;
 					}
 				}
 				for (int i = 0; i < (int)Const.BATTLE5_CARD_DECK_MAX + (int)Const.BATTLE5_CARD_SUPPORT_DECK_MAX; i++) {
-					BattleDefs.cnvCardInfo2CardData(ref array[i], array2[i]);
+					BattleDefs.cnvCardInfo2CardData(ref cardDatas[i], cardInfos[i]);
 				}
 			}
-			return this.UserSetForSetDeck(BATTLE5_MEMBER_TYPE.USER1, ref data, ref array);
+			return this.UserSetForSetDeck(BATTLE5_MEMBER_TYPE.USER1, ref data, ref cardDatas);
 		}
 
 		/// <summary>
@@ -371,7 +371,7 @@ namespace battle
 			}
 			UserData data;
 			data = new UserData();
-			CardData[] array = new CardData[(int)Const.BATTLE5_CARD_DECK_MAX + (int)Const.BATTLE5_CARD_SUPPORT_DECK_MAX];
+			CardData[] cardDatas = new CardData[(int)Const.BATTLE5_CARD_DECK_MAX + (int)Const.BATTLE5_CARD_SUPPORT_DECK_MAX];
 			if (deck_info != null) {
 				proto.AvatarInfo avatar = deck_info.avatar;
 				data.userid = deck_info.userid;
@@ -396,26 +396,26 @@ namespace battle
 						data.avatar_parts6_id = avatar.avatar_partsids[6];
 					}
 				}
-				proto.CardInfo[] array2 = new proto.CardInfo[(int)Const.DECK_CARD_MAX + (int)Const.SUPPORT_DECK_CARD_MAX];
+				proto.CardInfo[] cardInfos = new proto.CardInfo[(int)Const.DECK_CARD_MAX + (int)Const.SUPPORT_DECK_CARD_MAX];
 				for (int i = 0; i < (int)Const.DECK_CARD_MAX; i++) {
-					array2[i] = CardUtility.ConvPartnerCardInfoToCardInfo(deck_info.deck[i]);
+					cardInfos[i] = CardUtility.ConvPartnerCardInfoToCardInfo(deck_info.deck[i]);
 				}
 				for (int i = 0; i < (int)Const.SUPPORT_DECK_CARD_MAX; i++) {
 					if (deck_info.support_deck != null && i < deck_info.support_deck.Length) {
-						array2[(int)Const.DECK_CARD_MAX + i] = CardUtility.ConvPartnerCardInfoToCardInfo(deck_info.support_deck[i]);
+						cardInfos[(int)Const.DECK_CARD_MAX + i] = CardUtility.ConvPartnerCardInfoToCardInfo(deck_info.support_deck[i]);
 					}
-					if (array2[(int)Const.DECK_CARD_MAX + i] == null) {
+					if (cardInfos[(int)Const.DECK_CARD_MAX + i] == null) {
 						proto.CardInfo cardInfo = new proto.CardInfo();
 						cardInfo.cardid = 0;
 						cardInfo.lv = 0;
-						array2[(int)Const.DECK_CARD_MAX + i] = cardInfo;
+						cardInfos[(int)Const.DECK_CARD_MAX + i] = cardInfo;
 					}
 				}
 				for (int i = 0; i < (int)Const.BATTLE5_CARD_DECK_MAX + (int)Const.BATTLE5_CARD_SUPPORT_DECK_MAX; i++) {
-					BattleDefs.cnvCardInfo2CardData(ref array[i], array2[i]);
+					BattleDefs.cnvCardInfo2CardData(ref cardDatas[i], cardInfos[i]);
 				}
 			}
-			return this.UserSetForSetDeck(BATTLE5_MEMBER_TYPE.USER1, ref data, ref array);
+			return this.UserSetForSetDeck(BATTLE5_MEMBER_TYPE.USER1, ref data, ref cardDatas);
 		}
 		
 		/// <summary>
@@ -538,64 +538,64 @@ namespace battle
 			case BATTLE5_MODE.EXPLORE:
 			case BATTLE5_MODE.STORY: {
 				TranceGaugeReactionRateCsvData tranceGaugeReactionRateCsvData = null;
-				TranceGaugeSetData val = new TranceGaugeSetData();
+				TranceGaugeSetData gaugeSetData = new TranceGaugeSetData();
 				tranceGaugeReactionRateCsvData = TSingleton<TranceGaugeReactionRateDataContainer>.instance.getTranceGaugeReactionRateCsvData(TRANCE_GAUGE_REACTION_TYPE.DAMAGE);
 				if (tranceGaugeReactionRateCsvData != null) {
-					val.damage.reaction_type = tranceGaugeReactionRateCsvData.reaction_type;
-					val.damage.normal_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[0].cost_rate_one_under;
-					val.damage.normal_cost_rate_two = tranceGaugeReactionRateCsvData.rates[0].cost_rate_two;
-					val.damage.normal_cost_rate_three = tranceGaugeReactionRateCsvData.rates[0].cost_rate_three;
-					val.damage.normal_cost_rate_four = tranceGaugeReactionRateCsvData.rates[0].cost_rate_four;
-					val.damage.normal_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[0].cost_rate_five_over;
-					val.damage.trance_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[1].cost_rate_one_under;
-					val.damage.trance_cost_rate_two = tranceGaugeReactionRateCsvData.rates[1].cost_rate_two;
-					val.damage.trance_cost_rate_three = tranceGaugeReactionRateCsvData.rates[1].cost_rate_three;
-					val.damage.trance_cost_rate_four = tranceGaugeReactionRateCsvData.rates[1].cost_rate_four;
-					val.damage.trance_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[1].cost_rate_five_over;
+					gaugeSetData.damage.reaction_type = tranceGaugeReactionRateCsvData.reaction_type;
+					gaugeSetData.damage.normal_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[0].cost_rate_one_under;
+					gaugeSetData.damage.normal_cost_rate_two = tranceGaugeReactionRateCsvData.rates[0].cost_rate_two;
+					gaugeSetData.damage.normal_cost_rate_three = tranceGaugeReactionRateCsvData.rates[0].cost_rate_three;
+					gaugeSetData.damage.normal_cost_rate_four = tranceGaugeReactionRateCsvData.rates[0].cost_rate_four;
+					gaugeSetData.damage.normal_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[0].cost_rate_five_over;
+					gaugeSetData.damage.trance_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[1].cost_rate_one_under;
+					gaugeSetData.damage.trance_cost_rate_two = tranceGaugeReactionRateCsvData.rates[1].cost_rate_two;
+					gaugeSetData.damage.trance_cost_rate_three = tranceGaugeReactionRateCsvData.rates[1].cost_rate_three;
+					gaugeSetData.damage.trance_cost_rate_four = tranceGaugeReactionRateCsvData.rates[1].cost_rate_four;
+					gaugeSetData.damage.trance_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[1].cost_rate_five_over;
 				}
 				tranceGaugeReactionRateCsvData = TSingleton<TranceGaugeReactionRateDataContainer>.instance.getTranceGaugeReactionRateCsvData(TRANCE_GAUGE_REACTION_TYPE.ETC_DAMAGE);
 				if (tranceGaugeReactionRateCsvData != null) {
-					val.etc_damage.reaction_type = tranceGaugeReactionRateCsvData.reaction_type;
-					val.etc_damage.normal_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[0].cost_rate_one_under;
-					val.etc_damage.normal_cost_rate_two = tranceGaugeReactionRateCsvData.rates[0].cost_rate_two;
-					val.etc_damage.normal_cost_rate_three = tranceGaugeReactionRateCsvData.rates[0].cost_rate_three;
-					val.etc_damage.normal_cost_rate_four = tranceGaugeReactionRateCsvData.rates[0].cost_rate_four;
-					val.etc_damage.normal_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[0].cost_rate_five_over;
-					val.etc_damage.trance_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[1].cost_rate_one_under;
-					val.etc_damage.trance_cost_rate_two = tranceGaugeReactionRateCsvData.rates[1].cost_rate_two;
-					val.etc_damage.trance_cost_rate_three = tranceGaugeReactionRateCsvData.rates[1].cost_rate_three;
-					val.etc_damage.trance_cost_rate_four = tranceGaugeReactionRateCsvData.rates[1].cost_rate_four;
-					val.etc_damage.trance_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[1].cost_rate_five_over;
+					gaugeSetData.etc_damage.reaction_type = tranceGaugeReactionRateCsvData.reaction_type;
+					gaugeSetData.etc_damage.normal_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[0].cost_rate_one_under;
+					gaugeSetData.etc_damage.normal_cost_rate_two = tranceGaugeReactionRateCsvData.rates[0].cost_rate_two;
+					gaugeSetData.etc_damage.normal_cost_rate_three = tranceGaugeReactionRateCsvData.rates[0].cost_rate_three;
+					gaugeSetData.etc_damage.normal_cost_rate_four = tranceGaugeReactionRateCsvData.rates[0].cost_rate_four;
+					gaugeSetData.etc_damage.normal_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[0].cost_rate_five_over;
+					gaugeSetData.etc_damage.trance_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[1].cost_rate_one_under;
+					gaugeSetData.etc_damage.trance_cost_rate_two = tranceGaugeReactionRateCsvData.rates[1].cost_rate_two;
+					gaugeSetData.etc_damage.trance_cost_rate_three = tranceGaugeReactionRateCsvData.rates[1].cost_rate_three;
+					gaugeSetData.etc_damage.trance_cost_rate_four = tranceGaugeReactionRateCsvData.rates[1].cost_rate_four;
+					gaugeSetData.etc_damage.trance_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[1].cost_rate_five_over;
 				}
 				tranceGaugeReactionRateCsvData = TSingleton<TranceGaugeReactionRateDataContainer>.instance.getTranceGaugeReactionRateCsvData(TRANCE_GAUGE_REACTION_TYPE.DEBUFF);
 				if (tranceGaugeReactionRateCsvData != null) {
-					val.debuff.reaction_type = tranceGaugeReactionRateCsvData.reaction_type;
-					val.debuff.normal_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[0].cost_rate_one_under;
-					val.debuff.normal_cost_rate_two = tranceGaugeReactionRateCsvData.rates[0].cost_rate_two;
-					val.debuff.normal_cost_rate_three = tranceGaugeReactionRateCsvData.rates[0].cost_rate_three;
-					val.debuff.normal_cost_rate_four = tranceGaugeReactionRateCsvData.rates[0].cost_rate_four;
-					val.debuff.normal_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[0].cost_rate_five_over;
-					val.debuff.trance_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[1].cost_rate_one_under;
-					val.debuff.trance_cost_rate_two = tranceGaugeReactionRateCsvData.rates[1].cost_rate_two;
-					val.debuff.trance_cost_rate_three = tranceGaugeReactionRateCsvData.rates[1].cost_rate_three;
-					val.debuff.trance_cost_rate_four = tranceGaugeReactionRateCsvData.rates[1].cost_rate_four;
-					val.debuff.trance_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[1].cost_rate_five_over;
+					gaugeSetData.debuff.reaction_type = tranceGaugeReactionRateCsvData.reaction_type;
+					gaugeSetData.debuff.normal_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[0].cost_rate_one_under;
+					gaugeSetData.debuff.normal_cost_rate_two = tranceGaugeReactionRateCsvData.rates[0].cost_rate_two;
+					gaugeSetData.debuff.normal_cost_rate_three = tranceGaugeReactionRateCsvData.rates[0].cost_rate_three;
+					gaugeSetData.debuff.normal_cost_rate_four = tranceGaugeReactionRateCsvData.rates[0].cost_rate_four;
+					gaugeSetData.debuff.normal_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[0].cost_rate_five_over;
+					gaugeSetData.debuff.trance_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[1].cost_rate_one_under;
+					gaugeSetData.debuff.trance_cost_rate_two = tranceGaugeReactionRateCsvData.rates[1].cost_rate_two;
+					gaugeSetData.debuff.trance_cost_rate_three = tranceGaugeReactionRateCsvData.rates[1].cost_rate_three;
+					gaugeSetData.debuff.trance_cost_rate_four = tranceGaugeReactionRateCsvData.rates[1].cost_rate_four;
+					gaugeSetData.debuff.trance_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[1].cost_rate_five_over;
 				}
 				tranceGaugeReactionRateCsvData = TSingleton<TranceGaugeReactionRateDataContainer>.instance.getTranceGaugeReactionRateCsvData(TRANCE_GAUGE_REACTION_TYPE.COVERING);
 				if (tranceGaugeReactionRateCsvData != null) {
-					val.covering.reaction_type = tranceGaugeReactionRateCsvData.reaction_type;
-					val.covering.normal_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[0].cost_rate_one_under;
-					val.covering.normal_cost_rate_two = tranceGaugeReactionRateCsvData.rates[0].cost_rate_two;
-					val.covering.normal_cost_rate_three = tranceGaugeReactionRateCsvData.rates[0].cost_rate_three;
-					val.covering.normal_cost_rate_four = tranceGaugeReactionRateCsvData.rates[0].cost_rate_four;
-					val.covering.normal_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[0].cost_rate_five_over;
-					val.covering.trance_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[1].cost_rate_one_under;
-					val.covering.trance_cost_rate_two = tranceGaugeReactionRateCsvData.rates[1].cost_rate_two;
-					val.covering.trance_cost_rate_three = tranceGaugeReactionRateCsvData.rates[1].cost_rate_three;
-					val.covering.trance_cost_rate_four = tranceGaugeReactionRateCsvData.rates[1].cost_rate_four;
-					val.covering.trance_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[1].cost_rate_five_over;
+					gaugeSetData.covering.reaction_type = tranceGaugeReactionRateCsvData.reaction_type;
+					gaugeSetData.covering.normal_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[0].cost_rate_one_under;
+					gaugeSetData.covering.normal_cost_rate_two = tranceGaugeReactionRateCsvData.rates[0].cost_rate_two;
+					gaugeSetData.covering.normal_cost_rate_three = tranceGaugeReactionRateCsvData.rates[0].cost_rate_three;
+					gaugeSetData.covering.normal_cost_rate_four = tranceGaugeReactionRateCsvData.rates[0].cost_rate_four;
+					gaugeSetData.covering.normal_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[0].cost_rate_five_over;
+					gaugeSetData.covering.trance_cost_rate_one_under = tranceGaugeReactionRateCsvData.rates[1].cost_rate_one_under;
+					gaugeSetData.covering.trance_cost_rate_two = tranceGaugeReactionRateCsvData.rates[1].cost_rate_two;
+					gaugeSetData.covering.trance_cost_rate_three = tranceGaugeReactionRateCsvData.rates[1].cost_rate_three;
+					gaugeSetData.covering.trance_cost_rate_four = tranceGaugeReactionRateCsvData.rates[1].cost_rate_four;
+					gaugeSetData.covering.trance_cost_rate_five_over = tranceGaugeReactionRateCsvData.rates[1].cost_rate_five_over;
 				}
-				this.m_plugin.battle5_api_trance_gauge_set(ref val);
+				this.m_plugin.battle5_api_trance_gauge_set(ref gaugeSetData);
 				break;
 			}
 			}
@@ -621,38 +621,38 @@ namespace battle
 			if (!this.isValid()) {
 				return false;
 			}
-			int num = 0;
-			bool flag = false;
+			int burstGaugeInitial = 0;
+			bool isActiveOnly = false;
 			BATTLE5_MODE battle_mode = this.m_battle_mode;
 			switch (battle_mode) {
 			case BATTLE5_MODE.EXPLORE:
-				num = TSingleton<TeamBtMgr>.instance.msoloStart.burst_gauge_initial;
-				flag = (TSingleton<TeamBtMgr>.instance.msoloStart.is_active_only_burst_gauge_initial != 0 && true);
+				burstGaugeInitial = TSingleton<TeamBtMgr>.instance.msoloStart.burst_gauge_initial;
+				isActiveOnly = (TSingleton<TeamBtMgr>.instance.msoloStart.is_active_only_burst_gauge_initial != 0 && true);
 				break;
 			case BATTLE5_MODE.STORY:
 				if (TSingleton<StoryMgr>.instance != null) {
 					StoryMgr.MODE mode = TSingleton<StoryMgr>.instance.CurrentMode;
 					switch (mode) {
 					case StoryMgr.MODE.MAIN_STORY:
-						num = TSingleton<StoryMgr>.instance.BattleCsvData.burstGaugeInitial;
+						burstGaugeInitial = TSingleton<StoryMgr>.instance.BattleCsvData.burstGaugeInitial;
 						break;
 					case StoryMgr.MODE.SUB_STORY:
-						num = TSingleton<StoryMgr>.instance.BattleCsvData.burstGaugeInitial;
+						burstGaugeInitial = TSingleton<StoryMgr>.instance.BattleCsvData.burstGaugeInitial;
 						break;
 					case StoryMgr.MODE.TEAMBATTLE_STORY:
-						num = TSingleton<StoryMgr>.instance.BattleCsvData.burstGaugeInitial;
+						burstGaugeInitial = TSingleton<StoryMgr>.instance.BattleCsvData.burstGaugeInitial;
 						break;
 					}
 				}
 				break;
 			}
-			if (flag) {
-				if (!this.m_plugin.battle5_api_burst_gauge_value_set(BattleDefs.getSelfMemberType(), num)) {
+			if (isActiveOnly) {
+				if (!this.m_plugin.battle5_api_burst_gauge_value_set(BattleDefs.getSelfMemberType(), burstGaugeInitial)) {
 					return false;
 				}
 			} else {
 				for (int i = 0; i < (int)Const.BATTLE5_USER_MAX; i++) {
-					if (!this.m_plugin.battle5_api_burst_gauge_value_set(BattleDefs.cnvIndex2UserMemberType(i), num)) {
+					if (!this.m_plugin.battle5_api_burst_gauge_value_set(BattleDefs.cnvIndex2UserMemberType(i), burstGaugeInitial)) {
 						return false;
 					}
 				}
@@ -677,39 +677,39 @@ namespace battle
 			if (npcAIList.Count <= 0) {
 				return false;
 			}
-			int num = 0;
+			int aiIndex = 0;
 			int count = npcAIList.Count;
-			while (num < count) {
-				NpcAIListData val = new NpcAIListData();
-				BattleDefs.cnvNpcAICsvData2NpcAIData(ref val.npc_ai0, npcAIList[num++]);
-				if (num < count) {
-					BattleDefs.cnvNpcAICsvData2NpcAIData(ref val.npc_ai1, npcAIList[num++]);
+			while (aiIndex < count) {
+				NpcAIListData aiListData = new NpcAIListData();
+				BattleDefs.cnvNpcAICsvData2NpcAIData(ref aiListData.npc_ai0, npcAIList[aiIndex++]);
+				if (aiIndex < count) {
+					BattleDefs.cnvNpcAICsvData2NpcAIData(ref aiListData.npc_ai1, npcAIList[aiIndex++]);
 				}
-				if (num < count) {
-					BattleDefs.cnvNpcAICsvData2NpcAIData(ref val.npc_ai2, npcAIList[num++]);
+				if (aiIndex < count) {
+					BattleDefs.cnvNpcAICsvData2NpcAIData(ref aiListData.npc_ai2, npcAIList[aiIndex++]);
 				}
-				if (num < count) {
-					BattleDefs.cnvNpcAICsvData2NpcAIData(ref val.npc_ai3, npcAIList[num++]);
+				if (aiIndex < count) {
+					BattleDefs.cnvNpcAICsvData2NpcAIData(ref aiListData.npc_ai3, npcAIList[aiIndex++]);
 				}
-				if (num < count) {
-					BattleDefs.cnvNpcAICsvData2NpcAIData(ref val.npc_ai4, npcAIList[num++]);
+				if (aiIndex < count) {
+					BattleDefs.cnvNpcAICsvData2NpcAIData(ref aiListData.npc_ai4, npcAIList[aiIndex++]);
 				}
-				if (num < count) {
-					BattleDefs.cnvNpcAICsvData2NpcAIData(ref val.npc_ai5, npcAIList[num++]);
+				if (aiIndex < count) {
+					BattleDefs.cnvNpcAICsvData2NpcAIData(ref aiListData.npc_ai5, npcAIList[aiIndex++]);
 				}
-				if (num < count) {
-					BattleDefs.cnvNpcAICsvData2NpcAIData(ref val.npc_ai6, npcAIList[num++]);
+				if (aiIndex < count) {
+					BattleDefs.cnvNpcAICsvData2NpcAIData(ref aiListData.npc_ai6, npcAIList[aiIndex++]);
 				}
-				if (num < count) {
-					BattleDefs.cnvNpcAICsvData2NpcAIData(ref val.npc_ai7, npcAIList[num++]);
+				if (aiIndex < count) {
+					BattleDefs.cnvNpcAICsvData2NpcAIData(ref aiListData.npc_ai7, npcAIList[aiIndex++]);
 				}
-				if (num < count) {
-					BattleDefs.cnvNpcAICsvData2NpcAIData(ref val.npc_ai8, npcAIList[num++]);
+				if (aiIndex < count) {
+					BattleDefs.cnvNpcAICsvData2NpcAIData(ref aiListData.npc_ai8, npcAIList[aiIndex++]);
 				}
-				if (num < count) {
-					BattleDefs.cnvNpcAICsvData2NpcAIData(ref val.npc_ai9, npcAIList[num++]);
+				if (aiIndex < count) {
+					BattleDefs.cnvNpcAICsvData2NpcAIData(ref aiListData.npc_ai9, npcAIList[aiIndex++]);
 				}
-				this.m_plugin.battle5_api_npc_ai_add(ref val);
+				this.m_plugin.battle5_api_npc_ai_add(ref aiListData);
 			}
 			return true;
 		}
@@ -779,16 +779,16 @@ namespace battle
 			if (memberData.isDead()) {
 				return;
 			}
-			BATTLE5_CARD_TYPE[] array = null;
-			BATTLE5_MEMBER_TYPE[] array2 = null;
+			BATTLE5_CARD_TYPE[] cardTypes = null;
+			BATTLE5_MEMBER_TYPE[] toTargets = null;
 			BATTLE5_SPHR_SLOT slot;
-			BATTLE5_MEMBER_TYPE battle5_MEMBER_TYPE;
-			memberData.arthur.hands_data.getCardPlay(out array, out array2, out slot, out battle5_MEMBER_TYPE);
+			BATTLE5_MEMBER_TYPE toTarget;
+			memberData.arthur.hands_data.getCardPlay(out cardTypes, out toTargets, out slot, out toTarget);
 			BATTLE5_MODE battle_mode = this.m_battle_mode;
 			if (battle_mode != BATTLE5_MODE.PVP) {
-				this.m_plugin.battle5_api_user_card_play(member_type, array, array2, slot, battle5_MEMBER_TYPE);
+				this.m_plugin.battle5_api_user_card_play(member_type, cardTypes, toTargets, slot, toTarget);
 			} else {
-				this.m_plugin.battle5_api_pvp_user_card_play(member_type, array, array2, slot, battle5_MEMBER_TYPE);
+				this.m_plugin.battle5_api_pvp_user_card_play(member_type, cardTypes, toTargets, slot, toTarget);
 			}
 			arthurPanel.setCardPlayedFlag(true);
 		}
@@ -1116,9 +1116,9 @@ namespace battle
 								MemberData memberData = TSingleton<BattleParamMgr>.instance.getMemberData(battle5_MEMBER_TYPE);
 								if (memberData != null) {
 									if (memberData.arthur != null) {
-										int num = (int)memberData.arthur.user_data.arthur_type - 1;
-										if (!string.IsNullOrEmpty(teamBattleSoloBattleInfo.play_logs[num])) {
-											if (this.m_plugin.battle5_api_play_log_set(teamBattleSoloBattleInfo.play_logs[num], battle5_MEMBER_TYPE)) {
+										int arthurIndex = (int)memberData.arthur.user_data.arthur_type - 1;
+										if (!string.IsNullOrEmpty(teamBattleSoloBattleInfo.play_logs[arthurIndex])) {
+											if (this.m_plugin.battle5_api_play_log_set(teamBattleSoloBattleInfo.play_logs[arthurIndex], battle5_MEMBER_TYPE)) {
 												memberData.arthur.playlog.play_turn = 1;
 											}
 										}
@@ -1195,10 +1195,10 @@ namespace battle
 				if (this.m_skillParameterCache.TryGetValues (this.GetCacheKey (ref skill_data), out values)) {
 					return string.Format(fmt_str, values);
 				}
-				string text = this.m_plugin.battle5_api_get_skill_info_param(ref skill_data);
-				if (!string.IsNullOrEmpty(text)) {
-					this.m_skillParameterCache.Add (this.GetCacheKey (ref skill_data), text);
-					return string.Format(fmt_str, text.Split(new char[]
+				string paramText = this.m_plugin.battle5_api_get_skill_info_param(ref skill_data);
+				if (!string.IsNullOrEmpty(paramText)) {
+					this.m_skillParameterCache.Add (this.GetCacheKey (ref skill_data), paramText);
+					return string.Format(fmt_str, paramText.Split(new char[]
 						{
 							','
 						}));
@@ -1230,15 +1230,15 @@ namespace battle
 				if (this.m_skillParameterCache.TryGetValue (this.GetCacheKey (ref skill_data), param_no, out param)) {
 					return true;
 				}
-				string text = this.m_plugin.battle5_api_get_skill_info_param(ref skill_data);
-				if (!string.IsNullOrEmpty(text)) {
-					string[] array = text.Split(new char[]
+				string paramText = this.m_plugin.battle5_api_get_skill_info_param(ref skill_data);
+				if (!string.IsNullOrEmpty(paramText)) {
+					string[] paramValues = paramText.Split(new char[]
 						{
 							','
 						});
-					if (param_no >= 0 && param_no < array.Length) {
-						param = Global.parseInt(array[param_no], 0);
-						this.m_skillParameterCache.Add (this.GetCacheKey (ref skill_data), text);
+					if (param_no >= 0 && param_no < paramValues.Length) {
+						param = Global.parseInt(paramValues[param_no], 0);
+						this.m_skillParameterCache.Add (this.GetCacheKey (ref skill_data), paramText);
 						return true;
 					}
 				}
