@@ -10,9 +10,9 @@ namespace battle
 		{
 			get
 			{
-				bool flag = this.isEmpty();
+				bool empty = this.isEmpty();
 				ResultCmd result;
-				if (flag)
+				if (empty)
 				{
 					result = null;
 				}
@@ -36,9 +36,9 @@ namespace battle
 		{
 			get
 			{
-				bool flag = this.isEmpty();
+				bool empty = this.isEmpty();
 				ResultCmd result;
-				if (flag)
+				if (empty)
 				{
 					result = null;
 				}
@@ -73,16 +73,16 @@ namespace battle
 					resultCmdGroup.name = this.name;
 					resultCmdGroup.res_cmd_list.Add(resultCmd);
 					i++;
-					bool flag = BattleDefs.isResultCmdGroup(resultCmd.cmd);
-					if (flag)
+					bool isGroupHead = BattleDefs.isResultCmdGroup(resultCmd.cmd);
+					if (isGroupHead)
 					{
 						while (i < this.res_cmd_list.Count)
 						{
 							resultCmd = this.res_cmd_list[i];
 							// Grandsons also stay with the head, so a head followed by child,
 							// grandson, child yields one unit.
-							bool flag2 = !BattleDefs.isResultCmdGroupChild(resultCmd.cmd) && !BattleDefs.isResultCmdGroupGrandson(resultCmd.cmd);
-							if (flag2)
+							bool endsUnit = !BattleDefs.isResultCmdGroupChild(resultCmd.cmd) && !BattleDefs.isResultCmdGroupGrandson(resultCmd.cmd);
+							if (endsUnit)
 							{
 								break;
 							}
@@ -100,8 +100,8 @@ namespace battle
 				{
 					ResultCmd resultCmd = this.res_cmd_list[i];
 					// These skill commands never start or join a unit in mode 1; they are skipped.
-					bool flag3 = resultCmd.cmd == BATTLE5_RESULT_CMD.SKILL || resultCmd.cmd == BATTLE5_RESULT_CMD.CARD_SKILL || resultCmd.cmd == BATTLE5_RESULT_CMD.FIELD_SKILL || resultCmd.cmd == BATTLE5_RESULT_CMD.SPHR_SKILL || resultCmd.cmd == BATTLE5_RESULT_CMD.GIMMICK_SKILL || resultCmd.cmd == BATTLE5_RESULT_CMD.HOLD_SKILL || resultCmd.cmd == BATTLE5_RESULT_CMD.ENEMY_TRANCE_GAUGE_STATE_CHANGE_EFFECT || resultCmd.cmd == BATTLE5_RESULT_CMD.BURST_SKILL;
-					if (!flag3)
+					bool isSkipped = resultCmd.cmd == BATTLE5_RESULT_CMD.SKILL || resultCmd.cmd == BATTLE5_RESULT_CMD.CARD_SKILL || resultCmd.cmd == BATTLE5_RESULT_CMD.FIELD_SKILL || resultCmd.cmd == BATTLE5_RESULT_CMD.SPHR_SKILL || resultCmd.cmd == BATTLE5_RESULT_CMD.GIMMICK_SKILL || resultCmd.cmd == BATTLE5_RESULT_CMD.HOLD_SKILL || resultCmd.cmd == BATTLE5_RESULT_CMD.ENEMY_TRANCE_GAUGE_STATE_CHANGE_EFFECT || resultCmd.cmd == BATTLE5_RESULT_CMD.BURST_SKILL;
+					if (!isSkipped)
 					{
 						ResultCmdGroup resultCmdGroup = new ResultCmdGroup();
 						resultCmdGroups.Add(resultCmdGroup);
@@ -110,14 +110,14 @@ namespace battle
 						i++;
 						// A grandson stands alone as a one-command unit in mode 1 and absorbs
 						// nothing after it.
-						bool flag4 = BattleDefs.isResultCmdGroupGrandson(resultCmd.cmd);
-						if (!flag4)
+						bool isGrandson = BattleDefs.isResultCmdGroupGrandson(resultCmd.cmd);
+						if (!isGrandson)
 						{
 							while (i < this.res_cmd_list.Count)
 							{
 								resultCmd = this.res_cmd_list[i];
-								bool flag5 = BattleDefs.isResultCmdGroupChild(resultCmd.cmd) || BattleDefs.isResultCmdGroup(resultCmd.cmd);
-								if (flag5)
+								bool endsUnit = BattleDefs.isResultCmdGroupChild(resultCmd.cmd) || BattleDefs.isResultCmdGroup(resultCmd.cmd);
+								if (endsUnit)
 								{
 									break;
 								}
@@ -144,26 +144,26 @@ namespace battle
 		/// </summary>
 		public List<ResultCmd> extract(BATTLE5_RESULT_CMD cmd, bool remove)
 		{
-			List<ResultCmd> list = new List<ResultCmd>();
-			int num = 0;
-			while (num < this.res_cmd_list.Count)
+			List<ResultCmd> extracted = new List<ResultCmd>();
+			int index = 0;
+			while (index < this.res_cmd_list.Count)
 			{
-				ResultCmd resultCmd = this.res_cmd_list[num];
-				bool flag = resultCmd.cmd == cmd;
-				if (flag)
+				ResultCmd resultCmd = this.res_cmd_list[index];
+				bool isMatch = resultCmd.cmd == cmd;
+				if (isMatch)
 				{
-					list.Add(resultCmd);
+					extracted.Add(resultCmd);
 					if (remove)
 					{
-						this.res_cmd_list.RemoveAt(num);
+						this.res_cmd_list.RemoveAt(index);
 						// The index is not advanced after RemoveAt because the next command has
 						// shifted into this slot.
 						continue;
 					}
 				}
-				num++;
+				index++;
 			}
-			return list;
+			return extracted;
 		}
 
 		
@@ -186,14 +186,14 @@ namespace battle
 				return true;
 			case "RecvApiCardPlayR":
 			{
-				bool flag = TSingleton<BattleMgr>.ࠚ == null;
-				if (flag)
+				bool noBattleMgr = TSingleton<BattleMgr>.ࠚ == null;
+				if (noBattleMgr)
 				{
 					return false;
 				}
 				BATTLE5_MODE battle_MODE = TSingleton<BattleMgr>.ࠚ.battleMode;
-				bool flag2 = battle_MODE == BATTLE5_MODE.PVP_ONLINE;
-				if (flag2)
+				bool isPvpOnline = battle_MODE == BATTLE5_MODE.PVP_ONLINE;
+				if (isPvpOnline)
 				{
 					return true;
 				}
@@ -206,9 +206,9 @@ namespace battle
 		
 		public bool isExistResCmd(BATTLE5_RESULT_CMD resultCmd)
 		{
-			bool flag = this.res_cmd_list == null;
+			bool noList = this.res_cmd_list == null;
 			bool result;
-			if (flag)
+			if (noList)
 			{
 				result = false;
 			}
@@ -219,8 +219,8 @@ namespace battle
 				while (i < count)
 				{
 					ResultCmd resultCmd2 = this.res_cmd_list[i];
-					bool flag2 = resultCmd2.cmd == resultCmd;
-					if (flag2)
+					bool isMatch = resultCmd2.cmd == resultCmd;
+					if (isMatch)
 					{
 						return true;
 					}
