@@ -92,25 +92,25 @@ namespace card_inve
 		{
 			public int Compare(CardInfo x, CardInfo y)
 			{
-				int num = 0;
+				int diff = 0;
 				// Plain int subtraction is used as the comparison result, so the fields are
 				// assumed small enough for the difference not to overflow int.
-				if ((num = x.add_exp - y.add_exp) != 0)
+				if ((diff = x.add_exp - y.add_exp) != 0)
 				{
-					return num;
+					return diff;
 				}
-				int num2 = TSingleton<CardDataContainer>.instance.getCardCsvData(x.cardid).rarity;
-				int num3 = TSingleton<CardDataContainer>.instance.getCardCsvData(y.cardid).rarity;
-				if ((num = num2 - num3) != 0)
+				int xRarity = TSingleton<CardDataContainer>.instance.getCardCsvData(x.cardid).rarity;
+				int yRarity = TSingleton<CardDataContainer>.instance.getCardCsvData(y.cardid).rarity;
+				if ((diff = xRarity - yRarity) != 0)
 				{
-					return num;
+					return diff;
 				}
-				if ((num = y.create_time - x.create_time) != 0)
+				if ((diff = y.create_time - x.create_time) != 0)
 				{
-					return num;
+					return diff;
 				}
-				num = x.cardid - y.cardid;
-				return num;
+				diff = x.cardid - y.cardid;
+				return diff;
 			}
 		}
 
@@ -1089,7 +1089,7 @@ namespace card_inve
 				}
 				if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Sphere))
 				{
-					MoneyDisplayUpdater obj = inventoryUI.moneyUpdater;
+					MoneyDisplayUpdater moneyUpdater = inventoryUI.moneyUpdater;
 					long baseUniqid;
 					// An empty selection prices with base id 0.
 					if (m_inventory_settings.selectedList.Count != 0)
@@ -1100,11 +1100,11 @@ namespace card_inve
 					{
 						baseUniqid = 0L;
 					}
-					obj.UpdateMoneyDisp(fusion.FusionCalculator.CalcSphereEvoPrice(baseUniqid));
+					moneyUpdater.UpdateMoneyDisp(fusion.FusionCalculator.CalcSphereEvoPrice(baseUniqid));
 				}
 				else if (CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Buddy))
 				{
-					MoneyDisplayUpdater obj3 = inventoryUI.moneyUpdater;
+					MoneyDisplayUpdater moneyUpdater = inventoryUI.moneyUpdater;
 					long baseUniqid;
 					if (m_inventory_settings.selectedList.Count != 0)
 					{
@@ -1114,11 +1114,11 @@ namespace card_inve
 					{
 						baseUniqid = 0L;
 					}
-					obj3.UpdateMoneyDisp(fusion.FusionCalculator.CalcBuddyEvoPrice(baseUniqid));
+					moneyUpdater.UpdateMoneyDisp(fusion.FusionCalculator.CalcBuddyEvoPrice(baseUniqid));
 				}
 				else
 				{
-					MoneyDisplayUpdater obj2 = inventoryUI.moneyUpdater;
+					MoneyDisplayUpdater moneyUpdater = inventoryUI.moneyUpdater;
 					long baseUniqid;
 					if (m_inventory_settings.selectedList.Count != 0)
 					{
@@ -1128,7 +1128,7 @@ namespace card_inve
 					{
 						baseUniqid = 0L;
 					}
-					obj2.UpdateMoneyDisp(fusion.FusionCalculator.CalcEvoPrice(baseUniqid, TSingleton<fusion.CardFusionDataPool>.instance.EvoIndex));
+					moneyUpdater.UpdateMoneyDisp(fusion.FusionCalculator.CalcEvoPrice(baseUniqid, TSingleton<fusion.CardFusionDataPool>.instance.EvoIndex));
 				}
 				break;
 			case InventoryStateKind.ExpMaterialSelect:
@@ -1154,7 +1154,7 @@ namespace card_inve
 					}
 					return result;
 				}).ToArray();
-				MoneyDisplayUpdater obj4 = inventoryUI.moneyUpdater;
+				MoneyDisplayUpdater moneyUpdater = inventoryUI.moneyUpdater;
 				long[] ary_uniqID = m_inventory_settings.selectUniqIDList.ToArray();
 				int[] ary_cardID = cardIDs;
 				CardSellCalculator.ListType listType;
@@ -1170,7 +1170,7 @@ namespace card_inve
 				{
 					listType = CardSellCalculator.ListType.Card;
 				}
-				obj4.UpdateMoneyDisp(CardSellCalculator.CalcSellPrice(ary_uniqID, ary_cardID, listType));
+				moneyUpdater.UpdateMoneyDisp(CardSellCalculator.CalcSellPrice(ary_uniqID, ary_cardID, listType));
 				break;
 			}
 			case InventoryStateKind.CardMoveSelect:
@@ -1454,9 +1454,9 @@ namespace card_inve
 				{
 					CardChecker.CheckType.UseDeck
 				};
-				List<WarningType> list = CardChecker.CheckCardUseWarning(ary_checkType, array, m_inventory_settings.selectCardIDList, null, null);
+				List<WarningType> warnings = CardChecker.CheckCardUseWarning(ary_checkType, array, m_inventory_settings.selectCardIDList, null, null);
 				// Cards used in a deck need an extra confirmation before the normal move check.
-				if (list.Contains(WarningType.UseDeck))
+				if (warnings.Contains(WarningType.UseDeck))
 				{
 					UIMgr.create2DAsync("CardInve_DeckCheck", Global.ANCHOR.C, Global.LAYER.N, delegate(GameObject a)
 					{
@@ -1663,8 +1663,8 @@ namespace card_inve
 				{
 					if (TSingleton<CardWarehouseMgr>.instance.cards != null)
 					{
-						CardInfo[] array = TSingleton<CardWarehouseMgr>.instance.cards;
-						CacheSkillParameter(array, delegate
+						CardInfo[] warehouseCards = TSingleton<CardWarehouseMgr>.instance.cards;
+						CacheSkillParameter(warehouseCards, delegate
 						{
 							UpdateViewMode(before);
 						});
@@ -1712,7 +1712,7 @@ namespace card_inve
 			{
 				return;
 			}
-			int num = -1;
+			int flags = -1;
 			ui.card.BatchSelectWindow.ViweType viewType = ui.card.BatchSelectWindow.ViweType.Card;
 			switch (currentKind)
 			{
@@ -1722,11 +1722,11 @@ namespace card_inve
 				{
 				case InventoryViewMode.Warehouse:
 					batchSelectWindow.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.CARD_WAREHOUSE, 10, 1));
-					num = PlayerPrefs.GetInt(MOVE_TO_INVENTORY_FLAGS_KEY, -1);
+					flags = PlayerPrefs.GetInt(MOVE_TO_INVENTORY_FLAGS_KEY, -1);
 					break;
 				default:
 					batchSelectWindow.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.CARD_WAREHOUSE, 10, 2));
-					num = PlayerPrefs.GetInt(MOVE_TO_WAREHOUSE_FLAGS_KEY, -1);
+					flags = PlayerPrefs.GetInt(MOVE_TO_WAREHOUSE_FLAGS_KEY, -1);
 					break;
 				}
 				break;
@@ -1737,40 +1737,40 @@ namespace card_inve
 				{
 				case InventoryViewMode.Sphere:
 					viewType = ui.card.BatchSelectWindow.ViweType.Sphere;
-					num = PlayerPrefs.GetInt(SELL_SPHERE_SELECT_FLAGS_KEY, -1);
+					flags = PlayerPrefs.GetInt(SELL_SPHERE_SELECT_FLAGS_KEY, -1);
 					break;
 				default:
-					num = PlayerPrefs.GetInt(SELL_CARD_SELECT_FLAGS_KEY, -1);
+					flags = PlayerPrefs.GetInt(SELL_CARD_SELECT_FLAGS_KEY, -1);
 					break;
 				}
 				break;
 			case InventoryStateKind.ExpMaterialSelect:
 				batchSelectWindow.SetTitleText(StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 1, 60));
 				batchSelectWindow.SetLeftButtonText(StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 1, 61));
-				num = PlayerPrefs.GetInt(FUSION_SELECT_FLAGS_KEY, -1);
+				flags = PlayerPrefs.GetInt(FUSION_SELECT_FLAGS_KEY, -1);
 				break;
 			}
 			batchSelectWindow.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10));
 			batchSelectWindow.SetToggleGroup(currentKind);
 			batchSelectWindow.setExceptEvoMatToggleActive(!(viewType == ui.card.BatchSelectWindow.ViweType.Sphere));
-			if (num == -1)
+			if (flags == -1)
 			{
 				// With no saved flags (key absent, read as -1), the default is 769 = 0x301: low
 				// byte 1 as the select type, plus 0x100 (lowest level only) and 0x200 (exclude
 				// evolution materials).
-				num = 769;
+				flags = 769;
 			}
 			ui.card.BatchSelectWindow.SelectionDesc selectionDesc = default(ui.card.BatchSelectWindow.SelectionDesc);
 			// Packed layout: the low 8 bits hold the SelectType, and bits 0x100 to 0x2000 each
 			// hold one boolean option. For example 0x1302 is type 2 with lowest-only, except-mat
 			// and same-card-priority set.
-			selectionDesc.type = (ui.card.BatchSelectWindow.SelectType)(num & 0xFF);
-			selectionDesc.is_lowest_only = (num & 0x100) != 0;
-			selectionDesc.is_except_mat = (num & 0x200) != 0;
-			selectionDesc.is_protected_only = (num & 0x400) != 0;
-			selectionDesc.is_other_ptotected_only = (num & 0x800) != 0;
-			selectionDesc.is_same_card_priority = (num & 0x1000) != 0;
-			selectionDesc.is_fusion_mat = (num & 0x2000) != 0;
+			selectionDesc.type = (ui.card.BatchSelectWindow.SelectType)(flags & 0xFF);
+			selectionDesc.is_lowest_only = (flags & 0x100) != 0;
+			selectionDesc.is_except_mat = (flags & 0x200) != 0;
+			selectionDesc.is_protected_only = (flags & 0x400) != 0;
+			selectionDesc.is_other_ptotected_only = (flags & 0x800) != 0;
+			selectionDesc.is_same_card_priority = (flags & 0x1000) != 0;
+			selectionDesc.is_fusion_mat = (flags & 0x2000) != 0;
 			batchSelectWindow.Open(selectionDesc, viewType);
 		}
 
@@ -1779,30 +1779,30 @@ namespace card_inve
 			// Packs the window result into the same layout that OnOpenBatchSelectWindow unpacks,
 			// so the next open shows the same choices. The type must fit in the low 8 bits or it
 			// would collide with the option flags.
-			int num = (int)_data.type;
+			int flags = (int)_data.type;
 			if (_data.is_lowest_only)
 			{
-				num |= 0x100;
+				flags |= 0x100;
 			}
 			if (_data.is_except_mat)
 			{
-				num |= 0x200;
+				flags |= 0x200;
 			}
 			if (_data.is_protected_only)
 			{
-				num |= 0x400;
+				flags |= 0x400;
 			}
 			if (_data.is_other_ptotected_only)
 			{
-				num |= 0x800;
+				flags |= 0x800;
 			}
 			if (_data.is_same_card_priority)
 			{
-				num |= 0x1000;
+				flags |= 0x1000;
 			}
 			if (_data.is_fusion_mat)
 			{
-				num |= 0x2000;
+				flags |= 0x2000;
 			}
 			// The batch result replaces any manual selection rather than adding to it.
 			m_inventory_settings.ClearSelectedIDList();
@@ -1813,10 +1813,10 @@ namespace card_inve
 				switch (m_inventory_settings.currentViewMode)
 				{
 				case InventoryViewMode.Sphere:
-					PlayerPrefs.SetInt(SELL_SPHERE_SELECT_FLAGS_KEY, num);
+					PlayerPrefs.SetInt(SELL_SPHERE_SELECT_FLAGS_KEY, flags);
 					break;
 				default:
-					PlayerPrefs.SetInt(SELL_CARD_SELECT_FLAGS_KEY, num);
+					PlayerPrefs.SetInt(SELL_CARD_SELECT_FLAGS_KEY, flags);
 					break;
 				}
 				break;
@@ -1825,16 +1825,16 @@ namespace card_inve
 				switch (m_inventory_settings.currentViewMode)
 				{
 				case InventoryViewMode.Warehouse:
-					PlayerPrefs.SetInt(MOVE_TO_INVENTORY_FLAGS_KEY, num);
+					PlayerPrefs.SetInt(MOVE_TO_INVENTORY_FLAGS_KEY, flags);
 					break;
 				default:
-					PlayerPrefs.SetInt(MOVE_TO_WAREHOUSE_FLAGS_KEY, num);
+					PlayerPrefs.SetInt(MOVE_TO_WAREHOUSE_FLAGS_KEY, flags);
 					break;
 				}
 				break;
 			case InventoryStateKind.ExpMaterialSelect:
 				BatchSelectForMaterial(_data);
-				PlayerPrefs.SetInt(FUSION_SELECT_FLAGS_KEY, num);
+				PlayerPrefs.SetInt(FUSION_SELECT_FLAGS_KEY, flags);
 				break;
 			}
 			// The value is flushed to disk right away so that the chosen flags survive if the app
@@ -1894,10 +1894,10 @@ namespace card_inve
 			}
 			// sortedCardIndexAry maps display position to raw index, so the reverse lookup is a
 			// linear search.
-			int num = Array.IndexOf(cardListInfo.sortedCardIndexAry, index);
-			if (num >= 0)
+			int position = Array.IndexOf(cardListInfo.sortedCardIndexAry, index);
+			if (position >= 0)
 			{
-				inventoryUI.listUpdater.SetItemIndex(num);
+				inventoryUI.listUpdater.SetItemIndex(position);
 			}
 			else
 			{
@@ -1949,10 +1949,10 @@ namespace card_inve
 					index++;
 				}
 			}
-			int num = Array.IndexOf(cardListInfo.sortedCardIndexAry, index);
-			if (num >= 0)
+			int position = Array.IndexOf(cardListInfo.sortedCardIndexAry, index);
+			if (position >= 0)
 			{
-				inventoryUI.listUpdater.SetItemIndex(num);
+				inventoryUI.listUpdater.SetItemIndex(position);
 			}
 			else
 			{
@@ -2066,22 +2066,22 @@ namespace card_inve
 			CardInfo cardInfoFromUniqID = instance.GetCardInfoFromUniqID(lastBaseUniqid);
 			CardUtility.CardListInfo cardListInfo = CardUtility.GetCardListInfo(InventoryViewMode.Normal);
 			CardUtility.CardListInfo cardListInfo2 = CardUtility.GetCardListInfo(InventoryViewMode.Material);
-			List<CardInfo> list = new List<CardInfo>(cardListInfo.cardInfoAry);
-			list.AddRange(cardListInfo2.cardInfoAry);
+			List<CardInfo> candidates = new List<CardInfo>(cardListInfo.cardInfoAry);
+			candidates.AddRange(cardListInfo2.cardInfoAry);
 			// Sorting with MultiComparer puts the lowest-value materials first, so the batch fills
 			// with them before hitting IsSelectedMaximum.
-			list.Sort(new MultiComparer());
-			List<long> list2 = new List<long>();
+			candidates.Sort(new MultiComparer());
+			List<long> preselectedUniqids = new List<long>();
 			// First pass: with same-card priority on, every free non-stack card is preselected
 			// whenever a base card exists and the card's fame is not at max. This pass ignores the
 			// rarity and level filters and the selection cap.
 			if (_data.is_same_card_priority)
 			{
-				foreach (CardInfo item in list)
+				foreach (CardInfo card in candidates)
 				{
 					CardIDPair cardIDPair = new CardIDPair();
-					cardIDPair.uniqid = item.uniqid;
-					cardIDPair.cardid = item.cardid;
+					cardIDPair.uniqid = card.uniqid;
+					cardIDPair.cardid = card.cardid;
 					// Skips cards that are in use and the fusion base card itself, since the base
 					// cannot also be its own material.
 					if (!instance.isUseCard(cardIDPair.uniqid, cardIDPair.cardid) && instance3.ExpBaseUniqueID != cardIDPair.uniqid)
@@ -2089,15 +2089,15 @@ namespace card_inve
 						CardCsvData cardCsvData = instance2.getCardCsvData(cardIDPair.cardid);
 						if (cardInfoFromUniqID != null && cardCsvData.is_stack != 1 && !m_inventory_settings.IsBaseCardFameMax(cardIDPair.cardid))
 						{
-							list2.Add(cardIDPair.uniqid);
+							preselectedUniqids.Add(cardIDPair.uniqid);
 							m_inventory_settings.CardSelectProcess(cardIDPair);
 						}
 					}
 				}
 			}
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < candidates.Count; i++)
 			{
-				CardInfo cardInfo = list[i];
+				CardInfo cardInfo = candidates[i];
 				CardIDPair cardIDPair2 = new CardIDPair();
 				cardIDPair2.cardid = cardInfo.cardid;
 				cardIDPair2.uniqid = cardInfo.uniqid;
@@ -2115,7 +2115,7 @@ namespace card_inve
 				}
 				// Cards already taken by the priority pass are skipped so that they are not
 				// toggled a second time by CardSelectProcess.
-				if (list2.Contains(cardIDPair2.uniqid))
+				if (preselectedUniqids.Contains(cardIDPair2.uniqid))
 				{
 					continue;
 				}
@@ -2244,8 +2244,8 @@ namespace card_inve
 				{
 					continue;
 				}
-				SphrCsvData data = TSingleton<SphrContainer>.instance.getData(sphrInfo.sphrid);
-				if (!isRarityBySelectionDesc(data.rarity, _data) || !isLowestLvBySelectionDesc(sphrInfo.lv, _data))
+				SphrCsvData sphrCsvData = TSingleton<SphrContainer>.instance.getData(sphrInfo.sphrid);
+				if (!isRarityBySelectionDesc(sphrCsvData.rarity, _data) || !isLowestLvBySelectionDesc(sphrInfo.lv, _data))
 				{
 					continue;
 				}
@@ -2265,24 +2265,24 @@ namespace card_inve
 		private int GetCardMoveSelectableNum(InventoryViewMode _currentViewMode)
 		{
 			CardMgr instance = TSingleton<CardMgr>.instance;
-			int num = 0;
+			int freeSpace = 0;
 			switch (m_inventory_settings.currentViewMode)
 			{
 			case InventoryViewMode.Normal:
-				num = TSingleton<GameMgr>.instance.user_info.card_container_max - TSingleton<GameMgr>.instance.user_info.card_container_num;
+				freeSpace = TSingleton<GameMgr>.instance.user_info.card_container_max - TSingleton<GameMgr>.instance.user_info.card_container_num;
 				break;
 			case InventoryViewMode.Warehouse:
-				num = TSingleton<GameMgr>.instance.user_info.card_max - instance.GetAllCardNum();
+				freeSpace = TSingleton<GameMgr>.instance.user_info.card_max - instance.GetAllCardNum();
 				break;
 			}
 			int result;
-			if (CardInventoryDefs.CARD_MOVE_MAX < num)
+			if (CardInventoryDefs.CARD_MOVE_MAX < freeSpace)
 			{
 				result = CardInventoryDefs.CARD_MOVE_MAX;
 			}
 			else
 			{
-				result = num;
+				result = freeSpace;
 			}
 			return result;
 		}
