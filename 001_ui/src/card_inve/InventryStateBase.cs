@@ -470,7 +470,7 @@ namespace card_inve {
 				default:
 					CardInfo card_info = card_mgr.GetCardInfoFromUniqID(base_uniq_id);
 					this.inventoryUI.levelUpdater.UpdateLevelDisplay(card_info, FusionCalculator.CalcAddExp(pool.ExpMaterialArray.Select((CardInventorySettings.SelectedData in_data) => in_data.uniqId).ToArray(), pool.ExpMaterialArray.Select((CardInventorySettings.SelectedData in_data) => in_data.cardId).ToArray(), pool.ExpMaterialList.Select((CardInventorySettings.SelectedData in_data) => in_data.sphrId).ToArray(), null));
-					List<CardInfo> list = new List<CardInfo>();
+					List<CardInfo> material_infos = new List<CardInfo>();
 					int i = 0;
 					for (int count = pool.ExpMaterialArray.Length; i < count; i++)
 					{
@@ -479,12 +479,12 @@ namespace card_inve {
 						if (pool.ExpMaterialArray[i].cardId != 0)
 						{
 							CardInfo cardinfo = CardUtility.GetCardInfoFromID(pool.ExpMaterialArray[i].uniqId, pool.ExpMaterialArray[i].cardId, 0);
-							list.Add(cardinfo);
+							material_infos.Add(cardinfo);
 						}
 					}
 					// Fame is shown only for card bases; the sphere and buddy branches leave the
 					// fame display as it was.
-					this.inventoryUI.fameUpdater.UpdateFameDisplay(card_info, FusionCalculator.CalcAddFame(card_info, list.ToArray()));
+					this.inventoryUI.fameUpdater.UpdateFameDisplay(card_info, FusionCalculator.CalcAddFame(card_info, material_infos.ToArray()));
 					break;
 			}
 			return;
@@ -645,16 +645,16 @@ namespace card_inve {
 				default:
 					CardInfo card_info = card_mgr.GetCardInfoFromUniqID(base_uniq_id);
 					this.inventoryUI.levelUpdater.UpdateLevelDisplay(card_info, FusionCalculator.CalcAddExp(instance.selectUniqIDList, instance.selectCardIDList, null, null));
-					List<CardInfo> list = new List<CardInfo>();
+					List<CardInfo> material_infos = new List<CardInfo>();
 					int i = 0;
 					// Unlike ExpBaseSelectState, no entry is skipped here: every selected entry
 					// goes into the fame list, whatever its card id.
 					for (int count = instance.selectedDataList.Count; i < count; i++)
 					{
 						CardInfo cardinfo = CardUtility.GetCardInfoFromID(instance.selectedDataList[i].uniqId, instance.selectedDataList[i].cardId, 0);
-						list.Add(cardinfo);
+						material_infos.Add(cardinfo);
 					}
-					this.inventoryUI.fameUpdater.UpdateFameDisplay(card_info, FusionCalculator.CalcAddFame(card_info, list.ToArray()));
+					this.inventoryUI.fameUpdater.UpdateFameDisplay(card_info, FusionCalculator.CalcAddFame(card_info, material_infos.ToArray()));
 					break;
 			}
 		}
