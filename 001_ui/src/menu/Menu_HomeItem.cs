@@ -121,16 +121,16 @@ public class Menu_HomeItem : Menu_Item
 		// position of Menu_HomeBtn03, keeping its own y and z.
 		if (null != GameMgr.GetIns() && GameMgr.GetIns().IsEventCoop())
 		{
-			GameObject gameObject = m_sub_menu[1].gameObject.transform.FindChild("Menu_HomeBtn05").gameObject;
-			if (null != gameObject)
+			GameObject homeBtn05 = m_sub_menu[1].gameObject.transform.FindChild("Menu_HomeBtn05").gameObject;
+			if (null != homeBtn05)
 			{
-				gameObject.SetActive(false);
+				homeBtn05.SetActive(false);
 			}
-			GameObject gameObject2 = m_sub_menu[1].gameObject.transform.FindChild("Menu_HomeBtn03").gameObject;
-			GameObject gameObject3 = m_sub_menu[1].gameObject.transform.FindChild("Menu_HomeBtn04").gameObject;
-			if (null != gameObject2 && null != gameObject3)
+			GameObject homeBtn03 = m_sub_menu[1].gameObject.transform.FindChild("Menu_HomeBtn03").gameObject;
+			GameObject homeBtn04 = m_sub_menu[1].gameObject.transform.FindChild("Menu_HomeBtn04").gameObject;
+			if (null != homeBtn03 && null != homeBtn04)
 			{
-				gameObject3.transform.position = new Vector3(gameObject2.transform.position.x, gameObject3.transform.position.y, gameObject3.transform.position.z);
+				homeBtn04.transform.position = new Vector3(homeBtn03.transform.position.x, homeBtn04.transform.position.y, homeBtn04.transform.position.z);
 			}
 		}
 	}
@@ -156,25 +156,25 @@ public class Menu_HomeItem : Menu_Item
 	{
 		// Each flag tests one bit of unlock_feature_flag; a set bit means that feature is unlocked
 		// and its lock marker is hidden.
-		bool flag = (_data.unlock_feature_flag & 4096) != 0;
-		bool flag2 = (_data.unlock_feature_flag & 8192) != 0;
-		bool flag3 = (_data.unlock_feature_flag & 256) != 0;
-		bool flag4 = (_data.unlock_feature_flag & 512) != 0;
-		bool flag5 = (_data.unlock_feature_flag & 1024) != 0;
-		bool flag6 = (_data.unlock_feature_flag & 268435456) != 0;
-		bool flag7 = (_data.unlock_feature_flag & 64) != 0;
-		bool flag8 = (_data.unlock_feature_flag & 134217728) != 0;
+		bool isQuestUnlockedA = (_data.unlock_feature_flag & 4096) != 0;
+		bool isQuestUnlockedB = (_data.unlock_feature_flag & 8192) != 0;
+		bool isStoryUnlockedA = (_data.unlock_feature_flag & 256) != 0;
+		bool isStoryUnlockedB = (_data.unlock_feature_flag & 512) != 0;
+		bool isStoryUnlockedC = (_data.unlock_feature_flag & 1024) != 0;
+		bool isArenaUnlocked = (_data.unlock_feature_flag & 268435456) != 0;
+		bool isPresentUnlocked = (_data.unlock_feature_flag & 64) != 0;
+		bool isMissionUnlocked = (_data.unlock_feature_flag & 134217728) != 0;
 		// Only bit 31 unlocks the tower.
-		bool flag9 = (_data.unlock_feature_flag & 2147483648L) != 0;
-		bool flag10 = 0 != _data.is_story_main || 0 != _data.is_story_sub || 0 != _data.is_story_event;
-		bool flag11 = 0 != _data.mission_new_receive;
-		int num = _data.challenge;
+		bool isTowerUnlocked = (_data.unlock_feature_flag & 2147483648L) != 0;
+		bool hasStoryNew = 0 != _data.is_story_main || 0 != _data.is_story_sub || 0 != _data.is_story_event;
+		bool hasMissionNew = 0 != _data.mission_new_receive;
+		int challengeCount = _data.challenge;
 		// Story opens if any of its three features is unlocked; the story "new" mark is shown only
 		// then and only with pending story content.
-		if (flag3 || flag4 || flag5)
+		if (isStoryUnlockedA || isStoryUnlockedB || isStoryUnlockedC)
 		{
 			m_pop_lock.Hide(0);
-			if (flag10)
+			if (hasStoryNew)
 			{
 				m_pop_new.Show(3);
 			}
@@ -188,7 +188,7 @@ public class Menu_HomeItem : Menu_Item
 			m_pop_lock.Show(0);
 			m_pop_new.Hide(3);
 		}
-		if (flag7)
+		if (isPresentUnlocked)
 		{
 			m_pop_lock.Hide(5);
 			m_pop_batch.Show(0, _data.present_num);
@@ -206,11 +206,11 @@ public class Menu_HomeItem : Menu_Item
 			m_pop_lock.Show(5);
 			m_pop_batch.Hide(0);
 		}
-		if (flag8)
+		if (isMissionUnlocked)
 		{
 			m_pop_lock.Hide(7);
 			m_pop_batch.Show(1, _data.mission_clear_receive);
-			if (flag11)
+			if (hasMissionNew)
 			{
 				m_pop_new.Show(4);
 			}
@@ -226,7 +226,7 @@ public class Menu_HomeItem : Menu_Item
 			m_pop_new.Hide(4);
 		}
 		// Quest is locked only when both of its bits are clear.
-		if (!flag && !flag2)
+		if (!isQuestUnlockedA && !isQuestUnlockedB)
 		{
 			m_pop_lock.Show(1);
 		}
@@ -234,10 +234,10 @@ public class Menu_HomeItem : Menu_Item
 		{
 			m_pop_lock.Hide(1);
 		}
-		if (flag3)
+		if (isStoryUnlockedA)
 		{
 			m_pop_lock.Hide(2);
-			if (flag10)
+			if (hasStoryNew)
 			{
 				m_pop_new.Show(0);
 			}
@@ -251,7 +251,7 @@ public class Menu_HomeItem : Menu_Item
 			m_pop_lock.Show(2);
 			m_pop_new.Hide(0);
 		}
-		if (flag4)
+		if (isStoryUnlockedB)
 		{
 			m_pop_lock.Hide(3);
 		}
@@ -259,7 +259,7 @@ public class Menu_HomeItem : Menu_Item
 		{
 			m_pop_lock.Show(3);
 		}
-		if (flag5)
+		if (isStoryUnlockedC)
 		{
 			m_pop_lock.Hide(4);
 		}
@@ -269,19 +269,19 @@ public class Menu_HomeItem : Menu_Item
 		}
 		// One bit unlocks both arena lock markers; the same challenge count fills both counters,
 		// and a count of zero hides them.
-		if (flag6)
+		if (isArenaUnlocked)
 		{
 			m_pop_lock.Hide(6);
 			m_pop_lock.Hide(10);
-			if (num == 0)
+			if (challengeCount == 0)
 			{
 				m_pop_batch.Hide(2);
 				m_pop_batch.Hide(3);
 			}
 			else
 			{
-				m_pop_batch.Show(2, num);
-				m_pop_batch.Show(3, num);
+				m_pop_batch.Show(2, challengeCount);
+				m_pop_batch.Show(3, challengeCount);
 			}
 		}
 		else
@@ -291,7 +291,7 @@ public class Menu_HomeItem : Menu_Item
 			m_pop_pvp.Hide(0);
 			m_pop_teamrace.Hide(0);
 		}
-		if (flag9)
+		if (isTowerUnlocked)
 		{
 			m_pop_lock.Hide(8);
 		}
