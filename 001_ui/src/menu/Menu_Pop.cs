@@ -51,8 +51,8 @@ namespace menu
 			if (m_sub_icon != null)
 			{
 				int i = 0;
-				int num = m_sub_icon.Length;
-				for (; i < num; i++)
+				int iconCount = m_sub_icon.Length;
+				for (; i < iconCount; i++)
 				{
 					if (m_sub_icon[i] != null)
 					{
@@ -86,12 +86,12 @@ namespace menu
 					}
 					if (m_sub_link != null)
 					{
-						int num = m_sub_link.Length;
-						m_sub_icon = new GameObject[num];
-						m_sub_icon_visible = new bool[num];
-						m_sub_icon_batch = new int[num];
-						m_sub_btn = new UIButton[num];
-						for (int i = 0; i < num; i++)
+						int linkCount = m_sub_link.Length;
+						m_sub_icon = new GameObject[linkCount];
+						m_sub_icon_visible = new bool[linkCount];
+						m_sub_icon_batch = new int[linkCount];
+						m_sub_btn = new UIButton[linkCount];
+						for (int i = 0; i < linkCount; i++)
 						{
 							m_sub_icon[i] = null;
 							m_sub_icon_visible[i] = false;
@@ -117,12 +117,12 @@ namespace menu
 			{
 				return 0;
 			}
-			int num = 0;
+			int total = 0;
 			for (int i = 0; i < m_sub_icon_batch.Length; i++)
 			{
-				num += m_sub_icon_batch[i];
+				total += m_sub_icon_batch[i];
 			}
-			return num;
+			return total;
 		}
 
 		public int GetBatchNum(int index)
@@ -146,8 +146,8 @@ namespace menu
 		{
 			if (!(icon == null) && m_type == TYPE.Batch)
 			{
-				Transform transform = icon.gameObject.transform.FindChild("Label_Num");
-				UILabel label = ((!(transform != null)) ? null : transform.GetComponent<UILabel>());
+				Transform labelTransform = icon.gameObject.transform.FindChild("Label_Num");
+				UILabel label = ((!(labelTransform != null)) ? null : labelTransform.GetComponent<UILabel>());
 				if (label != null)
 				{
 					label.text = num.ToString();
@@ -244,13 +244,13 @@ namespace menu
 				{
 					// A Batch badge with no count is never made visible, so m_sub_show_count
 					// counts only shown icons.
-					bool flag = true;
+					bool visible = true;
 					if (m_type == TYPE.Batch)
 					{
-						flag = 0 < batch_num;
+						visible = 0 < batch_num;
 					}
-					m_sub_icon[sub_idx].gameObject.SetActive(flag);
-					if (flag)
+					m_sub_icon[sub_idx].gameObject.SetActive(visible);
+					if (visible)
 					{
 						m_sub_icon_visible[sub_idx] = true;
 						m_sub_show_count++;
@@ -388,8 +388,8 @@ namespace menu
 					if (m_sub_link != null)
 					{
 						int i = 0;
-						int num = m_sub_link.Length;
-						for (; i < num; i++)
+						int linkCount = m_sub_link.Length;
+						for (; i < linkCount; i++)
 						{
 							// Replays sub-badges requested before the main icon existed; clearing
 							// the flag first makes Show count each one.
