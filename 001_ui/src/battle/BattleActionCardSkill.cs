@@ -54,7 +54,7 @@ namespace battle
             BATTLE5_MEMBER_TYPE target_type = BATTLE5_MEMBER_TYPE.NONE;
             int skill_id = -1;
             SkillRoleCsvData data = null;
-            bool flag = false;
+            bool has_playlist = false;
             // Other commands leave actor and target as NONE and skill_id as -1.
             switch (this.m_rescmdgrp.cmd.cmd)
             {
@@ -82,7 +82,7 @@ namespace battle
             string action_tag = TSingleton<BattleActionMgr>.ࠚ.GetActionTag(actor_type);
             if ((data != null) && !string.IsNullOrEmpty(data.direct.playlist_name))
             {
-                flag = true;
+                has_playlist = true;
                 // Init completes only when the playlist arrives. Until then IsInitWait reports
                 // true.
                 TSingleton<BattleActionMgr>.ࠚ.GetSetPlayList(action_tag, data.direct.playlist_name, delegate (BattleActionMgr.PlayList playlist) {
@@ -92,7 +92,7 @@ namespace battle
             }
             this.m_rescmdgrp = null;
             // Returns false when there is no playlist, so Init continues synchronously.
-            return flag;
+            return has_playlist;
         }
     }
 }
