@@ -54,7 +54,7 @@ namespace battle
             BATTLE5_MEMBER_TYPE target_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.cmd[2]);
             int enemy_action_id = this.m_rescmdgrp.cmd[5];
             SkillRoleCsvData data = TSingleton<SkillDataContainer>.ࠚ.getEnemySkillRoleCsvData(enemy_action_id);
-            bool flag = false;
+            bool has_playlist = false;
             TSingleton<BattleDamageMgr>.ࠚ.setDamageData(actor_type, enemy_action_id, this.m_rescmdgrp);
             TSingleton<BattleActionMgr>.ࠚ.ActorType = actor_type;
             TSingleton<BattleActionMgr>.ࠚ.TargetType = target_type;
@@ -62,7 +62,7 @@ namespace battle
             string action_tag = TSingleton<BattleActionMgr>.ࠚ.GetActionTag(actor_type);
             if ((data != null) && !string.IsNullOrEmpty(data.direct.playlist_name))
             {
-                flag = true;
+                has_playlist = true;
                 // Init is deferred until the playlist is loaded. Without a playlist name, Init
                 // runs immediately.
                 TSingleton<BattleActionMgr>.ࠚ.GetSetPlayList(action_tag, data.direct.playlist_name, delegate (BattleActionMgr.PlayList playlist) {
@@ -72,7 +72,7 @@ namespace battle
             }
             // The group is used once and cleared.
             this.m_rescmdgrp = null;
-            return flag;
+            return has_playlist;
         }
     }
 }
