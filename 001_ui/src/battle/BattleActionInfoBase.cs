@@ -109,14 +109,14 @@ namespace battle
             if (this.m_action_info != null)
             {
                 bool is_omit = TSingleton<BattleActionMgr>.ࠚ.IsCallOmit;
-                bool flag2 = TSingleton<BattleActionMgr>.ࠚ.EventSkipMode;
+                bool is_event_skip = TSingleton<BattleActionMgr>.ࠚ.EventSkipMode;
                 // In normal mode, an action flagged not_omit_skip is dropped at once, without
                 // animating.
                 if (!is_omit && this.m_action_info.not_omit_skip)
                 {
                     this.ForceExit();
                 }
-                else if ((is_omit && this.m_action_info.omit_skip) || (flag2 && this.IsCanSkip()))
+                else if ((is_omit && this.m_action_info.omit_skip) || (is_event_skip && this.IsCanSkip()))
                 {
                     this.EndCallback();
                 }
@@ -385,12 +385,12 @@ namespace battle
                             if (!string.IsNullOrEmpty(motion_name) && (9 < motion_name.Length))
                             {
                                 string strA = motion_name.Substring(4, 4);
-                                string str3 = motion_name.Substring(9);
+                                string motion_rest = motion_name.Substring(9);
                                 string model_id = model_info.model_id;
                                 // Assumes model_id has at least 2 characters, otherwise Substring
                                 // throws.
-                                string str5 = model_id.Substring(model_id.Length - 2);
-                                vib_file_name = string.Format("mot_{0}_{1}_{2}", str5, strA, str3);
+                                string model_suffix = model_id.Substring(model_id.Length - 2);
+                                vib_file_name = string.Format("mot_{0}_{1}_{2}", model_suffix, strA, motion_rest);
                             }
                             model_info.icn.playAnimation(vib_file_name, motion_name, delegate (bool res) {
                                 if (!res)
@@ -489,11 +489,11 @@ namespace battle
                         {
                             for (int i = 0; i < Const.BATTLE5_USER_MAX; i++)
                             {
-                                BATTLE5_MEMBER_TYPE item = (BATTLE5_MEMBER_TYPE) (1 + i);
-                                BattleModelManage.ModelInfo info = model_manage.GetModelInfo(item);
+                                BATTLE5_MEMBER_TYPE member_type = (BATTLE5_MEMBER_TYPE) (1 + i);
+                                BattleModelManage.ModelInfo info = model_manage.GetModelInfo(member_type);
                                 if (info != null)
                                 {
-                                    this.m_change_hide_list.Add(item);
+                                    this.m_change_hide_list.Add(member_type);
                                     info.icn.SetActive(false);
                                 }
                             }
