@@ -324,15 +324,15 @@ namespace battle
 		/// <returns>選択手札スロット一覧.</returns>
 		public HandSlot[] getSelectHandSlots()
 		{
-			List<HandSlot> list = new List<HandSlot>();
+			List<HandSlot> slots = new List<HandSlot>();
 			for (int i = 0; i < handslots.Length; ++i) {
 				HandSlot slot = handslots[i];
 				if (slot.hand.isSelect()) {
-					list.Add(slot);
+					slots.Add(slot);
 				}
 			}
 
-			return list.ToArray();
+			return slots.ToArray();
 		}
 		/// <summary>
 		/// 決定済み手札スロット一覧を取得します.
@@ -340,7 +340,7 @@ namespace battle
 		/// <returns>決定済み手札スロット一覧.</returns>
 		public HandSlot[] getDecideHandSlots()
 		{
-			List<HandSlot> list = new List<HandSlot>();
+			List<HandSlot> slots = new List<HandSlot>();
 			for (int i = 0; i < hands_decide.decide_list.Count; ++i) {
 				HandsDecide.Decide decide = hands_decide.decide_list[i];
 				// Decisions whose card or territory can no longer be found are skipped, so the
@@ -349,10 +349,10 @@ namespace battle
 				if (slot == null) {
 					continue;
 				}
-				list.Add(slot);
+				slots.Add(slot);
 			}
 
-			return list.ToArray();
+			return slots.ToArray();
 		}
 		/// <summary>
 		/// 前回選択手札スロットを取得します.
@@ -1546,13 +1546,13 @@ namespace battle
 				/// <returns>チェインユーザー数.</returns>
 				public int getChainNum()
 				{
-					int num = 0;
+					int chain_num = 0;
 					for (int i = 0; i < Const.BATTLE5_USER_MAX; ++i) {
 						if (chains[i]) {
-							++num;
+							++chain_num;
 						}
 					}
-					return num;
+					return chain_num;
 				}
 
 				/// <summary>
