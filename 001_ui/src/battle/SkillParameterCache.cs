@@ -526,9 +526,9 @@ namespace battle
 			}
 
 			int length = Math.Min(skillInfos.Length - startIndex, max);
-			CacheSkillInfo[] array = new CacheSkillInfo[length];
-			Array.Copy(skillInfos, startIndex, array, 0, length);
-			return array;
+			CacheSkillInfo[] batch = new CacheSkillInfo[length];
+			Array.Copy(skillInfos, startIndex, batch, 0, length);
+			return batch;
 		}
 
 		private void CacheAcync(CacheSkillInfo[] skillInfos, Action callback)
@@ -561,7 +561,7 @@ namespace battle
 				return new SkillData[0];
 			}
 
-			List<SkillData> list = new List<SkillData>();
+			List<SkillData> requests = new List<SkillData>();
 			for (int i = 0; i < skillInfos.Length; i++)
 			{
 				var info = skillInfos[i];
@@ -573,9 +573,9 @@ namespace battle
 				SkillData param = new SkillData();
 				SkillCsvData skillCsvData = TSingleton<SkillDataContainer>.instance.getSkillCsvData(info.skillId);
 				BattleDefs.cnvSkillCsvData2SkillData(ref param, skillCsvData, info.level);
-				list.Add(param);
+				requests.Add(param);
 			}
-			return list.ToArray();
+			return requests.ToArray();
 		}
 
 		private void OnCacheAcync(SkillData[] requestSkills, string[] responseParameters, Action callback)
@@ -685,13 +685,13 @@ namespace battle
 				return null;
 			}
 
-			List<int> list = new List<int>();
-			list.Add(skillCsvData.skill_info_param_no);
-			AddFormatIndexUseRegex(skillCsvData.explan, list);
+			List<int> indexes = new List<int>();
+			indexes.Add(skillCsvData.skill_info_param_no);
+			AddFormatIndexUseRegex(skillCsvData.explan, indexes);
 			// Duplicates are removed and the result is sorted, which PickParametersFromString
 			// relies on. For example, skill_info_param_no 2 with "{3} and {2}" in explan gives
 			// {2,3}.
-			return GetValidIndexed(list.ToArray());
+			return GetValidIndexed(indexes.ToArray());
 		}
 
 		private static void AddFormatIndexUseRegex(string explan, List<int> indexRefs)
@@ -791,9 +791,9 @@ namespace battle
 				return null;
 			}
 
-			int[] array = indexRef.Distinct().ToArray();
-			Array.Sort(array);
-			return array;
+			int[] validIndexes = indexRef.Distinct().ToArray();
+			Array.Sort(validIndexes);
+			return validIndexes;
 		}
 
 		private static object[] CreateDummyValue()
