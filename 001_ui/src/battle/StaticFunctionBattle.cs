@@ -30,8 +30,7 @@ namespace battle
       // from (1,0) to (0,1) gives atan2(1,0)=90, returned as -90.
       float num0 = from2.x * to2.x + from2.y * to2.y;
       float num1 = from2.x * to2.y - from2.y * to2.x;
-      float num2 = -CalcAtan2Deg(num1, num0);
-      return num2;
+      return -CalcAtan2Deg(num1, num0);
     }
 
     public static float CalcAtan2Deg(float y, float x)
