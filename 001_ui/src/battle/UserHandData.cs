@@ -450,12 +450,12 @@ namespace battle
             }
             public int getChainNum()
             {
-                int num = 0;
+                int chain_num = 0;
                 for (int cha_no = 0; cha_no < Const.BATTLE5_USER_MAX; cha_no++ )
                 {
-                    if (chains[cha_no]) { num++; }
+                    if (chains[cha_no]) { chain_num++; }
                 }
-                return num;
+                return chain_num;
             }
 
             public bool isSelect()
