@@ -55,11 +55,11 @@ namespace card_filtersort
 			clear();
 			if (groupids != null)
 			{
-				List<CardGroupCsvData> list = new List<CardGroupCsvData>();
-				list.AddRange(TSingleton<CardGroupDataContainer>.Instance.getGroupCsvDatas(groupids.ToArray()));
-				for (int i = 0; i < list.Count; i++)
+				List<CardGroupCsvData> group_datas = new List<CardGroupCsvData>();
+				group_datas.AddRange(TSingleton<CardGroupDataContainer>.Instance.getGroupCsvDatas(groupids.ToArray()));
+				for (int i = 0; i < group_datas.Count; i++)
 				{
-					CardGroupCsvData cardGroupCsvData = list[i];
+					CardGroupCsvData cardGroupCsvData = group_datas[i];
 					group_id_list.Add(cardGroupCsvData.id);
 					switch (cardGroupCsvData.filter_config)
 					{
@@ -216,16 +216,16 @@ namespace card_filtersort
 				// Uses the bonus skill, falling back to the normal skill when the bonus id is 0.
 				// While a DeckSl instance exists and the card is not in arousal for the selected
 				// index, the normal skill is used instead.
-				int num = card_csvdata.GetBonusSkillID();
+				int skillid = card_csvdata.GetBonusSkillID();
 				if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null && !isArousal())
 				{
-					num = card_csvdata.GetNormalSkillID();
+					skillid = card_csvdata.GetNormalSkillID();
 				}
-				if (num == 0)
+				if (skillid == 0)
 				{
-					num = card_csvdata.GetNormalSkillID();
+					skillid = card_csvdata.GetNormalSkillID();
 				}
-				skill_csvdata = TSingleton<SkillDataContainer>.Instance.getPlayerSkillCsvData(num);
+				skill_csvdata = TSingleton<SkillDataContainer>.Instance.getPlayerSkillCsvData(skillid);
 				exSkill_csvdata = TSingleton<SkillDataContainer>.Instance.getPlayerSkillCsvData(card_csvdata.GetSupportSkillID(1));
 				// The last argument of GetCardParam is passed as 2 in both card paths.
 				ex_param = CardUtility.GetCardParam(card_csvdata, card_info.lv, card_info.love, card_info.fame, 2);
@@ -254,12 +254,12 @@ namespace card_filtersort
 			case Type.Sort:
 			case Type.Filter:
 			{
-				int num = card_csvdata.GetBonusSkillID();
-				if (num == 0)
+				int skillid = card_csvdata.GetBonusSkillID();
+				if (skillid == 0)
 				{
-					num = card_csvdata.GetNormalSkillID();
+					skillid = card_csvdata.GetNormalSkillID();
 				}
-				skill_csvdata = TSingleton<SkillDataContainer>.Instance.getPlayerSkillCsvData(num);
+				skill_csvdata = TSingleton<SkillDataContainer>.Instance.getPlayerSkillCsvData(skillid);
 				exSkill_csvdata = TSingleton<SkillDataContainer>.Instance.getPlayerSkillCsvData(card_csvdata.GetSupportSkillID(1));
 				ex_param = CardUtility.GetCardParam(card_csvdata, 1, Global.bit_and(arg_info.state_bit, 1) ? card_csvdata.love_max : 0, 1, 2);
 				arthur_type = CardUtility.GetArthurType(card_csvdata);
@@ -306,14 +306,14 @@ namespace card_filtersort
 				return;
 			}
 			exSkill_csvdata = TSingleton<SkillDataContainer>.Instance.getPlayerSkillCsvData(buddy_csvdata.skill_id.passive_skillid);
-			List<SkillCsvData> list = new List<SkillCsvData>();
-			for (int num = 0; num < buddy_csvdata.skill_id.skills.Length; num++)
+			List<SkillCsvData> skill_list = new List<SkillCsvData>();
+			for (int i = 0; i < buddy_csvdata.skill_id.skills.Length; i++)
 			{
 				// Entries can be null where a skill id has no data; the array keeps the order of
 				// skills.
-				list.Add(TSingleton<SkillDataContainer>.Instance.getPlayerSkillCsvData(buddy_csvdata.skill_id.skills[num].skillid));
+				skill_list.Add(TSingleton<SkillDataContainer>.Instance.getPlayerSkillCsvData(buddy_csvdata.skill_id.skills[i].skillid));
 			}
-			buddy_skill_csvdata = list.ToArray();
+			buddy_skill_csvdata = skill_list.ToArray();
 		}
 
 		private bool isArousal()
