@@ -36,18 +36,18 @@ namespace card_inve
 
 		public static int getInventoryViewKindBit(InventoryViewMode viewMode, InventoryStateKind state)
 		{
-			int num = 0;
-			num |= (int)viewMode;
-			return num | ((int)state << 8);
+			int viewKindBit = 0;
+			viewKindBit |= (int)viewMode;
+			return viewKindBit | ((int)state << 8);
 		}
 
 		public static InventoryStateKind getInventoryStateKindForBit(int viewKindBit)
 		{
 			// XOR 4 only changes bit 2, which the shift by 8 drops, so the result equals
 			// viewKindBit >> 8.
-			int num = viewKindBit ^ 4;
-			num >>= 8;
-			return (InventoryStateKind)num;
+			int state = viewKindBit ^ 4;
+			state >>= 8;
+			return (InventoryStateKind)state;
 		}
 	}
 }
