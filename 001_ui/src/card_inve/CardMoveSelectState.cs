@@ -37,37 +37,37 @@ namespace card_inve
 			proto.UserInfo userInfo = TSingleton<GameMgr>.Instance.userInfo;
 			// Views other than Normal and Warehouse leave both counts at 0, which takes the
 			// full-capacity branch.
-			int num = 0;
-			int num2 = 0;
+			int cardNum = 0;
+			int cardMax = 0;
 			switch (a)
 			{
 			case InventoryViewMode.Normal:
-				num = userInfo.card_container_num;
-				num2 = userInfo.card_container_max;
+				cardNum = userInfo.card_container_num;
+				cardMax = userInfo.card_container_max;
 				this.inventoryUI.numTitleLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 50, 31);
 				break;
 			case InventoryViewMode.Warehouse:
 				// The warehouse count is the total of all cards, set against card_max.
-				num = TSingleton<CardMgr>.Instance.GetAllCardNum();
-				num2 = userInfo.card_max;
+				cardNum = TSingleton<CardMgr>.Instance.GetAllCardNum();
+				cardMax = userInfo.card_max;
 				this.inventoryUI.numTitleLabel.text = StrTable.getString(StrTable.MAIN_ID.CARD_FUSION, 50, 30);
 				break;
 			}
 			// Format 10 is below capacity, 11 is at or over; e.g. 50 of 50 uses 11.
-			if (num < num2)
+			if (cardNum < cardMax)
 			{
 				this.inventoryUI.retentionLabel.text = StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 50, 10, new object[]
 				{
-					num,
-					num2
+					cardNum,
+					cardMax
 				});
 			}
 			else
 			{
 				this.inventoryUI.retentionLabel.text = StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 50, 11, new object[]
 				{
-					num,
-					num2
+					cardNum,
+					cardMax
 				});
 			}
 			this.SetInformationText(a);
