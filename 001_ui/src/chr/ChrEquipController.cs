@@ -329,8 +329,8 @@ namespace chr
 
 			// The caller's array length sets how many slots are reported, from slot 0 upward; more
 			// than 16 would throw.
-			int num = out_states.Length;
-			for (int i = 0; i < num; ++i)
+			int slotCount = out_states.Length;
+			for (int i = 0; i < slotCount; ++i)
 			{
 				AvatarPartsCsvData data = m_equip_state[(Slot)i];
 				out_states[i] = (data != null) ? data.id : 0;
