@@ -212,8 +212,8 @@ namespace chr
 							bool hasRequest	 = false;
 							bool plrOnlyFlag = true;
 
-							int num = partsIDs.Length;
-							for (int i = 0; i < num; ++i)
+							int partsCount = partsIDs.Length;
+							for (int i = 0; i < partsCount; ++i)
 							{
 								if (model.ChrEquip.RequestEquip(partsIDs[i]))
 									hasRequest = true;
