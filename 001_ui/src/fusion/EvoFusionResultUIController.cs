@@ -444,10 +444,10 @@ public class EvoFusionResultUIController : FusionResultUIController
 			TSingleton<EffectMgr>.Instance.create2DAsync("ef_Cmn_CompositeCard01", Global.ANCHOR.C, Global.LAYER.N_FX, 0f, delegate(GameObject a)
 			{
 				a.AddComponent<ParticleStopToDestroy>();
-				rhyme.rymFX component = a.GetComponent<rhyme.rymFX>();
-				if (component != null)
+				rhyme.rymFX fx = a.GetComponent<rhyme.rymFX>();
+				if (fx != null)
 				{
-					component.Wait = UnityEngine.Random.Range(0f, 0.4f);
+					fx.Wait = UnityEngine.Random.Range(0f, 0.4f);
 				}
 			});
 			play_idx++;
@@ -470,10 +470,10 @@ public class EvoFusionResultUIController : FusionResultUIController
 		TSingleton<EffectMgr>.Instance.create3DAsync(this.evoCompositeEffectNames[(int)pool.EvolutionResultJudgeType], null, 0f, delegate(GameObject a)
 		{
 			this.rarityEffect = a;
-			KeyEventInspector component = this.rarityEffect.GetComponent<KeyEventInspector>();
-			if (component != null)
+			KeyEventInspector inspector = this.rarityEffect.GetComponent<KeyEventInspector>();
+			if (inspector != null)
 			{
-				component.autoRelease(true);
+				inspector.autoRelease(true);
 			}
 		});
 		while ((sphr_anim != null && sphr_anim.isPlaying) || (cam_anim != null && cam_anim.isPlaying))
