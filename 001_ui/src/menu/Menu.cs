@@ -316,12 +316,12 @@ namespace menu
 
 			// m_menu_btn_open is only updated when the move succeeds, so it tracks the last state
 			// that actually applied.
-			bool b = OpenObj(isOpen, m_menu_btn);
-			if(b == true)
+			bool isMoved = OpenObj(isOpen, m_menu_btn);
+			if(isMoved == true)
 			{
 				m_menu_btn_open = isOpen;
 			}
-			return b;
+			return isMoved;
 		}
 
 		public bool OpenMenuBtn()
