@@ -63,11 +63,11 @@ public class Menu_BattleItem : Menu_Item {
 		if(m_sub_menu == null || m_sub_menu.Length <= 4){
 			return;
 		}
-		GameObject obj = m_sub_menu[4].gameObject;
-		if(obj == null){
+		GameObject towerTop = m_sub_menu[4].gameObject;
+		if(towerTop == null){
 			return;
 		}
-		Transform l_target = obj.transform.FindChild("Btn03");
+		Transform l_target = towerTop.transform.FindChild("Btn03");
 		if(l_target == null){
 			return;
 		}
