@@ -24,10 +24,10 @@ namespace menu
 				// kept and opened on a later callback.
 				if (base.GetComponent<Animation>() == null || !base.GetComponent<Animation>().isPlaying)
 				{
-					Menu_InOut component = m_open_object.GetComponent<Menu_InOut>();
-					if (component != null)
+					Menu_InOut inOut = m_open_object.GetComponent<Menu_InOut>();
+					if (inOut != null)
 					{
-						component.ChangeInOut(UI_InOut.ANIMATION.In);
+						inOut.ChangeInOut(UI_InOut.ANIMATION.In);
 					}
 					m_open_object = null;
 				}
