@@ -139,8 +139,7 @@ namespace battle
 			{
 				cardCsvData = null;
 			}
-			CardCsvData cardCsvData2 = cardCsvData;
-			if (cardCsvData2 == null)
+			if (cardCsvData == null)
 			{
 				return;
 			}
@@ -153,13 +152,13 @@ namespace battle
 			// write only part of the data.
 			cardBattleData.clear();
 			cardBattleData.info = info;
-			cardBattleData.csvdata = cardCsvData2;
+			cardBattleData.csvdata = cardCsvData;
 			BattleDefs.cnvCardInfo2CardData(ref cardBattleData.data, info);
 			// The support skill depends on the card's love value; the call and passive skills come
 			// straight from the card table. All three take the card level.
-			BattleDefs.cnvSkillCsvData2SkillData(ref cardBattleData.support_skill_data, CardUtility.GetSupportSkillIDForLove(cardCsvData2, info.love), info.lv);
-			BattleDefs.cnvSkillCsvData2SkillData(ref cardBattleData.call_skill_data, cardCsvData2.skill_id.call_skillid, info.lv);
-			BattleDefs.cnvSkillCsvData2SkillData(ref cardBattleData.passive_skill_data, cardCsvData2.skill_id.passive_skillid, info.lv);
+			BattleDefs.cnvSkillCsvData2SkillData(ref cardBattleData.support_skill_data, CardUtility.GetSupportSkillIDForLove(cardCsvData, info.love), info.lv);
+			BattleDefs.cnvSkillCsvData2SkillData(ref cardBattleData.call_skill_data, cardCsvData.skill_id.call_skillid, info.lv);
+			BattleDefs.cnvSkillCsvData2SkillData(ref cardBattleData.passive_skill_data, cardCsvData.skill_id.passive_skillid, info.lv);
 		}
 		public void setSphrBattleData(int index, proto.SphrInfo info)
 		{
@@ -220,8 +219,7 @@ namespace battle
 			{
 				buddyCsvData = null;
 			}
-			BuddyCsvData buddyCsvData2 = buddyCsvData;
-			if (buddyCsvData2 == null)
+			if (buddyCsvData == null)
 			{
 				return;
 			}
@@ -232,7 +230,7 @@ namespace battle
 			}
 			buddyBattleData.clear();
 			buddyBattleData.info = info;
-			buddyBattleData.csvdata = buddyCsvData2;
+			buddyBattleData.csvdata = buddyCsvData;
 			BattleDefs.cnvBuddyInfo2BuddyData(ref buddyBattleData.data, info);
 		}
 		/// <summary>
