@@ -2044,7 +2044,7 @@ namespace battle{
 				{
 					BATTLE5_BUDDY_TYPE buddy_type = (BATTLE5_BUDDY_TYPE)((int)BATTLE5_BUDDY_TYPE.BUDDY1 + buddy_index);
 					member_data.arthur.deck_data.setBuddyBattleData(
-						(int)BattleDefs.getBuddyTypeIndex( buddy_type ),
+						BattleDefs.getBuddyTypeIndex( buddy_type ),
 						buddy_infos[buddy_index] );
 					// is_can_burst is recomputed after each buddy slot, so the final value
 					// reflects the whole buddy set once the loop ends.
