@@ -308,12 +308,11 @@ namespace battle
 				} else {
 					uinfo = null;
 				}
-				proto.UserInfo uinfo2 = uinfo;
 				proto.AvatarInfo info = TSingleton<CardMgr>.instance.GetAvatarDataInfo(deck_info.arthur_type);
 				int[] deckParam = DeckUtility.GetDeckParam(deck_info);
 				data.userid = -1;
-				if (uinfo2 != null) {
-					data.userid = uinfo2.userid;
+				if (uinfo != null) {
+					data.userid = uinfo.userid;
 				}
 				data.costume_id = 0;
 				data.hp = deckParam[0];
@@ -1106,11 +1105,10 @@ namespace battle
 				} else {
 					teamBattleSoloStartReceiveData = null;
 				}
-				proto.TeamBattleSoloStartReceiveData teamBattleSoloStartReceiveData2 = teamBattleSoloStartReceiveData;
-				if (teamBattleSoloStartReceiveData2 != null) {
-					for (int i = 0; i < teamBattleSoloStartReceiveData2.battles.Length; i++) {
-						proto.TeamBattleSoloBattleInfo teamBattleSoloBattleInfo = teamBattleSoloStartReceiveData2.battles[i];
-						if (teamBattleSoloBattleInfo.play_logs != null && teamBattleSoloBattleInfo.play_logs.Length >= (int)Const.ARTHUR_TYPE_MAX) {
+				if (teamBattleSoloStartReceiveData != null) {
+					for (int i = 0; i < teamBattleSoloStartReceiveData.battles.Length; i++) {
+						proto.TeamBattleSoloBattleInfo teamBattleSoloBattleInfo = teamBattleSoloStartReceiveData.battles[i];
+						if (teamBattleSoloBattleInfo.play_logs != null && teamBattleSoloBattleInfo.play_logs.Length >= Const.ARTHUR_TYPE_MAX) {
 							for (int j = 0; j < (int)Const.BATTLE5_USER_MAX; j++) {
 								BATTLE5_MEMBER_TYPE battle5_MEMBER_TYPE = (BATTLE5_MEMBER_TYPE)(1 + j);
 								MemberData memberData = TSingleton<BattleParamMgr>.instance.getMemberData(battle5_MEMBER_TYPE);
