@@ -62,14 +62,14 @@ public class BattlePvPFunction : BattleFunctionBase
 
 		// One slot per party generation, indexed by m_battle_idx. Empty strings rather than null
 		// keep getInputCmds safe to concatenate or send before any report arrives.
-		m_input_cmds = new string[(int)BATTLE5_PARTY_GEN_NUM];
-		for (int i = 0; i < (int)BATTLE5_PARTY_GEN_NUM; i++)
+		m_input_cmds = new string[BATTLE5_PARTY_GEN_NUM];
+		for (int i = 0; i < BATTLE5_PARTY_GEN_NUM; i++)
 		{
 			m_input_cmds[i] = string.Empty;
 		}
 
-		m_enemy_dead_bits = new int[(int)BATTLE5_PARTY_GEN_NUM];
-		for (int i = 0; i < (int)BATTLE5_PARTY_GEN_NUM; i++)
+		m_enemy_dead_bits = new int[BATTLE5_PARTY_GEN_NUM];
+		for (int i = 0; i < BATTLE5_PARTY_GEN_NUM; i++)
 		{
 			m_enemy_dead_bits[i] = 0;
 		}
@@ -202,14 +202,14 @@ public class BattlePvPFunction : BattleFunctionBase
 			// Trailing NUL characters are trimmed from both parts before joining. For example,
 			// "A\0\0" and "B\0" become "AB", so padding from a fixed buffer never ends up inside
 			// the stored log.
-			m_input_cmds[(int)m_battle_idx] = m_first_input_cmd.TrimEnd(new char[] { (char)0x00 }) + cmd.TrimEnd(new char[] { (char)0x00 });
+			m_input_cmds[m_battle_idx] = m_first_input_cmd.TrimEnd(new char[] { (char)0x00 }) + cmd.TrimEnd(new char[] { (char)0x00 });
 		}
 		else
 		{
-			m_input_cmds[(int)m_battle_idx] = cmd.TrimEnd(new char[] { (char)0x00 });
+			m_input_cmds[m_battle_idx] = cmd.TrimEnd(new char[] { (char)0x00 });
 		}
 
-		m_enemy_dead_bits[(int)m_battle_idx] = enemy_dead_bit;
+		m_enemy_dead_bits[m_battle_idx] = enemy_dead_bit;
 	}
 
 	public override void updateReport()
