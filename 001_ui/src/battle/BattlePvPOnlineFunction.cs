@@ -35,14 +35,14 @@ namespace battle
     		TSingleton<BattleParamMgr>.instance.setupUserMemberdata();
     
     		//入力コマンド
-    		m_input_cmds = new string[(int)BATTLE5_PARTY_GEN_NUM];
-    		for (int i = 0; i < (int)BATTLE5_PARTY_GEN_NUM; i++)
+    		m_input_cmds = new string[BATTLE5_PARTY_GEN_NUM];
+    		for (int i = 0; i < BATTLE5_PARTY_GEN_NUM; i++)
     		{
     			m_input_cmds[i] = string.Empty;
     		}
     
-    		m_enemy_dead_bits = new int[(int)BATTLE5_PARTY_GEN_NUM];
-    		for (int i = 0; i < (int)BATTLE5_PARTY_GEN_NUM; i++)
+    		m_enemy_dead_bits = new int[BATTLE5_PARTY_GEN_NUM];
+    		for (int i = 0; i < BATTLE5_PARTY_GEN_NUM; i++)
     		{
     			m_enemy_dead_bits[i] = 0;
     		}
