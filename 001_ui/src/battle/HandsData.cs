@@ -1507,7 +1507,7 @@ namespace battle
 
 					// Setting the selection, even to false, overwrites a DECIDE state. A decided
 					// hand therefore falls back to NONE or SELECT.
-					select_state = (SELECT_STATE)(select ? SELECT_STATE.SELECT : SELECT_STATE.NONE);
+					select_state = (select ? SELECT_STATE.SELECT : SELECT_STATE.NONE);
 					return true;
 				}
 
@@ -1524,7 +1524,7 @@ namespace battle
 						return false;
 					}
 
-					select_state = (SELECT_STATE)(decide ? SELECT_STATE.DECIDE : SELECT_STATE.NONE);
+					select_state = (decide ? SELECT_STATE.DECIDE : SELECT_STATE.NONE);
 					return true;
 				}
 
