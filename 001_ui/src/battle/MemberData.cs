@@ -418,7 +418,7 @@ namespace battle
 				// parent_idx is 1-based with 0 or less meaning no parent, so subtracting one maps
 				// parent_idx 1 to ENEMY1 and parent_idx 3 to ENEMY1 + 2.
 				int idx = battle_data.data.parent_idx-1;
-				return (BATTLE5_MEMBER_TYPE)( BATTLE5_MEMBER_TYPE.ENEMY1 + idx );
+				return ( BATTLE5_MEMBER_TYPE.ENEMY1 + idx );
 			}	// getParentMemberType
 
 			
