@@ -507,14 +507,14 @@ namespace card_inve
 					m_last_select_buddyid = buddy_id;
 				}
 				{
-					fusion.CardFusionDataPool instance = TSingleton<fusion.CardFusionDataPool>.instance;
-					if (instance.IsSphere || instance.ExpMaterialList.FindIndex((CardInventorySettings.SelectedData data) => data.isSphere) >= 0)
+					fusion.CardFusionDataPool fusionPool = TSingleton<fusion.CardFusionDataPool>.instance;
+					if (fusionPool.IsSphere || fusionPool.ExpMaterialList.FindIndex((CardInventorySettings.SelectedData data) => data.isSphere) >= 0)
 					{
 						// Material view is used when only a stack card id is known, since stack
 						// cards are listed there.
 						m_inventory_settings.currentViewMode = ((m_last_select_uniqid == 0L && m_last_select_cardid != 0) ? InventoryViewMode.Material : InventoryViewMode.Sphere);
 					}
-					else if (instance.IsBuddy || instance.ExpMaterialList.FindIndex((CardInventorySettings.SelectedData data) => data.isBuddy) >= 0)
+					else if (fusionPool.IsBuddy || fusionPool.ExpMaterialList.FindIndex((CardInventorySettings.SelectedData data) => data.isBuddy) >= 0)
 					{
 						m_inventory_settings.currentViewMode = ((m_last_select_uniqid == 0L && m_last_select_cardid != 0) ? InventoryViewMode.Material : InventoryViewMode.Buddy);
 					}
@@ -550,10 +550,10 @@ namespace card_inve
 				case InventoryStateKind.SphereExpMaterialSelect:
 				case InventoryStateKind.BuddyExpMaterialSelect:
 				{
-					fusion.CardFusionDataPool instance2 = TSingleton<fusion.CardFusionDataPool>.instance;
-					if (instance2.ExpBaseUniqueID != 0L)
+					fusion.CardFusionDataPool fusionPool = TSingleton<fusion.CardFusionDataPool>.instance;
+					if (fusionPool.ExpBaseUniqueID != 0L)
 					{
-						SetListScrollPosFromUniqID(instance2.ExpBaseUniqueID);
+						SetListScrollPosFromUniqID(fusionPool.ExpBaseUniqueID);
 					}
 					break;
 				}
@@ -2059,11 +2059,11 @@ namespace card_inve
 
 		private void BatchSelectForMaterial(ui.card.BatchSelectWindow.SelectionDesc _data)
 		{
-			CardMgr instance = TSingleton<CardMgr>.instance;
-			CardDataContainer instance2 = TSingleton<CardDataContainer>.instance;
-			fusion.CardFusionDataPool instance3 = TSingleton<fusion.CardFusionDataPool>.instance;
-			long lastBaseUniqid = instance3.ExpBaseUniqueID;
-			CardInfo cardInfoFromUniqID = instance.GetCardInfoFromUniqID(lastBaseUniqid);
+			CardMgr cardMgr = TSingleton<CardMgr>.instance;
+			CardDataContainer cardDataContainer = TSingleton<CardDataContainer>.instance;
+			fusion.CardFusionDataPool fusionPool = TSingleton<fusion.CardFusionDataPool>.instance;
+			long lastBaseUniqid = fusionPool.ExpBaseUniqueID;
+			CardInfo cardInfoFromUniqID = cardMgr.GetCardInfoFromUniqID(lastBaseUniqid);
 			CardUtility.CardListInfo cardListInfo = CardUtility.GetCardListInfo(InventoryViewMode.Normal);
 			CardUtility.CardListInfo cardListInfo2 = CardUtility.GetCardListInfo(InventoryViewMode.Material);
 			List<CardInfo> candidates = new List<CardInfo>(cardListInfo.cardInfoAry);
@@ -2084,9 +2084,9 @@ namespace card_inve
 					cardIDPair.cardid = card.cardid;
 					// Skips cards that are in use and the fusion base card itself, since the base
 					// cannot also be its own material.
-					if (!instance.isUseCard(cardIDPair.uniqid, cardIDPair.cardid) && instance3.ExpBaseUniqueID != cardIDPair.uniqid)
+					if (!cardMgr.isUseCard(cardIDPair.uniqid, cardIDPair.cardid) && fusionPool.ExpBaseUniqueID != cardIDPair.uniqid)
 					{
-						CardCsvData cardCsvData = instance2.getCardCsvData(cardIDPair.cardid);
+						CardCsvData cardCsvData = cardDataContainer.getCardCsvData(cardIDPair.cardid);
 						if (cardInfoFromUniqID != null && cardCsvData.is_stack != 1 && !m_inventory_settings.IsBaseCardFameMax(cardIDPair.cardid))
 						{
 							preselectedUniqids.Add(cardIDPair.uniqid);
@@ -2105,11 +2105,11 @@ namespace card_inve
 				{
 					break;
 				}
-				if (instance.isUseCard(cardIDPair2.uniqid, cardIDPair2.cardid))
+				if (cardMgr.isUseCard(cardIDPair2.uniqid, cardIDPair2.cardid))
 				{
 					continue;
 				}
-				if (instance3.ExpBaseUniqueID != 0L && instance3.ExpBaseUniqueID == cardIDPair2.uniqid)
+				if (fusionPool.ExpBaseUniqueID != 0L && fusionPool.ExpBaseUniqueID == cardIDPair2.uniqid)
 				{
 					continue;
 				}
@@ -2135,12 +2135,12 @@ namespace card_inve
 				{
 					continue;
 				}
-				CardCsvData cardCsvData2 = instance2.getCardCsvData(cardIDPair2.cardid);
+				CardCsvData cardCsvData2 = cardDataContainer.getCardCsvData(cardIDPair2.cardid);
 				// For a stack card, the whole owned count is passed, so one list entry can select
 				// all of its copies.
 				if (cardCsvData2.is_stack == 1)
 				{
-					int cardNum = instance.GetCardNum(cardIDPair2.cardid);
+					int cardNum = cardMgr.GetCardNum(cardIDPair2.cardid);
 					m_inventory_settings.CardSelectProcess(cardIDPair2, cardNum);
 				}
 				else
