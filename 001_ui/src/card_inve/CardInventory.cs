@@ -1252,8 +1252,8 @@ namespace card_inve
 			// OnCloseSphrInfo.
 			TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.onClose -= OnCloseSphrInfo;
 			TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.onClose += OnCloseSphrInfo;
-			ARTHUR_TYPE arthur_type = (TSceneBaseBehaviourSingleton<DeckSl>.instance == null) ? default(ARTHUR_TYPE) : (ARTHUR_TYPE)TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType;
-			JOB_TYPE job_type = (TSceneBaseBehaviourSingleton<DeckSl>.instance == null) ? default(JOB_TYPE) : (JOB_TYPE)TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedJobType;
+			ARTHUR_TYPE arthur_type = (TSceneBaseBehaviourSingleton<DeckSl>.instance == null) ? default(ARTHUR_TYPE) : TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType;
+			JOB_TYPE job_type = (TSceneBaseBehaviourSingleton<DeckSl>.instance == null) ? default(JOB_TYPE) : TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedJobType;
 			TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.set(card_info, false, arthur_type, job_type);
 			switch (m_inventory_settings.currentStateKind)
 			{
