@@ -241,7 +241,7 @@ namespace chr
 
 						// プレイヤー専用データを設定したのでセット
 						model.motion_data.arthur_type = arthurType;
-						model.motion_data.costume_mask = (int)costumeID;
+						model.motion_data.costume_mask = costumeID;
 
 						// When a completion callback was set, it delivers the model later;
 						// otherwise it is delivered now.
