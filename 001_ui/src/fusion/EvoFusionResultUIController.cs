@@ -616,11 +616,11 @@ public class EvoFusionResultUIController : FusionResultUIController
 	{
 		proto.CardInfo old_card_info = TSingleton<CardFusionDataPool>.Instance.ResultCardInfo;
 		// Shows the fame-up belt only when fame changed with the evolution.
-		if (old_card_info.fame != (int)this.receiveData.base_card.fame)
+		if (old_card_info.fame != this.receiveData.base_card.fame)
 		{
 			this.fameUpWindow.SetText(StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 1, 50, new object[]
 			{
-				(int)this.receiveData.base_card.fame
+				this.receiveData.base_card.fame
 			}));
 			this.fameUpWindow.gameObject.SetActive(true);
 		}
