@@ -353,10 +353,10 @@ namespace menu {
 			soundDownloadConfirmWindow.SetBodyText(StrTable.format(StrTable.MAIN_ID.OPTION, 0, 2, System.Math.Ceiling(DownloadMgr.Reference3GTime(size) / 60.0), System.Math.Ceiling(DownloadMgr.ReferenceWifiTime(size) / 60.0)));
 
 			// disp
-			int idx = (int)System.Convert.ToInt32(this.isGameOptionFlag(GAME_OPTION_FLAG.AVATAR_MODEL));
+			int idx = System.Convert.ToInt32(this.isGameOptionFlag(GAME_OPTION_FLAG.AVATAR_MODEL));
 			this.avatarButtonGroup.SetToggleState(idx, ui.common.ToggleState.Selected, false);
 			this.changeAvatarFont(idx);
-			idx = (int)System.Convert.ToInt32(this.isGameOptionFlag(GAME_OPTION_FLAG.ARTHUR_CHANGE));
+			idx = System.Convert.ToInt32(this.isGameOptionFlag(GAME_OPTION_FLAG.ARTHUR_CHANGE));
 			this.arthurButtonGroup.SetToggleState(idx, ui.common.ToggleState.Selected, false);
 			this.changeArthurFont(idx);
 
@@ -819,13 +819,13 @@ namespace menu {
 				if (this.isDefferenceGameOptionFlag(GAME_OPTION_FLAG.AVATAR_MODEL))
 				{
 					this.avatarButtonGroup.SetToggleState(
-					(int)System.Convert.ToInt32(this.isGameOptionFlag(GAME_OPTION_FLAG.AVATAR_MODEL)),
+					System.Convert.ToInt32(this.isGameOptionFlag(GAME_OPTION_FLAG.AVATAR_MODEL)),
 					ui.common.ToggleState.Selected, true);
 				}
 				if (this.isDefferenceGameOptionFlag(GAME_OPTION_FLAG.ARTHUR_CHANGE))
 				{
 					this.arthurButtonGroup.SetToggleState(
-					(int)System.Convert.ToInt32(this.isGameOptionFlag(GAME_OPTION_FLAG.ARTHUR_CHANGE)),
+					System.Convert.ToInt32(this.isGameOptionFlag(GAME_OPTION_FLAG.ARTHUR_CHANGE)),
 					ui.common.ToggleState.Selected, true);
 				}
 			}
