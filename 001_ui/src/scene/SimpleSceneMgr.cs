@@ -411,7 +411,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
         // Native and Mono usage are summed and compared with the cache line. When system memory is
         // not high, the line becomes 0, so the cache is always cleared. OnClearCache forces one
         // clear regardless.
-        uint sum_memory = Global.getUsedMemory() + (uint)Profiler.GetMonoUsedSize();
+        uint sum_memory = Global.getUsedMemory() + Profiler.GetMonoUsedSize();
         uint cash_line = Global.getCacheLine();
         if( Global.isSystemMemoryHigh() == false )
         {
@@ -698,7 +698,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
     {
       // The callback can veto the change. It is removed after the first accepted change but stays
       // registered after a veto.
-      if (!before_change_scene_callback((int)sceneID, pageID, data, rendition))
+      if (!before_change_scene_callback(sceneID, pageID, data, rendition))
       {
         return false;
       }
@@ -717,11 +717,11 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
 
 
     // シーン切り替え
-    m_next_scene_id   = (int)sceneID;
+    m_next_scene_id   = sceneID;
     m_next_page_id    = pageID;
 
     // Even for -1, the next scene and page ids are already overwritten before false is returned.
-    if( (int)sceneID == -1 )
+    if( sceneID == -1 )
     {
       return( false );
     }
