@@ -973,10 +973,10 @@ namespace battle
 					GameObject mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
 					if ((UnityEngine.Object)mainCamera != (UnityEngine.Object)null)
 					{
-						Explore.Explore_Camera explore_Camera = mainCamera.GetComponent<Explore.Explore_Camera>();
-						if ((UnityEngine.Object)explore_Camera == (UnityEngine.Object)null)
+						Explore.Explore_Camera exploreCamera = mainCamera.GetComponent<Explore.Explore_Camera>();
+						if ((UnityEngine.Object)exploreCamera == (UnityEngine.Object)null)
 						{
-							explore_Camera = mainCamera.AddComponent<Explore.Explore_Camera>();
+							exploreCamera = mainCamera.AddComponent<Explore.Explore_Camera>();
 						}
 					}
 					for (int i = 0; i < Const.BATTLE5_USER_MAX; i++)
