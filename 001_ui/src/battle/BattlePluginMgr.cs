@@ -855,9 +855,9 @@ namespace battle
 				return;
 			}
 			for (int i = (int)(Const.BATTLE5_USER_MAX - 1); i >= 0; i--) {
-				BATTLE5_MEMBER_TYPE battle5_MEMBER_TYPE = (BATTLE5_MEMBER_TYPE)(1 + i);
-				if (BattleDefs.isPlayerMemberType(battle5_MEMBER_TYPE)) {
-					MemberData memberData = TSingleton<BattleParamMgr>.instance.getMemberData(battle5_MEMBER_TYPE);
+				BATTLE5_MEMBER_TYPE member_type = (BATTLE5_MEMBER_TYPE)(1 + i);
+				if (BattleDefs.isPlayerMemberType(member_type)) {
+					MemberData memberData = TSingleton<BattleParamMgr>.instance.getMemberData(member_type);
 					if (memberData == null) {
 						continue;
 					}
@@ -871,7 +871,7 @@ namespace battle
 						continue;
 					}
 				}
-				this.CPUCardPlay(battle5_MEMBER_TYPE);
+				this.CPUCardPlay(member_type);
 			}
 		}
 		
@@ -1110,13 +1110,13 @@ namespace battle
 						proto.TeamBattleSoloBattleInfo teamBattleSoloBattleInfo = teamBattleSoloStartReceiveData.battles[i];
 						if (teamBattleSoloBattleInfo.play_logs != null && teamBattleSoloBattleInfo.play_logs.Length >= Const.ARTHUR_TYPE_MAX) {
 							for (int j = 0; j < (int)Const.BATTLE5_USER_MAX; j++) {
-								BATTLE5_MEMBER_TYPE battle5_MEMBER_TYPE = (BATTLE5_MEMBER_TYPE)(1 + j);
-								MemberData memberData = TSingleton<BattleParamMgr>.instance.getMemberData(battle5_MEMBER_TYPE);
+								BATTLE5_MEMBER_TYPE member_type = (BATTLE5_MEMBER_TYPE)(1 + j);
+								MemberData memberData = TSingleton<BattleParamMgr>.instance.getMemberData(member_type);
 								if (memberData != null) {
 									if (memberData.arthur != null) {
 										int arthurIndex = (int)memberData.arthur.user_data.arthur_type - 1;
 										if (!string.IsNullOrEmpty(teamBattleSoloBattleInfo.play_logs[arthurIndex])) {
-											if (this.m_plugin.battle5_api_play_log_set(teamBattleSoloBattleInfo.play_logs[arthurIndex], battle5_MEMBER_TYPE)) {
+											if (this.m_plugin.battle5_api_play_log_set(teamBattleSoloBattleInfo.play_logs[arthurIndex], member_type)) {
 												memberData.arthur.playlog.play_turn = 1;
 											}
 										}
