@@ -72,7 +72,7 @@ namespace battle
 			/// Exactly DECK_CARD_MAX entries are required; CreateDeckInfo and the save/load loops
 			/// index all ten.
 			/// </summary>
-			public SimulatorCardData[] cards = new SimulatorCardData[10]{
+			public SimulatorCardData[] cards = new SimulatorCardData[DECK_CARD_MAX]{
 				new SimulatorCardData(99000050,1,0,0),
 				new SimulatorCardData(99000051,1,0,0),
 				new SimulatorCardData(99000052,1,0,0),
@@ -100,7 +100,7 @@ namespace battle
 		/// Order matters: GetSetSkillid maps an ARTHUR_TYPE to index (value - 1), so deck i must
 		/// hold type i+1.
 		/// </summary>
-		public SimulatorDeckData[] m_decks = new SimulatorDeckData[4]{
+		public SimulatorDeckData[] m_decks = new SimulatorDeckData[DECK_NUM]{
 			new SimulatorDeckData(ARTHUR_TYPE.MERCENARY),
 			new SimulatorDeckData(ARTHUR_TYPE.MILLIONAIRE),
 			new SimulatorDeckData(ARTHUR_TYPE.THIEF),
@@ -216,17 +216,17 @@ namespace battle
 				proto.CardShowReceiveData info = new proto.CardShowReceiveData();
 
 				info.cards = new proto.CardInfo[40];
-				for(int i=0; i<4; i++)
+				for(int i=0; i<DECK_NUM; i++)
 				{
-					for(int j=0; j<10; j++)
+					for(int j=0; j<DECK_CARD_MAX; j++)
 					{
-						int cur = i*10+j;
+						int cur = i*DECK_CARD_MAX+j;
 						CreateCardInfo(ref info.cards[cur], m_decks[i].cards[j]);					
 					}
 				}
 				
-				info.decks = new proto.DeckInfo[4];
-				for(int i=0; i<4; i++)
+				info.decks = new proto.DeckInfo[DECK_NUM];
+				for(int i=0; i<DECK_NUM; i++)
 				{
 					CreateDeckInfo(ref info.decks[i], m_decks[i]);
 				}
@@ -324,12 +324,12 @@ namespace battle
 				w.WriteLine("is_seed_random="+m_is_seed_random);
 				w.WriteLine("is_shuffle="+m_is_shuffle);
 				
-				for(int i=0; i<4; i++)
+				for(int i=0; i<DECK_NUM; i++)
 				{
 					w.WriteLine("deck"+i+"_arthur_type="+m_decks[i].arthur_type);
 					w.WriteLine("deck"+i+"_job_type="+m_decks[i].job_type);
 					
-					for(int j=0; j<10; j++)
+					for(int j=0; j<DECK_CARD_MAX; j++)
 					{
 						w.WriteLine("deck"+i+"_card"+j+"_id="+m_decks[i].cards[j].cardid);
 						w.WriteLine("deck"+i+"_card"+j+"_lv="+m_decks[i].cards[j].card_lv);
@@ -386,12 +386,12 @@ namespace battle
 			m_is_seed_random = int.Parse(assoc["is_seed_random"]);
 			m_is_shuffle = int.Parse(assoc["is_shuffle"]);
 			
-			for(int i=0; i<4; i++)
+			for(int i=0; i<DECK_NUM; i++)
 			{
 				m_decks[i].arthur_type = (ARTHUR_TYPE)Enum.Parse(typeof(ARTHUR_TYPE), assoc["deck"+i+"_arthur_type"]);
 				m_decks[i].job_type = (JOB_TYPE)Enum.Parse(typeof(JOB_TYPE), assoc["deck"+i+"_job_type"]);
 				
-				for(int j=0; j<10; j++)				
+				for(int j=0; j<DECK_CARD_MAX; j++)				
 				{
 					m_decks[i].cards[j].cardid = int.Parse(assoc["deck"+i+"_card"+j+"_id"]);
 					m_decks[i].cards[j].card_lv = int.Parse(assoc["deck"+i+"_card"+j+"_lv"]);
