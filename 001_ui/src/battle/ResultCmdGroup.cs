@@ -191,8 +191,8 @@ namespace battle
 				{
 					return false;
 				}
-				BATTLE5_MODE battle_MODE = TSingleton<BattleMgr>.ࠚ.battleMode;
-				bool isPvpOnline = battle_MODE == BATTLE5_MODE.PVP_ONLINE;
+				BATTLE5_MODE mode = TSingleton<BattleMgr>.ࠚ.battleMode;
+				bool isPvpOnline = mode == BATTLE5_MODE.PVP_ONLINE;
 				if (isPvpOnline)
 				{
 					return true;
