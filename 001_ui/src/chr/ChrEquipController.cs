@@ -86,7 +86,7 @@ namespace chr
 		/// </summary>
 		public static Slot GetTargetSlot(this SlotMask mask)
 		{
-			for (int i = 0; i < 16; ++i)
+			for (int i = 0; i < (int)Slot.NumElements; ++i)
 			{
 				if (IsContain(mask, (Slot)i))
 					return (Slot)i;
@@ -164,7 +164,7 @@ namespace chr
 		private void Awake()
 		{
 			// Every one of the 16 slots must have a key, or the indexer lookups below would throw.
-			for (int i = 0; i < 16; ++i)
+			for (int i = 0; i < (int)Slot.NumElements; ++i)
 			{
 				m_equip_state[(Slot)i]	= null;
 				m_equip_parts[(Slot)i]	= null;
@@ -193,7 +193,7 @@ namespace chr
 
 				m_target.ResetAll();
 
-				for (int i = 0; i < 16; ++i)
+				for (int i = 0; i < (int)Slot.NumElements; ++i)
 				{
 					Slot slot = (Slot)i;
 					if (m_equip_state[slot] != null && m_equip_state[slot].slot_mask.GetTargetSlot() == slot)
@@ -238,7 +238,7 @@ namespace chr
 				return true;
 
 			// 対象スロットに装着されているパーツを外す
-			for (int i = 0; i < 16; ++i)
+			for (int i = 0; i < (int)Slot.NumElements; ++i)
 			{
 				if (csvdata.slot_mask.IsContain((Slot)i))
 				{
@@ -247,7 +247,7 @@ namespace chr
 					AvatarPartsCsvData other = m_equip_state[(Slot)i];
 					if (other != null)
 					{
-						for (int j = 0; j < 16; ++j)
+						for (int j = 0; j < (int)Slot.NumElements; ++j)
 						{
 							if (other.slot_mask.IsContain((Slot)j))
 							{
@@ -282,7 +282,7 @@ namespace chr
 			AvatarPartsCsvData csvdata = m_equip_state[slot];
 			if (csvdata != null)
 			{
-				for (int j = 0; j < 16; ++j)
+				for (int j = 0; j < (int)Slot.NumElements; ++j)
 				{
 					if (csvdata.slot_mask.IsContain((Slot)j))
 					{
@@ -314,7 +314,7 @@ namespace chr
 		/// </summary>
 		public bool RequestRemoveAll(ref int[] out_states)	
 		{
-			for (int i = 0; i < 16; ++i)
+			for (int i = 0; i < (int)Slot.NumElements; ++i)
 			{
 				if (!RequestRemove((Slot)i, ref out_states))
 					return false;
@@ -400,7 +400,7 @@ namespace chr
 			if (null == prop)
 				return;
 
-			for (int i = 0; i < 16; ++i)
+			for (int i = 0; i < (int)Slot.NumElements; ++i)
 			{
 				if (prop.slot_mask.IsContain((Slot)i))
 				{
