@@ -148,8 +148,8 @@ public class EvoFusionResultUIController : FusionResultUIController
 		string material_name = "02_Map_Assets/Gacha/GachaUnit_01000/Sources/Materials/" + this.evoTypeMaterialNames[(int)data_pool.EvolutionResultJudgeType];
 		ServiceLocator<FileLoader>.Instance.loadAsync(material_name, delegate(string a_path, UnityEngine.Object a_obj)
 		{
-			Renderer[] componentsInChildren = this.gachaSphereObject.GetComponentsInChildren<Renderer>();
-			foreach (Renderer renderer in componentsInChildren)
+			Renderer[] renderers = this.gachaSphereObject.GetComponentsInChildren<Renderer>();
+			foreach (Renderer renderer in renderers)
 			{
 				renderer.material = (a_obj as Material);
 			}
