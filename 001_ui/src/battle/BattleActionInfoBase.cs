@@ -205,13 +205,13 @@ namespace battle
                 {
                     // Player member types are numbered 1 to BATTLE5_USER_MAX, matching
                     // player_infos by index.
-                    for (int num2 = 0; num2 < Const.BATTLE5_USER_MAX; num2++)
+                    for (int player_index = 0; player_index < Const.BATTLE5_USER_MAX; player_index++)
                     {
-                        none = (BATTLE5_MEMBER_TYPE) (1 + num2);
+                        none = (BATTLE5_MEMBER_TYPE) (1 + player_index);
                         model_info = model_manage.GetModelInfo(none);
                         if ((model_info != null) && !(model_info.icn == null))
                         {
-                            if (this.m_action_info.player_infos[num2].hide)
+                            if (this.m_action_info.player_infos[player_index].hide)
                             {
                                 this.m_change_hide_list.Add(none);
                                 model_info.icn.SetActive(false);
@@ -222,8 +222,8 @@ namespace battle
                                 // may fire synchronously.
                                 this.m_entry_end_callback_num++;
                                 this.m_callback_entry_list.Add(none);
-                                string name = this.m_action_info.player_infos[num2].anim;
-                                string event_anim_name = this.m_action_info.player_infos[num2].event_anim;
+                                string name = this.m_action_info.player_infos[player_index].anim;
+                                string event_anim_name = this.m_action_info.player_infos[player_index].event_anim;
                                 BATTLE5_MEMBER_TYPE local_model_type = none;
 
                                 Action<bool> res_ca = delegate (bool res)
