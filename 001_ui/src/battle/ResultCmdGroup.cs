@@ -218,8 +218,8 @@ namespace battle
 				int count = this.res_cmd_list.Count;
 				while (i < count)
 				{
-					ResultCmd resultCmd2 = this.res_cmd_list[i];
-					bool isMatch = resultCmd2.cmd == resultCmd;
+					ResultCmd entry = this.res_cmd_list[i];
+					bool isMatch = entry.cmd == resultCmd;
 					if (isMatch)
 					{
 						return true;
