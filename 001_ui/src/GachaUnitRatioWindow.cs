@@ -57,7 +57,7 @@ public class GachaUnitRatioWindow : ui.cmn.CmnWindowBase
 		if(stepup_count>0){
 			// Step-up gachas get a prefix naming the step; variant 2 is used on the last step, 1
 			// otherwise.
-			titleText = StrTable.format((StrTable.MAIN_ID)211, 100, (is_last_step)?2:1, stepup_count);
+			titleText = StrTable.format(StrTable.MAIN_ID.GACHA, 100, (is_last_step)?2:1, stepup_count);
 		}
 		titleText += StrTable.format(StrTable.MAIN_ID.GACHA, 100);
 		m_window_title_lbl.text = titleText;
@@ -72,7 +72,7 @@ public class GachaUnitRatioWindow : ui.cmn.CmnWindowBase
 				msg = string.Empty;
 				msg += StrTable.format(StrTable.MAIN_ID.GACHA, 110, 0, gacha_name);
 				if(stepup_count>0){
-					msg += StrTable.format((StrTable.MAIN_ID)211, 110, (is_last_step)?4:3, stepup_count);
+					msg += StrTable.format(StrTable.MAIN_ID.GACHA, 110, (is_last_step)?4:3, stepup_count);
 					msg += StrTable.format(StrTable.MAIN_ID.GACHA, 110, 5);
 				}
 				msg += StrTable.format(StrTable.MAIN_ID.GACHA, 110, 1);

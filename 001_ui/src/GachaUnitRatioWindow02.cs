@@ -57,7 +57,7 @@ public class GachaUnitRatioWindow02 : ui.cmn.CmnWindowBase
 			bool is_last_step = (gacha_info.is_last_step==1)?true:false;
 
 			if(stepup_count>0){
-				titleText = StrTable.format((StrTable.MAIN_ID)211, 100, (is_last_step)?2:1, stepup_count);
+				titleText = StrTable.format(StrTable.MAIN_ID.GACHA, 100, (is_last_step)?2:1, stepup_count);
 			}
 			titleText += StrTable.format(StrTable.MAIN_ID.GACHA, 100);
 			m_window_title_lbl.text = titleText;
@@ -84,7 +84,7 @@ public class GachaUnitRatioWindow02 : ui.cmn.CmnWindowBase
 				msg += StrTable.format(StrTable.MAIN_ID.GACHA, 110, 2, lineup_name, select_num);
 			}
 			if(stepup_count>0){
-				msg += StrTable.format((StrTable.MAIN_ID)211, 110, (is_last_step)?4:3, stepup_count);
+				msg += StrTable.format(StrTable.MAIN_ID.GACHA, 110, (is_last_step)?4:3, stepup_count);
 				msg += StrTable.format(StrTable.MAIN_ID.GACHA, 110, 5);
 			}
 			msg += StrTable.format(StrTable.MAIN_ID.GACHA, 110, 1);

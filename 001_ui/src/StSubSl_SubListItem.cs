@@ -279,8 +279,8 @@ public class StSubSl_SubListItem : ui.common.DynamicPickerItem
     {
         // 表示するメッセージを作成
         string mes      = StrTable.convTag( stSubSectionInfo.stories[m_index].unlock_text );
-        string title    = StrTable.getString( (StrTable.MAIN_ID)111, 10, 20 );
-        string str      = StrTable.getString( (StrTable.MAIN_ID)100, 0, 12 );
+        string title    = StrTable.getString( StrTable.MAIN_ID.STORY, 10, 20 );
+        string str      = StrTable.getString( StrTable.MAIN_ID.COMMON, 0, 12 );
         TSingleton<DialogMgr>.Instance.openOneBtnDialog(title, mes, str);
     }
 

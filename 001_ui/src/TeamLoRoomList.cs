@@ -84,7 +84,7 @@ public class TeamLoRoomList : UI_InOutObject
 		this.m_picker.setItemIndex(0);
 
 		// The empty-list message says the deck was the reason when any room was filtered out.
-		this.m_brank_lbl.text = StrTable.getString((StrTable.MAIN_ID)200, 20, _isDeck ? 111 : 110);
+		this.m_brank_lbl.text = StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, _isDeck ? 111 : 110);
 		this.m_brank_obj.gameObject.SetActive(_num == 0);
 	}
 }
