@@ -45,50 +45,50 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	protected override void OnDestroy()
 	{
-		if ((UnityEngine.Object) this.m_stage_info_window != (UnityEngine.Object) null)
+		if (this.m_stage_info_window != null)
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object) this.m_stage_info_window.gameObject);
+			UnityEngine.Object.Destroy(this.m_stage_info_window.gameObject);
 			this.m_stage_info_window = (TeamSlStDropInfoWindow) null;
 		}
-		if ((UnityEngine.Object) this.m_defeat_ranking_window != (UnityEngine.Object) null)
+		if (this.m_defeat_ranking_window != null)
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object) this.m_defeat_ranking_window.gameObject);
+			UnityEngine.Object.Destroy(this.m_defeat_ranking_window.gameObject);
 			this.m_defeat_ranking_window = (TeamSlStDefeatRankingWindow) null;
 		}
-		if ((UnityEngine.Object) this.m_petit_raid_reward_window != (UnityEngine.Object) null)
+		if (this.m_petit_raid_reward_window != null)
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object) this.m_petit_raid_reward_window.gameObject);
+			UnityEngine.Object.Destroy(this.m_petit_raid_reward_window.gameObject);
 			this.m_petit_raid_reward_window = (TeamSlStPetitRaidRewardWindow) null;
 		}
-		if ((UnityEngine.Object) this.m_item_use_window != (UnityEngine.Object) null)
+		if (this.m_item_use_window != null)
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object) this.m_item_use_window.gameObject);
+			UnityEngine.Object.Destroy(this.m_item_use_window.gameObject);
 			this.m_item_use_window = (ui.cmn.CmnWindowItemUse) null;
 		}
-		if ((UnityEngine.Object) this.m_boss_key_use_window != (UnityEngine.Object) null)
+		if (this.m_boss_key_use_window != null)
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object) this.m_boss_key_use_window.gameObject);
+			UnityEngine.Object.Destroy(this.m_boss_key_use_window.gameObject);
 			this.m_boss_key_use_window = (ui.cmn.CmnWindow02) null;
 		}
-		if ((UnityEngine.Object) this.m_boss_key_not_have_window != (UnityEngine.Object) null)
+		if (this.m_boss_key_not_have_window != null)
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object) this.m_boss_key_not_have_window.gameObject);
+			UnityEngine.Object.Destroy(this.m_boss_key_not_have_window.gameObject);
 			this.m_boss_key_not_have_window = (ui.cmn.CmnWindow06) null;
 		}
-		if ((UnityEngine.Object) this.m_push_set_window != (UnityEngine.Object) null)
+		if (this.m_push_set_window != null)
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object) this.m_push_set_window.gameObject);
+			UnityEngine.Object.Destroy(this.m_push_set_window.gameObject);
 			this.m_push_set_window = (ui.cmn.CmnWindow02) null;
 		}
-		if ((UnityEngine.Object) this.m_item_info_window != (UnityEngine.Object) null)
+		if (this.m_item_info_window != null)
 		{
 			// Destroys the whole GameObject, as with the other windows.
-			UnityEngine.Object.Destroy((UnityEngine.Object) this.m_item_info_window.gameObject);
+			UnityEngine.Object.Destroy(this.m_item_info_window.gameObject);
 			this.m_item_info_window = (GachaLineupItemInfoWindow) null;
 		}
-		if ((UnityEngine.Object) this.m_limit_card_info_window != (UnityEngine.Object) null)
+		if (this.m_limit_card_info_window != null)
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object) this.m_limit_card_info_window.gameObject);
+			UnityEngine.Object.Destroy(this.m_limit_card_info_window.gameObject);
 			this.m_limit_card_info_window = (TeamSlStDeckLimitCardInfoWindow) null;
 		}
 		if (this.m_stage_select_scriptor != null)
@@ -105,8 +105,8 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			this.m_floor_select_scriptor.release();
 			this.m_floor_select_scriptor = (Scriptor) null;
 		}
-		if ((UnityEngine.Object) ui.cmn.CmnChallengeConfirmWindow.instance != (UnityEngine.Object) null)
-			UnityEngine.Object.Destroy((UnityEngine.Object) ui.cmn.CmnChallengeConfirmWindow.instance.gameObject);
+		if (ui.cmn.CmnChallengeConfirmWindow.instance != null)
+			UnityEngine.Object.Destroy(ui.cmn.CmnChallengeConfirmWindow.instance.gameObject);
 		// StoryMgr is kept when the scene entered is 11 (Story). In every other case it is released with
 		// this screen.
 		if (TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != 11 && TSingleton<StoryMgr>.instance != null)
@@ -349,17 +349,17 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			// values are zero; the return is never taken.
 			if (isPush != 0 || gameMgr.PushOptionInfo.enable_flag != 0)
 				return;
-			if ((UnityEngine.Object) this.m_push_set_window == (UnityEngine.Object) null)
+			if (this.m_push_set_window == null)
 			{
 				TSingleton<ScreenEffectMgr>.instance.createWall();
 				UIMgr.create2DAsync("Cmn_Window02", Global.ANCHOR.C, Global.LAYER.N, new System.Action<GameObject>((GameObject i_result) =>
 				{
 					TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
-					if ((UnityEngine.Object) i_result == (UnityEngine.Object) null)
+					if (i_result == null)
 						return;
 					this.m_push_set_window = i_result.GetComponent<ui.cmn.CmnWindow02>();
 					i_result.SetActive(false);
-					if ((UnityEngine.Object) this.m_push_set_window == (UnityEngine.Object) null)
+					if (this.m_push_set_window == null)
 						return;
 					this.OnOpenPushSetWindow();
 				}), (object) this);
@@ -402,12 +402,12 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		else if (this.page == TeamSlSt.PAGE.MIDDLE_ITEM)
 		{
 			this.m_middle_item_list.Open((System.Action) null);
-			if (TSingleton<TeamBtMgr>.instance.mbossGrpInfo.stage_type != 0 && (UnityEngine.Object) this.m_info_controler != (UnityEngine.Object) null)
+			if (TSingleton<TeamBtMgr>.instance.mbossGrpInfo.stage_type != 0 && this.m_info_controler != null)
 				this.m_info_controler.Open();
 		}
 		// The ranking window stays open across Close and Open. It is only reactivated here if it
 		// was open but inactive.
-		if ((UnityEngine.Object) this.m_defeat_ranking_window != (UnityEngine.Object) null && this.m_defeat_ranking_window.is_open && !this.m_defeat_ranking_window.gameObject.activeSelf)
+		if (this.m_defeat_ranking_window != null && this.m_defeat_ranking_window.is_open && !this.m_defeat_ranking_window.gameObject.activeSelf)
 			this.m_defeat_ranking_window.gameObject.SetActive(true);
 		this.SetMenuTitle();
 	}
@@ -431,7 +431,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			this.m_key_schedule_btns.Close((System.Action) null);
 		if (this.m_reserve_btn.is_open)
 			this.m_reserve_btn.Close((System.Action) null);
-		if ((UnityEngine.Object) this.m_info_controler != (UnityEngine.Object) null)
+		if (this.m_info_controler != null)
 			this.m_info_controler.Close();
 		if (this.m_stage_select_scriptor != null)
 			this.m_stage_select_scriptor.pause(false);
@@ -543,33 +543,33 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 				if (this.m_select_buff_data == null)
 				{
 					this.m_select_buff_data = TSingleton<UserBuffDataContainer>.instance.getUserBuffCsvData(middleItemData.user_buff_id[0]);
-					if ((UnityEngine.Object) this.m_boss_key_not_have_window == (UnityEngine.Object) null)
+					if (this.m_boss_key_not_have_window == null)
 					{
 						TSingleton<ScreenEffectMgr>.instance.createWall();
 						UIMgr.create2DAsync("Cmn_Window06", Global.ANCHOR.C, Global.LAYER.N, new System.Action<GameObject>((GameObject i_result) =>
 						{
 							TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
-							if ((UnityEngine.Object) i_result == (UnityEngine.Object) null)
+							if (i_result == null)
 								return;
 							this.m_boss_key_not_have_window = i_result.GetComponent<ui.cmn.CmnWindow06>();
-							if ((UnityEngine.Object) this.m_boss_key_not_have_window != (UnityEngine.Object) null)
+							if (this.m_boss_key_not_have_window != null)
 								this.OnOpenNotHaveBossKeyWindow();
 						}), (object) this);
 					}
 					else
 						this.OnOpenNotHaveBossKeyWindow();
 				}
-				else if ((UnityEngine.Object) this.m_boss_key_use_window == (UnityEngine.Object) null)
+				else if (this.m_boss_key_use_window == null)
 				{
 					TSingleton<ScreenEffectMgr>.instance.createWall();
 					UIMgr.create2DAsync("Cmn_Window02", Global.ANCHOR.C, Global.LAYER.N, new System.Action<GameObject>((GameObject i_result) =>
 					{
 						TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
-						if ((UnityEngine.Object) i_result == (UnityEngine.Object) null)
+						if (i_result == null)
 							return;
 						this.m_boss_key_use_window = i_result.GetComponent<ui.cmn.CmnWindow02>();
 						i_result.SetActive(false);
-						if ((UnityEngine.Object) this.m_boss_key_use_window == (UnityEngine.Object) null)
+						if (this.m_boss_key_use_window == null)
 							return;
 						this.OnOpenLockInfoWindow();
 					}), (object) this);
@@ -596,16 +596,16 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 							return;
 						this.me_next_callback();
 					}
-					else if ((UnityEngine.Object) this.m_item_use_window == (UnityEngine.Object) null)
+					else if (this.m_item_use_window == null)
 					{
 						TSingleton<ScreenEffectMgr>.instance.createWall();
 						UIMgr.create2DAsync("Cmn_WindowItemUse", Global.ANCHOR.C, Global.LAYER.N, new System.Action<GameObject>((GameObject i_result) =>
 						{
 							TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
-							if ((UnityEngine.Object) i_result == (UnityEngine.Object) null)
+							if (i_result == null)
 								return;
 							this.m_item_use_window = i_result.GetComponent<ui.cmn.CmnWindowItemUse>();
-							if ((UnityEngine.Object) this.m_item_use_window == (UnityEngine.Object) null)
+							if (this.m_item_use_window == null)
 								return;
 							this.m_item_use_window.Open(ITEM_TYPE.BP_HEAL);
 						}), (object) this);
@@ -622,7 +622,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		// Back is swallowed while a reward or drop-info window is open, so that window handles it.
 		if (this.IsOpenRewardWindow())
 			return;
-		if ((UnityEngine.Object) this.m_stage_info_window != (UnityEngine.Object) null && this.m_stage_info_window.is_open)
+		if (this.m_stage_info_window != null && this.m_stage_info_window.is_open)
 			return;
 		switch (TSingleton<TeamBtMgr>.instance.mbossType)
 		{
@@ -681,16 +681,16 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			}
 			else
 			{
-				if ((UnityEngine.Object) this.m_stage_info_window == (UnityEngine.Object) null)
+				if (this.m_stage_info_window == null)
 				{
 					TSingleton<ScreenEffectMgr>.instance.createWall();
 					UIMgr.create2DAsync("TeamSlSt_StageInfo", Global.ANCHOR.C, Global.LAYER.N, new System.Action<GameObject>((GameObject i_result) =>
 					{
 						TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
-						if ((UnityEngine.Object) i_result == (UnityEngine.Object) null)
+						if (i_result == null)
 							return;
 						this.m_stage_info_window = i_result.GetComponent<TeamSlStDropInfoWindow>();
-						if ((UnityEngine.Object) this.m_stage_info_window == (UnityEngine.Object) null)
+						if (this.m_stage_info_window == null)
 							return;
 						if (close_callback != null)
 							this.m_stage_info_window.preCloseCallback += close_callback;
@@ -705,16 +705,16 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	public void OpenDefeatRankingWindow()
 	{
-		if ((UnityEngine.Object) this.m_defeat_ranking_window == (UnityEngine.Object) null)
+		if (this.m_defeat_ranking_window == null)
 		{
 			TSingleton<ScreenEffectMgr>.instance.createWall();
 			UIMgr.create2DAsync("TeamSlSt_DefeatRanking", Global.ANCHOR.C, Global.LAYER.N, new System.Action<GameObject>((GameObject i_result) =>
 			{
 				TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
-				if ((UnityEngine.Object) i_result == (UnityEngine.Object) null)
+				if (i_result == null)
 					return;
 				this.m_defeat_ranking_window = i_result.GetComponent<TeamSlStDefeatRankingWindow>();
-				if ((UnityEngine.Object) this.m_defeat_ranking_window == (UnityEngine.Object) null)
+				if (this.m_defeat_ranking_window == null)
 					return;
 				this.OnOpenDefeatRankingWindow();
 			}), (object) this);
@@ -725,16 +725,16 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	public void OpenPetitRaidRewardWindow(proto.TeamBattleScoreRewardLineupReceiveData lineup_data, proto.TeamBattleBossInfo boss_info, proto.TeamBattleBossGroupInfo boss_group_info)
 	{
-		if ((UnityEngine.Object) this.m_petit_raid_reward_window == (UnityEngine.Object) null)
+		if (this.m_petit_raid_reward_window == null)
 		{
 			TSingleton<ScreenEffectMgr>.instance.createWall();
 			UIMgr.create2DAsync("TeamSlSt_RewardWindow", Global.ANCHOR.C, Global.LAYER.N, new System.Action<GameObject>((GameObject i_result) =>
 			{
 				TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
-				if ((UnityEngine.Object) i_result == (UnityEngine.Object) null)
+				if (i_result == null)
 					return;
 				this.m_petit_raid_reward_window = i_result.GetComponent<TeamSlStPetitRaidRewardWindow>();
-				if ((UnityEngine.Object) this.m_petit_raid_reward_window == (UnityEngine.Object) null)
+				if (this.m_petit_raid_reward_window == null)
 					return;
 				this.OnOpenPetitRaidRewardWindow(lineup_data, boss_info, boss_group_info);
 			}), (object) this);
@@ -745,15 +745,15 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	public void OpenDeckLimitCardListWindow(proto.DeckLimitCardShowReceiveData data)
 	{
-		if ((UnityEngine.Object) this.m_limit_card_info_window == (UnityEngine.Object) null)
+		if (this.m_limit_card_info_window == null)
 		{
 			// Unlike the other windows, this load raises no input wall.
 			UIMgr.create2DAsync("TeamSlSt_CardInfoWindow", Global.ANCHOR.C, Global.LAYER.N, new System.Action<GameObject>((GameObject i_result) =>
 			{
-				if ((UnityEngine.Object) i_result == (UnityEngine.Object) null)
+				if (i_result == null)
 					return;
 				this.m_limit_card_info_window = i_result.GetComponent<TeamSlStDeckLimitCardInfoWindow>();
-				if ((UnityEngine.Object) this.m_limit_card_info_window == (UnityEngine.Object) null)
+				if (this.m_limit_card_info_window == null)
 					return;
 				this.m_limit_card_info_window.setCardInfoList(data.cards);
 				// Closing the card list reopens the stage info for the current selection.
@@ -769,7 +769,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	public bool isOpenPetitRaidRewardWindow()
 	{
-		if ((UnityEngine.Object) this.m_petit_raid_reward_window == (UnityEngine.Object) null)
+		if (this.m_petit_raid_reward_window == null)
 			return false;
 		return this.m_petit_raid_reward_window.is_open;
 	}
@@ -779,7 +779,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 		switch ((REWARD_TYPE) reward_info.type)
 		{
 		case REWARD_TYPE.SPHR:
-			if ((UnityEngine.Object) TSceneBaseBehaviourSingleton<SphrInfoScene>.instance != (UnityEngine.Object) null)
+			if (TSceneBaseBehaviourSingleton<SphrInfoScene>.instance != null)
 			{
 				TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.OpenFromSphrID(reward_info.reward_typeid);
 				break;
@@ -787,7 +787,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			break;
 		case REWARD_TYPE.CARD_STACK:
 		case REWARD_TYPE.CARD:
-			if ((UnityEngine.Object) TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance != (UnityEngine.Object) null)
+			if (TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance != null)
 			{
 				TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.set(reward_info, false);
 				TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.open(ui.cardinfo.CardInfoWindow.DECIDEBTN_TYPE.HOWTO_SINGLE, false, true, 0, ui.cardinfo.CardInfoWindow.BACKBTN_TYPE.BACK, ui.cardinfo.CardInfoStatus.DISP_TYPE.NONE);
@@ -795,14 +795,14 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			}
 			break;
 		case REWARD_TYPE.BUDDY:
-			if ((UnityEngine.Object) TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance != (UnityEngine.Object) null)
+			if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance != null)
 			{
 				TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.OpenFromBuddyID(reward_info.reward_typeid);
 				break;
 			}
 			break;
 		default:
-			if ((UnityEngine.Object) this.m_item_info_window == (UnityEngine.Object) null)
+			if (this.m_item_info_window == null)
 			{
 				// This uses wall and clearWall instead of createWall and clearCreateWall, unlike
 				// the other async loads.
@@ -810,14 +810,14 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 				UIMgr.create2DAsync("Gacha_WindowInfo", Global.ANCHOR.C, Global.LAYER.N, new System.Action<GameObject>((GameObject i_result) =>
 				{
 					TSingleton<ScreenEffectMgr>.instance.clearWall();
-					if ((UnityEngine.Object) i_result == (UnityEngine.Object) null)
+					if (i_result == null)
 						return;
 					this.m_item_info_window = i_result.GetComponent<GachaLineupItemInfoWindow>();
-					if ((UnityEngine.Object) this.m_item_info_window == (UnityEngine.Object) null)
+					if (this.m_item_info_window == null)
 					{
 						// A loaded object without the expected component is destroyed so it does
 						// not linger on screen.
-						UnityEngine.Object.Destroy((UnityEngine.Object) i_result);
+						UnityEngine.Object.Destroy(i_result);
 					}
 					else
 					{
@@ -834,9 +834,9 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	public bool IsOpenRewardWindow()
 	{
-		if ((UnityEngine.Object) TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance != (UnityEngine.Object) null && TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.isOpen())
+		if (TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance != null && TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.isOpen())
 			return true;
-		if ((UnityEngine.Object) this.m_item_info_window != (UnityEngine.Object) null && this.m_item_info_window.is_open)
+		if (this.m_item_info_window != null && this.m_item_info_window.is_open)
 			return true;
 		return false;
 	}
@@ -844,14 +844,14 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 	public void OpenChallengeConfirmWindow(System.Action close_callback = null)
 	{
 		this.m_middle_item_list.UpdateListItems();
-		if ((UnityEngine.Object) ui.cmn.CmnChallengeConfirmWindow.instance == (UnityEngine.Object) null)
+		if (ui.cmn.CmnChallengeConfirmWindow.instance == null)
 		{
 			TSingleton<ScreenEffectMgr>.instance.createWall();
 			// The confirm window is found through its static instance after loading, not through
 			// i_result. The wall raised above is not cleared in this callback.
 			UIMgr.create2DAsync("Cmn_ChallengeConfirmWindow", Global.ANCHOR.C, Global.LAYER.N, (System.Action<GameObject>) (i_result =>
 			{
-				if ((UnityEngine.Object) i_result == (UnityEngine.Object) null)
+				if (i_result == null)
 					return;
 				this.OnOpenChallengeConfirmWindow(close_callback);
 			}), (object) this);
@@ -862,9 +862,9 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
 	public bool IsOpenChallengeConfirmWindow()
 	{
-		if ((UnityEngine.Object) TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance != (UnityEngine.Object) null && TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.isOpen())
+		if (TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance != null && TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.isOpen())
 			return true;
-		if ((UnityEngine.Object) ui.cmn.CmnChallengeConfirmWindow.instance != (UnityEngine.Object) null && ui.cmn.CmnChallengeConfirmWindow.instance.is_open)
+		if (ui.cmn.CmnChallengeConfirmWindow.instance != null && ui.cmn.CmnChallengeConfirmWindow.instance.is_open)
 			return true;
 		return false;
 	}
@@ -1001,7 +1001,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			this.m_stage_select_scriptor.pause(false);
 		if (this.m_floor_select_scriptor != null)
 			this.m_floor_select_scriptor.pause(false);
-		if ((UnityEngine.Object) this.m_info_controler != (UnityEngine.Object) null)
+		if (this.m_info_controler != null)
 			this.m_info_controler.Close();
 		switch (i_page)
 		{
@@ -1060,7 +1060,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			}
 			// stage_type non-zero marks groups that show the info controller on the difficulty
 			// page. Open checks it the same way.
-			if (TSingleton<TeamBtMgr>.instance.mbossGrpInfo.stage_type != 0 && (UnityEngine.Object) this.m_info_controler != (UnityEngine.Object) null)
+			if (TSingleton<TeamBtMgr>.instance.mbossGrpInfo.stage_type != 0 && this.m_info_controler != null)
 				this.m_info_controler.Open();
 			break;
 		}

@@ -806,7 +806,7 @@ namespace battle
 		protected virtual bool createMgrInstance()
 		{
 			GameObject mgrWorkObject = ((Component)ServiceLocator<BattleMgrWork>.instance).gameObject;
-			if ((UnityEngine.Object)mgrWorkObject == (UnityEngine.Object)null)
+			if (mgrWorkObject == null)
 			{
 				return false;
 			}
@@ -828,10 +828,10 @@ namespace battle
 				{
 					TSingleton<BattleDamageMgr>.Instance.initialize();
 				}
-				if ((UnityEngine.Object)BattleManageBase<BattleFieldSetter>.instance == (UnityEngine.Object)null)
+				if (BattleManageBase<BattleFieldSetter>.instance == null)
 				{
 					mgrWorkObject.AddComponent<BattleFieldSetter>();
-					if ((UnityEngine.Object)BattleManageBase<BattleFieldSetter>.instance == (UnityEngine.Object)null)
+					if (BattleManageBase<BattleFieldSetter>.instance == null)
 					{
 						return false;
 					}
@@ -971,10 +971,10 @@ namespace battle
 						model.AnimRateControl.ChangeRate(BattleDefs.getBattleGameSpeed(), 0f, null);
 					}
 					GameObject mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
-					if ((UnityEngine.Object)mainCamera != (UnityEngine.Object)null)
+					if (mainCamera != null)
 					{
 						Explore.Explore_Camera exploreCamera = mainCamera.GetComponent<Explore.Explore_Camera>();
-						if ((UnityEngine.Object)exploreCamera == (UnityEngine.Object)null)
+						if (exploreCamera == null)
 						{
 							exploreCamera = mainCamera.AddComponent<Explore.Explore_Camera>();
 						}
@@ -991,7 +991,7 @@ namespace battle
 							costumeId = memberData.arthur.buddymodel_csvdata.id;
 						}
 						ui.battle.ArthurPanelBase arthurPanel = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.getArthurPanel(btype);
-						if ((UnityEngine.Object)arthurPanel != (UnityEngine.Object)null)
+						if (arthurPanel != null)
 						{
 							arthurPanel.setCostume(costumeId);
 						}
@@ -1073,7 +1073,7 @@ namespace battle
 						fieldSetter.SettingPlayer(0, memberType, memberData2.arthur.user_data.arthur_type, costume_id, avatarPartsIds, false, delegate
 						{
 							ui.battle.ArthurPanelBase arthurPanel = TMonoBehaviourSingleton<ui.battle.ArthurPanelSet>.Instance.getArthurPanel(memberType);
-							if ((UnityEngine.Object)arthurPanel != (UnityEngine.Object)null)
+							if (arthurPanel != null)
 							{
 								arthurPanel.setCostume(costume_id);
 							}
