@@ -180,7 +180,7 @@ public class BattleDirectionPvP : BattleDirectionBase
 					}
 
 					//演出リストに突っ込む
-					m_direct_list.Add( (ScriptorBase)scriptor );
+					m_direct_list.Add( scriptor );
 					scriptor.start( false, _cbActionDirectEnd );
 
 					return;
@@ -309,7 +309,7 @@ public class BattleDirectionPvP : BattleDirectionBase
 			scriptor.setValue( DIRECT_ENEMY_ARTHUR_NAME, new ScriptorVariableInt( (int)enemy_arthur_type ) );
 
 			//演出リストに突っ込む
-			m_direct_list.Add( (ScriptorBase)scriptor );
+			m_direct_list.Add( scriptor );
 			scriptor.start( false, cbBattleStartDirectEnd );
 		}
 		else{
@@ -340,13 +340,13 @@ public class BattleDirectionPvP : BattleDirectionBase
 			ui.battle.Enemy enemy	= TMonoBehaviourSingleton<ui.battle.EnemySet>.instance.enemyList[i];
 
 			//モデル表示
-			((Component)enemy).gameObject.SetActive( true );
+			enemy.gameObject.SetActive( true );
 
 			//エネミーUI表示
 			if( enemy.hpset != null ){
-				((Component)enemy.hpset).gameObject.SetActive( true );
-				((Component)enemy.hpset).GetComponent<Animation>().Stop();
-				((Component)enemy.hpset).GetComponent<Animation>().Play( ENHP_IN00_ANIM_NAME );
+				enemy.hpset.gameObject.SetActive( true );
+				enemy.hpset.GetComponent<Animation>().Stop();
+				enemy.hpset.GetComponent<Animation>().Play( ENHP_IN00_ANIM_NAME );
 			}
 		}
 	}
@@ -517,7 +517,7 @@ public class BattleDirectionPvP : BattleDirectionBase
 							scriptor.setValue( DIRECT_TURN_LIMIT_NUM_VALUE_NAME, new ScriptorVariableInt( TSingleton<battle.BattleParamMgr>.instance.limit_turn ) );
 
 							//演出リストに突っ込む
-							m_direct_list.Add( (ScriptorBase)scriptor );
+							m_direct_list.Add( scriptor );
 							scriptor.start( false, cbActionDirectEnd );
 							is_exec = true;
 						}
@@ -537,7 +537,7 @@ public class BattleDirectionPvP : BattleDirectionBase
 						scriptor.setValue( DIRECT_TARGET_RESULTCMD_VALUE_NAME, new ScriptorVariableString( res_cmd_grp.res_cmd.cmd.ToString() ) );
 
 						//演出リストに突っ込む
-						m_direct_list.Add( (ScriptorBase)scriptor );
+						m_direct_list.Add( scriptor );
 						scriptor.start( false, cbActionDirectEnd );
 						is_exec = true;
 					}
@@ -552,7 +552,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                         scriptor = (arthur_panel != null) ? arthur_panel.directExecContinue() : null;
                         if( scriptor != null ){
 							//演出リストに突っ込む
-							m_direct_list.Add( (ScriptorBase)scriptor );
+							m_direct_list.Add( scriptor );
 							scriptor.start( false, cbActionDirectEnd );
 							is_exec = true;
 						}
@@ -571,7 +571,7 @@ public class BattleDirectionPvP : BattleDirectionBase
 								scriptor.AddSignalFunc( "CostAdd",		notifySignalCostAdd );
 
 								//演出リストに突っ込む
-								m_direct_list.Add( (ScriptorBase)scriptor );
+								m_direct_list.Add( scriptor );
 								scriptor.start( false, cbActionDirectEnd );
 								is_exec = true;
 							}else{
@@ -688,7 +688,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                         }
 
                         //演出リストに入れる
-                        m_direct_list.Add( (ScriptorBase)scriptor );
+                        m_direct_list.Add( scriptor );
                         scriptor.start( false, cbActionDirectEnd );
 
                         //すでに発動が含まれているかどうか
@@ -733,7 +733,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                             scriptor.setValue( DIRECT_TARGET_NAME_VALUE_NAME, new ScriptorVariableString( getTargetName( owner_member_type ) ) );
 
                             //演出リストに突っ込む
-                            m_direct_list.Add( (ScriptorBase)scriptor );
+                            m_direct_list.Add( scriptor );
                             scriptor.start( false, cbActionDirectEnd );
                             is_exec = true;
                         }
@@ -896,7 +896,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 // are registered, and before the scriptor joins the list and
                                 // starts.
                                 setResultCmdValue( ref scriptor, res_cmd_grp );
-                                m_direct_list.Add( (ScriptorBase)scriptor );
+                                m_direct_list.Add( scriptor );
                                 scriptor.start( false, cbActionDirectEnd );
                                 is_exec = true;
                             }
@@ -963,7 +963,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                             scriptor.setValue( DIRECT_IS_SELF_VALUE_NAME,	new ScriptorVariableInt( 0 ) );
                             scriptor.setValue( DIRECT_IS_SKILL_VALUE_NAME,	new ScriptorVariableInt( 0 ) );
                             setResultCmdValue( ref scriptor, res_cmd_grp );
-                            m_direct_list.Add( (ScriptorBase)scriptor );
+                            m_direct_list.Add( scriptor );
                             scriptor.start( false, cbActionDirectEnd );
                         }
                     }
@@ -1087,7 +1087,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 scriptor.setValue( DIRECT_USER_NAME,	new ScriptorVariableString( user_name ) );
 
                                 setResultCmdValue( ref scriptor, res_cmd_grp );
-                                m_direct_list.Add( (ScriptorBase)scriptor );
+                                m_direct_list.Add( scriptor );
                                 scriptor.start( false, cbActionDirectEnd );
 
                                 is_exec = true;
@@ -1188,7 +1188,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 scriptor.setValue( DIRECT_USER_NAME,	new ScriptorVariableString( user_name ) );
 
                                 setResultCmdValue( ref scriptor, res_cmd_grp );
-                                m_direct_list.Add( (ScriptorBase)scriptor );
+                                m_direct_list.Add( scriptor );
                                 scriptor.start( false, cbActionDirectEnd );
                                 is_exec = true;
                             }
@@ -1287,7 +1287,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                                 scriptor.setValue( DIRECT_IS_BURST_SKILL_VALUE_NAME,	new ScriptorVariableInt( 1 ) );
 
                                 setResultCmdValue( ref scriptor, res_cmd_grp );
-                                m_direct_list.Add( (ScriptorBase)scriptor );
+                                m_direct_list.Add( scriptor );
                                 scriptor.start( false, cbActionDirectEnd );
                                 is_exec = true;
                             }
@@ -1322,7 +1322,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                     if( loadScriptor( out scriptor, DIRECT_INITIATIVE_FILE_PATH, null ) ){
                         scriptor.setValue( DIRECT_TARGET_RESULTCMD_VALUE_NAME, new ScriptorVariableString( res_cmd_grp.res_cmd.cmd.ToString() ) );
 
-                        m_direct_list.Add( (ScriptorBase)scriptor );
+                        m_direct_list.Add( scriptor );
                         scriptor.start( false, cbActionDirectEnd );
                         is_exec = true;
                     }
@@ -1501,7 +1501,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                             scriptor.setValue( DIRECT_TARGET_RESULTCMD_VALUE_NAME, new ScriptorVariableString( res_cmd_grp.res_cmd.cmd.ToString() ) );
 
                             setResultCmdValue( ref scriptor, res_cmd_grp );
-                            m_direct_list.Add( (ScriptorBase)scriptor );
+                            m_direct_list.Add( scriptor );
                             scriptor.start( false, cbActionDirectEnd );
                             is_exec = true;
                         }
@@ -1681,7 +1681,7 @@ public class BattleDirectionPvP : BattleDirectionBase
                     TSingleton<BattleDirectionMgr>.instance.notifyCardPlayDirection();
                 }
 
-                m_direct_list.Add( (ScriptorBase)scriptor );
+                m_direct_list.Add( scriptor );
 				scriptor.start( false, cbActionDirectEnd );
 				break;
 

@@ -33,7 +33,7 @@ public class MainCamera : INSMonoBehaviour
 			Transform result;
 			if (this.camera != null)
 			{
-				result = ((Component)this.camera).gameObject.transform;
+				result = this.camera.gameObject.transform;
 			}
 			else
 			{
@@ -83,10 +83,10 @@ public class MainCamera : INSMonoBehaviour
 		cameraObject.transform.parent = base.gameObject.transform;
 		cameraObject.transform.localPosition = Vector3.zero;
 		cameraObject.transform.localRotation = Quaternion.identity;
-		this.m_animation = ((Component)this.camera).gameObject.GetComponent<Animation>();
+		this.m_animation = this.camera.gameObject.GetComponent<Animation>();
 		if (this.m_animation == null)
 		{
-			this.m_animation = ((Component)this.camera).gameObject.AddComponent<Animation>();
+			this.m_animation = this.camera.gameObject.AddComponent<Animation>();
 			if (this.m_animation == null)
 			{
 				return false;
@@ -101,10 +101,10 @@ public class MainCamera : INSMonoBehaviour
 				return false;
 			}
 		}
-		this.fov_convertor = ((Component)this.camera).gameObject.GetComponent<CameraFOVConvertAspect>();
+		this.fov_convertor = this.camera.gameObject.GetComponent<CameraFOVConvertAspect>();
 		if (this.fov_convertor == null)
 		{
-			this.fov_convertor = ((Component)this.camera).gameObject.AddComponent<CameraFOVConvertAspect>();
+			this.fov_convertor = this.camera.gameObject.AddComponent<CameraFOVConvertAspect>();
 			if (this.fov_convertor == null)
 			{
 				return false;
@@ -312,7 +312,7 @@ public class MainCamera : INSMonoBehaviour
 		{
 			return false;
 		}
-		((Component)this.camera).gameObject.transform.position = position;
+		this.camera.gameObject.transform.position = position;
 		return true;
 	}
 
@@ -322,7 +322,7 @@ public class MainCamera : INSMonoBehaviour
 		{
 			return false;
 		}
-		((Component)this.camera).gameObject.transform.LookAt(position);
+		this.camera.gameObject.transform.LookAt(position);
 		return true;
 	}
 

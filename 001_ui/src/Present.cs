@@ -323,7 +323,7 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 		ServiceLocator<PresentMgr>.delete();
 		if (filterPopup != null)
 		{
-			Destroy(((Component)filterPopup).gameObject);
+			Destroy(filterPopup.gameObject);
 			filterPopup = null;
 		}
 		base.OnDestroy();

@@ -43,7 +43,7 @@ public class StageInfoDifficultyListItem : DynamicPickerItem {
 	protected override void Awake()
 	{
 		// タイトルはフォーカスしないので、非表示にしておく
-		((Component)m_unopened_sprite).gameObject.SetActive(false);
+		m_unopened_sprite.gameObject.SetActive(false);
 		
 		//デフォルトポジション取っておく
 		for(int i=0;i<rouleObj.Length;i++){
@@ -84,8 +84,8 @@ public class StageInfoDifficultyListItem : DynamicPickerItem {
 		// has not changed, because a recycled item may hold an old suffix.
 		m_bg_sprite_idx = -1;
 
-		((Component)m_bg_sprite).gameObject.SetActive(!m_is_story);
-		((Component)m_story_bg_sprite).gameObject.SetActive(m_is_story);
+		m_bg_sprite.gameObject.SetActive(!m_is_story);
+		m_story_bg_sprite.gameObject.SetActive(m_is_story);
 		m_boss_obj.SetActive(!m_is_story);
 
 		SetBaseSprite();
