@@ -33,79 +33,79 @@ namespace ui.decksl
                 return;
             }
             updateScrollBar();
-            int num = 0;
-            int num2 = 0;
+            int startX = 0;
+            int startY = 0;
             Vector3 scrollPos = getScrollPos();
             // The scroll moves left as the index grows, so x is negated; y grows downward and is
             // used as is.
-            float num3 = 0f - scrollPos.x + (0f - m_patting.x);
-            float num4 = scrollPos.y + m_patting.y;
-            num = ((!(m_item_w != 0f)) ? 0 : (((!(num3 >= 0f)) ? 0 : ((int)(num3 / m_im_w)))));
-            num2 = ((!(m_item_h != 0f)) ? 0 : (((!(num4 >= 0f)) ? 0 : ((int)(num4 / m_im_h)))));
+            float offsetX = 0f - scrollPos.x + (0f - m_patting.x);
+            float offsetY = scrollPos.y + m_patting.y;
+            startX = ((!(m_item_w != 0f)) ? 0 : (((!(offsetX >= 0f)) ? 0 : ((int)(offsetX / m_im_w)))));
+            startY = ((!(m_item_h != 0f)) ? 0 : (((!(offsetY >= 0f)) ? 0 : ((int)(offsetY / m_im_h)))));
             // The first visible column is clamped so the shown window never runs past the column
             // count; it resets to 0 when fewer items exist than fit on screen.
-            if (num + m_item_show_count_x > m_item_count_x)
+            if (startX + m_item_show_count_x > m_item_count_x)
             {
-                num = m_item_count_x - m_item_show_count_x;
+                startX = m_item_count_x - m_item_show_count_x;
             }
-            if (num + m_item_show_count_x > item_count)
+            if (startX + m_item_show_count_x > item_count)
             {
-                num = 0;
+                startX = 0;
             }
-            if (num2 + m_item_show_count_y > item_count_y)
+            if (startY + m_item_show_count_y > item_count_y)
             {
-                num2 = item_count_y - m_item_show_count_y;
+                startY = item_count_y - m_item_show_count_y;
             }
-            if (num2 + m_item_show_count_y > item_count)
+            if (startY + m_item_show_count_y > item_count)
             {
-                num2 = 0;
+                startY = 0;
             }
-            DynamicListItem[] array = m_items as DynamicListItem[];
+            DynamicListItem[] items = m_items as DynamicListItem[];
             for (int i = 0; i < item_show_count; i++)
             {
-                int num5 = num + i % m_item_show_count_x;
-                int num6 = num2 + i / m_item_show_count_x;
-                int num7 = m_item_count_x * num6 + num5;
+                int column = startX + i % m_item_show_count_x;
+                int row = startY + i / m_item_show_count_x;
+                int index = m_item_count_x * row + column;
                 // Slots past the end wrap back before the first visible index, so the carousel
-                // loops. For example, with 5 items, num 3 and 3 shown, slot index 5 becomes 3 - (5
+                // loops. For example, with 5 items, startX 3 and 3 shown, slot index 5 becomes 3 - (5
                 // - 5 + 1) = 2.
-                if (num7 >= m_item_count)
+                if (index >= m_item_count)
                 {
-                    num7 = m_item_count_x * num2 + num - (num7 - m_item_count + 1);
-                    num5 = num7 % m_item_show_count_x;
-                    num6 = num7 / m_item_show_count_x;
+                    index = m_item_count_x * startY + startX - (index - m_item_count + 1);
+                    column = index % m_item_show_count_x;
+                    row = index / m_item_show_count_x;
                 }
-                Vector2 vector = new Vector2(m_im_w * (float)num5, 0f - m_im_h * (float)num6);
+                Vector2 position = new Vector2(m_im_w * (float)column, 0f - m_im_h * (float)row);
                 // Items already bound to an index keep it, so only unmatched slots need a rebind
                 // and a reload.
-                DynamicListItem dynamicListItem = array.FirstOrDefault((DynamicListItem a) => a.item_index == num7);
+                DynamicListItem dynamicListItem = items.FirstOrDefault((DynamicListItem a) => a.item_index == index);
                 if (dynamicListItem == null)
                 {
-                    m_not_find_index_list.Add(new CSharpExtension.Tuple<int, Vector2>(num7, vector));
+                    m_not_find_index_list.Add(new CSharpExtension.Tuple<int, Vector2>(index, position));
                     continue;
                 }
-                dynamicListItem.item_index = num7;
-                dynamicListItem.pos = (Vector3)(vector + m_patting + m_base_pos) + getScrollPos();
+                dynamicListItem.item_index = index;
+                dynamicListItem.pos = (Vector3)(position + m_patting + m_base_pos) + getScrollPos();
                 dynamicListItem.notifyScroll();
                 m_exec_list.Add(dynamicListItem);
             }
             // Items left free are paired in order with the unmatched indices; any extras stay
             // hidden by the next loop.
-            foreach (var item in array.Where((DynamicListItem a) => !m_exec_list.Contains(a)).Select((DynamicListItem a, int idx) => new { item = a, idx = idx }))
+            foreach (var item in items.Where((DynamicListItem a) => !m_exec_list.Contains(a)).Select((DynamicListItem a, int idx) => new { item = a, idx = idx }))
             {
                 if (item.idx >= m_not_find_index_list.Count)
                 {
                     continue;
                 }
-                DynamicListItem item2 = item.item;
-                item2.item_index = m_not_find_index_list[item.idx].item1;
-                item2.pos = (Vector3)(m_not_find_index_list[item.idx].item2 + m_patting + m_base_pos) + getScrollPos();
-                item2.notifyScroll();
-                m_exec_list.Add(item2);
+                DynamicListItem freeItem = item.item;
+                freeItem.item_index = m_not_find_index_list[item.idx].item1;
+                freeItem.pos = (Vector3)(m_not_find_index_list[item.idx].item2 + m_patting + m_base_pos) + getScrollPos();
+                freeItem.notifyScroll();
+                m_exec_list.Add(freeItem);
             }
-            foreach (DynamicListItem item3 in array.Where((DynamicListItem a) => !m_exec_list.Contains(a)))
+            foreach (DynamicListItem leftoverItem in items.Where((DynamicListItem a) => !m_exec_list.Contains(a)))
             {
-                item3.gameObject.SetActive(value: false);
+                leftoverItem.gameObject.SetActive(value: false);
             }
             m_exec_list.Clear();
             m_not_find_index_list.Clear();
@@ -114,12 +114,12 @@ namespace ui.decksl
         protected override void calcItemIndex()
         {
             Vector3 scrollPos = getScrollPos();
-            float num = 0f - scrollPos.x + (0f - m_patting.x);
-            float num2 = scrollPos.y + m_patting.y;
+            float offsetX = 0f - scrollPos.x + (0f - m_patting.x);
+            float offsetY = scrollPos.y + m_patting.y;
             // Adding half an item width rounds to the nearest item. With a width of 100 and an
             // offset of 160, (160 + 50) / 100 gives item 1.
-            m_item_index_x = ((!(m_item_w != 0f)) ? 0 : (((!(num >= 0f)) ? 0 : ((int)((num + m_im_w * 0.5) / m_im_w)))));
-            m_item_index_y = ((!(m_item_h != 0f)) ? 0 : (((!(num2 >= 0f)) ? 0 : ((int)((num2 + m_im_h * 0.5) / m_im_h)))));
+            m_item_index_x = ((!(m_item_w != 0f)) ? 0 : (((!(offsetX >= 0f)) ? 0 : ((int)((offsetX + m_im_w * 0.5) / m_im_w)))));
+            m_item_index_y = ((!(m_item_h != 0f)) ? 0 : (((!(offsetY >= 0f)) ? 0 : ((int)((offsetY + m_im_h * 0.5) / m_im_h)))));
             if (m_item_index_x >= m_item_count_x)
             {
                 m_item_index_x = m_item_count_x - 1;
