@@ -179,8 +179,8 @@ namespace ui.cardinfo
 
 		public void focusStory()
 		{
-			Vector3 vector = this.m_story_grp.clip_item.transform.position;
-			this.m_ctrlclip.setTarget(new Vector3(vector.x, -vector.y, vector.z), true, false);
+			Vector3 storyPos = this.m_story_grp.clip_item.transform.position;
+			this.m_ctrlclip.setTarget(new Vector3(storyPos.x, -storyPos.y, storyPos.z), true, false);
 		}
 
 		public void set(proto.CardInfo cardInfo)
@@ -401,88 +401,88 @@ namespace ui.cardinfo
 		}
 
 		/// <summary>
-		/// Stacks sections downward from y=0, advancing num by each section's height plus the 13
+		/// Stacks sections downward from y=0, advancing ypos by each section's height plus the 13
 		/// gap.
 		/// </summary>
 		private void applyHeight()
 		{
 			this.m_ctrlclip.initScroll();
-			float num = 0f;
-			this.applyItemHeight(this.m_group_grp.clip_item.transform, num);
+			float ypos = 0f;
+			this.applyItemHeight(this.m_group_grp.clip_item.transform, ypos);
 			if (this.m_group_grp.btn_list.item_count > 0)
 			{
 				int linecnt = this.m_group_grp.btn_list.item_count_y;
 				// Grows the base by one line per extra row: base 40, line 20, 3 rows gives 40 +
 				// 2*20 = 80.
 				float d = (linecnt < 2) ? 0f : ((float)(linecnt - 1) * this.m_group_grp.line_h);
-				float num2 = this.m_group_grp.base_h + d;
-				this.m_group_grp.base_img.transform.localScale = new Vector3(this.m_group_grp.base_img.transform.localScale.x, num2, this.m_group_grp.base_img.transform.localScale.z);
-				this.m_group_grp.clip_item.hitsize = new Vector3(this.m_group_grp.clip_item.hitsize.x, num2, this.m_group_grp.clip_item.hitsize.z);
-				this.m_group_grp.clip_item.size = new Vector3(this.m_group_grp.clip_item.size.x, num2, this.m_group_grp.clip_item.size.z);
-				BoxCollider component = this.m_group_grp.clip_item.GetComponent<BoxCollider>();
+				float groupHeight = this.m_group_grp.base_h + d;
+				this.m_group_grp.base_img.transform.localScale = new Vector3(this.m_group_grp.base_img.transform.localScale.x, groupHeight, this.m_group_grp.base_img.transform.localScale.z);
+				this.m_group_grp.clip_item.hitsize = new Vector3(this.m_group_grp.clip_item.hitsize.x, groupHeight, this.m_group_grp.clip_item.hitsize.z);
+				this.m_group_grp.clip_item.size = new Vector3(this.m_group_grp.clip_item.size.x, groupHeight, this.m_group_grp.clip_item.size.z);
+				BoxCollider groupCollider = this.m_group_grp.clip_item.GetComponent<BoxCollider>();
 				// The collider center sits half the height down, since sections extend downward
 				// from their origin.
-				component.center = new Vector3(component.center.x, -num2 * 0.5f, component.center.z);
-				num += -13f + -num2;
+				groupCollider.center = new Vector3(groupCollider.center.x, -groupHeight * 0.5f, groupCollider.center.z);
+				ypos += -13f + -groupHeight;
 			}
 			else
 			{
 				this.m_group_grp.base_img.transform.localScale = new Vector3(this.m_group_grp.base_img.transform.localScale.x, 0f, this.m_group_grp.base_img.transform.localScale.z);
 				this.m_group_grp.clip_item.hitsize = new Vector3(this.m_group_grp.clip_item.hitsize.x, 0f, this.m_group_grp.clip_item.hitsize.z);
 				this.m_group_grp.clip_item.size = new Vector3(this.m_group_grp.clip_item.size.x, 0f, this.m_group_grp.clip_item.size.z);
-				BoxCollider component2 = this.m_group_grp.clip_item.GetComponent<BoxCollider>();
-				component2.center = new Vector3(component2.center.x, 0f, component2.center.z);
+				BoxCollider groupCollider = this.m_group_grp.clip_item.GetComponent<BoxCollider>();
+				groupCollider.center = new Vector3(groupCollider.center.x, 0f, groupCollider.center.z);
 			}
-			this.applyItemHeight(this.m_profile_grp.clip_item.transform, num);
-			float y = this.m_profile_grp.clip_item.size.y;
+			this.applyItemHeight(this.m_profile_grp.clip_item.transform, ypos);
+			float profileHeight = this.m_profile_grp.clip_item.size.y;
 			// Profile and other sections use their fixed size height as set in the scene.
-			num += -13f + -y;
-			this.applyItemHeight(this.m_other_grp.clip_item.transform, num);
-			float y2 = this.m_other_grp.clip_item.size.y;
-			num += -13f + -y2;
-			this.applyItemHeight(this.m_honor_grp.clip_item.transform, num);
+			ypos += -13f + -profileHeight;
+			this.applyItemHeight(this.m_other_grp.clip_item.transform, ypos);
+			float otherHeight = this.m_other_grp.clip_item.size.y;
+			ypos += -13f + -otherHeight;
+			this.applyItemHeight(this.m_honor_grp.clip_item.transform, ypos);
 			if (this.m_honor_grp.honor_list.item_count > 0)
 			{
-				int num3 = this.m_honor_grp.honor_list.item_count_y;
-				float d2 = (num3 < 2) ? 0f : ((float)(num3 - 1) * this.m_honor_grp.line_h);
-				float num4 = this.m_honor_grp.base_h + d2;
-				this.m_honor_grp.base_img.transform.localScale = new Vector3(this.m_honor_grp.base_img.transform.localScale.x, num4, this.m_honor_grp.base_img.transform.localScale.z);
-				this.m_honor_grp.clip_item.hitsize = new Vector3(this.m_honor_grp.clip_item.hitsize.x, num4, this.m_honor_grp.clip_item.hitsize.z);
-				this.m_honor_grp.clip_item.size = new Vector3(this.m_honor_grp.clip_item.size.x, num4, this.m_honor_grp.clip_item.size.z);
-				BoxCollider component3 = this.m_honor_grp.clip_item.GetComponent<BoxCollider>();
-				component3.center = new Vector3(component3.center.x, -num4 * 0.5f, component3.center.z);
-				num += -13f + -num4;
+				int honorLineCount = this.m_honor_grp.honor_list.item_count_y;
+				float d2 = (honorLineCount < 2) ? 0f : ((float)(honorLineCount - 1) * this.m_honor_grp.line_h);
+				float honorHeight = this.m_honor_grp.base_h + d2;
+				this.m_honor_grp.base_img.transform.localScale = new Vector3(this.m_honor_grp.base_img.transform.localScale.x, honorHeight, this.m_honor_grp.base_img.transform.localScale.z);
+				this.m_honor_grp.clip_item.hitsize = new Vector3(this.m_honor_grp.clip_item.hitsize.x, honorHeight, this.m_honor_grp.clip_item.hitsize.z);
+				this.m_honor_grp.clip_item.size = new Vector3(this.m_honor_grp.clip_item.size.x, honorHeight, this.m_honor_grp.clip_item.size.z);
+				BoxCollider honorCollider = this.m_honor_grp.clip_item.GetComponent<BoxCollider>();
+				honorCollider.center = new Vector3(honorCollider.center.x, -honorHeight * 0.5f, honorCollider.center.z);
+				ypos += -13f + -honorHeight;
 			}
 			else
 			{
 				this.m_honor_grp.base_img.transform.localScale = new Vector3(this.m_honor_grp.base_img.transform.localScale.x, 0f, this.m_honor_grp.base_img.transform.localScale.z);
 				this.m_honor_grp.clip_item.hitsize = new Vector3(this.m_honor_grp.clip_item.hitsize.x, 0f, this.m_honor_grp.clip_item.hitsize.z);
 				this.m_honor_grp.clip_item.size = new Vector3(this.m_honor_grp.clip_item.size.x, 0f, this.m_honor_grp.clip_item.size.z);
-				BoxCollider component4 = this.m_honor_grp.clip_item.GetComponent<BoxCollider>();
-				component4.center = new Vector3(component4.center.x, 0f, component4.center.z);
+				BoxCollider honorCollider = this.m_honor_grp.clip_item.GetComponent<BoxCollider>();
+				honorCollider.center = new Vector3(honorCollider.center.x, 0f, honorCollider.center.z);
 			}
-			this.applyItemHeight(this.m_bg_grp.clip_item.transform, num);
+			this.applyItemHeight(this.m_bg_grp.clip_item.transform, ypos);
 			// Height is counted by explicit newlines in the processed text, so wrapped lines
 			// rendered as newlines add height too.
-			string[] array = this.m_bg_grp.bg_lbl.processedText.Split(new char[]
+			string[] bgLines = this.m_bg_grp.bg_lbl.processedText.Split(new char[]
 			{
 				'\n'
 			});
-			float d3 = (array.Length <= 1) ? 0f : ((float)(array.Length - 1) * this.m_bg_grp.line_h);
-			float num5 = this.m_bg_grp.base_h + d3;
-			this.m_bg_grp.base_img.transform.localScale = new Vector3(this.m_bg_grp.base_img.transform.localScale.x, num5, this.m_bg_grp.base_img.transform.localScale.z);
-			this.m_bg_grp.clip_item.hitsize = new Vector3(this.m_bg_grp.clip_item.hitsize.x, num5, this.m_bg_grp.clip_item.hitsize.z);
-			this.m_bg_grp.clip_item.size = new Vector3(this.m_bg_grp.clip_item.size.x, num5, this.m_bg_grp.clip_item.size.z);
-			BoxCollider component5 = this.m_bg_grp.clip_item.GetComponent<BoxCollider>();
-			component5.center = new Vector3(component5.center.x, -num5 * 0.5f, component5.center.z);
-			num += -13f + -num5;
-			this.applyItemHeight(this.m_cardcl_grp.clip_item.transform, num);
-			num += -13f + -this.m_cardcl_grp.clip_item.size.y;
-			// The story item is placed only when shown; it is the last section, so num is not
+			float d3 = (bgLines.Length <= 1) ? 0f : ((float)(bgLines.Length - 1) * this.m_bg_grp.line_h);
+			float bgHeight = this.m_bg_grp.base_h + d3;
+			this.m_bg_grp.base_img.transform.localScale = new Vector3(this.m_bg_grp.base_img.transform.localScale.x, bgHeight, this.m_bg_grp.base_img.transform.localScale.z);
+			this.m_bg_grp.clip_item.hitsize = new Vector3(this.m_bg_grp.clip_item.hitsize.x, bgHeight, this.m_bg_grp.clip_item.hitsize.z);
+			this.m_bg_grp.clip_item.size = new Vector3(this.m_bg_grp.clip_item.size.x, bgHeight, this.m_bg_grp.clip_item.size.z);
+			BoxCollider bgCollider = this.m_bg_grp.clip_item.GetComponent<BoxCollider>();
+			bgCollider.center = new Vector3(bgCollider.center.x, -bgHeight * 0.5f, bgCollider.center.z);
+			ypos += -13f + -bgHeight;
+			this.applyItemHeight(this.m_cardcl_grp.clip_item.transform, ypos);
+			ypos += -13f + -this.m_cardcl_grp.clip_item.size.y;
+			// The story item is placed only when shown; it is the last section, so ypos is not
 			// advanced.
 			if (this.m_story_grp.clip_item.gameObject.activeSelf)
 			{
-				this.applyItemHeight(this.m_story_grp.clip_item.transform, num);
+				this.applyItemHeight(this.m_story_grp.clip_item.transform, ypos);
 			}
 			// Recomputes the scroll bounds after all positions are set.
 			this.m_ctrlclip.calcRect();
