@@ -256,15 +256,15 @@ namespace ui.card
 				{
 					// Assumes filter_type has at least as many entries as skillFilterLbl, or this
 					// throws.
-					int num = this.saveFilterSortConfig.filter_type[i];
+					int filterId = this.saveFilterSortConfig.filter_type[i];
 					FilterCsvData filterCsvData;
 					if (global::decksl.DeckSlDefs.isDisplay(global::decksl.DISPLAY.Support))
 					{
-						filterCsvData = TSingleton<SkillFilterContainer>.instance.getExSkillFilterCsvData(num);
+						filterCsvData = TSingleton<SkillFilterContainer>.instance.getExSkillFilterCsvData(filterId);
 					}
 					else
 					{
-						filterCsvData = TSingleton<SkillFilterContainer>.instance.getFilterCsvData(num);
+						filterCsvData = TSingleton<SkillFilterContainer>.instance.getFilterCsvData(filterId);
 					}
 					if (filterCsvData != null)
 					{
@@ -276,8 +276,8 @@ namespace ui.card
 			{
 				if (!(this.exSkillFilterLbl[j] == null))
 				{
-					int num2 = this.saveFilterSortConfig.ex_filter_type[j];
-					FilterCsvData exSkillFilterCsvData = TSingleton<SkillFilterContainer>.instance.getExSkillFilterCsvData(num2);
+					int exFilterId = this.saveFilterSortConfig.ex_filter_type[j];
+					FilterCsvData exSkillFilterCsvData = TSingleton<SkillFilterContainer>.instance.getExSkillFilterCsvData(exFilterId);
 					if (exSkillFilterCsvData != null)
 					{
 						this.exSkillFilterLbl[j].text = exSkillFilterCsvData.name;
@@ -447,23 +447,23 @@ namespace ui.card
 		/// </summary>
 		public void reset()
 		{
-			int num = 0;
+			int defaultFilter = 0;
 			if (global::decksl.DeckSlDefs.isDisplay(global::decksl.DISPLAY.Support))
 			{
 				this.SetActiveFilter(TSingleton<CardInventorySettings>.instance.getExInitFilterList(TSingleton<CardInventorySettings>.instance.viewMode));
-				num = TSingleton<SkillFilterContainer>.instance.ExDefaultFilter;
+				defaultFilter = TSingleton<SkillFilterContainer>.instance.ExDefaultFilter;
 			}
 			else
 			{
 				this.SetActiveFilter(TSingleton<CardInventorySettings>.instance.getInitFilterList(TSingleton<CardInventorySettings>.instance.viewMode));
-				num = TSingleton<SkillFilterContainer>.instance.DefaultFilter;
+				defaultFilter = TSingleton<SkillFilterContainer>.instance.DefaultFilter;
 			}
 			this.SetActiveGroup(null);
 			// Both skill slots get the same default value.
 			this.SetActiveFilterType(new int[]
 			{
-				num,
-				num
+				defaultFilter,
+				defaultFilter
 			});
 			this.SetActiveExFilterType(new int[]
 			{
@@ -514,22 +514,22 @@ namespace ui.card
 					{
 						return;
 					}
-					CardGroupFilterWindow component = go.GetComponent<CardGroupFilterWindow>();
-					if (component == null)
+					CardGroupFilterWindow groupWindow = go.GetComponent<CardGroupFilterWindow>();
+					if (groupWindow == null)
 					{
 						return;
 					}
-					component.setDecideCB(delegate(List<int> group_id_list)
+					groupWindow.setDecideCB(delegate(List<int> group_id_list)
 					{
 						this.SetActiveGroup(group_id_list);
 						this.updateView();
 					});
-					component.setCancelCB(delegate(List<int> group_id_list)
+					groupWindow.setCancelCB(delegate(List<int> group_id_list)
 					{
 						this.SetActiveGroup(group_id_list);
 						this.updateView();
 					});
-					component.Open(this.filter_detail.group_id_list);
+					groupWindow.Open(this.filter_detail.group_id_list);
 				}, this);
 			}
 		}
@@ -585,7 +585,7 @@ namespace ui.card
 						this.openExFilterIdx = i;
 					}
 				}
-				int num = this.selectExFilterType[this.openExFilterIdx];
+				int selectedFilter = this.selectExFilterType[this.openExFilterIdx];
 				List<string> list = new List<string>();
 				int count = TSingleton<SkillFilterContainer>.instance.skill_filter_list.Count;
 				for (int j = 0; j < count; j++)
@@ -596,7 +596,7 @@ namespace ui.card
 						list.Add(exSkillFilterCsvData.name);
 					}
 				}
-				TSceneBaseBehaviourSingleton<global::card_inve.CardInventory>.instance.OpenFilterSelectWindow(list.ToArray(), num);
+				TSceneBaseBehaviourSingleton<global::card_inve.CardInventory>.instance.OpenFilterSelectWindow(list.ToArray(), selectedFilter);
 				this.m_open_picker_mode = FilterSortMenuWindow.OPEN_SELECT_MODE.EX_SKILL_FILTER;
 			}
 		}
@@ -687,26 +687,26 @@ namespace ui.card
 
 		private void OnClickSkillFilter(GameObject go)
 		{
-			int num = 0;
+			int slot = 0;
 			for (int i = 0; i < this.skillFilterResetBtn.Length; i++)
 			{
 				if (this.skillFilterResetBtn[i].gameObject == go)
 				{
-					num = i;
+					slot = i;
 				}
 			}
 			FilterCsvData filterCsvData;
 			if (global::decksl.DeckSlDefs.isDisplay(global::decksl.DISPLAY.Support))
 			{
-				this.selectFilterType[num] = TSingleton<SkillFilterContainer>.instance.ExDefaultFilter;
+				this.selectFilterType[slot] = TSingleton<SkillFilterContainer>.instance.ExDefaultFilter;
 				filterCsvData = TSingleton<SkillFilterContainer>.instance.getExSkillFilterCsvData(TSingleton<SkillFilterContainer>.instance.ExDefaultFilter);
 			}
 			else
 			{
-				this.selectFilterType[num] = TSingleton<SkillFilterContainer>.instance.DefaultFilter;
+				this.selectFilterType[slot] = TSingleton<SkillFilterContainer>.instance.DefaultFilter;
 				filterCsvData = TSingleton<SkillFilterContainer>.instance.getFilterCsvData(TSingleton<SkillFilterContainer>.instance.DefaultFilter);
 			}
-			UILabel uilabel = this.skillFilterLbl[num];
+			UILabel uilabel = this.skillFilterLbl[slot];
 			string text;
 			if (filterCsvData != null)
 			{
@@ -752,12 +752,12 @@ namespace ui.card
 			{
 				return;
 			}
-			bool flag = false;
+			bool anyUnselected = false;
 			for (int i = InStart; i < InEnd; i++)
 			{
 				if (this.filterToggles[i].selectedState == ui.common.ToggleState.Unselected)
 				{
-					flag = true;
+					anyUnselected = true;
 					break;
 				}
 			}
@@ -767,16 +767,16 @@ namespace ui.card
 				if (this.filterToggles[j].GetComponent<BoxCollider>().enabled)
 				{
 					common.ToggleBase toggleBase = this.filterToggles[j];
-					int num;
-					if (flag)
+					int state;
+					if (anyUnselected)
 					{
-						num = 0;
+						state = 0;
 					}
 					else
 					{
-						num = 1;
+						state = 1;
 					}
-					toggleBase.selectedState = (ui.common.ToggleState)num;
+					toggleBase.selectedState = (ui.common.ToggleState)state;
 				}
 			}
 		}
@@ -810,11 +810,11 @@ namespace ui.card
 				case FilterSortMenuWindow.SORT_TYPE.CARD:
 				case FilterSortMenuWindow.SORT_TYPE.EX:
 				{
-					List<CardGroupCsvData> list2 = new List<CardGroupCsvData>();
-					list2.AddRange(TSingleton<CardGroupDataContainer>.instance.getGroupCsvDatas(this.filter_detail.group_id_list.ToArray()));
-					for (int i = 0; i < list2.Count; i++)
+					List<CardGroupCsvData> groupDatas = new List<CardGroupCsvData>();
+					groupDatas.AddRange(TSingleton<CardGroupDataContainer>.instance.getGroupCsvDatas(this.filter_detail.group_id_list.ToArray()));
+					for (int i = 0; i < groupDatas.Count; i++)
 					{
-						CardGroupCsvData cardGroupCsvData = list2[i];
+						CardGroupCsvData cardGroupCsvData = groupDatas[i];
 						if (!list.Contains(cardGroupCsvData.filter_config))
 						{
 							list.Add(cardGroupCsvData.filter_config);
