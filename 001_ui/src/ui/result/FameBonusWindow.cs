@@ -60,8 +60,7 @@ namespace ui.result
 
 		public bool IsInitialized()
 		{
-			FameBonusSingleDisp[] array = fameBonusDisps;
-			foreach (FameBonusSingleDisp fameBonusSingleDisp in array)
+			foreach (FameBonusSingleDisp fameBonusSingleDisp in fameBonusDisps)
 			{
 				if (!fameBonusSingleDisp.IsInitialized())
 				{
@@ -102,8 +101,7 @@ namespace ui.result
 					InitWaitEnd();
 				}
 			}, this);
-			FameBonusSingleDisp[] array = fameBonusDisps;
-			foreach (FameBonusSingleDisp fameBonusSingleDisp in array)
+			foreach (FameBonusSingleDisp fameBonusSingleDisp in fameBonusDisps)
 			{
 				fameBonusSingleDisp.Initialize();
 			}
@@ -132,14 +130,14 @@ namespace ui.result
 			}
 			// Always four entries in this fixed order, one per type; disp i gets bonusInfos[i], so
 			// fameBonusDisps must not outnumber these entries.
-			ARTHUR_TYPE[] array = new ARTHUR_TYPE[4]
+			ARTHUR_TYPE[] arthurTypes = new ARTHUR_TYPE[4]
 			{
 				ARTHUR_TYPE.MERCENARY,
 				ARTHUR_TYPE.MILLIONAIRE,
 				ARTHUR_TYPE.THIEF,
 				ARTHUR_TYPE.SINGER
 			};
-			foreach (ARTHUR_TYPE arthur_type in array)
+			foreach (ARTHUR_TYPE arthur_type in arthurTypes)
 			{
 				FameBonusInfo fameBonusInfo = new FameBonusInfo();
 				FriendUserInfo friendUserInfo = members.FirstOrDefault((FriendUserInfo member) => member.arthur_type == (int)arthur_type);
@@ -197,8 +195,7 @@ namespace ui.result
 		/// </summary>
 		public void SkipNextNewCard()
 		{
-			FameBonusSingleDisp[] array = fameBonusDisps;
-			foreach (FameBonusSingleDisp fameBonusSingleDisp in array)
+			foreach (FameBonusSingleDisp fameBonusSingleDisp in fameBonusDisps)
 			{
 				if (fameBonusSingleDisp.SkipNextNewCard())
 				{
@@ -210,8 +207,7 @@ namespace ui.result
 
 		public bool IsNewPlayingNewEffect()
 		{
-			FameBonusSingleDisp[] array = fameBonusDisps;
-			foreach (FameBonusSingleDisp fameBonusSingleDisp in array)
+			foreach (FameBonusSingleDisp fameBonusSingleDisp in fameBonusDisps)
 			{
 				if (fameBonusSingleDisp.IsPlayingNewEffect)
 				{
@@ -230,8 +226,7 @@ namespace ui.result
 				StopCoroutine(effectCoroutine);
 			}
 			effectCoroutine = null;
-			FameBonusSingleDisp[] array = fameBonusDisps;
-			foreach (FameBonusSingleDisp fameBonusSingleDisp in array)
+			foreach (FameBonusSingleDisp fameBonusSingleDisp in fameBonusDisps)
 			{
 				fameBonusSingleDisp.ForceEndEffect();
 			}
@@ -252,8 +247,7 @@ namespace ui.result
 		private IEnumerator PlayBonusEffectCoroutine()
 		{
 			isEffectEnd = false;
-			FameBonusSingleDisp[] array = fameBonusDisps;
-			foreach (FameBonusSingleDisp disp in array)
+			foreach (FameBonusSingleDisp disp in fameBonusDisps)
 			{
 				disp.PlayEffect();
 				while (disp.IsPlayingEffect)
