@@ -387,8 +387,7 @@ namespace ui.result
 		protected override void OnDestroy()
 		{
 			arhurObject.release();
-			RewardObject[] array = rewardObjects;
-			foreach (RewardObject rewardObject in array)
+			foreach (RewardObject rewardObject in rewardObjects)
 			{
 				rewardObject.release();
 			}
@@ -409,8 +408,7 @@ namespace ui.result
 				count--;
 				isLoadEnd = (count == 0);
 			});
-			RewardObject[] array = rewardObjects;
-			foreach (RewardObject rewardObject in array)
+			foreach (RewardObject rewardObject in rewardObjects)
 			{
 				rewardObject.initialize(delegate
 				{
@@ -484,8 +482,7 @@ namespace ui.result
 		private IEnumerator PlayEffectCoroutine()
 		{
 			bool isWaitCardInfo;
-			RewardObject[] array = rewardObjects;
-			foreach (RewardObject reward in array)
+			foreach (RewardObject reward in rewardObjects)
 			{
 				if (!reward.playAnimation())
 				{
@@ -584,8 +581,7 @@ namespace ui.result
 				StopCoroutine(effectCoroutine);
 			}
 			effectCoroutine = null;
-			RewardObject[] array = rewardObjects;
-			foreach (RewardObject rewardObject in array)
+			foreach (RewardObject rewardObject in rewardObjects)
 			{
 				rewardObject.endAnimation();
 			}
@@ -598,8 +594,7 @@ namespace ui.result
 		/// </summary>
 		public bool SkipNextNewCard()
 		{
-			RewardObject[] array = rewardObjects;
-			foreach (RewardObject rewardObject in array)
+			foreach (RewardObject rewardObject in rewardObjects)
 			{
 				if (rewardObject.RewardInfo != null && rewardObject.RewardInfo.is_new != 0 && !rewardObject.IsNewChecked)
 				{
