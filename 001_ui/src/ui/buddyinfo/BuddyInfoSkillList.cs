@@ -12,12 +12,12 @@ namespace ui.buddyinfo
 	{
 		public	float	getTotalHeight()
 		{
-			float num = 0f;
+			float totalHeight = 0f;
 			// Adds up every created item, including any beyond the real data count.
 			foreach (var current in this.m_items) {
-				num += current.size.y;
+				totalHeight += current.size.y;
 			}
-			return num;
+			return totalHeight;
 		}
 
 		public	void	UpdateList()
@@ -32,13 +32,13 @@ namespace ui.buddyinfo
 			this.m_item_show_count_y	= m_item_count;
 			this.m_item_show_count 	= m_item_count;
 			// Only the shortfall is instantiated; existing items are reused and never removed.
-			int num = this.m_item_show_count - ((this.m_items == null) ? 0 : this.m_items.Length);
+			int missingCount = this.m_item_show_count - ((this.m_items == null) ? 0 : this.m_items.Length);
 			List<ui.common.DynamicListItem> list = new List<ui.common.DynamicListItem>();
 			if (this.m_items != null)
 			{
 				list.AddRange(this.m_items as ui.common.DynamicListItem[]);
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < missingCount; i++)
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate(this.m_org_item.gameObject) as GameObject;
 				GameObjectMgr.setTransform(ref gameObject, this.m_connect_obj.transform, true, true);
@@ -56,18 +56,18 @@ namespace ui.buddyinfo
 			base.applyScroll();
 			// Only the first min(itemRealCount, m_item_count) items are restacked; the rest keep
 			// their positions.
-			int num = (this.item_count_y < this.m_item_count) ? this.item_count_y : this.m_item_count;
-			float num2 = 0f;
+			int stackCount = (this.item_count_y < this.m_item_count) ? this.item_count_y : this.m_item_count;
+			float ypos = 0f;
 			if (this.m_items != null && this.m_items.Length > 0) {
 				ui.common.CtrlClipItem[] items = this.m_items;
 				// Stacking starts from wherever the first item already sits after the base scroll.
-				num2 = items[0].transform.localPosition.y; 
+				ypos = items[0].transform.localPosition.y; 
 				for (int i = 0; i < this.m_items.Length; i++)
 				{
-					if (i < num) {
+					if (i < stackCount) {
 						ui.common.CtrlClipItem ctrlClipItem = this.m_items[i];
-						ctrlClipItem.gameObject.transform.localPosition = new Vector3(ctrlClipItem.gameObject.transform.localPosition.x, num2, ctrlClipItem.gameObject.transform.localPosition.z);
-						num2 -= ctrlClipItem.size.y;
+						ctrlClipItem.gameObject.transform.localPosition = new Vector3(ctrlClipItem.gameObject.transform.localPosition.x, ypos, ctrlClipItem.gameObject.transform.localPosition.z);
+						ypos -= ctrlClipItem.size.y;
 					}
 				}
 			}
@@ -75,8 +75,8 @@ namespace ui.buddyinfo
 
 		protected override void calcLength()
 		{
-			int num = (this.m_item_count_x < this.m_item_count) ? this.m_item_count_x : this.m_item_count;
-			int num2 = (this.item_count_y < this.m_item_count) ? this.item_count_y : this.m_item_count;
+			int shownColumns = (this.m_item_count_x < this.m_item_count) ? this.m_item_count_x : this.m_item_count;
+			int shownRows = (this.item_count_y < this.m_item_count) ? this.item_count_y : this.m_item_count;
 			if (this.m_org_item == null)
 			{
 				return;
@@ -86,7 +86,7 @@ namespace ui.buddyinfo
 			this.m_item_h = this.m_org_item.size.y;
 			this.m_im_w = this.m_item_w + this.m_margin.x;
 			this.m_range.x = this.m_im_w * (float)this.m_item_count_x + -this.m_margin.x + (this.m_patting.x + this.m_patting.x);
-			this.m_item_range.x = this.m_im_w * (float)num + -this.m_margin.x + (this.m_patting.x + this.m_patting.x);
+			this.m_item_range.x = this.m_im_w * (float)shownColumns + -this.m_margin.x + (this.m_patting.x + this.m_patting.x);
 			if (this.m_size.x <= this.m_item_range.x)
 			{
 				this.m_length.x = this.m_item_range.x - this.m_size.x;
@@ -103,14 +103,14 @@ namespace ui.buddyinfo
 				this.m_item_range.y = -this.m_margin.y + -(this.m_patting.y + this.m_patting.y);
 				for (int i = 0; i < this.m_items.Length; i++)
 				{
-					if (i < num2) {
+					if (i < shownRows) {
 						this.m_range.y += this.m_items[i].size.y;
 						this.m_item_range.y += this.m_items[i].size.y;
 					}
 				}
 			} else {
 				this.m_range.y = this.m_im_h * (float)this.item_count_y + -this.m_margin.y + -(this.m_patting.y + this.m_patting.y);
-				this.m_item_range.y = this.m_im_h * (float)num2 + -this.m_margin.y + -(this.m_patting.y + this.m_patting.y);
+				this.m_item_range.y = this.m_im_h * (float)shownRows + -this.m_margin.y + -(this.m_patting.y + this.m_patting.y);
 			}
 			if (this.m_size.y <= this.m_item_range.y)
 			{
