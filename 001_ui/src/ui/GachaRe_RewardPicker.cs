@@ -20,26 +20,26 @@ public class GachaRe_RewardPicker : ui.common.DynamicPicker {
 	protected override void applyScroll()
 	{
 		updateScrollBar();
-		int num = m_item_index_x;
-		int num2 = m_item_index_y;
+		int startX = m_item_index_x;
+		int startY = m_item_index_y;
 		// The start index is clamped so the visible window stays inside the list; e.g. 10 columns
 		// with 4 shown and index 8 becomes 6.
-		if (num + m_item_show_count_x > m_item_count_x)
+		if (startX + m_item_show_count_x > m_item_count_x)
 		{
-			num = m_item_count_x - m_item_show_count_x;
+			startX = m_item_count_x - m_item_show_count_x;
 		}
 		// If the window would still pass the item count, the start falls back to 0.
-		if (num + m_item_show_count_x > m_item_count)
+		if (startX + m_item_show_count_x > m_item_count)
 		{
-			num = 0;
+			startX = 0;
 		}
-		if (num2 + m_item_show_count_y > item_count_y)
+		if (startY + m_item_show_count_y > item_count_y)
 		{
-			num2 = item_count_y - m_item_show_count_y;
+			startY = item_count_y - m_item_show_count_y;
 		}
-		if (num2 + m_item_show_count_y > m_item_count)
+		if (startY + m_item_show_count_y > m_item_count)
 		{
-			num2 = 0;
+			startY = 0;
 		}
 		if (m_items == null || m_items.Length <= 0)
 		{
@@ -50,15 +50,15 @@ public class GachaRe_RewardPicker : ui.common.DynamicPicker {
 		{
 			// Visible slot i maps to a grid cell row by row across the shown width, and the list
 			// index is row * total columns + column.
-			int num3 = num + i % m_item_show_count_x;
-			int num4 = num2 + i / m_item_show_count_x;
-			int index = m_item_count_x * num4 + num3;
-			Vector2 vector = new Vector2(m_im_w * (float)num3, -(m_im_h * (float)num4));
-			Vector3 pos = vector + m_patting + m_base_pos;
+			int column = startX + i % m_item_show_count_x;
+			int row = startY + i / m_item_show_count_x;
+			int index = m_item_count_x * row + column;
+			Vector2 offset = new Vector2(m_im_w * (float)column, -(m_im_h * (float)row));
+			Vector3 pos = offset + m_patting + m_base_pos;
 			pos += getScrollPos();
 			list.Add(new ItemInfo(index, pos));
 		}
-		List<ui.common.DynamicPickerItem> list2 = new List<ui.common.DynamicPickerItem>();
+		List<ui.common.DynamicPickerItem> unmatchedItems = new List<ui.common.DynamicPickerItem>();
 		// Items already showing a wanted index keep it and only move, so their content is not
 		// rebuilt.
 		for (int j = 0; j < m_items.Length; j++)
@@ -77,7 +77,7 @@ public class GachaRe_RewardPicker : ui.common.DynamicPicker {
 			}
 			if (itemInfo == null)
 			{
-				list2.Add(dynamicPickerItem);
+				unmatchedItems.Add(dynamicPickerItem);
 			}
 			else
 			{
@@ -86,16 +86,16 @@ public class GachaRe_RewardPicker : ui.common.DynamicPicker {
 		}
 		// Leftover items are reassigned to the still unfilled indices in order; extra items stay
 		// where they are once the indices run out.
-		foreach (ui.common.DynamicPickerItem current2 in list2)
+		foreach (ui.common.DynamicPickerItem freeItem in unmatchedItems)
 		{
 			if (list.Count <= 0)
 			{
 				break;
 			}
 			ItemInfo itemInfo2 = list[0];
-			current2.index = itemInfo2.index;
-			current2.pos = itemInfo2.pos;
-			current2.notifyScroll();
+			freeItem.index = itemInfo2.index;
+			freeItem.pos = itemInfo2.pos;
+			freeItem.notifyScroll();
 			list.Remove(itemInfo2);
 		}
 	}
