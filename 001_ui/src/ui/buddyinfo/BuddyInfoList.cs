@@ -105,9 +105,9 @@ namespace ui.buddyinfo
 						// colour-change component removed so it neither takes taps nor tints on
 						// press.
 						buddyIcon.setEnableBoxCol(false);
-						WidgetChildColorChange component = buddyIcon.GetComponent<WidgetChildColorChange>();
-						if (component != null) {
-							UnityEngine.Object.Destroy(component);
+						WidgetChildColorChange colorChange = buddyIcon.GetComponent<WidgetChildColorChange>();
+						if (colorChange != null) {
+							UnityEngine.Object.Destroy(colorChange);
 						}
 					}
 					GameObjectMgr.setTransform(ref obj, this.buddyImageGrp.buddyImgPos.transform, true, true);
@@ -136,9 +136,9 @@ namespace ui.buddyinfo
 		{
 			// STATUS mode shows only the skill section; every other mode hides it and shows the
 			// profile sections instead.
-			bool flag = TSceneBaseBehaviourSingleton<BuddyInfoScene>.ins.displayMode == BuddyInfoScene.MODE.STATUS;
-			this.skillGrp.clipItem.gameObject.SetActive(flag);
-			this.profileAllGrp.SetActive(!flag);
+			bool isStatus = TSceneBaseBehaviourSingleton<BuddyInfoScene>.ins.displayMode == BuddyInfoScene.MODE.STATUS;
+			this.skillGrp.clipItem.gameObject.SetActive(isStatus);
+			this.profileAllGrp.SetActive(!isStatus);
 
 			this.ctrlClip.gameObject.SetActive(true);
 			this.ctrlClip.initScroll();
@@ -215,18 +215,18 @@ namespace ui.buddyinfo
 			// Measures the text already in the label, which is the previous companion's until it
 			// is replaced below, so the back's height reflects the text set on the earlier
 			// refresh.
-			string[] array = this.skillGrp.passiveSkillInfo.processedText.Split(new char[]
+			string[] lines = this.skillGrp.passiveSkillInfo.processedText.Split(new char[]
 			{
 				'\n'
 			});
 			// The first three lines fit in the authored back; each extra line adds lineH. Example:
 			// 5 lines with lineH 20 adds 40.
-			float num = (array.Length > 3) ? (this.skillGrp.lineH * (float)(array.Length - 3)) : 0f;
-			float height = this.skillGrp.baseBackH + num;
-			this.skillGrp.passiveSkillBaseBack.gameObject.transform.localScale = new Vector3(this.skillGrp.passiveSkillBaseBack.gameObject.transform.localScale.x, this.skillGrp.baseBackH + num, this.skillGrp.passiveSkillBaseBack.gameObject.transform.localScale.z);
-			// num2 is the running section height: passive back plus title space, then the burst
+			float extraHeight = (lines.Length > 3) ? (this.skillGrp.lineH * (float)(lines.Length - 3)) : 0f;
+			float height = this.skillGrp.baseBackH + extraHeight;
+			this.skillGrp.passiveSkillBaseBack.gameObject.transform.localScale = new Vector3(this.skillGrp.passiveSkillBaseBack.gameObject.transform.localScale.x, this.skillGrp.baseBackH + extraHeight, this.skillGrp.passiveSkillBaseBack.gameObject.transform.localScale.z);
+			// sectionHeight is the running section height: passive back plus title space, then the burst
 			// skill list beneath it.
-			float num2 = this.skillGrp.passiveSkillBaseBack.transform.localScale.y + ITEM_SKILL_TITLE_SPACE_H;
+			float sectionHeight = this.skillGrp.passiveSkillBaseBack.transform.localScale.y + ITEM_SKILL_TITLE_SPACE_H;
 
 			if (this.skillGrp.normalSkillInfoList != null) {
 				// The list is always sized to Const.BURST_SKILL_MAX entries, whatever the
@@ -247,13 +247,13 @@ namespace ui.buddyinfo
 			}
 			this.skillGrp.passiveSkillName.gameObject.SetActive(false);
 			if (this.skillGrp.normalSkillInfoList != null) {
-				this.skillGrp.normalSkillInfoList.transform.localPosition = new Vector3(this.skillGrp.passiveSkillObj.transform.localPosition.x, this.skillGrp.passiveSkillBaseBack.gameObject.transform.localPosition.y - num2, this.skillGrp.passiveSkillObj.transform.localPosition.z);
-				num2 += this.skillGrp.normalSkillInfoList.getTotalHeight();
+				this.skillGrp.normalSkillInfoList.transform.localPosition = new Vector3(this.skillGrp.passiveSkillObj.transform.localPosition.x, this.skillGrp.passiveSkillBaseBack.gameObject.transform.localPosition.y - sectionHeight, this.skillGrp.passiveSkillObj.transform.localPosition.z);
+				sectionHeight += this.skillGrp.normalSkillInfoList.getTotalHeight();
 			}
 			// aMin.y and aMax.y both hold the section height; applyHeight reads aMax.y to place
 			// the next section.
-			this.skillGrp.clipItem.hitsize = new Vector3(this.skillGrp.clipItem.hitsize.x, num2, this.skillGrp.clipItem.hitsize.z);
-			this.skillGrp.clipItem.size = new Vector3(this.skillGrp.clipItem.size.x, num2, this.skillGrp.clipItem.size.z);
+			this.skillGrp.clipItem.hitsize = new Vector3(this.skillGrp.clipItem.hitsize.x, sectionHeight, this.skillGrp.clipItem.hitsize.z);
+			this.skillGrp.clipItem.size = new Vector3(this.skillGrp.clipItem.size.x, sectionHeight, this.skillGrp.clipItem.size.z);
 
 
 		}
