@@ -53,10 +53,10 @@ namespace ui.result
 				// covered pose when the list entry is reused.
 				if (m_anim_obj.GetComponent<Animation>().isPlaying)
 				{
-					Animation component = m_anim_obj.GetComponent<Animation>();
-					foreach (AnimationState item in component)
+					Animation anim = m_anim_obj.GetComponent<Animation>();
+					foreach (AnimationState animState in anim)
 					{
-						item.time = 0f;
+						animState.time = 0f;
 					}
 					m_anim_obj.GetComponent<Animation>().Stop();
 				}
@@ -67,18 +67,18 @@ namespace ui.result
 				{
 					CardCsvData cardCsvData = TSingleton<CardDataContainer>.ࠚ.getCardCsvData(resultRewardInfo.reward.reward_typeid);
 					// Missing card data falls back to rarity 1 for the cover sprite.
-					int num = ((cardCsvData == null) ? 1 : cardCsvData.rarity);
-					CARD_RARITYRANK cARD_RARITYRANK = CardMgr.convRarity2RarityRank((RARITY)num);
-					m_cover_img.spriteName = $"Result_CoverCard_{(int)cARD_RARITYRANK:d2}";
+					int rarity = ((cardCsvData == null) ? 1 : cardCsvData.rarity);
+					CARD_RARITYRANK rarityRank = CardMgr.convRarity2RarityRank((RARITY)rarity);
+					m_cover_img.spriteName = $"Result_CoverCard_{(int)rarityRank:d2}";
 					m_base_img.spriteName = "Result_CardBase";
 					break;
 				}
 				case REWARD_TYPE.SPHR:
 				{
 					SphrCsvData data = TSingleton<SphrContainer>.ࠚ.getData(resultRewardInfo.reward.reward_typeid);
-					int num = ((data != null) ? data.rarity : 1);
-					CARD_RARITYRANK cARD_RARITYRANK = CardMgr.convRarity2RarityRank((RARITY)num);
-					m_cover_img.spriteName = $"Result_CoverCard_{(int)cARD_RARITYRANK:d2}";
+					int rarity = ((data != null) ? data.rarity : 1);
+					CARD_RARITYRANK rarityRank = CardMgr.convRarity2RarityRank((RARITY)rarity);
+					m_cover_img.spriteName = $"Result_CoverCard_{(int)rarityRank:d2}";
 					m_base_img.spriteName = "Result_CardBase";
 					break;
 				}
@@ -103,15 +103,15 @@ namespace ui.result
 			m_anim_obj.GetComponent<Animation>().Play(OPEN_ANIM_NAME);
 			TSingleton<EffectMgr>.jcu.create2DAsync("ef_Exp_ResultItem", transform, 0f, null);
 			m_anim_obj.SetActive(true);
-			Animation component = m_anim_obj.GetComponent<Animation>();
-			component.Play(OPEN_ANIM_NAME);
+			Animation anim = m_anim_obj.GetComponent<Animation>();
+			anim.Play(OPEN_ANIM_NAME);
 			// Jumping each playing state to its end shows the opened pose at once, while the
 			// effect still plays.
-			foreach (AnimationState item in component)
+			foreach (AnimationState animState in anim)
 			{
-				if (component.IsPlaying(item.name))
+				if (anim.IsPlaying(animState.name))
 				{
-					item.time = item.length;
+					animState.time = animState.length;
 				}
 			}
 		}
