@@ -84,40 +84,40 @@ namespace ui.result
         {
             m_res_data = a;
             m_newcardanim_set = b;
-            int num = 0;
+            int rankSpriteNo = 0;
             // Grade maps to an even sprite index except SS and SSS, e.g. A gives 10 and
             // "Deck_Rank_10". Any grade not listed keeps 0.
             switch ((TEAMBATTLE_GRADE_REWARD)m_res_data.battle_score_info.info.grade)
             {
                 case TEAMBATTLE_GRADE_REWARD.SSS:
-                    num = 14;
+                    rankSpriteNo = 14;
                     break;
                 case TEAMBATTLE_GRADE_REWARD.SS:
-                    num = 13;
+                    rankSpriteNo = 13;
                     break;
                 case TEAMBATTLE_GRADE_REWARD.S:
-                    num = 12;
+                    rankSpriteNo = 12;
                     break;
                 case TEAMBATTLE_GRADE_REWARD.A:
-                    num = 10;
+                    rankSpriteNo = 10;
                     break;
                 case TEAMBATTLE_GRADE_REWARD.B:
-                    num = 8;
+                    rankSpriteNo = 8;
                     break;
                 case TEAMBATTLE_GRADE_REWARD.C:
-                    num = 6;
+                    rankSpriteNo = 6;
                     break;
                 case TEAMBATTLE_GRADE_REWARD.D:
-                    num = 4;
+                    rankSpriteNo = 4;
                     break;
                 case TEAMBATTLE_GRADE_REWARD.E:
-                    num = 2;
+                    rankSpriteNo = 2;
                     break;
                 case TEAMBATTLE_GRADE_REWARD.F:
-                    num = 0;
+                    rankSpriteNo = 0;
                     break;
             }
-            m_score_rank_sprite.spriteName = $"Deck_Rank_{num:D2}";
+            m_score_rank_sprite.spriteName = $"Deck_Rank_{rankSpriteNo:D2}";
             // Hidden until the grade effect finishes or is skipped.
             m_score_rank_sprite.enabled = false;
             m_damage_label.text = $"{m_res_data.battle_score_info.info.damage:#,0}";
@@ -132,15 +132,15 @@ namespace ui.result
             }
 
             // Score is damage scaled by rate, e.g. 12,000 damage at rate 150 gives 18,000.
-            double num2 = (double)m_res_data.battle_score_info.info.damage *
+            double score = (double)m_res_data.battle_score_info.info.damage *
                       (double)m_res_data.battle_score_info.info.rate / 100.0;
-            m_score_label.text = $"＋{num2:#,0}";
+            m_score_label.text = $"＋{score:#,0}";
 
             // Shows whichever is larger, so a new best appears right away without waiting for the
             // server value.
-            m_high_score_label.text = $"{((m_res_data.battle_score_info.info.high_score < num2) ? num2 : (double)m_res_data.battle_score_info.info.high_score):#,0}";
+            m_high_score_label.text = $"{((m_res_data.battle_score_info.info.high_score < score) ? score : (double)m_res_data.battle_score_info.info.high_score):#,0}";
 
-            m_new_record_obj.SetActive(m_res_data.battle_score_info.info.high_score < num2);
+            m_new_record_obj.SetActive(m_res_data.battle_score_info.info.high_score < score);
             m_dropitem_list.setItemCount(a.drop.rewards.Length);
             m_dropitem_open_idx = 0;
             // -1 keeps IsOpenDropItemNew false until the first reveal.
@@ -264,11 +264,11 @@ namespace ui.result
                                         {
                                             // A missing uniqid falls back to id 0, and only the
                                             // type id identifies the card.
-                                            long num = ((resultRewardInfo.uniqid != null)
+                                            long uniqid = ((resultRewardInfo.uniqid != null)
                                                 ? resultRewardInfo.uniqid[0]
                                                 : 0);
                                             m_newcardanim_set.setInfo(
-                                                CardUtility.GetCardInfoFromID(num,
+                                                CardUtility.GetCardInfoFromID(uniqid,
                                                     resultRewardInfo.reward.reward_typeid));
                                             m_newcardanim_set.play(cbOpenNewCardInfo);
                                             // Clearing the skip flag lets a later tap jump ahead
@@ -332,10 +332,10 @@ namespace ui.result
             if (!IsOpenDropItemInfo())
             {
                 proto.ResultRewardInfo resultRewardInfo = m_res_data.drop.rewards[m_dropitem_open_last_idx];
-                long num = ((resultRewardInfo.uniqid != null) ? resultRewardInfo.uniqid[0] : 0);
+                long uniqid = ((resultRewardInfo.uniqid != null) ? resultRewardInfo.uniqid[0] : 0);
                 TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.Instance.close_end_cb = cbCloseNewCardInfo;
                 TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.Instance.set(
-                    CardUtility.GetCardInfoFromID(num, resultRewardInfo.reward.reward_typeid));
+                    CardUtility.GetCardInfoFromID(uniqid, resultRewardInfo.reward.reward_typeid));
                 TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.Instance.open(
                     ui.cardinfo.CardInfoWindow.DECIDEBTN_TYPE.OK, true);
                 // The wall is cleared so the card window can take input; cbCloseNewCardInfo puts
