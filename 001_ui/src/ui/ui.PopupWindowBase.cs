@@ -86,36 +86,36 @@ namespace ui
 				});
 			}
 			Dbg.LogWarning("■m_warning_lbl = " + this.m_warning_lbl);
-			bool flag = param.ContainsKey(PopupModel.UpdateParam.NotRemainStock);
-			bool flag2 = param.ContainsKey(PopupModel.UpdateParam.NotEnoughMoney);
+			bool notRemainStock = param.ContainsKey(PopupModel.UpdateParam.NotRemainStock);
+			bool notEnoughMoney = param.ContainsKey(PopupModel.UpdateParam.NotEnoughMoney);
 			if (this.m_warning_lbl != null)
 			{
-				// Out of stock takes priority over not enough money. num is -1 only when the label
+				// Out of stock takes priority over not enough money. warningNo is -1 only when the label
 				// stays hidden.
-				int num = -1;
-				if (flag)
+				int warningNo = -1;
+				if (notRemainStock)
 				{
-					num = 1;
+					warningNo = 1;
 				}
-				else if (flag2)
+				else if (notEnoughMoney)
 				{
-					num = 0;
+					warningNo = 0;
 				}
-				bool flag3 = flag || flag2;
-				Dbg.Log("■NotRemainStock = " + flag);
-				Dbg.Log("■NotEnoughMoney = " + flag2);
+				bool showWarning = notRemainStock || notEnoughMoney;
+				Dbg.Log("■NotRemainStock = " + notRemainStock);
+				Dbg.Log("■NotEnoughMoney = " + notEnoughMoney);
 				Dbg.Log("■warning_lbl activeInHierarchy = " + this.m_warning_lbl.gameObject.activeInHierarchy);
-				this.m_warning_lbl.gameObject.SetActive(flag3);
-				if (flag3)
+				this.m_warning_lbl.gameObject.SetActive(showWarning);
+				if (showWarning)
 				{
-					this.m_warning_lbl.text = StrTable.getString(StrTable.MAIN_ID.POPUP, 0, num);
+					this.m_warning_lbl.text = StrTable.getString(StrTable.MAIN_ID.POPUP, 0, warningNo);
 				}
 			}
 			if (this.m_btn_color != null)
 			{
 				// The button turns grey only when out of stock, and isBtnEnabled compares against
 				// this colour.
-				this.m_btn_color.color = ((!flag) ? this.enable_color : this.disable_color);
+				this.m_btn_color.color = ((!notRemainStock) ? this.enable_color : this.disable_color);
 			}
 			if (this.m_bunner_texture != null && param.ContainsKey(PopupModel.UpdateParam.BannerUrl))
 			{
