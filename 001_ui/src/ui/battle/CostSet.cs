@@ -207,7 +207,7 @@ namespace ui.battle
 			int blockCost = md.arthur.hands_data.cost.block_cost;
 			// Used slots start after the locked ones; e.g. block_cost 1 and card cost 2 play on
 			// slots 1 and 2.
-			for (int i = blockCost, num = useCost + blockCost; i < num; i++) {
+			for (int i = blockCost, endSlot = useCost + blockCost; i < endSlot; i++) {
 				GameObject obj = m_cost_objs[i];
 				//獲得
 				EffectMgr.getInstance().create2DAsync(COST_USE_FX_NAME, obj.transform, 0.0f, (GameObject a_obj) => {
