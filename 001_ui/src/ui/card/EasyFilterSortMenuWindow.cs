@@ -178,18 +178,18 @@ namespace ui.card
 
         private void OnClickSkillFilter(GameObject _obj)
         {
-            int num = 0;
+            int slot = 0;
             // When no reset button matches _obj, slot 0 is reset.
             for (int i = 0; i < this.skillFilterResetBtn.Length; i++)
             {
                 if (this.skillFilterResetBtn[i].gameObject == _obj)
                 {
-                    num = i;
+                    slot = i;
                 }
             }
-            this.selectFilterType[num] = TSingleton<SkillFilterContainer>.Instance.DefaultFilter;
+            this.selectFilterType[slot] = TSingleton<SkillFilterContainer>.Instance.DefaultFilter;
             FilterCsvData buddySkillFilterCsvData = TSingleton<SkillFilterContainer>.Instance.getBuddySkillFilterCsvData(TSingleton<SkillFilterContainer>.Instance.DefaultFilter);
-            this.skillFilterLbl[num].text = (buddySkillFilterCsvData != null) ? buddySkillFilterCsvData.name : string.Empty;
+            this.skillFilterLbl[slot].text = (buddySkillFilterCsvData != null) ? buddySkillFilterCsvData.name : string.Empty;
         }
 
         private void OnClickSort()
@@ -439,9 +439,9 @@ namespace ui.card
                 {
                     // filter_type and ex_filter_type come from arrays sized 2 and 1, so the label
                     // arrays must not be longer or these lookups go out of range.
-                    int num2 = this.saveFilterSortConfig.filter_type[i];
+                    int filterId = this.saveFilterSortConfig.filter_type[i];
                     FilterCsvData buddySkillFilterCsvData = null;
-                    buddySkillFilterCsvData = TSingleton<SkillFilterContainer>.Instance.getBuddySkillFilterCsvData(num2);
+                    buddySkillFilterCsvData = TSingleton<SkillFilterContainer>.Instance.getBuddySkillFilterCsvData(filterId);
                     if (buddySkillFilterCsvData != null)
                     {
                         this.skillFilterLbl[i].text = buddySkillFilterCsvData.name;
@@ -452,11 +452,11 @@ namespace ui.card
             {
                 if (this.exSkillFilterLbl[j] != null)
                 {
-                    int num4 = this.saveFilterSortConfig.ex_filter_type[j];
-                    FilterCsvData data2 = TSingleton<SkillFilterContainer>.Instance.getBuddyPassiveSkillFilterCsvData(num4);
-                    if (data2 != null)
+                    int exFilterId = this.saveFilterSortConfig.ex_filter_type[j];
+                    FilterCsvData exFilterData = TSingleton<SkillFilterContainer>.Instance.getBuddyPassiveSkillFilterCsvData(exFilterId);
+                    if (exFilterData != null)
                     {
-                        this.exSkillFilterLbl[j].text = data2.name;
+                        this.exSkillFilterLbl[j].text = exFilterData.name;
                     }
                 }
             }
