@@ -72,14 +72,14 @@ namespace ui.cardinfo
 				{
 					foreach (proto.HowToGetCard current in m_how_to_get_card_list_data.get_cards)
 					{
-						int num = current.type;
+						int groupKey = current.type;
 						// Types other than these keep their own value as the key, so each becomes
 						// its own row. The value 1 is shared by all evolution types and could
 						// clash if a type number is itself 1.
-						switch ((HOW_TO_GET_CARD_TYPE)num)
+						switch ((HOW_TO_GET_CARD_TYPE)groupKey)
 						{
 						case HOW_TO_GET_CARD_TYPE.HAVE:
-							num = -1;
+							groupKey = -1;
 							break;
 						case HOW_TO_GET_CARD_TYPE.HAVE_NORMAL_EVOLUTION:
 						case HOW_TO_GET_CARD_TYPE.HAVE_GOD_EVOLUTION:
@@ -89,15 +89,15 @@ namespace ui.cardinfo
 						case HOW_TO_GET_CARD_TYPE.KNIGHT_EVOLUTION:
 						case HOW_TO_GET_CARD_TYPE.HAVE_LIMIT_EVOLUTION:
 						case HOW_TO_GET_CARD_TYPE.LIMIT_EVOLUTION:
-							num = 1;
+							groupKey = 1;
 							break;
 						}
-						HowToGetCardGetTypeInfo howToGetCardGetTypeInfo = this.GetHowToGetCardGetTypeInfo(num);
+						HowToGetCardGetTypeInfo howToGetCardGetTypeInfo = this.GetHowToGetCardGetTypeInfo(groupKey);
 						if (howToGetCardGetTypeInfo == null)
 						{
 							HowToGetCardGetTypeInfo howToGetCardGetTypeInfo2 = new HowToGetCardGetTypeInfo();
 							howToGetCardGetTypeInfo2.getCardTypeList.Add(current);
-							this.howToGetCardInfoList.Add(num, howToGetCardGetTypeInfo2);
+							this.howToGetCardInfoList.Add(groupKey, howToGetCardGetTypeInfo2);
 						}
 						else
 						{
@@ -131,13 +131,13 @@ namespace ui.cardinfo
 			{
 				if (cardid == current.cardid)
 				{
-					foreach (proto.HowToGetCard current2 in current.get_cards)
+					foreach (proto.HowToGetCard getCard in current.get_cards)
 					{
-						int num = current2.type;
-						switch ((HOW_TO_GET_CARD_TYPE)num)
+						int groupKey = getCard.type;
+						switch ((HOW_TO_GET_CARD_TYPE)groupKey)
 						{
 						case HOW_TO_GET_CARD_TYPE.HAVE:
-							num = -1;
+							groupKey = -1;
 							break;
 						case HOW_TO_GET_CARD_TYPE.HAVE_NORMAL_EVOLUTION:
 						case HOW_TO_GET_CARD_TYPE.HAVE_GOD_EVOLUTION:
@@ -147,19 +147,19 @@ namespace ui.cardinfo
 						case HOW_TO_GET_CARD_TYPE.KNIGHT_EVOLUTION:
 						case HOW_TO_GET_CARD_TYPE.HAVE_LIMIT_EVOLUTION:
 						case HOW_TO_GET_CARD_TYPE.LIMIT_EVOLUTION:
-							num = 1;
+							groupKey = 1;
 							break;
 						}
-						HowToGetCardGetTypeInfo howToGetCardGetTypeInfo = this.GetHowToGetCardGetTypeInfo(num);
+						HowToGetCardGetTypeInfo howToGetCardGetTypeInfo = this.GetHowToGetCardGetTypeInfo(groupKey);
 						if (howToGetCardGetTypeInfo == null)
 						{
 							HowToGetCardGetTypeInfo howToGetCardGetTypeInfo2 = new HowToGetCardGetTypeInfo();
-							howToGetCardGetTypeInfo2.getCardTypeList.Add(current2);
-							this.howToGetCardInfoList.Add(num, howToGetCardGetTypeInfo2);
+							howToGetCardGetTypeInfo2.getCardTypeList.Add(getCard);
+							this.howToGetCardInfoList.Add(groupKey, howToGetCardGetTypeInfo2);
 						}
 						else
 						{
-							howToGetCardGetTypeInfo.getCardTypeList.Add(current2);
+							howToGetCardGetTypeInfo.getCardTypeList.Add(getCard);
 						}
 					}
 				}
