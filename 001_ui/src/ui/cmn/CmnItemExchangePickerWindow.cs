@@ -147,8 +147,8 @@ namespace ui.cmn
         {
             // Clamps the typed count to what can be afforded and held; a negative or unparsable
             // entry passes through unchanged, because Min only caps from above.
-            var num = Math.Min(this.GetMaxNum(), exchangeNum);
-            this.inputText.value = num.ToString();
+            var cappedNum = Math.Min(this.GetMaxNum(), exchangeNum);
+            this.inputText.value = cappedNum.ToString();
             this.UpdatePriceDisp();
         }
 
@@ -242,8 +242,8 @@ namespace ui.cmn
 
         private void OnMaxButton()
         {
-            var num = this.GetMaxNum();
-            this.inputText.value = num.ToString();
+            var maxNum = this.GetMaxNum();
+            this.inputText.value = maxNum.ToString();
             this.UpdatePriceDisp();
         }
 
@@ -274,9 +274,9 @@ namespace ui.cmn
         {
             if (text.Length != 0)
             {
-                int num;
-                num = Global.parseInt(text, 0);
-                InputNumCheck(num);
+                int inputNum;
+                inputNum = Global.parseInt(text, 0);
+                InputNumCheck(inputNum);
             }
             else
             {
