@@ -99,8 +99,8 @@ namespace ui.battle
 		public void Exec()
 		{
 			// The active button is the one picked for this turn; -1 means none is picked.
-			int num = Array.FindIndex(this.sphrBtns, (SphrSelectBtn v) => v.isReady);
-			if (num >= 0 && TSingleton<BattleParamMgr>.self != null)
+			int readyIndex = Array.FindIndex(this.sphrBtns, (SphrSelectBtn v) => v.isReady);
+			if (readyIndex >= 0 && TSingleton<BattleParamMgr>.self != null)
 			{
 				MemberData memberData = TSingleton<BattleParamMgr>.self.getMemberData(this.arthurType);
 				if (memberData != null)
@@ -121,7 +121,7 @@ namespace ui.battle
 				MemberData memberData2 = TSingleton<BattleParamMgr>.self.getMemberData(this.arthurType);
 				if (memberData2 != null)
 				{
-					TSingleton<BattlePluginMgr>.self.ChaliceSphrReserve(memberData2.member_type, (BATTLE5_SPHR_SLOT)(num + 1));
+					TSingleton<BattlePluginMgr>.self.ChaliceSphrReserve(memberData2.member_type, (BATTLE5_SPHR_SLOT)(readyIndex + 1));
 				}
 			}
 		}
@@ -177,11 +177,11 @@ namespace ui.battle
 			}
 			// Chalice orbs use the grail panel; all other orbs use the generic skill panel for the
 			// slot.
-			bool flag = sphrBattleData.csvdata != null && sphrBattleData.csvdata.type == SPHR_TYPE.CHALICE;
+			bool isChalice = sphrBattleData.csvdata != null && sphrBattleData.csvdata.type == SPHR_TYPE.CHALICE;
 			TSingleton<SkillInfoPanelMgr>.self.initPos();
 			TSingleton<SkillInfoPanelMgr>.self.setTransform(this.sphrInfoLink, true, true);
 			TSingleton<SkillInfoPanelMgr>.self.setTransform(Global.getAnchor(Global.ANCHOR.C).transform, false, true);
-			if (flag)
+			if (isChalice)
 			{
 				TSingleton<SkillInfoPanelMgr>.self.setGrailSphr(sphrBattleData.info);
 				TSingleton<SkillInfoPanelMgr>.self.showGrailSphr(true);
