@@ -177,19 +177,19 @@ namespace ui.battle
 		public void CloseReservedIcon(BATTLE5_MEMBER_TYPE type)
 		{
 			BATTLE5_MEMBER_TYPE member_type = type;
-			int num = -1;
+			int panelIndex = -1;
 			if (TMonoBehaviourSingleton<ArthurPanelSet>.self != null)
 			{
 				// The panel index for the member doubles as the index into reservedIcons and
 				// self_group.
-				num = Array.FindIndex<ArthurPanelBase>(TMonoBehaviourSingleton<ArthurPanelSet>.self.arthurpanels, (ArthurPanelBase a) => a.memberType == member_type);
+				panelIndex = Array.FindIndex<ArthurPanelBase>(TMonoBehaviourSingleton<ArthurPanelSet>.self.arthurpanels, (ArthurPanelBase a) => a.memberType == member_type);
 			}
-			if (num >= 0 && this.reservedIcons[num].isOpen)
+			if (panelIndex >= 0 && this.reservedIcons[panelIndex].isOpen)
 			{
-				this.reservedIcons[num].Close(null);
-				if (this.self_group.Length > num)
+				this.reservedIcons[panelIndex].Close(null);
+				if (this.self_group.Length > panelIndex)
 				{
-					this.self_group[num].setReady(BATTLE5_SPHR_SLOT.NONE);
+					this.self_group[panelIndex].setReady(BATTLE5_SPHR_SLOT.NONE);
 				}
 			}
 		}
@@ -254,19 +254,19 @@ namespace ui.battle
 
 		public void setReservedSphr(ArthurPanelBase panel, BATTLE5_SPHR_SLOT slot)
 		{
-			int num = -1;
+			int panelIndex = -1;
 			if (TMonoBehaviourSingleton<ArthurPanelSet>.self != null)
 			{
 				// Panels are matched by reference to find the matching icon and group index.
-				num = Array.FindIndex<ArthurPanelBase>(TMonoBehaviourSingleton<ArthurPanelSet>.self.arthurpanels, (ArthurPanelBase p) => p == panel);
+				panelIndex = Array.FindIndex<ArthurPanelBase>(TMonoBehaviourSingleton<ArthurPanelSet>.self.arthurpanels, (ArthurPanelBase p) => p == panel);
 			}
-			if (num >= 0)
+			if (panelIndex >= 0)
 			{
 				if (slot == BATTLE5_SPHR_SLOT.NONE)
 				{
-					if (this.reservedIcons[num].isOpen)
+					if (this.reservedIcons[panelIndex].isOpen)
 					{
-						this.reservedIcons[num].Close(null);
+						this.reservedIcons[panelIndex].Close(null);
 						// In multi battles, other players' reservations play a select sound; the
 						// local player (USER1) hears none here.
 						if (BattleDefs.isMultiBattle() && panel.memberType != BATTLE5_MEMBER_TYPE.USER1)
@@ -278,19 +278,19 @@ namespace ui.battle
 				else
 				{
 					// One-based slot to zero-based data index.
-					this.reservedIcons[num].setReserved(panel.iARTHUR_TYPE, (int)slot - 1);
-					if (!this.reservedIcons[num].isOpen)
+					this.reservedIcons[panelIndex].setReserved(panel.iARTHUR_TYPE, (int)slot - 1);
+					if (!this.reservedIcons[panelIndex].isOpen)
 					{
-						this.reservedIcons[num].Open(null);
+						this.reservedIcons[panelIndex].Open(null);
 						if (BattleDefs.isMultiBattle() && panel.memberType != BATTLE5_MEMBER_TYPE.USER1)
 						{
 							Sound.onShotSE(Sound.SE_ID.BATTLE_HAND_SELECT, 1f);
 						}
 					}
 				}
-				if (this.self_group.Length > num)
+				if (this.self_group.Length > panelIndex)
 				{
-					this.self_group[num].setReady(slot);
+					this.self_group[panelIndex].setReady(slot);
 				}
 			}
 		}
