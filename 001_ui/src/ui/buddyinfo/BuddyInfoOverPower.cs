@@ -22,10 +22,10 @@ namespace ui.buddyinfo
 				if (uISprite == null) { 
 					return;
 				}
-				int num = (i >= count)?0:1;
+				int lit = (i >= count)?0:1;
 				// spriteName is a format pattern; this overload fills slot {0} with 1 and slot {1}
 				// with 0 or 1.
-				uISprite.spriteName = string.Format(spriteName, 1, num);
+				uISprite.spriteName = string.Format(spriteName, 1, lit);
 			}
 		}
 		public	void	@set(proto.BuddyInfo info, string spriteName)
@@ -70,9 +70,9 @@ namespace ui.buddyinfo
 				if (uISprite == null) {
 					return;
 				}
-				int num = (i >= count)?0:1;
+				int lit = (i >= count)?0:1;
 				// This overload has a single slot, {0}, taking 0 or 1.
-				uISprite.spriteName = string.Format(spriteName, num);
+				uISprite.spriteName = string.Format(spriteName, lit);
 			}
 		}
 	}
