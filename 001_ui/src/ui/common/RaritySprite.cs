@@ -153,14 +153,14 @@ namespace ui.common
 		private int ConvertRarityNum(RARITY rarity)
 		{
 			// Unlisted rarities show one star.
-			int num = 1;
+			int starCount = 1;
 			switch (rarity)
 			{
-				case RARITY.NORMAL: num = 1; break;
-				case RARITY.RARE: num = 2; break;
-				case RARITY.MILLIONRARE: num = 3; break;
+				case RARITY.NORMAL: starCount = 1; break;
+				case RARITY.RARE: starCount = 2; break;
+				case RARITY.MILLIONRARE: starCount = 3; break;
 			}
-			return num;
+			return starCount;
 		}
 
 		public enum ALIGN_FLAG
