@@ -54,8 +54,8 @@ namespace ui.common
                 case ToggleState.Unselected:
 
                     // selectedを一つも持たない場合は、かならず選択状態
-                    int num = toggles.Where(a => a.selectedState == ToggleState.Selected).Count();
-                    if (num == 0)
+                    int selectedCount = toggles.Where(a => a.selectedState == ToggleState.Selected).Count();
+                    if (selectedCount == 0)
                     {
                         ChangeObjectToggleStateNotEvents(toggle, ToggleState.Selected);
                     }
