@@ -12,17 +12,17 @@ namespace ui.decksl
 		protected void Awake()
 		{
 			// The button shows only in the team-make scene or in a stage start that is not solo.
-			bool flag = false;
+			bool isShown = false;
 
 			switch ((SCENE_ID)(TSingleton<SimpleSceneMgr>.ࠚ.ijn))
 			{
 				case SCENE_ID.SCENE_TEAM_START_MAKE:
-					flag = true;
+					isShown = true;
 					break;
 				case SCENE_ID.SCENE_STAGE_START:
 					if (TSingleton<StageMgr>.ࠚ.IsSoloBattle() == false)
 					{
-						flag = true;
+						isShown = true;
 					}
 					break;
 				default:
@@ -30,7 +30,7 @@ namespace ui.decksl
 			}
 
 			// 対象シーン以外では表示しない.
-			gameObject.SetActive(flag);
+			gameObject.SetActive(isShown);
 		}
 
 		//! 破棄時.
