@@ -350,36 +350,36 @@ namespace ui.home
         /// </summary>
         private void SetArthurTexture(FEATURE_TYPE tp)
         {
-            int num = -1;
+            int arthurNo = -1;
             switch (tp)
             {
                 case FEATURE_TYPE.ARTHUR_MERCENARY:
                 {
-                    num = 1;
+                    arthurNo = 1;
                 }
                 break;
 
                 case FEATURE_TYPE.ARTHUR_MILLIONAIRE:
                 {
-                    num = 2;
+                    arthurNo = 2;
                 }
                 break;
 
                 case FEATURE_TYPE.ARTHUR_THIEF:
                 {
-                    num = 3;
+                    arthurNo = 3;
                 }
                 break;
                 case FEATURE_TYPE.ARTHUR_SINGER:
                 {
-                    num = 4;
+                    arthurNo = 4;
                 }
                 break;
 
             }
-            if (num != -1)
+            if (arthurNo != -1)
             {
-                TextureMgr.loadCharIconAsync(81, IDTableCharacter.INDEXES.ICON_L, num, TextureMgr.TEXTURE_TYPE.HENSHIN01, -1, delegate (Texture2D tex)
+                TextureMgr.loadCharIconAsync(81, IDTableCharacter.INDEXES.ICON_L, arthurNo, TextureMgr.TEXTURE_TYPE.HENSHIN01, -1, delegate (Texture2D tex)
                 {
                     arthurTexture.mainTexture = tex;
                 }, this);
