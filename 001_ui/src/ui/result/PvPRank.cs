@@ -126,9 +126,9 @@ namespace ui.result
                 m_rakn_up_dwon_fx = null;
             }
 
-            int num = ((0 < m_add_point) ? 1 : (-1));
-            m_add_point -= num;
-            m_pvp_point += num;
+            int step = ((0 < m_add_point) ? 1 : (-1));
+            m_add_point -= step;
+            m_pvp_point += step;
             // Points never go below zero; reaching zero drops the rest of the change.
             if (m_pvp_point < 0)
             {
