@@ -120,17 +120,17 @@ namespace ui
 			MissionInfo missionInfo = this.missionInfoFunc();
 			if (missionInfo != null && missionInfo.rewards != null && this.rewardList != null)
 			{
-				int num = missionInfo.rewards.Length;
-				UnityEngine.Debug.Log(num);
+				int rewardCount = missionInfo.rewards.Length;
+				UnityEngine.Debug.Log(rewardCount);
 				this.rewardList.setItemIndex(0, false);
-				this.rewardList.setItemCount(num, num);
+				this.rewardList.setItemCount(rewardCount, rewardCount);
 				// Scrolls horizontally only past 4 rewards. Example: 6 rewards with an item width of
 				// 100 give a clamp to 4 and x = -200.
-				this.rewardList.scroll = ((num <= 4) ? CtrlClip.SCROLL.NONE : CtrlClip.SCROLL.H);
-				num = Math.Min(4, num);
+				this.rewardList.scroll = ((rewardCount <= 4) ? CtrlClip.SCROLL.NONE : CtrlClip.SCROLL.H);
+				rewardCount = Math.Min(4, rewardCount);
 				Vector3 iV_Size = this.baseListItem.size;
 				Vector3 localPosition = this.rewardList.transform.localPosition;
-				float x = -(iV_Size.x * (float)num) / 2f;
+				float x = -(iV_Size.x * (float)rewardCount) / 2f;
 				this.rewardList.transform.localPosition = new Vector3(x, localPosition.y, localPosition.z);
 				this.rewardList.updateItems();
 			}
