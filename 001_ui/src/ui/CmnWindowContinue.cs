@@ -452,8 +452,8 @@ namespace ui
                 {
                     case global::battle.CONTINUE_MODE.FREE:
                         {
-                            int num = TSingleton<TeamBtMgr>.instance.mbsvFreeContinueCnt;
-                            m_continue_info_lbl.text = StrTable.format(StrTable.MAIN_ID.BATTLE, 10, 20, num);
+                            int freeCount = TSingleton<TeamBtMgr>.instance.mbsvFreeContinueCnt;
+                            m_continue_info_lbl.text = StrTable.format(StrTable.MAIN_ID.BATTLE, 10, 20, freeCount);
                             m_continue_info_lbl.color = Color.white;
                             m_set_crystal_obj.SetActive(false);
                             m_set_rookie_obj.SetActive(false);
