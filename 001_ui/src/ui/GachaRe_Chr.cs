@@ -53,18 +53,18 @@ public class GachaRe_Chr : TMonoBehaviourSingleton<GachaRe_Chr>
 
 	public void set(GachaResult.ResultData result)
 	{
-		bool flag = false;
+		bool showChara = false;
 		// In a single draw every card is shown; in a multi draw only newly obtained cards get the
 		// character picture.
 		if (global::gacha.GachaDefs.isGachaPlaySingle())
 		{
-			flag = true;
+			showChara = true;
 		}
 		if (global::gacha.GachaDefs.isGachaPlayMulti() && result.is_new)
 		{
-			flag = true;
+			showChara = true;
 		}
-		if (result.isCard() && flag)
+		if (result.isCard() && showChara)
 		{
 			set(result.card_csv);
 		}
@@ -82,10 +82,10 @@ public class GachaRe_Chr : TMonoBehaviourSingleton<GachaRe_Chr>
 			// setVisible(false) is shown again here.
 			setVisible(true);
 		}
-		string text = (!is_in) ? ANIM_OUT_NAME : ANIM_IN_NAME;
+		string animName = (!is_in) ? ANIM_OUT_NAME : ANIM_IN_NAME;
 		m_anim.Stop();
-		m_anim.Play(text);
-		m_anim_state = m_anim[text];
+		m_anim.Play(animName);
+		m_anim_state = m_anim[animName];
 		if (is_force)
 		{
 			// Forcing the time to the clip length jumps straight to the final pose, so a skipped
