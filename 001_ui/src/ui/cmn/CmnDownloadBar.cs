@@ -24,9 +24,9 @@ namespace ui.cmn
 		public void setProgress(int now_num, int all_num, float progress)
 		{
 			// Progress is a fraction, e.g. 0.375 becomes 37.5 on the bar and "37%" in the label.
-			float num = progress * 100f;
-			m_lbl.text = string.Format(PROGRESS_TEXT_FMT, now_num, all_num, (int)num);
-			m_bar.setValue((double)num);
+			float percent = progress * 100f;
+			m_lbl.text = string.Format(PROGRESS_TEXT_FMT, now_num, all_num, (int)percent);
+			m_bar.setValue((double)percent);
 		}
 
 		public void setProgress(int now_num, int all_num)
