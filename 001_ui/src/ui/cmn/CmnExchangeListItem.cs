@@ -38,16 +38,16 @@ namespace ui.cmn
 					continue;
 				}
 				// True when the owned amount covers price times quantity.
-				bool flag = trade_shop.owns[i].num >= selectTradeShopLinupInfo.prices[base.ixt].num * buyNum;
+				bool canAfford = trade_shop.owns[i].num >= selectTradeShopLinupInfo.prices[base.ixt].num * buyNum;
 				switch ((TRADE_SHOP_TYPE)trade_shop.shop_type)
 				{
 				case TRADE_SHOP_TYPE.CARD:
 					break;
 				case TRADE_SHOP_TYPE.ITEM:
-					SetNeedItemString(selectTradeShopLinupInfo.prices[base.ixt], flag);
+					SetNeedItemString(selectTradeShopLinupInfo.prices[base.ixt], canAfford);
 					break;
 				case TRADE_SHOP_TYPE.SECURE_COIN:
-					SetNeedCoinString(selectTradeShopLinupInfo.prices[base.ixt], flag);
+					SetNeedCoinString(selectTradeShopLinupInfo.prices[base.ixt], canAfford);
 					break;
 				case TRADE_SHOP_TYPE.MULTI:
 					// Multi shops pick the text by price type: 3 and 6 as currency, 4 as item;
@@ -56,10 +56,10 @@ namespace ui.cmn
 					{
 					case 3:
 					case 6:
-						SetNeedCoinString(selectTradeShopLinupInfo.prices[base.ixt], flag);
+						SetNeedCoinString(selectTradeShopLinupInfo.prices[base.ixt], canAfford);
 						break;
 					case 4:
-						SetNeedItemString(selectTradeShopLinupInfo.prices[base.ixt], flag);
+						SetNeedItemString(selectTradeShopLinupInfo.prices[base.ixt], canAfford);
 						break;
 					}
 					break;
