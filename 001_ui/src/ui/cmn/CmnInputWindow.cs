@@ -39,9 +39,9 @@ namespace ui.cmn
 			// Placeholder label is shown only while the input is empty, the typed label otherwise.
 			if (input != null && input.label != null && defaultLabel != null)
 			{
-				bool flag = 0 < input.value.Length;
-				defaultLabel.gameObject.SetActive(!flag);
-				input.label.gameObject.SetActive(flag);
+				bool hasInput = 0 < input.value.Length;
+				defaultLabel.gameObject.SetActive(!hasInput);
+				input.label.gameObject.SetActive(hasInput);
 			}
 		}
 
