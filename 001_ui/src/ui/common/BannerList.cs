@@ -86,7 +86,7 @@ namespace ui.common
         /// </summary>
         public void SetItemCount()
         {
-            int num = (m_banner_list != null) ? m_banner_list.Count : 0;
+            int bannerCount = (m_banner_list != null) ? m_banner_list.Count : 0;
 
             // Clears the count to zero before setting the new one, so items from a previous list
             // are not kept.
@@ -96,16 +96,16 @@ namespace ui.common
                 case SCROLL.H:
                 case SCROLL.HV:
                     // Horizontal scrolling passes the count twice; vertical passes it once.
-                    setItemCount(num, num);
+                    setItemCount(bannerCount, bannerCount);
                     break;
                 case SCROLL.V:
-                    setItemCount(num);
+                    setItemCount(bannerCount);
                     break;
             }
 
             if (carousel != null)
             {
-                carousel.InitCarousel(num);
+                carousel.InitCarousel(bannerCount);
             }
 
             // Returns to the first banner and restarts the timer every time the count is set.
