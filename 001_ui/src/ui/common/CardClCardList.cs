@@ -58,20 +58,20 @@ namespace ui.common
 			}
 			else
 			{
-				Vector3 vector = this.m_target - this.getScrollPos();
-				vector *= MOVE_SCALE;
+				Vector3 step = this.m_target - this.getScrollPos();
+				step *= MOVE_SCALE;
 				// Each step is capped at m_speed_limit; zero means no cap. Squared lengths avoid a
 				// square root.
-				if (this.m_speed_limit != 0f && vector.sqrMagnitude > this.m_speed_limit * this.m_speed_limit)
+				if (this.m_speed_limit != 0f && step.sqrMagnitude > this.m_speed_limit * this.m_speed_limit)
 				{
-					vector.Normalize();
-					vector *= this.m_speed_limit;
+					step.Normalize();
+					step *= this.m_speed_limit;
 				}
 				// Once a step is 1 unit or less it snaps to the target, so the list settles
 				// instead of creeping.
-				if (vector.sqrMagnitude > 1f)
+				if (step.sqrMagnitude > 1f)
 				{
-					this.setScrollPos(this.getScrollPos() + vector);
+					this.setScrollPos(this.getScrollPos() + step);
 				}
 				else
 				{
