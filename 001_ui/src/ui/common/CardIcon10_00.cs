@@ -51,10 +51,10 @@ namespace ui.common
 		
 		protected virtual void Awake()
 		{
-			WidgetChildColorChange component = base.gameObject.GetComponent<WidgetChildColorChange>();
-			if (component != null)
+			WidgetChildColorChange colorChange = base.gameObject.GetComponent<WidgetChildColorChange>();
+			if (colorChange != null)
 			{
-				component.updateWidgetList(true, false);
+				colorChange.updateWidgetList(true, false);
 			}
 			initialize(10, false);
 			setNewIconVisible(false);
