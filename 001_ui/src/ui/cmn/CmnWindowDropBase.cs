@@ -34,13 +34,13 @@ namespace ui.cmn
     /// </summary>
     protected void updateItemList()
     {
-      List<proto.RewardInfo> rewardInfoList1 = TSingleton<RewardMgr>.instance.getRewardInfoList();
+      List<proto.RewardInfo> pendingList = TSingleton<RewardMgr>.instance.getRewardInfoList();
       this.m_rewardinfo_list.Clear();
-      if (rewardInfoList1.Count > 0)
+      if (pendingList.Count > 0)
       {
-        proto.RewardInfo rewardInfo2 = TSingleton<RewardMgr>.instance.createRewardInfo(ref rewardInfoList1, REWARD_TYPE.COIN);
-        if (rewardInfo2 != null)
-          this.m_rewardinfo_list.Add(rewardInfo2);
+        proto.RewardInfo coinReward = TSingleton<RewardMgr>.instance.createRewardInfo(ref pendingList, REWARD_TYPE.COIN);
+        if (coinReward != null)
+          this.m_rewardinfo_list.Add(coinReward);
         foreach (CARD_RARITYRANK _rarirank in new CARD_RARITYRANK[3]
         {
           CARD_RARITYRANK.BRONZE,
@@ -48,16 +48,16 @@ namespace ui.cmn
           CARD_RARITYRANK.GOLD
         })
         {
-          proto.RewardInfo rewardInfo3 = TSingleton<RewardMgr>.instance.createRewardInfo(ref rewardInfoList1, _rarirank);
-          if (rewardInfo3 != null)
-            this.m_rewardinfo_list.Add(rewardInfo3);
+          proto.RewardInfo cardReward = TSingleton<RewardMgr>.instance.createRewardInfo(ref pendingList, _rarirank);
+          if (cardReward != null)
+            this.m_rewardinfo_list.Add(cardReward);
         }
-        List<proto.RewardInfo> rewardInfoList2 = this.m_rewardinfo_list;
-        proto.RewardInfo[] rewardInfoArray1 = TSingleton<RewardMgr>.instance.createItemRewardInfos(ref rewardInfoList1);
-        rewardInfoList2.AddRange((IEnumerable<proto.RewardInfo>) rewardInfoArray1);
-        proto.RewardInfo rewardInfo4 = TSingleton<RewardMgr>.instance.createRewardInfo(ref rewardInfoList1, REWARD_TYPE.GOLD);
-        if (rewardInfo4 != null)
-          this.m_rewardinfo_list.Add(rewardInfo4);
+        List<proto.RewardInfo> rewardList = this.m_rewardinfo_list;
+        proto.RewardInfo[] itemRewards = TSingleton<RewardMgr>.instance.createItemRewardInfos(ref pendingList);
+        rewardList.AddRange((IEnumerable<proto.RewardInfo>) itemRewards);
+        proto.RewardInfo goldReward = TSingleton<RewardMgr>.instance.createRewardInfo(ref pendingList, REWARD_TYPE.GOLD);
+        if (goldReward != null)
+          this.m_rewardinfo_list.Add(goldReward);
       }
       // Resetting the count to zero first makes the list rebuild every row.
       this.m_item_list.setItemCount(0);
