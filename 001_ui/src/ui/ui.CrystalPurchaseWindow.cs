@@ -24,7 +24,6 @@ namespace ui
 		/// </summary>
 		private static WindowMgr.CreateData create(Dictionary<string, string> param)
 		{
-			Dictionary<string, string> param2 = param;
 			return new WindowMgr.CreateData
 			{
 				uiPrefabName = "Popup_WindowCrystalShop",
@@ -65,7 +64,7 @@ namespace ui
 					// The window is hidden and kept across scene loads; UpdateUI shows it again.
 					gameObject.SetActive(false);
 					UnityEngine.Object.DontDestroyOnLoad(gameObject);
-					window.UpdateUI(param2);
+					window.UpdateUI(param);
 				}
 			};
 		}

@@ -47,7 +47,6 @@ namespace ui
 
 		private static WindowMgr.CreateData create(Dictionary<string, string> param)
 		{
-			Dictionary<string, string> param2 = param;
 			return new WindowMgr.CreateData
 			{
 				kind = WindowMgr.KIND.POPUP,
@@ -86,7 +85,7 @@ namespace ui
 					};
 					gameObject.SetActive(false);
 					UnityEngine.Object.DontDestroyOnLoad(gameObject);
-					window.UpdateUI(param2);
+					window.UpdateUI(param);
 				}
 			};
 		}

@@ -17,7 +17,6 @@ namespace ui
 
 		public static WindowMgr.CreateData create(Dictionary<string, string> param)
 		{
-			Dictionary<string, string> param2 = param;
 			return new WindowMgr.CreateData
 			{
 				uiPrefabName = "Popup_WindowQuest",
@@ -48,7 +47,7 @@ namespace ui
 					};
 					// Unlike the other popups, UpdateUI runs before the hide, so the window ends
 					// up inactive until something shows it.
-					window.UpdateUI(param2);
+					window.UpdateUI(param);
 					gameObject.SetActive(false);
 					UnityEngine.Object.DontDestroyOnLoad(gameObject);
 				}

@@ -17,7 +17,6 @@ namespace ui
 		/// </summary>
 		private static WindowMgr.CreateData create(Dictionary<string, string> param)
 		{
-			Dictionary<string, string> param2 = param;
 			return new WindowMgr.CreateData
 			{
 				uiPrefabName = "Popup_WindowInfo",
@@ -35,7 +34,7 @@ namespace ui
 					popupModel.Init(instance.currentPopupInfo);
 					gameObject.SetActive(false);
 					UnityEngine.Object.DontDestroyOnLoad(gameObject);
-					window.UpdateUI(param2);
+					window.UpdateUI(param);
 				}
 			};
 		}
