@@ -113,10 +113,10 @@ namespace ui.battle
 				// In solo battles, any user member with a grail orb enables the feature.
 				for (int j = 0; j < Const.BATTLE5_USER_MAX; j++)
 				{
-					MemberData memberData2 = TSingleton<BattleParamMgr>.self.getMemberData(BattleDefs.cnvIndex2UserMemberType(j));
-					if (memberData2 != null)
+					MemberData userMemberData = TSingleton<BattleParamMgr>.self.getMemberData(BattleDefs.cnvIndex2UserMemberType(j));
+					if (userMemberData != null)
 					{
-						this.isSetSphr = memberData2.arthur.deck_data.isSetGrailSphr();
+						this.isSetSphr = userMemberData.arthur.deck_data.isSetGrailSphr();
 						if (this.isSetSphr)
 						{
 							break;
