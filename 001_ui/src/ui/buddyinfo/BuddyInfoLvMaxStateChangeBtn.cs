@@ -62,10 +62,10 @@ namespace ui.buddyinfo
 			this.limitCount = (this.lowCount = (this.nowCount = 0));
 			// Follows the evo_id chain to its end; limitCount ends up as the last stage's
 			// limit_count, or 0 when there is no next stage.
-			BuddyCsvData buddyCsvData2 = TSingleton<BuddyDataContainer>.ins.getBuddyCsvData(buddyCsvData.evo_id);
-			while (buddyCsvData2 != null) {
-				this.limitCount = buddyCsvData2.limit_count;
-				buddyCsvData2 = TSingleton<BuddyDataContainer>.ins.getBuddyCsvData(buddyCsvData2.evo_id);
+			BuddyCsvData nextStage = TSingleton<BuddyDataContainer>.ins.getBuddyCsvData(buddyCsvData.evo_id);
+			while (nextStage != null) {
+				this.limitCount = nextStage.limit_count;
+				nextStage = TSingleton<BuddyDataContainer>.ins.getBuddyCsvData(nextStage.evo_id);
 			}
 			this.nowState = BuddyInfoLvMaxStateChangeBtn.BuddyState.Early;
 			// nowBtnState is the state the next tap will enter, so the sprite previews the
