@@ -83,11 +83,11 @@ namespace ui.card
         public void Open(card_filtersort.SORT sort)
         {
             CardInveSortSelectWindow.SortType toggleIndex = this.ConvertToSortType(sort);
-            CardInveSortSelectWindow.OrderType type2 = this.ConvertToOrder(sort);
+            CardInveSortSelectWindow.OrderType orderIndex = this.ConvertToOrder(sort);
             // The casts rely on SortType and OrderType members matching the toggle positions in
             // the groups, in declaration order.
             this.m_sort_toggle.SetToggleState((int) toggleIndex, ToggleState.Selected, false);
-            this.m_order_toggle.SetToggleState((int) type2, ToggleState.Selected, false);
+            this.m_order_toggle.SetToggleState((int) orderIndex, ToggleState.Selected, false);
             base.Open();
         }
 
