@@ -77,11 +77,11 @@ namespace ui{
 				if (index == current)
 				{
 					// The current page uses frame 01 and every other dot frame 02.
-					swipeList[index].GetComponent<UISprite>().spriteName = string.Format("{0}{1:d2}", format.Substring(0, format.Length - (int)ConstValue.SPRITE_NAME_LAST_FRAME_NAME_1), (int)1);
+					swipeList[index].GetComponent<UISprite>().spriteName = string.Format("{0}{1:d2}", format.Substring(0, format.Length - (int)ConstValue.SPRITE_NAME_LAST_FRAME_NAME_1), 1);
 				}
 				else
 				{
-					swipeList[index].GetComponent<UISprite>().spriteName = string.Format("{0}{1:d2}", format.Substring(0, format.Length - (int)ConstValue.SPRITE_NAME_LAST_FRAME_NAME_1), (int)2);
+					swipeList[index].GetComponent<UISprite>().spriteName = string.Format("{0}{1:d2}", format.Substring(0, format.Length - (int)ConstValue.SPRITE_NAME_LAST_FRAME_NAME_1), 2);
 				}
 			}
 		}

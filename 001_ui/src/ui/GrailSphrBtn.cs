@@ -123,18 +123,18 @@ namespace ui
 					if( isUse() )
 					{
 						// 使用 0 0 1 1
-						m_btn_img.spriteName = string.Format( "{0}{1:d2}_{2:d2}",  m_btn_img.spriteName.Substring(0, m_btn_img.spriteName.Length-5), (int)m_arthur_type, (int)1);
+						m_btn_img.spriteName = string.Format( "{0}{1:d2}_{2:d2}",  m_btn_img.spriteName.Substring(0, m_btn_img.spriteName.Length-5), (int)m_arthur_type, 1);
 					}
 					else
 					{
 						// 未使用 0 0 0 1
-						m_btn_img.spriteName = string.Format( "{0}{1:d2}_{2:d2}",  m_btn_img.spriteName.Substring(0, m_btn_img.spriteName.Length-5), (int)m_arthur_type, (int)0);
+						m_btn_img.spriteName = string.Format( "{0}{1:d2}_{2:d2}",  m_btn_img.spriteName.Substring(0, m_btn_img.spriteName.Length-5), (int)m_arthur_type, 0);
 					}
 				}
 				else
 				{
 					// なし 0 0 2 0
-					m_btn_img.spriteName = string.Format( "{0}{1:d2}_{2:d2}",  m_btn_img.spriteName.Substring(0, m_btn_img.spriteName.Length-5), (int)m_arthur_type, (int)2);
+					m_btn_img.spriteName = string.Format( "{0}{1:d2}_{2:d2}",  m_btn_img.spriteName.Substring(0, m_btn_img.spriteName.Length-5), (int)m_arthur_type, 2);
 				}
 				// 準備完了画像
 				//===============================

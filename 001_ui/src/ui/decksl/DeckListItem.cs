@@ -397,7 +397,7 @@ namespace ui.decksl {
 				m_deckNameEdit.selected = false;
 
 				// error dialog
-				string s = StrTable.getString(StrTable.MAIN_ID.MENU, 11, (int)0);
+				string s = StrTable.getString(StrTable.MAIN_ID.MENU, 11, 0);
 				TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(s, DialogMgr.ERROR_DIALOG_CB.CLOSE);
 				Sound.onShotSE(Sound.SE_ID.BUTTON_ERROR, 1.0f);
 				return;
