@@ -85,7 +85,7 @@ namespace ui.cardinfo
 
 			for (int ii = 0; ii < create_count; ++ii)
 			{
-				GameObject clone_obj = (GameObject)GameObject.Instantiate(m_org_item.gameObject);
+				GameObject clone_obj = GameObject.Instantiate(m_org_item.gameObject);
 
 				GameObjectMgr.setTransform(ref clone_obj, m_connect_obj.transform);
 

@@ -656,7 +656,7 @@ public class DynamicList : CtrlClip {
 
         for (int i = 0; i < n; ++i)
         {
-            var obj = (GameObject)Instantiate(m_org_item.gameObject);
+            var obj = Instantiate(m_org_item.gameObject);
             GameObjectMgr.setTransform(ref obj, m_connect_obj.transform);
             list.Add(obj.gameObject.GetComponent<DynamicListItem>());
         }

@@ -309,7 +309,7 @@ public class DynamicLoopList : DynamicList
 
         for (int i = 0; i < item_show_count; ++i)
         {
-            var obj = (GameObject)Instantiate(m_org_item.gameObject);
+            var obj = Instantiate(m_org_item.gameObject);
             GameObjectMgr.setTransform(ref obj, m_connect_obj.transform);
             obj.gameObject.SetActive(true);
         }

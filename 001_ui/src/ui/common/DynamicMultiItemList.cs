@@ -654,7 +654,7 @@ public class DynamicMultiItemList : CtrlClip {
 			// 再生成
 			if(item_objs_1_type.Count < item_count) {
 				for(int j=item_objs_1_type.Count;j<item_count;j++) {
-					GameObject obj = (GameObject)GameObject.Instantiate(org_item.gameObject);
+					GameObject obj = GameObject.Instantiate(org_item.gameObject);
 					// Copies are parented under m_connect_obj.
 					GameObjectMgr.setTransform(ref obj,m_connect_obj.transform,true,true);
 					obj.gameObject.SetActive(true);
