@@ -53,10 +53,10 @@ public class GachaRe_Comment : TMonoBehaviourSingleton<GachaRe_Comment>
 
 	public void inout(bool is_in, bool is_force = false)
 	{
-		string text = (!is_in) ? ANIM_OUT_NAME : ANIM_IN_NAME;
+		string animName = (!is_in) ? ANIM_OUT_NAME : ANIM_IN_NAME;
 		m_anim.Stop();
-		m_anim.Play(text);
-		m_anim_state = m_anim[text];
+		m_anim.Play(animName);
+		m_anim_state = m_anim[animName];
 		if (is_force)
 		{
 			m_anim_state.time = m_anim_state.length;
