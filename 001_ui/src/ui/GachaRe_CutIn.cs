@@ -85,26 +85,26 @@ public class GachaRe_CutIn : TMonoBehaviourSingleton<GachaRe_CutIn>
 		{
 			setVisible(true);
 		}
-		string text = string.Empty;
+		string animName = string.Empty;
 		switch (type)
 		{
 		case ANIM_TYPE.IN:
-			text = ANIM_IN_NAME;
+			animName = ANIM_IN_NAME;
 			break;
 		case ANIM_TYPE.OUT:
-			text = ANIM_OUT_NAME;
+			animName = ANIM_OUT_NAME;
 			break;
 		case ANIM_TYPE.LOOP:
-			text = ANIM_LOOP_NAME;
+			animName = ANIM_LOOP_NAME;
 			break;
 		}
-		if (string.IsNullOrEmpty(text))
+		if (string.IsNullOrEmpty(animName))
 		{
 			return;
 		}
 		m_anim.Stop();
-		m_anim.Play(text);
-		m_anim_state = m_anim[text];
+		m_anim.Play(animName);
+		m_anim_state = m_anim[animName];
 	}
 
 	public void setAnimCurrentTime(float t)
