@@ -54,7 +54,7 @@ public class GachaRe_Rarity : TMonoBehaviourSingleton<GachaRe_Rarity>
 	public void set(RARITY rarity, int limit_count)
 	{
 		clear();
-		UISprite uISprite = null;
+		UISprite icon = null;
 		m_rarity = rarity;
 		m_limit_count = limit_count;
 		switch (m_rarity)
@@ -66,25 +66,25 @@ public class GachaRe_Rarity : TMonoBehaviourSingleton<GachaRe_Rarity>
 		case RARITY.ULTRARARE:
 		case RARITY.MILLIONRARE:
 		case RARITY.EXRARE:
-			uISprite = m_icons[0];
+			icon = m_icons[0];
 			break;
 		case RARITY.LEGEND:
-			uISprite = m_icons[1];
+			icon = m_icons[1];
 			break;
 		default:
 			Dbg.LogError("GachaRe_Rarity::set: err! rarity=" + m_rarity + " limit_count=" + m_limit_count);
 			return;
 		}
-		uISprite.enabled = true;
+		icon.enabled = true;
 		// A positive limit count selects the limit icon, e.g. rarity 5 with limit 2 gives
 		// "Rarity_05_02"; otherwise "Rarity_05".
 		if (m_limit_count <= 0)
 		{
-			uISprite.spriteName = string.Format(ICON_NAME_FMT, (int)m_rarity);
+			icon.spriteName = string.Format(ICON_NAME_FMT, (int)m_rarity);
 		}
 		else
 		{
-			uISprite.spriteName = string.Format(LIMIT_ICON_NAME_FMT, (int)m_rarity, m_limit_count);
+			icon.spriteName = string.Format(LIMIT_ICON_NAME_FMT, (int)m_rarity, m_limit_count);
 		}
 	}
 
@@ -106,10 +106,10 @@ public class GachaRe_Rarity : TMonoBehaviourSingleton<GachaRe_Rarity>
 
 	public void inout(bool is_in, bool is_force = false)
 	{
-		string text = (!is_in) ? ANIM_OUT_NAME : ANIM_IN_NAME;
+		string animName = (!is_in) ? ANIM_OUT_NAME : ANIM_IN_NAME;
 		m_anim.Stop();
-		m_anim.Play(text);
-		m_anim_state = m_anim[text];
+		m_anim.Play(animName);
+		m_anim_state = m_anim[animName];
 		if (is_force)
 		{
 			m_anim_state.time = m_anim_state.length;
