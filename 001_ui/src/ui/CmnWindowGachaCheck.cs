@@ -54,7 +54,7 @@ namespace ui
                     return;
 
                 // データリストからガチャチケットを見つけて
-                ItemCsvData itemCsv = TSingleton<ItemDataContainer>.instance.getItemCsvData((int)itemInfo.itemid);
+                ItemCsvData itemCsv = TSingleton<ItemDataContainer>.instance.getItemCsvData(itemInfo.itemid);
                 if (itemCsv == null)
                     return;
                 if (itemCsv.item_type != ITEM_TYPE.GACHA)
