@@ -58,7 +58,7 @@ namespace ui
                 rewardList.updateItems();
                 
                 // ガチャチケットのデータ取得
-                ItemCsvData irem_csv_data = TSingleton<ItemDataContainer>.instance.getItemCsvData((int)gachaItemPlayInfo.item.itemid);
+                ItemCsvData irem_csv_data = TSingleton<ItemDataContainer>.instance.getItemCsvData(gachaItemPlayInfo.item.itemid);
                 if(irem_csv_data == null)
                     return;
                 
