@@ -129,7 +129,7 @@ namespace ui
                 {
                     foreach (ItemInfo item in receive_data.items)
                     {
-                        ItemCsvData itemCsv = TSingleton<ItemDataContainer>.instance.getItemCsvData((int)item.itemid);
+                        ItemCsvData itemCsv = TSingleton<ItemDataContainer>.instance.getItemCsvData(item.itemid);
                         if (itemCsv != null && itemCsv.item_type == m_item_type)
                         {
                             m_iteminfo_list.Add(item);
