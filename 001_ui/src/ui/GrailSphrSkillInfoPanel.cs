@@ -68,7 +68,7 @@ namespace ui
 					if( data.evo_count > 0 )
 					{
 						// Each evolution step appends one '+'; evo_count 2 gives "Name++".
-						name += new string( '+', ((int)(data.evo_count)) );
+						name += new string( '+', data.evo_count );
 					}
 					m_skillname_lbl.text = name;
 					m_skillsubname_lbl.text = StrTable.getString( StrTable.MAIN_ID.BATTLE, 0, 200 );
