@@ -90,7 +90,7 @@ namespace ui.battle
 
 			for (int i = 0; i < Const.DECK_BUDDY_MAX; ++i)
 			{
-				var data = memberdata.arthur.deck_data.getBuddyBattleData((BATTLE5_BUDDY_TYPE)(BATTLE5_BUDDY_TYPE.BUDDY1 + i));
+				var data = memberdata.arthur.deck_data.getBuddyBattleData(BATTLE5_BUDDY_TYPE.BUDDY1 + i);
 				// Skips a missing buddy and goes on to list the later ones.
 				if (data == null) { continue; }
 				_set(ref data);
@@ -116,7 +116,7 @@ namespace ui.battle
 			for (int i = 1; i < m_items.Length; ++i)
 			{
 				// アイテムを生成し、情報パネルに登録する.
-				BurstBuffSkillInfoPanelItem item = (BurstBuffSkillInfoPanelItem)Object.Instantiate(m_item);
+				BurstBuffSkillInfoPanelItem item = Object.Instantiate(m_item);
 				GameObject objTmp = item.gameObject;
 				GameObjectMgr.setTransform(ref objTmp, m_item.transform.localPosition, m_item.transform.localRotation, m_item.transform.parent);
 				m_items[i] = item;
