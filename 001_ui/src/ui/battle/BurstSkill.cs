@@ -139,7 +139,7 @@ namespace ui.battle
 			// slot_id 0 maps to SKILL1 and each higher id to the next slot; the value is not
 			// range-checked. The pending tooltip flag is reset so a tooltip is not opened for the
 			// previous skill.
-			m_skill_slot = (BATTLE5_BURST_SKILL_SLOT)( BATTLE5_BURST_SKILL_SLOT.SKILL1 + slot_id );
+			m_skill_slot = BATTLE5_BURST_SKILL_SLOT.SKILL1 + slot_id;
 			update();
 			m_update_skillinfo = false;
 
