@@ -103,7 +103,7 @@ namespace ui.battle
                     // Slots whose enemy id has no CSV row are skipped, so enemys only holds the
                     // enemies that were found.
                     for (int i = 0; i < Const.ENEMY_BATTLE_MAX; i++) {
-                        BATTLE5_MEMBER_TYPE type = (BATTLE5_MEMBER_TYPE)(BATTLE5_MEMBER_TYPE.ENEMY1 + i);
+                        BATTLE5_MEMBER_TYPE type = BATTLE5_MEMBER_TYPE.ENEMY1 + i;
                         int enemy_id = BattleParamMgr.instance.getEnemyID(type);
                         EnemyCsvData csv_data = enemy_container.getEnemyCsvData(enemy_id);
                         if(csv_data == null) {
@@ -209,7 +209,7 @@ namespace ui.battle
                 //---------------- CreateEnemy
                 m_wait_create_num = Const.ENEMY_BATTLE_MAX;
                 for (int i = 0; i < Const.ENEMY_BATTLE_MAX; i++) {
-                    BATTLE5_MEMBER_TYPE member_type = (BATTLE5_MEMBER_TYPE)(BATTLE5_MEMBER_TYPE.ENEMY1 + i);
+                    BATTLE5_MEMBER_TYPE member_type = BATTLE5_MEMBER_TYPE.ENEMY1 + i;
                     
                     //---- Position
                     GameObject connect_obj = new GameObject(CONNECT_OBJ_NAME + i.ToString("D2"));
