@@ -121,9 +121,9 @@ namespace ui.battle
 				{
 					return;
 				}
-				scriptor.setValue(GIMMICK_ITEM_BASE_GIMMICK_TYPE_VALUE_NAME, new ScriptorVariableInt((int)preview.gimmick_type_list[idx]));
+				scriptor.setValue(GIMMICK_ITEM_BASE_GIMMICK_TYPE_VALUE_NAME, new ScriptorVariableInt(preview.gimmick_type_list[idx]));
 				scriptor.setValue(GIMMICK_ITEM_NEXT_NUM_VALUE_NAME, new ScriptorVariableInt(preview.num_list[idx]));
-				scriptor.setValue(GIMMICK_ITEM_PICT_ID_VALUE_NAME, new ScriptorVariableInt(this.getPictID((int)preview.gimmick_type_list[idx])));
+				scriptor.setValue(GIMMICK_ITEM_PICT_ID_VALUE_NAME, new ScriptorVariableInt(this.getPictID(preview.gimmick_type_list[idx])));
 			}
 		}
 		public bool checkGimmickPreviewAction(int idx)
@@ -170,7 +170,7 @@ namespace ui.battle
 				scriptor.setValue(GIMMICK_ITEM_BASE_GIMMICK_TYPE_VALUE_NAME, new ScriptorVariableInt(fix.gimmick_type_list[idx]));
 				scriptor.setValue(GIMMICK_ITEM_NEXT_NUM_VALUE_NAME, new ScriptorVariableInt(fix.num_list[idx]));
 				scriptor.setValue(GIMMICK_ITEM_MSG_VALUE_NAME, new ScriptorVariableString(fix.msg_list[idx]));
-				scriptor.setValue(GIMMICK_ITEM_PICT_ID_VALUE_NAME, new ScriptorVariableInt(this.getPictID((int)fix.gimmick_type_list[idx])));
+				scriptor.setValue(GIMMICK_ITEM_PICT_ID_VALUE_NAME, new ScriptorVariableInt(this.getPictID(fix.gimmick_type_list[idx])));
 			}
 		}
 		public bool checkGimmickFixAction(int idx)
