@@ -56,7 +56,7 @@ namespace ui.card
             {
                 return false;
             }
-            CardIDPair pair = this.windowInstance.GetCardIDPair((int) this.itemIndex);
+            CardIDPair pair = this.windowInstance.GetCardIDPair(this.itemIndex);
             // Both IDs being zero marks an empty pair, index out of range or arrays unset.
             if ((pair.uniqid == 0L) && (pair.cardid == 0))
             {
