@@ -50,7 +50,7 @@ namespace ui.card
             {
                 return false;
             }
-            CardIDPair pair = this.windowInstance.GetCardIDPair((int) this.itemIndex);
+            CardIDPair pair = this.windowInstance.GetCardIDPair(this.itemIndex);
             // Spheres are found by unique ID only, so a zero one marks an empty pair.
             if (pair.uniqid == 0L)
             {
