@@ -58,7 +58,7 @@ namespace ui.cardinfo
 			// window closed instead of reloading the scene.
 			if (scene_id == scene.SCENE_ID.SCENE_CARDCL)
 			{
-				CardCl list = (CardCl)TSceneBaseBehaviourSingleton<CardCl>.instance;
+				CardCl list = TSceneBaseBehaviourSingleton<CardCl>.instance;
 				{
 					var id_list = new List<int>();
 					id_list.Add(m_group_csvdata.id);
