@@ -350,7 +350,7 @@ namespace ui.cmn {
 			case PAY_TYPE.ITEM :
 				// Paying with an item shows that item's own icon; every other currency uses the
 				// reward picture for its pay type.
-				payItemIcon.setDataFromID( (int)buyInfo.pay_typeid ) ;
+				payItemIcon.setDataFromID( buyInfo.pay_typeid ) ;
 				break ;
 
 			default :
