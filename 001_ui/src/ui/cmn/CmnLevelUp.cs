@@ -160,14 +160,14 @@ namespace ui.cmn
                 m_comment_lbl.text = m_navi_img.data.GetCommentText(NaviCommentCsvData.COMMENT_TYPE.LV_UP);
             }
 
-            m_lv_num_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 0, new object[] {(int)now_lv});
-            m_lv_upnum_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 1, new object[] {(int)now_lv - (int)old_lv});
+            m_lv_num_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 0, new object[] {now_lv});
+            m_lv_upnum_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 1, new object[] {now_lv - old_lv});
 
-            m_bp_num_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 0, new object[] { (int)now_bp });
-            m_bp_upnum_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 1, new object[] { (int)now_bp - (int)old_bp });
+            m_bp_num_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 0, new object[] { now_bp });
+            m_bp_upnum_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 1, new object[] { now_bp - old_bp });
 
-            m_friend_num_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 0, new object[] {(int)now_friend});
-            m_friend_upnum_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 1, new object[] {(int)now_friend - (int)old_friend});
+            m_friend_num_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 0, new object[] {now_friend});
+            m_friend_upnum_lbl.text = StrTable.format(StrTable.MAIN_ID.CMN, 0, 1, new object[] {now_friend - old_friend});
 
             m_step = STEP.INIT;
             m_is_play_start = false;
