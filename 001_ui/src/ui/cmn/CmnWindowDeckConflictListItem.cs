@@ -76,7 +76,7 @@ namespace ui.cmn
       this.m_cardname_lbl.text = cardConflictData.card_name;
       this.m_card_job_icon.gameObject.SetActive(cardConflictData.conflict_type == 0);
       if (this.m_card_job_icon.gameObject.activeSelf)
-        this.m_card_job_icon.spriteName = TextureMgr.getSkillArthurIconName((ARTHUR_TYPE) cardConflictData.card_arthur_type, 20);
+        this.m_card_job_icon.spriteName = TextureMgr.getSkillArthurIconName(cardConflictData.card_arthur_type, 20);
       this.buddyIcon.gameObject.SetActive(cardConflictData.conflict_type == 2);
       this.m_card_emblem_icon.gameObject.SetActive(cardConflictData.conflict_type != 2);
       if (this.m_card_emblem_icon.gameObject.activeSelf)
