@@ -596,7 +596,7 @@ namespace ui.common
                 // spare when scrolling on that axis so a partly shown cell is covered. E.g. panel
                 // 250 at pitch 100 gives 3, or 4 when scrollable.
                 m_item_show_count_x = (int)( m_size.x / m_im_w );
-                if( m_size.x > m_im_w * (int)m_item_show_count_x )	{ ++m_item_show_count_x; }
+                if( m_size.x > m_im_w * m_item_show_count_x )	{ ++m_item_show_count_x; }
                 if( isScrollH() )	{ ++m_item_show_count_x; }
             }
             m_item_show_count_x = Mathf.Clamp( m_item_show_count_x, 1, m_item_count_x );
@@ -605,7 +605,7 @@ namespace ui.common
             if( m_im_h != 0 )
             {
                 m_item_show_count_y = (int)( m_size.y / m_im_h );
-                if( m_size.y > m_im_h * (int)m_item_show_count_y )	{ ++m_item_show_count_y; }
+                if( m_size.y > m_im_h * m_item_show_count_y )	{ ++m_item_show_count_y; }
                 if( isScrollV() )	{ ++m_item_show_count_y; }
             }
             m_item_show_count_y = Mathf.Clamp( m_item_show_count_y, 1, item_count_y );
