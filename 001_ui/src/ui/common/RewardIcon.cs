@@ -293,7 +293,7 @@ namespace ui.common
 							m_card_icon.setGetIconVisible(m_is_get);
 						}
 						// With counts disabled, a card always shows 1.
-						m_card_icon.setCardNum((m_enable_reward_num) ? (int)m_reward_info.num : 1);
+						m_card_icon.setCardNum((m_enable_reward_num) ? m_reward_info.num : 1);
 
 						// The material mark is only touched for results; plain rewards keep
 						// whatever mark was shown before.
@@ -343,7 +343,7 @@ namespace ui.common
 						m_item_icon.setNumVisible(enable_num);
 						if (enable_num)
 						{
-							m_item_icon.setNum((int)m_reward_info.num);
+							m_item_icon.setNum(m_reward_info.num);
 						}
 
 						// An explicit picture id from SetPictID takes priority over the reward
@@ -365,7 +365,7 @@ namespace ui.common
 								// COMPLETE_ITEM.
 								case REWARD_TYPE.COMPLETE_ITEM:
 								case REWARD_TYPE.ITEM:
-									m_item_icon.setDataFromID((int)m_reward_info.reward_typeid);
+									m_item_icon.setDataFromID(m_reward_info.reward_typeid);
 									if(m_result_reward_info != null && m_result_reward_info.auto_loveup_used >= 1)
 									{
 										m_item_icon.setChangeToMatIconVisible(true);
@@ -394,7 +394,7 @@ namespace ui.common
 									}
 									// A missing container or entry leaves the previous image on
 									// the item icon.
-									NaviCsvData navi_csv = TSingleton<NaviDataContainer>.ownInstance.getNaviCsvData((int)m_reward_info.reward_typeid);
+									NaviCsvData navi_csv = TSingleton<NaviDataContainer>.ownInstance.getNaviCsvData(m_reward_info.reward_typeid);
 									if (navi_csv == null)
 									{
 										break;
@@ -412,7 +412,7 @@ namespace ui.common
 									{
 										break;
 									}
-									CostumeCsvData costume_csv = TSingleton<CostumeContainer>.ownInstance.getData((int)m_reward_info.reward_typeid);
+									CostumeCsvData costume_csv = TSingleton<CostumeContainer>.ownInstance.getData(m_reward_info.reward_typeid);
 									if (costume_csv == null)
 									{
 										break;
@@ -436,7 +436,7 @@ namespace ui.common
 					{
 						sphr_active = true;
 						m_sphr_icon.gameObject.SetActive(true);
-						m_sphr_icon.setDataFromID((int)m_reward_info.reward_typeid);
+						m_sphr_icon.setDataFromID(m_reward_info.reward_typeid);
 						m_sphr_icon.setGetIconVisible(m_is_get);
 					}
 					break;
@@ -446,7 +446,7 @@ namespace ui.common
 					{
 						chat_active = true;
 						m_chat_icon.gameObject.SetActive(true);
-						m_chat_icon.setDataFromID((int)m_reward_info.reward_typeid);
+						m_chat_icon.setDataFromID(m_reward_info.reward_typeid);
 					}
 					break;
 
@@ -455,7 +455,7 @@ namespace ui.common
 					{
 						buddy_active = true;
 						m_buddy_icon.gameObject.SetActive(true);
-						m_buddy_icon.setDataFromID((int)m_reward_info.reward_typeid);
+						m_buddy_icon.setDataFromID(m_reward_info.reward_typeid);
 						m_buddy_icon.setGetIconVisible(m_is_get);
 					}
 					break;
