@@ -88,7 +88,7 @@ namespace ui.decksl
             {
                 return false;
             }
-            if (isOpenArthurs.Length <= (int)item_index)
+            if (isOpenArthurs.Length <= item_index)
             {
                 return false;
             }
@@ -207,7 +207,7 @@ namespace ui.decksl
         {
             DeckSl instance = TSceneBaseBehaviourSingleton<DeckSl>.instance;
             PartnerDeckInfo partnerDeckInfo = null;
-            if (item_index < 0 || isOpenArthurs.Length <= (int)item_index)
+            if (item_index < 0 || isOpenArthurs.Length <= item_index)
             {
                 return false;
             }
@@ -257,7 +257,7 @@ namespace ui.decksl
         {
             DeckSl instance = TSceneBaseBehaviourSingleton<DeckSl>.instance;
             PartnerDeckInfo partnerDeckInfo = null;
-            if (item_index < 0 || isOpenArthurs.Length <= (int)item_index)
+            if (item_index < 0 || isOpenArthurs.Length <= item_index)
             {
                 return false;
             }
