@@ -60,11 +60,11 @@ namespace ui.gacha
 				//ガチャの最大実行回数が可能回数よりも小さいときは最大実行回数を回数とする
 				if (gachaInfo.card_num_max < numpp)
 				{
-					numpp = (int)gachaInfo.card_num_max;
+					numpp = gachaInfo.card_num_max;
 				}
-				else if (numpp < (int)gachaInfo.card_num && gachaInfo.card_num != gachaInfo.card_num_max)
+				else if (numpp < gachaInfo.card_num && gachaInfo.card_num != gachaInfo.card_num_max)
 				{
-					numpp = (int)gachaInfo.card_num;
+					numpp = gachaInfo.card_num;
 				}
 				if(is_stepup)
 				{
@@ -85,7 +85,7 @@ namespace ui.gacha
 				//アイテムだった時
 				if (gachaInfo.pay_type == PAY_TYPE.ITEM)
 				{
-					ItemCsvData item=TSingleton<ItemDataContainer>.Instance.getItemCsvData ((int)gachaInfo.pay_typeid);
+					ItemCsvData item=TSingleton<ItemDataContainer>.Instance.getItemCsvData (gachaInfo.pay_typeid);
 					if(item != null)
 					{
 						// Cost is price times count, for example 300 × 10 shows 3000.
@@ -129,7 +129,7 @@ namespace ui.gacha
 				break;
 			case GachaChecker.ErrorType.Item:
 				setCloseBtn();
-				ItemCsvData item = TSingleton<ItemDataContainer>.Instance.getItemCsvData((int)m_gacha_info.pay_typeid);
+				ItemCsvData item = TSingleton<ItemDataContainer>.Instance.getItemCsvData(m_gacha_info.pay_typeid);
 				if (item != null)
 				{
 					m_label_comment.text = StrTable.convTag(StrTable.format(StrTable.MAIN_ID.GACHA, 23, 2, item.name));
