@@ -36,10 +36,10 @@ namespace ui.gacha
 			// The item's index must be within the lineup list. The icon is rebuilt only when its
 			// reward changes.
 			if (0 < TSceneBaseBehaviourSingleton<LineupSl>.Instance.select_info_list.Count && 
-				TSceneBaseBehaviourSingleton<LineupSl>.Instance.select_info_list.Count > (int)this.itemIndex)
+				TSceneBaseBehaviourSingleton<LineupSl>.Instance.select_info_list.Count > this.itemIndex)
 			{
 				RewardInfo info = TSceneBaseBehaviourSingleton<LineupSl>.Instance.select_info_list[
-					(int)this.itemIndex].prize;
+					this.itemIndex].prize;
 				if (this.m_reward_icon.rewardInfo != info)
 				{
 					this.m_reward_icon.SetCardIconViewMode(ui.common.CardIcon20_00.ViewMode.Rarity);
