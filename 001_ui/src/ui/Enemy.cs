@@ -70,8 +70,8 @@ namespace ui
 					bool	is_alive	= hp>0L;
 					// BREAK is set whenever hp is 0 or below and cleared otherwise, so a negative
 					// HP also counts as defeated.
-					uint	value_flags	= is_alive ? 0u : (uint)Global.convValuesToFlags( STATUS_STATE.BREAK );
-					uint	mask_flags	= (uint)Global.convValuesToFlags( STATUS_STATE.BREAK );
+					uint	value_flags	= is_alive ? 0u : Global.convValuesToFlags( STATUS_STATE.BREAK );
+					uint	mask_flags	= Global.convValuesToFlags( STATUS_STATE.BREAK );
 					
 					this.hp				= hp;
 					Global.setFlags( ref state_flags, value_flags, mask_flags );
@@ -86,14 +86,14 @@ namespace ui
 				// 状態を持っているかチェック.
 				public bool isState(STATUS_STATE state)
 				{
-					uint	flags = (uint)Global.convValuesToFlags( state );
+					uint	flags = Global.convValuesToFlags( state );
 					return (flags & state_flags) != 0u;
 				}
 
 				// 状態を持っているかチェック.
 				public bool isStateDirect(STATUS_STATE state)
 				{
-					uint	flags = (uint)Global.convValuesToFlags( state );
+					uint	flags = Global.convValuesToFlags( state );
 					return (flags & statedirect_flags) != 0u;
 				}
 			}
@@ -804,8 +804,8 @@ namespace ui
 			// 入場ダイレクト開始依頼.
 			public virtual Scriptor directEntry()
 			{
-				uint value_flags = (uint)Global.convValuesToFlags( STATUS_STATE.ENTRY );
-				uint mask_flags  = (uint)Global.convValuesToFlags( STATUS_STATE.ENTRY );
+				uint value_flags = Global.convValuesToFlags( STATUS_STATE.ENTRY );
+				uint mask_flags  = Global.convValuesToFlags( STATUS_STATE.ENTRY );
 				Global.setFlags( ref status.state_flags, value_flags, mask_flags );
 				Global.setFlags( ref status.statedirect_flags, value_flags, mask_flags );
 
@@ -816,8 +816,8 @@ namespace ui
 			{
 				// Only the direct flags are given BREAK here; the state flags follow HP through
 				// setHP.
-				uint value_flags = (uint)Global.convValuesToFlags( STATUS_STATE.BREAK );
-				uint mask_flags  = (uint)Global.convValuesToFlags( STATUS_STATE.BREAK );
+				uint value_flags = Global.convValuesToFlags( STATUS_STATE.BREAK );
+				uint mask_flags  = Global.convValuesToFlags( STATUS_STATE.BREAK );
 				Global.setFlags( ref status.statedirect_flags, value_flags, mask_flags );
 
 				Scriptor	scriptor = null;
