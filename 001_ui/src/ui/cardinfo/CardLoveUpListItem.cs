@@ -66,7 +66,7 @@ namespace ui.cardinfo
         {
             m_is_over = true;
 
-            this.pressPos = (Vector3)TSingleton<InputMgr>.Instance.getLastPos(0);
+            this.pressPos = TSingleton<InputMgr>.Instance.getLastPos(0);
         }
 
         public override void notifyMouseOut()
@@ -105,7 +105,7 @@ namespace ui.cardinfo
                 {
                     // The squared distance of 100 means the pointer moved 10 units from where
                     // hover began; past that, scrolling cancels the held press.
-                    if ((Vector3.SqrMagnitude(((Vector3)TSingleton<InputMgr>.Instance.getLastPos(0)) - pressPos) >= 100.0))
+                    if ((Vector3.SqrMagnitude(TSingleton<InputMgr>.Instance.getLastPos(0) - pressPos) >= 100.0))
                     {
                         m_is_over = false;
                         m_is_press = false;
