@@ -217,7 +217,7 @@ namespace ui.common {
 					this.m_img.material.SetTexture("_Texture", this.rendererImpl.GetImageTexture());
 				});
 			} else {
-				TextureMgr.loadEnemyIconAsync(this.m_data, (int)(this.m_size), (res_tex)=> {
+				TextureMgr.loadEnemyIconAsync(this.m_data, this.m_size, (res_tex)=> {
 					this.m_img.enabled = true;
 					this.m_img.material.SetTexture("_Texture", res_tex);
 				}, this);

@@ -98,7 +98,7 @@ namespace ui.common {
 			// Hidden until the texture arrives so a stale picture is not shown meanwhile.
 			this.m_img.enabled = false;
 
-			TextureMgr.loadAsyncNaviIcon(this.m_data, (int)(this.m_size), (res_tex)=>{
+			TextureMgr.loadAsyncNaviIcon(this.m_data, this.m_size, (res_tex)=>{
 				this.m_img.enabled = true;
 				this.m_img.texture = res_tex;
 			}, this);

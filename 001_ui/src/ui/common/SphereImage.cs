@@ -163,7 +163,7 @@ namespace ui.common {
 					if(this.m_bg_img != null) {
 						// The background is loaded from the CSV row and size rather than from
 						// getLoadIconBGPath.
-						TextureMgr.loadSphereBGAsync(this.m_data, (int)(this.m_size), this.onLoadBG, this);
+						TextureMgr.loadSphereBGAsync(this.m_data, this.m_size, this.onLoadBG, this);
 					}
 				} else {
 					this.onLoadIcon(null);
