@@ -469,7 +469,7 @@ namespace ui
 					if(hpset != null){
 						// A trance limit of 0 means the trance gauge is always shown; any other
 						// value starts it hidden.
-						hpset.initialize(m_member_data.enemy.is_boss, m_member_data.battle_param.hp, m_member_data.battle_param.hp_max.param, m_member_data.enemy.hp_bar_num, (ENEMY_TRANCE_GAUGE_STATE)((m_member_data.enemy.trance_gauge_limit == 0) ? ENEMY_TRANCE_GAUGE_STATE.NORMAL : ENEMY_TRANCE_GAUGE_STATE.NONE), m_member_data.enemy.trance_gauge_limit, m_member_data.name, m_member_data.enemy.tribal_id, this);
+						hpset.initialize(m_member_data.enemy.is_boss, m_member_data.battle_param.hp, m_member_data.battle_param.hp_max.param, m_member_data.enemy.hp_bar_num, (m_member_data.enemy.trance_gauge_limit == 0) ? ENEMY_TRANCE_GAUGE_STATE.NORMAL : ENEMY_TRANCE_GAUGE_STATE.NONE, m_member_data.enemy.trance_gauge_limit, m_member_data.name, m_member_data.enemy.tribal_id, this);
 						hpset.setAttr(m_member_data.attr);
 					}
 

@@ -196,7 +196,7 @@ namespace ui.battle
 
 						if ( hand_slot != null && hand_slot.isState( state ) )
 						{
-							BATTLE_CARD_HAND_SLOT_STATE		s	= (BATTLE_CARD_HAND_SLOT_STATE) state;
+							BATTLE_CARD_HAND_SLOT_STATE		s	= state;
 
 							// Only the darkness state has an effect here; any other active state
 							// leaves its slot untouched.
