@@ -66,12 +66,12 @@ namespace ui
 						{
 							totalIndex++;
 
-							proto.CardInfo currentCardInfo = CardUtility.GetCardInfoFromID((long)deckCardUniqueIDArray[j], 0);
+							proto.CardInfo currentCardInfo = CardUtility.GetCardInfoFromID(deckCardUniqueIDArray[j], 0);
 							if ((currentCardInfo != null) && (currentCardInfo.fame > needFameArry[j]))
 							{
 								// After value is fame minus need; for example, fame 120 with need
 								// 30 shows 120 to 90.
-								fameCardList[i].updateItem((long)deckCardUniqueIDArray[j],currentCardInfo.fame, currentCardInfo.fame - needFameArry[j]);
+								fameCardList[i].updateItem(deckCardUniqueIDArray[j],currentCardInfo.fame, currentCardInfo.fame - needFameArry[j]);
 								fameCardList[i].gameObject.SetActive(true);
 								break;
 							}
