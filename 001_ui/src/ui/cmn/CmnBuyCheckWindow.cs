@@ -412,7 +412,7 @@ namespace ui.cmn {
 		private void UpdatePriceDisp()
 		{
 			// The total is unit price times count, e.g. price 30 with count 4 shows 120.
-			priceNumLabel.text = ((int)(buyInfo.price) * buyNum).ToString() ;
+			priceNumLabel.text = (buyInfo.price * buyNum).ToString() ;
 		}
 
 		protected override void DoNotifyBack()
