@@ -113,7 +113,7 @@ namespace ui
 				
 				// This line reads from table 213 rather than CARD_INFO, picking column 9 instead
 				// of 3 when isXlca is set, so isXlca must be assigned before the window opens.
-				m_evo_message_lbl.text = StrTable.format((StrTable.MAIN_ID)213, type, m_is_xlca ? 9 : 3);
+				m_evo_message_lbl.text = StrTable.format(StrTable.MAIN_ID.CARD_INFO, type, m_is_xlca ? 9 : 3);
 				m_evo_btn_lbl.text = StrTable.format( StrTable.MAIN_ID.CARD_INFO, type, 4);
 
                 //level

@@ -76,13 +76,13 @@ namespace ui.cmn
 			rewardInfo.reward_typeid = priceInfo.id;
 			itemText.text = StrTable.convTag((!can_exchange) ? StrTable.format(StrTable.MAIN_ID.CARD_EXCAHGE, 30, 6, Reward.getName(rewardInfo)) : Reward.getName(rewardInfo));
 			// Shortage and normal use different format entries, 5 and 4, for the required amount.
-			numText.text = StrTable.convTag(StrTable.format((StrTable.MAIN_ID)280, 30, (!can_exchange) ? 5 : 4, priceInfo.num * parentWindow.BuyNum));
+			numText.text = StrTable.convTag(StrTable.format(StrTable.MAIN_ID.CARD_EXCAHGE, 30, (!can_exchange) ? 5 : 4, priceInfo.num * parentWindow.BuyNum));
 		}
 
 		private void SetNeedCoinString(proto.TradeShopPointInfo priceInfo, bool can_exchange)
 		{
 			itemText.text = StrTable.convTag((!can_exchange) ? StrTable.format(StrTable.MAIN_ID.CARD_EXCAHGE, 30, 6, StrTable.getString(StrTable.MAIN_ID.COMMON, 20, 3)) : StrTable.getString(StrTable.MAIN_ID.COMMON, 20, 3));
-			numText.text = StrTable.convTag(StrTable.format((StrTable.MAIN_ID)280, 30, (!can_exchange) ? 5 : 4, priceInfo.num * parentWindow.BuyNum));
+			numText.text = StrTable.convTag(StrTable.format(StrTable.MAIN_ID.CARD_EXCAHGE, 30, (!can_exchange) ? 5 : 4, priceInfo.num * parentWindow.BuyNum));
 		}
 	}
 }
