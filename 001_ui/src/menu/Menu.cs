@@ -118,7 +118,7 @@ namespace menu
 		{
 			// The friend search window is created on demand, so it may not exist here. The casts
 			// force a plain reference comparison.
-			if((UnityEngine.Object)m_friend_search_window != (UnityEngine.Object)null)
+			if(m_friend_search_window != null)
 			{
 				UnityEngine.Object.Destroy(m_friend_search_window.gameObject);
 				m_friend_search_window = null;

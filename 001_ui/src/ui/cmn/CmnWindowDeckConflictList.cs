@@ -74,7 +74,7 @@ namespace ui.cmn
     {
       int displayNum = this.m_item_count_x < this.m_view_item_num ? this.m_item_count_x : this.m_view_item_num;
       int showNum = this.item_count_y < this.m_view_item_num ? this.item_count_y : this.m_view_item_num;
-      if ((Object) this.m_org_item == (Object) null)
+      if (this.m_org_item == null)
         return;
       this.m_patting.Set(this.m_org_item.transform.localPosition.x - this.m_base_pos.x, this.m_org_item.transform.localPosition.y - this.m_base_pos.y);
       this.m_item_w = this.m_org_item.size.x;
@@ -109,7 +109,7 @@ namespace ui.cmn
         this.m_length.y = this.m_item_range.y - this.m_size.y;
       else
         this.m_length.y = 0.0f;
-      if (!((Object) this.m_scrollbar != (Object) null))
+      if (!(this.m_scrollbar != null))
         return;
       if (this.m_scrollbar.isDirH())
       {

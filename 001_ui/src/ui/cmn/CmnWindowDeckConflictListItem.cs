@@ -52,7 +52,7 @@ namespace ui.cmn
       if (!this.isInit)
         this.Init();
       // Without a live dialog, or with an index past the data, the row reports no update.
-      if ((UnityEngine.Object) CmnWindowDeckConflict.instance == (UnityEngine.Object) null)
+      if (CmnWindowDeckConflict.instance == null)
         return false;
       if (this.m_index >= CmnWindowDeckConflict.instance.cardConflictDataList.Count)
         return false;
