@@ -46,7 +46,7 @@ public class BuddyFilterFunction : CardFilterFunctionBase
 	{
 		if (CardInventoryDefs.isInventoryStateKind(InventoryStateKind.EvoMaterialSelect) && CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Buddy))
 		{
-			CardFusionDataPool pool = TSingleton<CardFusionDataPool>.ࠚ;
+			CardFusionDataPool pool = TSingleton<CardFusionDataPool>.instance;
 			// Applies only while a fusion base is set. The base card itself is excluded, and so is
 			// any card whose same_cardid differs from the base.
 			if (pool != null && pool.EvoBaseUniqueID != 0L)
@@ -59,8 +59,8 @@ public class BuddyFilterFunction : CardFilterFunctionBase
 						return FILTER_RESULT.EXCEPT;
 					}
 
-					int id = TSingleton<CardMgr>.ࠚ.GetBuddyInfo(pool.EvoBaseUniqueID).buddyid;
-					BuddyCsvData base_csvdata = TSingleton<BuddyDataContainer>.ࠚ.getBuddyCsvData(id);
+					int id = TSingleton<CardMgr>.instance.GetBuddyInfo(pool.EvoBaseUniqueID).buddyid;
+					BuddyCsvData base_csvdata = TSingleton<BuddyDataContainer>.instance.getBuddyCsvData(id);
 
 					if (data.buddy_csvdata.same_cardid != base_csvdata.same_cardid)
 					{
@@ -80,7 +80,7 @@ public class BuddyFilterFunction : CardFilterFunctionBase
 
 	protected override FILTER_RESULT spFilter(CardFilterSortData data)
 	{
-		var settings = TSingleton<CardInventorySettings>.ࠚ;
+		var settings = TSingleton<CardInventorySettings>.instance;
 
 		// バディデッキに設定中
 		if (Global.bit_and_long(ࡲ, 19) && settings.ifb != null && DeckUtility.IsUseBuddyFromBuddyDeck(data.buddy_info.uniqid, settings.ifb))

@@ -39,7 +39,7 @@ public static class BuddySellSender
 		sendData.uniqids = uniqidList;
 
 		isBusy = true;
-		proto_cl.ProtoMgr.inb.BuddySellSend(sendData);
+		proto_cl.ProtoMgr.instance.BuddySellSend(sendData);
 	}
 
 	/// <summary>

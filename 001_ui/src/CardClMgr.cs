@@ -117,7 +117,7 @@ public class CardClMgr : TSingleton<CardClMgr>
 	public void CardCollectionShowSend()
 	{
 		HttpMgr instance = TSingleton<HttpMgr>.Instance;
-		ProtoMgr inb = ProtoMgr.inb;
+		ProtoMgr protoMgr = ProtoMgr.instance;
 		CardCollectionShowSendData cardCollectionShowSendData = new CardCollectionShowSendData();
 		// The busy flag is set before sending, and the temporary error callback clears it if the
 		// request fails. The callback is cleared right after the send call.
@@ -126,7 +126,7 @@ public class CardClMgr : TSingleton<CardClMgr>
 		{
 			m_is_busy = false;
 		});
-		inb.CardCollectionShowSend(cardCollectionShowSendData);
+		protoMgr.CardCollectionShowSend(cardCollectionShowSendData);
 		instance.setTempErrorCallback(null);
 	}
 

@@ -47,7 +47,7 @@ public class CardCollectionCardFilterFunction : CardFilterFunctionBase
 		}
 
 		// 神域覚醒の素材
-		if (Global.bit_and_long(ࡲ, 28) && !TSingleton<CardEvoDataContainer>.ࠚ.isGodMaterial(data.card_csvdata.id))
+		if (Global.bit_and_long(ࡲ, 28) && !TSingleton<CardEvoDataContainer>.instance.isGodMaterial(data.card_csvdata.id))
 		{
 			return FILTER_RESULT.EXCEPT;
 		}

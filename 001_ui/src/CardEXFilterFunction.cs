@@ -38,7 +38,7 @@ public class CardEXFilterFunction : CardFilterFunction
 	protected override FILTER_RESULT spFilter(CardFilterSortData data)
 	{
 		var card = data;
-		CardInventorySettings settings = TSingleton<CardInventorySettings>.ࠚ;
+		CardInventorySettings settings = TSingleton<CardInventorySettings>.instance;
 
 		// デッキ未装備のカードのみ
 		if (Global.bit_and_long(ࡲ, 19) && settings.ifb != null && DeckUtility.IsUseCardFromDeck(card.card_info.uniqid, settings.ifb))
@@ -55,7 +55,7 @@ public class CardEXFilterFunction : CardFilterFunction
 		// 自動合成で編成できないカードを除外
 		if (Global.bit_and_long(ࡲ, 21))
 		{
-			var auto_fusion = TSingleton<CardMgr>.ࠚ.auto_fusion_settings;
+			var auto_fusion = TSingleton<CardMgr>.instance.auto_fusion_settings;
 			if (auto_fusion != null && auto_fusion.uniqids != null && Enumerable.Any(auto_fusion.uniqids, id => id == card.card_info.uniqid))
 			{
 				return FILTER_RESULT.DECK;
@@ -65,7 +65,7 @@ public class CardEXFilterFunction : CardFilterFunction
 		// 自動ラブアップで編成できないカードを除外
 		if (Global.bit_and_long(ࡲ, 22))
 		{
-			var auto_loveup = TSingleton<CardMgr>.ࠚ.auto_loveup_settings;
+			var auto_loveup = TSingleton<CardMgr>.instance.auto_loveup_settings;
 			if (auto_loveup != null && auto_loveup.uniqids != null && Enumerable.Any(auto_loveup.uniqids, id => id == card.card_info.uniqid))
 			{
 				return FILTER_RESULT.DECK;
@@ -75,7 +75,7 @@ public class CardEXFilterFunction : CardFilterFunction
 		// 限界突破で編成できないカードを除外
 		if (Global.bit_and_long(ࡲ, 23))
 		{
-			var pool = TSingleton<CardFusionDataPool>.ࠚ;
+			var pool = TSingleton<CardFusionDataPool>.instance;
 			if (pool.IsCard && !CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Material) && pool.ExpBaseUniqueID != 0L && FusionChecker.IsFameUpCard(CardUtility.GetCardIDFromUniqID(pool.ExpBaseUniqueID), card.card_info.cardid))
 			{
 				return FILTER_RESULT.DECK;
@@ -101,7 +101,7 @@ public class CardEXFilterFunction : CardFilterFunction
 		}
 
 		// 神域覚醒の素材
-		if (Global.bit_and_long(ࡲ, 28) && !TSingleton<CardEvoDataContainer>.ࠚ.isGodMaterial(card.card_csvdata.id))
+		if (Global.bit_and_long(ࡲ, 28) && !TSingleton<CardEvoDataContainer>.instance.isGodMaterial(card.card_csvdata.id))
 		{
 			return FILTER_RESULT.EXCEPT;
 		}

@@ -136,7 +136,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 		iej = true;
 		m_callback = callback_;
 		TradeShopShow2SendData trade_shop = new TradeShopShow2SendData();
-		ProtoMgr.inb.TradeShopShow2Send(trade_shop);
+		ProtoMgr.instance.TradeShopShow2Send(trade_shop);
 	}
 
 	public void onTradeShopShow2(ref TradeShopShow2ReceiveData recv, CommonReceiveData common)
@@ -160,7 +160,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 		TradeShopLineupShowSendData tradeShopLineupShowSendData = new TradeShopLineupShowSendData();
 		tradeShopLineupShowSendData.trade_shopid = shop_id;
 		TradeShopLineupShowSendData trade_shop_lineup = tradeShopLineupShowSendData;
-		ProtoMgr.inb.TradeShopLineupShowSend(trade_shop_lineup);
+		ProtoMgr.instance.TradeShopLineupShowSend(trade_shop_lineup);
 	}
 
 	/// <summary>
@@ -196,7 +196,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 		tradeShopBuy2SendData2.uniqids = uniqids;
 		tradeShopBuy2SendData.num = _num;
 		TradeShopBuy2SendData trade_buy = tradeShopBuy2SendData;
-		ProtoMgr.inb.TradeShopBuy2Send(trade_buy);
+		ProtoMgr.instance.TradeShopBuy2Send(trade_buy);
 	}
 
 	public void onTradeShopBuy2(ref TradeShopBuy2ReceiveData recv, CommonReceiveData common)

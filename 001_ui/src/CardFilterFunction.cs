@@ -68,9 +68,9 @@ public class CardFilterFunction : CardFilterFunctionBase
 		if (CardInventoryDefs.isInventoryStateKind(InventoryStateKind.HowToGetCardSelect))
 		{
 			// A target of 0 means no card is chosen, so nothing is narrowed.
-			if (TSingleton<GameMgr>.ࠚ.how_to_get_card_id != 0)
+			if (TSingleton<GameMgr>.instance.how_to_get_card_id != 0)
 			{
-				if (data.card_info.cardid != TSingleton<GameMgr>.ࠚ.how_to_get_card_id)
+				if (data.card_info.cardid != TSingleton<GameMgr>.instance.how_to_get_card_id)
 				{
 					return FILTER_RESULT.EXCEPT;
 				}
@@ -83,7 +83,7 @@ public class CardFilterFunction : CardFilterFunctionBase
 	protected override FILTER_RESULT spFilter(CardFilterSortData data)
 	{
 		var card = data;
-		CardInventorySettings settings = TSingleton<CardInventorySettings>.ࠚ;
+		CardInventorySettings settings = TSingleton<CardInventorySettings>.instance;
 
 		// デッキ未装備のカードのみ
 		if (Global.bit_and_long(ࡲ, 19) && settings.ifb != null && DeckUtility.IsUseCardFromDeck(card.card_info.uniqid, settings.ifb))
@@ -100,7 +100,7 @@ public class CardFilterFunction : CardFilterFunctionBase
 		// 自動合成で編成できないカードを除外
 		if (Global.bit_and_long(ࡲ, 21))
 		{
-			var auto_fusion = TSingleton<CardMgr>.ࠚ.auto_fusion_settings;
+			var auto_fusion = TSingleton<CardMgr>.instance.auto_fusion_settings;
 			if (auto_fusion != null && auto_fusion.uniqids != null && Enumerable.Any(auto_fusion.uniqids, id => id == card.card_info.uniqid))
 			{
 				return FILTER_RESULT.DECK;
@@ -110,7 +110,7 @@ public class CardFilterFunction : CardFilterFunctionBase
 		// 自動ラブアップで編成できないカードを除外
 		if (Global.bit_and_long(ࡲ, 22))
 		{
-			var auto_loveup = TSingleton<CardMgr>.ࠚ.auto_loveup_settings;
+			var auto_loveup = TSingleton<CardMgr>.instance.auto_loveup_settings;
 			if (auto_loveup != null && auto_loveup.uniqids != null && Enumerable.Any(auto_loveup.uniqids, id => id == card.card_info.uniqid))
 			{
 				return FILTER_RESULT.DECK;
@@ -120,7 +120,7 @@ public class CardFilterFunction : CardFilterFunctionBase
 		// 限界突破で編成できないカードを除外
 		if (Global.bit_and_long(ࡲ, 23))
 		{
-			var pool = TSingleton<CardFusionDataPool>.ࠚ;
+			var pool = TSingleton<CardFusionDataPool>.instance;
 			// Applies only outside the Material view, and only when the fame-up base is set (not
 			// 0).
 			if (pool.IsCard && !CardInventoryDefs.isInventoryViewMode(InventoryViewMode.Material) && pool.ExpBaseUniqueID != 0L && FusionChecker.IsFameUpCard(CardUtility.GetCardIDFromUniqID(pool.ExpBaseUniqueID), card.card_info.cardid))
@@ -132,7 +132,7 @@ public class CardFilterFunction : CardFilterFunctionBase
 		// スフィアかバディの合成素材の時
 		if (Global.bit_and_long(ࡲ, 40))
 		{
-			var base_pool = TSingleton<CardFusionDataPool>.ࠚ;
+			var base_pool = TSingleton<CardFusionDataPool>.instance;
 			// A material is reported as DECK only when its type matches the base type, in the
 			// Material view, with a base set.
 			switch (base_pool.BaseType)
@@ -173,7 +173,7 @@ public class CardFilterFunction : CardFilterFunctionBase
 		}
 
 		// 神域覚醒の素材
-		if (Global.bit_and_long(ࡲ, 28) && !TSingleton<CardEvoDataContainer>.ࠚ.isGodMaterial(card.card_csvdata.id))
+		if (Global.bit_and_long(ࡲ, 28) && !TSingleton<CardEvoDataContainer>.instance.isGodMaterial(card.card_csvdata.id))
 		{
 			return FILTER_RESULT.EXCEPT;
 		}

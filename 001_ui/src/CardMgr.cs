@@ -1373,7 +1373,7 @@ public class CardMgr : TSingleton<CardMgr>
         OnCardShowReceiveFunc = callback;
 
         HttpMgr http_mgr = TSingleton<HttpMgr>.instance;
-        ProtoMgr prot_mgr = ProtoMgr.inb;
+        ProtoMgr prot_mgr = ProtoMgr.instance;
 
         //テキストのカードを使用する場合はctrが必要なので。。。
         CardShow2SendData send_data = new CardShow2SendData();
@@ -1446,7 +1446,7 @@ public class CardMgr : TSingleton<CardMgr>
             http_mgr.setTempErrorCallback(() => {
                 m_is_busy = false;
             });
-            ProtoMgr prot_mgr = ProtoMgr.inb;
+            ProtoMgr prot_mgr = ProtoMgr.instance;
             SphrShowSendData send_data = new SphrShowSendData();
             prot_mgr.SphrShowSend(send_data);
             http_mgr.setTempErrorCallback(null);
@@ -1460,7 +1460,7 @@ public class CardMgr : TSingleton<CardMgr>
             http_mgr.setTempErrorCallback(() => {
                 m_is_busy = false;
             });
-            ProtoMgr prot_mgr = ProtoMgr.inb;
+            ProtoMgr prot_mgr = ProtoMgr.instance;
             BuddyShowSendData send_data = new BuddyShowSendData();
             prot_mgr.BuddyShowSend(send_data);
             http_mgr.setTempErrorCallback(null);
@@ -1513,7 +1513,7 @@ public class CardMgr : TSingleton<CardMgr>
             http_mgr.setTempErrorCallback(() => {
                 m_is_busy = false;
             });
-            ProtoMgr prot_mgr = ProtoMgr.inb;
+            ProtoMgr prot_mgr = ProtoMgr.instance;
             SphrShowSendData send_data = new SphrShowSendData();
             prot_mgr.SphrShowSend(send_data);
             http_mgr.setTempErrorCallback(null);
@@ -1528,7 +1528,7 @@ public class CardMgr : TSingleton<CardMgr>
             http_mgr.setTempErrorCallback(() => {
                 m_is_busy = false;
             });
-            ProtoMgr prot_mgr = ProtoMgr.inb;
+            ProtoMgr prot_mgr = ProtoMgr.instance;
             BuddyShowSendData send_data = new BuddyShowSendData();
             prot_mgr.BuddyShowSend(send_data);
             http_mgr.setTempErrorCallback(null);
@@ -1574,7 +1574,7 @@ public class CardMgr : TSingleton<CardMgr>
             http_mgr.setTempErrorCallback(() => {
                 m_is_busy = false;
             });
-            ProtoMgr prot_mgr = ProtoMgr.inb;
+            ProtoMgr prot_mgr = ProtoMgr.instance;
             BuddyShowSendData send_data = new BuddyShowSendData();
             prot_mgr.BuddyShowSend(send_data);
             http_mgr.setTempErrorCallback(null);
@@ -1664,7 +1664,7 @@ public class CardMgr : TSingleton<CardMgr>
 
         send_data.decks = deck_infos_list.ToArray();
 
-        ProtoMgr.inb.CardDeckSetSend( send_data );
+        ProtoMgr.instance.CardDeckSetSend( send_data );
 
         return true;
     }
@@ -1707,7 +1707,7 @@ public class CardMgr : TSingleton<CardMgr>
         send_data.deck_idx = (sbyte)deck_idx;
         send_data.deck_name = deck_name;
 
-        ProtoMgr.inb.CardDeckNameSetSend(send_data);
+        ProtoMgr.instance.CardDeckNameSetSend(send_data);
 
         return true;
     }
@@ -1768,7 +1768,7 @@ public class CardMgr : TSingleton<CardMgr>
     /// <param name="uniqid"></param>
     public void CardLockSend(long uniqid)
     {
-        ProtoMgr prot_mgr = ProtoMgr.inb;
+        ProtoMgr prot_mgr = ProtoMgr.instance;
 
         CardWarehouseMgr cwm = TSingleton<CardWarehouseMgr>.instance;
         // A card found in the warehouse is locked through the container request, and any other
@@ -1843,7 +1843,7 @@ public class CardMgr : TSingleton<CardMgr>
     /// <param name="uniqid"></param>
     public void CardUnlockSend(long uniqid)
     {
-        ProtoMgr prot_mgr = ProtoMgr.inb;
+        ProtoMgr prot_mgr = ProtoMgr.instance;
 
         CardWarehouseMgr cwm = TSingleton<CardWarehouseMgr>.instance;
         if (cwm != null && cwm.GetCardInfoFromUniqID(uniqid) != null)
@@ -1917,7 +1917,7 @@ public class CardMgr : TSingleton<CardMgr>
     /// <param name="use_items">使用アイテム</param>
     public void CardLoveUpSend( long uniqid, UseLoveUpItemInfo[] use_items )
     {
-        ProtoMgr prot_mgr = ProtoMgr.inb;
+        ProtoMgr prot_mgr = ProtoMgr.instance;
 
         CardLoveUpSendData send_data = new CardLoveUpSendData();
         send_data.base_uniqid = uniqid;
@@ -1968,7 +1968,7 @@ public class CardMgr : TSingleton<CardMgr>
     public void AutoFusionShowSend()
     {
         m_is_busy = true;
-        ProtoMgr.inb.AutoFusionShowSend(new AutoFusionShowSendData());
+        ProtoMgr.instance.AutoFusionShowSend(new AutoFusionShowSendData());
     }
 
     /// <summary>
@@ -2001,7 +2001,7 @@ public class CardMgr : TSingleton<CardMgr>
     /// <param name="notify_type"></param>
     public void AutoFusionSetSend(long[] uniqids, RARITY rarity_less_equal, bool isPreferSameCard, bool is_lv1only, bool is_ignore_evolution_material, bool is_fusion_material_only, AUTO_FUSION_NOTIFY_TYPE notify_type)
     {
-        ProtoMgr prot_mgr = ProtoMgr.inb;
+        ProtoMgr prot_mgr = ProtoMgr.instance;
 
         m_auto_fusion_send_data = new AutoFusionSetSendData();
         m_auto_fusion_send_data.uniqids = uniqids;
@@ -2053,7 +2053,7 @@ public class CardMgr : TSingleton<CardMgr>
     public void AutoLoveupShowSend()
     {
         m_is_busy = true;
-        ProtoMgr.inb.AutoLoveupShowSend(new AutoLoveupShowSendData());
+        ProtoMgr.instance.AutoLoveupShowSend(new AutoLoveupShowSendData());
     }
 
     /// <summary>
@@ -2081,7 +2081,7 @@ public class CardMgr : TSingleton<CardMgr>
     /// <param name="notify_type"></param>
     public void AutoLoveupSetSend(long[] uniqids, AUTO_FUSION_NOTIFY_TYPE notify_type)
     {
-        ProtoMgr prot_mgr = ProtoMgr.inb;
+        ProtoMgr prot_mgr = ProtoMgr.instance;
 
         m_auto_loveup_send_data = new AutoLoveupSetSendData();
         m_auto_loveup_send_data.uniqids = uniqids;
@@ -2125,7 +2125,7 @@ public class CardMgr : TSingleton<CardMgr>
   public void SupportCardSlotUnlockSend(sbyte arthur_type)
   {
     var hm = TSingleton<HttpMgr>.instance;
-    var pm = ProtoMgr.inb;
+    var pm = ProtoMgr.instance;
     var send_data = new SupportCardSlotUnlockSendData();
 
     m_is_busy = true;
@@ -2238,7 +2238,7 @@ public class CardMgr : TSingleton<CardMgr>
     if ( m_how_to_get_card_list_data == null ||
             ( m_how_to_get_card_list_data != null && m_how_to_get_card_list_data.cardid != cardid ) )
     {
-      ProtoMgr prot_mgr = ProtoMgr.inb;
+      ProtoMgr prot_mgr = ProtoMgr.instance;
       HowToGetCardShowSendData send_data = new HowToGetCardShowSendData();
       send_data.cardids = new int[ 1 ];
       send_data.cardids[ 0 ] = cardid;
@@ -2285,7 +2285,7 @@ public class CardMgr : TSingleton<CardMgr>
     public void CardCategoryGetSend()
     {
         HttpMgr http_mgr = TSingleton<HttpMgr>.instance;
-        ProtoMgr prot_mgr = ProtoMgr.inb;
+        ProtoMgr prot_mgr = ProtoMgr.instance;
 
         CardCategoryGetSendData send_data = new CardCategoryGetSendData();
         m_is_busy = true;
@@ -2350,7 +2350,7 @@ public class CardMgr : TSingleton<CardMgr>
         // This replaces any earlier pending filter callback. It runs at most once and is then
         // cleared.
         this.OnDeckLimitCardFilterFunc = callbackRewrite;
-        ProtoMgr.inb.DeckLimitCardFilterSend(sendData);
+        ProtoMgr.instance.DeckLimitCardFilterSend(sendData);
     }
     public void onDeckLimitCardFilter( DeckLimitCardFilterReceiveData data, CommonReceiveData cmd_data)
     {

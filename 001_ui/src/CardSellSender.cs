@@ -50,14 +50,14 @@ public static class CardSellSender
 			proto.CardContainerSellSendData contData = new proto.CardContainerSellSendData();
 			// Warehouse sales send unique ids only; noList is not sent.
 			contData.uniqids = uniqidList;
-			proto_cl.ProtoMgr.inb.CardContainerSellSend(contData);
+			proto_cl.ProtoMgr.instance.CardContainerSellSend(contData);
 			break;
 
 		default:
 			proto.CardSellSendData sendData = new proto.CardSellSendData();
 			sendData.uniqids = uniqidList;
 			sendData.cardids = noList;
-			proto_cl.ProtoMgr.inb.CardSellSend(sendData);
+			proto_cl.ProtoMgr.instance.CardSellSend(sendData);
 			break;
 		}
 	}

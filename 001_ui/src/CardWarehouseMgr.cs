@@ -81,7 +81,7 @@ public class CardWarehouseMgr : TSingleton<CardWarehouseMgr>
 		// first.
 		m_show_callback = callback;
 		var send_data = new proto.CardContainerShowSendData();
-		ProtoMgr.inb.CardContainerShowSend(send_data);
+		ProtoMgr.instance.CardContainerShowSend(send_data);
 
 		return;
 	}
@@ -96,7 +96,7 @@ public class CardWarehouseMgr : TSingleton<CardWarehouseMgr>
 
 		if (common.res_code != 0)
 		{
-			TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(ref common, DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
+			TSingleton<DialogMgr>.instance.openErrorDialogDefault(ref common, DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
 			return;
 		}
 
@@ -110,7 +110,7 @@ public class CardWarehouseMgr : TSingleton<CardWarehouseMgr>
 		}
 		// The storage count is set from the list just built, so it is 0 when the reply carries no
 		// cards.
-		TSingleton<GameMgr>.ࠚ.ihc.card_container_num = m_cards.Count();
+		TSingleton<GameMgr>.instance.ihc.card_container_num = m_cards.Count();
 
 		m_is_received = true;
 		if (m_show_callback != null)
@@ -130,7 +130,7 @@ public class CardWarehouseMgr : TSingleton<CardWarehouseMgr>
 		m_to_slot = to_slot;
 		send_data.to_slot = (sbyte)(to_slot ? 1 : 0);
 		send_data.move_uniqids = m_move_uids = uniqids;
-		ProtoMgr.inb.CardMoveSend(send_data);
+		ProtoMgr.instance.CardMoveSend(send_data);
 
 		return;
 	}
@@ -141,11 +141,11 @@ public class CardWarehouseMgr : TSingleton<CardWarehouseMgr>
 
 		if (common.res_code != 0)
 		{
-			TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(ref common, DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
+			TSingleton<DialogMgr>.instance.openErrorDialogDefault(ref common, DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
 			return;
 		}
 
-		var m = TSingleton<CardMgr>.ࠚ;
+		var m = TSingleton<CardMgr>.instance;
 		// When moving into storage the cards are looked up in the main inventory; when moving out
 		// they are looked up in this list. The ids are the ones saved by CardMoveSend.
 		if (m_to_slot)
@@ -158,16 +158,16 @@ public class CardWarehouseMgr : TSingleton<CardWarehouseMgr>
 		}
 
 		// 通知を更新
-		TSingleton<GameMgr>.ࠚ.ihc.card_num = m.GetAllCardNum();
+		TSingleton<GameMgr>.instance.ihc.card_num = m.GetAllCardNum();
 		// With the list loaded, its real count is used. Without it, the count is only estimated from
 		// the moved ids: added on a move to the warehouse, taken off on a move back.
 		if (m_is_received)
 		{
-			TSingleton<GameMgr>.ࠚ.ihc.card_container_num = m_cards.Count();
+			TSingleton<GameMgr>.instance.ihc.card_container_num = m_cards.Count();
 		}
 		else
 		{
-			TSingleton<GameMgr>.ࠚ.ihc.card_container_num += m_to_slot ? m_move_uids.Length : -m_move_uids.Length;
+			TSingleton<GameMgr>.instance.ihc.card_container_num += m_to_slot ? m_move_uids.Length : -m_move_uids.Length;
 		}
 
 		// 自動スライドしたデッキの情報を反映

@@ -172,7 +172,7 @@ public class ChatStampMgr : TSingleton<ChatStampMgr> {
 		this.busy = true;
 		m_callback = callback;
 		proto.StampShowSendData snd_data = new proto.StampShowSendData();
-		proto_cl.ProtoMgr.inb.StampShowSend(snd_data);
+		proto_cl.ProtoMgr.instance.StampShowSend(snd_data);
 	}
 
 	// 返信後の処理 (内部でリストデータを作成する)
@@ -289,7 +289,7 @@ public class ChatStampMgr : TSingleton<ChatStampMgr> {
 		m_ret_callback = callBack;
 		proto.StampDeckSetSendData snd_data = new proto.StampDeckSetSendData();
 		snd_data.deck = m_send_stamp_deck;
-		proto_cl.ProtoMgr.inb.StampDeckSetSend(snd_data);
+		proto_cl.ProtoMgr.instance.StampDeckSetSend(snd_data);
 		return true;
 	}
 

@@ -93,7 +93,7 @@ public class CoinCache : TSingleton<CoinCache>
 
 		proto.CoinUseSendData data = new proto.CoinUseSendData();
 		data.type = (int)type;
-		proto_cl.ProtoMgr.inb.CoinUseSend(data);
+		proto_cl.ProtoMgr.instance.CoinUseSend(data);
 		return true;
 	}
 

@@ -29,7 +29,7 @@ public static class DeckChecker
 	public static bool IsCharaCardIDInCards(CardInfo[] cards) {
 		CardInfo[] valid = cards.Where(a => a != null).ToArray();
 		int total = valid.Length;
-		int distinct = valid.Select(a => TSingleton<CardDataContainer>.ࠚ.getCardCsvData(a.cardid).same_cardid).Distinct().Count();
+		int distinct = valid.Select(a => TSingleton<CardDataContainer>.instance.getCardCsvData(a.cardid).same_cardid).Distinct().Count();
 		if (total != distinct) {
 			return true;
 		}
@@ -42,7 +42,7 @@ public static class DeckChecker
 	public static bool IsCharaCardIDFromCharaID(CardInfo[] cards, int charaId) {
 		int char_id = charaId;
 		CardInfo[] valid = cards.Where(a => a != null).ToArray();
-		return valid.Any(a => TSingleton<CardDataContainer>.ࠚ.getCardCsvData(a.cardid).same_cardid == char_id);
+		return valid.Any(a => TSingleton<CardDataContainer>.instance.getCardCsvData(a.cardid).same_cardid == char_id);
 	}
 	
 	/// <summary>
@@ -87,10 +87,10 @@ public static class DeckChecker
 	public static bool IsCorrectRentalBuddyDeck(DeckInfo[] a) {
 		foreach (DeckInfo deck in a.Where(d => d.is_rental != 0)) {
 			
-			if (TSingleton<GameMgr>.ࠚ == null) {
+			if (TSingleton<GameMgr>.instance == null) {
 				return false;
 			}
-			List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> d = TSingleton<GameMgr>.ࠚ.IsBurstArthurChecks();
+			List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> d = TSingleton<GameMgr>.instance.IsBurstArthurChecks();
 			// arthur_type is 1-based, hence the -1; a flagged type needs a buddy in slot 0.
 			if (d[deck.arthur_type-1].item2 == true && (deck.buddy_uniqid[0] == 0)) {
 				return false;
@@ -199,7 +199,7 @@ public static class DeckChecker
 			if (info == null || info.uniqid == 0 || info.sphrid == 0) {
 				continue;
 			}
-			SphrCsvData data = TSingleton<SphrContainer>.ࠚ.getData(info.sphrid);
+			SphrCsvData data = TSingleton<SphrContainer>.instance.getData(info.sphrid);
 			if (data.count <= 0) {
 				return -2;
 			}

@@ -36,7 +36,7 @@ class DeckRecommendMgr : TSingleton<DeckRecommendMgr>
 		recvCallback = async;
 
 		var req = new TeamBattleRecommendDeckShowSendData();
-		ProtoMgr.inb.TeamBattleRecommendDeckShowSend(req);
+		ProtoMgr.instance.TeamBattleRecommendDeckShowSend(req);
 		isReserved = true;
 	}
 

@@ -57,7 +57,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 	public void EventShowSend(Action callback)
 	{
 		this.callbackFunc = callback;
-		proto_cl.ProtoMgr.inb.EventShowSend(new EventShowSendData());
+		proto_cl.ProtoMgr.instance.EventShowSend(new EventShowSendData());
 	}
 	/// <summary>
 	/// The callback runs on both success and error, so a caller waiting on it is never left
@@ -68,7 +68,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 		if (commonData.res_code != 0)
 		{
 			this.EventShowData = null;
-			TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(ref commonData, DialogMgr.ERROR_DIALOG_CB.GOTO_HOME);
+			TSingleton<DialogMgr>.instance.openErrorDialogDefault(ref commonData, DialogMgr.ERROR_DIALOG_CB.GOTO_HOME);
 			this.Callback();
 			return;
 		}
@@ -84,7 +84,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 		if (!this.IsFocusFlg)
 		{
 			this.IsFocusFlg = true;
-			TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback += new Action(this.ReSetFlg);
+			TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback += new Action(this.ReSetFlg);
 		}
 	}
 	/// <summary>
@@ -104,8 +104,8 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 	{
 		// Runs as a scene change starts: ijn is the scene being left and ijp the one being entered;
 		// listed pairs keep the flag set, any other move among these scenes clears it and unsubscribes.
-		int ijn = TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn;
-		int ijp = TSingleton<scene.SimpleSceneMgr>.ࠚ.ijp;
+		int ijn = TSingleton<scene.SimpleSceneMgr>.instance.ijn;
+		int ijp = TSingleton<scene.SimpleSceneMgr>.instance.ijp;
 		switch (ijn)
 		{
 		case 44:
@@ -115,12 +115,12 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 28:
 			this.IsFocusFlg = false;
-			TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+			TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			break;
 		case 29:
 			if (ijp == 20 || ijp == 14 || ijp == 36)
@@ -129,7 +129,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 30:
@@ -139,7 +139,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 20:
@@ -149,14 +149,14 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 6:
 			if (ijp != 12)
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 14:
@@ -166,7 +166,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 36:
@@ -176,7 +176,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		// Scenes not listed leave both the flag and the subscription untouched.
@@ -201,7 +201,7 @@ internal static class HomeEventInfoEx
 		{
 			return false;
 		}
-		System.DateTime now = TSingleton<SVTime>.ࠚ.GetNow();
+		System.DateTime now = TSingleton<SVTime>.instance.GetNow();
 		System.DateTime d = Global.UnixTime.FromUnixTime((long)info.end_time).ToLocalTime();
 		return now < d;
 	}

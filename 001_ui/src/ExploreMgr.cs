@@ -122,12 +122,12 @@ public class ExploreMgr : INSMonoBehaviour {
 			{
 				return null;
 			}
-			return TSingleton<ExploreStageMapDataContainer>.ࠚ.getExploreStageMapData(this.m_exec_data.StageMapId);
+			return TSingleton<ExploreStageMapDataContainer>.instance.getExploreStageMapData(this.m_exec_data.StageMapId);
 		}
 	}
 	private void Awake()
 	{
-		TSingleton<ExploreStageMapDataContainer>.jcu.initialize(null);
+		TSingleton<ExploreStageMapDataContainer>.instance.initialize(null);
 	}
 	public ExploreEventInfo GetEventInfo()
 	{
@@ -148,7 +148,7 @@ public class ExploreMgr : INSMonoBehaviour {
 	}
 	public void ExploreStartSend()
 	{
-		CardMgr cardMgr = TSingleton<CardMgr>.ࠚ;
+		CardMgr cardMgr = TSingleton<CardMgr>.instance;
 		// A zero value in either means card data has not been fetched yet; the card list is
 		// requested first and OnCardShow retries this call.
 		if (cardMgr.idy == 0 || cardMgr.deck_num == 0)
@@ -172,11 +172,11 @@ public class ExploreMgr : INSMonoBehaviour {
 			exploreStartSendData.arthur_type = validDeckInfo.arthur_type;
 			exploreStartSendData.deck_idx = validDeckInfo.idx;
 		}
-		ProtoMgr.inb.ExploreStartSend(exploreStartSendData);
+		ProtoMgr.instance.ExploreStartSend(exploreStartSendData);
 	}
 	private void OnCardShow(bool success)
 	{
-		CardMgr cardMgr = TSingleton<CardMgr>.ࠚ;
+		CardMgr cardMgr = TSingleton<CardMgr>.instance;
 		if (cardMgr != null)
 		{
 			// Unsubscribed before retrying so a repeated start does not stack handlers; a failed
@@ -197,10 +197,10 @@ public class ExploreMgr : INSMonoBehaviour {
 			switch (commonData.res_code)
 			{
 			case -2900:
-				TSingleton<DialogMgr>.ࠚ.openCardLimitErrorDialog();
+				TSingleton<DialogMgr>.instance.openCardLimitErrorDialog();
 				return;
 			case -2902:
-				TSingleton<DialogMgr>.ࠚ.openSphrLimitErrorDialog();
+				TSingleton<DialogMgr>.instance.openSphrLimitErrorDialog();
 				return;
 			case -1040:
 				// The item-use window destroys itself once its close animation ends; the new run
@@ -224,7 +224,7 @@ public class ExploreMgr : INSMonoBehaviour {
 				}, this);
 				return;
 			default:
-				TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(ref commonData, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+				TSingleton<DialogMgr>.instance.openErrorDialogDefault(ref commonData, DialogMgr.ERROR_DIALOG_CB.CLOSE);
 				return;
 			}
 		}
@@ -233,31 +233,31 @@ public class ExploreMgr : INSMonoBehaviour {
 		this.ExecData.enter_data = startData;
 		if (TSingleton<ResultMgr>.instanceNoCreate == null)
 		{
-			TSingleton<ResultMgr>.jcu.initialize();
+			TSingleton<ResultMgr>.instance.initialize();
 		}
-		TSingleton<ResultMgr>.ࠚ.setTempInfoExplore(startData);
+		TSingleton<ResultMgr>.instance.setTempInfoExplore(startData);
 		// The run is saved before the scene change; onExploreEnd deletes this save data.
-		TSingleton<SaveDataMgr>.ࠚ.saveExplore();
-		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID((int)scene.SCENE_ID.SCENE_STAGE, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
+		TSingleton<SaveDataMgr>.instance.saveExplore();
+		TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_STAGE, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
 	}
 	public void ExploreEndSend()
 	{
-		ProtoMgr inb = ProtoMgr.inb;
+		ProtoMgr protoMgr = ProtoMgr.instance;
 		this.m_is_busy = true;
 		ExploreEndSendData exploreEndSendData = new ExploreEndSendData();
-		inb.ExploreEndSend(exploreEndSendData);
+		protoMgr.ExploreEndSend(exploreEndSendData);
 	}
 	public void onExploreEnd(ref ExploreEndReceiveData endData, CommonReceiveData commonData)
 	{
 		this.m_is_busy = false;
 		// Save data is dropped before results are stored, and the result code is not checked on
 		// this path.
-		TSingleton<SaveDataMgr>.ࠚ.deleteSaveData();
+		TSingleton<SaveDataMgr>.instance.deleteSaveData();
 		if (TSingleton<ResultMgr>.instanceNoCreate == null)
 		{
-			TSingleton<ResultMgr>.jcu.initialize();
+			TSingleton<ResultMgr>.instance.initialize();
 		}
-		TSingleton<ResultMgr>.ࠚ.setExploreEndData(ref endData);
-		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
+		TSingleton<ResultMgr>.instance.setExploreEndData(ref endData);
+		TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
 	}
 }

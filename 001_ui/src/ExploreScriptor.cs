@@ -21,9 +21,9 @@ public class ExploreScriptor : Scriptor {
 			GameObject talkWindow = null;
 			// An existing talk window is reused when found; only when none exists is a new one
 			// created, flagged true in its variable.
-			if (TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ != null)
+			if (TSceneBaseBehaviourSingleton<Explore_StageAction>.instance != null)
 			{
-				talkWindow = TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ.ࢎ.gameObject;
+				talkWindow = TSceneBaseBehaviourSingleton<Explore_StageAction>.instance.ࢎ.gameObject;
 			}
 			else
 			{
@@ -174,7 +174,7 @@ public class ExploreScriptor : Scriptor {
 		{
 			if (command.CompareTo("Explore_GetItemSet") == 0)
 			{
-				Explore_StageAction stageAction = TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ;
+				Explore_StageAction stageAction = TSceneBaseBehaviourSingleton<Explore_StageAction>.instance;
 				if (stageAction == null)
 				{
 					return -1;

@@ -230,7 +230,7 @@ public class FriendMgr : INSMonoBehaviour
 			followerList.Clear();
 		}
 
-		ProtoMgr.inb.FollowFollowerShowSend(
+		ProtoMgr.instance.FollowFollowerShowSend(
 			new FollowFollowerShowSendData() {
 				page = page,
 			}
@@ -262,7 +262,7 @@ public class FriendMgr : INSMonoBehaviour
 	{
 		m_recv_callback = callback;
 
-		ProtoMgr.inb.FollowoFollowShowSend(
+		ProtoMgr.instance.FollowoFollowShowSend(
 			new FollowoFollowShowSendData() {
 				
 			}
@@ -298,7 +298,7 @@ public class FriendMgr : INSMonoBehaviour
 	{
 		m_recv_callback = callback;
 
-		ProtoMgr.inb.FollowAddSend(
+		ProtoMgr.instance.FollowAddSend(
 			new FollowAddSendData() {
 				userids = userids
 			}
@@ -398,7 +398,7 @@ public class FriendMgr : INSMonoBehaviour
 			delegate(){
 				if(ServiceLocator<FriendMgr>.Instance !=null){
 					m_recv_callback = _callback;
-					ProtoMgr.inb.FollowUnFollowSend(
+					ProtoMgr.instance.FollowUnFollowSend(
 						new FollowUnFollowSendData() {
 							userid = _userid
 						}
@@ -462,7 +462,7 @@ public class FriendMgr : INSMonoBehaviour
 	{
 		m_recv_callback = callback;
 
-		ProtoMgr.inb.FriendSearchSend(new FriendSearchSendData { inviteid = inviteid });
+		ProtoMgr.instance.FriendSearchSend(new FriendSearchSendData { inviteid = inviteid });
 	}
 	public void onFriendSearch(FriendSearchReceiveData data,CommonReceiveData comdata)
 	{

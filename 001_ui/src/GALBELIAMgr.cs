@@ -201,7 +201,7 @@ public class GALBELIAMgr : TMonoBehaviourSingleton<GALBELIAMgr>
 		send_data.sitesessionid = GetLv1Sesstion();
 		send_data.purchase_hash = GetSesstionKey();
 
-		proto_cl.ProtoMgr.inb.GalbeliaPurchaseProductShowSend(send_data);
+		proto_cl.ProtoMgr.instance.GalbeliaPurchaseProductShowSend(send_data);
 	}
 
 	/// <summary>
@@ -253,7 +253,7 @@ public class GALBELIAMgr : TMonoBehaviourSingleton<GALBELIAMgr>
 					if (__is_buy) {
 						m_is_prev_bonus = TSingleton<GameMgr>.Instance.IsBonusPeriod;
 						proto.PurchaseCheckSendData send_data = new proto.PurchaseCheckSendData();
-						proto_cl.ProtoMgr.inb.PurchaseCheckSend(send_data);
+						proto_cl.ProtoMgr.instance.PurchaseCheckSend(send_data);
 					}
 				}));
 		}
@@ -470,7 +470,7 @@ public class GALBELIAMgr : TMonoBehaviourSingleton<GALBELIAMgr>
 		sendData.purchase_hash = GetSesstionKey();
 		sendData.product_id = m_selected_info.product_base.productid;
 
-		proto_cl.ProtoMgr.inb.GalbeliaPurchaseProductCompleteSend (sendData);
+		proto_cl.ProtoMgr.instance.GalbeliaPurchaseProductCompleteSend (sendData);
 	}
 
 	/// <summary>

@@ -171,7 +171,7 @@ public class GameMgr : TSingleton<GameMgr>
 	// ボーナスの or プレゼントの期日内であるか 
 	public bool IsBonusOrPresentPeriod {
 		get {
-			SVTime svTime = TSingleton<SVTime>.ࠚ;
+			SVTime svTime = TSingleton<SVTime>.instance;
 			if (svTime != null) {
 				DateTime now = svTime.GetNow();
 				// True while either window is still open. Returns false when no SVTime exists yet.
@@ -184,13 +184,13 @@ public class GameMgr : TSingleton<GameMgr>
 	public bool IsBonusPeriod {
 		get {
 			// The null check comes first, so GetNow is never called without an SVTime.
-			return TSingleton<SVTime>.ࠚ != null && this.BonusEndTime > TSingleton<SVTime>.ࠚ.GetNow();
+			return TSingleton<SVTime>.instance != null && this.BonusEndTime > TSingleton<SVTime>.instance.GetNow();
 		}
 	}
 	// プレゼントの期日内であるか 
 	public bool IsPresentPeriod {
 		get {
-			return TSingleton<SVTime>.ࠚ != null && this.PresentEndTime > TSingleton<SVTime>.ࠚ.GetNow();
+			return TSingleton<SVTime>.instance != null && this.PresentEndTime > TSingleton<SVTime>.instance.GetNow();
 		}
 	}
 
@@ -451,8 +451,8 @@ public class GameMgr : TSingleton<GameMgr>
 		m_notification_info = notification_info;
 
 		// ホームシーンのバッジに即時反映なら
-		if (TSceneBaseBehaviourSingleton<menu.Menu>.ࡎ != null) {
-			TSceneBaseBehaviourSingleton<menu.Menu>.ࡎ.SetNotification(notification_info);
+		if (TSceneBaseBehaviourSingleton<menu.Menu>.instance != null) {
+			TSceneBaseBehaviourSingleton<menu.Menu>.instance.SetNotification(notification_info);
 		}
 	}
 
@@ -462,8 +462,8 @@ public class GameMgr : TSingleton<GameMgr>
 		m_bonus_info = bonus_info;
 
 		// ホームシーンのバッジに即時反映なら
-		if (TSceneBaseBehaviourSingleton<menu.Menu>.ࡎ != null) {
-			TSceneBaseBehaviourSingleton<menu.Menu>.ࡎ.SetCrystalBonusInfo(m_bonus_info);
+		if (TSceneBaseBehaviourSingleton<menu.Menu>.instance != null) {
+			TSceneBaseBehaviourSingleton<menu.Menu>.instance.SetCrystalBonusInfo(m_bonus_info);
 		}
 	}
 
@@ -476,8 +476,8 @@ public class GameMgr : TSingleton<GameMgr>
 		m_bonus_info.present_end_time = present_end_time;
 
 		// ホームシーンのバッジに即時反映なら
-		if (TSceneBaseBehaviourSingleton<menu.Menu>.ࡎ != null) {
-			TSceneBaseBehaviourSingleton<menu.Menu>.ࡎ.SetCrystalBonusInfo(m_bonus_info);
+		if (TSceneBaseBehaviourSingleton<menu.Menu>.instance != null) {
+			TSceneBaseBehaviourSingleton<menu.Menu>.instance.SetCrystalBonusInfo(m_bonus_info);
 		}
 	}
 
@@ -506,7 +506,7 @@ public class GameMgr : TSingleton<GameMgr>
 			return false;
 		}
 
-		DateTime now_time = TSingleton<SVTime>.ࠚ.GetNow();
+		DateTime now_time = TSingleton<SVTime>.instance.GetNow();
 		DateTime start_time = Global.UnixTime.FromUnixTime(RookieInfo.start_time).ToLocalTime();
 		DateTime end_time = Global.UnixTime.FromUnixTime(RookieInfo.end_time).ToLocalTime();
 		// The window is half-open: the start second counts as rookie, the end second does not.
@@ -523,16 +523,16 @@ public class GameMgr : TSingleton<GameMgr>
 	public void gotoHomeFromStart(Home.NaviBehaviourID behaviorId)
 	{
 		// カードトドナシコレクションず送信
-		TSingleton<HonorMgr>.ࠚ.HonorDeckShowSend();
+		TSingleton<HonorMgr>.instance.HonorDeckShowSend();
 
 		// Both collection-show requests are sent before the save-data check, so they go out on
 		// every path.
-		TSingleton<CardClMgr>.ࠚ.CardCollectionShowSend();
+		TSingleton<CardClMgr>.instance.CardCollectionShowSend();
 
 		// セーブデータ登録がなければタイトルからやり直し
-		if(!TSingleton<SaveDataMgr>.ࠚ.isExistSaveData()) {
+		if(!TSingleton<SaveDataMgr>.instance.isExistSaveData()) {
 			// With no save data, the player goes straight home with the given navi behaviour.
-			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, (int)behaviorId, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+			TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_HOME, 0, (int)behaviorId, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 		}
 		else {
 			// セーブデータが見つかった場合の処理
@@ -542,8 +542,8 @@ public class GameMgr : TSingleton<GameMgr>
 				loadSaveData();
 			}
 			catch {
-				TSingleton<SaveDataMgr>.ࠚ.deleteSaveData();
-				TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, (int)behaviorId, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+				TSingleton<SaveDataMgr>.instance.deleteSaveData();
+				TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_HOME, 0, (int)behaviorId, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 			}
 		}
 	}
@@ -564,7 +564,7 @@ public class GameMgr : TSingleton<GameMgr>
 		// nonzero stageid starts a battle, and a stageid of 0 goes back to TeamStMake (solo: TeamStOne).
 		if(st_info.is_solo == 0 && st_info.is_owner == 0)
 		{
-			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_TEAM_START_SEARCH, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+			TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_TEAM_START_SEARCH, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 		}
 		else
 		{
@@ -575,46 +575,46 @@ public class GameMgr : TSingleton<GameMgr>
 					// The mode is set before the request. If any step fails, TeamBtMgr and
 					// StageMgr are deleted before going home, so no half-built battle state is
 					// left behind.
-					TSingleton<TeamBtMgr>.jcu.Initialize(TeamBtMgr.PLAY_MODE.ROOM_CREATE);
-					TSingleton<TeamBtMgr>.ࠚ.TeamBattleMultiShowSend(d => {
+					TSingleton<TeamBtMgr>.instance.Initialize(TeamBtMgr.PLAY_MODE.ROOM_CREATE);
+					TSingleton<TeamBtMgr>.instance.TeamBattleMultiShowSend(d => {
 						if(d.res_code != (int)RESULT_CODE.SUCCESS) {
 							TSingleton<TeamBtMgr>.delete();
-							TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+							TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 						}
 						else {
 							// 召喚してステージパラメータを設定
-							TSingleton<StageMgr>.jcu.SetReturnParam(st_info);
-							TSingleton<StageMgr>.jcu.StageQuestShowSend(false, e => {
+							TSingleton<StageMgr>.instance.SetReturnParam(st_info);
+							TSingleton<StageMgr>.instance.StageQuestShowSend(false, e => {
 								if(e.res_code != (int)RESULT_CODE.SUCCESS) {
 									TSingleton<TeamBtMgr>.delete();
 									TSingleton<StageMgr>.delete();
-									TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+									TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 								}
 								else {
-									TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_STAGE_START, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+									TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_STAGE_START, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 								}
 							});
 						}});
 				}
 				else
 				{
-					TSingleton<TeamBtMgr>.jcu.Initialize(TeamBtMgr.PLAY_MODE.SOLO);
-					TSingleton<TeamBtMgr>.ࠚ.TeamBattleSoloShowSend(f => {
+					TSingleton<TeamBtMgr>.instance.Initialize(TeamBtMgr.PLAY_MODE.SOLO);
+					TSingleton<TeamBtMgr>.instance.TeamBattleSoloShowSend(f => {
 						if(f.res_code != (int)RESULT_CODE.SUCCESS) {
 							TSingleton<TeamBtMgr>.delete();
-							TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+							TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 						}
 						else {
 							// 召喚してステージパラメータを設定
-							TSingleton<StageMgr>.jcu.SetReturnParam(st_info);
-							TSingleton<StageMgr>.jcu.StageQuestShowSend(false, g => {
+							TSingleton<StageMgr>.instance.SetReturnParam(st_info);
+							TSingleton<StageMgr>.instance.StageQuestShowSend(false, g => {
 								if(g.res_code != (int)RESULT_CODE.SUCCESS) {
 									TSingleton<TeamBtMgr>.delete();
 									TSingleton<StageMgr>.delete();
-									TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+									TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 								}
 								else {
-									TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_STAGE_START, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+									TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_STAGE_START, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 								}
 							});
 						}});
@@ -624,7 +624,7 @@ public class GameMgr : TSingleton<GameMgr>
 			{
 				if(st_info.is_solo == 0)
 				{
-					TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_TEAM_START_MAKE, st_info.bossid, voteEnd ? 1 : 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+					TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_TEAM_START_MAKE, st_info.bossid, voteEnd ? 1 : 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 				}
 				else
 				{
@@ -633,10 +633,10 @@ public class GameMgr : TSingleton<GameMgr>
 						// TowerId is stored before the scene change so the tower battle scene can
 						// read it. The floor number is passed as the scene argument.
 						TowerId = st_info.towerid;
-						TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_BATTLE, st_info.tower_floor, voteEnd ? 1 : 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+						TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_BATTLE, st_info.tower_floor, voteEnd ? 1 : 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 					}
 					else {
-						TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_TEAM_START_ONE, st_info.bossid, voteEnd ? 1 : 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+						TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_TEAM_START_ONE, st_info.bossid, voteEnd ? 1 : 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 					}
 				}
 			}
@@ -646,7 +646,7 @@ public class GameMgr : TSingleton<GameMgr>
 	public void OpenHowToGetError(HOW_TO_GET_CARD_TYPE how_to_Get_card_type)
 	{
 		string how_to_Get_card_str = StrTable.getString(StrTable.MAIN_ID.CARD_INFO, (int)StrTable.CARD_SUB_INFO.HOW_TO_GET_STR, (int)how_to_Get_card_type);
-		TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(how_to_Get_card_str, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+		TSingleton<DialogMgr>.instance.openErrorDialogDefault(how_to_Get_card_str, DialogMgr.ERROR_DIALOG_CB.CLOSE);
 	}
 
 
@@ -658,17 +658,17 @@ public class GameMgr : TSingleton<GameMgr>
 		// dialog. A count equal to its max already counts as full. User must be set.
 		if (User.card_max <= User.card_num)
 		{
-			TSingleton<DialogMgr>.ࠚ.openCardLimitErrorDialog();
+			TSingleton<DialogMgr>.instance.openCardLimitErrorDialog();
 			return(false);
 		}
 		if (User.sphr_max <= User.sphr_num)
 		{
-			TSingleton<DialogMgr>.ࠚ.openSphrLimitErrorDialog();
+			TSingleton<DialogMgr>.instance.openSphrLimitErrorDialog();
 			return(false);
 		}
 		if (User.buddy_max <= User.buddy_num)
 		{
-			TSingleton<DialogMgr>.ࠚ.openBuddyLimitErrorDialog();
+			TSingleton<DialogMgr>.instance.openBuddyLimitErrorDialog();
 			return(false);
 		}
 		return true;
@@ -817,7 +817,7 @@ public class GameMgr : TSingleton<GameMgr>
 		// On failure the title dialog is shown, and none of the connect data below is stored.
 		if(cmmn.res_code != (int)RESULT_CODE.SUCCESS)
 		{
-			TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(ref cmmn, DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
+			TSingleton<DialogMgr>.instance.openErrorDialogDefault(ref cmmn, DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
 			return;
 		}
 
@@ -847,8 +847,8 @@ public class GameMgr : TSingleton<GameMgr>
 			// encrypt the same text. The default is NONE.
 			int INTRO_STEP = PlayerPrefs.GetInt(AES2.EncryptRJ256("intro_main_step"), (int)IntroMgr.STEP.NONE);
 
-			if (TSingleton<KPIMgr>.ࠚ != null) {
-				TSingleton<KPIMgr>.ࠚ.TutorialProgressSend(TUTORIAL_PROGRESS.GAME_START);
+			if (TSingleton<KPIMgr>.instance != null) {
+				TSingleton<KPIMgr>.instance.TutorialProgressSend(TUTORIAL_PROGRESS.GAME_START);
 			}
 
 			// A stored step at INTRO_END or later (intro over, yet no user) is rewound: to
@@ -864,15 +864,15 @@ public class GameMgr : TSingleton<GameMgr>
 
 			// Asset download starts only if assets are not complete and the old step lies between
 			// INTRO_DOWNLOAD_C0 and INTRO_END inclusive.
-			if ((App.INITASSETS_STATE.COMPLETE != TMonoBehaviourSingleton<App>.jcv.INITASSTES_STATE) && ((int)IntroMgr.STEP.INTRO_DOWNLOAD_C0 <= INTRO_STEP) && (INTRO_STEP <= (int)IntroMgr.STEP.INTRO_END)) {
-				TMonoBehaviourSingleton<App>.jcv.initializeAssetsReq(new App.InitAssetsReqData()
+			if ((App.INITASSETS_STATE.COMPLETE != TMonoBehaviourSingleton<App>.instance.INITASSTES_STATE) && ((int)IntroMgr.STEP.INTRO_DOWNLOAD_C0 <= INTRO_STEP) && (INTRO_STEP <= (int)IntroMgr.STEP.INTRO_END)) {
+				TMonoBehaviourSingleton<App>.instance.initializeAssetsReq(new App.InitAssetsReqData()
 				{
 					req_type = App.InitAssetsReqData.REQ_TYPE.CHANGE_SCENE
 				});
-				TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = false;		// 画像のダウンロードを開始したのでフラグクリア
+				TMonoBehaviourSingleton<App>.instance.is_reinit_assets = false;		// 画像のダウンロードを開始したのでフラグクリア
 			}
 
-			INTRO_MANAGER = ServiceLocator<IntroMgr>.ࠎ;
+			INTRO_MANAGER = ServiceLocator<IntroMgr>.instance;
 			INTRO_MANAGER.initialize();
 			//-- ストーリーチュートリアル
 		}
@@ -890,7 +890,7 @@ public class GameMgr : TSingleton<GameMgr>
 			// ブリッジユーザーの場合は強制タイトル
 			// KPI送信 失敗 チュートリアルを完了していないものはインストールカウント扱い
 			if((isBridgeUser == true) || (isTutorialKeep == false)) {
-				var INTRO_MANAGER = ServiceLocator<IntroMgr>.ࠎ;
+				var INTRO_MANAGER = ServiceLocator<IntroMgr>.instance;
 				INTRO_MANAGER.step = IntroMgr.STEP.BRIDGE_LOGIN;
 				INTRO_MANAGER.initialize();
 			} else {
@@ -906,7 +906,7 @@ public class GameMgr : TSingleton<GameMgr>
 	// 送信
 	public void HomeShowSend(Action<HomeShowReceiveData> callback)
 	{
-		var protoMgr = proto_cl.ProtoMgr.inb;
+		var protoMgr = proto_cl.ProtoMgr.instance;
 
 		// 送信データ
 		var data = new HomeShowSendData();
@@ -976,7 +976,7 @@ public class GameMgr : TSingleton<GameMgr>
 		data.navi_type = (sbyte)navi_id;
 
 		// プロトコル
-		proto_cl.ProtoMgr.inb.NaviSelectSend(data);
+		proto_cl.ProtoMgr.instance.NaviSelectSend(data);
 	}
 
 	// 受信
@@ -1003,7 +1003,7 @@ public class GameMgr : TSingleton<GameMgr>
 		data.option.enable_flag = enable_flag;
 
 		// プロトコル
-		proto_cl.ProtoMgr.inb.UpdPushOptionSend(data);
+		proto_cl.ProtoMgr.instance.UpdPushOptionSend(data);
 	}
 
 	// 受信
@@ -1028,7 +1028,7 @@ public class GameMgr : TSingleton<GameMgr>
 		data.game_option.enable_flag = enable_flag;
 
 		// プロトコル
-		proto_cl.ProtoMgr.inb.UpdGameOptionSend(data);
+		proto_cl.ProtoMgr.instance.UpdGameOptionSend(data);
 	}
 
 	// 受信
@@ -1053,7 +1053,7 @@ public class GameMgr : TSingleton<GameMgr>
 
 	public void ResourceCheck()
 	{
-		TSingleton<ResourceVersionChecker>.jcu.checkResource(OnResourceCheckCallback);
+		TSingleton<ResourceVersionChecker>.instance.checkResource(OnResourceCheckCallback);
 	}
 
 	void OnResourceCheckCallback(bool isInstall, bool isCancel)
@@ -1067,24 +1067,24 @@ public class GameMgr : TSingleton<GameMgr>
 		// 本体に対して行っている処理を行う
 
 		// キャッシュがなかった場合または、
-		if ((TMonoBehaviourSingleton<App>.jcv.INITASSTES_STATE != App.INITASSETS_STATE.COMPLETE) ||
-			(TMonoBehaviourSingleton<App>.jcv.is_reinit_assets == true)) {
+		if ((TMonoBehaviourSingleton<App>.instance.INITASSTES_STATE != App.INITASSETS_STATE.COMPLETE) ||
+			(TMonoBehaviourSingleton<App>.instance.is_reinit_assets == true)) {
 			// Assets are reinitialised when they are incomplete or the flag is set, and the flag
 			// is then cleared so it runs once.
-			TMonoBehaviourSingleton<App>.jcv.initializeAssetsReq(new App.InitAssetsReqData()
+			TMonoBehaviourSingleton<App>.instance.initializeAssetsReq(new App.InitAssetsReqData()
 			{
 				req_type = App.InitAssetsReqData.REQ_TYPE.CHANGE_SCENE
 			});
-			TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = false;
+			TMonoBehaviourSingleton<App>.instance.is_reinit_assets = false;
 		}
 
 		// 初回起動ならは処理を分ける
 		if (isInstall == true) {
 
 			// ストーリーデモへ
-			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_INTRO, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
-			ServiceLocator<IntroMgr>.ࠎ.step = IntroMgr.STEP.BRIDGE_LOGIN;
-			ServiceLocator<IntroMgr>.ࠎ.initialize();
+			TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_INTRO, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+			ServiceLocator<IntroMgr>.instance.step = IntroMgr.STEP.BRIDGE_LOGIN;
+			ServiceLocator<IntroMgr>.instance.initialize();
 		} else {
 
 			// Homeへ.	通常もって行きたいけど仮実装で再ログイン扱い
@@ -1102,7 +1102,7 @@ public class GameMgr : TSingleton<GameMgr>
 	public void ShareCodePublish()
 	{
 		// プロトコル
-		proto_cl.ProtoMgr.inb.ShareCodePublishSend(new ShareCodePublishSendData());
+		proto_cl.ProtoMgr.instance.ShareCodePublishSend(new ShareCodePublishSendData());
 	}
 
 	// 受信
@@ -1110,14 +1110,14 @@ public class GameMgr : TSingleton<GameMgr>
 	{
 		if (cmnd.res_code == (int)RESULT_CODE.SUCCESS) {
 			// Server time is set before the callback, so the callback reads the synced clock.
-			TSingleton<SVTime>.ࠚ.SetTime(info.now_time);
+			TSingleton<SVTime>.instance.SetTime(info.now_time);
 			// コールバック呼び出し
 			if ( onShareCodePublishCallback != null )
 			{
 				onShareCodePublishCallback(info);
 			}
 		} else if(!string.IsNullOrEmpty(cmnd.res_str)) {
-			TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(cmnd.res_str, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+			TSingleton<DialogMgr>.instance.openErrorDialogDefault(cmnd.res_str, DialogMgr.ERROR_DIALOG_CB.CLOSE);
 		}
 	}
 
@@ -1130,7 +1130,7 @@ public class GameMgr : TSingleton<GameMgr>
 	public void ShareCodeQuit()
 	{
 		// プロトコル
-		proto_cl.ProtoMgr.inb.ShareCodeQuitSend(new ShareCodeQuitSendData());
+		proto_cl.ProtoMgr.instance.ShareCodeQuitSend(new ShareCodeQuitSendData());
 	}
 	// 受信
 	public void onShareCodeQuit(ShareCodeQuitReceiveData dummy, CommonReceiveData cmnd)
@@ -1151,13 +1151,13 @@ public class GameMgr : TSingleton<GameMgr>
 		// とりあえずちゃんと行うのならば、通信でサーバにハッキングチェックを求める等
 		// 考えられる手法とその負荷の割に大事なことではないような(´・ω・｀)
 
-		TSingleton<SaveDataMgr>.ࠚ.deleteSaveData();
+		TSingleton<SaveDataMgr>.instance.deleteSaveData();
 		// The save is deleted before moving home, so the next start does not hit the same failure.
-		TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_HOME, 0, (int)Home.NaviBehaviourID.SaveDataError, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+		TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_HOME, 0, (int)Home.NaviBehaviourID.SaveDataError, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 		// Every popup kind from 0 up to sizeof_KIND - 1 is cleared.
 		for (int i=0; i<(int)PopupUIMgr.KIND.sizeof_KIND; i++)
 		{
-			TSingleton<PopupUIMgr>.jcu.clear( (PopupUIMgr.KIND)i );
+			TSingleton<PopupUIMgr>.instance.clear( (PopupUIMgr.KIND)i );
 		}
 	}
 
@@ -1167,7 +1167,7 @@ public class GameMgr : TSingleton<GameMgr>
 		bool ret = false;
 		// Only the S_ results listed below count as success. Every other result returns false,
 		// including E_VERSION.
-		result = TSingleton<SaveDataMgr>.ࠚ.load();
+		result = TSingleton<SaveDataMgr>.instance.load();
 		switch (result)
 		{
 		case SaveDataMgr.LOAD_RESULT.S_EXPLORE:
@@ -1191,7 +1191,7 @@ public class GameMgr : TSingleton<GameMgr>
 		{
 			// The load result is passed as the scene argument so the load scene knows which mode
 			// to restore.
-			TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID(SCENE_ID.SCENE_COMEBACK, 0, (int)result, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+			TSingleton<SimpleSceneMgr>.instance.setNextSceneID(SCENE_ID.SCENE_COMEBACK, 0, (int)result, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 		}
 		else
 		{
@@ -1208,7 +1208,7 @@ public class GameMgr : TSingleton<GameMgr>
 				break;
 			}
 			// ダイアログ
-			TSingleton<DialogMgr>.ࠚ.openErrorDialog(
+			TSingleton<DialogMgr>.instance.openErrorDialog(
 				error_message,
 				onErrorLoadSaveData
 				);

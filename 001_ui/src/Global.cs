@@ -235,9 +235,9 @@ public sealed class Global
 	private static Dictionary<string, int> m_string_int_map;
 
 	// ingUI設定ファイルのフォント名
-	public static string UI_FONT_NAME { get { return TSingleton<SettingsMgr>.ࠚ.ui_font_name; } }
+	public static string UI_FONT_NAME { get { return TSingleton<SettingsMgr>.instance.ui_font_name; } }
 	// UIフォントのフルパス
-	public static string UI_FONT_PATH { get { return TSingleton<SettingsMgr>.ࠚ.ui_font_path; } }
+	public static string UI_FONT_PATH { get { return TSingleton<SettingsMgr>.instance.ui_font_path; } }
 
 	public static bool isSystemMemoryHigh()
 	{

@@ -289,7 +289,7 @@ public class IntroMgr : INSMonoBehaviour
         // The download manager is recreated on every initialize, so any error callback registered
         // on the old instance no longer exists.
         TSingleton<DownloadMgr>.delete();
-        TSingleton<DownloadMgr>.jcu.initialize();
+        TSingleton<DownloadMgr>.instance.initialize();
         m_is_entry_error_callback = false;
 
 		m_is_c0_verify 		= true;
@@ -302,7 +302,7 @@ public class IntroMgr : INSMonoBehaviour
 			subStep = 0;
 			resStep = 0;
 			m_initialized = true;
-			if( !m_is_entry_error_callback ) { TSingleton<DownloadMgr>.ࠚ.m_download_error_callback += this.download_error_callback; m_is_entry_error_callback = true; }			
+			if( !m_is_entry_error_callback ) { TSingleton<DownloadMgr>.instance.m_download_error_callback += this.download_error_callback; m_is_entry_error_callback = true; }			
 		}
 		else if( !m_initialized )
 		{
@@ -314,24 +314,24 @@ public class IntroMgr : INSMonoBehaviour
 			{
 				step = (STEP)saved_step;
 				m_capterscript = new IntroMgr.CapterScript( 10001, 100 );
-				TSingleton<GameMgr>.ࠚ.ihg = true;
+				TSingleton<GameMgr>.instance.ihg = true;
 				createDownloadBar();
 				m_initialized = true;
 				// stepPhase rebuilds the resource step for the resumed step, so downloads already
 				// passed are not requested again.
 				stepPhase( step );
-				if( !m_is_entry_error_callback ) { TSingleton<DownloadMgr>.ࠚ.m_download_error_callback += this.download_error_callback; m_is_entry_error_callback = true; }
+				if( !m_is_entry_error_callback ) { TSingleton<DownloadMgr>.instance.m_download_error_callback += this.download_error_callback; m_is_entry_error_callback = true; }
 			}
 			else	//無効のステップであった場合はこちらで処理
 			{
 				//ダウンロード速度モードを簡易にして、C0のダウンロードから開始する
-				ServiceLocator<SoundMgr>.jct.setDownloadMode( SoundMgr.DOWNLOAD_SOUND_MODE.EASY );
+				ServiceLocator<SoundMgr>.instance.setDownloadMode( SoundMgr.DOWNLOAD_SOUND_MODE.EASY );
 				// A fresh start also sets resStep to 0 so downloadSound and downloadC0 pass their
 				// guards.
 				step = STEP.INTRO_DOWNLOAD_C0;
 				resStep = 0;
 				m_capterscript = new IntroMgr.CapterScript( 10001, 100 );
-				TSingleton<GameMgr>.ࠚ.ihg = true;
+				TSingleton<GameMgr>.instance.ihg = true;
 				createDownloadBar();
 				m_initialized = true;
 			}
@@ -343,7 +343,7 @@ public class IntroMgr : INSMonoBehaviour
 			if( PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), 0) == 1 )
 			{
 				m_capterscript = new IntroMgr.CapterScript( 10001, 100 );
-				TSingleton<GameMgr>.ࠚ.ihg = true;
+				TSingleton<GameMgr>.instance.ihg = true;
 				createDownloadBar();
 				m_initialized = true;
 			}
@@ -361,7 +361,7 @@ public class IntroMgr : INSMonoBehaviour
 	//========================================================
 	public bool isSelectDownloadSoundMode()
 	{
-		SoundMgr snd = ServiceLocator<SoundMgr>.jct;
+		SoundMgr snd = ServiceLocator<SoundMgr>.instance;
 		
 		// The mode can be chosen only while the sound manager is ready and no mode is set yet; the
 		// download steps wait while this stays true.
@@ -380,11 +380,11 @@ public class IntroMgr : INSMonoBehaviour
 	//========================================================
 	public void setDownloadSoundMode( SoundMgr.DOWNLOAD_SOUND_MODE mode )
 	{
-		SoundMgr snd = ServiceLocator<SoundMgr>.jct;
+		SoundMgr snd = ServiceLocator<SoundMgr>.instance;
 		
 		if( snd.isStandBy() )
 		{
-			ServiceLocator<SoundMgr>.jct.setDownloadMode( mode );
+			ServiceLocator<SoundMgr>.instance.setDownloadMode( mode );
 		}
 	}
 
@@ -429,7 +429,7 @@ public class IntroMgr : INSMonoBehaviour
 	{
 		// The manager is deleted only after the intro has finished and asked for it, and only once
 		// per request.
-		if( m_is_destroy && ServiceLocator<IntroMgr>.jct != null )
+		if( m_is_destroy && ServiceLocator<IntroMgr>.instance != null )
 		{
 			ServiceLocator<IntroMgr>.delete();
 			m_is_destroy = false;
@@ -469,9 +469,9 @@ public class IntroMgr : INSMonoBehaviour
 		m_is_entry_error_callback = false;
 
 		destroyProgressBar();
-        if (TSingleton<WebMgr>.ࠚ != null)
+        if (TSingleton<WebMgr>.instance != null)
         {
-            TSingleton<WebMgr>.ࠚ.closeWeb();
+            TSingleton<WebMgr>.instance.closeWeb();
         }
 
 		//ブリッジログイン中の場合は終了扱い
@@ -495,7 +495,7 @@ public class IntroMgr : INSMonoBehaviour
 	private IEnumerator dl_error_callback()
 	{
 		//ファイル読み込みが終わるまで待つ
-		FileLoader loader = ServiceLocator<FileLoader>.jct;
+		FileLoader loader = ServiceLocator<FileLoader>.instance;
 		if( loader != null )
 		{
 			while( true )
@@ -510,7 +510,7 @@ public class IntroMgr : INSMonoBehaviour
         Dbg.Log("Loader finalize start --- IntroMgr dl_drror !!");
 
 		//パッチの更新が終わるのを待ってからリセットする
-		PatchSystem patch_system = ServiceLocator<PatchSystem>.jct;
+		PatchSystem patch_system = ServiceLocator<PatchSystem>.instance;
 		if( patch_system != null )
 		{
 			while( true )
@@ -538,7 +538,7 @@ public class IntroMgr : INSMonoBehaviour
 		if( m_movie.isPlaying() && !m_movie.isPause() )
 		{
 			m_movie.pause( true );
-			TSingleton<DialogMgr>.ࠚ.openTwoBtnDialog(
+			TSingleton<DialogMgr>.instance.openTwoBtnDialog(
 													StrTable.getString( StrTable.MAIN_ID.INTRO,  10, 0 ),
 													StrTable.format(    StrTable.MAIN_ID.INTRO,  10, 1 ),
 													StrTable.getString( StrTable.MAIN_ID.COMMON,  0, 0 ),
@@ -573,9 +573,9 @@ public class IntroMgr : INSMonoBehaviour
 	{
 		// Scene 2 is the scene the intro steps run in; resuming moves there unless it is already
 		// active.
-		if( TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn != (int)scene.SCENE_ID.SCENE_INTRO )
+		if( TSingleton<scene.SimpleSceneMgr>.instance.ijn != (int)scene.SCENE_ID.SCENE_INTRO )
 		{
-			TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO, 0, 0, scene.SimpleSceneMgr.RENDITION.NONE );
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO, 0, 0, scene.SimpleSceneMgr.RENDITION.NONE );
 		}
 		
 		switch( phase )
@@ -600,7 +600,7 @@ public class IntroMgr : INSMonoBehaviour
 	//========================================================
 	private void stepDownloadC0()
 	{
-		DownloadMgr dl_mgr = TSingleton<DownloadMgr>.ࠚ;
+		DownloadMgr dl_mgr = TSingleton<DownloadMgr>.instance;
 		
 		// After a connection error the step goes straight to its final case, which then does
 		// nothing, so the flow stops here.
@@ -610,15 +610,15 @@ public class IntroMgr : INSMonoBehaviour
 		//ゲームシーンへ移行
 		case 0:
 			subStep = 1;
-			if( TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn != (int)scene.SCENE_ID.SCENE_INTRO )
+			if( TSingleton<scene.SimpleSceneMgr>.instance.ijn != (int)scene.SCENE_ID.SCENE_INTRO )
 			{
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO, 0, 0, scene.SimpleSceneMgr.RENDITION.NONE );
+				TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO, 0, 0, scene.SimpleSceneMgr.RENDITION.NONE );
 			}
 			break;
 		case 1:
 			// Downloads wait both for the scene change and for the sound download mode to be
 			// chosen.
-			if( TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn == (int)scene.SCENE_ID.SCENE_INTRO && isSelectDownloadSoundMode() == false ) //ゲームシーンへ移行完了
+			if( TSingleton<scene.SimpleSceneMgr>.instance.ijn == (int)scene.SCENE_ID.SCENE_INTRO && isSelectDownloadSoundMode() == false ) //ゲームシーンへ移行完了
 			{
 				subStep = 2;
 				if (!m_is_entry_error_callback)
@@ -628,9 +628,9 @@ public class IntroMgr : INSMonoBehaviour
 				}
 				// The CSV and patch text must arrive before the sound and C0 downloads, which look
 				// up their files through them.
-				TSingleton<CPKMgr>.ࠚ.downloadCsv((DownloadMgr.LoadOnMemoryRequest csv_req) =>
+				TSingleton<CPKMgr>.instance.downloadCsv((DownloadMgr.LoadOnMemoryRequest csv_req) =>
 				{
-					TSingleton<CPKMgr>.ࠚ.downloadPatchText((DownloadMgr.LoadOnMemoryRequest patch_req) =>
+					TSingleton<CPKMgr>.instance.downloadPatchText((DownloadMgr.LoadOnMemoryRequest patch_req) =>
 					{
 						downloadSound();
 						downloadC0();
@@ -642,10 +642,10 @@ public class IntroMgr : INSMonoBehaviour
 		case 2:
 			if( dl_mgr.ࡿ == false )		//ダウンロード要求キューが終了
 			{
-				if( TSingleton<KPIMgr>.ࠚ != null )
+				if( TSingleton<KPIMgr>.instance != null )
 				{
-					TSingleton<KPIMgr>.ࠚ.TutorialProgressSend( TUTORIAL_PROGRESS.SOUND_END );
-					TSingleton<KPIMgr>.ࠚ.TutorialProgressSend( TUTORIAL_PROGRESS.DOWNLOAD1_END );
+					TSingleton<KPIMgr>.instance.TutorialProgressSend( TUTORIAL_PROGRESS.SOUND_END );
+					TSingleton<KPIMgr>.instance.TutorialProgressSend( TUTORIAL_PROGRESS.DOWNLOAD1_END );
 				}
 
 				// After an error m_is_c0_verify stays false, so the step never moves on to the
@@ -668,13 +668,13 @@ public class IntroMgr : INSMonoBehaviour
 			if( !m_is_connect_error )	//エラーがあった場合はC0は遊べない
 			{
 				step = STEP.INTRO_PROLOGUE;
-				App async = TMonoBehaviourSingleton<App>.jcv;
+				App async = TMonoBehaviourSingleton<App>.instance;
 				App.InitAssetsReqData data = new App.InitAssetsReqData();
 				data.req_type = App.InitAssetsReqData.REQ_TYPE.CHANGE_SCENE;
 				async.initializeAssetsReq(data);
 				// The asset reload request was sent here, so the pending flag set by the patch
 				// download is cleared.
-				TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = false;
+				TMonoBehaviourSingleton<App>.instance.is_reinit_assets = false;
 			}
 			break;
 		}
@@ -695,22 +695,22 @@ public class IntroMgr : INSMonoBehaviour
 		case 0:		subStep = 1;		resStep = RES_STEP.MOVIE_PROLOGUE;		m_movie_id = MOVIE_ID.PROLOGUE;		downloadMovie();	break;
 		// If the movie cannot play, the step skips straight to sub step 3 so the intro does not
 		// hang.
-		case 1:		if( resSubStep > 0 ) { subStep = 2; if( !playMovie() ) { if( TSingleton<WebMgr>.ࠚ != null ) { TSingleton<WebMgr>.ࠚ.closeWeb(); } subStep = 3; } }	break;
+		case 1:		if( resSubStep > 0 ) { subStep = 2; if( !playMovie() ) { if( TSingleton<WebMgr>.instance != null ) { TSingleton<WebMgr>.instance.closeWeb(); } subStep = 3; } }	break;
 		// Waits until the player has its movie controller before closing the web view over it.
-		case 2:		if( m_movie != null && m_movie.movie_controller != null ) { if( TSingleton<WebMgr>.ࠚ != null ) { TSingleton<WebMgr>.ࠚ.closeWeb(); } subStep = 3; }	break;
+		case 2:		if( m_movie != null && m_movie.movie_controller != null ) { if( TSingleton<WebMgr>.instance != null ) { TSingleton<WebMgr>.instance.closeWeb(); } subStep = 3; }	break;
 		case 3:		//物語(C0)へ
 					if( m_movie == null || m_movie.isPlaying() == false )
 					{
 						step = STEP.INTRO_C0;
 						// Asks for an asset reload only if the app has not finished its asset
 						// setup.
-						if( TMonoBehaviourSingleton<App>.jcv.INITASSTES_STATE != App.INITASSETS_STATE.COMPLETE )
+						if( TMonoBehaviourSingleton<App>.instance.INITASSTES_STATE != App.INITASSETS_STATE.COMPLETE )
 						{
-							App async 	        = TMonoBehaviourSingleton<App>.jcv;
+							App async 	        = TMonoBehaviourSingleton<App>.instance;
 							App.InitAssetsReqData data = new App.InitAssetsReqData();
 							data.req_type = App.InitAssetsReqData.REQ_TYPE.CHANGE_SCENE;
 							async.initializeAssetsReq( data );
-							TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = false;
+							TMonoBehaviourSingleton<App>.instance.is_reinit_assets = false;
 						}
 					}
 					break;
@@ -729,7 +729,7 @@ public class IntroMgr : INSMonoBehaviour
 		//初期化へ
 		case SUB_STEP.C0_INIT:			subStep = (int)SUB_STEP.C0_STORY;		playStoryC0();		break;
 		//終了
-		case SUB_STEP.C0_END:			step = STEP.INTRO_OPENING;			SoundMgr snd = ServiceLocator<SoundMgr>.jct;	TSingleton<StoryMgr>.ࠚ.release();	snd.removeCueSheet( m_capterscript.sound_id );	break;
+		case SUB_STEP.C0_END:			step = STEP.INTRO_OPENING;			SoundMgr snd = ServiceLocator<SoundMgr>.instance;	TSingleton<StoryMgr>.instance.release();	snd.removeCueSheet( m_capterscript.sound_id );	break;
 		}
 	}
 	
@@ -743,10 +743,10 @@ public class IntroMgr : INSMonoBehaviour
 		switch( subStep )
 		{
 		//以下アセットダウンロード　段階
-		case 0:		subStep = 1;	if( (int)resStep < (int)RES_STEP.MOVIE_OPENING ) { resStep = RES_STEP.MOVIE_OPENING; }		m_movie_id = MOVIE_ID.OPENING;	downloadMovie(); TSingleton<ScreenEffectMgr>.ࠚ.fade( Color.black, Color.black, 0, Global.LAYER.FADE, true, true );	break;
+		case 0:		subStep = 1;	if( (int)resStep < (int)RES_STEP.MOVIE_OPENING ) { resStep = RES_STEP.MOVIE_OPENING; }		m_movie_id = MOVIE_ID.OPENING;	downloadMovie(); TSingleton<ScreenEffectMgr>.instance.fade( Color.black, Color.black, 0, Global.LAYER.FADE, true, true );	break;
 		// Playback waits for the loading UI to close, and also starts once all assets are queued,
 		// even if the movie callback never set the sub step.
-		case 1:		if( LoadingUIMgr.isShow() ) { return; } if( resSubStep > 0 || resStep >= RES_STEP.ASSETS ) { TSingleton<ScreenEffectMgr>.ࠚ.clearFade(); subStep = 2; if( !playMovie() ) { subStep = 3; } }	break;
+		case 1:		if( LoadingUIMgr.isShow() ) { return; } if( resSubStep > 0 || resStep >= RES_STEP.ASSETS ) { TSingleton<ScreenEffectMgr>.instance.clearFade(); subStep = 2; if( !playMovie() ) { subStep = 3; } }	break;
 		case 2:		if( m_movie != null && m_movie.movie_controller != null ) { subStep = 3; }	break;
 		case 3:		if( m_movie == null || m_movie.isPlaying() == false )
 					{
@@ -770,7 +770,7 @@ public class IntroMgr : INSMonoBehaviour
 			subStep = (int)SUB_STEP.USERCREATE_WAIT;	
 			downloadAssets();
 			// Scene 3 holds character creation; the scene is asked for only once.
-			if( TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn != (int)scene.SCENE_ID.SCENE_INTRO_SLPL ) { TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO_SLPL, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT ); }
+			if( TSingleton<scene.SimpleSceneMgr>.instance.ijn != (int)scene.SCENE_ID.SCENE_INTRO_SLPL ) { TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO_SLPL, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT ); }
 			break;
 		case SUB_STEP.USERCREATE_DL_WAIT: 
 			PatchSystem patch_sys = ServiceLocator<PatchSystem>.instanceNoCreate;
@@ -799,7 +799,7 @@ public class IntroMgr : INSMonoBehaviour
 			}
 			break;
 		case SUB_STEP.USERCREATE_END:
-			TSingleton<GameMgr>.ࠚ.ihg = false;
+			TSingleton<GameMgr>.instance.ihg = false;
 			step = STEP.INTRO_END;
 			resStep = RES_STEP.END;
 
@@ -807,17 +807,17 @@ public class IntroMgr : INSMonoBehaviour
 			// the patch wait both read it.
 			PlayerPrefs.SetInt(AES2.EncryptRJ256("init_dl_complete"), 1);
 			PlayerPrefs.Save();
-			if( TMonoBehaviourSingleton<App>.jcv.is_reinit_assets )
+			if( TMonoBehaviourSingleton<App>.instance.is_reinit_assets )
 			{
-				App async 	        = TMonoBehaviourSingleton<App>.jcv;
+				App async 	        = TMonoBehaviourSingleton<App>.instance;
 				App.InitAssetsReqData data = new App.InitAssetsReqData();
 				data.req_type = App.InitAssetsReqData.REQ_TYPE.CHANGE_SCENE;
 				async.initializeAssetsReq( data );
-				TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = false;
+				TMonoBehaviourSingleton<App>.instance.is_reinit_assets = false;
 			}
 			// The manager deletes itself on the next scene change, which is the move to home.
 			m_is_destroy = true;
-			TSingleton<GameMgr>.ࠚ.gotoHomeFromStart( Home.NaviBehaviourID.FirstLogin );
+			TSingleton<GameMgr>.instance.gotoHomeFromStart( Home.NaviBehaviourID.FirstLogin );
 			break;
 		}
 	}
@@ -829,30 +829,30 @@ public class IntroMgr : INSMonoBehaviour
 	//========================================================
 	private void stepFullResourceDownload()
 	{
-		DownloadMgr dl_mgr = TSingleton<DownloadMgr>.ࠚ;
+		DownloadMgr dl_mgr = TSingleton<DownloadMgr>.instance;
 		
 		switch( subStep )
 		{
-		case 0:		subStep = 1;	if( TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn != (int)scene.SCENE_ID.SCENE_INTRO ) { TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT ); }	break;
-		case 1:		if( TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn == (int)scene.SCENE_ID.SCENE_INTRO && isSelectDownloadSoundMode() == false ) //ゲームシーンへ移行完了
+		case 0:		subStep = 1;	if( TSingleton<scene.SimpleSceneMgr>.instance.ijn != (int)scene.SCENE_ID.SCENE_INTRO ) { TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT ); }	break;
+		case 1:		if( TSingleton<scene.SimpleSceneMgr>.instance.ijn == (int)scene.SCENE_ID.SCENE_INTRO && isSelectDownloadSoundMode() == false ) //ゲームシーンへ移行完了
 					{
 						subStep = 2;
 						if( !m_is_entry_error_callback ) { dl_mgr.m_download_error_callback += this.download_error_callback; m_is_entry_error_callback = true; }
-						TSingleton<CPKMgr>.ࠚ.downloadCsv((DownloadMgr.LoadOnMemoryRequest csv_req) =>
+						TSingleton<CPKMgr>.instance.downloadCsv((DownloadMgr.LoadOnMemoryRequest csv_req) =>
 						{
-							TSingleton<CPKMgr>.ࠚ.downloadPatchText((DownloadMgr.LoadOnMemoryRequest patch_req) =>
+							TSingleton<CPKMgr>.instance.downloadPatchText((DownloadMgr.LoadOnMemoryRequest patch_req) =>
 							{
 								downloadSound();
 								m_movie_id = MOVIE_ID.OPENING;
 								// Only the opening movie is downloaded on this path; the prologue
 								// is never needed after a re-login.
-								TSingleton<CPKMgr>.ࠚ.downloadCpkFile( TSingleton<CPKMgr>.ࠚ.getCsvData( CPK_FILE_TYPE.MOVIE, (int)m_movie_id ), null, null );
+								TSingleton<CPKMgr>.instance.downloadCpkFile( TSingleton<CPKMgr>.instance.getCsvData( CPK_FILE_TYPE.MOVIE, (int)m_movie_id ), null, null );
 								downloadAssets();
 							}, null);
 						}, null);
 					}
 					break;
-		case 2:		PatchSystem patch_sys = ServiceLocator<PatchSystem>.jct;
+		case 2:		PatchSystem patch_sys = ServiceLocator<PatchSystem>.instance;
 					// Unlike the character creation wait, this path reads the patch system without
 					// a null check.
 					if( patch_sys.isUpdating() == false )		//パッチリストのダウンロード確認
@@ -866,21 +866,21 @@ public class IntroMgr : INSMonoBehaviour
 		case 3:		if( FS.IsAllComplete() ) { subStep = 4; }	break;
 		// Moves past 4 at once so the end steps below run only once, even if step changes later.
 		case 4:		subStep = 5;
-					TSingleton<GameMgr>.ࠚ.ihg = false;
+					TSingleton<GameMgr>.instance.ihg = false;
 					step = STEP.INTRO_END;
 					resStep = RES_STEP.END;
 					// This key is removed without the encryption used for the other keys.
 					PlayerPrefs.DeleteKey( "iniesta_bridge" );
 					PlayerPrefs.SetInt(AES2.EncryptRJ256("init_dl_complete"), 1);
 					PlayerPrefs.Save();
-					if( TSingleton<WebMgr>.ࠚ != null ) { TSingleton<WebMgr>.ࠚ.closeWeb(); }
-					App async 	        = TMonoBehaviourSingleton<App>.jcv;
+					if( TSingleton<WebMgr>.instance != null ) { TSingleton<WebMgr>.instance.closeWeb(); }
+					App async 	        = TMonoBehaviourSingleton<App>.instance;
 					App.InitAssetsReqData data = new App.InitAssetsReqData();
 					data.req_type = App.InitAssetsReqData.REQ_TYPE.CHANGE_SCENE;
 					async.initializeAssetsReq( data );
-					TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = false;
+					TMonoBehaviourSingleton<App>.instance.is_reinit_assets = false;
 					m_is_destroy = true;
-					TSingleton<GameMgr>.ࠚ.gotoHomeFromStart( Home.NaviBehaviourID.ReLogin );
+					TSingleton<GameMgr>.instance.gotoHomeFromStart( Home.NaviBehaviourID.ReLogin );
 					break;
 		}
 	}
@@ -921,7 +921,7 @@ public class IntroMgr : INSMonoBehaviour
 		if( m_download_bar != null )
 		{
 			//後から増えていく可能性があるので
-			DownloadMgr dl_mgr = TSingleton<DownloadMgr>.jcu;
+			DownloadMgr dl_mgr = TSingleton<DownloadMgr>.instance;
 			if( dl_mgr.ࡿ == true )	//ダウンロード中
 			{
 				// When the finished count reaches the total, the bar hides and the file system is
@@ -962,7 +962,7 @@ public class IntroMgr : INSMonoBehaviour
 		// its own stage, and the order SOUND < ASSETS_C0 < ASSETS decides which ones are skipped.
 		if( resStep >= RES_STEP.SOUND ) { return; }
 		
-		ServiceLocator<SoundMgr>.jct.startSoundCpkDownload();
+		ServiceLocator<SoundMgr>.instance.startSoundCpkDownload();
 		resStep = RES_STEP.SOUND;
 	}
 	
@@ -988,7 +988,7 @@ public class IntroMgr : INSMonoBehaviour
 				}
 			});
 			// A running patch marks that assets must be reloaded once the intro moves on.
-			if( patch_sys.isUpdating() ) { TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = true; }
+			if( patch_sys.isUpdating() ) { TMonoBehaviourSingleton<App>.instance.is_reinit_assets = true; }
 		}
 		resStep = RES_STEP.ASSETS_C0;
 	}
@@ -1002,7 +1002,7 @@ public class IntroMgr : INSMonoBehaviour
 	{
 		if( resStep >= RES_STEP.ASSETS ) { return; }
 		
-		TSingleton<MovieMgr>.ࠚ.download();
+		TSingleton<MovieMgr>.instance.download();
 		PatchSystem patch_sys = ServiceLocator<PatchSystem>.instanceNoCreate;
 		if( patch_sys != null )
 		{
@@ -1015,7 +1015,7 @@ public class IntroMgr : INSMonoBehaviour
 					return;
 				}
 			});
-			if( patch_sys.isUpdating() ) { TMonoBehaviourSingleton<App>.jcv.is_reinit_assets = true; }
+			if( patch_sys.isUpdating() ) { TMonoBehaviourSingleton<App>.instance.is_reinit_assets = true; }
 		}
 		// Set at once even though the patch runs asynchronously, so a second call does not request
 		// it again.
@@ -1031,7 +1031,7 @@ public class IntroMgr : INSMonoBehaviour
 	{
 		if( m_movie_id == MOVIE_ID.NONE ) { return; }
 		
-		TSingleton<CPKMgr>.ࠚ.downloadCpkFile( TSingleton<CPKMgr>.ࠚ.getCsvData( CPK_FILE_TYPE.MOVIE, (int)m_movie_id ), 
+		TSingleton<CPKMgr>.instance.downloadCpkFile( TSingleton<CPKMgr>.instance.getCsvData( CPK_FILE_TYPE.MOVIE, (int)m_movie_id ), 
 		( string path ) =>
 		{
 			downloadMovieCallback();
@@ -1054,7 +1054,7 @@ public class IntroMgr : INSMonoBehaviour
 		// The old player is released before a new one replaces it.
 		if( m_movie != null ) { m_movie.release(); }
 		
-		m_movie = TSingleton<MovieMgr>.ࠚ.play( TSingleton<CPKMgr>.ࠚ.getCsvData( CPK_FILE_TYPE.MOVIE, (int)m_movie_id ),
+		m_movie = TSingleton<MovieMgr>.instance.play( TSingleton<CPKMgr>.instance.getCsvData( CPK_FILE_TYPE.MOVIE, (int)m_movie_id ),
 		1f,
 		() => { m_movie = null; } ,
 		onClickMovie,
@@ -1071,8 +1071,8 @@ public class IntroMgr : INSMonoBehaviour
 	//========================================================
 	private void playStoryC0()
 	{
-		if( TSingleton<StoryMgr>.instanceNoCreate == null ) { TSingleton<StoryMgr>.jcu.initialize(); }
-		StoryMgr story 	= TSingleton<StoryMgr>.ࠚ;
+		if( TSingleton<StoryMgr>.instanceNoCreate == null ) { TSingleton<StoryMgr>.instance.initialize(); }
+		StoryMgr story 	= TSingleton<StoryMgr>.instance;
 		story.StoryId		= m_capterscript.script_id;
 		story.StoryMainStartSend();
 	}

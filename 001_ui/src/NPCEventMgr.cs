@@ -144,7 +144,7 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 			m_scriptor.isEnd()){
 			// スクリプトがなくなっていたら終了
 			if(m_state == STATE.INIT){
-				TSingleton<ScreenEffectMgr>.ࠚ.deleteWall();
+				TSingleton<ScreenEffectMgr>.instance.deleteWall();
 			}
 			clearEvent();
 			return;
@@ -154,7 +154,7 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
         case STATE.INIT:
             // ロード終了後実行
             if(!m_scriptor.isWaitAsyncLoad() && !m_scriptor.isPause()){
-                TSingleton<ScreenEffectMgr>.ࠚ.deleteWall();
+                TSingleton<ScreenEffectMgr>.instance.deleteWall();
                 m_state = STATE.NONE;
             }
 			break;
@@ -201,21 +201,21 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 		// 再生可能かのチェック
 		//-------------------------------------------------------
 		
-		m_scriptor = TSingleton<ScriptorMgr>.ࠚ.createScriptor<NPCEventScriptor>(script_name);
+		m_scriptor = TSingleton<ScriptorMgr>.instance.createScriptor<NPCEventScriptor>(script_name);
 
 		// ロード処理
 		if (m_scriptor.loadCSV( script_file_path + script_name )){
 			m_state		= STATE.INIT;
 
 			// ドラマチック演出開始
-            TSingleton<ScreenEffectMgr>.ࠚ.wall();
+            TSingleton<ScreenEffectMgr>.instance.wall();
 			
 			loadTalkCsvData(event_type,event_id,event_sub_id,m_scriptor);
 			return m_scriptor;
 		}
 
 		// 抜ける
-		TSingleton<ScriptorMgr>.ࠚ.removeScriptor(m_scriptor);
+		TSingleton<ScriptorMgr>.instance.removeScriptor(m_scriptor);
 		m_scriptor = null;
 		
 		// ドラマチック演出解除
@@ -289,11 +289,11 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 				// then tries to load the bare folder path.
 				switch((BattleDirectionBase.STEP)(int)event_params[0]){
 				case BattleDirectionBase.STEP.BATTLESTART_END:
-					script_name = TSingleton<BattleMgr>.ࠚ.battleFunction.getEventScriptName(TEAMBATTLE_MINISTORY.BATTLE_START);
+					script_name = TSingleton<BattleMgr>.instance.battleFunction.getEventScriptName(TEAMBATTLE_MINISTORY.BATTLE_START);
 					if (string.IsNullOrEmpty(script_name)) {
 						// ミニストーリー用のバトルスタート会話が決まっていない場合はスクリプトを通常のミニストーリーのデータを使う
 						script_name	= event_data.script_name;
-						event_id	= TSingleton<BattleMgr>.ࠚ.battleFunction.getEventTalkID(TEAMBATTLE_MINISTORY.BATTLE_START);
+						event_id	= TSingleton<BattleMgr>.instance.battleFunction.getEventTalkID(TEAMBATTLE_MINISTORY.BATTLE_START);
 						if (event_id <= 0) {
 							continue;
 						}
@@ -301,11 +301,11 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 					break;
 				case BattleDirectionBase.STEP.BATTLEEND: {
 						if( (int)event_params[1] != (int)event_data.param_list[1] )continue;
-						script_name = TSingleton<BattleMgr>.ࠚ.battleFunction.getEventScriptName(TEAMBATTLE_MINISTORY.BATTLE_END);
+						script_name = TSingleton<BattleMgr>.instance.battleFunction.getEventScriptName(TEAMBATTLE_MINISTORY.BATTLE_END);
 						if (string.IsNullOrEmpty(script_name)) {
 							// ミニストーリー用のバトルエンド会話が決まっていない場合はスクリプトを通常のミニストーリーのデータを使う
 							script_name	= event_data.script_name;
-							event_id	= TSingleton<BattleMgr>.ࠚ.battleFunction.getEventTalkID(TEAMBATTLE_MINISTORY.BATTLE_END);
+							event_id	= TSingleton<BattleMgr>.instance.battleFunction.getEventTalkID(TEAMBATTLE_MINISTORY.BATTLE_END);
 							if (event_id <= 0) {
 								continue;
 							}
@@ -315,11 +315,11 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 				}
 				break;
 			case EVENT_TYPE.MINISTORY_STAGEQUEST :
-				script_name = TSingleton<StageMgr>.ࠚ.ScriptName;
+				script_name = TSingleton<StageMgr>.instance.ScriptName;
 				if (string.IsNullOrEmpty(script_name)) {
 					// ミニストーリー用のバトルスタート会話が決まっていない場合はスクリプトを通常のミニストーリーのデータを使う
 					script_name	= event_data.script_name;
-					event_id	= TSingleton<StageMgr>.ࠚ.TalkId;
+					event_id	= TSingleton<StageMgr>.instance.TalkId;
 				}
 				break;
 			}
@@ -357,7 +357,7 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 		string	csv_fullpath	= csv_path + csv_filename;
 
 		// すべてのcsvファイルをロードしていく
-		ServiceLocator<FileLoader>.ࠎ.loadAsync( csv_fullpath, ( path, obj ) => {
+		ServiceLocator<FileLoader>.instance.loadAsync( csv_fullpath, ( path, obj ) => {
 			TextAsset csv_txt = obj as TextAsset;
 			if(csv_txt == null){
 				Dbg.LogWarning("not found csv data!! file_path" + csv_fullpath);
@@ -476,7 +476,7 @@ public class NPCEventMgr : TSingleton<NPCEventMgr>
 		string	csv_fullpath = csv_path + csv_filename;
 		// ロード待ち
 		scriptor.pause(true);
-		ServiceLocator<FileLoader>.ࠎ.loadAsync( csv_fullpath, ( path, obj ) => {
+		ServiceLocator<FileLoader>.instance.loadAsync( csv_fullpath, ( path, obj ) => {
 			TextAsset csv_txt = obj as TextAsset;
 
 			// ロード待ち解除

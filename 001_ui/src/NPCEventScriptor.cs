@@ -34,7 +34,7 @@ public class NPCEventScriptor : Scriptor
 			// バトル開始しているかチェック
 			if( isBattleStart() ){
 				// アーサーのカードが選択済みかを調べる
-				MemberData	member_data = TSingleton<BattleParamMgr>.ࠚ.getPlayerMemberData();
+				MemberData	member_data = TSingleton<BattleParamMgr>.instance.getPlayerMemberData();
 				HandsData.HandSlot[]	select_handslot = member_data.arthur.hands_data.getSelectHandSlots();
 				if( select_handslot != null && select_handslot.Length > 0 ){
 					m_wait_battleselecthand = false;
@@ -49,7 +49,7 @@ public class NPCEventScriptor : Scriptor
 			// バトル開始しているかチェック
 			if( isBattleStart() ){
 				// 決定されているかを調べる
-				MemberData	member_data = TSingleton<BattleParamMgr>.ࠚ.getPlayerMemberData();
+				MemberData	member_data = TSingleton<BattleParamMgr>.instance.getPlayerMemberData();
 				HandsData.HandSlot[]	decide_handslot = member_data.arthur.hands_data.getDecideHandSlots();
 				// This reads Length without the null check used for the select slots above.
 				if( decide_handslot.Length > 0 ){
@@ -65,7 +65,7 @@ public class NPCEventScriptor : Scriptor
 			// バトル開始しているかチェック
 			if( isBattleStart() ){
 				// ブーストが完了するかを調べる
-				ArthurPanelBase	arthur_panel = TMonoBehaviourSingleton<ArthurPanelSet>.jcv.getSelfArthurPanel();
+				ArthurPanelBase	arthur_panel = TMonoBehaviourSingleton<ArthurPanelSet>.instance.getSelfArthurPanel();
 
 				if(arthur_panel.isCardPlayed){
 					m_wait_battledecideact = false;
@@ -77,7 +77,7 @@ public class NPCEventScriptor : Scriptor
 		}
 
 		if( m_wait_battletranswnd ){
-			BuddySlotSet	slot_set = TMonoBehaviourSingleton<BuddySlotSet>.jcv;
+			BuddySlotSet	slot_set = TMonoBehaviourSingleton<BuddySlotSet>.instance;
 			// バトル開始しているかチェック
 			if( isBattleStart() ){
 				// 指定のウインドウが開かれたのを調べる
@@ -91,7 +91,7 @@ public class NPCEventScriptor : Scriptor
 		}
 		
 		if( m_wait_battletransselect ){
-			MemberData	member_data = TSingleton<BattleParamMgr>.ࠚ.getPlayerMemberData();
+			MemberData	member_data = TSingleton<BattleParamMgr>.instance.getPlayerMemberData();
 			// When there is no member data the flag is cleared and false is returned at once,
 			// which skips the checks that follow, including the target-select wait.
 			if( member_data == null ){
@@ -113,7 +113,7 @@ public class NPCEventScriptor : Scriptor
 		}
         if (m_wait_battletranstargetselect)
         {
-            MemberData member_data = TSingleton<BattleParamMgr>.ࠚ.getPlayerMemberData();
+            MemberData member_data = TSingleton<BattleParamMgr>.instance.getPlayerMemberData();
             if (member_data == null)
             {
                 m_wait_battletranstargetselect = false;
@@ -226,7 +226,7 @@ public class NPCEventScriptor : Scriptor
 			// 遷移確認ダイアログ
 			m_wait_battletransconfirm = true;
 			
-			BuddySlotSet	slot_set = TMonoBehaviourSingleton<BuddySlotSet>.jcv;
+			BuddySlotSet	slot_set = TMonoBehaviourSingleton<BuddySlotSet>.instance;
 			// The handler is added on every command, and onCloseBurstSkillConfirmDlg removes
 			// itself, so each press of the left button releases one subscription.
 			slot_set.burstSkillConfirmDialog.onLeftButtonFunc += onCloseBurstSkillConfirmDlg;
@@ -239,8 +239,8 @@ public class NPCEventScriptor : Scriptor
 	// バトル開始しているか
 	protected bool	isBattleStart()
 	{
-		if(TSingleton<BattleMgr>.ࠚ != null){
-			return TSingleton<BattleMgr>.ࠚ.isBattle;
+		if(TSingleton<BattleMgr>.instance != null){
+			return TSingleton<BattleMgr>.instance.isBattle;
 		}
 		return false;
 	}
@@ -250,7 +250,7 @@ public class NPCEventScriptor : Scriptor
 		// 遷移確認ダイアログ
 		m_wait_battletransconfirm = false;
 
-		BuddySlotSet	slot_set = TMonoBehaviourSingleton<BuddySlotSet>.jcv;
+		BuddySlotSet	slot_set = TMonoBehaviourSingleton<BuddySlotSet>.instance;
 		// Unsubscribing here keeps later presses of the same button from calling back into this
 		// scriptor.
 		slot_set.burstSkillConfirmDialog.onLeftButtonFunc -= onCloseBurstSkillConfirmDlg;

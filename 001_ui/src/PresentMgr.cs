@@ -37,7 +37,7 @@ public class PresentMgr : INSMonoBehaviour
     List<proto.PresentBoxInfo>  present_list;
     List<proto.PresentBoxInfo>  history_list = new List<PresentBoxInfo>();
 
-    ProtoMgr  protoMgr { get { return ProtoMgr.inb; } }
+    ProtoMgr  protoMgr { get { return ProtoMgr.instance; } }
     bool      m_is_busy=false;              public  bool is_busy { get { return m_is_busy; } }
 
     System.Action presentBoxShowCallback;
@@ -125,7 +125,7 @@ public class PresentMgr : INSMonoBehaviour
         {
             reqReloadStateReload = false;
             m_is_busy = true;
-            GameMgr.inb.PurchaseInfoSyncSend(()=> {
+            GameMgr.instance.PurchaseInfoSyncSend(()=> {
                 m_is_busy = false;
             });
         }
@@ -218,7 +218,7 @@ public class PresentMgr : INSMonoBehaviour
                 {
                     // After the player says yes once, later coin claims skip the dialog (see
                     // ShowGetCoinConfirm).
-                    GameMgr.inb.autoCoinConfirmed = true;
+                    GameMgr.instance.autoCoinConfirmed = true;
                 }
                 else
                 {
@@ -245,7 +245,7 @@ public class PresentMgr : INSMonoBehaviour
 
         if (src.res_code != 0)
         {
-            DialogMgr.inb.openErrorDialogDefault(ref src, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+            DialogMgr.instance.openErrorDialogDefault(ref src, DialogMgr.ERROR_DIALOG_CB.CLOSE);
             return;
         }
         TSingleton<GameMgr>.I.setUserInfo(ref recv.user);
@@ -332,7 +332,7 @@ public class PresentMgr : INSMonoBehaviour
             {
                 if ((bool)flag)
                 {
-                    GameMgr.inb.autoCoinConfirmed = true;
+                    GameMgr.instance.autoCoinConfirmed = true;
                 }
 
                 // Declining does not cancel the request. It sends is_coin_recv = 0, so the other
@@ -344,7 +344,7 @@ public class PresentMgr : INSMonoBehaviour
                 // No dialog was needed here. If the confirm setting is on, there was no coin among
                 // the targets, so coins are excluded (0). If the setting is off, coins are
                 // received (1).
-                snd.is_coin_recv = GameMgr.inb.autoCoinConfirm ? (sbyte)0 : (sbyte)1;
+                snd.is_coin_recv = GameMgr.instance.autoCoinConfirm ? (sbyte)0 : (sbyte)1;
             }
 
             //---------------------------------------
@@ -379,7 +379,7 @@ public class PresentMgr : INSMonoBehaviour
 
         if (src.res_code != 0)
         {
-            DialogMgr.inb.openErrorDialogDefault(ref src, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+            DialogMgr.instance.openErrorDialogDefault(ref src, DialogMgr.ERROR_DIALOG_CB.CLOSE);
             return;
         }
         TSingleton<GameMgr>.I.setUserInfo(ref recv.user);
@@ -501,12 +501,12 @@ public class PresentMgr : INSMonoBehaviour
     {
         // Once the player has confirmed in this session, the dialog never appears again, even if
         // the auto-confirm setting is on.
-        if (GameMgr.inb.autoCoinConfirmed)
+        if (GameMgr.instance.autoCoinConfirmed)
         {
             return CoinConfirmStatus.Confirmed;
         }
 
-        if (!GameMgr.inb.autoCoinConfirm)
+        if (!GameMgr.instance.autoCoinConfirm)
         {
             return CoinConfirmStatus.NotNeedConfirm;
         }
@@ -544,9 +544,9 @@ public class PresentMgr : INSMonoBehaviour
             case (CoinConfirmStatus.NeedConfirm):
                 {
                     // ダイアログ表示
-                    DialogMgr.inb.openTwoBtnDialog(
+                    DialogMgr.instance.openTwoBtnDialog(
                                 StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 13),
-                                StrTable.format(StrTable.MAIN_ID.PRESENT_BOX, 100, 12, SettingsMgr.inb.settings.coin_name),
+                                StrTable.format(StrTable.MAIN_ID.PRESENT_BOX, 100, 12, SettingsMgr.instance.settings.coin_name),
                                 StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 2),
                                 StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 11),
                                 //------------------------------------------
@@ -581,7 +581,7 @@ internal static class PresentBoxInfoEx
         switch (reward_type)
         {
             case REWARD_TYPE.ITEM:
-                ItemCsvData item_data = ItemDataContainer.inb.getItemCsvData(that.reward.reward_typeid);
+                ItemCsvData item_data = ItemDataContainer.instance.getItemCsvData(that.reward.reward_typeid);
                 return item_data != null && item_data.limit;
         }
         return false;

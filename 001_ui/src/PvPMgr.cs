@@ -128,7 +128,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		PvpShowSendData sendProtocol = new PvpShowSendData();
 
 		// send
-		ProtoMgr.inb.PvpShowSend( sendProtocol );
+		ProtoMgr.instance.PvpShowSend( sendProtocol );
 	}
 
 	/**
@@ -151,7 +151,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		battleType = type;
 		sendProtocol.type = (int)type ;
 
-		CardMgr cardMgr = TSingleton<CardMgr>.ࠚ;
+		CardMgr cardMgr = TSingleton<CardMgr>.instance;
 		// 選択中デッキの保存
 		sendProtocol.select_arthur_type = cardMgr.idy;
 		// プレイヤーデッキのみ
@@ -179,7 +179,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		}
 
 		// send
-		ProtoMgr.inb.PvpStart2Send(sendProtocol);
+		ProtoMgr.instance.PvpStart2Send(sendProtocol);
 	}
 
 	/**
@@ -193,14 +193,14 @@ public class PvPMgr :TSingleton<PvPMgr>
 		// pvpStart() 後処理
 		setPartnaers(ref partners);
 
-		 CardMgr cardMgr = TSingleton<CardMgr>.ࠚ;
+		 CardMgr cardMgr = TSingleton<CardMgr>.instance;
 		// 選択中デッキの保存
 		m_select_deck_list.Clear();
 
 		// 送信パラメーターセット
 		battleType = type;
 		selectArthurType = cardMgr.idy;
-		TeamSlStBattleSetup.RoomData roomData = TSingleton<GameMgr>.ࠚ.ihj;
+		TeamSlStBattleSetup.RoomData roomData = TSingleton<GameMgr>.instance.ihj;
 		PvpOnlineEntrySendData sendProtocol = new PvpOnlineEntrySendData();
 		sendProtocol.type = (sbyte)type;
 		sendProtocol.arthur_type = selectArthurType;
@@ -237,7 +237,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		}
 
 		// send
-		ProtoMgr.inb.PvpOnlineEntrySend(sendProtocol);
+		ProtoMgr.instance.PvpOnlineEntrySend(sendProtocol);
 	}
 
 	/**
@@ -248,7 +248,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		// false時は、callback設定できず終了
 		if (!setSocProtEndCallback(res_callback)) return ;
 
-		TeamSlStBattleSetup.RoomData roomData = TSingleton<GameMgr>.ࠚ.ihj;
+		TeamSlStBattleSetup.RoomData roomData = TSingleton<GameMgr>.instance.ihj;
 		PvpOnlineEntrySendData sendProtocol = new PvpOnlineEntrySendData();
 		sendProtocol.type = (sbyte)battleType;
 		sendProtocol.arthur_type = selectArthurType;
@@ -268,7 +268,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 				 sendProtocol.deck_idx[i] = deck.idx;
 		}
 		// send
-		ProtoMgr.inb.PvpOnlineEntrySend(sendProtocol);
+		ProtoMgr.instance.PvpOnlineEntrySend(sendProtocol);
 	}
 
 	public void onPvpShow(PvpShowReceiveData partner_info, CommonReceiveData common)
@@ -370,12 +370,12 @@ public class PvPMgr :TSingleton<PvPMgr>
 		// With no result data, the player is sent straight back to the city scene instead of the
 		// result screen.
 		if(pvpEndData == null){
-			TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, default(long), scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, default(long), scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 			return;
 		}
 
 		int iconId = 0;
-		CardMgr cardMgr = TSingleton<CardMgr>.ࠚ;
+		CardMgr cardMgr = TSingleton<CardMgr>.instance;
 		if( cardMgr != null && cardMgr.idw.avatars != null ){
 			int sel = cardMgr.idy;
 			// Avatars are indexed by arthur type minus one, so the selected type must be at least
@@ -383,7 +383,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 			iconId = (int)cardMgr.idw.avatars[sel-1].costumeid;
 		}
 		
-		ResultMgr resultMgr = TSingleton<ResultMgr>.ࠚ;
+		ResultMgr resultMgr = TSingleton<ResultMgr>.instance;
 		resultMgr.onPvPEnd ( battleType, pvpEndData.af_pvp_point, pvpEndData.bf_pvp_point, iconId, pvpEndData.is_win );
 	}
 	public void　PvPSkip()
@@ -395,15 +395,15 @@ public class PvPMgr :TSingleton<PvPMgr>
 		if(pvpEndData == null){
 			// Replay needs the result data from onPvpStart; without it, only an error dialog is
 			// shown.
-			TSingleton<DialogMgr>.ࠚ.openErrorDialog("戦闘データが見つからないため、回想できませんでした。", (UnityEngine.GameObject obj ) =>
-				TSingleton<DialogMgr>.ࠚ.onErrorDialogClose( obj ), null
+			TSingleton<DialogMgr>.instance.openErrorDialog("戦闘データが見つからないため、回想できませんでした。", (UnityEngine.GameObject obj ) =>
+				TSingleton<DialogMgr>.instance.onErrorDialogClose( obj ), null
 			);
 			return;
 		}
 		
 		BATTLE5_MODE mode = BATTLE5_MODE.PVP;
 		int param = 0;
-		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID((int)scene.SCENE_ID.SCENE_BATTLE, (int)mode, param, scene.SimpleSceneMgr.RENDITION.ONEWAY, true, null, true, 0L);
+		TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_BATTLE, (int)mode, param, scene.SimpleSceneMgr.RENDITION.ONEWAY, true, null, true, 0L);
 	}
 
 	public void onPvPOnlineEntry(PvpOnlineEntryReceiveData entry_data, CommonReceiveData common)
@@ -464,7 +464,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 	/// </summary>
 	void setPartnaers(ref TeamSlPl.PartnerData[] partners)
 	{
-		UserInfo userinfo = TSingleton<GameMgr>.ࠚ.ihc;
+		UserInfo userinfo = TSingleton<GameMgr>.instance.ihc;
 
 		m_select_partner_list.Clear();
 		for (int i = 0; i < Const.TEAMBATTLE_OTHER_MEMBER_MAX; ++i) {
@@ -500,7 +500,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		pvpDeck.job_type = arthur;
 		pvpDeck.deck_idx = deck;
 
-		DeckInfo deckInfo = TSingleton<CardMgr>.ࠚ.GetDeckInfo(arthur, deck);
+		DeckInfo deckInfo = TSingleton<CardMgr>.instance.GetDeckInfo(arthur, deck);
 		// A deck that is not found is still sent, with only type and index filled in, but it is
 		// not stored.
 		if (deckInfo != null) {

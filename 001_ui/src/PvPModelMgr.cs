@@ -14,10 +14,10 @@ public class PvPModelMgr : TSingleton<PvPModelMgr>
 		// Clearing the list does not reset m_current_placement.
 		m_placement_list.Clear();
 
-		if(TSingleton<chr.ChrLoader>.ࠚ != null)
-			TSingleton<chr.ChrLoader>.ࠚ.Release();
-		if(TSingleton<battle.MapLoader>.ࠚ != null)
-			TSingleton<battle.MapLoader>.ࠚ.Release();
+		if(TSingleton<chr.ChrLoader>.instance != null)
+			TSingleton<chr.ChrLoader>.instance.Release();
+		if(TSingleton<battle.MapLoader>.instance != null)
+			TSingleton<battle.MapLoader>.instance.Release();
 
 		TSingleton<PvPModelMgr>.delete();
 	}
@@ -33,11 +33,11 @@ public class PvPModelMgr : TSingleton<PvPModelMgr>
 				return;
 			}
 
-			TSingleton<battle.MapLoader>.jcu.ReleaseMapModel( m_map_model );
+			TSingleton<battle.MapLoader>.instance.ReleaseMapModel( m_map_model );
 			m_map_model = null;
 		}
 
-		TSingleton<battle.MapLoader>.jcu.LoadMapModelAsync( map_id, 
+		TSingleton<battle.MapLoader>.instance.LoadMapModelAsync( map_id, 
 		delegate( MapModel v ){
 			m_map_model = v;
 			res_callback( v != null );
@@ -46,7 +46,7 @@ public class PvPModelMgr : TSingleton<PvPModelMgr>
 
 	public void createPlayer( BATTLE5_MEMBER_TYPE member_type, BATTLE5_MEMBER_TYPE placement_type, ARTHUR_TYPE arthur_type, int costume_id, int[] equip_list, Action<bool> res_callback ){
 
-		TSingleton<chr.ChrLoader>.jcu.LoadPlayerModelAsync( arthur_type, costume_id, equip_list, false, 
+		TSingleton<chr.ChrLoader>.instance.LoadPlayerModelAsync( arthur_type, costume_id, equip_list, false, 
 		delegate( CharaModel v ){
 			if( v == null ){
 				res_callback( false );
@@ -56,7 +56,7 @@ public class PvPModelMgr : TSingleton<PvPModelMgr>
 			// The old model for the slot is released only after the new one loads, so a failed
 			// load keeps the previous model.
 			if( m_player_model[(int)member_type] != null ){
-				TSingleton<chr.ChrLoader>.jcu.ReleaseChrModel( m_player_model[(int)member_type] );
+				TSingleton<chr.ChrLoader>.instance.ReleaseChrModel( m_player_model[(int)member_type] );
 				m_player_model[(int)member_type] = null;
 			}
 
@@ -72,8 +72,8 @@ public class PvPModelMgr : TSingleton<PvPModelMgr>
 					m_current_placement.output( placement_type, v.ModelObject.transform );
 				}
 
-				if( TSingleton<battle.BattleParamMgr>.ࠚ != null ){
-					MemberData memberData = TSingleton<battle.BattleParamMgr>.ࠚ.getMemberData( member_type );
+				if( TSingleton<battle.BattleParamMgr>.instance != null ){
+					MemberData memberData = TSingleton<battle.BattleParamMgr>.instance.getMemberData( member_type );
 					memberData.target_transform = v.Control.modelAnimation.GetNodeTransform(BattleModelManage.PLAYER_TARGET_NODE_NAME);
 				}
 
@@ -136,7 +136,7 @@ public class PvPModelMgr : TSingleton<PvPModelMgr>
 	{
 		String file_path = String.Format("Resources/text/Placement/PvP/Character/{0}.txt", name);
 		
-		var loader = ServiceLocator<FileLoader>.jct;
+		var loader = ServiceLocator<FileLoader>.instance;
 		loader.loadAsync(file_path, (fpath, obj) =>{
 			if( obj == null ){
 				if( res_callback != null ){ res_callback(false); }

@@ -131,7 +131,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	// It is the user side's turn, so this player may act.
 	public bool enable_turn
 	{
-		get { return TSingleton<BattleParamMgr>.ࠚ != null && TSingleton<BattleParamMgr>.ࠚ.turn_side == BATTLE_SIDE.USER; }
+		get { return TSingleton<BattleParamMgr>.instance != null && TSingleton<BattleParamMgr>.instance.turn_side == BATTLE_SIDE.USER; }
 	}
 
 	// 初期化
@@ -192,30 +192,30 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 			case COMEBACK_STATE.WAIT:
 				// The READY step waits until running directions, result commands and NPC events
 				// are finished, so the rejoin is not announced in the middle of an animation.
-				if(TSingleton<BattleDirectionMgr>.ࠚ.isDirect()) break;
-				if(TSingleton<BattleResultCmdMgr>.ࠚ.isDirect()) break;
-				if(TSingleton<NPCEventMgr>.ࠚ.isEvent()) break;
+				if(TSingleton<BattleDirectionMgr>.instance.isDirect()) break;
+				if(TSingleton<BattleResultCmdMgr>.instance.isDirect()) break;
+				if(TSingleton<NPCEventMgr>.instance.isEvent()) break;
 				ComebackState = COMEBACK_STATE.READY;
-				TSingleton<BattleDirectionMgr>.ࠚ.notifyReadyToComeback();
+				TSingleton<BattleDirectionMgr>.instance.notifyReadyToComeback();
 				break;
 			}
 		} else {
 			// A lost link counts only during a PvP battle that has not ended and was not closed by
 			// the server. A server disconnect already showed its own dialog.
-			if(!m_is_disconnected && !m_is_gameend && TSingleton<BattleMgr>.ࠚ != null && TSingleton<BattleMgr>.ࠚ.isBattle){
+			if(!m_is_disconnected && !m_is_gameend && TSingleton<BattleMgr>.instance != null && TSingleton<BattleMgr>.instance.isBattle){
 				if(m_close_notify) return;
 				m_close_notify = true;
 				// If a fade is already running, a rejoin is not tried. The player is sent to the
 				// title screen instead.
-				if(TSingleton<ScreenEffectMgr>.ࠚ.isExistFade(Global.LAYER.FADE)){
-					TSingleton<DialogMgr>.ࠚ.openErrorDialog(StrTable.getString(240, 20, 3), obj => {
-							TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_ID.SCENE_TITLE);
-							TSingleton<ScreenEffectMgr>.ࠚ.fade(Color.black, Color.black, 0f, Global.LAYER.FADE, true, true);
+				if(TSingleton<ScreenEffectMgr>.instance.isExistFade(Global.LAYER.FADE)){
+					TSingleton<DialogMgr>.instance.openErrorDialog(StrTable.getString(240, 20, 3), obj => {
+							TSingleton<SimpleSceneMgr>.instance.setNextSceneID((int)SCENE_ID.SCENE_TITLE);
+							TSingleton<ScreenEffectMgr>.instance.fade(Color.black, Color.black, 0f, Global.LAYER.FADE, true, true);
 					});
 					return;
 				}
 				ComebackState = COMEBACK_STATE.EXEC;
-				TSingleton<BattleDirectionMgr>.ࠚ.notifyDisconnect();
+				TSingleton<BattleDirectionMgr>.instance.notifyDisconnect();
 			}
 		}
 	}
@@ -326,12 +326,12 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	private void flagCtrl(TRANS_FLAG flag)
 	{
 		if(isTrans(flag)){
-			TSingleton<ScreenEffectMgr>.ࠚ.clearWaitWall();
+			TSingleton<ScreenEffectMgr>.instance.clearWaitWall();
 			// XOR is used here only after isTrans has confirmed the bit is set, so it always
 			// clears the bit.
 			m_trans_flag ^= (int)flag;
 		} else {
-			TSingleton<ScreenEffectMgr>.ࠚ.waitWall();
+			TSingleton<ScreenEffectMgr>.instance.waitWall();
 			m_trans_flag |= (int)flag;
 		}
 	}
@@ -449,10 +449,10 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		if(isTrans(TRANS_FLAG.CREATE)) return;
 		Reset();
 		flagCtrl(TRANS_FLAG.CREATE);
-		GameMgr gameMgr = TSingleton<GameMgr>.ࠚ;
+		GameMgr gameMgr = TSingleton<GameMgr>.instance;
 		string passwd;
 		// Ranked matches never send a password.
-		if(TSingleton<PvPMgr>.ࠚ.battleType == PVP_BATTLE_TYPE.RANK) {
+		if(TSingleton<PvPMgr>.instance.battleType == PVP_BATTLE_TYPE.RANK) {
 			passwd = String.Empty;
 		} else {
 			if(gameMgr.ihj.is_password == 0) {
@@ -463,9 +463,9 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		}
 
 		// The player's rank is looked up from the total PvP points and sent with the request.
-		PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.ࠚ.getRankDataByTotalPoint(TSingleton<PvPMgr>.ࠚ.pvpShowData.pvp_point);
+		PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.instance.getRankDataByTotalPoint(TSingleton<PvPMgr>.instance.pvpShowData.pvp_point);
 		
-		m_pvpsv_client.SendRoomCreateRequestPvP(gameMgr.ihc.userid, (int)TSingleton<PvPMgr>.ࠚ.battleType, passwd, TSingleton<PvPMgr>.ࠚ.selectArthurType, TSingleton<PvPMgr>.ࠚ.pvpOnlineEntryData.fieldid, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
+		m_pvpsv_client.SendRoomCreateRequestPvP(gameMgr.ihc.userid, (int)TSingleton<PvPMgr>.instance.battleType, passwd, TSingleton<PvPMgr>.instance.selectArthurType, TSingleton<PvPMgr>.instance.pvpOnlineEntryData.fieldid, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
 	}
 
 	// 入室
@@ -474,12 +474,12 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		if(isTrans(TRANS_FLAG.ENTER)) return;
 		Reset();
 		flagCtrl(TRANS_FLAG.ENTER);
-		if(TSceneBaseBehaviourSingleton<TeamSlPl>.ࡎ != null){
-			TSceneBaseBehaviourSingleton<TeamSlPl>.ࡎ.updateMatchingProgress(StrTable.getString(StrTable.MAIN_ID.PVP, 0, 24));
+		if(TSceneBaseBehaviourSingleton<TeamSlPl>.instance != null){
+			TSceneBaseBehaviourSingleton<TeamSlPl>.instance.updateMatchingProgress(StrTable.getString(StrTable.MAIN_ID.PVP, 0, 24));
 		}
-		GameMgr gameMgr = TSingleton<GameMgr>.ࠚ;
+		GameMgr gameMgr = TSingleton<GameMgr>.instance;
 		string passwd;
-		if(TSingleton<PvPMgr>.ࠚ.battleType == PVP_BATTLE_TYPE.RANK) {
+		if(TSingleton<PvPMgr>.instance.battleType == PVP_BATTLE_TYPE.RANK) {
 			passwd = String.Empty;
 		} else {
 			if(gameMgr.ihj.is_password == 0) {
@@ -489,15 +489,15 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 			}
 		}
 
-		PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.ࠚ.getRankDataByTotalPoint(TSingleton<PvPMgr>.ࠚ.pvpShowData.pvp_point);
+		PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.instance.getRankDataByTotalPoint(TSingleton<PvPMgr>.instance.pvpShowData.pvp_point);
 
-		m_pvpsv_client.SendRoomEnterRequestPvP(gameMgr.ihc.userid, TSingleton<PvPMgr>.ࠚ.pvpOnlineEntryData.roomid, passwd, TSingleton<PvPMgr>.ࠚ.selectArthurType, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
+		m_pvpsv_client.SendRoomEnterRequestPvP(gameMgr.ihc.userid, TSingleton<PvPMgr>.instance.pvpOnlineEntryData.roomid, passwd, TSingleton<PvPMgr>.instance.selectArthurType, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
 	}
 
 	// ロード終了
 	public void SendLoadingFinish()
 	{
-		if(!TSingleton<BattleMgr>.ࠚ.isBattle) return;
+		if(!TSingleton<BattleMgr>.instance.isBattle) return;
 		// A rejoin is a resume. The server already tracks the resume count, so no loading-finish
 		// is sent.
 		if(IsComeback()){
@@ -525,21 +525,21 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	{
 		// The sync-wait display opens before the send, so it is already showing when the server's
 		// reply arrives.
-		TSingleton<BattleDirectionMgr>.ࠚ.notifyOpenSynchroWait();
-		TSingleton<BattleDirectionMgr>.ࠚ.notifySelectArthurTimerEnd();
+		TSingleton<BattleDirectionMgr>.instance.notifyOpenSynchroWait();
+		TSingleton<BattleDirectionMgr>.instance.notifySelectArthurTimerEnd();
 		m_pvpsv_client.SendUserAttackFinish();
 	}
 
 	// 途中だった部屋への再入室
 	public bool SendComeback()
 	{
-		UserInfo userInfo = TSingleton<GameMgr>.ࠚ.ihc;
+		UserInfo userInfo = TSingleton<GameMgr>.instance.ihc;
 		// A rejoin needs the room ID and rejoin token from an earlier successful create or enter.
 		if(m_room_info == null){
 			Dbg.LogBattle("SendComeback: error! room_info null", true);
 			return false;
 		}
-		m_pvpsv_client.SendComeback(userInfo.userid, m_room_info.roomid, m_room_info.comeback_token, TSingleton<BattleMgr>.ࠚ.battle_result_push_index);
+		m_pvpsv_client.SendComeback(userInfo.userid, m_room_info.roomid, m_room_info.comeback_token, TSingleton<BattleMgr>.instance.battle_result_push_index);
 		return true;
 	}
 
@@ -552,7 +552,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	// カードプレイ送信
 	public void SendCardPlay(BATTLE5_MEMBER_TYPE member_type)
 	{
-		MemberData memberData = TSingleton<BattleParamMgr>.ࠚ.getMemberData(member_type);
+		MemberData memberData = TSingleton<BattleParamMgr>.instance.getMemberData(member_type);
 		if(memberData == null || memberData.arthur == null){
 			Dbg.LogBattle("SendCardPlay: error! hand_data null", true);
 			return;
@@ -577,7 +577,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	// カードプレイ送信(タイムアップ)
 	public void SendCardPlayTimeup(BATTLE5_MEMBER_TYPE member_type)
 	{
-		MemberData memberData = TSingleton<BattleParamMgr>.ࠚ.getMemberData(member_type);
+		MemberData memberData = TSingleton<BattleParamMgr>.instance.getMemberData(member_type);
 		if(memberData == null || memberData.arthur == null){
 			Dbg.LogBattle("SendCardPlayTimeup: error! hand_data null", true);
 			return;
@@ -600,7 +600,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	// カードプランプレイ送信
 	public bool SendCardPlayPlan(BATTLE5_MEMBER_TYPE member_type)
 	{
-		MemberData member_data = TSingleton<BattleParamMgr>.ࠚ.getMemberData(member_type);
+		MemberData member_data = TSingleton<BattleParamMgr>.instance.getMemberData(member_type);
 		if(member_data == null || member_data.arthur == null){
 			Dbg.LogBattle("SendCardPlayPlan: error! hand_data null", true);
 			return false;
@@ -661,8 +661,8 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	{
 		// 部屋入出時にNPC部屋のクリアを行う
 		if(m_trans_flag == (int)TRANS_FLAG.NONE) {
-			if (TPvPStSingleton<PvPStNPC>.iqt != null) {
-				TPvPStSingleton<PvPStNPC>.iqt.onRoomDelete();
+			if (TPvPStSingleton<PvPStNPC>.Instance != null) {
+				TPvPStSingleton<PvPStNPC>.Instance.onRoomDelete();
 			} else if (IsNpcRoomWaitDisconnect) {
 				IsNpcRoomDelete = true;
 			}
@@ -685,7 +685,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 
 		// バトル中の例外が蓄積した結果、バトル終了時に強制コールされた
 		// Close処理を呼ぶ
-		if(TSingleton<BattleMgr>.ࠚ == null) Close(false);
+		if(TSingleton<BattleMgr>.instance == null) Close(false);
 	}
 
 	// 部屋作成応答受信
@@ -730,8 +730,8 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		m_member_info_list[index] = info;
 		// Marks the local player's own slot by matching the arthur type, only among ally slots.
 		if(info.member_type <= BATTLE5_MEMBER_TYPE.USER4
-		&& TSingleton<PvPMgr>.ࠚ!= null
-		&& info.arthur_type == TSingleton<PvPMgr>.ࠚ.selectArthurType) {
+		&& TSingleton<PvPMgr>.instance!= null
+		&& info.arthur_type == TSingleton<PvPMgr>.instance.selectArthurType) {
 			m_select_member_type = owner_member_type;
 		}
 
@@ -745,16 +745,16 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	public void RecvRoomDelete(string csv)
 	{
 
-		if (TPvPStSingleton<PvPStNPC>.iqt != null) {
-			TPvPStSingleton<PvPStNPC>.iqt.onRoomDelete();
+		if (TPvPStSingleton<PvPStNPC>.Instance != null) {
+			TPvPStSingleton<PvPStNPC>.Instance.onRoomDelete();
 		}
 	}
 
 	// カウントダウン終了応答受信
 	public void RecvRoomCountdownFinish(string csv)
 	{
-		if (TPvPStSingleton<PvPStNPC>.iqt != null) {
-			TPvPStSingleton<PvPStNPC>.iqt.onRoomCountdownFinish();
+		if (TPvPStSingleton<PvPStNPC>.Instance != null) {
+			TPvPStSingleton<PvPStNPC>.Instance.onRoomCountdownFinish();
 		}
 	}
 
@@ -763,15 +763,15 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	{
 		PvPRoomCountdownFailed result = new PvPRoomCountdownFailed();
 		result.CsvParse(csv);
-		if (TPvPStSingleton<PvPStNPC>.iqt != null) {
-			TPvPStSingleton<PvPStNPC>.iqt.onRoomCountdownFailed(result.res_code, result.res_str);
+		if (TPvPStSingleton<PvPStNPC>.Instance != null) {
+			TPvPStSingleton<PvPStNPC>.Instance.onRoomCountdownFailed(result.res_code, result.res_str);
 		}
 	}
 
 	// バトル開始受信
 	public void RecvApiGameStart(int value)
 	{
-		TSingleton<TeamBtMgr>.ࠚ.m_game_direction = value;
+		TSingleton<TeamBtMgr>.instance.m_game_direction = value;
 		m_is_gameend = false;
 	}
 
@@ -781,7 +781,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		LimitTime result = new LimitTime();
 		result.CsvParse(csv);
 		m_limit_time = result.time;
-		TSingleton<BattleDirectionMgr>.ࠚ.notifyLimitTime();
+		TSingleton<BattleDirectionMgr>.instance.notifyLimitTime();
 	}
 
 	public void RecvGameClose(string csv)
@@ -790,9 +790,9 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		result.CsvParse(csv);
 		// Set before Close, so Update does not treat the close that follows as a lost link.
 		m_is_gameend = true;
-		TSingleton<BattleDirectionMgr>.ࠚ.notifyCloseSynchroWait();
+		TSingleton<BattleDirectionMgr>.instance.notifyCloseSynchroWait();
 		// After a retire, the result is sent here when the game closes.
-		if(m_is_retire) TSingleton<ResultMgr>.ࠚ.PvPOnlineResultSend();
+		if(m_is_retire) TSingleton<ResultMgr>.instance.PvPOnlineResultSend();
 		Close(false);
 	}
 
@@ -806,13 +806,13 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		result.CsvParse(csv);
 		if(result.res_code != 0){
 			m_is_gameend = true;
-			TSingleton<DialogMgr>.ࠚ.openErrorDialog(result.res_str, (GameObject obj) => {
+			TSingleton<DialogMgr>.instance.openErrorDialog(result.res_str, (GameObject obj) => {
 					Close(false);
-					TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_ID.SCENE_TITLE);
+					TSingleton<SimpleSceneMgr>.instance.setNextSceneID((int)SCENE_ID.SCENE_TITLE);
 			});
 			return;
 		}
-		TSingleton<BattleDirectionMgr>.ࠚ.notifyComebackResult();
+		TSingleton<BattleDirectionMgr>.instance.notifyComebackResult();
 	}
 
 	// 再入室データ受信
@@ -823,11 +823,11 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		result.CsvParse(csv);
 		// Each rejoin gives a fresh token, which must be kept for the next rejoin.
 		m_room_info.comeback_token = result.comeback_token;
-		TSingleton<BattleMgr>.ࠚ.battleFunction.BattleIdx = result.battle_idx;
-		TSingleton<BattleMgr>.ࠚ.battleFunction.setProgress(result.progress);
-		TSingleton<BattleResultCmdMgr>.ࠚ.notifyRoomComeback();
-		TSingleton<BattleResultCmdMgr>.ࠚ.onRecvAdd("RecvRoomComeback", result.result_cmd, false, false, false);
-		TSingleton<BattleDirectionMgr>.ࠚ.notifyRoomComeback();
+		TSingleton<BattleMgr>.instance.battleFunction.BattleIdx = result.battle_idx;
+		TSingleton<BattleMgr>.instance.battleFunction.setProgress(result.progress);
+		TSingleton<BattleResultCmdMgr>.instance.notifyRoomComeback();
+		TSingleton<BattleResultCmdMgr>.instance.onRecvAdd("RecvRoomComeback", result.result_cmd, false, false, false);
+		TSingleton<BattleDirectionMgr>.instance.notifyRoomComeback();
 	}
 
 	// 再入室データ受信失敗
@@ -836,10 +836,10 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		ComebackState = COMEBACK_STATE.FAILED;
 		PvPRoomComebackFailed result = new PvPRoomComebackFailed();
 		result.CsvParse(csv);
-		TSingleton<BattleDirectionMgr>.ࠚ.notifyComebackFailed();
-		TSingleton<DialogMgr>.ࠚ.openErrorDialog(result.res_str, (GameObject obj) => {
+		TSingleton<BattleDirectionMgr>.instance.notifyComebackFailed();
+		TSingleton<DialogMgr>.instance.openErrorDialog(result.res_str, (GameObject obj) => {
 				Close(false);
-				TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_ID.SCENE_TITLE);
+				TSingleton<SimpleSceneMgr>.instance.setNextSceneID((int)SCENE_ID.SCENE_TITLE);
 		});
 	}
 
@@ -850,17 +850,17 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		result.CsvParse(csv);
 		// A negative code is a failure. Zero sends the result, and a positive code only saves.
 		if(result.res_code < 0){
-			TSingleton<DialogMgr>.ࠚ.openErrorDialog(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 4), (GameObject obj) => {
-					TSingleton<SimpleSceneMgr>.ࠚ.setNextSceneID((int)SCENE_ID.SCENE_TITLE);
+			TSingleton<DialogMgr>.instance.openErrorDialog(StrTable.getString(StrTable.MAIN_ID.PVP, 30, 4), (GameObject obj) => {
+					TSingleton<SimpleSceneMgr>.instance.setNextSceneID((int)SCENE_ID.SCENE_TITLE);
 			});
 			return;
 		}
-		TSingleton<ResultMgr>.ࠚ.setTempInfoBattle(false);
-		if(TSingleton<PvPMgr>.ࠚ.battleType == PVP_BATTLE_TYPE.RANK) {
-			TSingleton<SaveDataMgr>.ࠚ.savePvPOnline();
+		TSingleton<ResultMgr>.instance.setTempInfoBattle(false);
+		if(TSingleton<PvPMgr>.instance.battleType == PVP_BATTLE_TYPE.RANK) {
+			TSingleton<SaveDataMgr>.instance.savePvPOnline();
 		}
 		if(result.res_code == 0){
-			TSingleton<ResultMgr>.ࠚ.PvPOnlineResultSend();
+			TSingleton<ResultMgr>.instance.PvPOnlineResultSend();
 		}
 	}
 
@@ -869,8 +869,8 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	{
 		MatchingProgress result = new MatchingProgress();
 		result.CsvParse(csv);
-		if(TSceneBaseBehaviourSingleton<TeamSlPl>.ࡎ != null) {
-			TSceneBaseBehaviourSingleton<TeamSlPl>.ࡎ.updateMatchingProgress(result.message);
+		if(TSceneBaseBehaviourSingleton<TeamSlPl>.instance != null) {
+			TSceneBaseBehaviourSingleton<TeamSlPl>.instance.updateMatchingProgress(result.message);
 		}
 	}
 
@@ -887,8 +887,8 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		m_sv_info.nginx_port = m_sv_change.nginx_port;
 		m_sv_info.auth_token = m_sv_change.auth_token;
 		m_sv_info.signature = m_sv_change.signature;
-		TSingleton<PvPMgr>.ࠚ.pvpOnlineEntryData.roomid = m_sv_change.roomid;
-		TSingleton<PvPMgr>.ࠚ.pvpOnlineEntryData.fieldid = m_sv_change.fieldid;
+		TSingleton<PvPMgr>.instance.pvpOnlineEntryData.roomid = m_sv_change.roomid;
+		TSingleton<PvPMgr>.instance.pvpOnlineEntryData.fieldid = m_sv_change.fieldid;
 		Close(false);
 	}
 
@@ -896,7 +896,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	public void OnDisconnect(string csv)
 	{
 		m_is_disconnected = true;
-		TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 10, 21), DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
+		TSingleton<DialogMgr>.instance.openErrorDialogDefault(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 10, 21), DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
 	}
 
 	/// <summary>

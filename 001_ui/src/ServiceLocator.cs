@@ -35,8 +35,6 @@ public static class ServiceLocator<T> where T : UnityEngine.MonoBehaviour
 	static public T I { get { return instance; } }
 	static public T inst { get { return instance; } }
 	static public T i { get { return instance; } }
-	static public T jct { get { return instance; } }
-	static public T ࠎ { get { return instance; } }
 	static public T InstanceOrNull { get { return instanceNoCreate; } }
 	static public T Resolve() { return instance; }
 	static public T GetService() { return instance; }

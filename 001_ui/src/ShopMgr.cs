@@ -108,16 +108,16 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
     void Start()
     {
         // シーンが変わった時のコールバックを設定する.
-        TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback += this.onChangeScene;  
+        TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback += this.onChangeScene;  
 
         // The galbelia setting picks exactly one purchase backend. Start, InitializeStore,
         // PurchaseCrystal and onClosePurchaseCrystalWindow all branch on it in the same way.
-        if (TSingleton<SettingsMgr>.jcu.settings.galbelia)
+        if (TSingleton<SettingsMgr>.instance.settings.galbelia)
         {
             // << GALBELIA
 
             // GALBELIA 購入完了時コールバック登録
-            GALBELIAMgr inst = TMonoBehaviourSingleton<GALBELIAMgr>.jcv;
+            GALBELIAMgr inst = TMonoBehaviourSingleton<GALBELIAMgr>.instance;
             inst.me_purchase_callback += this.onPurchaseGALBELIA;
 
             // >> GALBELIA
@@ -126,7 +126,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         {
             // << GooglePlay/App Store
 
-            var inst = ServiceLocator<StoreMgr>.ࠎ;
+            var inst = ServiceLocator<StoreMgr>.instance;
 
             // ストアエラー発生時のコールバック
             inst.error_callback += this.onError;
@@ -153,7 +153,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
     /// </summary>
     private void onChangeScene()
     {
-        var file_loader = ServiceLocator<FileLoader>.jct;
+        var file_loader = ServiceLocator<FileLoader>.instance;
         if(file_loader != null)
         {
             file_loader.removeCallback(this);
@@ -195,12 +195,12 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
     //----------------------------------------
     public void InitializeStore()
     {
-        if (TSingleton<SettingsMgr>.jcu.settings.galbelia)
+        if (TSingleton<SettingsMgr>.instance.settings.galbelia)
         {
             // << GALBELIA
             
             // 初期化通信
-            GALBELIAMgr inst = TMonoBehaviourSingleton<GALBELIAMgr>.jcv;
+            GALBELIAMgr inst = TMonoBehaviourSingleton<GALBELIAMgr>.instance;
             inst.Show((bool a) =>
             {
                 if (this.store_list_callback != null)
@@ -216,7 +216,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
             // << GooglePlay/App Store
 
             // ストア初期化
-            var inst_store = ServiceLocator<StoreMgr>.ࠎ;
+            var inst_store = ServiceLocator<StoreMgr>.instance;
             switch (inst_store.Initialize())
             {
                 case StoreMgr.InitStatus.Failure_Unknown:
@@ -276,7 +276,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         this.m_gamesv_flags |= (uint)GameSV.ItemShopShow;
 
         proto.ItemShopShowSendData wk_param = new proto.ItemShopShowSendData();
-        proto_cl.ProtoMgr.inb.ItemShopShowSend(wk_param);
+        proto_cl.ProtoMgr.instance.ItemShopShowSend(wk_param);
     }
 
     /// <summary>
@@ -294,7 +294,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         this.updateItemShopTabList(_cbi_data.tabs);
 
         // ユーザー情報更新
-        TSingleton<GameMgr>.ࠚ.setUserInfo(ref _cbi_data.user);
+        TSingleton<GameMgr>.instance.setUserInfo(ref _cbi_data.user);
 
         if (this.shop_list_callback != null)
         {
@@ -372,10 +372,10 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         this.m_popupid = _popupid;
 
         // 販売期間外
-        if (_item.is_sales_period == true && _item.sales_period <= TSingleton<SVTime>.ࠚ.GetNow())
+        if (_item.is_sales_period == true && _item.sales_period <= TSingleton<SVTime>.instance.GetNow())
         {
             string msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 40, 2);
-            TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(msg);
+            TSingleton<DialogMgr>.instance.openErrorDialogDefault(msg);
             return;
         }
 
@@ -383,7 +383,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         if (_item.info.stock_type != 0 && _item.info.stock_remain_num <= 0)
         {
             string msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 40, 3);
-            TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(msg);
+            TSingleton<DialogMgr>.instance.openErrorDialogDefault(msg);
             return;
         }
 
@@ -409,7 +409,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
                 case PAY_TYPE.ITEM:
                     {
                         // アイテム不足
-                        TSingleton<DialogMgr>.ࠚ.openOneBtnDialog(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 30), // エラー
+                        TSingleton<DialogMgr>.instance.openOneBtnDialog(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 30), // エラー
                                                       this.GetShortageErrorTextFromPayType(pay_type, _item.info.pay_typeid), // エラーメッセージ
                                                       StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 12), // 閉じる
                                                       null,
@@ -426,7 +426,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         // ショップ商品が余っていないか.
         if (_item.info.buy_num_max <= 0)
         {
-            TSingleton<DialogMgr>.ࠚ.openOneBtnDialog(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 30), // エラー
+            TSingleton<DialogMgr>.instance.openOneBtnDialog(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 30), // エラー
                                           StrTable.getString(StrTable.MAIN_ID.SHOP, 0, 11), // 個数制限でもう購入できません
                                           StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 12), // 閉じる
                                           null,
@@ -470,7 +470,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         wk_param.buy_num = this.m_item_set_buy_num = _buy_num;
         wk_param.popupid = _popupid;
 
-        proto_cl.ProtoMgr.inb.ItemShopBuySend(wk_param);
+        proto_cl.ProtoMgr.instance.ItemShopBuySend(wk_param);
     }
 
     /// <summary>
@@ -526,7 +526,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
             // string-table entry is empty.
             if (0 < error_msg.Length)
             {
-                TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(error_msg);
+                TSingleton<DialogMgr>.instance.openErrorDialogDefault(error_msg);
             }
 
             return;
@@ -540,13 +540,13 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         }
 
         // ユーザー情報更新
-        TSingleton<GameMgr>.ࠚ.setUserInfo(ref _cbi_data.user);
+        TSingleton<GameMgr>.instance.setUserInfo(ref _cbi_data.user);
 
         // アイテム情報の更新
-        TSingleton<ItemCache>.ࠚ.UpdateItemInfoCacheFromArray(_cbi_data.items);
+        TSingleton<ItemCache>.instance.UpdateItemInfoCacheFromArray(_cbi_data.items);
 
         // 魔晶石の更新
-        TSingleton<ItemCache>.ࠚ.UpdateItemInfoCacheFromArray(_cbi_data.pay_item);
+        TSingleton<ItemCache>.instance.UpdateItemInfoCacheFromArray(_cbi_data.pay_item);
 
         // 購入完了ウィンドウ 
         this.OpenPurchaseItemWindow();
@@ -568,11 +568,11 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
     {
         string msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 30, 10);
 
-        if (TSingleton<SettingsMgr>.jcu.settings.galbelia)
+        if (TSingleton<SettingsMgr>.instance.settings.galbelia)
         {
             // << GALBELIA
 
-            if (TMonoBehaviourSingleton<GALBELIAMgr>.jcv.Purchase(_index))
+            if (TMonoBehaviourSingleton<GALBELIAMgr>.instance.Purchase(_index))
             {
                 return true;
             }
@@ -583,7 +583,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         {
             // << GooglePlay/App Store
 
-            var inst = ServiceLocator<StoreMgr>.jct;
+            var inst = ServiceLocator<StoreMgr>.instance;
             if (inst != null)
             {
                 inst.Purchase(_index, (st) =>
@@ -627,7 +627,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
                     }
 
                     // 購入失敗を伝えるダイアログ表示.
-                    TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(msg);
+                    TSingleton<DialogMgr>.instance.openErrorDialogDefault(msg);
                 });
             }
 
@@ -672,7 +672,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
                         break;
                     }
 
-                    TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(_err_str);
+                    TSingleton<DialogMgr>.instance.openErrorDialogDefault(_err_str);
                     break;
                 }
 
@@ -685,7 +685,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
                         break;
                     }
 
-                    TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(_err_str);
+                    TSingleton<DialogMgr>.instance.openErrorDialogDefault(_err_str);
 
                     break;
                 }
@@ -694,28 +694,28 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
             case StoreMgr.ErrorStatus.PurchaseFailed_Store:
                 {
                     string err_msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 100, 1);
-                    TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(err_msg);
+                    TSingleton<DialogMgr>.instance.openErrorDialogDefault(err_msg);
                     break;
                 }
 
             // ゲームサーバーで失敗した時.
             case StoreMgr.ErrorStatus.PurchaseFailed_GameSV:
                 {
-                    TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(_err_str);
+                    TSingleton<DialogMgr>.instance.openErrorDialogDefault(_err_str);
                     break;
                 }
 
             // ゲームサーバーで復元に失敗した時.
             case StoreMgr.ErrorStatus.PurchaseRestoreFailed_GameSV:
                 {
-                    TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(_err_str);
+                    TSingleton<DialogMgr>.instance.openErrorDialogDefault(_err_str);
                     break;
                 }
 
             // ストアが購入・消費に失敗した時.
             case StoreMgr.ErrorStatus.ConsumePurchaseFailed_Store:
                 {
-                    TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(_err_str);
+                    TSingleton<DialogMgr>.instance.openErrorDialogDefault(_err_str);
                     break;
                 }
 
@@ -750,11 +750,11 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         {
             if (_data.data_ios != null)
             {
-                TSingleton<GameMgr>.ࠚ.setUserInfoCoin(_data.data_ios.coin, _data.data_ios.coin_free);
+                TSingleton<GameMgr>.instance.setUserInfoCoin(_data.data_ios.coin, _data.data_ios.coin_free);
             }
             else if (_data.data_android != null)
             {
-                TSingleton<GameMgr>.ࠚ.setUserInfoCoin(_data.data_android.coin, _data.data_android.coin_free);
+                TSingleton<GameMgr>.instance.setUserInfoCoin(_data.data_android.coin, _data.data_android.coin_free);
             }
         }
 
@@ -769,7 +769,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
     {
         Dbg.Log("onPurchaseCancel: 購入キャンセルコールバック");
         string err_msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 100, 0);
-        TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(err_msg);
+        TSingleton<DialogMgr>.instance.openErrorDialogDefault(err_msg);
     }
 
     /// <summary>
@@ -903,7 +903,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         {
             body_text += "\n\n";
 
-            proto.UserInfo user_info = TSingleton<GameMgr>.ࠚ.ihc;
+            proto.UserInfo user_info = TSingleton<GameMgr>.instance.ihc;
             // On the EXTEND tab this assumes every lineup has at least one interior entry; only
             // the first is used.
             proto.ItemShopLineupInteriorInfo interior = this.m_planning_purchase_item.interiors[0];
@@ -958,7 +958,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
 
     private void OpenPurchaseCrystalWindow()
     {
-        TSingleton<DialogMgr>.ࠚ.openOneBtnDialog(StrTable.getString(StrTable.MAIN_ID.SHOP, 10, 0), // 魔晶石購入
+        TSingleton<DialogMgr>.instance.openOneBtnDialog(StrTable.getString(StrTable.MAIN_ID.SHOP, 10, 0), // 魔晶石購入
                                       StrTable.getString(StrTable.MAIN_ID.SHOP, 10, 3), // 魔晶石の購入が完了しました
                                       StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 12), // 閉じる
                                       this.onPurchaseCrystalWindowButton,
@@ -978,7 +978,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
     /// </summary>
     private void onClosePurchaseCrystalWindow()
     {
-        if (TSingleton<SettingsMgr>.jcu.settings.galbelia)
+        if (TSingleton<SettingsMgr>.instance.settings.galbelia)
         {
             // << GALBELIA
 
@@ -990,7 +990,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         {
             // << GooglePlay/App Store
 
-            var inst = ServiceLocator<StoreMgr>.jct;
+            var inst = ServiceLocator<StoreMgr>.instance;
             if (inst != null)
             {
                 inst.NextConsumeProcess();
@@ -1067,7 +1067,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
     {
         // The left button starts the crystal shortage flow; the right button only closes the
         // window.
-        TSingleton<ui.cmn.ShortageCrystalExecutor>.jcu.ExecShortageProcess();
+        TSingleton<ui.cmn.ShortageCrystalExecutor>.instance.ExecShortageProcess();
     }
 
     //----------------------------------------
@@ -1108,28 +1108,28 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         {
             // コインの所持数をセット
             case PAY_TYPE.COIN:
-                have_num = TSingleton<GameMgr>.ࠚ.TotalCoin;
+                have_num = TSingleton<GameMgr>.instance.TotalCoin;
                 break;
 
             // 有料分のみチェック
             case PAY_TYPE.SECURE_COIN:
                 // SECURE_COIN counts only the coin field; COIN uses the total from TotalCoin.
-                have_num = TSingleton<GameMgr>.ࠚ.ihc.coin;
+                have_num = TSingleton<GameMgr>.instance.ihc.coin;
                 break;
 
             // アイテムを持っている数字をセット
             case PAY_TYPE.ITEM:
-                have_num = TSingleton<ItemCache>.ࠚ.GetHaveItemNumFromID(_csv_index);
+                have_num = TSingleton<ItemCache>.instance.GetHaveItemNumFromID(_csv_index);
                 break;
 
             // ゴールドを持っている数字をセット
             case PAY_TYPE.GOLD:
-                have_num = TSingleton<GameMgr>.ࠚ.ihc.gold;
+                have_num = TSingleton<GameMgr>.instance.ihc.gold;
                 break;
 
             // フレンドポイントを持っている数字をセット
             case PAY_TYPE.FP:
-                have_num = TSingleton<GameMgr>.ࠚ.ihc.fp;
+                have_num = TSingleton<GameMgr>.instance.ihc.fp;
                 break;
         }
 
@@ -1173,7 +1173,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         {
             case PAY_TYPE.ITEM:
                 {
-                    ItemCsvData csv_data = TSingleton<ItemDataContainer>.ࠚ.getItemCsvData(_pay_typeid);
+                    ItemCsvData csv_data = TSingleton<ItemDataContainer>.instance.getItemCsvData(_pay_typeid);
                     if (csv_data != null)
                     {
                         return StrTable.format(StrTable.MAIN_ID.SHOP, 0, 12, csv_data.name);

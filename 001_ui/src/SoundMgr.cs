@@ -248,7 +248,7 @@ public class SoundMgr : INSMonoBehaviour {
         }
 
         // バインダー登録
-        TSingleton<CPKMgr>.ࠚ.registBinder(BINDER_NAME);
+        TSingleton<CPKMgr>.instance.registBinder(BINDER_NAME);
 
         // DLモード
         m_download_mode = (DOWNLOAD_SOUND_MODE)PlayerPrefs.GetInt("DOWNLOAD_SOUND_MODE", (int)DOWNLOAD_SOUND_MODE.EASY);
@@ -274,7 +274,7 @@ public class SoundMgr : INSMonoBehaviour {
 
         // Binding is skipped while CPKMgr is not initialized; the shown code treats that case as the
         // Editor elsewhere.
-        if(TSingleton<CPKMgr>.ࠚ.is_initialized) {
+        if(TSingleton<CPKMgr>.instance.is_initialized) {
             // StreamingAssetsにある初期cpkをBind
             bindCpkFromStreamingAssets(INIT_CPK_NAME);
 
@@ -337,7 +337,7 @@ public class SoundMgr : INSMonoBehaviour {
         unbindCpkAll();
         
         // バインダーの登録解除
-        TSingleton<CPKMgr>.ࠚ.unregistBinder(BINDER_NAME);
+        TSingleton<CPKMgr>.instance.unregistBinder(BINDER_NAME);
         
         m_atom = null;
 
@@ -360,16 +360,16 @@ public class SoundMgr : INSMonoBehaviour {
     public List<string> getC0DownloadCandidateNameList() {
         List<string> candidate_list = new List<string>();
 
-        if(TSingleton<CPKMgr>.ࠚ.is_initialized == false) {
+        if(TSingleton<CPKMgr>.instance.is_initialized == false) {
             return candidate_list;
         }
 
         // プロローグのDL情報を取得
-        IntroMgr intro_mng = ServiceLocator<IntroMgr>.jct;
+        IntroMgr intro_mng = ServiceLocator<IntroMgr>.instance;
         if(intro_mng != null) {
             if(intro_mng.capterScript != null) {
-                CpkFileCsvData cpk_csv = TSingleton<CPKMgr>.ࠚ.getCsvData(string.Format(STORY_VOICE_FILE_NAME_FORMAT, intro_mng.capterScript.sound_id));
-                if(cpk_csv != null && TSingleton<CPKMgr>.ࠚ.isExistCpkFile(cpk_csv.cpk_name) == false) {
+                CpkFileCsvData cpk_csv = TSingleton<CPKMgr>.instance.getCsvData(string.Format(STORY_VOICE_FILE_NAME_FORMAT, intro_mng.capterScript.sound_id));
+                if(cpk_csv != null && TSingleton<CPKMgr>.instance.isExistCpkFile(cpk_csv.cpk_name) == false) {
                     candidate_list.Add(cpk_csv.cpk_name);
                 }
             }
@@ -382,7 +382,7 @@ public class SoundMgr : INSMonoBehaviour {
     public List<string> getDownloadCandidateNameList(DOWNLOAD_SOUND_MODE mode) {
         List<string> candidate_list = new List<string>();
 
-        if(TSingleton<CPKMgr>.ࠚ.is_initialized == false) {
+        if(TSingleton<CPKMgr>.instance.is_initialized == false) {
             return candidate_list;
         }
 
@@ -401,8 +401,8 @@ public class SoundMgr : INSMonoBehaviour {
         // ALL mode takes full-type packages and untyped ones for every sound type. EASY takes
         // easy-type packages for those types plus untyped packages of the EASY_* types.
         case DOWNLOAD_SOUND_MODE.ALL: {
-            candidate_list.AddRange(TSingleton<CPKMgr>.ࠚ.getCpkFileNameList(sound_type_list, DOWNLOAD_TYPE.FULL));
-            candidate_list.AddRange(TSingleton<CPKMgr>.ࠚ.getCpkFileNameList(sound_type_list, DOWNLOAD_TYPE.NONE));
+            candidate_list.AddRange(TSingleton<CPKMgr>.instance.getCpkFileNameList(sound_type_list, DOWNLOAD_TYPE.FULL));
+            candidate_list.AddRange(TSingleton<CPKMgr>.instance.getCpkFileNameList(sound_type_list, DOWNLOAD_TYPE.NONE));
             break;
         }
         case DOWNLOAD_SOUND_MODE.EASY:
@@ -414,15 +414,15 @@ public class SoundMgr : INSMonoBehaviour {
             easy_sound_type_list.Add(CPK_FILE_TYPE.EASY_TEAMBATTLE_VOICE);
             easy_sound_type_list.Add(CPK_FILE_TYPE.EASY_NAVI_VOICE);
 
-            candidate_list.AddRange(TSingleton<CPKMgr>.ࠚ.getCpkFileNameList(sound_type_list, DOWNLOAD_TYPE.EASY));
-            candidate_list.AddRange(TSingleton<CPKMgr>.ࠚ.getCpkFileNameList(easy_sound_type_list, DOWNLOAD_TYPE.NONE));
+            candidate_list.AddRange(TSingleton<CPKMgr>.instance.getCpkFileNameList(sound_type_list, DOWNLOAD_TYPE.EASY));
+            candidate_list.AddRange(TSingleton<CPKMgr>.instance.getCpkFileNameList(easy_sound_type_list, DOWNLOAD_TYPE.NONE));
             break;
         }
         }
 
         // Under this GameMgr flag, the prologue voice package is also added when it is not yet
         // installed.
-        if(TSingleton<GameMgr>.ࠚ.ihg) {
+        if(TSingleton<GameMgr>.instance.ihg) {
             candidate_list.AddRange(getC0DownloadCandidateNameList());
         }
 
@@ -448,7 +448,7 @@ public class SoundMgr : INSMonoBehaviour {
         }
         
         // CPK基底のメソッドを利用
-        return TSingleton<CPKMgr>.ࠚ.getNeedUpdateFileList(need_file_name_list);
+        return TSingleton<CPKMgr>.instance.getNeedUpdateFileList(need_file_name_list);
 	}
 
     // サウンドダウンロード
@@ -462,7 +462,7 @@ public class SoundMgr : INSMonoBehaviour {
             // cpkのbind解除
             unbindCpks(need_update_file_name_list);
 
-            TSingleton<CPKMgr>.ࠚ.downloadCpkFiles(need_update_file_name_list.ToArray(),
+            TSingleton<CPKMgr>.instance.downloadCpkFiles(need_update_file_name_list.ToArray(),
                 // コールバック
                 OnDownloadEnd,
                 // エラーコールバック
@@ -480,7 +480,7 @@ public class SoundMgr : INSMonoBehaviour {
             unbindCpks(downloadSoundCpkList);
 
             // IntroMgr用の個別ダウンロード
-            TSingleton<CPKMgr>.ࠚ.downloadCpkFiles(downloadSoundCpkList.ToArray(),
+            TSingleton<CPKMgr>.instance.downloadCpkFiles(downloadSoundCpkList.ToArray(),
                 // コールバック
                 null,
                 // エラーコールバック
@@ -496,7 +496,7 @@ public class SoundMgr : INSMonoBehaviour {
     
     // DLの必要な状況かどうか
     public bool isUpdateSoundCpk() {
-        if(TSingleton<CPKMgr>.ࠚ.is_initialized == false) {
+        if(TSingleton<CPKMgr>.instance.is_initialized == false) {
             // Editor用
             return true;
         }
@@ -514,7 +514,7 @@ public class SoundMgr : INSMonoBehaviour {
     
     // cpkが存在しているか
     public bool isExistCpk() {
-        if(TSingleton<CPKMgr>.ࠚ.is_initialized == false) {
+        if(TSingleton<CPKMgr>.instance.is_initialized == false) {
             // Editor用
             return true;
         }
@@ -522,7 +522,7 @@ public class SoundMgr : INSMonoBehaviour {
         List<string> candidate_list = getDownloadCandidateNameList();
         
         for(int i=0;i<candidate_list.Count;++i) {
-            if(TSingleton<CPKMgr>.ࠚ.isExistCpkFile(candidate_list[i]) == false) {
+            if(TSingleton<CPKMgr>.instance.isExistCpkFile(candidate_list[i]) == false) {
                 return false;
             }
         }
@@ -557,7 +557,7 @@ public class SoundMgr : INSMonoBehaviour {
 			}
 
 			for(int i=0;i<delete_candidate_list.Count;++i) {
-				TSingleton<CPKMgr>.ࠚ.deleteCpkFile(delete_candidate_list[i]);
+				TSingleton<CPKMgr>.instance.deleteCpkFile(delete_candidate_list[i]);
 			}
 		}
 
@@ -565,7 +565,7 @@ public class SoundMgr : INSMonoBehaviour {
 
 		// When packages for the new mode are missing, this moves to scene 21.
 		if(isExistCpk() == false) {
-			TSingleton<scene.SimpleSceneMgr>.ࠚ.pushNowAndChange (
+			TSingleton<scene.SimpleSceneMgr>.instance.pushNowAndChange (
 				21, 0, 0L, 1L,
 				scene.SimpleSceneMgr.RENDITION.DEFAULT, null
 			);
@@ -576,7 +576,7 @@ public class SoundMgr : INSMonoBehaviour {
     public void bindCpkFromStreamingAssets(string file_name, Action comp_cb = null) {
         // 読み込み ステータス
         loadStatus = LOAD_STATUS.BIND_CPK;
-        TSingleton<CPKMgr>.ࠚ.bindCpk(BINDER_NAME, file_name, CPKMgr.STORAGE_TYPE.STREAMING_ASSETS, () => {
+        TSingleton<CPKMgr>.instance.bindCpk(BINDER_NAME, file_name, CPKMgr.STORAGE_TYPE.STREAMING_ASSETS, () => {
 													// 読み込み ステータス
 													loadStatus = LOAD_STATUS.FINISH;
 													
@@ -590,7 +590,7 @@ public class SoundMgr : INSMonoBehaviour {
     public void bindCpk(string file_name, Action comp_cb = null) {
 		// 読み込み ステータス
 		loadStatus = LOAD_STATUS.BIND_CPK;
-        TSingleton<CPKMgr>.ࠚ.bindCpk(BINDER_NAME, file_name, CPKMgr.STORAGE_TYPE.INSTALL, () => {
+        TSingleton<CPKMgr>.instance.bindCpk(BINDER_NAME, file_name, CPKMgr.STORAGE_TYPE.INSTALL, () => {
                                                     // 読み込み ステータス
 													loadStatus = LOAD_STATUS.FINISH;
 													
@@ -603,7 +603,7 @@ public class SoundMgr : INSMonoBehaviour {
     public void bindCpks(List<string> file_name_list, Action comp_cb = null) {
         // 読み込み ステータス
         loadStatus = LOAD_STATUS.BIND_CPK;
-        TSingleton<CPKMgr>.ࠚ.bindCpks(BINDER_NAME, file_name_list.ToArray(), CPKMgr.STORAGE_TYPE.INSTALL, () => {
+        TSingleton<CPKMgr>.instance.bindCpks(BINDER_NAME, file_name_list.ToArray(), CPKMgr.STORAGE_TYPE.INSTALL, () => {
 													// 読み込み ステータス
 													loadStatus = LOAD_STATUS.FINISH;
 
@@ -615,7 +615,7 @@ public class SoundMgr : INSMonoBehaviour {
 
     // cpkを登録解除
     public void unbindCpk(string binder_name) {
-        TSingleton<CPKMgr>.ࠚ.unbindCpk(BINDER_NAME, binder_name);
+        TSingleton<CPKMgr>.instance.unbindCpk(BINDER_NAME, binder_name);
     }
     public void unbindCpks(List<string> file_name_list) {
         for(int i = 0;i < file_name_list.Count;++i) {
@@ -624,7 +624,7 @@ public class SoundMgr : INSMonoBehaviour {
     }
     // 登録したcpkをすべて登録解除
     public void unbindCpkAll() {
-        TSingleton<CPKMgr>.ࠚ.unbindCpkAll(BINDER_NAME);
+        TSingleton<CPKMgr>.instance.unbindCpkAll(BINDER_NAME);
     }
 
 
@@ -640,7 +640,7 @@ public class SoundMgr : INSMonoBehaviour {
         cuesheet_info.category = category;
         
         // 生成
-        cuesheet_info.cuesheet = CriAtom.AddCueSheet(acb_file_name, acb_file_name, awb_file_name, TSingleton<CPKMgr>.ࠚ.getBinder(BINDER_NAME));
+        cuesheet_info.cuesheet = CriAtom.AddCueSheet(acb_file_name, acb_file_name, awb_file_name, TSingleton<CPKMgr>.instance.getBinder(BINDER_NAME));
         
         m_cuesheet_info_list.Add(cuesheet_info);
 
@@ -655,7 +655,7 @@ public class SoundMgr : INSMonoBehaviour {
         return addCueSheet(getACBFileName(Path.GetFileNameWithoutExtension(cpk_csv.cpk_name)), String.Empty, cnvCueSheetCategory(cpk_csv.type));
     }
     public CueSheetInfo addCueSheet(int cuesheet_id) {
-        return addCueSheet(TSingleton<CPKMgr>.ࠚ.getCsvData(string.Format(STORY_VOICE_FILE_NAME_FORMAT, cuesheet_id)));
+        return addCueSheet(TSingleton<CPKMgr>.instance.getCsvData(string.Format(STORY_VOICE_FILE_NAME_FORMAT, cuesheet_id)));
     }
 
     // CueSheet削除
@@ -680,7 +680,7 @@ public class SoundMgr : INSMonoBehaviour {
         removeCueSheet(getACBFileName(Path.GetFileNameWithoutExtension(cpk_csv.cpk_name)));
     }
     public void removeCueSheet(int cuesheet_id) {
-        removeCueSheet(TSingleton<CPKMgr>.ࠚ.getCsvData(string.Format(STORY_VOICE_FILE_NAME_FORMAT, cuesheet_id)));
+        removeCueSheet(TSingleton<CPKMgr>.instance.getCsvData(string.Format(STORY_VOICE_FILE_NAME_FORMAT, cuesheet_id)));
     }
     // 全cuesheet情報リスト削除
     public void removeCueSheetAll() {
@@ -937,7 +937,7 @@ public class SoundMgr : INSMonoBehaviour {
     // エラーコールバック
     private void OnDownloadErrorCallback(string url) {
         // エラー通知のコールバック解除
-        TSingleton<DownloadMgr>.ࠚ.m_download_error_callback -= OnDownloadErrorCallback;
+        TSingleton<DownloadMgr>.instance.m_download_error_callback -= OnDownloadErrorCallback;
 
         initialize();
     }
@@ -952,7 +952,7 @@ public class SoundMgr : INSMonoBehaviour {
 		List<string> confirmed_bind_cpk_list = new List<string>();
 		// cpk ダウンロード完了判定
 		foreach (string file_name in need_bind_cpk_list) {
-			if (TSingleton<CPKMgr>.ࠚ.isExistCpkFile (file_name)) {
+			if (TSingleton<CPKMgr>.instance.isExistCpkFile (file_name)) {
 				confirmed_bind_cpk_list.Add (file_name);
 			}
 		}
@@ -971,7 +971,7 @@ public class SoundMgr : INSMonoBehaviour {
 
     private List<string> getInitialBindCpkList(DOWNLOAD_SOUND_MODE mode) {
         List<string> ret_file_name_list = new List<string>();
-        if(TSingleton<CPKMgr>.ࠚ.is_initialized == false) {
+        if(TSingleton<CPKMgr>.instance.is_initialized == false) {
             // Editor用
             return ret_file_name_list;
         }
@@ -988,15 +988,15 @@ public class SoundMgr : INSMonoBehaviour {
         switch(mode) {
         case DOWNLOAD_SOUND_MODE.ALL: {
             sound_type_list.Add(DOWNLOAD_TYPE.FULL);
-            bind_data_list.AddRange(TSingleton<CPKMgr>.ࠚ.getCsvDataList(CPK_FILE_TYPE.BGM, sound_type_list));
-            bind_data_list.AddRange(TSingleton<CPKMgr>.ࠚ.getCsvDataList(CPK_FILE_TYPE.SE, sound_type_list));
+            bind_data_list.AddRange(TSingleton<CPKMgr>.instance.getCsvDataList(CPK_FILE_TYPE.BGM, sound_type_list));
+            bind_data_list.AddRange(TSingleton<CPKMgr>.instance.getCsvDataList(CPK_FILE_TYPE.SE, sound_type_list));
             break;
         }
         case DOWNLOAD_SOUND_MODE.EASY:
         default: {
             sound_type_list.Add(DOWNLOAD_TYPE.EASY);
-            bind_data_list.AddRange(TSingleton<CPKMgr>.ࠚ.getCsvDataList(CPK_FILE_TYPE.BGM, sound_type_list));
-            bind_data_list.AddRange(TSingleton<CPKMgr>.ࠚ.getCsvDataList(CPK_FILE_TYPE.SE, sound_type_list));
+            bind_data_list.AddRange(TSingleton<CPKMgr>.instance.getCsvDataList(CPK_FILE_TYPE.BGM, sound_type_list));
+            bind_data_list.AddRange(TSingleton<CPKMgr>.instance.getCsvDataList(CPK_FILE_TYPE.SE, sound_type_list));
             break;
         }
         }
@@ -1180,7 +1180,7 @@ public class SoundMgr : INSMonoBehaviour {
     }
 	
 	private bool isExistACBFile(string file_name) {
-		CriFsBinder binder = TSingleton<CPKMgr>.ࠚ.getBinder(BINDER_NAME);
+		CriFsBinder binder = TSingleton<CPKMgr>.instance.getBinder(BINDER_NAME);
 		// A size of -1 from the binder means the file is absent from the bound packages.
 		return binder != null && (-1 != binder.GetFileSize(file_name));
 	}
@@ -1189,7 +1189,7 @@ public class SoundMgr : INSMonoBehaviour {
 	}
 
     private bool isExistAWBFile(string file_name) {
-		CriFsBinder binder = TSingleton<CPKMgr>.ࠚ.getBinder(BINDER_NAME);
+		CriFsBinder binder = TSingleton<CPKMgr>.instance.getBinder(BINDER_NAME);
 		return binder != null && (-1 != binder.GetFileSize(file_name));
 	}
     private bool isExistAWBFile(int cue_id) {

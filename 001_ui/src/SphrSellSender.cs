@@ -40,7 +40,7 @@ public static class SphrSellSender
 		proto.SphrSellSendData sendData = new proto.SphrSellSendData();
 		sendData.uniqids = uniqidList;
 
-		proto_cl.ProtoMgr.inb.SphrSellSend(sendData);
+		proto_cl.ProtoMgr.instance.SphrSellSend(sendData);
 	}
 
 	/// <summary>

@@ -59,7 +59,7 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
     // The tutorial script is started only once and kept until OnDestroy releases it.
     if (tutorialScript == null)
     {
-      tutorialScript = TSingleton<tutorial.TutorialMgr>.ࠚ.runScript(TUTORIAL_FLAG.STAGE_QUEST_DETAIL);
+      tutorialScript = TSingleton<tutorial.TutorialMgr>.instance.runScript(TUTORIAL_FLAG.STAGE_QUEST_DETAIL);
     }
     if (tutorialScript != null)
     {
@@ -67,8 +67,8 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
     }
 
     // The wall blocks input until the back button's open animation completes.
-    TSingleton<ScreenEffectMgr>.ࠚ.wall();
-    m_back_btn.Open(() => { TSingleton<ScreenEffectMgr>.ࠚ.clearWall(); });
+    TSingleton<ScreenEffectMgr>.instance.wall();
+    m_back_btn.Open(() => { TSingleton<ScreenEffectMgr>.instance.clearWall(); });
 
     m_difficulty_list.Open();
     m_info.Open();
@@ -82,8 +82,8 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
 
     isOpened = false;
 
-    TSingleton<ScreenEffectMgr>.ࠚ.wall();
-    m_back_btn.Close(() => { TSingleton<ScreenEffectMgr>.ࠚ.clearWall(); });
+    TSingleton<ScreenEffectMgr>.instance.wall();
+    m_back_btn.Close(() => { TSingleton<ScreenEffectMgr>.instance.clearWall(); });
 
     m_difficulty_list.Close();
     m_info.Close();
@@ -108,12 +108,12 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
 
     if (m_stage_info_window == null)
     {
-      TSingleton<ScreenEffectMgr>.ࠚ.createWall();
+      TSingleton<ScreenEffectMgr>.instance.createWall();
       // The create wall blocks input while the prefab loads and is cleared in the callback, even
       // when the load fails.
       UIMgr.create2DAsync("TeamSlSt_StageInfo", Global.ANCHOR.C, Global.LAYER.N, (prefab) =>
       {
-        TSingleton<ScreenEffectMgr>.ࠚ.clearCreateWall();
+        TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
         if (prefab == null)
           return;
 
@@ -135,7 +135,7 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
     m_difficulty_list.updateListItem();
     if (ui.cmn.CmnChallengeConfirmWindow.instance == null)
     {
-      TSingleton<ScreenEffectMgr>.ࠚ.createWall();
+      TSingleton<ScreenEffectMgr>.instance.createWall();
       // Unlike the other async loads, this callback leaves the create wall to the window, whose
       // open clears it once its animation ends.
       UIMgr.create2DAsync("Cmn_ChallengeConfirmWindow", Global.ANCHOR.C, Global.LAYER.N, (UnityEngine.GameObject confirmWin) =>
@@ -164,32 +164,32 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
 
   public void SelectDifficulty(int bossId, bool selectDifficulty)
   {
-    TSingleton<StageMgr>.ࠚ.SelectBossFromID(bossId);
+    TSingleton<StageMgr>.instance.SelectBossFromID(bossId);
     if( !selectDifficulty )
       return;
 
     // Entry cost depends on the half-item state: full bp_use unless the half item is in use, then
     // bp_use_half.
-    var useBp = (TSingleton<TeamBtMgr>.ࠚ.mplayMode == TeamBtMgr.PLAY_MODE.SOLO) ? TSingleton<StageMgr>.ࠚ.select_boss.bp_use : TSingleton<StageMgr>.ࠚ.select_boss.bp_use_half;
+    var useBp = (TSingleton<TeamBtMgr>.instance.mplayMode == TeamBtMgr.PLAY_MODE.SOLO) ? TSingleton<StageMgr>.instance.select_boss.bp_use : TSingleton<StageMgr>.instance.select_boss.bp_use_half;
 
     // 입장에 필요한 스태미너가 최대보다 크면 입장할 수 없음
-    if (TSingleton<GameMgr>.ࠚ.ihc.bp_max < useBp)
+    if (TSingleton<GameMgr>.instance.ihc.bp_max < useBp)
     {
-      TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(StrTable.getString(215, 500, 14), DialogMgr.ERROR_DIALOG_CB.CLOSE);
+      TSingleton<DialogMgr>.instance.openErrorDialogDefault(StrTable.getString(215, 500, 14), DialogMgr.ERROR_DIALOG_CB.CLOSE);
       return;
     }
 
     // Short on stamina: offer a BP heal item instead of entering. The window is created once and
     // then reused.
-    if ( TSingleton<GameMgr>.ࠚ.ihc.bp < useBp )
+    if ( TSingleton<GameMgr>.instance.ihc.bp < useBp )
     {
       // bp 부족
       if (m_item_use_window == null)
       {
-        TSingleton<ScreenEffectMgr>.ࠚ.createWall();
+        TSingleton<ScreenEffectMgr>.instance.createWall();
         UIMgr.create2DAsync("Cmn_WindowItemUse", Global.ANCHOR.C, Global.LAYER.N, (prefab) =>
         {
-          TSingleton<ScreenEffectMgr>.ࠚ.clearCreateWall();
+          TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
           if (prefab == null)
             return;
 
@@ -206,7 +206,7 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
     else
     {
       // Enough stamina: advance the stage state to entry.
-      TSceneBaseBehaviourSingleton<StageSt>.ࡎ.notifyNext();
+      TSceneBaseBehaviourSingleton<StageSt>.instance.notifyNext();
     }
   }
 
@@ -216,7 +216,7 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
       return;
 
     // 스테이지 리스트로
-    TSceneBaseBehaviourSingleton<StageSt>.ࡎ.notifyBack();
+    TSceneBaseBehaviourSingleton<StageSt>.instance.notifyBack();
   }
 
   void OnOpenStageInfoWindow(TeamBattleBossInfo boss_info)

@@ -206,7 +206,7 @@ public class StageMgr : TSingleton<StageMgr> {
 		StageQuestShowSendData data = new StageQuestShowSendData();
 		data.areaid = this.return_areaid;
 		data.is_solo = (this.IsSoloBattle() ? 1 : 0);
-		proto_cl.ProtoMgr.inb.StageQuestShowSend(data);
+		proto_cl.ProtoMgr.instance.StageQuestShowSend(data);
 	}
 
 	/// <summary>

@@ -24,7 +24,6 @@ public class TMonoBehaviourSingleton<T> : INSMonoBehaviour where T : INSMonoBeha
 	static public T self { get { return instance; } }
 	static public T it { get { return instance; } }
 	static public T Ref { get { return instance; } }
-	static public T jcv { get { return instance; } }
 	static public T getInstance() { return instance; }
 	static public T instance {
 		get{

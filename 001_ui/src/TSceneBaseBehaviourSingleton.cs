@@ -22,7 +22,6 @@ public class TSceneBaseBehaviourSingleton<T> : SceneBaseBehaviour where T : Scen
 	public static T ins { get { return m_instance; } }
 	public static T singleton { get { return m_instance; } }
 	public static T manager { get { return m_instance; } }
-	public static T ࡎ { get { return m_instance; } }
 	public static T getInstance() { return m_instance; }
 	public static T GetInstance() { return m_instance; }
 	public static T Get() { return m_instance; }

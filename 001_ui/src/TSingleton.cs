@@ -29,7 +29,6 @@ public class TSingleton<T> where T : class , new()
 	public static T i { get { return instance; } }
 	public static T self { get { return instance; } }
 	public static T singleton { get { return instance; } }
-	public static T inb { get { return instance; } }
 	public static T Current { get { return instance; } }
 	public static T CurrentInstance { get { return instance; } }
 	public static T InstanceOrCreate { get { return instance; } }
@@ -39,9 +38,6 @@ public class TSingleton<T> where T : class , new()
 	public static T ensuredInstance { get { return instance; } }
 	public static T EnsuredInstance { get { return instance; } }
 	public static T newInstance { get { return instance; } }
-	public static T jcu { get { return instance; } }
-	public static T Ap { get { return instance; } }
-	public static T ࠚ { get { return instance; } }
 	public static T _instance { get { return m_instance; } }
 	public static T instanceIfExists { get { return m_instance; } }
 	public static T ownInstance { get { return m_instance; } }

@@ -107,7 +107,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 				this.m_last_update_time = DateTime.Now;
 
 				// 更新中表示クリア
-				TSingleton<ScreenEffectMgr>.Ap.clearWaitWall();
+				TSingleton<ScreenEffectMgr>.instance.clearWaitWall();
 			}
 		}
 	}
@@ -136,7 +136,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 	// ルーム選択
 	public void notifySelectRoom(int idx) {
 		// インデックス設定
-		if( !TSingleton<TeamBtMgr>.Ap.SetRoomIdx(idx) ) {
+		if( !TSingleton<TeamBtMgr>.instance.SetRoomIdx(idx) ) {
 			// 起こり得ない、部屋一覧の更新が入っているはず
 			return;
 		}
@@ -150,7 +150,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 	// 入室開始
 	public void Open() {
 		//排他処理開始
-		TSingleton<ScreenEffectMgr>.Ap.wall();
+		TSingleton<ScreenEffectMgr>.instance.wall();
 
 		// 開かれているフラグON
 		this.isOpen_ = true;
@@ -165,7 +165,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 		// Only the update button's callback clears the wall set in Open, so the screen stays
 		// blocked until that button finishes opening.
 		this.m_update_btn.Open(delegate {
-			TSingleton<ScreenEffectMgr>.Ap.clearWall();
+			TSingleton<ScreenEffectMgr>.instance.clearWall();
 		});
 
 		// 自動更新
@@ -211,8 +211,8 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 		this.searchDeckId = deckId;
 
 		// 部屋情報を全て削除する
-		sbyte charId = TSingleton<CardMgr>.Ap.select_deck_arthur_type;
-		sbyte deckIndex = TSingleton<CardMgr>.Ap.select_deck_arthur_type_idx;
+		sbyte charId = TSingleton<CardMgr>.instance.select_deck_arthur_type;
+		sbyte deckIndex = TSingleton<CardMgr>.instance.select_deck_arthur_type_idx;
 
 		// The list is emptied first so a refused or pending search never shows rooms from the
 		// previous result.
@@ -223,10 +223,10 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 
 		// deckId 0 means no deck filter; only then is the boss group restriction checked instead.
 		if(deckId != 0) {
-			deckLimitDeckInfo = TSingleton<TeamBtMgr>.Ap.getDeckLimitDeckInfo(deckId, (ARTHUR_TYPE)charId, deckIndex);
+			deckLimitDeckInfo = TSingleton<TeamBtMgr>.instance.getDeckLimitDeckInfo(deckId, (ARTHUR_TYPE)charId, deckIndex);
 			if(deckLimitDeckInfo != null && (deckLimitDeckInfo.is_deck_ok == 0 || deckLimitDeckInfo.is_avatar_ok == 0)) {
 				// 許可されていないデッキ
-				proto.DeckLimitInfo deckLimitInfo = TSingleton<TeamBtMgr>.Ap.getDeckLimitInfo(deckId);
+				proto.DeckLimitInfo deckLimitInfo = TSingleton<TeamBtMgr>.instance.getDeckLimitInfo(deckId);
 				// Without limit info no warning can be built, so the method returns with the list
 				// hidden and the busy flag unchanged.
 				if(deckLimitInfo == null) {
@@ -241,7 +241,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 				return;
 			}
 		} else if(boss_groupid != 0) {
-			if(TSingleton<TeamBtMgr>.Ap.isWarningDeckForDeckLimitBossGroup(boss_groupid, (ARTHUR_TYPE)charId, deckIndex)) {
+			if(TSingleton<TeamBtMgr>.instance.isWarningDeckForDeckLimitBossGroup(boss_groupid, (ARTHUR_TYPE)charId, deckIndex)) {
 				// 許可されていないデッキ
 				this.search_.openDeckLimitWarningWindow(string.Empty, false, false);
 
@@ -283,7 +283,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 		this.m_update_request = true;
 
 		// 更新中に表示
-		TSingleton<ScreenEffectMgr>.Ap.waitWall();
+		TSingleton<ScreenEffectMgr>.instance.waitWall();
 	}
 
 	// 自動部屋割り当て
@@ -295,7 +295,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 		proto.TeamBattleMultiRoomSearchSendData send_data = this.m_side_btn.getSearchData();
 
 		// 通信開始
-		this.search_.RoomShowSend(send_data.pass, send_data.is_rookie, send_data.searchid, send_data.boss_groupid, TSingleton<TeamBtMgr>.Ap.mbossInfo.bossid, true, delegate {
+		this.search_.RoomShowSend(send_data.pass, send_data.is_rookie, send_data.searchid, send_data.boss_groupid, TSingleton<TeamBtMgr>.instance.mbossInfo.bossid, true, delegate {
 			// 排他処理フラグOFF
 			this.m_is_busy = false;
 
@@ -303,7 +303,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 			bool is_exist = false;
 
 			// 取得した値が存在するかチェック
-			var roomData = TSingleton<TeamBtMgr>.Ap.mmultiRoomInfo;
+			var roomData = TSingleton<TeamBtMgr>.instance.mmultiRoomInfo;
 			// Any null level, or an empty room array, reports false to the caller without
 			// selecting a room.
 			if( roomData != null ) {
@@ -316,7 +316,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo> {
 			// 部屋が見つかったか
 			if( is_exist ) {
 				// 選択するルーム設定
-				TSingleton<TeamBtMgr>.Ap.SetRoomIdx(0);
+				TSingleton<TeamBtMgr>.instance.SetRoomIdx(0);
 			}
 
 			// コールバック

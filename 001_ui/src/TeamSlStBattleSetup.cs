@@ -112,10 +112,10 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
 
         // The shared room data is created and loaded once and then reused on later openings
         // instead of being read again.
-        if (null == TSingleton<GameMgr>.ࠚ.TeamSlStBattleRmData)
+        if (null == TSingleton<GameMgr>.instance.TeamSlStBattleRmData)
         {
-            TSingleton<GameMgr>.ࠚ.TeamSlStBattleRmData = new RoomData();
-            TSingleton<GameMgr>.ࠚ.TeamSlStBattleRmData.Load();
+            TSingleton<GameMgr>.instance.TeamSlStBattleRmData = new RoomData();
+            TSingleton<GameMgr>.instance.TeamSlStBattleRmData.Load();
         }
         
         m_open_init = true;
@@ -154,7 +154,7 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
             return;
         }
 
-        m_room_data = TSingleton<GameMgr>.ࠚ.TeamSlStBattleRmData.Clone();
+        m_room_data = TSingleton<GameMgr>.instance.TeamSlStBattleRmData.Clone();
         // Inverted on purpose: SwitchPassword inverts it again, so the stored flag ends up
         // restored while the checkbox sprite and input box get refreshed.
         m_room_data.is_password = ((0 == m_room_data.is_password) ? 1 : 0);
@@ -188,7 +188,7 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
     {
         m_room_data.password = m_password_input.Text;
         m_room_data.Save();
-        TSingleton<GameMgr>.ࠚ.TeamSlStBattleRmData = m_room_data.Clone();
+        TSingleton<GameMgr>.instance.TeamSlStBattleRmData = m_room_data.Clone();
     }
     #endregion
 
@@ -228,9 +228,9 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
         if (obj.Length < MIN_PASS_LEN)
         {
             // エラーダイアログ表示
-            TSingleton<DialogMgr>.ࠚ.openErrorDialog(string.Format(StrTable.getString(StrTable.MAIN_ID.PVP, 0, 30), MIN_PASS_LEN, m_password_input.maxChars), delegate(GameObject a_go)
+            TSingleton<DialogMgr>.instance.openErrorDialog(string.Format(StrTable.getString(StrTable.MAIN_ID.PVP, 0, 30), MIN_PASS_LEN, m_password_input.maxChars), delegate(GameObject a_go)
             {
-                TSingleton<DialogMgr>.ࠚ.onErrorDialogClose(a_go);
+                TSingleton<DialogMgr>.instance.onErrorDialogClose(a_go);
                 m_password_input.InputStart();
             }, null);
         }
@@ -252,9 +252,9 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
         m_open_init = true;
 
         // The matching scene may not exist, so notify it only when it does.
-        if (TSceneBaseBehaviourSingleton<TeamSlPl>.ࡎ != null)
+        if (TSceneBaseBehaviourSingleton<TeamSlPl>.instance != null)
         {
-            TSceneBaseBehaviourSingleton<TeamSlPl>.ࡎ.notifyMatchingClick();
+            TSceneBaseBehaviourSingleton<TeamSlPl>.instance.notifyMatchingClick();
         }
     }
 

@@ -41,7 +41,7 @@ public class TeamSlStDeckLimitCardInfoListItem : ui.common.DynamicListItem
 
         // A hold of 0.3 s or longer over the item opens reward details once, since m_is_over gets
         // cleared.
-        if (TSingleton<InputMgr>.ࠚ.getPressTime() >= 0.3f)
+        if (TSingleton<InputMgr>.instance.getPressTime() >= 0.3f)
         {
             m_is_over = false;
 
@@ -89,7 +89,7 @@ public class TeamSlStDeckLimitCardInfoListItem : ui.common.DynamicListItem
     public override void notifyMouseOver()
     {
         m_is_over = true;
-        m_press_pos = TSingleton<InputMgr>.ࠚ.getLastPos(0);
+        m_press_pos = TSingleton<InputMgr>.instance.getLastPos(0);
     }
 
     /// <summary>
@@ -116,11 +116,11 @@ public class TeamSlStDeckLimitCardInfoListItem : ui.common.DynamicListItem
     {
         base.notifyScroll();
 
-        if (m_is_over && !TSingleton<InputMgr>.ࠚ.isPush())
+        if (m_is_over && !TSingleton<InputMgr>.instance.isPush())
         {
             // A drift of under 10 px (squared distance 100) still counts as a hold; a larger move
             // while released cancels it.
-            if (((TSingleton<InputMgr>.ࠚ.getLastPos(0) - m_press_pos).sqrMagnitude < 100f))
+            if (((TSingleton<InputMgr>.instance.getLastPos(0) - m_press_pos).sqrMagnitude < 100f))
             {
             }
             else

@@ -113,14 +113,14 @@ public class TeamSlStDeckLimitCardInfoWindow : CmnWindowBase
         Open();
         // Added after Open(), and the label update is skipped when boss data is missing.
         m_closeCallback += callback;
-        proto.TeamBattleBossInfo battleInfo = TSingleton<TeamBtMgr>.ࠚ.mbossInfo;
+        proto.TeamBattleBossInfo battleInfo = TSingleton<TeamBtMgr>.instance.mbossInfo;
 
         if (battleInfo == null)
         {
             return;
         }
 
-        proto.TeamBattleBossGroupInfo bossInfo = TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo;
+        proto.TeamBattleBossGroupInfo bossInfo = TSingleton<TeamBtMgr>.instance.mbossGrpInfo;
 
         if (bossInfo == null)
         {
@@ -163,7 +163,7 @@ public class TeamSlStDeckLimitCardInfoWindow : CmnWindowBase
         {
             proto.DeckLimitCardInfo cardInfo = m_cardInfoList[i];
             int cardId = cardInfo.reward.reward_typeid;
-            CardCsvData csvData = TSingleton<CardDataContainer>.ࠚ.getCardCsvData(cardId);
+            CardCsvData csvData = TSingleton<CardDataContainer>.instance.getCardCsvData(cardId);
             if (csvData == null)
             {
                 continue;
@@ -240,31 +240,31 @@ public class TeamSlStDeckLimitCardInfoWindow : CmnWindowBase
         {
             case REWARD_TYPE.CARD:
             case REWARD_TYPE.CARD_STACK:
-                if (TMonoBehaviourSingleton<CardInfoWindow>.jcv == null)
+                if (TMonoBehaviourSingleton<CardInfoWindow>.instance == null)
                 {
                     return;
                 }
 
-                TMonoBehaviourSingleton<CardInfoWindow>.jcv.set(rewardInfo, true);
-                TMonoBehaviourSingleton<CardInfoWindow>.jcv.open(CardInfoWindow.DECIDEBTN_TYPE.HOWTO_SINGLE, false, true, 0, CardInfoWindow.BACKBTN_TYPE.BACK, CardInfoStatus.DISP_TYPE.NONE);
+                TMonoBehaviourSingleton<CardInfoWindow>.instance.set(rewardInfo, true);
+                TMonoBehaviourSingleton<CardInfoWindow>.instance.open(CardInfoWindow.DECIDEBTN_TYPE.HOWTO_SINGLE, false, true, 0, CardInfoWindow.BACKBTN_TYPE.BACK, CardInfoStatus.DISP_TYPE.NONE);
                 break;
 
             case REWARD_TYPE.SPHR:
-                if (TSceneBaseBehaviourSingleton<SphrInfoScene>.ࡎ == null)
+                if (TSceneBaseBehaviourSingleton<SphrInfoScene>.instance == null)
                 {
                     return;
                 }
 
-                TSceneBaseBehaviourSingleton<SphrInfoScene>.ࡎ.Open(rewardInfo, false, true);
+                TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.Open(rewardInfo, false, true);
                 break;
 
             case REWARD_TYPE.BUDDY:
-                if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ == null)
+                if (TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance == null)
                 {
                     return;
                 }
 
-                TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ.Open(rewardInfo, false, true);
+                TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.Open(rewardInfo, false, true);
                 break;
         }
     }

@@ -70,7 +70,7 @@ public class TeamSlStEventBtn : INSMonoBehaviour
         {
 	        //交換がアンロックされていない場合はチュートリアルメッセージを表示する
             case EventType.TRADE:
-                if ((TSingleton<GameMgr>.jcu.NotificationInfo.unlock_feature_flag & 33554432L) == 0)
+                if ((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 33554432L) == 0)
                 {
                     tutorialErrorDialog();
                     return;
@@ -78,7 +78,7 @@ public class TeamSlStEventBtn : INSMonoBehaviour
                 break;
             //ミッションがアンロックされていない場合はチュートリアルメッセージを表示する
             case EventType.MISSION:
-                if ((TSingleton<GameMgr>.jcu.NotificationInfo.unlock_feature_flag & 134217728L) == 0)
+                if ((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 134217728L) == 0)
                 {
                     tutorialErrorDialog();
                     return;
@@ -86,7 +86,7 @@ public class TeamSlStEventBtn : INSMonoBehaviour
                 break;
             //ガチャがアンロックされていない場合はチュートリアルメッセージを表示する
             case EventType.GACHA:
-                if ((TSingleton<GameMgr>.jcu.NotificationInfo.unlock_feature_flag & 1048576L) == 0)
+                if ((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 1048576L) == 0)
                 {
                     tutorialErrorDialog();
                     return;
@@ -100,9 +100,9 @@ public class TeamSlStEventBtn : INSMonoBehaviour
 
         if(eventType != EventType.WEB )
         {
-            var smgr = TSingleton<scene.SimpleSceneMgr>.ࠚ;
+            var smgr = TSingleton<scene.SimpleSceneMgr>.instance;
             var sceneID = smgr.ijn;
-            var boss_id = TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.boss_groupid;
+            var boss_id = TSingleton<TeamBtMgr>.instance.mbossGrpInfo.boss_groupid;
             smgr.push(sceneID, boss_id, 1L, null );
         }
     }
@@ -110,6 +110,6 @@ public class TeamSlStEventBtn : INSMonoBehaviour
     private void tutorialErrorDialog()
     {
         string messageText = StrTable.getString(StrTable.MAIN_ID.MENU, 11, 0);
-        TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(messageText, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+        TSingleton<DialogMgr>.instance.openErrorDialogDefault(messageText, DialogMgr.ERROR_DIALOG_CB.CLOSE);
     }
 }

@@ -34,7 +34,7 @@ public class TeamSlStInfoController : INSMonoBehaviour
     {
         if (!isOpen) return;
 
-        var manager = TSingleton<TeamBtMgr>.ࠚ;
+        var manager = TSingleton<TeamBtMgr>.instance;
 
         if (manager == null) return;
 
@@ -49,8 +49,8 @@ public class TeamSlStInfoController : INSMonoBehaviour
         else return;
 
         // The restriction lookup always uses ili, even when enemyID was taken from ilk.
-        int questID = TSingleton<TeamBtMgr>.ࠚ.mbossIdSelect;
-        var limitInfo = TSingleton<TeamBtMgr>.ࠚ.getDeckLimitInfo(questID);
+        int questID = TSingleton<TeamBtMgr>.instance.mbossIdSelect;
+        var limitInfo = TSingleton<TeamBtMgr>.instance.getDeckLimitInfo(questID);
 
         //デッキ制限の情報が取れない場合
         if(limitInfo == null )
@@ -97,8 +97,8 @@ public class TeamSlStInfoController : INSMonoBehaviour
         enemyID = -1;
         isOpen = true;
 
-        int questID = TSingleton<TeamBtMgr>.ࠚ.mbossIdSelect;
-        var limitInfo = TSingleton<TeamBtMgr>.ࠚ.getDeckLimitInfo(questID);
+        int questID = TSingleton<TeamBtMgr>.instance.mbossIdSelect;
+        var limitInfo = TSingleton<TeamBtMgr>.instance.getDeckLimitInfo(questID);
 
         //デッキ制限の情報が取れない場合
         if (limitInfo == null)
@@ -116,12 +116,12 @@ public class TeamSlStInfoController : INSMonoBehaviour
 
         // Only the first string of each array is used, and a null array leaves that button's
         // command empty so that button hides.
-        if (TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str1 != null) button1 = TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str1[0];
-        if (TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str2 != null) button2 = TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str2[0];
+        if (TSingleton<TeamBtMgr>.instance.mbossGrpInfo.button_str1 != null) button1 = TSingleton<TeamBtMgr>.instance.mbossGrpInfo.button_str1[0];
+        if (TSingleton<TeamBtMgr>.instance.mbossGrpInfo.button_str2 != null) button2 = TSingleton<TeamBtMgr>.instance.mbossGrpInfo.button_str2[0];
 
         // The group opens if either array exists; a missing side gets an empty command and is
         // hidden.
-        if(TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str1 != null || TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.button_str2 != null )
+        if(TSingleton<TeamBtMgr>.instance.mbossGrpInfo.button_str1 != null || TSingleton<TeamBtMgr>.instance.mbossGrpInfo.button_str2 != null )
         {
             if (!event_btn_group.isOpen) event_btn_group.Open();
             event_btn_group.setEvent(button1, button2);

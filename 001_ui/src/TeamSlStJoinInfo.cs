@@ -38,12 +38,12 @@ public class TeamSlStJoinInfo : UI_InOutObject
     {
         if (!isOpen) return;
 
-        var manager = TSingleton<TeamBtMgr>.ࠚ;
+        var manager = TSingleton<TeamBtMgr>.instance;
 
         if (manager == null) return;
 
-        int questID = TSingleton<TeamBtMgr>.ࠚ.mbossIdSelect;
-        var limitInfo = TSingleton<TeamBtMgr>.ࠚ.getDeckLimitInfo(questID);
+        int questID = TSingleton<TeamBtMgr>.instance.mbossIdSelect;
+        var limitInfo = TSingleton<TeamBtMgr>.instance.getDeckLimitInfo(questID);
 
         if (limitInfo == null) return;
 

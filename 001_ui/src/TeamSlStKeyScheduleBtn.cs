@@ -13,7 +13,7 @@ public class TeamSlStKeyScheduleBtn : UI_InOutObject
 
     public void UpdateDisp()
     {
-        TeamBtMgr.BOSS_TYPE type = TSingleton<TeamBtMgr>.ࠚ.mbossType;
+        TeamBtMgr.BOSS_TYPE type = TSingleton<TeamBtMgr>.instance.mbossType;
         if (type == TeamBtMgr.BOSS_TYPE.KEY)
         {
             m_key_btn.SetActive(false);

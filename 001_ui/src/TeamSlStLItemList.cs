@@ -14,7 +14,7 @@ public class TeamSlStLItemList : UI_InOutObject
     {
         // The picker is shown just for the count update and then hidden again.
         Show();
-        m_picker.setItemCount(TSingleton<TeamBtMgr>.ࠚ.mbossList.Count, true);
+        m_picker.setItemCount(TSingleton<TeamBtMgr>.instance.mbossList.Count, true);
         Hide();
     }
 

@@ -52,11 +52,11 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     protected void Start()
     {
-        if (TSingleton<TeamBtMgr>.ࠚ != null )
+        if (TSingleton<TeamBtMgr>.instance != null )
         {
             // Timer text and the base sprite refresh whenever the manager reports boss data
             // updates. OnDestroy removes the handler so it does not reach a destroyed item.
-            TSingleton<TeamBtMgr>.ࠚ.me_boss_data_update_callback += SetRemainingTimeMsg;
+            TSingleton<TeamBtMgr>.instance.me_boss_data_update_callback += SetRemainingTimeMsg;
         }
         if (m_recommend_label != null )
         {
@@ -70,9 +70,9 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     protected override void OnDestroy()
     {
-        if (TSingleton<TeamBtMgr>.ࠚ != null )
+        if (TSingleton<TeamBtMgr>.instance != null )
         {
-            TSingleton<TeamBtMgr>.ࠚ.me_boss_data_update_callback -= SetRemainingTimeMsg;
+            TSingleton<TeamBtMgr>.instance.me_boss_data_update_callback -= SetRemainingTimeMsg;
         }
         base.OnDestroy();
     }
@@ -82,7 +82,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
     {
         if ( isClick)
         {
-            var data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
+            var data = TSingleton<TeamBtMgr>.instance.mbossList[m_index];
 
             //予定の場合は詳細を開かない
             bool isDetail = data.DataType != TeamBtBossData.DATA_TYPE.SCHEDULE;
@@ -92,7 +92,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
                 Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1.0f);
             }
 
-            TSceneBaseBehaviourSingleton<TeamSlSt>.ࡎ.NotifySelectLargeItem(m_index, isDetail);
+            TSceneBaseBehaviourSingleton<TeamSlSt>.instance.NotifySelectLargeItem(m_index, isDetail);
             if (m_admin != null) { m_admin.NotifySelectItem(this); }
             SetBaseSprite();
         }
@@ -107,7 +107,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
         if (isSelectItem())
         {
             //詳細は開かずに選び直した通知
-            TSceneBaseBehaviourSingleton<TeamSlSt>.ࡎ.NotifySelectLargeItem(m_index, false);
+            TSceneBaseBehaviourSingleton<TeamSlSt>.instance.NotifySelectLargeItem(m_index, false);
             if (m_admin != null) { m_admin.NotifySelectItem(this); }
         }
         // 画面外へ流れていたのなら更新する
@@ -119,14 +119,14 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
     //アイテムの更新
     protected override bool updateItem()
     {
-        var manager = TSingleton<TeamBtMgr>.ࠚ;
+        var manager = TSingleton<TeamBtMgr>.instance;
         if (manager == null) return false;
 
         // The item index can run past the list after the data shrinks, so the update is skipped.
         if (manager.mbossList.Count <= m_index) return false;
 
         TeamBtBossData data;
-        data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
+        data = TSingleton<TeamBtMgr>.instance.mbossList[m_index];
 
         switch (data.DataType)
         {
@@ -159,7 +159,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     private void updateNormalItem()
     {
-        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
+        TeamBtBossData data = TSingleton<TeamBtMgr>.instance.mbossList[m_index];
 
         //newアイコン表示判定
         m_new_sprite.enabled = data.IsPlayable;
@@ -186,7 +186,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     private void updateScheduleItem()
     {
-        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
+        TeamBtBossData data = TSingleton<TeamBtMgr>.instance.mbossList[m_index];
 
         //newアイコン非表示
         m_new_sprite.enabled = false;
@@ -216,10 +216,10 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
     protected virtual void Update()
     {
         // ロック状態を定期的に確認する
-        if (TSingleton<TeamBtMgr>.ࠚ == null) { return; }
+        if (TSingleton<TeamBtMgr>.instance == null) { return; }
 
         // Unlike the other methods, this indexes the list without a bounds check.
-        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
+        TeamBtBossData data = TSingleton<TeamBtMgr>.instance.mbossList[m_index];
 
 
         // 状態に違いがあれば再度ロックの表示設定をする
@@ -238,9 +238,9 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     protected void SetBaseSprite()
     {
-        if (TSingleton<TeamBtMgr>.ࠚ == null) { return; }
-        if (TSingleton<TeamBtMgr>.ࠚ.mbossList.Count <= m_index) { return; }
-        TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
+        if (TSingleton<TeamBtMgr>.instance == null) { return; }
+        if (TSingleton<TeamBtMgr>.instance.mbossList.Count <= m_index) { return; }
+        TeamBtBossData data = TSingleton<TeamBtMgr>.instance.mbossList[m_index];
         int atlas_idx = 0;
         int base_type_idx = 0;
         int base_sprite_idx = 0;
@@ -292,7 +292,7 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
             base_sprite_idx = 2;
         }
         // 選ばれた
-        else if (TSingleton<TeamBtMgr>.ࠚ.mbossGrpSelect == m_index)
+        else if (TSingleton<TeamBtMgr>.instance.mbossGrpSelect == m_index)
         {
             base_sprite_idx = 1;
         }
@@ -315,9 +315,9 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
     protected void SetRemainingTimeMsg()
     {
-        if (m_index < TSingleton<TeamBtMgr>.ࠚ.mbossList.Count)
+        if (m_index < TSingleton<TeamBtMgr>.instance.mbossList.Count)
         {
-            TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
+            TeamBtBossData data = TSingleton<TeamBtMgr>.instance.mbossList[m_index];
             // The time label shows only when the boss data flag allows it.
             m_time_label.enabled = data.Limit.IsValid;
             if (m_time_label.enabled)
@@ -348,16 +348,16 @@ public class TeamSlStLItemPickerItem : ui.common.DynamicPickerItem
 
         // The guide sprites also need the quest-guide flag for this item type; schedule entries
         // never show them.
-        if (!TSingleton<QuestGuideMgr>.ࠚ.HasFlag(QuestGuide.Flags.TeamSlStLItemPickerItem)) isGuide = false;
+        if (!TSingleton<QuestGuideMgr>.instance.HasFlag(QuestGuide.Flags.TeamSlStLItemPickerItem)) isGuide = false;
 
         if (TutorialSprites != null) foreach (var sprite in TutorialSprites) sprite.enabled = isGuide;
     }
 
     protected void SetBeginingTimeMsg()
     {
-        if (m_index < TSingleton<TeamBtMgr>.ࠚ.mbossList.Count)
+        if (m_index < TSingleton<TeamBtMgr>.instance.mbossList.Count)
         {
-            TeamBtBossData data = TSingleton<TeamBtMgr>.ࠚ.mbossList[m_index];
+            TeamBtBossData data = TSingleton<TeamBtMgr>.instance.mbossList[m_index];
             //リスト開始時間表示
             m_time_label.text = data.ScheduleDate.ToString("開始日時 MM/dd HH:mm");
 

@@ -25,7 +25,7 @@ public class TeamSlStMItemList : UI_InOutObject
     public bool IsStory(int index)
     {
         int idx = index;
-        var infos = TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo;
+        var infos = TSingleton<TeamBtMgr>.instance.mbossGrpInfo;
         // True when the id at this index belongs to a story rather than a boss.
         return infos.stories == null ? false : Array.Find(infos.stories, story => { return m_sort_list[idx] == story.story_teambattleid; } ) != null;
     }
@@ -40,7 +40,7 @@ public class TeamSlStMItemList : UI_InOutObject
         m_picker.setItemIndex(index, true);
 
         // 代入タイミングはここ以外なし
-        TSingleton<TeamBtMgr>.ࠚ.SetBossSelectBossID(GetID(index));
+        TSingleton<TeamBtMgr>.instance.SetBossSelectBossID(GetID(index));
     }
 
     public void Open(int bossID)
@@ -48,7 +48,7 @@ public class TeamSlStMItemList : UI_InOutObject
         int id = bossID;
 
         // ソート結果を残しておく
-        var infos = TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo;
+        var infos = TSingleton<TeamBtMgr>.instance.mbossGrpInfo;
         m_sort_list.Clear();
         if (infos.bosses != null)
         {
@@ -70,13 +70,13 @@ public class TeamSlStMItemList : UI_InOutObject
         Open(null);
         // リスト数はソート結果を元にかぞえる
         int count = 0;
-        if (TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.bosses != null)
+        if (TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses != null)
         {
-            count += TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.bosses.Length;
+            count += TSingleton<TeamBtMgr>.instance.mbossGrpInfo.bosses.Length;
         }
-        if (TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.stories != null)
+        if (TSingleton<TeamBtMgr>.instance.mbossGrpInfo.stories != null)
         {
-            count += TSingleton<TeamBtMgr>.ࠚ.mbossGrpInfo.stories.Length;
+            count += TSingleton<TeamBtMgr>.instance.mbossGrpInfo.stories.Length;
         }
         // If the id is not in the list, FindIndex returns -1 and that value goes to the picker.
         int index = m_sort_list.FindIndex(sortID => { return id == sortID; } );
@@ -104,7 +104,7 @@ public static class TeamBattleBossInfoExtension
         if (info == null) return false;
         if (info.user_buff_id == null) return false;
         // Locked once the unlock expiry time is at or before the server's current time.
-        if (global::Global.UnixTime.FromUnixTime(info.unlock_expire_time).ToLocalTime() <= TSingleton<SVTime>.ࠚ.GetNow()) return true;
+        if (global::Global.UnixTime.FromUnixTime(info.unlock_expire_time).ToLocalTime() <= TSingleton<SVTime>.instance.GetNow()) return true;
         return false;
     }
 
@@ -114,6 +114,6 @@ public static class TeamBattleBossInfoExtension
         // A null info uses a Unix time of 0, so the span comes out negative.
         if (info == null) expireTime = 0;
         else expireTime = info.unlock_expire_time;
-        return global::Global.UnixTime.FromUnixTime(expireTime).ToLocalTime() - TSingleton<SVTime>.ࠚ.GetNow();
+        return global::Global.UnixTime.FromUnixTime(expireTime).ToLocalTime() - TSingleton<SVTime>.instance.GetNow();
     }
 }

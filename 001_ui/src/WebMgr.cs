@@ -245,7 +245,7 @@ public class WebMgr : TSingleton<WebMgr>
         if ( TSingleton<HttpMgr>.i.isBusy() ){
             return;
         }
-        ProtoMgr proto = ProtoMgr.inb;
+        ProtoMgr proto = ProtoMgr.instance;
         {
             SerialCodeEnterSendData    data     = new SerialCodeEnterSendData();
             data.lineupid       = ( int )values[0];
@@ -279,7 +279,7 @@ public class WebMgr : TSingleton<WebMgr>
         if ( TSingleton<HttpMgr>.i.isBusy() ){
             return;
         }
-        ProtoMgr proto = ProtoMgr.inb;
+        ProtoMgr proto = ProtoMgr.instance;
         {
             InviteCodeEnterSendData    data     = new InviteCodeEnterSendData();
             data.inviteid       = values[0].ToString();
@@ -313,7 +313,7 @@ public class WebMgr : TSingleton<WebMgr>
         if ( TSingleton<HttpMgr>.i.isBusy() ){
             return;
         }
-        ProtoMgr proto = ProtoMgr.inb;
+        ProtoMgr proto = ProtoMgr.instance;
         {
             EventShopShowSendData data = new EventShopShowSendData();
             data.eventid        = ( int )values[0];
@@ -343,7 +343,7 @@ public class WebMgr : TSingleton<WebMgr>
         if ( TSingleton<HttpMgr>.i.isBusy() ){
             return;
         }
-        ProtoMgr proto = ProtoMgr.inb;
+        ProtoMgr proto = ProtoMgr.instance;
         {
             EventShopBuySendData    data     = new EventShopBuySendData();
             data.event_shop_lineupid = ( int )values[0];
@@ -504,7 +504,7 @@ public class WebMgr : TSingleton<WebMgr>
 
             // リクエストを送る
             string str  = msg.Substring( "server_request:".Length );
-            proto_cl.ProtoMgr.inb.WebRequestSend( new WebRequestSendData() {
+            proto_cl.ProtoMgr.instance.WebRequestSend( new WebRequestSendData() {
                 str = str
             } );
             return;
@@ -568,7 +568,7 @@ public class WebMgr : TSingleton<WebMgr>
             SengokuEnbuCollaboPlaySendData data = new SengokuEnbuCollaboPlaySendData();
             data.collaboration_id   = collaboration_id;
             data.is_installed       = is_installed     ? (sbyte)1 : (sbyte)0;
-            proto_cl.ProtoMgr.inb.SengokuEnbuCollaboPlaySend( data );
+            proto_cl.ProtoMgr.instance.SengokuEnbuCollaboPlaySend( data );
 
             return;
         }

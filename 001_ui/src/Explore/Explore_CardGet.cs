@@ -94,12 +94,12 @@ namespace Explore
 		public bool CardGet(int cardId, Action onEnd)
 		{
 			Action callback = onEnd;
-			CardCsvData parambase = TSingleton<CardDataContainer>.ࠚ.getCardCsvData(cardId);
+			CardCsvData parambase = TSingleton<CardDataContainer>.instance.getCardCsvData(cardId);
 			// Effect name built from rarity and limit count with two-digit padding, e.g. rarity 3
 			// and limit 1 give ef_Exp_CardGet03_01.
 			string effectname = string.Format(CARDGET_FX_NAME_FMT, parambase.rarity, parambase.limit_count);
 
-			TSingleton<EffectMgr>.jcu.create2DAsync(effectname
+			TSingleton<EffectMgr>.instance.create2DAsync(effectname
 			                                       , Global.ANCHOR.C
 			                                       , Global.LAYER.N
 			                                       , 0.0f
@@ -130,11 +130,11 @@ namespace Explore
 			{
 			//IN終了
 			case UPDATE_TYPE.In:
-				if(TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ != null)
+				if(TSceneBaseBehaviourSingleton<Explore_StageAction>.instance != null)
 				{
 					// While waiting, the stage action object holds EndCallback, so its next call
 					// moves this cut-in on from Wait to Out.
-					TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ.ࡃ = EndCallback;
+					TSceneBaseBehaviourSingleton<Explore_StageAction>.instance.ࡃ = EndCallback;
 					ChangeUpdate(UPDATE_TYPE.Wait);
 				}
 				else

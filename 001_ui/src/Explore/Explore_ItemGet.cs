@@ -95,7 +95,7 @@ namespace Explore
 			// The effect name does not depend on itemId: padding 1 always gives ef_Exp_ItemGet01.
 			string effectname = string.Format(ITEMGET_FX_NAME_FMT, 1);
 
-			TSingleton<EffectMgr>.jcu.create2DAsync(effectname
+			TSingleton<EffectMgr>.instance.create2DAsync(effectname
 			                                       , Global.ANCHOR.C
 			                                       , Global.LAYER.N
 			                                       , 0.0f
@@ -126,11 +126,11 @@ namespace Explore
 			{
 				//IN終了
 			case UPDATE_TYPE.In:
-				if(TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ != null)
+				if(TSceneBaseBehaviourSingleton<Explore_StageAction>.instance != null)
 				{
 					// While waiting, the stage action object holds EndCallback, so its next call
 					// moves this cut-in on from Wait to Out.
-					TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ.ࡃ = EndCallback;
+					TSceneBaseBehaviourSingleton<Explore_StageAction>.instance.ࡃ = EndCallback;
 					ChangeUpdate(UPDATE_TYPE.Wait);
 				}
 				else

@@ -101,10 +101,10 @@ namespace Explore
 		public bool SphereGet(int sphereId, Action onEnd)
 		{
 			Action callback = onEnd;
-			SphereCsvData parambase = TSingleton<SphereDataContainer>.ࠚ.getData(sphereId);
+			SphereCsvData parambase = TSingleton<SphereDataContainer>.instance.getData(sphereId);
 			string effectname = string.Format(SPHEREGET_FX_NAME_FMT, parambase.rarity, parambase.evo_count);
 			
-			TSingleton<EffectMgr>.jcu.create2DAsync(effectname
+			TSingleton<EffectMgr>.instance.create2DAsync(effectname
 			                                        , Global.ANCHOR.C
 			                                        , Global.LAYER.N
 			                                        , 0.0f
@@ -135,11 +135,11 @@ namespace Explore
 			{
 				//IN終了
 			case UPDATE_TYPE.In:
-				if(TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ != null)
+				if(TSceneBaseBehaviourSingleton<Explore_StageAction>.instance != null)
 				{
 					// While waiting, the stage action object holds EndCallback, so its next call
 					// moves this cut-in on from Wait to Out.
-					TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ.ࡃ = EndCallback;
+					TSceneBaseBehaviourSingleton<Explore_StageAction>.instance.ࡃ = EndCallback;
 					ChangeUpdate(UPDATE_TYPE.Wait);
 				}
 				else

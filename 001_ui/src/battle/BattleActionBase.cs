@@ -86,9 +86,9 @@ namespace battle
             // zero.
             this.m_entry_end_callback_num = 0;
             this.ChangeShowAll();
-            if (TSingleton<BattleActionMgr>.ࠚ != null)
+            if (TSingleton<BattleActionMgr>.instance != null)
             {
-                TSingleton<BattleActionMgr>.ࠚ.OnActionEnd();
+                TSingleton<BattleActionMgr>.instance.OnActionEnd();
             }
             if (this.m_end_callback != null)
             {
@@ -124,11 +124,11 @@ namespace battle
 
         public virtual void Skip()
         {
-            if (TSingleton<BattleActionMgr>.ࠚ != null)
+            if (TSingleton<BattleActionMgr>.instance != null)
             {
                 // Sets the manager-wide skip flag, so later steps check it in OnActionStart and
                 // can end immediately.
-                TSingleton<BattleActionMgr>.ࠚ.EventSkipMode = true;
+                TSingleton<BattleActionMgr>.instance.EventSkipMode = true;
             }
             // Zeroing the count makes the following EndCallback drop to -1 and exit at once.
             this.m_entry_end_callback_num = 0;
@@ -156,7 +156,7 @@ namespace battle
 
         protected void ChangeShowAll()
         {
-            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
             if (model_manage != null)
             {
                 foreach (BATTLE5_MEMBER_TYPE type in this.m_change_hide_list)

@@ -52,7 +52,7 @@ namespace battle
                 BattleCameraManage.CameraInfo info = new BattleCameraManage.CameraInfo();
                 info.type = BattleCameraManage.CAMERA_TYPE.All;
                 info.move_time = 0.5f;
-                BattleManageBase<BattleCameraManage>.ibz.ChangeCamera(info, delegate {
+                BattleManageBase<BattleCameraManage>.instance.ChangeCamera(info, delegate {
                     base.EndCallback();
                 });
             }
@@ -64,7 +64,7 @@ namespace battle
             {
                 return false;
             }
-            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
             if (model_manage == null)
             {
                 return false;

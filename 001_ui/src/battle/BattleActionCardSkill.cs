@@ -46,7 +46,7 @@ namespace battle
             {
                 return false;
             }
-            if (TSingleton<BattleDamageMgr>.ࠚ == null)
+            if (TSingleton<BattleDamageMgr>.instance == null)
             {
                 return false;
             }
@@ -63,7 +63,7 @@ namespace battle
                     actor_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.cmd[0]);
                     target_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.cmd[3]);
                     skill_id = this.m_rescmdgrp.cmd[8];
-                    data = TSingleton<SkillDataContainer>.ࠚ.getPlayerSkillRoleCsvData(skill_id);
+                    data = TSingleton<SkillDataContainer>.instance.getPlayerSkillRoleCsvData(skill_id);
                     break;
 
                 case BATTLE5_RESULT_CMD.HOLD_SKILL:
@@ -71,21 +71,21 @@ namespace battle
                     skill_id = this.m_rescmdgrp.cmd[8];
                     // For a hold skill the same member is both the actor and the target.
                     actor_type = target_type;
-                    data = TSingleton<SkillDataContainer>.ࠚ.getSkillRoleCsvData(skill_id);
+                    data = TSingleton<SkillDataContainer>.instance.getSkillRoleCsvData(skill_id);
                     break;
             }
-            TSingleton<BattleDamageMgr>.ࠚ.setDamageData(actor_type, skill_id, this.m_rescmdgrp);
-            TSingleton<BattleActionMgr>.ࠚ.ActorType = actor_type;
-            TSingleton<BattleActionMgr>.ࠚ.TargetType = target_type;
+            TSingleton<BattleDamageMgr>.instance.setDamageData(actor_type, skill_id, this.m_rescmdgrp);
+            TSingleton<BattleActionMgr>.instance.ActorType = actor_type;
+            TSingleton<BattleActionMgr>.instance.TargetType = target_type;
             // An empty movie name means SettingOther plays no movie.
-            TSingleton<BattleActionMgr>.ࠚ.MovieName = (data != null) ? data.direct.movie_name : string.Empty;
-            string action_tag = TSingleton<BattleActionMgr>.ࠚ.GetActionTag(actor_type);
+            TSingleton<BattleActionMgr>.instance.MovieName = (data != null) ? data.direct.movie_name : string.Empty;
+            string action_tag = TSingleton<BattleActionMgr>.instance.GetActionTag(actor_type);
             if ((data != null) && !string.IsNullOrEmpty(data.direct.playlist_name))
             {
                 has_playlist = true;
                 // Init completes only when the playlist arrives. Until then IsInitWait reports
                 // true.
-                TSingleton<BattleActionMgr>.ࠚ.GetSetPlayList(action_tag, data.direct.playlist_name, delegate (BattleActionMgr.PlayList playlist) {
+                TSingleton<BattleActionMgr>.instance.GetSetPlayList(action_tag, data.direct.playlist_name, delegate (BattleActionMgr.PlayList playlist) {
                     SetPlayList(action_tag, playlist);
                     callback.Invoke();
                 });

@@ -46,26 +46,26 @@ namespace battle
             {
                 return false;
             }
-            if (TSingleton<BattleDamageMgr>.ࠚ == null)
+            if (TSingleton<BattleDamageMgr>.instance == null)
             {
                 return false;
             }
             BATTLE5_MEMBER_TYPE actor_type = BATTLE5_MEMBER_TYPE.ENEMY1;
             BATTLE5_MEMBER_TYPE target_type = BattleDefs.cnvMemberType(this.m_rescmdgrp.cmd[2]);
             int enemy_action_id = this.m_rescmdgrp.cmd[5];
-            SkillRoleCsvData data = TSingleton<SkillDataContainer>.ࠚ.getEnemySkillRoleCsvData(enemy_action_id);
+            SkillRoleCsvData data = TSingleton<SkillDataContainer>.instance.getEnemySkillRoleCsvData(enemy_action_id);
             bool has_playlist = false;
-            TSingleton<BattleDamageMgr>.ࠚ.setDamageData(actor_type, enemy_action_id, this.m_rescmdgrp);
-            TSingleton<BattleActionMgr>.ࠚ.ActorType = actor_type;
-            TSingleton<BattleActionMgr>.ࠚ.TargetType = target_type;
-            TSingleton<BattleActionMgr>.ࠚ.MovieName = (data != null) ? data.direct.movie_name : string.Empty;
-            string action_tag = TSingleton<BattleActionMgr>.ࠚ.GetActionTag(actor_type);
+            TSingleton<BattleDamageMgr>.instance.setDamageData(actor_type, enemy_action_id, this.m_rescmdgrp);
+            TSingleton<BattleActionMgr>.instance.ActorType = actor_type;
+            TSingleton<BattleActionMgr>.instance.TargetType = target_type;
+            TSingleton<BattleActionMgr>.instance.MovieName = (data != null) ? data.direct.movie_name : string.Empty;
+            string action_tag = TSingleton<BattleActionMgr>.instance.GetActionTag(actor_type);
             if ((data != null) && !string.IsNullOrEmpty(data.direct.playlist_name))
             {
                 has_playlist = true;
                 // Init is deferred until the playlist is loaded. Without a playlist name, Init
                 // runs immediately.
-                TSingleton<BattleActionMgr>.ࠚ.GetSetPlayList(action_tag, data.direct.playlist_name, delegate (BattleActionMgr.PlayList playlist) {
+                TSingleton<BattleActionMgr>.instance.GetSetPlayList(action_tag, data.direct.playlist_name, delegate (BattleActionMgr.PlayList playlist) {
                     this.SetPlayList(action_tag, playlist);
                     callback.Invoke();
                 });

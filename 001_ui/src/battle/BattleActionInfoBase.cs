@@ -43,7 +43,7 @@ namespace battle
 
         public override void ForceExit()
         {
-            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
             if (model_manage != null)
             {
                 for (int i = 0; i < this.m_callback_entry_list.Count; i++)
@@ -63,7 +63,7 @@ namespace battle
 
         public override void Cancel()
         {
-            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
             if (model_manage != null)
             {
                 for (int i = 0; i < this.m_callback_entry_list.Count; i++)
@@ -86,7 +86,7 @@ namespace battle
             {
                 return;
             }
-            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
             if (model_manage != null)
             {
                 for (int i = 0; i < this.m_callback_entry_list.Count; i++)
@@ -108,8 +108,8 @@ namespace battle
             this.m_entry_end_callback_num = 0;
             if (this.m_action_info != null)
             {
-                bool is_omit = TSingleton<BattleActionMgr>.ࠚ.IsCallOmit;
-                bool is_event_skip = TSingleton<BattleActionMgr>.ࠚ.EventSkipMode;
+                bool is_omit = TSingleton<BattleActionMgr>.instance.IsCallOmit;
+                bool is_event_skip = TSingleton<BattleActionMgr>.instance.EventSkipMode;
                 // In normal mode, an action flagged not_omit_skip is dropped at once, without
                 // animating.
                 if (!is_omit && this.m_action_info.not_omit_skip)
@@ -146,7 +146,7 @@ namespace battle
             {
                 return false;
             }
-            if (BattleManageBase<BattleCameraManage>.ibz == null)
+            if (BattleManageBase<BattleCameraManage>.instance == null)
             {
                 return false;
             }
@@ -158,7 +158,7 @@ namespace battle
                 {
                     BattleCameraManage.CameraInfo info;
                     // Omit mode uses its own camera setup.
-                    if (TSingleton<BattleActionMgr>.ࠚ.IsCallOmit)
+                    if (TSingleton<BattleActionMgr>.instance.IsCallOmit)
                     {
                         info = this.m_action_info.camera_omit_info;
                     }
@@ -166,7 +166,7 @@ namespace battle
                     {
                         info = this.m_action_info.camera_info;
                     }
-                    if (!BattleManageBase<BattleCameraManage>.ibz.ChangeCamera(info, null))
+                    if (!BattleManageBase<BattleCameraManage>.instance.ChangeCamera(info, null))
                     {
                         return false;
                     }
@@ -180,7 +180,7 @@ namespace battle
             }
             // The action tag is recorded only when the camera step succeeded or the genre is
             // Movie.
-            BattleManageBase<BattleCameraManage>.ibz.BattleEventStr = this.m_action_info.action_tag;
+            BattleManageBase<BattleCameraManage>.instance.BattleEventStr = this.m_action_info.action_tag;
             return true;
         }
 
@@ -194,7 +194,7 @@ namespace battle
             }
             BATTLE5_MEMBER_TYPE none = BATTLE5_MEMBER_TYPE.NONE;
             BattleModelManage.ModelInfo model_info = null;
-            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
             if (model_manage == null)
             {
                 return false;
@@ -255,7 +255,7 @@ namespace battle
                 }
                 case BattleActionMgr.ACTION_GENRE.PlayerOne:
                 {
-                    BATTLE5_MEMBER_TYPE actor_type = TSingleton<BattleActionMgr>.ࠚ.ActorType;
+                    BATTLE5_MEMBER_TYPE actor_type = TSingleton<BattleActionMgr>.instance.ActorType;
                     if (actor_type != BATTLE5_MEMBER_TYPE.NONE)
                     {
                         model_info = model_manage.GetModelInfo(actor_type);
@@ -353,7 +353,7 @@ namespace battle
             {
                 return false;
             }
-            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
             if (model_manage == null)
             {
                 return false;
@@ -407,7 +407,7 @@ namespace battle
                                 }
                             }, new Action(this.EndCallback), 0f, false, ModelCmnAnimData.ANIMATION_TYPE.none);
                         }
-                        BattlePlacementManage placement_manage = BattleManageBase<BattlePlacementManage>.ibz;
+                        BattlePlacementManage placement_manage = BattleManageBase<BattlePlacementManage>.instance;
                         if (placement_manage != null)
                         {
                             BATTLE5_MEMBER_TYPE selfMemberType = BattleDefs.getSelfMemberType();
@@ -415,7 +415,7 @@ namespace battle
                             {
                                 case BattlePlacementManage.PLACEMENT_TYPE.Near:
                                 {
-                                    BATTLE5_MEMBER_TYPE target_type = TSingleton<BattleActionMgr>.ࠚ.TargetType;
+                                    BATTLE5_MEMBER_TYPE target_type = TSingleton<BattleActionMgr>.instance.TargetType;
                                     if (target_type != BATTLE5_MEMBER_TYPE.NONE)
                                     {
                                         // Converts the target into a slot on the placement layout.
@@ -481,10 +481,10 @@ namespace battle
                 {
                     // Uses the movie name published by the skill setup step. If it is empty, the
                     // Movie genre does nothing.
-                    string ibm = TSingleton<BattleActionMgr>.ࠚ.MovieName;
+                    string ibm = TSingleton<BattleActionMgr>.instance.MovieName;
                     if (!string.IsNullOrEmpty(ibm))
                     {
-                        BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+                        BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
                         if (model_manage != null)
                         {
                             for (int i = 0; i < Const.BATTLE5_USER_MAX; i++)
@@ -507,7 +507,7 @@ namespace battle
                         // The movie counts as one pending callback. On failure it is released
                         // without ending, and the zero check in OnActionStart then ends the step.
                         this.m_entry_end_callback_num++;
-                        TSingleton<BattleMgr>.ࠚ.playMovie(ibm, delegate(bool res)
+                        TSingleton<BattleMgr>.instance.playMovie(ibm, delegate(bool res)
                         {
                             if(!res)
                             {

@@ -17,7 +17,6 @@ namespace battle
 		public static T instance{ get{ return m_instance; } }
 		// Other names callers use for the same instance.
 		public static T Instance{ get{ return m_instance; } }
-		public static T ibz{ get{ return m_instance; } }
 
 		protected virtual void Awake() {
 			m_instance = this as T;

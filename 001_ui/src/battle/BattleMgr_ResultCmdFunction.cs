@@ -22,7 +22,7 @@ namespace battle
             switch (cmd.cmd)
             {
                 case BATTLE5_RESULT_CMD.TURN:
-                    BattleParamMgr.inb.turn = cmd[0];
+                    BattleParamMgr.instance.turn = cmd[0];
                     break;
                 default:
                     base.execResultCmd(cmd);
@@ -37,33 +37,33 @@ namespace battle
             switch (m_res_cmd_grp_name)
             {
                 case "battle5_api_pvp_start":
-                    BattleDirectionMgr.inb.notifyBattleStart();
+                    BattleDirectionMgr.instance.notifyBattleStart();
                     break;
                 case "battle5_api_pvp_turn_phase":
-                    BattleParamMgr.inb.notifyTurnPhase();
+                    BattleParamMgr.instance.notifyTurnPhase();
                     // Turn and cost are pulled out of the group before the phase direction starts,
                     // so the UI shows the new turn count and cost. Cost applies only when steps
                     // are enabled.
                     execExtract(BATTLE5_RESULT_CMD.TURN, false, false);
-                    if (BattleParamMgr.inb.enabled_use_step)
+                    if (BattleParamMgr.instance.enabled_use_step)
                     {
                         execExtract(BATTLE5_RESULT_CMD.COST, false, false);
                     }
                     // Result playback pauses until the direction for this phase reports that it is
                     // finished.
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyTurnPhase();
+                    BattleDirectionMgr.instance.notifyTurnPhase();
                     break;
             
                 case "battle5_api_pvp_user_phase":
-                    BattleParamMgr.inb.notifyUserPhase();
+                    BattleParamMgr.instance.notifyUserPhase();
                     // Hand slots are extracted before the deal, and the deal before card costs.
                     // The extraction order follows the order the hand is rebuilt.
                     execExtract(BATTLE5_RESULT_CMD.CARD_HAND_SLOT, true, false);
                     execExtract(BATTLE5_RESULT_CMD.CARD_DEAL, true, false);
                     execExtract(BATTLE5_RESULT_CMD.CARD_COST, true, false);
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyUserPhase();
+                    BattleDirectionMgr.instance.notifyUserPhase();
                     break;
 
                 case "battle5_api_pvp_user_attack":
@@ -71,7 +71,7 @@ namespace battle
                     // direction applies again.
                     m_ignore_wait_direction = false;
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyUserAttack();
+                    BattleDirectionMgr.instance.notifyUserAttack();
                     break;
             }
         }
@@ -84,33 +84,33 @@ namespace battle
             {
                 case "battle5_api_pvp_start":
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyBattleStartEnd();
+                    BattleDirectionMgr.instance.notifyBattleStartEnd();
                     break;
 
                 case "battle5_api_pvp_turn_phase":
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyTurnPhaseEnd();
+                    BattleDirectionMgr.instance.notifyTurnPhaseEnd();
                     break;
 
                 case "battle5_api_pvp_user_phase":
-                    BattleParamMgr.inb.notifyInputStart();
+                    BattleParamMgr.instance.notifyInputStart();
                     // During player input, the wait on direction is ignored so result commands are
                     // not held back while the player chooses cards.
                     m_ignore_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyInputStart();
+                    BattleDirectionMgr.instance.notifyInputStart();
                     break;
 
                 case "battle5_api_pvp_user_attack":
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyUserPhaseEnd();
+                    BattleDirectionMgr.instance.notifyUserPhaseEnd();
                     break;
 
                 case "battle5_api_pvp_member_gameover":
                     // Direction end is signalled only after every pending game-over has been
                     // processed. Otherwise it waits for the remaining ones.
-                    if (BattleParamMgr.inb.getGameOverWaitNum() <= 0)
+                    if (BattleParamMgr.instance.getGameOverWaitNum() <= 0)
                     {
-                        BattleDirectionMgr.inb.notifyDirectionEnd();
+                        BattleDirectionMgr.instance.notifyDirectionEnd();
                     }
                     break;
             }
@@ -119,7 +119,7 @@ namespace battle
         // 演出命令完了処理
         protected override void execDirectionEnd()
         {
-            if (!BattleMgr.inb.m_is_sequence_finish_battle)
+            if (!BattleMgr.instance.m_is_sequence_finish_battle)
             {
                 return;
             }
@@ -127,22 +127,22 @@ namespace battle
             // of the group that just ended.
             if (string.IsNullOrEmpty(m_res_cmd_grp_name))
             {
-                var gameover_members = BattleParamMgr.inb.getGameOverWaitList();
+                var gameover_members = BattleParamMgr.instance.getGameOverWaitList();
 
-                if (BattleParamMgr.inb.is_sequence_end && gameover_members.Length <= 0)
+                if (BattleParamMgr.instance.is_sequence_end && gameover_members.Length <= 0)
                 {
-                    BattleDirectionMgr.inb.notifyBattleEnd();
+                    BattleDirectionMgr.instance.notifyBattleEnd();
                 } else if(gameover_members.Length > 0){
                     // Each pending game-over is handed to the plugin. Play resumes later from the
                     // member_gameover branch using the saved group name.
                     for(int i = 0; i < gameover_members.Length; i++)
                     {
-                        BattlePluginMgr.inb.GameOver(gameover_members[i]);
+                        BattlePluginMgr.instance.GameOver(gameover_members[i]);
                     }
                     m_precontinue_res_cmd_grp_name = m_last_res_cmd_grp_name;
                 } else {
                     // 敗北ルートがある時、gameover2種が発生するため、絞り込む
-                    if (!(BattleParamMgr.inb.battle_end_type == BATTLE_END_TYPE.USER_WIN) && !BattleParamMgr.inb.is_retire)
+                    if (!(BattleParamMgr.instance.battle_end_type == BATTLE_END_TYPE.USER_WIN) && !BattleParamMgr.instance.is_retire)
                     {
                         switch (m_last_res_cmd_grp_name)
                         {
@@ -158,7 +158,7 @@ namespace battle
                                     // The death direction plays even before all game-overs have
                                     // finished.
                                     pnl_api.changePlayerDead();
-                                    if (BattleParamMgr.inb.getGameOverWaitNum() <= 0)
+                                    if (BattleParamMgr.instance.getGameOverWaitNum() <= 0)
                                     {
                                         nextPhase(m_precontinue_res_cmd_grp_name);
                                     }
@@ -175,14 +175,14 @@ namespace battle
             switch (cmd_grp_name)
             {
                 case "battle5_api_pvp_turn_phase":
-                    BattlePluginMgr.inb.UserPhase();
+                    BattlePluginMgr.instance.UserPhase();
                     break;
                 case "battle5_api_pvp_user_attack":
-                    BattlePluginMgr.inb.TurnPhase();
+                    BattlePluginMgr.instance.TurnPhase();
                     break;
                 // An unknown or empty group name falls back to the turn phase.
                 default:
-                    BattlePluginMgr.inb.TurnPhase();
+                    BattlePluginMgr.instance.TurnPhase();
                     break;
             }
         }
@@ -202,31 +202,31 @@ namespace battle
             switch (cmd.cmd)
             {
                 case BATTLE5_RESULT_CMD.TURN:
-                    BattleParamMgr.inb.turn = cmd[0];
+                    BattleParamMgr.instance.turn = cmd[0];
                     break;
 
                 case BATTLE5_RESULT_CMD.END:
-                    BattleParamMgr.inb.setBattleEnd(convBattleEndType(cmd[0]));
+                    BattleParamMgr.instance.setBattleEnd(convBattleEndType(cmd[0]));
                     // The server reports the result from the user side. When the local player is
                     // on the enemy side, win and loss are swapped. Other end types stay as they
                     // are.
                     if (BattleDefs.isEnemyMember(BattleDefs.getSelfMemberType()))
                     {
                         // 自分が敵の場合は反転する
-                        switch (BattleParamMgr.inb.battle_end_type)
+                        switch (BattleParamMgr.instance.battle_end_type)
                         {
                             case BATTLE_END_TYPE.USER_WIN:
-                                BattleParamMgr.inb.setBattleEndType(BATTLE_END_TYPE.ENEMY_WIN);
+                                BattleParamMgr.instance.setBattleEndType(BATTLE_END_TYPE.ENEMY_WIN);
                                 break;
                             case BATTLE_END_TYPE.ENEMY_WIN:
-                                BattleParamMgr.inb.setBattleEndType(BATTLE_END_TYPE.USER_WIN);
+                                BattleParamMgr.instance.setBattleEndType(BATTLE_END_TYPE.USER_WIN);
                                 break;
                         }
                     }
                     break;
 
                 case BATTLE5_RESULT_CMD.RESUME_TURN:
-                    BattleParamMgr.inb.turn = cmd[0];
+                    BattleParamMgr.instance.turn = cmd[0];
                     break;
                 default:
                     base.execResultCmd(cmd);
@@ -241,39 +241,39 @@ namespace battle
             switch (m_res_cmd_grp_name)
             {
                 case "RecvApiGameStart":
-                    BattleDirectionMgr.inb.notifyBattleStart();
+                    BattleDirectionMgr.instance.notifyBattleStart();
                     break;
                 case "RecvApiTurnPhase":
                     // The synchro-wait overlay closes as the server's turn phase arrives, so it is
                     // not left up over the turn direction.
-                    BattleDirectionMgr.inb.notifyCloseSynchroWait();
-                    BattleParamMgr.inb.notifyTurnPhase();
+                    BattleDirectionMgr.instance.notifyCloseSynchroWait();
+                    BattleParamMgr.instance.notifyTurnPhase();
                     execExtract(BATTLE5_RESULT_CMD.TURN, false, false);
-                    if (BattleParamMgr.inb.enabled_use_step)
+                    if (BattleParamMgr.instance.enabled_use_step)
                     {
                         execExtract(BATTLE5_RESULT_CMD.COST, false, false);
                     }
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyTurnPhase();
+                    BattleDirectionMgr.instance.notifyTurnPhase();
                     break;
 
                 case "RecvApiUserPhase":
-                    BattleParamMgr.inb.notifyUserPhase();
+                    BattleParamMgr.instance.notifyUserPhase();
                     execExtract(BATTLE5_RESULT_CMD.CARD_HAND_SLOT, true, false);
                     execExtract(BATTLE5_RESULT_CMD.CARD_DEAL, true, false);
                     execExtract(BATTLE5_RESULT_CMD.CARD_COST, true, false);
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyUserPhase();
+                    BattleDirectionMgr.instance.notifyUserPhase();
                     break;
 
                 case "RecvApiCardPlayPlanR":
-                    BattleParamMgr.inb.notifyCardPlayPlan();
+                    BattleParamMgr.instance.notifyCardPlayPlan();
                     break;
                     
                 case "RecvApiUserAttack":
                     m_ignore_wait_direction = false;
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyUserAttack();
+                    BattleDirectionMgr.instance.notifyUserAttack();
                     break;
             }
         }
@@ -286,26 +286,26 @@ namespace battle
             {
                 case "RecvApiGameStart":
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyBattleStartEnd();
+                    BattleDirectionMgr.instance.notifyBattleStartEnd();
                     break;
 
                 case "RecvApiTurnPhase":
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyTurnPhaseEnd();
+                    BattleDirectionMgr.instance.notifyTurnPhaseEnd();
                     break;
 
                 case "RecvApiUserPhase":
-                    BattleParamMgr.inb.notifyInputStart();
+                    BattleParamMgr.instance.notifyInputStart();
                     m_ignore_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyInputStart();
+                    BattleDirectionMgr.instance.notifyInputStart();
                     break;
 
                 case "RecvApiUserAttack":
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyUserPhaseEnd();
+                    BattleDirectionMgr.instance.notifyUserPhaseEnd();
                     break;
                 case "RecvApiGameEnd":
-                    BattleResultCmdMgr.inb.notifyDirectionEnd();
+                    BattleResultCmdMgr.instance.notifyDirectionEnd();
                     break;
             }
         }
@@ -313,19 +313,19 @@ namespace battle
         // 演出命令完了処理
         protected override void execDirectionEnd()
         {
-            if (!BattleMgr.inb.m_is_sequence_finish_battle)
+            if (!BattleMgr.instance.m_is_sequence_finish_battle)
             {
                 return;
             }
             if (string.IsNullOrEmpty(m_res_cmd_grp_name))
             {
-                var member_typelist = BattleParamMgr.inb.getGameOverWaitList();
-                if (BattleParamMgr.inb.is_sequence_end && member_typelist.Length <= 0)
+                var member_typelist = BattleParamMgr.instance.getGameOverWaitList();
+                if (BattleParamMgr.instance.is_sequence_end && member_typelist.Length <= 0)
                 {
-                    BattleDirectionMgr.inb.notifyBattleEnd();
+                    BattleDirectionMgr.instance.notifyBattleEnd();
                 }
 
-                if (!(BattleParamMgr.inb.battle_end_type == BATTLE_END_TYPE.USER_WIN))
+                if (!(BattleParamMgr.instance.battle_end_type == BATTLE_END_TYPE.USER_WIN))
                 {
                     ui.battle.ArthurPanelSet pnl_api = ui.battle.ArthurPanelSet.instance;
                     pnl_api.changePlayerDead();
@@ -335,11 +335,11 @@ namespace battle
                 switch (m_last_res_cmd_grp_name)
                 {
                     case "RecvApiTurnPhase":
-                        PvPsvMgr.inb.SendTurnPhaseFinish();
+                        PvPsvMgr.instance.SendTurnPhaseFinish();
                         break;
 
                     case "RecvApiUserAttack":
-                        PvPsvMgr.inb.SendUserAttackFinish();
+                        PvPsvMgr.instance.SendUserAttackFinish();
                         break;
                 }
             }
@@ -361,7 +361,7 @@ namespace battle
 
         protected override BATTLE_END convBattleEndType(int value)
         {
-            return PvPsvMgr.inb.convBattleEndType((BATTLE_END)value);
+            return PvPsvMgr.instance.convBattleEndType((BATTLE_END)value);
         }
     }
 
@@ -375,14 +375,14 @@ namespace battle
             {
                 case "RecvGimmickAttackPhase":
                     m_wait_direction = true;
-                    BattleDirectionMgr.inb.notifyGimmickPhase();
+                    BattleDirectionMgr.instance.notifyGimmickPhase();
                     break;
 
                 case "RecvApiGimmickSkillExec":
                     break;
 
                 case "RecvGimmickAttackPhaseEnd":
-                    BattleDirectionMgr.inb.notifyGimmickPhaseEnd();
+                    BattleDirectionMgr.instance.notifyGimmickPhaseEnd();
                     break;
             }
         }
@@ -402,8 +402,8 @@ namespace battle
                 case "RecvGimmickAttackPhaseEnd":
                     // The server manager may be missing. In that case the finish notice is skipped
                     // without an error.
-                    if(BattlesvMgr.inb == null) { break; }
-                    BattlesvMgr.inb.server.SendGimmickAttackPhaseFinish();
+                    if(BattlesvMgr.instance == null) { break; }
+                    BattlesvMgr.instance.server.SendGimmickAttackPhaseFinish();
                     break;
             }
         }
@@ -411,7 +411,7 @@ namespace battle
         // 演出命令完了処理
         protected override void execDirectionEnd()
         {
-            if (!BattleMgr.inb.m_is_sequence_finish_battle)
+            if (!BattleMgr.instance.m_is_sequence_finish_battle)
             {
                 return;
             }
@@ -426,15 +426,15 @@ namespace battle
             switch (m_last_res_cmd_grp_name)
             {
                 case "RecvApiTurnPhase":
-                    if(BattlesvMgr.inb == null) { break; }
-                    if(BattlesvMgr.inb.m_gimmick_preview == null) { break; }
-                    BattleDirectionMgr.inb.notifyGimmickPreview();
+                    if(BattlesvMgr.instance == null) { break; }
+                    if(BattlesvMgr.instance.m_gimmick_preview == null) { break; }
+                    BattleDirectionMgr.instance.notifyGimmickPreview();
                     return;
 
                 case "RecvApiUserAttack":
-                    if(BattlesvMgr.inb == null) { break; }
-                    if(BattlesvMgr.inb.m_gimmick_fix == null) { break; }
-                    BattleDirectionMgr.inb.notifyGimmickFix();
+                    if(BattlesvMgr.instance == null) { break; }
+                    if(BattlesvMgr.instance.m_gimmick_fix == null) { break; }
+                    BattleDirectionMgr.instance.notifyGimmickFix();
                     return;
 
                 case "RecvGimmickAttackPhase":

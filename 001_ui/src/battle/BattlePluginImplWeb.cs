@@ -71,7 +71,7 @@ namespace battle
 			commandQueue.SetCallbackFinishAll(null);
 			// This clears the handler that GetBattleAPISyncCallback would otherwise capture and
 			// restore.
-			ProtoMgr.inb.responseCallback = null;
+			ProtoMgr.instance.responseCallback = null;
 
 			if (native != null)
 			{
@@ -84,7 +84,7 @@ namespace battle
 		{
 			get
 			{
-				var storyBattle = TSingleton<StoryMgr>.ࠚ != null ? TSingleton<StoryMgr>.ࠚ.BattleCsvData : null;
+				var storyBattle = TSingleton<StoryMgr>.instance != null ? TSingleton<StoryMgr>.instance.BattleCsvData : null;
 				return storyBattle != null && storyBattle.is_tutorial;
 			}
 		}
@@ -220,7 +220,7 @@ namespace battle
 				return;
 			}
 
-			var enemyType = TSingleton<BattleMgr>.ࠚ.battleFunction.getEnemyType();
+			var enemyType = TSingleton<BattleMgr>.instance.battleFunction.getEnemyType();
 			var command = GetBattleAPICommand(BATTLE_PROTO_API.START, enemyType);
 
 			SendBattleAPIAsync(command, callback);
@@ -745,17 +745,17 @@ namespace battle
 
 		private void OnComebackResult()
 		{
-			TSingleton<BattleDirectionMgr>.jcu.notifyComebackResult();
+			TSingleton<BattleDirectionMgr>.instance.notifyComebackResult();
 		}
 
 		private void OnComeback(int primaryValue, int secondaryValue, string response)
 		{
-			TSingleton<BattleMgr>.jcu.battleFunction.BattleIdx = primaryValue;
-			TSingleton<BattleMgr>.jcu.battleFunction.setProgress(secondaryValue);
+			TSingleton<BattleMgr>.instance.battleFunction.BattleIdx = primaryValue;
+			TSingleton<BattleMgr>.instance.battleFunction.setProgress(secondaryValue);
 
-			TSingleton<BattleResultCmdMgr>.jcu.notifyRoomComeback();
-			TSingleton<BattleResultCmdMgr>.jcu.onRecvAdd("RecvRoomComeback", response, false, false, false);
-			TSingleton<BattleDirectionMgr>.jcu.notifyRoomComeback();
+			TSingleton<BattleResultCmdMgr>.instance.notifyRoomComeback();
+			TSingleton<BattleResultCmdMgr>.instance.onRecvAdd("RecvRoomComeback", response, false, false, false);
+			TSingleton<BattleDirectionMgr>.instance.notifyRoomComeback();
 		}
 		#endregion
 
@@ -791,14 +791,14 @@ namespace battle
 			command.cmd = commandText;
 			command.mode = (int)battleMode;
 
-			ProtoMgr.inb.isSync = true;
+			ProtoMgr.instance.isSync = true;
 
-			ProtoMgr.inb.EnableRetry();
+			ProtoMgr.instance.EnableRetry();
 
 			// 既定のコールバック指定を退避し、強制的にコールバック先を固定する
-			ProtoMgr.inb.responseCallback = GetBattleAPISyncCallback(callback);
+			ProtoMgr.instance.responseCallback = GetBattleAPISyncCallback(callback);
 
-			ProtoMgr.inb.LibbattleParamSend(command);
+			ProtoMgr.instance.LibbattleParamSend(command);
 		}
 
 		/// <summary>
@@ -809,20 +809,20 @@ namespace battle
 			var callback = resultCallback;
 			// With no existing handler there is nothing to restore, so the result callback is
 			// wrapped directly. A null resultCallback leaves the handler null.
-			if (ProtoMgr.inb.responseCallback == null)
+			if (ProtoMgr.instance.responseCallback == null)
 			{
 				return callback != null ? delegate (string response, bool result) { callback(response); } : (Action<string, bool>)null;
 			}
 
 			// The handler in place at call time is captured here and put back when the response
 			// arrives. Later responses then reach their usual handler again.
-			var pushCallback = ProtoMgr.inb.responseCallback;
+			var pushCallback = ProtoMgr.instance.responseCallback;
 			return delegate (string response, bool result)
 			{
 				// The previous handler is restored before callback runs. Reversing this order
 				// would let a send made inside callback capture the temporary handler instead of
 				// the original one.
-				ProtoMgr.inb.responseCallback = pushCallback;
+				ProtoMgr.instance.responseCallback = pushCallback;
 				callback(response);
 			};
 		}

@@ -216,7 +216,7 @@ namespace battle
 				string attach_node = info.attach_name;
 				bool is_active = (setting_type == SettingType.Explore) ? info.explore_active : info.is_active;
 
-				ServiceLocator<FileLoader>.jct.loadAsync(load_path, (path, obj) =>
+				ServiceLocator<FileLoader>.instance.loadAsync(load_path, (path, obj) =>
 				{
 					// Without idl the loaded object is skipped but still counted, so the end
 					// callback still runs.

@@ -96,7 +96,7 @@ namespace battle
 
 				// The map is added whatever the filter load returns; a null filter object just
 				// yields no filter.
-				ServiceLocator<FileLoader>.jct.loadAsync(filter_path, (filter_name, filter_obj) =>
+				ServiceLocator<FileLoader>.instance.loadAsync(filter_path, (filter_name, filter_obj) =>
 				{
 					var model = new FieldMapModel();
 					model.Initialize(map_id, obj, filter_obj);
@@ -119,13 +119,13 @@ namespace battle
 
 			// With no file loader registered the caller still gets a null callback instead of
 			// waiting forever.
-			if (ServiceLocator<FileLoader>.jct == null)
+			if (ServiceLocator<FileLoader>.instance == null)
 			{
 				if (callback != null) { callback(null); }
 				return;
 			}
 
-			ServiceLocator<FileLoader>.jct.loadAsync(path, (name, obj) =>
+			ServiceLocator<FileLoader>.instance.loadAsync(path, (name, obj) =>
 			{
 				if (callback != null) { callback(obj); }
 			}, this, 0, false);

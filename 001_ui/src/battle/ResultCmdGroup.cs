@@ -186,12 +186,12 @@ namespace battle
 				return true;
 			case "RecvApiCardPlayR":
 			{
-				bool noBattleMgr = TSingleton<BattleMgr>.ࠚ == null;
+				bool noBattleMgr = TSingleton<BattleMgr>.instance == null;
 				if (noBattleMgr)
 				{
 					return false;
 				}
-				BATTLE5_MODE mode = TSingleton<BattleMgr>.ࠚ.battleMode;
+				BATTLE5_MODE mode = TSingleton<BattleMgr>.instance.battleMode;
 				bool isPvpOnline = mode == BATTLE5_MODE.PVP_ONLINE;
 				if (isPvpOnline)
 				{

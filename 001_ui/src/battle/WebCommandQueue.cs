@@ -57,7 +57,7 @@ namespace battle
 		/// this queue's own state.
 		/// </summary>
 		private bool IsWaitingCommand() {
-			return proto_cl.ProtoMgr.inb.responseCallback != null;
+			return proto_cl.ProtoMgr.instance.responseCallback != null;
 		}
 
 		private void ExecuteCommand(Command cmd) {
@@ -127,13 +127,13 @@ namespace battle
 				data.cmd = this.command;
 				// Only parameter sends turn on the generic retry; team, story and PvP sends supply
 				// their own retry payload instead.
-				proto_cl.ProtoMgr.inb.EnableRetry();
-				proto_cl.ProtoMgr.inb.responseCallback = (string arg1, bool arg2) => {
+				proto_cl.ProtoMgr.instance.EnableRetry();
+				proto_cl.ProtoMgr.instance.responseCallback = (string arg1, bool arg2) => {
 					if(arg1 == null) { Dbg.LogError("Invalid response."); }
 					if(callback != null) callback(arg1);
 					if(callbackAfter != null) callbackAfter();
 				};
-				proto_cl.ProtoMgr.inb.LibbattleParamSend(data);
+				proto_cl.ProtoMgr.instance.LibbattleParamSend(data);
 			}
 
 			private void SendTeamSolo(System.Action callbackAfter, RecoverableErrorCalback recoverableErrorCb){
@@ -142,22 +142,22 @@ namespace battle
 				data.cmd = this.command;
 				// The retry payload is produced lazily from the same data object, with is_retry
 				// set to 1.
-				proto_cl.ProtoMgr.inb.getRetryData = () => GetRetryData(data);
-				proto_cl.ProtoMgr.inb.responseCallback = (string arg1, bool arg2) => {
+				proto_cl.ProtoMgr.instance.getRetryData = () => GetRetryData(data);
+				proto_cl.ProtoMgr.instance.responseCallback = (string arg1, bool arg2) => {
 					OnReceiveBattle (arg1, arg2, callbackAfter, recoverableErrorCb);
 				};
-				proto_cl.ProtoMgr.inb.LibbattleTeamBattleSend(data);
+				proto_cl.ProtoMgr.instance.LibbattleTeamBattleSend(data);
 			}
 
 			private void SendPvPSolo(System.Action callbackAfter, RecoverableErrorCalback recoverableErrorCb){
 				LockBattleDirectionWait();
 				var data = new proto.LibbattlePvpSendData();
 				data.cmd = this.command;
-				proto_cl.ProtoMgr.inb.getRetryData = () => GetRetryData(data);
-				proto_cl.ProtoMgr.inb.responseCallback = (string arg1, bool arg2) => {
+				proto_cl.ProtoMgr.instance.getRetryData = () => GetRetryData(data);
+				proto_cl.ProtoMgr.instance.responseCallback = (string arg1, bool arg2) => {
 					OnReceiveBattle (arg1, arg2, callbackAfter, recoverableErrorCb);
 				};
-				proto_cl.ProtoMgr.inb.LibbattlePvpSend(data);
+				proto_cl.ProtoMgr.instance.LibbattlePvpSend(data);
 			}
 
 			private void OnReceiveBattle(string arg1, bool hasRecoverableError, System.Action callbackAfter, RecoverableErrorCalback recoverableErrorCb) {

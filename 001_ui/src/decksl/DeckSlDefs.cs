@@ -6,21 +6,21 @@ namespace decksl
 		public static bool isOpenType( OpenType mode )
 		{
 			// False while no DeckSl instance exists.
-			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ == null ){
+			if( TSceneBaseBehaviourSingleton<DeckSl>.instance == null ){
 				return false;
 			}
 			else{
-				return mode == TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioo ? true : false;
+				return mode == TSceneBaseBehaviourSingleton<DeckSl>.instance.ioo ? true : false;
 			}
 		}
 
 		public static bool isDisplay( DISPLAY disp )
 		{
-			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ == null ){
+			if( TSceneBaseBehaviourSingleton<DeckSl>.instance == null ){
 				return false;
 			}
 			else{
-				return disp == TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq ? true : false;
+				return disp == TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq ? true : false;
 			}
 		}
 	}

@@ -47,7 +47,7 @@ namespace fusion
 			wk.add_container_uniqids = addContainerUniqids;
 			wk.add_cardids = addCardids;
 
-			ProtoMgr.inb.CardFusion2Send(wk);
+			ProtoMgr.instance.CardFusion2Send(wk);
 		}
 		// フュージョン	球の経験値強化
 		public static void SphereExpFusionSend( long baseUniqid, SphrFusionInput[] add_inputs )
@@ -55,7 +55,7 @@ namespace fusion
 			SphrFusion2SendData wk = new SphrFusion2SendData();
 			wk.base_uniqid = baseUniqid;
 			wk.add_inputs = add_inputs;
-			ProtoMgr.inb.SphrFusion2Send(wk);
+			ProtoMgr.instance.SphrFusion2Send(wk);
 		}
 		// フュージョン	あくまAIの経験値強化
 		public static void BuddyExpFusionSend( long baseUniqid, BuddyFusionInput[] add_inputs )
@@ -63,7 +63,7 @@ namespace fusion
 			BuddyFusionSendData wk = new BuddyFusionSendData();
 			wk.base_uniqid = baseUniqid;
 			wk.add_inputs = add_inputs;
-			ProtoMgr.inb.BuddyFusionSend( wk );
+			ProtoMgr.instance.BuddyFusionSend( wk );
 		}
 		public static void OnExpFusionReceive( CardFusion2ReceiveData res, CommonReceiveData commonData )
 		{
@@ -102,7 +102,7 @@ namespace fusion
 			wk.add_uniqids = addUniqids;
 			wk.add_container_uniqids = addContainerUniqids;
 			wk.add_cardids = addCardids;
-			ProtoMgr.inb.CardEvolutionSend(wk);
+			ProtoMgr.instance.CardEvolutionSend(wk);
 		}
 		// 球進化
 		public static void SphrEvoFusionSend( long base_uniqid, long add_uniqid, int add_cardid )
@@ -115,7 +115,7 @@ namespace fusion
 			if( add_uniqid == 0L )
 				wk.add_cardid = add_cardid;
 
-			ProtoMgr.inb.SphrEvolutionSend( wk );
+			ProtoMgr.instance.SphrEvolutionSend( wk );
 		}
 		public static void BuddyEvoFusionSend( long base_uniqid, long add_buddy_uniqid, int add_cardid )
 		{
@@ -127,7 +127,7 @@ namespace fusion
 			if( add_buddy_uniqid == 0L )
 				wk.add_cardid = add_cardid;
 			
-			ProtoMgr.inb.BuddyEvolutionSend( wk );
+			ProtoMgr.instance.BuddyEvolutionSend( wk );
 		}
 		public static void OnEvoFusionReceive( CardEvolutionReceiveData response, CommonReceiveData commonData )
 		{

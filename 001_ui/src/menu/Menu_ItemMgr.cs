@@ -62,7 +62,7 @@ namespace menu
 			{
 				menuItem.Mgr = this;
 			}
-			HomeEventInfo homeEventInfo = TSingleton<EventPageMgr>.jcu.CurrentEventInfo;
+			HomeEventInfo homeEventInfo = TSingleton<EventPageMgr>.instance.CurrentEventInfo;
 			SetEventObj(homeEventInfo);
 		}
 
@@ -95,9 +95,9 @@ namespace menu
 					Menu_Item item = m_items[(int)open_item];
 					SelectItem(item);
 				}
-				else if (m_select_item_idx == ITEM.sizeof_ITEM && TSingleton<GameMgr>.ࠚ.LastSelectedItem.item != ITEM.sizeof_ITEM)
+				else if (m_select_item_idx == ITEM.sizeof_ITEM && TSingleton<GameMgr>.instance.LastSelectedItem.item != ITEM.sizeof_ITEM)
 				{
-					Menu_Item menuItem = m_items[(int)TSingleton<GameMgr>.ࠚ.LastSelectedItem.item];
+					Menu_Item menuItem = m_items[(int)TSingleton<GameMgr>.instance.LastSelectedItem.item];
 					menuItem.FirstStart();
 					SelectItem(menuItem);
 				}
@@ -113,7 +113,7 @@ namespace menu
 				// time the sound manager is still initializing or after the event has expired.
 				if (m_select_item_idx != ITEM.Home)
 				{
-					if (ServiceLocator<SoundMgr>.instanceNoCreate != null && ServiceLocator<SoundMgr>.instanceNoCreate.isStandBy() && TSingleton<EventPageMgr>.ࠚ.CurrentEventInfo != null && HomeEventInfoEx.StillValid(TSingleton<EventPageMgr>.ࠚ.CurrentEventInfo) && m_eventSub_btn.animation_state != UI_InOut.ANIMATION.In)
+					if (ServiceLocator<SoundMgr>.instanceNoCreate != null && ServiceLocator<SoundMgr>.instanceNoCreate.isStandBy() && TSingleton<EventPageMgr>.instance.CurrentEventInfo != null && HomeEventInfoEx.StillValid(TSingleton<EventPageMgr>.instance.CurrentEventInfo) && m_eventSub_btn.animation_state != UI_InOut.ANIMATION.In)
 					{
 						m_eventSub_btn.ChangeInOut(UI_InOut.ANIMATION.In);
 					}
@@ -154,7 +154,7 @@ namespace menu
 		{
 			if (info != null)
 			{
-				if (HomeEventInfoEx.StillValid(info) && (TSingleton<GameMgr>.ࠚ.NotificationInfo.unlock_feature_flag & 8192) != 0)
+				if (HomeEventInfoEx.StillValid(info) && (TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 8192) != 0)
 				{
 					// The banner arrives asynchronously, so the buttons switch before the texture
 					// is set.
@@ -237,11 +237,11 @@ namespace menu
 				// home.
 				if (m_select_item_idx == ITEM.Home)
 				{
-					TSingleton<GameMgr>.ࠚ.LastSelectedItem.item = ITEM.sizeof_ITEM;
+					TSingleton<GameMgr>.instance.LastSelectedItem.item = ITEM.sizeof_ITEM;
 				}
 				else
 				{
-					TSingleton<GameMgr>.ࠚ.LastSelectedItem.item = m_select_item_idx;
+					TSingleton<GameMgr>.instance.LastSelectedItem.item = m_select_item_idx;
 				}
 			}
 		}

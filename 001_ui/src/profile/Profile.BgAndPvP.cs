@@ -287,7 +287,6 @@ public class TPvPStSingleton<T> : PvPSt where T : PvPSt
 	protected static T m_instance;
 
 	public static T Instance => TPvPStSingleton<T>.m_instance;
-	public static T iqt => TPvPStSingleton<T>.m_instance;
 
 	protected override void Awake()
 	{

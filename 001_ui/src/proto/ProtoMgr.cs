@@ -17,7 +17,6 @@ namespace proto_cl
 				return m_instance;
 			}
 		}
-		public static ProtoMgr inb { get { return instance; } }
 
 		/// <summary>The next request runs without the network error dialog (its errors reach the reply handler).</summary>
 		public bool isSilent;

@@ -51,7 +51,7 @@ namespace ui.battle
 		{ 
 			get
 			{ 
-				global::battle.MemberData	member_data	= TSingleton<global::battle.BattleParamMgr>.ࠚ.getPlayerMemberData();
+				global::battle.MemberData	member_data	= TSingleton<global::battle.BattleParamMgr>.instance.getPlayerMemberData();
 				global::battle.DeckData.BuddyBattleData tmp = member_data.arthur.deck_data.getBuddyBattleData( BATTLE5_BUDDY_TYPE.BUDDY1 );
 				return (tmp != null) ? tmp.csvdata : null;
 			} 
@@ -62,7 +62,7 @@ namespace ui.battle
 				if (isEmpty ())
 					return null;
 
-				global::battle.MemberData data = TSingleton<global::battle.BattleParamMgr>.ࠚ.getPlayerMemberData ();
+				global::battle.MemberData data = TSingleton<global::battle.BattleParamMgr>.instance.getPlayerMemberData ();
 				return data.arthur.deck_data.getBurstSkillCsvData (BATTLE5_BUDDY_TYPE.BUDDY1, skill_slot);
 			}
 		}
@@ -150,7 +150,7 @@ namespace ui.battle
 		// データを更新する
 		public void			update()
 		{
-			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.ࠚ.getPlayerMemberData()  ;
+			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.instance.getPlayerMemberData()  ;
 			global::battle.HandsData.BuddySlot.BUDDY.Skill	skill		= null;
 			bool										is_empty	= true;
 
@@ -231,7 +231,7 @@ namespace ui.battle
 
 		public void	updateSelect()
 		{
-			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.ࠚ.getPlayerMemberData()  ;
+			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.instance.getPlayerMemberData()  ;
 			global::battle.HandsData.BuddySlot.BUDDY.Skill	skill		= null;
 
 			if ( ! isEmpty() )
@@ -251,7 +251,7 @@ namespace ui.battle
 
 		public void decide()
 		{
-			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.ࠚ.getPlayerMemberData()  ;
+			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.instance.getPlayerMemberData()  ;
 
 			// Stores the selection in the hand data, then shows the selection effect; cancel does
 			// the reverse.
@@ -262,7 +262,7 @@ namespace ui.battle
 
 		public void cancel()
 		{
-			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.ࠚ.getPlayerMemberData()  ;
+			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.instance.getPlayerMemberData()  ;
 
 			member_data.arthur.hands_data.setBurstSkillSelect( false , skill_slot , BATTLE5_BUDDY_TYPE.BUDDY1 );
             Sound.onShotSE( Sound.SE_ID.BUTTON_DECIDE00 , 1.0f );
@@ -276,23 +276,23 @@ namespace ui.battle
 		/// </summary>
 		public void showSkillInfo( bool is_show )
 		{
-			if ( TSingleton<SkillInfoPanelMgr>.ࠚ == null )	return;
+			if ( TSingleton<SkillInfoPanelMgr>.instance == null )	return;
 
-			TSingleton<SkillInfoPanelMgr>.ࠚ.setFromBurstSkill( this );
+			TSingleton<SkillInfoPanelMgr>.instance.setFromBurstSkill( this );
 
 			if ( is_show )
 			{
 				// m_skillinfo_pos is set while the panel sits under this button, so the offset is
 				// relative to the button. Only after that is the panel moved under the left-top
 				// anchor and corrected; keep this order.
-				TSingleton<SkillInfoPanelMgr>.ࠚ.initPos();
-				TSingleton<SkillInfoPanelMgr>.ࠚ.setTransform( transform , true , true );
-				TSingleton<SkillInfoPanelMgr>.ࠚ.setLocalPos( m_skillinfo_pos );
-				TSingleton<SkillInfoPanelMgr>.ࠚ.setTransform( Global.getAnchor( Global.ANCHOR.LT ).transform , false , true );
-				TSingleton<SkillInfoPanelMgr>.ࠚ.addRevisePos();
+				TSingleton<SkillInfoPanelMgr>.instance.initPos();
+				TSingleton<SkillInfoPanelMgr>.instance.setTransform( transform , true , true );
+				TSingleton<SkillInfoPanelMgr>.instance.setLocalPos( m_skillinfo_pos );
+				TSingleton<SkillInfoPanelMgr>.instance.setTransform( Global.getAnchor( Global.ANCHOR.LT ).transform , false , true );
+				TSingleton<SkillInfoPanelMgr>.instance.addRevisePos();
 			}
 
-			TSingleton<SkillInfoPanelMgr>.ࠚ.showBurst( is_show );
+			TSingleton<SkillInfoPanelMgr>.instance.showBurst( is_show );
 		}
 
 		// 現在入っているスキルデータが空かどうか
@@ -318,7 +318,7 @@ namespace ui.battle
 			// The tooltip opens only after the icon is hovered and a drag is in progress. Skill
 			// parameters are cached first, and the flag is cleared only when that cache callback
 			// runs.
-			if ( m_update_skillinfo && TSingleton<InputMgr>.ࠚ.isDrag() )
+			if ( m_update_skillinfo && TSingleton<InputMgr>.instance.isDrag() )
 			{
 				CacheSkillParameter(
 					()=>
@@ -343,7 +343,7 @@ namespace ui.battle
 				( global::battle.SkillParameterCacheBase d ) =>
 				{
 					System.Collections.Generic.HashSet<global::battle.CacheSkillInfo> result = d.CreateCacheInfo();
-					TSingleton<global::battle.BattleParamMgr>.ࠚ.GetSkillDataAllForSkillInfoPanel( 
+					TSingleton<global::battle.BattleParamMgr>.instance.GetSkillDataAllForSkillInfoPanel( 
 						b =>
 						{
 							// Entries with skill id 0 are left out.
@@ -376,7 +376,7 @@ namespace ui.battle
 
 			if ( _enable )
 			{
-				TSingleton<EffectMgr>.jcu.create2DAsync( SELECT_FX_NAME , m_icon.transform , 0.0f , fx =>
+				TSingleton<EffectMgr>.instance.create2DAsync( SELECT_FX_NAME , m_icon.transform , 0.0f , fx =>
 				{
 					if ( fx == null ) return;
 
@@ -390,7 +390,7 @@ namespace ui.battle
 		{
 			if ( m_is_lock )	return;
 
-			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.ࠚ.getPlayerMemberData()  ;
+			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.instance.getPlayerMemberData()  ;
 			global::battle.HandsData.BuddySlot.BUDDY.Skill	skill		= null;
 			bool										is_empty	= true;
 
@@ -411,7 +411,7 @@ namespace ui.battle
 			if ( m_is_lock )	return;
 
 			m_update_skillinfo = false;
-			if ( TSingleton<SkillInfoPanelMgr>.ࠚ != null ) TSingleton<SkillInfoPanelMgr>.ࠚ.hide();
+			if ( TSingleton<SkillInfoPanelMgr>.instance != null ) TSingleton<SkillInfoPanelMgr>.instance.hide();
 		}
 
 		public void	onClick()
@@ -419,9 +419,9 @@ namespace ui.battle
 			if ( m_is_lock )	return;
 
 			// ドラッグされてたら押されなかったことにする
-			if ( TSingleton<InputMgr>.ࠚ.isDrag() )	return;
+			if ( TSingleton<InputMgr>.instance.isDrag() )	return;
 
-			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.ࠚ.getPlayerMemberData()  ;
+			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.instance.getPlayerMemberData()  ;
 			global::battle.HandsData.BuddySlot.BUDDY.Skill	skill		= null;
 
 			// Checks run in this order: skill use enabled, slot filled, then gauge. Only the gauge
@@ -445,11 +445,11 @@ namespace ui.battle
 			// 決定してるやつならキャンセルする
 			if ( ! skill.isSelect() )
 			{
-				TMonoBehaviourSingleton<BuddySlotSet>.jcv.selectDecide( this );
+				TMonoBehaviourSingleton<BuddySlotSet>.instance.selectDecide( this );
 			}
 			else
 			{
-				TMonoBehaviourSingleton<BuddySlotSet>.jcv.selectCancel( this );
+				TMonoBehaviourSingleton<BuddySlotSet>.instance.selectCancel( this );
 			}
 		}
 		#endregion	// callback
@@ -457,7 +457,7 @@ namespace ui.battle
 		#region battle callback
 		public void notifyBurstSkillExec()
 		{
-			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.ࠚ.getPlayerMemberData()  ;
+			global::battle.MemberData			member_data = TSingleton<global::battle.BattleParamMgr>.instance.getPlayerMemberData()  ;
 			global::battle.HandsData.BuddySlot.BUDDY.Skill	skill		= null;
 
 			if ( ! isEmpty() )

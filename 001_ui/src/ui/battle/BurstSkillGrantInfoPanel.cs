@@ -70,7 +70,7 @@ namespace ui.battle
 			if ( isShow )
 			{
 				// プレスしてなかったら隠す
-				if ( !TSingleton<InputMgr>.ࠚ.isPress() )
+				if ( !TSingleton<InputMgr>.instance.isPress() )
 				{
 					show( false );
 				}
@@ -111,7 +111,7 @@ namespace ui.battle
 		// 上のインスタンス作成時にセットのとき必須データ
 		public void set( BATTLE5_MEMBER_TYPE member_type , BATTLE5_CARD_TYPE card_type )
 		{
-			global::battle.MemberData member_data = TSingleton<global::battle.BattleParamMgr>.ࠚ.getMemberData( member_type );
+			global::battle.MemberData member_data = TSingleton<global::battle.BattleParamMgr>.instance.getMemberData( member_type );
 			if ( member_data == null ) return;
 			if ( member_data.arthur == null )	return;
 
@@ -302,7 +302,7 @@ namespace ui.battle
 			if ( m_bg == null )	return;
 
 			// The offset is added on every call, not assigned.
-			transform.localPosition = transform.localPosition + TSingleton<SkillInfoPanelMgr>.jcu.revise;
+			transform.localPosition = transform.localPosition + TSingleton<SkillInfoPanelMgr>.instance.revise;
 		}
 
 		// ページ切り替わりアニメーション

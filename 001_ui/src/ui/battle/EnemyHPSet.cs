@@ -171,7 +171,7 @@ public class EnemyHPSet : INSMonoBehaviour
 				if(go==null){ return; }
 				enemyName = go.GetComponent<EnemyName>();
 
-				var tribalData = TSingleton<EnemyTribalDataContainer>.ࠚ.getEnemyTribalCsvData(tribalId);
+				var tribalData = TSingleton<EnemyTribalDataContainer>.instance.getEnemyTribalCsvData(tribalId);
 				if (tribalData != null) {
 					// The shown name is rebuilt from string 112 with the tribal name only when
 					// tribal data exists. Otherwise the plain name is used.
@@ -400,7 +400,7 @@ public class EnemyHPSet : INSMonoBehaviour
 				m_trancegauge_fx = null;
 			}
 			if( m_trancegauge_fx_obj == null ) {
-				TSingleton<EffectMgr>.jcu.create2DAsync(base_fx_name, m_trancegauge_grp.obj.transform, 0.0f
+				TSingleton<EffectMgr>.instance.create2DAsync(base_fx_name, m_trancegauge_grp.obj.transform, 0.0f
 					, (go) => {
 						if( go == null ) { return; }
 						if( m_trance_state != ENEMY_TRANCE_GAUGE_STATE.TRANCE ) {
@@ -424,7 +424,7 @@ public class EnemyHPSet : INSMonoBehaviour
 				m_trancegauge_fx = null;
 			}
 			if( m_trancegauge_fx_obj == null ) {
-				TSingleton<EffectMgr>.jcu.create2DAsync(ohturn_fx_name, m_trancegauge_grp.obj.transform, 0.0f
+				TSingleton<EffectMgr>.instance.create2DAsync(ohturn_fx_name, m_trancegauge_grp.obj.transform, 0.0f
 					, (go) => {
 						if( go == null ) { return; }
 						if( m_trance_state != ENEMY_TRANCE_GAUGE_STATE.OVER_HEAT ) {

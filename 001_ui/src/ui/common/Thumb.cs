@@ -53,7 +53,7 @@ public class Thumb : INSMonoBehaviour
 		if( m_is_press ){
 			// Adds input movement to the position without a limit; the owner is expected to clamp
 			// it through the move callback.
-			Vector3 move = TSingleton<InputMgr>.ࠚ.getMove(0);
+			Vector3 move = TSingleton<InputMgr>.instance.getMove(0);
 			if( move != Vector3.zero ){
 				transform.localPosition += move;
 				// 通知

@@ -132,7 +132,7 @@ namespace ui.common
 
             // Subscribes to the scene-change event so that the overlay destroys itself when the
             // scene changes.
-            TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback += OnSceneChange;
+            TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback += OnSceneChange;
 
             // By default a tap also plays the out animation; clearing this leaves the overlay
             // visible after the tap.
@@ -159,7 +159,7 @@ namespace ui.common
 
         protected override void OnDestroy()
         {
-            TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= OnSceneChange;
+            TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= OnSceneChange;
 
             base.OnDestroy();
         }
@@ -220,7 +220,7 @@ namespace ui.common
 
             //必ずUI処理の最後に処理する
             //表示中にまだUIへの処理を行なえるようにする
-            if ( TSingleton<InputMgr>.ࠚ.isPress() )
+            if ( TSingleton<InputMgr>.instance.isPress() )
             {
                 // The flag is cleared before the callback runs, so a show() from inside the
                 // callback keeps it set.

@@ -119,9 +119,9 @@ namespace ui.decksl
 					{
 						return false;
 					}
-					var buddyCsv = TSingleton<BuddyDataContainer>.ࠚ.getBuddyCsvData(buddyInfo.buddyid);
-					var skill = TSingleton<BuddyDataContainer>.ࠚ.GetSkill(buddyCsv, item_index);
-					var csv = TSingleton<SkillDataContainer>.ࠚ.getPlayerSkillCsvData(skill.skillid);
+					var buddyCsv = TSingleton<BuddyDataContainer>.instance.getBuddyCsvData(buddyInfo.buddyid);
+					var skill = TSingleton<BuddyDataContainer>.instance.GetSkill(buddyCsv, item_index);
+					var csv = TSingleton<SkillDataContainer>.instance.getPlayerSkillCsvData(skill.skillid);
 
 
 					skillGrp.skillIcon.setImage(skill.genre);
@@ -129,13 +129,13 @@ namespace ui.decksl
 					// release level and drawn greyed out.
 					if (buddyCsv.skill_id.skills[item_index].skillid != 0 && buddyInfo.lv >= skill.release_lv)
 					{
-						skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.explan, csv, buddyInfo.lv);
+						skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(csv.explan, csv, buddyInfo.lv);
 						skillGrp.explanLbl.color = Color.black;
 						skillGrp.skillIcon.setColor(Color.white);
 					}
 					else
 					{
-						skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.explan, csv, skill.release_lv);
+						skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(csv.explan, csv, skill.release_lv);
 						skillGrp.explanLbl.color = offColor;
 						skillGrp.skillIcon.setColor(Color.gray);
 					}
@@ -152,10 +152,10 @@ namespace ui.decksl
 					{
 						return false;
 					}
-					var buddyCsv = TSingleton<BuddyDataContainer>.ࠚ.getBuddyCsvData(buddyInfo.buddyid);
-					var csv = TSingleton<SkillDataContainer>.ࠚ.getPlayerSkillCsvData(buddyCsv.skill_id.passive_skillid);
+					var buddyCsv = TSingleton<BuddyDataContainer>.instance.getBuddyCsvData(buddyInfo.buddyid);
+					var csv = TSingleton<SkillDataContainer>.instance.getPlayerSkillCsvData(buddyCsv.skill_id.passive_skillid);
 
-					skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.ࠚ.GetSkillInfo2Explan(csv.explan, csv, buddyInfo.lv);
+					skillGrp.explanLbl.text = TSingleton<global::battle.BattlePluginMgr>.instance.GetSkillInfo2Explan(csv.explan, csv, buddyInfo.lv);
 					buddyIcon.setDataFromBuddyInfo(buddyInfo);
 					buddyIcon.SetVisibleLockIcon(false);
 				}

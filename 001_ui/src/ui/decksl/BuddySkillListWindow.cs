@@ -88,7 +88,7 @@ namespace ui.decksl
 						return;
 					}
 
-					var buddyCsv = TSingleton<BuddyDataContainer>.ࠚ.getBuddyCsvData(buddyInfos[0].buddyid);
+					var buddyCsv = TSingleton<BuddyDataContainer>.instance.getBuddyCsvData(buddyInfos[0].buddyid);
 					if (buddyCsv == null)
 					{
 						return;
@@ -96,7 +96,7 @@ namespace ui.decksl
 
 					// Only non-zero skill ids count as rows. Rows therefore stay aligned with
 					// skill indices only if the empty slots come last.
-					var skills = TSingleton<BuddyDataContainer>.ࠚ.GetSkills(buddyCsv);
+					var skills = TSingleton<BuddyDataContainer>.instance.GetSkills(buddyCsv);
 					int itemCount = 0;
 					for (int i = 0; i < skills.Length; i++)
 					{

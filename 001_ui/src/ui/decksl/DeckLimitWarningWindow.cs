@@ -81,21 +81,21 @@ namespace ui.decksl
 
 		private void onClickDeckEdit()
 		{
-			if (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ != null)
+			if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null)
 			{
-				TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.onMoveDeckEdit();
+				TSceneBaseBehaviourSingleton<DeckSl>.instance.onMoveDeckEdit();
 			}
 		}
 
 		private void onClickAvatarCustom()
 		{
-			if (TSingleton<TeamBtMgr>.ࠚ != null)
+			if (TSingleton<TeamBtMgr>.instance != null)
 			{
-				TSingleton<TeamBtMgr>.ࠚ.SetNowTeamBattleSceneTransitionInfo();
+				TSingleton<TeamBtMgr>.instance.SetNowTeamBattleSceneTransitionInfo();
 			}
 			// The current scene is pushed before changing, so the player can return to it. Team
 			// battle transition info is saved first when a manager exists.
-			TSingleton<SimpleSceneMgr>.ࠚ.pushNowAndChange(33, 0, 0L, 0L, SimpleSceneMgr.RENDITION.DEFAULT, null);
+			TSingleton<SimpleSceneMgr>.instance.pushNowAndChange(33, 0, 0L, 0L, SimpleSceneMgr.RENDITION.DEFAULT, null);
 		}
 
 		private void onCloseBtn()

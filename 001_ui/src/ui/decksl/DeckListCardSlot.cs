@@ -177,7 +177,7 @@ namespace ui.decksl
 			m_state = STATE.OPEN;
 			if (is_support)
 			{
-				UserInfo user_info = TSingleton<GameMgr>.ࠚ.ihc;
+				UserInfo user_info = TSingleton<GameMgr>.instance.ihc;
 				int set_card_num;
 				if (user_info == null)
 				{
@@ -198,7 +198,7 @@ namespace ui.decksl
 					{
 						arthur_type = (ARTHUR_TYPE)deck_info.arthur_type;
 					}
-					SupportCardSlotInfo supportCardSlotInfo = TSingleton<CardMgr>.ࠚ.idw.getSupportCardSlotInfo(arthur_type);
+					SupportCardSlotInfo supportCardSlotInfo = TSingleton<CardMgr>.instance.idw.getSupportCardSlotInfo(arthur_type);
 					sbyte unlock_slot_num;
 					if (supportCardSlotInfo == null)
 					{
@@ -210,7 +210,7 @@ namespace ui.decksl
 					}
 					if (this.index < unlock_slot_num)
 					{
-						if ((SCENE_ID)TSingleton<SimpleSceneMgr>.ࠚ.ijn == SCENE_ID.SCENE_DECK)
+						if ((SCENE_ID)TSingleton<SimpleSceneMgr>.instance.ijn == SCENE_ID.SCENE_DECK)
 						{
 							bool is_active;
 							if (this.isLeader())
@@ -229,7 +229,7 @@ namespace ui.decksl
 							}
 						}
 					}
-					else if ((SCENE_ID)TSingleton<SimpleSceneMgr>.ࠚ.ijn == SCENE_ID.SCENE_DECK)
+					else if ((SCENE_ID)TSingleton<SimpleSceneMgr>.instance.ijn == SCENE_ID.SCENE_DECK)
 					{
 						bool is_next;
 						// Index 0 counts as the next slot to unlock. For other indexes, index - 1
@@ -249,13 +249,13 @@ namespace ui.decksl
 							// This is reached only when set_card_num came from a non-null
 							// user_info, since a null user leaves set_card_num at 0 and no index
 							// passes.
-							SupportDeckSlotUnlockCsvData supportDeckSlotUnlockCsvDataForIndex = TSingleton<SupportDeckSlotUnlockDataContainer>.ࠚ.getSupportDeckSlotUnlockCsvDataForIndex(this.index);
+							SupportDeckSlotUnlockCsvData supportDeckSlotUnlockCsvDataForIndex = TSingleton<SupportDeckSlotUnlockDataContainer>.instance.getSupportDeckSlotUnlockCsvDataForIndex(this.index);
 							// Order matters: entries 0, 1 and 2 map to the level, collection and
 							// gold labels req00, req01 and req02 below.
 							bool[] is_clear = new bool[]
 							{
 								supportDeckSlotUnlockCsvDataForIndex.isClearLv(user_info.lv),
-								supportDeckSlotUnlockCsvDataForIndex.isClearCardCollection(TSingleton<CardClMgr>.ࠚ.ieg),
+								supportDeckSlotUnlockCsvDataForIndex.isClearCardCollection(TSingleton<CardClMgr>.instance.ieg),
 								supportDeckSlotUnlockCsvDataForIndex.isClearGold(user_info.gold)
 							};
 							// All three requirements met means the slot can be opened now.
@@ -313,7 +313,7 @@ namespace ui.decksl
 			m_state = STATE.OPEN;
 			if (is_support)
 			{
-				UserInfo user_info = TSingleton<GameMgr>.ࠚ.ihc;
+				UserInfo user_info = TSingleton<GameMgr>.instance.ihc;
 				int set_card_num;
 				if (user_info == null)
 				{
@@ -336,7 +336,7 @@ namespace ui.decksl
 					}
 					if (this.index < unlock_slot_num)
 					{
-						if ((SCENE_ID)TSingleton<SimpleSceneMgr>.ࠚ.ijn == SCENE_ID.SCENE_DECK)
+						if ((SCENE_ID)TSingleton<SimpleSceneMgr>.instance.ijn == SCENE_ID.SCENE_DECK)
 						{
 							bool is_active;
 							if (this.isLeader())
@@ -420,7 +420,7 @@ namespace ui.decksl
 					m_leader_icon.gameObject.SetActive(true);
 					m_leader_icon.setDataFromPartnerCardInfo(card_info);
 					m_leader_icon.setVisibleLeaderMark(DeckSlDefs.isDisplay(DISPLAY.Deck));
-					m_leader_icon.setNotHaveIconVisible(TSingleton<TeamBtMgr>.ࠚ.isNotHaveCard(card_info.cardid));
+					m_leader_icon.setNotHaveIconVisible(TSingleton<TeamBtMgr>.instance.isNotHaveCard(card_info.cardid));
 				}
 				else
 				{
@@ -437,7 +437,7 @@ namespace ui.decksl
 					m_card_icon.setDataFromPartnerCardInfo(card_info);
 					m_card_icon.setLoveIconVisible(false);
 					m_card_icon.setSelectIndex(-1);
-					m_card_icon.setNotHaveIconVisible(TSingleton<TeamBtMgr>.ࠚ.isNotHaveCard(card_info.cardid));
+					m_card_icon.setNotHaveIconVisible(TSingleton<TeamBtMgr>.instance.isNotHaveCard(card_info.cardid));
 				}
 				else
 				{
@@ -510,7 +510,7 @@ namespace ui.decksl
 			m_update_type	= UPDATE_TYPE.press;
 			// The start position is kept so that notifyScroll can measure how far the finger
 			// moved.
-			m_press_pos		= TSingleton<InputMgr>.ࠚ.getLastPos(0);
+			m_press_pos		= TSingleton<InputMgr>.instance.getLastPos(0);
 		}
 		private void onClickIcon()
 		{
@@ -549,10 +549,10 @@ namespace ui.decksl
 			{
 				// アイコンを押した後に
 				bool is_cancel = false;
-				if(TSingleton<InputMgr>.ࠚ.isPush() == false) 
+				if(TSingleton<InputMgr>.instance.isPush() == false) 
 				{
 					// 押していない
-					if((TSingleton<InputMgr>.ࠚ.getLastPos(0) - m_press_pos).sqrMagnitude >= 100.0f)
+					if((TSingleton<InputMgr>.instance.getLastPos(0) - m_press_pos).sqrMagnitude >= 100.0f)
 					{
 						// ある一定距離以上動いた
 						is_cancel = true;
@@ -601,21 +601,21 @@ namespace ui.decksl
 		/// </summary>
 		private void UpdatePress()
 		{
-			if(TSingleton<InputMgr>.ࠚ.isPress() == false)
+			if(TSingleton<InputMgr>.instance.isPress() == false)
 			{
 				// 離した
 				this.onReleaseIcon();
 				return;
 			}
 
-			if(TSingleton<InputMgr>.ࠚ.getPressTime() >= 0.3f)
+			if(TSingleton<InputMgr>.instance.getPressTime() >= 0.3f)
 			{
 				// ０．３秒以上押している
-				if(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.IsOpen == false)
+				if(TSceneBaseBehaviourSingleton<DeckSl>.instance.IsOpen == false)
 				{
 					return;
 				}
-				if(TMonoBehaviourSingleton<CardInfoWindow>.jcv.isCloseEnd() == false)
+				if(TMonoBehaviourSingleton<CardInfoWindow>.instance.isCloseEnd() == false)
 				{
 					// 閉じていない
 					return;
@@ -628,28 +628,28 @@ namespace ui.decksl
 				}
 
 				// デッキ編成の表示タイプ
-				DISPLAY display_type = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq;
+				DISPLAY display_type = TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq;
 
 				// "NOT_HAVE"の判定をするかどうか
-				bool not_havecheck = (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.IsPartnerDeckView == false);
+				bool not_havecheck = (TSceneBaseBehaviourSingleton<DeckSl>.instance.IsPartnerDeckView == false);
 
 				// ウィンドウを閉じた時のコールバックをセット
-				TMonoBehaviourSingleton<CardInfoWindow>.jcv.close_end_cb = delegate()
+				TMonoBehaviourSingleton<CardInfoWindow>.instance.close_end_cb = delegate()
 				{
 					// デッキ編成の表示タイプを更新する
-					TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.UpdateDisplay();
+					TSceneBaseBehaviourSingleton<DeckSl>.instance.UpdateDisplay();
 
 					return;
 				};
 
 				// カード情報表示
-				TMonoBehaviourSingleton<CardInfoWindow>.jcv.set(card_image.Info, false, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.SelectedJobType);
+				TMonoBehaviourSingleton<CardInfoWindow>.instance.set(card_image.Info, false, TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedJobType);
 				CardInfoWindow.DECIDEBTN_TYPE decide_btn_type = CardInfoWindow.DECIDEBTN_TYPE.FUSION;
 
 				// カード基本情報画面にどこへの遷移するボタンの表示をするか
 				if(not_havecheck == false)
 				{
-					if(DeckSlDefs.isOpenType(OpenType.ClearDeckView) == true && TSingleton<TeamBtMgr>.ࠚ.isNotHaveCard(card_image.Info.cardid) == true)
+					if(DeckSlDefs.isOpenType(OpenType.ClearDeckView) == true && TSingleton<TeamBtMgr>.instance.isNotHaveCard(card_image.Info.cardid) == true)
 					{
 						decide_btn_type = CardInfoWindow.DECIDEBTN_TYPE.HOWTO_SINGLE;
 					}
@@ -666,12 +666,12 @@ namespace ui.decksl
 						// Both branches pass not_havecheck twice and differ only in the status
 						// display type; Support display gets the SUPPORT layout, every other
 						// display type falls back to NONE.
-						TMonoBehaviourSingleton<CardInfoWindow>.jcv.open(decide_btn_type, not_havecheck, not_havecheck, 0, CardInfoWindow.BACKBTN_TYPE.BACK, CardInfoStatus.DISP_TYPE.SUPPORT);
+						TMonoBehaviourSingleton<CardInfoWindow>.instance.open(decide_btn_type, not_havecheck, not_havecheck, 0, CardInfoWindow.BACKBTN_TYPE.BACK, CardInfoStatus.DISP_TYPE.SUPPORT);
 					}
 					break;
 				default:
 					{
-						TMonoBehaviourSingleton<CardInfoWindow>.jcv.open(decide_btn_type, not_havecheck, not_havecheck, 0, CardInfoWindow.BACKBTN_TYPE.BACK, CardInfoStatus.DISP_TYPE.NONE);
+						TMonoBehaviourSingleton<CardInfoWindow>.instance.open(decide_btn_type, not_havecheck, not_havecheck, 0, CardInfoWindow.BACKBTN_TYPE.BACK, CardInfoStatus.DISP_TYPE.NONE);
 					}
 					break;
 				}

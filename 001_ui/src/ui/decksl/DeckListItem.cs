@@ -82,29 +82,29 @@ namespace ui.decksl {
 			// While the list scrolls or this row is held down, the match icon stays hidden. Only
 			// the row resting exactly at index ixm shows it.
 			if ( !m_parentList.isScrollStop() || m_isPress ) {
-				m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ );
+				m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ );
 			} else {
 				// スクロール停止したアイテムのちょうどな位置の時のみマッチアースのアイコンを表示する.
 				// その他のアイテムは常にアイコン非表示.
 				if ( ixt != m_parentList.ItemIndex) {
-					m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ );
+					m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ );
 					// Rows other than the centred one stop here, so only that row does the press
 					// reset and the name-edit sync below.
 					return;
 				} else {
-					m_cardGroup.setArthurMatchIcon( true, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ );
+					m_cardGroup.setArthurMatchIcon( true, TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ );
 				}
 			}
 
 			//長押しで選択を外してしまう対策。
-			if (m_isPress && !TSingleton<InputMgr>.ࠚ.isPress()) {
+			if (m_isPress && !TSingleton<InputMgr>.instance.isPress()) {
 				m_isPress = false;
 			}
 
 			if (m_deckNameEdit.selected) {
 				// On the first frame of editing, the field is seeded with the current label. The
 				// flag keeps later frames from overwriting what the user types.
-				if (!m_isInputEdit && !TSingleton<CardMgr>.ࠚ.is_busy) {
+				if (!m_isInputEdit && !TSingleton<CardMgr>.instance.is_busy) {
 					m_deckNameEdit.value = m_deckNameLabel.text;
 					m_isInputEdit = true;
 				}
@@ -122,11 +122,11 @@ namespace ui.decksl {
 				return false;
 			}
 
-			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ == null ){
+			if( TSceneBaseBehaviourSingleton<DeckSl>.instance == null ){
 				return false;
 			}
 
-			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq;
+			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq;
 			switch( display ){
 				case global::decksl.DISPLAY.Deck:
 				case global::decksl.DISPLAY.Support:
@@ -149,12 +149,12 @@ namespace ui.decksl {
 			}
 
 			m_selectIcon.gameObject.SetActive( false );
-			if( TSceneBaseBehaviourSingleton<Deck>.ࡎ != null ){
-				if( TSceneBaseBehaviourSingleton<Deck>.ࡎ.CopyDestData.isValid() ){
+			if( TSceneBaseBehaviourSingleton<Deck>.instance != null ){
+				if( TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.isValid() ){
 					// The selection mark needs the same arthur type and the same deck index as the
 					// Deck scene's current deck.
-					if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ == TSceneBaseBehaviourSingleton<Deck>.ࡎ.CopyDestData.arthur_type ){
-						if( ixt == TSceneBaseBehaviourSingleton<Deck>.ࡎ.CopyDestData.deck_index ){
+					if( TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ == TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.arthur_type ){
+						if( ixt == TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.deck_index ){
 							m_selectIcon.gameObject.SetActive( true );
 						}
 					}
@@ -166,7 +166,7 @@ namespace ui.decksl {
 			m_buddyGroup.setColorFilter( true );
 			m_sphereGroup.setColorFilter( true );
 			bool result = false;
-			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.IsPartnerDeckView ){
+			if( TSceneBaseBehaviourSingleton<DeckSl>.instance.IsPartnerDeckView ){
 				result = updatePartnerDeck();
 			}
 			else{
@@ -177,14 +177,14 @@ namespace ui.decksl {
 			// チーム限定戦において制限情報があるが、モンスター不足の場合は
 			// ボタン押せない様にグレーアウトする対策.
 			bool isWarningDeck = false;
-			if( TSingleton<TeamBtMgr>.ࠚ != null){
-				int quest_id = TSingleton<TeamBtMgr>.ࠚ.mbossIdSelect;
-				if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioo == global::decksl.OpenType.DeckSelect
-				|| TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioo == global::decksl.OpenType.MyDeckView)
+			if( TSingleton<TeamBtMgr>.instance != null){
+				int quest_id = TSingleton<TeamBtMgr>.instance.mbossIdSelect;
+				if( TSceneBaseBehaviourSingleton<DeckSl>.instance.ioo == global::decksl.OpenType.DeckSelect
+				|| TSceneBaseBehaviourSingleton<DeckSl>.instance.ioo == global::decksl.OpenType.MyDeckView)
 				{
 					// Here ixt is used with no length check, unlike updateMyDeck, so ࡱ must be at
 					// least as long as the list.
-					if ( TSingleton<TeamBtMgr>.ࠚ.isDeckLimitBoss( quest_id ) && ࡱ != null && ࡱ[ixt] != null ) {
+					if ( TSingleton<TeamBtMgr>.instance.isDeckLimitBoss( quest_id ) && ࡱ != null && ࡱ[ixt] != null ) {
 						proto.DeckInfo deck_info = ࡱ[ixt];
 
 						// アースを含めてモンスターが足りていない場合が制限NGなのでモンスターが足りているかを確認する.
@@ -198,8 +198,8 @@ namespace ui.decksl {
 							}
 						}
 						if ( card_index < 0 ) {
-							ARTHUR_TYPE arthur_type = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ;
-							isWarningDeck = TSingleton<TeamBtMgr>.ࠚ.isWarningDeckForDeckLimitInfo( quest_id, arthur_type, ixt );
+							ARTHUR_TYPE arthur_type = TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ;
+							isWarningDeck = TSingleton<TeamBtMgr>.instance.isWarningDeckForDeckLimitInfo( quest_id, arthur_type, ixt );
 						}
 
 						switch( display ){
@@ -234,7 +234,7 @@ namespace ui.decksl {
 		*  自分のデッキ表示更新
 		*/
 		protected bool updateMyDeck(){
-			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq;
+			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq;
 			proto.DeckInfo deck_info = null;
 			if( ࡱ != null && ixt < ࡱ.Length ){
 				deck_info = ࡱ[ixt];
@@ -246,13 +246,13 @@ namespace ui.decksl {
 				m_deckNameLabel.text = ࡋ[ixt];
 			}
 
-			if (TSingleton<global::battle.BattlePluginMgr>.ࠚ != null)
+			if (TSingleton<global::battle.BattlePluginMgr>.instance != null)
 			{
 				if (ixt == m_parentList.ItemIndex)
 				{
 					// Only the centred row passes its deck to the plugin, so the plugin follows
 					// the current selection.
-					TSingleton<global::battle.BattlePluginMgr>.ࠚ.UserSetForSetPlayerDeck(deck_info);
+					TSingleton<global::battle.BattlePluginMgr>.instance.UserSetForSetPlayerDeck(deck_info);
 				}
 			}
 
@@ -282,11 +282,11 @@ namespace ui.decksl {
 		*  パートナーデッキ表示更新
 		*/
 		protected bool updatePartnerDeck(){
-			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq;
+			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq;
 			proto.PartnerDeckInfo partner_deck_info = null;
 
 			// デッキ名表示更新
-			m_deckNameLabel.text = string.Format( StrTable.getString( StrTable.MAIN_ID.DECK, 0, ( int )TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ-1 ), string.Empty );
+			m_deckNameLabel.text = string.Format( StrTable.getString( StrTable.MAIN_ID.DECK, 0, ( int )TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ-1 ), string.Empty );
 			if( ࡒ != null && ࡒ.Length > ixt ){
 				partner_deck_info = ࡒ[ixt];
 			}
@@ -297,11 +297,11 @@ namespace ui.decksl {
 			//パートナーデッキは召喚石表示しない
 			m_cardGroup.DeckNameEditBtn.SetActive( false );
 
-			if (TSingleton<global::battle.BattlePluginMgr>.ࠚ != null)
+			if (TSingleton<global::battle.BattlePluginMgr>.instance != null)
 			{
 				if (ixt == m_parentList.ItemIndex)
 				{
-					TSingleton<global::battle.BattlePluginMgr>.ࠚ.UserSetForSetPartnerDeck(partner_deck_info);
+					TSingleton<global::battle.BattlePluginMgr>.instance.UserSetForSetPartnerDeck(partner_deck_info);
 				}
 			}
 
@@ -351,7 +351,7 @@ namespace ui.decksl {
 			if( ࡱ == null || ixt >= ࡱ.Length || ࡱ[ixt] == null ){
 				return null;
 			}
-			return TSingleton<CardMgr>.ࠚ.GetCardInfoFromUniqID( ࡱ[ixt].card_uniqid[CardIdx] );
+			return TSingleton<CardMgr>.instance.GetCardInfoFromUniqID( ࡱ[ixt].card_uniqid[CardIdx] );
         }
 
 		public void OnChangeRental(ui.common.ToggleBase toggle)
@@ -386,8 +386,8 @@ namespace ui.decksl {
 			}
 
 			// 名前の編集期間をせき止める処理.
-			long unlockflag = TSingleton<GameMgr>.ࠚ.NotificationInfo.unlock_feature_flag;
-			ARTHUR_TYPE arthurType = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ;
+			long unlockflag = TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag;
+			ARTHUR_TYPE arthurType = TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ;
 
 			// クライアントのロック or
 			// 解放条件の未達成
@@ -398,7 +398,7 @@ namespace ui.decksl {
 
 				// error dialog
 				string s = StrTable.getString(StrTable.MAIN_ID.MENU, 11, 0);
-				TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(s, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+				TSingleton<DialogMgr>.instance.openErrorDialogDefault(s, DialogMgr.ERROR_DIALOG_CB.CLOSE);
 				Sound.onShotSE(Sound.SE_ID.BUTTON_ERROR, 1.0f);
 				return;
 			}
@@ -414,7 +414,7 @@ namespace ui.decksl {
 			if (commonData.res_code == 0)
 			{
 				// 表示を更新
-				if (nameEditInfo.ArthurType == TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ)
+				if (nameEditInfo.ArthurType == TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ)
 				{
 					// nameEditInfo.Index is the row that sent the request, which can differ from
 					// the row receiving this callback.
@@ -426,16 +426,16 @@ namespace ui.decksl {
 				{
 					nameEditInfo.DeckInfo.name = nameEditInfo.Name;
 				}
-				else if (TSceneBaseBehaviourSingleton<Deck>.ࡎ != null)
+				else if (TSceneBaseBehaviourSingleton<Deck>.instance != null)
 				{
-					TSceneBaseBehaviourSingleton<Deck>.ࡎ.CreateDeckInfo();
+					TSceneBaseBehaviourSingleton<Deck>.instance.CreateDeckInfo();
 				}
 
 				// レスポンス成功したら、情報も更新しておく
-				if (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ != null)
+				if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null)
 				{
-					TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.SetDeckName(nameEditInfo.ArthurType, nameEditInfo.Index, nameEditInfo.Name);
-					TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.UpdateArthurDeckList(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ);
+					TSceneBaseBehaviourSingleton<DeckSl>.instance.SetDeckName(nameEditInfo.ArthurType, nameEditInfo.Index, nameEditInfo.Name);
+					TSceneBaseBehaviourSingleton<DeckSl>.instance.UpdateArthurDeckList(TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ);
 				}
 				m_deckNameEdit.value = "";
 			}
@@ -470,19 +470,19 @@ namespace ui.decksl {
 		{
 			// Sends only when the name actually changed, matches the tracked input text, and
 			// CardMgr is not busy. Otherwise the label is restored.
-			if (ࡋ[ixt] != name && DeckListItem.inputText == name && !TSingleton<CardMgr>.ࠚ.is_busy)
+			if (ࡋ[ixt] != name && DeckListItem.inputText == name && !TSingleton<CardMgr>.instance.is_busy)
 			{
 				if (ࡱ != null && ixt < ࡱ.Length)
 				{
 					// Uses the deck's idx when a DeckInfo exists, and falls back to the row index
 					// for an empty slot.
-					if (TSingleton<CardMgr>.ࠚ.CardDeckNameSetSend(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ, ࡱ[ixt] != null ? ࡱ[ixt].idx : ixt, name))
+					if (TSingleton<CardMgr>.instance.CardDeckNameSetSend(TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ, ࡱ[ixt] != null ? ࡱ[ixt].idx : ixt, name))
 					{
 						proto.DeckInfo deckInfo = ࡱ[ixt];
-						NameEditInfo nameEditInfo = new NameEditInfo(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ, ixt, name, deckInfo);
+						NameEditInfo nameEditInfo = new NameEditInfo(TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ, ixt, name, deckInfo);
 						// A handler is added for each successful send and is never removed here,
 						// so it keeps firing on later responses as well.
-						TSingleton<CardMgr>.ࠚ.OnCardDeckNameSetFunc += (receiveData, commonData) => { OnCardDeckNameSet(receiveData, commonData, nameEditInfo); };
+						TSingleton<CardMgr>.instance.OnCardDeckNameSetFunc += (receiveData, commonData) => { OnCardDeckNameSet(receiveData, commonData, nameEditInfo); };
 					}
 				}
 			}

@@ -77,7 +77,7 @@ namespace ui.decksl {
 				// ロングプレスコールバックがあるか.
 				if (m_long_press_callback != null) {
 					// ロングプレスに確定か.
-					if (0.3f <= TSingleton<InputMgr>.ࠚ.getPressTime()) {
+					if (0.3f <= TSingleton<InputMgr>.instance.getPressTime()) {
 						// ロングプレスコールバックをコール.
 						m_long_press_callback(m_idx);
 						// プレス状態フラグを初期化.
@@ -122,10 +122,10 @@ namespace ui.decksl {
 			setEnablePress( true );
 			setEnableRelease( true );
 
-			if( m_is_press && !TSingleton<InputMgr>.ࠚ.isPush() ){
+			if( m_is_press && !TSingleton<InputMgr>.instance.isPush() ){
 				// A finger that moves at least 10 units (squared distance 100) cancels the press,
 				// so neither a click nor a long press fires.
-				if( ( TSingleton<InputMgr>.ࠚ.getLastPos( 0 ) - m_press_pos ).sqrMagnitude >= 100 ){
+				if( ( TSingleton<InputMgr>.instance.getLastPos( 0 ) - m_press_pos ).sqrMagnitude >= 100 ){
 					m_is_press = false; // 移動量が10以上ならプレス無効
 				}
 			}
@@ -154,7 +154,7 @@ namespace ui.decksl {
 
 				m_is_press = true;
 				
-				m_press_pos	= TSingleton<InputMgr>.ࠚ.getLastPos( 0 ); // プレスしたときのポジションを記憶
+				m_press_pos	= TSingleton<InputMgr>.instance.getLastPos( 0 ); // プレスしたときのポジションを記憶
 			}
 		}
 

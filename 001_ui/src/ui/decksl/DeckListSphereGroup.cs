@@ -93,8 +93,8 @@ namespace ui.decksl {
 		 */
 		private void onClickSphere( int idx ){
 			Sound.onShotSE( Sound.SE_ID.BUTTON_DECIDE00, 1.0f );
-			if( TSceneBaseBehaviourSingleton<Deck>.ࡎ != null ){
-				TSceneBaseBehaviourSingleton<Deck>.ࡎ.OnEdit();
+			if( TSceneBaseBehaviourSingleton<Deck>.instance != null ){
+				TSceneBaseBehaviourSingleton<Deck>.instance.OnEdit();
 			}
 		}
 
@@ -104,10 +104,10 @@ namespace ui.decksl {
 		private void onCloseSphereInfo()
 		{
 			// Unsubscribes first so the handler runs only once for each Open.
-			TSceneBaseBehaviourSingleton<SphrInfoScene>.ࡎ.onClose -= onCloseSphereInfo;
+			TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.onClose -= onCloseSphereInfo;
 
-			DeckSl deckSl = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ;
-			proto.DeckInfo deckinfo = TSingleton<CardMgr>.ࠚ.GetDeckInfo((sbyte)deckSl.ࠒ, (sbyte)deckSl.ࢂ);
+			DeckSl deckSl = TSceneBaseBehaviourSingleton<DeckSl>.instance;
+			proto.DeckInfo deckinfo = TSingleton<CardMgr>.instance.GetDeckInfo((sbyte)deckSl.ࠒ, (sbyte)deckSl.ࢂ);
 
 			// Indexes m_list by sphere slot, so m_list must be at least as long as sphr_uniqid.
 			// Empty slots (0) are skipped.
@@ -122,21 +122,21 @@ namespace ui.decksl {
 		 * #437 長い時間だけ押下でスフィア情報を開く
 		 */
 		private void onPressSphere( int idx ){
-			if( TSceneBaseBehaviourSingleton<Deck>.ࡎ != null ){
-				TSceneBaseBehaviourSingleton<Deck>.ࡎ.OnOpenSphereInfo( idx );
+			if( TSceneBaseBehaviourSingleton<Deck>.instance != null ){
+				TSceneBaseBehaviourSingleton<Deck>.instance.OnOpenSphereInfo( idx );
 			}
 			else{
-				DeckSl deckSl = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ;
+				DeckSl deckSl = TSceneBaseBehaviourSingleton<DeckSl>.instance;
 				if( global::decksl.DeckSlDefs.isOpenType( global::decksl.OpenType.DeckSelect ) || global::decksl.DeckSlDefs.isOpenType( global::decksl.OpenType.MyDeckView ) ){
 					// デッキ選択
-					proto.DeckInfo deckinfo = TSingleton<CardMgr>.ࠚ.GetDeckInfo( ( sbyte )deckSl.ࠒ, ( sbyte )deckSl.ࢂ );
+					proto.DeckInfo deckinfo = TSingleton<CardMgr>.instance.GetDeckInfo( ( sbyte )deckSl.ࠒ, ( sbyte )deckSl.ࢂ );
 					// A missing deck, an index outside the sphere slots, or an empty slot (uniqid
 					// 0) opens nothing.
 					if( deckinfo != null && deckinfo.sphr_uniqid != null && idx < deckinfo.sphr_uniqid.Length ){
 						long uniqid = deckinfo.sphr_uniqid[idx];
 						if( uniqid != 0 ){
-							TSceneBaseBehaviourSingleton<SphrInfoScene>.ࡎ.Open( uniqid );
-							TSceneBaseBehaviourSingleton<SphrInfoScene>.ࡎ.onClose += onCloseSphereInfo;
+							TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.Open( uniqid );
+							TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.onClose += onCloseSphereInfo;
 						}
 					}
 				}
@@ -146,7 +146,7 @@ namespace ui.decksl {
 					if( partner_deck_info != null && partner_deck_info.sphrs != null && idx < partner_deck_info.sphrs.Length ){
 						proto.DeckSphrInfo partner_sphere_info = partner_deck_info.sphrs[ idx ];
 						if( partner_sphere_info.sphrid != 0 ){
-							TSceneBaseBehaviourSingleton<SphrInfoScene>.ࡎ.Open( partner_sphere_info );
+							TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.Open( partner_sphere_info );
 						}
 					}
 				}

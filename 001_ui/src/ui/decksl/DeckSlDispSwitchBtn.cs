@@ -16,10 +16,10 @@ namespace ui.decksl
 // OnClick.
 		void onClick()
 		{
-			if (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ != null)
+			if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null)
 			{
 				//進める
-				global::decksl.DISPLAY forward = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq;
+				global::decksl.DISPLAY forward = TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq;
 
 				// Steps through the four tabs in order, wrapping with modulo 4, so from the last
 				// value the next is value 0. The Buddy tab is skipped when buddy building is
@@ -47,7 +47,7 @@ namespace ui.decksl
 				}
 
 				//進める実行
-				TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ChangeDisplay(forward);
+				TSceneBaseBehaviourSingleton<DeckSl>.instance.ChangeDisplay(forward);
 			}
 		}
 
@@ -56,14 +56,14 @@ namespace ui.decksl
          */
         public void setBtnSprite()
         {
-			if (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ != null)
+			if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null)
 			{
 				// The mark picks the sprite variant. It shows the tab the button will move to
 				// next: Deck shows 3, Support shows 2, Sphere shows 4 or 1 depending on the buddy
 				// check, and Buddy shows 1.
 				int mark = 1;
 				string lowerSpriteName = m_btn_sprite.spriteName;
-				switch (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq)
+				switch (TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq)
 				{
 				case global::decksl.DISPLAY.Deck:
 					mark = 3;
@@ -97,30 +97,30 @@ namespace ui.decksl
          **/
         public void ChangeArthur(ARTHUR_TYPE arthurType)
         {
-            if (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ == null)
+            if (TSceneBaseBehaviourSingleton<DeckSl>.instance == null)
             {
                 return;
             }
-			if (TSingleton<GameMgr>.ࠚ == null)
+			if (TSingleton<GameMgr>.instance == null)
 			{
 				return;
 			}
 
-			System.Collections.Generic.List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> GameMgr_IsBurstArthurChecks = TSingleton<GameMgr>.ࠚ.IsBurstArthurChecks();
+			System.Collections.Generic.List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> GameMgr_IsBurstArthurChecks = TSingleton<GameMgr>.instance.IsBurstArthurChecks();
 
             // Picks the richest available tab after an arthur change: Buddy first, then Sphere,
             // then Deck.
             if (isEnableBuddy())
             {
-                TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ChangeDisplay(global::decksl.DISPLAY.Buddy);
+                TSceneBaseBehaviourSingleton<DeckSl>.instance.ChangeDisplay(global::decksl.DISPLAY.Buddy);
             }
             else if (isEnableSphere())
             {
-                TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ChangeDisplay(global::decksl.DISPLAY.Sphere);
+                TSceneBaseBehaviourSingleton<DeckSl>.instance.ChangeDisplay(global::decksl.DISPLAY.Sphere);
             }
             else
             {
-                TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ChangeDisplay(global::decksl.DISPLAY.Deck);
+                TSceneBaseBehaviourSingleton<DeckSl>.instance.ChangeDisplay(global::decksl.DISPLAY.Deck);
             }
 
             setBtnSprite();
@@ -138,7 +138,7 @@ namespace ui.decksl
 				return true;
 			}
 			
-			if (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ == null)
+			if (TSceneBaseBehaviourSingleton<DeckSl>.instance == null)
 			{
 				return false;
 			}
@@ -146,26 +146,26 @@ namespace ui.decksl
 			if (global::decksl.DeckSlDefs.isOpenType(global::decksl.OpenType.DeckView))
 			{
 				//パートナー設定してなかったら
-				if (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.getSelectPartnerDeckInfo() == null)
+				if (TSceneBaseBehaviourSingleton<DeckSl>.instance.getSelectPartnerDeckInfo() == null)
 				{
 					//falseなる
 					return false;
 				}
 
 				//バディ有効チェック
-				return (0 < TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.getSelectPartnerDeckInfo().is_burst);
+				return (0 < TSceneBaseBehaviourSingleton<DeckSl>.instance.getSelectPartnerDeckInfo().is_burst);
 			}
 
-			if (TSingleton<GameMgr>.ࠚ == null)
+			if (TSingleton<GameMgr>.instance == null)
 			{
 				return false;
 			}
 
-			System.Collections.Generic.List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> GameMgr_IsBurstArthurChecks = TSingleton<GameMgr>.ࠚ.IsBurstArthurChecks();
+			System.Collections.Generic.List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> GameMgr_IsBurstArthurChecks = TSingleton<GameMgr>.instance.IsBurstArthurChecks();
 
             // The burst checks list is indexed by arthur type minus one, so arthur types are
             // expected to start at 1.
-            if (GameMgr_IsBurstArthurChecks[(int)TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ-1].item2)
+            if (GameMgr_IsBurstArthurChecks[(int)TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ-1].item2)
             {
 				return true;
             }
@@ -185,7 +185,7 @@ namespace ui.decksl
 				return true;
 			}
 
-            CardMgr CardMgr_Instance = TSingleton<CardMgr>.ࠚ;
+            CardMgr CardMgr_Instance = TSingleton<CardMgr>.instance;
 
             // With no sphere data, or an empty sphere array, the Sphere tab is hidden outside
             // DeckView.

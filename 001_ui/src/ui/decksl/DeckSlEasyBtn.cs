@@ -8,15 +8,15 @@ namespace ui.decksl
         public override void Open(Action callback = null)
         {
             // オートで編成ボタン解放.
-            if ((TSingleton<GameMgr>.jcu.NotificationInfo.unlock_feature_flag & 32768L) != 0)
+            if ((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 32768L) != 0)
             {
-                switch (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioo)
+                switch (TSceneBaseBehaviourSingleton<DeckSl>.instance.ioo)
                 {
                     case global::decksl.OpenType.DeckEdit:
                     case global::decksl.OpenType.DeckSelect:
                         // Even in edit or select mode, the button opens only from the listed start
                         // and entry scenes.
-                        switch ((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn)
+                        switch ((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.ijn)
                         {
                         case scene.SCENE_ID.SCENE_TEAM_START_ONE:
                         case scene.SCENE_ID.SCENE_TEAM_START_MAKE:

@@ -52,7 +52,7 @@ namespace ui.decksl
                 return false;
             }
 
-            if (TSingleton<GameMgr>.ࠚ.ihc.userid == userid)
+            if (TSingleton<GameMgr>.instance.ihc.userid == userid)
             {
                 return false;
             }
@@ -87,7 +87,7 @@ namespace ui.decksl
             userID = id;
             recvCallback = callback;
 
-            FriendMgr friend_mgr = ServiceLocator<FriendMgr>.ࠎ;
+            FriendMgr friend_mgr = ServiceLocator<FriendMgr>.instance;
             int followID = userID;
 
             friend_mgr.FollowAddSend(userID, () => 

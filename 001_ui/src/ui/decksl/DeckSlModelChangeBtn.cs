@@ -35,7 +35,7 @@ namespace ui.decksl
 			if (m_model_change_window == null)
 			{
 				//ロード中は操作できないように
-				TSingleton<ScreenEffectMgr>.ࠚ.createWall();
+				TSingleton<ScreenEffectMgr>.instance.createWall();
 
 				//モデル変更ウインドウの新規生成
 				UIMgr.create2DAsync
@@ -45,7 +45,7 @@ namespace ui.decksl
 					(GameObject obj)=>
 					{
 						//演出中もInputが有効なように
-						TSingleton<ScreenEffectMgr>.ࠚ.clearCreateWall();
+						TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
 
 						if(obj == null)
 						{
@@ -66,14 +66,14 @@ namespace ui.decksl
 
 						m_model_change_window.Initialize();
 
-						m_model_change_window.open(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ);
+						m_model_change_window.open(TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ);
 					},
 					this
 				);
 			}
 			else
 			{
-				m_model_change_window.open(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ);
+				m_model_change_window.open(TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ);
 			}
         }
     }

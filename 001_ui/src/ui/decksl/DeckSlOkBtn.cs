@@ -58,7 +58,7 @@ namespace ui.decksl
 			 **/
         public void onClick()
         {
-            var deckSl = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ;
+            var deckSl = TSceneBaseBehaviourSingleton<DeckSl>.instance;
 
             // The checks run in order and the first failure shows its message and stops: locked
             // arthur, then an incomplete deck, then a burst arthur whose deck lacks a buddy
@@ -86,7 +86,7 @@ namespace ui.decksl
             }
 
 			// バーストアーサー系の育成条件
-            System.Collections.Generic.List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> burstArthurChecks = TSingleton<GameMgr>.ࠚ.IsBurstArthurChecks();
+            System.Collections.Generic.List<CSharpExtension.Tuple<ARTHUR_TYPE, bool>> burstArthurChecks = TSingleton<GameMgr>.instance.IsBurstArthurChecks();
             // Arthur type is 1-based here, hence the minus one.
             if ( burstArthurChecks[deckInfo.arthur_type - 1].item2 && !DeckChecker.IsBuddyDeckThereLeader( deckInfo ) )
             {

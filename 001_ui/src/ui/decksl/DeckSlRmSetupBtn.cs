@@ -14,13 +14,13 @@ namespace ui.decksl
 			// The button shows only in the team-make scene or in a stage start that is not solo.
 			bool isShown = false;
 
-			switch ((SCENE_ID)(TSingleton<SimpleSceneMgr>.ࠚ.ijn))
+			switch ((SCENE_ID)(TSingleton<SimpleSceneMgr>.instance.ijn))
 			{
 				case SCENE_ID.SCENE_TEAM_START_MAKE:
 					isShown = true;
 					break;
 				case SCENE_ID.SCENE_STAGE_START:
-					if (TSingleton<StageMgr>.ࠚ.IsSoloBattle() == false)
+					if (TSingleton<StageMgr>.instance.IsSoloBattle() == false)
 					{
 						isShown = true;
 					}
@@ -52,7 +52,7 @@ namespace ui.decksl
 			if (m_room_setup == null)
 			{
 				//ロード中は操作できないように
-				TSingleton<ScreenEffectMgr>.ࠚ.createWall();
+				TSingleton<ScreenEffectMgr>.instance.createWall();
 
 				//ルーム設定ウインドウ
 				UIMgr.create2DAsync
@@ -63,7 +63,7 @@ namespace ui.decksl
 					(UnityEngine.GameObject obj) =>
 					{
 						//演出中もInputが有効なように
-						TSingleton<ScreenEffectMgr>.ࠚ.clearCreateWall();
+						TSingleton<ScreenEffectMgr>.instance.clearCreateWall();
 
 						if (obj == null)
 						{

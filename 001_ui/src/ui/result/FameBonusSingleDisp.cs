@@ -83,7 +83,7 @@ namespace ui.result
 					UnityEngine.Object.Destroy(leaderCardIcon);
 					leaderCardIcon = null;
 				}
-				FileLoader fileLoader = ServiceLocator<FileLoader>.jct;
+				FileLoader fileLoader = ServiceLocator<FileLoader>.instance;
 				if (fileLoader != null)
 				{
 					fileLoader.removeCallback(this);
@@ -286,7 +286,7 @@ namespace ui.result
 				}
 				animation.Play();
 				iconRoot.gameObject.SetActive(true);
-				TSingleton<EffectMgr>.ࠚ.create2DAsync("ef_Cmn_Meisei00", iconRoot, 0f, null);
+				TSingleton<EffectMgr>.instance.create2DAsync("ef_Cmn_Meisei00", iconRoot, 0f, null);
 				return true;
 			}
 
@@ -513,9 +513,9 @@ namespace ui.result
 					{
 						isWaitCardInfo = true;
 						long uid = (reward_info.uniqid == null) ? 0L : reward_info.uniqid[0];
-						TSingleton<ScreenEffectMgr>.ࠚ.wall();
+						TSingleton<ScreenEffectMgr>.instance.wall();
 						newCardAnimSet.setInfo(CardUtility.GetCardInfoFromID(uid, reward_info.reward.reward_typeid, 0));
-						newCardAnimSet.setHonor(TSingleton<HonorMgr>.ࠚ.GetHonorNewHonorIDs(reward_info, true));
+						newCardAnimSet.setHonor(TSingleton<HonorMgr>.instance.GetHonorNewHonorIDs(reward_info, true));
 						newCardAnimSet.play(cbOpenNewCardInfo);
 						IsPlayingNewEffect = true;
 						// cbOpenNewCardInfo, passed to the anim set, clears this flag to end the
@@ -524,38 +524,38 @@ namespace ui.result
 						{
 							yield return null;
 						}
-						TSingleton<ScreenEffectMgr>.ࠚ.clearWall();
-						TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.jcv.close_end_cb = delegate
+						TSingleton<ScreenEffectMgr>.instance.clearWall();
+						TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.close_end_cb = delegate
 						{
 							isWaitCardInfo = false;
 							newCardAnimSet.hide();
 						};
-						TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.jcv.set(CardUtility.GetCardInfoFromID(uid, reward_info.reward.reward_typeid, 0), false, ARTHUR_TYPE.NULL, JOB_TYPE.NULL);
-						TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.jcv.open(ui.cardinfo.CardInfoWindow.DECIDEBTN_TYPE.OK, true, true, 1, ui.cardinfo.CardInfoWindow.BACKBTN_TYPE.NONE, ui.cardinfo.CardInfoStatus.DISP_TYPE.NONE);
+						TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.set(CardUtility.GetCardInfoFromID(uid, reward_info.reward.reward_typeid, 0), false, ARTHUR_TYPE.NULL, JOB_TYPE.NULL);
+						TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.open(ui.cardinfo.CardInfoWindow.DECIDEBTN_TYPE.OK, true, true, 1, ui.cardinfo.CardInfoWindow.BACKBTN_TYPE.NONE, ui.cardinfo.CardInfoStatus.DISP_TYPE.NONE);
 					}
 				}
 				if (reward_info.is_new != 0 && reward_info.reward.type == 18)
 				{
 					isWaitCardInfo = true;
 					long uid = (reward_info.uniqid == null) ? 0L : reward_info.uniqid[0];
-					TSingleton<ScreenEffectMgr>.ࠚ.wall();
+					TSingleton<ScreenEffectMgr>.instance.wall();
 					newBuddyAnimSet.setInfo(reward_info.reward.reward_typeid);
-					newBuddyAnimSet.setHonor(TSingleton<HonorMgr>.ࠚ.GetHonorNewHonorIDs(reward_info, true));
+					newBuddyAnimSet.setHonor(TSingleton<HonorMgr>.instance.GetHonorNewHonorIDs(reward_info, true));
 					newBuddyAnimSet.play(cbOpenNewCardInfo);
 					IsPlayingNewEffect = true;
 					while (IsPlayingNewEffect)
 					{
 						yield return null;
 					}
-					TSingleton<ScreenEffectMgr>.ࠚ.clearWall();
-					TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ.onClose = delegate
+					TSingleton<ScreenEffectMgr>.instance.clearWall();
+					TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.onClose = delegate
 					{
 						isWaitCardInfo = false;
 						newBuddyAnimSet.hide();
-						TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ.onClose = null;
+						TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.onClose = null;
 					};
-					TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ.Open(reward_info.reward);
-					TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ.SetDecideBtnType(ui.buddyinfo.BuddyInfoDecideBtn.MODE.OK);
+					TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.Open(reward_info.reward);
+					TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.SetDecideBtnType(ui.buddyinfo.BuddyInfoDecideBtn.MODE.OK);
 				}
 				while (isWaitCardInfo)
 				{

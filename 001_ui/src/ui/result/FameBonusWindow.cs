@@ -145,9 +145,9 @@ namespace ui.result
 				// leader card.
 				if (friendUserInfo == null)
 				{
-					UserInfo userInfo = TSingleton<GameMgr>.ࠚ.ihc;
+					UserInfo userInfo = TSingleton<GameMgr>.instance.ihc;
 					fameBonusInfo.playerName = userInfo.name;
-					CardMgr instance = TSingleton<CardMgr>.ࠚ;
+					CardMgr instance = TSingleton<CardMgr>.instance;
 					fameBonusInfo.is_rookie = fame.is_rookie;
 					fameBonusInfo.arthurType = (ARTHUR_TYPE)instance.idy;
 					fameBonusInfo.leaderCardId = instance.select_leader_card_info.cardid;

@@ -89,17 +89,17 @@ namespace ui.result
 			{
 				return;
 			}
-			if (!TSingleton<InputMgr>.ࠚ.isPush())
+			if (!TSingleton<InputMgr>.instance.isPush())
 			{
 				return;
 			}
 			// While no new-reward intro is playing, a touch skips ahead; the force-end branch only
 			// runs when an intro is playing.
-			if (TSingleton<InputMgr>.ࠚ.isPush() && !bonusWindow.IsNewPlayingNewEffect())
+			if (TSingleton<InputMgr>.instance.isPush() && !bonusWindow.IsNewPlayingNewEffect())
 			{
 				bonusWindow.SkipNextNewCard();
 			}
-			else if (!bonusWindow.IsNewPlayingNewEffect() && TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.jcv.isCloseEnd() && !TSceneBaseBehaviourSingleton<BuddyInfoScene>.ࡎ.isActive)
+			else if (!bonusWindow.IsNewPlayingNewEffect() && TMonoBehaviourSingleton<ui.cardinfo.CardInfoWindow>.instance.isCloseEnd() && !TSceneBaseBehaviourSingleton<BuddyInfoScene>.instance.isActive)
 			{
 				bonusWindow.ForceDirectionEnd();
 			}

@@ -23,7 +23,7 @@ namespace ui.result
 
 		protected override bool updateItem()
 		{
-			ResultMgr.ResultData resultData = TSingleton<ResultMgr>.ࠚ.res_data;
+			ResultMgr.ResultData resultData = TSingleton<ResultMgr>.instance.res_data;
 			if (resultData == null)
 			{
 				return false;
@@ -65,7 +65,7 @@ namespace ui.result
 				case REWARD_TYPE.CARD:
 				case REWARD_TYPE.CARD_STACK:
 				{
-					CardCsvData cardCsvData = TSingleton<CardDataContainer>.ࠚ.getCardCsvData(resultRewardInfo.reward.reward_typeid);
+					CardCsvData cardCsvData = TSingleton<CardDataContainer>.instance.getCardCsvData(resultRewardInfo.reward.reward_typeid);
 					// Missing card data falls back to rarity 1 for the cover sprite.
 					int rarity = ((cardCsvData == null) ? 1 : cardCsvData.rarity);
 					CARD_RARITYRANK rarityRank = CardMgr.convRarity2RarityRank((RARITY)rarity);
@@ -75,7 +75,7 @@ namespace ui.result
 				}
 				case REWARD_TYPE.SPHR:
 				{
-					SphrCsvData data = TSingleton<SphrContainer>.ࠚ.getData(resultRewardInfo.reward.reward_typeid);
+					SphrCsvData data = TSingleton<SphrContainer>.instance.getData(resultRewardInfo.reward.reward_typeid);
 					int rarity = ((data != null) ? data.rarity : 1);
 					CARD_RARITYRANK rarityRank = CardMgr.convRarity2RarityRank((RARITY)rarity);
 					m_cover_img.spriteName = $"Result_CoverCard_{(int)rarityRank:d2}";
@@ -101,7 +101,7 @@ namespace ui.result
 		private void playOpenAnimation()
 		{
 			m_anim_obj.GetComponent<Animation>().Play(OPEN_ANIM_NAME);
-			TSingleton<EffectMgr>.jcu.create2DAsync("ef_Exp_ResultItem", transform, 0f, null);
+			TSingleton<EffectMgr>.instance.create2DAsync("ef_Exp_ResultItem", transform, 0f, null);
 			m_anim_obj.SetActive(true);
 			Animation anim = m_anim_obj.GetComponent<Animation>();
 			anim.Play(OPEN_ANIM_NAME);

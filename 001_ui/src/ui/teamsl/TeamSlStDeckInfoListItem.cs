@@ -92,10 +92,10 @@ namespace ui.teamsl
         /// <returns></returns>
         protected override bool updateItem()
         {
-            int arthur_type = TSingleton<CardMgr>.ࠚ.idy;
+            int arthur_type = TSingleton<CardMgr>.instance.idy;
             int deck_idx = ixt;
 
-            proto.DeckInfo deck_info = TSingleton<CardMgr>.ࠚ.GetDeckInfo((sbyte)arthur_type, (sbyte)deck_idx);
+            proto.DeckInfo deck_info = TSingleton<CardMgr>.instance.GetDeckInfo((sbyte)arthur_type, (sbyte)deck_idx);
 
             SetDeckInfo(deck_info);
 
@@ -195,7 +195,7 @@ namespace ui.teamsl
         {
             int next_mode = ((int)TeamSlStDeckInfoListItem.NowParamMode + 1) % (int)PARAM_MODE.sizeof_PARAM_MODE;
             // PARAM mode is skipped and wraps to ATTR when BattlePluginMgr is absent.
-            if (next_mode == (int)PARAM_MODE.PARAM && TSingleton<global::battle.BattlePluginMgr>.ࠚ == null)
+            if (next_mode == (int)PARAM_MODE.PARAM && TSingleton<global::battle.BattlePluginMgr>.instance == null)
             {
                 next_mode = (int)PARAM_MODE.ATTR;
             }
@@ -226,7 +226,7 @@ namespace ui.teamsl
         public void SetDeckInfo(proto.DeckInfo _deck_info)
         {
             m_now_deck_info = _deck_info;
-            int arthur_type = TSingleton<CardMgr>.ࠚ.idy;
+            int arthur_type = TSingleton<CardMgr>.instance.idy;
             int deck_idx = ixt;
 
             // リーダーアイコンの更新.
@@ -241,7 +241,7 @@ namespace ui.teamsl
                     arthur_type = _deck_info.arthur_type;
                     deck_idx = _deck_info.idx;
                     long card_uniqid = _deck_info.card_uniqid[(int)_deck_info.leader_card_idx];
-                    proto.CardInfo card_info = TSingleton<CardMgr>.ࠚ.GetCardInfoFromUniqID(card_uniqid);
+                    proto.CardInfo card_info = TSingleton<CardMgr>.instance.GetCardInfoFromUniqID(card_uniqid);
 
                     if (card_info != null)
                     {
@@ -293,8 +293,8 @@ namespace ui.teamsl
                 }
             }
 
-            bool is_same_arthur = (sbyte)arthur_type == TSingleton<CardMgr>.ࠚ.idy;
-            bool is_same_deck_idx = (sbyte)deck_idx == TSingleton<CardMgr>.ࠚ.idz;
+            bool is_same_arthur = (sbyte)arthur_type == TSingleton<CardMgr>.instance.idy;
+            bool is_same_deck_idx = (sbyte)deck_idx == TSingleton<CardMgr>.instance.idz;
             bool is_select = is_same_deck_idx && is_same_arthur;
 
             if (m_select_icon != null)
