@@ -267,7 +267,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     void Open()
     {
         DeckSideBtn.I.GetComponent<Animation>().Play("Cmn_Std_In02_00");
-        DeckSideBtn.I.setDeckSwitchState((int)TSceneBaseBehaviourSingleton<DeckSl>.I.ioq, true);
+        DeckSideBtn.I.setDeckSwitchState((int)TSceneBaseBehaviourSingleton<DeckSl>.I.Display, true);
         DeckSideBtn.I.setMode(DeckSideBtn.MODE.DECK_SWITCH); // 開いた時はデッキ切り替えフェーズにする
 
         DeckBackBtn.I.setMode((DeckBackBtn.MODE)(TSingleton<SimpleSceneMgr>.I.isStack() ? 1 : 0));
@@ -351,7 +351,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnEdit()
     {
         //retu_unlockされてなかったらエラーを返す
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType))
         {
             DeckUtility.OpenLockArthurError();
             return;
@@ -369,7 +369,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         DeckSl decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
 
         //サポートデッキの枚数
-        SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.idw.getSupportCardSlotInfo(decksl.ࠒ);
+        SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.idw.getSupportCardSlotInfo(decksl.SelectedArthurType);
         // サポートデッキ枚数
         sbyte slotNum = slotInfo != null ? slotInfo.unlock_slot_num : (sbyte)0;
 
@@ -385,18 +385,18 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         // 編集対象のデッキを取得
-        editDeck = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        editDeck = this.GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (editDeck == null)
         {
             // なければ、新規生成して編集リストにコピー
-            editDeck = DeckUtility.CreateNewDeckInfo(decksl.ࠒ, decksl.ࢂ);
+            editDeck = DeckUtility.CreateNewDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         }
 
         // デッキ情報表示にデッキをセット（装備チェックの為）
         decksl.SetActiveDeck(editDeck);
 
         // デッキ（リーダー/3人組/スフィア以外）
-        switch (decksl.ioq)
+        switch (decksl.Display)
         {
             case global::decksl.DISPLAY.Deck:
                 {
@@ -469,7 +469,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnOneEdit(ui.decksl.DeckListCardSlot card_slot)
     {
         //retu_unlockされてなかったらエラーを返す
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType))
         {
             DeckUtility.OpenLockArthurError();
             return;
@@ -519,7 +519,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
                     window.endedOpenAnimationFunc += () => { ScreenEffectMgr.I.clearCreateWall(); };
                     window.endedCloseAnimationFunc += () => { Destroy(obj); };
                     window.gameObject.SetActive(false);
-                    window.set(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, card_slot.index);
+                    window.set(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, card_slot.index);
                     window.Open();
                 }, null);
                 break;
@@ -529,7 +529,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnOneEditBuddy(int num)
     {
         //retu_unlockされてなかったらエラーを返す
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType))
         {
             DeckUtility.OpenLockArthurError();
             return;
@@ -552,10 +552,10 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         settings.selectableNum = 1;
 
 
-        editDeck = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        editDeck = this.GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (editDeck == null)
         {
-            editDeck = DeckUtility.CreateNewDeckInfo(decksl.ࠒ, decksl.ࢂ);
+            editDeck = DeckUtility.CreateNewDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         }
         decksl.SetActiveDeck(editDeck);
 
@@ -585,7 +585,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnOneEditSphere(int num)
     {
         //retu_unlockされてなかったらエラーを返す
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType))
         {
             DeckUtility.OpenLockArthurError();
             return;
@@ -606,10 +606,10 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         settings.selectableNum = 1;
 
 
-        editDeck = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        editDeck = this.GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (editDeck == null)
         {
-            editDeck = DeckUtility.CreateNewDeckInfo(decksl.ࠒ, decksl.ࢂ);
+            editDeck = DeckUtility.CreateNewDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         }
         decksl.SetActiveDeck(editDeck);
 
@@ -640,7 +640,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnOpenBuddyInfo(int idx)
     {
         DeckSl decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
-        DeckInfo deckInfo = GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        DeckInfo deckInfo = GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
 
         if (deckInfo == null)
         {
@@ -676,7 +676,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnOpenSphereInfo(int idx)
     {
         DeckSl decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
-        DeckInfo deckInfo = GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        DeckInfo deckInfo = GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
 
         if (deckInfo == null)
         {
@@ -747,12 +747,12 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
         PartnerCardInfo[] deck_cards = copy_deck.deck;
         PartnerCardInfo[] support_cards = copy_deck.support_deck;
-        SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.idw.getSupportCardSlotInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ);
+        SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.idw.getSupportCardSlotInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType);
 
-        editDeck = GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ);
+        editDeck = GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex);
         if (editDeck == null)
         {
-            editDeck = DeckUtility.CreateNewDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ);
+            editDeck = DeckUtility.CreateNewDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex);
         }
         // デッキ情報表示にデッキをセット
         TSceneBaseBehaviourSingleton<DeckSl>.I.SetActiveDeck(editDeck);
@@ -876,7 +876,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnDecide()
     {
         //retu_unlockされてなかったらエラーを返す
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType))
         {
             DeckUtility.OpenLockArthurError();
             return;
@@ -898,13 +898,13 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
         AddEditedDeckList(editDeck);            // 編集デッキに加える
 
-        if (TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ != m_copy_dest_data.arthur_type || TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ != m_copy_dest_data.deck_index)
+        if (TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType != m_copy_dest_data.arthur_type || TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex != m_copy_dest_data.deck_index)
         {
             //コピー元のデッキの情報を参照する
-            DeckInfo copyDeckInfo = this.GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ);
+            DeckInfo copyDeckInfo = this.GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex);
             if (copyDeckInfo == null)
             {
-                copyDeckInfo = DeckUtility.CreateNewDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ);
+                copyDeckInfo = DeckUtility.CreateNewDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex);
             }
 
             //デッキリーダーをセット
@@ -1003,14 +1003,14 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         RestartScript();
 
         // アーサー制限解除に到達しているかどうか
-        if (!decksl.IsUnlockArthur(decksl.ࠒ))
+        if (!decksl.IsUnlockArthur(decksl.SelectedArthurType))
         {
             DeckUtility.OpenLockArthurError();
             return;
         }
 
         // カード編成ウインドウを開く
-        DeckUtility.OpenDeckAutoEditWindow(decksl.ࠒ, kind, decksl.ࢂ, OnCreateRecommendDeck, m_auto_edit_descs[(int)decksl.ࠒ - 1]);
+        DeckUtility.OpenDeckAutoEditWindow(decksl.SelectedArthurType, kind, decksl.SelectedDeckIndex, OnCreateRecommendDeck, m_auto_edit_descs[(int)decksl.SelectedArthurType - 1]);
     }
 
 
@@ -1025,18 +1025,18 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         // 記憶しておく
         if (desc != null)
         {
-            m_auto_edit_descs[(int)decksl.ࠒ - 1] = desc;
+            m_auto_edit_descs[(int)decksl.SelectedArthurType - 1] = desc;
         }
 
         // 編集対象のデッキを取得
-        editDeck = GetDeckInfo(decksl.ࠒ, no);
+        editDeck = GetDeckInfo(decksl.SelectedArthurType, no);
         if (editDeck == null)
         {
-            editDeck = DeckUtility.CreateNewDeckInfo(decksl.ࠒ, no);
+            editDeck = DeckUtility.CreateNewDeckInfo(decksl.SelectedArthurType, no);
         }
 
         // デッキ作成
-        DeckUtility.CreateRecommendDeck(ref editDeck, kind, decksl.ࠒ, desc);
+        DeckUtility.CreateRecommendDeck(ref editDeck, kind, decksl.SelectedArthurType, desc);
 
         AddEditedDeckList(editDeck);            // 編集デッキに加える
 
@@ -1059,8 +1059,8 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnStartCopySelect()
     {
         m_copy_dest_data.clear();
-        m_copy_dest_data.arthur_type = TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ;
-        m_copy_dest_data.deck_index = TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ;
+        m_copy_dest_data.arthur_type = TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType;
+        m_copy_dest_data.deck_index = TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex;
         // An invalid hero or an index of -1 leaves copy mode off, so the buttons and title stay
         // unchanged.
         if (m_copy_dest_data.isValid() == false)
@@ -1559,9 +1559,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         //リーダーが設定されているかどうか
-        if (TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ))
+        if (TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType))
         {
-            DeckInfo deckInfo = this.GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ);
+            DeckInfo deckInfo = this.GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex);
             if (deckInfo == null)
             {
                 DeckUtility.OpenNotCardOfAllError();
@@ -1606,7 +1606,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         var decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
 
         // 解放トグルが解除されているか
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(decksl.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(decksl.SelectedArthurType))
         {
             return true;
         }
@@ -1617,7 +1617,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             return true;
         }
 
-        DeckInfo deck_info = GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        DeckInfo deck_info = GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (deck_info == null || !DeckChecker.HasCardOfAll(deck_info))
         {
             DeckUtility.OpenNotCardOfAllError();
@@ -1647,7 +1647,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         var decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
 
         // 解放トグルが解除されているか
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(decksl.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(decksl.SelectedArthurType))
         {
             return true;
         }
@@ -1658,7 +1658,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             return true;
         }
 
-        DeckInfo deck_info = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        DeckInfo deck_info = this.GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (deck_info == null)
         {
             return true;
@@ -1879,11 +1879,11 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         // 編集対象のデッキを取得
-        editDeck = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        editDeck = this.GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (editDeck == null)
         {
             // なければ、新規生成して編集リストにコピー
-            editDeck = DeckUtility.CreateNewDeckInfo(decksl.ࠒ, decksl.ࢂ);
+            editDeck = DeckUtility.CreateNewDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         }
 
         // デッキ情報表示にデッキをセット（装備チェックの為）
@@ -1903,10 +1903,10 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             return;
         }
 
-        editDeck = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        editDeck = this.GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (editDeck == null)
         {
-            editDeck = DeckUtility.CreateNewDeckInfo(decksl.ࠒ, decksl.ࢂ);
+            editDeck = DeckUtility.CreateNewDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         }
 
         // デッキ情報表示にデッキをセット

@@ -264,12 +264,8 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     public CardIcon20_00.ViewMode BuddyViewMode { get; private set; }
 
     // Other names callers use for the same state.
-    public ARTHUR_TYPE ࠒ { get { return SelectedArthurType; } }
-    public int ࢂ { get { return SelectedDeckIndex; } }
     public ARTHUR_TYPE ArthurType { get { return SelectedArthurType; } }
     public int DeckIndex { get { return SelectedDeckIndex; } }
-    public decksl.DISPLAY ioq { get { return Display; } }
-    public decksl.OpenType ioo { get { return CurrentOpenType; } }
 
     public MenuUI CurrentMenuUI
     {

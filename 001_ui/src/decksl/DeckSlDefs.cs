@@ -10,7 +10,7 @@ namespace decksl
 				return false;
 			}
 			else{
-				return mode == TSceneBaseBehaviourSingleton<DeckSl>.instance.ioo ? true : false;
+				return mode == TSceneBaseBehaviourSingleton<DeckSl>.instance.CurrentOpenType ? true : false;
 			}
 		}
 
@@ -20,7 +20,7 @@ namespace decksl
 				return false;
 			}
 			else{
-				return disp == TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq ? true : false;
+				return disp == TSceneBaseBehaviourSingleton<DeckSl>.instance.Display ? true : false;
 			}
 		}
 	}

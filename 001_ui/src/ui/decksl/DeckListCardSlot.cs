@@ -628,7 +628,7 @@ namespace ui.decksl
 				}
 
 				// デッキ編成の表示タイプ
-				DISPLAY display_type = TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq;
+				DISPLAY display_type = TSceneBaseBehaviourSingleton<DeckSl>.instance.Display;
 
 				// "NOT_HAVE"の判定をするかどうか
 				bool not_havecheck = (TSceneBaseBehaviourSingleton<DeckSl>.instance.IsPartnerDeckView == false);
@@ -643,7 +643,7 @@ namespace ui.decksl
 				};
 
 				// カード情報表示
-				TMonoBehaviourSingleton<CardInfoWindow>.instance.set(card_image.Info, false, TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedJobType);
+				TMonoBehaviourSingleton<CardInfoWindow>.instance.set(card_image.Info, false, TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedJobType);
 				CardInfoWindow.DECIDEBTN_TYPE decide_btn_type = CardInfoWindow.DECIDEBTN_TYPE.FUSION;
 
 				// カード基本情報画面にどこへの遷移するボタンの表示をするか

@@ -82,17 +82,17 @@ namespace ui.decksl {
 			// While the list scrolls or this row is held down, the match icon stays hidden. Only
 			// the row resting exactly at index ixm shows it.
 			if ( !m_parentList.isScrollStop() || m_isPress ) {
-				m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ );
+				m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType );
 			} else {
 				// スクロール停止したアイテムのちょうどな位置の時のみマッチアースのアイコンを表示する.
 				// その他のアイテムは常にアイコン非表示.
 				if ( ixt != m_parentList.ItemIndex) {
-					m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ );
+					m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType );
 					// Rows other than the centred one stop here, so only that row does the press
 					// reset and the name-edit sync below.
 					return;
 				} else {
-					m_cardGroup.setArthurMatchIcon( true, TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ );
+					m_cardGroup.setArthurMatchIcon( true, TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType );
 				}
 			}
 
@@ -126,7 +126,7 @@ namespace ui.decksl {
 				return false;
 			}
 
-			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq;
+			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.Display;
 			switch( display ){
 				case global::decksl.DISPLAY.Deck:
 				case global::decksl.DISPLAY.Support:
@@ -153,7 +153,7 @@ namespace ui.decksl {
 				if( TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.isValid() ){
 					// The selection mark needs the same arthur type and the same deck index as the
 					// Deck scene's current deck.
-					if( TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ == TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.arthur_type ){
+					if( TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType == TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.arthur_type ){
 						if( ixt == TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.deck_index ){
 							m_selectIcon.gameObject.SetActive( true );
 						}
@@ -179,8 +179,8 @@ namespace ui.decksl {
 			bool isWarningDeck = false;
 			if( TSingleton<TeamBtMgr>.instance != null){
 				int quest_id = TSingleton<TeamBtMgr>.instance.mbossIdSelect;
-				if( TSceneBaseBehaviourSingleton<DeckSl>.instance.ioo == global::decksl.OpenType.DeckSelect
-				|| TSceneBaseBehaviourSingleton<DeckSl>.instance.ioo == global::decksl.OpenType.MyDeckView)
+				if( TSceneBaseBehaviourSingleton<DeckSl>.instance.CurrentOpenType == global::decksl.OpenType.DeckSelect
+				|| TSceneBaseBehaviourSingleton<DeckSl>.instance.CurrentOpenType == global::decksl.OpenType.MyDeckView)
 				{
 					// Here ixt is used with no length check, unlike updateMyDeck, so ࡱ must be at
 					// least as long as the list.
@@ -198,7 +198,7 @@ namespace ui.decksl {
 							}
 						}
 						if ( card_index < 0 ) {
-							ARTHUR_TYPE arthur_type = TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ;
+							ARTHUR_TYPE arthur_type = TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType;
 							isWarningDeck = TSingleton<TeamBtMgr>.instance.isWarningDeckForDeckLimitInfo( quest_id, arthur_type, ixt );
 						}
 
@@ -234,7 +234,7 @@ namespace ui.decksl {
 		*  自分のデッキ表示更新
 		*/
 		protected bool updateMyDeck(){
-			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq;
+			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.Display;
 			proto.DeckInfo deck_info = null;
 			if( ࡱ != null && ixt < ࡱ.Length ){
 				deck_info = ࡱ[ixt];
@@ -282,11 +282,11 @@ namespace ui.decksl {
 		*  パートナーデッキ表示更新
 		*/
 		protected bool updatePartnerDeck(){
-			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq;
+			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.Display;
 			proto.PartnerDeckInfo partner_deck_info = null;
 
 			// デッキ名表示更新
-			m_deckNameLabel.text = string.Format( StrTable.getString( StrTable.MAIN_ID.DECK, 0, ( int )TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ-1 ), string.Empty );
+			m_deckNameLabel.text = string.Format( StrTable.getString( StrTable.MAIN_ID.DECK, 0, ( int )TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType-1 ), string.Empty );
 			if( ࡒ != null && ࡒ.Length > ixt ){
 				partner_deck_info = ࡒ[ixt];
 			}
@@ -387,7 +387,7 @@ namespace ui.decksl {
 
 			// 名前の編集期間をせき止める処理.
 			long unlockflag = TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag;
-			ARTHUR_TYPE arthurType = TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ;
+			ARTHUR_TYPE arthurType = TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType;
 
 			// クライアントのロック or
 			// 解放条件の未達成
@@ -414,7 +414,7 @@ namespace ui.decksl {
 			if (commonData.res_code == 0)
 			{
 				// 表示を更新
-				if (nameEditInfo.ArthurType == TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ)
+				if (nameEditInfo.ArthurType == TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType)
 				{
 					// nameEditInfo.Index is the row that sent the request, which can differ from
 					// the row receiving this callback.
@@ -435,7 +435,7 @@ namespace ui.decksl {
 				if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null)
 				{
 					TSceneBaseBehaviourSingleton<DeckSl>.instance.SetDeckName(nameEditInfo.ArthurType, nameEditInfo.Index, nameEditInfo.Name);
-					TSceneBaseBehaviourSingleton<DeckSl>.instance.UpdateArthurDeckList(TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ);
+					TSceneBaseBehaviourSingleton<DeckSl>.instance.UpdateArthurDeckList(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType);
 				}
 				m_deckNameEdit.value = "";
 			}
@@ -476,10 +476,10 @@ namespace ui.decksl {
 				{
 					// Uses the deck's idx when a DeckInfo exists, and falls back to the row index
 					// for an empty slot.
-					if (TSingleton<CardMgr>.instance.CardDeckNameSetSend(TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ, ࡱ[ixt] != null ? ࡱ[ixt].idx : ixt, name))
+					if (TSingleton<CardMgr>.instance.CardDeckNameSetSend(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType, ࡱ[ixt] != null ? ࡱ[ixt].idx : ixt, name))
 					{
 						proto.DeckInfo deckInfo = ࡱ[ixt];
-						NameEditInfo nameEditInfo = new NameEditInfo(TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ, ixt, name, deckInfo);
+						NameEditInfo nameEditInfo = new NameEditInfo(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType, ixt, name, deckInfo);
 						// A handler is added for each successful send and is never removed here,
 						// so it keeps firing on later responses as well.
 						TSingleton<CardMgr>.instance.OnCardDeckNameSetFunc += (receiveData, commonData) => { OnCardDeckNameSet(receiveData, commonData, nameEditInfo); };

@@ -107,7 +107,7 @@ namespace ui.decksl {
 			TSceneBaseBehaviourSingleton<SphrInfoScene>.instance.onClose -= onCloseSphereInfo;
 
 			DeckSl deckSl = TSceneBaseBehaviourSingleton<DeckSl>.instance;
-			proto.DeckInfo deckinfo = TSingleton<CardMgr>.instance.GetDeckInfo((sbyte)deckSl.ࠒ, (sbyte)deckSl.ࢂ);
+			proto.DeckInfo deckinfo = TSingleton<CardMgr>.instance.GetDeckInfo((sbyte)deckSl.SelectedArthurType, (sbyte)deckSl.SelectedDeckIndex);
 
 			// Indexes m_list by sphere slot, so m_list must be at least as long as sphr_uniqid.
 			// Empty slots (0) are skipped.
@@ -129,7 +129,7 @@ namespace ui.decksl {
 				DeckSl deckSl = TSceneBaseBehaviourSingleton<DeckSl>.instance;
 				if( global::decksl.DeckSlDefs.isOpenType( global::decksl.OpenType.DeckSelect ) || global::decksl.DeckSlDefs.isOpenType( global::decksl.OpenType.MyDeckView ) ){
 					// デッキ選択
-					proto.DeckInfo deckinfo = TSingleton<CardMgr>.instance.GetDeckInfo( ( sbyte )deckSl.ࠒ, ( sbyte )deckSl.ࢂ );
+					proto.DeckInfo deckinfo = TSingleton<CardMgr>.instance.GetDeckInfo( ( sbyte )deckSl.SelectedArthurType, ( sbyte )deckSl.SelectedDeckIndex );
 					// A missing deck, an index outside the sphere slots, or an empty slot (uniqid
 					// 0) opens nothing.
 					if( deckinfo != null && deckinfo.sphr_uniqid != null && idx < deckinfo.sphr_uniqid.Length ){
@@ -142,7 +142,7 @@ namespace ui.decksl {
 				}
 				else{
 					// パートナーデッキ
-					proto.PartnerDeckInfo partner_deck_info = deckSl.getPartnerDeckInfo( deckSl.ࠒ, deckSl.ࢂ );
+					proto.PartnerDeckInfo partner_deck_info = deckSl.getPartnerDeckInfo( deckSl.SelectedArthurType, deckSl.SelectedDeckIndex );
 					if( partner_deck_info != null && partner_deck_info.sphrs != null && idx < partner_deck_info.sphrs.Length ){
 						proto.DeckSphrInfo partner_sphere_info = partner_deck_info.sphrs[ idx ];
 						if( partner_sphere_info.sphrid != 0 ){

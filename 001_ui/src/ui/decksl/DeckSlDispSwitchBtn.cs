@@ -19,7 +19,7 @@ namespace ui.decksl
 			if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null)
 			{
 				//進める
-				global::decksl.DISPLAY forward = TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq;
+				global::decksl.DISPLAY forward = TSceneBaseBehaviourSingleton<DeckSl>.instance.Display;
 
 				// Steps through the four tabs in order, wrapping with modulo 4, so from the last
 				// value the next is value 0. The Buddy tab is skipped when buddy building is
@@ -63,7 +63,7 @@ namespace ui.decksl
 				// check, and Buddy shows 1.
 				int mark = 1;
 				string lowerSpriteName = m_btn_sprite.spriteName;
-				switch (TSceneBaseBehaviourSingleton<DeckSl>.instance.ioq)
+				switch (TSceneBaseBehaviourSingleton<DeckSl>.instance.Display)
 				{
 				case global::decksl.DISPLAY.Deck:
 					mark = 3;
@@ -165,7 +165,7 @@ namespace ui.decksl
 
             // The burst checks list is indexed by arthur type minus one, so arthur types are
             // expected to start at 1.
-            if (GameMgr_IsBurstArthurChecks[(int)TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ-1].item2)
+            if (GameMgr_IsBurstArthurChecks[(int)TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType-1].item2)
             {
 				return true;
             }

@@ -10,7 +10,7 @@ namespace ui.decksl
             // オートで編成ボタン解放.
             if ((TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag & 32768L) != 0)
             {
-                switch (TSceneBaseBehaviourSingleton<DeckSl>.instance.ioo)
+                switch (TSceneBaseBehaviourSingleton<DeckSl>.instance.CurrentOpenType)
                 {
                     case global::decksl.OpenType.DeckEdit:
                     case global::decksl.OpenType.DeckSelect:

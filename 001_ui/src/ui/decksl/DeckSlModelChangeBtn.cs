@@ -66,14 +66,14 @@ namespace ui.decksl
 
 						m_model_change_window.Initialize();
 
-						m_model_change_window.open(TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ);
+						m_model_change_window.open(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType);
 					},
 					this
 				);
 			}
 			else
 			{
-				m_model_change_window.open(TSceneBaseBehaviourSingleton<DeckSl>.instance.ࠒ);
+				m_model_change_window.open(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType);
 			}
         }
     }

@@ -63,7 +63,7 @@ namespace ui.decksl
             // The checks run in order and the first failure shows its message and stops: locked
             // arthur, then an incomplete deck, then a burst arthur whose deck lacks a buddy
             // leader.
-            if( !deckSl.IsUnlockArthur( deckSl.ࠒ ) )
+            if( !deckSl.IsUnlockArthur( deckSl.SelectedArthurType ) )
             {
                 if( error_window != null )
                 {
@@ -73,7 +73,7 @@ namespace ui.decksl
                 return;
             }
 
-            var deckInfo = deckSl.GetDeckInfoProxy(deckSl.ࠒ, deckSl.ࢂ);
+            var deckInfo = deckSl.GetDeckInfoProxy(deckSl.SelectedArthurType, deckSl.SelectedDeckIndex);
             if( deckInfo == null || !DeckChecker.HasCardOfAll( deckInfo ) )
             {
                 //組めないときはワーニングを出す
