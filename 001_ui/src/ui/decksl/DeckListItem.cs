@@ -46,22 +46,16 @@ namespace ui.decksl {
 		public static event Func<int, bool, bool> OnChangeRentalFunc;
 
 		// プロパティ引き継ぎ用
-		public static proto.DeckInfo[] ࡱ { private get; set; }
-		public static proto.PartnerDeckInfo[] ࡒ { private get; set; }
+		public static proto.DeckInfo[] Decks { private get; set; }
+		public static proto.PartnerDeckInfo[] PartnerDecks { private get; set; }
 		/// <summary>
 		/// Holds the text being typed into whichever row is editing. OnSubmitName only sends a
 		/// rename when the submitted name matches this.
 		/// </summary>
 		public static string inputText;
-		public static bool iza { get; set; }
-		public static ui.common.CardIcon20_00.ViewMode ࢍ { get; set; }
-		public static string[] ࡋ { get; set; }
-		// Names DeckSl sets these under.
-		public static proto.DeckInfo[] Decks { set { ࡱ = value; } }
-		public static proto.PartnerDeckInfo[] PartnerDecks { set { ࡒ = value; } }
-		public static string[] DeckNames { get { return ࡋ; } set { ࡋ = value; } }
-		public static bool IsReadOnly { get { return iza; } set { iza = value; } }
-		public static ui.common.CardIcon20_00.ViewMode ViewMode { get { return ࢍ; } set { ࢍ = value; } }
+		public static bool IsReadOnly { get; set; }
+		public static ui.common.CardIcon20_00.ViewMode ViewMode { get; set; }
+		public static string[] DeckNames { get; set; }
 
 		/**
 		* @brief Start
@@ -182,10 +176,10 @@ namespace ui.decksl {
 				if( TSceneBaseBehaviourSingleton<DeckSl>.instance.CurrentOpenType == global::decksl.OpenType.DeckSelect
 				|| TSceneBaseBehaviourSingleton<DeckSl>.instance.CurrentOpenType == global::decksl.OpenType.MyDeckView)
 				{
-					// Here ixt is used with no length check, unlike updateMyDeck, so ࡱ must be at
+					// Here ixt is used with no length check, unlike updateMyDeck, so Decks must be at
 					// least as long as the list.
-					if ( TSingleton<TeamBtMgr>.instance.isDeckLimitBoss( quest_id ) && ࡱ != null && ࡱ[ixt] != null ) {
-						proto.DeckInfo deck_info = ࡱ[ixt];
+					if ( TSingleton<TeamBtMgr>.instance.isDeckLimitBoss( quest_id ) && Decks != null && Decks[ixt] != null ) {
+						proto.DeckInfo deck_info = Decks[ixt];
 
 						// アースを含めてモンスターが足りていない場合が制限NGなのでモンスターが足りているかを確認する.
 						int card_index = -1;
@@ -236,14 +230,14 @@ namespace ui.decksl {
 		protected bool updateMyDeck(){
 			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.Display;
 			proto.DeckInfo deck_info = null;
-			if( ࡱ != null && ixt < ࡱ.Length ){
-				deck_info = ࡱ[ixt];
+			if( Decks != null && ixt < Decks.Length ){
+				deck_info = Decks[ixt];
 			}
 
 			// デッキ名表示更新
 			m_deckNameLabel.text = string.Empty;
-			if( ࡋ != null && ixt < ࡋ.Length ){
-				m_deckNameLabel.text = ࡋ[ixt];
+			if( DeckNames != null && ixt < DeckNames.Length ){
+				m_deckNameLabel.text = DeckNames[ixt];
 			}
 
 			if (TSingleton<global::battle.BattlePluginMgr>.instance != null)
@@ -259,18 +253,18 @@ namespace ui.decksl {
 			switch( display ){
 				case global::decksl.DISPLAY.Deck:
 				case global::decksl.DISPLAY.Support:
-					m_cardGroup.setDeck( deck_info, display, ࢍ, iza );
+					m_cardGroup.setDeck( deck_info, display, ViewMode, IsReadOnly );
 					break;
 
 				case global::decksl.DISPLAY.Buddy:
-					m_buddyGroup.setData( deck_info, ࢍ, true );
+					m_buddyGroup.setData( deck_info, ViewMode, true );
 					// In this mode the card group is inactive, but this child of it is still
 					// explicitly hidden.
 					m_cardGroup.DeckNameEditBtn.SetActive( false );
 					break;
 
 				case global::decksl.DISPLAY.Sphere:
-					m_sphereGroup.setData( deck_info, ࢍ, true );
+					m_sphereGroup.setData( deck_info, ViewMode, true );
 					m_cardGroup.DeckNameEditBtn.SetActive( false );
 					break;
 			}
@@ -287,11 +281,11 @@ namespace ui.decksl {
 
 			// デッキ名表示更新
 			m_deckNameLabel.text = string.Format( StrTable.getString( StrTable.MAIN_ID.DECK, 0, ( int )TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType-1 ), string.Empty );
-			if( ࡒ != null && ࡒ.Length > ixt ){
-				partner_deck_info = ࡒ[ixt];
+			if( PartnerDecks != null && PartnerDecks.Length > ixt ){
+				partner_deck_info = PartnerDecks[ixt];
 			}
-			if( ࡋ != null && ixt < ࡋ.Length ){
-				m_deckNameLabel.text = ࡋ[ixt];
+			if( DeckNames != null && ixt < DeckNames.Length ){
+				m_deckNameLabel.text = DeckNames[ixt];
 			}
 
 			//パートナーデッキは召喚石表示しない
@@ -308,7 +302,7 @@ namespace ui.decksl {
 			switch( display ){
 				case global::decksl.DISPLAY.Deck:
 				case global::decksl.DISPLAY.Support:
-					m_cardGroup.setPartnerDeck( partner_deck_info, display, ࢍ, iza );
+					m_cardGroup.setPartnerDeck( partner_deck_info, display, ViewMode, IsReadOnly );
 					break;
 
 				case global::decksl.DISPLAY.Buddy:
@@ -320,7 +314,7 @@ namespace ui.decksl {
 					}
 					// Each id and level array comes from the same buddys list, so both have the
 					// same length as setData expects.
-					m_buddyGroup.setData( ( partner_deck_info != null ) ? buddy_ids : new int[]{}, ( partner_deck_info != null ) ? buddy_lvs : new int[]{}, ࢍ, true );
+					m_buddyGroup.setData( ( partner_deck_info != null ) ? buddy_ids : new int[]{}, ( partner_deck_info != null ) ? buddy_lvs : new int[]{}, ViewMode, true );
 					break;
 
 				case global::decksl.DISPLAY.Sphere:
@@ -330,7 +324,7 @@ namespace ui.decksl {
 						sphere_ids = partner_deck_info.sphrs.Select( a => a.sphrid ).ToArray();
 						sphere_lvs = partner_deck_info.sphrs.Select( b => b.lv ).ToArray();
 					}
-					m_sphereGroup.setData( ( partner_deck_info != null ) ? sphere_ids : new int[]{}, ( partner_deck_info != null ) ? sphere_lvs : new int[]{}, ࢍ, true );
+					m_sphereGroup.setData( ( partner_deck_info != null ) ? sphere_ids : new int[]{}, ( partner_deck_info != null ) ? sphere_lvs : new int[]{}, ViewMode, true );
 					break;
 			}
 
@@ -346,12 +340,12 @@ namespace ui.decksl {
 				return null;
 			}
 
-			// Only own-deck data is read; a partner view leaves ࡱ null, so it and missing entries
+			// Only own-deck data is read; a partner view leaves Decks null, so it and missing entries
 			// give no info.
-			if( ࡱ == null || ixt >= ࡱ.Length || ࡱ[ixt] == null ){
+			if( Decks == null || ixt >= Decks.Length || Decks[ixt] == null ){
 				return null;
 			}
-			return TSingleton<CardMgr>.instance.GetCardInfoFromUniqID( ࡱ[ixt].card_uniqid[CardIdx] );
+			return TSingleton<CardMgr>.instance.GetCardInfoFromUniqID( Decks[ixt].card_uniqid[CardIdx] );
         }
 
 		public void OnChangeRental(ui.common.ToggleBase toggle)
@@ -402,7 +396,7 @@ namespace ui.decksl {
 				Sound.onShotSE(Sound.SE_ID.BUTTON_ERROR, 1.0f);
 				return;
 			}
-			m_deckNameEdit.value = ࡋ[ixt];
+			m_deckNameEdit.value = DeckNames[ixt];
 			m_deckNameEdit.selected = true;
 			Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1.0f);
 		}
@@ -418,8 +412,8 @@ namespace ui.decksl {
 				{
 					// nameEditInfo.Index is the row that sent the request, which can differ from
 					// the row receiving this callback.
-					ࡋ[nameEditInfo.Index] = nameEditInfo.Name;
-					m_deckNameLabel.text = ࡋ[ixt];
+					DeckNames[nameEditInfo.Index] = nameEditInfo.Name;
+					m_deckNameLabel.text = DeckNames[ixt];
 				}
 
 				if (nameEditInfo.DeckInfo != null)
@@ -470,15 +464,15 @@ namespace ui.decksl {
 		{
 			// Sends only when the name actually changed, matches the tracked input text, and
 			// CardMgr is not busy. Otherwise the label is restored.
-			if (ࡋ[ixt] != name && DeckListItem.inputText == name && !TSingleton<CardMgr>.instance.is_busy)
+			if (DeckNames[ixt] != name && DeckListItem.inputText == name && !TSingleton<CardMgr>.instance.is_busy)
 			{
-				if (ࡱ != null && ixt < ࡱ.Length)
+				if (Decks != null && ixt < Decks.Length)
 				{
 					// Uses the deck's idx when a DeckInfo exists, and falls back to the row index
 					// for an empty slot.
-					if (TSingleton<CardMgr>.instance.CardDeckNameSetSend(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType, ࡱ[ixt] != null ? ࡱ[ixt].idx : ixt, name))
+					if (TSingleton<CardMgr>.instance.CardDeckNameSetSend(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType, Decks[ixt] != null ? Decks[ixt].idx : ixt, name))
 					{
-						proto.DeckInfo deckInfo = ࡱ[ixt];
+						proto.DeckInfo deckInfo = Decks[ixt];
 						NameEditInfo nameEditInfo = new NameEditInfo(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType, ixt, name, deckInfo);
 						// A handler is added for each successful send and is never removed here,
 						// so it keeps firing on later responses as well.
@@ -488,7 +482,7 @@ namespace ui.decksl {
 			}
 			else
 			{
-				m_deckNameLabel.text = ࡋ[ixt];
+				m_deckNameLabel.text = DeckNames[ixt];
 				m_deckNameEdit.value = string.Empty;
 			}
 			DeckListItem.inputText = string.Empty;
