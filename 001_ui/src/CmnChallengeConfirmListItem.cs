@@ -3,7 +3,7 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Row of the challenge list; row index base.ixt selects the entry in the team-battle challenge
+/// Row of the challenge list; row index base.index selects the entry in the team-battle challenge
 /// data.
 /// </summary>
 public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
@@ -49,11 +49,11 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 		proto.ChallengeInfo[] infos = TSingleton<TeamBtMgr>.instance.mchallenge.infos;
 		// The list may be sized before the data shrinks; an out-of-range row reports false instead
 		// of throwing.
-		if (infos.Length <= base.ixt)
+		if (infos.Length <= base.index)
 		{
 			return false;
 		}
-		setChallengeData(infos[base.ixt]);
+		setChallengeData(infos[base.index]);
 		return true;
 	}
 
@@ -67,7 +67,7 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 		challengeNameLbl.text = info.message;
 		// Sprite name takes the one-based challenge number and 0 when cleared, 1 otherwise, e.g.
 		// row 2 uncleared gives "Cmn_ChallengeStar_03_01".
-		challengeNumberIcon.spriteName = string.Format(CHALLENGE_NUMBER_SPRITE_FMT, base.ixt + 1, (!isClear) ? 1 : 0);
+		challengeNumberIcon.spriteName = string.Format(CHALLENGE_NUMBER_SPRITE_FMT, base.index + 1, (!isClear) ? 1 : 0);
 		clearIcon.SetActive(isClear);
 		progressLbl.gameObject.SetActive(!isClear);
 		progressLbl.text = StrTable.getString(StrTable.MAIN_ID.COMMON, 10, 10);
@@ -109,15 +109,15 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 			return;
 		}
 		proto.ChallengeInfo[] infos = imd.infos;
-		if (infos.Length <= base.ixt)
+		if (infos.Length <= base.index)
 		{
 			return;
 		}
-		limitTimeLbl.gameObject.SetActive(infos[base.ixt].limit_time > 0);
+		limitTimeLbl.gameObject.SetActive(infos[base.index].limit_time > 0);
 		string text = string.Empty;
 		// GetTimeLeft fills the text and the next refresh time; a true result means the limit has
 		// passed and the raw text is shown.
-		m_is_timeout = TSingleton<SVTime>.instance.GetTimeLeft(infos[base.ixt].limit_time, ref m_next_update_time, ref text);
+		m_is_timeout = TSingleton<SVTime>.instance.GetTimeLeft(infos[base.index].limit_time, ref m_next_update_time, ref text);
 		limitTimeLbl.text = ((!m_is_timeout) ? StrTable.format(StrTable.MAIN_ID.TEAM_BATTLE, 20, 10, text) : text);
 	}
 

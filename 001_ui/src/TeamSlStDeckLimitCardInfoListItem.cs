@@ -67,7 +67,7 @@ public class TeamSlStDeckLimitCardInfoListItem : ui.common.DynamicListItem
     {
         if (OnGetCardInfoFunc != null)
         {
-            proto.DeckLimitCardInfo cardInfo = OnGetCardInfoFunc(ixt);
+            proto.DeckLimitCardInfo cardInfo = OnGetCardInfoFunc(index);
             if (cardInfo == null)
             {
                 return false;

@@ -78,7 +78,7 @@ namespace ui.cardinfo
 			}
 			// Returns false for an index past the grouped data, so rows beyond the count stay
 			// empty.
-			this.typeInfo = this.parentWindow.GetHowToGetCardGetTypeInfoToIndex(this.ixt);
+			this.typeInfo = this.parentWindow.GetHowToGetCardGetTypeInfoToIndex(this.index);
 			if (this.typeInfo == null)
 			{
 				return false;

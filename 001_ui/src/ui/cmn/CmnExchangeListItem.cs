@@ -27,39 +27,39 @@ namespace ui.cmn
 			// Cleared first so rows with no matching owned entry, or card shops, show blank text.
 			itemText.text = string.Empty;
 			numText.text = string.Empty;
-			if (base.ixt >= selectTradeShopLinupInfo.prices.Length)
+			if (base.index >= selectTradeShopLinupInfo.prices.Length)
 			{
 				return false;
 			}
 			for (int i = 0; i < trade_shop.owns.Length; i++)
 			{
-				if (selectTradeShopLinupInfo.prices[base.ixt].type != trade_shop.owns[i].type || selectTradeShopLinupInfo.prices[base.ixt].id != trade_shop.owns[i].id)
+				if (selectTradeShopLinupInfo.prices[base.index].type != trade_shop.owns[i].type || selectTradeShopLinupInfo.prices[base.index].id != trade_shop.owns[i].id)
 				{
 					continue;
 				}
 				// True when the owned amount covers price times quantity.
-				bool canAfford = trade_shop.owns[i].num >= selectTradeShopLinupInfo.prices[base.ixt].num * buyNum;
+				bool canAfford = trade_shop.owns[i].num >= selectTradeShopLinupInfo.prices[base.index].num * buyNum;
 				switch ((TRADE_SHOP_TYPE)trade_shop.shop_type)
 				{
 				case TRADE_SHOP_TYPE.CARD:
 					break;
 				case TRADE_SHOP_TYPE.ITEM:
-					SetNeedItemString(selectTradeShopLinupInfo.prices[base.ixt], canAfford);
+					SetNeedItemString(selectTradeShopLinupInfo.prices[base.index], canAfford);
 					break;
 				case TRADE_SHOP_TYPE.SECURE_COIN:
-					SetNeedCoinString(selectTradeShopLinupInfo.prices[base.ixt], canAfford);
+					SetNeedCoinString(selectTradeShopLinupInfo.prices[base.index], canAfford);
 					break;
 				case TRADE_SHOP_TYPE.MULTI:
 					// Multi shops pick the text by price type: 3 and 6 as currency, 4 as item;
 					// other types leave the row blank.
-					switch (selectTradeShopLinupInfo.prices[base.ixt].type)
+					switch (selectTradeShopLinupInfo.prices[base.index].type)
 					{
 					case 3:
 					case 6:
-						SetNeedCoinString(selectTradeShopLinupInfo.prices[base.ixt], canAfford);
+						SetNeedCoinString(selectTradeShopLinupInfo.prices[base.index], canAfford);
 						break;
 					case 4:
-						SetNeedItemString(selectTradeShopLinupInfo.prices[base.ixt], canAfford);
+						SetNeedItemString(selectTradeShopLinupInfo.prices[base.index], canAfford);
 						break;
 					}
 					break;

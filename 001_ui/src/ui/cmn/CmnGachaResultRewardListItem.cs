@@ -29,16 +29,16 @@ namespace ui.cmn
 				return false;
 			}
 			proto.ResultRewardInfo[] present_box_cards = itemDataAndClear.present_box_cards;
-			if (present_box_cards == null || present_box_cards.Length <= base.ixt)
+			if (present_box_cards == null || present_box_cards.Length <= base.index)
 			{
 				return false;
 			}
 			// The icon is rebuilt only when the row's reward changed, avoiding redraw while
 			// scrolling.
-			if (m_reward_icon.rewardInfo != present_box_cards[base.ixt].reward)
+			if (m_reward_icon.rewardInfo != present_box_cards[base.index].reward)
 			{
 				m_reward_icon.SetCardIconViewMode(CardIcon20_00.ViewMode.Rarity);
-				m_reward_icon.setReward(present_box_cards[base.ixt], true);
+				m_reward_icon.setReward(present_box_cards[base.index], true);
 				// Background is shown only for type 8 rewards.
 				bool active = m_reward_icon.rewardInfo.type == 8;
 				m_bg_obj.SetActive(active);

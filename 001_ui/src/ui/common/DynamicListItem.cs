@@ -13,7 +13,6 @@ public class DynamicListItem : CtrlClipItem {
 	// Other names callers use for the same index.
 	public int itemIndex { get { return m_index; } set { m_index = value; } }
 	public int item_index { get { return m_index; } set { m_index = value; } }
-	public int ixt { get { return m_index; } set { m_index = value; } }
 	public int dataIndex { get { return m_index; } set { m_index = value; } }
 
 	protected int m_index;									//	インデックス.

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace ui.decksl {
 	/// <summary>
-	/// One row of the deck list. Shows the deck at index ixt as cards, companions or spheres
+	/// One row of the deck list. Shows the deck at position index as cards, companions or spheres
 	/// depending on the DeckSl display mode, and greys itself out when the deck breaks an event's
 	/// deck limits.
 	/// </summary>
@@ -80,7 +80,7 @@ namespace ui.decksl {
 			} else {
 				// スクロール停止したアイテムのちょうどな位置の時のみマッチアースのアイコンを表示する.
 				// その他のアイテムは常にアイコン非表示.
-				if ( ixt != m_parentList.ItemIndex) {
+				if ( index != m_parentList.ItemIndex) {
 					m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType );
 					// Rows other than the centred one stop here, so only that row does the press
 					// reset and the name-edit sync below.
@@ -148,7 +148,7 @@ namespace ui.decksl {
 					// The selection mark needs the same arthur type and the same deck index as the
 					// Deck scene's current deck.
 					if( TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType == TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.arthur_type ){
-						if( ixt == TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.deck_index ){
+						if( index == TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.deck_index ){
 							m_selectIcon.gameObject.SetActive( true );
 						}
 					}
@@ -176,10 +176,10 @@ namespace ui.decksl {
 				if( TSceneBaseBehaviourSingleton<DeckSl>.instance.CurrentOpenType == global::decksl.OpenType.DeckSelect
 				|| TSceneBaseBehaviourSingleton<DeckSl>.instance.CurrentOpenType == global::decksl.OpenType.MyDeckView)
 				{
-					// Here ixt is used with no length check, unlike updateMyDeck, so Decks must be at
+					// Here index is used with no length check, unlike updateMyDeck, so Decks must be at
 					// least as long as the list.
-					if ( TSingleton<TeamBtMgr>.instance.isDeckLimitBoss( quest_id ) && Decks != null && Decks[ixt] != null ) {
-						proto.DeckInfo deck_info = Decks[ixt];
+					if ( TSingleton<TeamBtMgr>.instance.isDeckLimitBoss( quest_id ) && Decks != null && Decks[index] != null ) {
+						proto.DeckInfo deck_info = Decks[index];
 
 						// アースを含めてモンスターが足りていない場合が制限NGなのでモンスターが足りているかを確認する.
 						int card_index = -1;
@@ -193,7 +193,7 @@ namespace ui.decksl {
 						}
 						if ( card_index < 0 ) {
 							ARTHUR_TYPE arthur_type = TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType;
-							isWarningDeck = TSingleton<TeamBtMgr>.instance.isWarningDeckForDeckLimitInfo( quest_id, arthur_type, ixt );
+							isWarningDeck = TSingleton<TeamBtMgr>.instance.isWarningDeckForDeckLimitInfo( quest_id, arthur_type, index );
 						}
 
 						switch( display ){
@@ -230,19 +230,19 @@ namespace ui.decksl {
 		protected bool updateMyDeck(){
 			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.Display;
 			proto.DeckInfo deck_info = null;
-			if( Decks != null && ixt < Decks.Length ){
-				deck_info = Decks[ixt];
+			if( Decks != null && index < Decks.Length ){
+				deck_info = Decks[index];
 			}
 
 			// デッキ名表示更新
 			m_deckNameLabel.text = string.Empty;
-			if( DeckNames != null && ixt < DeckNames.Length ){
-				m_deckNameLabel.text = DeckNames[ixt];
+			if( DeckNames != null && index < DeckNames.Length ){
+				m_deckNameLabel.text = DeckNames[index];
 			}
 
 			if (TSingleton<global::battle.BattlePluginMgr>.instance != null)
 			{
-				if (ixt == m_parentList.ItemIndex)
+				if (index == m_parentList.ItemIndex)
 				{
 					// Only the centred row passes its deck to the plugin, so the plugin follows
 					// the current selection.
@@ -281,11 +281,11 @@ namespace ui.decksl {
 
 			// デッキ名表示更新
 			m_deckNameLabel.text = string.Format( StrTable.getString( StrTable.MAIN_ID.DECK, 0, ( int )TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType-1 ), string.Empty );
-			if( PartnerDecks != null && PartnerDecks.Length > ixt ){
-				partner_deck_info = PartnerDecks[ixt];
+			if( PartnerDecks != null && PartnerDecks.Length > index ){
+				partner_deck_info = PartnerDecks[index];
 			}
-			if( DeckNames != null && ixt < DeckNames.Length ){
-				m_deckNameLabel.text = DeckNames[ixt];
+			if( DeckNames != null && index < DeckNames.Length ){
+				m_deckNameLabel.text = DeckNames[index];
 			}
 
 			//パートナーデッキは召喚石表示しない
@@ -293,7 +293,7 @@ namespace ui.decksl {
 
 			if (TSingleton<global::battle.BattlePluginMgr>.instance != null)
 			{
-				if (ixt == m_parentList.ItemIndex)
+				if (index == m_parentList.ItemIndex)
 				{
 					TSingleton<global::battle.BattlePluginMgr>.instance.UserSetForSetPartnerDeck(partner_deck_info);
 				}
@@ -342,10 +342,10 @@ namespace ui.decksl {
 
 			// Only own-deck data is read; a partner view leaves Decks null, so it and missing entries
 			// give no info.
-			if( Decks == null || ixt >= Decks.Length || Decks[ixt] == null ){
+			if( Decks == null || index >= Decks.Length || Decks[index] == null ){
 				return null;
 			}
-			return TSingleton<CardMgr>.instance.GetCardInfoFromUniqID( Decks[ixt].card_uniqid[CardIdx] );
+			return TSingleton<CardMgr>.instance.GetCardInfoFromUniqID( Decks[index].card_uniqid[CardIdx] );
         }
 
 		public void OnChangeRental(ui.common.ToggleBase toggle)
@@ -354,7 +354,7 @@ namespace ui.decksl {
 			{
 				// Only deck editing can turn rental on and off. A refusal from the handler puts
 				// the toggle back to its previous state.
-				if (OnChangeRentalFunc != null && !OnChangeRentalFunc(ixt, toggle.selectedState == ui.common.ToggleState.Selected))
+				if (OnChangeRentalFunc != null && !OnChangeRentalFunc(index, toggle.selectedState == ui.common.ToggleState.Selected))
 				{
 					if (toggle.selectedState == ui.common.ToggleState.Unselected)
 						toggle.SetSelectedFlagNotEvents(ui.common.ToggleState.Selected);
@@ -396,7 +396,7 @@ namespace ui.decksl {
 				Sound.onShotSE(Sound.SE_ID.BUTTON_ERROR, 1.0f);
 				return;
 			}
-			m_deckNameEdit.value = DeckNames[ixt];
+			m_deckNameEdit.value = DeckNames[index];
 			m_deckNameEdit.selected = true;
 			Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1.0f);
 		}
@@ -413,7 +413,7 @@ namespace ui.decksl {
 					// nameEditInfo.Index is the row that sent the request, which can differ from
 					// the row receiving this callback.
 					DeckNames[nameEditInfo.Index] = nameEditInfo.Name;
-					m_deckNameLabel.text = DeckNames[ixt];
+					m_deckNameLabel.text = DeckNames[index];
 				}
 
 				if (nameEditInfo.DeckInfo != null)
@@ -464,16 +464,16 @@ namespace ui.decksl {
 		{
 			// Sends only when the name actually changed, matches the tracked input text, and
 			// CardMgr is not busy. Otherwise the label is restored.
-			if (DeckNames[ixt] != name && DeckListItem.inputText == name && !TSingleton<CardMgr>.instance.is_busy)
+			if (DeckNames[index] != name && DeckListItem.inputText == name && !TSingleton<CardMgr>.instance.is_busy)
 			{
-				if (Decks != null && ixt < Decks.Length)
+				if (Decks != null && index < Decks.Length)
 				{
 					// Uses the deck's idx when a DeckInfo exists, and falls back to the row index
 					// for an empty slot.
-					if (TSingleton<CardMgr>.instance.CardDeckNameSetSend(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType, Decks[ixt] != null ? Decks[ixt].idx : ixt, name))
+					if (TSingleton<CardMgr>.instance.CardDeckNameSetSend(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType, Decks[index] != null ? Decks[index].idx : index, name))
 					{
-						proto.DeckInfo deckInfo = Decks[ixt];
-						NameEditInfo nameEditInfo = new NameEditInfo(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType, ixt, name, deckInfo);
+						proto.DeckInfo deckInfo = Decks[index];
+						NameEditInfo nameEditInfo = new NameEditInfo(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType, index, name, deckInfo);
 						// A handler is added for each successful send and is never removed here,
 						// so it keeps firing on later responses as well.
 						TSingleton<CardMgr>.instance.OnCardDeckNameSetFunc += (receiveData, commonData) => { OnCardDeckNameSet(receiveData, commonData, nameEditInfo); };
@@ -482,7 +482,7 @@ namespace ui.decksl {
 			}
 			else
 			{
-				m_deckNameLabel.text = DeckNames[ixt];
+				m_deckNameLabel.text = DeckNames[index];
 				m_deckNameEdit.value = string.Empty;
 			}
 			DeckListItem.inputText = string.Empty;

@@ -93,7 +93,7 @@ namespace ui.teamsl
         protected override bool updateItem()
         {
             int arthur_type = TSingleton<CardMgr>.instance.idy;
-            int deck_idx = ixt;
+            int deck_idx = index;
 
             proto.DeckInfo deck_info = TSingleton<CardMgr>.instance.GetDeckInfo((sbyte)arthur_type, (sbyte)deck_idx);
 
@@ -184,7 +184,7 @@ namespace ui.teamsl
         {
             if (OnClickButtonFunc != null)
             {
-                OnClickButtonFunc(ixt);
+                OnClickButtonFunc(index);
             }
         }
 
@@ -227,7 +227,7 @@ namespace ui.teamsl
         {
             m_now_deck_info = _deck_info;
             int arthur_type = TSingleton<CardMgr>.instance.idy;
-            int deck_idx = ixt;
+            int deck_idx = index;
 
             // リーダーアイコンの更新.
             if (m_leader_icon != null)
