@@ -201,7 +201,7 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 		}
 
 		//----------------------------------------
-		this.m_tab_scr_idx[(int)this.m_tab_type] = this.m_friend_list.ixy;
+		this.m_tab_scr_idx[(int)this.m_tab_type] = this.m_friend_list.item_index;
 		this.m_tab_type = a_tab;
 
 		//----------------------------------------

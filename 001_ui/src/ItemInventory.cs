@@ -186,7 +186,7 @@ public class ItemInventory : SceneBaseBehaviour {
 		m_item_list.setItemCount(current_item_tab_data_list.Count);
 		m_item_list.updateItems();
 		// Re-applies the current index after the count changes so the picker stays in range.
-		m_item_list.setItemIndex(m_item_list.ixy, false);
+		m_item_list.setItemIndex(m_item_list.item_index, false);
 
 		m_empty_view_obj.SetActive(false);
 

@@ -681,7 +681,7 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 			m_present_box_list.updateItems();
 			// Re-applies the current index after the count changes, so the scroll position is kept
 			// across claims and filter changes.
-			m_present_box_list.setItemIndex(m_present_box_list.ixy);
+			m_present_box_list.setItemIndex(m_present_box_list.item_index);
 		}
 		if (box_no_item_text != null)
 		{

@@ -37,7 +37,7 @@ namespace ui.common
         /// インデックスXY.
         /// </summary>
         /// <value>インデックス</value>
-        public int ixy
+        public int item_index
         {
             // Flattens the top-left visible cell into a linear index, row-major, e.g. x=2, y=1
             // with 3 columns gives 5.
@@ -55,7 +55,7 @@ namespace ui.common
         /// インデックスY.
         /// </summary>
         /// <value>インデックス</value>
-        public int idy
+        public int item_index_y
         {
             get{ return m_item_index_y; }
         }
@@ -66,7 +66,7 @@ namespace ui.common
         /// <value>アイテム選択状態</value>
         public int ixys
         {
-            // Same row-major flattening as ixy, but for the cell the current scroll target points
+            // Same row-major flattening as item_index, but for the cell the current scroll target points
             // at; items compare against this to decide if they are selected.
             get{ return m_item_count_x * m_item_select_index_y + m_item_select_index_x; }
         }
@@ -234,7 +234,7 @@ namespace ui.common
             }
 
             m_item_count_x = a_item_count_x;
-            // Column count is kept at 1 or more because it is used as a divisor in ixy,
+            // Column count is kept at 1 or more because it is used as a divisor in item_index,
             // item_count_y and setItemIndex.
             if( m_item_count_x < 1 )
             {
