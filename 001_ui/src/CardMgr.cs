@@ -22,7 +22,6 @@ public class CardMgr : TSingleton<CardMgr>
 
     private CardShowData m_cardshow_data = new CardShowData();
     public CardShowData cardshow_data { get { return m_cardshow_data; } }
-    public CardShowData idw { get { return m_cardshow_data; } }
     public CardShowData OwnData { get { return m_cardshow_data; } }
     private sbyte m_select_deck_arthur_type = 0;
     public sbyte select_deck_arthur_type {

@@ -155,13 +155,13 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         card_mgr.DeckLimitCardFilterSend(null);
         while (card_mgr.is_busy) yield return true;
 
-        if (card_mgr.idw.decks == null)
+        if (card_mgr.cardshow_data.decks == null)
         {
             yield break;
         }
 
         // コピーする
-        foreach (DeckInfo deck in card_mgr.idw.decks)
+        foreach (DeckInfo deck in card_mgr.cardshow_data.decks)
         {
             AddEditedDeckList(DeckUtility.CloneDeckInfo(deck));	// 行先
         }
@@ -369,7 +369,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         DeckSl decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
 
         //サポートデッキの枚数
-        SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.idw.getSupportCardSlotInfo(decksl.SelectedArthurType);
+        SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.cardshow_data.getSupportCardSlotInfo(decksl.SelectedArthurType);
         // サポートデッキ枚数
         sbyte slotNum = slotInfo != null ? slotInfo.unlock_slot_num : (sbyte)0;
 
@@ -747,7 +747,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
         PartnerCardInfo[] deck_cards = copy_deck.deck;
         PartnerCardInfo[] support_cards = copy_deck.support_deck;
-        SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.idw.getSupportCardSlotInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType);
+        SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.cardshow_data.getSupportCardSlotInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType);
 
         editDeck = GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex);
         if (editDeck == null)
@@ -921,7 +921,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             editDeck.support_card_uniqid = new long[(int)Const.SUPPORT_DECK_CARD_MAX];
             if (copyDeckInfo.support_card_uniqid != null)
             {
-                SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.idw.getSupportCardSlotInfo((ARTHUR_TYPE)editDeck.arthur_type);
+                SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.cardshow_data.getSupportCardSlotInfo((ARTHUR_TYPE)editDeck.arthur_type);
                 int slotNum = (slotInfo != null) ? slotInfo.unlock_slot_num : (int)0;
                 // Support cards are copied up to the smaller of the source length and the
                 // destination hero's unlocked slots. For example, 6 source cards with 4 unlocked

@@ -114,7 +114,7 @@ public static class DeckCardSelector
 		}
 
 		// ユーザーが持ってるカード全部
-		List<int>           card_user_own_ary_idxes = Enumerable.Range( 0, TSingleton<CardMgr>.Instance.idw.card_array.Length).Select( ( idx ) => { return( idx ); } ).ToList();
+		List<int>           card_user_own_ary_idxes = Enumerable.Range( 0, TSingleton<CardMgr>.Instance.cardshow_data.card_array.Length).Select( ( idx ) => { return( idx ); } ).ToList();
 
 		List<CardValueData> select_value_list = new List<CardValueData>();
 		select_value_list.Clear();
@@ -328,10 +328,10 @@ public static class DeckCardSelector
 
 	static proto.CardInfo GetCardInfo( int index ){
 		// Out-of-range indexes return null instead of throwing.
-		if( index >= TSingleton<CardMgr>.Instance.idw.card_array.Length || index < 0 ){
+		if( index >= TSingleton<CardMgr>.Instance.cardshow_data.card_array.Length || index < 0 ){
 			return null;
 		}
-		return TSingleton<CardMgr>.Instance.idw.card_array[ index ];
+		return TSingleton<CardMgr>.Instance.cardshow_data.card_array[ index ];
 	}
 
 	static CardCsvData GetCardCsvData( proto.CardInfo info ){
@@ -378,7 +378,7 @@ public static class DeckCardSelector
 	{
 		List<CardValueData> value_list = new List<CardValueData>();
 		foreach( int idx in idxes ){
-			proto.CardInfo info = TSingleton<CardMgr>.Instance.idw.card_array[idx];
+			proto.CardInfo info = TSingleton<CardMgr>.Instance.cardshow_data.card_array[idx];
 			CardCsvData card_data = TSingleton<CardDataContainer>.Instance.getCardCsvData( info.cardid );
 			// Falls back to the card's other skill when the normal one is missing or already of
 			// the requested type.

@@ -376,11 +376,11 @@ public class PvPMgr :TSingleton<PvPMgr>
 
 		int iconId = 0;
 		CardMgr cardMgr = TSingleton<CardMgr>.instance;
-		if( cardMgr != null && cardMgr.idw.avatars != null ){
+		if( cardMgr != null && cardMgr.cardshow_data.avatars != null ){
 			int sel = cardMgr.idy;
 			// Avatars are indexed by arthur type minus one, so the selected type must be at least
 			// 1.
-			iconId = (int)cardMgr.idw.avatars[sel-1].costumeid;
+			iconId = (int)cardMgr.cardshow_data.avatars[sel-1].costumeid;
 		}
 		
 		ResultMgr resultMgr = TSingleton<ResultMgr>.instance;

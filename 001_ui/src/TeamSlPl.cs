@@ -218,9 +218,9 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
         for (ARTHUR_TYPE i = ARTHUR_TYPE.MERCENARY; (int)i < 5; i++) {
             PartnerDataList data = new PartnerDataList();
             data.type = i;
-            // My decks keep the order of card_mgr.idw.decks here; they are not sorted by idx.
-            for (int j = 0, max = card_mgr.idw.decks.Length; j < max; ++j) {
-                DeckInfo deck = card_mgr.idw.decks[j];
+            // My decks keep the order of card_mgr.cardshow_data.decks here; they are not sorted by idx.
+            for (int j = 0, max = card_mgr.cardshow_data.decks.Length; j < max; ++j) {
+                DeckInfo deck = card_mgr.cardshow_data.decks[j];
 
                 if (deck.arthur_type == (int)i) {
                     // デッキに未設定のカードがなければ使用可能とする。
@@ -303,7 +303,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
                 }
             }
 
-            DeckInfo[] deck_arr = Array.FindAll(card_mgr.idw.decks, (a) => { return a.arthur_type == arthur.arthur_type; });
+            DeckInfo[] deck_arr = Array.FindAll(card_mgr.cardshow_data.decks, (a) => { return a.arthur_type == arthur.arthur_type; });
             // Sorting by idx puts my_decks in ascending deck number order, so a list position maps
             // to deck order and not to storage order.
             Array.Sort(deck_arr, (a,b) => { return a.idx - b.idx; });
@@ -884,7 +884,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
                  (deck.idx + 1)
                 );
             // avatars is indexed by arthur_type - 1, matching the 1-based type used elsewhere.
-            this.costume_id = card_mgr.idw.avatars[deck.arthur_type - 1].costumeid;
+            this.costume_id = card_mgr.cardshow_data.avatars[deck.arthur_type - 1].costumeid;
             this.deck_rank = deck.deck_rank;
             this.job_type = deck.job_type;
             this.hp = deck_param[0];

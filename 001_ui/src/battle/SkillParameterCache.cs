@@ -156,7 +156,7 @@ namespace battle
 				return;
 			}
 
-			proto.CardInfo[] cardInfo = TSingleton<CardMgr>.instance.idw.card_array;
+			proto.CardInfo[] cardInfo = TSingleton<CardMgr>.instance.cardshow_data.card_array;
 
 			int minLoveRate = GetMinLoveRate();
 
@@ -353,7 +353,7 @@ namespace battle
 				Debug.LogWarning("CardMgr is Uninitialized.");
 				return;
 			}
-			proto.SphrInfo[] sphereInfo = TSingleton<CardMgr>.instance.idw.sphr_array;
+			proto.SphrInfo[] sphereInfo = TSingleton<CardMgr>.instance.cardshow_data.sphr_array;
 			foreach (var info in sphereInfo)
 			{
 				if (info == null)
@@ -404,7 +404,7 @@ namespace battle
 				Debug.LogWarning("CardMgr is Uninitialized.");
 				return;
 			}
-			proto.BuddyInfo[] buddyInfo = TSingleton<CardMgr>.instance.idw.buddy_array;
+			proto.BuddyInfo[] buddyInfo = TSingleton<CardMgr>.instance.cardshow_data.buddy_array;
 			foreach (var info in buddyInfo)
 			{
 				if (info == null)

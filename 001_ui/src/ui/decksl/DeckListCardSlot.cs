@@ -198,7 +198,7 @@ namespace ui.decksl
 					{
 						arthur_type = (ARTHUR_TYPE)deck_info.arthur_type;
 					}
-					SupportCardSlotInfo supportCardSlotInfo = TSingleton<CardMgr>.instance.idw.getSupportCardSlotInfo(arthur_type);
+					SupportCardSlotInfo supportCardSlotInfo = TSingleton<CardMgr>.instance.cardshow_data.getSupportCardSlotInfo(arthur_type);
 					sbyte unlock_slot_num;
 					if (supportCardSlotInfo == null)
 					{

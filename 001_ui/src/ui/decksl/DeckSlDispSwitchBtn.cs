@@ -189,11 +189,11 @@ namespace ui.decksl
 
             // With no sphere data, or an empty sphere array, the Sphere tab is hidden outside
             // DeckView.
-            if (CardMgr_Instance.idw.sphr_array == null)
+            if (CardMgr_Instance.cardshow_data.sphr_array == null)
             {
                 return false;
             }
-            else if (CardMgr_Instance.idw.sphr_array.Length <= 0)
+            else if (CardMgr_Instance.cardshow_data.sphr_array.Length <= 0)
             {
                 return false;
             }
