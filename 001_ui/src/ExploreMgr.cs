@@ -151,7 +151,7 @@ public class ExploreMgr : INSMonoBehaviour {
 		CardMgr cardMgr = TSingleton<CardMgr>.instance;
 		// A zero value in either means card data has not been fetched yet; the card list is
 		// requested first and OnCardShow retries this call.
-		if (cardMgr.idy == 0 || cardMgr.deck_num == 0)
+		if (cardMgr.select_deck_arthur_type == 0 || cardMgr.deck_num == 0)
 		{
 			cardMgr.notify_show_recv += new Action<bool>(this.OnCardShow);
 			cardMgr.CardShowSend(null, false, false);
@@ -159,16 +159,16 @@ public class ExploreMgr : INSMonoBehaviour {
 		}
 		this.m_is_busy = true;
 		ExploreStartSendData exploreStartSendData = new ExploreStartSendData();
-		// The stored deck may have become invalid; the fallback keeps the same idy and asks
+		// The stored deck may have become invalid; the fallback keeps the same select_deck_arthur_type and asks
 		// CardMgr for a usable deck.
-		if (cardMgr.isValidDeckInfo(cardMgr.idy, cardMgr.select_deck_arthur_type_idx))
+		if (cardMgr.isValidDeckInfo(cardMgr.select_deck_arthur_type, cardMgr.select_deck_arthur_type_idx))
 		{
-			exploreStartSendData.arthur_type = cardMgr.idy;
+			exploreStartSendData.arthur_type = cardMgr.select_deck_arthur_type;
 			exploreStartSendData.deck_idx = cardMgr.select_deck_arthur_type_idx;
 		}
 		else
 		{
-			DeckInfo validDeckInfo = cardMgr.GetValidDeckInfo(cardMgr.idy);
+			DeckInfo validDeckInfo = cardMgr.GetValidDeckInfo(cardMgr.select_deck_arthur_type);
 			exploreStartSendData.arthur_type = validDeckInfo.arthur_type;
 			exploreStartSendData.deck_idx = validDeckInfo.idx;
 		}

@@ -153,10 +153,10 @@ public class PvPMgr :TSingleton<PvPMgr>
 
 		CardMgr cardMgr = TSingleton<CardMgr>.instance;
 		// 選択中デッキの保存
-		sendProtocol.select_arthur_type = cardMgr.idy;
+		sendProtocol.select_arthur_type = cardMgr.select_deck_arthur_type;
 		// プレイヤーデッキのみ
 		sendProtocol.pvp_my_deck = new PvpDeckInfo[Const.ARTHUR_TYPE_MAX];
-		selectArthurType = cardMgr.idy;
+		selectArthurType = cardMgr.select_deck_arthur_type;
 		int idx = 0;
 		// Arthur types run from 1 to 4. Slot idx is arthur_type - 1, so arthur type 3 lands in
 		// pvp_my_deck[2].
@@ -199,7 +199,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 
 		// 送信パラメーターセット
 		battleType = type;
-		selectArthurType = cardMgr.idy;
+		selectArthurType = cardMgr.select_deck_arthur_type;
 		TeamSlStBattleSetup.RoomData roomData = TSingleton<GameMgr>.instance.ihj;
 		PvpOnlineEntrySendData sendProtocol = new PvpOnlineEntrySendData();
 		sendProtocol.type = (sbyte)type;
@@ -377,7 +377,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		int iconId = 0;
 		CardMgr cardMgr = TSingleton<CardMgr>.instance;
 		if( cardMgr != null && cardMgr.cardshow_data.avatars != null ){
-			int sel = cardMgr.idy;
+			int sel = cardMgr.select_deck_arthur_type;
 			// Avatars are indexed by arthur type minus one, so the selected type must be at least
 			// 1.
 			iconId = (int)cardMgr.cardshow_data.avatars[sel-1].costumeid;

@@ -481,7 +481,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 	private void SendBattleId(int storyBattleId, System.Action callback) {
 		var data = new proto.StoryStartSendData();
 		data.story_battleid = storyBattleId;
-		data.deck_arthur_type = TSingleton<CardMgr>.instance.idy;
+		data.deck_arthur_type = TSingleton<CardMgr>.instance.select_deck_arthur_type;
 		data.deck_arthur_type_idxs = TSingleton<CardMgr>.instance.GetArthurActiveDeckIndexes();
 		proto_cl.ProtoMgr.instance.StoryStartSend(data);
 		// Only the last callback is kept; a second send before the reply replaces the first.

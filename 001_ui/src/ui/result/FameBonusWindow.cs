@@ -149,7 +149,7 @@ namespace ui.result
 					fameBonusInfo.playerName = userInfo.name;
 					CardMgr instance = TSingleton<CardMgr>.instance;
 					fameBonusInfo.is_rookie = fame.is_rookie;
-					fameBonusInfo.arthurType = (ARTHUR_TYPE)instance.idy;
+					fameBonusInfo.arthurType = (ARTHUR_TYPE)instance.select_deck_arthur_type;
 					fameBonusInfo.leaderCardId = instance.select_leader_card_info.cardid;
 					fameBonusInfo.leaderCardFame = instance.select_leader_card_info.fame;
 				}

@@ -92,7 +92,7 @@ namespace ui.teamsl
         /// <returns></returns>
         protected override bool updateItem()
         {
-            int arthur_type = TSingleton<CardMgr>.instance.idy;
+            int arthur_type = TSingleton<CardMgr>.instance.select_deck_arthur_type;
             int deck_idx = index;
 
             proto.DeckInfo deck_info = TSingleton<CardMgr>.instance.GetDeckInfo((sbyte)arthur_type, (sbyte)deck_idx);
@@ -226,7 +226,7 @@ namespace ui.teamsl
         public void SetDeckInfo(proto.DeckInfo _deck_info)
         {
             m_now_deck_info = _deck_info;
-            int arthur_type = TSingleton<CardMgr>.instance.idy;
+            int arthur_type = TSingleton<CardMgr>.instance.select_deck_arthur_type;
             int deck_idx = index;
 
             // リーダーアイコンの更新.
@@ -293,7 +293,7 @@ namespace ui.teamsl
                 }
             }
 
-            bool is_same_arthur = (sbyte)arthur_type == TSingleton<CardMgr>.instance.idy;
+            bool is_same_arthur = (sbyte)arthur_type == TSingleton<CardMgr>.instance.select_deck_arthur_type;
             bool is_same_deck_idx = (sbyte)deck_idx == TSingleton<CardMgr>.instance.idz;
             bool is_select = is_same_deck_idx && is_same_arthur;
 
