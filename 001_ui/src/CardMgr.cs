@@ -39,7 +39,6 @@ public class CardMgr : TSingleton<CardMgr>
     }
     private sbyte m_select_deck_arthur_type_idx = 0;
     public sbyte activeArthurType { get { return select_deck_arthur_type; } set { select_deck_arthur_type = value; } }
-    public sbyte idz { get { return select_deck_arthur_type_idx; } set { select_deck_arthur_type_idx = value; } }
     public sbyte select_deck_arthur_type_idx { get { return m_select_deck_arthur_type_idx; } set { m_select_deck_arthur_type_idx = value; } }
     public DeckInfo select_deck_info
     {

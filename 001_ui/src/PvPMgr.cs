@@ -165,7 +165,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 			sbyte deck_idx = -1;
 			// 選択中デッキに相当する部分は選択番号を利用
 			if (selectArthurType == arthur_type)
-				deck_idx = cardMgr.idz;
+				deck_idx = cardMgr.select_deck_arthur_type_idx;
 			else
 			{
 				// Every type other than the selected one must have a partner with that
@@ -216,7 +216,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 			// 選択中デッキに相当する部分は選択番号を利用
 			if (i+1 == selectArthurType)
 			{
-				sendProtocol.deck_idx[i] = cardMgr.idz;
+				sendProtocol.deck_idx[i] = cardMgr.select_deck_arthur_type_idx;
 				// The result is not used; the call is made only to record the deck in
 				// m_select_deck_list for pvpEntrySendRetry.
 				createPvPDeckInfo(selectArthurType, sendProtocol.deck_idx[i], true);

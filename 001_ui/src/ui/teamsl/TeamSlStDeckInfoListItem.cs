@@ -294,7 +294,7 @@ namespace ui.teamsl
             }
 
             bool is_same_arthur = (sbyte)arthur_type == TSingleton<CardMgr>.instance.select_deck_arthur_type;
-            bool is_same_deck_idx = (sbyte)deck_idx == TSingleton<CardMgr>.instance.idz;
+            bool is_same_deck_idx = (sbyte)deck_idx == TSingleton<CardMgr>.instance.select_deck_arthur_type_idx;
             bool is_select = is_same_deck_idx && is_same_arthur;
 
             if (m_select_icon != null)
