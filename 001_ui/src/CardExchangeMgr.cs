@@ -212,9 +212,9 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 			// Only on success does the shop list get refreshed and the user's card counts and
 			// decks get updated.
 			tradeShopShowData.shops = recv.shops;
-			UserInfo ihc = TSingleton<GameMgr>.Instance.ihc;
-			ihc.card_num = recv.user.card_num;
-			ihc.card_container_num = recv.user.card_container_num;
+			UserInfo userInfo = TSingleton<GameMgr>.Instance.user_info;
+			userInfo.card_num = recv.user.card_num;
+			userInfo.card_container_num = recv.user.card_container_num;
 			if (recv.decks != null)
 			{
 				DeckInfo[] decks = recv.decks;

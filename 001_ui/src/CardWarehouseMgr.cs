@@ -110,7 +110,7 @@ public class CardWarehouseMgr : TSingleton<CardWarehouseMgr>
 		}
 		// The storage count is set from the list just built, so it is 0 when the reply carries no
 		// cards.
-		TSingleton<GameMgr>.instance.ihc.card_container_num = m_cards.Count();
+		TSingleton<GameMgr>.instance.user_info.card_container_num = m_cards.Count();
 
 		m_is_received = true;
 		if (m_show_callback != null)
@@ -158,16 +158,16 @@ public class CardWarehouseMgr : TSingleton<CardWarehouseMgr>
 		}
 
 		// 通知を更新
-		TSingleton<GameMgr>.instance.ihc.card_num = m.GetAllCardNum();
+		TSingleton<GameMgr>.instance.user_info.card_num = m.GetAllCardNum();
 		// With the list loaded, its real count is used. Without it, the count is only estimated from
 		// the moved ids: added on a move to the warehouse, taken off on a move back.
 		if (m_is_received)
 		{
-			TSingleton<GameMgr>.instance.ihc.card_container_num = m_cards.Count();
+			TSingleton<GameMgr>.instance.user_info.card_container_num = m_cards.Count();
 		}
 		else
 		{
-			TSingleton<GameMgr>.instance.ihc.card_container_num += m_to_slot ? m_move_uids.Length : -m_move_uids.Length;
+			TSingleton<GameMgr>.instance.user_info.card_container_num += m_to_slot ? m_move_uids.Length : -m_move_uids.Length;
 		}
 
 		// 自動スライドしたデッキの情報を反映

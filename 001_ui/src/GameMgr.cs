@@ -25,7 +25,6 @@ public class GameMgr : TSingleton<GameMgr>
 	public UserInfo User { get { return m_user_info; } }
 	public UserInfo user_info { get { return m_user_info; } }
 	public UserInfo userInfo { get { return m_user_info; } }
-	public UserInfo ihc { get { return m_user_info; } }
 	public UserInfo player_info { get { return m_user_info; } }
 
 	// コイン（フリーコインありトータル）

@@ -464,7 +464,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 	/// </summary>
 	void setPartnaers(ref TeamSlPl.PartnerData[] partners)
 	{
-		UserInfo userinfo = TSingleton<GameMgr>.instance.ihc;
+		UserInfo userinfo = TSingleton<GameMgr>.instance.user_info;
 
 		m_select_partner_list.Clear();
 		for (int i = 0; i < Const.TEAMBATTLE_OTHER_MEMBER_MAX; ++i) {

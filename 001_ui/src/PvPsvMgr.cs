@@ -465,7 +465,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		// The player's rank is looked up from the total PvP points and sent with the request.
 		PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.instance.getRankDataByTotalPoint(TSingleton<PvPMgr>.instance.pvpShowData.pvp_point);
 		
-		m_pvpsv_client.SendRoomCreateRequestPvP(gameMgr.ihc.userid, (int)TSingleton<PvPMgr>.instance.battleType, passwd, TSingleton<PvPMgr>.instance.selectArthurType, TSingleton<PvPMgr>.instance.pvpOnlineEntryData.fieldid, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
+		m_pvpsv_client.SendRoomCreateRequestPvP(gameMgr.user_info.userid, (int)TSingleton<PvPMgr>.instance.battleType, passwd, TSingleton<PvPMgr>.instance.selectArthurType, TSingleton<PvPMgr>.instance.pvpOnlineEntryData.fieldid, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
 	}
 
 	// 入室
@@ -491,7 +491,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 
 		PvPRankCsvData rank_data = TSingleton<PvPRankContainer>.instance.getRankDataByTotalPoint(TSingleton<PvPMgr>.instance.pvpShowData.pvp_point);
 
-		m_pvpsv_client.SendRoomEnterRequestPvP(gameMgr.ihc.userid, TSingleton<PvPMgr>.instance.pvpOnlineEntryData.roomid, passwd, TSingleton<PvPMgr>.instance.selectArthurType, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
+		m_pvpsv_client.SendRoomEnterRequestPvP(gameMgr.user_info.userid, TSingleton<PvPMgr>.instance.pvpOnlineEntryData.roomid, passwd, TSingleton<PvPMgr>.instance.selectArthurType, rank_data.rank, m_sv_info.auth_token, m_sv_info.signature);
 	}
 
 	// ロード終了
@@ -533,7 +533,7 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 	// 途中だった部屋への再入室
 	public bool SendComeback()
 	{
-		UserInfo userInfo = TSingleton<GameMgr>.instance.ihc;
+		UserInfo userInfo = TSingleton<GameMgr>.instance.user_info;
 		// A rejoin needs the room ID and rejoin token from an earlier successful create or enter.
 		if(m_room_info == null){
 			Dbg.LogBattle("SendComeback: error! room_info null", true);

@@ -903,7 +903,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
         {
             body_text += "\n\n";
 
-            proto.UserInfo user_info = TSingleton<GameMgr>.instance.ihc;
+            proto.UserInfo user_info = TSingleton<GameMgr>.instance.user_info;
             // On the EXTEND tab this assumes every lineup has at least one interior entry; only
             // the first is used.
             proto.ItemShopLineupInteriorInfo interior = this.m_planning_purchase_item.interiors[0];
@@ -1114,7 +1114,7 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
             // 有料分のみチェック
             case PAY_TYPE.SECURE_COIN:
                 // SECURE_COIN counts only the coin field; COIN uses the total from TotalCoin.
-                have_num = TSingleton<GameMgr>.instance.ihc.coin;
+                have_num = TSingleton<GameMgr>.instance.user_info.coin;
                 break;
 
             // アイテムを持っている数字をセット
@@ -1124,12 +1124,12 @@ public List<ItemShopData> GetItemShopDataList(ITEM_SHOP_TAB_TYPE _tab_type)
 
             // ゴールドを持っている数字をセット
             case PAY_TYPE.GOLD:
-                have_num = TSingleton<GameMgr>.instance.ihc.gold;
+                have_num = TSingleton<GameMgr>.instance.user_info.gold;
                 break;
 
             // フレンドポイントを持っている数字をセット
             case PAY_TYPE.FP:
-                have_num = TSingleton<GameMgr>.instance.ihc.fp;
+                have_num = TSingleton<GameMgr>.instance.user_info.fp;
                 break;
         }
 

@@ -173,7 +173,7 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
     var useBp = (TSingleton<TeamBtMgr>.instance.mplayMode == TeamBtMgr.PLAY_MODE.SOLO) ? TSingleton<StageMgr>.instance.select_boss.bp_use : TSingleton<StageMgr>.instance.select_boss.bp_use_half;
 
     // 입장에 필요한 스태미너가 최대보다 크면 입장할 수 없음
-    if (TSingleton<GameMgr>.instance.ihc.bp_max < useBp)
+    if (TSingleton<GameMgr>.instance.user_info.bp_max < useBp)
     {
       TSingleton<DialogMgr>.instance.openErrorDialogDefault(StrTable.getString(215, 500, 14), DialogMgr.ERROR_DIALOG_CB.CLOSE);
       return;
@@ -181,7 +181,7 @@ public class StageInfo : TSceneBaseBehaviourSingleton<StageInfo>
 
     // Short on stamina: offer a BP heal item instead of entering. The window is created once and
     // then reused.
-    if ( TSingleton<GameMgr>.instance.ihc.bp < useBp )
+    if ( TSingleton<GameMgr>.instance.user_info.bp < useBp )
     {
       // bp 부족
       if (m_item_use_window == null)

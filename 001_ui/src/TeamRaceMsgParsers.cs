@@ -267,7 +267,7 @@ public class RoomMemberInfo : SimpleCsvParser
 
 		// A member counts as the local player only if its userid matches the current user and it
 		// is not a CPU. A CPU entry carrying the player's userid stays false.
-		proto.UserInfo userinfo = TSingleton<GameMgr>.Instance.ihc;
+		proto.UserInfo userinfo = TSingleton<GameMgr>.Instance.user_info;
 		if (userinfo != null && userinfo.userid == userid && is_cpu == 0)
 		{
 			is_player = true;

@@ -313,7 +313,7 @@ namespace battle
 				// counts as self in that case.
 				proto.UserInfo myuserinfo = null;
 				if( TSingleton<GameMgr>.Instance != null ) {
-					myuserinfo = TSingleton<GameMgr>.Instance.ihc;
+					myuserinfo = TSingleton<GameMgr>.Instance.user_info;
 				}
 				if( myuserinfo != null ) {
 					return myuserinfo.userid == user_data.userid;

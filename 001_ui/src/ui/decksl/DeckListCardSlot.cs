@@ -177,7 +177,7 @@ namespace ui.decksl
 			m_state = STATE.OPEN;
 			if (is_support)
 			{
-				UserInfo user_info = TSingleton<GameMgr>.instance.ihc;
+				UserInfo user_info = TSingleton<GameMgr>.instance.user_info;
 				int set_card_num;
 				if (user_info == null)
 				{
@@ -313,7 +313,7 @@ namespace ui.decksl
 			m_state = STATE.OPEN;
 			if (is_support)
 			{
-				UserInfo user_info = TSingleton<GameMgr>.instance.ihc;
+				UserInfo user_info = TSingleton<GameMgr>.instance.user_info;
 				int set_card_num;
 				if (user_info == null)
 				{

@@ -52,7 +52,7 @@ namespace ui.decksl
                 return false;
             }
 
-            if (TSingleton<GameMgr>.instance.ihc.userid == userid)
+            if (TSingleton<GameMgr>.instance.user_info.userid == userid)
             {
                 return false;
             }

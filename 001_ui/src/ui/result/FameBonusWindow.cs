@@ -145,7 +145,7 @@ namespace ui.result
 				// leader card.
 				if (friendUserInfo == null)
 				{
-					UserInfo userInfo = TSingleton<GameMgr>.instance.ihc;
+					UserInfo userInfo = TSingleton<GameMgr>.instance.user_info;
 					fameBonusInfo.playerName = userInfo.name;
 					CardMgr instance = TSingleton<CardMgr>.instance;
 					fameBonusInfo.is_rookie = fame.is_rookie;
