@@ -51,7 +51,6 @@ public class GameMgr : TSingleton<GameMgr>
 
 	// イントロモードフラグ
 	public bool IsIntroMode { get { return m_intro_mode; } set { m_intro_mode = value; } }
-	public bool ihg { get { return IsIntroMode; } set { IsIntroMode = value; } }
 
 	public void setArthurType(ARTHUR_TYPE arthur_type) {
 		if (User != null) {

@@ -314,7 +314,7 @@ public class IntroMgr : INSMonoBehaviour
 			{
 				step = (STEP)saved_step;
 				m_capterscript = new IntroMgr.CapterScript( 10001, 100 );
-				TSingleton<GameMgr>.instance.ihg = true;
+				TSingleton<GameMgr>.instance.IsIntroMode = true;
 				createDownloadBar();
 				m_initialized = true;
 				// stepPhase rebuilds the resource step for the resumed step, so downloads already
@@ -331,7 +331,7 @@ public class IntroMgr : INSMonoBehaviour
 				step = STEP.INTRO_DOWNLOAD_C0;
 				resStep = 0;
 				m_capterscript = new IntroMgr.CapterScript( 10001, 100 );
-				TSingleton<GameMgr>.instance.ihg = true;
+				TSingleton<GameMgr>.instance.IsIntroMode = true;
 				createDownloadBar();
 				m_initialized = true;
 			}
@@ -343,7 +343,7 @@ public class IntroMgr : INSMonoBehaviour
 			if( PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), 0) == 1 )
 			{
 				m_capterscript = new IntroMgr.CapterScript( 10001, 100 );
-				TSingleton<GameMgr>.instance.ihg = true;
+				TSingleton<GameMgr>.instance.IsIntroMode = true;
 				createDownloadBar();
 				m_initialized = true;
 			}
@@ -799,7 +799,7 @@ public class IntroMgr : INSMonoBehaviour
 			}
 			break;
 		case SUB_STEP.USERCREATE_END:
-			TSingleton<GameMgr>.instance.ihg = false;
+			TSingleton<GameMgr>.instance.IsIntroMode = false;
 			step = STEP.INTRO_END;
 			resStep = RES_STEP.END;
 
@@ -866,7 +866,7 @@ public class IntroMgr : INSMonoBehaviour
 		case 3:		if( FS.IsAllComplete() ) { subStep = 4; }	break;
 		// Moves past 4 at once so the end steps below run only once, even if step changes later.
 		case 4:		subStep = 5;
-					TSingleton<GameMgr>.instance.ihg = false;
+					TSingleton<GameMgr>.instance.IsIntroMode = false;
 					step = STEP.INTRO_END;
 					resStep = RES_STEP.END;
 					// This key is removed without the encryption used for the other keys.

@@ -422,7 +422,7 @@ public class SoundMgr : INSMonoBehaviour {
 
         // Under this GameMgr flag, the prologue voice package is also added when it is not yet
         // installed.
-        if(TSingleton<GameMgr>.instance.ihg) {
+        if(TSingleton<GameMgr>.instance.IsIntroMode) {
             candidate_list.AddRange(getC0DownloadCandidateNameList());
         }
 

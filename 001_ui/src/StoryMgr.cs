@@ -501,9 +501,9 @@ public class StoryMgr : TSingleton<StoryMgr> {
 	}
 
 	public void onStoryBattleResult(bool isWin) {
-		// With the ihg flag set, the battle always counts as won. The tutorial progress is sent
+		// With the IsIntroMode flag set, the battle always counts as won. The tutorial progress is sent
 		// only for part 0.
-		if(TSingleton<GameMgr>.instance.ihg) {
+		if(TSingleton<GameMgr>.instance.IsIntroMode) {
 			isWin = true;
 			if(KPIMgr.instance != null && ScriptPartId == 0) {
 				KPIMgr.instance.TutorialProgressSend(TUTORIAL_PROGRESS.BATTLE_END);
@@ -601,9 +601,9 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		GameMgr gameMgr = TSingleton<GameMgr>.instance;
 
 		IsConnecting = true;
-		// With ihg set, the server is skipped and a successful reply is built locally: seed 0, and
+		// With IsIntroMode set, the server is skipped and a successful reply is built locally: seed 0, and
 		// cost_initial -1 because costs are not split.
-		if(!gameMgr.ihg) {
+		if(!gameMgr.IsIntroMode) {
 			proto_cl.ProtoMgr _mgr = proto_cl.ProtoMgr.instance;
 
 			// 送信データを作る
@@ -691,9 +691,9 @@ public class StoryMgr : TSingleton<StoryMgr> {
 	// CPKのバインド
 	private void BindCPK(string fileNameFormat, int storyId, System.Action onBound) {
 		m_soundcpk_name = string.Empty;
-		// With ihg set, the voice bank is always the one for story id 100. Otherwise it is looked
+		// With IsIntroMode set, the voice bank is always the one for story id 100. Otherwise it is looked
 		// up from the section that holds StoryId; the storyId parameter is not used here.
-		if(TSingleton<GameMgr>.instance.ihg) {
+		if(TSingleton<GameMgr>.instance.IsIntroMode) {
 			// プテパ用
 			m_soundcpk_name = string.Format(SoundMgr.STORY_VOICE_FILE_NAME_FORMAT, CHAPTER_0_STORY_ID);
 		} else {
@@ -716,7 +716,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		GameMgr gameMgr = TSingleton<GameMgr>.instance;
 
 		IsConnecting = true;
-		if(!gameMgr.ihg) {
+		if(!gameMgr.IsIntroMode) {
 			proto_cl.ProtoMgr _mgr = proto_cl.ProtoMgr.instance;
 
 			// 送信データを作る
@@ -752,7 +752,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		MainEndData = receiveData;
 		m_scriptor = null;
 
-		if(!gameMgr.ihg) {
+		if(!gameMgr.IsIntroMode) {
 			// The three indices must still point at the story being ended; they are used unchecked
 			// here, so an index left out of range by the menu throws before the result is chosen.
 			var mainstory_info = MainShowData.parts[MainPartIndex].sections[MainSectionIndex].stories[MainStoryIndex];
