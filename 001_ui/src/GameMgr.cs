@@ -73,7 +73,6 @@ public class GameMgr : TSingleton<GameMgr>
 		get { return m_teamsl_stb_rm_data; }
 		set { m_teamsl_stb_rm_data = value; }
 	}
-	public TeamSlStBattleSetup.RoomData ihj { get { return TeamSlStBattleRmData; } set { TeamSlStBattleRmData = value; } }
 
 
 	// チームレース

@@ -200,7 +200,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		// 送信パラメーターセット
 		battleType = type;
 		selectArthurType = cardMgr.select_deck_arthur_type;
-		TeamSlStBattleSetup.RoomData roomData = TSingleton<GameMgr>.instance.ihj;
+		TeamSlStBattleSetup.RoomData roomData = TSingleton<GameMgr>.instance.TeamSlStBattleRmData;
 		PvpOnlineEntrySendData sendProtocol = new PvpOnlineEntrySendData();
 		sendProtocol.type = (sbyte)type;
 		sendProtocol.arthur_type = selectArthurType;
@@ -248,7 +248,7 @@ public class PvPMgr :TSingleton<PvPMgr>
 		// false時は、callback設定できず終了
 		if (!setSocProtEndCallback(res_callback)) return ;
 
-		TeamSlStBattleSetup.RoomData roomData = TSingleton<GameMgr>.instance.ihj;
+		TeamSlStBattleSetup.RoomData roomData = TSingleton<GameMgr>.instance.TeamSlStBattleRmData;
 		PvpOnlineEntrySendData sendProtocol = new PvpOnlineEntrySendData();
 		sendProtocol.type = (sbyte)battleType;
 		sendProtocol.arthur_type = selectArthurType;

@@ -455,10 +455,10 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		if(TSingleton<PvPMgr>.instance.battleType == PVP_BATTLE_TYPE.RANK) {
 			passwd = String.Empty;
 		} else {
-			if(gameMgr.ihj.is_password == 0) {
+			if(gameMgr.TeamSlStBattleRmData.is_password == 0) {
 				passwd = String.Empty;
 			} else {
-				passwd = gameMgr.ihj.password;
+				passwd = gameMgr.TeamSlStBattleRmData.password;
 			}
 		}
 
@@ -482,10 +482,10 @@ public class PvPsvMgr : TSingleton<PvPsvMgr>
 		if(TSingleton<PvPMgr>.instance.battleType == PVP_BATTLE_TYPE.RANK) {
 			passwd = String.Empty;
 		} else {
-			if(gameMgr.ihj.is_password == 0) {
+			if(gameMgr.TeamSlStBattleRmData.is_password == 0) {
 				passwd = String.Empty;
 			} else {
-				passwd = gameMgr.ihj.password;
+				passwd = gameMgr.TeamSlStBattleRmData.password;
 			}
 		}
 
