@@ -86,13 +86,13 @@ public class CardFilterFunction : CardFilterFunctionBase
 		CardInventorySettings settings = TSingleton<CardInventorySettings>.instance;
 
 		// デッキ未装備のカードのみ
-		if (Global.bit_and_long(ࡲ, 19) && settings.ifb != null && DeckUtility.IsUseCardFromDeck(card.card_info.uniqid, settings.ifb))
+		if (Global.bit_and_long(ࡲ, 19) && settings.nowEditingDeckInfo != null && DeckUtility.IsUseCardFromDeck(card.card_info.uniqid, settings.nowEditingDeckInfo))
 		{
 			return FILTER_RESULT.DECK;
 		}
 
 		// サポートデッキ未装備のカードのみ
-		if (Global.bit_and_long(ࡲ, 20) && settings.ifb != null && DeckUtility.IsUseCardFromSupportDeck(card.card_info.uniqid, settings.ifb))
+		if (Global.bit_and_long(ࡲ, 20) && settings.nowEditingDeckInfo != null && DeckUtility.IsUseCardFromSupportDeck(card.card_info.uniqid, settings.nowEditingDeckInfo))
 		{
 			return FILTER_RESULT.DECK;
 		}

@@ -483,7 +483,6 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		get { return m_nowEditingDeckInfo; }
 		set { m_nowEditingDeckInfo = value; }
 	}
-	public proto.DeckInfo ifb { get { return m_nowEditingDeckInfo; } set { m_nowEditingDeckInfo = value; } }	// nowEditingDeckInfoの別名
 	// Other names the card box's rows read the same state under.
 	public proto.DeckInfo EditDeckInfo { get { return m_nowEditingDeckInfo; } }
 	public long KeeperUniqId { get { return m_nowSelectedDeckCardUniqueID; } }

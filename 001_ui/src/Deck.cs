@@ -459,9 +459,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         // even if the edit is cancelled.
         AddEditedDeckList(editDeck);            // 編集デッキに加える
 
-        settings.ifb = editDeck;                // 編集対象のデッキを伝える		
+        settings.nowEditingDeckInfo = editDeck;                // 編集対象のデッキを伝える		
 
-        battle.BattlePluginMgr.I.UserSetForSetPlayerDeck(settings.ifb);
+        battle.BattlePluginMgr.I.UserSetForSetPlayerDeck(settings.nowEditingDeckInfo);
 
         OpenInventory();
     }
@@ -574,9 +574,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
         AddEditedDeckList(editDeck);            // 編集デッキに加える
 
-        settings.ifb = editDeck;                // 編集対象のデッキを伝える
+        settings.nowEditingDeckInfo = editDeck;                // 編集対象のデッキを伝える
 
-        battle.BattlePluginMgr.I.UserSetForSetPlayerDeck(settings.ifb);
+        battle.BattlePluginMgr.I.UserSetForSetPlayerDeck(settings.nowEditingDeckInfo);
 
         OpenInventory();
 
@@ -628,9 +628,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
         AddEditedDeckList(editDeck);            // 編集デッキに加える
 
-        settings.ifb = editDeck;                // 編集対象のデッキを伝える
+        settings.nowEditingDeckInfo = editDeck;                // 編集対象のデッキを伝える
 
-        battle.BattlePluginMgr.I.UserSetForSetPlayerDeck(settings.ifb);
+        battle.BattlePluginMgr.I.UserSetForSetPlayerDeck(settings.nowEditingDeckInfo);
 
         OpenInventory();
     }

@@ -84,7 +84,7 @@ public class SphrFilterFunction : CardFilterFunctionBase
 		// shown as DECK.
 		if (Global.bit_and_long(base.paramter, 19) || Global.bit_and_long(base.paramter, 20))
 		{
-			if (instance.ifb != null && DeckUtility.IsUseSphereFromSphererDeck(card.sphr_info.uniqid, instance.ifb))
+			if (instance.nowEditingDeckInfo != null && DeckUtility.IsUseSphereFromSphererDeck(card.sphr_info.uniqid, instance.nowEditingDeckInfo))
 			{
 				return FILTER_RESULT.DECK;
 			}
