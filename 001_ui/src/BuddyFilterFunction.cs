@@ -83,7 +83,7 @@ public class BuddyFilterFunction : CardFilterFunctionBase
 		var settings = TSingleton<CardInventorySettings>.instance;
 
 		// バディデッキに設定中
-		if (Global.bit_and_long(ࡲ, 19) && settings.nowEditingDeckInfo != null && DeckUtility.IsUseBuddyFromBuddyDeck(data.buddy_info.uniqid, settings.nowEditingDeckInfo))
+		if (Global.bit_and_long(paramter, 19) && settings.nowEditingDeckInfo != null && DeckUtility.IsUseBuddyFromBuddyDeck(data.buddy_info.uniqid, settings.nowEditingDeckInfo))
 		{
 			return FILTER_RESULT.DECK;
 		}

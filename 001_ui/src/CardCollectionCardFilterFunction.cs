@@ -41,19 +41,19 @@ public class CardCollectionCardFilterFunction : CardFilterFunctionBase
 	protected override FILTER_RESULT spFilter(CardFilterSortData data)
 	{
 		// 成長限界解放可能属性
-		if (Global.bit_and_long(ࡲ, 26) && !CardUtility.IsEvolutionType(data.card_csvdata.id, EVOLUTION_TYPE.GOD))
+		if (Global.bit_and_long(paramter, 26) && !CardUtility.IsEvolutionType(data.card_csvdata.id, EVOLUTION_TYPE.GOD))
 		{
 			return FILTER_RESULT.EXCEPT;
 		}
 
 		// 神域覚醒の素材
-		if (Global.bit_and_long(ࡲ, 28) && !TSingleton<CardEvoDataContainer>.instance.isGodMaterial(data.card_csvdata.id))
+		if (Global.bit_and_long(paramter, 28) && !TSingleton<CardEvoDataContainer>.instance.isGodMaterial(data.card_csvdata.id))
 		{
 			return FILTER_RESULT.EXCEPT;
 		}
 
 		// 超限突破可能属性
-		if (Global.bit_and_long(ࡲ, 30))
+		if (Global.bit_and_long(paramter, 30))
 		{
 			// A card counts as breakable with rarity 7, a limit_count above 0, or a breakable base
 			// type. Otherwise its final evolutions are checked as well.

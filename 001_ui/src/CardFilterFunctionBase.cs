@@ -31,9 +31,6 @@ public abstract class CardFilterFunctionBase
 		}
 	}
 
-	// Other name the filters read the flag under.
-	protected long ࡲ { get { return m_paramter; } }
-
 	public card_filtersort.FILTER_DETAIL filter_detail
 	{
 		protected get
