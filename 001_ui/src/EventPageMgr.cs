@@ -104,7 +104,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 	{
 		// Runs as a scene change starts: ijn is the scene being left and ijp the one being entered;
 		// listed pairs keep the flag set, any other move among these scenes clears it and unsubscribes.
-		int ijn = TSingleton<scene.SimpleSceneMgr>.instance.ijn;
+		int ijn = TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID;
 		int ijp = TSingleton<scene.SimpleSceneMgr>.instance.ijp;
 		switch (ijn)
 		{

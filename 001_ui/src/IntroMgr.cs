@@ -573,7 +573,7 @@ public class IntroMgr : INSMonoBehaviour
 	{
 		// Scene 2 is the scene the intro steps run in; resuming moves there unless it is already
 		// active.
-		if( TSingleton<scene.SimpleSceneMgr>.instance.ijn != (int)scene.SCENE_ID.SCENE_INTRO )
+		if( TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID != (int)scene.SCENE_ID.SCENE_INTRO )
 		{
 			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO, 0, 0, scene.SimpleSceneMgr.RENDITION.NONE );
 		}
@@ -610,7 +610,7 @@ public class IntroMgr : INSMonoBehaviour
 		//ゲームシーンへ移行
 		case 0:
 			subStep = 1;
-			if( TSingleton<scene.SimpleSceneMgr>.instance.ijn != (int)scene.SCENE_ID.SCENE_INTRO )
+			if( TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID != (int)scene.SCENE_ID.SCENE_INTRO )
 			{
 				TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO, 0, 0, scene.SimpleSceneMgr.RENDITION.NONE );
 			}
@@ -618,7 +618,7 @@ public class IntroMgr : INSMonoBehaviour
 		case 1:
 			// Downloads wait both for the scene change and for the sound download mode to be
 			// chosen.
-			if( TSingleton<scene.SimpleSceneMgr>.instance.ijn == (int)scene.SCENE_ID.SCENE_INTRO && isSelectDownloadSoundMode() == false ) //ゲームシーンへ移行完了
+			if( TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID == (int)scene.SCENE_ID.SCENE_INTRO && isSelectDownloadSoundMode() == false ) //ゲームシーンへ移行完了
 			{
 				subStep = 2;
 				if (!m_is_entry_error_callback)
@@ -770,7 +770,7 @@ public class IntroMgr : INSMonoBehaviour
 			subStep = (int)SUB_STEP.USERCREATE_WAIT;	
 			downloadAssets();
 			// Scene 3 holds character creation; the scene is asked for only once.
-			if( TSingleton<scene.SimpleSceneMgr>.instance.ijn != (int)scene.SCENE_ID.SCENE_INTRO_SLPL ) { TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO_SLPL, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT ); }
+			if( TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID != (int)scene.SCENE_ID.SCENE_INTRO_SLPL ) { TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO_SLPL, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT ); }
 			break;
 		case SUB_STEP.USERCREATE_DL_WAIT: 
 			PatchSystem patch_sys = ServiceLocator<PatchSystem>.instanceNoCreate;
@@ -833,8 +833,8 @@ public class IntroMgr : INSMonoBehaviour
 		
 		switch( subStep )
 		{
-		case 0:		subStep = 1;	if( TSingleton<scene.SimpleSceneMgr>.instance.ijn != (int)scene.SCENE_ID.SCENE_INTRO ) { TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT ); }	break;
-		case 1:		if( TSingleton<scene.SimpleSceneMgr>.instance.ijn == (int)scene.SCENE_ID.SCENE_INTRO && isSelectDownloadSoundMode() == false ) //ゲームシーンへ移行完了
+		case 0:		subStep = 1;	if( TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID != (int)scene.SCENE_ID.SCENE_INTRO ) { TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_INTRO, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT ); }	break;
+		case 1:		if( TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID == (int)scene.SCENE_ID.SCENE_INTRO && isSelectDownloadSoundMode() == false ) //ゲームシーンへ移行完了
 					{
 						subStep = 2;
 						if( !m_is_entry_error_callback ) { dl_mgr.m_download_error_callback += this.download_error_callback; m_is_entry_error_callback = true; }

@@ -101,7 +101,7 @@ public class TeamSlStEventBtn : INSMonoBehaviour
         if(eventType != EventType.WEB )
         {
             var smgr = TSingleton<scene.SimpleSceneMgr>.instance;
-            var sceneID = smgr.ijn;
+            var sceneID = smgr.nowSceneID;
             var boss_id = TSingleton<TeamBtMgr>.instance.mbossGrpInfo.boss_groupid;
             smgr.push(sceneID, boss_id, 1L, null );
         }

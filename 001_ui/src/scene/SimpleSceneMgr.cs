@@ -204,8 +204,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   public long  nowPageData  { get{ return (m_page_data); } }
   public long  nowPageData2 { get{ return (m_page_data2); } }
   public int   nextSceneID  { get{ return (m_next_scene_id); } }
-  // Other names callers use for the current scene ID.
-  public int   ijn            { get{ return (m_now_scene_id); } }
+  // Other name callers use for the current scene ID.
   public int   currentSceneID { get{ return (m_now_scene_id); } }
   // The name a caller uses for the scene a change goes to (set before the change starts).
   public int   ijp            { get{ return (m_next_scene_id); } }

@@ -210,7 +210,7 @@ namespace ui.decksl
 					}
 					if (this.index < unlock_slot_num)
 					{
-						if ((SCENE_ID)TSingleton<SimpleSceneMgr>.instance.ijn == SCENE_ID.SCENE_DECK)
+						if ((SCENE_ID)TSingleton<SimpleSceneMgr>.instance.nowSceneID == SCENE_ID.SCENE_DECK)
 						{
 							bool is_active;
 							if (this.isLeader())
@@ -229,7 +229,7 @@ namespace ui.decksl
 							}
 						}
 					}
-					else if ((SCENE_ID)TSingleton<SimpleSceneMgr>.instance.ijn == SCENE_ID.SCENE_DECK)
+					else if ((SCENE_ID)TSingleton<SimpleSceneMgr>.instance.nowSceneID == SCENE_ID.SCENE_DECK)
 					{
 						bool is_next;
 						// Index 0 counts as the next slot to unlock. For other indexes, index - 1
@@ -336,7 +336,7 @@ namespace ui.decksl
 					}
 					if (this.index < unlock_slot_num)
 					{
-						if ((SCENE_ID)TSingleton<SimpleSceneMgr>.instance.ijn == SCENE_ID.SCENE_DECK)
+						if ((SCENE_ID)TSingleton<SimpleSceneMgr>.instance.nowSceneID == SCENE_ID.SCENE_DECK)
 						{
 							bool is_active;
 							if (this.isLeader())

@@ -16,7 +16,7 @@ namespace ui.decksl
                     case global::decksl.OpenType.DeckSelect:
                         // Even in edit or select mode, the button opens only from the listed start
                         // and entry scenes.
-                        switch ((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.ijn)
+                        switch ((scene.SCENE_ID)TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID)
                         {
                         case scene.SCENE_ID.SCENE_TEAM_START_ONE:
                         case scene.SCENE_ID.SCENE_TEAM_START_MAKE:

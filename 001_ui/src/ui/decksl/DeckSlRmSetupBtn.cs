@@ -14,7 +14,7 @@ namespace ui.decksl
 			// The button shows only in the team-make scene or in a stage start that is not solo.
 			bool isShown = false;
 
-			switch ((SCENE_ID)(TSingleton<SimpleSceneMgr>.instance.ijn))
+			switch ((SCENE_ID)(TSingleton<SimpleSceneMgr>.instance.nowSceneID))
 			{
 				case SCENE_ID.SCENE_TEAM_START_MAKE:
 					isShown = true;
