@@ -102,14 +102,14 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 	}
 	private void ReSetFlg()
 	{
-		// Runs as a scene change starts: ijn is the scene being left and ijp the one being entered;
+		// Runs as a scene change starts: nowSceneID is the scene being left and nextSceneID the one being entered;
 		// listed pairs keep the flag set, any other move among these scenes clears it and unsubscribes.
-		int ijn = TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID;
-		int ijp = TSingleton<scene.SimpleSceneMgr>.instance.ijp;
-		switch (ijn)
+		int nowSceneID = TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID;
+		int nextSceneID = TSingleton<scene.SimpleSceneMgr>.instance.ijp;
+		switch (nowSceneID)
 		{
 		case 44:
-			if (ijp == 28 || ijp == 29 || ijp == 30)
+			if (nextSceneID == 28 || nextSceneID == 29 || nextSceneID == 30)
 			{
 			}
 			else
@@ -123,7 +123,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			break;
 		case 29:
-			if (ijp == 20 || ijp == 14 || ijp == 36)
+			if (nextSceneID == 20 || nextSceneID == 14 || nextSceneID == 36)
 			{
 			}
 			else
@@ -133,7 +133,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			}
 			break;
 		case 30:
-			if (ijp == 20 || ijp == 14 || ijp == 36)
+			if (nextSceneID == 20 || nextSceneID == 14 || nextSceneID == 36)
 			{
 			}
 			else
@@ -143,7 +143,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			}
 			break;
 		case 20:
-			if (ijp == 6 || ijp == 30 || ijp == 29)
+			if (nextSceneID == 6 || nextSceneID == 30 || nextSceneID == 29)
 			{
 			}
 			else
@@ -153,14 +153,14 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			}
 			break;
 		case 6:
-			if (ijp != 12)
+			if (nextSceneID != 12)
 			{
 				this.IsFocusFlg = false;
 				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		case 14:
-			if (ijp == 30 || ijp == 36)
+			if (nextSceneID == 30 || nextSceneID == 36)
 			{
 			}
 			else
@@ -170,7 +170,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 			}
 			break;
 		case 36:
-			if (ijp == 30 || ijp == 14)
+			if (nextSceneID == 30 || nextSceneID == 14)
 			{
 			}
 			else
