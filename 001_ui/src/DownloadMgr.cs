@@ -192,10 +192,6 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 	/// <summary>Requests in the current download.</summary>
 	public int download_request_count { get { return m_request_count; } }
 
-	public bool ࡿ { get { return is_downloading; } }
-	public int ࡓ { get { return download_done_count; } }
-	public int ࡴ { get { return download_request_count; } }
-
 	//==============================================
 	// 公開関数
 	//==============================================

@@ -640,7 +640,7 @@ public class IntroMgr : INSMonoBehaviour
 			break;
 		//C0アセットダウンロードするか確認
 		case 2:
-			if( dl_mgr.ࡿ == false )		//ダウンロード要求キューが終了
+			if( dl_mgr.is_downloading == false )		//ダウンロード要求キューが終了
 			{
 				if( TSingleton<KPIMgr>.instance != null )
 				{
@@ -857,7 +857,7 @@ public class IntroMgr : INSMonoBehaviour
 					// a null check.
 					if( patch_sys.isUpdating() == false )		//パッチリストのダウンロード確認
 					{
-						if( patch_sys.isFinished() && dl_mgr.ࡿ == false )
+						if( patch_sys.isFinished() && dl_mgr.is_downloading == false )
 						{
 							subStep = 3;
 						}
@@ -922,23 +922,23 @@ public class IntroMgr : INSMonoBehaviour
 		{
 			//後から増えていく可能性があるので
 			DownloadMgr dl_mgr = TSingleton<DownloadMgr>.instance;
-			if( dl_mgr.ࡿ == true )	//ダウンロード中
+			if( dl_mgr.is_downloading == true )	//ダウンロード中
 			{
 				// When the finished count reaches the total, the bar hides and the file system is
 				// synced so the downloads persist.
-				if( dl_mgr.ࡓ >= dl_mgr.ࡴ ) 
+				if( dl_mgr.download_done_count >= dl_mgr.download_request_count ) 
 				{
 					m_download_bar.gameObject.SetActive( false );
 					FS.Syncfs( null );
 				}
-				else if( dl_mgr.ࡴ == 1 )
+				else if( dl_mgr.download_request_count == 1 )
 				{
 					m_download_bar.gameObject.SetActive( false );
 				}
 				else
 				{
 					m_download_bar.gameObject.SetActive( true );
-					m_download_bar.setProgress( dl_mgr.ࡓ, dl_mgr.ࡴ, dl_mgr.getProgress() );
+					m_download_bar.setProgress( dl_mgr.download_done_count, dl_mgr.download_request_count, dl_mgr.getProgress() );
 				}
 			}
 			else
