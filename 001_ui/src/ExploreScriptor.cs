@@ -23,7 +23,7 @@ public class ExploreScriptor : Scriptor {
 			// created, flagged true in its variable.
 			if (TSceneBaseBehaviourSingleton<Explore_StageAction>.instance != null)
 			{
-				talkWindow = TSceneBaseBehaviourSingleton<Explore_StageAction>.instance.ࢎ.gameObject;
+				talkWindow = TSceneBaseBehaviourSingleton<Explore_StageAction>.instance.m_NPCMsgWindow.gameObject;
 			}
 			else
 			{
@@ -179,7 +179,7 @@ public class ExploreScriptor : Scriptor {
 				{
 					return -1;
 				}
-				if (stageAction.ipf == null)
+				if (stageAction.get_item_set == null)
 				{
 					return -1;
 				}
@@ -196,17 +196,17 @@ public class ExploreScriptor : Scriptor {
 							{
 								return -1;
 							}
-							stageAction.ipf.update(true);
+							stageAction.get_item_set.update(true);
 							return 1;
 						}
 						else
 						{
-							stageAction.ipf.uiInOut(false);
+							stageAction.get_item_set.uiInOut(false);
 						}
 					}
 					else
 					{
-						stageAction.ipf.uiInOut(true);
+						stageAction.get_item_set.uiInOut(true);
 					}
 					return 1;
 				}

@@ -139,7 +139,7 @@ namespace Explore
 				{
 					// While waiting, the stage action object holds EndCallback, so its next call
 					// moves this cut-in on from Wait to Out.
-					TSceneBaseBehaviourSingleton<Explore_StageAction>.instance.ࡃ = EndCallback;
+					TSceneBaseBehaviourSingleton<Explore_StageAction>.instance.m_EncountCallback = EndCallback;
 					ChangeUpdate(UPDATE_TYPE.Wait);
 				}
 				else

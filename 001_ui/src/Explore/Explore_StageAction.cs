@@ -58,9 +58,7 @@ namespace Explore
 		}
 
 		// Other names callers use for the same objects.
-		public Explore_NPCMsgWindow ࢎ { get { return m_NPCMsgWindow; } }
-		public Explore_GetItemSet ipf { get { return m_get_item_set; } }
-		public Action ࡃ { get { return m_EncountCallback; } set { m_EncountCallback = value; } }
+		public Explore_GetItemSet get_item_set { get { return m_get_item_set; } }
 
 		/// <summary>探索開始時に受け取った探索データ (leader, events, stage).</summary>
 		public proto.ExploreStartReceiveData explore_map
