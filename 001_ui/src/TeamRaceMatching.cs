@@ -614,7 +614,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 						{
 							battle.BattleModelManage.ModelInfo model_info = battle.BattleModelManage.Instance.GetModelInfo(member_type);
 							model_info.chara_model.ModelObject.gameObject.SetActive(true);
-							model_info.icn.playWaitAnimation(true, true);
+							model_info.modelControl.playWaitAnimation(true, true);
 						}
 						break;
 

@@ -164,7 +164,7 @@ namespace battle
                     BattleModelManage.ModelInfo info = model_manage.GetModelInfo(type);
                     if (info != null)
                     {
-                        info.icn.SetActive(true);
+                        info.modelControl.SetActive(true);
                     }
                 }
             }

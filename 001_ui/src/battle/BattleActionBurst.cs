@@ -78,23 +78,23 @@ namespace battle
                 {
                     BATTLE5_MEMBER_TYPE type = BattleDefs.cnvMemberType(this.m_rescmdgrp.res_cmd_list[i][0]);
                     BattleModelManage.ModelInfo info = model_manage.GetModelInfo(type);
-                    if ((info != null) && !(info.icn == null))
+                    if ((info != null) && !(info.modelControl == null))
                     {
                         // The model is reactivated even if an earlier step hid it, so the
                         // animation is visible.
-                        info.icn.SetActive(true);
-                        if (!info.icn.isGameOverState())
+                        info.modelControl.SetActive(true);
+                        if (!info.modelControl.isGameOverState())
                         {
                             switch (((USER_BURST_GAUGE_STATE) this.m_rescmdgrp.res_cmd_list[i][1]))
                             {
                                 case USER_BURST_GAUGE_STATE.BURST:
                                     this.m_entry_end_callback_num++;
-                                    info.icn.playTranceEntryAnimation(null, new Action(this.EndCallback));
+                                    info.modelControl.playTranceEntryAnimation(null, new Action(this.EndCallback));
                                     break;
 
                                 case USER_BURST_GAUGE_STATE.BREAK:
                                     this.m_entry_end_callback_num++;
-                                    info.icn.playTranceBreakAnimation(null, new Action(this.EndCallback));
+                                    info.modelControl.playTranceBreakAnimation(null, new Action(this.EndCallback));
                                     break;
                             }
                         }

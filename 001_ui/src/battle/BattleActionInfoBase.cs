@@ -209,12 +209,12 @@ namespace battle
                     {
                         none = (BATTLE5_MEMBER_TYPE) (1 + player_index);
                         model_info = model_manage.GetModelInfo(none);
-                        if ((model_info != null) && !(model_info.icn == null))
+                        if ((model_info != null) && !(model_info.modelControl == null))
                         {
                             if (this.m_action_info.player_infos[player_index].hide)
                             {
                                 this.m_change_hide_list.Add(none);
-                                model_info.icn.SetActive(false);
+                                model_info.modelControl.SetActive(false);
                             }
                             else
                             {
@@ -235,19 +235,19 @@ namespace battle
                                         this.m_entry_end_callback_num--;
                                         this.m_callback_entry_list.Remove(local_model_type);
                                     }
-                                    else if (((event_anim_name != null) && (0 < event_anim_name.Length)) && !model_info.icn.ChangeEventAnimation(event_anim_name, is_skip_anim_frame))
+                                    else if (((event_anim_name != null) && (0 < event_anim_name.Length)) && !model_info.modelControl.ChangeEventAnimation(event_anim_name, is_skip_anim_frame))
                                     {
                                         // The increment and decrement around StopAnimation keep
                                         // the count above zero in case StopAnimation fires
                                         // EndCallback synchronously. The entry is then released.
                                         this.m_entry_end_callback_num++;
-                                        model_info.icn.StopAnimation();
+                                        model_info.modelControl.StopAnimation();
                                         this.m_entry_end_callback_num--;
                                         this.m_callback_entry_list.Remove(local_model_type);
                                     }
                                 };
 
-                                model_info.icn.playAnimation(name, null, res_ca, new Action(this.EndCallback), 0f, false, ModelCmnAnimData.ANIMATION_TYPE.none);
+                                model_info.modelControl.playAnimation(name, null, res_ca, new Action(this.EndCallback), 0f, false, ModelCmnAnimData.ANIMATION_TYPE.none);
                             }
                         }
                     }
@@ -259,7 +259,7 @@ namespace battle
                     if (actor_type != BATTLE5_MEMBER_TYPE.NONE)
                     {
                         model_info = model_manage.GetModelInfo(actor_type);
-                        if ((model_info != null) && !(model_info.icn == null))
+                        if ((model_info != null) && !(model_info.modelControl == null))
                         {
                             // Entry 0 applies to the acting player only. Entry 1, if present,
                             // controls hiding the other players.
@@ -279,22 +279,22 @@ namespace battle
                                         this.m_entry_end_callback_num--;
                                         this.m_callback_entry_list.Remove(local_model_type);
                                     }
-                                    else if (((event_anim_name != null) && (0 < event_anim_name.Length)) && !model_info.icn.ChangeEventAnimation(event_anim_name, is_skip_anim_frame))
+                                    else if (((event_anim_name != null) && (0 < event_anim_name.Length)) && !model_info.modelControl.ChangeEventAnimation(event_anim_name, is_skip_anim_frame))
                                     {
                                         this.m_entry_end_callback_num++;
-                                        model_info.icn.StopAnimation();
+                                        model_info.modelControl.StopAnimation();
                                         this.m_entry_end_callback_num--;
                                         this.m_callback_entry_list.Remove(local_model_type);
                                     }
                                 };
                                 
-                                model_info.icn.playAnimation(name, null, res_ca, new Action(this.EndCallback), 0f, false, ModelCmnAnimData.ANIMATION_TYPE.none);
+                                model_info.modelControl.playAnimation(name, null, res_ca, new Action(this.EndCallback), 0f, false, ModelCmnAnimData.ANIMATION_TYPE.none);
                             }
                             else
                             {
                                 // This hide is not added to m_change_hide_list, so Exit does not
                                 // reshow this model.
-                                model_info.icn.SetActive(false);
+                                model_info.modelControl.SetActive(false);
                             }
                         }
                     }
@@ -306,13 +306,13 @@ namespace battle
                             if (actor_type != none)
                             {
                                 BattleModelManage.ModelInfo other_info = model_manage.GetModelInfo(none);
-                                if ((other_info == null) || (other_info.icn == null))
+                                if ((other_info == null) || (other_info.modelControl == null))
                                 {
                                     continue;
                                 }
                                 // Other players hidden here are reshown on Exit.
                                 this.m_change_hide_list.Add(none);
-                                other_info.icn.SetActive(false);
+                                other_info.modelControl.SetActive(false);
                             }
                         }
                     }
@@ -326,12 +326,12 @@ namespace battle
                         {
                             none = (BATTLE5_MEMBER_TYPE) (1 + j);
                             model_info = model_manage.GetModelInfo(none);
-                            if ((model_info == null) || (model_info.icn == null))
+                            if ((model_info == null) || (model_info.modelControl == null))
                             {
                                 continue;
                             }
                             this.m_change_hide_list.Add(none);
-                            model_info.icn.SetActive(false);
+                            model_info.modelControl.SetActive(false);
                         }
                         break;
                     }
@@ -359,7 +359,7 @@ namespace battle
                 return false;
             }
             BattleModelManage.ModelInfo model_info = model_manage.GetModelInfo(BATTLE5_MEMBER_TYPE.ENEMY1);
-            if ((model_info == null) || (model_info.icn == null))
+            if ((model_info == null) || (model_info.modelControl == null))
             {
                 return false;
             }
@@ -371,7 +371,7 @@ namespace battle
                 {
                     if (!this.m_action_info.enemy_info.hide)
                     {
-                        if (model_info.icn != null)
+                        if (model_info.modelControl != null)
                         {
                             this.m_entry_end_callback_num++;
                             this.m_callback_entry_list.Add(BATTLE5_MEMBER_TYPE.ENEMY1);
@@ -392,16 +392,16 @@ namespace battle
                                 string model_suffix = model_id.Substring(model_id.Length - 2);
                                 vib_file_name = string.Format("mot_{0}_{1}_{2}", model_suffix, strA, motion_rest);
                             }
-                            model_info.icn.playAnimation(vib_file_name, motion_name, delegate (bool res) {
+                            model_info.modelControl.playAnimation(vib_file_name, motion_name, delegate (bool res) {
                                 if (!res)
                                 {
                                     this.m_entry_end_callback_num--;
                                     this.m_callback_entry_list.Remove(BATTLE5_MEMBER_TYPE.ENEMY1);
                                 }
-                                else if (((event_anim_name != null) && (0 < event_anim_name.Length)) && !model_info.icn.ChangeEventAnimation(event_anim_name, is_skip_anim_frame))
+                                else if (((event_anim_name != null) && (0 < event_anim_name.Length)) && !model_info.modelControl.ChangeEventAnimation(event_anim_name, is_skip_anim_frame))
                                 {
                                     this.m_entry_end_callback_num++;
-                                    model_info.icn.StopAnimation();
+                                    model_info.modelControl.StopAnimation();
                                     this.m_entry_end_callback_num--;
                                     this.m_callback_entry_list.Remove(BATTLE5_MEMBER_TYPE.ENEMY1);
                                 }
@@ -451,7 +451,7 @@ namespace battle
                     else
                     {
                         this.m_change_hide_list.Add(BATTLE5_MEMBER_TYPE.ENEMY1);
-                        model_info.icn.SetActive(false);
+                        model_info.modelControl.SetActive(false);
                     }
                     break;
                 }
@@ -494,14 +494,14 @@ namespace battle
                                 if (info != null)
                                 {
                                     this.m_change_hide_list.Add(member_type);
-                                    info.icn.SetActive(false);
+                                    info.modelControl.SetActive(false);
                                 }
                             }
                             BattleModelManage.ModelInfo enemy_info = model_manage.GetModelInfo(BATTLE5_MEMBER_TYPE.ENEMY1);
                             if (enemy_info != null)
                             {
                                 this.m_change_hide_list.Add(BATTLE5_MEMBER_TYPE.ENEMY1);
-                                enemy_info.icn.SetActive(false);
+                                enemy_info.modelControl.SetActive(false);
                             }
                         }
                         // The movie counts as one pending callback. On failure it is released

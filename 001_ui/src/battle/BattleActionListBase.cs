@@ -50,7 +50,7 @@ namespace battle{
 						}
 						
 						BattleModelManage.ModelInfo m_info = mng.GetModelInfo( BATTLE5_MEMBER_TYPE.ENEMY1 );
-						if( m_info == null || m_info.icn == null || m_info.model_id == string.Empty ){
+						if( m_info == null || m_info.modelControl == null || m_info.model_id == string.Empty ){
 							return;
 						}
 						m_info.SetRotation( Quaternion.identity );
@@ -206,9 +206,9 @@ namespace battle{
 							
 							// 倒れている限り自動的にはWaitにならないシステムの対応
 							if( play_wait_anim ) {
-						   	    m_info.icn.playWaitAnimation(false, false);
+						   	    m_info.modelControl.playWaitAnimation(false, false);
 							} else {
-								m_info.icn.playDownAnimation(null,()=>{
+								m_info.modelControl.playDownAnimation(null,()=>{
 									BattleActionMgr.Instance.OnPlayListEnd();
 									Exit();
 								});

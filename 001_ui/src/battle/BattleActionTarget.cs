@@ -67,12 +67,12 @@ namespace battle{
 				member_type = (BATTLE5_MEMBER_TYPE)(((int)BATTLE5_MEMBER_TYPE.USER1) + user_idx);
 				m_info = mng.GetModelInfo( member_type );
 				
-				if( m_info == null || m_info.icn == null ){
+				if( m_info == null || m_info.modelControl == null ){
 					continue;
 				}
 				
-				m_info.icn.SetActive( true );
-				m_info.icn.playWaitAnimation(false, false);
+				m_info.modelControl.SetActive( true );
+				m_info.modelControl.playWaitAnimation(false, false);
 			}
 			
 			return true;
@@ -85,12 +85,12 @@ namespace battle{
 			}
 			
 			BattleModelManage.ModelInfo m_info = mng.GetModelInfo( BATTLE5_MEMBER_TYPE.ENEMY1 );
-			if( m_info == null || m_info.icn == null ){
+			if( m_info == null || m_info.modelControl == null ){
 				return false;
 			}
 			
-			m_info.icn.SetActive( true );
-			m_info.icn.playWaitAnimation(false, false);
+			m_info.modelControl.SetActive( true );
+			m_info.modelControl.playWaitAnimation(false, false);
 			
 			return true;
 		}

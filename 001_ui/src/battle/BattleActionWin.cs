@@ -36,18 +36,18 @@ namespace battle{
 				member_type = (BATTLE5_MEMBER_TYPE)(((int)BATTLE5_MEMBER_TYPE.USER1) + user_idx);
 				m_info = mng.GetModelInfo( member_type );
 				
-				if( m_info == null || m_info.icn == null ){
+				if( m_info == null || m_info.modelControl == null ){
 					continue;
 				}
 				
-				m_info.icn.SetActive( true );
+				m_info.modelControl.SetActive( true );
                // 既に死んでいるものはやらない
-               if( !m_info.icn.isGameOverState())
+               if( !m_info.modelControl.isGameOverState())
                {
                    // The count is raised before the call so a callback that fires at once cannot
                    // end the action early.
                    end_win_callback_num++;
-                   m_info.icn.playWinAnimation(
+                   m_info.modelControl.playWinAnimation(
                        (bool a) =>
                        {
                            // A false result means the pose did not play, so that model will not

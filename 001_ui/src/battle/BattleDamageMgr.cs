@@ -936,7 +936,7 @@ namespace battle
 					direction_data.is_play_hit_fx = m_is_play_hit_fx;
 					direction_data.is_dummy = is_dummy;
 
-					modelinfo.icn.playDirection(direction_data,
+					modelinfo.modelControl.playDirection(direction_data,
 						_is_loop => {
 							if(m_anim_start_callback != null)
 							{
@@ -967,7 +967,7 @@ namespace battle
 					direction_data.is_play_hit_fx = m_is_play_hit_fx;
 					direction_data.is_dummy = is_dummy;
 
-					modelinfo.icn.playDirection(direction_data,
+					modelinfo.modelControl.playDirection(direction_data,
 						_is_loop => {
 							if(m_anim_start_callback != null)
 							{

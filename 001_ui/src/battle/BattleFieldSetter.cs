@@ -80,20 +80,20 @@ namespace battle {
 			if( m_info != null && m_info.chara_model != null && m_info.isSameModel( chara_type_, nChangeID_, change_face_id_) )
 			{
 				//-- バトルモデルが生成済み --//
-				if( m_info.icn != null )
+				if( m_info.modelControl != null )
 				{
 					//-- Waitアニメーションに戻しておく --//
 					bool anim_set = true;
 					// 倒れている限り自動的にはWaitにならないシステムの対応
 					if (scene.SimpleSceneMgr.Instance.nowSceneID == 6){
-						if( m_info.icn.isDownState() ){
+						if( m_info.modelControl.isDownState() ){
 							anim_set = false;
 						}
 					}
 					
 					if( anim_set ){
-						m_info.icn.clearStatus();
-						m_info.icn.playWaitAnimation(false, false);
+						m_info.modelControl.clearStatus();
+						m_info.modelControl.playWaitAnimation(false, false);
 					}
 				}
 				if( BattlePlacementManage.Instance != null )
@@ -129,9 +129,9 @@ namespace battle {
                     return;
 				}
 
-				if( model_info_.icn != null )
+				if( model_info_.modelControl != null )
 				{
-					model_info_.icn.playWaitAnimation(false, isMatching_);
+					model_info_.modelControl.playWaitAnimation(false, isMatching_);
 				}
 				
 				if( BattlePlacementManage.Instance != null )
@@ -193,12 +193,12 @@ namespace battle {
 			if( m_info != null && m_info.chara_model != null && m_info.isSameModel(model_id_) )
 			{
 				//-- バトルモデルが生成済み --//
-				if( m_info.icn != null )
+				if( m_info.modelControl != null )
 				{
 					//-- Waitアニメーションに戻しておく --//
-					m_info.icn.clearStatus();
-					m_info.icn.setEnemyID( enemyID_ );
-		 			m_info.icn.playWaitAnimation(false, false);
+					m_info.modelControl.clearStatus();
+					m_info.modelControl.setEnemyID( enemyID_ );
+		 			m_info.modelControl.playWaitAnimation(false, false);
 				}
 				
 				if( BattlePlacementManage.Instance != null )
@@ -229,10 +229,10 @@ namespace battle {
                     return;
 				}
 				
-				if( model_info_.icn != null )
+				if( model_info_.modelControl != null )
 				{
-					model_info_.icn.setEnemyID( enemyID_ );
-					model_info_.icn.playWaitAnimation(false, false);
+					model_info_.modelControl.setEnemyID( enemyID_ );
+					model_info_.modelControl.playWaitAnimation(false, false);
 				}
 				
 				if( BattlePlacementManage.Instance != null )

@@ -657,7 +657,7 @@ namespace battle
 							BattleModelManage.ModelInfo info = BattleModelManage.instance.GetModelInfo( type );
 							if( info != null )
 							{
-								info.icn.notifyRevive();
+								info.modelControl.notifyRevive();
 							}
 						}
 						// 瀕死。プレイヤーが抜けて戻っている場合はここで瀕死に
@@ -667,7 +667,7 @@ namespace battle
 							ui.battle.Enemy enemy = TMonoBehaviourSingleton<ui.battle.EnemySet>.instance.getEnemyForMemberType( type );
 							if( info != null )
 							{
-								info.icn.notifyDown( true );
+								info.modelControl.notifyDown( true );
 							}
 							if( enemy != null )
 							{

@@ -37,7 +37,6 @@ namespace battle
 			/// モデルコントロールコンポーネント.
 			/// </summary>
 			public ModelControlBase modelControl{ get{ return chara_model.Control; } }
-			public ModelControlBase icn{ get{ return modelControl; } }
 			/// <summary>
 			/// モデルアニメーションコンポーネント
 			/// </summary>
