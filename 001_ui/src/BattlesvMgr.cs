@@ -678,7 +678,6 @@ public partial class BattlesvMgr : TSingleton<BattlesvMgr>
 	public BattlesvClient connection { get { return m_btlsv_client; } }
 	public BattlesvClient sendMgr { get { return m_btlsv_client; } }
 	public BattlesvClient server { get { return m_btlsv_client; } }
-	public BattlesvClient ine { get { return m_btlsv_client; } }
 	public BattlesvClient getConnection() { return m_btlsv_client; }
 	public BattlesvClient getBattleRoom() { return m_btlsv_client; }
 	public RoomInfo m_room_info

@@ -313,7 +313,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 			StrTable.getString(100, 0, 10), 
 			() => 
 			{
-				TSingleton<BattlesvMgr>.Instance.ine.SendRoomMatchingConditionResetRequest();
+				TSingleton<BattlesvMgr>.Instance.m_btlsv_client.SendRoomMatchingConditionResetRequest();
 				if (m_party_info.isOpen)
 				{
 					m_party_info.Close();
@@ -643,7 +643,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 		if (0 < m_model_anim_list.Count)
 			return;
 
-		TSingleton<BattlesvMgr>.Instance.ine.SendRoomLoadingFinish();
+		TSingleton<BattlesvMgr>.Instance.m_btlsv_client.SendRoomLoadingFinish();
 	}
 
 	private bool IsOpenConfirmationWindow()

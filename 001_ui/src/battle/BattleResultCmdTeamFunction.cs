@@ -165,33 +165,33 @@ namespace battle
 				{
 				case "RecvApiTurnPhase":
 					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
-					TSingleton<BattlesvMgr>.I.ine.SendTurnPhaseFinish();
+					TSingleton<BattlesvMgr>.I.m_btlsv_client.SendTurnPhaseFinish();
 					break;
 				case "RecvApiUserAttack":
 					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
-					TSingleton<BattlesvMgr>.I.ine.SendUserAttackFinish();
+					TSingleton<BattlesvMgr>.I.m_btlsv_client.SendUserAttackFinish();
 					break;
 				case "RecvApiChaliceSphrExecUserPhase":
 					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
-					TSingleton<BattlesvMgr>.I.ine.SendChaliceSphrExecUserPhaseFinish();
+					TSingleton<BattlesvMgr>.I.m_btlsv_client.SendChaliceSphrExecUserPhaseFinish();
 					break;
 				case "RecvApiEnemyPhase":
 					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
-					TSingleton<BattlesvMgr>.I.ine.SendEnemyPhaseFinish();
+					TSingleton<BattlesvMgr>.I.m_btlsv_client.SendEnemyPhaseFinish();
 					break;
 				case "RecvApiChaliceSphrExecEnemyPhase":
 					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
-					TSingleton<BattlesvMgr>.I.ine.SendChaliceSphrExecEnemyPhaseFinish();
+					TSingleton<BattlesvMgr>.I.m_btlsv_client.SendChaliceSphrExecEnemyPhaseFinish();
 					break;
 				case "RecvApiContinue":
 					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
-					TSingleton<BattlesvMgr>.I.ine.SendGameOverPhaseFinish();
+					TSingleton<BattlesvMgr>.I.m_btlsv_client.SendGameOverPhaseFinish();
 					break;
 				case "RecvApiGameOver":
 					if(TSingleton<BattlesvMgr>.instanceNoCreate==null) break;
 					if (TSingleton<BattleParamMgr>.I.getContinueWaitNum() <= 0 && TSingleton<BattleMgr>.I.waveNo != 0)
 					{
-						TSingleton<BattlesvMgr>.I.ine.SendGameOverPhaseFinish();
+						TSingleton<BattlesvMgr>.I.m_btlsv_client.SendGameOverPhaseFinish();
 					}
 					break;
 				}
