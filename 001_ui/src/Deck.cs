@@ -240,7 +240,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         // 混沌の器情報ウインドウシーンの「戻る」命令は、Deckシーンでは処理しない
-        if (SphrInfoScene.I != null && SphrInfoScene.I.iqv)
+        if (SphrInfoScene.I != null && SphrInfoScene.I.isActive)
         {
             SphrInfoScene.I.notifyBack();
             return;

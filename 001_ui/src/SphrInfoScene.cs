@@ -112,7 +112,6 @@ public class SphrInfoScene : TSceneBaseBehaviourSingleton<SphrInfoScene>
 	public bool IsCapture { get { return isActive; } }
 	public bool isComp { get { return isActive; } }
 	public bool isInitialized { get { return isActive; } }
-	public bool iqv { get { return isActive; } }
 	public bool isSettingUIVisible() { return isActive; }
 
 	/// <summary>
