@@ -71,11 +71,6 @@ public class SoundData2D : SoundDataBase
 			}
 		}
 	}
-	public float ࠋ
-	{
-		get { return volume; }
-		set { volume = value; }
-	}
 
 	public	CriAtomExPlayer	player;
 	/// <summary>

@@ -769,7 +769,7 @@ public class SoundMgr : INSMonoBehaviour {
             m_bgm_data[(int)BGM_KIND.CURRENT] = null;
 
             if (m_bgm_data[(int)BGM_KIND.LAST] != null) {
-                m_bgm_data[(int)BGM_KIND.LAST].fade.init(m_bgm_data[(int)BGM_KIND.LAST].ࠋ, 0, fade_time, 0, Lerp.MODE.ONCE);
+                m_bgm_data[(int)BGM_KIND.LAST].fade.init(m_bgm_data[(int)BGM_KIND.LAST].volume, 0, fade_time, 0, Lerp.MODE.ONCE);
             }
 
             return true;
@@ -802,7 +802,7 @@ public class SoundMgr : INSMonoBehaviour {
             m_bgm_data[(int)BGM_KIND.CURRENT] = null;
 
             if (m_bgm_data[(int)BGM_KIND.LAST] != null) {
-                m_bgm_data[(int)BGM_KIND.LAST].fade.init(m_bgm_data[(int)BGM_KIND.LAST].ࠋ, 0, fade_time, 0, Lerp.MODE.ONCE);
+                m_bgm_data[(int)BGM_KIND.LAST].fade.init(m_bgm_data[(int)BGM_KIND.LAST].volume, 0, fade_time, 0, Lerp.MODE.ONCE);
             }
         }
 
@@ -1050,7 +1050,7 @@ public class SoundMgr : INSMonoBehaviour {
         sound_data.category = category;
 
         sound_data.player = new CriAtomExPlayer();
-        sound_data.ࠋ = vol;
+        sound_data.volume = vol;
         sound_data.degressVolumeRatioOverlay = overlay_volume_ratio;
 
         // cpkをダウンロードしている場合、再生
@@ -1089,7 +1089,7 @@ public class SoundMgr : INSMonoBehaviour {
 					if(sound == null) {continue;}
 
 					// 減衰中ならそれを見る
-					float current_vol = sound.ࠋ;
+					float current_vol = sound.volume;
 					if(!sound.fade.isEnd()) {
 						// While a fade is still running, the ratio is applied to the fade's value
 						// rather than the base volume, so ducking stacks on an unfinished duck.
@@ -1098,7 +1098,7 @@ public class SoundMgr : INSMonoBehaviour {
 
 					// 音量を下げる
 					float new_vol = current_vol - (current_vol * sound.degressVolumeRatioOverlay);
-					sound.fade.init(sound.ࠋ, new_vol, 0.2f, 0, Lerp.MODE.ONCE);
+					sound.fade.init(sound.volume, new_vol, 0.2f, 0, Lerp.MODE.ONCE);
 				}
 			}
 
