@@ -14,21 +14,19 @@ public class CardClMgr : TSingleton<CardClMgr>
 	public CardCollectionShowReceiveData cardCollectionData => m_card_collection_data;
 
 	/// <summary>
-	/// ieg is -1 until a successful response arrives, and it is reset to -1 on failure.
+	/// restoration_num is -1 until a successful response arrives, and it is reset to -1 on failure.
 	/// </summary>
-	public int ieg { get; set; }
+	public int restoration_num { get; set; }
 
-	public bool ieh => m_is_busy;
+	public bool isConnecting => m_is_busy;
 
 	// Other names callers use for the same state.
-	public int restoration_num { get { return ieg; } set { ieg = value; } }
-	public bool isConnecting => m_is_busy;
 	public CardCollectionShowReceiveData m_cardcollection => m_card_collection_data;
 
 	public bool initialize()
 	{
 		m_card_collection_data = null;
-		ieg = -1;
+		restoration_num = -1;
 		m_is_busy = false;
 		return true;
 	}
@@ -136,12 +134,12 @@ public class CardClMgr : TSingleton<CardClMgr>
 		if (common.res_code >= 0)
 		{
 			m_card_collection_data = recv;
-			ieg = m_card_collection_data.find_card_num;
+			restoration_num = m_card_collection_data.find_card_num;
 		}
 		else
 		{
 			m_card_collection_data = null;
-			ieg = -1;
+			restoration_num = -1;
 		}
 	}
 }

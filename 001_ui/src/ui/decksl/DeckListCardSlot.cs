@@ -255,7 +255,7 @@ namespace ui.decksl
 							bool[] is_clear = new bool[]
 							{
 								supportDeckSlotUnlockCsvDataForIndex.isClearLv(user_info.lv),
-								supportDeckSlotUnlockCsvDataForIndex.isClearCardCollection(TSingleton<CardClMgr>.instance.ieg),
+								supportDeckSlotUnlockCsvDataForIndex.isClearCardCollection(TSingleton<CardClMgr>.instance.restoration_num),
 								supportDeckSlotUnlockCsvDataForIndex.isClearGold(user_info.gold)
 							};
 							// All three requirements met means the slot can be opened now.
