@@ -179,7 +179,7 @@ public class CardExchange : TSceneBaseBehaviourSingleton<CardExchange>
 	{
 		ShopMgr = new ShopController(this);
 		UIMgr = new UIController(this);
-		TSingleton<CardExchangeMgr>.Instance.iei = is_event ? TRADE_SHOP_TAB_TYPE.EVENT : TRADE_SHOP_TAB_TYPE.NORMAL;
+		TSingleton<CardExchangeMgr>.Instance.tabType = is_event ? TRADE_SHOP_TAB_TYPE.EVENT : TRADE_SHOP_TAB_TYPE.NORMAL;
 		yield return null;
 	}
 

@@ -14,9 +14,9 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 
 	public TradeShopBuy2ReceiveData tradeShopBuyData { get; private set; }
 
-	public TRADE_SHOP_TAB_TYPE iei { get; set; }
+	public TRADE_SHOP_TAB_TYPE tabType { get; set; }
 
-	public bool iej { get; private set; }
+	public bool isConnecting { get; private set; }
 
 	/// <summary>
 	/// Returns the shop with this id from the last show response, or null.
@@ -133,7 +133,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 
 	public void TradeShopShow2Send(Action callback_ = null)
 	{
-		iej = true;
+		isConnecting = true;
 		m_callback = callback_;
 		TradeShopShow2SendData trade_shop = new TradeShopShow2SendData();
 		ProtoMgr.instance.TradeShopShow2Send(trade_shop);
@@ -141,7 +141,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 
 	public void onTradeShopShow2(ref TradeShopShow2ReceiveData recv, CommonReceiveData common)
 	{
-		iej = false;
+		isConnecting = false;
 		// The response is stored even when it holds an error code, and the callback always runs.
 		tradeShopShowData = recv;
 		if (common.res_code < 0)
@@ -178,7 +178,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 
 	public void TradeShopBuy2Send(int _lineupid, List<long> _uniqids, int _num, Action<bool> ret_callback)
 	{
-		iej = true;
+		isConnecting = true;
 		m_ret_callback = ret_callback;
 		TradeShopBuy2SendData tradeShopBuy2SendData = new TradeShopBuy2SendData();
 		tradeShopBuy2SendData.lineupid = _lineupid;
@@ -201,7 +201,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 
 	public void onTradeShopBuy2(ref TradeShopBuy2ReceiveData recv, CommonReceiveData common)
 	{
-		iej = false;
+		isConnecting = false;
 		tradeShopBuyData = recv;
 		if (common.res_code < 0)
 		{

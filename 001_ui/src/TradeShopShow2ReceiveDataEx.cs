@@ -16,7 +16,7 @@ internal static class TradeShopShow2ReceiveDataEx
 		{
 			return null;
 		}
-		TRADE_SHOP_TAB_TYPE tab = TSingleton<CardExchangeMgr>.Instance.iei;
+		TRADE_SHOP_TAB_TYPE tab = TSingleton<CardExchangeMgr>.Instance.tabType;
 		return Array.FindAll(self.shops, (TradeShopInfo2 shop) => shop.tab_type == (int)tab);
 	}
 }
