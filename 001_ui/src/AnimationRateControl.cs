@@ -244,7 +244,7 @@ public class AnimationRateControl : INSMonoBehaviour
             {
                 continue;
             }
-            foreach (UVAnimator.Anim anim in comp.isa)
+            foreach (UVAnimator.Anim anim in comp.anims)
             {
                 // デフォルトのアニメの時.
                 UVAnimatorInfo uvanim;

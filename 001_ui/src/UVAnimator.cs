@@ -91,7 +91,7 @@ public class UVAnimator : INSMonoBehaviour
     /// <summary>
     /// Exposes the array itself, not a copy.
     /// </summary>
-    public Anim[] isa
+    public Anim[] anims
     {
         get { return anim; }
         set { anim = value; }
