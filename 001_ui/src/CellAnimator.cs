@@ -40,7 +40,7 @@ public class CellAnimator : INSMonoBehaviour
         /// <summary>
         /// 矩形取得.
         /// </summary>
-        public Rect irr
+        public Rect CurrentCell
         {
             get { return Cell[m_index]; }
         }
@@ -82,7 +82,7 @@ public class CellAnimator : INSMonoBehaviour
         /// <returns>true..する,false..しない</returns>
         public bool isValid()
         {
-            // An empty Cell array makes this false, so irr is never read with no cells.
+            // An empty Cell array makes this false, so CurrentCell is never read with no cells.
             return Tween.isValid() && ( Cell.Length > 0 ) && ( true );
         }
         /// <summary>
@@ -183,7 +183,7 @@ public class CellAnimator : INSMonoBehaviour
                     Texture mainTexture = m.mainTexture;
                     // Cell rects are in pixels; they are converted to 0..1 UV using the material's
                     // main texture size, which must be set.
-                    Rect indexUVRect = NGUIMath.ConvertToTexCoords(a.irr, mainTexture.width, mainTexture.height);
+                    Rect indexUVRect = NGUIMath.ConvertToTexCoords(a.CurrentCell, mainTexture.width, mainTexture.height);
                     m.SetTextureOffset ("_MainTex", new Vector2(indexUVRect.xMin, indexUVRect.yMin));
                     m.SetTextureScale ("_MainTex", new Vector2(indexUVRect.width, indexUVRect.height));
                 }
@@ -197,18 +197,18 @@ public class CellAnimator : INSMonoBehaviour
             if (null != m_tex)
             {   // UITexture
                 Texture mainTexture = m_tex.mainTexture;
-                m_tex.uvRect = NGUIMath.ConvertToTexCoords(anim[0].irr, mainTexture.width, mainTexture.height);
+                m_tex.uvRect = NGUIMath.ConvertToTexCoords(anim[0].CurrentCell, mainTexture.width, mainTexture.height);
             }
             else if (null != m_slicedsprite)
             {   // UISlicedSprite
                 // Inner and outer are set equal, so no slicing border survives the animated frame.
-                m_slicedsprite.GetAtlasSprite().outer = m_slicedsprite.GetAtlasSprite().inner = anim[0].irr;
+                m_slicedsprite.GetAtlasSprite().outer = m_slicedsprite.GetAtlasSprite().inner = anim[0].CurrentCell;
                 m_slicedsprite.UpdateUVs(false);
                 m_slicedsprite.MarkAsChanged();
             }
             else if (null != m_sprite)
             {   // UISprite
-                m_sprite.GetAtlasSprite().outer = anim[0].irr;
+                m_sprite.GetAtlasSprite().outer = anim[0].CurrentCell;
                 m_sprite.UpdateUVs(false);
             }
         }
