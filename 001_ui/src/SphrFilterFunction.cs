@@ -93,8 +93,8 @@ public class SphrFilterFunction : CardFilterFunctionBase
 		// same for auto-affection data.
 		if (Global.bit_and_long(base.paramter, 21))
 		{
-			proto.AutoFusionShowReceiveData ied = TSingleton<CardMgr>.Instance.auto_fusion_settings;
-			if (ied != null && ied.uniqids != null && Enumerable.Any(ied.uniqids, (long uniqid) => uniqid == card.sphr_info.uniqid))
+			proto.AutoFusionShowReceiveData autoFusionShowReceiveData = TSingleton<CardMgr>.Instance.auto_fusion_settings;
+			if (autoFusionShowReceiveData != null && autoFusionShowReceiveData.uniqids != null && Enumerable.Any(autoFusionShowReceiveData.uniqids, (long uniqid) => uniqid == card.sphr_info.uniqid))
 			{
 				return FILTER_RESULT.DECK;
 			}
