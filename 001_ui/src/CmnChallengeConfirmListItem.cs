@@ -103,12 +103,12 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 
 	private void updateLimitTimeText()
 	{
-		proto.ChallengeShowReceiveData imd = TSingleton<TeamBtMgr>.instance.mchallenge;
-		if (imd == null)
+		proto.ChallengeShowReceiveData challengeData = TSingleton<TeamBtMgr>.instance.mchallenge;
+		if (challengeData == null)
 		{
 			return;
 		}
-		proto.ChallengeInfo[] infos = imd.infos;
+		proto.ChallengeInfo[] infos = challengeData.infos;
 		if (infos.Length <= base.index)
 		{
 			return;
