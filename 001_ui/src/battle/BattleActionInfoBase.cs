@@ -481,8 +481,8 @@ namespace battle
                 {
                     // Uses the movie name published by the skill setup step. If it is empty, the
                     // Movie genre does nothing.
-                    string ibm = TSingleton<BattleActionMgr>.instance.MovieName;
-                    if (!string.IsNullOrEmpty(ibm))
+                    string movie_name = TSingleton<BattleActionMgr>.instance.MovieName;
+                    if (!string.IsNullOrEmpty(movie_name))
                     {
                         BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
                         if (model_manage != null)
@@ -507,7 +507,7 @@ namespace battle
                         // The movie counts as one pending callback. On failure it is released
                         // without ending, and the zero check in OnActionStart then ends the step.
                         this.m_entry_end_callback_num++;
-                        TSingleton<BattleMgr>.instance.playMovie(ibm, delegate(bool res)
+                        TSingleton<BattleMgr>.instance.playMovie(movie_name, delegate(bool res)
                         {
                             if(!res)
                             {
