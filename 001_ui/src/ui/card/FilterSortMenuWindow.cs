@@ -414,9 +414,9 @@ namespace ui.card
 			}
 		}
 
-		public void SetSave(bool ify)
+		public void SetSave(bool isSave)
 		{
-			this.isSave = ify;
+			this.isSave = isSave;
 		}
 
 		/// <summary>
