@@ -141,7 +141,7 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 	}
 
 	// update
-	public void update(float ims, float gTimeDelta)
+	public void update(float elapsedTime, float gTimeDelta)
 	{
 		// Removal and advance are split: every branch that removes an entry continues without
 		// incrementing i, so the next entry slides into slot i and is not skipped.
