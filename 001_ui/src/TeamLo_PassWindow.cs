@@ -526,8 +526,8 @@ public class TeamLo_PassWindow : ui.cmn.CmnWindowBase
 			{
 				return;
 			}
-			// The lists are cleared before the ilv check, so missing data leaves an empty list and
-			// not stale entries.
+			// The lists are cleared before the mmultiRoomInfo.search_datas check, so missing data
+			// leaves an empty list and not stale entries.
 			m_id_list.Clear();
 			m_str_list.Clear();
 			var l_type = TSingleton<TeamBtMgr>.instance.mmultiRoomInfo.search_datas;
