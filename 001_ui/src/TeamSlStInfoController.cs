@@ -48,7 +48,8 @@ public class TeamSlStInfoController : INSMonoBehaviour
         //それもなければ対戦相手が確保されていない状態なので何もしない
         else return;
 
-        // The restriction lookup always uses ili, even when enemyID was taken from ilk.
+        // The restriction lookup always uses mbossIdSelect, even when enemyID was taken from
+        // mstoryIdNow.
         int questID = TSingleton<TeamBtMgr>.instance.mbossIdSelect;
         var limitInfo = TSingleton<TeamBtMgr>.instance.getDeckLimitInfo(questID);
 
