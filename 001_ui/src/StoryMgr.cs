@@ -232,7 +232,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 				m_step = 1;
 				break;
 			case 1:
-				// Script playback waits for both the async script load and the scene manager's ijq
+				// Script playback waits for both the async script load and the scene manager's isChanging
 				// flag, so the first script does not start before the story scene is ready.
 				if(m_scriptor.isWaitAsyncLoad() == false && SimpleSceneMgr.instance.isChanging == true) {
 					m_scriptor.start();
