@@ -137,7 +137,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     }
 
     /// <summary>
-    /// Server requests are made one after another, each waiting while card_mgr.iec is set. Decks
+    /// Server requests are made one after another, each waiting while card_mgr.is_busy is set. Decks
     /// are cloned into the edit list only after the last request finishes; if there are no decks,
     /// the scene stops here and no events are hooked up.
     /// </summary>
@@ -1166,9 +1166,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
     /// <summary>
     /// Writes the inventory selection into editDeck for the current inventory mode. Each mode pads
-    /// settings.ieu with empty entries up to its slot maximum before iev is read. For example, 12
-    /// chosen cards with a maximum of 15 gets 3 empty entries, so the stored array has the full
-    /// slot length.
+    /// settings.selectedList with empty entries up to its slot maximum before selectUniqIDList is
+    /// read. For example, 12 chosen cards with a maximum of 15 gets 3 empty entries, so the stored
+    /// array has the full slot length.
     /// </summary>
     private void _OnDecisionInventory()
     {
