@@ -143,7 +143,7 @@ public class CardSell : SceneBaseBehaviour
     }
 
     /// <summary>
-    /// Each server request waits for the CardMgr busy flag iec to clear before the next one is
+    /// Each server request waits for the CardMgr busy flag is_busy to clear before the next one is
     /// sent. The category and deck-limit data must be loaded before cardInventory.Initialize builds
     /// its lists.
     /// </summary>

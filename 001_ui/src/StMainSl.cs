@@ -74,7 +74,7 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl>
 
         // CARDMGRがCARD情報を取得し終わるまで待つ(厳密には通信終了しなくても読める)
         CardMgr.Instance.CardShowSend(null, true, true);
-        // Both CardMgr requests are awaited one after the other while iec is set, so that card and
+        // Both CardMgr requests are awaited one after the other while is_busy is set, so that card and
         // category data are loaded before the panels are built.
         while (CardMgr.Instance.is_busy)
         {
