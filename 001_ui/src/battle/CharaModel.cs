@@ -218,7 +218,7 @@ namespace battle
 
 				ServiceLocator<FileLoader>.instance.loadAsync(load_path, (path, obj) =>
 				{
-					// Without idl the loaded object is skipped but still counted, so the end
+					// Without attachControl the loaded object is skipped but still counted, so the end
 					// callback still runs.
 					if (this.m_control.attachControl != null)
 					{
