@@ -130,8 +130,8 @@ public class EnemyHPSet : INSMonoBehaviour
 
 		// HPゲージ
 		m_hpgauge_grp.bar.initialize();
-		// The last two characters of the sprite's jhl are dropped so a two-digit index can be
-		// appended later, so every such jhl needs at least two characters.
+		// The last two characters of the sprite's spriteName are dropped so a two-digit index can be
+		// appended later, so every such spriteName needs at least two characters.
 		m_hpbar_img_name = (m_hpgauge_grp.bar_img != null) ? m_hpgauge_grp.bar_img.spriteName.Substring(0, m_hpgauge_grp.bar_img.spriteName.Length-2) : string.Empty;
 		m_hpdmybar_scale = (m_hpgauge_grp.dmybar_img != null) ? m_hpgauge_grp.dmybar_img.transform.localScale : Vector3.zero;
 
