@@ -29,7 +29,7 @@ public class EnemyLevelupDataContainer
 
         if (this.m_datacontainer.ContainsKey(a_id))
         {
-            // Reading jde runs the deferred parse on first access; a row that is never looked up
+            // Reading Value runs the deferred parse on first access; a row that is never looked up
             // is never parsed.
             return this.m_datacontainer[a_id].Value;
         }

@@ -50,7 +50,7 @@ public class EnemyPartyDataContainer
     {
         if (this.m_datacontainer.ContainsKey(a_enemy_party_id))
         {
-            // jde parses the row on first access.
+            // Value parses the row on first access.
             return this.m_datacontainer[a_enemy_party_id].Value;
         }
 
