@@ -74,7 +74,7 @@ namespace ui.decksl {
 		*/
 		private void Update() {
 			// While the list scrolls or this row is held down, the match icon stays hidden. Only
-			// the row resting exactly at index ixm shows it.
+			// the row resting exactly at the list's ItemIndex shows it.
 			if ( !m_parentList.isScrollStop() || m_isPress ) {
 				m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType );
 			} else {
