@@ -710,7 +710,7 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 		hold.transform.localPosition = new Vector3(0, 0, 0);
 		hold = new GameObject();
 		w = Global.UISCREEN_W;
-		// The bottom band covers everything below the hole. Example: imt 960, y -100 and size.y
+		// The bottom band covers everything below the hole. Example: UISCREEN_H 960, y -100 and size.y
 		// 200 give 660.
 		h = Global.UISCREEN_H - (-y + size.y);
 		if (h < 0.0f)		h = 0.0f;
