@@ -105,7 +105,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 		// Runs as a scene change starts: nowSceneID is the scene being left and nextSceneID the one being entered;
 		// listed pairs keep the flag set, any other move among these scenes clears it and unsubscribes.
 		int nowSceneID = TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID;
-		int nextSceneID = TSingleton<scene.SimpleSceneMgr>.instance.ijp;
+		int nextSceneID = TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID;
 		switch (nowSceneID)
 		{
 		case 44:

@@ -206,8 +206,6 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   public int   nextSceneID  { get{ return (m_next_scene_id); } }
   // Other name callers use for the current scene ID.
   public int   currentSceneID { get{ return (m_now_scene_id); } }
-  // The name a caller uses for the scene a change goes to (set before the change starts).
-  public int   ijp            { get{ return (m_next_scene_id); } }
   /// <summary> 現在遷移しているか </summary>
   public bool isChanging { get { return m_step == STEP.NONE; } }
   /// <summary> このフレームの時点でシーン切り替えの演出まで終わっているか(遷移中でなければ true) </summary>
