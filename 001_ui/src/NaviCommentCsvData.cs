@@ -22,12 +22,12 @@ public class NaviCommentCsvData
 	}
 
 	/// <summary>
-	/// One navi's comment: the text (ifq), the voice id and the script run with it.
+	/// One navi's comment: the text, the voice id and the script run with it.
 	/// </summary>
 	[Serializable]
 	public class COMMENT
 	{
-		public string ifq;
+		public string text;
 		public int    voice_id;
 		public string script_name;
 	}

@@ -47,7 +47,7 @@ public class NaviCommentDataContainer : DataContainerBase<NaviCommentDataContain
 			Dbg.LogWarning("Not Found NaviID!! " + naviID);
 			return null;
 		}
-		return comment_datum.comments[naviID].ifq;
+		return comment_datum.comments[naviID].text;
 	}
 	//----------------------------------------------------------------------
 	public int
@@ -114,7 +114,7 @@ public class NaviCommentDataContainer : DataContainerBase<NaviCommentDataContain
 				while (!csv.isParamEnd())
 				{
 					NaviCommentCsvData.COMMENT comment = new NaviCommentCsvData.COMMENT();
-					comment.ifq = csv.popString();
+					comment.text = csv.popString();
 					comment.voice_id = csv.popInt();
 					comment.script_name = csv.popString();
 					comment_list.Add(comment);
