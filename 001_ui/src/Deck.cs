@@ -1419,7 +1419,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
                     };
                     wnd.onRightButtonFunc += () =>
                     {
-                        // For one-slot edits, the tapped card (settings.ife) is selected again
+                        // For one-slot edits, the tapped card (settings.nowSelectedDeckCardUniqueID) is selected again
                         // with cardid 0 so the conflicting pick is undone. Full edits leave the
                         // selection as it is.
                         switch (settings.invenKind)
