@@ -260,7 +260,7 @@ public class AvatarShopList : UI_InOutObject {
 			if (m_lineup_list[i].info.partsid == a_avatar_id) {
 				m_lineup_list.RemoveAt(i);
 
-				int index = m_picker.ixys;
+				int index = m_picker.item_select_index;
 				m_picker.setItemCount(m_lineup_list.Count, true);
 				if (m_lineup_list.Count <= index) {
 					m_picker.setItemIndex(m_lineup_list.Count-1, true);

@@ -86,25 +86,25 @@ public class AvatarShopPurchaseWindow : CmnWindowBase
 		if (!isOpened) return;
 		if (m_open_data == null) return;
 
-		// Swiping changes ixys, and affordability is recalculated for the newly centred
+		// Swiping changes item_select_index, and affordability is recalculated for the newly centred
 		// set.
-		if (m_last_select_index != m_need_item_set_list.ixys)
+		if (m_last_select_index != m_need_item_set_list.item_select_index)
         {
-			m_last_select_index = m_need_item_set_list.ixys;
+			m_last_select_index = m_need_item_set_list.item_select_index;
 			updateDisp();
         }
 
 		// Each arrow hides at its end of the list and replays when the player moves away from that
 		// end; both animations restart together.
-		if (m_need_item_set_list.ixys <= 0)
+		if (m_need_item_set_list.item_select_index <= 0)
         {
 			m_left_arrow.SetActive(false);
-		} else if (!m_left_arrow.activeSelf && 0 < m_need_item_set_list.ixys)
+		} else if (!m_left_arrow.activeSelf && 0 < m_need_item_set_list.item_select_index)
         {
 			playSwipeAnimation(m_left_arrow.GetComponent<Animation>(), m_right_arrow.GetComponent<Animation>());
         }
 
-		if (m_need_item_set_list.ixys >= m_need_item_set_list.item_count - 1)
+		if (m_need_item_set_list.item_select_index >= m_need_item_set_list.item_count - 1)
         {
 			m_right_arrow.SetActive(false);
 		} else if (!m_right_arrow.activeSelf && !m_need_item_set_list.isScrollEnd())
@@ -243,12 +243,12 @@ public class AvatarShopPurchaseWindow : CmnWindowBase
 
 	private void onLeftButton(GameObject go)
     {
-		m_need_item_set_list.setItemIndex(m_need_item_set_list.ixys - 1, true);
+		m_need_item_set_list.setItemIndex(m_need_item_set_list.item_select_index - 1, true);
 	}
 
 	private void onRightButton(GameObject go)
     {
-		m_need_item_set_list.setItemIndex(m_need_item_set_list.ixys + 1, true);
+		m_need_item_set_list.setItemIndex(m_need_item_set_list.item_select_index + 1, true);
 	}
 
 	/// <summary>

@@ -204,9 +204,9 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		{
 			// The up arrow shows only when the list is past the first item, the down arrow only
 			// when it can still scroll and has more than one entry.
-			if (evoList.ixys <= 0)
+			if (evoList.item_select_index <= 0)
 				evoListUpSwipeObject.SetActive(false);
-			else if (!evoListUpSwipeObject.activeSelf && evoList.ixys > 0)
+			else if (!evoListUpSwipeObject.activeSelf && evoList.item_select_index > 0)
 				PlaySwipeAnimation(evoListUpSwipeObject.GetComponent<Animation>(), evoListDownSwipeObject.GetComponent<Animation>());
 			if (evoList.isScrollEnd())
 				evoListDownSwipeObject.SetActive(false);
@@ -268,9 +268,9 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 		}
 		#endregion
 		// The UI is rebuilt only when the list selection really changes, not on every frame.
-		if (lastEvoIndex == evoList.ixys)
+		if (lastEvoIndex == evoList.item_select_index)
 			return;
-		fdp.EvoIndex = lastEvoIndex = evoList.ixys;
+		fdp.EvoIndex = lastEvoIndex = evoList.item_select_index;
 		fusionUI.UpdateUI(true, true);
 	}
 
@@ -438,7 +438,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 
         // The list position is saved before it is reset to 0, so backing out of the inventory
         // restores it.
-        reserveSelectEvoListIndex = evoList.ixys;
+        reserveSelectEvoListIndex = evoList.item_select_index;
 		switch (fdp.BaseType)
 		{
 		case CardFusionDataPool.BASE_TYPE.SPHERE:
@@ -537,7 +537,7 @@ public class EvoFusion : FusionSceneBase<EvoFusion>
 			fdp.CurrentMaterialSlot = index;
 			// The current list position is kept so OnBackInventory can put the list back where it
 			// was.
-			reserveSelectEvoListIndex = evoList.ixys;
+			reserveSelectEvoListIndex = evoList.item_select_index;
 
             {
                 card_inve.InventoryStateKind kind = card_inve.InventoryStateKind.EvoMaterialSelect;

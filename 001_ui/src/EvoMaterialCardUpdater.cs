@@ -107,7 +107,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 
 	public int GetSphereMaretialIndex()
 	{
-		return sphereMaterialList.ixys;
+		return sphereMaterialList.item_select_index;
 	}
 	
 	public bool IsSphereMaretialScrollEnd()
@@ -117,7 +117,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 
 	public int GetBuddyMaretialIndex()
 	{
-		return buddyMaterialList.ixys;
+		return buddyMaterialList.item_select_index;
 	}
 	
 	public bool IsBuddyMaretialScrollEnd()
@@ -467,13 +467,13 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 			case fusion.CardFusionDataPool.BASE_TYPE.SPHERE:
 				// The current scroll index is kept across the item count change. If it falls
 				// outside the new count it resets to 0. Example: index 5 with 3 items becomes 0.
-				int tempSphereIndex = sphereMaterialList.ixys;
+				int tempSphereIndex = sphereMaterialList.item_select_index;
 				sphereMaterialList.setItemCount(cardFusionDataPool_instance.EvoMaterialCardIDArray.Length);
 				sphereMaterialList.updateItems();
 				sphereMaterialList.setItemIndex(tempSphereIndex < cardFusionDataPool_instance.EvoMaterialCardIDArray.Length ? tempSphereIndex : 0);
 				break;
 			case fusion.CardFusionDataPool.BASE_TYPE.BUDDY:
-				int tempBuddyIndex = buddyMaterialList.ixys;
+				int tempBuddyIndex = buddyMaterialList.item_select_index;
 				buddyMaterialList.setItemCount(cardFusionDataPool_instance.EvoMaterialCardIDArray.Length);
 				buddyMaterialList.updateItems();
 				buddyMaterialList.setItemIndex(tempBuddyIndex < cardFusionDataPool_instance.EvoMaterialCardIDArray.Length ? tempBuddyIndex : 0);

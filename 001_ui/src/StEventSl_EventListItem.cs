@@ -179,7 +179,7 @@ public class StEventSl_EventListItem : ui.common.DynamicPickerItem {
 	}
 	
 	void PanelSelect() {
-		if (m_index == m_chara_story_list.ixys) {
+		if (m_index == m_chara_story_list.item_select_index) {
 			m_btn_sprite.spriteName = m_panel_list[1];
 		} else {
 			m_btn_sprite.spriteName = m_panel_list[0];

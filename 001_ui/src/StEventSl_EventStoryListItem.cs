@@ -168,7 +168,7 @@ public class StEventSl_EventStoryListItem : DynamicPickerItem {
             // The locked panel takes priority over the selected one.
             if(StorySubInfoEx.IsLock(item_info.sub) || StorySubInfoEx.IsEventLock(item_info.sub) ) {
                 btnBase.spriteName = panelList[2];
-            } else if (m_index == sEventList.ixys) {//isSelected
+            } else if (m_index == sEventList.item_select_index) {//isSelected
                 btnBase.spriteName = panelList[1];
             } else {
                 btnBase.spriteName = panelList[0];

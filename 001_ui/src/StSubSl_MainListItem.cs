@@ -132,7 +132,7 @@ public class StSubSl_MainListItem : ui.common.DynamicPickerItem
     {
         // Compares against the picker's current index, not StoryMgr.main_index, so the highlight
         // follows the picker.
-        if (m_index == this.sMainList.ixys )
+        if (m_index == this.sMainList.item_select_index )
         {
             // 選択されている時
             this.btnBase.spriteName = this.panelList[1];

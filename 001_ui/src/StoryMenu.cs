@@ -427,7 +427,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
         // does not check it.
         mainChapterListPicker.setItemCount(reData.parts[partIndex].sections.Length);
 
-        if (mainChapterListPicker.ixys >= reData.parts[partIndex].sections.Length)
+        if (mainChapterListPicker.item_select_index >= reData.parts[partIndex].sections.Length)
         {
             mainChapterListPicker.setItemIndex(reData.parts[partIndex].sections.Length, false);
         }
@@ -775,12 +775,12 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
         // If the picker index is past the end of the section, the window stays open without text
         // or a close handler.
-        if (mainEpisodeListPicker.ixys >= reData.parts[partIndex].sections[index].stories.Length)
+        if (mainEpisodeListPicker.item_select_index >= reData.parts[partIndex].sections[index].stories.Length)
         {
             return;
         }
 
-        proto.StoryMainInfo StoryData = reData.parts[partIndex].sections[index].stories[mainEpisodeListPicker.ixys];
+        proto.StoryMainInfo StoryData = reData.parts[partIndex].sections[index].stories[mainEpisodeListPicker.item_select_index];
         
         cmnWindow06.onCenterButtonFunc += () => {
             // CenterButton

@@ -288,7 +288,7 @@ public class StSubSl_ChrListItem : ui.common.DynamicPickerItem
 	private void PanelSelect()
 	{
 		// Selection comes from the picker's m_nSubTypeIndex, not StoryMgr's stored index.
-		if(m_index == m_chara_story_list.ixys)
+		if(m_index == m_chara_story_list.item_select_index)
 		{
 			m_btn_sprite.spriteName = m_panel_list[1];
 		}else

@@ -223,7 +223,7 @@ namespace ui
                     case State.ITEM:
                         // Uses the picker index into the sorted list, so the list and the picker
                         // count have to stay in step.
-                        ItemCache.instance.UseItemSend(m_iteminfo_list[m_item_picker.ixys].itemid);
+                        ItemCache.instance.UseItemSend(m_iteminfo_list[m_item_picker.item_select_index].itemid);
                         break;
                     case State.CRYSTAL:
                         CoinCache.instance.CoinUseSend(m_item_type == ITEM_TYPE.AP_HEAL ? COIN_USE_TYPE.AP_HEAL_FULL : COIN_USE_TYPE.BP_HEAL_FULL);

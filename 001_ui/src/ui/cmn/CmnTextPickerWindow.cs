@@ -66,7 +66,7 @@ namespace ui.cmn
 
 		public int selectIndex {
 			get {
-				return picker.ixys;
+				return picker.item_select_index;
 			}
 		}
 		//--------------------------------------------

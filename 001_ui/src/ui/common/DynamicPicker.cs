@@ -64,7 +64,7 @@ namespace ui.common
         /// アイテム選択状態XY.
         /// </summary>
         /// <value>アイテム選択状態</value>
-        public int ixys
+        public int item_select_index
         {
             // Same row-major flattening as item_index, but for the cell the current scroll target points
             // at; items compare against this to decide if they are selected.
@@ -74,7 +74,7 @@ namespace ui.common
         /// アイテム選択状態X.
         /// </summary>
         /// <value>アイテム選択状態</value>
-	    public int idxs
+	    public int item_select_index_x
 	    {
             get{ return m_item_select_index_x; }
 	    }
@@ -82,7 +82,7 @@ namespace ui.common
         /// アイテム選択状態Y.
         /// </summary>
         /// <value>アイテム選択状態</value>
-        public int idys
+        public int item_select_index_y
         {
             get{ return m_item_select_index_y; }
         }
@@ -826,7 +826,7 @@ namespace ui.common
             }
 
             // Selected means this cell's index equals the owner's target cell.
-            return ( m_index == m_owner.ixys );
+            return ( m_index == m_owner.item_select_index );
         }
     }
 

@@ -175,8 +175,8 @@ namespace ui.deck
 			{
 				m_on_decision_callback.Invoke(new DeckUtility.AutoEditDesc()
 				{
-					attr = (ATTR)m_attr_select_picker.ixys,
-					important_id = m_important_id_list[m_important_select_picker.ixys],
+					attr = (ATTR)m_attr_select_picker.item_select_index,
+					important_id = m_important_id_list[m_important_select_picker.item_select_index],
 				});
 			}
 			Close();
