@@ -190,7 +190,7 @@ public class AvatarShop : SceneBaseBehaviour
         {
             case ShowType.NEW:
                 close();
-                TSingleton<SimpleSceneMgr>.Instance.setNextSceneID(33);
+                TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_AVATAR);
                 break;
             case ShowType.OLD_SERIES:
                 changeShowType(ShowType.NEW);
