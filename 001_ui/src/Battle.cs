@@ -62,7 +62,7 @@ public class Battle : SceneBaseBehaviour
 
         // The result manager is kept when the next scene id is 12, so that scene can still read
         // the results.
-        if (TSingleton<SimpleSceneMgr>.Instance.nextSceneID != 12 && TSingleton<ResultMgr>.Instance != null)
+        if (TSingleton<SimpleSceneMgr>.Instance.nextSceneID != (int)SCENE_ID.SCENE_RESULT && TSingleton<ResultMgr>.Instance != null)
         {
             TSingleton<ResultMgr>.Instance.release();
         }
