@@ -733,7 +733,7 @@ public class BattleDirectionExtendSolo : BattleDirectionExtendBase
 	{
 		closeComebackExec();
 		// Cancelling a comeback closes the dialog and moves to scene 1 instead of rejoining.
-		scene.SimpleSceneMgr.Instance.setNextSceneID(1, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+		scene.SimpleSceneMgr.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
 	}
 
 
