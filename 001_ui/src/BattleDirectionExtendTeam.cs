@@ -184,7 +184,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 					TSingleton<DialogMgr>.instance.openErrorDialog(StrTable.format(StrTable.MAIN_ID.BATTLE, 1, 10), (gameObj) => {
 						gameObj.SetActive(false);
 						TSingleton<BattlesvMgr>.instance.retire();
-						SimpleSceneMgr.instance.setNextSceneID(1, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT);
+						SimpleSceneMgr.instance.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT);
 					});
 				}
 			}
@@ -207,7 +207,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 		// layer is torn down.
 		TSingleton<BattlesvMgr>.instance.retire();
 
-		SimpleSceneMgr.instance.setNextSceneID(1, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT);
+		SimpleSceneMgr.instance.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT);
 	}
 
 
@@ -360,7 +360,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 		{
 			// A loss on a non-reward stage shows no result and goes straight to the scene with ID
 			// 1.
-			SimpleSceneMgr.instance.setNextSceneID(1, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT);
+			SimpleSceneMgr.instance.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT);
 		}
 	}
 
