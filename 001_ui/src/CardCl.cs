@@ -256,7 +256,7 @@ public class CardCl : TSceneBaseBehaviourSingleton<CardCl>
 		scene.SimpleSceneMgr scene_mgr = TSingleton<scene.SimpleSceneMgr>.instance;
 		if( scene_mgr != null ){
 			scene_mgr.setNextSceneID(
-				1,
+				(int)scene.SCENE_ID.SCENE_HOME,
 				0,
 				0,
 				scene.SimpleSceneMgr.RENDITION.DEFAULT,
