@@ -229,7 +229,7 @@ public class CardExchange : TSceneBaseBehaviourSingleton<CardExchange>
 			ShopMgr.OnBackProductList();
 			return;
 		}
-		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 	}
 
 	/// <summary>
