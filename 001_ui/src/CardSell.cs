@@ -887,7 +887,7 @@ public class CardSell : SceneBaseBehaviour
         SceneChangeProcess();
         // Scene change runs after the menu hooks are cleared and the out animations start. Scene
         // ID 1 is the home target used here.
-        TSingleton<SimpleSceneMgr>.getInstance().setNextSceneID(1, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+        TSingleton<SimpleSceneMgr>.getInstance().setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
     }
 
     private void SceneChangeProcess()
