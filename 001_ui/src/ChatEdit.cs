@@ -100,7 +100,7 @@ public class ChatEdit : TSceneBaseBehaviourSingleton<ChatEdit>
 		int call_scene_id = TSingleton<SimpleSceneMgr>.instance.peekStack();
 		// Scene 14 below on the stack means the selection screen already exists and only the stack
 		// has to unwind.
-		if (call_scene_id != 14)
+		if (call_scene_id != (int)SCENE_ID.SCENE_DECK)
 		{
 			if (TSingleton<GameMgr>.instance.TeamBattleSceneTransition != null)
 			{
@@ -110,7 +110,7 @@ public class ChatEdit : TSceneBaseBehaviourSingleton<ChatEdit>
 				// データロスからバトルに戻る
 				TSingleton<GameMgr>.instance.ChangeBattleScene(true);
 			}
-			else if (onBeforeSceneChange(14, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT))
+			else if (onBeforeSceneChange((int)SCENE_ID.SCENE_DECK, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT))
 			{
 				// 一つ前のシーンがスタック画面ではなかったので終了処理
 				close();
@@ -120,7 +120,7 @@ public class ChatEdit : TSceneBaseBehaviourSingleton<ChatEdit>
 		}
 
 		// すでに選択画面が存在しており、設定画面のスタック処理を行う
-		if (onBeforeSceneChange(14, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT))
+		if (onBeforeSceneChange((int)SCENE_ID.SCENE_DECK, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT))
 		{
 			close();
 			TSingleton<SimpleSceneMgr>.instance.pop(true);
