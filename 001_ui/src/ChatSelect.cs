@@ -162,7 +162,7 @@ public class ChatSelect : TSceneBaseBehaviourSingleton<ChatSelect>
 			}
 
 			// スタック
-			TSingleton<SimpleSceneMgr>.instance.pushNowAndChange(25, 0, 0, (long)ITEM_SHOP_TAB_TYPE.STAMP, SimpleSceneMgr.RENDITION.DEFAULT);	// ショップシーンに遷移する
+			TSingleton<SimpleSceneMgr>.instance.pushNowAndChange((int)SCENE_ID.SCENE_SHOP, 0, 0, (long)ITEM_SHOP_TAB_TYPE.STAMP, SimpleSceneMgr.RENDITION.DEFAULT);	// ショップシーンに遷移する
 
 			// Closed after the push so the current screen is already stacked to return to from the
 			// shop.
