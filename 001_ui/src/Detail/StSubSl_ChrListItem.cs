@@ -273,7 +273,7 @@ public class StSubSl_ChrListItem : ui.common.DynamicPickerItem
 				// scene change.
 				ServiceLocator<SoundMgr>.instance.downloadSoundCpkList = new System.Collections.Generic.List<string>() { cpk_name };
 				long data = Utility.Param.Make(3,m_story_id);
-				TSingleton<scene.SimpleSceneMgr>.instance.pushNowAndChange(21, 0, data, 1);
+				TSingleton<scene.SimpleSceneMgr>.instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_DOWNLOAD, 0, data, 1);
 			}
 			break;
 		case CPKMgr.DOWNLOAD_STATUS.UNKNOWN_FILE:
