@@ -108,8 +108,8 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 		int nextSceneID = TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID;
 		switch (nowSceneID)
 		{
-		case 44:
-			if (nextSceneID == 28 || nextSceneID == 29 || nextSceneID == 30)
+		case (int)scene.SCENE_ID.SCENE_EVENT_PAGE:
+			if (nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_ONE || nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_MAKE || nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH)
 			{
 			}
 			else
@@ -118,12 +118,12 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
-		case 28:
+		case (int)scene.SCENE_ID.SCENE_TEAM_START_ONE:
 			this.IsFocusFlg = false;
 			TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			break;
-		case 29:
-			if (nextSceneID == 20 || nextSceneID == 14 || nextSceneID == 36)
+		case (int)scene.SCENE_ID.SCENE_TEAM_START_MAKE:
+			if (nextSceneID == (int)scene.SCENE_ID.SCENE_TEAMROOM || nextSceneID == (int)scene.SCENE_ID.SCENE_DECK || nextSceneID == (int)scene.SCENE_ID.SCENE_CHAT_EDIT)
 			{
 			}
 			else
@@ -132,8 +132,8 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
-		case 30:
-			if (nextSceneID == 20 || nextSceneID == 14 || nextSceneID == 36)
+		case (int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH:
+			if (nextSceneID == (int)scene.SCENE_ID.SCENE_TEAMROOM || nextSceneID == (int)scene.SCENE_ID.SCENE_DECK || nextSceneID == (int)scene.SCENE_ID.SCENE_CHAT_EDIT)
 			{
 			}
 			else
@@ -142,8 +142,8 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
-		case 20:
-			if (nextSceneID == 6 || nextSceneID == 30 || nextSceneID == 29)
+		case (int)scene.SCENE_ID.SCENE_TEAMROOM:
+			if (nextSceneID == (int)scene.SCENE_ID.SCENE_BATTLE || nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH || nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_MAKE)
 			{
 			}
 			else
@@ -152,15 +152,15 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
-		case 6:
-			if (nextSceneID != 12)
+		case (int)scene.SCENE_ID.SCENE_BATTLE:
+			if (nextSceneID != (int)scene.SCENE_ID.SCENE_RESULT)
 			{
 				this.IsFocusFlg = false;
 				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
-		case 14:
-			if (nextSceneID == 30 || nextSceneID == 36)
+		case (int)scene.SCENE_ID.SCENE_DECK:
+			if (nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH || nextSceneID == (int)scene.SCENE_ID.SCENE_CHAT_EDIT)
 			{
 			}
 			else
@@ -169,8 +169,8 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
-		case 36:
-			if (nextSceneID == 30 || nextSceneID == 14)
+		case (int)scene.SCENE_ID.SCENE_CHAT_EDIT:
+			if (nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH || nextSceneID == (int)scene.SCENE_ID.SCENE_DECK)
 			{
 			}
 			else
