@@ -307,7 +307,7 @@ public class ExploreResultFunction : ResultFunctionBase
 	    else
 	    {
 		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(
-		    1,
+		    (int)scene.SCENE_ID.SCENE_HOME,
 		    0,
 		    (long)0,
 		    scene.SimpleSceneMgr.RENDITION.DEFAULT,
