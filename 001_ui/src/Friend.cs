@@ -352,7 +352,7 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 	{
 		//----------------------------------------
 		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(
-			1,
+			(int)scene.SCENE_ID.SCENE_HOME,
 			0,
 			0,
 			scene.SimpleSceneMgr.RENDITION.DEFAULT,
