@@ -395,7 +395,7 @@ public class PetitRaidResultFunction : ResultFunctionBase
     }
     else
     {
-      TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+      TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
     }
     // Sub step 1 has no case here, so the scene change is requested only once.
     this.setSubStep(1);
