@@ -631,7 +631,7 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 		menu.Menu.Instance.titleBar.Close();
 		if (TSingleton<scene.SimpleSceneMgr>.Instance != null)
 		{
-			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(1, 0, 0L);
+			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, 0L);
 		}
 	}
 
