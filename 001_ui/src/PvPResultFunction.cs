@@ -214,12 +214,12 @@ public class PvPResultFunction : ResultFunctionBase
     switch (this.getSubStep())
     {
       case 1:
-        TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+        TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
         // Sub step 10 matches no case, so the scene request runs only once.
         this.setSubStep(10);
         break;
       case 2:
-        TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID(31, 1, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+        TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID((int)scene.SCENE_ID.SCENE_PVP_START_NPC, 1, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
         this.setSubStep(10);
         break;
       case 3:
