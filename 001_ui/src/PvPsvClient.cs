@@ -40,7 +40,7 @@ public class PvPsvClient : BattlesvClient
 				if (TSingleton<PvPsvMgr>.instance.IsComeback())
 				{
 					TSingleton<DialogMgr>.instance.openErrorDialog(StrTable.format(StrTable.MAIN_ID.BATTLE, 1, 10),
-										(go => { go.SetActive(false); TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(1); }));
+										(go => { go.SetActive(false); TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME); }));
 				}
 				break;
 		}
