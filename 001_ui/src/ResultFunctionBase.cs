@@ -160,29 +160,29 @@ public class ResultFunctionBase
 			switch (info.start_rule)
 			{
 			case TEAMBATTLE_START_RULE.MULTI_ONLY:
-				TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID(29, info.id, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+				TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID((int)scene.SCENE_ID.SCENE_TEAM_START_MAKE, info.id, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 				break;
 			case TEAMBATTLE_START_RULE.SOLO_ONLY_MYDECK:
 			case TEAMBATTLE_START_RULE.SOLO_ONLY:
-				TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID(28, info.id, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+				TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID((int)scene.SCENE_ID.SCENE_TEAM_START_ONE, info.id, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 				break;
 			default:
 				switch (resultData.kind)
 				{
 				case ResultMgr.RESULT_KIND.SOLOBATTLE:
 				case ResultMgr.RESULT_KIND.SOLO_STORY_TEAMBATTLE:
-					TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID(28, info.id, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+					TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID((int)scene.SCENE_ID.SCENE_TEAM_START_ONE, info.id, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 					break;
 				case ResultMgr.RESULT_KIND.TEAMBATTLE:
 				case ResultMgr.RESULT_KIND.STORY_TEAMBATTLE:
-					TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID(29, info.id, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+					TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID((int)scene.SCENE_ID.SCENE_TEAM_START_MAKE, info.id, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 					break;
 				}
 				break;
 			}
 			break;
 		case ResultMgr.ResultData.UNLOCK.TYPE.STORY:
-			TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID(43, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+			TSingleton<scene.SimpleSceneMgr>.getInstance().setNextSceneID((int)scene.SCENE_ID.SCENE_STORY_MENU, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 			break;
 		}
 	}
