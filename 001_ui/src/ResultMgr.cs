@@ -414,21 +414,21 @@ public class ResultMgr : TSingleton<ResultMgr>
 				// 「ペチットレイド」 //
 
 				this.setTeamBattleResultData(ref _data);
-				scene.SimpleSceneMgr.instance.setNextSceneID(12);
+				scene.SimpleSceneMgr.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT);
 
 			} else if(!m_temp_info.is_win) {
 				// Battle5.BATTLE_END_STATUS.LOSE & BATTLE_NEXT_SELECT_CALL_LOSE_PROC
 				if(m_temp_info.is_tower){
-					scene.SimpleSceneMgr.instance.setNextSceneID(42);
+					scene.SimpleSceneMgr.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TOWER_QUEST_ENTRY);
 				} else {
-					scene.SimpleSceneMgr.instance.setNextSceneID(1);
+					scene.SimpleSceneMgr.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME);
 				}
 			} else if(_data.is_clear==1) {
 
 				// 「ペチットワールド」dummy結果情報設定 //
 
 				this.setTeamBattleResultData(ref _data);
-				scene.SimpleSceneMgr.instance.setNextSceneID(12);
+				scene.SimpleSceneMgr.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT);
 			}
 		}
 	}
@@ -454,7 +454,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 			// リクエストOK ///
 
 			this.setTeamBattleResultData(ref _data);
-			scene.SimpleSceneMgr.instance.setNextSceneID(12);
+			scene.SimpleSceneMgr.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT);
 		}
 	}
 
@@ -495,10 +495,10 @@ public class ResultMgr : TSingleton<ResultMgr>
 		// リザルト画面へ
 		switch (battle_type) {
 		case PVP_BATTLE_TYPE.RANK:
-			scene.SimpleSceneMgr.instance.setNextSceneID(12);
+			scene.SimpleSceneMgr.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT);
 			break;
 		case PVP_BATTLE_TYPE.FREE:
-			scene.SimpleSceneMgr.instance.setNextSceneID(12);
+			scene.SimpleSceneMgr.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT);
 			break;
 		}
 	}
@@ -526,11 +526,11 @@ public class ResultMgr : TSingleton<ResultMgr>
 			ResultMgr.PvPResultData rm_data = (ResultMgr.PvPResultData)res_data;
 			switch ((PVP_BATTLE_TYPE)rm_data.pvp.battle_mode) {
 			case PVP_BATTLE_TYPE.RANK:
-				scene.SimpleSceneMgr.instance.setNextSceneID(12);
+				scene.SimpleSceneMgr.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT);
 				break;
 			case PVP_BATTLE_TYPE.FREE:
 				// An online FREE match skips the result screen, unlike a RANK match.
-				scene.SimpleSceneMgr.instance.setNextSceneID(1);
+				scene.SimpleSceneMgr.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME);
 				break;
 			}
 		}
@@ -557,7 +557,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 			// リクエストOK ///
 
 			this.setTeamRaceData(ref _data);
-			scene.SimpleSceneMgr.instance.setNextSceneID(12);
+			scene.SimpleSceneMgr.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT);
 		}
 	}
 
