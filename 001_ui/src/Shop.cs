@@ -283,7 +283,7 @@ public class Shop : SceneBaseBehaviour
 	{
 		// Close runs after the next scene is requested, so the panels animate out during the
 		// transition.
-		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 		Close();
 	}
 }
