@@ -566,7 +566,7 @@ public class SoundMgr : INSMonoBehaviour {
 		// When packages for the new mode are missing, this moves to scene 21.
 		if(isExistCpk() == false) {
 			TSingleton<scene.SimpleSceneMgr>.instance.pushNowAndChange (
-				21, 0, 0L, 1L,
+				(int)scene.SCENE_ID.SCENE_DOWNLOAD, 0, 0L, 1L,
 				scene.SimpleSceneMgr.RENDITION.DEFAULT, null
 			);
 		}
