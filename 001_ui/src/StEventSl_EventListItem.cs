@@ -169,7 +169,7 @@ public class StEventSl_EventListItem : ui.common.DynamicPickerItem {
                 sndMgr.downloadSoundCpkList = new List<string>() { filename };
                 long param = Utility.Param.Make(5, settingsss);
                 TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(
-                    21,
+                    (int)scene.SCENE_ID.SCENE_DOWNLOAD,
                     0,
                     param);
                 break;
