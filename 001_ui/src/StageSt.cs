@@ -117,7 +117,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 			break;
 		}
 
-		if (TSingleton<SimpleSceneMgr>.Instance.nextSceneID != 11 &&
+		if (TSingleton<SimpleSceneMgr>.Instance.nextSceneID != (int)SCENE_ID.SCENE_STORY &&
 				TSingleton<StoryMgr>.Instance != null) {
 			TSingleton<StoryMgr>.Instance.release();
 		}
@@ -371,7 +371,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 			case SV_ERR.MAINTENANCE_READY:
 				TSingleton<DialogMgr>.Instance.openErrorDialog(ref a, (GameObject _dum) => {
 					TSingleton<DialogMgr>.Instance.onErrorDialogClose(_dum);
-					TSingleton<SimpleSceneMgr>.Instance.setNextSceneID(1, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT);
+					TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT);
 				});
 				break;
 			default:
@@ -561,13 +561,13 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 							TSingleton<DialogMgr>.Instance.openErrorDialog(_response, delegate(GameObject _dum)
 							{
 								TSingleton<DialogMgr>.Instance.onErrorDialogClose(_dum);
-								TSingleton<SimpleSceneMgr>.Instance.setNextSceneID(1, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT);
+								TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT);
 							}, null);
 						}
 						else
 						{
 							TSceneBaseBehaviourSingleton<DeckSl>.Instance.Close();
-							TSingleton<SimpleSceneMgr>.Instance.setNextSceneID(20, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT);
+							TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_TEAMROOM, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT);
 						}
 					});
 				}
@@ -576,7 +576,7 @@ public class StageSt : TSceneBaseBehaviourSingleton<StageSt>
 					TSingleton<DialogMgr>.Instance.openErrorDialog("バトルサーバー接続失敗", delegate(GameObject _dum)
 					{
 						TSingleton<DialogMgr>.Instance.onErrorDialogClose(_dum);
-						TSingleton<SimpleSceneMgr>.Instance.setNextSceneID(1, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT);
+						TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0L, SimpleSceneMgr.RENDITION.DEFAULT);
 					}, null);
 				}
 			});
