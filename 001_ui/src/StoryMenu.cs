@@ -588,7 +588,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
             case PageID.EventStory:
                 // From a top-level page, back leaves the scene through scene ID 1. From nested
                 // pages it goes one level up within this scene.
-                TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(1);
+                TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME);
                 break;
 
             case PageID.MainEpisode:
@@ -1089,7 +1089,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
         // Story data is released unless the next scene is ID 11, so it stays loaded for that
         // scene.
-        if (TSingleton<scene.SimpleSceneMgr>.Instance.nextSceneID != 11 &&
+        if (TSingleton<scene.SimpleSceneMgr>.Instance.nextSceneID != (int)scene.SCENE_ID.SCENE_STORY &&
             TSingleton<StoryMgr>.Instance != null)
         {
             TSingleton<StoryMgr>.Instance.release();
