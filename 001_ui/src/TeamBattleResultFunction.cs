@@ -681,7 +681,7 @@ public class TeamBattleResultFunction : ResultFunctionBase
 				TSingleton<GameMgr>.Instance.setUserInfo( ref m_res_data.scene_transition.user_info );
 				TSingleton<GameMgr>.Instance.ChangeBattleScene( next, false );
 			} else {
-				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID( 1 );
+				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_HOME );
 			}
 			// Sub-step 1 has no case, so the step stops after the transition request has been
 			// issued once.
