@@ -1297,7 +1297,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 		// Hall type 1 is used when the boss has no model or system memory is low. Otherwise it is
 		// 0.
 		int a_batHallType = (this.mbossInfo.is_model == 0 || Global.isSystemMemoryLow()) ? 1 : 0;
-		TSingleton<SimpleSceneMgr>.instance.setNextSceneID(6, (int)battleMode, a_batHallType, SimpleSceneMgr.RENDITION.ONEWAY, true, null, true, 0L);
+		TSingleton<SimpleSceneMgr>.instance.setNextSceneID((int)SCENE_ID.SCENE_BATTLE, (int)battleMode, a_batHallType, SimpleSceneMgr.RENDITION.ONEWAY, true, null, true, 0L);
 	}
 
 	public void SetNowTeamBattleSceneTransitionInfo()
