@@ -173,7 +173,7 @@ public class TeamRaceEntry : TPvPStSingleton<TeamRaceEntry>
 		if (ret >= 0)
 		{
 			TSceneBaseBehaviourSingleton<DeckSl>.instance.Close();
-			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(38);
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TEAMRACE_MATCHING);
 		}
 		else
 		{
@@ -206,7 +206,7 @@ public class TeamRaceEntry : TPvPStSingleton<TeamRaceEntry>
 		{
 			TSingleton<DialogMgr>.instance.openErrorDialog("スケジュールの更新に失敗しました。", (GameObject go) =>
 			{
-				TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(1);
+				TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME);
 			});
 			yield break;
 		}
