@@ -370,7 +370,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 				Close();
 				TSingleton<BattlesvMgr>.Instance.Disconnect(true, () => 
 				{ 
-					TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(37); 
+					TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TEAMRACE_ENTRY); 
 				});
 			}
 			break;
