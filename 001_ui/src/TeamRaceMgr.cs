@@ -259,7 +259,7 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 	{
 		int battleID = 1;
 		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(
-			6,
+			(int)scene.SCENE_ID.SCENE_BATTLE,
 			5,
 			battleID,
 			scene.SimpleSceneMgr.RENDITION.ONEWAY,
