@@ -185,7 +185,7 @@ public class TeamRaceResultFunction : ResultFunctionBase
 	{
 		switch( getSubStep() ) {
 		case 0:
-			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID( 1 );
+			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_HOME );
 			setSubStep( 1 );
 			break;
 		}
