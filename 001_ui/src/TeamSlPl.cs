@@ -440,7 +440,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
     override protected System.Collections.IEnumerator PostStart()
     {
         // The scene background is loaded only when the current process index is not 39.
-        if (TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID != 39){
+        if (TSingleton<scene.SimpleSceneMgr>.Instance.nowSceneID != (int)scene.SCENE_ID.SCENE_STAGE_START){
             TextureMgr.loadAsyncSceneBg("05_Image_Assets/bg/Bg_Cmn01", "Bg_TeamSlPl00/Bg_TeamSlPl00", this);
         }
 
