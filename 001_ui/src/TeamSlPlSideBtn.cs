@@ -99,7 +99,7 @@ public class TeamSlPlSideBtn : UI_InOutObject
             TSingleton<DialogMgr>.instance.openErrorDialog(StrTable.format(StrTable.MAIN_ID.PVP, 20, 5, new object[]{TSingleton<PvPMgr>.instance.pvpShowData.pvp_reset.remainingTime().Minute.ToString()}),
                                                      delegate(GameObject go)
                                                      {
-                                                         TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true,0);
+                                                         TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true,0);
                                                      },
                                                      null);
             return;
@@ -131,7 +131,7 @@ public class TeamSlPlSideBtn : UI_InOutObject
             TSingleton<DialogMgr>.instance.openErrorDialog(StrTable.format(StrTable.MAIN_ID.PVP, 20, 5, new object[]{TSingleton<PvPMgr>.instance.pvpShowData.pvp_reset.remainingTime().Minute.ToString()}),
                                                      delegate(GameObject go)
                                                      {
-                                                         TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true,0);
+                                                         TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true,0);
                                                      },
                                                      null);
             return;
