@@ -109,7 +109,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 			UnityEngine.Object.Destroy(ui.cmn.CmnChallengeConfirmWindow.instance.gameObject);
 		// StoryMgr is kept when the scene entered is 11 (Story). In every other case it is released with
 		// this screen.
-		if (TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != 11 && TSingleton<StoryMgr>.instance != null)
+		if (TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != (int)scene.SCENE_ID.SCENE_STORY && TSingleton<StoryMgr>.instance != null)
 			TSingleton<StoryMgr>.instance.release();
 		base.OnDestroy();
 	}
