@@ -437,7 +437,7 @@ public class TeamStSearch : TeamSt<TeamStSearch> {
 							} );
 						} else {
 							TeamLo.instance.Close();
-							TSingleton<SimpleSceneMgr>.instance.setNextSceneID( 20, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT );
+							TSingleton<SimpleSceneMgr>.instance.setNextSceneID( (int)SCENE_ID.SCENE_TEAMROOM, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT );
 						}
 					} );
 				} else {
