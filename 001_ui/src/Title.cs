@@ -691,7 +691,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 			// shows the server message.
 			case -5:
 				// メンテナンス
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(21, 0, 0, (long)Download_Wait.MODE.MAINTENANCE);
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_DOWNLOAD, 0, 0, (long)Download_Wait.MODE.MAINTENANCE);
 				break;
 			case -8:
 				// 新バージョン
@@ -907,7 +907,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title>
 				case -5:
 					{
 						// メンテ中はマルチダウンロードしてもメンテの間はアプリ本編に入れないのでおすすめメニューの表示はしない
-						TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(21, 0, 0, (long)Download_Wait.MODE.MAINTENANCE);
+						TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_DOWNLOAD, 0, 0, (long)Download_Wait.MODE.MAINTENANCE);
 					}break;
 					
 				case -6:
