@@ -342,7 +342,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 		// ここからタイトルへ
 		switch (nextStatus) {
 			case TowerQuestStatus.None:
-				TSingleton<SimpleSceneMgr>.Inst.setNextSceneID(1, 0);
+				TSingleton<SimpleSceneMgr>.Inst.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0);
 				break;
 
 			case TowerQuestStatus.SelectQuest:
@@ -426,7 +426,7 @@ public class TowerQuestEntry : TSceneBaseBehaviourSingleton<TowerQuestEntry> {
 					DialogMgr.Inst.openErrorDialog(ref cmnData, (obj) => {
 						DialogMgr.Inst.onErrorDialogClose(obj);
 						// トップに戻る
-						TSingleton<SimpleSceneMgr>.Inst.setNextSceneID(1,0);
+						TSingleton<SimpleSceneMgr>.Inst.setNextSceneID((int)SCENE_ID.SCENE_HOME,0);
 					});
 				break;
 
