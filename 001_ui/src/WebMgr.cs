@@ -534,14 +534,14 @@ public class WebMgr : TSingleton<WebMgr>
                 if ( isCanWebChangeScene( SceneManager.GetActiveScene().name ) ){
                     // シーン遷移
                     string  sub_msg  = msg.Substring( "scene:".Length );
-                    int     scene_id = -1;
+                    int     scene_id = (int)SCENE_ID.SCENE_NULL;
                     for ( int i=0; i<SimpleSceneMgr.SCENE_NAME.Length; i++ ){
                         if ( SimpleSceneMgr.SCENE_NAME[i].CompareTo( sub_msg ) == 0 ){
                             scene_id    = i;
                             break;
                         }
                     }
-                    if ( scene_id != -1 ){
+                    if ( scene_id != (int)SCENE_ID.SCENE_NULL ){
                         // シーンが解放されているか
                         if ( TSingleton<GameMgr>.i.isUnlockScene( (SCENE_ID)scene_id ) == true ){
                             // シーン遷移
