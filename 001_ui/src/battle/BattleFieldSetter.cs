@@ -85,7 +85,7 @@ namespace battle {
 					//-- Waitアニメーションに戻しておく --//
 					bool anim_set = true;
 					// 倒れている限り自動的にはWaitにならないシステムの対応
-					if (scene.SimpleSceneMgr.Instance.nowSceneID == 6){
+					if (scene.SimpleSceneMgr.Instance.nowSceneID == (int)scene.SCENE_ID.SCENE_BATTLE){
 						if( m_info.modelControl.isDownState() ){
 							anim_set = false;
 						}
