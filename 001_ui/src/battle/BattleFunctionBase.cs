@@ -1181,7 +1181,7 @@ namespace battle
 							TSingleton<BattleDirectionMgr>._instance.resultDirection.cbBattleEndDirectEnd();
 							break;
 						default:
-							TSingleton<scene.SimpleSceneMgr>._instance.setNextSceneID(1);
+							TSingleton<scene.SimpleSceneMgr>._instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME);
 							break;
 						}
 					}
