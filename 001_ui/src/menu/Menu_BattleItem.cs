@@ -376,7 +376,7 @@ public class Menu_BattleItem : Menu_Item {
 		}
 		else {
 			if( GameMgr.instance.IsCardSizeCheck() ) {
-				TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 28 );
+				TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_TEAM_START_ONE );
 			}
 			
 			onClickPlaySE();
@@ -415,7 +415,7 @@ public class Menu_BattleItem : Menu_Item {
 		}
 		
 		if( GameMgr.instance.IsCardSizeCheck() ) {
-			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 29 );
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_TEAM_START_MAKE );
 		}
 		
 		onClickPlaySE();
@@ -430,7 +430,7 @@ public class Menu_BattleItem : Menu_Item {
 		}
 
 		if( GameMgr.instance.IsCardSizeCheck() ) {
-			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 30 );
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH );
 		}
 		
 		onClickPlaySE();
@@ -484,7 +484,7 @@ public class Menu_BattleItem : Menu_Item {
 			onClickPlayLockSE();	// ロック失敗時のSE
 		}
 		else {
-			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 31 );
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_PVP_START_NPC );
 			onClickPlaySE();
 		}
 	}
@@ -504,7 +504,7 @@ public class Menu_BattleItem : Menu_Item {
 			onClickPlayLockSE();	// ロック失敗時のSE
 		}
 		else {
-			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 37 );
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_TEAMRACE_ENTRY );
 			onClickPlaySE();
 		}
 	}
@@ -526,7 +526,7 @@ public class Menu_BattleItem : Menu_Item {
 			
 			onClickPlayLockSE();	// ロック失敗時のSE
 		}else {
-			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 42 );
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_TOWER_QUEST_ENTRY );
 			onClickPlaySE();
 		}
 	}
