@@ -173,8 +173,8 @@ public class Menu_ExploreItem : Menu_Item {
 		}
 		else {
 			// 探索入口からプロフィールボタンを要求された時自分のプロフィールを開くようにする
-			if (TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID != 23){
-				TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 23 );
+			if (TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID != (int)scene.SCENE_ID.SCENE_PROFILE_BG){
+				TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_PROFILE_BG );
 				onClickPlaySE();
 			}
 			else {
@@ -184,7 +184,7 @@ public class Menu_ExploreItem : Menu_Item {
 					profile.Profile.instance.Open( profile.Profile.USER.Player, GameMgr.instance.User.userid );
 				}
 				else {
-					TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 23 );
+					TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_PROFILE_BG );
 				}
 				onClickPlaySE();
 			}
@@ -206,7 +206,7 @@ public class Menu_ExploreItem : Menu_Item {
 			onClickPlayLockSE();	// ロック失敗時のSE
 		}
 		else {
-			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 33 );
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_AVATAR );
 			onClickPlaySE();
 		}
 	}
