@@ -70,7 +70,7 @@ public class Menu_FriendItem : Menu_Item {
 			onClickPlayLockSE();	// ロック失敗時のSE
 		}
 		else {
-			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 22 );
+			TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_FRIEND );
 			
 			onClickPlaySE();
 		}
