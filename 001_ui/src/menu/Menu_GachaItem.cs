@@ -60,7 +60,7 @@ public class Menu_GachaItem : Menu_Item {
 		}
 
 		// Runs only after base.onClickMain, since the lock branch returns first.
-		TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( 48 );
+		TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_GACHA );
 	}
 }
 
