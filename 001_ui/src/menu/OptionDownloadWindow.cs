@@ -183,7 +183,7 @@ namespace menu
 
 				// A pending scene change (next scene id other than -1) means the player has left,
 				// so this window is not refreshed.
-				if(TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != -1) {
+				if(TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != (int)scene.SCENE_ID.SCENE_NULL) {
 					// オプションを抜けていたら何もしない.
 					return;
 				}
@@ -212,7 +212,7 @@ namespace menu
 				// Deleting is done by switching to the EASY mode, not by a separate delete call.
 				ServiceLocator<SoundMgr>.instance.download4ChangeMode(SoundMgr.DOWNLOAD_SOUND_MODE.EASY);
 
-				if(TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != -1) {
+				if(TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != (int)scene.SCENE_ID.SCENE_NULL) {
 					// オプションを抜けていたら何もしない.
 					return;
 				}
@@ -237,7 +237,7 @@ namespace menu
 			m_confirm_window.onLeftButtonFunc += () => {
 				TSingleton<MovieMgr>.instance.download4ChangeMode(MovieMgr.DOWNLOAD_MOVIE_MODE.ALL);
 
-				if(TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != -1) {
+				if(TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != (int)scene.SCENE_ID.SCENE_NULL) {
 					// オプションを抜けていたら何もしない.
 					return;
 				}
@@ -265,7 +265,7 @@ namespace menu
 			m_confirm_window.onLeftButtonFunc += () => {
 				TSingleton<MovieMgr>.instance.download4ChangeMode(MovieMgr.DOWNLOAD_MOVIE_MODE.EASY);
 
-				if(TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != -1) {
+				if(TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID != (int)scene.SCENE_ID.SCENE_NULL) {
 					// オプションを抜けていたら何もしない.
 					return;
 				}
