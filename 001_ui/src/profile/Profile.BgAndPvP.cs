@@ -160,7 +160,7 @@ public class PvPSt : SceneBaseBehaviour
         release();
 
         // Scene 1 is the home scene, as goToHome uses it.
-        int iSceneID = 1;
+        int iSceneID = (int)scene.SCENE_ID.SCENE_HOME;
         TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(iSceneID);
     }
 
@@ -419,7 +419,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
         {
 			BATTLE5_MODE stackID = BATTLE5_MODE.PVP_ONLINE;
 			int mission = 0;
-			int next_scene_id = 6;
+			int next_scene_id = (int)scene.SCENE_ID.SCENE_BATTLE;
 			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(next_scene_id, (int)stackID, mission, scene.SimpleSceneMgr.RENDITION.ONEWAY);
 		}
 	}
@@ -464,7 +464,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 		{
 			TSingleton<DialogMgr>.Instance.openErrorDialog("スケジュールの更新に失敗しました。", delegate
 			{
-				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(1);
+				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME);
 			});
 		}
 		else
@@ -735,7 +735,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 				{
 					BATTLE5_MODE stackID = BATTLE5_MODE.PVP;
 					int mission = 0;
-					int next_scene_id = 6;
+					int next_scene_id = (int)scene.SCENE_ID.SCENE_BATTLE;
 					TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(next_scene_id, (int)stackID, mission, scene.SimpleSceneMgr.RENDITION.ONEWAY);
 				}
 			}
