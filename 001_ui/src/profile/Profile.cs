@@ -185,7 +185,7 @@ namespace profile {
 
 			if (_mode == ANIMATION.Out) {
 				// The background is left in place when leaving for scene 23.
-				if (TSingleton<scene.SimpleSceneMgr>.Instance.nextSceneID != 23) {
+				if (TSingleton<scene.SimpleSceneMgr>.Instance.nextSceneID != (int)scene.SCENE_ID.SCENE_PROFILE_BG) {
 					m_bg.ChangeInOut(_mode);
 				}
 			}
@@ -396,7 +396,7 @@ namespace profile {
 			}
 
 			// Scene ID 1 is passed here as the home screen.
-			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID( 1 );
+			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_HOME );
 			Close();
 		}
 
