@@ -229,8 +229,8 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
     // scene opens from black and later fades in.
     m_rendition        = RENDITION.INIT;
     m_now_scene        = null;
-    m_now_scene_id     = -1;
-    m_next_scene_id    = -1;
+    m_now_scene_id     = (int)SCENE_ID.SCENE_NULL;
+    m_next_scene_id    = (int)SCENE_ID.SCENE_NULL;
 
     // 最初に開いたシーンは
     string active_scene_name = SceneManager.GetActiveScene().name;
@@ -246,7 +246,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
     }
     // An unknown start scene keeps id -1 and zeroes page data, but the first run still begins at
     // BEGIN_SCENE.
-    if( m_now_scene_id == -1 )
+    if( m_now_scene_id == (int)SCENE_ID.SCENE_NULL )
     {
       Dbg.LogError( "LowdedLevel_Unknown!!" );
       m_page_data    = 0;
@@ -497,7 +497,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
         //切り替え完了したらシーン名を更新
         if (isLoadDone == true)
         {
-          if ( m_next_scene_id != -1 )
+          if ( m_next_scene_id != (int)SCENE_ID.SCENE_NULL )
           {
             //シーンチェンジ
             if (m_next_scene_id != m_now_scene_id)
@@ -507,9 +507,9 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
               m_now_scene    = null;
               // Clearing the cached scene makes nowScene find the new scene's behaviour through
               // FindObjectOfType after the load.
-              m_now_scene_id = -1;
+              m_now_scene_id = (int)SCENE_ID.SCENE_NULL;
 
-              if ( m_next_scene_id != -1 )
+              if ( m_next_scene_id != (int)SCENE_ID.SCENE_NULL )
               {
                 int next_scene_id = m_next_scene_id;
 
@@ -535,7 +535,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
             }
 
             //初期化
-            m_next_scene_id = -1;
+            m_next_scene_id = (int)SCENE_ID.SCENE_NULL;
             // -2 marks "no pending page". It is kept apart from -1, which pushStack reads as
             // "current page".
             m_next_page_id  = -2;
@@ -718,7 +718,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
     m_next_page_id    = pageID;
 
     // Even for -1, the next scene and page ids are already overwritten before false is returned.
-    if( sceneID == -1 )
+    if( sceneID == (int)SCENE_ID.SCENE_NULL )
     {
       return( false );
     }
@@ -908,7 +908,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   /*============================================================================*/
   public void pushNowAndChange( int scene_id, int page_id=0, long data=0, long have_data=0, RENDITION rendition = RENDITION.DEFAULT, System.Func<bool> preCreateSceneCB = null )
   {
-    if ( scene_id == -1 ) { scene_id = nowSceneID; }
+    if ( scene_id == (int)SCENE_ID.SCENE_NULL ) { scene_id = nowSceneID; }
     // The target is pushed and popped at once, so the change goes through the stack without
     // clearing it. have_data becomes the target's page data.
     pushStack( scene_id, page_id, have_data, preCreateSceneCB );
