@@ -117,12 +117,12 @@ public class CmnWindow04 : CmnWindowBase	{
 					wnd.Close();
 					// The left button pushes the current scene and changes to scene 15, so that
 					// scene can come back here. The other dialogs use the same target.
-					scene.SimpleSceneMgr.getIns().pushNowAndChange(15, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, null);
+					scene.SimpleSceneMgr.getIns().pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDEXPFUSION, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, null);
 				};
 
 				wnd.onCenterButtonFunc += () => {
 					wnd.Close();
-					scene.SimpleSceneMgr.getIns().pushNowAndChange(18, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, null);
+					scene.SimpleSceneMgr.getIns().pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDSELL, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, null);
 				};
 
 				// The card dialog is the only one with the purchase button enabled. The sphere and
@@ -169,7 +169,7 @@ public class CmnWindow04 : CmnWindowBase	{
 
 				wnd.onLeftButtonFunc += () => {
 					wnd.Close();
-					scene.SimpleSceneMgr.getIns().pushNowAndChange(15, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, null);
+					scene.SimpleSceneMgr.getIns().pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDEXPFUSION, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, null);
 				};
 
 				wnd.onCenterButtonFunc += () => {
@@ -180,7 +180,7 @@ public class CmnWindow04 : CmnWindowBase	{
 						global::card_inve.InventoryViewMode.Sphere,
 						global::card_inve.InventoryStateKind.Inventory
 					);
-					scene.SimpleSceneMgr.getIns().pushNowAndChange(18, view_mode, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, null);
+					scene.SimpleSceneMgr.getIns().pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDSELL, view_mode, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, null);
 				};
 
 				wnd.SetRightButtonEnabled(false);
@@ -219,7 +219,7 @@ public class CmnWindow04 : CmnWindowBase	{
 
 				wnd.onLeftButtonFunc += () => {
 					wnd.Close();
-					scene.SimpleSceneMgr.getIns().pushNowAndChange(15, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, null);
+					scene.SimpleSceneMgr.getIns().pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDEXPFUSION, 0, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, null);
 				};
 
 				wnd.onCenterButtonFunc += () => {
@@ -228,7 +228,7 @@ public class CmnWindow04 : CmnWindowBase	{
 						global::card_inve.InventoryViewMode.Buddy,
 						global::card_inve.InventoryStateKind.Inventory
 					);
-					scene.SimpleSceneMgr.getIns().pushNowAndChange(18, view_mode, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, null);
+					scene.SimpleSceneMgr.getIns().pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDSELL, view_mode, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT, null);
 				};
 
 				wnd.SetRightButtonEnabled(false);
