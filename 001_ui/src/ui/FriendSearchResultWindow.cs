@@ -161,7 +161,7 @@ namespace ui
 					Profile.USER user_type = Profile.USER.Others_SearchFriend;
 					// Scene 22 keeps the search-friend profile type; any other scene uses the
 					// search-menu type.
-					if (TSingleton<SimpleSceneMgr>.Instance.nowSceneID == 22)
+					if (TSingleton<SimpleSceneMgr>.Instance.nowSceneID == (int)SCENE_ID.SCENE_FRIEND)
 					{
 						user_type = Profile.USER.Others_SearchFriend;
 					}
@@ -176,7 +176,7 @@ namespace ui
 				{
 					// goto user profile
 					TSingleton<SimpleSceneMgr>.Instance.pushNowAndChange (
-						23,
+						(int)SCENE_ID.SCENE_PROFILE_BG,
 						m_user_info.userid);
 				}
 
