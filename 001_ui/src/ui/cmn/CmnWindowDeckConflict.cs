@@ -349,7 +349,7 @@ namespace ui.cmn
     public void OnButtonLeft()
     {
       // Leaves the dialog by switching scene, so the player can edit the decks that clash.
-      TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID(14, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, false, null, true, 0L);
+      TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_DECK, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, false, null, true, 0L);
     }
 
     public void OnButtonRight()
