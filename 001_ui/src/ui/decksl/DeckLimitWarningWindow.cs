@@ -95,7 +95,7 @@ namespace ui.decksl
 			}
 			// The current scene is pushed before changing, so the player can return to it. Team
 			// battle transition info is saved first when a manager exists.
-			TSingleton<SimpleSceneMgr>.instance.pushNowAndChange(33, 0, 0L, 0L, SimpleSceneMgr.RENDITION.DEFAULT, null);
+			TSingleton<SimpleSceneMgr>.instance.pushNowAndChange((int)SCENE_ID.SCENE_AVATAR, 0, 0L, 0L, SimpleSceneMgr.RENDITION.DEFAULT, null);
 		}
 
 		private void onCloseBtn()
