@@ -108,7 +108,7 @@ namespace ui.result
                             5, TSingleton<PvPMgr>.Instance.pvpShowData.pvp_reset.remainingTime().Minute.ToString()),
                         delegate
                         {
-                            TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(1);
+                            TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME);
                         });
                     return;
                 }
