@@ -14,9 +14,9 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 
 	public TradeShopBuy2ReceiveData tradeShopBuyData { get; private set; }
 
-	public TRADE_SHOP_TAB_TYPE iei { get; set; }
+	public TRADE_SHOP_TAB_TYPE tabType { get; set; }
 
-	public bool iej { get; private set; }
+	public bool isConnecting { get; private set; }
 
 	/// <summary>
 	/// Returns the shop with this id from the last show response, or null.
@@ -96,7 +96,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 		{
 			return 0;
 		}
-		int num = 0;
+		int maxNum = 0;
 		bool found = false;
 		TradeShopInfo2[] shops = tradeShopShowData.shops;
 		foreach (TradeShopInfo2 tradeShopInfo in shops)
@@ -113,14 +113,14 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 					{
 						if (tradeShopInfo.lineups[j].prices[k].type == tradeShopInfo.owns[l].type && tradeShopInfo.lineups[j].prices[k].id == tradeShopInfo.owns[l].id && tradeShopInfo.lineups[j].prices[k].num > 0)
 						{
-							int num2 = tradeShopInfo.owns[l].num / tradeShopInfo.lineups[j].prices[k].num;
+							int affordNum = tradeShopInfo.owns[l].num / tradeShopInfo.lineups[j].prices[k].num;
 							// The smallest count over all prices is kept, since each price must be
 							// paid. The first matching price sets the value, and later prices can
 							// only lower it.
-							if (!found || num2 < num)
+							if (!found || affordNum < maxNum)
 							{
-								int stockNum = (tradeShopInfo.lineups[j].stock_remain_num <= 0) ? num2 : tradeShopInfo.lineups[j].stock_remain_num;
-								num = Mathf.Min(num2, stockNum);
+								int stockNum = (tradeShopInfo.lineups[j].stock_remain_num <= 0) ? affordNum : tradeShopInfo.lineups[j].stock_remain_num;
+								maxNum = Mathf.Min(affordNum, stockNum);
 								found = true;
 							}
 						}
@@ -128,20 +128,20 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 				}
 			}
 		}
-		return Mathf.Min(num, 999);
+		return Mathf.Min(maxNum, 999);
 	}
 
 	public void TradeShopShow2Send(Action callback_ = null)
 	{
-		iej = true;
+		isConnecting = true;
 		m_callback = callback_;
 		TradeShopShow2SendData trade_shop = new TradeShopShow2SendData();
-		ProtoMgr.inb.TradeShopShow2Send(trade_shop);
+		ProtoMgr.instance.TradeShopShow2Send(trade_shop);
 	}
 
 	public void onTradeShopShow2(ref TradeShopShow2ReceiveData recv, CommonReceiveData common)
 	{
-		iej = false;
+		isConnecting = false;
 		// The response is stored even when it holds an error code, and the callback always runs.
 		tradeShopShowData = recv;
 		if (common.res_code < 0)
@@ -160,7 +160,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 		TradeShopLineupShowSendData tradeShopLineupShowSendData = new TradeShopLineupShowSendData();
 		tradeShopLineupShowSendData.trade_shopid = shop_id;
 		TradeShopLineupShowSendData trade_shop_lineup = tradeShopLineupShowSendData;
-		ProtoMgr.inb.TradeShopLineupShowSend(trade_shop_lineup);
+		ProtoMgr.instance.TradeShopLineupShowSend(trade_shop_lineup);
 	}
 
 	/// <summary>
@@ -178,7 +178,7 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 
 	public void TradeShopBuy2Send(int _lineupid, List<long> _uniqids, int _num, Action<bool> ret_callback)
 	{
-		iej = true;
+		isConnecting = true;
 		m_ret_callback = ret_callback;
 		TradeShopBuy2SendData tradeShopBuy2SendData = new TradeShopBuy2SendData();
 		tradeShopBuy2SendData.lineupid = _lineupid;
@@ -196,12 +196,12 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 		tradeShopBuy2SendData2.uniqids = uniqids;
 		tradeShopBuy2SendData.num = _num;
 		TradeShopBuy2SendData trade_buy = tradeShopBuy2SendData;
-		ProtoMgr.inb.TradeShopBuy2Send(trade_buy);
+		ProtoMgr.instance.TradeShopBuy2Send(trade_buy);
 	}
 
 	public void onTradeShopBuy2(ref TradeShopBuy2ReceiveData recv, CommonReceiveData common)
 	{
-		iej = false;
+		isConnecting = false;
 		tradeShopBuyData = recv;
 		if (common.res_code < 0)
 		{
@@ -212,9 +212,9 @@ public class CardExchangeMgr : TSingleton<CardExchangeMgr>
 			// Only on success does the shop list get refreshed and the user's card counts and
 			// decks get updated.
 			tradeShopShowData.shops = recv.shops;
-			UserInfo ihc = TSingleton<GameMgr>.Instance.ihc;
-			ihc.card_num = recv.user.card_num;
-			ihc.card_container_num = recv.user.card_container_num;
+			UserInfo userInfo = TSingleton<GameMgr>.Instance.user_info;
+			userInfo.card_num = recv.user.card_num;
+			userInfo.card_container_num = recv.user.card_container_num;
 			if (recv.decks != null)
 			{
 				DeckInfo[] decks = recv.decks;

@@ -31,9 +31,6 @@ public abstract class CardFilterFunctionBase
 		}
 	}
 
-	// Other name the filters read the flag under.
-	protected long ࡲ { get { return m_paramter; } }
-
 	public card_filtersort.FILTER_DETAIL filter_detail
 	{
 		protected get
@@ -123,9 +120,9 @@ public abstract class CardFilterFunctionBase
 				{
 					for (int j = 0; j < arr.Length; j++)
 					{
-						int num = arr[j];
+						int id = arr[j];
 						card_filtersort.CardFilterSortData value = null;
-						if (!data.TryGetValue(num, out value))
+						if (!data.TryGetValue(id, out value))
 						{
 							continue;
 						}
@@ -153,14 +150,14 @@ public abstract class CardFilterFunctionBase
 							// are listed whatever their skills.
 							if (skillFilter(value))
 							{
-								filterResult.fit_list.Add(num);
+								filterResult.fit_list.Add(id);
 							}
 							break;
 						case FILTER_RESULT.NOT_FIT:
-							filterResult.not_fit_list.Add(num);
+							filterResult.not_fit_list.Add(id);
 							break;
 						case FILTER_RESULT.DECK:
-							filterResult.deck_list.Add(num);
+							filterResult.deck_list.Add(id);
 							break;
 						}
 					}
@@ -212,18 +209,18 @@ public abstract class CardFilterFunctionBase
 		}
 		if (card_inve.CardInventoryDefs.isInventoryViewMode(card_inve.InventoryViewMode.Buddy))
 		{
-			bool result2 = true;
-			result2 &= skill_filter.CardListSkillFilter.filter(data.buddy_skill_csvdata, ability_filter_list, skill_filter.FILTER_TARGET.BUDDY_SKILL);
+			bool result = true;
+			result &= skill_filter.CardListSkillFilter.filter(data.buddy_skill_csvdata, ability_filter_list, skill_filter.FILTER_TARGET.BUDDY_SKILL);
 			if (support_ability_filter_list == null)
 			{
-				return result2;
+				return result;
 			}
 			if (support_ability_filter_list.Count <= 0)
 			{
-				return result2;
+				return result;
 			}
-			result2 &= skill_filter.CardListSkillFilter.filter(data.exSkill_csvdata, support_ability_filter_list, skill_filter.FILTER_TARGET.BUDDY_PASSIVE_SKILL);
-			return result2;
+			result &= skill_filter.CardListSkillFilter.filter(data.exSkill_csvdata, support_ability_filter_list, skill_filter.FILTER_TARGET.BUDDY_PASSIVE_SKILL);
+			return result;
 		}
 		return skill_filter.CardListSkillFilter.filter(data.skill_csvdata, ability_filter_list, skill_filter.FILTER_TARGET.NORMAL_SKILL);
 	}
@@ -502,16 +499,16 @@ public abstract class CardFilterFunctionBase
 			}
 			for (int i = 0; i < filter_detail.group_filterid_list.Count; i++)
 			{
-				bool flag = false;
+				bool found = false;
 				for (int j = 0; j < groups.Length; j++)
 				{
 					if (groups[j] == filter_detail.group_filterid_list[i])
 					{
-						flag = true;
+						found = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!found)
 				{
 					return FILTER_RESULT.EXCEPT;
 				}

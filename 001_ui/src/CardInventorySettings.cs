@@ -483,7 +483,6 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 		get { return m_nowEditingDeckInfo; }
 		set { m_nowEditingDeckInfo = value; }
 	}
-	public proto.DeckInfo ifb { get { return m_nowEditingDeckInfo; } set { m_nowEditingDeckInfo = value; } }	// nowEditingDeckInfoの別名
 	// Other names the card box's rows read the same state under.
 	public proto.DeckInfo EditDeckInfo { get { return m_nowEditingDeckInfo; } }
 	public long KeeperUniqId { get { return m_nowSelectedDeckCardUniqueID; } }
@@ -1136,8 +1135,8 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 			return;
 
 		// The longer array sets the length; missing positions leave uniqID or the card id at 0.
-		int num = (int)Mathf.Max(uniq_list.Length, card_serial_list.Length);
-		for (int i = 0; i < num; i++)
+		int count = Mathf.Max(uniq_list.Length, card_serial_list.Length);
+		for (int i = 0; i < count; i++)
 		{
 			SelectedData d = new SelectedData();
 			if (uniq_list.Length > i) d.uniqID = uniq_list[i];
@@ -1162,8 +1161,8 @@ public class CardInventorySettings : TSingleton<CardInventorySettings>
 
 		// The length comes from the unique ids and sphere ids only; card or buddy ids beyond that
 		// length are dropped.
-		int num = (int)Mathf.Max(uniq_list.Length, sphr_serial_list.Length);
-		for (int i = 0; i < num; i++)
+		int count = Mathf.Max(uniq_list.Length, sphr_serial_list.Length);
+		for (int i = 0; i < count; i++)
 		{
 			SelectedData d = new SelectedData();
 			if (uniq_list.Length > i) d.uniqID = uniq_list[i];

@@ -143,7 +143,7 @@ public class CardSell : SceneBaseBehaviour
     }
 
     /// <summary>
-    /// Each server request waits for the CardMgr busy flag iec to clear before the next one is
+    /// Each server request waits for the CardMgr busy flag is_busy to clear before the next one is
     /// sent. The category and deck-limit data must be loaded before cardInventory.Initialize builds
     /// its lists.
     /// </summary>
@@ -887,7 +887,7 @@ public class CardSell : SceneBaseBehaviour
         SceneChangeProcess();
         // Scene change runs after the menu hooks are cleared and the out animations start. Scene
         // ID 1 is the home target used here.
-        TSingleton<SimpleSceneMgr>.getInstance().setNextSceneID(1, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
+        TSingleton<SimpleSceneMgr>.getInstance().setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true);
     }
 
     private void SceneChangeProcess()

@@ -95,12 +95,12 @@ public class ChallengeResultListItem : ui.common.DynamicListItem
 		for (int i = 0; i < crate_cnt; ++i)
 		{
 			var item = new ChallengeResultCategoryItem();
-			item = (ChallengeResultCategoryItem)Instantiate(categoryTarget);
+			item = Instantiate(categoryTarget);
 			item.gameObject.SetActive(true);
 
-			GameObject obj = item.gameObject;
+			GameObject itemObj = item.gameObject;
 
-			GameObjectMgr.setTransform(ref obj,categoryTarget.gameObject.transform.parent, true, true);
+			GameObjectMgr.setTransform(ref itemObj,categoryTarget.gameObject.transform.parent, true, true);
 
 			Vector3 pos = categoryTarget.gameObject.transform.localPosition;
 			pos.y -= (targetHeight + itemOffset) * items.Count;

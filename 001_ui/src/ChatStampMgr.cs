@@ -172,7 +172,7 @@ public class ChatStampMgr : TSingleton<ChatStampMgr> {
 		this.busy = true;
 		m_callback = callback;
 		proto.StampShowSendData snd_data = new proto.StampShowSendData();
-		proto_cl.ProtoMgr.inb.StampShowSend(snd_data);
+		proto_cl.ProtoMgr.instance.StampShowSend(snd_data);
 	}
 
 	// 返信後の処理 (内部でリストデータを作成する)
@@ -266,9 +266,9 @@ public class ChatStampMgr : TSingleton<ChatStampMgr> {
 
 		// まずはチェック
 		for ( int i = 0; i < Const.STAMP_DECK_STAMP_MAX; ++i ) {
-			int val = (deck_arr[i] != null)?(deck_arr[i].id):0;
+			int new_id = (deck_arr[i] != null)?(deck_arr[i].id):0;
 			int org = (m_stamp_deck[i] != null)?(m_stamp_deck[i].id):0;
-			if ( val != org ) {
+			if ( new_id != org ) {
 				// 変更箇所があるので送信リストデータを作成する
 				proto.StampDeckInfo data = new proto.StampDeckInfo();
 				data.stampids = new int[Const.STAMP_DECK_STAMP_MAX];
@@ -289,7 +289,7 @@ public class ChatStampMgr : TSingleton<ChatStampMgr> {
 		m_ret_callback = callBack;
 		proto.StampDeckSetSendData snd_data = new proto.StampDeckSetSendData();
 		snd_data.deck = m_send_stamp_deck;
-		proto_cl.ProtoMgr.inb.StampDeckSetSend(snd_data);
+		proto_cl.ProtoMgr.instance.StampDeckSetSend(snd_data);
 		return true;
 	}
 

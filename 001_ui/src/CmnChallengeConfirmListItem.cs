@@ -3,7 +3,7 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Row of the challenge list; row index base.ixt selects the entry in the team-battle challenge
+/// Row of the challenge list; row index base.index selects the entry in the team-battle challenge
 /// data.
 /// </summary>
 public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
@@ -49,11 +49,11 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 		proto.ChallengeInfo[] infos = TSingleton<TeamBtMgr>.instance.mchallenge.infos;
 		// The list may be sized before the data shrinks; an out-of-range row reports false instead
 		// of throwing.
-		if (infos.Length <= base.ixt)
+		if (infos.Length <= base.index)
 		{
 			return false;
 		}
-		setChallengeData(infos[base.ixt]);
+		setChallengeData(infos[base.index]);
 		return true;
 	}
 
@@ -63,22 +63,22 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 		{
 			return;
 		}
-		bool flag = info.is_clear != 0;
+		bool isClear = info.is_clear != 0;
 		challengeNameLbl.text = info.message;
 		// Sprite name takes the one-based challenge number and 0 when cleared, 1 otherwise, e.g.
 		// row 2 uncleared gives "Cmn_ChallengeStar_03_01".
-		challengeNumberIcon.spriteName = string.Format(CHALLENGE_NUMBER_SPRITE_FMT, base.ixt + 1, (!flag) ? 1 : 0);
-		clearIcon.SetActive(flag);
-		progressLbl.gameObject.SetActive(!flag);
+		challengeNumberIcon.spriteName = string.Format(CHALLENGE_NUMBER_SPRITE_FMT, base.index + 1, (!isClear) ? 1 : 0);
+		clearIcon.SetActive(isClear);
+		progressLbl.gameObject.SetActive(!isClear);
 		progressLbl.text = StrTable.getString(StrTable.MAIN_ID.COMMON, 10, 10);
 		for (int i = 0; i < rewardIcons.Length; i++)
 		{
 			// Icons beyond the reward count are hidden, so a null or short rewards array is
 			// allowed.
-			bool flag2 = info.rewards != null && i < info.rewards.Length;
+			bool hasReward = info.rewards != null && i < info.rewards.Length;
 			bool active = false;
-			rewardIcons[i].gameObject.SetActive(flag2);
-			if (flag2)
+			rewardIcons[i].gameObject.SetActive(hasReward);
+			if (hasReward)
 			{
 				rewardIcons[i].setReward(info.rewards[i], true);
 				// Card, sphere, buddy and card-stack rewards draw their own frame, so the base
@@ -96,38 +96,37 @@ public class CmnChallengeConfirmListItem : ui.common.DynamicListItem
 					break;
 				}
 			}
-			rewardIconBaseSprites[i].gameObject.SetActive(flag2 && active);
+			rewardIconBaseSprites[i].gameObject.SetActive(hasReward && active);
 		}
 		updateLimitTimeText();
 	}
 
 	private void updateLimitTimeText()
 	{
-		proto.ChallengeShowReceiveData imd = TSingleton<TeamBtMgr>.instance.mchallenge;
-		if (imd == null)
+		proto.ChallengeShowReceiveData challengeData = TSingleton<TeamBtMgr>.instance.mchallenge;
+		if (challengeData == null)
 		{
 			return;
 		}
-		proto.ChallengeInfo[] infos = imd.infos;
-		if (infos.Length <= base.ixt)
+		proto.ChallengeInfo[] infos = challengeData.infos;
+		if (infos.Length <= base.index)
 		{
 			return;
 		}
-		limitTimeLbl.gameObject.SetActive(infos[base.ixt].limit_time > 0);
+		limitTimeLbl.gameObject.SetActive(infos[base.index].limit_time > 0);
 		string text = string.Empty;
 		// GetTimeLeft fills the text and the next refresh time; a true result means the limit has
 		// passed and the raw text is shown.
-		m_is_timeout = TSingleton<SVTime>.instance.GetTimeLeft(infos[base.ixt].limit_time, ref m_next_update_time, ref text);
+		m_is_timeout = TSingleton<SVTime>.instance.GetTimeLeft(infos[base.index].limit_time, ref m_next_update_time, ref text);
 		limitTimeLbl.text = ((!m_is_timeout) ? StrTable.format(StrTable.MAIN_ID.TEAM_BATTLE, 20, 10, text) : text);
 	}
 
 	public override void notifyScroll()
 	{
 		base.notifyScroll();
-		CmnChallengeConfirmRewardIcon[] array = rewardIcons;
-		foreach (CmnChallengeConfirmRewardIcon cmnChallengeConfirmRewardIcon in array)
+		foreach (CmnChallengeConfirmRewardIcon icon in rewardIcons)
 		{
-			cmnChallengeConfirmRewardIcon.notifyScroll();
+			icon.notifyScroll();
 		}
 	}
 }

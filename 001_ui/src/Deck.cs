@@ -137,7 +137,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     }
 
     /// <summary>
-    /// Server requests are made one after another, each waiting while card_mgr.iec is set. Decks
+    /// Server requests are made one after another, each waiting while card_mgr.is_busy is set. Decks
     /// are cloned into the edit list only after the last request finishes; if there are no decks,
     /// the scene stops here and no events are hooked up.
     /// </summary>
@@ -155,13 +155,13 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         card_mgr.DeckLimitCardFilterSend(null);
         while (card_mgr.is_busy) yield return true;
 
-        if (card_mgr.idw.decks == null)
+        if (card_mgr.cardshow_data.decks == null)
         {
             yield break;
         }
 
         // コピーする
-        foreach (DeckInfo deck in card_mgr.idw.decks)
+        foreach (DeckInfo deck in card_mgr.cardshow_data.decks)
         {
             AddEditedDeckList(DeckUtility.CloneDeckInfo(deck));	// 行先
         }
@@ -240,7 +240,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         // 混沌の器情報ウインドウシーンの「戻る」命令は、Deckシーンでは処理しない
-        if (SphrInfoScene.I != null && SphrInfoScene.I.iqv)
+        if (SphrInfoScene.I != null && SphrInfoScene.I.isActive)
         {
             SphrInfoScene.I.notifyBack();
             return;
@@ -267,7 +267,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     void Open()
     {
         DeckSideBtn.I.GetComponent<Animation>().Play("Cmn_Std_In02_00");
-        DeckSideBtn.I.setDeckSwitchState((int)TSceneBaseBehaviourSingleton<DeckSl>.I.ioq, true);
+        DeckSideBtn.I.setDeckSwitchState((int)TSceneBaseBehaviourSingleton<DeckSl>.I.Display, true);
         DeckSideBtn.I.setMode(DeckSideBtn.MODE.DECK_SWITCH); // 開いた時はデッキ切り替えフェーズにする
 
         DeckBackBtn.I.setMode((DeckBackBtn.MODE)(TSingleton<SimpleSceneMgr>.I.isStack() ? 1 : 0));
@@ -351,7 +351,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnEdit()
     {
         //retu_unlockされてなかったらエラーを返す
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType))
         {
             DeckUtility.OpenLockArthurError();
             return;
@@ -369,7 +369,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         DeckSl decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
 
         //サポートデッキの枚数
-        SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.idw.getSupportCardSlotInfo(decksl.ࠒ);
+        SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.cardshow_data.getSupportCardSlotInfo(decksl.SelectedArthurType);
         // サポートデッキ枚数
         sbyte slotNum = slotInfo != null ? slotInfo.unlock_slot_num : (sbyte)0;
 
@@ -385,18 +385,18 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         // 編集対象のデッキを取得
-        editDeck = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        editDeck = this.GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (editDeck == null)
         {
             // なければ、新規生成して編集リストにコピー
-            editDeck = DeckUtility.CreateNewDeckInfo(decksl.ࠒ, decksl.ࢂ);
+            editDeck = DeckUtility.CreateNewDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         }
 
         // デッキ情報表示にデッキをセット（装備チェックの為）
         decksl.SetActiveDeck(editDeck);
 
         // デッキ（リーダー/3人組/スフィア以外）
-        switch (decksl.ioq)
+        switch (decksl.Display)
         {
             case global::decksl.DISPLAY.Deck:
                 {
@@ -459,9 +459,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         // even if the edit is cancelled.
         AddEditedDeckList(editDeck);            // 編集デッキに加える
 
-        settings.ifb = editDeck;                // 編集対象のデッキを伝える		
+        settings.nowEditingDeckInfo = editDeck;                // 編集対象のデッキを伝える		
 
-        battle.BattlePluginMgr.I.UserSetForSetPlayerDeck(settings.ifb);
+        battle.BattlePluginMgr.I.UserSetForSetPlayerDeck(settings.nowEditingDeckInfo);
 
         OpenInventory();
     }
@@ -469,7 +469,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnOneEdit(ui.decksl.DeckListCardSlot card_slot)
     {
         //retu_unlockされてなかったらエラーを返す
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType))
         {
             DeckUtility.OpenLockArthurError();
             return;
@@ -519,7 +519,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
                     window.endedOpenAnimationFunc += () => { ScreenEffectMgr.I.clearCreateWall(); };
                     window.endedCloseAnimationFunc += () => { Destroy(obj); };
                     window.gameObject.SetActive(false);
-                    window.set(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, card_slot.index);
+                    window.set(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, card_slot.index);
                     window.Open();
                 }, null);
                 break;
@@ -529,7 +529,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnOneEditBuddy(int num)
     {
         //retu_unlockされてなかったらエラーを返す
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType))
         {
             DeckUtility.OpenLockArthurError();
             return;
@@ -552,10 +552,10 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         settings.selectableNum = 1;
 
 
-        editDeck = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        editDeck = this.GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (editDeck == null)
         {
-            editDeck = DeckUtility.CreateNewDeckInfo(decksl.ࠒ, decksl.ࢂ);
+            editDeck = DeckUtility.CreateNewDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         }
         decksl.SetActiveDeck(editDeck);
 
@@ -574,9 +574,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
         AddEditedDeckList(editDeck);            // 編集デッキに加える
 
-        settings.ifb = editDeck;                // 編集対象のデッキを伝える
+        settings.nowEditingDeckInfo = editDeck;                // 編集対象のデッキを伝える
 
-        battle.BattlePluginMgr.I.UserSetForSetPlayerDeck(settings.ifb);
+        battle.BattlePluginMgr.I.UserSetForSetPlayerDeck(settings.nowEditingDeckInfo);
 
         OpenInventory();
 
@@ -585,7 +585,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnOneEditSphere(int num)
     {
         //retu_unlockされてなかったらエラーを返す
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType))
         {
             DeckUtility.OpenLockArthurError();
             return;
@@ -606,10 +606,10 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         settings.selectableNum = 1;
 
 
-        editDeck = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        editDeck = this.GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (editDeck == null)
         {
-            editDeck = DeckUtility.CreateNewDeckInfo(decksl.ࠒ, decksl.ࢂ);
+            editDeck = DeckUtility.CreateNewDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         }
         decksl.SetActiveDeck(editDeck);
 
@@ -628,9 +628,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
         AddEditedDeckList(editDeck);            // 編集デッキに加える
 
-        settings.ifb = editDeck;                // 編集対象のデッキを伝える
+        settings.nowEditingDeckInfo = editDeck;                // 編集対象のデッキを伝える
 
-        battle.BattlePluginMgr.I.UserSetForSetPlayerDeck(settings.ifb);
+        battle.BattlePluginMgr.I.UserSetForSetPlayerDeck(settings.nowEditingDeckInfo);
 
         OpenInventory();
     }
@@ -640,7 +640,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnOpenBuddyInfo(int idx)
     {
         DeckSl decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
-        DeckInfo deckInfo = GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        DeckInfo deckInfo = GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
 
         if (deckInfo == null)
         {
@@ -676,7 +676,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnOpenSphereInfo(int idx)
     {
         DeckSl decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
-        DeckInfo deckInfo = GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        DeckInfo deckInfo = GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
 
         if (deckInfo == null)
         {
@@ -747,12 +747,12 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
         PartnerCardInfo[] deck_cards = copy_deck.deck;
         PartnerCardInfo[] support_cards = copy_deck.support_deck;
-        SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.idw.getSupportCardSlotInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ);
+        SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.cardshow_data.getSupportCardSlotInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType);
 
-        editDeck = GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ);
+        editDeck = GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex);
         if (editDeck == null)
         {
-            editDeck = DeckUtility.CreateNewDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ);
+            editDeck = DeckUtility.CreateNewDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex);
         }
         // デッキ情報表示にデッキをセット
         TSceneBaseBehaviourSingleton<DeckSl>.I.SetActiveDeck(editDeck);
@@ -876,7 +876,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnDecide()
     {
         //retu_unlockされてなかったらエラーを返す
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType))
         {
             DeckUtility.OpenLockArthurError();
             return;
@@ -898,13 +898,13 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
 
         AddEditedDeckList(editDeck);            // 編集デッキに加える
 
-        if (TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ != m_copy_dest_data.arthur_type || TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ != m_copy_dest_data.deck_index)
+        if (TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType != m_copy_dest_data.arthur_type || TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex != m_copy_dest_data.deck_index)
         {
             //コピー元のデッキの情報を参照する
-            DeckInfo copyDeckInfo = this.GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ);
+            DeckInfo copyDeckInfo = this.GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex);
             if (copyDeckInfo == null)
             {
-                copyDeckInfo = DeckUtility.CreateNewDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ);
+                copyDeckInfo = DeckUtility.CreateNewDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex);
             }
 
             //デッキリーダーをセット
@@ -921,7 +921,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             editDeck.support_card_uniqid = new long[(int)Const.SUPPORT_DECK_CARD_MAX];
             if (copyDeckInfo.support_card_uniqid != null)
             {
-                SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.idw.getSupportCardSlotInfo((ARTHUR_TYPE)editDeck.arthur_type);
+                SupportCardSlotInfo slotInfo = TSingleton<CardMgr>.I.cardshow_data.getSupportCardSlotInfo((ARTHUR_TYPE)editDeck.arthur_type);
                 int slotNum = (slotInfo != null) ? slotInfo.unlock_slot_num : (int)0;
                 // Support cards are copied up to the smaller of the source length and the
                 // destination hero's unlocked slots. For example, 6 source cards with 4 unlocked
@@ -1003,14 +1003,14 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         RestartScript();
 
         // アーサー制限解除に到達しているかどうか
-        if (!decksl.IsUnlockArthur(decksl.ࠒ))
+        if (!decksl.IsUnlockArthur(decksl.SelectedArthurType))
         {
             DeckUtility.OpenLockArthurError();
             return;
         }
 
         // カード編成ウインドウを開く
-        DeckUtility.OpenDeckAutoEditWindow(decksl.ࠒ, kind, decksl.ࢂ, OnCreateRecommendDeck, m_auto_edit_descs[(int)decksl.ࠒ - 1]);
+        DeckUtility.OpenDeckAutoEditWindow(decksl.SelectedArthurType, kind, decksl.SelectedDeckIndex, OnCreateRecommendDeck, m_auto_edit_descs[(int)decksl.SelectedArthurType - 1]);
     }
 
 
@@ -1025,18 +1025,18 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         // 記憶しておく
         if (desc != null)
         {
-            m_auto_edit_descs[(int)decksl.ࠒ - 1] = desc;
+            m_auto_edit_descs[(int)decksl.SelectedArthurType - 1] = desc;
         }
 
         // 編集対象のデッキを取得
-        editDeck = GetDeckInfo(decksl.ࠒ, no);
+        editDeck = GetDeckInfo(decksl.SelectedArthurType, no);
         if (editDeck == null)
         {
-            editDeck = DeckUtility.CreateNewDeckInfo(decksl.ࠒ, no);
+            editDeck = DeckUtility.CreateNewDeckInfo(decksl.SelectedArthurType, no);
         }
 
         // デッキ作成
-        DeckUtility.CreateRecommendDeck(ref editDeck, kind, decksl.ࠒ, desc);
+        DeckUtility.CreateRecommendDeck(ref editDeck, kind, decksl.SelectedArthurType, desc);
 
         AddEditedDeckList(editDeck);            // 編集デッキに加える
 
@@ -1059,8 +1059,8 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     public void OnStartCopySelect()
     {
         m_copy_dest_data.clear();
-        m_copy_dest_data.arthur_type = TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ;
-        m_copy_dest_data.deck_index = TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ;
+        m_copy_dest_data.arthur_type = TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType;
+        m_copy_dest_data.deck_index = TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex;
         // An invalid hero or an index of -1 leaves copy mode off, so the buttons and title stay
         // unchanged.
         if (m_copy_dest_data.isValid() == false)
@@ -1133,7 +1133,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         else
         {
             // With no stack, it goes to scene 1.
-            TSingleton<SimpleSceneMgr>.I.setNextSceneID(1, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0);
+            TSingleton<SimpleSceneMgr>.I.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0);
         }
     }
 
@@ -1161,14 +1161,14 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         TSingleton<SimpleSceneMgr>.I.before_change_scene_callback -= this.OnBeforeSceneChange;
         TSingleton<SimpleSceneMgr>.I.setNextSceneID(
             nextSceneID, nextPageID, nextPageData, nextRendition, true, null,
-            nextSceneID != 36);
+            nextSceneID != (int)SCENE_ID.SCENE_CHAT_EDIT);
     }
 
     /// <summary>
     /// Writes the inventory selection into editDeck for the current inventory mode. Each mode pads
-    /// settings.ieu with empty entries up to its slot maximum before iev is read. For example, 12
-    /// chosen cards with a maximum of 15 gets 3 empty entries, so the stored array has the full
-    /// slot length.
+    /// settings.selectedList with empty entries up to its slot maximum before selectUniqIDList is
+    /// read. For example, 12 chosen cards with a maximum of 15 gets 3 empty entries, so the stored
+    /// array has the full slot length.
     /// </summary>
     private void _OnDecisionInventory()
     {
@@ -1419,7 +1419,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
                     };
                     wnd.onRightButtonFunc += () =>
                     {
-                        // For one-slot edits, the tapped card (settings.ife) is selected again
+                        // For one-slot edits, the tapped card (settings.nowSelectedDeckCardUniqueID) is selected again
                         // with cardid 0 so the conflicting pick is undone. Full edits leave the
                         // selection as it is.
                         switch (settings.invenKind)
@@ -1559,9 +1559,9 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         //リーダーが設定されているかどうか
-        if (TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ))
+        if (TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType))
         {
-            DeckInfo deckInfo = this.GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.ࠒ, TSceneBaseBehaviourSingleton<DeckSl>.I.ࢂ);
+            DeckInfo deckInfo = this.GetDeckInfo(TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedArthurType, TSceneBaseBehaviourSingleton<DeckSl>.I.SelectedDeckIndex);
             if (deckInfo == null)
             {
                 DeckUtility.OpenNotCardOfAllError();
@@ -1606,7 +1606,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         var decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
 
         // 解放トグルが解除されているか
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(decksl.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(decksl.SelectedArthurType))
         {
             return true;
         }
@@ -1617,7 +1617,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             return true;
         }
 
-        DeckInfo deck_info = GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        DeckInfo deck_info = GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (deck_info == null || !DeckChecker.HasCardOfAll(deck_info))
         {
             DeckUtility.OpenNotCardOfAllError();
@@ -1647,7 +1647,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         var decksl = TSceneBaseBehaviourSingleton<DeckSl>.I;
 
         // 解放トグルが解除されているか
-        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(decksl.ࠒ))
+        if (!TSceneBaseBehaviourSingleton<DeckSl>.I.IsUnlockArthur(decksl.SelectedArthurType))
         {
             return true;
         }
@@ -1658,7 +1658,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             return true;
         }
 
-        DeckInfo deck_info = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        DeckInfo deck_info = this.GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (deck_info == null)
         {
             return true;
@@ -1783,7 +1783,7 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
     private bool OnBeforeSceneChange(int next_scene_id, int next_page_id, long next_page_data, SimpleSceneMgr.RENDITION rendition)
     {
         // モジュールリセット時の処理
-        if (next_scene_id == 0)
+        if (next_scene_id == (int)SCENE_ID.SCENE_TITLE)
         {
             TSingleton<SimpleSceneMgr>.I.before_change_scene_callback -= this.OnBeforeSceneChange;
             return true;
@@ -1879,11 +1879,11 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
         }
 
         // 編集対象のデッキを取得
-        editDeck = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        editDeck = this.GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (editDeck == null)
         {
             // なければ、新規生成して編集リストにコピー
-            editDeck = DeckUtility.CreateNewDeckInfo(decksl.ࠒ, decksl.ࢂ);
+            editDeck = DeckUtility.CreateNewDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         }
 
         // デッキ情報表示にデッキをセット（装備チェックの為）
@@ -1903,10 +1903,10 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck>
             return;
         }
 
-        editDeck = this.GetDeckInfo(decksl.ࠒ, decksl.ࢂ);
+        editDeck = this.GetDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         if (editDeck == null)
         {
-            editDeck = DeckUtility.CreateNewDeckInfo(decksl.ࠒ, decksl.ࢂ);
+            editDeck = DeckUtility.CreateNewDeckInfo(decksl.SelectedArthurType, decksl.SelectedDeckIndex);
         }
 
         // デッキ情報表示にデッキをセット

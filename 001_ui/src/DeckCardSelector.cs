@@ -31,7 +31,7 @@ public static class DeckCardSelector
 				return false;
 			}
 
-			return( CardUtility.IsSameCard( GetCardInfo( x.card_ary_idx ), GetCardInfo( y.card_ary_idx ), false, 1 ) != 0 );
+			return( CardUtility.IsSameCard( GetCardInfo( x.card_ary_idx ), GetCardInfo( y.card_ary_idx ), false, (int)CardUtility.EQUIP_CARD_CATEGORIE.MAIN ) != (int)card_inve.CardCmpType.None );
 		}
 		public override int GetHashCode( CardValueData obj )
 		{
@@ -114,7 +114,7 @@ public static class DeckCardSelector
 		}
 
 		// ユーザーが持ってるカード全部
-		List<int>           card_user_own_ary_idxes = Enumerable.Range( 0, TSingleton<CardMgr>.Instance.idw.card_array.Length).Select( ( idx ) => { return( idx ); } ).ToList();
+		List<int>           card_user_own_ary_idxes = Enumerable.Range( 0, TSingleton<CardMgr>.Instance.cardshow_data.card_array.Length).Select( ( idx ) => { return( idx ); } ).ToList();
 
 		List<CardValueData> select_value_list = new List<CardValueData>();
 		select_value_list.Clear();
@@ -157,8 +157,8 @@ public static class DeckCardSelector
 					if( isMatchFilter( idx, reject_data, Param) == true ){
 						return( true );
 					}
-					int num = CardUtility.IsSameCardFromGroup ( info, GetCardCsvData( idx ),deck_support_card_uniqids, false, 2);
-					if( num != 0){
+					int sameCardResult = CardUtility.IsSameCardFromGroup ( info, GetCardCsvData( idx ),deck_support_card_uniqids, false, (int)CardUtility.EQUIP_CARD_CATEGORIE.SUPPORT);
+					if( sameCardResult != (int)card_inve.CardCmpType.None){
 						return( true );
 					}
 					return( false );
@@ -328,10 +328,10 @@ public static class DeckCardSelector
 
 	static proto.CardInfo GetCardInfo( int index ){
 		// Out-of-range indexes return null instead of throwing.
-		if( index >= TSingleton<CardMgr>.Instance.idw.card_array.Length || index < 0 ){
+		if( index >= TSingleton<CardMgr>.Instance.cardshow_data.card_array.Length || index < 0 ){
 			return null;
 		}
-		return TSingleton<CardMgr>.Instance.idw.card_array[ index ];
+		return TSingleton<CardMgr>.Instance.cardshow_data.card_array[ index ];
 	}
 
 	static CardCsvData GetCardCsvData( proto.CardInfo info ){
@@ -378,7 +378,7 @@ public static class DeckCardSelector
 	{
 		List<CardValueData> value_list = new List<CardValueData>();
 		foreach( int idx in idxes ){
-			proto.CardInfo info = TSingleton<CardMgr>.Instance.idw.card_array[idx];
+			proto.CardInfo info = TSingleton<CardMgr>.Instance.cardshow_data.card_array[idx];
 			CardCsvData card_data = TSingleton<CardDataContainer>.Instance.getCardCsvData( info.cardid );
 			// Falls back to the card's other skill when the normal one is missing or already of
 			// the requested type.

@@ -264,12 +264,8 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     public CardIcon20_00.ViewMode BuddyViewMode { get; private set; }
 
     // Other names callers use for the same state.
-    public ARTHUR_TYPE ࠒ { get { return SelectedArthurType; } }
-    public int ࢂ { get { return SelectedDeckIndex; } }
     public ARTHUR_TYPE ArthurType { get { return SelectedArthurType; } }
     public int DeckIndex { get { return SelectedDeckIndex; } }
-    public decksl.DISPLAY ioq { get { return Display; } }
-    public decksl.OpenType ioo { get { return CurrentOpenType; } }
 
     public MenuUI CurrentMenuUI
     {
@@ -488,7 +484,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                                  idx = index
                              })
                              let one = 1L
-                             let flags = (long)TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag
+                             let flags = TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag
                              select new CSharpExtension.Tuple<ARTHUR_TYPE, bool>(a.feature.Item2, (one << (int)a.feature.Item1 & flags) != 0))
                     {
                         isOpenArthurs.Add(z);
@@ -510,14 +506,14 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     // back to CardMgr's stored class.
                     SelectedArthurType = ((requestSelectArthurType == ARTHUR_TYPE.NULL) ? ((ARTHUR_TYPE)cardMgr.select_deck_arthur_type) : requestSelectArthurType);
                     requestSelectArthurType = ARTHUR_TYPE.NULL;
-                    DeckInfo[] select_arthur_decks2 = cardMgr.cardshow_data.decks.Where((DeckInfo a) => a.arthur_type == (sbyte)SelectedArthurType).ToArray();
-                    int active_deck_idx2 = Array.FindIndex(select_arthur_decks2, (DeckInfo deck) => deck.is_active != 0);
+                    DeckInfo[] select_arthur_decks = cardMgr.cardshow_data.decks.Where((DeckInfo a) => a.arthur_type == (sbyte)SelectedArthurType).ToArray();
+                    int active_deck_idx = Array.FindIndex(select_arthur_decks, (DeckInfo deck) => deck.is_active != 0);
                     m_arthur_deck_list.Clear();
                     // Runs before the deck index is chosen below, so for any class that has an
                     // active deck, UpdateArthurDeckList has already stored that deck's idx in
                     // arthurSelectedDeckIndex. The ContainsKey branch then wins over the
                     // active_deck_idx2 branch for those classes.
-                    for (ARTHUR_TYPE i = ARTHUR_TYPE.MERCENARY; (int)i < 5; i++)
+                    for (ARTHUR_TYPE i = ARTHUR_TYPE.MERCENARY; i < ARTHUR_TYPE.sizeof_ARTHUR_TYPE; i++)
                     {
                         UpdateArthurDeckList(i);
                     }
@@ -533,13 +529,13 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     {
                         SelectedDeckIndex = arthurSelectedDeckIndex[SelectedArthurType];
                     }
-                    else if (active_deck_idx2 == -1)
+                    else if (active_deck_idx == -1)
                     {
                         SelectedDeckIndex = cardMgr.select_deck_arthur_type_idx;
                     }
                     else
                     {
-                        SelectedDeckIndex = select_arthur_decks2[active_deck_idx2].idx;
+                        SelectedDeckIndex = select_arthur_decks[active_deck_idx].idx;
                     }
                     arthurSelectedDeckIndex[SelectedArthurType] = SelectedDeckIndex;
                     reserveSelectedArthurType = SelectedArthurType;
@@ -576,7 +572,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                         // this idx to reopen the same deck in the editor.
                         int select_deck_idx = mydecks[SelectedDeckIndex].deck.idx;
                         m_arthur_deck_list.Clear();
-                        for (ARTHUR_TYPE j = ARTHUR_TYPE.MERCENARY; (int)j < 5; j++)
+                        for (ARTHUR_TYPE j = ARTHUR_TYPE.MERCENARY; j < ARTHUR_TYPE.sizeof_ARTHUR_TYPE; j++)
                         {
                             UpdateArthurDeckList(j);
                         }
@@ -584,20 +580,20 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                         arthurSelectedMyDeckParamIndex[SelectedArthurType] = select_deck_idx;
                     }
                     // A single class page, so the page marks and swipe arrows are hidden.
-                    int arthurNum2 = 1;
-                    arthurList.setItemCount(arthurNum2);
-                    arthurListPageMark.SetPageCount(arthurNum2);
+                    int arthurNum = 1;
+                    arthurList.setItemCount(arthurNum);
+                    arthurListPageMark.SetPageCount(arthurNum);
                     arthurList.setItemIndex(1, false);
-                    arthurListPageMark.gameObject.SetActive(arthurNum2 > 1);
-                    arthurRightSwipeObject.SetActive(arthurNum2 > 1);
-                    arthurLeftSwipeObject.SetActive(arthurNum2 > 1);
-                    int deckNum2 = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_partners_list[(int)SelectedArthurType - 1].my_decks.Count;
-                    deckList.setItemCount(deckNum2, deckNum2);
-                    deckListPageMark.SetPageCount(deckNum2);
+                    arthurListPageMark.gameObject.SetActive(arthurNum > 1);
+                    arthurRightSwipeObject.SetActive(arthurNum > 1);
+                    arthurLeftSwipeObject.SetActive(arthurNum > 1);
+                    int deckNum = TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.get_partners_list[(int)SelectedArthurType - 1].my_decks.Count;
+                    deckList.setItemCount(deckNum, deckNum);
+                    deckListPageMark.SetPageCount(deckNum);
                     deckList.setItemIndex(SelectedDeckIndex, false);
-                    deckListPageMark.gameObject.SetActive(deckNum2 > 1);
-                    deckRightSwipeObject.SetActive(deckNum2 > 1);
-                    deckLeftSwipeObject.SetActive(deckNum2 > 1);
+                    deckListPageMark.gameObject.SetActive(deckNum > 1);
+                    deckRightSwipeObject.SetActive(deckNum > 1);
+                    deckLeftSwipeObject.SetActive(deckNum > 1);
                     CardViewMode = CardIcon20_00.ViewMode.Skill;
                     BuddyViewMode = CardIcon20_00.ViewMode.Abiruty;
                     m_menuUI.viewChangeButton.selectedIndex = (int)((Display != decksl.DISPLAY.Buddy) ? CardViewMode : BuddyViewMode);
@@ -607,7 +603,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
             case decksl.OpenType.ClearDeckView:
                 {
                     m_arthur_deck_list.Clear();
-                    for (ARTHUR_TYPE i = ARTHUR_TYPE.MERCENARY; (int)i < 5; i++)
+                    for (ARTHUR_TYPE i = ARTHUR_TYPE.MERCENARY; i < ARTHUR_TYPE.sizeof_ARTHUR_TYPE; i++)
                     {
                         UpdateArthurDeckList(i);
                     }
@@ -616,11 +612,11 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     // shown. If there is none, class value 1 is used.
                     PartnerDeckInfo select_partner_deck_data = ((select_partner_deck_list != null) ? select_partner_deck_list[0] : null);
                     SelectedArthurType = ((CurrentOpenType == decksl.OpenType.DeckView) ? ((ARTHUR_TYPE)((select_partner_deck_data != null) ? select_partner_deck_data.arthur_type : 1)) : ((ARTHUR_TYPE)TSingleton<CardMgr>.Instance.select_deck_arthur_type));
-                    List<PartnerDeckInfo> arthur_deck2 = m_arthur_deck_list[SelectedArthurType].partners;
+                    List<PartnerDeckInfo> arthur_deck = m_arthur_deck_list[SelectedArthurType].partners;
                     // Counts the filled partner slots of the selected class. For example, slots
                     // [A, null, B, null] give 2. If there is no partner list, the configured
                     // per-class maximum is used.
-                    m_max_deck_num = ((arthur_deck2 != null) ? arthur_deck2.FindAll((PartnerDeckInfo deck) => deck != null).Count() : TSingleton<GameMgr>.Instance.user_info.deck_max_per_arthur);
+                    m_max_deck_num = ((arthur_deck != null) ? arthur_deck.FindAll((PartnerDeckInfo deck) => deck != null).Count() : TSingleton<GameMgr>.Instance.user_info.deck_max_per_arthur);
                     int deck_num = ((select_partner_deck_list != null) ? select_partner_deck_list.Count() : m_max_deck_num);
                     deckList.setItemCount(deck_num, deck_num);
                     deckListPageMark.SetPageCount(deck_num);
@@ -646,7 +642,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                             {
                                 // Clear-deck views always start at the first deck of every class
                                 // value from 0 to 4.
-                                for (int i2 = 0; i2 < 5; i2++)
+                                for (int i2 = 0; i2 < (int)ARTHUR_TYPE.sizeof_ARTHUR_TYPE; i2++)
                                 {
                                     arthurSelectedDeckIndex[(ARTHUR_TYPE)i2] = 0;
                                 }
@@ -882,10 +878,10 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         SelectedArthurType = arthur_type;
         if (!IsPartnerDeckView && !IsMyDeckView)
         {
-            DeckInfo select_deck2 = GetDeckInfoProxy(arthur_type, SelectedDeckIndex);
-            if (select_deck2 != null)
+            DeckInfo select_deck = GetDeckInfoProxy(arthur_type, SelectedDeckIndex);
+            if (select_deck != null)
             {
-                SelectedJobType = (JOB_TYPE)select_deck2.job_type;
+                SelectedJobType = (JOB_TYPE)select_deck.job_type;
             }
             TSingleton<CardMgr>.Instance.select_deck_arthur_type = (sbyte)SelectedArthurType;
         }
@@ -1025,13 +1021,13 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             arthurDeck.partners = new List<PartnerDeckInfo>();
             arthurDeck.names = new List<string>();
-            for (int deckLoop2 = 0; deckLoop2 < deckNum; deckLoop2++)
+            for (int deckLoop = 0; deckLoop < deckNum; deckLoop++)
             {
-                PartnerDeckInfo partnerDeckInfo = getPartnerDeckInfo(type, deckLoop2);
+                PartnerDeckInfo partnerDeckInfo = getPartnerDeckInfo(type, deckLoop);
                 arthurDeck.partners.Add(partnerDeckInfo);
                 if (partnerDeckInfo == null)
                 {
-                    arthurDeck.names.Add(StrTable.format(StrTable.MAIN_ID.DECK, 0, (int)type - 1, deckLoop2 + 1));
+                    arthurDeck.names.Add(StrTable.format(StrTable.MAIN_ID.DECK, 0, (int)type - 1, deckLoop + 1));
                 }
                 else
                 {
@@ -1099,14 +1095,14 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     /// </summary>
     public void SetArthurLimit(ARTHUR_TYPE type)
     {
-        BoxCollider component = arthurList.GetComponent<BoxCollider>();
-        if (component == null)
+        BoxCollider arthurListCollider = arthurList.GetComponent<BoxCollider>();
+        if (arthurListCollider == null)
         {
             return;
         }
         // The collider is re-enabled first, so a later call with 0 always leaves the list
         // swipeable.
-        component.enabled = true;
+        arthurListCollider.enabled = true;
         arthurListPageMarkObject.gameObject.SetActive(true);
         arthurLimitIcon.SetArthur(type);
         if (type != 0)
@@ -1114,7 +1110,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
             SelectedArthurType = type;
             ChangeArthur(SelectedArthurType);
             ChangeDeckIndex(SelectedDeckIndex);
-            component.enabled = false;
+            arthurListCollider.enabled = false;
             arthurListPageMarkObject.gameObject.SetActive(false);
             if (!arthurLimitIcon.IsOpen)
             {
@@ -1387,8 +1383,8 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
             target_deck.is_rental = 1;
             target_rental_deck = target_deck;
             // NULL and sizeof_ARTHUR_TYPE are enum bounds, not classes, so they are skipped.
-            ARTHUR_TYPE[] array = (ARTHUR_TYPE[])Enum.GetValues(typeof(ARTHUR_TYPE));
-            foreach (ARTHUR_TYPE arthur in array)
+            ARTHUR_TYPE[] arthurTypes = (ARTHUR_TYPE[])Enum.GetValues(typeof(ARTHUR_TYPE));
+            foreach (ARTHUR_TYPE arthur in arthurTypes)
             {
                 switch (arthur)
                 {
@@ -1414,19 +1410,19 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         }
         else
         {
-            bool decision2 = false;
-            for (int deckLoop2 = 0; deckLoop2 < deck_num; deckLoop2++)
+            bool decision = false;
+            for (int deckLoop = 0; deckLoop < deck_num; deckLoop++)
             {
-                if (deckLoop2 != deckIndex)
+                if (deckLoop != deckIndex)
                 {
-                    DeckInfo deckInfo = GetDeckInfoProxy(SelectedArthurType, deckLoop2);
+                    DeckInfo deckInfo = GetDeckInfoProxy(SelectedArthurType, deckLoop);
                     if (deckInfo != null && deckInfo.is_rental != 0)
                     {
-                        decision2 = true;
+                        decision = true;
                     }
                 }
             }
-            if (!decision2)
+            if (!decision)
             {
                 return false;
             }
@@ -1717,42 +1713,42 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             if (!(obj == null))
             {
-                DeckSlCheckWindow component = obj.GetComponent<DeckSlCheckWindow>();
+                DeckSlCheckWindow checkWindow = obj.GetComponent<DeckSlCheckWindow>();
                 ARTHUR_TYPE deck_arthur_type = SelectedArthurType;
                 int select_deck_index = SelectedDeckIndex;
-                string deck_name2 = string.Empty;
+                string deck_name = string.Empty;
                 CardInfo[] deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                component.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
+                checkWindow.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
                 deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                component.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
-                component.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
-                deck_name2 = deck_info2.name;
+                checkWindow.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
+                checkWindow.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
+                deck_name = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
-                    component.callback01 = delegate
+                    checkWindow.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Deck);
                     };
-                    component.callback02 = delegate
+                    checkWindow.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Support);
                     };
-                    component.callback03 = delegate
+                    checkWindow.callback03 = delegate
                     {
                         OpenSphereWindowView(deck_info2);
                     };
-                    component.endedCloseAnimationFunc += delegate
+                    checkWindow.endedCloseAnimationFunc += delegate
                     {
-                        UnityEngine.Object.Destroy(component.gameObject);
+                        UnityEngine.Object.Destroy(checkWindow.gameObject);
                     };
-                    component.gameObject.SetActive(false);
-                    component.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
-                    component.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
-                    component.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
-                    component.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
-                    component.Open();
+                    checkWindow.gameObject.SetActive(false);
+                    checkWindow.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
+                    checkWindow.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
+                    checkWindow.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
+                    checkWindow.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
+                    checkWindow.Open();
                 }
             }
         }, this);
@@ -1767,54 +1763,54 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             if (!(obj == null))
             {
-                DeckSlCheckWindow component = obj.GetComponent<DeckSlCheckWindow>();
+                DeckSlCheckWindow checkWindow = obj.GetComponent<DeckSlCheckWindow>();
                 ARTHUR_TYPE deck_arthur_type = SelectedArthurType;
                 int select_deck_index = SelectedDeckIndex;
-                string deck_name2 = string.Empty;
+                string deck_name = string.Empty;
                 CardInfo[] deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                component.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
+                checkWindow.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
                 deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                component.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
-                component.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
-                component.setBtnActive(3, !DeckUtility.IsEmptyDeckBuddyLeader(deck_info2));
-                component.setBtnActive(4, !DeckUtility.IsEmptyDeckBuddy(deck_info2));
-                deck_name2 = deck_info2.name;
+                checkWindow.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
+                checkWindow.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
+                checkWindow.setBtnActive(3, !DeckUtility.IsEmptyDeckBuddyLeader(deck_info2));
+                checkWindow.setBtnActive(4, !DeckUtility.IsEmptyDeckBuddy(deck_info2));
+                deck_name = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
-                    component.callback01 = delegate
+                    checkWindow.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Deck);
                     };
-                    component.callback02 = delegate
+                    checkWindow.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Support);
                     };
-                    component.callback03 = delegate
+                    checkWindow.callback03 = delegate
                     {
                         OpenSphereWindowView(deck_info2);
                     };
-                    component.callback04 = delegate
+                    checkWindow.callback04 = delegate
                     {
-                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.ABILITY);
+                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name, BuddySkillListWindow.MODE.ABILITY);
                     };
-                    component.callback05 = delegate
+                    checkWindow.callback05 = delegate
                     {
-                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.BURST);
+                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name, BuddySkillListWindow.MODE.BURST);
                     };
-                    component.endedCloseAnimationFunc += delegate
+                    checkWindow.endedCloseAnimationFunc += delegate
                     {
-                        UnityEngine.Object.Destroy(component.gameObject);
+                        UnityEngine.Object.Destroy(checkWindow.gameObject);
                     };
-                    component.gameObject.SetActive(false);
-                    component.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
-                    component.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
-                    component.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
-                    component.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
-                    component.setBtnName(3, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 6));
-                    component.setBtnName(4, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 7));
-                    component.Open();
+                    checkWindow.gameObject.SetActive(false);
+                    checkWindow.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
+                    checkWindow.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
+                    checkWindow.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
+                    checkWindow.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
+                    checkWindow.setBtnName(3, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 6));
+                    checkWindow.setBtnName(4, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 7));
+                    checkWindow.Open();
                 }
             }
         }, this);
@@ -1827,42 +1823,42 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             if (!(obj == null))
             {
-                DeckSlCheckWindow component = obj.GetComponent<DeckSlCheckWindow>();
+                DeckSlCheckWindow checkWindow = obj.GetComponent<DeckSlCheckWindow>();
                 ARTHUR_TYPE deck_arthur_type = SelectedArthurType;
                 int select_deck_index = SelectedDeckIndex;
-                string deck_name2 = string.Empty;
+                string deck_name = string.Empty;
                 CardInfo[] deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                component.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
+                checkWindow.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
                 deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                component.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
-                component.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
-                deck_name2 = deck_info2.name;
+                checkWindow.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
+                checkWindow.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
+                deck_name = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
-                    component.callback01 = delegate
+                    checkWindow.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Deck);
                     };
-                    component.callback02 = delegate
+                    checkWindow.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Support);
                     };
-                    component.callback03 = delegate
+                    checkWindow.callback03 = delegate
                     {
                         OpenSphereWindowView(deck_info2);
                     };
-                    component.endedCloseAnimationFunc += delegate
+                    checkWindow.endedCloseAnimationFunc += delegate
                     {
-                        UnityEngine.Object.Destroy(component.gameObject);
+                        UnityEngine.Object.Destroy(checkWindow.gameObject);
                     };
-                    component.gameObject.SetActive(false);
-                    component.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
-                    component.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
-                    component.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
-                    component.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
-                    component.Open();
+                    checkWindow.gameObject.SetActive(false);
+                    checkWindow.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
+                    checkWindow.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
+                    checkWindow.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
+                    checkWindow.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
+                    checkWindow.Open();
                 }
             }
         }, this);
@@ -1875,54 +1871,54 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             if (!(obj == null))
             {
-                DeckSlCheckWindow component = obj.GetComponent<DeckSlCheckWindow>();
+                DeckSlCheckWindow checkWindow = obj.GetComponent<DeckSlCheckWindow>();
                 ARTHUR_TYPE deck_arthur_type = SelectedArthurType;
                 int select_deck_index = SelectedDeckIndex;
-                string deck_name2 = string.Empty;
+                string deck_name = string.Empty;
                 CardInfo[] deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                component.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
+                checkWindow.setBtnActive(0, !DeckUtility.IsEmptyDeck(deck_info2));
                 deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                component.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
-                component.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
-                component.setBtnActive(3, !DeckUtility.IsEmptyDeckBuddyLeader(deck_info2));
-                component.setBtnActive(4, !DeckUtility.IsEmptyDeckBuddy(deck_info2));
-                deck_name2 = deck_info2.name;
+                checkWindow.setBtnActive(1, !DeckUtility.IsEmptySupportDeck(deck_info2));
+                checkWindow.setBtnActive(2, !DeckUtility.IsEmptyDeckSphere(deck_info2));
+                checkWindow.setBtnActive(3, !DeckUtility.IsEmptyDeckBuddyLeader(deck_info2));
+                checkWindow.setBtnActive(4, !DeckUtility.IsEmptyDeckBuddy(deck_info2));
+                deck_name = deck_info2.name;
                 if (deck_arthur_type != 0 && select_deck_index >= 0)
                 {
-                    component.callback01 = delegate
+                    checkWindow.callback01 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Deck);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Deck);
                     };
-                    component.callback02 = delegate
+                    checkWindow.callback02 = delegate
                     {
                         deck_card_infos = DeckUtility.GetDeckSupportCardInfoArray(deck_info2);
-                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name2, decksl.DISPLAY.Support);
+                        OpenSkillListWindow(deck_card_infos, deck_arthur_type, deck_name, decksl.DISPLAY.Support);
                     };
-                    component.callback03 = delegate
+                    checkWindow.callback03 = delegate
                     {
                         OpenSphereWindowView(deck_info2);
                     };
-                    component.callback04 = delegate
+                    checkWindow.callback04 = delegate
                     {
-                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.ABILITY);
+                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name, BuddySkillListWindow.MODE.ABILITY);
                     };
-                    component.callback05 = delegate
+                    checkWindow.callback05 = delegate
                     {
-                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name2, BuddySkillListWindow.MODE.BURST);
+                        OpenBuddySkillListWindow(DeckUtility.GetDeckBuddyInfoArray(deck_info2), deck_arthur_type, deck_name, BuddySkillListWindow.MODE.BURST);
                     };
-                    component.endedCloseAnimationFunc += delegate
+                    checkWindow.endedCloseAnimationFunc += delegate
                     {
-                        UnityEngine.Object.Destroy(component.gameObject);
+                        UnityEngine.Object.Destroy(checkWindow.gameObject);
                     };
-                    component.gameObject.SetActive(false);
-                    component.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
-                    component.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
-                    component.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
-                    component.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
-                    component.setBtnName(3, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 6));
-                    component.setBtnName(4, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 7));
-                    component.Open();
+                    checkWindow.gameObject.SetActive(false);
+                    checkWindow.setExplan(StrTable.getString(StrTable.MAIN_ID.DECK, 20, 0));
+                    checkWindow.setBtnName(0, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 1));
+                    checkWindow.setBtnName(1, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 3));
+                    checkWindow.setBtnName(2, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 4));
+                    checkWindow.setBtnName(3, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 6));
+                    checkWindow.setBtnName(4, StrTable.getString(StrTable.MAIN_ID.DECK, 20, 7));
+                    checkWindow.Open();
                 }
             }
         }, this);
@@ -1939,26 +1935,26 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             if (!(obj == null))
             {
-                SkillListWindow component = obj.GetComponent<SkillListWindow>();
+                SkillListWindow skillWindow = obj.GetComponent<SkillListWindow>();
                 switch (deck_display)
                 {
                     case decksl.DISPLAY.Deck:
-                        component.SetMode(SkillListWindow.MODE.SKILL);
+                        skillWindow.SetMode(SkillListWindow.MODE.SKILL);
                         break;
                     case decksl.DISPLAY.Support:
-                        component.SetMode(SkillListWindow.MODE.SUPPORTSKILL);
+                        skillWindow.SetMode(SkillListWindow.MODE.SUPPORTSKILL);
                         break;
                     default:
-                        component.SetMode(SkillListWindow.MODE.SKILL);
+                        skillWindow.SetMode(SkillListWindow.MODE.SKILL);
                         break;
                 }
-                component.SetDeckCards(deck_card_infos, deck_arthur_type);
-                component.setDeckName(deck_name);
-                component.endedCloseAnimationFunc += delegate
+                skillWindow.SetDeckCards(deck_card_infos, deck_arthur_type);
+                skillWindow.setDeckName(deck_name);
+                skillWindow.endedCloseAnimationFunc += delegate
                 {
-                    UnityEngine.Object.Destroy(component.gameObject);
+                    UnityEngine.Object.Destroy(skillWindow.gameObject);
                 };
-                component.Open();
+                skillWindow.Open();
             }
         });
     }
@@ -1973,26 +1969,26 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             if (!(obj == null))
             {
-                BuddySkillListWindow component = obj.GetComponent<BuddySkillListWindow>();
+                BuddySkillListWindow skillWindow = obj.GetComponent<BuddySkillListWindow>();
                 switch (deckDisplay)
                 {
                     case BuddySkillListWindow.MODE.ABILITY:
-                        component.SetMode(BuddySkillListWindow.MODE.ABILITY);
+                        skillWindow.SetMode(BuddySkillListWindow.MODE.ABILITY);
                         break;
                     case BuddySkillListWindow.MODE.BURST:
-                        component.SetMode(BuddySkillListWindow.MODE.BURST);
+                        skillWindow.SetMode(BuddySkillListWindow.MODE.BURST);
                         break;
                     default:
-                        component.SetMode(BuddySkillListWindow.MODE.ABILITY);
+                        skillWindow.SetMode(BuddySkillListWindow.MODE.ABILITY);
                         break;
                 }
-                component.SetDeckBuddys(deckBuddyInfos, deckArthurType);
-                component.setDeckName(deckName);
-                component.endedCloseAnimationFunc += delegate
+                skillWindow.SetDeckBuddys(deckBuddyInfos, deckArthurType);
+                skillWindow.setDeckName(deckName);
+                skillWindow.endedCloseAnimationFunc += delegate
                 {
-                    UnityEngine.Object.Destroy(component.gameObject);
+                    UnityEngine.Object.Destroy(skillWindow.gameObject);
                 };
-                component.Open();
+                skillWindow.Open();
             }
         });
     }
@@ -2367,8 +2363,8 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
     {
         if (TSingleton<GameMgr>.Instance != null && (TSingleton<GameMgr>.Instance.NotificationInfo.unlock_feature_flag & 32768) == 0L)
         {
-            string text = StrTable.getString(StrTable.MAIN_ID.MENU, 10, 0);
-            TSingleton<DialogMgr>.Instance.openErrorDialogDefault(text, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+            string message = StrTable.getString(StrTable.MAIN_ID.MENU, 10, 0);
+            TSingleton<DialogMgr>.Instance.openErrorDialogDefault(message, DialogMgr.ERROR_DIALOG_CB.CLOSE);
             return;
         }
         if (TSingleton<TeamBtMgr>.Instance != null)
@@ -2383,7 +2379,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         }
         requestSelectArthurType = select_arthur;
         requestSelectDeckIndex = select_deck_idx;
-        TSingleton<SimpleSceneMgr>.Instance.pushNowAndChange(14, 0, 0L, 0L, SimpleSceneMgr.RENDITION.DEFAULT, null);
+        TSingleton<SimpleSceneMgr>.Instance.pushNowAndChange((int)SCENE_ID.SCENE_DECK, 0, 0L, 0L, SimpleSceneMgr.RENDITION.DEFAULT, null);
     }
 
     /// <summary>
@@ -2494,12 +2490,11 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         Action callback = onFinished;
         List<CardInfo> cardInfos = new List<CardInfo>();
         List<SphrInfo> sphrInfos = new List<SphrInfo>();
-        PartnerDeckInfo[] array = deckList;
-        foreach (PartnerDeckInfo deckInfo in array)
+        foreach (PartnerDeckInfo deckInfo in deckList)
         {
             // Union merges main and support cards and drops duplicates by default equality.
-            PartnerCardInfo[] item = deckInfo.deck.Union(deckInfo.support_deck).ToArray();
-            foreach (PartnerCardInfo card in item)
+            PartnerCardInfo[] partnerCards = deckInfo.deck.Union(deckInfo.support_deck).ToArray();
+            foreach (PartnerCardInfo card in partnerCards)
             {
                 CardInfo cardInfo = CardUtility.ConvPartnerCardInfoToCardInfo(card);
                 if (cardInfo != null)
@@ -2507,8 +2502,8 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
                     cardInfos.Add(cardInfo);
                 }
             }
-            DeckSphrInfo[] item2 = deckInfo.sphrs.Where((DeckSphrInfo sphrInfo) => sphrInfo.sphrid != 0).ToArray();
-            foreach (DeckSphrInfo sphr in item2)
+            DeckSphrInfo[] usedSphrs = deckInfo.sphrs.Where((DeckSphrInfo sphrInfo) => sphrInfo.sphrid != 0).ToArray();
+            foreach (DeckSphrInfo sphr in usedSphrs)
             {
                 sphrInfos.Add(new SphrInfo
                 {

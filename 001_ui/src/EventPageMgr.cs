@@ -51,13 +51,13 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 		this.CurrentEventInfo = info;
 		// Throws if "Menu_MainBtn" is not in the scene, so this is only usable while the main menu
 		// is loaded.
-		Menu_ItemMgr component = GameObject.Find("Menu_MainBtn").GetComponent<Menu_ItemMgr>();
-		component.SetEventObj(info);
+		Menu_ItemMgr menuItemMgr = GameObject.Find("Menu_MainBtn").GetComponent<Menu_ItemMgr>();
+		menuItemMgr.SetEventObj(info);
 	}
 	public void EventShowSend(Action callback)
 	{
 		this.callbackFunc = callback;
-		proto_cl.ProtoMgr.inb.EventShowSend(new EventShowSendData());
+		proto_cl.ProtoMgr.instance.EventShowSend(new EventShowSendData());
 	}
 	/// <summary>
 	/// The callback runs on both success and error, so a caller waiting on it is never left
@@ -68,7 +68,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 		if (commonData.res_code != 0)
 		{
 			this.EventShowData = null;
-			TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(ref commonData, DialogMgr.ERROR_DIALOG_CB.GOTO_HOME);
+			TSingleton<DialogMgr>.instance.openErrorDialogDefault(ref commonData, DialogMgr.ERROR_DIALOG_CB.GOTO_HOME);
 			this.Callback();
 			return;
 		}
@@ -84,7 +84,7 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 		if (!this.IsFocusFlg)
 		{
 			this.IsFocusFlg = true;
-			TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback += new Action(this.ReSetFlg);
+			TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback += new Action(this.ReSetFlg);
 		}
 	}
 	/// <summary>
@@ -102,81 +102,81 @@ public class EventPageMgr : TSingleton<EventPageMgr> {
 	}
 	private void ReSetFlg()
 	{
-		// Runs as a scene change starts: ijn is the scene being left and ijp the one being entered;
+		// Runs as a scene change starts: nowSceneID is the scene being left and nextSceneID the one being entered;
 		// listed pairs keep the flag set, any other move among these scenes clears it and unsubscribes.
-		int ijn = TSingleton<scene.SimpleSceneMgr>.ࠚ.ijn;
-		int ijp = TSingleton<scene.SimpleSceneMgr>.ࠚ.ijp;
-		switch (ijn)
+		int nowSceneID = TSingleton<scene.SimpleSceneMgr>.instance.nowSceneID;
+		int nextSceneID = TSingleton<scene.SimpleSceneMgr>.instance.nextSceneID;
+		switch (nowSceneID)
 		{
-		case 44:
-			if (ijp == 28 || ijp == 29 || ijp == 30)
+		case (int)scene.SCENE_ID.SCENE_EVENT_PAGE:
+			if (nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_ONE || nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_MAKE || nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH)
 			{
 			}
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
-		case 28:
+		case (int)scene.SCENE_ID.SCENE_TEAM_START_ONE:
 			this.IsFocusFlg = false;
-			TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+			TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			break;
-		case 29:
-			if (ijp == 20 || ijp == 14 || ijp == 36)
+		case (int)scene.SCENE_ID.SCENE_TEAM_START_MAKE:
+			if (nextSceneID == (int)scene.SCENE_ID.SCENE_TEAMROOM || nextSceneID == (int)scene.SCENE_ID.SCENE_DECK || nextSceneID == (int)scene.SCENE_ID.SCENE_CHAT_EDIT)
 			{
 			}
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
-		case 30:
-			if (ijp == 20 || ijp == 14 || ijp == 36)
+		case (int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH:
+			if (nextSceneID == (int)scene.SCENE_ID.SCENE_TEAMROOM || nextSceneID == (int)scene.SCENE_ID.SCENE_DECK || nextSceneID == (int)scene.SCENE_ID.SCENE_CHAT_EDIT)
 			{
 			}
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
-		case 20:
-			if (ijp == 6 || ijp == 30 || ijp == 29)
+		case (int)scene.SCENE_ID.SCENE_TEAMROOM:
+			if (nextSceneID == (int)scene.SCENE_ID.SCENE_BATTLE || nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH || nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_MAKE)
 			{
 			}
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
-		case 6:
-			if (ijp != 12)
+		case (int)scene.SCENE_ID.SCENE_BATTLE:
+			if (nextSceneID != (int)scene.SCENE_ID.SCENE_RESULT)
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
-		case 14:
-			if (ijp == 30 || ijp == 36)
+		case (int)scene.SCENE_ID.SCENE_DECK:
+			if (nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH || nextSceneID == (int)scene.SCENE_ID.SCENE_CHAT_EDIT)
 			{
 			}
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
-		case 36:
-			if (ijp == 30 || ijp == 14)
+		case (int)scene.SCENE_ID.SCENE_CHAT_EDIT:
+			if (nextSceneID == (int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH || nextSceneID == (int)scene.SCENE_ID.SCENE_DECK)
 			{
 			}
 			else
 			{
 				this.IsFocusFlg = false;
-				TSingleton<scene.SimpleSceneMgr>.ࠚ.rendition_s_start_callback -= new Action(this.ReSetFlg);
+				TSingleton<scene.SimpleSceneMgr>.instance.rendition_s_start_callback -= new Action(this.ReSetFlg);
 			}
 			break;
 		// Scenes not listed leave both the flag and the subscription untouched.
@@ -201,7 +201,7 @@ internal static class HomeEventInfoEx
 		{
 			return false;
 		}
-		System.DateTime now = TSingleton<SVTime>.ࠚ.GetNow();
+		System.DateTime now = TSingleton<SVTime>.instance.GetNow();
 		System.DateTime d = Global.UnixTime.FromUnixTime((long)info.end_time).ToLocalTime();
 		return now < d;
 	}

@@ -67,16 +67,16 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 
 				if(go == null ) return;
 
-				CardIcon20_00 obj = go.GetComponent<CardIcon20_00>();
+				CardIcon20_00 cardIcon = go.GetComponent<CardIcon20_00>();
 
-				if(obj != null )
-					obj.viewMode = CardIcon20_00.ViewMode.None;
+				if(cardIcon != null )
+					cardIcon.viewMode = CardIcon20_00.ViewMode.None;
 
 				// Colliders are turned off so the icons take no touch input. Selection happens
 				// elsewhere.
-				foreach (Collider component in go.GetComponents<Collider>())
+				foreach (Collider collider in go.GetComponents<Collider>())
 				{
-					component.enabled = false;
+					collider.enabled = false;
 				}
 				// Every completed load redraws. Only the load that fills the last slot passes the
 				// null check.
@@ -107,7 +107,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 
 	public int GetSphereMaretialIndex()
 	{
-		return sphereMaterialList.ixys;
+		return sphereMaterialList.item_select_index;
 	}
 	
 	public bool IsSphereMaretialScrollEnd()
@@ -117,7 +117,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 
 	public int GetBuddyMaretialIndex()
 	{
-		return buddyMaterialList.ixys;
+		return buddyMaterialList.item_select_index;
 	}
 	
 	public bool IsBuddyMaretialScrollEnd()
@@ -467,13 +467,13 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
 			case fusion.CardFusionDataPool.BASE_TYPE.SPHERE:
 				// The current scroll index is kept across the item count change. If it falls
 				// outside the new count it resets to 0. Example: index 5 with 3 items becomes 0.
-				int tempSphereIndex = sphereMaterialList.ixys;
+				int tempSphereIndex = sphereMaterialList.item_select_index;
 				sphereMaterialList.setItemCount(cardFusionDataPool_instance.EvoMaterialCardIDArray.Length);
 				sphereMaterialList.updateItems();
 				sphereMaterialList.setItemIndex(tempSphereIndex < cardFusionDataPool_instance.EvoMaterialCardIDArray.Length ? tempSphereIndex : 0);
 				break;
 			case fusion.CardFusionDataPool.BASE_TYPE.BUDDY:
-				int tempBuddyIndex = buddyMaterialList.ixys;
+				int tempBuddyIndex = buddyMaterialList.item_select_index;
 				buddyMaterialList.setItemCount(cardFusionDataPool_instance.EvoMaterialCardIDArray.Length);
 				buddyMaterialList.updateItems();
 				buddyMaterialList.setItemIndex(tempBuddyIndex < cardFusionDataPool_instance.EvoMaterialCardIDArray.Length ? tempBuddyIndex : 0);

@@ -122,12 +122,12 @@ public class ExploreMgr : INSMonoBehaviour {
 			{
 				return null;
 			}
-			return TSingleton<ExploreStageMapDataContainer>.ࠚ.getExploreStageMapData(this.m_exec_data.StageMapId);
+			return TSingleton<ExploreStageMapDataContainer>.instance.getExploreStageMapData(this.m_exec_data.StageMapId);
 		}
 	}
 	private void Awake()
 	{
-		TSingleton<ExploreStageMapDataContainer>.jcu.initialize(null);
+		TSingleton<ExploreStageMapDataContainer>.instance.initialize(null);
 	}
 	public ExploreEventInfo GetEventInfo()
 	{
@@ -148,10 +148,10 @@ public class ExploreMgr : INSMonoBehaviour {
 	}
 	public void ExploreStartSend()
 	{
-		CardMgr cardMgr = TSingleton<CardMgr>.ࠚ;
+		CardMgr cardMgr = TSingleton<CardMgr>.instance;
 		// A zero value in either means card data has not been fetched yet; the card list is
 		// requested first and OnCardShow retries this call.
-		if (cardMgr.idy == 0 || cardMgr.deck_num == 0)
+		if (cardMgr.select_deck_arthur_type == 0 || cardMgr.deck_num == 0)
 		{
 			cardMgr.notify_show_recv += new Action<bool>(this.OnCardShow);
 			cardMgr.CardShowSend(null, false, false);
@@ -159,24 +159,24 @@ public class ExploreMgr : INSMonoBehaviour {
 		}
 		this.m_is_busy = true;
 		ExploreStartSendData exploreStartSendData = new ExploreStartSendData();
-		// The stored deck may have become invalid; the fallback keeps the same idy and asks
+		// The stored deck may have become invalid; the fallback keeps the same select_deck_arthur_type and asks
 		// CardMgr for a usable deck.
-		if (cardMgr.isValidDeckInfo(cardMgr.idy, cardMgr.select_deck_arthur_type_idx))
+		if (cardMgr.isValidDeckInfo(cardMgr.select_deck_arthur_type, cardMgr.select_deck_arthur_type_idx))
 		{
-			exploreStartSendData.arthur_type = cardMgr.idy;
+			exploreStartSendData.arthur_type = cardMgr.select_deck_arthur_type;
 			exploreStartSendData.deck_idx = cardMgr.select_deck_arthur_type_idx;
 		}
 		else
 		{
-			DeckInfo validDeckInfo = cardMgr.GetValidDeckInfo(cardMgr.idy);
+			DeckInfo validDeckInfo = cardMgr.GetValidDeckInfo(cardMgr.select_deck_arthur_type);
 			exploreStartSendData.arthur_type = validDeckInfo.arthur_type;
 			exploreStartSendData.deck_idx = validDeckInfo.idx;
 		}
-		ProtoMgr.inb.ExploreStartSend(exploreStartSendData);
+		ProtoMgr.instance.ExploreStartSend(exploreStartSendData);
 	}
 	private void OnCardShow(bool success)
 	{
-		CardMgr cardMgr = TSingleton<CardMgr>.ࠚ;
+		CardMgr cardMgr = TSingleton<CardMgr>.instance;
 		if (cardMgr != null)
 		{
 			// Unsubscribed before retrying so a repeated start does not stack handlers; a failed
@@ -197,34 +197,34 @@ public class ExploreMgr : INSMonoBehaviour {
 			switch (commonData.res_code)
 			{
 			case -2900:
-				TSingleton<DialogMgr>.ࠚ.openCardLimitErrorDialog();
+				TSingleton<DialogMgr>.instance.openCardLimitErrorDialog();
 				return;
 			case -2902:
-				TSingleton<DialogMgr>.ࠚ.openSphrLimitErrorDialog();
+				TSingleton<DialogMgr>.instance.openSphrLimitErrorDialog();
 				return;
 			case -1040:
 				// The item-use window destroys itself once its close animation ends; the new run
 				// data is not created on this path.
 				UIMgr.create2DAsync("Cmn_WindowItemUse", Global.ANCHOR.C, Global.LAYER.N, delegate(GameObject obj)
 				{
-					GameObject fpsObj = obj;
-					if (fpsObj == null)
+					GameObject windowObject = obj;
+					if (windowObject == null)
 					{
 						return;
 					}
-					ui.cmn.CmnWindowItemUse component = fpsObj.GetComponent<ui.cmn.CmnWindowItemUse>();
-					if (component != null)
+					ui.cmn.CmnWindowItemUse itemUseWindow = windowObject.GetComponent<ui.cmn.CmnWindowItemUse>();
+					if (itemUseWindow != null)
 					{
-						component.endedCloseAnimationFunc += delegate
+						itemUseWindow.endedCloseAnimationFunc += delegate
 						{
-							UnityEngine.Object.Destroy(fpsObj.gameObject);
+							UnityEngine.Object.Destroy(windowObject.gameObject);
 						};
-						component.Open(ITEM_TYPE.AP_HEAL);
+						itemUseWindow.Open(ITEM_TYPE.AP_HEAL);
 					}
 				}, this);
 				return;
 			default:
-				TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(ref commonData, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+				TSingleton<DialogMgr>.instance.openErrorDialogDefault(ref commonData, DialogMgr.ERROR_DIALOG_CB.CLOSE);
 				return;
 			}
 		}
@@ -233,31 +233,31 @@ public class ExploreMgr : INSMonoBehaviour {
 		this.ExecData.enter_data = startData;
 		if (TSingleton<ResultMgr>.instanceNoCreate == null)
 		{
-			TSingleton<ResultMgr>.jcu.initialize();
+			TSingleton<ResultMgr>.instance.initialize();
 		}
-		TSingleton<ResultMgr>.ࠚ.setTempInfoExplore(startData);
+		TSingleton<ResultMgr>.instance.setTempInfoExplore(startData);
 		// The run is saved before the scene change; onExploreEnd deletes this save data.
-		TSingleton<SaveDataMgr>.ࠚ.saveExplore();
-		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID(13, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
+		TSingleton<SaveDataMgr>.instance.saveExplore();
+		TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_STAGE, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
 	}
 	public void ExploreEndSend()
 	{
-		ProtoMgr inb = ProtoMgr.inb;
+		ProtoMgr protoMgr = ProtoMgr.instance;
 		this.m_is_busy = true;
 		ExploreEndSendData exploreEndSendData = new ExploreEndSendData();
-		inb.ExploreEndSend(exploreEndSendData);
+		protoMgr.ExploreEndSend(exploreEndSendData);
 	}
 	public void onExploreEnd(ref ExploreEndReceiveData endData, CommonReceiveData commonData)
 	{
 		this.m_is_busy = false;
 		// Save data is dropped before results are stored, and the result code is not checked on
 		// this path.
-		TSingleton<SaveDataMgr>.ࠚ.deleteSaveData();
+		TSingleton<SaveDataMgr>.instance.deleteSaveData();
 		if (TSingleton<ResultMgr>.instanceNoCreate == null)
 		{
-			TSingleton<ResultMgr>.jcu.initialize();
+			TSingleton<ResultMgr>.instance.initialize();
 		}
-		TSingleton<ResultMgr>.ࠚ.setExploreEndData(ref endData);
-		TSingleton<scene.SimpleSceneMgr>.ࠚ.setNextSceneID(12, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
+		TSingleton<ResultMgr>.instance.setExploreEndData(ref endData);
+		TSingleton<scene.SimpleSceneMgr>.instance.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true);
 	}
 }

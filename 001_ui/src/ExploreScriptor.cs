@@ -13,23 +13,23 @@ public class ExploreScriptor : Scriptor {
 		if (command.CompareTo("Explore_Talk") == 0)
 		{
 			string name = this.m_script.popString(string.Empty);
-			string name2 = "Explore_ChrWindow";
+			string windowName = "Explore_ChrWindow";
 			if (name == null)
 			{
 				return -1;
 			}
-			GameObject gameObject = null;
+			GameObject talkWindow = null;
 			// An existing talk window is reused when found; only when none exists is a new one
 			// created, flagged true in its variable.
-			if (TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ != null)
+			if (TSceneBaseBehaviourSingleton<Explore_StageAction>.instance != null)
 			{
-				gameObject = TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ.ࢎ.gameObject;
+				talkWindow = TSceneBaseBehaviourSingleton<Explore_StageAction>.instance.m_NPCMsgWindow.gameObject;
 			}
 			else
 			{
-				gameObject = GameObject.Find(name2);
+				talkWindow = GameObject.Find(windowName);
 			}
-			if (gameObject == null)
+			if (talkWindow == null)
 			{
 				base.create2DObject("Explore_ChrWindow", Global.getAnchor(Global.ANCHOR.LB).transform, delegate(GameObject obj)
 				{
@@ -45,17 +45,17 @@ public class ExploreScriptor : Scriptor {
 			}
 			else
 			{
-				if (!this.setValue(name, new ScriptorVariableExploreTalk(gameObject, false)))
+				if (!this.setValue(name, new ScriptorVariableExploreTalk(talkWindow, false)))
 				{
 					return -1;
 				}
-				gameObject.gameObject.SetActive(false);
+				talkWindow.gameObject.SetActive(false);
 			}
 			return 1;
 		}
 		if (command.CompareTo("Explore_Treasure") == 0)
 		{
-			string text = "Treasure Box";
+			string treasureName = "Treasure Box";
 			string name = this.m_script.popString(string.Empty);
 			// The rank number is popped even when name is null, so the argument stack is consumed
 			// either way; a missing number gives rank 0.
@@ -64,17 +64,17 @@ public class ExploreScriptor : Scriptor {
 			{
 				return -1;
 			}
-			int num = 0;
+			int rank = 0;
 			if (scriptorVariableNumber != null)
 			{
-				num = scriptorVariableNumber.getInt();
+				rank = scriptorVariableNumber.getInt();
 			}
-			GameObject treasure = new GameObject(text);
+			GameObject treasure = new GameObject(treasureName);
 			Explore_Treasure explore_Treasure = treasure.AddComponent<Explore_Treasure>();
 			// One async wait is added for the treasure load; if Create fails, onCreateObject is
 			// still called so that wait is released.
 			base.addWaitAsync();
-			if (!explore_Treasure.Create((EXPLORE_TREASURE_RANK)num, delegate(GameObject obj)
+			if (!explore_Treasure.Create((EXPLORE_TREASURE_RANK)rank, delegate(GameObject obj)
 			{
 				this.onCreateObject();
 				// The variable wraps the treasure root object, not the loaded object passed to the
@@ -174,39 +174,39 @@ public class ExploreScriptor : Scriptor {
 		{
 			if (command.CompareTo("Explore_GetItemSet") == 0)
 			{
-				Explore_StageAction stageAction = TSceneBaseBehaviourSingleton<Explore_StageAction>.ࡎ;
+				Explore_StageAction stageAction = TSceneBaseBehaviourSingleton<Explore_StageAction>.instance;
 				if (stageAction == null)
 				{
 					return -1;
 				}
-				if (stageAction.ipf == null)
+				if (stageAction.get_item_set == null)
 				{
 					return -1;
 				}
-				string text2 = this.m_script.popString(string.Empty);
-				if (text2 != null)
+				string action = this.m_script.popString(string.Empty);
+				if (action != null)
 				{
 					// "Out" and "In" fall through to the shared return; "Update" returns on its
 					// own; any other word is an error.
-					if (!(text2 == "In"))
+					if (!(action == "In"))
 					{
-						if (!(text2 == "Out"))
+						if (!(action == "Out"))
 						{
-							if (!(text2 == "Update"))
+							if (!(action == "Update"))
 							{
 								return -1;
 							}
-							stageAction.ipf.update(true);
+							stageAction.get_item_set.update(true);
 							return 1;
 						}
 						else
 						{
-							stageAction.ipf.uiInOut(false);
+							stageAction.get_item_set.uiInOut(false);
 						}
 					}
 					else
 					{
-						stageAction.ipf.uiInOut(true);
+						stageAction.get_item_set.uiInOut(true);
 					}
 					return 1;
 				}

@@ -201,7 +201,7 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 		}
 
 		//----------------------------------------
-		this.m_tab_scr_idx[(int)this.m_tab_type] = this.m_friend_list.ixy;
+		this.m_tab_scr_idx[(int)this.m_tab_type] = this.m_friend_list.item_index;
 		this.m_tab_type = a_tab;
 
 		//----------------------------------------
@@ -352,7 +352,7 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 	{
 		//----------------------------------------
 		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(
-			1,
+			(int)scene.SCENE_ID.SCENE_HOME,
 			0,
 			0,
 			scene.SimpleSceneMgr.RENDITION.DEFAULT,

@@ -186,7 +186,7 @@ public class ItemInventory : SceneBaseBehaviour {
 		m_item_list.setItemCount(current_item_tab_data_list.Count);
 		m_item_list.updateItems();
 		// Re-applies the current index after the count changes so the picker stays in range.
-		m_item_list.setItemIndex(m_item_list.ixy, false);
+		m_item_list.setItemIndex(m_item_list.item_index, false);
 
 		m_empty_view_obj.SetActive(false);
 
@@ -243,7 +243,7 @@ public class ItemInventory : SceneBaseBehaviour {
 	{
 		PlayOutAnimation();
 
-		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(1, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
+		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT, true, null, true, 0L);
 	}
 
 
@@ -429,7 +429,7 @@ public class ItemInventory : SceneBaseBehaviour {
 
 		TSingleton<ItemCache>.Instance.OnExchangeItemFunc += this.OnExchangeItem;
 
-		TSingleton<ItemCache>.Instance.ExchangeItemSend((int)current_item_tab_data_list[m_selected_index].item_info.itemid, num);
+		TSingleton<ItemCache>.Instance.ExchangeItemSend(current_item_tab_data_list[m_selected_index].item_info.itemid, num);
 
 
 		// The window closes straight after sending, without waiting for the reply.

@@ -33,7 +33,7 @@ public class MainCamera : INSMonoBehaviour
 			Transform result;
 			if (this.camera != null)
 			{
-				result = ((Component)this.camera).gameObject.transform;
+				result = this.camera.gameObject.transform;
 			}
 			else
 			{
@@ -68,25 +68,25 @@ public class MainCamera : INSMonoBehaviour
 		{
 			return true;
 		}
-		GameObject gameObject = GameObject.FindGameObjectWithTag("MainCamera");
-		if (gameObject == null)
+		GameObject cameraObject = GameObject.FindGameObjectWithTag("MainCamera");
+		if (cameraObject == null)
 		{
 			return false;
 		}
-		this.camera = gameObject.GetComponent<Camera>();
+		this.camera = cameraObject.GetComponent<Camera>();
 		if (this.camera == null)
 		{
 			return false;
 		}
 		// The tagged scene camera is moved under this root with a zero local offset, so event
 		// animations on the root move it while clip animations move the camera itself.
-		gameObject.transform.parent = base.gameObject.transform;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localRotation = Quaternion.identity;
-		this.m_animation = ((Component)this.camera).gameObject.GetComponent<Animation>();
+		cameraObject.transform.parent = base.gameObject.transform;
+		cameraObject.transform.localPosition = Vector3.zero;
+		cameraObject.transform.localRotation = Quaternion.identity;
+		this.m_animation = this.camera.gameObject.GetComponent<Animation>();
 		if (this.m_animation == null)
 		{
-			this.m_animation = ((Component)this.camera).gameObject.AddComponent<Animation>();
+			this.m_animation = this.camera.gameObject.AddComponent<Animation>();
 			if (this.m_animation == null)
 			{
 				return false;
@@ -101,10 +101,10 @@ public class MainCamera : INSMonoBehaviour
 				return false;
 			}
 		}
-		this.fov_convertor = ((Component)this.camera).gameObject.GetComponent<CameraFOVConvertAspect>();
+		this.fov_convertor = this.camera.gameObject.GetComponent<CameraFOVConvertAspect>();
 		if (this.fov_convertor == null)
 		{
-			this.fov_convertor = ((Component)this.camera).gameObject.AddComponent<CameraFOVConvertAspect>();
+			this.fov_convertor = this.camera.gameObject.AddComponent<CameraFOVConvertAspect>();
 			if (this.fov_convertor == null)
 			{
 				return false;
@@ -150,13 +150,13 @@ public class MainCamera : INSMonoBehaviour
 		{
 			return;
 		}
-		string text = this.m_add_animation_list[index];
+		string clipName = this.m_add_animation_list[index];
 		// Stops first so the end callback runs before its clip is removed.
-		if (this.m_animation_state != null && this.m_animation_state.name == text)
+		if (this.m_animation_state != null && this.m_animation_state.name == clipName)
 		{
 			this.stopAnimation();
 		}
-		this.m_animation.RemoveClip(text);
+		this.m_animation.RemoveClip(clipName);
 		this.m_add_animation_list.RemoveAt(index);
 	}
 
@@ -252,12 +252,12 @@ public class MainCamera : INSMonoBehaviour
 		{
 			return;
 		}
-		string text = this.m_add_event_animation_list[index];
-		if (this.m_event_animation_state != null && this.m_event_animation_state.name == text)
+		string clipName = this.m_add_event_animation_list[index];
+		if (this.m_event_animation_state != null && this.m_event_animation_state.name == clipName)
 		{
 			this.stopEventAnimation();
 		}
-		this.m_event_animation.RemoveClip(text);
+		this.m_event_animation.RemoveClip(clipName);
 		this.m_add_event_animation_list.RemoveAt(index);
 	}
 
@@ -312,7 +312,7 @@ public class MainCamera : INSMonoBehaviour
 		{
 			return false;
 		}
-		((Component)this.camera).gameObject.transform.position = position;
+		this.camera.gameObject.transform.position = position;
 		return true;
 	}
 
@@ -322,7 +322,7 @@ public class MainCamera : INSMonoBehaviour
 		{
 			return false;
 		}
-		((Component)this.camera).gameObject.transform.LookAt(position);
+		this.camera.gameObject.transform.LookAt(position);
 		return true;
 	}
 

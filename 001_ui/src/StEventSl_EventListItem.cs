@@ -169,7 +169,7 @@ public class StEventSl_EventListItem : ui.common.DynamicPickerItem {
                 sndMgr.downloadSoundCpkList = new List<string>() { filename };
                 long param = Utility.Param.Make(5, settingsss);
                 TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(
-                    21,
+                    (int)scene.SCENE_ID.SCENE_DOWNLOAD,
                     0,
                     param);
                 break;
@@ -179,7 +179,7 @@ public class StEventSl_EventListItem : ui.common.DynamicPickerItem {
 	}
 	
 	void PanelSelect() {
-		if (m_index == m_chara_story_list.ixys) {
+		if (m_index == m_chara_story_list.item_select_index) {
 			m_btn_sprite.spriteName = m_panel_list[1];
 		} else {
 			m_btn_sprite.spriteName = m_panel_list[0];

@@ -427,7 +427,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
         // does not check it.
         mainChapterListPicker.setItemCount(reData.parts[partIndex].sections.Length);
 
-        if (mainChapterListPicker.ixys >= reData.parts[partIndex].sections.Length)
+        if (mainChapterListPicker.item_select_index >= reData.parts[partIndex].sections.Length)
         {
             mainChapterListPicker.setItemIndex(reData.parts[partIndex].sections.Length, false);
         }
@@ -588,7 +588,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
             case PageID.EventStory:
                 // From a top-level page, back leaves the scene through scene ID 1. From nested
                 // pages it goes one level up within this scene.
-                TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(1);
+                TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME);
                 break;
 
             case PageID.MainEpisode:
@@ -775,12 +775,12 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
         // If the picker index is past the end of the section, the window stays open without text
         // or a close handler.
-        if (mainEpisodeListPicker.ixys >= reData.parts[partIndex].sections[index].stories.Length)
+        if (mainEpisodeListPicker.item_select_index >= reData.parts[partIndex].sections[index].stories.Length)
         {
             return;
         }
 
-        proto.StoryMainInfo StoryData = reData.parts[partIndex].sections[index].stories[mainEpisodeListPicker.ixys];
+        proto.StoryMainInfo StoryData = reData.parts[partIndex].sections[index].stories[mainEpisodeListPicker.item_select_index];
         
         cmnWindow06.onCenterButtonFunc += () => {
             // CenterButton
@@ -1089,7 +1089,7 @@ public class StoryMenu : TSceneBaseBehaviourSingleton<StoryMenu>
 
         // Story data is released unless the next scene is ID 11, so it stays loaded for that
         // scene.
-        if (TSingleton<scene.SimpleSceneMgr>.Instance.nextSceneID != 11 &&
+        if (TSingleton<scene.SimpleSceneMgr>.Instance.nextSceneID != (int)scene.SCENE_ID.SCENE_STORY &&
             TSingleton<StoryMgr>.Instance != null)
         {
             TSingleton<StoryMgr>.Instance.release();

@@ -291,7 +291,7 @@ public class TeamBattleResultFunction : ResultFunctionBase
 				// the index one past the last reward. While the index is below rewards.Length, one
 				// window opens per reward and the index advances. For example, with 3 rewards the
 				// window opens for indices 0, 1 and 2, and the fourth pass moves on to END_WAIT.
-				if( (int)m_current_challenge_idx < rewards.Length )
+				if( m_current_challenge_idx < rewards.Length )
 				{
 					++m_current_challenge_idx;
 					// Sub-step 1 is set even when the window reports it is not valid. In that case
@@ -681,7 +681,7 @@ public class TeamBattleResultFunction : ResultFunctionBase
 				TSingleton<GameMgr>.Instance.setUserInfo( ref m_res_data.scene_transition.user_info );
 				TSingleton<GameMgr>.Instance.ChangeBattleScene( next, false );
 			} else {
-				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID( 1 );
+				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_HOME );
 			}
 			// Sub-step 1 has no case, so the step stops after the transition request has been
 			// issued once.

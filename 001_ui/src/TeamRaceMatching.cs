@@ -313,7 +313,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 			StrTable.getString(100, 0, 10), 
 			() => 
 			{
-				TSingleton<BattlesvMgr>.Instance.ine.SendRoomMatchingConditionResetRequest();
+				TSingleton<BattlesvMgr>.Instance.m_btlsv_client.SendRoomMatchingConditionResetRequest();
 				if (m_party_info.isOpen)
 				{
 					m_party_info.Close();
@@ -370,7 +370,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 				Close();
 				TSingleton<BattlesvMgr>.Instance.Disconnect(true, () => 
 				{ 
-					TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(37); 
+					TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TEAMRACE_ENTRY); 
 				});
 			}
 			break;
@@ -614,7 +614,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 						{
 							battle.BattleModelManage.ModelInfo model_info = battle.BattleModelManage.Instance.GetModelInfo(member_type);
 							model_info.chara_model.ModelObject.gameObject.SetActive(true);
-							model_info.icn.playWaitAnimation(true, true);
+							model_info.modelControl.playWaitAnimation(true, true);
 						}
 						break;
 
@@ -643,7 +643,7 @@ public class TeamRaceMatching : TSceneBaseBehaviourSingleton<TeamRaceMatching>
 		if (0 < m_model_anim_list.Count)
 			return;
 
-		TSingleton<BattlesvMgr>.Instance.ine.SendRoomLoadingFinish();
+		TSingleton<BattlesvMgr>.Instance.m_btlsv_client.SendRoomLoadingFinish();
 	}
 
 	private bool IsOpenConfirmationWindow()

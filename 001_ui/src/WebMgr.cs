@@ -245,7 +245,7 @@ public class WebMgr : TSingleton<WebMgr>
         if ( TSingleton<HttpMgr>.i.isBusy() ){
             return;
         }
-        ProtoMgr proto = ProtoMgr.inb;
+        ProtoMgr proto = ProtoMgr.instance;
         {
             SerialCodeEnterSendData    data     = new SerialCodeEnterSendData();
             data.lineupid       = ( int )values[0];
@@ -279,7 +279,7 @@ public class WebMgr : TSingleton<WebMgr>
         if ( TSingleton<HttpMgr>.i.isBusy() ){
             return;
         }
-        ProtoMgr proto = ProtoMgr.inb;
+        ProtoMgr proto = ProtoMgr.instance;
         {
             InviteCodeEnterSendData    data     = new InviteCodeEnterSendData();
             data.inviteid       = values[0].ToString();
@@ -313,7 +313,7 @@ public class WebMgr : TSingleton<WebMgr>
         if ( TSingleton<HttpMgr>.i.isBusy() ){
             return;
         }
-        ProtoMgr proto = ProtoMgr.inb;
+        ProtoMgr proto = ProtoMgr.instance;
         {
             EventShopShowSendData data = new EventShopShowSendData();
             data.eventid        = ( int )values[0];
@@ -343,7 +343,7 @@ public class WebMgr : TSingleton<WebMgr>
         if ( TSingleton<HttpMgr>.i.isBusy() ){
             return;
         }
-        ProtoMgr proto = ProtoMgr.inb;
+        ProtoMgr proto = ProtoMgr.instance;
         {
             EventShopBuySendData    data     = new EventShopBuySendData();
             data.event_shop_lineupid = ( int )values[0];
@@ -504,7 +504,7 @@ public class WebMgr : TSingleton<WebMgr>
 
             // リクエストを送る
             string str  = msg.Substring( "server_request:".Length );
-            proto_cl.ProtoMgr.inb.WebRequestSend( new WebRequestSendData() {
+            proto_cl.ProtoMgr.instance.WebRequestSend( new WebRequestSendData() {
                 str = str
             } );
             return;
@@ -534,14 +534,14 @@ public class WebMgr : TSingleton<WebMgr>
                 if ( isCanWebChangeScene( SceneManager.GetActiveScene().name ) ){
                     // シーン遷移
                     string  sub_msg  = msg.Substring( "scene:".Length );
-                    int     scene_id = -1;
+                    int     scene_id = (int)SCENE_ID.SCENE_NULL;
                     for ( int i=0; i<SimpleSceneMgr.SCENE_NAME.Length; i++ ){
                         if ( SimpleSceneMgr.SCENE_NAME[i].CompareTo( sub_msg ) == 0 ){
                             scene_id    = i;
                             break;
                         }
                     }
-                    if ( scene_id != -1 ){
+                    if ( scene_id != (int)SCENE_ID.SCENE_NULL ){
                         // シーンが解放されているか
                         if ( TSingleton<GameMgr>.i.isUnlockScene( (SCENE_ID)scene_id ) == true ){
                             // シーン遷移
@@ -568,7 +568,7 @@ public class WebMgr : TSingleton<WebMgr>
             SengokuEnbuCollaboPlaySendData data = new SengokuEnbuCollaboPlaySendData();
             data.collaboration_id   = collaboration_id;
             data.is_installed       = is_installed     ? (sbyte)1 : (sbyte)0;
-            proto_cl.ProtoMgr.inb.SengokuEnbuCollaboPlaySend( data );
+            proto_cl.ProtoMgr.instance.SengokuEnbuCollaboPlaySend( data );
 
             return;
         }

@@ -43,7 +43,7 @@ namespace battle
 
         public override void ForceExit()
         {
-            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
             if (model_manage != null)
             {
                 for (int i = 0; i < this.m_callback_entry_list.Count; i++)
@@ -63,7 +63,7 @@ namespace battle
 
         public override void Cancel()
         {
-            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
             if (model_manage != null)
             {
                 for (int i = 0; i < this.m_callback_entry_list.Count; i++)
@@ -86,7 +86,7 @@ namespace battle
             {
                 return;
             }
-            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
             if (model_manage != null)
             {
                 for (int i = 0; i < this.m_callback_entry_list.Count; i++)
@@ -108,15 +108,15 @@ namespace battle
             this.m_entry_end_callback_num = 0;
             if (this.m_action_info != null)
             {
-                bool is_omit = TSingleton<BattleActionMgr>.ࠚ.IsCallOmit;
-                bool flag2 = TSingleton<BattleActionMgr>.ࠚ.EventSkipMode;
+                bool is_omit = TSingleton<BattleActionMgr>.instance.IsCallOmit;
+                bool is_event_skip = TSingleton<BattleActionMgr>.instance.EventSkipMode;
                 // In normal mode, an action flagged not_omit_skip is dropped at once, without
                 // animating.
                 if (!is_omit && this.m_action_info.not_omit_skip)
                 {
                     this.ForceExit();
                 }
-                else if ((is_omit && this.m_action_info.omit_skip) || (flag2 && this.IsCanSkip()))
+                else if ((is_omit && this.m_action_info.omit_skip) || (is_event_skip && this.IsCanSkip()))
                 {
                     this.EndCallback();
                 }
@@ -146,7 +146,7 @@ namespace battle
             {
                 return false;
             }
-            if (BattleManageBase<BattleCameraManage>.ibz == null)
+            if (BattleManageBase<BattleCameraManage>.instance == null)
             {
                 return false;
             }
@@ -158,7 +158,7 @@ namespace battle
                 {
                     BattleCameraManage.CameraInfo info;
                     // Omit mode uses its own camera setup.
-                    if (TSingleton<BattleActionMgr>.ࠚ.IsCallOmit)
+                    if (TSingleton<BattleActionMgr>.instance.IsCallOmit)
                     {
                         info = this.m_action_info.camera_omit_info;
                     }
@@ -166,7 +166,7 @@ namespace battle
                     {
                         info = this.m_action_info.camera_info;
                     }
-                    if (!BattleManageBase<BattleCameraManage>.ibz.ChangeCamera(info, null))
+                    if (!BattleManageBase<BattleCameraManage>.instance.ChangeCamera(info, null))
                     {
                         return false;
                     }
@@ -180,7 +180,7 @@ namespace battle
             }
             // The action tag is recorded only when the camera step succeeded or the genre is
             // Movie.
-            BattleManageBase<BattleCameraManage>.ibz.BattleEventStr = this.m_action_info.action_tag;
+            BattleManageBase<BattleCameraManage>.instance.BattleEventStr = this.m_action_info.action_tag;
             return true;
         }
 
@@ -194,7 +194,7 @@ namespace battle
             }
             BATTLE5_MEMBER_TYPE none = BATTLE5_MEMBER_TYPE.NONE;
             BattleModelManage.ModelInfo model_info = null;
-            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
             if (model_manage == null)
             {
                 return false;
@@ -205,16 +205,16 @@ namespace battle
                 {
                     // Player member types are numbered 1 to BATTLE5_USER_MAX, matching
                     // player_infos by index.
-                    for (int num2 = 0; num2 < Const.BATTLE5_USER_MAX; num2++)
+                    for (int player_index = 0; player_index < Const.BATTLE5_USER_MAX; player_index++)
                     {
-                        none = (BATTLE5_MEMBER_TYPE) (1 + num2);
+                        none = (BATTLE5_MEMBER_TYPE) (1 + player_index);
                         model_info = model_manage.GetModelInfo(none);
-                        if ((model_info != null) && !(model_info.icn == null))
+                        if ((model_info != null) && !(model_info.modelControl == null))
                         {
-                            if (this.m_action_info.player_infos[num2].hide)
+                            if (this.m_action_info.player_infos[player_index].hide)
                             {
                                 this.m_change_hide_list.Add(none);
-                                model_info.icn.SetActive(false);
+                                model_info.modelControl.SetActive(false);
                             }
                             else
                             {
@@ -222,8 +222,8 @@ namespace battle
                                 // may fire synchronously.
                                 this.m_entry_end_callback_num++;
                                 this.m_callback_entry_list.Add(none);
-                                string name = this.m_action_info.player_infos[num2].anim;
-                                string event_anim_name = this.m_action_info.player_infos[num2].event_anim;
+                                string name = this.m_action_info.player_infos[player_index].anim;
+                                string event_anim_name = this.m_action_info.player_infos[player_index].event_anim;
                                 BATTLE5_MEMBER_TYPE local_model_type = none;
 
                                 Action<bool> res_ca = delegate (bool res)
@@ -235,19 +235,19 @@ namespace battle
                                         this.m_entry_end_callback_num--;
                                         this.m_callback_entry_list.Remove(local_model_type);
                                     }
-                                    else if (((event_anim_name != null) && (0 < event_anim_name.Length)) && !model_info.icn.ChangeEventAnimation(event_anim_name, is_skip_anim_frame))
+                                    else if (((event_anim_name != null) && (0 < event_anim_name.Length)) && !model_info.modelControl.ChangeEventAnimation(event_anim_name, is_skip_anim_frame))
                                     {
                                         // The increment and decrement around StopAnimation keep
                                         // the count above zero in case StopAnimation fires
                                         // EndCallback synchronously. The entry is then released.
                                         this.m_entry_end_callback_num++;
-                                        model_info.icn.StopAnimation();
+                                        model_info.modelControl.StopAnimation();
                                         this.m_entry_end_callback_num--;
                                         this.m_callback_entry_list.Remove(local_model_type);
                                     }
                                 };
 
-                                model_info.icn.playAnimation(name, null, res_ca, new Action(this.EndCallback), 0f, false, ModelCmnAnimData.ANIMATION_TYPE.none);
+                                model_info.modelControl.playAnimation(name, null, res_ca, new Action(this.EndCallback), 0f, false, ModelCmnAnimData.ANIMATION_TYPE.none);
                             }
                         }
                     }
@@ -255,11 +255,11 @@ namespace battle
                 }
                 case BattleActionMgr.ACTION_GENRE.PlayerOne:
                 {
-                    BATTLE5_MEMBER_TYPE actor_type = TSingleton<BattleActionMgr>.ࠚ.ActorType;
+                    BATTLE5_MEMBER_TYPE actor_type = TSingleton<BattleActionMgr>.instance.ActorType;
                     if (actor_type != BATTLE5_MEMBER_TYPE.NONE)
                     {
                         model_info = model_manage.GetModelInfo(actor_type);
-                        if ((model_info != null) && !(model_info.icn == null))
+                        if ((model_info != null) && !(model_info.modelControl == null))
                         {
                             // Entry 0 applies to the acting player only. Entry 1, if present,
                             // controls hiding the other players.
@@ -279,22 +279,22 @@ namespace battle
                                         this.m_entry_end_callback_num--;
                                         this.m_callback_entry_list.Remove(local_model_type);
                                     }
-                                    else if (((event_anim_name != null) && (0 < event_anim_name.Length)) && !model_info.icn.ChangeEventAnimation(event_anim_name, is_skip_anim_frame))
+                                    else if (((event_anim_name != null) && (0 < event_anim_name.Length)) && !model_info.modelControl.ChangeEventAnimation(event_anim_name, is_skip_anim_frame))
                                     {
                                         this.m_entry_end_callback_num++;
-                                        model_info.icn.StopAnimation();
+                                        model_info.modelControl.StopAnimation();
                                         this.m_entry_end_callback_num--;
                                         this.m_callback_entry_list.Remove(local_model_type);
                                     }
                                 };
                                 
-                                model_info.icn.playAnimation(name, null, res_ca, new Action(this.EndCallback), 0f, false, ModelCmnAnimData.ANIMATION_TYPE.none);
+                                model_info.modelControl.playAnimation(name, null, res_ca, new Action(this.EndCallback), 0f, false, ModelCmnAnimData.ANIMATION_TYPE.none);
                             }
                             else
                             {
                                 // This hide is not added to m_change_hide_list, so Exit does not
                                 // reshow this model.
-                                model_info.icn.SetActive(false);
+                                model_info.modelControl.SetActive(false);
                             }
                         }
                     }
@@ -306,13 +306,13 @@ namespace battle
                             if (actor_type != none)
                             {
                                 BattleModelManage.ModelInfo other_info = model_manage.GetModelInfo(none);
-                                if ((other_info == null) || (other_info.icn == null))
+                                if ((other_info == null) || (other_info.modelControl == null))
                                 {
                                     continue;
                                 }
                                 // Other players hidden here are reshown on Exit.
                                 this.m_change_hide_list.Add(none);
-                                other_info.icn.SetActive(false);
+                                other_info.modelControl.SetActive(false);
                             }
                         }
                     }
@@ -326,12 +326,12 @@ namespace battle
                         {
                             none = (BATTLE5_MEMBER_TYPE) (1 + j);
                             model_info = model_manage.GetModelInfo(none);
-                            if ((model_info == null) || (model_info.icn == null))
+                            if ((model_info == null) || (model_info.modelControl == null))
                             {
                                 continue;
                             }
                             this.m_change_hide_list.Add(none);
-                            model_info.icn.SetActive(false);
+                            model_info.modelControl.SetActive(false);
                         }
                         break;
                     }
@@ -353,13 +353,13 @@ namespace battle
             {
                 return false;
             }
-            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+            BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
             if (model_manage == null)
             {
                 return false;
             }
             BattleModelManage.ModelInfo model_info = model_manage.GetModelInfo(BATTLE5_MEMBER_TYPE.ENEMY1);
-            if ((model_info == null) || (model_info.icn == null))
+            if ((model_info == null) || (model_info.modelControl == null))
             {
                 return false;
             }
@@ -371,7 +371,7 @@ namespace battle
                 {
                     if (!this.m_action_info.enemy_info.hide)
                     {
-                        if (model_info.icn != null)
+                        if (model_info.modelControl != null)
                         {
                             this.m_entry_end_callback_num++;
                             this.m_callback_entry_list.Add(BATTLE5_MEMBER_TYPE.ENEMY1);
@@ -385,29 +385,29 @@ namespace battle
                             if (!string.IsNullOrEmpty(motion_name) && (9 < motion_name.Length))
                             {
                                 string strA = motion_name.Substring(4, 4);
-                                string str3 = motion_name.Substring(9);
+                                string motion_rest = motion_name.Substring(9);
                                 string model_id = model_info.model_id;
                                 // Assumes model_id has at least 2 characters, otherwise Substring
                                 // throws.
-                                string str5 = model_id.Substring(model_id.Length - 2);
-                                vib_file_name = string.Format("mot_{0}_{1}_{2}", str5, strA, str3);
+                                string model_suffix = model_id.Substring(model_id.Length - 2);
+                                vib_file_name = string.Format("mot_{0}_{1}_{2}", model_suffix, strA, motion_rest);
                             }
-                            model_info.icn.playAnimation(vib_file_name, motion_name, delegate (bool res) {
+                            model_info.modelControl.playAnimation(vib_file_name, motion_name, delegate (bool res) {
                                 if (!res)
                                 {
                                     this.m_entry_end_callback_num--;
                                     this.m_callback_entry_list.Remove(BATTLE5_MEMBER_TYPE.ENEMY1);
                                 }
-                                else if (((event_anim_name != null) && (0 < event_anim_name.Length)) && !model_info.icn.ChangeEventAnimation(event_anim_name, is_skip_anim_frame))
+                                else if (((event_anim_name != null) && (0 < event_anim_name.Length)) && !model_info.modelControl.ChangeEventAnimation(event_anim_name, is_skip_anim_frame))
                                 {
                                     this.m_entry_end_callback_num++;
-                                    model_info.icn.StopAnimation();
+                                    model_info.modelControl.StopAnimation();
                                     this.m_entry_end_callback_num--;
                                     this.m_callback_entry_list.Remove(BATTLE5_MEMBER_TYPE.ENEMY1);
                                 }
                             }, new Action(this.EndCallback), 0f, false, ModelCmnAnimData.ANIMATION_TYPE.none);
                         }
-                        BattlePlacementManage placement_manage = BattleManageBase<BattlePlacementManage>.ibz;
+                        BattlePlacementManage placement_manage = BattleManageBase<BattlePlacementManage>.instance;
                         if (placement_manage != null)
                         {
                             BATTLE5_MEMBER_TYPE selfMemberType = BattleDefs.getSelfMemberType();
@@ -415,7 +415,7 @@ namespace battle
                             {
                                 case BattlePlacementManage.PLACEMENT_TYPE.Near:
                                 {
-                                    BATTLE5_MEMBER_TYPE target_type = TSingleton<BattleActionMgr>.ࠚ.TargetType;
+                                    BATTLE5_MEMBER_TYPE target_type = TSingleton<BattleActionMgr>.instance.TargetType;
                                     if (target_type != BATTLE5_MEMBER_TYPE.NONE)
                                     {
                                         // Converts the target into a slot on the placement layout.
@@ -451,7 +451,7 @@ namespace battle
                     else
                     {
                         this.m_change_hide_list.Add(BATTLE5_MEMBER_TYPE.ENEMY1);
-                        model_info.icn.SetActive(false);
+                        model_info.modelControl.SetActive(false);
                     }
                     break;
                 }
@@ -481,33 +481,33 @@ namespace battle
                 {
                     // Uses the movie name published by the skill setup step. If it is empty, the
                     // Movie genre does nothing.
-                    string ibm = TSingleton<BattleActionMgr>.ࠚ.MovieName;
-                    if (!string.IsNullOrEmpty(ibm))
+                    string movie_name = TSingleton<BattleActionMgr>.instance.MovieName;
+                    if (!string.IsNullOrEmpty(movie_name))
                     {
-                        BattleModelManage model_manage = BattleManageBase<BattleModelManage>.ibz;
+                        BattleModelManage model_manage = BattleManageBase<BattleModelManage>.instance;
                         if (model_manage != null)
                         {
                             for (int i = 0; i < Const.BATTLE5_USER_MAX; i++)
                             {
-                                BATTLE5_MEMBER_TYPE item = (BATTLE5_MEMBER_TYPE) (1 + i);
-                                BattleModelManage.ModelInfo info = model_manage.GetModelInfo(item);
+                                BATTLE5_MEMBER_TYPE member_type = (BATTLE5_MEMBER_TYPE) (1 + i);
+                                BattleModelManage.ModelInfo info = model_manage.GetModelInfo(member_type);
                                 if (info != null)
                                 {
-                                    this.m_change_hide_list.Add(item);
-                                    info.icn.SetActive(false);
+                                    this.m_change_hide_list.Add(member_type);
+                                    info.modelControl.SetActive(false);
                                 }
                             }
                             BattleModelManage.ModelInfo enemy_info = model_manage.GetModelInfo(BATTLE5_MEMBER_TYPE.ENEMY1);
                             if (enemy_info != null)
                             {
                                 this.m_change_hide_list.Add(BATTLE5_MEMBER_TYPE.ENEMY1);
-                                enemy_info.icn.SetActive(false);
+                                enemy_info.modelControl.SetActive(false);
                             }
                         }
                         // The movie counts as one pending callback. On failure it is released
                         // without ending, and the zero check in OnActionStart then ends the step.
                         this.m_entry_end_callback_num++;
-                        TSingleton<BattleMgr>.ࠚ.playMovie(ibm, delegate(bool res)
+                        TSingleton<BattleMgr>.instance.playMovie(movie_name, delegate(bool res)
                         {
                             if(!res)
                             {

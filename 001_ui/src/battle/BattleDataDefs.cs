@@ -139,8 +139,7 @@ namespace battle
 			{
 				cardCsvData = null;
 			}
-			CardCsvData cardCsvData2 = cardCsvData;
-			if (cardCsvData2 == null)
+			if (cardCsvData == null)
 			{
 				return;
 			}
@@ -153,13 +152,13 @@ namespace battle
 			// write only part of the data.
 			cardBattleData.clear();
 			cardBattleData.info = info;
-			cardBattleData.csvdata = cardCsvData2;
+			cardBattleData.csvdata = cardCsvData;
 			BattleDefs.cnvCardInfo2CardData(ref cardBattleData.data, info);
 			// The support skill depends on the card's love value; the call and passive skills come
 			// straight from the card table. All three take the card level.
-			BattleDefs.cnvSkillCsvData2SkillData(ref cardBattleData.support_skill_data, CardUtility.GetSupportSkillIDForLove(cardCsvData2, info.love), info.lv);
-			BattleDefs.cnvSkillCsvData2SkillData(ref cardBattleData.call_skill_data, cardCsvData2.skill_id.call_skillid, info.lv);
-			BattleDefs.cnvSkillCsvData2SkillData(ref cardBattleData.passive_skill_data, cardCsvData2.skill_id.passive_skillid, info.lv);
+			BattleDefs.cnvSkillCsvData2SkillData(ref cardBattleData.support_skill_data, CardUtility.GetSupportSkillIDForLove(cardCsvData, info.love), info.lv);
+			BattleDefs.cnvSkillCsvData2SkillData(ref cardBattleData.call_skill_data, cardCsvData.skill_id.call_skillid, info.lv);
+			BattleDefs.cnvSkillCsvData2SkillData(ref cardBattleData.passive_skill_data, cardCsvData.skill_id.passive_skillid, info.lv);
 		}
 		public void setSphrBattleData(int index, proto.SphrInfo info)
 		{
@@ -220,8 +219,7 @@ namespace battle
 			{
 				buddyCsvData = null;
 			}
-			BuddyCsvData buddyCsvData2 = buddyCsvData;
-			if (buddyCsvData2 == null)
+			if (buddyCsvData == null)
 			{
 				return;
 			}
@@ -232,7 +230,7 @@ namespace battle
 			}
 			buddyBattleData.clear();
 			buddyBattleData.info = info;
-			buddyBattleData.csvdata = buddyCsvData2;
+			buddyBattleData.csvdata = buddyCsvData;
 			BattleDefs.cnvBuddyInfo2BuddyData(ref buddyBattleData.data, info);
 		}
 		/// <summary>
@@ -279,27 +277,27 @@ namespace battle
 		public SkillCsvData getSphrSkillCsvData(BATTLE5_SPHR_SLOT slot)
 		{
 			int sphrSlotIndex = BattleDefs.getSphrSlotIndex(slot);
-			int num = 0;
+			int sphrid = 0;
 			int skillid = 0;
 			switch (sphrSlotIndex)
 			{
 			case 0:
-				num = this.sphrset_data.slot1.sphrid;
+				sphrid = this.sphrset_data.slot1.sphrid;
 				skillid = this.sphrset_data.slot1.skill.skill_base.skillid;
 				break;
 			case 1:
-				num = this.sphrset_data.slot2.sphrid;
+				sphrid = this.sphrset_data.slot2.sphrid;
 				skillid = this.sphrset_data.slot2.skill.skill_base.skillid;
 				break;
 			case 2:
-				num = this.sphrset_data.slot3.sphrid;
+				sphrid = this.sphrset_data.slot3.sphrid;
 				skillid = this.sphrset_data.slot3.skill.skill_base.skillid;
 				break;
 			}
 			SkillCsvData result;
 			// An empty slot returns null without a lookup, even if a stale skill id is still
 			// stored.
-			if (num != 0)
+			if (sphrid != 0)
 			{
 				result = TSingleton<SkillDataContainer>.instance.getPlayerSkillCsvData(skillid);
 			}

@@ -212,8 +212,8 @@ namespace chr
 							bool hasRequest	 = false;
 							bool plrOnlyFlag = true;
 
-							int num = partsIDs.Length;
-							for (int i = 0; i < num; ++i)
+							int partsCount = partsIDs.Length;
+							for (int i = 0; i < partsCount; ++i)
 							{
 								if (model.ChrEquip.RequestEquip(partsIDs[i]))
 									hasRequest = true;
@@ -241,7 +241,7 @@ namespace chr
 
 						// プレイヤー専用データを設定したのでセット
 						model.motion_data.arthur_type = arthurType;
-						model.motion_data.costume_mask = (int)costumeID;
+						model.motion_data.costume_mask = costumeID;
 
 						// When a completion callback was set, it delivers the model later;
 						// otherwise it is delivered now.

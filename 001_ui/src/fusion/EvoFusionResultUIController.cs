@@ -148,8 +148,8 @@ public class EvoFusionResultUIController : FusionResultUIController
 		string material_name = "02_Map_Assets/Gacha/GachaUnit_01000/Sources/Materials/" + this.evoTypeMaterialNames[(int)data_pool.EvolutionResultJudgeType];
 		ServiceLocator<FileLoader>.Instance.loadAsync(material_name, delegate(string a_path, UnityEngine.Object a_obj)
 		{
-			Renderer[] componentsInChildren = this.gachaSphereObject.GetComponentsInChildren<Renderer>();
-			foreach (Renderer renderer in componentsInChildren)
+			Renderer[] renderers = this.gachaSphereObject.GetComponentsInChildren<Renderer>();
+			foreach (Renderer renderer in renderers)
 			{
 				renderer.material = (a_obj as Material);
 			}
@@ -444,10 +444,10 @@ public class EvoFusionResultUIController : FusionResultUIController
 			TSingleton<EffectMgr>.Instance.create2DAsync("ef_Cmn_CompositeCard01", Global.ANCHOR.C, Global.LAYER.N_FX, 0f, delegate(GameObject a)
 			{
 				a.AddComponent<ParticleStopToDestroy>();
-				rhyme.rymFX component = a.GetComponent<rhyme.rymFX>();
-				if (component != null)
+				rhyme.rymFX fx = a.GetComponent<rhyme.rymFX>();
+				if (fx != null)
 				{
-					component.Wait = UnityEngine.Random.Range(0f, 0.4f);
+					fx.Wait = UnityEngine.Random.Range(0f, 0.4f);
 				}
 			});
 			play_idx++;
@@ -470,10 +470,10 @@ public class EvoFusionResultUIController : FusionResultUIController
 		TSingleton<EffectMgr>.Instance.create3DAsync(this.evoCompositeEffectNames[(int)pool.EvolutionResultJudgeType], null, 0f, delegate(GameObject a)
 		{
 			this.rarityEffect = a;
-			KeyEventInspector component = this.rarityEffect.GetComponent<KeyEventInspector>();
-			if (component != null)
+			KeyEventInspector inspector = this.rarityEffect.GetComponent<KeyEventInspector>();
+			if (inspector != null)
 			{
-				component.autoRelease(true);
+				inspector.autoRelease(true);
 			}
 		});
 		while ((sphr_anim != null && sphr_anim.isPlaying) || (cam_anim != null && cam_anim.isPlaying))
@@ -616,11 +616,11 @@ public class EvoFusionResultUIController : FusionResultUIController
 	{
 		proto.CardInfo old_card_info = TSingleton<CardFusionDataPool>.Instance.ResultCardInfo;
 		// Shows the fame-up belt only when fame changed with the evolution.
-		if (old_card_info.fame != (int)this.receiveData.base_card.fame)
+		if (old_card_info.fame != this.receiveData.base_card.fame)
 		{
 			this.fameUpWindow.SetText(StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 1, 50, new object[]
 			{
-				(int)this.receiveData.base_card.fame
+				this.receiveData.base_card.fame
 			}));
 			this.fameUpWindow.gameObject.SetActive(true);
 		}

@@ -118,7 +118,7 @@ namespace menu
 		{
 			// The friend search window is created on demand, so it may not exist here. The casts
 			// force a plain reference comparison.
-			if((UnityEngine.Object)m_friend_search_window != (UnityEngine.Object)null)
+			if(m_friend_search_window != null)
 			{
 				UnityEngine.Object.Destroy(m_friend_search_window.gameObject);
 				m_friend_search_window = null;
@@ -316,12 +316,12 @@ namespace menu
 
 			// m_menu_btn_open is only updated when the move succeeds, so it tracks the last state
 			// that actually applied.
-			bool b = OpenObj(isOpen, m_menu_btn);
-			if(b == true)
+			bool isMoved = OpenObj(isOpen, m_menu_btn);
+			if(isMoved == true)
 			{
 				m_menu_btn_open = isOpen;
 			}
-			return b;
+			return isMoved;
 		}
 
 		public bool OpenMenuBtn()

@@ -204,11 +204,8 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   public long  nowPageData  { get{ return (m_page_data); } }
   public long  nowPageData2 { get{ return (m_page_data2); } }
   public int   nextSceneID  { get{ return (m_next_scene_id); } }
-  // Other names callers use for the current scene ID.
-  public int   ijn            { get{ return (m_now_scene_id); } }
+  // Other name callers use for the current scene ID.
   public int   currentSceneID { get{ return (m_now_scene_id); } }
-  // The name a caller uses for the scene a change goes to (set before the change starts).
-  public int   ijp            { get{ return (m_next_scene_id); } }
   /// <summary> 現在遷移しているか </summary>
   public bool isChanging { get { return m_step == STEP.NONE; } }
   /// <summary> このフレームの時点でシーン切り替えの演出まで終わっているか(遷移中でなければ true) </summary>
@@ -232,8 +229,8 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
     // scene opens from black and later fades in.
     m_rendition        = RENDITION.INIT;
     m_now_scene        = null;
-    m_now_scene_id     = -1;
-    m_next_scene_id    = -1;
+    m_now_scene_id     = (int)SCENE_ID.SCENE_NULL;
+    m_next_scene_id    = (int)SCENE_ID.SCENE_NULL;
 
     // 最初に開いたシーンは
     string active_scene_name = SceneManager.GetActiveScene().name;
@@ -249,7 +246,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
     }
     // An unknown start scene keeps id -1 and zeroes page data, but the first run still begins at
     // BEGIN_SCENE.
-    if( m_now_scene_id == -1 )
+    if( m_now_scene_id == (int)SCENE_ID.SCENE_NULL )
     {
       Dbg.LogError( "LowdedLevel_Unknown!!" );
       m_page_data    = 0;
@@ -411,7 +408,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
         // Native and Mono usage are summed and compared with the cache line. When system memory is
         // not high, the line becomes 0, so the cache is always cleared. OnClearCache forces one
         // clear regardless.
-        uint sum_memory = Global.getUsedMemory() + (uint)Profiler.GetMonoUsedSize();
+        uint sum_memory = Global.getUsedMemory() + Profiler.GetMonoUsedSize();
         uint cash_line = Global.getCacheLine();
         if( Global.isSystemMemoryHigh() == false )
         {
@@ -500,7 +497,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
         //切り替え完了したらシーン名を更新
         if (isLoadDone == true)
         {
-          if ( m_next_scene_id != -1 )
+          if ( m_next_scene_id != (int)SCENE_ID.SCENE_NULL )
           {
             //シーンチェンジ
             if (m_next_scene_id != m_now_scene_id)
@@ -510,9 +507,9 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
               m_now_scene    = null;
               // Clearing the cached scene makes nowScene find the new scene's behaviour through
               // FindObjectOfType after the load.
-              m_now_scene_id = -1;
+              m_now_scene_id = (int)SCENE_ID.SCENE_NULL;
 
-              if ( m_next_scene_id != -1 )
+              if ( m_next_scene_id != (int)SCENE_ID.SCENE_NULL )
               {
                 int next_scene_id = m_next_scene_id;
 
@@ -538,7 +535,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
             }
 
             //初期化
-            m_next_scene_id = -1;
+            m_next_scene_id = (int)SCENE_ID.SCENE_NULL;
             // -2 marks "no pending page". It is kept apart from -1, which pushStack reads as
             // "current page".
             m_next_page_id  = -2;
@@ -698,7 +695,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
     {
       // The callback can veto the change. It is removed after the first accepted change but stays
       // registered after a veto.
-      if (!before_change_scene_callback((int)sceneID, pageID, data, rendition))
+      if (!before_change_scene_callback(sceneID, pageID, data, rendition))
       {
         return false;
       }
@@ -717,11 +714,11 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
 
 
     // シーン切り替え
-    m_next_scene_id   = (int)sceneID;
+    m_next_scene_id   = sceneID;
     m_next_page_id    = pageID;
 
     // Even for -1, the next scene and page ids are already overwritten before false is returned.
-    if( (int)sceneID == -1 )
+    if( sceneID == (int)SCENE_ID.SCENE_NULL )
     {
       return( false );
     }
@@ -911,7 +908,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   /*============================================================================*/
   public void pushNowAndChange( int scene_id, int page_id=0, long data=0, long have_data=0, RENDITION rendition = RENDITION.DEFAULT, System.Func<bool> preCreateSceneCB = null )
   {
-    if ( scene_id == -1 ) { scene_id = nowSceneID; }
+    if ( scene_id == (int)SCENE_ID.SCENE_NULL ) { scene_id = nowSceneID; }
     // The target is pushed and popped at once, so the change goes through the stack without
     // clearing it. have_data becomes the target's page data.
     pushStack( scene_id, page_id, have_data, preCreateSceneCB );

@@ -129,7 +129,7 @@ namespace ui
                 {
                     foreach (ItemInfo item in receive_data.items)
                     {
-                        ItemCsvData itemCsv = TSingleton<ItemDataContainer>.instance.getItemCsvData((int)item.itemid);
+                        ItemCsvData itemCsv = TSingleton<ItemDataContainer>.instance.getItemCsvData(item.itemid);
                         if (itemCsv != null && itemCsv.item_type == m_item_type)
                         {
                             m_iteminfo_list.Add(item);
@@ -223,7 +223,7 @@ namespace ui
                     case State.ITEM:
                         // Uses the picker index into the sorted list, so the list and the picker
                         // count have to stay in step.
-                        ItemCache.instance.UseItemSend(m_iteminfo_list[m_item_picker.ixys].itemid);
+                        ItemCache.instance.UseItemSend(m_iteminfo_list[m_item_picker.item_select_index].itemid);
                         break;
                     case State.CRYSTAL:
                         CoinCache.instance.CoinUseSend(m_item_type == ITEM_TYPE.AP_HEAL ? COIN_USE_TYPE.AP_HEAL_FULL : COIN_USE_TYPE.BP_HEAL_FULL);

@@ -350,7 +350,7 @@ namespace ui.cmn {
 			case PAY_TYPE.ITEM :
 				// Paying with an item shows that item's own icon; every other currency uses the
 				// reward picture for its pay type.
-				payItemIcon.setDataFromID( (int)buyInfo.pay_typeid ) ;
+				payItemIcon.setDataFromID( buyInfo.pay_typeid ) ;
 				break ;
 
 			default :
@@ -412,7 +412,7 @@ namespace ui.cmn {
 		private void UpdatePriceDisp()
 		{
 			// The total is unit price times count, e.g. price 30 with count 4 shows 120.
-			priceNumLabel.text = ((int)(buyInfo.price) * buyNum).ToString() ;
+			priceNumLabel.text = (buyInfo.price * buyNum).ToString() ;
 		}
 
 		protected override void DoNotifyBack()

@@ -37,7 +37,7 @@ namespace ui.common
         /// インデックスXY.
         /// </summary>
         /// <value>インデックス</value>
-        public int ixy
+        public int item_index
         {
             // Flattens the top-left visible cell into a linear index, row-major, e.g. x=2, y=1
             // with 3 columns gives 5.
@@ -55,7 +55,7 @@ namespace ui.common
         /// インデックスY.
         /// </summary>
         /// <value>インデックス</value>
-        public int idy
+        public int item_index_y
         {
             get{ return m_item_index_y; }
         }
@@ -64,9 +64,9 @@ namespace ui.common
         /// アイテム選択状態XY.
         /// </summary>
         /// <value>アイテム選択状態</value>
-        public int ixys
+        public int item_select_index
         {
-            // Same row-major flattening as ixy, but for the cell the current scroll target points
+            // Same row-major flattening as item_index, but for the cell the current scroll target points
             // at; items compare against this to decide if they are selected.
             get{ return m_item_count_x * m_item_select_index_y + m_item_select_index_x; }
         }
@@ -74,7 +74,7 @@ namespace ui.common
         /// アイテム選択状態X.
         /// </summary>
         /// <value>アイテム選択状態</value>
-	    public int idxs
+	    public int item_select_index_x
 	    {
             get{ return m_item_select_index_x; }
 	    }
@@ -82,7 +82,7 @@ namespace ui.common
         /// アイテム選択状態Y.
         /// </summary>
         /// <value>アイテム選択状態</value>
-        public int idys
+        public int item_select_index_y
         {
             get{ return m_item_select_index_y; }
         }
@@ -234,7 +234,7 @@ namespace ui.common
             }
 
             m_item_count_x = a_item_count_x;
-            // Column count is kept at 1 or more because it is used as a divisor in ixy,
+            // Column count is kept at 1 or more because it is used as a divisor in item_index,
             // item_count_y and setItemIndex.
             if( m_item_count_x < 1 )
             {
@@ -596,7 +596,7 @@ namespace ui.common
                 // spare when scrolling on that axis so a partly shown cell is covered. E.g. panel
                 // 250 at pitch 100 gives 3, or 4 when scrollable.
                 m_item_show_count_x = (int)( m_size.x / m_im_w );
-                if( m_size.x > m_im_w * (int)m_item_show_count_x )	{ ++m_item_show_count_x; }
+                if( m_size.x > m_im_w * m_item_show_count_x )	{ ++m_item_show_count_x; }
                 if( isScrollH() )	{ ++m_item_show_count_x; }
             }
             m_item_show_count_x = Mathf.Clamp( m_item_show_count_x, 1, m_item_count_x );
@@ -605,7 +605,7 @@ namespace ui.common
             if( m_im_h != 0 )
             {
                 m_item_show_count_y = (int)( m_size.y / m_im_h );
-                if( m_size.y > m_im_h * (int)m_item_show_count_y )	{ ++m_item_show_count_y; }
+                if( m_size.y > m_im_h * m_item_show_count_y )	{ ++m_item_show_count_y; }
                 if( isScrollV() )	{ ++m_item_show_count_y; }
             }
             m_item_show_count_y = Mathf.Clamp( m_item_show_count_y, 1, item_count_y );
@@ -826,7 +826,7 @@ namespace ui.common
             }
 
             // Selected means this cell's index equals the owner's target cell.
-            return ( m_index == m_owner.ixys );
+            return ( m_index == m_owner.item_select_index );
         }
     }
 

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace ui.decksl {
 	/// <summary>
-	/// One row of the deck list. Shows the deck at index ixt as cards, companions or spheres
+	/// One row of the deck list. Shows the deck at position index as cards, companions or spheres
 	/// depending on the DeckSl display mode, and greys itself out when the deck breaks an event's
 	/// deck limits.
 	/// </summary>
@@ -46,22 +46,16 @@ namespace ui.decksl {
 		public static event Func<int, bool, bool> OnChangeRentalFunc;
 
 		// プロパティ引き継ぎ用
-		public static proto.DeckInfo[] ࡱ { private get; set; }
-		public static proto.PartnerDeckInfo[] ࡒ { private get; set; }
+		public static proto.DeckInfo[] Decks { private get; set; }
+		public static proto.PartnerDeckInfo[] PartnerDecks { private get; set; }
 		/// <summary>
 		/// Holds the text being typed into whichever row is editing. OnSubmitName only sends a
 		/// rename when the submitted name matches this.
 		/// </summary>
 		public static string inputText;
-		public static bool iza { get; set; }
-		public static ui.common.CardIcon20_00.ViewMode ࢍ { get; set; }
-		public static string[] ࡋ { get; set; }
-		// Names DeckSl sets these under.
-		public static proto.DeckInfo[] Decks { set { ࡱ = value; } }
-		public static proto.PartnerDeckInfo[] PartnerDecks { set { ࡒ = value; } }
-		public static string[] DeckNames { get { return ࡋ; } set { ࡋ = value; } }
-		public static bool IsReadOnly { get { return iza; } set { iza = value; } }
-		public static ui.common.CardIcon20_00.ViewMode ViewMode { get { return ࢍ; } set { ࢍ = value; } }
+		public static bool IsReadOnly { get; set; }
+		public static ui.common.CardIcon20_00.ViewMode ViewMode { get; set; }
+		public static string[] DeckNames { get; set; }
 
 		/**
 		* @brief Start
@@ -80,31 +74,31 @@ namespace ui.decksl {
 		*/
 		private void Update() {
 			// While the list scrolls or this row is held down, the match icon stays hidden. Only
-			// the row resting exactly at index ixm shows it.
+			// the row resting exactly at the list's ItemIndex shows it.
 			if ( !m_parentList.isScrollStop() || m_isPress ) {
-				m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ );
+				m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType );
 			} else {
 				// スクロール停止したアイテムのちょうどな位置の時のみマッチアースのアイコンを表示する.
 				// その他のアイテムは常にアイコン非表示.
-				if ( ixt != m_parentList.ItemIndex) {
-					m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ );
+				if ( index != m_parentList.ItemIndex) {
+					m_cardGroup.setArthurMatchIcon( false, TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType );
 					// Rows other than the centred one stop here, so only that row does the press
 					// reset and the name-edit sync below.
 					return;
 				} else {
-					m_cardGroup.setArthurMatchIcon( true, TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ );
+					m_cardGroup.setArthurMatchIcon( true, TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType );
 				}
 			}
 
 			//長押しで選択を外してしまう対策。
-			if (m_isPress && !TSingleton<InputMgr>.ࠚ.isPress()) {
+			if (m_isPress && !TSingleton<InputMgr>.instance.isPress()) {
 				m_isPress = false;
 			}
 
 			if (m_deckNameEdit.selected) {
 				// On the first frame of editing, the field is seeded with the current label. The
 				// flag keeps later frames from overwriting what the user types.
-				if (!m_isInputEdit && !TSingleton<CardMgr>.ࠚ.is_busy) {
+				if (!m_isInputEdit && !TSingleton<CardMgr>.instance.is_busy) {
 					m_deckNameEdit.value = m_deckNameLabel.text;
 					m_isInputEdit = true;
 				}
@@ -122,11 +116,11 @@ namespace ui.decksl {
 				return false;
 			}
 
-			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ == null ){
+			if( TSceneBaseBehaviourSingleton<DeckSl>.instance == null ){
 				return false;
 			}
 
-			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq;
+			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.Display;
 			switch( display ){
 				case global::decksl.DISPLAY.Deck:
 				case global::decksl.DISPLAY.Support:
@@ -149,12 +143,12 @@ namespace ui.decksl {
 			}
 
 			m_selectIcon.gameObject.SetActive( false );
-			if( TSceneBaseBehaviourSingleton<Deck>.ࡎ != null ){
-				if( TSceneBaseBehaviourSingleton<Deck>.ࡎ.CopyDestData.isValid() ){
+			if( TSceneBaseBehaviourSingleton<Deck>.instance != null ){
+				if( TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.isValid() ){
 					// The selection mark needs the same arthur type and the same deck index as the
 					// Deck scene's current deck.
-					if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ == TSceneBaseBehaviourSingleton<Deck>.ࡎ.CopyDestData.arthur_type ){
-						if( ixt == TSceneBaseBehaviourSingleton<Deck>.ࡎ.CopyDestData.deck_index ){
+					if( TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType == TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.arthur_type ){
+						if( index == TSceneBaseBehaviourSingleton<Deck>.instance.CopyDestData.deck_index ){
 							m_selectIcon.gameObject.SetActive( true );
 						}
 					}
@@ -166,7 +160,7 @@ namespace ui.decksl {
 			m_buddyGroup.setColorFilter( true );
 			m_sphereGroup.setColorFilter( true );
 			bool result = false;
-			if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.IsPartnerDeckView ){
+			if( TSceneBaseBehaviourSingleton<DeckSl>.instance.IsPartnerDeckView ){
 				result = updatePartnerDeck();
 			}
 			else{
@@ -177,15 +171,15 @@ namespace ui.decksl {
 			// チーム限定戦において制限情報があるが、モンスター不足の場合は
 			// ボタン押せない様にグレーアウトする対策.
 			bool isWarningDeck = false;
-			if( TSingleton<TeamBtMgr>.ࠚ != null){
-				int quest_id = TSingleton<TeamBtMgr>.ࠚ.mbossIdSelect;
-				if( TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioo == global::decksl.OpenType.DeckSelect
-				|| TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioo == global::decksl.OpenType.MyDeckView)
+			if( TSingleton<TeamBtMgr>.instance != null){
+				int quest_id = TSingleton<TeamBtMgr>.instance.mbossIdSelect;
+				if( TSceneBaseBehaviourSingleton<DeckSl>.instance.CurrentOpenType == global::decksl.OpenType.DeckSelect
+				|| TSceneBaseBehaviourSingleton<DeckSl>.instance.CurrentOpenType == global::decksl.OpenType.MyDeckView)
 				{
-					// Here ixt is used with no length check, unlike updateMyDeck, so ࡱ must be at
+					// Here index is used with no length check, unlike updateMyDeck, so Decks must be at
 					// least as long as the list.
-					if ( TSingleton<TeamBtMgr>.ࠚ.isDeckLimitBoss( quest_id ) && ࡱ != null && ࡱ[ixt] != null ) {
-						proto.DeckInfo deck_info = ࡱ[ixt];
+					if ( TSingleton<TeamBtMgr>.instance.isDeckLimitBoss( quest_id ) && Decks != null && Decks[index] != null ) {
+						proto.DeckInfo deck_info = Decks[index];
 
 						// アースを含めてモンスターが足りていない場合が制限NGなのでモンスターが足りているかを確認する.
 						int card_index = -1;
@@ -198,8 +192,8 @@ namespace ui.decksl {
 							}
 						}
 						if ( card_index < 0 ) {
-							ARTHUR_TYPE arthur_type = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ;
-							isWarningDeck = TSingleton<TeamBtMgr>.ࠚ.isWarningDeckForDeckLimitInfo( quest_id, arthur_type, ixt );
+							ARTHUR_TYPE arthur_type = TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType;
+							isWarningDeck = TSingleton<TeamBtMgr>.instance.isWarningDeckForDeckLimitInfo( quest_id, arthur_type, index );
 						}
 
 						switch( display ){
@@ -234,43 +228,43 @@ namespace ui.decksl {
 		*  自分のデッキ表示更新
 		*/
 		protected bool updateMyDeck(){
-			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq;
+			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.Display;
 			proto.DeckInfo deck_info = null;
-			if( ࡱ != null && ixt < ࡱ.Length ){
-				deck_info = ࡱ[ixt];
+			if( Decks != null && index < Decks.Length ){
+				deck_info = Decks[index];
 			}
 
 			// デッキ名表示更新
 			m_deckNameLabel.text = string.Empty;
-			if( ࡋ != null && ixt < ࡋ.Length ){
-				m_deckNameLabel.text = ࡋ[ixt];
+			if( DeckNames != null && index < DeckNames.Length ){
+				m_deckNameLabel.text = DeckNames[index];
 			}
 
-			if (TSingleton<global::battle.BattlePluginMgr>.ࠚ != null)
+			if (TSingleton<global::battle.BattlePluginMgr>.instance != null)
 			{
-				if (ixt == m_parentList.ItemIndex)
+				if (index == m_parentList.ItemIndex)
 				{
 					// Only the centred row passes its deck to the plugin, so the plugin follows
 					// the current selection.
-					TSingleton<global::battle.BattlePluginMgr>.ࠚ.UserSetForSetPlayerDeck(deck_info);
+					TSingleton<global::battle.BattlePluginMgr>.instance.UserSetForSetPlayerDeck(deck_info);
 				}
 			}
 
 			switch( display ){
 				case global::decksl.DISPLAY.Deck:
 				case global::decksl.DISPLAY.Support:
-					m_cardGroup.setDeck( deck_info, display, ࢍ, iza );
+					m_cardGroup.setDeck( deck_info, display, ViewMode, IsReadOnly );
 					break;
 
 				case global::decksl.DISPLAY.Buddy:
-					m_buddyGroup.setData( deck_info, ࢍ, true );
+					m_buddyGroup.setData( deck_info, ViewMode, true );
 					// In this mode the card group is inactive, but this child of it is still
 					// explicitly hidden.
 					m_cardGroup.DeckNameEditBtn.SetActive( false );
 					break;
 
 				case global::decksl.DISPLAY.Sphere:
-					m_sphereGroup.setData( deck_info, ࢍ, true );
+					m_sphereGroup.setData( deck_info, ViewMode, true );
 					m_cardGroup.DeckNameEditBtn.SetActive( false );
 					break;
 			}
@@ -282,33 +276,33 @@ namespace ui.decksl {
 		*  パートナーデッキ表示更新
 		*/
 		protected bool updatePartnerDeck(){
-			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ioq;
+			global::decksl.DISPLAY display = TSceneBaseBehaviourSingleton<DeckSl>.instance.Display;
 			proto.PartnerDeckInfo partner_deck_info = null;
 
 			// デッキ名表示更新
-			m_deckNameLabel.text = string.Format( StrTable.getString( StrTable.MAIN_ID.DECK, 0, ( int )TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ-1 ), string.Empty );
-			if( ࡒ != null && ࡒ.Length > ixt ){
-				partner_deck_info = ࡒ[ixt];
+			m_deckNameLabel.text = string.Format( StrTable.getString( StrTable.MAIN_ID.DECK, 0, ( int )TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType-1 ), string.Empty );
+			if( PartnerDecks != null && PartnerDecks.Length > index ){
+				partner_deck_info = PartnerDecks[index];
 			}
-			if( ࡋ != null && ixt < ࡋ.Length ){
-				m_deckNameLabel.text = ࡋ[ixt];
+			if( DeckNames != null && index < DeckNames.Length ){
+				m_deckNameLabel.text = DeckNames[index];
 			}
 
 			//パートナーデッキは召喚石表示しない
 			m_cardGroup.DeckNameEditBtn.SetActive( false );
 
-			if (TSingleton<global::battle.BattlePluginMgr>.ࠚ != null)
+			if (TSingleton<global::battle.BattlePluginMgr>.instance != null)
 			{
-				if (ixt == m_parentList.ItemIndex)
+				if (index == m_parentList.ItemIndex)
 				{
-					TSingleton<global::battle.BattlePluginMgr>.ࠚ.UserSetForSetPartnerDeck(partner_deck_info);
+					TSingleton<global::battle.BattlePluginMgr>.instance.UserSetForSetPartnerDeck(partner_deck_info);
 				}
 			}
 
 			switch( display ){
 				case global::decksl.DISPLAY.Deck:
 				case global::decksl.DISPLAY.Support:
-					m_cardGroup.setPartnerDeck( partner_deck_info, display, ࢍ, iza );
+					m_cardGroup.setPartnerDeck( partner_deck_info, display, ViewMode, IsReadOnly );
 					break;
 
 				case global::decksl.DISPLAY.Buddy:
@@ -320,7 +314,7 @@ namespace ui.decksl {
 					}
 					// Each id and level array comes from the same buddys list, so both have the
 					// same length as setData expects.
-					m_buddyGroup.setData( ( partner_deck_info != null ) ? buddy_ids : new int[]{}, ( partner_deck_info != null ) ? buddy_lvs : new int[]{}, ࢍ, true );
+					m_buddyGroup.setData( ( partner_deck_info != null ) ? buddy_ids : new int[]{}, ( partner_deck_info != null ) ? buddy_lvs : new int[]{}, ViewMode, true );
 					break;
 
 				case global::decksl.DISPLAY.Sphere:
@@ -330,7 +324,7 @@ namespace ui.decksl {
 						sphere_ids = partner_deck_info.sphrs.Select( a => a.sphrid ).ToArray();
 						sphere_lvs = partner_deck_info.sphrs.Select( b => b.lv ).ToArray();
 					}
-					m_sphereGroup.setData( ( partner_deck_info != null ) ? sphere_ids : new int[]{}, ( partner_deck_info != null ) ? sphere_lvs : new int[]{}, ࢍ, true );
+					m_sphereGroup.setData( ( partner_deck_info != null ) ? sphere_ids : new int[]{}, ( partner_deck_info != null ) ? sphere_lvs : new int[]{}, ViewMode, true );
 					break;
 			}
 
@@ -346,12 +340,12 @@ namespace ui.decksl {
 				return null;
 			}
 
-			// Only own-deck data is read; a partner view leaves ࡱ null, so it and missing entries
+			// Only own-deck data is read; a partner view leaves Decks null, so it and missing entries
 			// give no info.
-			if( ࡱ == null || ixt >= ࡱ.Length || ࡱ[ixt] == null ){
+			if( Decks == null || index >= Decks.Length || Decks[index] == null ){
 				return null;
 			}
-			return TSingleton<CardMgr>.ࠚ.GetCardInfoFromUniqID( ࡱ[ixt].card_uniqid[CardIdx] );
+			return TSingleton<CardMgr>.instance.GetCardInfoFromUniqID( Decks[index].card_uniqid[CardIdx] );
         }
 
 		public void OnChangeRental(ui.common.ToggleBase toggle)
@@ -360,7 +354,7 @@ namespace ui.decksl {
 			{
 				// Only deck editing can turn rental on and off. A refusal from the handler puts
 				// the toggle back to its previous state.
-				if (OnChangeRentalFunc != null && !OnChangeRentalFunc(ixt, toggle.selectedState == ui.common.ToggleState.Selected))
+				if (OnChangeRentalFunc != null && !OnChangeRentalFunc(index, toggle.selectedState == ui.common.ToggleState.Selected))
 				{
 					if (toggle.selectedState == ui.common.ToggleState.Unselected)
 						toggle.SetSelectedFlagNotEvents(ui.common.ToggleState.Selected);
@@ -386,8 +380,8 @@ namespace ui.decksl {
 			}
 
 			// 名前の編集期間をせき止める処理.
-			long unlockflag = TSingleton<GameMgr>.ࠚ.NotificationInfo.unlock_feature_flag;
-			ARTHUR_TYPE arthurType = TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ;
+			long unlockflag = TSingleton<GameMgr>.instance.NotificationInfo.unlock_feature_flag;
+			ARTHUR_TYPE arthurType = TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType;
 
 			// クライアントのロック or
 			// 解放条件の未達成
@@ -397,12 +391,12 @@ namespace ui.decksl {
 				m_deckNameEdit.selected = false;
 
 				// error dialog
-				string s = StrTable.getString(StrTable.MAIN_ID.MENU, 11, (int)0);
-				TSingleton<DialogMgr>.ࠚ.openErrorDialogDefault(s, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+				string s = StrTable.getString(StrTable.MAIN_ID.MENU, 11, 0);
+				TSingleton<DialogMgr>.instance.openErrorDialogDefault(s, DialogMgr.ERROR_DIALOG_CB.CLOSE);
 				Sound.onShotSE(Sound.SE_ID.BUTTON_ERROR, 1.0f);
 				return;
 			}
-			m_deckNameEdit.value = ࡋ[ixt];
+			m_deckNameEdit.value = DeckNames[index];
 			m_deckNameEdit.selected = true;
 			Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1.0f);
 		}
@@ -414,28 +408,28 @@ namespace ui.decksl {
 			if (commonData.res_code == 0)
 			{
 				// 表示を更新
-				if (nameEditInfo.ArthurType == TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ)
+				if (nameEditInfo.ArthurType == TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType)
 				{
 					// nameEditInfo.Index is the row that sent the request, which can differ from
 					// the row receiving this callback.
-					ࡋ[nameEditInfo.Index] = nameEditInfo.Name;
-					m_deckNameLabel.text = ࡋ[ixt];
+					DeckNames[nameEditInfo.Index] = nameEditInfo.Name;
+					m_deckNameLabel.text = DeckNames[index];
 				}
 
 				if (nameEditInfo.DeckInfo != null)
 				{
 					nameEditInfo.DeckInfo.name = nameEditInfo.Name;
 				}
-				else if (TSceneBaseBehaviourSingleton<Deck>.ࡎ != null)
+				else if (TSceneBaseBehaviourSingleton<Deck>.instance != null)
 				{
-					TSceneBaseBehaviourSingleton<Deck>.ࡎ.CreateDeckInfo();
+					TSceneBaseBehaviourSingleton<Deck>.instance.CreateDeckInfo();
 				}
 
 				// レスポンス成功したら、情報も更新しておく
-				if (TSceneBaseBehaviourSingleton<DeckSl>.ࡎ != null)
+				if (TSceneBaseBehaviourSingleton<DeckSl>.instance != null)
 				{
-					TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.SetDeckName(nameEditInfo.ArthurType, nameEditInfo.Index, nameEditInfo.Name);
-					TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.UpdateArthurDeckList(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ);
+					TSceneBaseBehaviourSingleton<DeckSl>.instance.SetDeckName(nameEditInfo.ArthurType, nameEditInfo.Index, nameEditInfo.Name);
+					TSceneBaseBehaviourSingleton<DeckSl>.instance.UpdateArthurDeckList(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType);
 				}
 				m_deckNameEdit.value = "";
 			}
@@ -470,25 +464,25 @@ namespace ui.decksl {
 		{
 			// Sends only when the name actually changed, matches the tracked input text, and
 			// CardMgr is not busy. Otherwise the label is restored.
-			if (ࡋ[ixt] != name && DeckListItem.inputText == name && !TSingleton<CardMgr>.ࠚ.is_busy)
+			if (DeckNames[index] != name && DeckListItem.inputText == name && !TSingleton<CardMgr>.instance.is_busy)
 			{
-				if (ࡱ != null && ixt < ࡱ.Length)
+				if (Decks != null && index < Decks.Length)
 				{
 					// Uses the deck's idx when a DeckInfo exists, and falls back to the row index
 					// for an empty slot.
-					if (TSingleton<CardMgr>.ࠚ.CardDeckNameSetSend(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ, ࡱ[ixt] != null ? ࡱ[ixt].idx : ixt, name))
+					if (TSingleton<CardMgr>.instance.CardDeckNameSetSend(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType, Decks[index] != null ? Decks[index].idx : index, name))
 					{
-						proto.DeckInfo deckInfo = ࡱ[ixt];
-						NameEditInfo nameEditInfo = new NameEditInfo(TSceneBaseBehaviourSingleton<DeckSl>.ࡎ.ࠒ, ixt, name, deckInfo);
+						proto.DeckInfo deckInfo = Decks[index];
+						NameEditInfo nameEditInfo = new NameEditInfo(TSceneBaseBehaviourSingleton<DeckSl>.instance.SelectedArthurType, index, name, deckInfo);
 						// A handler is added for each successful send and is never removed here,
 						// so it keeps firing on later responses as well.
-						TSingleton<CardMgr>.ࠚ.OnCardDeckNameSetFunc += (receiveData, commonData) => { OnCardDeckNameSet(receiveData, commonData, nameEditInfo); };
+						TSingleton<CardMgr>.instance.OnCardDeckNameSetFunc += (receiveData, commonData) => { OnCardDeckNameSet(receiveData, commonData, nameEditInfo); };
 					}
 				}
 			}
 			else
 			{
-				m_deckNameLabel.text = ࡋ[ixt];
+				m_deckNameLabel.text = DeckNames[index];
 				m_deckNameEdit.value = string.Empty;
 			}
 			DeckListItem.inputText = string.Empty;
