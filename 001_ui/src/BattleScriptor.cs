@@ -365,13 +365,11 @@ public class BattleScriptor : Scriptor
 			var costume_id = this.popScriptValue<ScriptorVariableNumber>();
 			if (pos == null || costume_id == null) return Scriptor.BRANCH_ERROR;
 
-			// The flag is set before the position check. For a position above 8 no load starts and
-			// no callback clears it, so a later WaitLoadBtlObj keeps waiting until another load's
-			// callback clears it.
-			m_loadbtlobj = true;
-
+			// The flag is set only when a load starts, so a position above 8 leaves no
+			// WaitLoadBtlObj waiting for a callback that never comes.
 			if(pos.getInt() <= 8) 
 			{
+				m_loadbtlobj = true;
 				var member_type = (BATTLE5_MEMBER_TYPE)pos.getInt();
 				var member_data = TSingleton<BattleParamMgr>.instance.getMemberData(member_type);
 				ARTHUR_TYPE arthur_type = member_data.arthur.user_data.arthur_type;
