@@ -453,9 +453,12 @@ public class BattleDirection2D : BattleDirectionBase {
 							var enemy = TMonoBehaviourSingleton<EnemySet>.Instance.getEnemyForMemberType(member_type);
 							var main_enemy = enemy;
 							// A sub-entry enemy borrows the animated icon of the enemy that last
-							// roused it. A main entry uses its own.
+							// roused it. A main entry, or a sub-entry whose parent is not found, uses its own.
 							if (!enemy.is_main_body) {
 								main_enemy = TMonoBehaviourSingleton<EnemySet>.Instance.getEnemyForMemberType(enemy.parent_member_type);
+								if (main_enemy == null) {
+									main_enemy = enemy;
+								}
 							}
 							scriptor.setValue(DIRECT_ENEMY_VALUE_NAME + "0",			new ScriptorVariableGameObject(enemy.gameObject, false));
 							// The root object is used as the icon when present, with model_icon as

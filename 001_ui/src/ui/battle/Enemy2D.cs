@@ -128,10 +128,12 @@ public class Enemy2D : Enemy {
 
         GameObject obj = m_obj;
         // A part is aimed at through its parent's object, so every part of one enemy shares the
-        // parent's point.
+        // parent's point. When no parent is found, the enemy's own object is used.
         if (is_main_body == false) {
             Enemy parent_enemy = EnemySet.instance.getEnemyForMemberType(m_parent_member_type);
-            obj = parent_enemy.obj;
+            if (parent_enemy != null) {
+                obj = parent_enemy.obj;
+            }
         }
 
         // Depth is dropped so the point lies on the 2D UI plane.
