@@ -1653,11 +1653,12 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 		//	念のため、停止処置を行う
 		stopVoice();
 		// 
+		voices_id_list.Clear();
 		if(null == _csv.voices) {
+			VoiceBtn.gameObject.SetActive(false);
 			return false;
 		}
 
-		voices_id_list.Clear();
 		for(int i = 0; i < _csv.voices.Length; ++i) {
 			// Ids of zero or below are skipped, duplicates are dropped, and only ids Sound reports
 			// as playable are kept. For voices {5, 0, 5, 7}, the list becomes {5, 7} if both are
