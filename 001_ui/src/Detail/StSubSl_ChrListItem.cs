@@ -145,6 +145,10 @@ public class StSubSl_ChrListItem : ui.common.DynamicPickerItem
 		if(storyMgr.SubShowData != null)
 		{
 			chara = storyMgr.SubShowData.characters[storyMgr.SubCharaIndex].sections;
+			if(m_index >= chara.Length)
+			{
+				return false;
+			}
 		}
 		else
 		{
