@@ -156,6 +156,16 @@ namespace Tests
 			}, "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemInventory", "ui.item.ItemInventoryListItem.OnUseButton@2", "ui.cmn.CmnWindowGachaCheck.OnClickOneUseBtn");
 		}
 
+		// The same draw with the card box full: the server refuses it, and the game shows its error window (the refusal's text).
+		[Fact]
+		public void GachaTicketRefusedShowsTheError()
+		{
+			EngineScenes.RunTaps(new[] { "ui.home.LoginBonusWindow.OnCloseButton", "menu.Menu_ShopItem.onClickMain", "menu.Menu_ShopItem.onClickItemInventory",
+				"ui.item.ItemInventoryListItem.OnUseButton@2", "ui.cmn.CmnWindowGachaCheck.OnClickOneUseBtn" },
+				run => Assert.Contains("  card box full", run.Screen),
+				s => s.User.card_max = s.User.cards.Count);
+		}
+
 		// Gacha: the coin group's row (its ten-draw button) opens the check window with its two draws' prices (the coins
 		// cover the single one's); its odds button opens the odds window (GachaOddsShow), whose lineup's button lists the cards' odds. All closed, the friend-point gacha's row, the list's second,
 		// opens its check window on the single draw the player's points (100) pay for at its price (100). The draw itself stops at GachaMgr's hidden hash.

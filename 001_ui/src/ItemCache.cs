@@ -513,8 +513,12 @@ public class ItemCache : TSingleton<ItemCache>
 	{
 		if (ret2.res_code != 0) {
 			Debug.Log(ret2.res_str);
-			// On error only the log is written. The result callback is neither invoked nor
-			// cleared, so a handler registered for this draw stays attached for the next one.
+			TSingleton<DialogMgr>.I.openErrorDialogDefault(ref ret2, DialogMgr.ERROR_DIALOG_CB.CLOSE);
+
+			if (OnGachaResultFunc != null) {
+				OnGachaResultFunc(null);
+			}
+			OnGachaResultFunc = null;
 			return;
 		}
 
