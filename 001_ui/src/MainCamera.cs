@@ -208,8 +208,8 @@ public class MainCamera : INSMonoBehaviour
 		if (this.m_animation_state != null)
 		{
 			this.m_animation.Stop();
-			this.onAnimationEnd();
 			this.m_animation_state = null;
+			this.onAnimationEnd();
 		}
 	}
 
