@@ -69,9 +69,8 @@ public class RaceSl : TSceneBaseBehaviourSingleton<RaceSl> {
 		m_decision_btn.Close();
 
 		TeamRaceMgr raceMgr = TSingleton<TeamRaceMgr>.Instance;
-		// Chooses the panels to close from race_groupid, while open chooses them from
-		// isChallengeDateTime; the two have to agree.
-		if ( raceMgr.TeamRaceData.race.race_groupid != 0 ){
+		// Chooses the panels to close from isChallengeDateTime, as open does.
+		if ( raceMgr.isChallengeDateTime ){
 			m_race_info_obj.Close();
 			m_race_image_obj.Close();
 			m_rule_btn.Close();
