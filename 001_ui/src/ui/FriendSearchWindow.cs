@@ -21,6 +21,7 @@ namespace ui
 
 			private FriendSearchResultWindow m_result_window = null;
 			private global::proto.FriendUserInfo m_search_user = null;
+			private bool m_rank_container_created = false;
 
 			protected override void DoDestroy ()
 			{
@@ -30,10 +31,10 @@ namespace ui
 					m_result_window = null;
 				}
 
-                if ( TSingleton<PvPRankContainer>.Instance != null)
+                if ( m_rank_container_created && TSingleton<PvPRankContainer>.Instance != null)
                 {
-                    // Released on destroy because DoInitialize creates the container when it is
-                    // missing.
+                    // Released on destroy only when DoInitialize created the container; one another
+                    // screen created stays for that screen.
                     TSingleton<PvPRankContainer>.Instance.release();
 				}
 			}
@@ -53,6 +54,7 @@ namespace ui
 				if (TSingleton<PvPRankContainer>.instanceNoCreate == null)
 				{
 					TSingleton<PvPRankContainer>.instance.initialize (null);
+					m_rank_container_created = true;
 				}
 
 				// プレイヤーIDをセット
