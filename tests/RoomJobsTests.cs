@@ -252,6 +252,22 @@ namespace Tests
 			finally { foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k); UnityEngine.PlayerPrefs.Save(); }
 		}
 
+		// The same settings, the password typed, then an empty one refused (its dialog closed): the start keeps the typed one.
+		[Fact]
+		public void OnlineRoomEmptyPasswordRefusedKeepsTheTypedOne()
+		{
+			string[] kept = { "PvPRoomData_is_password", "PvPRoomData_password" };
+			foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k);
+			try
+			{
+				RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" })
+					.Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3)).Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickPassword",
+					"InputLabel.onSubmit=1234", "InputLabel.onSubmit=", "--touch ui.cmn.CmnWindow01", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 3000, (run, seen) =>
+					Assert.Equal("1234", TSingleton<GameMgr>.instance.TeamSlStBattleRmData.password));
+			}
+			finally { foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k); UnityEngine.PlayerPrefs.Save(); }
+		}
+
 		// The race's rules button opens its rules page.
 		[Fact]
 		public void TeamRaceRulesOpenTheirPage()
@@ -290,6 +306,25 @@ namespace Tests
 				Assert.Contains("  Win\n  Rating B -> A\n  Win reward\n", ResultScreen(seen));
 				Assert.Equal(5500 + 800, GameMgr.instance.User.gold);
 			});
+		}
+
+		// The race's matching settings: a password of 4 typed and submitted, then a shorter one refused (its dialog closed):
+		// the race's start keeps the checked one (on the device too, dropped before and after).
+		[Fact]
+		public void TeamRaceShortPasswordRefusedKeepsTheCheckedOne()
+		{
+			string[] kept = { "PvPRoomData_is_password", "PvPRoomData_password" };
+			foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k);
+			try
+			{
+				Run(Race.Take(Race.Length - 1).Concat(new[] { "TeamRaceBattleSetup.OnClickPassword", "InputLabel.onSubmit=1234", "InputLabel.onSubmit=12", "--touch ui.cmn.CmnWindow01",
+					"TeamRaceBattleSetup.OnClickMatching" }).ToArray(), run =>
+				{
+					Assert.Equal("1234", TSingleton<GameMgr>.instance.TeamRaceRmData.password);
+					Assert.Equal("1234", UnityEngine.PlayerPrefs.GetString("PvPRoomData_password"));
+				});
+			}
+			finally { foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k); UnityEngine.PlayerPrefs.Save(); }
 		}
 
 		// The race's matching screen settles while its countdown runs: its quit asks, and OK leaves the room for the

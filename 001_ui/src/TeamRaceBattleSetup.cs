@@ -128,7 +128,11 @@ public class TeamRaceBattleSetup : CmnWindowBase
 
 	private void SaveRoomSettings()
 	{
-		m_room_data.password = m_password_input.Text;
+		// A password shorter than required (rejected on submit) keeps the checked one.
+		if (m_password_input.Text.Length >= m_password_input.maxChars)
+		{
+			m_room_data.password = m_password_input.Text;
+		}
 		m_room_data.Save();
 		TSingleton<GameMgr>.getInstance().TeamRaceRmData = m_room_data.Clone();
 	}

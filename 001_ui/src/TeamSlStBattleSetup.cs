@@ -181,12 +181,15 @@ public class TeamSlStBattleSetup : ui.cmn.CmnWindowBase
     #region 書き込み系
 
     /// <summary>
-    /// Takes the text from the input box instead of the last submitted value, then writes it to
-    /// PlayerPrefs and shares a copy with GameMgr.
+    /// Takes the text from the input box instead of the last submitted value, unless it is shorter
+    /// than the submit accepts, then writes it to PlayerPrefs and shares a copy with GameMgr.
     /// </summary>
     private void SaveRoomSettings()
     {
-        m_room_data.password = m_password_input.Text;
+        if (m_password_input.Text.Length >= MIN_PASS_LEN)
+        {
+            m_room_data.password = m_password_input.Text;
+        }
         m_room_data.Save();
         TSingleton<GameMgr>.instance.TeamSlStBattleRmData = m_room_data.Clone();
     }
