@@ -448,6 +448,7 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 		
 		if (TSingleton<BattlesvMgr>.Instance.IsConnected() == false) // 未接続
 		{
+			endTransmission(TRANSMISSION.BTL_SV_RM_CREATE);
 			this.endError(BTL_SV_CONNECT_ERR, "バトルサーバー接続失敗");
 			return;
 		}
@@ -494,6 +495,7 @@ public class TeamRaceMgr : TSingleton<TeamRaceMgr>
 		
 		if (TSingleton<BattlesvMgr>.Instance.IsConnected() == false) // 未接続
 		{
+			endTransmission(TRANSMISSION.BTL_SV_RM_ENTER);
 			this.endError(BTL_SV_CONNECT_ERR, "バトルサーバー接続失敗");
 			return;
 		}
