@@ -239,9 +239,12 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 
 		m_warningFilterColorTarget.color = isWarning ? m_warningFilterColor : Color.white;
 		m_warningPlate.SetActive(isWarning);
-		// This dereferences m_card_icon, which exists only after the async load in SetCard has
-		// finished.
-		m_card_icon.setColorFilter(!isWarning);
+		// m_card_icon exists only after the async load in SetCard has finished; the load's callback
+		// applies the filter itself when it finishes later.
+		if (m_card_icon != null)
+		{
+			m_card_icon.setColorFilter(!isWarning);
+		}
 
 		DisplaySwitch(TSceneBaseBehaviourSingleton<TeamSlPl>.instance.getTeamSlPlList.display);
 		return true;
@@ -359,6 +362,7 @@ public class TeamSlPlListItem : ui.common.DynamicPickerItem
 				}
 
 				m_card_icon.viewMode = ui.common.CardIcon20_00.ViewMode.None;
+				m_card_icon.setColorFilter(!isWarningDeck());
 				// A card id of -1 loads the icon without setting a card.
 				if (cardid != -1)
 				{
