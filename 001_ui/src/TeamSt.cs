@@ -181,11 +181,15 @@ public class TeamSt<TScene> : TSceneBaseBehaviourSingleton<TScene>
                 case (int)SV_ERR.SPHR_SIZE_OVER:
                     TSingleton<DialogMgr>.getInstance().openSphrLimitErrorDialog();
                     break;
-                // The conflict check covers the party decks from TeamSlPl plus the support card
-                // deck, because a duplicate can occur between any of them.
+                // The conflict check covers the party decks from TeamSlPl (when that scene is loaded:
+                // room make and search have none) plus the support card deck, because a duplicate can
+                // occur between any of them.
                 case (int)SV_ERR.MYDECK_SUPPORT_CARDID_DUPLICATE:
                     List<DeckInfo> decks = new List<DeckInfo>();
-                    decks.AddRange(TSceneBaseBehaviourSingleton<TeamSlPl>.getInstance().get_participate_deck_infos);
+                    if (TSceneBaseBehaviourSingleton<TeamSlPl>.getInstance() != null)
+                    {
+                        decks.AddRange(TSceneBaseBehaviourSingleton<TeamSlPl>.getInstance().get_participate_deck_infos);
+                    }
                     decks.Add(TSingleton<CardMgr>.getInstance().select_deck_info);
                     DeckUtility.OpenDeckConfrictError(decks.ToArray());
                     break;
