@@ -309,7 +309,7 @@ namespace Tests
 		}
 
 		// The race's matching settings: a password of 4 typed and submitted, then a shorter one refused (its dialog closed):
-		// the race's start keeps the checked one (on the device too, dropped before and after).
+		// the race's start keeps the checked one (on the device too, dropped before and after); its room left again.
 		[Fact]
 		public void TeamRaceShortPasswordRefusedKeepsTheCheckedOne()
 		{
@@ -318,7 +318,7 @@ namespace Tests
 			try
 			{
 				Run(Race.Take(Race.Length - 1).Concat(new[] { "TeamRaceBattleSetup.OnClickPassword", "InputLabel.onSubmit=1234", "InputLabel.onSubmit=12", "--touch ui.cmn.CmnWindow01",
-					"TeamRaceBattleSetup.OnClickMatching" }).ToArray(), run =>
+					"TeamRaceBattleSetup.OnClickMatching", "TeamRaceMatchingQuitBtn.OnClickQuit", "ui.cmn.CmnWindow02.OnLeftButton" }).ToArray(), run =>
 				{
 					Assert.Equal("1234", TSingleton<GameMgr>.instance.TeamRaceRmData.password);
 					Assert.Equal("1234", UnityEngine.PlayerPrefs.GetString("PvPRoomData_password"));
