@@ -232,7 +232,8 @@ namespace Tests
 				Assert.Contains("The password is 1 to 8 characters long.", run.Screen));
 		}
 
-		// The matching settings' password turned on and typed into its input (once it takes touches) reaches the room settings.
+		// The matching settings' password turned on and typed into its input (once it takes touches) reaches the room settings;
+		// an empty one then refused (its dialog closed) does not replace it.
 		// The settings keep it on the device (TeamSlStBattleSetup.RoomData.Save), read at their next opening: dropped before and after.
 		[Fact]
 		public void OnlineRoomPasswordTypedReachesTheRoomSettings()
@@ -243,27 +244,11 @@ namespace Tests
 			{
 				RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" })
 					.Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3)).Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickPassword",
-					"InputLabel.onSubmit=1234", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 3000, (run, seen) =>
+					"InputLabel.onSubmit=1234", "InputLabel.onSubmit=", "--touch ui.cmn.CmnWindow01", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 3000, (run, seen) =>
 				{
 					Assert.Equal("1234", TSingleton<GameMgr>.instance.TeamSlStBattleRmData.password);
 					Assert.Equal("1234", UnityEngine.PlayerPrefs.GetString("PvPRoomData_password"));
 				});
-			}
-			finally { foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k); UnityEngine.PlayerPrefs.Save(); }
-		}
-
-		// The same settings, the password typed, then an empty one refused (its dialog closed): the start keeps the typed one.
-		[Fact]
-		public void OnlineRoomEmptyPasswordRefusedKeepsTheTypedOne()
-		{
-			string[] kept = { "PvPRoomData_is_password", "PvPRoomData_password" };
-			foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k);
-			try
-			{
-				RunFrames(Battle.Concat(new[] { "menu.Menu_BattleItem.onClickArena", "menu.Menu_BattleItem.onClickPvP", "DeckSlOkBtn.onClick" })
-					.Concat(Enumerable.Repeat("TeamSlPlListItem.notifyClick=true", 3)).Concat(new[] { "TeamSlPl.openMatchingSettings", "TeamSlStBattleSetup.OnClickPassword",
-					"InputLabel.onSubmit=1234", "InputLabel.onSubmit=", "--touch ui.cmn.CmnWindow01", "TeamSlStBattleSetup.OnClickMatching" }).ToArray(), 3000, (run, seen) =>
-					Assert.Equal("1234", TSingleton<GameMgr>.instance.TeamSlStBattleRmData.password));
 			}
 			finally { foreach (string k in kept) UnityEngine.PlayerPrefs.DeleteKey(k); UnityEngine.PlayerPrefs.Save(); }
 		}
