@@ -818,8 +818,7 @@ public class TowerQuestSelect : TSceneBaseBehaviourSingleton<TowerQuestSelect>
         this.windowQuestInfo.gameObject.SetActive(true);
         this.windowQuestInfo.SetBossInfo(boss_info, null);
         this.windowQuestInfo.Open();
-        // This handler is added on every open, so one entry press calls notifyNext once for each
-        // time the window has been opened.
+        // The window drops this handler on entry and on close, so each opening adds it once.
         windowQuestInfo.onEntryCallBack += (x) =>
         {
             TSceneBaseBehaviourSingleton<TowerQuestEntry>.instance.notifyNext();
