@@ -212,11 +212,10 @@ namespace ui.home
 
                     case REWARD_TYPE.SPHR:
                     {
-                        // Sphere and buddy rewards reuse the card panel but write to the item
-                        // label. This is the assignment the code makes.
+                        // Sphere and buddy rewards reuse the card panel and its label.
                         cardObject.SetActive(true);
                         comment.Append(sphrIcon.data.name);
-                        reward_label = itemRewardLabel;
+                        reward_label = cardRewardLabel;
                     }
                         break;
 
@@ -224,7 +223,7 @@ namespace ui.home
                     {
                         cardObject.SetActive(true);
                         comment.Append(buddyIcon.buddyCsvData.name);
-                        reward_label = itemRewardLabel;
+                        reward_label = cardRewardLabel;
                     }
                         break;
 
