@@ -98,8 +98,8 @@ namespace ui.common {
 			string resource_path = "Battle/EnemyImageRenderer";
 			resource_path = "03_UI_Assets/" + resource_path;
 
-			// Only one renderer is created; a second call while one exists never runs the
-			// callback.
+			// Only one renderer is created; a second call while one exists runs the callback at
+			// once.
 			if(this.rendererObj == null) {
 				FileLoader fileLoader = ServiceLocator<FileLoader>.instance;
 				System.Action<string, UnityEngine.Object> load_callback = null;
@@ -118,6 +118,8 @@ namespace ui.common {
 				};
 
 				fileLoader.loadAsync(resource_path, load_callback, this);
+			} else if(callback != null) {
+				callback();
 			}
 		}
 
