@@ -176,6 +176,8 @@ namespace ui.common {
 				});
 				return;
 			} else {
+				// A renderer left by an earlier Live2D enemy is dropped, so the icon is drawn.
+				this.DestroyRenderer();
 				this.setImage(this.m_size);
 			}
 		}
