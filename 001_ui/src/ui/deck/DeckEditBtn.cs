@@ -7,7 +7,7 @@ namespace ui.deck
 /// </summary>
 public class DeckEditBtn : INSMonoBehaviour {
 	/// <summary>
-	/// In DECIDE mode, replay data present sends the decision to OnDecideCopy instead of OnDecide.
+	/// In DECIDE mode, a pending copy deck (CopyDeckInfo) sends the decision to OnDecideCopy instead of OnDecide.
 	/// </summary>
 	public enum MODE{
 		EDIT,
