@@ -348,6 +348,18 @@ namespace Tests
 			}, s => s.User.login.read_popupids.RemoveAll(id => id != 1));
 		}
 
+		// The mission's notice sent without its mission (its missionid no longer listed): its window opens once, showing its
+		// body, and is not made again each frame.
+		[Fact]
+		public void MissionNoticeWithoutItsMissionOpensOnce()
+		{
+			EngineScenes.RunTaps(new[] { CloseBonus, "menu.Menu_HomeItem.onClickMission", "ui.PresentWindow.OnCancelButton", "ui.InduceQuestWindow.OnCancelButton" }, run =>
+			{
+				Assert.EndsWith("  Clear a story for 5 coins!\n  Mission", run.Screen);
+				Assert.Single(UnityEngine.Object.FindObjectsOfType<ui.InduceMissionWindow>());
+			}, s => { s.User.login.read_popupids.RemoveAll(id => id != 1); s.HomeMaster.popups.Find(p => (int)p["popupid"] == 4)["missionid"] = 99; });
+		}
+
 		// A web notice (popup_type 3, WEB_VIEW): its page opens in the web view as Home shows, and the page's close reads it
 		// (PopupMgr's close action: PopupExec).
 		[Fact]

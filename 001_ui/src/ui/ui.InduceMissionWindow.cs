@@ -63,8 +63,8 @@ namespace ui
 					PopupMgr popupmgr = ServiceLocator<PopupMgr>.Instance;
 					popupModel.Init(popupmgr.currentPopupInfo);
 					// Reads the popup param when it is called, not when it is wired, so it follows
-					// the current param.
-					window.missionInfoFunc = (() => popupmgr.currentPopupInfo.mission[0]);
+					// the current param; a popup sent without its mission gives null.
+					window.missionInfoFunc = (() => (popupmgr.currentPopupInfo.mission != null) ? popupmgr.currentPopupInfo.mission[0] : null);
 					window.clickBannerButtonEvent = delegate
 					{
 						popupModel.OpenWebView();
@@ -115,7 +115,10 @@ namespace ui
 				bool active = !string.IsNullOrEmpty(popupmgr.currentPopupInfo.mission[0].open_url);
 				this.challengeBtn.SetActive(active);
 			}
-			this.m_mission_name_label.text = StrTable.convTag(param[PopupModel.UpdateParam.MissionName]);
+			if (param.ContainsKey(PopupModel.UpdateParam.MissionName))
+			{
+				this.m_mission_name_label.text = StrTable.convTag(param[PopupModel.UpdateParam.MissionName]);
+			}
 			MissionInfo missionInfo = this.missionInfoFunc();
 			if (missionInfo != null && missionInfo.rewards != null && this.rewardList != null)
 			{
