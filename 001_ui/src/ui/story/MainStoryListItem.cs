@@ -104,8 +104,12 @@ namespace ui.story{
 			StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
 			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.MainShowData;
 
-			// This assumes m_index is in range and the section has at least one story, because
-			// there is no bounds check here.
+			// Items at or past the section count report false so the picker treats them as empty
+			// slots; a section is assumed to hold at least one story.
+			if( m_index >= story_main_data_info.parts[ part_idx ].sections.Length ) {
+				return false;
+			}
+
 			proto.StoryMainSectionInfo section_info = story_main_data_info.parts[ part_idx ].sections[m_index];
 			this.TitleLabel.text = StrTable.format( StrTable.MAIN_ID.STORY, 20, 3, section_info.Chapter() );
 			this.TitleNameLabel.text = story_main_data_info.parts[part_idx].sections[m_index].section_title;
