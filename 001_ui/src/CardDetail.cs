@@ -1301,9 +1301,8 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 		if(null == card_info) return;
 		if(null == cardInfoProtect) return;
 
-		// The flag is changed locally before the request is sent. The reply handler only updates
-		// the icon and the button, and on an error it shows the message but leaves is_lock as it
-		// was set.
+		// The flag is changed locally before the request is sent. The reply handler updates the
+		// icon and the button, and on an error it shows the message and puts is_lock back.
 		if(0 == card_info.is_lock) {
 			//	フラグの変更
 			card_info.is_lock = 1;
@@ -1352,6 +1351,7 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 		// An empty or null code means success. Any other string is shown as is in the belt.
 		if(!string.IsNullOrEmpty(errorCode)) {
 			//	エラー表示-セーブ失敗
+			card_info.is_lock = 0;
 			createBelt(errorCode);
 		} else {
 			//	アイコンを更新
@@ -1371,6 +1371,7 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail> {
 	{
 		if(!string.IsNullOrEmpty(errorCode)) {
 			//	エラー表示-セーブ失敗
+			card_info.is_lock = 1;
 			createBelt(errorCode);
 		} else {
 			//	アイコンを更新
