@@ -217,6 +217,34 @@ namespace Tests
 			finally { EndStory(); System.IO.File.Delete(cpk); }
 		}
 
+		// The story menu's chapter row downloads its voice (cv_ep0002.cpk) in place and, pressed again, deletes it: its
+		// button shows the download icon while the voice is not there and the delete icon once it is.
+		[Fact]
+		public void ChapterRowVoiceButtonShowsWhatItsTapDoes()
+		{
+			string cpk = System.IO.Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, "cv_ep0002.cpk");
+			if (System.IO.File.Exists(cpk)) System.IO.File.Delete(cpk); // an earlier run's
+			var was = System.Console.Out;
+			var seen = new System.IO.StringWriter();
+			try
+			{
+				System.Console.SetOut(seen);
+				using (var run = Run("--sprites", "menu.Menu_HomeItem.onClickStory", "menu.Menu_HomeItem.onClickSubStory", "StSubSl_ChrListItem.notifyClick=true", "StSubSl.startBtnClick", "ui.result.NextBtn.onClick",
+					"StoryMenu.OnBackBtn", "StoryMenu.OnMainClick", "ui.story.MainStoryListItem.OnDLBtn", "ui.story.MainStoryListItem.OnDLBtn"))
+				{
+					run.RunToEnd(40000);
+					Assert.Null(run.Unpressed);
+				}
+			}
+			finally { System.Console.SetOut(was); EndStory(); System.IO.File.Delete(cpk); }
+			string[] shown = seen.ToString().Replace("\r", "").Split("[host] tap ");
+			Assert.EndsWith("  Voice data: 1 MB\n  SideBtn_Home_00\n  dummy_num_5\n  SideBtn_VoiceDl2_00\n", shown[shown.Length - 3]);
+			Assert.Contains("  The download is complete.\n", shown[shown.Length - 2]);
+			Assert.EndsWith("  dummy_num_5\n  SideBtn_VoiceDel2_00\n", shown[shown.Length - 2]);
+			Assert.Contains("  The voice data was deleted.\n", shown[shown.Length - 1]);
+			Assert.Contains("  SideBtn_VoiceDl2_00\n[host] stopped", shown[shown.Length - 1]);
+		}
+
 		// Story battle 1's enemy party names its hints (enemy_party_hint.csv): the second turn's opens by itself; closed by a
 		// touch, the battle's hint button shows, and pressed, opens it again.
 		[Fact]

@@ -133,13 +133,13 @@ namespace ui.story{
 
 			//SE
 			CPKMgr.DOWNLOAD_STATUS voice_status = TSingleton<CPKMgr>.Instance.getCpkFileStatus(section_voice_filename);
-			// A downloaded pack shows the download sprite and anything else shows the delete
-			// sprite, which is the opposite of the names.
+			// A downloaded pack shows the delete sprite and anything else shows the download
+			// sprite, as a tap deletes or downloads it.
 			if( voice_status == CPKMgr.DOWNLOAD_STATUS.DOWNLOADED ) {
-				voiceDLBtn.spriteName = "SideBtn_VoiceDl2_00";
+				voiceDLBtn.spriteName = "SideBtn_VoiceDel2_00";
 			}
 			else {
-				voiceDLBtn.spriteName = "SideBtn_VoiceDel2_00";
+				voiceDLBtn.spriteName = "SideBtn_VoiceDl2_00";
 			}
 			// Replaces the two-digit sprite suffix with 01 when selected or 00 otherwise.
 			baseSprite.spriteName = string.Format( "{0}{1:d2}", baseSprite.spriteName.Substring(0,baseSprite.spriteName.Length-2), isSelectItem() ? 1 : 0 );
