@@ -104,8 +104,12 @@ namespace ui.story{
 			StoryMgr story_mgr = TSingleton<StoryMgr>.Instance;
 			proto.StoryMainShowReceiveData story_main_data_info = story_mgr.MainShowData;
 
-			// This assumes m_index is in range and the section has at least one story, because
-			// there is no bounds check here.
+			// Items at or past the section count report false so the picker treats them as empty
+			// slots; a section is assumed to hold at least one story.
+			if( m_index >= story_main_data_info.parts[ part_idx ].sections.Length ) {
+				return false;
+			}
+
 			proto.StoryMainSectionInfo section_info = story_main_data_info.parts[ part_idx ].sections[m_index];
 			this.TitleLabel.text = StrTable.format( StrTable.MAIN_ID.STORY, 20, 3, section_info.Chapter() );
 			this.TitleNameLabel.text = story_main_data_info.parts[part_idx].sections[m_index].section_title;
@@ -129,13 +133,13 @@ namespace ui.story{
 
 			//SE
 			CPKMgr.DOWNLOAD_STATUS voice_status = TSingleton<CPKMgr>.Instance.getCpkFileStatus(section_voice_filename);
-			// A downloaded pack shows the download sprite and anything else shows the delete
-			// sprite, which is the opposite of the names.
+			// A downloaded pack shows the delete sprite and anything else shows the download
+			// sprite, as a tap deletes or downloads it.
 			if( voice_status == CPKMgr.DOWNLOAD_STATUS.DOWNLOADED ) {
-				voiceDLBtn.spriteName = "SideBtn_VoiceDl2_00";
+				voiceDLBtn.spriteName = "SideBtn_VoiceDel2_00";
 			}
 			else {
-				voiceDLBtn.spriteName = "SideBtn_VoiceDel2_00";
+				voiceDLBtn.spriteName = "SideBtn_VoiceDl2_00";
 			}
 			// Replaces the two-digit sprite suffix with 01 when selected or 00 otherwise.
 			baseSprite.spriteName = string.Format( "{0}{1:d2}", baseSprite.spriteName.Substring(0,baseSprite.spriteName.Length-2), isSelectItem() ? 1 : 0 );
