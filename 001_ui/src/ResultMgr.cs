@@ -780,6 +780,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 			drop = new DROP();
 			List<ResultRewardInfo> rewards = new List<ResultRewardInfo>();
 			List<ARTHUR_TYPE> arthur_types = new List<ARTHUR_TYPE>();
+			List<ARTHUR_TYPE> reward_arthur_types = new List<ARTHUR_TYPE>();
 			if (_unlock_infos != null) {
 
 				for (int ii = 0; ii < _unlock_infos.Length; ii++) {
@@ -791,6 +792,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 							continue;
 						}
 						rewards.Add(data);
+						reward_arthur_types.Add(_unlock_infos[ii].arthur_type);
 					}
 
 					// Recorded for every unlock info, even one with no BUDDY reward, and kept
@@ -839,10 +841,9 @@ public class ResultMgr : TSingleton<ResultMgr>
 				drop.is_news[ii] = false;
 				drop.arthur_types[ii] = ARTHUR_TYPE.NULL;
 
-				// arthur_types is filled once per unlock info, while rewards is filled per BUDDY
-				// reward. The indexes only line up when each unlock info gives exactly one BUDDY
-				// reward.
-				drop.arthur_types[ii] = arthur_types[ii];
+				// reward_arthur_types is filled alongside rewards, one entry per BUDDY reward, so each
+				// reward gets the arthur type of the unlock info it came from.
+				drop.arthur_types[ii] = reward_arthur_types[ii];
 
 				REWARD_TYPE reward_type = (REWARD_TYPE)data.reward.type;
 				switch (reward_type) {
