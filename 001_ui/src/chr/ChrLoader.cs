@@ -244,8 +244,8 @@ namespace chr
 						model.motion_data.costume_mask = costumeID;
 
 						// When a completion callback was set, it delivers the model later;
-						// otherwise it is delivered now.
-						if (model.ChrEquip.completeCallback == null) {
+						// otherwise (or with no equip controller) it is delivered now.
+						if (model.ChrEquip == null || model.ChrEquip.completeCallback == null) {
 							callback(model);
 						}
 					});
