@@ -28,6 +28,9 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
 
 		void Fill(Color32 c) { for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = c; }
+		static Texture2D s_White;
+		// The engine's plain white 4x4 texture.
+		public static Texture2D whiteTexture { get { if (s_White == null) { s_White = new Texture2D(4, 4); s_White.Fill(new Color32(255, 255, 255, 255)); } return s_White; } }
 		public bool Resize(int width, int height)
 		{
 			m_Width = Math.Max(0, width); m_Height = Math.Max(0, height);

@@ -284,8 +284,12 @@ public class ChrModel : MonoBehaviour
                     lstBone.Add(bones[k]);
                 }
                 // テクスチャ
+                // A part without a main texture packs a white one, so the packed rects stay one per
+                // part, in step with lstVertexCount.
                 if (part_smr.material.mainTexture != null) {
                     lstTexture.Add(part_smr.material.mainTexture as Texture2D);
+                } else {
+                    lstTexture.Add(Texture2D.whiteTexture);
                 }
                 // メッシュリスト
                 CombineInstance ci  = new CombineInstance();
@@ -325,9 +329,8 @@ public class ChrModel : MonoBehaviour
         // part's run of vertices. For parts of 10 and 6 vertices, indices 0 to 9 take
         // texIndices[0] and 10 to 15 take texIndices[1].
         for (int i = 0, n = newUV.Length; i < n; ++i) {
-            // This assumes one texture was packed per combined mesh, in the same order. A part
-            // whose main texture is null adds vertices but no rect, which shifts every later part
-            // onto the wrong rect.
+            // One texture was packed per combined mesh, in the same order, so vertices and rects
+            // advance together.
             if (vc + vertices[vi] <= i) {
                 vc += vertices[vi];
                 ++vi;
