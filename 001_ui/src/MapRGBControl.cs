@@ -124,8 +124,8 @@ public class MapRGBControl : INSMonoBehaviour
 		else
 		{
 			UpdateColor();
-			CalcEndCallback();
 			ChangeUpdate( UPDATE_TYPE.None );
+			CalcEndCallback();
 		}
 	}
 
@@ -283,11 +283,11 @@ public class MapRGBControl : INSMonoBehaviour
 	{
 		UpdateColor();
 		// Ends once the countdown reaches zero; the clamp in UpdateColor keeps it from going
-		// below.
+		// below. The update stops before the callback, so a fade the callback starts keeps running.
 		if( update_sec <= 0.0f )
 		{
-			CalcEndCallback();
 			ChangeUpdate( UPDATE_TYPE.None );
+			CalcEndCallback();
 		}
 	}
 
