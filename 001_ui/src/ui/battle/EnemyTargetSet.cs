@@ -203,8 +203,8 @@ namespace ui.battle
             for( int i = 0; i < enemy_list.Count; ++i )
             {
                 Enemy enemy = enemy_list[i];
-                // Compares against parent_type, not the enemy's own member type.
-                if( enemy.parent_type == type )
+                // Compares against the enemy's own member type, not its parent_type.
+                if( enemy.member_type == type )
                 {
                     return enemy;
                 }
