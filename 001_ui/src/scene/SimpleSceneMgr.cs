@@ -206,7 +206,7 @@ public sealed class SimpleSceneMgr : TSingleton<SimpleSceneMgr>
   public int   nextSceneID  { get{ return (m_next_scene_id); } }
   // Other name callers use for the current scene ID.
   public int   currentSceneID { get{ return (m_now_scene_id); } }
-  /// <summary> 現在遷移しているか </summary>
+  /// <summary> 現在遷移していないか(名前に反し、遷移中でなければ true。StoryMgr もこの意味で待つ) </summary>
   public bool isChanging { get { return m_step == STEP.NONE; } }
   /// <summary> このフレームの時点でシーン切り替えの演出まで終わっているか(遷移中でなければ true) </summary>
   public bool isRetainsEndRenditionOfThisFrame { get { return m_step == STEP.NONE; } }
