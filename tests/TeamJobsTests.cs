@@ -514,6 +514,7 @@ namespace Tests
 
 		// Retiring from a tower floor's battle (the pause, its retire, confirmed) ends it as that floor lost: the end names
 		// the boss played and no clear, so the server adds a lose mark; the game goes back to the tower and marks it, as for a loss.
+		// Time goes on at the normal speed, as before the pause, not doubled.
 		[Fact]
 		public void TowerFloorRetiredIsALoss()
 		{
@@ -526,6 +527,7 @@ namespace Tests
 				Assert.Equal(1, run.Server.State.Team.tower_lose_count);
 				Assert.Equal(1, run.Server.State.Team.tower_floor);
 				Assert.Equal(new[] { true, false, false }, LoseMarks());
+				Assert.Equal((1f, 0f), (Time.timeScale, App.Instance.battle_timescale_game));
 			}
 		}
 

@@ -63,10 +63,10 @@ public class CmnWindowRetire : CmnWindowDropBase
 		switch(m_mode)
 		{
 		case MODE.SOLOBATTLE:
-			// Time scale is rebuilt as 1 plus battle_timescale_game. With the pause window's value of 1,
-			// time resumes at 2.
-			Time.timeScale = 1.0f + App.Instance.battle_timescale_game;
-			App.Instance.battle_timescale_game = 1.0f;
+			// The pause window holds battle_timescale_game at 1 while paused, so time resumes at the
+			// normal scale with no speed offset rather than at 1 plus that value.
+			Time.timeScale = 1.0f;
+			App.Instance.battle_timescale_game = 0.0f;
 			ScriptorMgr.Instance.pause(false);
 			break;
 		}
