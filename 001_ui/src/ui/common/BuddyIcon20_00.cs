@@ -150,12 +150,12 @@ namespace ui.common {
 			for(int i = 0; i < skills.Length; i++) {
 				if(skillIconImages[i] != null) {
 					skillIconImages[i].setImage( skills[i].genre );
-				}
-				// A skillid of 0 means an empty slot, so its image is hidden.
-				if(skills[i].skillid == 0) {
-					skillIconImages[i].enableImage = false;
-				}else{
-					skillIconImages[i].enableImage = true;
+					// A skillid of 0 means an empty slot, so its image is hidden.
+					if(skills[i].skillid == 0) {
+						skillIconImages[i].enableImage = false;
+					}else{
+						skillIconImages[i].enableImage = true;
+					}
 				}
 			}
 			
