@@ -212,9 +212,17 @@ namespace ui.buddyinfo
 				return;
 			} 
 
-			// Measures the text already in the label, which is the previous companion's until it
-			// is replaced below, so the back's height reflects the text set on the earlier
-			// refresh.
+			SkillCsvData playerSkillCsvData = TSingleton<SkillDataContainer>.ins.getPlayerSkillCsvData(this.buddyCsv.skill_id.passive_skillid);
+			if (playerSkillCsvData == null) {
+				this.skillGrp.passiveSkillName.text = string.Empty;
+				this.skillGrp.passiveSkillInfo.text = StrTable.getString(StrTable.MAIN_ID.CARD_INFO, 0, 0);
+			}
+			else {
+				this.skillGrp.passiveSkillName.text = playerSkillCsvData.name;
+				this.skillGrp.passiveSkillInfo.text = TSingleton<BattlePluginMgr>.ins.GetSkillInfo2Explan(playerSkillCsvData.explan, playerSkillCsvData, this.GetLv());
+			}
+			// Measures the passive skill text just set, so the back's height follows this
+			// companion's text.
 			string[] lines = this.skillGrp.passiveSkillInfo.processedText.Split(new char[]
 			{
 				'\n'
@@ -236,15 +244,6 @@ namespace ui.buddyinfo
 				this.skillGrp.normalSkillInfoList.UpdateList();
 			}
 			
-			SkillCsvData playerSkillCsvData = TSingleton<SkillDataContainer>.ins.getPlayerSkillCsvData(this.buddyCsv.skill_id.passive_skillid);
-			if (playerSkillCsvData == null) {
-				this.skillGrp.passiveSkillName.text = string.Empty;
-				this.skillGrp.passiveSkillInfo.text = StrTable.getString(StrTable.MAIN_ID.CARD_INFO, 0, 0);
-			}
-			else {
-				this.skillGrp.passiveSkillName.text = playerSkillCsvData.name;
-				this.skillGrp.passiveSkillInfo.text = TSingleton<BattlePluginMgr>.ins.GetSkillInfo2Explan(playerSkillCsvData.explan, playerSkillCsvData, this.GetLv());
-			}
 			this.skillGrp.passiveSkillName.gameObject.SetActive(false);
 			if (this.skillGrp.normalSkillInfoList != null) {
 				this.skillGrp.normalSkillInfoList.transform.localPosition = new Vector3(this.skillGrp.passiveSkillObj.transform.localPosition.x, this.skillGrp.passiveSkillBaseBack.gameObject.transform.localPosition.y - sectionHeight, this.skillGrp.passiveSkillObj.transform.localPosition.z);
