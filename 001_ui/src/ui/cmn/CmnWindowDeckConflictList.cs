@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using ui.common;
 
@@ -54,21 +55,25 @@ namespace ui.cmn
       float posY = 0.0f;
       if (this.m_items != null && this.m_items.Length > 0)
       {
-        posY = this.m_items[0].transform.localPosition.y;
-        for (int index = 0; index < this.m_items.Length; ++index)
+        // Rows go in entry order: a scrolled list hands its rows to entries out of array order, and
+        // the spare rows of a short list (negative index) go last.
+        DynamicListItem[] rows = ((DynamicListItem[]) this.m_items).OrderBy(item => (uint) item.index).ToArray();
+        posY = rows[0].transform.localPosition.y;
+        for (int index = 0; index < rows.Length; ++index)
         {
           if (index < showNum)
           {
-            this.m_items[index].gameObject.transform.localPosition = new Vector3(this.m_items[index].gameObject.transform.localPosition.x, posY, this.m_items[index].gameObject.transform.localPosition.z);
-            posY -= this.m_items[index].size.y;
+            rows[index].gameObject.transform.localPosition = new Vector3(rows[index].gameObject.transform.localPosition.x, posY, rows[index].gameObject.transform.localPosition.z);
+            posY -= rows[index].size.y;
           }
         }
       }
     }
 
     /// <summary>
-    /// Height is the sum of the visible rows' sizes minus the outer margin and padding. The
-    /// fixed-pitch formula is used only before any rows exist.
+    /// Height is the sum of the visible rows' sizes, plus the template's pitch for each entry past
+    /// them, minus the outer margin and padding. The fixed-pitch formula is used only before any
+    /// rows exist.
     /// </summary>
     protected override void calcLength()
     {
@@ -99,6 +104,9 @@ namespace ui.cmn
             this.m_item_range.y += this.m_items[index].size.y;
           }
         }
+        // Entries past the view's rows have no row to measure, so they count at the template's pitch.
+        this.m_range.y += this.m_im_h * (float) (this.item_count_y - showNum);
+        this.m_item_range.y += this.m_im_h * (float) (this.item_count_y - showNum);
       }
       else
       {
