@@ -187,7 +187,7 @@ public class CmnWindowPause : CmnWindowBase
 				}
 				Time.timeScale = 0.0f;
 				// Sets battle_timescale_game to 1 while paused. DoClose puts back the saved game speed,
-				// and the retreat path adds 1 to it.
+				// and the retreat path resets it to the normal speed.
 				App.Instance.battle_timescale_game = 1.0f;
 
 				ScriptorMgr.Instance.pause(true);
