@@ -206,7 +206,7 @@ public class PopupMgr : INSMonoBehaviour
 
     public void addOpenRequest(proto.PopupInfo info, Dictionary<string,string> param )
     {
-        // Types not listed here, such as NOTICE_URL, open nothing.
+        // Types not listed here, such as WEB_VIEW, open nothing.
         switch((POPUP_TYPE)info.popup_type)
         {
             case POPUP_TYPE.ITEM_SHOP:
