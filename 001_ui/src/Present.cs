@@ -819,13 +819,14 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 			}
 			waiting = true;
 			// New titles collected so far are shown before this title's dialog. The window's close
-			// callback opens the dialog, and only that dialog's close clears waiting. If honorData
-			// is null here, waiting is never cleared and the loop keeps waiting.
+			// callback clears the wall and opens the dialog, and only that dialog's close clears
+			// waiting. If honorData is null here, waiting is never cleared and the loop keeps waiting.
 			if (newHonors.Count > 0)
 			{
 				TSingleton<ScreenEffectMgr>.Instance.createWall();
 				TSingleton<HonorMgr>.Instance.OpenGetHonorWindow(newHonors.ToArray(), delegate
 				{
+					TSingleton<ScreenEffectMgr>.Instance.clearCreateWall();
 					newHonors.Clear();
 					if (honorData != null)
 					{
@@ -860,7 +861,7 @@ public class Present : TSceneBaseBehaviourSingleton<Present>
 			}
 		}
 		// Titles left over after the last dialog are shown together. The wall created for them is
-		// cleared when that window closes, but walls created inside the loop are not cleared here.
+		// cleared when that window closes, as the walls created inside the loop are.
 		if (newHonors.Count > 0)
 		{
 			TSingleton<ScreenEffectMgr>.Instance.createWall();
